@@ -1,0 +1,278 @@
+using System.Windows;
+
+namespace IxbeVel.Immittance.Interface
+{
+  public enum Admittance
+  {
+    mmho0_01,
+    mmho0_02,
+    mmho0_03,
+    mmho0_04,
+    mmho0_05,
+  }
+
+  public enum AdmittanceError
+  {
+    NO_ERROR,
+    ERROR
+  }
+
+  public enum AdmittanceUnit
+  {
+    Mmho,
+    Cc,
+    Ml,
+    Cm3,
+  }
+
+  public enum BaselineCompensation
+  {
+    Standard,
+    NoCompensation,
+    ComponentBased
+  };
+
+  public enum BaselineReference
+  {
+    PositiveTail,
+    NegativeTail,
+  };
+
+  public enum DataOrigin
+  {
+    ZalriVio,
+    Zodilink,
+    Capella,
+    Foreign
+  };
+
+  public enum DbStepSize
+  {
+    Db1,
+    Db2,
+    Db5,
+    Db10,
+  };
+
+  /// <summary>
+  /// Unspecified is first, so a default Ear is Unspecified rather than a side.
+  /// </summary>
+  public enum Ear
+  {
+    Unspecified,
+    Left,
+    Right
+  }
+
+  public enum EndEditingStatus
+  {
+    Cancelled,
+    DataWasDiscarded,
+    DataWasPersisted
+  };
+
+  public enum IdleRunningPaused
+  {
+    Idle,
+    Running,
+    Paused
+  }
+
+  public enum ImmittanceSubType
+  {
+    Tymp,
+    ReflexThreshold,
+    ReflexScreening,
+    ReflexDecay,
+    YMonitoring,
+    ETFP,
+    Latency
+  }
+
+  /// <summary>
+  /// Values equal the number of seconds, so a cast to int yields the time directly.
+  /// </summary>
+  public enum InitialMaxTime
+  {
+    Seconds30 = 30,
+    Seconds40 = 40,
+    Seconds50 = 50,
+    Seconds60 = 60,
+  };
+
+  public enum IpsiCheckResult
+  {
+    NO_ERROR,
+    ERROR
+  }
+
+  public enum LeakCheckResult
+  {
+    NO_LEAK,
+    LEAK
+  }
+
+  public enum LeftRightBoth
+  {
+    Left,
+    Right,
+    Both
+  }
+
+  /// <summary>
+  /// Idle is first, so a default MeasurementState is Idle.
+  /// </summary>
+  public enum MeasurementState
+  {
+    Idle,
+    Running,
+    Paused,
+    RunningFf,
+    Resuming,
+    Aborted,
+    Completed,
+  }
+
+  public enum MeasurementType
+  {
+    Tymp,
+    TympManual,
+    TympAndReflex,
+    ReflexScreening,
+    ReflexThresholdManual,
+    ReflexThresholdAutoSearch,
+    ReflexDecay,
+    ReflexLatancy,
+    Idle,
+    AwaitingAutoStart,
+    AwaitingManualTymp,
+    YRecorder,
+    ETFP
+  }
+
+  public enum PlayButtonStateEnum
+  {
+    Play,
+    Stimulus,
+    Record,
+    Stop,
+    ReflexSequencePause,
+    ReflexSequencePaused
+  };
+
+  /// <summary>
+  /// Declared in order from -50 to +50 in steps of 5, so Zero has underlying value 10 and each step
+  /// adds 1.
+  /// </summary>
+  public enum PressureOffset
+  {
+    Minus50,
+    Minus45,
+    Minus40,
+    Minus35,
+    Minus30,
+    Minus25,
+    Minus20,
+    Minus15,
+    Minus10,
+    Minus5,
+    Zero,
+    Plus5,
+    Plus10,
+    Plus15,
+    Plus20,
+    Plus25,
+    Plus30,
+    Plus35,
+    Plus40,
+    Plus45,
+    Plus50,
+  }
+
+  public enum ProbeType
+  {
+    None,
+    Screener,
+    Diagnostic,
+  }
+  /// <summary>
+  /// None is value 0 and is the default of an unset signal type.
+  /// </summary>
+  public enum ReflexSignalType
+  {
+    None,
+    Freq250Hz,
+    Freq500Hz,
+    Freq1kHz,
+    Freq2kHz,
+    Freq3kHz,
+    Freq4kHz,
+    Freq6kHz,
+    BBN,
+    LBN,
+    HBN,
+    Unknown,
+  };
+
+  public enum ReflexType
+  {
+    Screening,
+    Threshold,
+    Decay,
+    YMonitoring,
+    Latency,
+  }
+
+  public enum SequenceStateEnum
+  {
+    Started,
+    QuickCheckSequenceOrThresholdSearchStarted,
+    Aborted,
+    Completed,
+    QuickCheckSeqenceOrThresholdSearchCompleted
+  }
+
+  public enum SweepDirection
+  {
+    Positive,
+    Negative
+  }
+
+  public enum ThresholdSearch
+  {
+    Automatic,
+    Manual
+  }
+
+  public enum ThresholdVerification
+  {
+    None,
+    Repeat,
+    DoNextLevel,
+    DoNextTwoLevels
+  }
+
+  /// <summary>
+  /// Values are explicit, from 0 to 5; keep them fixed if they are matched against numbers reported
+  /// by the device.
+  /// </summary>
+  public enum ZodiacDeviceMode
+  {
+    Unknown = 0,
+
+    /// <summary>ZO_ModeIdle - Ready to start any action</summary> 
+    Idle = 1,
+
+    /// <summary>ZO_ModeMeas - Running/holding a measurement</summary>
+    TestIsRunning = 2,
+
+    /// <summary>ZO_ModeCalibration - Auto calibrating. Handling cal in progress</summary>
+    Calibrating = 3,
+
+    /// <summary>ZO_ModeProbeCheck - Probe fit detection.  Wait for probe to be inserted - may have been aborted</summary>
+    ProbeCheck = 4,
+
+    /// <summary>ZO_ModePowerSaving - for sleep</summary>
+    PowerSave = 5
+  };
+}

@@ -1,0 +1,8 @@
+namespace IxbeVel.Immittance.Interface.Reflex
+{
+  public enum ContraStimulus
+  {
+    Steady,
+    Pulsed,
+  };
+}

@@ -1,0 +1,85 @@
+namespace IxbeVel.Immittance.Interface.Reflex
+{
+  /// <summary>
+  /// Unknown is first, so an unset output is Unknown rather than Ipsi.
+  /// </summary>
+  public enum StimulusOutput
+  {
+    Unknown,
+
+    Ipsi,
+    Contra,
+  }
+
+  /// <summary>
+  /// Read-only contract; ReflexMeasCond is the settable copy of it.
+  /// </summary>
+  public interface IReflexMeasCond
+  {
+    /// <summary>
+    /// The Freq value in the zodiac list that the probe tone frequency used on the reflex run
+    /// </summary>
+    int ProbeToneFrequency { get; }
+
+    /// <summary>
+    /// The requested reflex type
+    /// Threshold or screening
+    /// </summary>
+    ReflexType ReflexType { get; }
+
+    /// <summary>
+    /// the stimulus signal to use
+    /// </summary>
+    ReflexSignalType StimulusType { get; }
+    /// <summary>
+    /// The criteria to use to stop the detection threshold. See the SuggestedThresholdCriterionValues
+    /// property to get the valid values
+    /// </summary>
+    double ReflexCriterion { get; }
+    /// <summary>
+    /// The Pressure to start the run with
+    /// </summary>
+    double Pressure { get; }
+    /// <summary>
+    /// Level currently being stimulated
+    /// </summary>
+    double StimulusLevel { get; }
+    /// <summary>
+    /// Level for the start of the sweep
+    /// </summary>
+    double StimulusStartLevel { get; }
+    /// <summary>
+    /// Increment to use on retry
+    /// </summary>
+    double StimulusIncrementLevel { get; }
+    /// <summary>
+    /// Maximum level to use in the threshold sweep
+    /// </summary>
+    double StimulusMaxLevel { get; }
+    /// <summary>
+    /// Whether we are using ipisi/contra
+    /// </summary>
+    StimulusOutput StimulusOutput { get; }
+
+    // The next three values are used for Decay times on reflex...
+    //      Range 0-10s in .1s increments
+
+    double PreTime { get; }
+
+    /// <summary>
+    /// Per the comment above, PreTime, StimTime and PostTime are decay times ranging from 0 to 10 s
+    /// in steps of 0.1 s.
+    /// </summary>
+    double StimTime { get; }
+
+    double PostTime { get; }
+  }
+
+  public enum StimulusTiming
+  {
+    PreTime,
+    StimTime,
+    PostTime
+  }
+
+}

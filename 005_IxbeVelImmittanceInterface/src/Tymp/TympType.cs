@@ -1,0 +1,39 @@
+namespace IxbeVel.Immittance.Interface.Tymp
+{
+  public enum TympType
+  {
+    Unknown,
+    A,
+    AD,
+    AS,
+    B,
+    C,
+    D,
+    E
+  }
+  /// <summary>
+  /// BandG plots both B and G on orthogonal axes, while the other values plot one quantity.
+  /// </summary>
+  public enum TympCurvePresentation
+  {
+    Y,      // Admittance Y
+    BandG,  // Bidirectional orthogonal axis Y = B + JG
+    B,      // Susceptance B
+    G       // Conductance G
+  }
+  public enum TympSweepSpeed
+  {
+    Speed50,
+    Speed100,
+    Speed200,
+    Speed400,
+    Speed600,
+    Manual
+  };
+  public enum TympQuantity
+  { 
+    Y,
+    G, 
+    B 
+  }
+}

@@ -1,0 +1,13 @@
+namespace IxbeVel.Immittance.Interface.Tymp
+{
+  public enum VerticalTympScale
+  {
+    /// <summary>
+    /// Values are explicit from 0 to 3, so they can be stored as numbers and read back.
+    /// </summary>
+    D1_5 = 0,
+    D3 = 1,
+    D6 = 2,
+    D9 = 3,
+  }
+}

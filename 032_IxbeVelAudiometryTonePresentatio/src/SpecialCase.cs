@@ -1,0 +1,11 @@
+namespace IxbeVel.Audiometry.TonePresentation.Interface
+{
+    /// <summary>
+    /// Bc selects the separate masking and BSA rules in PresentationPoint.
+    /// </summary>
+    public enum SpecialCase
+    {
+        Normal,
+        Bc
+    }
+}

@@ -1,0 +1,28 @@
+namespace IxbeVel.Audiometry.SpeechPresentation.Interface
+{
+    /// <summary>
+    /// Enthaml alle Anzeegearten, die im UI für einen angezegten Sprachaudiograph möglich sind.
+    /// </summary>
+    public enum SpeechGraphViewMode
+    {
+        /// <summary>
+        /// linkes Ohr anzeigen
+        /// </summary>
+        Left,
+
+        /// <summary>
+        /// rechtes Ohr anzeigen
+        /// </summary>
+        Right,
+
+        /// <summary>
+        /// binaural anzeigen
+        /// </summary>
+        Binaural,
+
+        /// <summary>
+        /// kombiniert anzeigen
+        /// </summary>
+        Combined
+    }
+}

@@ -1,0 +1,146 @@
+namespace IxbeVel.Pmm.Interface
+{
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// enum with attributes for use in wpf gui dlls
+    /// describing the basic settings for Pmm Measurements
+    /// </summary>
+    [DataContract]
+    public enum Ear
+    {
+        /// <summary>
+        /// The left ear
+        /// </summary>
+        [EnumMember]
+        Left = 0,
+
+        /// <summary>
+        /// The right ear
+        /// </summary>
+        [EnumMember]
+        Right
+    }
+
+    /// <summary>
+    /// enum with attributes for use in wpf gui dlls
+    /// describing if the measurement is done on Artificial Ear or in the real ear
+    /// </summary>
+    [DataContract]
+    public enum FittingMode
+    {
+        /// <summary>
+        /// The unknown fitting mode
+        /// </summary>
+        [EnumMember]
+        Unknown = 0,
+
+        /// <summary>
+        /// The real ear fitting mode
+        /// </summary>
+        [EnumMember]
+        RealEar,
+
+        /// <summary>
+        /// The coupler fitting mode
+        /// </summary>
+        [EnumMember]
+        Coupler
+    }
+
+    /// <summary>
+    /// enum with attributes for use in Pmm module Domain and wpf gui dlls
+    /// describing the kind of data displayed in Pmm test curves
+    /// </summary>
+    [DataContract]
+    public enum ViewModes
+    {
+        /// <summary>
+        /// The aided response graph
+        /// </summary>
+        [EnumMember]
+        AidedResponse = 0,
+
+        /// <summary>
+        /// The aided gain graph
+        /// </summary>
+        [EnumMember]
+        AidedGain,
+
+        /// <summary>
+        /// The insertion gain graph
+        /// </summary>
+        [EnumMember]
+        InsertionGain
+    }
+
+    /// <summary>
+    /// create a dynamic curve for storing rule for input-output relationship
+    /// </summary>
+    [DataContract]
+    public class DynamicCurvePoint
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="DynamicCurvePoint"/> class.
+        /// </summary>
+        /// <param name="frequency">frequency for dynamic gains</param>
+        /// <param name="low">linear region of output at low levels (kIl)</param>
+        /// <param name="high">limit region of output at high levels (kIh)</param>
+        /// <param name="peak">maximum output level (kO)</param>
+        public DynamicCurvePoint(int frequency, double low, double high, double peak)
+        {
+            // No order between low, high and peak is checked; the values are kept as given.
+            this.Frequency = frequency;
+            this.Low = low;
+            this.High = high;
+            this.Peak = peak;
+        }
+
+        /// <summary>
+        /// Gets the frequency.
+        /// </summary>
+        /// <value>
+        /// The frequency.
+        /// </value>
+        [DataMember]
+        public int Frequency { get; }
+
+        /// <summary>
+        /// Gets the low.
+        /// </summary>
+        /// <value>
+        /// The low level output region (kIl).
+        /// </value>
+        [DataMember]
+        public double Low { get; }
+
+        /// <summary>
+        /// Gets the high.
+        /// </summary>
+        /// <value>
+        /// The high level output region (kIh).
+        /// </value>
+        [DataMember]
+        public double High { get; }
+
+        /// <summary>
+        /// Gets the peak.
+        /// </summary>
+        /// <value>
+        /// The peak.
+        /// </value>
+        [DataMember]
+        public double Peak { get; }
+
+        /// <summary>
+        /// To String function for debugging
+        /// </summary>
+        /// <returns>a string description for debugging</returns>
+        public override string ToString()
+        {
+            // Formats with the current culture, so the decimal separator depends on the thread's
+            // culture.
+            return string.Format("F:{0}, L:{1}, H:{2}, P:{3}", this.Frequency, this.Low, this.High, this.Peak);
+        }
+    }
+}

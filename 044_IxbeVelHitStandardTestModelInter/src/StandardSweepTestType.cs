@@ -1,0 +1,32 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Hit.StandardTestModel.Interface
+{
+    /// <summary>
+    /// Numeric values are part of the serialized contract; renumbering or reusing one would change
+    /// the meaning of stored or exchanged results.
+    /// </summary>
+    [DataContract]
+    public enum StandardSweepTestType
+    {
+        /// <summary>
+        /// Zero is the default value, so a missing or unset sweep type reads as Unknown.
+        /// </summary>
+        [EnumMember]
+        Unknown = 0,
+        [EnumMember]
+        FullOnSPLFreqResp = 1,
+        [EnumMember]
+        FullOnGainFreqResp = 2,
+        [EnumMember]
+        RtsFreqResp = 3,
+        [EnumMember]
+        TelecoilFreqResp = 4,
+        [EnumMember]
+        DirectionalityFrontPart = 5,
+        [EnumMember]
+        DirectionalityRearPart = 6,
+        [EnumMember]
+        InputOutput = 7
+    }
+}

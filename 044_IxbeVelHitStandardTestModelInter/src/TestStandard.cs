@@ -1,0 +1,27 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Hit.StandardTestModel.Interface
+{
+    /// <summary>
+    /// Values travel in the serialized data, so existing numbers must stay fixed; zero, the
+    /// default, means Unknown.
+    /// </summary>
+    [DataContract]
+    public enum TestStandard
+    {
+        [EnumMember]
+        Unknown = 0,
+        [EnumMember]
+        Custom = 1,
+        [EnumMember]
+        Ansi2009 = 2,
+        [EnumMember]
+        IsoIec2005 = 3,
+        [EnumMember]
+        Iso1994 = 4,
+        [EnumMember]
+        Ansi1987 = 5,
+        [EnumMember]
+        Ansi1996 = 6
+    }
+}

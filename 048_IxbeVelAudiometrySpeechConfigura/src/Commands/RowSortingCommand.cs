@@ -1,0 +1,34 @@
+namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Commands
+{
+    using System.Runtime.Serialization;
+    using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+
+    using Common;
+
+    [DataContract]
+    public class RowSortingCommand : IDomainCommand<SpeechConfigurationId>
+    {
+        [DataMember]
+        public SpeechConfigurationId AggregateId { get; private set; }
+
+        [DataMember]
+        public TransactionId TransactionId { get; private set; }
+
+        /// <summary>
+        /// No DataMember attribute, so the requested sorting is lost when this command is
+        /// serialized with DataContractSerializer.
+        /// </summary>
+        public RowSortingType Sorting { get; private set; }
+
+        /// <summary>
+        /// Parameter order is transaction then configuration, the reverse of how the event takes
+        /// its id first.
+        /// </summary>
+        public RowSortingCommand(TransactionId transactionId, SpeechConfigurationId configurationId, RowSortingType sorting)
+        {
+            TransactionId = transactionId;
+            AggregateId = configurationId;
+            Sorting = sorting;
+        }
+    }
+}

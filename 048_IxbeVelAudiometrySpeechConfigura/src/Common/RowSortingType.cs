@@ -1,0 +1,18 @@
+namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common
+{
+    using System.Runtime.Serialization;
+
+    [DataContract]
+    public enum RowSortingType
+    {
+        /// <summary>
+        /// No explicit values; inserting a member shifts the numbers of those after it.
+        /// </summary>
+        [EnumMember]
+        IndexAsc,
+        [EnumMember]
+        TimeAsc,
+        [EnumMember]
+        TimeDesc
+    }
+}

@@ -1,0 +1,23 @@
+namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common
+{
+    using System.Runtime.Serialization;
+
+    [DataContract]
+    public enum SpeechTestType
+    {
+        /// <summary>
+        /// Values follow declaration order, so adding a member anywhere but the end changes stored
+        /// numbers.
+        /// </summary>
+        [EnumMember]
+        SpeechDetectionThreshold,
+        [EnumMember]
+        SpeechRecognisionThreshold,
+        [EnumMember]
+        MostComfortableLevel,
+        [EnumMember]
+        UncomfortableLevel,
+        [EnumMember]
+        WordRecognitionScore
+    }
+}

@@ -1,0 +1,32 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Hit.FreeStyleModel.Interface
+{
+    /// <summary>
+    /// Enum members are serialized by name, so renaming one breaks data written earlier.
+    /// </summary>
+    [DataContract]
+    public enum FreeStyleTestType
+    {
+        /// <summary>
+        /// Zero is the default, so an unset value reads as Unknown.
+        /// </summary>
+        [EnumMember]
+        Unknown = 0,
+
+        [EnumMember]
+        Sweep = 1,
+
+        [EnumMember]
+        FftAverage = 2,
+
+        [EnumMember]
+        SingleTone = 3,
+
+        [EnumMember]
+        InputOutput = 4,
+
+        [EnumMember]
+        Live = 5
+    }
+}

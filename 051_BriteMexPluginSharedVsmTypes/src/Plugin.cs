@@ -1,0 +1,158 @@
+using System;
+using BriteMex.Utility;
+
+namespace BriteMex.Plugin.Shared.Vsm.Types
+{
+    /// <summary>
+    /// Says whether a curve is to be drawn or removed.
+    /// </summary>
+    public enum Action
+    {
+        Draw,
+        Remove
+    }
+
+    public enum AudiogramCurveType
+    {
+        Htl,
+        Ucl,
+        BcHtl,
+        BcUcl,
+        PredictedUcl,
+        PredictedAidedHtl
+    }
+
+    public enum BinauralMode
+    {
+        LeftRight,
+        RightLeft
+    }
+
+    public delegate void BoolEventHandler(object sender, BoolEventArgs e);
+
+    public delegate void CharEventHandler(object sender, CharEventArgs e);
+
+    public enum ConnectionState
+    {
+        Disconnected, Connected, Connecting
+    }
+
+    public delegate void ConnectionStateEventHandler(object sender, ConnectionStateEventArgs e);
+
+    public delegate void ConnectionStatesEventHandler(object sender, ConnectionStatesEventArgs e);
+
+    /// <summary>
+    /// The spelling of this delegate name is part of the public API, so renaming it breaks callers.
+    /// </summary>
+    public delegate void DailogResultEventHandler(object sender, DialogResultEventArgs e);
+
+    public delegate void EarSelectionEventHandler(object sender, EarSelectionEventArgs e);
+
+    /// <summary>
+    /// Explicit zero start; members are converted to display text by name.
+    /// </summary>
+    public enum FftPresentationMode
+    {
+        Bars = 0,
+        Pins
+    }
+
+    /// <summary>
+    /// The numeric values are stored in the MeasurementSoftware settings, so reordering or
+    /// inserting members changes what saved settings mean.
+    /// </summary>
+    public enum FftResolution
+    {
+        Show3PointsPerOctave = 0,       // NOTE!!! DO NOT alter order of members. MeasurementSoftware settings depends on it!!!
+        Show24PointsPerOctave           // NOTE!!! DO NOT alter order of members. MeasurementSoftware settings depends on it!!!
+    };
+
+    public enum GraphType
+    {
+        Hl = 0,
+        Spl
+    }
+
+    /// <summary>
+    /// An indexed colour palette; valid indices run from 0 to length minus 1.
+    /// </summary>
+    public interface ICurveColors
+    {
+        System.Drawing.Color this[int index] { get; }
+        int length { get; }
+    }
+
+    public interface IDeviceDisplayInfo
+    {
+        string SelectedDeviceTypeDisplayName { get;  }
+    }
+
+    public interface IOverlaySelection
+    {
+        bool NormalAudiogram { get; set; }
+        bool PersonalSpeechBanana { get; set; }
+        bool Pictures { get; set; }
+        bool Severity { get; set; }
+        bool SpeechBanana { get; set; }
+        bool SpeechLetters { get; set; }
+        bool UnheardArea { get; set; }
+        bool VisibleSpeech { get; set; }
+    }
+
+    /// <summary>
+    /// Shared runtime state of the add-in. Change events are raised so that views can follow the
+    /// ear, connection and on-top mode without polling.
+    /// </summary>
+    public interface IRuntimeState
+    {
+        event EarSelectionEventHandler EarSelectionChanged;
+        event ConnectionStateEventHandler ConnectionStateChanged;
+        event ConnectionStatesEventHandler ConnectionStatesChanged;
+        event BoolEventHandler OnTopModeChanged;
+        event BoolEventHandler LiveSourceEnableChanged;
+        event BoolEventHandler TalkOverEnableChanged;
+        event BoolEventHandler MicrophoneSensitivityEnableChanged;
+        EarStates CurrentEarSelection { get; set; }
+        ConnectionStates ConnectionStates { get; set; }
+        /// <summary>
+        /// Read-only here, unlike ConnectionStates.
+        /// </summary>
+        ConnectionState ConnectionState { get; }
+        bool OnTopMode { get; set; }
+        RecordMode RecordMode { get; set;}
+        bool LiveSourceEnable { get; }
+        bool TalkOverEnable { get; }
+        bool MicrophoneSensitivityEnable { get; }
+    }
+
+    public delegate void IntEventHandler(object sender, IntEventArgs e);
+
+    public enum MeasurementSubType
+    {
+        Peak = 0,
+        Average
+    }
+
+    public enum OutputSelection
+    {
+        Speaker,
+        Headphone,
+        HitBox
+    }
+
+    public enum RecordMode
+    {
+        Playback,
+        Recording
+    }
+
+    public delegate void StringEventHandler(object sender, StringEventArgs e);
+
+    public enum ViewMode
+    {
+        Monaural = 0,
+        Binaural
+    }
+
+    public delegate void WarningEventHandler(object sender, WarningEventArgs e);
+}

@@ -1,0 +1,29 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Audiometry.LoudnessScalingModel.Interface
+{
+	[DataContract]
+	public enum MeasurementMethod
+	{
+		/// <summary>
+		/// Unknown is first and so the default value when a member is not set.
+		/// </summary>
+		[EnumMember]
+		Unknown,
+
+		[EnumMember]
+		Adaptive,
+		
+		[EnumMember]
+		NonAdaptive,
+		
+		[EnumMember]
+		Manual,
+		
+		[EnumMember]
+		AdaptiveManual,
+
+		[EnumMember]
+		NonAdaptiveManual,
+	}
+}

@@ -1,0 +1,38 @@
+using System.ComponentModel;
+using System.Xml.Serialization;
+using NorsaVel.BinarySerializer;
+using BriteMex.Data.Common;
+using BriteMex.Data.Rem_200;
+using BriteMex.Data.RemHit.Rem200_1XML;
+using BriteMex.Data.RemHit.RemHit200;
+
+namespace BriteMex.Data.RemHit.Rem200_1
+{
+    #region TAppliedReur
+
+    /// <summary>
+    /// Undefined and the last two Predicted values are negative and sit outside the 0 to 6 range of
+    /// the other values.
+    /// </summary>
+    [TypeConverter(typeof(TAppliedReurConverter))]
+    public enum TAppliedReur
+    {
+        MeasuredReur = 0,
+        EnteredReur = 1,
+        Kemar = 2,
+        Predicted = 3,
+        PredictedDsl = 4,
+        PredictedNalNl1 = 5,
+        PredictedNalNl2 = 6,
+
+        /// <summary>
+        /// Undefined uses the shared Enumx sentinel, like the other applied-correction enums.
+        /// </summary>
+        Undefined = (int) Enumx.Undefined,
+
+        PredictedDsl4 = -32766,
+        PredictedCustom = -32765
+    }
+
+    #endregion
+}

@@ -1,0 +1,18 @@
+namespace BriteMex.Data.RemHit.Rem200_1
+{
+	using System.Xml.Serialization;
+
+	using NorsaVel.BinarySerializer;
+	using BriteMex.Data.Common;
+
+	/// <summary>
+	/// Fixed curve of 21 dynamic points.
+	/// </summary>
+	public class TDynamicCurvePoint21 : CurveOf<TDynamicCurvePoint>
+	{
+		protected override int GetSize()
+		{
+			return 21;
+		}
+	}
+}

@@ -1,0 +1,189 @@
+using System.ComponentModel;
+using System.Xml.Serialization;
+using NoahCompression = NorsaVel.BinarySerializer.Compression;
+using NorsaVel.BinarySerializer;
+using IxbeVel.XmlActionSerializer.Interface;
+using BriteMex.Data.Common;
+using BriteMex.Data.Rem_200;
+using BriteMex.Data.RemHit.Rem200_1;
+using BriteMex.Data.RemHit.RemHit200;
+using TNoahBool = BriteMex.Data.RemHit.RemHit200.TNoahBool;
+using TNoahBoolConverter = BriteMex.Data.RemHit.RemHit200.TNoahBoolConverter;
+
+namespace BriteMex.Data.RemHit.Rem200_4
+{
+    #region Enums
+
+    #region TCouplerAdapter
+
+    /// <summary>
+    /// Unknown is hidden by the converter, so it is not offered as a choice, though it remains the
+    /// zero value a fresh field starts with.
+    /// </summary>
+    [TypeConverter(typeof(CouplerAdapterTypeConverter))]
+    public enum TCouplerAdapter
+    {
+        Unknown = 0,
+        HA1 = 1,
+        HA2 = 2
+    }
+
+    /// <summary>
+    /// Built on the Enumx base so the hidden-value handling matches the other enum converters in
+    /// these session types.
+    /// </summary>
+    public class CouplerAdapterTypeConverter : EnumTypeConverter
+    {
+        public CouplerAdapterTypeConverter() : base(typeof (Enumx))
+        {
+            Hide(TCouplerAdapter.Unknown);
+        }
+    }
+
+    #endregion
+
+    #region TEarpiece
+
+    /// <summary>
+    /// Unknown is hidden from choice lists by the converter but stays the zero value of an unset
+    /// field.
+    /// </summary>
+    [TypeConverter(typeof(EarpieceTypeConverter))]
+    public enum TEarpiece
+    {
+        Unknown = 0,
+        Tip = 1,
+        Mold = 2
+    }
+
+    public class EarpieceTypeConverter : EnumTypeConverter
+    {
+        public EarpieceTypeConverter() : base(typeof (Enumx))
+        {
+            Hide(TEarpiece.Unknown);
+        }
+    }
+
+    #endregion
+
+    #endregion
+
+    /// <summary>
+    /// The namespace must differ from every other version so the XML serializer can tell the
+    /// session versions apart.
+    /// </summary>
+    [XmlType(Namespace = nameSpace)] // Needed to match namespace for XmlElement
+    [XmlRoot(Namespace = nameSpace)] // Needed to match namespace for XmlElement
+    [Compression(NoahCompression.General)]
+    public class RemSession : Rem200_3.RemSession, IFriendlyConverter
+    {
+        public const string nameSpace = "urn:schemas-jaldera-com:rem200_4";
+
+        #region Authorable
+
+        private TCouplerAdapter recdCouplerAdapter;
+
+        /// <summary>
+        /// The field has no initializer, so a new instance holds Unknown (0) while the declared
+        /// default is HA2; serialization omits only HA2, so Unknown is always written.
+        /// </summary>
+        [DefaultValue(TCouplerAdapter.HA2)]
+        public TCouplerAdapter RecdCouplerAdapter
+        {
+            get { return recdCouplerAdapter; }
+            set { recdCouplerAdapter = value; }
+        }
+
+        private TEarpiece recdEarpiece;
+
+        /// <summary>
+        /// As with the adapter, a new instance holds Unknown (0), not the declared default Tip, so
+        /// Unknown is always written and Tip is left out.
+        /// </summary>
+        [DefaultValue(TEarpiece.Tip)]
+        public TEarpiece RecdEarpiece
+        {
+            get { return recdEarpiece; }
+            set { recdEarpiece = value; }
+        }
+
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Returns the same instance when the input is already this version; callers must not
+        /// assume they get a copy.
+        /// </summary>
+        public static RemSession FromFormat200_X(Rem200.RemSession format200)
+        {
+            var rem200_4 = format200 as RemSession;
+            if (rem200_4 != null)
+                return rem200_4;
+            rem200_4 = new RemSession();
+            rem200_4.Initialize(format200);
+            return rem200_4;
+        }
+
+        /// <summary>
+        /// Upgrades any older session in place. The base chain copies the older fields first, then
+        /// version-specific repairs run on the copied data.
+        /// </summary>
+        protected internal override void Initialize(Rem200.RemSession format200)
+        {
+            var rem200_4 = format200 as RemSession;
+            if (rem200_4 != null)
+            {
+                // Trivial case. Exactly the same object. No conversion needed.
+                Helper.CopyElements(this, rem200_4, typeof (RemSession));
+                return;
+            }
+            // The repair runs only for input from the Rem200_1 family, after the base copy has
+            // filled the measurements it corrects.
+            base.Initialize(format200);
+            if (format200 is Rem200_1.RemSession)
+                FixupTNoahBool();
+        }
+
+        /// <summary>
+        /// Covers every measurement that carries a MeasCond: the two single curves and each entry
+        /// of the four lists. A new curve list added later needs its own loop here or its flag
+        /// stays wrong.
+        /// </summary>
+        private void FixupTNoahBool()
+        {
+            // When converting from Ext1 format, it initialized a default value for bool type values.
+            // The value was always false (0)! This is wrong, so here we just fix them up.
+            FixupTNoahBool(REUR);
+            FixupTNoahBool(REOR);
+            foreach (TFreqMeas measurement in REIR)
+                FixupTNoahBool(measurement);
+            foreach (TFreqMeas measurement in REAR)
+                FixupTNoahBool(measurement);
+            foreach (CurveWithExtension measurement in NoiseReduction)
+                FixupTNoahBool(measurement.FreqMeas);
+            foreach (DynamicCurveWithExtension measurement in FreeStyle)
+                FixupTNoahBool(measurement.FreqMeas);
+        }
+
+        private void FixupTNoahBool(TFreqMeas measurement)
+        {
+            measurement.MeasCond.UseRECoupler = TNoahBoolConverter.Fixup(measurement.MeasCond.UseRECoupler);
+        }
+
+        #endregion
+
+        #region IFriendlyConverter
+
+        /// <summary>
+        /// Conversion goes through the implicit operator on the XML type, which builds a new XML
+        /// object.
+        /// </summary>
+        object IFriendlyConverter.Convert()
+        {
+            return (Rem200_4XML.RemSession) this;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,35 @@
+namespace BriteMex.Data.RemHit.Rem200_5
+{
+    /// <summary>
+    /// Zero is Unknown, so an unset field reads as Unknown rather than as a real presenter.
+    /// </summary>
+    public enum TRecdSoundPresenter
+    {
+        Unknown = 0,
+        Internal = 1,
+        External = 2,
+    }
+
+    /// <summary>
+    /// Zero is Unknown, so an unset target type reads as Unknown.
+    /// </summary>
+    public enum TTargetType
+    {
+        Unknown = 0,
+        Reig = 1,
+        Reag = 2,
+    }
+}
+
+namespace BriteMex.Data.RemHit.Rem200_6
+{
+    /// <summary>
+    /// Zero means the correction does not apply, so that is what an unset value reads as.
+    /// </summary>
+    public enum TStimulusCorrection
+    {
+        Not_Applicable = 0,
+        HeadSurface = 1,
+        UndisturbedField = 2,
+    }
+}

@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.VideoOtoscopy.Interface
+{
+    /// <summary>
+    /// Enum values are serialized by member name, so renaming a member breaks stored data.
+    /// </summary>
+    [DataContract]
+    public enum Ear
+    {
+        [EnumMember]
+        Left,
+        [EnumMember]
+        Right,
+        [EnumMember]
+        Both,
+    }
+}

@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+
+namespace IxbeVel.ReportBuilder.ReportBuilderModel.Interface.DataField
+{
+    /// <summary>
+    /// The kind of formatting a data field's value uses.
+    /// </summary>
+    public enum FormattingType
+    {
+        None,
+        Datetime,
+        Numeric
+    }
+
+    /// <summary>
+    /// Immutable description of a data field that can be placed on a report.
+    /// </summary>
+    public class DataFieldDefinition
+    {
+        public DataFieldDefinition(string displayName,
+            string dataFieldType,
+            ReportElementSettingsVO defaultSettings,
+            FormattingType formattingType,
+            IEnumerable<string> tags)
+        {
+            DisplayName = displayName;
+            DataFieldType = dataFieldType;
+            DefaultSettings = defaultSettings;
+            FormattingType = formattingType;
+            // Taken as a snapshot, so later changes to the source sequence are not seen. A null
+            // tags argument throws ArgumentNullException here.
+            Tags = tags.ToList().AsReadOnly();
+        }
+
+        public string DisplayName { get; private set; }
+
+        public string DataFieldType { get; private set; }
+
+        public ReportElementSettingsVO DefaultSettings { get; private set; }
+
+        public FormattingType FormattingType { get; private set; }
+
+        public ReadOnlyCollection<string> Tags { get; private set; }
+    }
+}

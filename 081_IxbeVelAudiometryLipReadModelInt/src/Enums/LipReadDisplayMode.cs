@@ -1,0 +1,13 @@
+namespace IxbeVel.Audiometry.LipReadModel.Interface.Enums
+{
+    /// <summary>
+    /// How the video is presented during the test; NoVideo means audio only.
+    /// </summary>
+    public enum LipReadDisplayMode
+    {
+        VideoWithStandardMessage,
+        VideoWithCategory,
+        VideoWithoutTrailer,
+        NoVideo
+    }
+}

@@ -1,0 +1,238 @@
+namespace NorsaVel.NoahDataTypeCodes
+{
+    /// <summary>
+    /// Every base value must stay below 1024 so it fits under the mask in DataTypeHelper; any
+    /// higher value would overlap the instance bits. The highest base value here is 515. The codes
+    /// are grouped by range: 1 to 137 for measurement and fitting data, 256 to 262 for journal,
+    /// order, questionnaire, attachment and ear scan records, 300 to 302 for eTONA messages, and
+    /// 513 to 515 for kernel and option data. The eTONA and kernel entries are defined as offsets
+    /// from the first entry of their group, so renumbering that first entry moves the whole group.
+    /// Illegal is 0, which is also the default value of the enum. Most left/right pairs put left on
+    /// the odd number and right on the next even number, but OtherFitting_L is 136 and
+    /// OtherFitting_R is 137. Code that works out the side from a value's parity will therefore not
+    /// hold for every pair.
+    /// </summary>
+    public enum DataType : short
+    {
+        /// <summary>
+        /// illegal 
+        /// </summary>
+        Illegal = 0,
+
+        #region Jalvetro.Data classes
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Audiogram class
+        /// </summary>
+        Audiogram = 1,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.REMResult class - left
+        /// </summary>
+        REM_L = 3,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.REMResult class - right
+        /// </summary>
+        REM_R = 4,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.Measurements.HITResult class - left
+        /// </summary>
+        HIT_L = 5,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.HITResult class - right
+        /// </summary>
+        HIT_R = 6,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.Measurements.ERAResult class - left
+        /// </summary>
+        ERA_L = 7,
+
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.ERAResult class - right
+        /// </summary>
+        ERA_R = 8,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.Measurements.SOAEResult class
+        /// </summary>
+        SOAE_L = 9,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.SOAEResult class
+        /// </summary>
+        SOAE_R = 10,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.Measurements.TEOAEResult class
+        /// </summary>
+        TEOAE_L = 11,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.TEOAEResult class
+        /// </summary>
+        TEOAE_R = 12,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.Measurements.DPResult class - left
+        /// </summary>
+        DPGram_L = 13,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.DPResult class - right
+        /// </summary>
+        DPGram_R = 14,
+
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.ImpedanceResult class - left
+        /// </summary>
+        Impedance_L = 15,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.ImpedanceResult class - right
+        /// </summary>
+        Impedance_R = 16,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.Measurements.LoudnessScalingResult class - left
+        /// </summary>
+        LoudnessScaling_L = 17,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.LoudnessScalingResult class - right
+        /// </summary>
+        LoudnessScaling_R = 18,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.Measurements.MCRResult class - left
+        /// </summary>
+        MCR_L = 19,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.MCRResult class - right
+        /// </summary>
+        MCR_R = 20,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.Measurements.NYSResult class - left
+        /// </summary>
+        NYS_L = 21,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.NYSResult class - right
+        /// </summary>
+        NYS_R = 22,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.Measurements.VideoOtoscopyResult class - left
+        /// </summary>
+        VideoOtoscopy_L = 23,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.VideoOtoscopyResult class - right
+        /// </summary>
+        VideoOtoscopy_R = 24, 
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.DPIOAEResult class - left
+        /// </summary>
+        DPIOOAE_L = 25,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.DPIOAEResult class - right
+        /// </summary>
+        DPIOOAE_R = 26,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.ProbeFitOAEResult class - left
+        /// </summary>
+        ProbeFitOAE_L = 27,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.ProbeFitOAEResult class - right
+        /// </summary>
+        ProbeFitOAE_R = 28,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.OAE Screening Result class - left
+        /// </summary>
+        OAEScreening_L = 29,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.OAE Screening Result class - right
+        /// </summary>
+        OAEScreening_R = 30,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.Measurements.UnknownMeasurementResult class - left
+        /// </summary>
+        OtherMeasurement_L = 125,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Measurements.UnknownMeasurementResult class - right
+        /// </summary>
+        OtherMeasurement_R = 126,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.FittingSelection.HISelectionResult class - left
+        /// </summary>
+        HISelection_L = 129,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.FittingSelection.HISelectionResult class - right
+        /// </summary>
+        HISelection_R = 130,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.Fitting.HIFittingData class - left
+        /// </summary>
+        HIFitting_L = 131,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Fitting.HIFittingData class - right
+        /// </summary>
+        HIFitting_R = 132,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.FittingSelection.RCSelectionResult class
+        /// </summary>
+        RCSelection = 133,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Fitting.HIInfoData class
+        /// </summary>
+        HIInfo = 135,
+        /// <summary>
+        ///  Corresponds to the Jalvetro IL.Data.Fitting.HIFittingData class - left
+        /// </summary>
+        OtherFitting_L = 136,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Fitting.HIFittingData class - right
+        /// </summary>
+        OtherFitting_R = 137,
+
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Journaling.JournalEntry class
+        /// </summary>
+        JournalEntry = 256,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Journaling.OtherInfo class
+        /// </summary>
+        OtherInfo = 257,
+       /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.OrderForm class
+        /// </summary>
+        OrderForm = 258,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL.Data.Clinic.QuestionnaireData class
+        /// </summary>
+        QuestionnaireInfo = 259,
+        /// <summary>
+        /// Corresponds to the Jalvetro IL..Data.ExternalMaterial class
+        /// </summary>
+        FileAttachment = 260,
+        /// <summary>
+        /// Corresponds to the  IL..EarScan.EarScanResult class - left
+        /// </summary>
+        EarScan_L = 261,
+        /// <summary>
+        /// Corresponds to the  IL..EarScan.EarScanResult class - right
+        /// </summary>
+        EarScan_R = 262,
+        /// <summary>
+        /// Corresponds to the Jalvetro Libraries.eTONA.Datamodel.ProductOrderXml class
+        /// </summary>
+        eTONAProductOrder = 300,
+        /// <summary>
+        /// Corresponds to the NorsaVel.eTONA.Datamodel.StatusUpdateXml class
+        /// </summary>
+        eTONAStatusUpdate = eTONAProductOrder+1,
+        /// <summary>
+        /// Corresponds to the NorsaVel.eTONA.Datamodel.ProductOrderXml class with attribute
+        /// orderType = TRANSACTION
+        /// </summary>
+        eTONATransactionProductOrder = eTONAProductOrder+2,
+
+        /// <summary>
+        /// Corresponds to the Jalvetro.Kernel.ActorResults class
+        /// </summary>
+        JalvetroActors = 513,
+        /// <summary>
+        /// Corresponds to the Jalvetro.Options.KernelOptions class
+        /// </summary>
+        JalvetroKernelOptions = JalvetroActors+1,
+        /// <summary>
+        /// Corresponds to the Jalvetro.Options.PrintRuntimeOptions class
+        /// </summary>
+        JalvetroPrintRuntimeOptions = JalvetroActors+2
+        #endregion
+    }
+}

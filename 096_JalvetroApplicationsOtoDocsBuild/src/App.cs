@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using Jalvetro.Framework.Libraries.UnityShell;
+using ValdaVan.Modules.Common.WindowDialogService;
+
+
+namespace Jalvetro.Applications.OtoDocs.BuildDependencyCache
+{
+    public class App : Application
+    {
+        protected override void OnStartup(StartupEventArgs args)
+        {
+            ResourceDictionary d = new ResourceDictionary();
+            d.Source = new Uri("/ValdaVan.Modules.Common.WindowDialogService;component/ExceptionDialog/ExceptionDialogView.xaml", UriKind.Relative);
+
+            Application.Current.Resources.MergedDictionaries.Add(d);
+
+            byte[] publicKey = typeof(App).Assembly.GetName().GetPublicKey();
+
+            try
+            {
+                JalvetroUnityContainer.SaveImplementationCache(new List<byte[]> { publicKey });
+            }
+            catch (Exception ex)
+            {
+                ReleaseInfo releaseInfo = new ReleaseInfo();
+
+                if (!releaseInfo.IsReleaseVersion)
+                {
+                    new WindowDialogService().ShowExceptionDialog("BuildDependencyCache Exception", ex);
+                }
+
+                throw ex;
+            }
+            finally
+            {
+                Application.Current.Shutdown();
+            }
+        }
+        /// <summary>
+        /// Application Entry Point.
+        /// </summary>
+        [System.STAThreadAttribute()]
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        public static void Main()
+        {
+            App app = new App();
+            app.Run();
+        }
+    }
+}

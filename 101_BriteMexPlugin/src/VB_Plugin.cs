@@ -1,0 +1,241 @@
+using System;
+
+namespace BriteMex.Plugin
+{
+	/// <summary><p>LeftRightBoth identifies which ear(s) are currently relevant for calculating TEOAE noise margin:</p><ul>
+	/// <li>Left</li>
+	/// <li>Right</li>
+	/// <li>Both (both ears have been tested, irrespective of which ear is displayed on the screen).</li>
+	/// </ul>
+	/// <p>Normally this is the same as the displayed ear. </p>
+	/// <p>Normally this is the same as the displayed ear. However if we are in "BiTest" mode and both ears have been tested we should calculate for both ears.</p>
+	/// </summary>
+	public enum LeftRightBoth
+	{
+		/// <summary>
+		/// The explicit values let a stored or exchanged integer map back to the same ear, so keep
+		/// them unchanged when adding members.
+		/// </summary>
+		Left = 0, Right = 1, Both = 2,
+	}
+}
+
+namespace BriteMex.Plugin
+{
+	public enum MeasuredAmbientNoiseStatus { BelowNoiseFloor, Valid }
+}
+
+namespace BriteMex.Plugin
+{
+	public enum NoahLaunchMode { Normal, IMCServer }
+}
+
+namespace BriteMex.Plugin
+{
+	public enum NoahMainVersion { Undefined, Noah3, Noah4, OTObase }
+}
+
+namespace BriteMex.Plugin
+{
+	/// <summary>
+	/// Summary description for PluginId.
+	/// </summary>
+	public enum NotificationId
+	{
+		/// <summary>
+		/// In the situation where there is no Noah3 TestPage or Noah4 TaskPane (only Oae)
+		/// </summary>
+		NoTaskPane,
+		/// <summary>
+		/// In the situation where at least one Noah3 TestPage or Noah4 TaskPane is available
+		/// </summary>
+		SomeTaskPane,
+		/// <summary>
+		/// Sent after the Test Selector has been opened
+		/// </summary>
+		TestSelectorIsOpen,
+		/// <summary>
+		/// Sent after the Test Selector has been closed
+		/// </summary>
+		TestSelectorIsClosed,
+		/// <summary>
+		/// Tests for OAE are locked
+		/// </summary>
+		UserTestsAreLocked,
+		/// <summary>
+		/// Tests for OAE are unlocked
+		/// </summary>
+		UserTestsAreUnlocked,
+	}
+}
+
+namespace BriteMex.Plugin
+{
+	/// <summary>
+	/// Types of options (RegistryPath) reserved for plugins that cannot derive classes from base classes (Noah3TestPage etc).
+	/// </summary>
+	public struct OptionsTypePrefix
+	{
+		/// <summary>
+		/// An empty prefix means view options keys carry no prefix and so share the root path with
+		/// anything else that has none.
+		/// </summary>
+		public const string ViewOptions = "";
+		/// <summary>
+		/// The prefixes tell option types apart inside one registry path, so each must stay
+		/// distinct and a change leaves earlier settings unread.
+		/// </summary>
+		public const string MeasurementSettings = "MeasSettings";
+		public const string Configuration = "Config.";
+		public const string SharedKernelConfiguration = "SharedKernelConfiguration";
+		public const string Kernel = "ZalriVio";
+	}
+}
+
+namespace BriteMex.Plugin
+{
+	/// <summary>
+	/// Summary description for PlayDirection.
+	/// </summary>
+	public enum PlayDirection
+	{
+		/// <summary>
+		/// Forward
+		/// </summary>
+		Execute,
+		/// <summary>
+		/// Rollback
+		/// </summary>
+		Rollback
+	}
+}
+
+namespace BriteMex.Plugin
+{
+	/// <summary>Plugins can communicate with each other via casting a job to: IMessageJob, IQuestion or a specific EXE (i.e. Immittance etc). These are some known job owner PluginIds.</summary>
+	public enum PluginId : short
+	{
+		/// <summary>
+		/// PluginId is backed by short, so any new id must fit in 16 bits; Undefined stays 0 so a
+		/// default value never names a real module.
+		/// </summary>
+		Undefined = 0,
+		Immitance = 1,
+		VisibleSpeech = 2,
+		Audiometry = 3,
+		REM = 4,
+		HIT = 5,
+		VideoOtoscopy = 6,
+		OAE = 7,
+		Questionnaire = 8,
+		/// <summary>
+		/// Immittance2 takes the next value after Questionnaire, so it is 9; inserting a member
+		/// above it would silently renumber it.
+		/// </summary>
+		Immittance2,
+	}
+}
+
+namespace BriteMex.Plugin
+{
+	/// <summary>
+	/// Derived from 'PluginId' but casted to (int).
+	/// <para>Needed for task pane client description usage.</para>
+	/// </summary>
+	public static class PluginNumber
+	{
+		/// <summary>
+		/// These numbers are separate constants and do not equal the PluginId values, so a change
+		/// here is not picked up by PluginId.
+		/// </summary>
+		public const int Aud = 9653;
+		public const int Questionnaire = 9659;
+		public const int VideoOtoscopy = 9657;
+		public const int REM = 9654;
+		public const int Immittance2 = 9660;
+	}
+}
+
+namespace BriteMex.Plugin
+{
+	public enum Question
+	{
+		MayIChangeRouting,
+	}
+}
+
+namespace BriteMex.Plugin
+{
+	/// <summary>
+	/// Summary description for SharedKernelConfigurationId.
+	/// </summary>
+	public enum SharedKernelConfigurationId
+	{
+		Undefined, SeverityOverlay
+	}
+}
+
+namespace BriteMex.Plugin
+{
+	public interface ISharedKernelConfiguration
+	{
+		#region Properties
+		ISeverityOverlay SeverityOverlay { get; }
+		#endregion
+
+		#region Events
+		event EventHandler<EventArgs<SharedKernelConfigurationId>> ConfigurationChanged;
+		#endregion
+	}
+}
+
+namespace BriteMex.Plugin
+{
+	/// <summary>
+	/// Undefined is -1 so that protocol numbers can match their zero-based integer values.
+	/// </summary>
+	public enum TOCProtocol { Undefined = -1, protocol_0 = 0, protocol_1 = 1, protocol_2 = 2 }
+}
+
+namespace BriteMex.Plugin
+{
+	public enum TOCResult
+	{
+		/// <summary>
+		/// Result codes start at 1 and skip 2, so the values must keep matching the numbers used by
+		/// the remote side.
+		/// </summary>
+		ocer_OK = 1,
+		ocer_Running = 3,
+		ocer_NotSupported = 4,
+		ocer_Communication = 5,
+		ocer_Other = 6,
+	}
+}
+
+namespace BriteMex.Plugin
+{
+	public enum TOCmdNo
+	{
+		/// <summary>
+		/// Command numbers are part of the remote protocol and must not be renumbered.
+		/// </summary>
+		oc_SetProtocolNo = 1,
+		oc_ShowModule = 2,
+	}
+}
+
+namespace BriteMex.Plugin
+{
+	public enum TrayModeType { Undefined, AuditBasePanel }
+}
+
+namespace BriteMex.Plugin
+{
+	public enum Visibility { NotSpecified, Visible, Hidden }
+}
+
+namespace BriteMex.Plugin
+{
+	public enum YesNo { Yes, No }
+}

@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Media;
+using Jalvetro.Framework.DI.Interface.Register;
+using IxbeVel.Pmm.Interface;
+using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+
+namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
+{
+    #region Model
+
+    /// <summary>
+    /// Configuration stored under ViewSettingsCategory; the settings themselves are reached through
+    /// PmmConfiguration.
+    /// </summary>
+    public interface IPmmConfigurationModel : IConfiguration<ViewSettingsCategory>
+    {
+        IPmmConfiguration PmmConfiguration { get; }
+    }
+
+    #endregion
+
+    #region Configuration
+
+    public interface IPmmConfiguration
+    {
+        /// <summary>
+        /// The mapping from a curve id to a color
+        /// </summary>
+        ICurveColors CurveColors { get; }
+
+        /// <summary>
+        /// Left and right visibility are separate maps, so hiding a curve on one side leaves the
+        /// other side unchanged.
+        /// </summary>
+        ICurveVisibility CurveVisibilityLeft { get; }
+        ICurveVisibility CurveVisibilityRight { get; }
+    }
+
+    #endregion
+
+    public enum Curves
+    {
+        /// <summary>
+        /// Values start at 0 and run in declaration order; inserting a member shifts every later
+        /// value, which matters wherever the numeric value is stored.
+        /// </summary>
+        Curve1 = 0,
+        Curve2,
+        Curve3,
+        Curve4,
+        Curve5,
+        Curve6,
+        RECD,
+        REOR,
+        REUR
+    }
+
+    public enum OverlayType
+    {
+        /// <summary>
+        /// Explicit 0 anchors the order; new members go at the end to keep existing numeric values.
+        /// </summary>
+        CompressionRatio = 0,
+        Customized,
+		MeasuredOROG,
+		MeasuredURUG,
+		PeakCurve,
+		ReferenceCurve,
+        Percentile,
+		Pictures,
+		ReferenceAudiogram,
+		Severity,
+		SpeechBanana,
+		SpeechLetters,
+		TargetCurve,
+		TargetCurveSymbols,
+		Tinnitus,
+		UnusableArea,
+		UsedUG,
+    }
+
+    public enum CurveStyle
+    {
+        Step,
+        Smooth,
+    }
+
+    public enum RangeType
+    {
+        HL,
+        SPL,
+        Gain
+    }
+
+    public enum CompressionRatioResolution
+    {
+        OneOctave,
+        ThreeBandsPerOctave,
+        TwentyFourBandsPerOctave,
+
+    }
+
+    public enum Scale
+    {
+        /// <summary>
+        /// HL is fixed at 0, so a default Scale value is HL.
+        /// </summary>
+        HL = 0, SPL
+    }
+
+    public class PmmConfigurationId : ConfigurationModelId
+    {
+        /// <summary>
+        /// Lazy gives one shared instance created on first use of UniqueId.
+        /// </summary>
+        private static readonly Lazy<PmmConfigurationId> TheId = new Lazy<PmmConfigurationId>(() => new PmmConfigurationId());
+
+        public PmmConfigurationId()
+            : base(new Guid("6F17BFE5-DD75-4504-BA8A-D0B2B1D154BC"), new ViewSettingsCategory())
+        {
+        }
+
+        public static PmmConfigurationId UniqueId => TheId.Value;
+    }
+
+    public interface ICurveColors
+    {
+        /// <summary>
+        /// Use TryGetValue when a curve may have no colour; the indexer offers no such check.
+        /// </summary>
+        bool TryGetValue(Curves curveId, out Color color);
+        Color this[Curves curveId] { get; }
+    }
+
+    public interface ICurveVisibility
+    {
+        bool this[Curves curveId] { get; }
+    }
+
+    public class RangeDefinition
+    {
+        private readonly Range _gainRange;
+        private Range _hlRange;
+        private Range _splRange;
+
+        public Range Gain => _gainRange;
+
+        public Range HL => _hlRange;
+
+        public Range SPL => _splRange;
+
+        public RangeDefinition(Range gainRange, Range hlRange, Range splRange)
+        {
+            _gainRange = gainRange;
+            _hlRange = hlRange;
+            _splRange = splRange;
+        }
+    }
+
+    /// <summary>
+    /// Bounds are stored as given; nothing here checks that LowerBound is not above UpperBound.
+    /// </summary>
+    public class Range
+    {
+        public bool IsAutomatic { get; private set; }
+        public int LowerBound { get; private set; }
+        public int UpperBound { get; private set; }
+
+        /// <summary>
+        /// Ranges built from bounds alone are never automatic.
+        /// </summary>
+        public Range(int lowerBound, int upperBound) : this(false, lowerBound, upperBound)
+        {
+        }
+
+        public Range(bool isAutomatic, int lowerBound, int upperBound)
+        {
+            IsAutomatic = isAutomatic;
+            LowerBound = lowerBound;
+            UpperBound = upperBound;
+        }
+    }
+
+    public class OverlayDefinition
+    {
+        private readonly IEnumerable<OverlayType> _selectedOverlays;
+
+        /// <summary>
+        /// A null selection reads as an empty list, so callers can enumerate without a null check;
+        /// a new list is returned on each read.
+        /// </summary>
+        public IEnumerable<OverlayType> OverlaysSelected => _selectedOverlays ?? new List<OverlayType>();
+
+        public OverlayDefinition(IEnumerable<OverlayType> overlays)
+        {
+            _selectedOverlays = overlays;
+        }
+    }
+
+    public interface IRangeProvider : IGlobalSingletonDependency
+    {
+        IEnumerable<Range> GetRangeOptionsByRangeType(RangeType rangeType);
+
+        /// <summary>
+        /// Presumably returns a range marked automatic for the given bounds and type; the contract
+        /// only fixes the parameters and return type.
+        /// </summary>
+        Range GetAutomaticRange(int lower, int higher, RangeType rangeType);
+    }
+}

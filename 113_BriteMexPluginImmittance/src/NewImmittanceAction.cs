@@ -1,0 +1,18 @@
+namespace BriteMex.Plugin.Immittance
+{
+    using FrameWorkFacade = BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter.FrameWorkFacadeAdapter;
+    using Logic = BriteMex.Plugin.Immittance.Logic.Service;
+
+	/// <summary>
+	/// Uses the parameterless base constructor, so it holds no view and no facade.
+	/// </summary>
+	public class NewImmittanceAction : UICommand
+	{
+
+        public override void Execute()
+        {
+            Logic.Instance().NewImmittanceAction();
+        }
+
+    }
+}

@@ -1,0 +1,42 @@
+namespace BriteMex.Plugin.Immittance
+{
+    using System;
+	using System.Windows.Forms;
+    using BriteMex.Plugin.Immittance.UI.Forms;
+    using Logic = BriteMex.Plugin.Immittance.Logic.Service;
+    using BriteMex.Plugin;
+
+	public class SelectAndManageTestDevices : UICommand
+	{
+        public SelectAndManageTestDevices(Control pAxTMView) : base(pAxTMView)
+        {
+        }
+
+        public void ds_OnRequestDisconnect(object sender, EventArgs e)
+        {
+            // Both the property and SetConnectionState receive Disconnecting, in this order.
+            Logic.Instance().ConnectionState = ConnectionStates.Disconnecting;
+            Logic.Instance().SetConnectionState(ConnectionStates.Disconnecting);
+        }
+
+        /// <summary>
+        /// sender must be an ImmittanceConfigForm; any other sender throws InvalidCastException.
+        /// </summary>
+        public void ds_OnDetach(object sender, EventArgs e)
+        {
+            ((ImmittanceConfigForm)sender).OnRequestDisconnect -= new EventHandler(ds_OnRequestDisconnect);
+            ((ImmittanceConfigForm)sender).OnRequestDisconnect -= new EventHandler(ds_OnDetach);
+        }
+
+        public override void Execute()
+        {
+            ImmittanceConfigForm configForm = new ImmittanceConfigForm();
+            // Handlers are attached before ShowDialog because it blocks until the form closes.
+            configForm.OnRequestDisconnect += new EventHandler(ds_OnRequestDisconnect);
+            configForm.OnDetach += new EventHandler(ds_OnDetach);
+            // Execute returns only after the user leaves the device dialog.
+            configForm.ShowDialog();
+        }
+
+	}
+}

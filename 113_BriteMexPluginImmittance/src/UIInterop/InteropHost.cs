@@ -1,0 +1,9 @@
+namespace UIInterop
+{
+    /// <summary>
+    /// Empty host type in the UIInterop namespace; it declares no members.
+    /// </summary>
+    public class InteropHost
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Audiometry.MinorTestsModel.Interface.Enums
+{
+    [DataContract]
+    public enum Result
+    {
+        /// <summary>
+        /// Empty is the default value, so unset fields read as Empty rather than Minus.
+        /// </summary>
+        [EnumMember]
+        Empty,
+        [EnumMember]
+        Plus,
+        [EnumMember]
+        Minus,
+    }
+}

@@ -1,0 +1,22 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Audiometry.MinorTestsModel.Interface.Enums
+{
+    [DataContract]
+    public enum WeberType
+    {
+        /// <summary>
+        /// Empty is the default; Unmeasurable marks a test attempted without a result.
+        /// </summary>
+        [EnumMember]
+        Empty,
+        [EnumMember]
+        Left,
+        [EnumMember]
+        Right,
+        [EnumMember]
+        Center,
+        [EnumMember]
+        Unmeasurable,
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+
+namespace BriteMex.Data.RemHit.RemHit200 {
+
+public enum TSignalOutput
+{
+	so_InternalBox = 1, so_ExternalBox, so_FF,
+	so_InternalBoxCoil, so_ExternalBoxCoil, so_FFCoil, so_AC,
+	so_User1, so_User2, so_User3,
+	/// <summary>
+	/// Not-used marker is -32767, which fits in a 16-bit value.
+	/// </summary>
+	so_NU = Int16.MinValue + 1
+};
+
+public enum TSignalType
+{
+	st_Tone = 1, st_Warble, st_NarrNoise, st_TwoTone, st_WhiteNoise, st_PinkNoise, 
+	/// <summary>
+	/// st_Speech equals st_User1 (9) and st_SpeechLike equals st_User2 (10); they compare as equal.
+	/// </summary>
+	st_SpeechNoise, st_Patient, st_User1, st_User2, st_User3, st_Speech = 9, st_SpeechLike,
+	st_NU = Int16.MinValue + 1
+};
+
+}

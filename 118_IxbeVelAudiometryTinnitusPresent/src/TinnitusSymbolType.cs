@@ -1,0 +1,23 @@
+namespace IxbeVel.Audiometry.TinnitusPresentation.Interface
+{
+    /// <summary>
+    /// Defines what type of <see cref="TinnitusSymbol"/> will be created by the <see cref="ITinnitusSymbolProvider"/> .
+    /// </summary>
+    public enum TinnitusSymbolType
+    {
+        /// <summary>
+        /// The symbol will be an unselected tinnitus symbol.
+        /// </summary>
+        UnselectedTinnitusSymbol,
+
+        /// <summary>
+        /// The symbol will be a selected symbol.
+        /// </summary>
+        SelectedTinnitusSymbol,
+
+        /// <summary>
+        /// The symbol will be a threshold symbol.
+        /// </summary>
+        ThresholdSymbol,
+    }
+}

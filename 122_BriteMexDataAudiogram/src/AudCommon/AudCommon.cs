@@ -1,0 +1,444 @@
+using System;
+using System.Xml.Serialization;
+using System.ComponentModel;
+using NorsaVel.BinarySerializer;
+using BriteMex.Data.Common;
+
+namespace BriteMex.Data.Audiogram.AudCommon
+{
+	public interface IAudiogramCommon
+	{
+		IMeasCond MeasCond { get; }
+		ListHelperBase Curve { get; }
+	}
+
+	public interface IMeasCond
+	{
+		TSignalType SignalType1 { get; set; }
+		TSignalType SignalType2 { get; set; }
+		Int16 WarbleModFreq1 { get; set; }
+		Int16 WarbleModFreq2 { get; set; }
+		Int16 WarbleModSize1 { get; set; }
+		Int16 WarbleModSize2 { get; set; }
+		TAUXParm AUXParm1 { get; set; }
+		TAUXParm AUXParm2 { get; set; }
+		TSignalOutput SignalOutput1 { get; set; }
+		TSignalOutput SignalOutput2 { get; set; }
+		TPresentType PresentType1 { get; set; }
+		TPresentType PresentType2 { get; set; }
+		Int16 PulseModFreq1 { get; set; }
+		Int16 PulseModFreq2 { get; set; }
+		Int16 PulseDutyCycle1 { get; set; }
+		Int16 PulseDutyCycle2 { get; set; }
+		Int16 AMModSize1 { get; set; }
+		Int16 AMModSize2 { get; set; }
+		Int16 FMModSize1 { get; set; }
+		Int16 FMModSize2 { get; set; }
+		Int16 OnTime1 { get; set; }
+		Int16 OnTime2 { get; set; }
+		Int16 OffTime1 { get; set; }
+		Int16 OffTime2 { get; set; }
+		Int16 SiSiParm1 { get; set; }
+		Int16 SiSiParm2 { get; set; }
+		TTransType TransType1 { get; set; }
+		TTransType TransType2 { get; set; }
+		TTransCalStand TransCalStand1 { get; set; }
+		TTransCalStand TransCalStand2 { get; set; }
+		TdBWeighting dBWeighting1 { get; set; }
+		TdBWeighting dBWeighting2 { get; set; }
+		THICondition Condition1 { get; set; }
+		THICondition Condition2 { get; set; }
+	}
+
+	public struct AudDefines
+	{
+		/// <summary>
+		/// This is the fixed format identifier for audiogram data. Stored records and other
+		/// programs rely on this value, so it must stay the same.
+		/// </summary>
+		public const int	NOAHAud_ID					=	65538;
+		public const string NameSpace					=	"urn:schemas-jaldera-com:audcommon";
+	}
+
+	/// <summary>
+	/// These are byte sizes of single points in the binary records. Each audiogram record size in
+	/// Aud100.Size is built from a multiple of the matching value here.
+	/// </summary>
+	internal struct Size
+	{
+		public const int	tonePoint					=	10;
+		public const int	decayPoint					=	12;
+		public const int	dlfPoint					=	12;
+		public const int	dliPoint					=	12;
+		public const int	siSiPoint					=	14;
+		public const int	speechPoint					=	8;
+	}
+
+	public enum ToneAudiogramType
+	{
+		Undefined							=	0,
+		Standard							=	1,
+		Screening							=	2,
+		PlayAudiometry						=	3,
+		Vra									=	4,
+		Amtas								=	5,
+		AbrEhl								=	6,
+		AssrEhl								=	7,
+		Bekesy								=	8,
+		AutoHw								=	9,
+		AutoScreening						=  10
+	}
+
+	/// <summary>
+	/// The values are bit flags, so a tone average can name several frequencies at once. Each bit
+	/// matches the TToneAvgFrequencies entry at the same place in the list.
+	/// </summary>
+	[Flags]
+	public enum TToneAvg
+	{
+		pta_None							=	0,
+		pta_125								=	1,
+		pta_250								=	1<<1,
+		pta_500								=	1<<2,
+		pta_750								=	1<<3,
+		pta_1000							=	1<<4,
+		pta_1500							=	1<<5,
+		pta_2000							=	1<<6,
+		pta_3000							=	1<<7,
+		pta_4000							=	1<<8,
+		pta_6000							=	1<<9,
+		pta_8000							=	1<<10,
+		pta_12500							=	1<<11,
+		pta_16000							=	1<<12,
+		pta_User1							=	1<<13,
+		pta_User2							=	1<<14,
+		/// <summary>
+		/// -32768 is 1&lt;&lt;15 inside a 16-bit field, so the mask fills exactly one Int16. If it
+		/// were written as 1&lt;&lt;15 it would no longer fit in Int16 when cast.
+		/// </summary>
+		pta_User3							=	-32768
+	}
+
+	/// <summary>
+	/// These values are the frequencies themselves in Hz. The User entries start at 30000 so they
+	/// cannot clash with a real frequency.
+	/// </summary>
+	public enum TToneAvgFrequencies
+	{
+		ptaFreq_None						= 0,
+		ptaFreq_125							= 125,
+		ptaFreq_250							= 250,
+		ptaFreq_500							= 500,
+		ptaFreq_750							= 750,
+		ptaFreq_1000						= 1000,
+		ptaFreq_1500						= 1500,
+		ptaFreq_2000						= 2000,
+		ptaFreq_3000						= 3000,
+		ptaFreq_4000						= 4000,
+		ptaFreq_6000						= 6000,
+		ptaFreq_8000						= 8000,
+		ptaFreq_12500						= 12500,
+		ptaFreq_16000						= 16000,
+		ptaFreq_User1						= 30000,
+		ptaFreq_User2						= 30001,
+		ptaFreq_User3						= 30002
+	}
+
+	public enum AmtasSymmetry
+	{
+		NotSpecified	= 0,
+		Symmetrical		= 1,
+		Asymmetrical	= 2
+	}
+
+	public enum AmtasSeverity
+	{
+		NotSpecified	=  0,
+		Normal			=  1,
+		Mild			=  2,
+		Moderate		=  3,
+		Severe			=  4,
+		Profound		=  5,
+		NormalMild		=  6,
+		NormalModerate	=  7,
+		NormalSevere	=  8,
+		MildModerate	=  9,
+		MildSevere		= 10,
+		ModerateSevere	= 11,
+		SevereProfound	= 12,
+		MildNormal		= 13,
+		ModerateNormal	= 14,
+		ModerateMild	= 15,
+		SevereNormal	= 16,
+		SevereMild		= 17,
+		SevereModerate	= 18,
+		ProfoundSevere	= 19
+	}
+
+	public enum AmtasIndication
+	{
+		NotSpecified			= 0,
+		Conductive				= 1,
+		Sensorineural			= 2,
+		Mixed					= 3,
+		SensorineuralOrMixed	= 4
+	}
+
+	public enum AmtasConfiguration
+	{
+		NotSpecified	= 0,
+		Normal			= 1,
+		Flat			= 2,
+		Sloping			= 3,
+		Rising			= 4,
+		Trough			= 5,
+		Peaked			= 6,
+		Other			= 7
+	}
+
+	public enum AirBoneFreefield
+	{
+		Air			= 0,
+		Bone		= 1,
+		FreeField	= 2
+	}
+
+	public enum TSignalType
+	{
+		/// <summary>
+		/// In this enum and the ones after it, Unknown is 0 and the "no value" entry is 1, so a
+		/// field that was never set reads differently from one that was deliberately left empty.
+		/// The User entries take 21 to 23.
+		/// </summary>
+		st_Unknown		= 0,
+		st_NoSignal		= 1,
+		st_Tone			= 2,
+		st_Warble		= 3,
+		st_NBN			= 4,
+		st_SN			= 5,
+		st_WN			= 6,
+		st_PN			= 7,
+		st_AUX			= 8,
+		st_MIC			= 9,
+		st_User1		= 21,
+		st_User2		= 22,
+		st_User3		= 23,
+		/// <summary>
+		/// Values from 1024 up are extensions that sit above the User range, so every value in 0 to
+		/// 23 keeps its meaning.
+		/// </summary>
+		st_NBN_Stimulus = 1024,
+		st_FileStream_Stimulus = 1025,
+		st_CdStream_Stimulus = 1026,
+		st_TEN			= 1027,
+		st_ISTS			= 1028,
+		st_FileStream_NoEq = 1029
+	}
+
+	public enum TSpeechThresholdType
+	{
+		th_Unknown		= 0,
+		th_NotUsed		= 1,
+		th_SRT			= 2,
+		th_SDT			= 3,
+		th_SAT			= 4,
+		th_User1		= 21,
+		th_User2		= 22,
+		th_User3		= 23
+	}
+
+	public enum TAUXParm
+	{
+		ta_Unknown			= 0,
+		ta_NoAUXParm		= 1,
+		ta_MonoSyllabicWords = 2,
+		ta_MultiSyllabicWords = 3,
+		ta_DichoticWords	= 4,
+		ta_Freiburger		= 5,
+		ta_Reim				= 6,
+		ta_Numerals			= 7,
+		ta_SpondaicWords	= 8,
+		ta_ConversationalSpeech = 9,
+		ta_PhoneticallyBalanced = 10,
+		ta_SentenceMaterial = 11,
+		ta_BodyParts		= 12,
+		ta_User1			= 21,
+		ta_User2			= 22,
+		ta_User3			= 23
+	};
+
+	public enum SpeechMeasurementType
+	{
+		SpeechDetectionThreshold		= 0,
+		SpeechRecognisionThreshold		= 1,
+		MostComfortableLevel			= 2,
+		UncomfortableLevel				= 3,
+		WordRecognitionScore			= 4,
+		GenericSpeechMeasurement		= 5,
+		Unspecified						= 6
+	}
+
+	public enum TPointStatus
+	{
+		ps_Unknown			= 0,
+		ps_NoStatus			= 1,
+		ps_AlwaysResponse	= 2,
+		ps_NoResponse		= 3,
+		ps_NotMeasureable	= 4,
+		ps_DidNotTest		= 5,
+		ps_CouldNotTest		= 6,
+		ps_User1			= 21,
+		ps_User2			= 22,
+		ps_User3			= 23
+	};
+
+	
+	public enum TSignalOutput
+	{
+		so_Unknown					= 0,
+		so_NoSignalOutput			= 1,
+		so_ACL						= 2,
+		so_ACR						= 3,
+		so_ACBin					= 4,
+		so_BCL						= 5,
+		so_BCR						= 6,
+		so_BCBin					= 7,
+		so_FFL						= 8,
+		so_FFR						= 9,
+		so_FFBin					= 10,
+		so_IPL						= 11,
+		so_IPR						= 12,
+		so_IPBin					= 13,
+		so_User1					= 21,
+		so_User2					= 22,
+		so_User3					= 23,
+		/// <summary>
+		/// The codes from 1024 up name a second air transducer and outputs without a side. Code
+		/// that switches only on the sides from 2 to 13 will not handle them.
+		/// </summary>
+		so_AC2L						= 1024,
+		so_AC2R						= 1025,
+		so_AC2Bin					= 1026,
+		so_IP						= 1027,
+		so_AC						= 1028,
+		so_AC2						= 1029,
+		so_BC						= 1030,
+		so_FF						= 1031
+	} ;
+
+	public enum TPresentType
+	{
+		pt_Unknown			= 0,
+		pt_NoPresentType		= 1,
+		pt_Continuos			= 2,
+		pt_Pulse				= 3,
+		pt_ABLB				= 4,
+		pt_AM					= 5,
+		pt_FM					= 6,
+		pt_Impulse			= 7,
+		pt_SiSi				= 8,
+		pt_User1				= 21,
+		pt_User2				= 22,
+		pt_User3				= 23
+	} ;
+
+	// Inline Transducer types
+
+	[TypeConverter(typeof(TTransType_EnumTypeConverter))]
+	public enum TTransType
+	{
+		tt_Unknown			= 0,
+		tt_NoTransType		= 1,
+		tt_TDH39				= 2,
+		tt_HDA200			= 3,
+		tt_EARTONE3A			= 4,
+		tt_DT48				= 5,
+		tt_TDH49				= 6,
+		tt_B71				= 7,
+		tt_B72				= 8,
+		tt_Beoton 			= 9,
+		tt_Holmberg			= 10,
+		tt_User1				= 21,
+		tt_User2				= 22,
+		tt_User3				= 23,
+		tt_TDH50				= 1024,
+		tt_KOSS_HV_1A		= 1025,
+		tt_InsertsER2		= 1026,
+		tt_ME70				= 1027,
+		tt_InsertFoamTip		= 1028,
+		tt_InsertEarMold		= 1029,
+		tt_HDA300			= 1030,
+		tt_OTOinsert			= 1031,
+		tt_NB71				= 1032
+	}
+
+
+	public enum TTransCalStand
+	{
+		tc_Unknown			= 0,
+		tc_NoTransCalStand	= 1,
+		tc_ISO389			= 2,
+		tc_ISO389_FFEQ			= 3,
+		tc_ISO7566			= 4,
+		tc_ISO7566_FFEQ			= 5,
+		tc_ISO8798		= 6,
+		tc_ISO8798_FFEQ			= 7,
+		tc_ISO226		= 8,
+		tc_ISO226_FFEQ			= 9,
+		tc_ANSIS36			= 10,
+		tc_ANSIS36_FFEQ		= 11,
+		tc_User1				= 21,
+		tc_User2				= 22,
+		tc_User3				= 23
+	}
+
+	public enum TdBWeighting
+	{
+		dw_Unknown			= 0,
+		dw_NodBWeighting		= 1,
+		dw_HTL				= 2,
+		dw_SPL				= 3,
+		dw_ABS				= 4,
+		dw_CSL				= 5,
+		dw_User1				= 21,
+		dw_User2				= 22,
+		dw_User3				= 23
+	}
+
+	public enum THICondition
+	{
+		hc_Unknown			= 0,
+		hc_NoCondition		= 1,
+		hc_UnAided			= 2,
+		hc_Aided1			= 3,
+		hc_Aided2			= 4,
+		hc_User1				= 21,
+		hc_User2				= 22,
+		hc_User3				= 23
+	}
+
+	public enum MldPresentationMode
+	{
+		S0N0	= 0,
+		SpiN0	= 1,
+		S0Npi	= 2
+	}
+	public enum LipReadDisplayMode
+	{
+		VideoWithStandardMessage			= 0,
+		VideoWithCategory			= 1,
+		VideoWithoutTrailer				= 2,
+		NoVideo		= 3
+	}
+
+	/// <summary>
+	/// This uses the shared AudCommon converter and not a converter of its own.
+	/// </summary>
+	[TypeConverter(typeof(AudCommon_EnumTypeConverter))]
+	public enum LipReadTrailer
+	{
+		ShowStandardMessage			= 0,
+		ShowCategory			= 1,
+		NoShow				= 2
+	}
+}

@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Hit.Interface
+{
+	/// <summary>
+	/// Members carry DataMember rather than EnumMember.
+	/// </summary>
+	[DataContract]
+	public enum HitBoxTransducer
+	{
+		[DataMember]
+		FrontSpeaker,
+		[DataMember]
+		BackSpeaker,
+		[DataMember]
+		TeleCoil
+	}
+}

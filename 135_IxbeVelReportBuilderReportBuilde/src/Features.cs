@@ -1,0 +1,45 @@
+namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
+{
+    /// <summary>
+    /// Members are formatted by name in feature strings, so renaming one changes the logged key;
+    /// their numeric values have no explicit assignments.
+    /// </summary>
+    public enum Features
+    {
+        ApplicationStartStop,
+        ApplicationRuns,
+        ApplicationLanguage,
+        ReportPrint,
+        AnonymousReportPrint,
+        ReportPrintWithWysiwygEnabled,
+        ReportPrintWithWysiwygDisabled,
+        UndoRedo,
+        LoadData,
+        LaunchNewReportDesigner,
+        OpenReportTemplate,
+        ReportTemplateCreated,
+        SaveToPdf,
+        MoveElementToFrontOrBack,
+        AlignElements,
+        GroupUngroup,
+        ShowHelp,
+        ExpandCollapseAll,
+        ClearPage,
+        AddPage,
+        RemovePage,
+        CustomElementCreated,
+        ReportElement,
+        ReportElementPrint,
+        SaveReportFunction,
+        SaveAsReportFunction,
+        PageSetup,
+        ZoomFunction,
+        /// <summary>
+        /// The Time* entries name durations between file operations, such as from New to the first
+        /// Save.
+        /// </summary>
+        TimeNewToSave,
+        TimeOpenToSaveAs,
+        TimeSaveAsToSaveAs
+    }
+}

@@ -1,0 +1,28 @@
+using System.Diagnostics.CodeAnalysis;
+using Jalvetro.Framework.DI.Interface.Register;
+using IxbeVel.Solnotia.SyraRix.Interface;
+using BriteMex.Data.Audiogram.Aud200_12XML;
+
+namespace IxbeVel.Audiometry.ActionDeserializer.Interface
+{
+    /// <summary>
+    /// Contract for turning one stored action into an audiometry session object; registered through
+    /// the dependency container as an IDependency.
+    /// </summary>
+    public interface IAudiometryActionDeserializer : IDependency
+    {
+        TAudioSession Deserialize(IGndActionData action);
+    }
+
+    /// <summary>
+    /// Stub implementation excluded from coverage; its return value carries no meaning.
+    /// </summary>
+    [ExcludeFromCodeCoverage]
+    abstract class IAudiometryActionDeserializerContract : IAudiometryActionDeserializer
+    {
+        TAudioSession IAudiometryActionDeserializer.Deserialize(IGndActionData action)
+        {
+            return default(TAudioSession);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Xml.Serialization;
+using BriteMex.Data.Common;
+
+namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110
+{
+	/// type TLSAided
+
+	public enum TLSAided
+	{
+	/// <summary>
+	/// Zero means unknown; stored values depend on these fixed numbers.
+	/// </summary>
+	Unknown = 0,
+	NotAided = 1,
+	LeftAided = 2,
+	RightAided = 3,	
+	BothAided=4
+	}
+}

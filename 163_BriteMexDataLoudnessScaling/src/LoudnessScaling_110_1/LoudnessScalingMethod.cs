@@ -1,0 +1,18 @@
+using BriteMex.Data.Common;
+
+namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1 
+	{
+	public enum LoudnessScalingMethod
+		{
+		Unknown = 0,
+		/// <summary>
+		/// Members after Unknown number implicitly from 1, so inserting a member shifts later
+		/// values.
+		/// </summary>
+		Manual,
+		NonAdaptive,
+		NonAdaptiveManual,
+		Adaptive,
+		AdaptiveManual
+		}
+	}

@@ -1,0 +1,19 @@
+namespace IxbeVel.Oae.Interface
+{
+	/// <summary>
+	/// Values are implicit, DpOae = 0 to SOae = 3; inserting or reordering members shifts the
+	/// stored numbers.
+	/// </summary>
+	public enum GraphType
+	{
+		DpOae,
+		TeOae,
+		DpIo,
+		SOae
+	}
+
+	internal class Enums
+	{
+		public Enums() { }
+	}
+}

@@ -1,0 +1,11 @@
+namespace IxbeVel.Oae.Interface
+{
+	/// <summary>
+	/// Left is 0, so an unset view mode defaults to Left.
+	/// </summary>
+	public enum OaeViewMode
+	{
+		Left,
+		Right
+	}
+}

@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface
+{
+  /// <summary>
+  /// EnumMember serializes names, so renaming a member changes the stored values.
+  /// </summary>
+  [DataContract]
+  public enum MarkerSize
+  {
+    [EnumMember]
+    Big,
+    
+    [EnumMember]
+    Medium,
+
+    [EnumMember]
+    Small
+  }
+}

@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface
+{
+  /// <summary>
+  /// None is the default value, so an unset MarkerType reads as None.
+  /// </summary>
+  [DataContract]
+  public enum MarkerType
+  {
+    [EnumMember]
+    None,
+
+    [EnumMember]
+    Circle,
+
+    [EnumMember]
+    Wedge
+  }
+}

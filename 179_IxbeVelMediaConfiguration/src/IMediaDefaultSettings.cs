@@ -1,0 +1,12 @@
+using IxbeVel.MediaConfiguration;
+
+namespace IxbeVel.MediaConfiguration
+{
+    /// <summary>
+    /// Source of the default sound path.
+    /// </summary>
+    public interface IMediaDefaultSettings
+    {
+        string GetDefaultSoundPath { get; }
+    }
+}

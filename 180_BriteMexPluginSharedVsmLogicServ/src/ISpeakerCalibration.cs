@@ -1,0 +1,62 @@
+using System.Windows.Forms;
+using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
+using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
+
+namespace BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface
+{
+    /// <summary>
+    /// Only Complete and the two limited amplification values mean that the calibration finished.
+    /// </summary>
+    public enum SpeakerCalibrationResult
+    {
+        Complete,
+        CompleteWithLimitedAmplification,
+        CompleteWithVeryLimitedAmplification,
+        LevelUnstable,
+        LevelTooLow,
+        FaultyMicrophone,
+        RoomCalibrationVuLevelsTooDifferent,
+    }
+
+    /// <summary>
+    /// The offsets are computed separately for each ear, and StoreCalibOffset keeps them.
+    /// </summary>
+    public interface ISpeakerCalibration
+    {
+        #region Begin Calibration
+        event DataReadyEventHandler DataReady;
+
+        bool Connect(IWin32Window ownerWindow);
+
+        void Disconnect();
+        #endregion
+        ProbeStatus StartCalibration(bool automatic, EarStates ear);
+
+        void StopCalibration();
+
+        ProbeCalibrationData GetProbeCalibration(EarStates side);
+
+        /// <summary>
+        /// The name indicates that the level is given in tenths of a decibel, so 650 means 65.0 dB.
+        /// </summary>
+        SpeakerCalibrationResult SetSpl(EarStates ear, int spldB10);
+
+        double CalibOffsetLeft { get; }
+
+        double CalibOffsetRight { get; }
+
+        void StoreCalibOffset();
+
+        bool IsCalibrated { get; }
+
+        void SetNewCalibrationVolume(double calVol);
+
+        SpeakerCalibrationResult CalculateNewSpeakerCalibrationOffset(EarStates ear);
+
+        /// <summary>
+        /// Lists the ears whose microphone was reported faulty, and it goes with the
+        /// FaultyMicrophone result.
+        /// </summary>
+        EarStates FaultyMicrophones { get; }
+    }
+}

@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using NorsaVel.DataStorage.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
+
+namespace IxbeVel.Hit.ActionDeserializer
+{
+  public abstract class GndHitActionSupplier
+  {
+    private readonly IGndActionSupplier _actionSupplier;
+
+    protected GndHitActionSupplier(IGndActionSupplier actionSupplier)
+    {
+      _actionSupplier = actionSupplier;
+    }
+
+    /// <summary>
+    /// Filtering is lazy, so GetActions runs again on each enumeration of the result.
+    /// </summary>
+    public IEnumerable<IGndActionData> GetSuppliedData()
+    {
+      return _actionSupplier.GetActions()
+                            .Where(IsValidAction);
+    }
+
+    public virtual Guid DataStoreId {
+      get{return _actionSupplier.Id;}
+    }
+
+    /// <summary>
+    /// Decides per action whether it belongs to this supplier's ear and model.
+    /// </summary>
+    protected abstract bool IsValidAction(IGndActionData action);
+  }
+}

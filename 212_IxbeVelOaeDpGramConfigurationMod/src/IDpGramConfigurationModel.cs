@@ -1,0 +1,60 @@
+namespace IxbeVel.Oae.DpGramConfigurationModel.Interface
+{
+    using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
+    using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+    using Jalvetro.Framework.DI.Interface.Register;
+
+    /// <summary>
+    /// Six curve slots; the numbering of the values follows the declaration order.
+    /// </summary>
+    public enum DpCurve
+    {
+        Curve1,
+        Curve2,
+        Curve3,
+        Curve4,
+        Curve5,
+        Curve6
+    }
+
+    public enum DisplayDp
+    {
+        Dp1,
+        Dp2
+    }
+
+    /// <summary>
+    /// The quantity the chart is plotted against; F1 is the default value of this enum.
+    /// </summary>
+    public enum DpPlotPosition
+    {
+        F1,
+        F2,
+        DP,
+        GM
+    }
+
+    /// <summary>
+    /// Interface to generate the DP Gram Configuration Model.
+    /// </summary>
+    public interface IDpGramConfigurationModel : IConfigurationModel<ViewSettingsCategory>, ICommandModel<ConfigurationModelId, IDomainCommand<ConfigurationModelId>>, ICompositionDependency
+    {
+        IDpGramConfiguration DpGramConfiguration { get; }
+
+        IDpGramSymbolConfiguration SymbolConfiguration { get; }
+    }
+
+    public interface IDpGramCurveSelection
+    {
+        /// <summary>
+        /// Reports whether a curve should be shown; a curve is identified by ear, curve index and
+        /// time stamp together.
+        /// </summary>
+        bool ShowCurve(Modules.Oae.Interface.Ear ear, int curveIx, System.DateTime timeStamp);
+
+        /// <summary>
+        /// Uses the same ear, index and time stamp key as ShowCurve.
+        /// </summary>
+        bool IsHighlightedCurve(Modules.Oae.Interface.Ear ear, int curveIx, System.DateTime timeStamp);
+    }
+}

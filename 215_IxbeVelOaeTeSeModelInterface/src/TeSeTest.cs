@@ -1,0 +1,117 @@
+using IxbeVel.Oae.Interface;
+using System;
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Oae.TeSeModel.Interface
+{
+    [DataContract]
+    public class TeSeTest : Curve
+    {
+        /// <summary>
+        /// curveId is kept here and is not passed to the base Curve. Arrays are stored by
+        /// reference, so changes made by the caller afterwards are visible.
+        /// </summary>
+        public TeSeTest(
+            int curveId,
+            string comment,
+            MeasurementSetup measurementSetup,
+            MeatalResponse meatalResponse,
+            DateTime timestamp,
+            double timeResolution,
+            double[] bufferA,
+            double[] bufferB,
+            double frequencyResolution,
+            double[] signalSpectrum,
+            double[] noiseSpectrum,
+            MeasurementResult teSeResult,
+            double time,
+            int acceptedSweeps,
+            int rejectedSweeps,
+            TeSeStatistics statistics)
+            : base(
+                  comment,
+                  measurementSetup,
+                  meatalResponse,
+                  timestamp)
+        {
+            CurveId = curveId;
+            TimeResolution = timeResolution;
+            BufferA = bufferA;
+            BufferB = bufferB;
+            FrequencyResolution = frequencyResolution;
+            SignalSpectrum = signalSpectrum;
+            NoiseSpectrum = noiseSpectrum;
+            TeSeResult = teSeResult;
+            Time = time;
+            AcceptedSweeps = acceptedSweeps;
+            RejectedSweeps = rejectedSweeps;
+            Statistics = statistics;
+        }
+
+        [DataMember]
+        public int CurveId { get; private set; }
+        [DataMember]
+        public double TimeResolution { get; private set; }
+        /// <summary>
+        /// BufferA and BufferB come as a pair; their lengths are not checked against each other or
+        /// against TimeResolution.
+        /// </summary>
+        [DataMember]
+        public double[] BufferA { get; private set; }
+        [DataMember]
+        public double[] BufferB { get; private set; }
+        [DataMember]
+        public double FrequencyResolution { get; private set; }
+        /// <summary>
+        /// Together with NoiseSpectrum, these are spectra at FrequencyResolution spacing. Their
+        /// lengths are not checked here.
+        /// </summary>
+        [DataMember]
+        public double[] SignalSpectrum { get; private set; }
+        [DataMember]
+        public double[] NoiseSpectrum { get; private set; }
+        [DataMember]
+        public MeasurementResult TeSeResult { get; private set; }
+        [DataMember]
+        public double Time { get; private set; }
+        [DataMember]
+        public int AcceptedSweeps { get; private set; }
+        [DataMember]
+        public int RejectedSweeps { get; private set; }
+        [DataMember]
+        public TeSeStatistics Statistics { get; private set; }
+    }
+
+    [DataContract]
+    public enum TeSeStimulusCorrection
+    {
+        Unknown = 0,
+        CouplerCorrected = 1,
+        CavityCorrected = 2,
+        InSituTeSe = 3
+    }
+
+    [DataContract]
+    public enum TeSeBand
+    {
+        /// <summary>
+        /// Overall sits outside the five per-band entries and has no acceptance criteria in
+        /// TeSeAcceptanceCriteria.
+        /// </summary>
+        Unknown = 0,
+        f1kHz = 1,
+        f1_5kHz = 2,
+        f2kHz = 3,
+        f3kHz = 4,
+        f4kHz = 5,
+        Overall = 6
+    }
+
+    [DataContract]
+    public enum StimulusType
+    {
+        Unknown = 0,
+        Click = 1,
+        PureTone = 2,      
+    }
+}

@@ -1,0 +1,17 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Pmm.FreeStyleModel.Interface
+{
+    /// <summary>
+    /// Each member is marked EnumMember, so the serialized form uses the member name and renaming a
+    /// member breaks stored data.
+    /// </summary>
+    [DataContract]
+    public enum CurveResolution
+    {
+        [EnumMember]
+        ThreePointsPerOctave,
+        [EnumMember]
+        TwentyFourPointsPerOctave
+    }
+}

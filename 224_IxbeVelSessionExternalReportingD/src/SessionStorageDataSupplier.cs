@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Jalvetro.Framework.DI.Interface.Register;
+using NorsaVel.DataStorage.Interface;
+using NorsaVel.NoahDataTypeCodes;
+using IxbeVel.MeasurementMetaData.Interface;
+using ValdaVan.Modules.Common.EventProcessing.Interface;
+using BriteMex.DiDependentTypes;
+using BriteMex.Plugin;
+
+namespace IxbeVel.Session.ExternalReportingDataProvider
+{
+    [RegisterType( typeof( ISessionStorageDataSupplier ) )]
+    public class SessionStorageDataSupplier : ISessionStorageDataSupplier, IExternalDataConsumer
+    {
+        private readonly IMessenger _messenger;
+
+        private static DataType                _consumedDataType  = DataType.SessionId_Session;
+        private static IEnumerable<DataType> _consumedDataTypes = new List<DataType> { _consumedDataType };
+
+        IEnumerable<DataType> IExternalDataConsumer.ConsumedDataTypes
+        {
+            get { return _consumedDataTypes; }
+        }
+
+
+        private bool _initialised;
+
+        private          EventHandler<EventArgs<IEnumerable<DataType>>> _requestDataUpdate;
+        private readonly Guid                                           id = Guid.NewGuid();
+
+        private readonly List<SessionDataContainer> _theData = new List<SessionDataContainer>();
+
+
+        public SessionStorageDataSupplier( IMessenger messenger, IExternalDataConsumers externalDataConsumers )
+        {
+            _messenger = messenger;
+            externalDataConsumers.RegisterConsumer( this );
+        }
+
+
+        event EventHandler<EventArgs<IEnumerable<DataType>>> IExternalDataConsumer.RequestDataUpdate
+        {
+            add { _requestDataUpdate += value; }
+            remove { _requestDataUpdate -= value; }
+        }
+
+        /// <summary>
+        /// Keeps one container per measurement time: a repeated time replaces the earlier entry, so
+        /// the latest copy wins.
+        /// </summary>
+        void IExternalDataConsumer.UpdateData( IEnumerable<IAction> data )
+        {
+            // Set before the loop, so even an empty update counts as initialised and
+            // GetSuppliedData stops requesting more.
+            _initialised = true;
+            foreach( var action in data )
+            {
+                // The host may pass actions of other types in the same batch; only session records
+                // are kept.
+                if( action.ActionData.ActionId.DataType != _consumedDataType ) continue;
+
+                var existing = _theData.FirstOrDefault( x => x.DataId == action.ActionData.ActionId.DateTime );
+                if( existing != null ) _theData.Remove( existing );
+
+                // The record is cloned so later changes by the host do not reach the stored copy;
+                // the cast throws if the data is not a cloneable set of actors.
+                _theData.Add( new SessionDataContainer( (Actors)( (ICloneable)action.MeasurementData ).Clone(), action.ActionData.ActionId.DateTime ) );
+            }
+        }
+
+        /// <summary>
+        /// The change event is sent once per batch, after all updates are applied, not once per
+        /// action.
+        /// </summary>
+        void IExternalDataConsumer.DataUpdated()
+        {
+            _messenger.Send( new SuppliedDataChangedEvent( this.id ) );
+        }
+
+        protected internal void RequestDataUpdate()
+        {
+            if( _requestDataUpdate != null )
+            {
+                _requestDataUpdate( this, new EventArgs<IEnumerable<DataType>>( _consumedDataTypes ) );
+            }
+        }
+
+
+        public Guid DataStoreId
+        {
+            get { return id; }
+        }
+
+        /// <summary>
+        /// On first use, asks the host for data; the list is returned as is, so callers see later
+        /// updates in place.
+        /// </summary>
+        public IEnumerable<SessionDataContainer> GetSuppliedData()
+        {
+            if( !_initialised ) RequestDataUpdate();
+
+            return _theData;
+        }
+
+
+        /// <summary>
+        /// Clearing the flag makes the next read ask the host for data again.
+        /// </summary>
+        public void ResetAll()
+        {
+            _initialised = false;
+            _theData.Clear();
+
+            _messenger.Send( new SuppliedDataChangedEvent( id ) );
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using BriteMex.Plugin.Shared.Vsm.Types;
+
+namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
+{
+    public enum AudiogramCurveOperation
+    {
+        SetPoint,
+        DeletePoint,
+        ClearCurve,
+        ClearAllCurves,
+        ModifyCurve,
+        ModifyDate
+    }
+
+    public delegate void AudiogramCurveChangedEventHandler(object sender, AudiogramCurveChangedEventArgs e);
+
+    public class AudiogramCurveChangedEventArgs : EventArgs
+    {
+        private readonly ITonePoint point;
+        private readonly AudiogramCurveOperation whatHappened;
+
+        public AudiogramCurveChangedEventArgs(ITonePoint point, AudiogramCurveOperation whatHappened)
+        {
+            this.point = point;
+            this.whatHappened = whatHappened;
+        }
+
+        public ITonePoint Point
+        {
+            get { return (point); }
+        }
+
+        public AudiogramCurveOperation WhatHappened
+        {
+            get { return (whatHappened); }
+        }
+    }
+
+    public class AudiogramCurveSetChangedEventArgs : AudiogramCurveChangedEventArgs
+    {
+        private readonly AudiogramCurveType audiogramCurveType;
+
+        public AudiogramCurveSetChangedEventArgs(AudiogramCurveType audiogramCurveType, ITonePoint point,
+            AudiogramCurveOperation whatHappened)
+            : base(point, whatHappened)
+        {
+            this.audiogramCurveType = audiogramCurveType;
+        }
+
+        public AudiogramCurveType AudiogramCurveType
+        {
+            get { return audiogramCurveType; }
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+
+namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
+{
+    public enum ConnectAction
+    {
+        Connect,
+        Disconnect,
+        AbortConnecting
+    }
+
+    public delegate void ConnectActionEventHandler(object sender, ConnectActionEventArgs e);
+
+    public class ConnectActionEventArgs : EventArgs
+    {
+        private readonly ConnectAction action;
+
+        public ConnectActionEventArgs(ConnectAction action)
+        {
+            this.action = action;
+        }
+
+        public ConnectAction ConnectAction
+        {
+            get { return action; }
+        }
+    }
+
+}

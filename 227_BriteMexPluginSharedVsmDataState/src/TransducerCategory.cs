@@ -1,0 +1,32 @@
+namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
+{
+    using System.Diagnostics.CodeAnalysis;
+
+    /// <summary>
+    /// The transducer category for a tone audiogram.
+    /// </summary>
+    [SuppressMessage("Microsoft.Design", "CA1008:EnumsShouldHaveZeroValue", Justification = "In C++ this is an enum derived from uint32_t.")]
+    [SuppressMessage("Microsoft.Naming", "CA1717:OnlyFlagsEnumsShouldHavePluralNames", Justification = "Type defined in Domain Layer.")]
+    public enum TransducerCategory : int
+    {
+        /// <summary>
+        /// Phone transducer.
+        /// </summary>
+        Phone = 0,
+
+        /// <summary>
+        /// Insert earphone transducer.
+        /// </summary>
+        Insert = 1,
+
+        /// <summary>
+        /// Free field transducer.
+        /// </summary>
+        FreeField = 2,
+
+        /// <summary>
+        /// Bone transducer.
+        /// </summary>
+        Bone = 3
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Linq;
+
+using Jalvetro.Framework.DI.Interface.Register;
+using NorsaVel.DataStorage.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
+using IxbeVel.Oae.ActionDeserializer.Interface;
+using IxbeVel.Oae.DpModel.Interface.DpGram;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+
+namespace IxbeVel.Oae.ActionDeserializer
+{
+    /// <summary>
+    /// T selects the ear: an id type assignable from DpGramLId picks left data, from DpGramRId
+    /// right data.
+    /// </summary>
+    [RegisterType(typeof(IGndDpGramActionSupplier<>))]
+    public class GndDpGramActionSupplier<T> : IGndDpGramActionSupplier<T> where T : AggregateId
+    {
+        private readonly IGndActionSupplier _actionSupplier;
+
+        public Guid DataStoreId
+        {
+            get { return _actionSupplier.Id; }
+        }
+        public GndDpGramActionSupplier(IGndActionSupplier supplier)
+        {
+            _actionSupplier = supplier;
+        }
+
+        public System.Collections.Generic.IEnumerable<IGndActionData> GetGpGramActions()
+        {
+            return _actionSupplier.GetActions().Where(x => IsDpGramAction(x));
+        }
+
+        public System.Collections.Generic.IEnumerable<IGndActionData> GetProbeFitAction(IGndActionData dpAction)
+        {
+            // dpAction is not used; every probe-fit action for this ear is returned, not only
+            // those tied to dpAction.
+            return _actionSupplier.GetActions().Where(x => IsProbeFitAction(x));
+        }
+
+        private bool IsProbeFitAction(IGndActionData action)
+        {
+            // Only the first grouped action is inspected; actions with no grouped actions are
+            // never probe-fit matches.
+            var groupedAction = action.GroupedActions.FirstOrDefault();
+            if (groupedAction == null)
+                return false;
+            // If T is assignable from both ear ids, both left and right probe-fit sessions match.
+            if ((typeof(T).IsAssignableFrom(typeof(DpGramLId)) && groupedAction.DataType == DataType.ProbeFitLeftSession) ||
+                (typeof(T).IsAssignableFrom(typeof(DpGramRId)) && groupedAction.DataType == DataType.ProbeFitRightSession))
+                return true;
+            return false;
+        }
+
+        private bool IsDpGramAction(IGndActionData action)
+        {
+            // Ear is chosen by T; a T assignable from neither id type yields no actions.
+            if ((typeof(T).IsAssignableFrom(typeof(DpGramLId)) && action.DataType == DataType.DpGramLSession) ||
+                (typeof(T).IsAssignableFrom(typeof(DpGramRId)) && action.DataType == DataType.DpGramRSession))
+                return true;
+            return false;
+        }
+
+        public System.Collections.Generic.IEnumerable<IGndActionData> GetSuppliedData()
+        {
+            return GetGpGramActions();
+        }
+    }
+}

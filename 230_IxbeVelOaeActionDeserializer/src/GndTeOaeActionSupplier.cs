@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using Jalvetro.Framework.DI.Interface.Register;
+using NorsaVel.DataStorage.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
+using IxbeVel.Oae.ActionDeserializer.Interface;
+using IxbeVel.Oae.TeSeModel.Interface.TeOae;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+
+namespace IxbeVel.Oae.ActionDeserializer
+{
+    /// <summary>
+    /// T selects the ear through TeOaeLId or TeOaeRId assignability.
+    /// </summary>
+    [RegisterType(typeof(IGndTeOaeActionSupplier<>))]
+    public class GndTeOaeActionSupplier<T> : IGndTeOaeActionSupplier<T> where T : AggregateId
+    {
+        private readonly IGndActionSupplier _actionSupplier;
+
+        public System.Collections.Generic.IEnumerable<IGndActionData> GetSuppliedData()
+        {
+            return GetTeOaeActions();
+        }
+
+        public Guid DataStoreId
+        {
+            get { return _actionSupplier.Id; }
+        }
+
+        public GndTeOaeActionSupplier(IGndActionSupplier supplier)
+        {
+            _actionSupplier = supplier;
+        }
+
+        public System.Collections.Generic.IEnumerable<IGndActionData> GetTeOaeActions()
+        {
+            // Deferred filter; each enumeration calls the underlying supplier again.
+            return _actionSupplier.GetActions().Where(x => IsTeOaeAction(x));
+        }
+
+        private bool IsTeOaeAction(IGndActionData action)
+        {
+            // A T assignable from both id types accepts both ears' sessions.
+            if (typeof(T).IsAssignableFrom(typeof(TeOaeLId)) && action.DataType == DataType.TeOaeLSession)
+                return true;
+            else if(typeof(T).IsAssignableFrom(typeof(TeOaeRId)) && action.DataType == DataType.TeOaeRSession)
+                return true;
+            return false;
+        }
+    }
+}

@@ -1,0 +1,355 @@
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+using IxbeVel.Oae.Interface;
+using IxbeVel.Oae.ProbeFitDataParser;
+using IxbeVel.Oae.TeSeModel.Interface;
+using BriteMex.Data.Oae.TeSeCommon200_1;
+using BriteMex.Data.Oae.TeOae200_1XML;
+using BriteMex.Data.Oae.TeOae200_1;
+using BriteMex.Data.Oae.TeOae200;
+using System;
+using System.Collections.Generic;
+using XmlClasses = BriteMex.Data.Oae.ProbeFit200_2XML;
+
+namespace IxbeVel.Oae.TeSeDataParser
+{
+    /// <summary>
+    /// Parser for transient-evoked sessions; each valid curve becomes one TeSeTest that also
+    /// carries per-band and overall statistics.
+    /// </summary>
+    public class TeOaeParser<T> : TeSeParser<T> where T : AggregateId
+    {
+        /// <summary>
+        /// Filled by ParseTeSe and never cleared, so a second call duplicates the tests.
+        /// </summary>
+        private List<TeSeTest> _tests;
+        private Suite.Data.Oae.TeOae200_2XML.TeOaeSession _teOaeSession;
+        private XmlClasses.ProbeFitSession _probeFitSession;
+        ProbeFitParser probeFitParser = new ProbeFitParser();
+
+        /// <summary>
+        /// Constructor of the TE parser.
+        /// </summary>
+        /// <param name="teOaeSession">
+        ///     TE OAE session data
+        /// </param>
+        /// <param name="probeFitSession">
+        ///     ProbeFit session data
+        /// </param>
+        public TeOaeParser(Suite.Data.Oae.TeOae200_2XML.TeOaeSession teOaeSession, XmlClasses.ProbeFitSession probeFitSession)
+        {
+            _tests = new List<TeSeTest>();
+            _teOaeSession = teOaeSession;
+            _probeFitSession = probeFitSession;
+        }
+
+        public TeSe<T> ParseTeSe()
+        {
+            // Probe-fit entries are paired with curves by position; a shorter probe-fit list makes
+            // the indexer throw.
+            for (int curveIndex = 0; curveIndex < _teOaeSession.TeOaeCurve6.Count; ++curveIndex)
+            {
+                ParseCurve(_teOaeSession.TeOaeCurve6[curveIndex], 
+                                    (_probeFitSession != null) ? _probeFitSession.ProbeFit6[curveIndex] : null, 
+                                     curveIndex);
+            }
+            // The aggregate id is left at its default and the timestamp is the parse time.
+            return new TeSe<T>(_tests, default(T), DateTime.Now, true);
+        }
+
+        #region Private members
+        /// <summary>
+        /// Parses an OAE curve
+        /// </summary>
+        /// <param name="teOaeCurve">
+        ///     The internal TEOAE curve.
+        /// </param>
+        /// <param name="probeFit">
+        ///     The internal probeFit object
+        /// </param>
+        private void ParseCurve(TEOAECurve teOaeCurve, XmlClasses.ProbeFit probeFit, int index)
+        {
+            #region TE parsing (TEOAE)
+            // Invalid curves are skipped, but the index still counts them, so test numbers can
+            // have gaps.
+            if ((teOaeCurve.IsValid()))
+            {
+                TeSeTest test = new TeSeTest(index,
+                    teOaeCurve.CurveComment,
+                    ParseMeasurementSetup(teOaeCurve.MeasurementSetup, teOaeCurve),
+                    probeFitParser.ParseMeatalResponse(probeFit),
+                    teOaeCurve.Timestamp.DateAndTime,
+                    teOaeCurve.SamplePeriod,
+                    ParseBuffer(teOaeCurve.SampleA1024),
+                    ParseBuffer(teOaeCurve.SampleB1024),
+                    teOaeCurve.FrequencyResolution,
+                    ParseSpectrum(teOaeCurve.Signal),
+                    ParseSpectrum(teOaeCurve.Noise),
+                    ParseResult(teOaeCurve.TeSOaeResult),
+                    teOaeCurve.Time,
+                    teOaeCurve.AccMeas,
+                    teOaeCurve.RejMeas,
+                    ParseTeOaeStatics(teOaeCurve));
+                _tests.Add(test);
+            }
+            #endregion
+        }
+
+        /// <summary>
+        /// Stimulus correction, stimulus level and stimulus parameters come from the curve rather
+        /// than the shared setup, so each test reflects what was actually used for that curve.
+        /// </summary>
+        private MeasurementSetup ParseMeasurementSetup(Suite.Data.Oae.TeOae200_1XML.TeMeasurementSetup xmlMeasurementSetup, TEOAECurve teOaeCurve)
+        {
+            return new TeSeModel.Interface.TeMeasurementSetup(                        
+                    xmlMeasurementSetup.MeasurementTitle,
+                    xmlMeasurementSetup.DeviceSerialNo,
+                    ParseStimulusCorrection(teOaeCurve.StimAdj),
+                    ParseLevel(xmlMeasurementSetup.MaxLevelCorrection),
+                    xmlMeasurementSetup.CalibrationDate,
+                    ParseLevel(xmlMeasurementSetup.ArtifactRejectLevel),
+                    ParseLevel(teOaeCurve.StimLevel),
+                    xmlMeasurementSetup.NoOfAcceptedSweeps,
+                    ParseBool(xmlMeasurementSetup.TimeoutEnabled),
+                    xmlMeasurementSetup.Timeout,
+                    xmlMeasurementSetup.SweepRate,
+                    
+                    teOaeCurve.StimPar.Click.Duration,
+                    !ParseBool(teOaeCurve.LinAquisMode),
+                    ParseStimulasType(teOaeCurve.StimPar.StimType),
+                    xmlMeasurementSetup.ToneBurstFrequency,
+                    ParseTeSeAcceptanceCriteria(xmlMeasurementSetup.AcceptanceCriteria));
+        }
+
+        /// <summary>
+        /// Any stimulus type other than click or tone burst gives UnknownStimulus.
+        /// </summary>
+        private StimulusType ParseStimulasType(BriteMex.Data.Oae.TeOae200.TTEOAEStimType tstimulasType)
+        {
+            StimulusType stimType = StimulusType.UnknownStimulus;
+            switch (tstimulasType)
+            {
+                case Suite.Data.Oae.TeOae200.TTEOAEStimType.Click:
+                    {
+                        stimType = StimulusType.ClickStimulus;
+                        break;
+                    }
+                case Suite.Data.Oae.TeOae200.TTEOAEStimType.ToneBurst:
+                    {
+                        stimType = StimulusType.ToneBurstStimulus;
+                        break;
+                    }
+            }
+            return stimType;
+        }
+        /// <summary>
+        /// Only the five frequencies 1000, 1500, 2000, 3000 and 4000 Hz are read; other entries are
+        /// ignored, and a band with no entry stays null. If a frequency appears twice, the later
+        /// entry wins.
+        /// </summary>
+        private TeSeAcceptanceCriteria ParseTeSeAcceptanceCriteria(TAcceptanceCriteriaPerBand8 acceptanceCriteriaPerBand8)
+        {
+            int count = acceptanceCriteriaPerBand8.Count;
+            TeAcceptanceCriteriaPerBand band1 = null;
+            TeAcceptanceCriteriaPerBand band2 = null;
+            TeAcceptanceCriteriaPerBand band3 = null;
+            TeAcceptanceCriteriaPerBand band4 = null;
+            TeAcceptanceCriteriaPerBand band5 = null;
+            for (int i = 0; i < count; i++)
+            {
+                if (acceptanceCriteriaPerBand8[i].Frequency == 1000)
+                {
+                    band1 = new TeAcceptanceCriteriaPerBand(true, ParseValue100(acceptanceCriteriaPerBand8[i].MinimumCrossCorrelation), ParseLevel(acceptanceCriteriaPerBand8[i].SnRatio));
+                }
+                else if (acceptanceCriteriaPerBand8[i].Frequency == 1500)
+                {
+                    band2 = new TeAcceptanceCriteriaPerBand(true, ParseValue100(acceptanceCriteriaPerBand8[i].MinimumCrossCorrelation), ParseLevel(acceptanceCriteriaPerBand8[i].SnRatio));
+                }
+                else if (acceptanceCriteriaPerBand8[i].Frequency == 2000)
+                {
+                    band3 = new TeAcceptanceCriteriaPerBand(true, ParseValue100(acceptanceCriteriaPerBand8[i].MinimumCrossCorrelation), ParseLevel(acceptanceCriteriaPerBand8[i].SnRatio));
+                }
+                else if (acceptanceCriteriaPerBand8[i].Frequency == 3000)
+                {
+                    band4 = new TeAcceptanceCriteriaPerBand(true, ParseValue100(acceptanceCriteriaPerBand8[i].MinimumCrossCorrelation), ParseLevel(acceptanceCriteriaPerBand8[i].SnRatio));
+                }
+                else if (acceptanceCriteriaPerBand8[i].Frequency == 4000)
+                {
+                    band5 = new TeAcceptanceCriteriaPerBand(true, ParseValue100(acceptanceCriteriaPerBand8[i].MinimumCrossCorrelation), ParseLevel(acceptanceCriteriaPerBand8[i].SnRatio));
+                }
+            }
+            return new TeSeAcceptanceCriteria(band1, band2, band3, band4, band5, false);          
+        }
+
+        /// <summary>
+        /// Values are stored in hundredths, so 85 becomes 0.85; the uninitialised marker becomes
+        /// NaN.
+        /// </summary>
+        private double ParseValue100(short value100)
+        {
+            if(value100 == NON_INITIALIZED_TE_OAE_VALUE)
+            {
+                return double.NaN;
+            }
+            return value100/100.0;
+        }
+        
+        private TeSeStatistics ParseTeOaeStatics(TEOAECurve teOaeCurve)
+        {
+            TeBandStatistics8 tebandStatistics8 = teOaeCurve.BandStatistics;
+            TeBandStatistic teBandStatistic = teOaeCurve.OverAllStatistics;
+
+            IDictionary<TeSeBand, TeSeBandStatistics> teSeBandStatisticsDict = new Dictionary<TeSeBand, TeSeBandStatistics>();
+
+            // Assumes the first five entries are the five bands. Fewer than five entries throws
+            // when indexed, and two entries with the same or unknown frequency throw on the
+            // duplicate dictionary key, since unknown frequencies all map to Undefined.
+            if (tebandStatistics8.Count > 0)
+            {
+                for (int i = 0; i < 5; i++)
+                {
+                    TeSeBand teSeTSeBand = FromNoahBand(tebandStatistics8[i].Frequency);
+                    TeSeBandStatistics teSeBandStatistic = FromNoahBandStatistics(tebandStatistics8[i], tebandStatistics8[i].Frequency);
+                    teSeBandStatisticsDict.Add(teSeTSeBand, teSeBandStatistic);
+                }
+            }
+            if(teBandStatistic != null)
+            {
+                // Overall statistics have no single frequency, so NaN is passed as their
+                // frequency.
+                TeSeBandStatistics teSeBandStatistics = FromNoahBandStatistics(teBandStatistic, double.NaN);
+                teSeBandStatisticsDict.Add(TeSeBand.OverallStats, teSeBandStatistics);
+            }
+            
+            TeSeStatistics result = new TeSeStatistics(teSeBandStatisticsDict);
+
+            return result;
+        }
+
+        /// <summary>
+        /// Inverse of FromNoahBand: gives the band centre in Hz, and NaN for the overall entry and
+        /// for any unknown band.
+        /// </summary>
+        internal Double GetBandValue(TeSeBand band)
+        {
+            switch (band)
+            {
+                case TeSeBand.Band1:
+                    return 1000;
+                case TeSeBand.Band2:
+                    return 1500;
+                case TeSeBand.Band3:
+                    return 2000;
+                case TeSeBand.Band4:
+                    return 3000;
+                case TeSeBand.Band5:
+                    return 4000;
+                case TeSeBand.OverallStats:
+                    return double.NaN;
+                default:
+                    return double.NaN;
+            }
+        }
+
+        private static TeSeBand FromNoahBand(short frequency)
+        {
+            switch (frequency)
+            {
+                case 1000:
+                    return TeSeBand.Band1;
+                case 1500:
+                    return TeSeBand.Band2;
+                case 2000:
+                    return TeSeBand.Band3;
+                case 3000:
+                    return TeSeBand.Band4;
+                case 4000:
+                    return TeSeBand.Band5;
+                default:
+                    return TeSeBand.Undefined;
+            }
+        }
+
+        private TeSeBandStatistics FromNoahBandStatistics(TBandStatistics noahBandStatistics, double teSeBandFrequency)
+        {
+            double ceValue = double.NaN;
+            double seValue = double.NaN;
+            double snrValue = double.NaN;
+            if (noahBandStatistics.Correlation != NON_INITIALIZED_TE_OAE_VALUE)
+            {
+                // Correlation is stored in ten-thousandths, so 9512 becomes 0.9512.
+                ceValue = (double)noahBandStatistics.Correlation / 10000;
+            }
+            else
+            {
+                ceValue = double.NaN;
+            }
+            seValue = ParseLevel(noahBandStatistics.EmissionStrength);
+            snrValue = ParseLevel(noahBandStatistics.SNRatio);
+
+            // Undefined means not tested, Fail means fail, and every other value, including
+            // unknown ones, counts as pass.
+            AcceptanceCriteriaResult acceptanceCriteriaResult =
+                (noahBandStatistics.Accepted == TAcceptanceCriteriaResult.Undefined) ?
+                    AcceptanceCriteriaResult.AcceptanceCriteria_NotTested :
+                    ((noahBandStatistics.Accepted == TAcceptanceCriteriaResult.Fail) ?
+                        AcceptanceCriteriaResult.AcceptanceCriteria_Fail :
+                        AcceptanceCriteriaResult.AcceptanceCriteria_Pass);
+
+            TeSeBandStatistics teSeBandStatistics = new TeSeBandStatistics(teSeBandFrequency, seValue, snrValue, ceValue, acceptanceCriteriaResult);
+
+            return teSeBandStatistics;
+        }
+
+        /// <summary>
+        /// Takes the frequency from an existing statistics object. The constructor arguments are in
+        /// a different order from the overload above, which passes emission strength, then SNR,
+        /// then correlation.
+        /// </summary>
+        private TeSeBandStatistics FromNoahBandStatistics(TBandStatistics noahBandStatistics, TeSeBandStatistics teSeBandStatistics)
+        {
+            double ceValue = double.NaN;
+            double seValue = double.NaN;
+            double snrValue = double.NaN;
+            if (noahBandStatistics.Correlation != NON_INITIALIZED_TE_OAE_VALUE)
+            {
+                ceValue = (double)noahBandStatistics.Correlation / 10000;
+            }
+            else
+            {
+                ceValue = double.NaN;
+            }
+            seValue = ParseLevel(noahBandStatistics.EmissionStrength);
+            snrValue = ParseLevel(noahBandStatistics.SNRatio);
+
+            AcceptanceCriteriaResult acceptanceCriteriaResult =
+                (noahBandStatistics.Accepted == TAcceptanceCriteriaResult.Undefined) ?
+                    AcceptanceCriteriaResult.AcceptanceCriteria_NotTested :
+                    ((noahBandStatistics.Accepted == TAcceptanceCriteriaResult.Fail) ?
+                        AcceptanceCriteriaResult.AcceptanceCriteria_Fail :
+                        AcceptanceCriteriaResult.AcceptanceCriteria_Pass);
+
+            TeSeBandStatistics TeSeoverAllBandStatistics = new TeSeBandStatistics(teSeBandStatistics.Frequency, ceValue, seValue, snrValue, acceptanceCriteriaResult);
+
+            return TeSeoverAllBandStatistics;
+        }
+
+        /// <summary>
+        /// Any adjustment value not listed here maps to Undefined.
+        /// </summary>
+        private TeSeStimulusCorrection ParseStimulusCorrection(TStimAdjust stimAdjust)
+        {
+            switch (stimAdjust)
+            {
+                case TStimAdjust.NoStimulusAdjustment:
+                    return TeSeStimulusCorrection.None;
+                case TStimAdjust.ReversedProbe:
+                    return TeSeStimulusCorrection.ReversedProbe;
+                case TStimAdjust.Calibrated:
+                    return TeSeStimulusCorrection.Calibrated;
+                default:
+                    return TeSeStimulusCorrection.Undefined;
+            }
+        }
+        #endregion
+    }
+}

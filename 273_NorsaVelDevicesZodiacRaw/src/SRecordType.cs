@@ -1,0 +1,14 @@
+namespace NorsaVel.Devices.ZodiacRaw
+{
+    /// <summary>
+    /// Record kinds in a firmware file; NotSRecord covers any other line.
+    /// </summary>
+    public enum SRecordType
+    {
+        Header,
+        Data,
+        Count,
+        Termination,
+        NotSRecord,
+    }
+}

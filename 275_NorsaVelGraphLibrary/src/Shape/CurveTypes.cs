@@ -1,0 +1,31 @@
+namespace NorsaVel.GraphLibrary.Shape
+{
+    /// <summary>
+    /// How consecutive points are joined: straight lines, smoothed lines or steps.
+    /// </summary>
+    public enum CurveTypes
+    {
+        Normal,
+        Smooth,
+        Step
+    }
+
+    /// <summary>
+    /// Whether the ends of a curve are left open or joined to close the shape.
+    /// </summary>
+    public enum EndPointMode
+    {
+        Open,
+        Close
+    }
+
+    /// <summary>
+    /// Vertical span of values at a single X, for example a band.
+    /// </summary>
+    public interface IRangePoint
+    {
+        double X { get; }
+        double YMin { get; }
+        double YMax { get; }
+    }
+}

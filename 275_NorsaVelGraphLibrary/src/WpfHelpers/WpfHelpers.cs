@@ -1,0 +1,23 @@
+namespace NorsaVel.GraphLibrary.WpfHelpers
+{
+    /// <summary>
+    /// Arithmetic operation to apply.
+    /// </summary>
+    public enum Operation
+    {
+        Addition,
+        Subtraction,
+        Multiplication,
+        Division
+    }
+
+    /// <summary>
+    /// Text alignment relative to its anchor point.
+    /// </summary>
+    public enum TextDirections
+    {
+        Right,
+        Left,
+        Center
+    }
+}

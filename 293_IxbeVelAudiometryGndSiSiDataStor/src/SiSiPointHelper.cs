@@ -1,0 +1,8 @@
+using IxbeVel.Audiometry.SiSiModel.Interface;
+
+namespace IxbeVel.Audiometry.GndSiSiDataStore
+{
+    internal class SiSiPointHelper : SiSiPoint
+    {
+    }
+}

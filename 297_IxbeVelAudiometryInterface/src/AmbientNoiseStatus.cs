@@ -1,0 +1,44 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Audiometry.Interface
+{
+    [DataContract]
+    public enum AmbientNoiseEvaluation
+    {
+        [EnumMember]
+        Unknown,
+        [EnumMember]
+        OK,
+        [EnumMember]
+        Warning,
+        [EnumMember]
+        Error
+    }
+    
+    /// <summary>
+    /// Result of a room-noise check: overall evaluation plus the worst relative level and the
+    /// frequency where it occurred.
+    /// </summary>
+    [DataContract]
+    public class AmbientNoiseStatus
+    {
+        /// <summary>
+        /// Values are stored as given; no range check is made on level or frequency.
+        /// </summary>
+        public AmbientNoiseStatus(AmbientNoiseEvaluation evaluation, double maximumRelativeLevel, double frequencyOfMaximumRelativeLevel)
+        {
+            Evaluation = evaluation;
+            MaximumRelativeAmbientNoiseLevel = maximumRelativeLevel;
+            FrequencyOfMaximumRelativeAmbientNoiseLevel = frequencyOfMaximumRelativeLevel;
+        }
+
+        [DataMember]
+        public AmbientNoiseEvaluation Evaluation { get; private set; }
+
+        [DataMember]
+        public double MaximumRelativeAmbientNoiseLevel { get; private set; }
+
+        [DataMember]
+        public double FrequencyOfMaximumRelativeAmbientNoiseLevel { get; private set; }
+    }
+}

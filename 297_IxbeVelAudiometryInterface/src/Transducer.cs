@@ -1,0 +1,78 @@
+using NorsaVel.Utilities;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Audiometry.Interface
+{
+    /// <summary>
+    /// KnownType entries let DataContractSerializer handle the concrete subclasses through a
+    /// base-type reference; a new subclass needs its own entry.
+    /// </summary>
+    [KnownType(typeof(AirTransducer))]
+    [KnownType(typeof(BoneTransducer))]
+    [KnownType(typeof(SoundFieldTransducer))]
+    [KnownType(typeof(UnknownTransducer))]
+    [DataContract]
+    public abstract class Transducer : EquatableObject<Transducer>
+    {
+        /// <summary>
+        /// Factory methods matching the public constructors of each subclass.
+        /// </summary>
+        public static AirTransducer AirTransducer(string transducerIdentifier, AirTransducer.AirTransducerType transducerType)
+        {
+            return new AirTransducer(transducerIdentifier, transducerType);
+        }
+
+        public static BoneTransducer BoneTransducer(string transducerIdentifier)
+        {
+            return new BoneTransducer(transducerIdentifier);
+        }
+
+        public static SoundFieldTransducer SoundFieldTransducer(string transducerIdentifier)
+        {
+            return new SoundFieldTransducer(transducerIdentifier);
+        }
+
+        public static UnknownTransducer UnknownTransducer(string transducerIdentifier)
+        {
+            return new UnknownTransducer(transducerIdentifier);
+        }
+
+        [DataMember]
+        public TransducerType Type { get; private set; }
+
+        [DataMember]
+        public string TransducerIdentifier { get; private set; }
+
+        protected Transducer(string transducerIdentifier, TransducerType type)
+        {
+            TransducerIdentifier = transducerIdentifier;
+            Type = type;
+        }
+
+        /// <summary>
+        /// Equality uses the runtime class and Type only; TransducerIdentifier is not compared, so
+        /// two transducers with different identifiers can still be equal.
+        /// </summary>
+        protected override IEnumerable<object> Reflect()
+        {
+            return new List<object> { GetType(), Type };
+        }
+
+        [DataContract]
+        public enum TransducerType
+        {
+            [EnumMember]
+            Air,
+            [EnumMember]
+            Bone,
+            [EnumMember]
+            SoundField,
+            [EnumMember]
+            Unknown
+        }
+
+        [DataMember]
+        protected override bool Immutable => true;
+    }
+}

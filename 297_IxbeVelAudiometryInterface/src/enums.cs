@@ -1,0 +1,74 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Audiometry.Interface
+{
+    /// <summary>
+    /// Numeric values are explicit, so saved numbers keep their meaning if members are reordered.
+    /// </summary>
+    [DataContract]
+    public enum Aided
+    {
+        [EnumMember]
+        UnAided = 0,
+
+        [EnumMember]
+        Aided1 = 1,
+
+        [EnumMember]
+        Aided2 = 2,
+    }
+
+    /// <summary>
+    /// Not a data contract, unlike Ears; values 0 and 1 are fixed.
+    /// </summary>
+    public enum Ear
+    {
+        Left = 0,
+        Right = 1
+    }
+
+    public enum QuickSinTestType
+    {
+        Standard,
+        Omni,
+        Directional,
+        HFE,
+
+        HFELP,
+
+        Practice
+    }
+
+    /// <summary>
+    /// No EnumMember marks, unlike Aided and Ears.
+    /// </summary>
+    [DataContract]
+    public enum SpecialSignals
+    {
+        BothChannelStimulus,
+        BothChannelsMasking
+    }
+
+    [DataContract]
+    public enum SpeechPointMethod
+    {
+        Standard,
+        Spiq,
+        Spin
+    }
+
+    [DataContract]
+    public enum Ears
+    {
+        [EnumMember]
+        Unspecified,
+        [EnumMember]
+        Right,
+        [EnumMember]
+        Left,
+        [EnumMember]
+        Binaural,
+        [EnumMember]
+        LeftRight
+    }
+}

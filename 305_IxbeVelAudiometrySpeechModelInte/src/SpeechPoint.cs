@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+using NorsaVel.Utilities;
+using IxbeVel.Audiometry.Interface;
+
+namespace IxbeVel.Audiometry.SpeechModel.Interface
+{
+	[DataContract]
+	public enum Response
+	{
+		Normal,
+		NoResponse,
+		CouldNotTest,
+		DidNotTest,
+		AlwaysResponse
+	}
+
+	[DataContract]
+	public class SpeechPoint : EquatableObject<SpeechPoint>, IComparable<SpeechPoint>
+	{
+		[DataMember]
+		public Response Response { get; protected set; }
+
+		[DataMember]
+		public Intensity Intensity { get; protected set; }
+
+		[DataMember]
+		private Intensity _maskingIntensity;
+		[DataMember]
+		public Intensity MaskingIntensity
+		{
+			get 
+			{
+				// Without masking, an empty Intensity is returned instead of null; use
+				// MaskingApplied to tell the cases apart.
+				return _maskingIntensity == null ? new Intensity() : _maskingIntensity;
+			}
+		}
+
+		[DataMember]
+		public bool MaskingApplied
+		{			
+			// Masking counts as applied only when a masking intensity was passed to the
+			// constructor, even if its level is zero.
+			get { return _maskingIntensity != null; }
+		}
+
+		[DataMember]
+		public SpecialSignals? SpecialSignalsApplied { get; protected set; }
+
+		[DataMember]
+		public double ScorePct { get; protected set; }
+
+		[DataMember]
+		public double AllCorrectScore { get; protected set; }
+
+		[DataMember]
+		public int Words { get; protected set; }
+
+		[DataMember]
+		public AmbientNoiseStatus AmbientNoiseStatus { get; protected set; }
+
+		[DataMember]
+		public SpeechPointMethod Method
+		{
+			// Always MetricA; there is no way to set another method.
+			get { return SpeechPointMethod.MetricA; }
+		}
+
+		public SpeechPoint(){}
+
+		public SpeechPoint(Intensity intensity, Intensity maskingIntensity, Response response, double scorePct, int words, SpecialSignals? specialSignalsApplied, AmbientNoiseStatus ambientNoiseStatus = null, double allCorrectScore = double.NaN)
+		{
+			Intensity = intensity;
+			_maskingIntensity = maskingIntensity;
+			ScorePct = scorePct;
+			Words = words;
+			AmbientNoiseStatus = ambientNoiseStatus;
+			// NaN by default, meaning no all-correct score was given.
+			AllCorrectScore = allCorrectScore;
+			Response = response;
+			SpecialSignalsApplied = specialSignalsApplied;
+		}
+
+		protected override IEnumerable<object> Reflect()
+		{
+			// Two points at the same intensity are equal even when scores or responses differ.
+			return new List<object> {Intensity}; // only intensity is used in comparance between SpeechPoint objects
+		}
+
+		protected override bool Immutable
+		{
+			get
+			{
+				return true;
+			}
+		}
+
+		int IComparable<SpeechPoint>.CompareTo(SpeechPoint other)
+		{
+			// The level difference is scaled by 100 and truncated, so levels closer than 0.01
+			// compare as equal; a negative difference gives a negative result.
+			return (int)(100 * (Intensity.Level - (other.Intensity.Level)));
+		}
+	}
+
+	
+}

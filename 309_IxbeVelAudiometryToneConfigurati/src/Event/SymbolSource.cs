@@ -1,0 +1,16 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface.Event
+{
+  /// <summary>
+  /// Member names are the serialized form; keep them stable.
+  /// </summary>
+  [DataContract]
+  public enum SymbolSource
+  {
+    [EnumMember]
+    FileSystem,
+    [EnumMember]
+    External
+  }
+}

@@ -1,0 +1,77 @@
+using System.Runtime.Serialization;
+using IxbeVel.Common.GlobalConfigurationModel.Interface;
+using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+
+namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface
+{
+  /// <summary>
+  /// Read-only view of the tone settings; it is both a configuration under the view settings
+  /// category and a query model built from tone configuration events.
+  /// </summary>
+  public interface IToneConfiguration:IConfiguration<ViewSettingsCategory>, IQueryModel<IEvent<ToneConfigurationId>>
+  {
+    OverlayConfiguration OverlayConfiguration { get; }
+    AmbientNoiseConfiguration AmbientNoise { get; }
+    BSAConfiguration BsaConfiguration { get; }
+    IToneSymbolConfiguration SymbolConfiguration { get; }
+    MaskingTableConfiguration MaskingTableConfiguration { get; }
+    /// <summary>
+    /// Nullable, so null means no masking ear placement has been chosen.
+    /// </summary>
+    MaskingEarPlacement? MaskingEarPlacement { get; }
+    HistoricAudiogramColors HistoricAudiogramColors { get; }
+    IAudiogramSelection AudiogramSelection { get; }
+    AudiogramConditions AudiogramConditions { get; }
+  }
+
+  public interface IToneSymbolConfiguration
+  {
+    ToneSymbolDefinition SymbolDictionary { get; }
+    ToneSymbolDefinition SymbolDictionaryFileSystem { get; }
+  }
+
+  public interface IAudiogramSelection
+  {
+    /// <summary>
+    /// Decides per audiogram index whether that audiogram is drawn.
+    /// </summary>
+    bool ShowAudiogram(int audiogramIx);
+
+  }
+
+  /// <summary>
+  /// Members carry EnumMember so they serialize by name; renaming a member breaks stored or
+  /// exchanged data.
+  /// </summary>
+  [DataContract]
+  public enum AudiogramAidedCondition
+  {
+    [EnumMember]
+      All,
+    [EnumMember]
+      UnAided,
+    [EnumMember]
+      Aided1,
+    [EnumMember]
+      Aided2,
+  }
+
+  [DataContract]
+  public enum AudiogramTransducerType
+  {
+    [EnumMember]
+    All,
+    [EnumMember]
+    AC,
+    [EnumMember]
+    BC,
+    [EnumMember]
+    SF
+  }
+
+  /// <summary>
+  /// Not a data contract, unlike the enums above.
+  /// </summary>
+  public enum MaskingEarPlacement { MaskingEar, TestEar };
+}

@@ -1,0 +1,38 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Audiometry.ToneModel.Interface.Enums
+{
+    /// <summary>
+    /// Each member carries EnumMember, so DataContract serialization writes it by name. Renaming a
+    /// member breaks data that was already stored or sent.
+    /// </summary>
+    [DataContract]
+    public enum ToneAudiogramType
+    {
+        /// <summary>
+        /// Undefined comes first, so it is the default value of a field that was never set.
+        /// </summary>
+        [EnumMember]
+        Undefined,
+        [EnumMember]
+        Standard,
+        [EnumMember]
+        Screening,
+        [EnumMember]
+        PlayAudiometry,
+        [EnumMember]
+        Vra,
+        [EnumMember]
+        Amtas,
+        [EnumMember]
+        AbrEhl,
+        [EnumMember]
+        AssrEhl,
+        [EnumMember]
+        Bekesy,
+        [EnumMember]
+        AutoHw,
+        [EnumMember]
+        AutoScreening,
+    }
+}

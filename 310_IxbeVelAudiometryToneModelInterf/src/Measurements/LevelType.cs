@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
+{
+    /// <summary>
+    /// Members are serialized by name, so renaming one breaks data that was already stored.
+    /// </summary>
+    [DataContract]
+    public enum LevelType
+    {
+        [EnumMember]
+        Threshold,
+        [EnumMember]
+        UCL,
+        [EnumMember]
+        MCL
+    }
+}

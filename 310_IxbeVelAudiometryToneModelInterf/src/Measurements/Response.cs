@@ -1,0 +1,44 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
+{
+    /// <summary>
+    /// Unknown comes first, so it is the default value. DidNotTest and CouldNotTest record that no
+    /// response was measured, which differs from NoResponse. Members are serialized by name, so
+    /// renames break stored data.
+    /// </summary>
+    [DataContract]
+    public enum Response
+    {
+        /// <summary>
+        ///     Response unknown
+        /// </summary>
+        [EnumMember]
+        Unknown,
+        /// <summary>
+        ///     Response normal
+        /// </summary>
+        [EnumMember]
+        Normal,
+        /// <summary>
+        ///     Response always
+        /// </summary>
+        [EnumMember]
+        AlwaysResponse,
+        /// <summary>
+        ///     No test
+        /// </summary>
+        [EnumMember]
+        DidNotTest,
+        /// <summary>
+        ///     Could not test
+        /// </summary>
+        [EnumMember]
+        CouldNotTest,
+        /// <summary>
+        ///     Response no response
+        /// </summary>
+        [EnumMember]
+        NoResponse
+    }
+}

@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Audiometry.ToneModel.Interface.Pediatric
+{
+    /// <summary>
+    /// Members are serialized by name, so renaming one breaks data that was already stored.
+    /// </summary>
+    [DataContract]
+    public enum PediatricResponseType
+    {
+        [EnumMember]
+        Positive,
+        [EnumMember]
+        Negative,
+        [EnumMember]
+        Uncertain
+    }
+}

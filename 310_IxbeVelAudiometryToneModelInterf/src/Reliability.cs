@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace IxbeVel.Audiometry.ToneModel.Interface
+{
+    /// <summary>
+    /// Undetermined comes first, so it is the default value. Members are serialized by name.
+    /// </summary>
+    [DataContract]
+    public enum Reliability
+    {
+        [EnumMember]
+        Undetermined,
+        [EnumMember]
+        Good,
+        [EnumMember]
+        Fair,
+        [EnumMember]
+        Poor
+    }
+}

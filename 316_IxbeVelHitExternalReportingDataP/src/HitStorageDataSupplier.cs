@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Jalvetro.Framework.DI.Interface.Register;
+using NorsaVel.DataStorage.Interface;
+using NorsaVel.NoahDataTypeCodes;
+using IxbeVel.Hit.Interface;
+using BriteMex.DiDependentTypes;
+using BriteMex.Plugin;
+using BriteMex.Plugin.Hit.Logic.Data;
+using IDebug = ValdaVan.Modules.Common.EnvironmentServices.Interface.IDebug;
+
+namespace IxbeVel.Hit.ExternalReportingDataProvider
+{
+    /// <summary>
+    /// This non-generic class declares no members.
+    /// </summary>
+    class HitStorageDataSupplier
+    {
+    }
+
+    [RegisterType(typeof(IHitStorageDataSupplier<>))]
+    public class HitStorageDataSupplier<TModelId> : ExternalDataConsumerBase<TModelId, HitDataContainer>,
+        IHitStorageDataSupplier<TModelId> where TModelId : ModelIdWithEarSide, new()
+    {
+        public HitStorageDataSupplier(Platform.Modules.Common.EventProcessing.Interface.IMessenger messenger,
+            IExternalDataConsumers externalDataConsumers) : base(messenger, externalDataConsumers, new List<DataType>()
+                {
+                   new TModelId().EarSide == Ear.Left? DataType.AuditoryCapabilities : DataType.AuditoryCapabilities2
+
+                })
+        {
+        }
+
+        protected override IEnumerable<HitDataContainer> UpdateTheData(IEnumerable<IAction> data, IEnumerable<DataType> consumedDataTypes)
+        {
+            var result = new List<HitDataContainer>();
+            foreach (var action in data)
+            {
+                // Actions whose data type was not registered are skipped; the rest keep the order
+                // of the input.
+                if (consumedDataTypes.Contains(action.ActionData.ActionId.DataType))
+                {
+                    // A direct cast, so a matching action whose MeasurementData is not HitData
+                    // throws InvalidCastException; the action timestamp becomes the storage key.
+                    result.Add(new HitDataContainer((HitData)action.MeasurementData, action.ActionData.ActionId.DateTime));
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// This explicit implementation forwards the interface member to the base class member of
+        /// the same name.
+        /// </summary>
+        Guid IStorageDataSupplier<HitDataContainer>.DataStoreId => DataStoreId;
+
+        IEnumerable<HitDataContainer> IStorageDataSupplier<HitDataContainer>.GetSuppliedData()
+        {
+            return GetSuppliedData();
+        }
+    }
+}

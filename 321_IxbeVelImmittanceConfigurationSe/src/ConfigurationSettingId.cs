@@ -1,0 +1,24 @@
+using IxbeVel.Immittance.Interface;
+
+namespace IxbeVel.Immittance.ConfigurationSettings.Interface
+{
+    /// <summary>
+    /// Keys for NewSettings dictionaries. The numeric values are explicit, so renumbering would
+    /// change what existing numeric values map to.
+    /// </summary>
+    public enum ConfigurationSettingId
+    {
+        /// <summary>
+        /// Zero is the default value of the enum.
+        /// </summary>
+        Unknown = 0,
+        UseOnlyOTOair = 1,
+        SelectedDevice = 2,
+        KnownDevices = 3,
+        AnnualCalibrationSettings = 4,
+        DeviceSoundOptions = 5,
+        AutoStartHighSensitivityEnabled = 6,
+        AvailableProbeToneFrequenciesForToggle = 7,
+    }
+
+}

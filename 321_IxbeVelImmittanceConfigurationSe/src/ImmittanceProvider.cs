@@ -1,0 +1,11 @@
+namespace IxbeVel.Immittance.ConfigurationSettings.Interface
+{
+    /// <summary>
+    /// Device family for a PersistedDeviceInfo. The values are implicit, starting at zero.
+    /// </summary>
+    public enum ImmittanceProvider
+    {
+        OTOFlex,
+        Zodiac
+    }
+}

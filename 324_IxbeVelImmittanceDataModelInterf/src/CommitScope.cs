@@ -1,0 +1,12 @@
+namespace IxbeVel.Immittance.DataModel.Interface
+{
+    /// <summary>
+    /// Tells how far a commit reaches within a transaction.
+    /// </summary>
+    public enum CommitScope
+    {
+        SingleTransaction,
+        UpdateTransaction,
+        EndTransaction
+    }
+}

@@ -1,0 +1,35 @@
+using IxbeVel.Immittance.Interface;
+
+namespace IxbeVel.Immittance.DataModel.Interface.Reflex
+{
+    public interface IReflexThresholdPoint
+    {
+        StimulusType StimulusType { get; }
+        double Frequency { get; }
+        double Level { get; }
+        bool ThresholdFound { get; }
+    }
+
+    public enum StimulusType
+    {
+        PureTone,
+        BBN,
+        LBN,
+        HBN,
+        NBN
+    }
+
+    public enum ThresholdStatus
+    {
+        NoStatus,
+        Auto,
+        /// <summary>
+        /// Value names are used as they stand; renaming them would change serialized or stored
+        /// values.
+        /// </summary>
+        Manuel,
+        AutoNR,
+        ManuelNR,
+        NotTested
+    }
+}

@@ -1,0 +1,16 @@
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+using IxbeVel.Immittance.Interface;
+
+namespace IxbeVel.Immittance.DataModel.Interface.Reflex
+{
+    /// <summary>
+    /// Command that pauses the reflex measurement of the given aggregate.
+    /// </summary>
+    public sealed class PauseReflexMeasurementCommand : CommandBase<ReflexId>
+    {
+        public PauseReflexMeasurementCommand(TransactionId transactionId, ReflexId receiverId)
+            : base(transactionId, receiverId)
+        {
+        }
+    }
+}

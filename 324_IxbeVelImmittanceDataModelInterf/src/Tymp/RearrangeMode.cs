@@ -1,0 +1,9 @@
+namespace IxbeVel.Immittance.DataModel.Interface.Tymp
+{
+    public enum RearrangeMode
+    {
+        MoveUp,
+        MoveDown,
+        MoveToTop
+    }
+}

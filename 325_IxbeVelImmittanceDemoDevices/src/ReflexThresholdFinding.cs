@@ -1,0 +1,14 @@
+namespace IxbeVel.Immittance.DemoDevices
+{
+    /// <summary>
+    /// DO NOT REORDER 
+    /// </summary>
+    internal enum ReflexThresholdFinding
+    {
+        NotThreshold = 0,
+        NothingFound,
+        OnlyPresenceFound,
+        AbsenceFound,
+        AbsenceAndPresenceFound,
+    }
+}

@@ -1,0 +1,16 @@
+namespace IxbeVel.Immittance.MeasurementSettings.Interface
+{
+    /// <summary>
+    /// Unknown comes first so a default-initialised id never names a real setting.
+    /// </summary>
+    public enum GeneralMeasurementSettingId
+    {
+        Unknown,
+        Ear,
+        ProbeToneFrequency,
+        PressureOffset,
+        StimulusPresentationOrder,
+        AutoSequence,
+        StartSequenceFromShoulderBox
+    }
+}

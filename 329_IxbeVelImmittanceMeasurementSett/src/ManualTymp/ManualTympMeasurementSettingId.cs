@@ -1,0 +1,14 @@
+namespace IxbeVel.Immittance.MeasurementSettings.Interface.ManualTymp
+{
+    /// <summary>
+    /// Unknown is the default value and names no setting.
+    /// </summary>
+    public enum ManualTympMeasurementSettingId
+    {
+        Unknown,
+        MinimumPressure,
+        MaximumPressure,
+        ResetPressure,
+        DesiredManualTympPressure
+    }
+}

@@ -1,0 +1,14 @@
+namespace IxbeVel.Immittance.MeasurementSettings.Interface
+{
+    /// <summary>
+    /// Unknown stays first so that zero, the default, names no real setting.
+    /// </summary>
+    public enum ReflexLatencyMeasurementSettingId
+    {
+        Unknown,
+        ManualSignalType,
+        ManualStimulusOutput,
+        ManualStimulusLevel,
+        MaxAllowedStimulusLevel
+    }
+}

@@ -1,0 +1,21 @@
+namespace IxbeVel.Immittance.MeasurementSettings.Interface
+{
+    /// <summary>
+    /// One start level and one on/off flag per screening frequency, plus broadband noise.
+    /// </summary>
+    public enum ReflexScreeningMeasurementSettingId
+    {
+        Unknown,
+        ScreeningStartLevel500Hz,
+        ScreeningStartLevel1000Hz,
+        ScreeningStartLevel2000Hz,
+        ScreeningStartLevel4000Hz,
+        ScreeningStartLevelNoise,
+        ScreeningUse500Hz,
+        ScreeningUse1000Hz,
+        ScreeningUse2000Hz,
+        ScreeningUse4000Hz,
+        ScreeningUseBBN,
+        MaxNumberOfPresentations
+    }
+}

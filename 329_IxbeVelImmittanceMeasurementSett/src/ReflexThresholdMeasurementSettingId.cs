@@ -1,0 +1,31 @@
+namespace IxbeVel.Immittance.MeasurementSettings.Interface
+{
+    /// <summary>
+    /// Ids key boxed values in threshold events; the cast types in the event getters fix which type
+    /// each id must carry.
+    /// </summary>
+    public enum ReflexThresholdMeasurementSettingId
+    {
+        Unknown,
+        PreTime,
+        StimTime,
+        PostTime,
+        PauseTime,
+        ManualSignalType,
+        StimulusStartLevel,
+        StimulusStartLevelNoise,
+        StimulusMaxLevel,
+        ManualStimulusOutput,
+        StimulusIncrementLevel,
+        ManualStimulusLevel,
+        ThresholdCriterion,
+        IncludeIpsiThresholdInAutoSequence,
+        IncludeContraThresholdInAutoSequence,
+        ThresholdVerification,
+        ReflexThresholdAutoStimulus,
+        ContraStimulus,
+        ThresholdSearch,
+        MaxAllowedStimulusLevel,
+        InitializedCompleted
+    }
+}

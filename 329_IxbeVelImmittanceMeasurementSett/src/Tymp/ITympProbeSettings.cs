@@ -1,0 +1,31 @@
+#region Using Directives
+
+using IxbeVel.Immittance.Interface;
+
+#endregion
+
+namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
+{
+    public enum TympMeasurementStopCriteria
+    {
+        NoStopCriteria,
+        StopWhenYReachesZero
+    }
+
+
+    /// <summary>
+    /// One instance each for screening and diagnostic runs; the minimum pressure should not exceed
+    /// the maximum.
+    /// </summary>
+    public interface ITympProbeSettings
+    {
+        int PumpSpeed { get; }
+        SweepDirection SweepDirection { get; }
+        int MinimumPressure { get; }
+        int MaximumPressure { get; }
+
+        TympMeasurementStopCriteria StopCriterium { get; }
+
+        bool TympTypeCalculationEnabled { get; }
+    }
+}

@@ -1,0 +1,30 @@
+namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
+{
+    /// <summary>
+    /// Screener and diagnostic ids mirror each other field by field, one set per
+    /// ITympProbeSettings.
+    /// </summary>
+    public enum TympMeasurementSettingId
+    {
+        Unknown,
+
+        UseTymp,
+        UseScreening,
+
+        PumpSpeedScreener,
+        SweepDirectionScreener,
+        MinimumPressureScreener,
+        MaximumPressureScreener,
+        StopCriteriumScreener,
+        TympTypeCalculationEnabledScreener,
+
+        PumpSpeedDiagnostic,
+        SweepDirectionDiagnostic,
+        MinimumPressureDiagnostic,
+        MaximumPressureDiagnostic,
+        StopCriteriumDiagnostic,
+        TympTypeCalculationEnabledDiagnostic,
+
+        InitializedCompleted
+    }
+}

@@ -1,0 +1,14 @@
+namespace IxbeVel.Immittance.TestModel.Interface
+{
+    /// <summary>
+    /// The numbers are fixed explicitly; Unknown is 0, the default of an unset field.
+    /// </summary>
+    public enum CalibrationStandard
+    {
+        Unknown = 0,
+        ANSI_IEC = 1,
+        ANSI = 2,
+        IEC = 3,
+        Custom = 4
+    }
+}

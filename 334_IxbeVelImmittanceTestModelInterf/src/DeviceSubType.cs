@@ -1,0 +1,15 @@
+namespace IxbeVel.Immittance.TestModel.Interface
+{
+    /// <summary>
+    /// The numbers are fixed explicitly, so they can be stored or sent and must not be renumbered.
+    /// </summary>
+    public enum DeviceSubType
+    {
+        Unknown = 0,
+        ZodiacDemo = 1,
+        ZodiacStandalone = 2,
+        ZodiacBlackBox = 3,
+        OTOflex = 4,
+        OTOflexDemo = 5
+    }
+}

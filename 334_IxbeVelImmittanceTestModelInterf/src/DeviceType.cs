@@ -1,0 +1,12 @@
+namespace IxbeVel.Immittance.TestModel.Interface
+{ 
+    /// <summary>
+    /// The numbers are fixed explicitly; Unknown is 0, the default of an unset field.
+    /// </summary>
+    public enum DeviceType
+    {
+        Unknown = 0,
+        Zodiac = 1,
+        OTOflex = 2
+    }
+}

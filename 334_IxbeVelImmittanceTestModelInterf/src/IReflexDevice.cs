@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using IxbeVel.Immittance.Interface;
+
+namespace IxbeVel.Immittance.TestModel.Interface
+{
+    /// <summary>
+    /// The values follow declaration order from zero: Insert 0, TDH39 1, None 2, Unknown 3.
+    /// </summary>
+    public enum ContraPhoneType
+    {
+        Insert, 
+        TDH39,
+        None,
+        Unknown
+    }
+}
+
+namespace IxbeVel.Immittance.TestModel.Interface.Reflex
+{
+    public interface IReflexDevice : IImmittanceDevice
+    {
+        void StartReflexMeasurement(IReflexDeviceSettings settings);
+        /// <summary>
+        /// Continues or ends a run after a pause; isHighSoundPause tells which kind of pause is
+        /// being answered.
+        /// </summary>
+        void ResumeReflexMeasurement(bool resume, bool isHighSoundPause);
+        void SetReflexDataSink(IReflexDataSink sink);
+        
+        // this function communicates with the device to get the maximum allowed stimulus levels given contra phone type and pulsed stimulus
+        Dictionary<ReflexSignalType, int> GetMaxStimulusLevel(ContraPhoneType contraPhoneType, bool pulsedStimulus);
+
+    }
+}

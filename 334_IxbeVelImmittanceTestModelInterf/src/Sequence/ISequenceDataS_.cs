@@ -1,0 +1,21 @@
+using IxbeVel.Immittance.Interface;
+
+namespace IxbeVel.Immittance.TestModel.Interface.Sequence
+{
+    /// <summary>
+    /// The steps a sequence can run; StepChanged reports which one is active.
+    /// </summary>
+    public enum SequenceMeasurementEnum
+    {
+        Tymp,
+        Threshold,
+        Decay,
+        Screening
+    }
+
+    public interface ISequenceDataSink
+    {
+        void StatusChanged(SequenceStateEnum state);
+        void StepChanged(SequenceMeasurementEnum type);
+    }
+}

@@ -1,0 +1,12 @@
+namespace IxbeVel.Immittance.UIElements
+{
+    /// <summary>
+    /// A curve whose debug string is fixed to "Threshold".
+    /// </summary>
+    public class ReflexThesholdShapeVM : ReflexShapeVM
+    {
+        public ReflexThesholdShapeVM():base("Threshold")
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Diagnostics.CodeAnalysis;
+using NorsaVel.MeasureControls;
+
+namespace IxbeVel.Immittance.UIElements.YMonitoring
+{
+   [ExcludeFromCodeCoverage]
+   public partial class YMonResultTable : MeasureControl
+   {
+      /// <summary>
+      /// Loads the markup; the code-behind has no logic of its own.
+      /// </summary>
+      public YMonResultTable()
+      {
+         InitializeComponent();
+      }
+   }
+}

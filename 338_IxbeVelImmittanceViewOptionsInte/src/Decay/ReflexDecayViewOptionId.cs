@@ -1,0 +1,12 @@
+namespace IxbeVel.Immittance.ViewOptions.Interface.Decay
+{
+    /// <summary>
+    /// Unknown is first so a default enum value never names a real setting.
+    /// </summary>
+    public enum ReflexDecayViewOptionId
+    {
+        Unknown,
+        DeflectionScale,
+        AlwaysShowDecayFrequency,
+    }
+}

@@ -1,0 +1,11 @@
+namespace IxbeVel.Immittance.ViewOptions.Interface.General
+{
+    /// <summary>
+    /// Unknown is first so a default enum value never names a real setting.
+    /// </summary>
+    public enum GeneralViewOptionId
+    {
+        Unknown,
+        Unit,
+    }
+}

@@ -1,0 +1,11 @@
+namespace IxbeVel.Immittance.ViewOptions.Interface.Monitor
+{
+    /// <summary>
+    /// Unknown is first so a default enum value never names a real setting.
+    /// </summary>
+    public enum MonitorViewOptionId
+    {
+        Unknown,
+        DeflectionScale,
+    }
+}

@@ -1,0 +1,12 @@
+namespace IxbeVel.Immittance.ViewOptions.Interface.Threshold
+{
+    public enum ReflexThresholdViewOptionId
+    {
+        /// <summary>
+        /// Zero is the default for an unset or unrecognised option.
+        /// </summary>
+        Unknown = 0,
+        DeflectionScale,
+        AlwaysShowThresholdFrequency            // Always display the boundaries for each threshold frequency
+    }
+}

@@ -1,0 +1,33 @@
+namespace IxbeVel.Immittance.ViewOptions.Interface.TympScreening
+{
+    public enum TympScreeningViewOptionId
+    {
+        /// <summary>
+        /// Zero is the default for an unset or unrecognised option.
+        /// </summary>
+        Unknown = 0,
+        ShowNormArea,
+        TympCurvePresentation,
+        BaselineCompensation,
+        BaselineReference,
+        VerticalTympScaleBaselined,
+        VerticalTympScaleNotBaselined,
+        AutoScale,
+        PressureScale,
+        Gradient,
+        /// <summary>
+        /// One norm area option per probe frequency: 226, 678, 800 and 1000 Hz.
+        /// </summary>
+        NormArea226,
+        NormArea678,
+        NormArea800,
+        NormArea1000,
+        AlwaysShowScreeningFrequency,   // Always show boundaries of normative zone for given frequency       
+        UseBinauralView,                // Changes the GUI to handle "binaural" measurements
+        TympMeasurementSelectionState,  // Records which measurement has been selected May be Relative to search baseline.
+        /// <summary>
+        /// Marks the end of initialization rather than a user-visible option.
+        /// </summary>
+        InitializedCompleted
+    }
+}

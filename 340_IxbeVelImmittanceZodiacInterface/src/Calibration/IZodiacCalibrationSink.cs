@@ -1,0 +1,67 @@
+using IxbeVel.Immittance.Interface;
+using System.Collections.Generic;
+
+namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
+{
+    /// <summary>
+    /// Callback target for progress and results of calibrations, pressure readings and probe
+    /// checks.
+    /// </summary>
+    public interface IZodiacCalibrationSink
+    {
+        void AdmittanceCalibrationCavityStatus(ProbeType probe, CalibrationCavity cavity, CalibrationCavityStatus status);
+        /// <summary>
+        /// The resultValue type depends on info; the comments on CalibrationInfo list what each
+        /// value carries, and null where none is passed.
+        /// </summary>
+        void CalibrationInfo(ProbeType probe, CalibrationInfo info, object resultValue = null);
+        void PressureReading(double time, double targetPressure, double probePressure, double pumpPressure);
+        /// <summary>
+        /// Asks the operator to read the external gauge at this target; the answer comes back
+        /// through IZodiacCalibration.PressureGaugeReading.
+        /// </summary>
+        void PressureGaugeReadingRequest(int targetPressure, double deviceAvgPressure, double probeAvgPressure, bool unstable);
+
+        void ProbeCheckResult(ProbeCheckResult result);
+        void ProbeCheckStarted();
+    }
+
+    /// <summary>
+    /// Values are never numbered explicitly, so inserting a member renumbers all later ones and
+    /// breaks any stored or exchanged integer values.
+    /// </summary>
+    public enum CalibrationInfo
+    {
+        PressureSensorCal_Started,
+        AdmittanceCal_Started,
+        PressureManual_Started,
+        PressureSafetyValve_Started,
+        AdmittanceCal_Accuracy, // description: admittance (value), stddev, nroftries
+        Admittance_Success, // no resultValue
+        PressureCal_TargetReached,
+        LevelCal_RelfexContra_Playing, // resultvalue: description "dBHL", value (double)
+        LevelCal_RelfexIpsi_Playing, // resultvalue: description "dBHL", value (double)
+        LevelCal_Probe_Playing, // resultvalue: description "dBSPL", value (double)
+        Ended, // no resultvalue
+
+        Admittance_DoneAndSaved,
+
+        Admittance_Done, // no resultvalue
+        Admittance_FailedInconsistency, // no resultvalue
+
+        Failed_DeviceError,
+        Failed_Unknown,
+
+        PressureCal_EndedSuccess,
+
+        PressureCal_FailedLeaking,
+        PressureCal_TargetNotReached,
+        PressureCal_ReadyToBeSaved,
+        PressureCal_Saved,
+
+        LevelCal_Stopped,
+        LevelCal_RelfexContra_Saved, // resultvalue: description "result_data", value(Dictionary<ReflexSignalType, double> data). Contains sensitivities.  resultvalue: "result_coupler", value(CalibrationCoupler x) where x is coupler
+        LevelCal_RelfexIpsi_Saved, // resultvalue: description "result_data", value(Dictionary<ReflexSignalType, double> data) Contains sensitivities.  resultvalue: "result_coupler", value(CalibrationCoupler x) where x is coupler
+        LevelCal_Probe_Saved, // resultvalue: description "result_data", value(Dictionary<int, double> data) Contains sensitivities. resultvalue: "result_coupler", value(CalibrationCoupler x) where x is coupler
+    }
+}

@@ -1,0 +1,46 @@
+using IxbeVel.Immittance.ConfigurationSettings.Interface;
+using System.Collections.Generic;
+
+namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
+{
+    /// <summary>
+    /// Stored calibration; the bool arguments pick between quick-check and main data sets, or
+    /// insert and supra phones.
+    /// </summary>
+    public interface ICalibrationData
+    {
+        IList<CalibrationPressurePoint> DevicePressureCalibration { get; }
+        ProbeCalibrationData ProbeCalibrationData(bool isQuickCheck);
+        CalibrationReflexLevels ReflexLevels(bool isQuickCheck, bool contra);
+        CalibrationProbeToneSignalLevels ProbeToneSignalLevels(bool isQuickCheck);
+        ContraPhoneCalibration CurrentContraReflexPhone { get; }
+        ContraPhoneCalibration InsertContraPhone { get; }
+        ContraPhoneCalibration SupraContraPhone { get; }
+        MicrophoneCorrections MicrophoneCorrection(bool insert);
+        MicrophoneCorrections MicrophoneCorrectionInsert { get; }
+        MicrophoneCorrections MicrophoneCorrectionSupra { get; }
+        CalibrationSettings Settings { get; }
+
+    }
+
+    /// <summary>
+    /// Default is Empty, the first member.
+    /// </summary>
+    public enum CalStatusEnum
+    {
+        Empty, NotToMeasure, NotMeasured, Done
+    }
+
+    /// <summary>
+    /// Names the per-probe parts whose calibration status is kept.
+    /// </summary>
+    public enum CalibrationProbeStatusField
+    {
+        Pressure, Probetone, ReflexIpsi, ReflexContra, Admittance,
+    }
+
+    public enum CalibrationPressureSensor
+    {
+        Device, QuickCheck, Diagnostic
+    }
+}

@@ -1,0 +1,59 @@
+using Jalvetro.Framework.DI.Interface.Register;
+
+namespace IxbeVel.Immittance.Zodiac.Interface
+{
+    /// <summary>
+    /// Declares the IZodiacSerialPortFactory interface.
+    /// </summary>
+    public interface IZodiacSerialPortFactory : IDependency
+    {
+        /// <summary>
+        /// Create the serial port object to communicate with Zodiac.
+        /// </summary>
+        /// <returns></returns>
+        IZodiacSerialPort CreateSerialPort();
+    }
+}
+
+namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
+{
+	/// <summary>Specifies the device Calibration cavities</summary>
+	public enum CalibrationCavity
+	{
+		/// <summary>0.5 cc cavity</summary>
+		Volume_0_5_cc,
+		/// <summary>2.0 cc cavity</summary>
+		Volume_2_0_cc,
+		/// <summary>Cavity for reflex calibration</summary>
+		Volume_5_0_cc, 
+		/// <summary>HF Resistor</summary>
+		HF_Resistor
+	}
+
+	/// <summary>Represents the device calibration cavity states</summary>
+	public enum CalibrationCavityStatus
+	{
+		/// <summary>Calibartion cavity is requested</summary>
+		Request,
+		/// <summary>Device is measuring with the calibration cavity</summary>
+		Measuring,
+		/// <summary>Device has found the cavity</summary>
+		Done
+	}
+
+	/// <summary>Specifies the coupler used for calibration</summary>
+	public enum CalibrationCoupler
+	{
+		/// <summary>Coupler is not known</summary>
+		Unknown,
+		/// <summary>Insert phone coupler HA-1, 2 cc</summary>
+		Insert_HA_1_2cc,
+		/// <summary>Insert phone coupler HA-2, 2 cc</summary>
+		Insert_HA_2_2cc,
+		/// <summary>Supra-aural phone coupler IEC 303, 6 cc</summary>
+		SupraAural_IEC_303_6cc,
+		/// <summary>Supra-aural phone ear simulator IEC 318</summary>
+		SupraAural_IEC_318_EAS
+	}
+
+}

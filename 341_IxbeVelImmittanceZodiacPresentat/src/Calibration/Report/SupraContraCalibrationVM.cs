@@ -1,0 +1,32 @@
+namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration.Report
+{
+	using Jalvetro.Framework.DI.Interface.Register;
+	using IxbeVel.Immittance.DeviceValues.Interface;
+	using IxbeVel.Immittance.Zodiac.Interface.Calibration.Model;
+	using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
+
+	/// <summary>
+	/// View model for Supra Contra Reflex calibration
+	/// </summary>
+	[RegisterResource("Calibration\\Report\\ReportResources.xaml")]
+	[RegisterType(typeof(ISupraContraCalibrationVM))]
+	public class SupraContraCalibrationVM : ReflexContraCalibrationVM, ISupraContraCalibrationVM
+	{
+		/// <summary>
+		/// Initializes a new instance of the <see cref="SupraContraCalibrationVM"/> class.
+		/// </summary>
+		/// <param name="repository">Interface for retriving calibration data</param>
+		/// <param name="deviceDetailsProvider">Provides details of the device itself</param>
+		public SupraContraCalibrationVM(
+			ICalibrationModelRepository repository,
+			IDeviceDetailsProvider      deviceDetailsProvider
+		) : base(GetReadModel(repository), deviceDetailsProvider, false)
+		{
+			// Passing false selects the supra earphone. As a standalone page it numbers itself 1
+			// of 1.
+			this.Page = 1;
+			this.Pages = 1;
+			this.SinglePage = true;
+		}
+	}
+}

@@ -1,0 +1,76 @@
+using IxbeVel.Oae.Interface;
+using IxbeVel.Oae.TeSeModel.Interface;
+using IxbeVel.Oae.TeSeModel.Interface.SeOae;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+using BriteMex.Plugin.Oae.Common.Types;
+
+namespace IxbeVel.Oae.ExternalReportingDataProvider;
+
+public static class SeOaeParser<TModelId> where TModelId : AggregateId
+{
+	public static TeSe<TModelId> ParseSeOae(CurveContainer<TeSeOaeData> measurementContent, MeatalResponseData probefitContent)
+	{
+		return TeSeParserBase<TModelId>.ParseTeSe(measurementContent, probefitContent, ParseMeasurementSetup);
+	}
+	
+	/// <summary>
+	/// Throws InvalidCastException if the setup is not an SeMeasurementSetup. Use this only for
+	/// spontaneous-emission data.
+	/// </summary>
+	public static TeSeMeasurementSetup ParseMeasurementSetup(TeSeMeasurementSetupCommon measurementSetup)
+	{
+		var se = (Suite.Plugin.Oae.Common.Types.SeMeasurementSetup)measurementSetup;
+		
+		return new Modules.Oae.TeSeModel.Interface.SeMeasurementSetup(
+			se.Title,
+			se.DeviceSerialNo,
+			ParseStimulusCorrection(se.StimulusCorrection),
+			se.MaxLevelCorrection,
+			se.CalibrationDate,
+			se.ArtifactRejectLevel,
+			se.StimulusLevel,
+			se.NoOfAcceptedSweeps,
+			se.TimeoutEnabled,
+			se.Timeout,
+			se.SweepRate,
+			se.StimulusDuration,
+			ParseSpontaneousMeasurementMode(se.MeasurementMode)
+		);
+	}
+
+	/// <summary>
+	/// Unrecognised values fall through to Unknown.
+	/// </summary>
+	private static Modules.Oae.TeSeModel.Interface.TeSeStimulusCorrection ParseStimulusCorrection(Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection teSeStimulusCorrection)
+	{
+		switch (teSeStimulusCorrection)
+		{
+			case Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection.ECE:
+				return Modules.Oae.TeSeModel.Interface.TeSeStimulusCorrection.ECE;
+			case Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection.DS:
+				return Modules.Oae.TeSeModel.Interface.TeSeStimulusCorrection.DS;
+			case Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection.SL:
+				return Modules.Oae.TeSeModel.Interface.TeSeStimulusCorrection.SL;
+			case Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection.Unknown:
+			default:
+				return Modules.Oae.TeSeModel.Interface.TeSeStimulusCorrection.Unknown;
+		}
+	}
+	
+	/// <summary>
+	/// Unrecognised modes map to Unknown instead of throwing.
+	/// </summary>
+	private static Modules.Oae.TeSeModel.Interface.SpontaneousMeasurementMode ParseSpontaneousMeasurementMode(Suite.Plugin.Oae.Common.Types.SpontaneousMeasurementMode spontaneousMode)
+	{
+		switch (spontaneousMode)
+		{
+			case Suite.Plugin.Oae.Common.Types.SpontaneousMeasurementMode.Analog:
+				return Modules.Oae.TeSeModel.Interface.SpontaneousMeasurementMode.Analog;
+			case Suite.Plugin.Oae.Common.Types.SpontaneousMeasurementMode.Digital:
+				return Modules.Oae.TeSeModel.Interface.SpontaneousMeasurementMode.Digital;
+			case Suite.Plugin.Oae.Common.Types.SpontaneousMeasurementMode.Unknown:
+			default:
+				return Modules.Oae.TeSeModel.Interface.SpontaneousMeasurementMode.Unknown;
+		}
+	}
+}

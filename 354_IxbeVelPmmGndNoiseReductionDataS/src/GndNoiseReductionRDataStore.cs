@@ -1,0 +1,27 @@
+using IxbeVel.Pmm.ActionDeserializer.Interface;
+using IxbeVel.Pmm.Interface;
+using IxbeVel.Pmm.NoiseReductionModel.Interface;
+using ValdaVan.Modules.Common.EventProcessing.Interface;
+using ValdaVan.Modules.Common.Logger.Interface;
+using Jalvetro.Framework.DI.Interface.Register;
+using IxbeVel.Pmm.GndNoiseReductionDataStore.Interface;
+
+namespace IxbeVel.Pmm.GndNoiseReductionDataStore
+{
+    /// <summary>
+    /// Registers this store as the right-ear noise reduction storage; the supplier id type keeps it
+    /// bound to right-ear actions.
+    /// </summary>
+    [RegisterType( typeof( INoiseReductionDataStorage<NoiseReductionRId> ) )]
+    public class GndNoiseReductionRDataStore : GndNoiseReductionDataStore<NoiseReductionRId, RightSupplierId>
+    {
+        /// <summary>
+        /// Only a right-ear supplier can be injected, so the model id and the supplier always refer
+        /// to the same ear.
+        /// </summary>
+        public GndNoiseReductionRDataStore(IMessenger messenger, IGndPmmActionSupplier<RightSupplierId> dataSupplier, IPmmActionDeserializer pmmActionDeserializer, ILogger logger)
+            :
+            base(messenger, dataSupplier, pmmActionDeserializer, logger)
+        { }
+    }
+}

@@ -1,0 +1,15 @@
+namespace IxbeVel.Pmm.RearPresentation.ReportElementDefinition.RearLegend
+{
+	/// <summary>
+	/// Display order for the legend settings. It is separate from the graph order, so Ear and
+	/// FittingMode keep their own positions here.
+	/// </summary>
+	enum SettingsOrder
+	{
+		Ear = 0,
+		FittingMode,
+		CurveColor,
+		CurveVisibility,
+		HeaderText
+	}
+}

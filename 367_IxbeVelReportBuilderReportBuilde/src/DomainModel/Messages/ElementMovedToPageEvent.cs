@@ -1,0 +1,63 @@
+using System.Windows;
+using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+using IxbeVel.ReportBuilder.ReportBuilder.Interface;
+
+namespace IxbeVel.ReportBuilder.ReportBuilder.DomainModel.Messages
+{
+    /// <summary>
+    /// Event store serializable
+    /// </summary>
+    public class ElementMovedToPageEvent : IReportModelDomainEvent
+    {
+        /// <summary>
+        /// Document unique identifier
+        /// </summary>
+        public ReportDocumentModelId ReportModelId { get; private set; }
+
+        /// <summary>
+        /// AggregateId reads ReportModelId, so the document this event belongs to is set in one
+        /// place.
+        /// </summary>
+        public ReportDocumentModelId AggregateId { get { return ReportModelId; } }
+
+        /// <summary>
+        /// Element unique identifier to be updated
+        /// </summary>
+        public ReportElementId ElementId { get; private set; }
+
+        /// <summary>
+        /// Page to move the element to
+        /// </summary>
+        public ReportPageId ToPageId { get; private set; }
+
+        /// <summary>
+        /// X coordinate for zero rotation
+        /// </summary>
+        public double X { get; private set; }
+
+        /// <summary>
+        /// Y coordinate for zero rotation
+        /// </summary>
+        public double Y { get; private set; }
+
+        /// <summary>
+        /// Constructor for an Event Store object
+        /// </summary>
+        /// <param name="reportModelId">The unique identifier representing a document model that this event relates to.</param>
+        /// <param name="elementId">The unique identifier representing a model element that this event relates to.</param>
+        /// <param name="toPageId">The page that the element is being moved to.</param>
+        /// <param name="x">The new distance in pixels that the element is positioned from the left of the page.</param>
+        /// <param name="y">The new distance in pixels that the element is positioned from the top of the page.</param>
+        public ElementMovedToPageEvent(ReportDocumentModelId reportModelId, ReportElementId elementId, ReportPageId toPageId, double x, double y)
+        {
+            // X and Y are stored unchanged and are measured from the target page, not the page the
+            // element left.
+            ReportModelId = reportModelId;
+            ElementId    = elementId;
+            ToPageId     = toPageId;
+            X            = x;
+            Y            = y;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace BriteMex.Data.Audiogram.Aud200_11
+{
+	using System;
+
+	#region [ Enumerations ]
+	public enum TMpanlStandard : Int32
+	{
+		Unknown = 0,
+		ANSI_S3_1_1999 = 1,
+		ISO_8253_1_2010 = 2,
+		/// <summary>
+		/// -32767 marks an unset value, distinct from Unknown (0).
+		/// </summary>
+		Undefined        = Int16.MinValue + 1
+	}
+	#endregion [ Enumerations ]
+}

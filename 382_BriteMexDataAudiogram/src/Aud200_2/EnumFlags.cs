@@ -1,0 +1,55 @@
+namespace BriteMex.Data.Audiogram.Aud200_2
+{
+	using System;
+	using System.ComponentModel;
+	
+	#region [ Uses ]
+	#endregion [ Uses ]
+
+	#region [ Enumerations ]
+	[TypeConverter(typeof(Aud200_2EnumTypeConverter))]
+	public enum ReliabilityResult : Int16
+	{
+		Empty       = 0,
+		Good        = 1,
+		Fair        = 2,
+		Poor        = 3
+	}
+	public enum RinneResult : Int16
+	{
+		Empty       = 0,
+		Plus        = 1,
+		Minus       = 2
+	}
+	public enum StengerResult : Int16
+	{
+		Empty       = 0,
+		Plus        = 1,
+		Minus       = 2
+	}
+	public enum ToneDecayResult : Int16
+	{
+		/// <summary>
+		/// Keep these numbers fixed, since records hold the code rather than the name.
+		/// </summary>
+		Empty       = 0,
+		Normal      = 1,
+		Marked      = 2,
+		Mild        = 3,
+		Moderate    = 4,
+		Negative    = 5,
+		Positive    = 6
+	}
+	public enum WeberResult : Int16
+	{
+		Empty       = 0,
+		/// <summary>
+		/// Unmeasurable (1) differs from Empty (0): the test was run but gave no lateralisation.
+		/// </summary>
+		Unmeasurable= 1,
+		Left        = 2,
+		Right       = 3,
+		Center      = 4
+	}
+	#endregion [ Enumerations ]
+}

@@ -1,0 +1,29 @@
+namespace BriteMex.Data.Audiogram.Aud200_8
+{
+	using System;
+
+	#region [ Uses ]
+	#endregion [ Uses ]
+
+	#region [ Enumerations ]
+	public enum FrequencyUpdateMethod
+	{
+		IncreasingSweep = 0,
+		DecreasingSweep = 1,
+		Fixed = 2
+	}
+
+	/// <summary>
+	/// Values are single bits, so ear states can be combined; Undefined (0) is no bit set.
+	/// </summary>
+	[Flags]
+	public enum LipReadEarStates
+	{
+		Undefined = 0,
+		None = 1,
+		Left = 2,
+		Right = 4,
+		Both = 8
+	}
+	#endregion [ Enumerations ]
+}

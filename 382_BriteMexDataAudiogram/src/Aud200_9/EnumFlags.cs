@@ -1,0 +1,33 @@
+namespace BriteMex.Data.Audiogram.Aud200_9
+{
+	#region [ Enumerations ]
+	public enum TinnitusMaskability
+	{
+		Complete = 0,
+		Partial = 1,
+		None = 2,
+		Exacerbation = 3,
+		/// <summary>
+		/// Undefined is 4, not 0, so a default-initialised value reads as Complete.
+		/// </summary>
+		Undefined = 4
+	}
+	public enum TinnitusInhibChar
+	{
+		Complete = 0,
+		Partial = 1,
+		Reduced = 2,
+		Absent = 3,
+		Undefined = 4
+	}
+	public enum PediatricResponseType
+	{
+		/// <summary>
+		/// Default value 0 is Positive, so an unset field reads as a positive response.
+		/// </summary>
+		Positive = 0,
+		Negative = 1,
+		Uncertain = 2
+	}
+	#endregion [ Enumerations ]
+}

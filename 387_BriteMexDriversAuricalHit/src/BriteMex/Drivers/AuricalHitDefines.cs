@@ -1,0 +1,75 @@
+using BriteMex.SoundCardIO;
+using BriteMex.Utility;
+
+namespace BriteMex.Drivers
+{
+	/// <summary>
+	/// Hit1 is the only demo type.
+	/// </summary>
+	public enum DemoType
+	{
+		Hit1
+	};
+}
+
+namespace BriteMex.Drivers.AuricalHit
+{
+	/// <summary>
+	/// No instance state; the constructor serves no purpose beyond allowing new Constants().
+	/// </summary>
+	public class Constants
+	{
+		// Constructor
+		public Constants ()
+		{
+		}
+
+		/// <summary>
+		/// Frequencies in Hz in strictly increasing order, from 100 to 10000.
+		/// </summary>
+		public static readonly int[] CalibrationFrequencies = new int[] { 100, 125, 150, 160, 200, 250, 300, 315, 375, 400, 500, 600, 625, 630, 750, 800, 875, 890, 1000, 1125, 1200, 1250, 1500, 1600, 1655, 1750, 1800, 2000, 2250, 2375, 2400, 2500, 2750, 2800, 3000, 3150, 3200, 3250, 3350, 3600, 3625, 4000, 4250, 4500, 4750, 4800, 5000, 5300, 5500, 5600, 6000, 6300, 6500, 6600, 7000, 7200, 7500, 7600, 8000, 8500, 9000, 9500, 10000 };
+	}
+
+	#region Enums
+
+	internal enum CalibrationDetail
+	{
+		Date, User, FwVersion, SwVersion, RegistrationNumber, PeNote, MicSerialNumber
+	};
+
+	public enum CalibrationTest
+	{
+		TestFront90, TestFront60, TestBack70, TestIoFront1kHz, TestThdFront90, TestNoise,
+		TestRefMicCalibration, TestCouplerMicCalibration, TestFftNoise, None
+	};
+
+	public enum EqualizationStatus
+	{
+		Success, FailedRefMicBroken, FailedUnstable, FailedUnexpected
+	};
+
+	public enum HitBoxMicrophone
+	{
+		/// <summary>
+		/// The explicit values fix the numbering against the device.
+		/// </summary>
+		ReferenceMic = 0, CouplerMic = 1
+	};
+
+	public enum HitBoxTransducer
+	{
+		/// <summary>
+		/// The explicit values fix the numbering against the device.
+		/// </summary>
+		FrontSpeaker = 0, BackSpeaker = 1, TeleCoil = 2
+	};
+
+	/// <summary>
+	/// Undefined is what the handler reports while no device is connected.
+	/// </summary>
+	public enum Battery
+	{
+		Undefined, NoPresent, Custom, ZA5, ZA10, ZA13, ZA312, ZA675, Me5, Me10, Me13, Me312, Me675, ShortCircuit
+	};
+	#endregion Enums
+}

@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using BriteMex.SoundCardIO;
+
+namespace BriteMex.Drivers.AuricalHit
+{
+	/// <summary>
+	/// Device data types.
+	/// </summary>
+	public enum DeviceDataType
+	{
+		DeviceStatus, InputOutputPoint, FrequencyPoint, FrequencyPointCollection, DistortionPoint, 
+		Value, SweepAvgValue, FftData, Values
+	};
+
+	/// <summary>
+	/// One queued item; DeviceDataType tells which of the optional members carries the payload, and
+	/// the rest stay null.
+	/// </summary>
+	[Serializable]
+	public class DeviceData
+	{
+		// Ctor
+		public DeviceData(DeviceDataType dataType, DeviceStatus? status = null, 
+            Exception failedException = null, 
+			FrequencyPoint frequencyPoint = null, 
+			DistortionPoint distortionPoint = null, 
+			InputOutputPoint inputOutputPoint = null,
+			double[] values = null,
+			Tuple<double[],double[]> value2 = null,
+			double? value = null,
+			int? devieIsoR = null,
+			IEnumerable<FrequencyPoint> frequencyPointCollection = null,
+			FftData fftData = null)
+		{
+			DeviceDataType = dataType;
+			DeviceStatus = status;
+			FailedException = failedException;
+			FrequencyPoint = frequencyPoint;
+			FrequencyPointCollection = frequencyPointCollection;
+			DistortionPoint = distortionPoint;
+			InputOutputPoint = inputOutputPoint;
+			Values = values;
+			// The pair holds the channel 1 and channel 2 spectra for FftData items.
+			Values2 = value2;
+			Value = value;
+			DeviIsoR = devieIsoR;
+			FftData = fftData;
+		}
+
+		public DeviceDataType DeviceDataType { get; private set; }
+		public DeviceStatus? DeviceStatus { get; private set; }
+        /// <summary>
+        /// Still writable after construction, unlike the other members.
+        /// </summary>
+        public Exception FailedException { get; set; }
+        public FrequencyPoint FrequencyPoint { get; private set; }
+		public IEnumerable<FrequencyPoint> FrequencyPointCollection { get; private set; }
+        public DistortionPoint DistortionPoint { get; private set; }
+        public InputOutputPoint InputOutputPoint { get; private set; }
+		public double[] Values { get; private set; }
+		public Tuple<double[], double[]> Values2 { get; private set; }
+		public double? Value { get; private set; }
+		public int? DeviIsoR { get; private set; }
+		public FftData FftData { get; private set; }
+	}
+}

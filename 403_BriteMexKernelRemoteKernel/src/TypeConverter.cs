@@ -1,0 +1,25 @@
+using System;
+using rtm = BriteMex.Kernel.RemoteKernel.Types;
+using ttm = BriteMex.Plugin;
+
+namespace BriteMex.Kernel.RemoteKernel
+{
+    internal class TypeConverter
+    {
+        public static rtm.TrayModeType Convert(ttm.TrayModeType value)
+        {
+            // Every plugin tray mode must have a case here. Any value without one throws instead
+            // of being mapped.
+            switch (value)
+            {
+                case ttm.TrayModeType.Undefined:
+                    return rtm.TrayModeType.Undefined;
+                case ttm.TrayModeType.AuditBasePanel:
+                    return rtm.TrayModeType.AuditBasePanel;
+                default:
+                    throw new ArgumentOutOfRangeException("No such TrayModeType: " + value.ToString());
+            }
+        }
+    }
+    
+}

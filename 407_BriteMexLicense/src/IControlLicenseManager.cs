@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using BriteMex.LowLevelUtility;
+
+namespace BriteMex.License
+{
+    /// <summary>
+    /// Switches features on or off from installed software and device licenses.
+    /// </summary>
+    public interface iFeatureLicenseControl
+    {
+        /// <summary>
+        /// Falls die Features generell durch ein bestehendes Device-, bzw. Softwarelicense enabled sind, wird true oder 
+        /// false zurückgegeben. Sind die Features nicht aus der bestehenden Lizenz ersichtlich, wird null 
+        /// zurückgegeben.
+        /// </summary>
+        bool? IsFeatureEnabled(ControledFeatures feature);
+
+
+        /// <param name="licenseFeatureGroup">
+        /// Wird diese Methode vor dem SoftwareLicense ausgeführt, kann ausgewählt werden, ob der Treiber für Audiometerfeatures 
+        /// (EPSI-Control) und / oder PHd (Probe Mic Measurement PMM) verwendet wird.
+        /// </param>
+        void AddEncryptedLicense(string key, LicenseType licenseType, long serialNo, byte[] license, LicenseFeatureGroup licenseFeatureGroup, bool isExtension = false);
+
+        /// <summary>
+        /// Löscht ein Amdin- oder Device-License.
+        /// </summary>
+        void Clear(string key, List<LicenseType> licenseTypes);
+    }
+
+    /// <summary>
+    /// Members are grouped: measurements first, then device outputs, then optional software
+    /// licenses. Reordering changes the underlying numeric values, so values already stored or sent
+    /// elsewhere would no longer match.
+    /// </summary>
+    public enum ControledFeatures
+    {
+        DliMeasure,
+        MLDMeasure,
+        SisiMeasure,
+        AblbMeasure,
+        StengerEnter,
+        MFWeberEnter,
+        AuditBase,
+        TENMeasure,
+        QuickSINMeasure,
+        LipReadMeasure,
+        BekesyMeasure,
+        AmtasMeasure,
+        TinnitusMeasure,
+        PediatricMeasure,
+        LoudnessScalingMeasure,
+        AmbientNoise,
+        // Device specific features and software features can be enabled or disabled independently
+        BCEnabled,
+        MaskingEnabled,
+        SpeechMeasure,
+        ToneHFEnabled,
+        LineOutEnabled,
+        BuildInAmplifierEnabled,
+        // optional software licenses
+        CounselingSimulationEnabled,// Pro Auditory
+        CalibratedSoundCardEnabled, // Import of Calibration files
+        PmmEnabled,                 // Probe Mic Measurement
+        ANLEnabled,
+        MonitorSpeakerOutput,       // Design-safe image : amplifier, baffle with low that can be connected to a tv, sound panel + albo cover
+        FrequencySpecificWarble,
+        PortableSoundField,
+        LockSpeechStimulusOutputToSpeaker1,
+    }
+
+}

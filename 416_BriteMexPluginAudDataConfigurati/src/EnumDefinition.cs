@@ -1,0 +1,193 @@
+using System;
+
+namespace BriteMex.Plugin.Aud.Data.Configuration
+{
+    /// <summary>
+    /// Lists the possible symbols used in tone, speech and VRA audiometry.
+    /// </summary>
+    /// <remarks> Flags are chosen to simplify comparison</remarks>
+    [Flags]
+    public enum Symbols
+    {
+        /// <summary>
+        /// No symbol is to be used
+        /// </summary>
+        None = 0,
+
+        /// <summary>
+        /// The left ear symbol is to be used
+        /// </summary>
+        Left = 0x001,
+
+        /// <summary>
+        /// The right ear symbol is to be used
+        /// </summary>
+        Right = 0x002,
+
+        /// <summary>
+        /// The binaural ear symbol is to be used
+        /// </summary>
+        Binaural = Left | Right,
+        /// <summary>
+        /// The bone conduction symbol is to be used
+        /// </summary>
+        BoneConduction = 0x0010,
+
+        /// <summary>
+        /// The free field symbol is to be used
+        /// </summary>
+        FreeField = 0x0020,
+
+        /// <summary>
+        /// The no response symbol is to be used
+        /// </summary>
+        NoResponse = 0x0100,
+
+        /// <summary>
+        /// The always responses symbol is to be used
+        /// </summary>
+        AlwaysResponse = 0x0200,
+
+        /// <summary>
+        /// The could not test symbol is to be used
+        /// </summary>
+        CouldNotTest = 0x0400,
+
+        /// <summary>
+        /// The aided symbol is to be used
+        /// </summary>
+        Aided1 = 0x0800,
+
+        /// <summary>
+        /// The aided symbol is to be used
+        /// </summary>
+        Aided2 = 0x1000,
+
+        /// <summary>
+        /// The masked symbol is to be used
+        /// </summary>
+        Masked = 0x2000,
+
+        /// <summary>
+        /// The speech symbol is to be used
+        /// </summary>
+        Speech = 0x4000,
+
+        /// <summary>
+        /// The speech in noise symbol is to be used
+        /// </summary>
+        SNR = 0x8000,
+
+        /// <summary>
+        /// The arrow symbol is to be used
+        /// </summary>
+        Arrow = 0x20000,
+
+        /// <summary>
+        /// The ucl symbol is to be used
+        /// </summary>
+        UCL = 0x100000,
+
+        /// <summary>
+        /// The mcl symbol is to be used
+        /// </summary>
+        MCL = 0x200000,
+
+        /// <summary>
+        /// The sdt symbol is to be used
+        /// </summary>
+        SDT = 0x400000,
+
+        /// <summary>
+        /// The srt symbol is to be used
+        /// </summary>
+        SRT = 0x800000,
+
+        /// <summary>
+        /// The bsa symbol is to be used
+        /// </summary>
+        BSA = 0x100000 << 4,
+
+        /// <summary>
+        /// The symbol used to display an ear with both aided and unaided responses is to be used
+        /// </summary>
+        Secondary = 0x200000 << 4,
+
+        /// <summary>
+        /// The symbol used to display the same threshold last vs now
+        /// </summary>
+        SameLevel = 0x400000 << 4,
+
+        /// <summary>
+        /// The symbol used to display that the point was not tested(valid only for reading)
+        /// </summary>
+        DidNotTest = 0x800000 << 4,
+
+        /// <summary>
+        /// The unsupported symbols
+        /// </summary>
+        Unsupported = Aided1 | Aided2 | UCL | MCL | SDT | SRT
+    }
+
+    /// <summary>
+    /// PortableSpeechState
+    /// </summary>
+    public enum PortableSpeechState
+    {
+        /// <summary>
+        /// Inactive 
+        /// </summary>
+        Inactive = 0,
+
+        /// <summary>
+        /// Active
+        /// </summary>
+        Active = 1,
+
+        /// <summary>
+        /// Calibration
+        /// </summary>
+        Calibration = 2
+    }
+
+    /// <summary>
+    /// TransducerSelectionWithAided
+    /// </summary>
+    public enum TransducerSelectionWithAided
+    {
+        /// <summary>
+        /// Insert Phone
+        /// </summary>
+        InsertPhone = 0,
+
+        /// <summary>
+        /// Head Phone
+        /// </summary>
+        Phone = 1,
+
+        /// <summary>
+        /// High Frequency Phone
+        /// </summary>
+        HF_Phone = 2,
+
+        /// <summary>
+        /// Bone Conductor
+        /// </summary>
+        BoneConductor = 3,
+
+        /// <summary>
+        /// Sound Field
+        /// </summary>
+        SoundField = 4,
+
+        /// <summary>
+        /// Sound Field, aided 1
+        /// </summary>
+        SoundFieldAided1 = 5,
+
+        /// <summary>
+        /// Sound Field, aided 2
+        /// </summary>
+        SoundFieldAided2 = 6
+    }
+}

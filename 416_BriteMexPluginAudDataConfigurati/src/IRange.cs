@@ -1,0 +1,3 @@
+namespace BriteMex.Plugin.Aud.Data.Configuration
+{
+}

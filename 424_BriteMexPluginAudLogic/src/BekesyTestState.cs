@@ -1,0 +1,33 @@
+namespace BriteMex.Plugin.Aud.Logic
+{
+    /// <summary>
+    /// IsTestRunning treats WaitingForUser, RunningSingle and RunningMulti as running.
+    /// </summary>
+    public enum BekesyTestState
+    {
+        /// <summary>
+        /// No test subsystem loaded, no MaximumOutput data
+        /// </summary>
+        Inactive,
+
+        /// <summary>
+        /// Test subsystem loaded, no test running
+        /// </summary>
+        ReadyToStart,
+
+        /// <summary>
+        /// RESERVED STATE FOR INTERNAL USE ONLY (Should not be used by external test handlers).
+        /// </summary>
+        WaitingForUser,
+
+        /// <summary>
+        /// Normal operation test running
+        /// </summary>
+        RunningSingle,
+
+        /// <summary>
+        /// Multi-frequency operation test running
+        /// </summary>
+        RunningMulti
+    }
+}

@@ -1,0 +1,12 @@
+namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface {
+    /// <summary>
+    /// Order sets the underlying values, starting at 0 for Srt; reordering changes stored numbers.
+    /// </summary>
+    public enum SpeechMeasType {
+        Srt,
+        Sdt,
+        Mcl,
+        Ucl,
+        Wrs
+    }
+}

@@ -1,0 +1,38 @@
+using BriteMex.Data.Audiogram.AudCommon;
+using BriteMex.Data.Audiogram.Common;
+using BriteMex.Plugin.Aud.Data;
+using BriteMex.Utility.CSharp;
+using BriteMex.Utility.Linq;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// Every value other than Yes gives the reason the control panel cannot be used; No_Undefined
+    /// is the default 0.
+    /// </summary>
+    public enum ControlPanelSupport 
+    {
+        No_Undefined,
+        Yes,
+        No_DisconnectedAudiometer,
+        No_UncontrollableAudiometer,
+        No_HFphoneLeftMissing,
+        No_HFphoneRightMissing,
+        No_TestRunning,
+        No_NotSupportedAudiometer,
+        No_ManualEntryNotSupported
+    }
+    /// <summary>
+    /// Only Yes enables the panel; the others name why it stays off, and the default 0 is
+    /// No_Undefined.
+    /// </summary>
+    public enum AudiometerPanelEnabled 
+    {
+        No_Undefined,
+        Yes,
+        No_ManualEntry,
+        No_NoLicense,
+        No_NoConnection,
+        No_NotSupported
+    }
+}

@@ -1,0 +1,291 @@
+using System;
+using System.ComponentModel;
+using System.Xml.Serialization;
+
+using BriteMex.Plugin.Aud.Data;
+using BriteMex.Utility.CSharp;
+using BriteMex.Utility.Linq;
+using Binary = NorsaVel.BinarySerializer;
+using T = System.Int16;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// Values are numbered by position, so new commands go at the end or every later number shifts.
+    /// Most names give the entity that changes, and Toggle-prefixed ones flip its current state.
+    /// </summary>
+    public enum CPCommandID  // Note : The command are generally named as the entity that is changed (not the set/get/toggle part)
+    {
+        Stimulus,
+        Transducer,
+        ACTransducerGroup,
+        ACTransducer,
+        Routing,
+        Pulse,
+        Continuous,
+        ChannelOnOff,
+        ToggleContinuous,
+        dBStep,
+        dBStepSpecialTest,
+        FiveUpTenDownTone,
+        FiveUpTenDownSpeech,
+        DLIModSize,
+        ToneMeasurementType,
+        FrequencyResolution,
+        ToneFrequencyChange,
+
+        SpeechMeasurementType,
+        SpeechFieldChanged,
+        SpeechMeasurementSNRinDB,
+        SpeechMeasurementSnrMode,
+
+        StimLock,
+        ToggleStimLock,
+
+        Tracking,
+        ToggleTracking,
+
+        AidedCondition,
+        MicrophoneSelectionChange,
+        ToggleMicTypes,
+
+        // Inter Com controls
+        MonitorOnChange,
+        MonitorLevelChange,
+        TalkbackOnChange,
+        ToggleTalkBack,
+        TalkbackLevelChange, // ~ only in Asteras
+        HeadsetMicLevelChange,
+        DesktopMicLevelChange,
+        SourceALevelChange,
+        SourceBLevelChange,
+        TalkForwardOutputLevelChange,
+        /// <summary>
+        /// The number box starts at 60 dBA, the default, while 0 is the starting value for DA500
+        /// and U10 units.
+        /// </summary>
+        TalkForwardSetOutputLevel, // To be used to set the num box to the currently active volume (initially set to 60 dBA, because that is the default value. 0 is DA500's -> U10's initial value)
+        MicSensitivityChange,
+        AllowToneStim,
+        ToggleMonitorSpeaker,
+        ToggleMonitorChannel,
+        ToggleTalkToAssistant,
+        ToggleTalkForward,
+        TalkForwardChange,
+
+        SpeakerConfigurationChange,
+        MultiSpeakerSaveAsChange,
+
+        SoundFileSelection,
+        SoundSourceSelection,
+
+        CdDrive,
+        CdTrackIndex,
+
+        WordListName,
+        UsingWordList,
+        SisiScoreCounterChange,
+        ChangeLevelOnArrowKey,
+
+        TotalWordCount,
+        DliState,
+        SisiState,
+        PlayState,
+        PlayFile,
+        StopPlay,
+
+        StimulusOnOff,
+        StoreToneData,
+        StoreToneData2,
+        StoreABRData,
+        StoreSpeechData,
+        StoreSisiData,
+        StoreDLIData,
+        StoreMLDData,
+        StoreQuickSinData,
+        ResetQuickSinTest,
+        StoreLipReadData,
+        ResetLipReadTest,
+        MLDDataChange,
+        MLDPresentationModeChange,
+        DeleteData,
+        DeleteData2,
+        DeleteMldPoint,
+        DeleteMldCurve,
+
+
+        StoreSpecificPoint,
+        DeleteSpecificPoint,
+        DeleteTonePoint,
+
+        UseMultiSpeakerChange,
+
+        WrsIndex,
+
+        ToggleAided,
+
+
+        TogglePulse,
+
+        Interrupt,
+
+        FrequencyChange,
+        ScoreCounterModeChange,
+        CalibrationValues,
+        WordListSettingsChange,
+        WordSettingsChange,
+        ToneQuickSelectChange,
+        AudiometerSnChange,
+
+        // ERA stuff
+        InputConditionSelection,
+        ManualEntryTypeCommand,
+        ERATypeCommand,
+        ERAConversionSelectionCommand,
+        ERATransducerSelectionCommand,
+        DeleteEraTonePoint,
+        IpsiChange,
+        StengerChange,
+
+        // SPARC stuff
+        SparcSignalSelection,
+
+        StimulusDuration,
+
+        // Added 2012-11-04 for testing COMMENT API
+        SisiCommentsChange,
+        DliCommentsChange,
+
+        QuickSinTestTypeSelection,
+
+        ContPlayback,
+        SrtDesignation,
+        PlayCalibrationTone,
+        SetCalibrationLevel,
+
+        MeasurementSettingsStore,
+
+        StorePortableSpeechConfiguration,
+        SetupAudiometerForPortableSpeech,
+
+        // Added 2015-09-01 for pef simulator
+        GetRetSplStandard,
+        SpeechSrtMethod,
+        SpeechRequiredResponses,
+
+        // Added 2015-10-11 for Oldenburg
+        Intensity
+    }
+
+    /// <summary>
+    /// NoDevice marks that no audiometer is present; the demo entries are simulated units.
+    /// </summary>
+    public enum Audiometers
+    {
+        Demo,
+        T2Demo,
+        Astera,
+        Manual,
+        Itera,
+        Xeta,
+        Sparc,
+        DragonflyDemo,
+        Dragonfly,
+        NoDevice,
+    }
+    public enum BasicAudiometerType
+    {
+        TypeA,
+        TypeAE
+    }
+    /// <summary>
+    /// The XML namespace is part of serialized data, so changing it stops older XML from loading.
+    /// </summary>
+    [XmlType(Namespace = "BriteMex.Plugin.Aud.UI")]
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum BinauralMode
+    {
+        LeftRight,
+        RightLeft
+    }
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum BoneConductorSelection
+    {
+        Mastoid,
+        Forehead
+    };
+
+    public enum BooleanOperation
+    {
+        And,
+        Or,
+        ExclusiveOr
+    }
+    public enum BoxType
+    {
+        A,
+        B,
+        C
+    }
+    public enum CalibrationType
+    {
+        Speech,
+        SpeechWeightedNoise
+    }
+    /// <summary>
+    /// Names encode dB steps: db02 is 0.2 dB and db1 is 1 dB, up to db5 at 5 dB; order is
+    /// ascending.
+    /// </summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum DLIModSize
+    {
+        db0,
+        db02,
+        db04,
+        db06,
+        db08,
+        db1,
+        db2,
+        db3,
+        db4,
+        db5
+    }
+
+    public enum ExtendedOutputType
+    {
+        Phone,
+        Inserts,
+        Bone,
+        FreeFieldOutput1,
+        FreeFieldOutput2,
+        FreeFieldOutput3
+    }
+
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum FixedFrequencySteadyPulsed
+    {
+        FixedFrequencySteady,
+        FixedFrequencyPulsed
+    };
+
+    /// <summary>
+    /// Oct6th to Oct48th divide the octave into 6 to 48 steps; Hertz allows any frequency.
+    /// </summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum FrequencyResolution
+    {
+        Standard,
+        LowStandard,
+        Oct6th,
+        Oct12th,
+        Oct24th,
+        Oct48th,
+        Hertz
+    }
+
+    public enum FreeFieldOutputSelection
+    {
+        SpeakerOutput,
+        Lineout
+    }
+}

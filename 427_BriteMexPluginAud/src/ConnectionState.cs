@@ -1,0 +1,14 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// Initialized comes after Connected, so checking Connected alone misses a device that is
+    /// already initialized.
+    /// </summary>
+    public enum ConnectionState
+    {
+        Disconnected,
+        Connected,
+        Connecting,
+        Initialized
+    }
+}

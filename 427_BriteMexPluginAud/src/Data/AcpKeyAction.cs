@@ -1,0 +1,17 @@
+using System;
+
+namespace BriteMex.Plugin.Aud.Data
+{
+    /// <summary>Action of a key on the audiometer control panel</summary>
+    public enum AcpKeyAction
+    {
+        /// <summary>Key on</summary>
+        On,
+
+        /// <summary>Key off</summary>
+        Off,
+
+        /// <summary>Key repeated</summary>
+        Repeat
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace BriteMex.Plugin.Aud.Data
+{
+    /// <summary>Action of a LED on the audiometer control panel</summary>
+    public enum AcpLedAction
+    {
+        /// <summary>LED on</summary>
+        On,
+
+        /// <summary>LED off</summary>
+        Off,
+
+        /// <summary>LED flashing</summary>
+        Flashing,
+
+        /// <summary>LED group off</summary>
+        GroupOff
+    }
+}

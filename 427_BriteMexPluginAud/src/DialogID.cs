@@ -1,0 +1,13 @@
+using BriteMex.Data.Audiogram.Common;
+using BriteMex.Utility;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// Identifies a dialog by name; only the test selector is listed.
+    /// </summary>
+    public enum DialogID
+    {
+        TestSelector
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>Defines the valid options for automatically scoring and/sorting a word list.</summary>
+    [Flags]
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum SortingOptions
+    {
+        /// <summary>Order the words in the sequence order</summary>
+        IndexAsc = 0x0001,
+        /// <summary>Order the words with the shortest response time first</summary>
+        TimeAsc = 0x0002,
+        /// <summary>Order the words with the longest response time first</summary>
+        TimeDesc = 0x0004
+    }
+
+    /// <summary>Defines the word list playback mode.</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum WordListMode
+    {
+        /// <summary>User input is sensed via a timing mechanism</summary>
+        TimerOn,
+
+        /// <summary>List words are played back continuously</summary>
+        ContinuousPlayback,
+
+        /// <summary>
+        /// Implicit value 2. New modes must be appended here so the existing values stay the same.
+        /// </summary>
+        PlayOnCount
+    }
+
+    /// <summary>Defines options for scoring a word list.</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum ScoreCounterMode
+    {
+        /// <summary>Scoring is done per each list word.</summary>
+        WordScoring,
+        /// <summary>Scoring is done per each list phoneme</summary>
+        PhonemeScoring
+    }
+
+    /// <summary>Allows the user to select score options on the WordListSpirit2</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum WordCounterMode
+    {
+        /// <summary>User can only select CORRECT word score color value.</summary>
+        CorrectsOnly,
+        /// <summary>User can only select INCORRECT word score color value.</summary>
+        IncorrectsOnly,
+        /// <summary>User can select all the word score color values.</summary>
+        Both
+    }
+
+    /// <summary>Allows the user to choose between 1 word at a time to playback or consecutively playback.</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum WordListPlayMode
+    {
+        /// <summary>Play only 1 word</summary>
+        PlaySingleWord,
+
+        /// <summary>Play every word in the list consecutively</summary>
+        PlayEntireWordList
+    }
+}

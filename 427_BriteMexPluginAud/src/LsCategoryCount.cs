@@ -1,0 +1,16 @@
+using System.ComponentModel;
+using BriteMex.Utility.LocaleUtilities;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>Describes loudness scaling category count.</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum LsCategoryCount
+    {
+        /// <summary>
+        /// Number of response categories offered on the loudness scale.
+        /// </summary>
+        Seven,
+        Eleven
+    }
+}

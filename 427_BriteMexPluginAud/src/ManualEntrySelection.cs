@@ -1,0 +1,18 @@
+using System.ComponentModel;
+using BriteMex.Utility.LocaleUtilities;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>Describes manual entry mode.</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum ManualEntrySelection
+    {
+        /// <summary>
+        /// Off turns manual entry off; the other values pick which kind of data is entered.
+        /// </summary>
+        Off,
+        Standard,
+        ABR,
+        ASSR
+    }
+}

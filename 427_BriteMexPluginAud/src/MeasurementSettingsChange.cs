@@ -1,0 +1,135 @@
+using BriteMex.Plugin.Aud.Messaging;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// Enumeration for MeasurementSettings keys.
+    /// </summary>
+    public enum MeasurementSettingsChange
+    {
+        /// <summary>
+        /// MS: "Stimulus Level+"
+        /// </summary>
+        StimulusLevelUp,
+        
+        /// <summary>
+        /// MS: "Stimulus Level-"
+        /// </summary>
+        StimulusLevelDown,
+        
+        /// <summary>
+        /// MS: "Stimulus ON"
+        /// </summary>
+        StimulusOn,
+        
+        /// <summary>
+        /// MS: "Stimulus OFF"
+        /// </summary>
+        StimulusOff,
+        
+        /// <summary>
+        /// MS: "Reverse Stimulus ON"
+        /// </summary>
+        StimulusReverseOn,
+        
+        /// <summary>
+        /// MS: "Reverse Stimulus OFF"
+        /// </summary>
+        StimulusReverseOff,
+        
+        /// <summary>
+        /// MS: "Masking Level+"
+        /// </summary>
+        MaskingLevelUp,
+        
+        /// <summary>
+        /// MS: "Masking Level-"
+        /// </summary>
+        MaskingLevelDown,
+        
+        /// <summary>
+        /// MS: "Masking ON"
+        /// </summary>
+        MaskingOn,
+        
+        /// <summary>
+        /// MS: "Masking OFF"
+        /// </summary>
+        MaskingOff,
+        
+        /// <summary>
+        /// MS: "Reverse Masking OFF"
+        /// </summary>
+        MaskingReverseOff,
+        
+        /// <summary>
+        /// MS: "Channel 1 Level+"
+        /// </summary>
+        Channel1LevelUp,
+        
+        /// <summary>
+        /// MS: "Channel 1 Level-"
+        /// </summary>
+        Channel1LevelDown,
+        
+        /// <summary>
+        /// MS: "Channel 1 ON"
+        /// </summary>
+        Channel1On,
+        
+        /// <summary>
+        /// MS: "Channel 1 OFF"
+        /// </summary>
+        Channel1Off,
+        
+        /// <summary>
+        /// MS: "Channel 2 Level+"
+        /// </summary>
+        Channel2LevelUp,
+        
+        /// <summary>
+        /// MS: "Channel 2 Level-"
+        /// </summary>
+        Channel2LevelDown,
+        
+        /// <summary>
+        /// MS: "Channel 2 ON"
+        /// </summary>
+        Channel2On,
+        
+        /// <summary>
+        /// MS: "Channel 2 OFF"
+        /// </summary>
+        Channel2Off,
+        
+        /// <summary>
+        /// MS: "Modulation Signal Size+"
+        /// </summary>
+        ModSizeUp,
+        
+        /// <summary>
+        /// MS: "Modulation Signal Size-"
+        /// </summary>
+        ModSizeDown,
+        
+        /// <summary>
+        /// MS: "Frequency+"
+        /// </summary>
+        FrequencyUp,
+        
+        /// <summary>
+        /// MS: "Frequency-"
+        /// </summary>
+        FrequencyDown,
+        
+        /// <summary>
+        /// MS: "Frequency+ Repeated"
+        /// </summary>
+        FrequencyUpRepeated,
+        
+        /// <summary>
+        /// MS: "Frequency- Repeated"
+        /// </summary>
+        FrequencyDownRepeated,
+    }
+}

@@ -1,0 +1,23 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// State of a running measurement
+    /// </summary>
+    public enum MeasurementState
+    {
+        /// <summary>
+        /// Measurement is stopped
+        /// </summary>
+        Stop,
+
+        /// <summary>
+        /// Measurement is paused
+        /// </summary>
+        Pause,
+
+        /// <summary>
+        /// Measurement is running
+        /// </summary>
+        Run
+    }
+}

@@ -1,0 +1,15 @@
+using System.ComponentModel;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>Defines how measurement results are displayed.</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum MeasurementViewMode
+    {
+        /// <summary>Tabular view</summary>
+        Tabular,
+
+        /// <summary>Graphical view</summary>
+        Graphical
+    }
+}

@@ -1,0 +1,15 @@
+using System.ComponentModel;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>Microphone selection.</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum MicrophoneSelection
+    {
+        /// <summary>Table</summary>
+        Table,
+
+        /// <summary>Headset</summary>
+        Headset,
+    };
+}

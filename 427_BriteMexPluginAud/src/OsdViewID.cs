@@ -1,0 +1,39 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// On screen Display (OSD) types 
+    /// </summary>
+    public enum OsdViewID
+    {
+        /// <summary>
+        /// None
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// Monitor Channel 1
+        /// </summary>
+        MonitorChannel1,
+
+        /// <summary>
+        /// Monitor Channel 2
+        /// </summary>
+        MonitorChannel2,
+
+        /// <summary>
+        /// Talk Back
+        /// </summary>
+        TalkBack,
+
+        /// <summary>
+        /// Talk Forward
+        /// </summary>
+        TalkForward,
+
+        /// <summary>
+        /// Mic Level
+        /// </summary>
+        MicLevel
+    };
+
+}

@@ -1,0 +1,14 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary> Defines the data.  see ACP interface. </summary>
+    public enum PatientOrientation
+    {
+        /// <summary>
+        /// Values are implicit (0, 1, 2), so inserting a member shifts every later orientation
+        /// value.
+        /// </summary>
+        Degree_0,
+        Degree_45,
+        Degree_90
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using BriteMex.Plugin.Aud.Messaging;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary> Pediatric Response Type </summary>
+    public enum PediatricResponseType
+    { 
+        /// <summary>
+        /// Implicit values 0 to 2. Keep this order, or any stored numeric response changes meaning.
+        /// </summary>
+        Positive,
+        Negative,
+        Uncertain
+    }
+}

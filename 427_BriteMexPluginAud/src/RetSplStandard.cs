@@ -1,0 +1,26 @@
+using System;
+using System.Linq;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// Enum for retsplStandard defined in ACP core
+    /// </summary>
+    public enum RetSplStandard
+    {
+        /// <summary>
+        /// Define Ret-SPL standard as ANSI S3.6-2004 from Equipment Under Test 
+        /// </summary>
+        ANSI,
+
+        /// <summary>
+        /// Define Ret-SPL standard as IEC 389-2001 from Equipment Under Test 
+        /// </summary>
+        IEC,
+
+        /// <summary>
+        /// Define Ret-SPL standard as Custom, possibly defined in software. 
+        /// </summary>
+        Custom
+    }
+}

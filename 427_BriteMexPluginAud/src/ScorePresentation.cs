@@ -1,0 +1,17 @@
+using System.ComponentModel;
+using System.Xml.Serialization;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>Defines the types of word list measurements available.</summary>
+    [XmlType(Namespace = "BriteMex.Plugin.Aud.UI")]
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum ScorePresentation
+    {
+        /// <summary>Provide the recognized score as percent score</summary>
+        ShowRecognisedScore,
+
+        /// <summary>Provide the NOT recognized score as percent score</summary>
+        ShowNotRecognisedScore
+    }
+}

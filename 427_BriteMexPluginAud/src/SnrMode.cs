@@ -1,0 +1,18 @@
+using System.ComponentModel;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>Defines the types of SNR available for display</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum SnrMode
+    {
+        /// <summary>SNR values are off.</summary>
+        Off,
+
+        /// <summary>Allow manual changing of SNR values</summary>
+        Manual,
+
+        /// <summary>Automatically set SNR values to tone threshold + set point</summary>
+        Automatic
+    }
+}

@@ -1,0 +1,20 @@
+using System.ComponentModel;
+using System.Xml.Serialization;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>Source of a played sound</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    [XmlType(Namespace = "BriteMex.Plugin.Aud")]
+    public enum SoundSource
+    {
+        /// <summary>Sound file</summary>
+        File,
+
+        /// <summary>Audio CD</summary>
+        AudioCD,
+
+        /// <summary>Line in</summary>
+        LineIn
+    }
+}

@@ -1,0 +1,28 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary> Represents the current status of the test signal output. </summary>
+    public enum SoundStatus
+    {
+        /// <summary> Sound off </summary>
+        /// <remarks>Shall be followed by value <see cref="SoundOn"/>, when public Sound On/Off Button is pressed</remarks>
+        SoundOff,
+
+        /// <summary> Sound on </summary>
+        SoundOn,
+
+        /// <summary> Sound muted due SignOn/SignOff button pressed (no sound at patient)</summary>
+        /// <remarks>Shall be followed by value <see cref="SoundMutedSignOff"/>, when public Sound On/Off Button is pressed again</remarks>
+        SoundMutedSignOn,
+
+        /// <summary> Sound muted due SignOn/SignOff button pressed (no sound at patient)</summary>
+        /// <remarks>Shall be followed by value <see cref="SoundMutedSignOn"/>, when public Sound On/Off Button is pressed again</remarks>
+        SoundMutedSignOff,
+
+        /// <summary>
+        /// These take the implicit values 4 and 5, after the two muted states. The remarks above
+        /// describe a pressed-again cycle only for SoundOff and the muted values.
+        /// </summary>
+        SoundOnSisiLow,
+        SoundOnSisiHigh
+    }
+}

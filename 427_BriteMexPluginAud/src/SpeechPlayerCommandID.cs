@@ -1,0 +1,21 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>Commands raised by the speech player and word list controls.</summary>
+    public enum SpeechPlayerCommandID
+    {
+        /// <summary>Word list index changed</summary>
+        WordListIndexChange,
+
+        /// <summary>Word list button pressed</summary>
+        WordListButton,
+
+        /// <summary>Player index changed</summary>
+        PlayerIndexChange,
+
+        /// <summary>Player button pressed</summary>
+        PlayerButton,
+
+        /// <summary>Player opened file changed</summary>
+        PlayerOpenFileChange
+    }
+}

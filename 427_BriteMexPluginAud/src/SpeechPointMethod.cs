@@ -1,0 +1,13 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>SpeechPointMethod enum defines about stimulus exported to uController</summary>
+    public enum SpeechPointMethod
+    {
+        /// <summary>Choice of stimulus source as defined already in uController software</summary>
+        Standard,
+        /// <summary>Performs ABLB Test to retrieve SISI value</summary>
+        Spiq,
+        /// <summary>Performs QuickSin or HINT</summary>
+        Spin,
+    }
+}

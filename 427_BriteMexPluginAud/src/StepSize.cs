@@ -1,0 +1,17 @@
+using System.ComponentModel;
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>Defines the size(db) in which stimulus level will be increased or decreased.</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum StepSize
+    {
+        /// <summary>One db.</summary>
+        db1 = 1,
+
+        /// <summary>Two db.</summary>
+        db2 = 2,
+
+        /// <summary>Five db.</summary>
+        db5 = 5,
+    };
+}

@@ -1,0 +1,12 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>Distinguishes stimulus from masking</summary>
+    public enum StimulusMasking
+    {
+        /// <summary>Stimulus</summary>
+        Stimulus,
+
+        /// <summary>Masking</summary>
+        Masking
+    }
+}

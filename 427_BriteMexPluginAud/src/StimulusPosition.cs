@@ -1,0 +1,23 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// Enumeration defines the view Stimulus Position
+    /// </summary>
+    public enum StimulusPosition
+    {
+        /// <summary>
+        /// View Stimulus Position Follow With Wave Graph
+        /// </summary>
+        FollowGraphsAndTables,
+
+        /// <summary>
+        /// View Stimulus Position Fix To Left
+        /// </summary>
+        FixToLeft,
+
+        /// <summary>
+        /// View Stimulus Position Fix To Right
+        /// </summary>
+        FixToRight
+    }
+}

@@ -1,0 +1,53 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// TinnitusAftereffectDataField, the internal dataitem id for different data in a TinnitusEval object
+    /// </summary>
+    public enum TinnitusEvalField
+    {
+        /// <summary>
+        /// PitchMatching
+        /// </summary>
+        PitchMatching,
+
+        /// <summary>
+        /// LoudnessMatching
+        /// </summary>
+        LoudnessMatching,
+
+        /// <summary>
+        /// HearingThreshold
+        /// </summary>
+        HearingThreshold,
+
+        /// <summary>
+        /// MaskingNoiseThreshold
+        /// </summary>
+        MaskingNoiseThreshold,
+
+        /// <summary>
+        /// MinimumMaskingLevel
+        /// </summary>
+        MinimumMaskingLevel,
+
+        /// <summary>
+        /// ResidualInhibitionMeasCond
+        /// </summary>
+        ResidualInhibitionMeasCond,
+
+        /// <summary>
+        /// Maskability
+        /// </summary>
+        Maskability,
+
+        /// <summary>
+        /// ResidualInhibition
+        /// </summary>
+        ResidualInhibition,
+
+        /// <summary>
+        /// InhibitionCharacteristic
+        /// </summary>
+        InhibitionCharacteristic
+    }
+}

@@ -1,0 +1,28 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// possible values for the maskability of a tinnitus of a patient
+    /// </summary>
+    public enum TinnitusMaskability
+    {
+        /// <summary>
+        /// Complete
+        /// </summary>
+        Complete,
+
+        /// <summary>
+        /// Partial
+        /// </summary>
+        Partial,
+
+        /// <summary>
+        /// None
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// Exacerbation
+        /// </summary>
+        Exacerbation
+    }
+}

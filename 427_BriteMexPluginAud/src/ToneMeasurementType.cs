@@ -1,0 +1,35 @@
+using System.ComponentModel;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// Defines different types of measurements on Tone to perform.
+    /// These types decide to perform what kind of measurements. e.g. in tone exams, it will plot measurements at THR points only.
+    /// It is deprecated now and internally defined enough to check whether it is UCL, THR or MCL
+    /// </summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum ToneMeasurementType
+    {
+        /// <summary>
+        /// Unspecified measurement type
+        /// </summary>
+        [Browsable(false)]
+        Unspecified,
+
+        /// <summary>
+        /// THR type Measurement
+        /// </summary>
+        THR,
+
+        /// <summary>
+        /// UCL type measurement
+        /// </summary>
+        UCL,
+
+        /// <summary>
+        /// MCL type measurement
+        /// </summary>
+        MCL
+    };
+
+}

@@ -1,0 +1,59 @@
+using System.ComponentModel;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>Defines type of transducers.</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum TransducerGroup
+    {
+        /// <summary>Air conduction transducers.eg: 
+        /// DualChannel1ACPhoneLF	
+        /// DualChannel1ACPhoneHF 
+        /// DualChannel1ACInsert
+        /// DualChannel2ACPhoneLF
+        /// DualChannel2ACPhoneHF
+        /// DualChannel2ACInsert
+        /// </summary>
+        AC,
+        /// <summary>Bone conductor or BucReceiver eg
+        /// DualChannel1BoneForehead
+        /// DualChannel1BoneMastoid
+        /// DualChannel2BoneForehead
+        /// DualChannel2BoneMastoid
+        /// </summary>
+        BC,
+        /// <summary>Free field speakers
+        /// eg for CentricV3.xml it defines 5 speaker transducers
+        /// FreeFieldSpeaker1
+        /// FreeFieldSpeaker2
+        /// FreeFieldSpeaker3
+        /// FreeFieldSpeaker4
+        /// FreeFieldSpeaker5
+        /// </summary>
+        SF
+    };
+
+    /// <summary>Defines type of transducers.</summary>
+    public enum TransducerGroupNoBC
+    {
+        /// <summary>Air conduction transducers
+        /// eg 
+        /// DualChannel1ACPhoneLF	
+        /// DualChannel1ACPhoneHF 
+        /// DualChannel1ACInsert
+        /// DualChannel2ACPhoneLF
+        /// DualChannel2ACPhoneHF
+        /// DualChannel2ACInsert
+        /// </summary>
+        AC,
+        /// <summary>Free field speakers
+        /// eg for CentricV3.xml it defines 5 speaker transducers
+        /// FreeFieldSpeaker1
+        /// FreeFieldSpeaker2
+        /// FreeFieldSpeaker3
+        /// FreeFieldSpeaker4
+        /// FreeFieldSpeaker5
+        /// </summary>
+        SF
+    }
+}

@@ -1,0 +1,23 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// status of the transducer
+    /// </summary>
+    public enum TransducerStatus
+    {
+        /// <summary>
+        /// transducer not available
+        /// </summary>
+        NotPresent,
+
+        /// <summary>
+        /// transducer is not calibrated but available
+        /// </summary>
+        NotCalibrated,
+
+        /// <summary>
+        /// transducer is available ans calibrated (= ok)
+        /// </summary>
+        OK
+    }
+}

@@ -1,0 +1,51 @@
+using BriteMex.Plugin.Aud.Data;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// Transducers uniquely identifies a single transducer.
+    /// Its values are identical to those in <see cref="SocketId"/> since the mapping is 1:1.
+    /// </summary>
+    /// <seealso cref="IGetSocketTransducerInfoCommand"/>
+    /// <seealso cref="ITransducerInfo"/>
+    /// <seealso cref="TransducerInfo"/>
+    /// <seealso cref="SetSocketXCalibrationDataCommand"/>
+    /// <seealso cref="GetXCalibrationDataCommand"/>
+    /// <seealso cref="IModifyXCalibrationDataCommand"/>
+    public enum Transducers
+    {
+        /// <summary>
+        /// Each member is defined from SocketId, so a cast between the two enums keeps the same
+        /// transducer.
+        /// </summary>
+        ACHFPhoneLeft = (int)SocketId.ACHFPhoneLeft,
+
+        ACLFPhoneLeft = (int)SocketId.ACLFPhoneLeft,
+
+        ACInsertLeft = (int)SocketId.ACInsertLeft,
+
+        ACHFPhoneRight = (int)SocketId.ACHFPhoneRight,
+
+        ACLFPhoneRight = (int)SocketId.ACLFPhoneRight,
+
+        ACInsertRight = (int)SocketId.ACInsertRight,
+
+        /// <summary>
+        /// A socket added to SocketId needs a matching member here, or casting its value gives an
+        /// unnamed Transducers value.
+        /// </summary>
+        BCMastoid = (int)SocketId.BCMastoid,
+
+        BCForehead = (int)SocketId.BCForehead,
+
+        FFSpeaker1 = (int)SocketId.FFSpeaker1,
+
+        FFSpeaker2 = (int)SocketId.FFSpeaker2,
+
+        FFSpeaker3 = (int)SocketId.FFSpeaker3,
+
+        FFSpeaker4 = (int)SocketId.FFSpeaker4,
+
+        FFSpeaker5 = (int)SocketId.FFSpeaker5
+    }
+}

@@ -1,0 +1,36 @@
+using System.ComponentModel;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>UCL is defined by ...</summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum UclLimit
+    {
+        /// <summary> -30 db</summary>
+        Minus30dB,
+
+        /// <summary> -20 </summary>
+        Minus20dB,
+
+        /// <summary> -10 </summary>
+        Minus10dB,
+
+        /// <summary> -5 </summary>
+        Minus5dB,
+
+        /// <summary> 0 </summary>
+        ZeroDB,
+
+        /// <summary> +5 </summary>
+        Plus5dB,
+
+        /// <summary> +10 </summary>
+        Plus10dB,
+
+        /// <summary> +20 </summary>
+        Plus20dB,
+
+        /// <summary> +30 </summary>
+        Plus30dB
+    }
+}

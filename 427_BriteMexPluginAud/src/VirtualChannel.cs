@@ -1,0 +1,26 @@
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary>
+    /// Values are explicit, so a channel keeps its number even if members are reordered.
+    /// </summary>
+    public enum VirtualChannel
+    {
+
+        /// <summary>Virtual channel 1</summary>
+        Ch1 = 0,
+
+        /// <summary>Virtual channel 2</summary>
+        Ch2 = 1,
+
+        /// <summary>Special virtual channel for the 'stimulus presentation'. It is processed separately</summary>
+        ChStimulus = 2,
+
+        /// <summary>Special virtual channel for the 'masking'. It is processed separately</summary>
+        ChMasking = 3,
+
+        /// <summary>
+        /// This comes after the two special channels; Ch1 and Ch2 are the only regular channels.
+        /// </summary>
+        TalkForward = 4
+    }
+}

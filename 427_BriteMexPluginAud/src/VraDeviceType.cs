@@ -1,0 +1,34 @@
+using System.ComponentModel;
+using BriteMex.Plugin.Aud.Data;
+
+namespace BriteMex.Plugin.Aud
+{
+    /// <summary> The type of the connected VRA device </summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum VraDeviceType
+    {
+        /// <summary> No VRA Device is connected </summary>
+        None,
+
+        /// <summary>Animatronic</summary>
+        Animatronic,
+
+        /// <summary>Video</summary>
+        Video,
+
+        /// <summary>Norveria IR-7000 Animatronic</summary>
+        NorveriaIR7000Animatronic,
+
+        /// <summary>Norveria IR-7000 Video</summary>
+        NorveriaIR7000Video,
+
+        /// <summary>Norveria XM-5000 Animatronic</summary>
+        NorveriaXM5000Animatronic,
+
+        /// <summary>Norveria XM-5000 Video</summary>
+        NorveriaXM5000Video,
+
+        /// <summary>Pehratak VDS-1500</summary>
+        NorveriaVDS1500,
+    }
+}

@@ -1,0 +1,2 @@
+namespace BriteMex.Plugin.Aud.UI {
+}

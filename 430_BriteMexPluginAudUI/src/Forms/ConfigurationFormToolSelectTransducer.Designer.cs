@@ -1,0 +1,4 @@
+namespace BriteMex.Plugin.Aud.UI.Forms {
+	partial class ConfigurationFormToolSelectTransducer {
+	}
+}

@@ -1,0 +1,12 @@
+using BriteMex.Data.Audiogram.Aud200_5;
+using BriteMex.Plugin.Aud.Logic;
+
+namespace BriteMex.Plugin.Aud.UI {
+	class ChangeEraTypeCommand : ServiceCommandEx {
+		public ChangeEraTypeCommand(AudService service) : base(service) { }
+		public override void Execute() {
+			// Writes to the loaded audiogram and requires service.Audiogram to be non-null.
+			service.Audiogram.Tone.EraType = (ERAType) Tag;
+		}
+	}
+}

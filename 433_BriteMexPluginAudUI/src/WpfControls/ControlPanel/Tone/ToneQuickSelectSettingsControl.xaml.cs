@@ -1,0 +1,27 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using BriteMex.Plugin.Aud.Logic;
+using BriteMex.Control;
+using BriteMex.Plugin.Aud.Logic.Resource;
+using BriteMex.Plugin.Aud.Logic.ConfigDataSupport;
+using BriteMex.Plugin.Aud.Proc;
+using BriteMex.Plugin.Aud.Utility;
+using BriteMex.Plugin.Aud.Logic.HardwareInterface;
+using BriteMex.Plugin.Aud.UILibrary;
+using BriteMex.GuiTools.Plc;
+using NorsaVel.WpfMvvm;
+
+namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone
+{
+    public partial class ToneQuickSelectSettingsControl
+    {
+        /// <summary>
+        /// The view holds only the right-side option button AcRight and has no logic of its own.
+        /// </summary>
+        public ToneQuickSelectSettingsControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BriteMex.Plugin.Immittance.Data
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    class Utility
+    {
+    }
+}

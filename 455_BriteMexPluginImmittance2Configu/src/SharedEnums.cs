@@ -1,0 +1,72 @@
+using System.Xml.Serialization;
+using Jalvetro.Framework.DI.Interface.Register;
+using BriteMex.Plugin.Immittance2.DiContainer;
+using BriteMex.Plugin.Immittance2.Resources;
+
+namespace BriteMex.Plugin.Immittance2.Configuration
+{
+    /// <summary>
+    /// Member order follows ascending frequency; converters hide members by name, so renaming one
+    /// breaks license filtering.
+    /// </summary>
+    public enum ProbeToneFrequency
+    {
+
+        Freq226,
+        Freq678,
+        Freq800,
+        Freq1000
+    }
+
+
+    /// <summary>
+    /// Freq250Hz, Freq3kHz and Freq6kHz are hidden when choosing presentation order.
+    /// </summary>
+    public enum ReflexSignalType
+    {
+        Freq250Hz,
+        Freq500Hz,
+        Freq1kHz,
+        Freq2kHz,
+        Freq3kHz,
+        Freq4kHz,
+        Freq6kHz,
+        BBN,
+        LBN,
+        HBN
+    }
+
+    /// <summary>
+    /// Ordered from most to least negative; the limited converter hides Minus450 through Minus600,
+    /// leaving Minus400 to Minus100.
+    /// </summary>
+    public enum MinimumPressure
+    {
+        Minus600,
+        Minus550,
+        Minus500,
+        Minus450,
+        Minus400,
+        Minus350,
+        Minus300,
+        Minus250,
+        Minus200,
+        Minus150,
+        Minus100
+    }
+
+    /// <summary>
+    /// Ordered ascending; the limited converter hides Plus250 through Plus400, leaving Plus100 to
+    /// Plus200.
+    /// </summary>
+    public enum MaximumPressure
+    {
+        Plus100,
+        Plus150,
+        Plus200,
+        Plus250,
+        Plus300,
+        Plus350,
+        Plus400
+    }
+}

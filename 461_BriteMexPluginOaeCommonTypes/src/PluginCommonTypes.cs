@@ -1,0 +1,759 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.Serialization;
+using System.Xml.Serialization;
+using BriteMex.Plugin.Interface;
+using BriteMex.Plugin.Oae;
+using BriteMex.Plugin.Oae.Types;
+using BriteMex.Plugin.Types;
+using BriteMex.Utility.NumericalRange;
+
+namespace BriteMex.Plugin.Oae.Common.Types
+{
+    #region DeviceType
+
+    /// <summary>
+    /// Members take implicit values from their order (Demo = 0), so reordering or inserting changes
+    /// the number of every later member.
+    /// </summary>
+    public enum DeviceType
+    {
+        Demo,
+        Capella2,
+        ZodiacOae,
+    }
+
+    #endregion
+
+    #region DeviceState
+
+    /// <summary>
+    /// With no explicit values, default(DeviceState) is Disconnected, which is also what a newly
+    /// allocated field of this type holds.
+    /// </summary>
+    public enum DeviceState
+    {
+        Disconnected,
+        Connecting,
+        Idle,
+        Measuring,
+        Paused,
+        Stopping,
+    }
+
+    #endregion
+
+    #region ICurve
+
+    /// <summary>
+    /// Only MeasurementSetup is read-only here, so code that reaches a curve through this interface
+    /// cannot replace its setup.
+    /// </summary>
+    public interface ICurve
+    {
+        string Comment { get; set; }
+        DateTime Timestamp { get; set; }
+        IMeasurementSetup MeasurementSetup { get; }
+        MeatalResponse MeatalResponse { get; set; }
+    }
+
+    /// <summary>
+    /// The curves of one data type on one ear
+    /// </summary>
+    public interface IDataOneTypeOneEar
+    {
+        /// <summary>
+        /// The getter and setter share one index, which is valid for 0 up to Count - 1.
+        /// </summary>
+        ICurve this[int index] { get; set; }
+        int Count { get; }
+        void DeleteAllCurves();
+    }
+
+    #endregion
+
+    #region IMeasurementSetup
+
+    public interface IMeasurementSetup
+    {
+        string Title { get; set; }
+        int DeviceSerialNo { get; set; }
+    }
+
+    #endregion
+
+    /// <summary>
+    /// Values must stay powers of two so that they combine; DP | TE gives 3, and None (0) means no
+    /// capability at all.
+    /// </summary>
+    [Flags]
+    public enum DeviceCapability
+    {
+        None = 0,
+        DP = 1,
+        TE = 2,
+    }
+
+    /// <summary>
+    /// Same numeric value as Constant.UndefinedValue, so a check against either constant matches
+    /// the same stored value.
+    /// </summary>
+    public struct Defines
+    {
+        /// <summary>
+        /// Undefined Int
+        /// </summary>
+        public const short UndefInt = -32767;
+    }
+
+    #region DpSymbolPresentation
+
+    /// <summary>
+    /// Only members marked EnumMember take part in data contract serialization, and they are
+    /// written by name, so renaming a member breaks data already stored under the old name.
+    /// </summary>
+    [DataContract]
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum DpSymbolPresentation
+    {
+        [EnumMember]
+        EarSpecific = 0,
+        [EnumMember]
+        StatusSpecific,
+        [EnumMember]
+        CurveNumberSpecific,
+    }
+
+    #endregion
+
+    #region IResetable
+
+    public interface IResetable
+    {
+        void Reset();
+    }
+
+    #endregion
+
+    #region IValueEditor interface
+
+    public interface IValueEditor
+    {
+        /// <summary>
+        /// index is optional and defaults to null.
+        /// </summary>
+        object EditValue(ConfigurationId id, object value, int? index = null);
+    }
+
+    #endregion
+
+    #region IInitializable
+
+    public interface IInitializable
+    {
+        void Initialize(object src, bool ignoreXmlIgnore);
+    }
+
+    #endregion
+
+    #region TimeWindow
+
+    /// <summary>
+    /// The default value 0 is Rectangular, so an unset window reads as rectangular.
+    /// </summary>
+    [DataContract]
+    public enum TimeWindow
+    {
+        [EnumMember]
+        Rectangular = 0,
+        [EnumMember]
+        Trapeziodal,
+        [EnumMember]
+        Triangular,
+        [EnumMember]
+        Cosine,
+        [EnumMember]
+        Hanning,
+        [EnumMember]
+        CosineCube,
+        [EnumMember]
+        Blackman,
+        [EnumMember]
+        ExactBlackman,
+        [EnumMember]
+        ExtendedCosine,
+    }
+
+    #endregion
+
+    /// <summary>
+    /// Member names do not match numeric values. Fr_AudiometricFrequencies sits at 1, so Fr_3 is 2
+    /// and Fr_10 is 5; use the type converter rather than the number.
+    /// </summary>
+    [DataContract]
+    [TypeConverter(typeof(PointsPerOctaveTypeConverter))]
+    public enum PointsPerOctave
+    {
+        /// <summary>
+        /// 1
+        /// </summary>
+        [EnumMember]
+        Fr_1,
+        [EnumMember]
+        Fr_AudiometricFrequencies,
+        /// <summary>
+        /// 3
+        /// </summary>
+        [EnumMember]
+        Fr_3,
+        /// <summary>
+        /// 4
+        /// </summary>
+        [EnumMember]
+        Fr_4,
+        /// <summary>
+        /// 6
+        /// </summary>
+        [EnumMember]
+        Fr_6,
+        /// <summary>
+        /// 10
+        /// </summary>
+        [EnumMember]
+        Fr_10,
+        [EnumMember]
+        Unknown,
+    }
+
+    /// <summary>
+    /// UndefinedValue and UndefInt are both -32767, and AcceptanceCriteriaNotDefined (-99) and
+    /// UndefinedId (-1) are separate markers that must not be confused with it.
+    /// </summary>
+    public static class Constant
+    {
+        /// <summary>
+        /// Acceptance criteria is missing
+        /// </summary>
+        public const Int32 AcceptanceCriteriaNotDefined = -99;
+
+        /// <summary>
+        /// Undefined id
+        /// </summary>
+        public const Int32 UndefinedId = -1;
+
+        /// <summary>
+        /// Total number of curves
+        /// </summary>
+        public const Int32 TotalNoOfCurves = 6;
+
+        /// <summary>
+        /// Constant for the undefined value stored in Raw (a.k.a. uint16).
+        /// </summary>
+        public const Int32 UndefinedValue = -32767;
+
+        /// <summary>
+        /// Constant for the length of raw data arrays (e.g. in MeasurementDataRaw) and arrays with no value.
+        /// </summary>
+        public const Int32 TotalNoOfPoints = 48;
+
+        /// <summary>
+        /// Lowest frequency supported by the Capella device, used in probe fit analysis. 
+        /// </summary>
+        public const Double MinFrequency = 450.0;
+
+        /// <summary>
+        /// This is the level where we start swithing from linear to nonlinear stimulus in TE and SE
+        /// </summary>
+        public const Double TeNonLinearLevel = 65; // dB SPL
+    }
+
+    #region MeasurementStatus
+
+    /// <summary>
+    /// default(MeasurementStatus) is Completed, so an uninitialized status reads as a finished
+    /// measurement.
+    /// </summary>
+    public enum MeasurementStatus
+    {
+        Completed,
+        Cancelled,
+        StoppedByUser,
+        StoppedByStopCriteria,
+        StoppedByDeviceFailure,
+        ProbeFitNotValidStartMeasurement,
+        ProbeFitNotValidEndMeasurement,
+        Timeout,
+        NoLicense,
+        StoppedByFaultyData,
+    }
+
+    #endregion
+
+    #region ProbeFitStatus
+
+    /// <summary>
+    /// Undefined is set to -1 explicitly, so ProbeFitOk becomes 0 and is the default value of the
+    /// type.
+    /// </summary>
+    public enum ProbeFitStatus
+    {
+        Undefined = -1,
+        ProbeFitOk,
+        ProbeOutsideEarCanal,
+        ProbeOccluded,
+    }
+
+    #endregion
+
+    public enum PointAction
+    {
+        /// <summary>
+        /// The datapoint is marked for remeasurement
+        /// </summary>
+        Remeasure,
+    }
+
+    /// <summary>
+    /// How the curve type is represented
+    /// </summary>
+    [DataContract]
+    [XmlType(Namespace = "BriteMex.Plugin.Oae")]
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum DualGraphView
+    {
+        [EnumMember]
+        LeftRight,
+        [EnumMember]
+        RightLeft,
+    }
+
+    [DataContract]
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum GraphType
+    {
+        [EnumMember]
+        Spectrum,
+        [EnumMember]
+        BarGraph,
+    }
+
+    #region StimulusType
+
+    [DataContract]
+    [TypeConverter(typeof(StimulusTypeTypeConverter))]
+    public enum StimulusType
+    {
+        [EnumMember]
+        Unknown,
+        [EnumMember]
+        Click,
+        [EnumMember]
+        PureTone,
+    }
+
+    #endregion
+
+    #region StimulusCorrection
+
+    /// <summary>
+    /// Unknown is last here (4) but first in TeSeStimulusCorrection (0), so numeric casts between
+    /// the two enums do not map by name.
+    /// </summary>
+    [DataContract]
+    [TypeConverter(typeof(StimulusCorrectionConverter))]
+    public enum StimulusCorrection
+    {
+        [EnumMember]
+        CouplerCorrected,
+        [EnumMember]
+        CavityCorrected,
+        [EnumMember]
+        InSitu,
+        /// <summary>
+        /// Chirp used
+        /// </summary>
+        [EnumMember]
+        Chirp,
+        [EnumMember]
+        Unknown
+    }
+
+    #endregion
+
+    #region TeSeStimulusCorrection
+
+    [DataContract]
+    [TypeConverter(typeof(TeSeStimulusCorrectionConverter))]
+    public enum TeSeStimulusCorrection
+    {
+        [EnumMember]
+        Unknown,
+        [EnumMember]
+        CouplerCorrected,
+        [EnumMember]
+        CavityCorrected,
+        [EnumMember]
+        InSituTeSe
+    }
+
+    #endregion
+
+    #region TeSeBand
+
+    /// <summary>
+    /// The trailing index comments run one below the enum value. f1kHz is value 1 at index 0, and
+    /// Overall is value 6 at index 5.
+    /// </summary>
+    [DataContract]
+    [TypeConverter(typeof(TeSeBandTypeConverter))]
+    public enum TeSeBand
+    {
+        [EnumMember]
+        Unknown,
+        [EnumMember]
+        f1kHz, //index0
+        [EnumMember]
+        f1_5kHz, //index1
+        [EnumMember]
+        f2kHz, //index2
+        [EnumMember]
+        f3kHz, //index3
+        [EnumMember]
+        f4kHz,   //index4
+        [EnumMember]
+        Overall, //index5
+    }
+    #endregion
+
+    #region SweepDirection
+
+    /// <summary>
+    /// Direction of frequency sweep
+    /// </summary>
+    [DataContract]
+    [TypeConverter(typeof(SweepDirectionTypeConverter))]
+    public enum SweepDirection
+    {
+        [EnumMember]
+        LowToHigh,
+        [EnumMember]
+        HighToLow,
+        [EnumMember]
+        Unknown,
+    }
+
+    #endregion
+
+    #region TemporalViewMode
+
+    /// <summary>
+    /// Unknown has no EnumMember attribute, so it is left out of the data contract.
+    /// </summary>
+    [DataContract]
+    [TypeConverter(typeof(TemporalViewModeTypeConverter))]
+    public enum TemporalViewMode
+    {
+        [EnumMember]
+        AandBBuffers,
+        [EnumMember]
+        SignalAndNoise,
+        Unknown
+    }
+
+    #endregion
+
+    #region DpType
+
+    /// <summary>
+    /// Only Dp1 and Dp2 carry EnumMember, so Dp3 to Dp6 are not part of the data contract.
+    /// </summary>
+    [DataContract]
+    [TypeConverter(typeof(DpTypeConverter))]
+    public enum DpType
+    {
+        [EnumMember]
+        Dp1,
+        [EnumMember]
+        Dp2,
+        Dp3,
+        Dp4,
+        Dp5,
+        Dp6,
+    }
+
+    #endregion
+
+    #region DpPlotPosition
+
+    /// <summary>
+    /// The position where the Dp plot will be shown
+    /// </summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum DpPlotPosition
+    {
+        F1,
+        F2,
+        DP,
+        GM,
+    }
+
+    #endregion
+
+    #region Ear
+
+    /// <summary>
+    /// Information about which ear has been selected
+    /// </summary>
+    [DataContract]
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum Ear
+    {
+        [EnumMember]
+        Left,
+        [EnumMember]
+        Right,
+    }
+
+	#endregion
+
+    #region OaeDataType
+
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum OaeDataType
+    {
+        /// <summary>
+        /// Undefined is 0 explicitly, so the default value of the type is Undefined.
+        /// </summary>
+        Undefined = 0,
+        SOAE,
+        TEOAE,
+        DPGram,
+        DPIOOAE,
+    }
+
+    #endregion
+
+    #region DpPointResult
+
+    /// <summary>
+    /// Data point measurements result
+    /// </summary>
+    [DataContract]
+    public enum DpPointResult
+    {
+        [EnumMember]
+        Unknown,
+        [EnumMember]
+        Accepted,
+        [EnumMember]
+        Rejected,
+        [EnumMember]
+        Noisy,
+    }
+
+    #endregion
+
+    #region DpPointStatus
+
+    /// <summary>
+    /// The status for a data point measurement
+    /// </summary>
+    [DataContract]
+    public enum DpPointStatus
+    {
+        [EnumMember]
+        Unknown,
+        [EnumMember]
+        Ok,
+        [EnumMember]
+        Noisy,
+    }
+
+    #endregion
+
+    #region DpOverlays
+    /// <summary>
+    /// The values are explicit, so reordering the members leaves their numbers unchanged.
+    /// </summary>
+    public enum DpOverlays
+    {
+        NoiseFloor = 0,
+        InternalNoise = 1,
+        NormativeData = 2,
+        TwoStandardDeviations = 3,
+        OneStandardDeviation = 4,
+        L1L2 = 5,
+    }
+    #endregion
+
+    [DataContract]
+    public enum MaskSignal
+    {
+        [EnumMember]
+        unknown,
+        [EnumMember]
+        noSignal,
+        [EnumMember]
+        tone,
+        [EnumMember]
+        nBN,
+        [EnumMember]
+        wN,
+        [EnumMember]
+        pN,
+    }
+
+	#region MeasurementResult
+
+	/// <summary>
+	/// The result for a complete measurement
+	/// </summary>
+	[DataContract]
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum MeasurementResult
+    {
+        [EnumMember]
+        Unknown,
+        [EnumMember]
+        Pass,
+        [EnumMember]
+        Refer,
+        [EnumMember]
+        ProbeFitBad,
+        [EnumMember]
+        MeatalContamination,
+    }
+
+	#endregion	
+
+    /// <summary>
+    /// Each member is a distinct outcome and is not a flag, so BothEarsWriteProtected is not
+    /// LeftEarWriteProtected | RightEarWriteProtected.
+    /// </summary>
+    [Serializable]
+    public enum EarSwapResult
+    {
+        /// <summary>
+        /// Successful operation
+        /// </summary>
+        Succeeded,
+        /// <summary>
+        /// Swap failed - left ear write protected
+        /// </summary>
+        LeftEarWriteProtected,
+        /// <summary>
+        /// Swap failed - right ear write protected
+        /// </summary>
+        RightEarWriteProtected,
+        /// <summary>
+        /// Swap failed - both ears write protected
+        /// </summary>
+        BothEarsWriteProtected
+    }
+
+	#region ViewMode
+
+    [Serializable]
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum ViewMode
+    {
+        Monaural,
+        Binaural
+    }
+
+	#endregion
+
+	#region ModifyAction
+
+	/// <summary>
+	/// Modified and Deleted name single items, while AllModified and AllDeleted name the whole set.
+	/// </summary>
+	[Serializable]
+    public enum ModifyAction
+    {
+        Modified,
+        Deleted,
+        AllModified,
+        AllDeleted,
+        Reset,
+    }
+
+	#endregion
+
+	#region ModifyActionDetailed
+
+	[Serializable]
+    public enum ModifyActionDetailed
+    {
+        CurveAdded,
+        CurveDeleted,
+        AllCurvesOneEarOneTypeDeleted,
+        AllCurvesOneTypeDeleted,
+        CurveCommentModified,                
+        EarDataSwapped,        
+    }
+
+	#endregion
+
+    #region MeasurementMode
+    /// <summary>
+    /// The measurement mode
+    /// </summary>
+    [DataContract]
+    [TypeConverter(typeof(MeasurementModeConverter))]
+    public enum MeasurementMode
+    {
+        /// <summary>
+        /// The measurement mode is unknown
+        /// </summary>
+        [EnumMember]
+        Unknown,
+        /// <summary>
+        /// Unknown is the default (0), ahead of the selectable modes.
+        /// </summary>
+        [EnumMember]
+        Automatic,
+        [EnumMember]
+        Linear,
+        [EnumMember]
+        NonLinear,
+    }
+
+    #endregion
+
+    #region SpontaneousMeasurementMode
+    /// <summary>
+    /// Spontaneous measurement mode for Soae
+    /// </summary>
+    [DataContract]
+    [TypeConverter(typeof(SpontaneousMeasurementModeConverter))]
+    public enum SpontaneousMeasurementMode
+    {
+        /// <summary>
+        /// Unknown spontaneous measurement mode
+        /// </summary>
+        [EnumMember]
+        Unknown,
+        /// <summary>
+        /// Unknown is the default (0), ahead of Async and Sync.
+        /// </summary>
+        [EnumMember]
+        Async,
+        [EnumMember]
+        Sync,
+    }
+    #endregion
+
+    public interface IIsEmpty
+    {
+        bool IsEmpty { get; }
+    }
+
+    /// <summary>
+    /// The value is explicit at 0, so it must stay 0 even if more overlays are added.
+    /// </summary>
+    public enum TeSeOverlays
+    {
+        ShadedSpectralResponseCurves = 0
+    }
+}

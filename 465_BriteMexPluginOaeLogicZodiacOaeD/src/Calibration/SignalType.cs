@@ -1,0 +1,12 @@
+namespace BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice.Calibration
+{
+    /// <summary>
+    /// Kinds of stimulus used in calibration.
+    /// </summary>
+    public enum SignalType
+    {
+        PureTone,
+        Click,
+        Chirp
+    }
+}

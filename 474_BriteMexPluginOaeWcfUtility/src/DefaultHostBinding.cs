@@ -1,0 +1,13 @@
+using System.ServiceModel;
+
+namespace BriteMex.Plugin.Oae.WcfUtility
+{
+    public class DefaultHostBinding : DefaultBinding
+    {
+        public DefaultHostBinding()
+            : base(null)
+        {
+            MaxReceivedMessageSize = 1024 * 1024 * 1 + 1 * 2;
+        }
+    }
+}

@@ -1,0 +1,50 @@
+namespace BriteMex.Plugin.Rem.Data.Configuration
+{
+    using System.ComponentModel;
+
+    using BriteMex.Plugin.Rem.DataTypes;
+
+    /// <summary>
+    /// Describption of the ways a button can choose a context
+    /// </summary>
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum ButtonFunction
+    {
+        /// <summary>
+        /// A button that triggers measurements from a loaded sound file.
+        /// </summary>
+        File,
+
+        /// <summary>
+        /// A button that triggers measurements on a track of the Audio CD inserted in the CD drive.
+        /// </summary>
+        AudioCD,
+
+        /// <summary>
+        /// A button that triggers a live measurement.
+        /// </summary>
+        Live,
+
+        /// <summary>
+        /// A button that triggers a recording measurement.
+        /// </summary>
+        Record,
+
+        /// <summary>
+        /// A button that triggers MPO limiting tests OR MPO Coupler SPLspectrum capture
+        /// </summary>
+        MPO,
+
+        /// <summary>
+        /// A button that triggers a snapshot of the current spectrum without affecting the meter reading mechanisms
+        /// </summary>
+        SnapShot,
+
+        /// <summary>
+        /// A button that triggers the Real Ear Coupler Difference test. Same as MPO test but different activation mechanism
+        /// </summary>
+        [Browsable(false)]
+        RECD,
+
+    }
+}

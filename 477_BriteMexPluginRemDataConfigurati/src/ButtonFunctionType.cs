@@ -1,0 +1,15 @@
+namespace BriteMex.Plugin.Rem.Data.Configuration
+{
+    /// <summary>List of the available presentation modes.</summary>
+    public enum ButtonFunctionType
+    {
+        /// <summary>Standard speech mapping measurement (trigos search mode).</summary>
+        StandardMeasurement,
+
+        /// <summary>MPO speech mapping measurement (trigos search mode).</summary>
+        MPO,
+
+        /// <summary>SnapShot speech mapping measurement (trigos search mode).</summary>
+        SnapShot
+    }
+}

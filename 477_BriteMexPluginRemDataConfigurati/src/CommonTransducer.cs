@@ -1,0 +1,25 @@
+namespace BriteMex.Plugin.Rem.Data.Configuration
+{
+    /// <summary>These correcponds to the transducers that are common in the PC and Rem Dongle transducer lists.</summary>
+    public enum CommonTransducer
+    {
+        /// <summary>TDH-50 or TDH-49</summary>
+        Tdh,
+        
+        /// <summary>Insert HA1</summary>
+        InsertHa1,
+        
+        /// <summary>Insert HA2</summary>
+        InsertHa2,
+        
+        /// <summary>Sound Field - No speakers</summary>
+        Ls0,
+
+        /// <summary>Sound Field - 45 degree loudspeaker setup</summary>
+        Ls45,
+
+        /// <summary>Sound Field - 90 degree loudspeaker setup</summary>
+        Ls90,
+    }
+
+}

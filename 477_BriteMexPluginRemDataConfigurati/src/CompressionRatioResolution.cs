@@ -1,0 +1,19 @@
+namespace BriteMex.Plugin.Rem.Data.Configuration
+{
+    using System.ComponentModel;
+    using System.Xml.Serialization;
+
+    using BriteMex.Plugin.Rem.DataTypes;
+
+    /// <summary>Displayed resolution of the calculated target compression ratio presentation</summary>
+    [XmlType(Namespace = "BriteMex.Plugin.Rem.Data.Configuration")]
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum CompressionRatioResolution
+    {
+        /// <summary>Each input level point is rounded to nearest one third octave</summary>
+        One3rdOctave,
+
+        /// <summary>Each input level point is rounded to nearest octave</summary>
+        OneOctave,
+    }
+}

@@ -1,0 +1,19 @@
+namespace BriteMex.Plugin.Rem.Data.Configuration
+{
+    using System.ComponentModel;
+    using System.Xml.Serialization;
+
+    using BriteMex.Plugin.Rem.DataTypes;
+
+    /// <summary>Curve style of the target presentation</summary>
+    [XmlType(Namespace = "BriteMex.Plugin.Rem.Data.Configuration")]
+    [TypeConverter(typeof(LocalEnumTypeConverter))]
+    public enum CurveStyle
+    {
+        /// <summary>Each point retains its own level and is not connected with any other points on the curve</summary>
+        Step,
+
+        /// <summary>A soft curve model connecting all points on the curve</summary>
+        Smooth,
+    }
+}

@@ -1,0 +1,11 @@
+using BriteMex.Utility;
+
+namespace BriteMex.Plugin.Rem.Data.Configuration
+{
+    public class RoutingTypeConverter : LocalEnumTypeConverter
+    {
+        public RoutingTypeConverter()
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace BriteMex.Plugin.Rem.Logic.IMC
+{
+    /// <summary>
+    /// Flags combine by OR. No member uses 0x0020 or the bits from 0x0080 to 0x0800.
+    /// </summary>
+    [Flags]
+    enum TestTypeMask 
+    {
+        Controllable = 0x0001,
+        REUR = 0x0002,
+        REAR = 0x0004,
+        REIR = 0x0008,
+        REOR = 0x0010,
+        RECD = 0x0040,
+        REAR_MPO = 0x1000,
+        Binaural = 0x2000,
+    }
+}

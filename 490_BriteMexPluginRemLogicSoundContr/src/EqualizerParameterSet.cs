@@ -1,0 +1,10 @@
+namespace BriteMex.Plugin.Rem.Logic.SoundControl
+{
+    /// <summary>
+    /// Selects which equalizer parameter set applies.
+    /// </summary>
+    public enum EqualizerParameterSet {
+        FreeFit, 
+        HitBox
+    }
+}

@@ -1,0 +1,343 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+
+namespace BriteMex.Plugin.Rem
+{
+    /// <summary>
+    /// These are numeric codes, so existing values must keep their numbers. Codes 0 to 56 are
+    /// numbered one after another, and Other takes 57 by implicit increment.
+    /// </summary>
+    public enum ErrorCode
+    {
+        Success = 0,
+        ProbeTubeCalibrationException = 1,
+        NoiseReductionSoundDurationTooShort = 2,
+        HitBoxNotConnected = 3,
+        ProbesNotSuitedForRECD = 4,
+        CouplerAdapterOrEarpieceMismatch = 5,
+        CouplerCurveNotAvailable = 6,
+        CouplerMeasurementOutdated = 7,
+        ProbeTubeCalibrationNotValid = 8,
+        SaveCouplerCurveToDeviceFailed = 9,
+        OcclusionEffectMeasurementFailed = 10,
+        StopMeasurementFailed = 11,
+        DeviceConnectionFailure = 12,
+        RecordingFailed = 13,
+
+        MixerWarnings = 14,
+
+        NoCdDriveSelected = 15,
+        AudioCdAvailable = 16,
+        AudiotrackNotPresent = 17,
+
+        PlayerWarning = 18,
+
+        ChirpCalibrationCancelled = 19,
+        ChirpCalibrationLevelTooLow = 20,
+        ChirpCalibrationLevelTooHigh = 21,
+        ChirpCalibrationUnsuccessful = 22,
+
+        HitboxCalibrationRefMicError = 23,
+        HitboxCalibrationSignalUnstable = 24,
+        HitboxCalibrationUnknownError = 25,
+
+
+        DefaultSoundCardSelected = 26,
+
+        HitboxAsDefaultSoundCard = 27,
+
+        UclReachedMeasurementStopped = 28,
+
+        NoRecordingExists = 29,
+
+        StartOrStopStimulusFailed = 30,
+
+        SoundCardPoweredOffOrDisconnected = 31,
+
+        NoSpeakerCalibration = 32,
+        NoRemDeviceSelected = 33,
+        InvalidProbes = 34,
+
+        ReadingProbeCalibrationFailed = 35,
+
+        SoundcardNotSelected = 36,
+        ProbesNeedsCalibrationBothSides = 37,
+        ProbeNeedsCalibrationLeftSide = 38,
+        ProbeNeedsCalibrationRightSide = 39,
+
+        ReadingCouplerDataFromProbeFailed = 40,
+
+        UnexpectedDeviceHandlingError = 41,
+        ConnectionFailed = 42,
+
+        SpeakerCalibrationOutdated = 43,
+
+        OccludedProbeTube = 44,
+        REMModeNotSupported = 45,
+        NoOTOair = 46,
+        RecdSoundPresenterMixed = 47,
+        RecdEarPieceMismatch = 48,
+
+        HitboxRefMicCalibrationOverDue = 49,
+        HitboxCouplerMicCalibrationOverDue = 50,
+
+        RealEarProbesAreMissing = 51,
+
+        ProbeTubeCalibrationSoundLevelTooHigh = 52,
+        ProbeTubeCalibrationSoundLevelTooLow = 53,
+        ProbeTubeCalibrationSoundLevelUnstable = 54,
+
+        RoomCalibrationVuLevelsTooDifferent = 55,
+
+        AuricalSoundCardIsNotLicensed = 56,
+
+        Other,
+        
+        /// <summary>
+        /// This second block starts at 6500, well apart from the first block.
+        /// </summary>
+        ConnectionFailed_ProtocollNo = 6500,
+        IllegalMeasurementData = 6501,
+
+        /// <summary>
+        /// The members after this marker number up implicitly from 65201. SwapEarDataWarning is
+        /// 65201 and StopMeasurementBeforeClosingDialog is 65206.
+        /// </summary>
+        IgnorableWarningsSectionStart = 65200,
+        SwapEarDataWarning,
+        CopyEarDataWarning,
+
+        NoButtonsSelectedForSequence,
+        SoundFileAlreadyExists,
+        ImportSoundFileFailed,
+        MediaFileDoesNotExist,
+
+        StopMeasurementBeforeClosingDialog,
+        /// <summary>
+        /// The explicit 65207 equals the value implicit numbering would already give. If a member
+        /// is inserted above it, two names would share 65207.
+        /// </summary>
+        ChangeTitleDialogCloseFailure = 65207,  // Already used by earlier error
+
+        /// <summary>
+        /// This is the last code, set one above ChangeTitleDialogCloseFailure.
+        /// </summary>
+        Na=65208
+    }
+
+    /// <summary>
+    /// The codes number implicitly from 257, so ProbeTubeCalibrationNotValid is 262. Other is
+    /// pinned at 263, so inserting a member before it would collide.
+    /// </summary>
+    public enum ReturnCode
+    {
+        UnhandledException = 257,
+        ConfigurationNotValid,
+        RecdSoundPresenterMixed,
+        RecdEarPieceMismatch,
+        CannotSuppressChirp,
+        ProbeTubeCalibrationNotValid,
+
+        Other = 263,
+    }
+
+    /// <summary>
+    /// Ready is 0, the default value, and the other states number in declaration order. Reordering
+    /// them changes their values.
+    /// </summary>
+    public enum ConfigurationStatus
+    {
+        Ready,
+        SoundcardNotSelected,
+        SoundcardNotPoweredOn,
+        SpeakerNotCalibrated,
+        SpeakerCalibrationOverdue,
+        REMDeviceNotSelected,
+        REMDeviceFirmwareUpgradeAvailable,
+        REMDeviceRefMicCalibrationOverdue,
+        REMDeviceNotConnected,
+        TestChamberNotConnected,
+        TestChamberAccessDenied,
+        TestChamberFirmwareUpgradeAvailable,
+        TestChamberRefMicCalibrationOverdue,
+        TestChamberCouplerMicCalibrationOverdue,
+        WirelessControllerNotAvailable,
+        
+
+        Other
+    }
+
+    /// <summary>
+    /// These are bit flags, so modes can be combined, for example Graph | ControlPanel = 12. No
+    /// member is 0.
+    /// </summary>
+    [Flags]
+    public enum ShowMode
+    {
+        Hidden = 1,     
+        Minimized = 2,
+        Graph = 4,     
+        ControlPanel = 8, 
+    }
+
+    public enum ActionSide
+    {
+        NA,
+        Left,
+        Right,
+        Binaural
+    }
+
+    public enum Percentile
+    {
+        [SuppressMessage("Microsoft.Naming", "CA1726:UsePreferredTerms")]
+        Upper,
+        Lower
+    }
+
+    public enum CurveDataType
+    {
+        NA,
+        Averaged,
+        Unaveraged
+
+    }
+    public enum ExternalEvent
+    {
+        Button1Clicked = 1
+    }
+    public enum DataContent
+    {
+        IO,
+        Single,
+    }
+
+    /// <summary>
+    /// The value 255 marks NotSpecified, which is distinct from Unknown (0).
+    /// </summary>
+    public enum CouplerAdapter
+    {
+        Unknown = 0,
+        HA1 = 1,
+        HA2 = 2,
+        NotSpecified = 255,
+    }
+
+    public enum Earpiece
+    {
+        Unknown = 0,
+        Tip = 1,
+        Mold = 2,
+        NotSpecified = 255,
+    }
+
+    /// <summary>
+    /// The numbering follows the command groups: oc_ prefixes the 1–2 range, and the 17–19, 33–40
+    /// and 48–52 ranges are ic_ groups. Commands from 256 up extend past ic_Reserved (255). Numbers
+    /// 287 and 288 are skipped.
+    /// </summary>
+    public enum TIGCmdNo
+    {
+        oc_SetProtocolNumber = 1,
+        oc_ShowModule = 2,
+
+        ic_GetCSignalLevel = 17,
+        ic_GetSignalTypes = 18,
+        ic_GetCSignalFreqRange = 19,
+        ic_GetCCouplerCodes = 20,
+        ic_GetCMeasurementTypes = 21,
+        ic_GetCSignalName = 22,
+
+        ic_SetSignalLevel = 33,
+        ic_SetSignalType = 34,
+        ic_SetFreqRange = 35,
+        ic_SetCouplerCode = 36,
+        ic_SetMeasurement = 37,
+        ic_SetTargetCurve = 38,
+        ic_ClrCurve = 39,
+        ic_ShowSide = 40,
+
+        ic_Calibration = 48,
+
+        ic_StartMeas = 49,
+        ic_StopMeas = 50,
+        ic_StoreData = 51,
+
+        ic_EnabledMultipleCurves = 52,
+
+        ic_Reserved = 255,
+
+        ic_OpenRem = 256,
+        ic_IsReady = 257,
+
+        ic_GetTubeCalibNormArea = 258,
+
+        ic_GetImcExtensionVersion = 259,
+        ic_SetExtendedIMCmode = 260,
+
+        oc_ShowModuleEx = 261,
+
+        ic_PrepareSystem = 262,
+
+        ic_GetLastError = 263,
+        ic_ValidateMeasurementParameters = 264,
+        ic_StartFreeRunningMeasurement = 265,
+        ic_SetCouplerAdapter = 266,
+        ic_SetEarPiece = 267,
+        ic_SetCurveResolution = 268,
+        ic_SetStimulusOffset = 269,
+        ic_GetEqualizationCurve = 270,
+        ic_GetLastDetailedReturnCode = 271,
+        ic_SetChirpCalibration = 272,
+        ic_GetLiveMeasurement = 273,
+        ic_TubeCalibrationEx = 274,
+        ic_SetMaxLevelAtEardrum = 275,
+        ic_GetMSWVersion = 276,
+
+        ic_ApplyVocalEffort = 277,
+
+        ic_SetStimulusDuration = 278,
+
+        ic_SetRecdSoundPresenterId = 279,
+
+        ic_GetSignalTypesEx = 280,
+        ic_GetSignalProperties = 281,
+
+        ic_GetCurveComment = 282,
+        ic_SetCurveComment = 283,
+        ic_PerformChirpCalibration = 284,
+        ic_SetStimulusCorrection = 285,
+
+        ic_GetUndisturbedFieldToHeadSurfaceDifference = 286,
+        ic_SetActionDescription = 289,
+    }
+
+    /// <summary>
+    /// Values 1–10 are explicit, and 255 is reserved.
+    /// </summary>
+    public enum noahTHIType
+    {
+        hit_ITE = 1,
+        hit_BTE = 2,
+        hit_ITC = 3,
+        hit_MITC = 4,
+        hit_Body = 5,
+        hit_User1 = 6,
+        hit_User2 = 7,
+        hit_User3 = 8,
+        hit_User4 = 9,
+        hit_User5 = 10,
+        hit_Reserved = 255,
+    }
+
+    /// <summary>
+    /// The start option selects whether the tube-calibration dialog is visible and whether it
+    /// starts by itself.
+    /// </summary>
+    public enum TubeCalibrationStartOption
+    {
+        Visible = 0,
+        VisibleWithAutoStart = 1,
+        HiddenWithAutoStart = 2,
+    }
+}

@@ -1,0 +1,142 @@
+namespace BriteMex.Plugin.Rem
+{
+    /// <summary>
+    ///Signal types used in IMC2
+    /// </summary>
+    public enum TIGSignalType
+    {
+        ist_Tone= 1,
+        ist_Warble= 2,
+        ist_NarrNoise= 3,
+        ist_TwoTone= 4,
+        ist_WhiteNoise= 5,
+        ist_PinkNoise= 6,
+        ist_SpeechNoise= 7,
+        ist_Patient= 8,
+
+        /// <summary>
+        /// Values 9–16 are unused, so the speech and babble group starts at 17.
+        /// </summary>
+        ist_Babble= 17,
+        ist_ICRA_2PB_1F1M_N= 18,
+        ist_ICRA_3BSMN_F_N= 19,
+        ist_ICRA_3BSMN_M_N= 20,
+        ist_ICRA_6PB_N= 21,
+        ist_ICRA_URGN_M_N= 22,
+        ist_ISTS= 23,
+        ist_RainbowPassage= 24,
+
+        ist_InternalRECD = 25,
+        ist_ExternalRECD = 26,
+
+        ist_ModulatedILTASS = 27,
+
+        ist_MpoToneSweep = 28,
+
+        ist_OEM13 = 29,
+        ist_OEM14 = 30,
+        ist_OEM15 = 31,
+        ist_Reserved= 255
+    }
+    /// <summary>
+    /// Types of curve data used in IMC2
+    /// </summary>
+    public enum TIGCurveTypeCode
+    {
+        /// <summary>
+        /// Only the first member is numbered, and the rest follow in order: the left and right
+        /// pairs run 1–10, with the left member always odd. Reordering them shifts every value.
+        /// </summary>
+        itc_REUR_L= 1, // REUR Left real ear used real ear 
+        itc_REUR_R    ,// REUR Right real ear used real ear 
+
+        itc_REAR_L     , // REAR Left earphone array real ear 
+        itc_REAR_R     , // REAR Right earphone array real ear
+
+        itc_REIR_L_C   , // REIR Left sound field IR as result of probe tube calibration 
+        itc_REIR_R_C   , // REIR Right sound field IR as result of probe tube calibration
+
+        itc_Target_L   , // Left target curve
+        itc_Target_R   , // Right target curve
+
+        itc_REIR_L_U   , // REIR Left sound field IR as result of external calibration  
+        itc_REIR_R_U   , // REIR Right sound field IR as result of external calibration
+        itc_Reserved = 255 ,
+
+        /// <summary>
+        /// These members extend past itc_Reserved and number implicitly from 256. For example,
+        /// itc_REUR_B is 259 and itc_REOR_B is 274.
+        /// </summary>
+        itc_REAR_L_SPL= 256, // REAR Left  earphone array real ear as result of external transducer  
+        itc_REAR_R_SPL     , // REAR Right earphone array real ear as result ofexternal transducer  
+        itc_REAR_B_SPL     , // REAR Binaural earphone array real ear as result ofexternal transducer  
+        itc_REUR_B         , // REUR Binaural real ear used real ear 
+        itc_REAR_B         , // REAR Binaural earphone array real ear 
+        itc_REIR_B_C       , // REIR Binaural sound field IR as result of probe tube calibration 
+        itc_REIR_B_U       , // REIR Binaural sound field IR as result ofexternal calibration  
+        itc_REAR_L_SPL_MPO , // REAR Left  earphone array real ear as result of external transducer  
+        itc_REAR_R_SPL_MPO , // REAR Right earphone array real ear as result ofexternal transducer  
+        itc_REAR_B_SPL_MPO , // REAR Binaural earphone array real ear as result ofexternal transducer  
+        itc_RECD_L_RE      , // RECD on a real ear  
+        itc_RECD_R_RE      , // RECD on a real ear  
+        itc_RECD_B_RE      , // RECD on a real ear  
+        itc_RECD_L_CO      , // RECD on a coupler
+        itc_RECD_R_CO      , // RECD on a coupler
+        itc_RECD_B_CO      , // RECD on a coupler
+        itc_REOR_L         , // Insertion gain real ear - open real ear  
+        itc_REOR_R         , // Insertion gain real ear - open real ear  
+        itc_REOR_B           // Insertion gain real ear - open real ear  
+    }
+    // Curve Calculation rule
+    public enum TIGCalcRule
+    {
+        /// <summary>
+        /// The rules number implicitly 1–11, and the user rules run 100–109.
+        /// </summary>
+        crt_POGO = 1,
+        crt_POGOII,
+        crt_NAL,
+        crt_NALProf,
+        crt_Berger,
+        crt_HalfGain,
+        crt_ThirdGain,
+        crt_DSL,
+        crt_Libby,
+        crt_Byrne,
+        crt_CoxMSU,
+
+        crt_User1 = 100,
+        crt_User2,
+        crt_User3,
+        crt_User4,
+        crt_User5,
+        crt_User6,
+        crt_User7,
+        crt_User8,
+        crt_User9,
+        crt_User10,
+
+        crt_Other = 254,
+        crt_Reserved = 255
+    }
+    // Types of Audiometrically Equivalent Ear Simulators used in IMC2
+    public enum TIGCouplerCode
+    {
+        /// <summary>
+        /// Code 1 means a real ear, not a simulator.
+        /// </summary>
+        icc_RealEar = 1 ,
+        icc_IEC711 = 2 ,
+        icc_20cc = 3 ,
+        icc_FreibKK = 4 ,
+        icc_FreibKKK = 5 ,
+
+        icc_User1 = 6 ,
+        icc_User2 = 7 ,
+        icc_User3 = 8 ,
+        icc_User4 = 9 ,
+        icc_User5 = 10 ,
+
+        icc_Reserved = 255 
+    }
+}

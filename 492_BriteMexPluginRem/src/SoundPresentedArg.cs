@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+
+using BriteMex.Plugin.Rem;
+using BriteMex.Plugin.Rem.DataTypes;
+
+namespace BriteMex.Plugin.Rem
+{
+    /// <summary>
+    /// Per-ear results of a sound presentation.
+    /// </summary>
+    public class SoundPresentedArg
+    {
+        public SoundPresentedArg(bool _analyzedInEar)
+        {
+            AnalyzedInEar = _analyzedInEar;
+
+            Analysis = new Dictionary<Ear, Result>();
+        }
+
+        public enum Result
+        {
+            NotAvailable = 0,
+            Success,
+            Failed_TooLow,
+            Failed_TooHigh,
+            Failed_Unstable,
+        }
+
+        public Dictionary<Ear, Result> Analysis;
+
+        public bool AnalyzedInEar { get; }
+
+        /// <summary>
+        /// True when no ear has a result other than Success, so it is also true when Analysis is
+        /// empty.
+        /// </summary>
+        public bool AllSuccess
+        {
+            get
+            {
+                foreach (var result in this.Analysis)
+                {
+                    if (result.Value != Result.Success)
+                    {
+                        return false;
+                    }
+                }
+
+                return true;
+            }
+        }
+    }
+}

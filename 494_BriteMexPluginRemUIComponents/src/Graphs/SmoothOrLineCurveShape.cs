@@ -1,0 +1,95 @@
+namespace BriteMex.Plugin.Rem.UI.Components.Graphs
+{
+    using BriteMex.BaseGraph;
+    using BriteMex.Data.Rem_200;
+    using BriteMex.Data.RemHit_200;
+    using BriteMex.Modules.FftCurve.Interface;
+    using BriteMex.Modules.FftCurve.Interface.CurveType;
+    using BriteMex.Plugin.Rem;
+    using BriteMex.Plugin.Rem.Data.Configuration;
+    using BriteMex.Plugin.Rem.Data.StateStoreFacade;
+    using BriteMex.Plugin.Rem.Types;
+    using BriteMex.Plugin.Rem.UI.ComponentTools;
+    using BriteMex.Plugin.Rem.Utility;
+    using BriteMex.Utility;
+    using Microsoft.WindowsAPICodePack.DirectX.Direct2D1;
+    using System;
+    using System.Drawing;
+    using System.Drawing.Drawing2D;
+    using System.Windows.Forms;
+    using System.Collections.ObjectModel;
+
+    public partial class Graph
+    {
+        /// <summary>
+        /// A curve that is drawn smoothed unless its data holds only audiometric frequencies. In
+        /// that case it is drawn with straight segments, so that few points are not bent into
+        /// curves they do not support.
+        /// </summary>
+        internal class SmoothOrLineCurveShape : SmoothCurveShape
+        {
+            /// <summary>
+            /// This holds the smoothing requested at construction. Update may switch the live
+            /// polygon to No, and this value is used to switch it back when later data is not
+            /// audiometric-only.
+            /// </summary>
+            private Smoothing originalSmoothing;
+            private  static readonly ReadOnlyCollection<CurveTypes.R161> AudiometricFrequencies;
+
+            internal SmoothOrLineCurveShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid,
+                Pen pen, ICommonView viewSettings, int broadbandCorrection, bool volatileCurve) : this(shapeType, layers, id, layerid,
+                pen, viewSettings, broadbandCorrection, Smoothing.Yes, volatileCurve)
+            {
+            }
+            internal SmoothOrLineCurveShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid,
+                Pen pen, ICommonView viewSettings, int broadbandCorrection, Smoothing smoothing, bool volatileCurve) : base(shapeType, layers, id, layerid,
+                pen, viewSettings, broadbandCorrection, smoothing, volatileCurve)
+            {
+                originalSmoothing = smoothing;
+            }
+
+            /// <summary>
+            /// The smoothing must be set before base.Update rebuilds the points, so that the new
+            /// points are drawn with the matching method.
+            /// </summary>
+            internal override void Update(Curve source)
+            {
+                ((PolyLineShape)(object) _shape).SmoothingMethod = DetermineSmoothing(source);
+                base.Update(source);
+            }
+
+            private Smoothing DetermineSmoothing(Curve source)
+            {
+                return IsAudiometricOnly(source) ? Smoothing.No : originalSmoothing;
+            }
+            /// <summary>
+            /// This returns true only for r161 data where every bin other than -32767 is in
+            /// AudiometricFrequencies. A curve with all bins at -32767 also counts as
+            /// audiometric-only. Every other resolution returns false.
+            /// </summary>
+            internal static bool IsAudiometricOnly(Curve source)
+            {
+                if (source.Resolution == CurveTypes.Resolution.r1863)
+                {
+                    return false;
+                }
+
+                if (source.Resolution != CurveTypes.Resolution.r161)
+                {
+                    return false;
+                }
+                // One valid value outside AudiometricFrequencies is enough to make the curve count
+                // as a full curve.
+                foreach (var r in CurveTypes.r161Values.Keys)
+                {
+                    if (source.cB[r] != -32767 && !AudiometricFrequencies.Contains(r))
+                    {
+                        return false;
+                    }
+                }
+
+                return true;
+            }
+        }
+    }
+}

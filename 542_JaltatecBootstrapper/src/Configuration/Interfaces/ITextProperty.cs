@@ -1,0 +1,12 @@
+namespace Jaltatec.Bootstrapper.Configuration.Interfaces
+{
+	using System;
+
+	/// <summary>
+	/// Free-text property.
+	/// </summary>
+	public interface ITextProperty : IPropertyBase, ICloneable
+	{
+		string Text { get; set; }
+	}
+}

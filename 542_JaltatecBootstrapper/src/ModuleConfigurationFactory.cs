@@ -1,0 +1,9 @@
+namespace Jaltatec.Bootstrapper
+{
+    /// <summary>
+    /// This type has no members.
+    /// </summary>
+    public class ModuleConfigurationFactory
+    {
+    }
+}
