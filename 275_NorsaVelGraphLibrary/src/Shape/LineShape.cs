@@ -431,7 +431,7 @@ namespace NorsaVel.GraphLibrary.Shape
 
         private Geometry BuildSmoothLineGeometryPath(List<Point> linePoints)
         {
-            return InterpolationUtils.CreateStreamGeometryForSmoothLine(linePoints, useSymmetricSpline: false);
+            return InterpolationUtils.CreateStreamGeometryForSmoothLine(linePoints);
         }
 
         /// <summary>
