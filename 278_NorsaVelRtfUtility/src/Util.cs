@@ -6,10 +6,10 @@ using System.Windows.Markup;
 
 namespace NorsaVel.RtfUtility
 {
-    public class Util
+    public static class Util
     {
 
-        public static string TextRangeToRtfString(TextRange textRange)
+        public static string TextRangeToRtfString(this TextRange textRange)
         {
             using (var memoryStream = new MemoryStream())
             {
@@ -26,7 +26,7 @@ namespace NorsaVel.RtfUtility
             }
         }
 
-        public static System.IO.Stream GenerateStreamFromString(string s)
+        public static System.IO.Stream GenerateStreamFromString(this string s)
         {
             // The caller owns the returned stream; the writer is left undisposed so the stream
             // stays open.
@@ -42,7 +42,7 @@ namespace NorsaVel.RtfUtility
         /// <summary>
         /// The returned range belongs to a new FlowDocument and is detached from the source.
         /// </summary>
-        public static TextRange CloneTextRange(TextRange textRange)
+        public static TextRange CloneTextRange(this TextRange textRange)
         {
             FlowDocument doc = new FlowDocument();
 

@@ -69,7 +69,9 @@ namespace NorsaVel.PcmFile.LibSndFile
         {
             lock (_mutex)
             {
-                if (_instance != null)
+                // Only Windows loads the embedded DLL; elsewhere the system's libsndfile is
+                // loaded by name (NorsaVel.PcmFile.dll.config maps the name).
+                if (_instance != null || Environment.OSVersion.Platform != PlatformID.Win32NT)
                 {
                     return;
                 }
