@@ -19,7 +19,7 @@ namespace ValdaVan.Modules.Common.RemoteCall.Interface
 
         }
 
-        public RemoteCallArgument(Type targetType, String methodName, Type[] genericMethodTypes, Object[] args)
+        public RemoteCallArgument(Type targetType, String methodName, Type[] genericMethodTypes, params Object[] args)
         {
             this.TargetType = targetType;
             this.MethodName = methodName;

@@ -28,6 +28,20 @@ namespace ValdaVan.Modules.Common.RemoteCall.Interface
         /// <summary>
         /// Remote call request isnt' recieved by the desired target in given time
         /// </summary>
-        ResponseTimeout = 7
+        ResponseTimeout = 7,
+
+        /// <summary>
+        /// The call could not be sent or its response not received.
+        /// </summary>
+        Failed = 8,
+
+        // Names the callers use for the members above.
+        Ok = Success,
+        Completed = Success,
+        NoMatchingMethod = MethodNotFound,
+        WrongParameters = ArgumentsMismatch,
+        Exception = InvokationFailed,
+        RemoteMethodException = MethodFailed,
+        Timeout = ResponseTimeout
     }
 }

@@ -36,6 +36,12 @@ namespace ValdaVan.Modules.Common.RemoteCall.Interface
 
         }
 
+        public RemoteResponse(RemoteCallStatus remoteCallStatus) :
+            this(null, remoteCallStatus, null)
+        {
+
+        }
+
         public RemoteResponse(RemoteCallStatus remoteCallStatus, Exception exception) :
             this(null, remoteCallStatus, exception)
         {

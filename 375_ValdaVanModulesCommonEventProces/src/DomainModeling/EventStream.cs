@@ -6,7 +6,6 @@ using Jalvetro.Framework.DI.Interface.Register;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.RemoteCall.RebusClient.Interface;
-using ValdaVan.Modules.Common.RemoteCall.RebusClient.Interface.Attributes;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
 
 namespace ValdaVan.Modules.Common.EventProcessing.DomainModeling
