@@ -11,7 +11,11 @@ using Jalvetro.Framework.DI.Interface.Initialize;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
 using Jalvetro.Framework.Libraries.UnityShell.UnityExtension;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
+using Unity.Resolution;
+using InjectionFactory = Unity.Injection.InjectionFactory;
+using InjectionMember = Unity.Injection.InjectionMember;
 
 namespace Jalvetro.Framework.Libraries.UnityShell
 {
@@ -741,7 +745,7 @@ namespace Jalvetro.Framework.Libraries.UnityShell
         {
             AddAllImplementationForInterface(type);
 
-            IEnumerable<ContainerRegistration> allRegistrations = _uc.Registrations;
+            IEnumerable<IContainerRegistration> allRegistrations = _uc.Registrations;
 
             var typeRegistrationsMatchingType = allRegistrations.Where(x => x.RegisteredType == type);
             if (!typeRegistrationsMatchingType.Any() && type.IsGenericType) {
