@@ -20,5 +20,7 @@ namespace SolroFen
         public virtual extern void IMCDataReady([In, MarshalAs(UnmanagedType.Struct)] object vaCmd);
         [MethodImpl(MethodImplOptions.InternalCall), DispId(2)]
         public virtual extern void SetIMCClient([MarshalAs(UnmanagedType.IDispatch)] object pDispIMCClient);
+        public virtual extern event _IIMCServerCtrlEvents_ClientCmdEventHandler ClientCmd;
+        public virtual extern event _IIMCServerCtrlEvents_StopEventHandler Stop;
     }
 }
