@@ -25,6 +25,16 @@ namespace AxModuleServer
             set { Ocx("ModuleAlias").ModuleAlias = value; }
         }
 
+        public virtual int VersionMS
+        {
+            get { return Ocx("VersionMS").VersionMS; }
+        }
+
+        public virtual int VersionLS
+        {
+            get { return Ocx("VersionLS").VersionLS; }
+        }
+
         public virtual string CurrentUser
         {
             get { return Ocx("CurrentUser").CurrentUser; }

@@ -176,7 +176,7 @@ namespace BriteMex.Kernel.Data.Noah
                 return;
             }
             CancelEventArgs ce = new CancelEventArgs();
-            // Raises Closing. NoahManager turns it into an ApplicationClosing notification, and a
+            // Raises Closing. Ark turns it into an ApplicationClosing notification, and a
             // cancel from any subscriber refuses the close.
             OnClosing(ce);
             e.result = ce.Cancel ? BAR_IS_LOWERED : BAR_IS_RAISED;

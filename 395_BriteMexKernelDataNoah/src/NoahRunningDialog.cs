@@ -10,7 +10,8 @@ namespace BriteMex.Kernel.Data.Noah
         Continue,
         TryAgain,
         Abort,
-        Kill
+        Kill,
+        Cancel
     }
     internal class NoahRunningDialog : MeasureForm
     {

@@ -37,21 +37,19 @@ namespace BriteMex.Kernel.Data.Noah
         }
 
         [Test]
-        [ExpectedException(typeof(COMException))]
         public void ModuleServerFormCall()
         {
             // COM calls here rely on a single-threaded apartment, which RequiresSTA provides.
             Assert.AreEqual(ApartmentState.STA, Thread.CurrentThread.GetApartmentState());
-            string curuser = _frm.ModuleServer.CurrentUser;
+            Assert.Throws<COMException>(() => { string curuser = _frm.ModuleServer.CurrentUser; });
         }
 
         [Test]
-        [ExpectedException(typeof(COMException))]
         public void NoahExceptionTest()
         {
             Assert.AreEqual(ApartmentState.STA, Thread.CurrentThread.GetApartmentState());
             // Passes only if FormatNoahException returns a COMException for this HRESULT.
-            throw Noah.NoahException.FormatNoahException(new COMException("fake", unchecked((int)0x8004050A)));
+            Assert.Throws<COMException>(() => { throw Noah.NoahException.FormatNoahException(new COMException("fake", unchecked((int)0x8004050A))); });
         }
     }
 }

@@ -34,6 +34,8 @@ namespace ModuleServer
     public interface IModuleServer
     {
         int ModuleAlias { get; set; }
+        int VersionMS { get; }
+        int VersionLS { get; }
         string CurrentUser { get; }
         IClient CurrentClient { get; }
         Session CurrentSession { get; }

@@ -14,7 +14,7 @@ namespace BriteMex.Kernel.Data.Noah
     /// Owns the shared module-server form, the IMC form and the command executer as static fields,
     /// so every instance and the static Execute use the same ones.
     /// </summary>
-    public class NoahManager: IDisposable
+    public class Ark: IDisposable
     {
         #region Data (9)
 
@@ -23,7 +23,7 @@ namespace BriteMex.Kernel.Data.Noah
 
         private static IMCServerForm imcServerForm;
 
-        static NoahManager()
+        static Ark()
         {
             // The forms are released only here, when the process exits; the instance Dispose
             // releases only the executer.
@@ -68,7 +68,7 @@ namespace BriteMex.Kernel.Data.Noah
 		/// Constructor
 		/// </summary>
 		[System.Diagnostics.DebuggerStepThrough]
-		public NoahManager()
+		public Ark()
 		{
             // The executer is static, so each new instance replaces the one that Execute and
             // SafeToClose checks rely on.
@@ -202,7 +202,7 @@ namespace BriteMex.Kernel.Data.Noah
         private static void StaticDispose(object sender, EventArgs e)
         {
             if ( LocalNoahInfo.Version != NoahMainVersion.Noah3 ) // prevents unregister:  Noah3 busses itself in way that it causes deadlock)
-                NoahManager.Execute( new UnregisterCommand() ); // manual request, if ok, disconnect everything
+                Ark.Execute( new UnregisterCommand() ); // manual request, if ok, disconnect everything
             if (commandExecuter != null)
                 commandExecuter.Dispose();
             commandExecuter = null;
@@ -232,7 +232,7 @@ namespace BriteMex.Kernel.Data.Noah
         /// </summary>
         /// <param name="actionId">The measurement action id</param>
         /// <param name="noahAction">The corresponding Noah action</param>
-        internal static bool Equals(ActionId actionId,IAction noahAction)
+        internal static bool Equals(ActionId actionId,ModuleServer.IAction noahAction)
         {
             // Actions match on creation date and data type code only.
             return (noahAction.CreateDate == actionId.DateTime)
@@ -244,7 +244,7 @@ namespace BriteMex.Kernel.Data.Noah
         /// </summary>
         public static void Execute(ICommand command)
         {
-            // Requires a NoahManager to have been constructed and StaticDispose not yet run, since
+            // Requires an Ark to have been constructed and StaticDispose not yet run, since
             // only the constructor sets commandExecuter.
             if (command == null)
                 throw new ArgumentNullException("command");
