@@ -484,7 +484,7 @@ namespace BriteMex.Data.Impedance100_2_XPort
 		{
 			// Deep copy, unlike the shallow copy in ToNoah, so the curve conversion that follows
 			// works on the target's own objects.
-			BriteMex.Data.Impedance100.Helper.DeepCopyElements(noah, xPort, typeof(BriteMex.Data.Impedance100.TReflexTestBase));
+			BriteMex.Data.Common.Helper.DeepCopyElements(noah, xPort, typeof(BriteMex.Data.Impedance100.TReflexTestBase));
 			// Runs after the copy because it converts the curve already placed on the target.
 			BriteMex.Data.Impedance100.TReflexCrv.ToNoahConv(noah.ReflexCrv);
 			TImpMeasCond.ToNoah(noah.ImpMeasCond, xPort.ImpMeasCond);

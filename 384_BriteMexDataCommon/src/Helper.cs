@@ -3,11 +3,12 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.IO;
 
-using BriteMex.Data.Common;
 using NorsaVel.BinarySerializer;
 
-namespace BriteMex.Data.Impedance100 {
+namespace BriteMex.Data.Common {
 	public static class Helper {
+		public const short NaValShort = -32767;
+
 	
 		public static void CopyElements (object output, object input, Type type) {
 			// Non-public properties are included, so private accessors are copied as well.
@@ -66,4 +67,4 @@ namespace BriteMex.Data.Impedance100 {
 		}
 		
 	} // Helper
-} // Namespace BriteMex.Data.Impedance100
+} // Namespace BriteMex.Data.Common
