@@ -16,11 +16,11 @@ namespace BriteMex.Data.Common
 		{
 			if (destinationType == typeof(string) && value != null && value.GetType() == EnumType)
 			{
-				FieldInfo field = EnumType.GetField(Enum.GetName(EnumType, value) ?? string.Empty);
-				if (field != null)
+				// A value with several names shows the described one.
+				foreach (FieldInfo field in EnumType.GetFields(BindingFlags.Public | BindingFlags.Static))
 				{
 					var attribute = (EnumDescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(EnumDescriptionAttribute));
-					return attribute != null ? attribute.Description : field.Name;
+					if (attribute != null && field.GetValue(null).Equals(value)) return attribute.Description;
 				}
 			}
 			return base.ConvertTo(context, culture, value, destinationType);

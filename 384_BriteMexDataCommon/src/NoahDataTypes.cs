@@ -193,6 +193,17 @@ namespace BriteMex.Data.Common
 		/// Marks an unset code; it has no description, so it shows as the bare member name.
 		/// </summary>
 		UndefInt = -32767,
+		// Names the callers use for the members above.
+		IntUndef = UndefInt,
+		PHONAK = mfc_Phonak,
+		PHONAK_TARGET = mfc_Phonak,
+		PHONAK_FR = mfc_Phonak,
+		// This program's own code, written on the curves and targets it creates.
+		ChambersWireless = mfc_GNJaltatec,
+		Human = mfc_GNJaltatec,
+		DEMO = mfc_GNJaltatec,
+		GalroLia = mfc_GNJaltatec,
+		ManufCodeNAL = mfc_GNJaltatec,
 	};
 	#endregion
 

@@ -296,7 +296,7 @@ namespace BriteMex.Data.RemHit.Rem200
 
 	[XmlTypeAttribute(Namespace = RemSession.nameSpace)]
 	[System.Xml.Serialization.XmlRootAttribute(Namespace = RemSession.nameSpace)]
-	[CompressionAttribute(Compression.No)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
 	public class RemSession
 	{
 		public const string nameSpace = "urn:schemas-jaldera-com:remhit200";

@@ -96,7 +96,7 @@ namespace BriteMex.Data.RemHit.Rem200_1
 		}
 	}
 
-	[CompressionAttribute(Compression.Yes)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	[XmlTypeAttribute(Namespace = RemSession.nameSpace)]
 	[System.Xml.Serialization.XmlRootAttribute(Namespace = RemSession.nameSpace)]	
 	public class RemSession : RemHit.Rem200.RemSession, Modules.XmlActionSerializer.Interface.IFriendlyConverter

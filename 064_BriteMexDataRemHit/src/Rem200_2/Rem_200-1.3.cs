@@ -213,7 +213,7 @@ namespace BriteMex.Data.RemHit.Rem200_2
 		}
 	}
 
-	[CompressionAttribute(Compression.Yes)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	[XmlTypeAttribute(Namespace = RemSession.nameSpace)]
 	[System.Xml.Serialization.XmlRootAttribute(Namespace = RemSession.nameSpace)]
 	public class RemSession : RemHit.Rem200_1.RemSession, Modules.XmlActionSerializer.Interface.IFriendlyConverter

@@ -59,7 +59,7 @@ namespace BriteMex.Data.RemHit.Rem200_3
     /// </summary>
     [XmlType(Namespace = nameSpace)] // Needed to match namespace for XmlElement
     [XmlRoot(Namespace = nameSpace)] // Needed to match namespace for XmlElement
-    [Compression(NoahCompression.General)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     public class RemSession : Rem200_2.RemSession, IFriendlyConverter
     {
         public const string nameSpace = "urn:schemas-jaldera-com:rem200_3";

@@ -74,7 +74,7 @@ namespace BriteMex.Data.RemHit.Rem200_4
     /// </summary>
     [XmlType(Namespace = nameSpace)] // Needed to match namespace for XmlElement
     [XmlRoot(Namespace = nameSpace)] // Needed to match namespace for XmlElement
-    [Compression(NoahCompression.General)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     public class RemSession : Rem200_3.RemSession, IFriendlyConverter
     {
         public const string nameSpace = "urn:schemas-jaldera-com:rem200_4";

@@ -27,7 +27,7 @@ namespace BriteMex.Data.RemHit.Rem200_5
 	/// <summary>Summary description for RemSession.</summary>
 	[System.Xml.Serialization.XmlType(Namespace="urn:schemas-jaldera-com:rem200_5")]
 	[System.Xml.Serialization.XmlRootAttribute(Namespace="urn:schemas-jaldera-com:rem200_5")]
-	[Compression(Compression.DefaultCompression)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	public class RemSession: BriteMex.Data.RemHit.Rem200_4.RemSession, IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter
 	{
 		#region public constants

@@ -86,7 +86,7 @@ namespace BriteMex.Data.RemHit.Rem200_6
 	/// </summary>
 	[System.Xml.Serialization.XmlType(Namespace="urn:schemas-jaldera-com:rem200_6")]
 	[System.Xml.Serialization.XmlRootAttribute(Namespace="urn:schemas-jaldera-com:rem200_6")]
-	[Compression(Compression.DefaultCompression)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	public class RemSession: BriteMex.Data.RemHit.Rem200_5.RemSession, IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter
 	{
 		#region public constants

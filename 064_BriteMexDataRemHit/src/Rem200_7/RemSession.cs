@@ -10,7 +10,7 @@ using IxbeVel.XmlActionSerializer.Interface;
 namespace BriteMex.Data.RemHit.Rem200_7
 {
 	#region RemSession
-	[Compression(Compression.Gzip)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	[XmlType(Namespace = nameSpace)]
 	[XmlRoot(Namespace = RemSession.nameSpace)]
 	public class RemSession : Rem200_6.RemSession, IFriendlyConverter

@@ -9,7 +9,7 @@ namespace BriteMex.Data.Oae.DpIo200
 	//------------------------------------------------------------
 	[XmlTypeAttribute(Namespace="urn:schemas-jaldera-com:DpIo200")]
 	[XmlRootAttribute(Namespace="urn:schemas-jaldera-com:DpIo200")]
-	[CompressionAttribute(Compression.NoCompress)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
 	/// <summary>
 	/// Summary description for DpIoSession.
 	/// </summary>

@@ -139,7 +139,7 @@ namespace BriteMex.Data.Oae.DpIo200_1
     /// <summary>
     /// This serialization format
     /// </summary>
-    [CompressionAttribute(Compression.GZip)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     [XmlType(Namespace = "urn:schemas-jaldera-com:DpIo200_1"), XmlRoot(Namespace = "urn:schemas-jaldera-com:DpIo200_1")]
     public class DpIoSession : BriteMex.Data.Oae.DpIo200.DpIoSession, IFriendlyConverter
     {

@@ -14,7 +14,7 @@ namespace BriteMex.Data.Oae.DpIo200_2
 	/// </summary>
 	[XmlType(Namespace = nameSpace)]
 	[XmlRoot(Namespace = nameSpace)]
-	[Compression(Compression.Gzip)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	public class DpIoSession : DpIo200_1.DpIoSession, IFriendlyConverter
 	{
 		#region constants

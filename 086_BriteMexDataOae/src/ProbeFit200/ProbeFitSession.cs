@@ -99,7 +99,7 @@ namespace BriteMex.Data.Oae.ProbeFit200
 	/// </summary>
 	[XmlTypeAttribute(Namespace="urn:schemas-jaldera-com:ProbeFit200")]
 	[XmlRootAttribute(Namespace="urn:schemas-jaldera-com:ProbeFit200")]
-	[Compression(Compression.NoCompression)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
 	public class ProbeFitSession
 	{
 		public const string nameSpace = "urn:schemas-jaldera-com:ProbeFit200";

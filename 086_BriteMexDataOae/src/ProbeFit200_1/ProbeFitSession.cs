@@ -9,7 +9,7 @@ namespace BriteMex.Data.Oae.ProbeFit200_1
 	/// </summary>
 	[System.Xml.Serialization.XmlTypeAttribute(Namespace=ProbeFitSession.nameSpace)]
 	[System.Xml.Serialization.XmlRootAttribute(Namespace=ProbeFitSession.nameSpace)]
-	[Compression(Compression.PreferLossless)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	public class ProbeFitSession: ProbeFit200.ProbeFitSession
 	{
 		public const string nameSpace = "urn:schemas-jaldera-com:ProbeFit200_1";

@@ -12,7 +12,7 @@ namespace BriteMex.Data.Oae.ProbeFit200_2
 	/// </summary>
 	[XmlTypeAttribute(Namespace=ProbeFitSession.nameSpace)]
 	[XmlRootAttribute(Namespace=ProbeFitSession.nameSpace)]
-	[Compression(Compression.PreferLossless)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	public class ProbeFitSession: ProbeFit200_1.ProbeFitSession, IFriendlyConverter
 	{
 		public const string nameSpace = "urn:schemas-jaldera-com:ProbeFit200_2";

@@ -182,7 +182,7 @@ namespace BriteMex.Data.Oae.SOae200
 
     [XmlType(Namespace = nameSpace)]
     [XmlRoot(Namespace = nameSpace)]
-    [Compression(Compression.None)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
     public class SOaeSession
     {
         public const string nameSpace = "urn:schemas-jaldera-com:SOae200";

@@ -132,7 +132,7 @@ namespace BriteMex.Data.Oae.SOae200_1
     // --------------------------------
     [XmlType(Namespace = nameSpace)]
     [XmlRoot(Namespace = nameSpace)]
-    [Compression(Compression.Zip)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     public class SOaeSession : BriteMex.Data.Oae.SOae200.SOaeSession, IFriendlyConverter
     {
         public const string nameSpace = "urn:schemas-jaldera-com:SOae200_1";

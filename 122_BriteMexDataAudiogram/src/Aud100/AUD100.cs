@@ -144,7 +144,7 @@ namespace BriteMex.Data.Audiogram.Aud100
 	/// </summary>
 	[XmlType(  Namespace = "urn:schemas-jaldera-com:aud100" ) ] 
 	[XmlRoot(  Namespace = "urn:schemas-jaldera-com:aud100" ) ] 
-	[CompressionAttribute(Compression.Decompress)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
 	public class TAudioSession : ICloneable
 	{
 		public const string nameSpace = "urn:schemas-jaldera-com:aud100";

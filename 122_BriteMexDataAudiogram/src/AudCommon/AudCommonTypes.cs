@@ -1,6 +1,7 @@
 using System.Xml.Serialization;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
+using BriteMex.Data.Common;
 
 namespace BriteMex.Data.Audiogram.AudCommon {
 	/// <summary>
@@ -54,7 +55,7 @@ namespace BriteMex.Data.Audiogram.AudCommon {
 		public short EndTimeSec { get; set; }
 	}
 	
-	public class TSpeechPoint {
+	public class TSpeechPoint : IBaseElement {
 		public TSpeechPoint() {Words = -32767; ScorePct = -32767; Intensity2 = -32767; Intensity1 = -32767;}
         /// <summary>
         /// Arguments are narrowed to short without a range check, so a value outside -32768..32767
@@ -82,6 +83,6 @@ namespace BriteMex.Data.Audiogram.AudCommon {
 		/// A point counts as valid when either intensity is set; ScorePct and Words alone do not
 		/// make it valid.
 		/// </summary>
-		internal bool IsValid() { if (Intensity1 != -32767) return true; if (Intensity2 != -32767) return true; return false; }
+		public bool IsValid() { if (Intensity1 != -32767) return true; if (Intensity2 != -32767) return true; return false; }
     }
 }

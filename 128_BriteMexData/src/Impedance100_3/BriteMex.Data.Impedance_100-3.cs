@@ -154,7 +154,7 @@ namespace BriteMex.Data.Impedance100_3
     }
   }
 
-  [Compression(Compression.none)]
+  [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
   public class TImpedanceSessionNoah : BriteMex.Data.Impedance100_1.TImpedanceSession, IFriendlyConverter
   {
     /// <summary>

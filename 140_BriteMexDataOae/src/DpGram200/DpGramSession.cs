@@ -77,7 +77,7 @@ namespace BriteMex.Data.Oae.DpGram200
 
     [XmlRoot(Namespace = "urn:schemas-jaldera-com:DpGram200")]
     [XmlType(Namespace = "urn:schemas-jaldera-com:DpGram200")]
-    [Compression(Compression.NoCompression)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
     public class DpGramSession
     {
         public const string nameSpace = "urn:schemas-jaldera-com:DpGram200";

@@ -117,7 +117,7 @@ namespace BriteMex.Data.Oae.DpGram200_1
 
     }
 
-    [Compression(Compression.UploadChangesInList)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     [XmlRoot(Namespace = "urn:schemas-jaldera-com:DpGram200_1")]
     [XmlType(Namespace = "urn:schemas-jaldera-com:DpGram200_1")]
     public class DpGramSession:DpGram200.DpGramSession, IFriendlyConverter

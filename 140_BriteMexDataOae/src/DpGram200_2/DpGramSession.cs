@@ -13,7 +13,7 @@ namespace BriteMex.Data.Oae.DpGram200_2
 	/// </summary>
 	[XmlType(Namespace = DpGramSession.nameSpace)]
 	[XmlRoot(Namespace = DpGramSession.nameSpace)]
-	[Compression(Compression.NoahCompression)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	public class DpGramSession : DpGram200_1.DpGramSession, IFriendlyConverter
 	{
 	    #region Constants and Fields

@@ -13,7 +13,7 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_100
 	///
 	[XmlType(Namespace = LoudnessScalingSession.nameSpace)]
 	[XmlRoot(Namespace = LoudnessScalingSession.nameSpace)]
-	[Compression(Compression.none)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
 	public class LoudnessScalingSession
 	{
 	/// <summary>

@@ -7,7 +7,7 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110
 {
     [XmlType(Namespace = nameSpace)]
     [XmlRoot(Namespace = nameSpace)]
-    [Compression(Libraries.BinarySerializer.Compression.No)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     public class LoudnessScalingSession: LoudnessScaling_100.LoudnessScalingSession
     {
         public const string nameSpace = "urn:schemas-jaldera-com:LoudnessScaling_110";

@@ -10,7 +10,7 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1
     /// </summary>
     [XmlType(Namespace = nameSpace)]
     [XmlRoot(Namespace = nameSpace)]
-    [Compression(Libraries.BinarySerializer.Compression.No)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     public class LoudnessScalingSession : LoudnessScaling_110.LoudnessScalingSession, IFriendlyConverter
     {
         public const string nameSpace = "urn:schemas-jaldera-com:LoudnessScaling_110_1";

@@ -285,7 +285,7 @@ namespace BriteMex.Data.RemHit.Hit200
 	}
 
 	[XmlType(Namespace = nameSpace), XmlRoot(Namespace = nameSpace)]
-	 [NorsaVel.BinarySerializer.Compression(NorsaVel.BinarySerializer.Compression.Uncompressed)]
+	 [Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
 	public class HitSession
 	{
 		/// <summary>

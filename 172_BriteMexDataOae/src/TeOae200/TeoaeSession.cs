@@ -16,7 +16,7 @@ namespace BriteMex.Data.Oae.TeOae200
 	/// </summary>
 	[XmlType( Namespace="urn:schemas-jaldera-com:TeOae200" )]
 	[XmlRoot( Namespace="urn:schemas-jaldera-com:TeOae200" )]
-	[CompressionAttribute( default( Compression ) )]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
 	public class TeOaeSession 
 	{
 		/// <summary>XML Namespace. Used also in DWSession, BinarySerializer, ObjectFriendlyConverter</summary>

@@ -123,7 +123,7 @@ namespace BriteMex.Data.Oae.TeOae200_1
 
     [XmlType(Namespace = nameSpace)]
     [XmlRoot(Namespace = nameSpace)]
-    [Compression(Compression.deflate)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     public class TeOaeSession : TeOae200.TeOaeSession, IFriendlyConverter
     {
         /// <summary> TeOae200_1 namespace, making code more readable </summary>

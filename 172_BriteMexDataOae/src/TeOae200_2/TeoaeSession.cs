@@ -12,7 +12,7 @@ namespace BriteMex.Data.Oae.TeOae200_2 // must define another namespace because 
 	/// </summary>
 	[XmlType( Namespace="urn:schemas-jaldera-com:TeOae200_2" )]
 	[XmlRoot( Namespace="urn:schemas-jaldera-com:TeOae200_2" )]
-	[CompressionAttribute( Compression.Uncompressed )]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	public class TeOaeSession: BriteMex.Data.Oae.TeOae200_1.TeOaeSession, IFriendlyConverter
 	{
 		/// <summary>XML Namespace. Used also in DWSession, BinarySerializer, ObjectFriendlyConverter</summary>

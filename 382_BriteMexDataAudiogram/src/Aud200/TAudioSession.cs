@@ -16,7 +16,7 @@ namespace BriteMex.Data.Audiogram.Aud200
   /// </summary>
   [System.Xml.Serialization.XmlType(Namespace = nameSpace)]
   [System.Xml.Serialization.XmlRoot(Namespace = nameSpace)]
-  [Compression(Compression.RLE)]
+  [Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
   public class TAudioSession : ICloneable
   {
     /// <summary>

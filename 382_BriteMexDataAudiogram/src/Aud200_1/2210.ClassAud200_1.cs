@@ -15,7 +15,7 @@ namespace BriteMex.Data.Audiogram.Aud200_1
 	/// </summary>
 	[XmlType(Namespace = "urn:schemas-jaldera-com:aud200_1")]
 	[XmlRoot(Namespace = "urn:schemas-jaldera-com:aud200_1")]
-	[Compression(Compression.DelphiClipboard)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	public class TAudioSession : BriteMex.Data.Audiogram.Aud200.TAudioSession, ICloneable
 	{
 		public const string nameSpace = "urn:schemas-jaldera-com:aud200_1";

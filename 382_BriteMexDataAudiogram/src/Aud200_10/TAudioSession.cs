@@ -9,7 +9,7 @@ namespace BriteMex.Data.Audiogram.Aud200_10
     /// </summary>
     [System.Xml.Serialization.XmlType(Namespace = nameSpace)]
     [System.Xml.Serialization.XmlRoot(Namespace = nameSpace)]
-    [Compression(Compression.Exhaustive)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     public class TAudioSession : Aud200_9.TAudioSession,Modules.XmlActionSerializer.Interface.IFriendlyConverter
     {
         /// <summary>The namespace for the XML Serialization of this class</summary>

@@ -14,7 +14,7 @@ namespace BriteMex.Data.Audiogram.Aud200_11
     /// </summary>
     [System.Xml.Serialization.XmlType(Namespace = nameSpace)]
     [System.Xml.Serialization.XmlRoot(Namespace = nameSpace)]
-    [Compression(Compression.Exhaustive)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     public class TAudioSession : BriteMex.Data.Audiogram.Aud200_10.TAudioSession, Modules.XmlActionSerializer.Interface.IFriendlyConverter
 	{
         /// <summary>

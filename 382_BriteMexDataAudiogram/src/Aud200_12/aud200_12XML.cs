@@ -16,7 +16,7 @@ namespace BriteMex.Data.Audiogram.Aud200_12
 		}
 	}
 
-	[Compression(Compression.GZip)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	[XmlType(Namespace = "urn:schemas-jaldera-com:aud200_12")]
 	[XmlRoot(Namespace = "urn:schemas-jaldera-com:aud200_12")]
 	public class TAudioSession : BriteMex.Data.Audiogram.Aud200_11.TAudioSession, IFriendlyConverter

@@ -785,7 +785,7 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 	/// </summary>
 	[XmlType(Namespace = Aud200_2.TAudioSession.NameSpace)]
 	[XmlRoot(Namespace = Aud200_2.TAudioSession.NameSpace)]
-	[CompressionAttribute(Compression.DelphiClipboard)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	public class TAudioSession : Aud200_1.TAudioSession, ICloneable, IFriendlyConverter
 	{
 		[CLSCompliant(false)]

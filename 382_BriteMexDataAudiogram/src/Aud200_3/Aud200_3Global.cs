@@ -22,7 +22,7 @@ namespace BriteMex.Data.Audiogram.Aud200_3
     /// </summary>
     [XmlType(Namespace = nameSpace)]
     [XmlRoot(Namespace = nameSpace)]
-    [Compression(Compression.Source)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
     public class TAudioSession
         : Aud200_2.TAudioSession, ICloneable, IFriendlyConverter
     {

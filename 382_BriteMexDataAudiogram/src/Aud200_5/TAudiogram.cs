@@ -87,7 +87,7 @@ namespace BriteMex.Data.Audiogram.Aud200_5
     /// </summary>
     [XmlType(Namespace = "urn:schemas-jaldera-com:aud200_5")]
     [XmlRoot(Namespace = "urn:schemas-jaldera-com:aud200_5")]
-    [CompressionAttribute(Compression.BZIP2)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     public class TAudioSession : Aud200_4.TAudioSession, IFriendlyConverter
     {
         #region Global SSAT:

@@ -22,7 +22,7 @@ namespace BriteMex.Data.Audiogram.Aud200_6
     /// </summary>
     [XmlType(Namespace = "urn:schemas-jaldera-com:aud200_6")]
     [XmlRoot(Namespace = "urn:schemas-jaldera-com:aud200_6")]
-    [CompressionAttribute(Compression.BZIP2)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     public class TAudioSession : Aud200_5.TAudioSession, IFriendlyConverter
     {
         #region Global SSAT:

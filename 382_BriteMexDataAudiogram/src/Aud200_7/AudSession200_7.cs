@@ -199,7 +199,7 @@ namespace BriteMex.Data.Audiogram.Aud200_7
 
     #endregion
 
-    [Compression(Compression.Uncompressed)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     [XmlRoot(Namespace = "urn:schemas-jaldera-com:aud200_7")]
     [XmlType(Namespace = "urn:schemas-jaldera-com:aud200_7")]
     public class TAudioSession : BriteMex.Data.Audiogram.Aud200_6.TAudioSession, IFriendlyConverter

@@ -318,7 +318,7 @@ namespace BriteMex.Data.Audiogram.Aud200_8
         private VarList<BekesyCurve> curves = new VarList<BekesyCurve>();
     }
 
-    [Compression(Compression.Uncompressed)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     [XmlRoot(Namespace = "urn:schemas-jaldera-com:aud200_8")]
     [XmlType(Namespace = "urn:schemas-jaldera-com:aud200_8")]
     public class TAudioSession : BriteMex.Data.Audiogram.Aud200_7.TAudioSession, IFriendlyConverter

@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 
 namespace BriteMex.Data.Audiogram.Aud200_9
 {
-    [NorsaVel.BinarySerializer.Compression(NorsaVel.BinarySerializer.Compression.Uncompressed)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     [XmlRoot(Namespace = "urn:schemas-jaldera-com:aud200_9")]
     [XmlType(Namespace = "urn:schemas-jaldera-com:aud200_9")]
     public class TAudioSession : BriteMex.Data.Audiogram.Aud200_8.TAudioSession, IFriendlyConverter
