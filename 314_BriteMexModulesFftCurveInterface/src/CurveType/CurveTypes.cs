@@ -14,6 +14,10 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
     {
         #region Curve resolution
 
+        /// <summary>Point counts of R11 and R21 curves, as in resolutionLengths.</summary>
+        public const int cR11_Count = 11;
+        public const int cR21_Count = 21;
+
         /// <summary>Curve resolutions</summary>
         public enum Resolution
         {
