@@ -504,6 +504,7 @@ namespace BriteMex.Data.RemHit.RemHit200
 	}
     public class TFreqMeasPoint169 : CurveOf<TFreqMeasPoint>
     {
+        public const Int32 PointCount = 169;
         protected override Int32 GetSize()
         {
             return 169;
@@ -560,6 +561,7 @@ namespace BriteMex.Data.RemHit.RemHit200
     }
     public class TIOMeasPoint61 : CurveOf<TIOMeasPoint>
     {
+        public const Int32 PointCount = 61;
         protected override Int32 GetSize()
         {
             return 61;
@@ -1197,6 +1199,7 @@ namespace BriteMex.Data.RemHit.RemHit200
         bp_User2,
         bp_User3,
         Bp_NU = -32767,
+        none = bp_None, // name Hit200_1 uses
     }
     public enum TBattType
     {
@@ -1208,6 +1211,7 @@ namespace BriteMex.Data.RemHit.RemHit200
         bt_User2,
         bt_User3,
         Bt_NU = -32767,
+        _10AA312V12V = bt_None, // name Hit200_1 uses
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum TCouplerType
@@ -1222,6 +1226,7 @@ namespace BriteMex.Data.RemHit.RemHit200
         ct_User2,
         ct_User3,
         ct_NU = -32767,
+        _2cc = ct_2cc, // name Hit200_1/_2 use
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum TFittingRule
@@ -1283,7 +1288,10 @@ namespace BriteMex.Data.RemHit.RemHit200
         std_ANSI2009 = 3,
         std_ISO2005 = 4,
 
-        std_Undefined = -32767
+        std_Undefined = -32767,
+        hsOrder = std_ANSI1996, // names AuricalHit_0_9 uses
+        hsIso2003 = std_ISO2005,
+        NoInit = std_Undefined, // name Hit200_1 uses
     }
     public enum TMeasMode
     {
@@ -1295,6 +1303,8 @@ namespace BriteMex.Data.RemHit.RemHit200
         mm_User2,
         mm_User3,
         mm_NU = -32767,
+        mmManFreqResp = mm_Sweep, // names AuricalHit_0_9 uses
+        mmDcMic = mm_FFT,
     }
     public enum TMeasurement
     {
@@ -1322,7 +1332,9 @@ namespace BriteMex.Data.RemHit.RemHit200
         meas_User3,
         meas_InsertGain_U = 50,
 
-        meas_NU = -32767
+        meas_NU = -32767,
+        tmFullOnGain = meas_FOG, // names AuricalHit_0_9 uses
+        tmFreqResp = meas_FreqResp,
     }
     public enum TNoahBool
     {

@@ -116,7 +116,23 @@ namespace BriteMex.Data.Common
 		public override IEnumerator GetEnumerator() { return array.GetEnumerator(); }
 	}
 
-	public abstract class ArrayOfInt16 : ArrayOfValue<Int16> { }
+	/// <summary>
+	/// Values start at -32767, the mark of a value not measured.
+	/// </summary>
+	public abstract class ArrayOfInt16 : ArrayOfValue<Int16>, IBaseElement
+	{
+		public const Int16 NoValue = -32767;
+
+		protected ArrayOfInt16()
+		{
+			for (int i = 0; i < array.Length; i++) array[i] = NoValue;
+		}
+
+		public bool IsValid()
+		{
+			return Array.Exists(array, value => value != NoValue);
+		}
+	}
 
 	public abstract class ArrayOfFloat : ArrayOfValue<float> { }
 }

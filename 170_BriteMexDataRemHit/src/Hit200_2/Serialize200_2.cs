@@ -33,7 +33,12 @@ namespace BriteMex.Data.RemHit.Hit200_2
 		FreeStyleFftAvg,
 		FreeStyleSingleTone,
 		FreeStyleInputOutput,
-		FreeStyleLive
+		FreeStyleLive,
+		// names AuricalHit_0_9 uses
+		ven65Db = FreeStyleStdSweep,
+		ven50Db = FreeStyleStdSweep,
+		wn65Db = FreeStyleFftAvg,
+		ioWithFreqWithDefaults = FreeStyleInputOutput
 	}
 
 	public class TFreeStyleMeasSetup : ICloneable
@@ -57,7 +62,7 @@ namespace BriteMex.Data.RemHit.Hit200_2
 		public TColor CurveColor { get; set; }
 		[DefaultValue(-1)]
 		public int CurveStyle { get; set; }
-		[ConstantString(characterSet:System.Runtime.InteropServices.CharSet.Auto, arrayLength:0)]
+		[ConstantString(0, System.Runtime.InteropServices.CharSet.Auto)]
 		[DefaultValue("")]
 		public string Comment { get; set; }
 		[DefaultValue(false)]
