@@ -1,6 +1,7 @@
 using System;
 
 using BriteMex.Diagnostics;
+using System.Diagnostics;
 using System.Threading;
 using System.Reflection;
 using System.Collections.Generic;
