@@ -10,7 +10,10 @@ namespace Jaltatec.Installer {
         Detect,
         Plan,
         Apply,
-        Shutdown
+        Shutdown,
+        // The bootstrapper names the startup and apply phases Start and Execute.
+        Start = OnStartup,
+        Execute = Apply
     }
 
     /// <summary>
