@@ -475,7 +475,11 @@ namespace BriteMex.Plugin
         /// <summary>
         /// The status getter threw exception.
         /// </summary>
-        StatusGetterThrewException
+        StatusGetterThrewException,
+
+        // The names the kernel's action handler and KernelAccess use for the same states.
+        OK = Ok, Accepted = Ok, NullPointer = IsNull, ReadOnly = IsWriteProtected, NonJalvetro = NotCreatedByZalrivio,
+        NotInSession = Old, Editing = AlreadyEditing, Unknown = StatusGetterThrewException
     }
 
     /// <summary>

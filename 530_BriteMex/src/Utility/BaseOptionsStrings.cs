@@ -22,5 +22,6 @@ namespace BriteMex.Utility
         internal static string strStringTooLong { get { return ResourceManager.GetString("strStringTooLong"); } }
         internal static string StringLength { get { return ResourceManager.GetString("StringLength"); } }
         internal static string MinMax { get { return ResourceManager.GetString("MinMax"); } }
+        internal static string OnlyFollowingValuesAllowed { get { return ResourceManager.GetString("OnlyFollowingValuesAllowed"); } }
     }
 }

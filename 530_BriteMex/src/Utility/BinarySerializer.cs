@@ -2,6 +2,7 @@ using System;
 using BriteMex.LowLevelUtility;
 using NorsaVel.BinarySerializer;
 using BriteMex.Diagnostics;
+using BriteMex.Plugin;
 
 namespace BriteMex.Utility {
     /// <summary>

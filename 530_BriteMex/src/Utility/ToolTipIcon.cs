@@ -1,0 +1,13 @@
+namespace BriteMex.Utility
+{
+    /// <summary>
+    /// Icon of a BalloonTip.
+    /// </summary>
+    public enum ToolTipIcon
+    {
+        None,
+        Information,
+        Warning,
+        Error
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace IxbeVel.MeasurementMetaData.Interface
+{
+    /// <summary>
+    /// The header of a measurement (a Noah action): its id, session group, data format, module and
+    /// device, last change, description and the actions it refers to.
+    /// </summary>
+    [Serializable]
+    public class ActionData : ICloneable
+    {
+        public ActionData()
+        {
+        }
+
+        public ActionData(ActionId actionId, DateTime actionGroup, int format, int formatExt, int moduleId, int deviceType,
+            DateTime lastModifiedDate, string description, Actions referencedActions)
+        {
+            ActionId = actionId;
+            ActionGroup = actionGroup;
+            Format = format;
+            FormatExt = formatExt;
+            ModuleId = moduleId;
+            DeviceType = deviceType;
+            LastModifiedDate = lastModifiedDate;
+            Description = description;
+            ReferencedActions = referencedActions;
+        }
+
+        public ActionId ActionId { get; set; }
+
+        /// <summary>The session the action belongs to.</summary>
+        public DateTime ActionGroup { get; set; }
+
+        public int Format { get; set; }
+
+        public int FormatExt { get; set; }
+
+        /// <summary>The module (program) that made the action.</summary>
+        public int ModuleId { get; set; }
+
+        public int DeviceType { get; set; }
+
+        public DateTime LastModifiedDate { get; set; }
+
+        public string Description { get; set; }
+
+        /// <summary>Actions this one is based on (e.g. the audiogram of a fitting); may be null.</summary>
+        public Actions ReferencedActions { get; set; }
+
+        /// <summary>The action may not be changed (e.g. it was saved in an earlier session).</summary>
+        public bool WriteProtected { get; set; }
+
+        /// <summary>The time the action was created (its id's time).</summary>
+        [XmlIgnore]
+        public DateTime CreateDate
+        {
+            get { return ActionId.DateTime; }
+        }
+
+        /// <summary>
+        /// A plain ActionData with the same values, without what a derived class of the
+        /// instance adds, as it is stored.
+        /// </summary>
+        public ActionData WithoutInstance()
+        {
+            var plain = new ActionData(ActionId, ActionGroup, Format, FormatExt, ModuleId, DeviceType, LastModifiedDate, Description, ReferencedActions);
+            plain.WriteProtected = WriteProtected;
+            return plain;
+        }
+
+        /// <summary>
+        /// A copy; the referenced actions are copied as well.
+        /// </summary>
+        public object Clone()
+        {
+            var copy = (ActionData)MemberwiseClone();
+            if (ReferencedActions != null)
+            {
+                copy.ReferencedActions = new Actions();
+                foreach (ActionData referenced in ReferencedActions)
+                    copy.ReferencedActions.Add(referenced == null ? null : (ActionData)referenced.Clone());
+            }
+            return copy;
+        }
+
+        public override string ToString()
+        {
+            return ActionId + " " + Description;
+        }
+    }
+
+    /// <summary>
+    /// A list of action headers (e.g. the referenced actions of an action).
+    /// </summary>
+    [Serializable]
+    public class Actions : List<ActionData>
+    {
+    }
+
+    /// <summary>
+    /// The measurement data (public part) of an action; Clone gives the plug-in a copy of its data.
+    /// </summary>
+    public interface IPluginMeasurementData : ICloneable
+    {
+    }
+}
