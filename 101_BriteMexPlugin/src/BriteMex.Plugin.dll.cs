@@ -2225,7 +2225,17 @@ namespace BriteMex.Plugin
         /// <summary>
         /// The yearly.
         /// </summary>
-        Yearly
+        Yearly,
+
+        /// <summary>
+        /// Every second year.
+        /// </summary>
+        TwoYears,
+
+        /// <summary>
+        /// No interval.
+        /// </summary>
+        eNone
     }
 
     /// <summary>

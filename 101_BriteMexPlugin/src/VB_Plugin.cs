@@ -32,7 +32,12 @@ namespace BriteMex.Plugin
 
 namespace BriteMex.Plugin
 {
-	public enum NoahMainVersion { Undefined, Noah3, Noah4, OTObase }
+	public enum NoahMainVersion
+	{
+		Undefined, Noah3, Noah4, OTObase, Noah5, None, Wec, CIS4, Noah_2_0, NoahZoran, NoahIpod,
+		// The names other kernel versions use for the same values.
+		Undef = Undefined, NoAHUndefined = Undefined, NoAH3 = Noah3, NoAH4 = Noah4, NoAH5 = Noah5
+	}
 }
 
 namespace BriteMex.Plugin
@@ -227,7 +232,12 @@ namespace BriteMex.Plugin
 
 namespace BriteMex.Plugin
 {
-	public enum TrayModeType { Undefined, AuditBasePanel }
+	public enum TrayModeType
+	{
+		Undefined, AuditBasePanel, None, Gentle, ChargeIt, UI, ExternalSave, NoahPlugin, DockledTool,
+		// The command line switch /AuditBase starts the ChargeIt tray mode.
+		AuditBase = ChargeIt
+	}
 }
 
 namespace BriteMex.Plugin

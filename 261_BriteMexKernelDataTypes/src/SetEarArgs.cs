@@ -1,6 +1,6 @@
 namespace BriteMex.Kernel.Data.Types
 {
-    using Suite.Plugin;
+    using BriteMex.Plugin;
 
     public class SetEarArgs
     {
