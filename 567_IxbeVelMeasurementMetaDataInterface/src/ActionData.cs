@@ -11,11 +11,13 @@ namespace IxbeVel.MeasurementMetaData.Interface
     [Serializable]
     public class ActionData : ICloneable
     {
+        private DateTime lastModifiedDate;
+
         public ActionData()
         {
         }
 
-        public ActionData(ActionId actionId, DateTime actionGroup, int format, int formatExt, int moduleId, int deviceType,
+        public ActionData(ActionId actionId, DateTime actionGroup, short format, short formatExt, int moduleId, short deviceType,
             DateTime lastModifiedDate, string description, Actions referencedActions)
         {
             ActionId = actionId;
@@ -34,16 +36,30 @@ namespace IxbeVel.MeasurementMetaData.Interface
         /// <summary>The session the action belongs to.</summary>
         public DateTime ActionGroup { get; set; }
 
-        public int Format { get; set; }
+        public short Format { get; set; }
 
-        public int FormatExt { get; set; }
+        public short FormatExt { get; set; }
 
         /// <summary>The module (program) that made the action.</summary>
         public int ModuleId { get; set; }
 
-        public int DeviceType { get; set; }
+        public short DeviceType { get; set; }
 
-        public DateTime LastModifiedDate { get; set; }
+        public DateTime LastModifiedDate
+        {
+            get { return lastModifiedDate; }
+            set
+            {
+                lastModifiedDate = value;
+                HasLastModifiedDateBeenSet = true;
+            }
+        }
+
+        /// <summary>
+        /// LastModifiedDate was given (older session files have none).
+        /// </summary>
+        [XmlIgnore]
+        public bool HasLastModifiedDateBeenSet { get; private set; }
 
         public string Description { get; set; }
 
