@@ -2,6 +2,7 @@ namespace BriteMex.Kernel.Logic.PluginManager
 {
 	#region Using
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;

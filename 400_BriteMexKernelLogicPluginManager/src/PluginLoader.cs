@@ -11,6 +11,8 @@ using System.Xml.Serialization;
 
 namespace BriteMex.Kernel.Logic.PluginManager
 {
+    using Plugin = BriteMex.Kernel.Data.Types.Plugin;
+
     public static class PluginLoader
     {
         private const string MainPluginsConfigFile = "plugins.config";
