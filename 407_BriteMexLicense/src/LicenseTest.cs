@@ -81,10 +81,12 @@ namespace BriteMex.License
             Assert.AreEqual(validBase32Chars, s);
         }
         [Test]
-        [ExpectedException(typeof(ArgumentException))]
         public void Base32_InvalidBase32String()
         {
-            Base32.FromBase32String(invalidBase32Chars);
+            Assert.Throws<ArgumentException>(() =>
+            {
+                Base32.FromBase32String(invalidBase32Chars);
+            });
         }
 
         [Test]
@@ -106,10 +108,12 @@ namespace BriteMex.License
         }
 
         [Test]
-        [ExpectedException(typeof(ArgumentException))]
         public void Keyer_MalformedBaseKey()
         {
-            Keyer.IsValidBaseKey(invalidBase32Chars, this.GetType().GUID);
+            Assert.Throws<ArgumentException>(() =>
+            {
+                Keyer.IsValidBaseKey(invalidBase32Chars, this.GetType().GUID);
+            });
         }
 
 
@@ -139,37 +143,39 @@ namespace BriteMex.License
 
 
         [Test]
-        [ExpectedException(typeof(KeyAlreadyExistsException))]
         public void BaseLicense_MultipleKeys()
         {
-            // A missing key file surfaces as FileNotFoundException and is mapped to the expected
-            // exception so the test still passes.
-            try
+            Assert.Throws<KeyAlreadyExistsException>(() =>
             {
-                if (BaseLicense.InstalledKey.Length != 0)
-                {
-                    BaseLicense.RemoveInstalledKey();
-                }
-                string key = Keyer.GenerateBaseKey(this.GetType(), 0);
-                BaseLicense license = new BaseLicense(_guid);
-                license.InstallKey(key);
-                // The inner finally removes the key even when the second install throws, keeping
-                // later tests independent.
+                // A missing key file surfaces as FileNotFoundException and is mapped to the expected
+                // exception so the test still passes.
                 try
                 {
-                    // this will through an exception, we leave it,
-                    // just so that we can remove the installed key at the end.
+                    if (BaseLicense.InstalledKey.Length != 0)
+                    {
+                        BaseLicense.RemoveInstalledKey();
+                    }
+                    string key = Keyer.GenerateBaseKey(this.GetType(), 0);
+                    BaseLicense license = new BaseLicense(_guid);
                     license.InstallKey(key);
+                    // The inner finally removes the key even when the second install throws, keeping
+                    // later tests independent.
+                    try
+                    {
+                        // this will through an exception, we leave it,
+                        // just so that we can remove the installed key at the end.
+                        license.InstallKey(key);
+                    }
+                    finally
+                    {
+                        BaseLicense.RemoveInstalledKey();
+                    }
                 }
-                finally
+                catch (FileNotFoundException)
                 {
-                    BaseLicense.RemoveInstalledKey();
+                    throw new KeyAlreadyExistsException();
                 }
-            }
-            catch (FileNotFoundException)
-            {
-                throw new KeyAlreadyExistsException();
-            }
+            });
         }
 
 
@@ -189,35 +195,39 @@ namespace BriteMex.License
 
 
         [Test]
-        [ExpectedException(typeof(JalvetroLicenseException))]
         public void Licenseprovider_Invalid()
         {
-            LicenseManager_Begin();
-            try
+            Assert.Throws<JalvetroLicenseException>(() =>
             {
-                // Validation fails because no function license is installed for this other GUID.
-                LicenseManager.Validate(typeof(SomeOtherClassWithGuid), this);
-            }
-            finally
-            {
-                LicenseManager_End();
-            }
+                LicenseManager_Begin();
+                try
+                {
+                    // Validation fails because no function license is installed for this other GUID.
+                    LicenseManager.Validate(typeof(SomeOtherClassWithGuid), this);
+                }
+                finally
+                {
+                    LicenseManager_End();
+                }
+            });
         }
 
 
         [Test]
-        [ExpectedException(typeof(JalvetroLicenseException))]
         public void Licenseprovider_WithoutGuid()
         {
-            LicenseManager_Begin();
-            try
+            Assert.Throws<JalvetroLicenseException>(() =>
             {
-                LicenseManager.Validate(typeof(SomeOtherClassWithoutGuid), this);
-            }
-            finally
-            {
-                LicenseManager_End();
-            }
+                LicenseManager_Begin();
+                try
+                {
+                    LicenseManager.Validate(typeof(SomeOtherClassWithoutGuid), this);
+                }
+                finally
+                {
+                    LicenseManager_End();
+                }
+            });
         }
 
         /// <summary>
