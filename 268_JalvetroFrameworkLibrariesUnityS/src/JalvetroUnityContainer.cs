@@ -6,7 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
-using System.Windows;
+using System.Windows.Forms;
 using Jalvetro.Framework.DI.Interface.Initialize;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
@@ -14,7 +14,6 @@ using Jalvetro.Framework.Libraries.UnityShell.UnityExtension;
 using Unity;
 using Unity.Lifetime;
 using Unity.Resolution;
-using InjectionFactory = Unity.Injection.InjectionFactory;
 using InjectionMember = Unity.Injection.InjectionMember;
 
 namespace Jalvetro.Framework.Libraries.UnityShell
@@ -372,6 +371,12 @@ namespace Jalvetro.Framework.Libraries.UnityShell
                     {
                         var assemblyFileName = Path.GetFileName(assemblyFile);
                         initializationErrors.AppendFormat("Could not load the assembly '{0}' Because Some of its types could not be loaded. TypeLoadException: {1}.", assemblyFileName, e.Message);
+                    }
+                    catch (ReflectionTypeLoadException e)
+                    {
+                        // Mono reports a type whose base assembly is missing (e.g. WPF) this way.
+                        var assemblyFileName = Path.GetFileName(assemblyFile);
+                        initializationErrors.AppendFormat("Could not load the assembly '{0}' Because Some of its types could not be loaded. ReflectionTypeLoadException: {1}.", assemblyFileName, e.LoaderExceptions.FirstOrDefault()?.Message);
                     }
                     catch (FileLoadException e)
                     {
@@ -1196,10 +1201,7 @@ namespace Jalvetro.Framework.Libraries.UnityShell
             }
             else
             {
-                _uc.RegisterType(interfaceType,
-                                classImplementation,
-                                new ContainerControlledLifetimeManager(),
-                                new InjectionFactory(CreateCreateInstanceInGlobalContainer));
+                RegisterFactory(interfaceType, classImplementation, null, new ContainerControlledLifetimeManager(), CreateCreateInstanceInGlobalContainer);
                 _uc.RegisterType(classImplementation,
                                 GlobalScope,
                                 new ContainerControlledLifetimeManager(), 
@@ -1285,15 +1287,8 @@ namespace Jalvetro.Framework.Libraries.UnityShell
                 _uc.RegisterType(classImplementation,
                                 RequireNewScope,
                                 new DisposingTransientLifetimeManager());
-                _uc.RegisterType(interfaceType,
-                                classImplementation,
-                                new DisposingTransientLifetimeManager(),
-                                new InjectionFactory(CreateInstanceInNewContainer));
-                _uc.RegisterType(interfaceType,
-                                classImplementation,
-                                classImplementation.FullName,
-                                new DisposingTransientLifetimeManager(),
-                                new InjectionFactory(CreateInstanceInNewContainer));
+                RegisterFactory(interfaceType, classImplementation, null, new DisposingTransientLifetimeManager(), CreateInstanceInNewContainer);
+                RegisterFactory(interfaceType, classImplementation, classImplementation.FullName, new DisposingTransientLifetimeManager(), CreateInstanceInNewContainer);
             }
             else
             {
@@ -1321,15 +1316,23 @@ namespace Jalvetro.Framework.Libraries.UnityShell
             if (IsClassImplementingInterface(classImplementation, typeof(IRequiresNewScope)))
             {
                 _uc.RegisterType(classImplementation, RequireNewScope, new DisposingTransientLifetimeManager(), new InjectionMember[0]);
-                _uc.RegisterType(interfaceType, classImplementation, new DisposingTransientLifetimeManager(), new InjectionFactory(CreateInstanceInNewContainer));
-                _uc.RegisterType(interfaceType, classImplementation, classImplementation.FullName, 
-                                                            new DisposingTransientLifetimeManager(), new InjectionFactory(CreateInstanceInNewContainer));
+                RegisterFactory(interfaceType, classImplementation, null, new DisposingTransientLifetimeManager(), CreateInstanceInNewContainer);
+                RegisterFactory(interfaceType, classImplementation, classImplementation.FullName, new DisposingTransientLifetimeManager(), CreateInstanceInNewContainer);
             }
             else
             {
                 _uc.RegisterType(interfaceType, classImplementation, new DisposingTransientLifetimeManager(), new InjectionMember[0]);
                 _uc.RegisterType(interfaceType, classImplementation, classImplementation.FullName, new DisposingTransientLifetimeManager(), new InjectionMember[0]);
             }            
+        }
+
+        /// <summary>
+        /// Unity 5 takes no mapped class together with a factory, so the factory is registered for
+        /// the interface and is handed the class.
+        /// </summary>
+        private void RegisterFactory(Type interfaceType, Type classImplementation, string name, IFactoryLifetimeManager lifetimeManager, Func<IUnityContainer, Type, string, object> factory)
+        {
+            _uc.RegisterFactory(interfaceType, name, (uc, type, n) => factory(uc, classImplementation, n), lifetimeManager);
         }
 
         /// <summary>
