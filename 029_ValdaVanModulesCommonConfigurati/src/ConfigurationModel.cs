@@ -1,4 +1,3 @@
-using ValdaVan.Modules.Common.EventProcessing.Interface.Contracts;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using Jalvetro.Framework.DI.Interface.Register;
 

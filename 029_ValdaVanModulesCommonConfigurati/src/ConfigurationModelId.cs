@@ -1,6 +1,5 @@
 using System;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
-using ValdaVan.Modules.Common.EventProcessing.Interface.Contracts;
 
 
 

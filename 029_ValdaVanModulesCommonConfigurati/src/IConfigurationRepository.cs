@@ -1,6 +1,5 @@
 using Jalvetro.Framework.DI.Interface.Register;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
-using ValdaVan.Modules.Common.EventProcessing.Interface.Contracts;
 
 
 
