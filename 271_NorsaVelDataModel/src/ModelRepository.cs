@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using NorsaVel.DataModel.Interface;
 using NorsaVel.DataStorage.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
