@@ -7,6 +7,26 @@ namespace NorsaVel.BinarySerializer
 	{
 		DoNotCompress,
 		CompressAsDerivedClass,
-		DoCompress
+		DoCompress,
+
+		// The names the data formats (BriteMex.Data.*) give these settings.
+		No = DoNotCompress,
+		None = DoNotCompress,
+		NONE = DoNotCompress,
+		NoCompress = DoNotCompress,
+		NoCompression = DoNotCompress,
+		Uncompressed = DoNotCompress,
+		Yes = DoCompress,
+		General = DoCompress,
+		DefaultCompression = DoCompress,
+		Zip = DoCompress,
+		GZip = DoCompress,
+		Gzip = DoCompress,
+		RLE = DoCompress,
+		Exhaustive = DoCompress,
+		PreferLossless = DoCompress,
+		DelphiClipboard = DoCompress,
+		NoahCompression = DoCompress,
+		Source = DoCompress
 	}
 }

@@ -15,7 +15,7 @@ namespace NorsaVel.NumLib.FFT
         /// <param name="normalize">Defines wether or not to normalize the data</param>
         /// <param name="circularOffset">Defines an offset for circular FFT'ing.</param>
         /// <param name="timeWindow">Optional Time window</param>
-        public static Complex[] FFT<T>(T[] data, bool normalize = false, int circularOffset = 0, IBasicTimeWindow timeWindow = null, int? dataIndex = null, int? length = null)
+        public static Complex[] FFT<T>(this T[] data, bool normalize = false, int circularOffset = 0, IBasicTimeWindow timeWindow = null, int? dataIndex = null, int? length = null)
         {
             // The window is indexed from 0 to L−1 relative to dataIndex, not by absolute array
             // position.

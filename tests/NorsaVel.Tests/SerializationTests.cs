@@ -1,0 +1,158 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using NorsaVel.BinarySerializer;
+using NorsaVel.DeepClone;
+using NUnit.Framework;
+
+namespace NorsaVel.Tests
+{
+    public enum TestEar : short { Left, Right }
+
+    public class TestPoint
+    {
+        public double Frequency { get; set; }
+        public short Level { get; set; }
+    }
+
+    /// <summary>A session as the BriteMex.Data formats declare them: the plain part.</summary>
+    [Compression(Compression.No)]
+    public class TestSession
+    {
+        public int Version { get; set; }
+        [ConstantString(8)]
+        public string Device { get; set; }
+        public string Examiner { get; set; }
+        public DateTime Date { get; set; }
+        public TestEar Ear { get; set; }
+        public Guid Id { get; set; }
+        public VarList<TestPoint> Points { get; set; } = new VarList<TestPoint>();
+        [XmlIgnore]
+        public string Note { get; set; }
+    }
+
+    /// <summary>A later version that appends a compressed extension.</summary>
+    [Compression(Compression.GZip)]
+    public class TestSessionExtended : TestSession
+    {
+        public string Comment { get; set; }
+        public VarList<TestPoint> Masking { get; set; } = new VarList<TestPoint>();
+    }
+
+    public class UntypedRecord
+    {
+        public object Value { get; set; }
+    }
+
+    public class Listed
+    {
+        public string Name { get; set; }
+        public List<TestPoint> Points { get; set; } = new List<TestPoint>();
+        public TestPoint Best { get; set; }
+    }
+
+    [TestFixture]
+    public class SerializationTests
+    {
+        static TestSessionExtended Session()
+        {
+            var s = new TestSessionExtended
+            {
+                Version = 7, Device = "AC440", Examiner = "Dr. Ørsted", Date = new DateTime(2020, 5, 17, 10, 30, 0),
+                Ear = TestEar.Right, Id = Guid.NewGuid(), Note = "not stored", Comment = "masked at 1 kHz"
+            };
+            s.Points.FromArray(new[] { new TestPoint { Frequency = 500, Level = 20 }, new TestPoint { Frequency = 1000, Level = 35 } });
+            s.Masking.FromArray(new[] { new TestPoint { Frequency = 1000, Level = 60 } });
+            return s;
+        }
+
+        static object RoundTrip(object o, Type type)
+        {
+            // As the data formats do it (e.g. BriteMex.Data.Impedance100 Helper.DeepCopyStructure).
+            var serializer = new BinarySerializerBase();
+            var stream = new MemoryStream();
+            serializer.Serialize(stream, o, type);
+            stream.Seek(0, SeekOrigin.Begin);
+            return serializer.Deserialize(stream, type);
+        }
+
+        [Test]
+        public void BinarySerializerRoundTripsASessionWithACompressedExtension()
+        {
+            var s = Session();
+            var back = (TestSessionExtended)RoundTrip(s, typeof(TestSessionExtended));
+
+            Assert.AreEqual(7, back.Version);
+            Assert.AreEqual("AC440", back.Device);
+            Assert.AreEqual("Dr. Ørsted", back.Examiner);
+            Assert.AreEqual(s.Date, back.Date);
+            Assert.AreEqual(TestEar.Right, back.Ear);
+            Assert.AreEqual(s.Id, back.Id);
+            Assert.AreEqual(2, back.Points.Count);
+            Assert.AreEqual(1000, back.Points[1].Frequency);
+            Assert.AreEqual(35, back.Points[1].Level);
+            Assert.AreEqual("masked at 1 kHz", back.Comment);
+            Assert.AreEqual(60, back.Masking[0].Level);
+            Assert.IsNull(back.Note);
+        }
+
+        [Test]
+        public void TheBasePartStaysReadableByTheOlderVersion()
+        {
+            var stream = new MemoryStream();
+            new BinarySerializerBase().Serialize(stream, Session(), typeof(TestSessionExtended));
+            stream.Seek(0, SeekOrigin.Begin);
+
+            var old = (TestSession)new BinarySerializerBase().Deserialize(stream, typeof(TestSession));
+
+            Assert.AreEqual("Dr. Ørsted", old.Examiner);
+            Assert.AreEqual(2, old.Points.Count);
+        }
+
+        [Test]
+        public void AConstantStringIsCutToItsSize()
+        {
+            var s = Session();
+            s.Device = "AC440-EXTENDED";
+            var back = (TestSessionExtended)RoundTrip(s, typeof(TestSessionExtended));
+            Assert.AreEqual("AC440-EX", back.Device);
+        }
+
+        [Test]
+        public void APropertyOfTypeObjectCannotBeSerialized()
+        {
+            Assert.Throws<ArgumentException>(() =>
+                new BinarySerializerBase().Serialize(new MemoryStream(), new UntypedRecord { Value = 3 }, typeof(UntypedRecord)));
+        }
+
+        [Test]
+        public void DeepCloneCopiesListsAndNestedObjects()
+        {
+            var source = new Listed { Name = "curve", Best = new TestPoint { Frequency = 2000, Level = 10 } };
+            source.Points.Add(new TestPoint { Frequency = 250, Level = 15 });
+
+            var clone = (Listed)Clone.DeepClone(source);
+            source.Points[0].Level = 99;
+            source.Best.Level = 99;
+
+            Assert.AreEqual("curve", clone.Name);
+            Assert.AreEqual(1, clone.Points.Count);
+            Assert.AreEqual(15, clone.Points[0].Level);
+            Assert.AreEqual(10, clone.Best.Level);
+        }
+
+        [Test]
+        public void CopyElementsSkipsXmlIgnoredPropertiesUnlessAsked()
+        {
+            var source = Session();
+            var target = new TestSession();
+            Clone.CopyElements(target, source, typeof(TestSession));
+            Assert.AreEqual("Dr. Ørsted", target.Examiner);
+            Assert.IsNull(target.Note);
+
+            Clone.CopyElements(target, source, typeof(TestSession), true);
+            Assert.AreEqual("not stored", target.Note);
+        }
+    }
+}
