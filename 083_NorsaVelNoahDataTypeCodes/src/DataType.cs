@@ -2,7 +2,7 @@ namespace NorsaVel.NoahDataTypeCodes
 {
     /// <summary>
     /// Every base value must stay below 1024 so it fits under the mask in DataTypeHelper; any
-    /// higher value would overlap the instance bits. The highest base value here is 515. The codes
+    /// higher value would overlap the instance bits. The highest base value here is 528. The codes
     /// are grouped by range: 1 to 137 for measurement and fitting data, 256 to 262 for journal,
     /// order, questionnaire, attachment and ear scan records, 300 to 302 for eTONA messages, and
     /// 513 to 515 for kernel and option data. The eTONA and kernel entries are defined as offsets
@@ -232,7 +232,47 @@ namespace NorsaVel.NoahDataTypeCodes
         /// <summary>
         /// Corresponds to the Jalvetro.Options.PrintRuntimeOptions class
         /// </summary>
-        JalvetroPrintRuntimeOptions = JalvetroActors+2
+        JalvetroPrintRuntimeOptions = JalvetroActors+2,
+        #endregion
+
+        #region Names the kernel gives these codes
+        Ami = Audiogram,
+        Audiometry = Audiogram,
+        RemLeft = REM_L,
+        RemRight = REM_R,
+        Rem_Left = REM_L,
+        PMM_Left = REM_L,
+        PMM_Right = REM_R,
+        HIT_Left = HIT_L,
+        HIT_Right = HIT_R,
+        TransientSOAELeft = SOAE_L,
+        TransientSOAERight = SOAE_R,
+        TransientOAELeft = TEOAE_L,
+        TransientOAERight = TEOAE_R,
+        DPGramLeft = DPGram_L,
+        DPGramRight = DPGram_R,
+        DPIOLeft = DPIOOAE_L,
+        DPIORight = DPIOOAE_R,
+        ImmittanceLeft = Impedance_L,
+        ImmittanceRight = Impedance_R,
+        CO_LoudnessScaling = LoudnessScaling_L,
+        CR_LoudnessScaling = LoudnessScaling_R,
+        CO_VideoOtoscopy = VideoOtoscopy_L,
+        CR_VideoOtoscopy = VideoOtoscopy_R,
+        OtherMeasurementLeft = OtherMeasurement_L,
+        OtherMeasurementRight = OtherMeasurement_R,
+        #endregion
+
+        #region Kernel data types with no code above: a group of their own below the instance bits
+        Immittance = 520,
+        Tympanometry = Immittance+1,
+        AcousticReflexThreshold = Immittance+2,
+        SpeechMappingLeft = Immittance+3,
+        SpeechMappingRight = Immittance+4,
+        HearingScreener = Immittance+5,
+        PromptActionData = Immittance+6,
+        Result = Immittance+7,
+        Session = Immittance+8
         #endregion
     }
 }
