@@ -254,7 +254,11 @@ namespace BriteMex.Data.Common
 		/// <summary>
 		/// Uses the same sentinel value as TManufCode.UndefInt for a missing value.
 		/// </summary>
-		BOOL_Undefined = -32767
+		BOOL_Undefined = -32767,
+		// Names the callers use for the members above.
+		True = BOOL_TRUE,
+		False = BOOL_FALSE,
+		Undefined = BOOL_Undefined
 	};
 	#endregion
 

@@ -4,13 +4,20 @@ using System.Xml.Serialization;
 
 namespace BriteMex.Data.Common {
 
-    public class TNOAHDateAndTime {
+    public class TNOAHDateAndTime : IBaseElement {
         
         private string _DateAndTime = string.Empty;
         
         private string _TimeDifferential = string.Empty;
 
         public TNOAHDateAndTime() {
+        }
+
+        /// <summary>
+        /// A time stamp is set once it holds a date.
+        /// </summary>
+        public bool IsValid() {
+            return !string.IsNullOrEmpty(_DateAndTime);
         }
 
         /// <summary>

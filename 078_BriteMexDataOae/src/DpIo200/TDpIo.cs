@@ -134,10 +134,10 @@ namespace BriteMex.Data.Oae.DpIo200
 			}
 		}
 		/// <summary>
-		/// By default both frequency and level masking are enabled.
+		/// By default no masking signal is set.
 		/// </summary>
 		private TMaskSignal maskSignal = 
-			TMaskSignal.MASK_FREQ | TMaskSignal.MASK_LEVEL ;
+			TMaskSignal.ms_NoSignal ;
 		/// <summary>
 		/// -32767 is used throughout as the default for fields that have not been set; the
 		/// measurement setup's validity check compares against the same value.

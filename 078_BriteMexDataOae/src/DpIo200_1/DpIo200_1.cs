@@ -6,8 +6,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 
 using BriteMex.Data.Common;
-using BriteMex.Data.Common.BasicDataTypes;
-using BriteMex.Data.Oae.DpIoCommon;
 
 using NorsaVel.BinarySerializer;
 

@@ -40,7 +40,7 @@ namespace BriteMex.Data.Oae.DpIo200_1XML
         /// </summary>
         private const Int16 ShortDataUndefined = -32767;
 
-        private TMaskSignal maskSignal = TMaskSignal.SignalNever;
+        private TMaskSignal maskSignal = TMaskSignal.ms_NoSignal;
         private Int16 maskFreq = ShortDataUndefined;
         private Int16 maskLevel = ShortDataUndefined;
         private TDpNormName norm = new TDpNormName();
@@ -50,7 +50,7 @@ namespace BriteMex.Data.Oae.DpIo200_1XML
         private Int16 f1Inc = ShortDataUndefined;
         private Int16 f2Inc = ShortDataUndefined;
 
-        [DefaultValue( TMaskSignal.SignalNever )]
+        [DefaultValue( TMaskSignal.ms_NoSignal )]
         public TMaskSignal MaskSignal
         {
             get { return (maskSignal); }

@@ -30,7 +30,7 @@ namespace BriteMex.Data.Oae.DpGram200
     public class TDpGram: IBaseElement
     {
         public const int DpGramNPoint = 9;
-        private TMaskSignal maskSignal = TMaskSignal.msEnabled;
+        private TMaskSignal maskSignal = TMaskSignal.ms_NoSignal;
         /// <summary>
         /// The value -32767 marks a masking setting as not yet set.
         /// </summary>

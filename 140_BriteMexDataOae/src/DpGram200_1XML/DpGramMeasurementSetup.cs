@@ -13,7 +13,7 @@ namespace BriteMex.Data.Oae.DpGram200_1XML
     {
         #region Constants and Fields
 
-        private TMaskSignal maskSignal = TMaskSignal.MaskN1;
+        private TMaskSignal maskSignal = TMaskSignal.ms_NoSignal;
         /// <summary>
         /// -32767 is the default; with the DefaultValue attribute it is left out of the XML when
         /// unchanged, so reading it back restores the same value.
@@ -26,7 +26,7 @@ namespace BriteMex.Data.Oae.DpGram200_1XML
 
         #region Public Properties
 
-        [DefaultValue(TMaskSignal.MaskN1)]
+        [DefaultValue(TMaskSignal.ms_NoSignal)]
         public TMaskSignal MaskSignal
         {
             get
