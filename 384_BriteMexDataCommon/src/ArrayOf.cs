@@ -136,3 +136,29 @@ namespace BriteMex.Data.Common
 
 	public abstract class ArrayOfFloat : ArrayOfValue<float> { }
 }
+
+namespace BriteMex.Data.Common
+{
+	/// <summary>
+	/// Extension data for the elements of another array, its master, slot by slot: it counts
+	/// as many slots as the master does, so slot i stays paired with the master's slot i even
+	/// where the extension itself holds nothing.
+	/// </summary>
+	public abstract class ArrayWithMaster<T, TMasterArray, TMaster> : ArrayOf<T>
+		where T : IBaseElement, new()
+		where TMasterArray : ArrayOf<TMaster>
+		where TMaster : IBaseElement, new()
+	{
+		private TMasterArray master;
+
+		public void SetMaster(TMasterArray masterArray)
+		{
+			master = masterArray;
+		}
+
+		public override int Count
+		{
+			get { return master == null ? base.Count : Math.Max(base.Count, Math.Min(master.Count, Capacity)); }
+		}
+	}
+}

@@ -11,6 +11,7 @@ using IxbeVel.XmlActionSerializer.Interface;
 using BriteMex.Data.Common;
 using BriteMex.Data.Impedance100_1;
 using BriteMex.Data.Impedance100;
+using TEtfPerfTest1 = BriteMex.Data.Impedance100_1.TEtfPerfTest1;
 
 namespace BriteMex.Data.Impedance100_2
 {

@@ -18,7 +18,8 @@ public enum TLSSignalOutput
 	BoneConduction = 4,
 	User1 = 5,
 	User2 = 6,
-	User3 = 7
+	User3 = 7,
+	Fix10 = 8 // not kept in the 100 format
 	}
 
 public enum TLSSignalType 
@@ -35,7 +36,8 @@ public enum TLSSignalType
 	SpeechSignals=9,
 	User1=10,
 	User2=11,
-	User3=12
+	User3=12,
+	Binaural110 = 13 // not kept in the 100 format
 	}
 public enum TLSdBWeighting 
 	{

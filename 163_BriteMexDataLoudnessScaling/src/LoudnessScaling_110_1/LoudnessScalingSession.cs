@@ -15,8 +15,8 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1
     {
         public const string nameSpace = "urn:schemas-jaldera-com:LoudnessScaling_110_1";
 
-        private Libraries.BinarySerializer.VarList<ExcludedPointsInfo> excludedPointsInfo = new Libraries.BinarySerializer.VarList<ExcludedPointsInfo>();
-        public Libraries.BinarySerializer.VarList<ExcludedPointsInfo> ExcludedPointsInfo
+        private NorsaVel.BinarySerializer.VarList<ExcludedPointsInfo> excludedPointsInfo = new NorsaVel.BinarySerializer.VarList<ExcludedPointsInfo>();
+        public NorsaVel.BinarySerializer.VarList<ExcludedPointsInfo> ExcludedPointsInfo
         {
             get { return excludedPointsInfo; }
             set { excludedPointsInfo = value; }

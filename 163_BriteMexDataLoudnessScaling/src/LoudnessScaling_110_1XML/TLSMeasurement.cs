@@ -45,7 +45,7 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1XML
 
         public object Clone()
         {
-            return Libraries.DeepClone.Clone.DeepClone(this);
+            return NorsaVel.DeepClone.Clone.DeepClone(this);
         }
 
     }
