@@ -1226,7 +1226,9 @@ namespace BriteMex.Data.RemHit.RemHit200
         ct_User2,
         ct_User3,
         ct_NU = -32767,
-        _2cc = ct_2cc, // name Hit200_1/_2 use
+        _2cc = ct_2cc, // names Hit200_1/_2 and Rem200 use
+        NotDefined = ct_NU,
+        Undefined = ct_NU,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum TFittingRule
@@ -1276,7 +1278,8 @@ namespace BriteMex.Data.RemHit.RemHit200
         hit_User3,
         hit_User4,
         hit_User5,
-        hit_Undefined = -32767
+        hit_Undefined = -32767,
+        undefined = hit_Undefined // name Rem200 uses
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum THitStandard

@@ -163,9 +163,9 @@ namespace BriteMex.Data.RemHit.Rem200
 	[XmlRoot(Namespace = RemSession.nameSpace)]
 	public class TTargetCurve : IBaseElement
 	{
-		private TManufCode manufCode = TNOAHManufCode.undefined;
+		private TManufCode manufCode = TManufCode.IntUndef;
 		private short devTypeCode = -32767;
-		private TFittingRule fittingRule = TNOAHFittingRule.undefined;
+		private TFittingRule fittingRule = TFittingRule.fr_Undefined;
 		private THIType hIType = THIType.undefined;
 		private short ventDiam = -32767;
 		private short ventLen = -32767;
@@ -175,19 +175,19 @@ namespace BriteMex.Data.RemHit.Rem200
 		private TTargetPoint24 target = new TTargetPoint24();
 		private string ruleName = string.Empty;
 
-		[System.ComponentModel.DefaultValue(TNOAHManufCode.undefined)]
+		[System.ComponentModel.DefaultValue(TManufCode.IntUndef)]
 		public TManufCode ManufCode
 		{
 			get { return this.manufCode; }
 			set 
 			{
-				if (value == TNOAHManufCode.Other || value == TNOAHManufCode.OtherHeadset)
+				if (value == TManufCode.PHONAK_TARGET || value == TManufCode.PHONAK_FR)
 				{
-					this.manufCode = TNOAHManufCode.OtherHeadsetCore;
+					this.manufCode = TManufCode.PHONAK;
 				}
 				else
 				{
-					this.manufCode = Validator.EnsureValidEnum(value, TNOAHManufCode.undefined);
+					this.manufCode = Validator.EnsureValidEnum(value, TManufCode.IntUndef);
 				}
 			}
 		}
@@ -199,11 +199,11 @@ namespace BriteMex.Data.RemHit.Rem200
 			set { this.devTypeCode = value; }
 		}
 
-		[System.ComponentModel.DefaultValue(TNOAHFittingRule.undefined)]
+		[System.ComponentModel.DefaultValue(TFittingRule.fr_Undefined)]
 		public TFittingRule FittingRule
 		{
 			get { return this.fittingRule; }
-			set { this.fittingRule = Validator.EnsureValidEnum(value, TNOAHFittingRule.undefined); }
+			set { this.fittingRule = Validator.EnsureValidEnum(value, TFittingRule.fr_Undefined); }
 		}
 
 		[System.ComponentModel.DefaultValue(THIType.undefined)]
@@ -268,9 +268,9 @@ namespace BriteMex.Data.RemHit.Rem200
 
 		public virtual bool IsValid()
 		{
-			return (this.manufCode != TNOAHManufCode.undefined
+			return (this.manufCode != TManufCode.IntUndef
 				|| this.devTypeCode != -32767
-					|| this.fittingRule != TNOAHFittingRule.undefined
+					|| this.fittingRule != TFittingRule.fr_Undefined
 						|| this.hIType != THIType.undefined
 							|| this.ventDiam != -32767
 								|| this.ventLen != -32767

@@ -99,7 +99,7 @@ namespace BriteMex.Data.RemHit.Rem200_1
 	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	[XmlTypeAttribute(Namespace = RemSession.nameSpace)]
 	[System.Xml.Serialization.XmlRootAttribute(Namespace = RemSession.nameSpace)]	
-	public class RemSession : RemHit.Rem200.RemSession, Modules.XmlActionSerializer.Interface.IFriendlyConverter
+	public class RemSession : RemHit.Rem200.RemSession, IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter
 	{
 		public const string nameSpace = "urn:schemas-jaldera-com:rem200_1";
 
@@ -241,7 +241,7 @@ namespace BriteMex.Data.RemHit.Rem200_1
 			Helper.CopyElements(this, format200_1, typeof(RemSession));
 		}
 
-		object Modules.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
+		object IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
 		{
 			return (RemHit.Rem200_1XML.RemSession) this;
 		}

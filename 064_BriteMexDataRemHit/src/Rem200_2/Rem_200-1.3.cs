@@ -216,7 +216,7 @@ namespace BriteMex.Data.RemHit.Rem200_2
 	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	[XmlTypeAttribute(Namespace = RemSession.nameSpace)]
 	[System.Xml.Serialization.XmlRootAttribute(Namespace = RemSession.nameSpace)]
-	public class RemSession : RemHit.Rem200_1.RemSession, Modules.XmlActionSerializer.Interface.IFriendlyConverter
+	public class RemSession : RemHit.Rem200_1.RemSession, IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter
 	{
 		public const string nameSpace = "urn:schemas-jaldera-com:rem200_2";
 
@@ -262,7 +262,7 @@ namespace BriteMex.Data.RemHit.Rem200_2
 			base.Initialize(format200);
 		}
 
-		object Modules.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
+		object IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
 		{
 			return (RemHit.Rem200_2XML.RemSession) this;
 		}

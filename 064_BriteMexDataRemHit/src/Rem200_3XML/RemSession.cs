@@ -8,6 +8,7 @@ using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.Data.RemHit.Rem200_1XML;
 using BriteMex.Data.RemHit.Rem200_2XML;
 using BriteMex.Data.RemHit.RemHit200;
+using TTargetCurve5 = BriteMex.Data.RemHit.Rem200_2XML.TTargetCurve5;
 
 namespace BriteMex.Data.RemHit.Rem200_3XML
 {

@@ -13,6 +13,7 @@ using BriteMex.Data.RemHit.Rem200_4;
 using BriteMex.Data.RemHit.Rem200_5;
 using BriteMex.Data.RemHit.Rem200_6;
 using BriteMex.Data.RemHit.RemHit200;
+using TTargetCurve5 = BriteMex.Data.RemHit.Rem200_2XML.TTargetCurve5;
 
 namespace BriteMex.Data.RemHit.Rem200_6XML
 {

@@ -11,6 +11,12 @@ using BriteMex.Data.RemHit.Rem200_3;
 using BriteMex.Data.RemHit.Rem200_4;
 using BriteMex.Data.RemHit.Rem200_5;
 using BriteMex.Data.RemHit.Rem200_6;
+using BriteMex.Data.RemHit.Rem200_6XML;
+using MeasurementWithRefMicDynamic = BriteMex.Data.RemHit.Rem200_6XML.Measurement;
+using DynamicCurveWithExtension6 = BriteMex.Data.RemHit.Rem200_6XML.DynamicCurveWithExtension6;
+using DynamicCurveWithExtension = BriteMex.Data.RemHit.Rem200_6XML.DynamicCurveWithExtension;
+using TTargetCurve5 = BriteMex.Data.RemHit.Rem200_2XML.TTargetCurve5;
+using TTargetCurve = BriteMex.Data.RemHit.Rem200_2XML.TTargetCurve;
 
 
 namespace BriteMex.Data.RemHit.Rem200_7XML

@@ -10,7 +10,7 @@ namespace BriteMex.Data.Audiogram.Aud200_10
     [System.Xml.Serialization.XmlType(Namespace = nameSpace)]
     [System.Xml.Serialization.XmlRoot(Namespace = nameSpace)]
     [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
-    public class TAudioSession : Aud200_9.TAudioSession,Modules.XmlActionSerializer.Interface.IFriendlyConverter
+    public class TAudioSession : Aud200_9.TAudioSession,IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter
     {
         /// <summary>The namespace for the XML Serialization of this class</summary>
         public const string nameSpace = "urn:schemas-jaldera-com:aud200_10";
@@ -86,7 +86,7 @@ namespace BriteMex.Data.Audiogram.Aud200_10
         }
         #region IFriendlyConverter Members
 
-        object Modules.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
+        object IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
         {
             return (Aud200_10XML.TAudioSession) this;
         }

@@ -117,7 +117,7 @@ namespace BriteMex.Data.Audiogram.Aud200_10XML
 
         #region IFriendlyConverter Members
 
-        object Modules.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
+        object IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
         {
             // Uses the implicit operator declared in this class.
             return (BriteMex.Data.Audiogram.Aud200_10.TAudioSession) this;

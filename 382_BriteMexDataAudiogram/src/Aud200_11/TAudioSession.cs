@@ -15,7 +15,7 @@ namespace BriteMex.Data.Audiogram.Aud200_11
     [System.Xml.Serialization.XmlType(Namespace = nameSpace)]
     [System.Xml.Serialization.XmlRoot(Namespace = nameSpace)]
     [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
-    public class TAudioSession : BriteMex.Data.Audiogram.Aud200_10.TAudioSession, Modules.XmlActionSerializer.Interface.IFriendlyConverter
+    public class TAudioSession : BriteMex.Data.Audiogram.Aud200_10.TAudioSession, IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter
 	{
         /// <summary>
         /// Constructor - instantiates Stenger sets
@@ -119,7 +119,7 @@ namespace BriteMex.Data.Audiogram.Aud200_11
 
         #region IFriendlyConverter Members
 
-        object Modules.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
+        object IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
         {
             // Relies on an explicit or implicit conversion operator defined on the Aud200_11XML
             // type.

@@ -26,7 +26,7 @@ namespace BriteMex.Data.Audiogram.Aud200_11XML
     [XmlTypeAttribute(Namespace = TAudioSession.NameSpace)]
     [XmlRootAttribute(Namespace = TAudioSession.NameSpace)]
     public class TAudioSession :
-    Modules.XmlActionSerializer.Interface.IFriendlyConverter
+    IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter
     {
         #region ToneAudiogram
 
@@ -1693,7 +1693,7 @@ namespace BriteMex.Data.Audiogram.Aud200_11XML
         /// The conversion is delegated to the implicit operator, so it produces a new stored
         /// session each time.
         /// </summary>
-        object Modules.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
+        object IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
         {
             return (Aud200_11.TAudioSession)this;
         }
