@@ -1,3 +1,6 @@
+// The engine's BootstrapperApplicationFactory creates the bootstrapper application named here.
+[assembly: Microsoft.Tools.WindowsInstallerXml.Bootstrapper.BootstrapperApplication(typeof(Jaltatec.Bootstrapper.ZalriVioBA))]
+
 namespace Jaltatec.Bootstrapper
 {
     using System;
@@ -19,9 +22,8 @@ namespace Jaltatec.Bootstrapper
 
     using GalaSoft.MvvmLight.Threading;
 
-    using Microsoft.Practices.ObjectBuilder2;
-    using Microsoft.Practices.Unity;
-    using Microsoft.Practices.Unity.Configuration;
+    using Unity;
+    using Unity.Configuration;
     using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
     using Microsoft.Win32;
 
@@ -244,7 +246,7 @@ namespace Jaltatec.Bootstrapper
                 SecureString securePassword = new SecureString();
 
                 // Characters are copied one at a time into a new SecureString.
-                value.ForEach(c => securePassword.AppendChar(c));
+                value.ToList().ForEach(c => securePassword.AppendChar(c));
                 this.Engine.SecureStringVariables[variableName] = securePassword;
             }
             else

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Xml.Linq;
-using Microsoft.Practices.ObjectBuilder2;
 using SolviVan;
 using Jaltatec.Bootstrapper.Configuration.Editors;
 using Jaltatec.Bootstrapper.Configuration.Interfaces;
@@ -23,7 +22,7 @@ namespace Jaltatec.Bootstrapper.Configuration
 
             // Items keep the XML order of elements that carry PropertyOption.
             BuildOptions(elements.Where(e => e.Attribute(PropertyAttributeNames.PropertyOption) != null))
-                .ForEach(e => property.Items.Add(e));
+                .ToList().ForEach(e => property.Items.Add(e));
             var selectedvalue = DefaultProperty.Attribute(PropertyAttributeNames.PropertyDefault)?.Value;
             // SelectedItem stays null when no option's value matches the default exactly; the
             // comparison is case-sensitive.

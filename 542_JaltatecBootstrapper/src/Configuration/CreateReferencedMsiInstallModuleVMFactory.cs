@@ -70,7 +70,7 @@ namespace Jaltatec.Bootstrapper.Configuration
                     Dictionary<string, string> properties;
                     using (var database = new Database(msifilename))
                     {
-                        using (var session = Installer.OpenPackage(database, true))
+                        using (var session = Microsoft.Deployment.WindowsInstaller.Installer.OpenPackage(database, true))
                         {
                             // Each public property is resolved through the session by formatting
                             // "[NAME]", so the values are the evaluated ones rather than the raw

@@ -1,6 +1,7 @@
 using Microsoft.Deployment.WindowsInstaller;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Jaltatec.Bootstrapper.Mainview;
+using Jaltatec.Bootstrapper.Configuration.Interfaces;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,15 +58,15 @@ namespace Jaltatec.Bootstrapper.Configuration
             }).Select(a => new
             {
                 p1 = a,
-                custDirs = dirs.Where(x => x.Attribute("Package")?.Value == a.p1.p.packageName)
+                custDirs = dirs.Where(x => x.Attribute("Package")?.Value == a.p.packageName)
             }).Select(a => new
             {
                 p2 = a,
-                postInstallActions = pias.Where(x => x.Attribute("Package")?.Value == a.p2.p1.p.packageName)
+                postInstallActions = pias.Where(x => x.Attribute("Package")?.Value == a.p1.p.packageName)
             }).Select(a => new
             {
                 p3 = a,
-                packageVisibility = visibilities.Where(x => x.Attribute("Package")?.Value == a.p3.p2.p1.p.packageName)
+                packageVisibility = visibilities.Where(x => x.Attribute("Package")?.Value == a.p2.p1.p.packageName)
             }).Select(a => new
             {
                 packageName = a.p3.p2.p1.p.packageName,
@@ -285,7 +286,7 @@ namespace Jaltatec.Bootstrapper.Configuration
                             .Where(scopedVariableName => scopedVariableName.StartsWith(productBaseVM.PackageId.ToUpper() + "_"))
                             .Select(scopedVariableName => new { scopedVariableName, localVarName = scopedVariableName.Replace(productBaseVM.PackageId.ToUpper() + "_", string.Empty) })
                             .Select(a => new { hd = a, publicMsiDirectoryName = Msihelper.GetPublicNames(msi, "Directory").FirstOrDefault(n => n == a.localVarName) })
-                            .Select(a => new { hg = a, publicPropertyName = Msihelper.GetPublicNames(msi, "Property").FirstOrDefault(n => n == a.hg.hd.localVarName) })
+                            .Select(a => new { hg = a, publicPropertyName = Msihelper.GetPublicNames(msi, "Property").FirstOrDefault(n => n == a.hd.localVarName) })
                             .Select(a => new { a.hg.hd.scopedVariableName, a.hg.hd.localVarName, dirname = a.hg.publicMsiDirectoryName, propertyname = a.publicPropertyName });
 
                         foreach (var scopedVariableName_to_PropertyName_to_LocalPropertyName in scopedVariableNames_to_PropertyNames_to_LocalPropertyNames)
@@ -296,7 +297,7 @@ namespace Jaltatec.Bootstrapper.Configuration
                                 // A new session is opened for each variable, so costing runs again
                                 // each time and changes made for one variable do not affect the
                                 // next.
-                                using (var session = Installer.OpenPackage(msi, true))
+                                using (var session = Microsoft.Deployment.WindowsInstaller.Installer.OpenPackage(msi, true))
                                 {
                                     if (!string.IsNullOrEmpty(scopedVariableName_to_PropertyName_to_LocalPropertyName.dirname))
                                     {

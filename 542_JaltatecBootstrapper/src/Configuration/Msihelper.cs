@@ -122,7 +122,7 @@ namespace Jaltatec.Bootstrapper.Configuration
         {
             // The package session must outlive the query, so the result is made a list before the
             // session is closed.
-            using (var session = Installer.OpenPackage(msi, true))
+            using (var session = Microsoft.Deployment.WindowsInstaller.Installer.OpenPackage(msi, true))
             {
                 var result = session.ScrubDirectories(msi);
                 session.Close();

@@ -1,9 +1,9 @@
 using System;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Resolution;
 using System.Windows.Forms;
-using Jaltatec.InstallerCustomActions.Model;
 using Jaltatec.Bootstrapper.Configuration.Editors;
 using SolviVan;
 
@@ -31,7 +31,7 @@ namespace Jaltatec.Bootstrapper.Configuration
     }
 
     [System.Diagnostics.DebuggerDisplay("{DebugString}")]
-    public class PostinstallActionViewModel : ViewModelBase, Jaltatec.InstallerCustomActions.Model.IPostInstallAction, ICloneable
+    public class PostinstallActionViewModel : ViewModelBase, IPostInstallAction, ICloneable
     {
         private string _packageId;
         private int _index;

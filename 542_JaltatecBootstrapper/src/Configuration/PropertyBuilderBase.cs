@@ -5,11 +5,10 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Linq;
 using GalaSoft.MvvmLight;
-using Microsoft.Practices.ObjectBuilder2;
 using SolviVan;
 using Jaltatec.Bootstrapper.Configuration.Editors;
 using Jaltatec.Bootstrapper.Configuration.Interfaces;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Jaltatec.Bootstrapper.Configuration
 {

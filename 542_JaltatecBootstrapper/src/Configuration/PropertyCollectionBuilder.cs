@@ -58,7 +58,7 @@ namespace Jaltatec.Bootstrapper.Configuration
                    ?? _selectionBuilder.Build(packageId, properties)
                    ?? _radioPropertyBuilder.Build(packageId, properties)
                    ?? _checkMarkPropertyBuilder.Build(packageId, properties)
-                   ?? _pathPropertyBuilder.Build(packageId, properties)
+                   ?? (IPropertyBase)_pathPropertyBuilder.Build(packageId, properties)
                    ?? _textPropertyBuilder.Build(packageId, properties);
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
-using Microsoft.Practices.ObjectBuilder2;
 using Jaltatec.Bootstrapper.Configuration.Editors;
 using Jaltatec.Bootstrapper.Configuration.Interfaces;
 using SolviVan;
@@ -36,7 +35,7 @@ namespace Jaltatec.Bootstrapper.Configuration
             }
 
             BuildOptions(options)
-                .ForEach(e => property.Items.Add(e));
+                .ToList().ForEach(e => property.Items.Add(e));
             // Unlike the combobox, the default goes through the engine's FormatString first, so a
             // default that refers to engine variables can match an option's value.
             var selectedvalue = _engine.FormatString(DefaultProperty?.Attribute(PropertyAttributeNames.PropertyDefault)?.Value);

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Xml.Linq;
-using Microsoft.Practices.ObjectBuilder2;
 using SolviVan;
 using Jaltatec.Bootstrapper.Configuration.Editors;
 using Jaltatec.Bootstrapper.Configuration.Interfaces;
@@ -27,11 +26,11 @@ namespace Jaltatec.Bootstrapper.Configuration
             var selections = elements.Where(e => e.Attribute(PropertyAttributeNames.PropertySelection) != null);
             
             BuildOptions(options)
-                .ForEach(e => property.Items.Add(e));
+                .ToList().ForEach(e => property.Items.Add(e));
             // The join keeps Items order and adds an option once per matching selection element,
             // so a duplicated selection adds it twice; unmatched selections are dropped.
             property.Items.Join(selections, o => o.Value, s => s.Attribute(PropertyAttributeNames.PropertySelection)?.Value, (o, s) => o)
-                .ForEach(selected => property.SelectedItems.Add(selected));
+                .ToList().ForEach(selected => property.SelectedItems.Add(selected));
             // Initialize runs after Items and SelectedItems are both filled.
             property.Initialize();
 

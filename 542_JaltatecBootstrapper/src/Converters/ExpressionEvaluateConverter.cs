@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Windows;
 
 using Jaltatec.Bootstrapper.Mainview;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 namespace Jaltatec.Bootstrapper.Converters
 {

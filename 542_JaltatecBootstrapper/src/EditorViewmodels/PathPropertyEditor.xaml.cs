@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight.Command;
+using Jaltatec.Bootstrapper.Configuration;
 namespace Jaltatec.Bootstrapper.EditorViewmodels
 {
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GalaSoft.MvvmLight.Command;
 using Microsoft.Deployment.WindowsInstaller;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Jaltatec.Bootstrapper.Configuration;
 

@@ -1,7 +1,7 @@
 using System.Windows;
 
 using System.Windows.Media;
-using Microsoft.Practices.Unity;
+using Unity;
 
 
 namespace Jaltatec.Bootstrapper.Mainview
