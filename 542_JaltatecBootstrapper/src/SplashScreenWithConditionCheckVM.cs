@@ -1,7 +1,4 @@
 using System.Linq;
-using System.Windows;
-using System.Windows.Input;
-using GalaSoft.MvvmLight.Command;
 using Jaltatec.Bootstrapper.Mainview;
 
 namespace Jaltatec.Bootstrapper
@@ -18,11 +15,8 @@ namespace Jaltatec.Bootstrapper
                 .Descendants(ZalriVioBA.ManifestNamespace + "WixBalCondition")
                 .FirstOrDefault(c => !applicationDataProvider.EvaluateCondition(c.Attribute("Condition")?.Value));
             Message = failed == null ? null : applicationDataProvider.FormatString(failed.Attribute("Message")?.Value);
-            CloseCommand = new RelayCommand<Window>(w => w?.Close());
         }
 
         public string Message { get; }
-
-        public ICommand CloseCommand { get; }
     }
 }
