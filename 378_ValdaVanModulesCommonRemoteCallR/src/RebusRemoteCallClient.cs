@@ -4,7 +4,6 @@ using ValdaVan.Modules.Common.RemoteCall.Interface;
 using ValdaVan.Modules.Common.RemoteCall.RebusClient.Interface;
 using Rebus.Config;
 using Rebus.Handlers;
-using Rebus.Msmq;
 using System;
 using System.Threading.Tasks;
 
@@ -42,9 +41,9 @@ namespace ValdaVan.Modules.Common.RemoteCall.RebusClient
 
             // Purging before starting drops replies left over from earlier runs, so a stale reply
             // cannot match a new call.
-            MsmqUtil.PurgeQueue(responseQueue);
+            RemoteCallTransport.PurgeQueue(responseQueue);
             Configure.With(_adapter)
-                .Transport(t => t.UseMsmq(responseQueue))
+                .UseQueue(responseQueue)
                 .Start();
         }
 

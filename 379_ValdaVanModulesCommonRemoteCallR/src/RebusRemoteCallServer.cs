@@ -6,7 +6,6 @@ using Rebus.Handlers;
 using ValdaVan.Modules.Common.RemoteCall.RebusServer.Interface;
 using ValdaVan.Modules.Common.RemoteCall.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
-using Rebus.Msmq;
 
 namespace ValdaVan.Modules.Common.RemoteCall.RebusServer
 {
@@ -53,9 +52,9 @@ namespace ValdaVan.Modules.Common.RemoteCall.RebusServer
             if (_callQueue != null)
                 throw new InvalidOperationException("The server is already initialized!");
             _callQueue = callQueue ?? throw new ArgumentNullException("Call queue cannot be null");
-            MsmqUtil.PurgeQueue(callQueue);
+            RemoteCallTransport.PurgeQueue(callQueue);
             Configure.With(_adapter).
-                   Transport(t => t.UseMsmq(callQueue)).Start();
+                   UseQueue(callQueue).Start();
         }
     }
 }

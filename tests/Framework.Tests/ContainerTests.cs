@@ -4,7 +4,8 @@ using System.IO;
 using Jalvetro.Framework.DI.Interface.Initialize;
 using Jalvetro.Framework.Libraries.UnityShell;
 using NUnit.Framework;
-using ValdaVan.Modules.Common.EventProcessing.Interface;
+using Jalvetro.Framework.DI;
+using Jalvetro.Framework.DI.Interface;
 
 namespace Framework.Tests
 {
@@ -28,12 +29,9 @@ namespace Framework.Tests
 
             var container = new JalvetroUnityContainer(null);
             container.Initialize(new ResourceHandler(), all);
-            var messenger = container.Resolve<IMessenger>();
-            Assert.AreSame(messenger, container.Resolve<IMessenger>());
-            string received = null;
-            messenger.Register<string>(this, m => received = m);
-            messenger.Send("hello");
-            Assert.AreEqual("hello", received);
+            var scope = container.Resolve<IScope>();
+            Assert.IsInstanceOf<Scope>(scope);
+            Assert.AreSame(scope, scope.CreateInstance<IScope>());
         }
     }
 }
