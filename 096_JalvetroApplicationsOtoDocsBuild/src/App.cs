@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Jalvetro.Framework.Libraries.UnityShell;
 using ValdaVan.Modules.Common.WindowDialogService;
+using BriteMex.LowLevelUtility;
 
 
 namespace Jalvetro.Applications.OtoDocs.BuildDependencyCache
