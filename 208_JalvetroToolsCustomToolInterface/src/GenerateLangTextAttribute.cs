@@ -18,6 +18,10 @@ namespace Jalvetro.Tools.CustomTool.Interface
             {
                 return _key;
             }
+            set
+            {
+                _key = value;
+            }
         }
 
         public string Value
@@ -28,6 +32,18 @@ namespace Jalvetro.Tools.CustomTool.Interface
             }
         }
 
+        public string Text
+        {
+            get
+            {
+                return _textValue;
+            }
+            set
+            {
+                _textValue = value;
+            }
+        }
+
         /// <summary>
         /// Arguments are stored unchecked, so null or duplicate keys pass through as given.
         /// </summary>
@@ -35,6 +51,15 @@ namespace Jalvetro.Tools.CustomTool.Interface
         {
             _key = key;
             _textValue = textValue;
+        }
+
+        /// <summary>
+        /// The named forms callers use: key: with value:, text: or langText:, and Key = ... Text = ...
+        /// </summary>
+        public GenerateLangTextAttribute(string key = null, string value = null, string text = null, string langText = null)
+        {
+            _key = key;
+            _textValue = value ?? text ?? langText;
         }
     }
 }
