@@ -2,7 +2,6 @@ using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
-using ValdaVan.Modules.Common.ConfigurationRepository.Interface.Event;
 using IxbeVel.Common.ApplicationConfiguration.Interface;
 using IxbeVel.Common.GlobalConfigurationModel.Interface;
 using IxbeVel.Common.GlobalConfigurationModel.Interface.Commands;

@@ -1,5 +1,4 @@
 using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
-using ValdaVan.Modules.Common.ConfigurationRepository.Interface.Event;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using IxbeVel.Common.GlobalConfigurationModel.Interface;
 using IxbeVel.Common.GlobalConfigurationModel.Interface.Event;
