@@ -22,7 +22,7 @@ namespace NorsaVel.DataModel
 	/// Public base that picks at construction either the local repository or a proxy to a remote
 	/// host, and forwards every call to it.
 	/// </summary>
-	[RegisterType(typeof(IGlobalSingletonDependency), typeof(IModelRepository<,,,>))]
+	[RegisterType(typeof(IModelRepository<,,,>))]
 	public abstract class ModelRepository<TModelId, TDataId, TICmdModel, TIReadModel, TIDataItem>
 		: IModelRepository<TModelId, TDataId, TICmdModel, TIReadModel>, IGlobalSingletonDependency, ICommandModelRepository<TModelId>
 		where TModelId : AggregateId

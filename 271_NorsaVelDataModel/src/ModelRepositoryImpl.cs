@@ -15,7 +15,7 @@ namespace NorsaVel.DataModel {
 	/// Local, in-process repository: it owns the cache of command models keyed by model id and
 	/// creates each one lazily from storage on first request.
 	/// </summary>
-	[RegisterType(typeof(IGlobalSingletonDependency), typeof(IModelRepository<,,,>))]
+	[RegisterType(typeof(IModelRepository<,,,>))]
 	internal class ModelRepositoryImpl<TModelId, TDataId, TICmdModel, TIReadModel, TIDataItem>
 		: IModelRepository<TModelId, TDataId, TICmdModel, TIReadModel>, IGlobalSingletonDependency, ICommandModelRepository<TModelId>
 		where TModelId : AggregateId
