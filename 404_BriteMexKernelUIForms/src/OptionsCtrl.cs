@@ -11,7 +11,6 @@ using System.IO;
 using System.Windows.Forms;
 
 using BriteMex.Diagnostics;
-using BriteMex.Diagnostics.LogManager;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin;
 using BriteMex.Kernel.Data.Types;

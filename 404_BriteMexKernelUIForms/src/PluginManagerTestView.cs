@@ -5,8 +5,6 @@ using System.ComponentModel;
 using BriteMex.MeasureControl;
 using BriteMex.Diagnostics;
 using BriteMex.GuiTools;
-using BriteMex.Diagnostics.LogManager;
-using BriteMex.Plugin.Enums;
 
 namespace BriteMex.Kernel.UI.Forms
 {		
@@ -34,8 +32,8 @@ namespace BriteMex.Kernel.UI.Forms
 	[Serializable]
 	public class ReportCommandEventArgs : EventArgs
 	{
-	    public ReportCommandEventArgs(Suite.Kernel.UI.Reporting.ITemplate template) { Template = template; }
-	    public Suite.Kernel.UI.Reporting.ITemplate Template { get; set; }
+	    public ReportCommandEventArgs(BriteMex.Kernel.UI.Reporting.ITemplate template) { Template = template; }
+	    public BriteMex.Kernel.UI.Reporting.ITemplate Template { get; set; }
 	}
 	
 	public class MenuDeactiveForm : MeasureForm
