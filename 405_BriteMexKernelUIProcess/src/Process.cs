@@ -28,7 +28,7 @@ using BriteMex.Kernel.Logic.ActionHandler;
 using BriteMex.Kernel.Data.Noah3;
 
 using BriteMex.Kernel.Data.Noah;
-using BriteMex.Kernel.Data.Noah.Ark;
+using static BriteMex.Kernel.Data.Noah.Ark;
 
 
 namespace BriteMex.Kernel.UI.Process
