@@ -25,7 +25,7 @@ namespace BriteMex.Kernel.PostNoahInstall
                 Application.SetCompatibleTextRenderingDefault(false);
                 // If AuditBase is already present, only that module is reinstalled, with no form
                 // and no success message; errors are still shown.
-                if (NoahInstaller.AuditBasePresent())
+                if (Data.Noah3.NoahInstaller.AuditBasePresent())
                 {
                     // in case we run it after installation
                     InstallModules(new List<OmsModule>{OmsModule.AuditBase}, false, true);
