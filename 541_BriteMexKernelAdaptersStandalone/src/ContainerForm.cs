@@ -86,7 +86,8 @@ namespace BriteMex.Kernel.Adapters.StandaloneAdapter
 
 				// This attaches to the console of the launching process so the message reaches the
 				// command prompt.
-				AttachConsole(ATTACH_PARENT_PROCESS);
+				if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+					AttachConsole(ATTACH_PARENT_PROCESS);
 				// Show error message in console window
 				Console.WriteLine("ZalriVio configuration file not found!", (object)args[0]);
 
@@ -101,8 +102,8 @@ namespace BriteMex.Kernel.Adapters.StandaloneAdapter
 			// but also ICF
 			OdsTrace.Instance.JalvetroLevel = OptionsPersister.PeekLoggingTraceLevel();
 
-			// system dpi scaling fix
-			if (Environment.OSVersion.Version.Major >= 6)
+			// system dpi scaling fix (user32, Windows only)
+			if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major >= 6)
 				SetProcessDPIAware();
 
 			// This pairs with ResumeLayout at the end of the constructor. The early exits above
