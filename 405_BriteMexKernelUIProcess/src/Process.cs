@@ -571,7 +571,7 @@ namespace BriteMex.Kernel.UI.Process
             // synkronize en-US/En-GB to avalile en
             foreach (var supportedCulture in supportedCultures)
             {
-                if (supportedCulture.Name.StartsWith(systemLanguageCulture.Substring(0, 2)))
+                if (supportedCulture.Name.StartsWith(systemLanguageCulture.Substring(0, Math.Min(2, systemLanguageCulture.Length))))
                 {
                     language = supportedCulture.LCID;
                 }
