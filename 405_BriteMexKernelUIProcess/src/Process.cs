@@ -28,7 +28,7 @@ using BriteMex.Kernel.Logic.ActionHandler;
 using BriteMex.Kernel.Data.Noah3;
 
 using BriteMex.Kernel.Data.Noah;
-using BriteMex.Kernel.Data.Noah.Ark;
+using static BriteMex.Kernel.Data.Noah.Ark;
 
 
 namespace BriteMex.Kernel.UI.Process
@@ -571,7 +571,7 @@ namespace BriteMex.Kernel.UI.Process
             // synkronize en-US/En-GB to avalile en
             foreach (var supportedCulture in supportedCultures)
             {
-                if (supportedCulture.Name.StartsWith(systemLanguageCulture.Substring(0, 2)))
+                if (supportedCulture.Name.StartsWith(systemLanguageCulture.Substring(0, Math.Min(2, systemLanguageCulture.Length))))
                 {
                     language = supportedCulture.LCID;
                 }
