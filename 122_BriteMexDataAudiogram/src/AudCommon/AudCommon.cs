@@ -86,7 +86,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		AssrEhl								=	7,
 		Bekesy								=	8,
 		AutoHw								=	9,
-		AutoScreening						=  10
+		AutoScreening						=  10,
+		// names Aud200 uses for the members above
+		None = Undefined,
+		tatNormal = Standard,
+		Conventional = Standard
 	}
 
 	/// <summary>
@@ -116,7 +120,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		/// -32768 is 1&lt;&lt;15 inside a 16-bit field, so the mask fills exactly one Int16. If it
 		/// were written as 1&lt;&lt;15 it would no longer fit in Int16 when cast.
 		/// </summary>
-		pta_User3							=	-32768
+		pta_User3							=	-32768,
+		Undefined							=	pta_None // name Aud200_11XML uses
 	}
 
 	/// <summary>
@@ -232,7 +237,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		st_CdStream_Stimulus = 1026,
 		st_TEN			= 1027,
 		st_ISTS			= 1028,
-		st_FileStream_NoEq = 1029
+		st_FileStream_NoEq = 1029,
+		// names Aud200 uses for the members above
+		Unknown = st_Unknown,
+		Undefined = st_Unknown,
+		Pure = st_NoSignal
 	}
 
 	public enum TSpeechThresholdType
@@ -244,7 +253,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		th_SAT			= 4,
 		th_User1		= 21,
 		th_User2		= 22,
-		th_User3		= 23
+		th_User3		= 23,
+		// names Aud200 uses for the members above
+		SRT = th_NotUsed
 	}
 
 	public enum TAUXParm
@@ -264,7 +275,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ta_BodyParts		= 12,
 		ta_User1			= 21,
 		ta_User2			= 22,
-		ta_User3			= 23
+		ta_User3			= 23,
+		// names Aud200 uses for the members above
+		Unknown = ta_Unknown,
+		NotUsed = ta_NoAUXParm
 	};
 
 	public enum SpeechMeasurementType
@@ -275,7 +289,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		UncomfortableLevel				= 3,
 		WordRecognitionScore			= 4,
 		GenericSpeechMeasurement		= 5,
-		Unspecified						= 6
+		Unspecified						= 6,
+		// names Aud200 uses for the members above
+		High50 = Unspecified
 	}
 
 	public enum TPointStatus
@@ -289,7 +305,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ps_CouldNotTest		= 6,
 		ps_User1			= 21,
 		ps_User2			= 22,
-		ps_User3			= 23
+		ps_User3			= 23,
+		// names Aud200 uses for the members above
+		psNormal = ps_Unknown
 	};
 
 	
@@ -323,7 +341,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		so_AC						= 1028,
 		so_AC2						= 1029,
 		so_BC						= 1030,
-		so_FF						= 1031
+		so_FF						= 1031,
+		// names Aud200 uses for the members above
+		Unknown = so_Unknown,
+		Carry = so_NoSignalOutput,
+		soDA21 = so_NoSignalOutput,
+		FreeField = so_FF
 	} ;
 
 	public enum TPresentType
@@ -339,7 +362,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		pt_SiSi				= 8,
 		pt_User1				= 21,
 		pt_User2				= 22,
-		pt_User3				= 23
+		pt_User3				= 23,
+		// names Aud200 uses for the members above
+		Unknown = pt_Unknown,
+		Continuous = pt_NoPresentType
 	} ;
 
 	// Inline Transducer types
@@ -369,7 +395,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		tt_InsertEarMold		= 1029,
 		tt_HDA300			= 1030,
 		tt_OTOinsert			= 1031,
-		tt_NB71				= 1032
+		tt_NB71				= 1032,
+		// names Aud200 uses for the members above
+		Unknown = tt_Unknown,
+		NotUsed = tt_NoTransType
 	}
 
 
@@ -389,7 +418,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		tc_ANSIS36_FFEQ		= 11,
 		tc_User1				= 21,
 		tc_User2				= 22,
-		tc_User3				= 23
+		tc_User3				= 23,
+		// names Aud200 uses for the members above
+		Unknown = tc_Unknown,
+		NotUsed = tc_NoTransCalStand
 	}
 
 	public enum TdBWeighting
@@ -402,7 +434,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		dw_CSL				= 5,
 		dw_User1				= 21,
 		dw_User2				= 22,
-		dw_User3				= 23
+		dw_User3				= 23,
+		// names Aud200 uses for the members above
+		Unknown = dw_Unknown,
+		NotUsed = dw_NodBWeighting
 	}
 
 	public enum THICondition
@@ -414,7 +449,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		hc_Aided2			= 4,
 		hc_User1				= 21,
 		hc_User2				= 22,
-		hc_User3				= 23
+		hc_User3				= 23,
+		// names Aud200 uses for the members above
+		Unknown = hc_Unknown,
+		NoCondition = hc_NoCondition,
+		Aided = hc_Aided1
 	}
 
 	public enum MldPresentationMode

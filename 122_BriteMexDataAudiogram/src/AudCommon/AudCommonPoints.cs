@@ -60,8 +60,28 @@ namespace BriteMex.Data.Audiogram.AudCommon {
 	/// program's extensions, which the standard records do not hold.
 	/// </summary>
 	public static class VerifyStandardValue {
-		public static bool IsStandard<T>(T value) where T : struct {
+		public static bool IsStandard<T>(this T value) where T : struct {
 			return System.Enum.IsDefined(typeof(T), value) && System.Convert.ToInt32(value) < 1024;
 		}
+	}
+}
+
+namespace BriteMex.Data.Audiogram.AudCommon {
+	/// <summary>
+	/// The frequencies each ear's two tone averages are taken over (8 bytes in the records).
+	/// </summary>
+	public class TToneAvgCalcValues {
+		[XmlAttribute]
+		[DefaultValue(TToneAvg.pta_None)]
+		public TToneAvg LeftEar1 { get; set; }
+		[XmlAttribute]
+		[DefaultValue(TToneAvg.pta_None)]
+		public TToneAvg LeftEar2 { get; set; }
+		[XmlAttribute]
+		[DefaultValue(TToneAvg.pta_None)]
+		public TToneAvg RightEar1 { get; set; }
+		[XmlAttribute]
+		[DefaultValue(TToneAvg.pta_None)]
+		public TToneAvg RightEar2 { get; set; }
 	}
 }

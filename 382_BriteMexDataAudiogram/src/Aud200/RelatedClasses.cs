@@ -1,7 +1,6 @@
 using NorsaVel.BinarySerializer;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Data.Common;
-using SpeakerSetupType = BriteMex.Data.Audiogram.AudCommon.SpeakerSetupType;
 
 namespace BriteMex.Data.Audiogram.Aud200
 {

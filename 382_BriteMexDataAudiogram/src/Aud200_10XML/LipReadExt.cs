@@ -1,6 +1,5 @@
 using System;
 using BriteMex.Data.Common;
-using SpeakerSetupType = BriteMex.Data.Audiogram.AudCommon.SpeakerSetupType;
 
 namespace BriteMex.Data.Audiogram.Aud200_10XML
 {

@@ -58,7 +58,7 @@ namespace BriteMex.Data.Audiogram.Aud200_11XML
     }
 
     [XmlRoot(Namespace = "urn:schemas-jaldera-com:Aud200_11XML")]
-    public class TToneTHRAudiogram : Aud200.IAudiogram
+    public class TToneTHRAudiogram : Aud200.IAudiogram, IBaseElement
     {
         private Aud200.TMeasCond _MeasCond = new Aud200.TMeasCond();
         private TTonePoint24 _Curve = new TTonePoint24();

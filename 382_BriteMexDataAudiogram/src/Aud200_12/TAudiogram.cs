@@ -1,7 +1,6 @@
 using System;
 
 using System.Xml.Serialization;
-using IxbeVel.XmlActionSerializer.Converters;
 using IxbeVel.XmlActionSerializer.Interface;
 using NorsaVel.BinarySerializer;
 using BriteMex.Data.Audiogram.Aud200_6XML;

@@ -10,8 +10,6 @@ using BriteMex.Data.Audiogram.AudCommon;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using IxbeVel.XmlActionSerializer.Interface;
-using BriteMex.Data.Audiogram.Evaluation;
-using BriteMex.Data.Audiogram.ClassDefinitions;
 using BriteMex.Data.Audiogram.Aud200;
 
 namespace BriteMex.Data.Audiogram.Aud200_2

@@ -9,6 +9,7 @@ namespace BriteMex.Data.Audiogram.Aud200_2XML
     using IxbeVel.XmlActionSerializer.Interface;
     using BriteMex.Data.Audiogram.AudCommon;
     using BriteMex.Data.Common;
+    using TWRSMeasCond = BriteMex.Data.Audiogram.Aud200_4XML.TWRSMeasCond;
 
     /// <summary>
     /// The length comes from Aud200_2.Constants.TotalOf for the element type. Every subclass
@@ -43,7 +44,7 @@ namespace BriteMex.Data.Audiogram.Aud200_2XML
     }
 
     [XmlRoot(Namespace="urn:schemas-jaldera-com:aud200_2XML")]
-    public class TToneTHRAudiogram : Aud200.IAudiogram
+    public class TToneTHRAudiogram : Aud200.IAudiogram, IBaseElement
     {
         private Aud200.TMeasCond _MeasCond = new Aud200.TMeasCond();
         private TTonePoint24 _Curve = new TTonePoint24();
@@ -213,57 +214,6 @@ namespace BriteMex.Data.Audiogram.Aud200_2XML
         bool IBaseElement.IsValid()
         {
             return base.IsValid();
-        }
-    }
-
-    /// <summary>
-    /// -32767 marks an unset SNR or Index. CommonDescr is written as a fixed block of 30 Unicode
-    /// characters in the binary form.
-    /// </summary>
-    public class TWRSMeasCond : Aud200.TMeasCond
-    {
-        private string _CommonDescr = string.Empty;
-        private Int16 sNR = -32767;
-        private Int16 index = -32767;
-
-        [XmlAttribute]
-        [DefaultValue("")]
-        [ConstantString(30, CharSet.Unicode)]
-        public string CommonDescr
-        {
-            get { return _CommonDescr; }
-            set { _CommonDescr = value; }
-        }
-
-        [XmlAttribute]
-        [DefaultValue((short)-32767)]
-        public Int16 SNR
-        {
-            get { return sNR; }
-            set { sNR = value; }
-        }
-
-        /// <summary>
-        /// This property has no DefaultValue, unlike SNR, so Index is always written to XML, even
-        /// when it holds -32767.
-        /// </summary>
-        [XmlAttribute]
-        public Int16 Index
-        {
-            get { return index; }
-            set { index = value; }
-        }
-
-        /// <summary>
-        /// The conditions count as valid if any single field is set. For example, SNR = 5 with
-        /// every other field unset is enough.
-        /// </summary>
-        internal override bool IsValid()
-        {
-            return base.IsValid() ||
-                   CommonDescr != string.Empty ||
-                   SNR != -32767 ||
-                   index != -32767;
         }
     }
 

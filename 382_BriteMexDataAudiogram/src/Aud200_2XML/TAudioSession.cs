@@ -7,6 +7,7 @@ using Aud200_2TAudioSession = BriteMex.Data.Audiogram.Aud200_2.TAudioSession;
 using BriteMex.Data.Audiogram.Aud200;
 using BriteMex.Data.Audiogram.Aud200_2;
 using BriteMex.Data.Audiogram.AudCommon;
+using TWRSMeasCond = BriteMex.Data.Audiogram.Aud200_4XML.TWRSMeasCond;
 
 namespace BriteMex.Data.Audiogram.Aud200_2XML
 {

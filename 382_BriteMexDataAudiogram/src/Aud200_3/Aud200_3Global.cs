@@ -22,7 +22,7 @@ namespace BriteMex.Data.Audiogram.Aud200_3
     /// </summary>
     [XmlType(Namespace = nameSpace)]
     [XmlRoot(Namespace = nameSpace)]
-    [Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     public class TAudioSession
         : Aud200_2.TAudioSession, ICloneable, IFriendlyConverter
     {

@@ -4,7 +4,6 @@ using System.Text;
 using System.ComponentModel;
 
 using System.Xml.Serialization;
-using IxbeVel.XmlActionSerializer.Converters;
 using IxbeVel.XmlActionSerializer.Interface;
 
 using NorsaVel.BinarySerializer;

@@ -5,7 +5,6 @@ using System.ComponentModel;
 
 using System.Xml;
 using System.Xml.Serialization;
-using IxbeVel.XmlActionSerializer.Converters;
 using IxbeVel.XmlActionSerializer.Interface;
 using BriteMex.Data.Audiogram.Aud200_5XML;
 using NorsaVel.BinarySerializer;

@@ -5,7 +5,6 @@ using NorsaVel.NoahDataTypeCodes;
 using NorsaVel.BinarySerializer;
 using BriteMex.Data.Common;
 using BriteMex.Data.Audiogram.Aud100;
-using BriteMex.Data.Audiogram.Aud100.AudiometerPresets;
 using BriteMex.Data.Audiogram.Aud200;
 
 namespace BriteMex.Data.Audiogram.Aud200_6XML

@@ -17,7 +17,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9
     /// </summary>
     public class SpeechDataExtension : ICloneable, IComparable<SpeechDataExtension>, IEquatable<SpeechDataExtension>
     {
-        [ConstantString(CharSet = CharSet.Auto)]
+        [ConstantString(0, CharSet.Auto)]
         public string Description { get; set; }
         public Int16 Index { get; set; }
 

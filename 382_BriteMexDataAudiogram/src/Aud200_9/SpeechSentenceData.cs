@@ -98,7 +98,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9
         /// Gets or sets the sentence itself as a string.
         /// </summary>
         /// <value>Sentence string.</value>
-        [ConstantString(CharSet = CharSet.Auto)]
+        [ConstantString(0, CharSet.Auto)]
         public string Sentence { get; set; }
 
         private int scoreCount;

@@ -67,12 +67,12 @@ namespace BriteMex.Data.Audiogram.Aud200_9
         /// <summary>
         /// Gets or sets the name of the material (sentence list).
         /// </summary>
-        [ConstantString(CharSet = CharSet.Auto)]
+        [ConstantString(0, CharSet.Auto)]
         public string MaterialName { get; set; }
         /// <summary>
         /// Gets or sets the name of the word list.
         /// </summary>
-        [ConstantString(CharSet = CharSet.Auto)]
+        [ConstantString(0, CharSet.Auto)]
         public string WordListName { get; set; }
         /// <summary>
         /// Gets or sets the list of presented sentences including detailed information about the reception of every single sentence.

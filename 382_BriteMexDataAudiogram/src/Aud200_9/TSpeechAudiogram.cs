@@ -4,6 +4,10 @@ using NorsaVel.BinarySerializer;
 using BriteMex.Data.Audiogram.Aud200;
 using BriteMex.Data.Audiogram.Aud200_4XML;
 using BriteMex.Data.Common;
+using TSpeechDLAudiogram = BriteMex.Data.Audiogram.Aud200_4XML.TSpeechDLAudiogram;
+using TSpeechSRTAudiogram = BriteMex.Data.Audiogram.Aud200_4XML.TSpeechSRTAudiogram;
+using TSpeechMCLAudiogram = BriteMex.Data.Audiogram.Aud200_4XML.TSpeechMCLAudiogram;
+using TSpeechUCLAudiogram = BriteMex.Data.Audiogram.Aud200_4XML.TSpeechUCLAudiogram;
 
 namespace BriteMex.Data.Audiogram.Aud200_9
 {

@@ -17,7 +17,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9
     public class TSpeechMeasCond : TMeasCond, IEquatable<TSpeechMeasCond>, ICloneable
     {
         [XmlAttribute("CommonDescr"), DefaultValue("")]
-        [ConstantString(CharSet = CharSet.Auto)]
+        [ConstantString(0, CharSet.Auto)]
         public string Description { get; set; }
 
 

@@ -52,7 +52,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9
             Right = new TinnitusEvalSingle();
             Binaural = new TinnitusEvalSingle();
         }
-        [ConstantString(CharSet = CharSet.Auto)]
+        [ConstantString(0, CharSet.Auto)]
         public string Note { get; set; }
         public DateTime DateTime { get; set; }
         public TinnitusEvalSingle Left { get; set; }
