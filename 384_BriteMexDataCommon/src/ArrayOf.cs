@@ -95,6 +95,14 @@ namespace BriteMex.Data.Common
 		protected ArrayOfValue()
 		{
 			array = new T[GetSize()];
+			Initialize();
+		}
+
+		/// <summary>
+		/// Sets the start values; the values start at zero.
+		/// </summary>
+		protected virtual void Initialize()
+		{
 		}
 
 		protected abstract int GetSize();
@@ -116,21 +124,16 @@ namespace BriteMex.Data.Common
 		public override IEnumerator GetEnumerator() { return array.GetEnumerator(); }
 	}
 
-	/// <summary>
-	/// Values start at -32767, the mark of a value not measured.
-	/// </summary>
 	public abstract class ArrayOfInt16 : ArrayOfValue<Int16>, IBaseElement
 	{
 		public const Int16 NoValue = -32767;
 
-		protected ArrayOfInt16()
-		{
-			for (int i = 0; i < array.Length; i++) array[i] = NoValue;
-		}
-
+		/// <summary>
+		/// Valid once a value is set: neither zero nor the mark of a value not measured.
+		/// </summary>
 		public bool IsValid()
 		{
-			return Array.Exists(array, value => value != NoValue);
+			return Array.Exists(array, value => value != 0 && value != NoValue);
 		}
 	}
 

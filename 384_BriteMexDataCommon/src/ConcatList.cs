@@ -1,41 +1,44 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using NorsaVel.BinarySerializer;
 
 namespace BriteMex.Data.Common
 {
 	/// <summary>
-	/// One list over two fixed arrays, the second (the extra slots of a later version) following
-	/// the first. Prepare sets the two arrays; reads and writes go to them.
+	/// One list over two fixed arrays of T, the second (the extra slots of a later version)
+	/// following the first. Prepare sets the two arrays; reads and writes go to them.
 	/// </summary>
 	public class ConcatList<T> : IMaxList<T>
 	{
-		private IMaxList<T> first;
-		private IMaxList<T> second;
+		private IList first;
+		private IList second;
 
-		public void Prepare(IMaxList<T> firstList, IMaxList<T> secondList)
+		public void Prepare(IList firstList, IList secondList)
 		{
 			first = firstList;
 			second = secondList;
 		}
 
+		private int FirstCapacity { get { return ((IConstantList)first).Capacity; } }
+
 		private int SecondCount { get { return second == null ? 0 : second.Count; } }
 
-		public int Capacity { get { return first.Capacity + (second == null ? 0 : second.Capacity); } }
+		public int Capacity { get { return FirstCapacity + (second == null ? 0 : ((IConstantList)second).Capacity); } }
 
 		/// <summary>
 		/// Up to the last used slot: the used part of the first array, or all of it and the used
 		/// part of the second.
 		/// </summary>
-		public int Count { get { return SecondCount > 0 ? first.Capacity + SecondCount : first.Count; } }
+		public int Count { get { return SecondCount > 0 ? FirstCapacity + SecondCount : first.Count; } }
 
 		public T this[int index]
 		{
-			get { return index < first.Capacity ? first[index] : second[index - first.Capacity]; }
+			get { return (T)(index < FirstCapacity ? first[index] : second[index - FirstCapacity]); }
 			set
 			{
-				if (index < first.Capacity) first[index] = value;
-				else second[index - first.Capacity] = value;
+				if (index < FirstCapacity) first[index] = value;
+				else second[index - FirstCapacity] = value;
 			}
 		}
 

@@ -121,7 +121,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		/// were written as 1&lt;&lt;15 it would no longer fit in Int16 when cast.
 		/// </summary>
 		pta_User3							=	-32768,
-		Undefined							=	pta_None // name Aud200_11XML uses
+		// names Aud200 uses for the members above
+		Undefined = pta_None,
+		None = pta_None,
+		Off = pta_None,
+		tavNone = pta_None
 	}
 
 	/// <summary>
@@ -153,7 +157,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 	{
 		NotSpecified	= 0,
 		Symmetrical		= 1,
-		Asymmetrical	= 2
+		Asymmetrical	= 2,
+		// names Aud200 uses for the members above
+		Default = NotSpecified
 	}
 
 	public enum AmtasSeverity
@@ -177,7 +183,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SevereNormal	= 16,
 		SevereMild		= 17,
 		SevereModerate	= 18,
-		ProfoundSevere	= 19
+		ProfoundSevere	= 19,
+		// names Aud200 uses for the members above
+		Default = NotSpecified
 	}
 
 	public enum AmtasIndication
@@ -186,7 +194,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Conductive				= 1,
 		Sensorineural			= 2,
 		Mixed					= 3,
-		SensorineuralOrMixed	= 4
+		SensorineuralOrMixed	= 4,
+		// names Aud200 uses for the members above
+		Default = NotSpecified
 	}
 
 	public enum AmtasConfiguration
@@ -198,7 +208,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Rising			= 4,
 		Trough			= 5,
 		Peaked			= 6,
-		Other			= 7
+		Other			= 7,
+		// names Aud200 uses for the members above
+		Default = NotSpecified
 	}
 
 	public enum AirBoneFreefield
@@ -255,7 +267,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		th_User2		= 22,
 		th_User3		= 23,
 		// names Aud200 uses for the members above
-		SRT = th_NotUsed
+		SRT = th_SRT,
+		SpeechDetectionThreshold = th_SDT,
+		PlateauAvg = th_NotUsed,
+		Invalid = th_Unknown
 	}
 
 	public enum TAUXParm
@@ -291,7 +306,19 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		GenericSpeechMeasurement		= 5,
 		Unspecified						= 6,
 		// names Aud200 uses for the members above
-		High50 = Unspecified
+		High50 = Unspecified,
+		SIS = SpeechDetectionThreshold,
+		SRT = SpeechRecognisionThreshold,
+		SpeechReceptionThreshold = SpeechRecognisionThreshold,
+		smtSRT = SpeechRecognisionThreshold,
+		MCL = MostComfortableLevel,
+		smtMCL = MostComfortableLevel,
+		UCL = UncomfortableLevel,
+		smtUCL = UncomfortableLevel,
+		Speech = WordRecognitionScore,
+		DiscriminationLoss = WordRecognitionScore,
+		smtDL = WordRecognitionScore,
+		Above50 = GenericSpeechMeasurement
 	}
 
 	public enum TPointStatus
@@ -346,7 +373,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Unknown = so_Unknown,
 		Carry = so_NoSignalOutput,
 		soDA21 = so_NoSignalOutput,
-		FreeField = so_FF
+		FreeField = so_FF,
+		Undefined = so_Unknown,
+		SpeakerLeft = so_FFL
 	} ;
 
 	public enum TPresentType
@@ -365,7 +394,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		pt_User3				= 23,
 		// names Aud200 uses for the members above
 		Unknown = pt_Unknown,
-		Continuous = pt_NoPresentType
+		Continuous = pt_NoPresentType,
+		Unpulsed = pt_Continuos,
+		ptPulsed = pt_Pulse
 	} ;
 
 	// Inline Transducer types
@@ -398,7 +429,29 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		tt_NB71				= 1032,
 		// names Aud200 uses for the members above
 		Unknown = tt_Unknown,
-		NotUsed = tt_NoTransType
+		NotUsed = tt_NoTransType,
+		TDH39 = tt_TDH39,
+		HaVFR003 = tt_HDA200,
+		ER3A = tt_EARTONE3A,
+		DT48 = tt_DT48,
+		TDH49 = tt_TDH49,
+		B71 = tt_B71,
+		B72 = tt_B72,
+		Bentone = tt_Beoton,
+		Holmco = tt_Holmberg,
+		User1 = tt_User1,
+		User2 = tt_User2,
+		User3 = tt_User3,
+		rOtoPro = tt_TDH50,
+		K_HV1A = tt_KOSS_HV_1A,
+		rER2 = tt_InsertsER2,
+		rME70 = tt_ME70,
+		rInsFoam = tt_InsertFoamTip,
+		rInsMold = tt_InsertEarMold,
+		rHD300 = tt_HDA300,
+		rOtoIns31 = tt_OTOinsert,
+		rNB71 = tt_NB71,
+		None = tt_NoTransType
 	}
 
 
@@ -453,7 +506,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names Aud200 uses for the members above
 		Unknown = hc_Unknown,
 		NoCondition = hc_NoCondition,
-		Aided = hc_Aided1
+		Aided = hc_Aided1,
+		UnAidedContralateralOccluded = hc_User1,
+		EarplugContralateralOccluded = hc_User2
 	}
 
 	public enum MldPresentationMode
@@ -467,7 +522,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		VideoWithStandardMessage			= 0,
 		VideoWithCategory			= 1,
 		VideoWithoutTrailer				= 2,
-		NoVideo		= 3
+		NoVideo		= 3,
+		// names Aud200 uses for the members above
+		DummyLipRead = VideoWithStandardMessage
 	}
 
 	/// <summary>

@@ -426,7 +426,7 @@ namespace BriteMex.Data.Audiogram.Aud200
       {
         // Points are converted in place, pairing each source point with the target point at the
         // same index.
-        ConvertPointObject(curve200[ii], curve100[ii]);
+        ConvertPointObject(((System.Collections.IList)curve200)[ii], ((System.Collections.IList)curve100)[ii]);
       }
     }
 

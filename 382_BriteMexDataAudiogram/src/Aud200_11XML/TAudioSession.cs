@@ -348,7 +348,7 @@ namespace BriteMex.Data.Audiogram.Aud200_11XML
         public bool ShouldSerializeStengerTone()
         {
             // A Stenger result counts as empty only when both Value and Standard are zero.
-            return _stengerTone.Value.Value != 0 || (_stengerTone.Value.Standard != 0);
+            return _stengerTone.Value != 0 || (_stengerTone.Standard != 0);
         }
 
 
@@ -363,7 +363,7 @@ namespace BriteMex.Data.Audiogram.Aud200_11XML
 
         public bool ShouldSerializeStengerSpeech()
         {
-            return _stengerSpeech.Value.Value != 0 || (_stengerSpeech.Value.Standard != 0);
+            return _stengerSpeech.Value != 0 || (_stengerSpeech.Standard != 0);
         }
 
         private Aud200_2.Rinne _rinne = new Aud200_2.Rinne();

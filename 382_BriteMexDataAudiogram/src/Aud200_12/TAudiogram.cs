@@ -17,7 +17,10 @@ namespace BriteMex.Data.Audiogram.Aud200_12
     public enum TQuickSinTestTypeEnum
     {
         Standard    =   0x00,
-        Augmented   =   0x01
+        Augmented   =   0x01,
+        // names Aud200_12XML uses
+        qstNormal   =   Standard,
+        qstSpeechTest = Augmented
     }
 }
 

@@ -346,8 +346,8 @@ namespace BriteMex.Data.Audiogram.Aud200_12XML
         /// </summary>
         public bool ShouldSerializeStengerTone()
         {
-            return !_stengerTone.Value.Equals(Aud200.StengerResult.Empty) ||
-                   _stengerTone.Standard != MultiChAmbNoiseStandardTypes.macStandardJstd006;
+            return !_stengerTone.Value.Equals(Aud200_2.StengerResult.Empty) ||
+                   _stengerTone.Standard != Aud200_11.TMpanlStandard.Unknown;
         }
 
 
@@ -361,8 +361,8 @@ namespace BriteMex.Data.Audiogram.Aud200_12XML
 
         public bool ShouldSerializeStengerSpeech()
         {
-            return !_stengerSpeech.Value.Equals(Aud200.StengerResult.Empty) ||
-                   _stengerSpeech.Standard != MultiChAmbNoiseStandardTypes.macStandardJstd006;
+            return !_stengerSpeech.Value.Equals(Aud200_2.StengerResult.Empty) ||
+                   _stengerSpeech.Standard != Aud200_11.TMpanlStandard.Unknown;
         }
 
         private Rinne _rinne = new Rinne();
@@ -636,7 +636,7 @@ namespace BriteMex.Data.Audiogram.Aud200_12XML
             // Each lip-reading result is paired with a list name by matching DateTime. The first
             // name with an equal DateTime wins, and a result with no match gets an empty name. The
             // loop runs over a clone of the list.
-            foreach (Aud200_8.LipRead lipRead in audioSession.LipReadList.Clone())
+            foreach (Aud200_8.LipRead lipRead in (VarList<Aud200_8.LipRead>)audioSession.LipReadList.Clone())
             {
                 string listName = "";
                 for (int i = 0; i < audioSession.LipReadListNames.Count; i++)

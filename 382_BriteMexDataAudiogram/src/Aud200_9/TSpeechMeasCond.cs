@@ -132,65 +132,60 @@ namespace BriteMex.Data.Audiogram.Aud200_9
             int routing = 0;
             int transducer = 0;
 
+            // Transducer: free field, insert phone, air conduction; routing: both, right, left.
             // Outputs not listed keep transducer 0 and routing 0, the same as both-channel free
             // field.
             switch (SignalOutput1)
             {
-                case TSignalOutput.Free_Field_Both_Channels:
-                case TSignalOutput.SoundFieldLeftRight:
-                case TSignalOutput.SpeakerBinaural:
+                case TSignalOutput.so_FFBin:
                     {
                         transducer = 0;
                         routing = 0;
                         break;
                     }
-                case TSignalOutput.Free_Field_Right_Channel_Only:
-                case TSignalOutput.SoundFieldLeftRight2:
-                case TSignalOutput.SpeakerLeft:
+                case TSignalOutput.so_FFR:
                     {
                         transducer = 0;
                         routing = 1;
                         break;
                     }
-                case TSignalOutput.Free_Field_Left_Channel_Only:
-                case TSignalOutput.SoundFieldLeftRight3:
-                case TSignalOutput.SpeakerRight:
+                case TSignalOutput.so_FFL:
                     {
                         transducer = 0;
                         routing = 2;
                         break;
                     }
-                case TSignalOutput.Simulated_Pinna_Right_Channel_Only:
+                case TSignalOutput.so_IPBin:
                     {
                         transducer = 1;
                         routing = 0;
                         break;
                     }
-                case TSignalOutput.Simulated_Pinna:
+                case TSignalOutput.so_IPR:
                     {
                         transducer = 1;
                         routing = 1;
                         break;
                     }
-                case TSignalOutput.Simulated_Pinna_Left_Channel_Only:
+                case TSignalOutput.so_IPL:
                     {
                         transducer = 1;
                         routing = 2;
                         break;
                     }
-                case TSignalOutput.Unknown7:
+                case TSignalOutput.so_ACBin:
                     {
                         transducer = 2;
                         routing = 0;
                         break;
                     }
-                case TSignalOutput.Unknown6:
+                case TSignalOutput.so_ACR:
                     {
                         transducer = 2;
                         routing = 1;
                         break;
                     }
-                case TSignalOutput.Unknown8:
+                case TSignalOutput.so_ACL:
                     {
                         transducer = 2;
                         routing = 2;

@@ -10,6 +10,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9XML {
     using IxbeVel.XmlActionSerializer.Interface;
     using BriteMex.Data.Audiogram.AudCommon;
     using BriteMex.Data.Common;
+    using TSpeechPointStatus = BriteMex.Data.Audiogram.Aud200_3.TSpeechPointStatus;
 
     /// <summary> New Xml Aud200_9_XML for generic audiometric data</summary>
     [XmlType(Namespace = NameSpace),
