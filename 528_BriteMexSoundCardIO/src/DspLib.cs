@@ -53,7 +53,7 @@ namespace BriteMex.SoundCardIO
 
     public enum TimeWindowType
     {
-      None, Rectangular, Hamming, Blackman, BlackmanHarris, Nuttall4, Tukey, Hann, FlatTop
+      None, Rectangular, Hamming, Blackman, BlackmanHarris, Nuttall4, Tukey, Hann, FlatTop, RectangularNormed
     }
 
     public interface ITimeWindow
@@ -74,7 +74,9 @@ namespace BriteMex.SoundCardIO
     {
       switch (window)
       {
-        case TimeWindowType.Rectangular: return 0;
+        case TimeWindowType.Rectangular:
+        case TimeWindowType.RectangularNormed:
+          return 0;
         case TimeWindowType.BlackmanHarris: return 4;
         case TimeWindowType.Nuttall4: return 5;
         case TimeWindowType.Blackman: return 3;
@@ -656,7 +658,7 @@ namespace BriteMex.SoundCardIO
     /// sqrt(f[i]·f[i+1]). The first band starts at 0 and the last ends at res·(fftL+1). Example:
     /// with centres 100 and 400 Hz, the shared edge is 200 Hz.
     /// </summary>
-    public static double[] ConvertToLinear(double frequencyResolution, int fftL, double[] frequencies, double[] values, bool valuesIn_dB)
+    public static double[] ConvertToLinear(double frequencyResolution, int fftL, double[] frequencies, double[] values, bool valuesIn_dB = false)
     {
       double[] ret_val = new double[fftL];
 

@@ -443,7 +443,7 @@ namespace BriteMex.SoundCardIO
                 // i1/i2 are re/im of bin i and i3/i4 of bin n/2 - i in complex terms. The pair is
                 // updated together, so each symmetric pair is touched only once.
                 i2 = 1 + (i1 = i + i);
-                i4 = 1 + (i3 = (uint)(n - i));
+                i4 = 1 + (i3 = (uint)(n - i1));
 
                 h1r = c1 * (data[i1] + data[i3]);
                 h1i = c1 * (data[i2] - data[i4]);

@@ -324,9 +324,8 @@ namespace BriteMex.SoundCardIO
                 int K = firLow.Length;
                 int halfTime = K / 2;
                 // The low band runs at fs / 8, so one tap step corresponds to 8 samples and the
-                // phase per tap is 8 times larger. The frequency / Decimation here scales by 1/8
-                // instead.
-                double factor = freqRespSaveFactor * frequency / Decimation;
+                // phase per tap is 8 times larger.
+                double factor = freqRespSaveFactor * frequency * Decimation;
                 for ( int k = 0; k < K; k++ )
                 {
                     resp += firLow[k] * Complex.Exp(Complex.ImaginaryOne * (k - halfTime) * factor);

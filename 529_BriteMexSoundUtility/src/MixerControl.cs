@@ -4,10 +4,10 @@ namespace BriteMex.SoundUtility
   /// Holds references for a mixer to control on output or input.
   /// </summary>
   /// <remarks>
-  /// You need only one instance of this class for both output and input. They are commonly needed to open, save status
+  /// The same methods serve output and input. They are commonly needed to open, save status
   /// of, setup and restore status of mixer.
   /// </remarks>
-  internal class MixerControl
+  public static partial class MixerControl
   {
     /// <summary>
     /// Opens an output mixer that the specified DSDevice object belongs to.
@@ -18,7 +18,7 @@ namespace BriteMex.SoundUtility
     /// <returns>
     /// The reference of the output mixer that the specified DSDevice object belongs to.
     /// </returns>
-    internal MixerOutputReference OpenOutputMixer(DSDevice dsDevice)
+    public static MixerOutputReference OpenOutputMixer(DSDevice dsDevice)
     {
       // Every call here forwards to MixerVista, so the save, setup and restore rules live there;
       // this class only fixes which reference type each direction uses.
@@ -31,7 +31,7 @@ namespace BriteMex.SoundUtility
     /// <param name="mixerReference">
     /// The reference of the output mixer to close.
     /// </param>
-    internal void CloseOutputMixer(MixerOutputReference mixerReference)
+    public static void CloseOutputMixer(MixerOutputReference mixerReference)
     {
       MixerVista.CloseOutputMixer(mixerReference);
     }
@@ -42,7 +42,7 @@ namespace BriteMex.SoundUtility
     /// <param name="mixerReference">
     /// The reference of the output mixer to save its status.
     /// </param>
-    internal void SaveOutputMixerStatus(MixerOutputReference mixerReference)
+    public static void SaveOutputMixerStatus(MixerOutputReference mixerReference)
     {
       // Must run before setup; restore does nothing unless a status has been saved.
       MixerVista.SaveOutputMixerStatus(mixerReference);
@@ -54,7 +54,7 @@ namespace BriteMex.SoundUtility
     /// <param name="mixerReference">
     /// The reference of the output mixer to restore its status.
     /// </param>
-    internal void RestoreOutputMixerStatus(MixerOutputReference mixerReference)
+    public static void RestoreOutputMixerStatus(MixerOutputReference mixerReference)
     {
       // Restoring is skipped when nothing was saved or setup never ran, so calling it twice or
       // without setup is harmless.
@@ -67,7 +67,7 @@ namespace BriteMex.SoundUtility
     /// <param name="mixerReference">
     /// The reference of the output mixer to prepare to be setup.
     /// </param>
-    internal void PrepareOutputMixerToPlay(MixerOutputReference mixerReference)
+    public static void PrepareOutputMixerToPlay(MixerOutputReference mixerReference)
     {
       // This only sets a flag on the reference and touches no device setting.
       MixerVista.PrepareOutputMixerToPlay(mixerReference);
@@ -79,7 +79,7 @@ namespace BriteMex.SoundUtility
     /// <param name="mixerReference">
     /// The reference of the mixer to prepare to be setup.
     /// </param>
-    internal void SetupOutputMixerToPlay(MixerOutputReference mixerReference)
+    public static void SetupOutputMixerToPlay(MixerOutputReference mixerReference)
     {
       // This marks the mixer modified before changing any level, so a later restore puts back the
       // saved values even when setup fails partway.
@@ -95,7 +95,7 @@ namespace BriteMex.SoundUtility
     /// <returns>
     /// The reference of the input mixer that the specified DSDevice object belongs to.
     /// </returns>
-    internal MixerInputReference OpenInputMixer(DSDevice dsDevice)
+    public static MixerInputReference OpenInputMixer(DSDevice dsDevice)
     {
       return MixerVista.OpenInputMixer(dsDevice);
     }
@@ -106,7 +106,7 @@ namespace BriteMex.SoundUtility
     /// <param name="mixerReference">
     /// The reference of the input mixer to close.
     /// </param>
-    internal void CloseInputMixer(MixerInputReference mixerReference)
+    public static void CloseInputMixer(MixerInputReference mixerReference)
     {
       MixerVista.CloseInputMixer(mixerReference);
     }
@@ -117,7 +117,7 @@ namespace BriteMex.SoundUtility
     /// <param name="mixerReference">
     /// The reference of the input mixer to save its status.
     /// </param>
-    internal void SaveInputMixerStatus(MixerInputReference mixerReference)
+    public static void SaveInputMixerStatus(MixerInputReference mixerReference)
     {
       MixerVista.SaveInputMixerStatus(mixerReference);
     }
@@ -128,7 +128,7 @@ namespace BriteMex.SoundUtility
     /// <param name="mixerReference">
     /// The reference of the input mixer to restore its status.
     /// </param>
-    internal void RestoreInputMixerStatus(MixerInputReference mixerReference)
+    public static void RestoreInputMixerStatus(MixerInputReference mixerReference)
     {
       MixerVista.RestoreInputMixerStatus(mixerReference);
     }
@@ -139,7 +139,7 @@ namespace BriteMex.SoundUtility
     /// <param name="mixerReference">
     /// The reference of the input mixer to prepare to be setup.
     /// </param>
-    internal void PrepareInputMixerToCapture(MixerInputReference mixerReference)
+    public static void PrepareInputMixerToCapture(MixerInputReference mixerReference)
     {
       MixerVista.PrepareInputMixerToCapture(mixerReference);
     }
@@ -150,7 +150,7 @@ namespace BriteMex.SoundUtility
     /// <param name="mixerReference">
     /// The reference of the mixer to prepare to be setup.
     /// </param>
-    internal void SetupInputMixerToCapture(MixerInputReference mixerReference)
+    public static void SetupInputMixerToCapture(MixerInputReference mixerReference)
     {
       MixerVista.SetupInputMixerToCapture(mixerReference);
     }
@@ -158,7 +158,7 @@ namespace BriteMex.SoundUtility
     /// <summary>
     /// Base class that holds a reference of a mixer.
     /// </summary>
-    internal abstract class MixerReferenceBase
+    public abstract class MixerReferenceBase
     {
       /// <summary>
       /// Initializes a new referent of a mixer.
@@ -234,14 +234,14 @@ namespace BriteMex.SoundUtility
     /// <summary>
     /// Mixer reference that is used for playing (rendering).
     /// </summary>
-    internal sealed class MixerOutputReference : MixerReferenceBase
+    public sealed class MixerOutputReference : MixerReferenceBase
     {
     }
 
     /// <summary>
     /// Mixer reference that is used for capturing.
     /// </summary>
-    internal sealed class MixerInputReference : MixerReferenceBase
+    public sealed class MixerInputReference : MixerReferenceBase
     {
     }
   }

@@ -1,0 +1,325 @@
+using System;
+using System.Runtime.InteropServices;
+using DirectShowTLB;
+using MSVidCtlLib;
+
+namespace BriteMex.SoundUtility
+{
+    public enum PlayState
+    {
+        Stopped,
+        Paused,
+        Playing
+    }
+
+    /// <summary>
+    /// The format a graph plays in.
+    /// </summary>
+    public interface IWaveFormat
+    {
+        int NoOfChannels { get; }
+
+        int SamplesPerSecond { get; }
+
+        int BitsPerSample { get; }
+    }
+
+    /// <summary>
+    /// What the sound controls see of a playing graph.
+    /// </summary>
+    public interface IBaseGraph
+    {
+        PlayState State { get; }
+
+        bool Mute { get; set; }
+
+        IWaveFormat WaveFormat { get; }
+
+        event EventHandler PlayingStarted;
+
+        event EventHandler PlayingStopped;
+
+        event EventHandler DeviceLost;
+
+        event EventHandler OneSecondEvent;
+    }
+
+    /// <summary>
+    /// Routing of the two source channels to the speakers of a multi-channel sound card.
+    /// </summary>
+    public interface IMultiChannelMatrixMixer
+    {
+        void SetGain(SourceChannel sourceChannel, float gain);
+
+        void ResetMixer(bool Route1to1);
+    }
+
+    /// <summary>
+    /// A DirectShow filter graph that plays to one sound card: the renderer filter of the card,
+    /// the card's mixer set up while the graph plays, start/stop/pause, position, volume and mute.
+    /// Derived graphs add their source filters and connect them to the renderer.
+    /// </summary>
+    public abstract class BaseGraph : LowLevelBaseGraph, IBaseGraph
+    {
+        /// <summary>
+        /// DirectShow's IBasicAudio volume of silence, in 1/100 dB.
+        /// </summary>
+        private const int Silence = -10000;
+
+        [CLSCompliant(false)]
+        protected IGraphBuilder graphBuilder;
+
+        [CLSCompliant(false)]
+        protected IBaseFilter renderFilter;
+
+        private readonly DSDevice audioRenderer;
+        private readonly MixerControl.MixerPreferences mixerPreferences;
+        private MixerControl.MixerOutputReference outputMixer;
+        private PlayState state = PlayState.Stopped;
+        private Volume currentVolume;
+        private bool mute;
+
+        /// <param name="existingFilterGraph">A graph to add to, or null for a new one.</param>
+        /// <param name="rendererID">The sound card to play to, or null when the graph has one.</param>
+        /// <exception cref="ArgumentException">Neither a graph nor a renderer is given.</exception>
+        /// <exception cref="NoHardwareException">The sound card is not there.</exception>
+        [CLSCompliant(false)]
+        protected BaseGraph(IGraphBuilder existingFilterGraph, DSDevice rendererID, MixerControl.MixerPreferences mixerPreferences)
+        {
+            if (existingFilterGraph == null && rendererID == null)
+                throw new ArgumentException("Either a renderer or a filter graph has to be supplied");
+
+            this.mixerPreferences = mixerPreferences ?? new MixerControl.MixerPreferences();
+            graphBuilder = existingFilterGraph ?? CreateGraphBuilder();
+            mediaEventEx = graphBuilder as IMediaEventEx;
+
+            if (rendererID != null)
+            {
+                audioRenderer = GetRender(rendererID);
+                renderFilter = CreateAndAddFilter(graphBuilder, audioRenderer);
+                if (audioRenderer.MmDevice != null)
+                {
+                    outputMixer = MixerControl.OpenOutputMixer(audioRenderer);
+                    MixerControl.SaveOutputMixerStatus(outputMixer);
+                    MixerControl.PrepareOutputMixerToPlay(outputMixer);
+                }
+            }
+            StartEventThread();
+        }
+
+        public PlayState State
+        {
+            get { return state; }
+        }
+
+        public bool Mute
+        {
+            get { return mute; }
+            set
+            {
+                mute = value;
+                ApplyVolume();
+            }
+        }
+
+        /// <summary>
+        /// Left and right level in dB (0 is full volume); kept while muted.
+        /// </summary>
+        public Volume CurrentVolume
+        {
+            get { return currentVolume; }
+            set
+            {
+                currentVolume = value;
+                ApplyVolume();
+            }
+        }
+
+        /// <summary>
+        /// The format the renderer was connected with, or null before the graph is connected.
+        /// </summary>
+        public IWaveFormat WaveFormat
+        {
+            get
+            {
+                if (renderFilter == null)
+                    return null;
+                IPin input;
+                Utils.GetPin(renderFilter, _PinDirection.PINDIR_INPUT, 0, out input);
+                if (input == null)
+                    return null;
+                try
+                {
+                    _AMMediaType mediaType;
+                    input.ConnectionMediaType(out mediaType);
+                    if (mediaType.pbFormat == IntPtr.Zero || mediaType.cbFormat < Marshal.SizeOf(typeof(WaveFormatEx)) - 2)
+                        return null;
+                    var format = new WaveFormatEx();
+                    Marshal.PtrToStructure(mediaType.pbFormat, format);
+                    return new GraphWaveFormat(format.nChannels, (int)format.nSamplesPerSec, format.wBitsPerSample);
+                }
+                finally
+                {
+                    SafeRelease(input);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The position of the stream in milliseconds.
+        /// </summary>
+        public int PositionmSec
+        {
+            get
+            {
+                var seeking = graphBuilder as IMediaSeeking;
+                if (seeking == null)
+                    return 0;
+                long position;
+                seeking.GetCurrentPosition(out position);
+                return (int)(position / 10000);
+            }
+        }
+
+        public virtual void Run()
+        {
+            SoundcardHandler.RegisterGraphToMixer(this, audioRenderer, outputMixer);
+            TriggerStartEvent();
+            ((IMediaControl)graphBuilder).Run();
+            state = PlayState.Playing;
+            StartOneSecondTimerEvents();
+        }
+
+        /// <summary>
+        /// Plays from startPosmSec for durationmSec; a negative duration plays to the end.
+        /// </summary>
+        public virtual void Run(int startPosmSec, int durationmSec)
+        {
+            var seeking = graphBuilder as IMediaSeeking;
+            if (seeking != null)
+            {
+                const int AbsolutePositioning = 0x1, NoPositioning = 0x0;
+                long start = startPosmSec * 10000L;
+                long stop = durationmSec < 0 ? 0 : (startPosmSec + (long)durationmSec) * 10000L;
+                seeking.SetPositions(ref start, AbsolutePositioning, ref stop, durationmSec < 0 ? NoPositioning : AbsolutePositioning);
+            }
+            Run();
+        }
+
+        public virtual void Pause()
+        {
+            ((IMediaControl)graphBuilder).Pause();
+            state = PlayState.Paused;
+        }
+
+        public virtual void Stop()
+        {
+            if (state == PlayState.Stopped)
+                return;
+            ((IMediaControl)graphBuilder).Stop();
+            state = PlayState.Stopped;
+            StopOneSecondTimerEvents();
+            if (audioRenderer != null)
+                SoundcardHandler.UnregisterGraphToMixer(this, audioRenderer);
+        }
+
+        [CLSCompliant(false)]
+        protected void AddSourceFilter(string fileName, string filterName, out IBaseFilter sourceFilter)
+        {
+            graphBuilder.AddSourceFilter(fileName, filterName, out sourceFilter);
+        }
+
+        /// <summary>
+        /// Connects the source's output pin to the renderer.
+        /// </summary>
+        [CLSCompliant(false)]
+        protected virtual void ConnectFilters(IBaseFilter sourceFilter, int outPinIndex, bool checkConnection = false)
+        {
+            ConnectFilters(sourceFilter, outPinIndex, renderFilter, 0, checkConnection);
+        }
+
+        /// <summary>
+        /// Connects the source through an intermediate filter (e.g. a compressor) to the renderer.
+        /// </summary>
+        [CLSCompliant(false)]
+        protected virtual void ConnectFilters(IBaseFilter sourceFilter, int sourceOutPinIndex, IBaseFilter intermediateFilter, int middleInPinIndex, int middleOutPinIndex)
+        {
+            ConnectFilters(sourceFilter, sourceOutPinIndex, intermediateFilter, middleInPinIndex, false);
+            ConnectFilters(intermediateFilter, middleOutPinIndex, renderFilter, 0, false);
+        }
+
+        /// <summary>
+        /// Connects one output pin to one input pin; with checkConnection the output pin must be
+        /// connected afterwards.
+        /// </summary>
+        [CLSCompliant(false)]
+        protected void ConnectFilters(IBaseFilter outFilter, int outPinIndex, IBaseFilter inFilter, int inPinIndex, bool checkConnection)
+        {
+            IPin outPin, inPin;
+            Utils.GetPin(outFilter, _PinDirection.PINDIR_OUTPUT, outPinIndex, out outPin);
+            Utils.GetPin(inFilter, _PinDirection.PINDIR_INPUT, inPinIndex, out inPin);
+            try
+            {
+                if (outPin == null || inPin == null)
+                    throw new ArgumentException("The filters have no such pins");
+                graphBuilder.Connect(outPin, inPin);
+                if (checkConnection)
+                {
+                    IPin connectedTo;
+                    outPin.ConnectedTo(out connectedTo);
+                    if (connectedTo == null)
+                        throw new InvalidOperationException("The filters could not be connected");
+                    SafeRelease(connectedTo);
+                }
+            }
+            finally
+            {
+                SafeRelease(outPin);
+                SafeRelease(inPin);
+            }
+        }
+
+        public override void Dispose()
+        {
+            Stop();
+            if (outputMixer != null)
+            {
+                MixerControl.RestoreOutputMixerStatus(outputMixer);
+                MixerControl.CloseOutputMixer(outputMixer);
+                outputMixer = null;
+            }
+            base.Dispose();
+            SafeRelease(renderFilter);
+            renderFilter = null;
+            if (audioRenderer != null)
+                audioRenderer.Dispose();
+        }
+
+        private void ApplyVolume()
+        {
+            var basicAudio = graphBuilder as IBasicAudio;
+            if (basicAudio == null)
+                return;
+            int volume, balance;
+            VolumeWithBalance(currentVolume, out volume, out balance);
+            basicAudio.put_Volume(mute ? Silence : volume);
+            basicAudio.put_Balance(balance);
+        }
+
+        private sealed class GraphWaveFormat : IWaveFormat
+        {
+            public GraphWaveFormat(int noOfChannels, int samplesPerSecond, int bitsPerSample)
+            {
+                NoOfChannels = noOfChannels;
+                SamplesPerSecond = samplesPerSecond;
+                BitsPerSample = bitsPerSample;
+            }
+
+            public int NoOfChannels { get; private set; }
+
+            public int SamplesPerSecond { get; private set; }
+
+            public int BitsPerSample { get; private set; }
+        }
+    }
+}

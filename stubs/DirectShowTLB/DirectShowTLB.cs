@@ -1,0 +1,130 @@
+// Stands in for the DirectShowTLB interop library: the DirectShow class ids, interfaces and pin helpers the sound graphs use (no DirectShow runtime exists here).
+using System;
+using System.Collections;
+using System.Runtime.InteropServices;
+using MSVidCtlLib;
+
+namespace DirectShowTLB
+{
+    public static class Clsid
+    {
+        public static readonly Guid FilterGraph = new Guid("E436EBB3-524F-11CE-9F53-0020AF0BA770");
+        public static readonly Guid DMOWrapperFilter = new Guid("94297043-BD82-4DFD-B0DE-8177739C6D20");
+    }
+
+    public static class DMOCategory
+    {
+        public static readonly Guid AudioDecoder = new Guid("57F2DB8B-E6BB-4513-9D43-DCD2A6593125");
+    }
+
+    /// <summary>
+    /// Filter graph event codes (EC_*).
+    /// </summary>
+    public enum EventCode
+    {
+        None = 0x00,
+        Complete = 0x01,
+        Paused = 0x0E,
+        DeviceLost = 0x1F
+    }
+
+    [ComImport, Guid("00855B90-CE1B-11D0-BD4F-00A0C911CE86"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IFileSinkFilter2
+    {
+        void SetFileName([MarshalAs(UnmanagedType.LPWStr)] string pszFileName, [MarshalAs(UnmanagedType.IUnknown)] object pmt);
+
+        void SetMode(int dwFlags);
+    }
+
+    [ComImport, Guid("52D6F586-9F0F-4824-8FC8-E32CA04930C2"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IDMOWrapperFilter
+    {
+        void Init(ref Guid clsidDMO, ref Guid catDMO);
+    }
+
+    [ComImport, Guid("54C39221-8380-11D0-B3F0-00AA003761C5"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IAMAudioInputMixer
+    {
+    }
+
+    [ComImport, Guid("55272A00-42CB-11CE-8135-00AA004BB851"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IPropertyBag
+    {
+        void Write([MarshalAs(UnmanagedType.LPWStr)] string pszPropName, ref object pVar);
+    }
+
+    /// <summary>
+    /// Pin lookups on a filter.
+    /// </summary>
+    public static class Utils
+    {
+        /// <summary>
+        /// The index-th pin of the given direction, or null.
+        /// </summary>
+        public static void GetPin(IBaseFilter filter, _PinDirection direction, int index, out IPin pin)
+        {
+            pin = null;
+            IEnumPins pins;
+            filter.EnumPins(out pins);
+            IPin candidate;
+            uint fetched;
+            while (true)
+            {
+                pins.Next(1, out candidate, out fetched);
+                if (fetched == 0 || candidate == null)
+                    break;
+                _PinDirection candidateDirection;
+                candidate.QueryDirection(out candidateDirection);
+                if (candidateDirection == direction && index-- == 0)
+                {
+                    pin = candidate;
+                    break;
+                }
+                Marshal.ReleaseComObject(candidate);
+            }
+            Marshal.ReleaseComObject(pins);
+        }
+
+        /// <summary>
+        /// The input pins of the filter that are audio input mixers (a capture device's lines).
+        /// </summary>
+        public static void EnumMixerPins(IBaseFilter filter, out ArrayList mixerPins)
+        {
+            mixerPins = new ArrayList();
+            IEnumPins pins;
+            filter.EnumPins(out pins);
+            IPin candidate;
+            uint fetched;
+            while (true)
+            {
+                pins.Next(1, out candidate, out fetched);
+                if (fetched == 0 || candidate == null)
+                    break;
+                _PinDirection direction;
+                candidate.QueryDirection(out direction);
+                if (direction == _PinDirection.PINDIR_INPUT && candidate is IAMAudioInputMixer)
+                    mixerPins.Add(candidate);
+                else
+                    Marshal.ReleaseComObject(candidate);
+            }
+            Marshal.ReleaseComObject(pins);
+        }
+    }
+}
+
+namespace DirectShowTLB
+{
+    /// <summary>
+    /// The mixing matrix of the multi-channel mixer filter ("JALVETRO MultiChannelMixer"): the gain
+    /// from each input channel to each output channel. Its interface id is not known here.
+    /// </summary>
+    public interface IMultiChannelMixer
+    {
+        /// <summary>
+        /// 0 routes each input to the output of the same index, 1 restores the filter's defaults.
+        /// </summary>
+        void SetToDefault(int nLine);
+
+        void SetMixerGain(float gain, int inputChannel, int outputChannel);
+    }
+}
