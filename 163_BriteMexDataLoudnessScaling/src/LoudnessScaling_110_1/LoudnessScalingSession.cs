@@ -10,13 +10,13 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1
     /// </summary>
     [XmlType(Namespace = nameSpace)]
     [XmlRoot(Namespace = nameSpace)]
-    [Compression(Libraries.BinarySerializer.Compression.No)]
+    [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
     public class LoudnessScalingSession : LoudnessScaling_110.LoudnessScalingSession, IFriendlyConverter
     {
         public const string nameSpace = "urn:schemas-jaldera-com:LoudnessScaling_110_1";
 
-        private Libraries.BinarySerializer.VarList<ExcludedPointsInfo> excludedPointsInfo = new Libraries.BinarySerializer.VarList<ExcludedPointsInfo>();
-        public Libraries.BinarySerializer.VarList<ExcludedPointsInfo> ExcludedPointsInfo
+        private NorsaVel.BinarySerializer.VarList<ExcludedPointsInfo> excludedPointsInfo = new NorsaVel.BinarySerializer.VarList<ExcludedPointsInfo>();
+        public NorsaVel.BinarySerializer.VarList<ExcludedPointsInfo> ExcludedPointsInfo
         {
             get { return excludedPointsInfo; }
             set { excludedPointsInfo = value; }
