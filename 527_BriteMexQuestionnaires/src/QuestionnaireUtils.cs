@@ -120,7 +120,7 @@ namespace BriteMex.Questionnaires
     /// inlineText is parsed as XAML inside a TextBlock, so it may hold inline markup such as Run or
     /// Bold; a bare '&lt;' or '&amp;' makes the parse throw.
     /// </summary>
-    public static TextBlock CreateTextBlock(string inlineText, System.Windows.FontWeight? fontWeight = null, System.Windows.FontStyle? fontStyle = null, Thickness? margin = null, VerticalAlignment? verticalAlignment = null, double fontSize = 12.0)
+    public static TextBlock CreateTextBlock(string inlineText, System.Windows.FontWeight? fontWeight = null, System.Windows.FontStyle? fontStyle = null, Thickness? margin = null, VerticalAlignment? alignment = null, double fontSize = 12.0)
     {
       var trial2 = new StringBuilder();
       trial2.AppendLine("<TextBlock xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" >");
@@ -140,7 +140,7 @@ namespace BriteMex.Questionnaires
       if (fontStyle != null)
         tb.FontStyle = (System.Windows.FontStyle) fontStyle;
 
-      // When no margin is given the block is centred vertically; an explicit verticalAlignment
+      // When no margin is given the block is centred vertically; an explicit alignment
       // overrides either case.
       if (margin != null)
         tb.Margin = (Thickness) margin;
@@ -148,8 +148,8 @@ namespace BriteMex.Questionnaires
         tb.VerticalAlignment = VerticalAlignment.Center;
 
 
-      if (verticalAlignment != null)
-        tb.VerticalAlignment = (VerticalAlignment) verticalAlignment;
+      if (alignment != null)
+        tb.VerticalAlignment = (VerticalAlignment) alignment;
 
       return tb;
     }
@@ -166,9 +166,9 @@ namespace BriteMex.Questionnaires
       grid.Children.Add(border);
     }
 
-    public static void CreateTextBlock(string inlinetext, Grid grid, int row = 0, int col = 0, int colSpan = 1, FontWeight? fontWeight = null, FontStyle? fontStyle = null, Thickness? margin = null, VerticalAlignment? verticalAlignment = null, double fontSize = 12.0)
+    public static void CreateTextBlock(string inlinetext, Grid grid, int row = 0, int col = 0, int colSpan = 1, FontWeight? fontWeight = null, FontStyle? fontStyle = null, Thickness? margin = null, VerticalAlignment? alignment = null, double fontSize = 12.0)
     {
-      var tb = CreateTextBlock(inlinetext, fontWeight, fontStyle, margin, verticalAlignment, fontSize);
+      var tb = CreateTextBlock(inlinetext, fontWeight, fontStyle, margin, alignment, fontSize);
 
       Grid.SetRow(tb, row);
       Grid.SetColumn(tb, col);

@@ -90,17 +90,17 @@ namespace BriteMex.Questionnaires.CTEQuestionnaire
 
         private bool IsEarMissingAndBothEarsWhereNotSelected(CTEDataModel data)
         {
-            return data.TinnitusEar == CTEDataModel.Ear.NotFilledIn && data.TheBinauralStatus == CTEDataModel.Binaural.NotFilledIn;
+            return data.TinnitusEar == Ear.Undefined && data.TheBinauralStatus == BinauralStatus.Undefined;
         }
 
         private bool IsHandMissing(CTEDataModel data)
         {
-            return data.PatientHand == CTEDataModel.Hand.NotFilledIn;
+            return data.PatientHand == Hand.Undefined;
         }
 
         private bool IsHasTinnitusInFaceMissing(CTEDataModel data)
         {
-            return data.DoesThePatientHaveTinnitus == CTEDataModel.YesNo.NotFilledIn;
+            return data.DoesThePatientHaveTinnitus == DoesThePatientHaveTinnitus.NoAnswer;
         }
 
         private bool IsOldEvaluationResultMissing()
@@ -108,7 +108,7 @@ namespace BriteMex.Questionnaires.CTEQuestionnaire
             // Throws if the current index is past the end of Evaluations; a null slot counts as
             // not missing.
             var currentEvaluation = _data.Evaluations[_indexOfCurrentEvaluation];
-            return currentEvaluation != null && currentEvaluation.EvaluationResult == Evaluation.Result.NotFilledIn;
+            return currentEvaluation != null && currentEvaluation.EvaluationResult == EvaluationResult.NoEvaluation;
         }
     }
 }

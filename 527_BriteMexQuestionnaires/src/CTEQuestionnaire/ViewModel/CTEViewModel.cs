@@ -332,7 +332,7 @@ namespace BriteMex.Questionnaires.CTEQuestionnaire.ViewModel
         /// </summary>
         internal bool HasReadonlyEar()
         {
-            if (TinnitusEar.GetTinnitusEar() == Ear.None)
+            if (TinnitusEar.GetTinnitusEar() == Ear.Undefined)
             {
                 return false;
             }
@@ -342,7 +342,7 @@ namespace BriteMex.Questionnaires.CTEQuestionnaire.ViewModel
 
         internal bool HasReadonlyBinauralStatus()
         {
-            if (TheBinauralStatus.GetBinauralStatus() == BinauralStatus.NoAnswer)
+            if (TheBinauralStatus.GetBinauralStatus() == BinauralStatus.Undefined)
             {
                 return false;
             }
@@ -352,7 +352,7 @@ namespace BriteMex.Questionnaires.CTEQuestionnaire.ViewModel
 
         internal bool HasReadonlyHand()
         {
-            if (PatientHand.GetPatientHand() == Hand.NoAnswer)
+            if (PatientHand.GetPatientHand() == Hand.Undefined)
             {
                 return false;
             }
@@ -362,7 +362,7 @@ namespace BriteMex.Questionnaires.CTEQuestionnaire.ViewModel
 
         internal bool HasReadonlyTinnitusQuestion()
         {
-            if (this.DoesThePatientHaveTinnitus.GetDoesThePatientHaveTinnitus() == DoesThePatientHaveTinnitus.NoAnswer)
+            if (this.DoesThePatientHaveTinnitus.GetDoesThePatientHaveTinnitus() == ViewModel.DoesThePatientHaveTinnitus.NoAnswer)
             {
                 return false;
             }
@@ -515,7 +515,7 @@ namespace BriteMex.Questionnaires.CTEQuestionnaire.ViewModel
         /// </summary>
         public bool IsValid()
         {
-            return EvaluationResult != EvaluationResult.None || IsOld();
+            return EvaluationResult != EvaluationResult.NoEvaluation || IsOld();
         }
 
         /// <summary>
@@ -576,5 +576,29 @@ namespace BriteMex.Questionnaires.CTEQuestionnaire.ViewModel
         public string ShortText { get; set; } 
 
         public string LongText { get; set; } 
+    }
+}
+
+namespace BriteMex.Questionnaires.CTEQuestionnaire.ViewModel
+{
+    /// <summary>
+    /// The view's data context: the questionnaire's texts and the data shown.
+    /// </summary>
+    public sealed class CTEViewModel
+    {
+        public CTEViewModel()
+        {
+            DataInView = new CTEDataViewModel();
+        }
+
+        public CTETextModel Texts { get; private set; }
+
+        public CTEDataViewModel DataInView { get; set; }
+
+        public void SetTexts(CTETextModel texts)
+        {
+            Texts = texts;
+            DataInView.SetTextState(texts);
+        }
     }
 }
