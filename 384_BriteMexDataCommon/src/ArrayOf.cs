@@ -95,6 +95,14 @@ namespace BriteMex.Data.Common
 		protected ArrayOfValue()
 		{
 			array = new T[GetSize()];
+			Initialize();
+		}
+
+		/// <summary>
+		/// Sets the start values; the values start at zero.
+		/// </summary>
+		protected virtual void Initialize()
+		{
 		}
 
 		protected abstract int GetSize();
@@ -116,23 +124,44 @@ namespace BriteMex.Data.Common
 		public override IEnumerator GetEnumerator() { return array.GetEnumerator(); }
 	}
 
-	/// <summary>
-	/// Values start at -32767, the mark of a value not measured.
-	/// </summary>
 	public abstract class ArrayOfInt16 : ArrayOfValue<Int16>, IBaseElement
 	{
 		public const Int16 NoValue = -32767;
 
-		protected ArrayOfInt16()
-		{
-			for (int i = 0; i < array.Length; i++) array[i] = NoValue;
-		}
-
+		/// <summary>
+		/// Valid once a value is set: neither zero nor the mark of a value not measured.
+		/// </summary>
 		public bool IsValid()
 		{
-			return Array.Exists(array, value => value != NoValue);
+			return Array.Exists(array, value => value != 0 && value != NoValue);
 		}
 	}
 
 	public abstract class ArrayOfFloat : ArrayOfValue<float> { }
+}
+
+namespace BriteMex.Data.Common
+{
+	/// <summary>
+	/// Extension data for the elements of another array, its master, slot by slot: it counts
+	/// as many slots as the master does, so slot i stays paired with the master's slot i even
+	/// where the extension itself holds nothing.
+	/// </summary>
+	public abstract class ArrayWithMaster<T, TMasterArray, TMaster> : ArrayOf<T>
+		where T : IBaseElement, new()
+		where TMasterArray : ArrayOf<TMaster>
+		where TMaster : IBaseElement, new()
+	{
+		private TMasterArray master;
+
+		public void SetMaster(TMasterArray masterArray)
+		{
+			master = masterArray;
+		}
+
+		public override int Count
+		{
+			get { return master == null ? base.Count : Math.Max(base.Count, Math.Min(master.Count, Capacity)); }
+		}
+	}
 }

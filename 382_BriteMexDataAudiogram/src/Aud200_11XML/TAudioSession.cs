@@ -26,7 +26,7 @@ namespace BriteMex.Data.Audiogram.Aud200_11XML
     [XmlTypeAttribute(Namespace = TAudioSession.NameSpace)]
     [XmlRootAttribute(Namespace = TAudioSession.NameSpace)]
     public class TAudioSession :
-    Modules.XmlActionSerializer.Interface.IFriendlyConverter
+    IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter
     {
         #region ToneAudiogram
 
@@ -348,7 +348,7 @@ namespace BriteMex.Data.Audiogram.Aud200_11XML
         public bool ShouldSerializeStengerTone()
         {
             // A Stenger result counts as empty only when both Value and Standard are zero.
-            return _stengerTone.Value.Value != 0 || (_stengerTone.Value.Standard != 0);
+            return _stengerTone.Value != 0 || (_stengerTone.Standard != 0);
         }
 
 
@@ -363,7 +363,7 @@ namespace BriteMex.Data.Audiogram.Aud200_11XML
 
         public bool ShouldSerializeStengerSpeech()
         {
-            return _stengerSpeech.Value.Value != 0 || (_stengerSpeech.Value.Standard != 0);
+            return _stengerSpeech.Value != 0 || (_stengerSpeech.Standard != 0);
         }
 
         private Aud200_2.Rinne _rinne = new Aud200_2.Rinne();
@@ -1693,7 +1693,7 @@ namespace BriteMex.Data.Audiogram.Aud200_11XML
         /// The conversion is delegated to the implicit operator, so it produces a new stored
         /// session each time.
         /// </summary>
-        object Modules.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
+        object IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter.Convert()
         {
             return (Aud200_11.TAudioSession)this;
         }
