@@ -2199,7 +2199,32 @@ namespace BriteMex.Plugin
         /// <summary>
         /// Device is connected.
         /// </summary>
-        Connected = 0x2
+        Connected = 0x2,
+
+        /// <summary>
+        /// The device is connected and ready to measure.
+        /// </summary>
+        Ready = 0x4,
+
+        /// <summary>
+        /// The device is attached but not connected yet.
+        /// </summary>
+        Attached = 0x8,
+
+        /// <summary>
+        /// The (simulated) device is being initialised.
+        /// </summary>
+        SimInit = 0x10,
+
+        /// <summary>
+        /// The plug-in has no device.
+        /// </summary>
+        NotSupported = 0x20,
+
+        /// <summary>
+        /// The name the kernel's process uses for Disconnected.
+        /// </summary>
+        NotConnected = Disconnected
     }
 
     /// <summary>
@@ -2256,7 +2281,17 @@ namespace BriteMex.Plugin
         /// <summary>
         /// The no more data to store.
         /// </summary>
-        NoMoreDataToStore
+        NoMoreDataToStore,
+
+        /// <summary>
+        /// Nothing keeps the editing open; it may end.
+        /// </summary>
+        Ok,
+
+        /// <summary>
+        /// Another name for Ok.
+        /// </summary>
+        Yes = Ok
     }
 
     /// <summary>

@@ -24,6 +24,12 @@ namespace BriteMex.Plugin
         private Object _publicData;
         private Object _privateData;
 
+        /// <summary>An action without private data.</summary>
+        public NoahAction( ActionData actionData, Object publicData )
+            : this( actionData, publicData, null )
+        {
+        }
+
         /// <summary> Constructs a SessionAction with the specified data </summary>
         /// <param name="actionData"> The action information of this action </param>
         /// <param name="publicData"> The public data </param>

@@ -1,8 +1,14 @@
 using System;
-using IxbeVel.MeasurementMetaData.Interface;
 
 namespace BriteMex.Plugin
 {
+	/// <summary>
+	/// The measurement data (public part) of an action; Clone gives the plug-in a copy of its data.
+	/// </summary>
+	public interface IPluginMeasurementData : ICloneable
+	{
+	}
+
 	/// <summary>
 	/// Carries a plug-in's measurement data that does not implement IPluginMeasurementData itself.
 	/// </summary>

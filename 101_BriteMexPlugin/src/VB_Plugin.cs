@@ -71,6 +71,8 @@ namespace BriteMex.Plugin
 		/// Tests for OAE are unlocked
 		/// </summary>
 		UserTestsAreUnlocked,
+		UserTest_Disable_LockOpen,
+		UserTest_Enable_LockOpen,
 	}
 }
 
@@ -138,6 +140,7 @@ namespace BriteMex.Plugin
 		/// above it would silently renumber it.
 		/// </summary>
 		Immittance2,
+		GenericQuestionnairePlugin = Questionnaire,
 	}
 }
 

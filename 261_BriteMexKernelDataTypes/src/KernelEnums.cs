@@ -97,4 +97,38 @@ namespace BriteMex.Kernel.Data.Types
         ToogleWysiwygReports = PrintUsingWysiwyg,
         GetWysiwygFeatureState = UpdatePrintUsingWysiwygFromReportPreview
     }
+
+    /// <summary>
+    /// The module (program) an installation registers with the host database.
+    /// </summary>
+    public enum OmsModule
+    {
+        Base,
+        AUD,
+        REM,
+        VSM,
+        IMM,
+        CAM,
+        HIT,
+        OAE,
+        AuditBase,
+        Suite,
+        DataAcquisit,
+        Editor,
+        Start,
+        QaQc,
+        Project,
+        Target,
+        Pyroxene
+    }
+
+    /// <summary>
+    /// Receives a progress or log message.
+    /// </summary>
+    public delegate void LogMessageMethod(string message);
+
+    /// <summary>
+    /// Receives a menu or tool bar command.
+    /// </summary>
+    public delegate void CommandEventHandler(object sender, CommandEventArgs e);
 }

@@ -1,4 +1,5 @@
 using BriteMex.LowLevelUtility;
+using BriteMex.Plugin;
 
 namespace BriteMex.Kernel.Logic.ActionHandler
 {

@@ -30,6 +30,14 @@ namespace BriteMex.License
             return false;
         }
 
+        /// <summary>
+        /// False for every hardware (device) key: the verifier is not part of this build.
+        /// </summary>
+        public static bool IsValidHardwareKey(string key, long serialNumber)
+        {
+            return false;
+        }
+
         /// <summary>Refused: this build makes no keys.</summary>
         public static string GenerateBaseKey(Type type, uint random)
         {

@@ -38,7 +38,11 @@ namespace BriteMex.LowLevelUtility
     {
         On,
         Off,
-        TemporarilyOff
+        TemporarilyOff,
+        // The names the user-test lock page uses.
+        Yes = On,
+        No = Off,
+        TurnedOn = TemporarilyOff
     }
     /// <summary>
     /// Enum for Jalvetro.LowLevelUtility.MessageBoxes.MsgBox.ShowYesNoCancel()

@@ -115,11 +115,4 @@ namespace IxbeVel.MeasurementMetaData.Interface
     public class Actions : List<ActionData>
     {
     }
-
-    /// <summary>
-    /// The measurement data (public part) of an action; Clone gives the plug-in a copy of its data.
-    /// </summary>
-    public interface IPluginMeasurementData : ICloneable
-    {
-    }
 }

@@ -8,13 +8,14 @@ namespace NorsaVel.GenericXmlSerializer
 {
     /// <summary>
     /// Writes objects as XML and reads them back with XmlSerializer, to and from strings, files,
-    /// streams and XML readers and writers. extraTypes names derived types the object may hold.
+    /// streams and XML readers and writers. rootElementName, when given, is the name of the root
+    /// element instead of the type's own (e.g. one file read as several types).
     /// </summary>
     public static class GenericXmlSerializer
     {
-        private static XmlSerializer GetSerializer(Type type, Type[] extraTypes)
+        private static XmlSerializer GetSerializer(Type type, string rootElementName)
         {
-            return extraTypes == null || extraTypes.Length == 0 ? new XmlSerializer(type) : new XmlSerializer(type, extraTypes);
+            return rootElementName == null ? new XmlSerializer(type) : new XmlSerializer(type, new XmlRootAttribute(rootElementName));
         }
 
         /// <summary>
@@ -35,31 +36,31 @@ namespace NorsaVel.GenericXmlSerializer
             return GetSerializer(type, null).Deserialize(reader);
         }
 
-        public static string ObjectToXmlString<T>(T obj, Type[] extraTypes = null)
+        public static string ObjectToXmlString<T>(this T obj, string rootElementName = null)
         {
             using (var writer = new Utf8StringWriter())
             {
-                GetSerializer(typeof(T), extraTypes).Serialize(writer, obj);
+                GetSerializer(typeof(T), rootElementName).Serialize(writer, obj);
                 return writer.ToString();
             }
         }
 
-        public static T XmlStringToObject<T>(string xml, Type[] extraTypes = null)
+        public static T XmlStringToObject<T>(this string xml, string rootElementName = null)
         {
             using (var reader = new StringReader(xml))
-                return (T)GetSerializer(typeof(T), extraTypes).Deserialize(reader);
+                return (T)GetSerializer(typeof(T), rootElementName).Deserialize(reader);
         }
 
-        public static void ObjectToXmlFile<T>(T obj, string path, Type[] extraTypes = null)
+        public static void ObjectToXmlFile<T>(this T obj, string path, string rootElementName = null)
         {
             using (var stream = new FileStream(path, FileMode.Create, FileAccess.Write))
-                GetSerializer(typeof(T), extraTypes).Serialize(stream, obj);
+                GetSerializer(typeof(T), rootElementName).Serialize(stream, obj);
         }
 
-        public static T XmlFileToObject<T>(string path, Type[] extraTypes = null)
+        public static T XmlFileToObject<T>(this string path, string rootElementName = null)
         {
             using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
-                return (T)GetSerializer(typeof(T), extraTypes).Deserialize(stream);
+                return (T)GetSerializer(typeof(T), rootElementName).Deserialize(stream);
         }
 
         /// <summary>

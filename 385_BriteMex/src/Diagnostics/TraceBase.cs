@@ -8,6 +8,7 @@ using System.Security;
 using System.Text;
 using System.Threading;
 using System.Xml;
+using Jalvetro.Framework.DI.Interface.Register;
 using ValdaVan.Modules.Common.Logger.Interface;
 
 namespace BriteMex.Diagnostics
@@ -360,6 +361,7 @@ namespace BriteMex.Diagnostics
         /// <summary>
         /// The trace as the ILogger the DI container hands out.
         /// </summary>
+        [RegisterType(typeof(ILogger))]
         private sealed class TraceLogger : ILogger
         {
             private readonly TraceBase trace;
