@@ -1328,11 +1328,12 @@ namespace Jalvetro.Framework.Libraries.UnityShell
 
         /// <summary>
         /// Unity 5 takes no mapped class together with a factory, so the factory is registered for
-        /// the interface and is handed the class.
+        /// the interface and is handed the class; an open generic class is closed with the type
+        /// arguments of the interface being resolved.
         /// </summary>
         private void RegisterFactory(Type interfaceType, Type classImplementation, string name, IFactoryLifetimeManager lifetimeManager, Func<IUnityContainer, Type, string, object> factory)
         {
-            _uc.RegisterFactory(interfaceType, name, (uc, type, n) => factory(uc, classImplementation, n), lifetimeManager);
+            _uc.RegisterFactory(interfaceType, name, (uc, type, n) => factory(uc, classImplementation.IsGenericTypeDefinition ? classImplementation.MakeGenericType(type.GetGenericArguments()) : classImplementation, n), lifetimeManager);
         }
 
         /// <summary>
