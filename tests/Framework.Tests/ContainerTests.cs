@@ -42,7 +42,9 @@ namespace Framework.Tests
             var start = new ProcessStartInfo("mono", "\"" + Path.Combine(Dir, "BriteMex.Kernel.BuildDependencyCache.exe") + "\"") { UseShellExecute = false };
             using (var process = Process.Start(start))
             {
-                process.WaitForExit();
+                // On an error 214 shows the exception dialog of a non-release build; the test does not wait for it.
+                if (!process.WaitForExit(120000))
+                    process.Kill();
                 Assert.AreEqual(0, process.ExitCode);
             }
 
