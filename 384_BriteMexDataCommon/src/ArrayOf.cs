@@ -137,7 +137,16 @@ namespace BriteMex.Data.Common
 		}
 	}
 
-	public abstract class ArrayOfFloat : ArrayOfValue<float> { }
+	public abstract class ArrayOfFloat : ArrayOfValue<float>, IBaseElement
+	{
+		/// <summary>
+		/// Valid once a value is set, as for ArrayOfInt16.
+		/// </summary>
+		public bool IsValid()
+		{
+			return Array.Exists(array, value => value != 0 && value != ArrayOfInt16.NoValue);
+		}
+	}
 }
 
 namespace BriteMex.Data.Common

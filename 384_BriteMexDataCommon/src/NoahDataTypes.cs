@@ -258,7 +258,12 @@ namespace BriteMex.Data.Common
 		// Names the callers use for the members above.
 		True = BOOL_TRUE,
 		False = BOOL_FALSE,
-		Undefined = BOOL_Undefined
+		Undefined = BOOL_Undefined,
+		TTrue = BOOL_TRUE,
+		TFalse = BOOL_FALSE,
+		bTrue = BOOL_TRUE,
+		bFalse = BOOL_FALSE,
+		bl_Undefined = BOOL_Undefined
 	};
 	#endregion
 

@@ -6,6 +6,7 @@ using BriteMex.Data.Oae.SOae200;
 using BriteMex.Data.Oae.SOae200_1;
 using BriteMex.Data.Oae.TeSeCommon;
 using BriteMex.Data.Oae.TeSeCommon200_1;
+using Samples1024 = BriteMex.Data.Oae.TeSeCommon200_1.Samples1024;
 using NorsaVel.BinarySerializer;
 using NorsaVel.NoahDataTypeCodes;
 using IxbeVel.XmlActionSerializer.Interface;

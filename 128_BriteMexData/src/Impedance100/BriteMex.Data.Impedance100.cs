@@ -18,7 +18,11 @@ namespace BriteMex.Data.Impedance100
   public enum TReflexResult : int
   {
   ImpTRUE = 1,
-  ImpFALSE = 0
+  ImpFALSE = 0,
+  // names Impedance100_2_XPort and 100_3 use
+  PRESENT = ImpTRUE,
+  ABSENT = ImpFALSE,
+  Unknown = -32767
   }
 
   public enum TRflxTestType : int

@@ -642,10 +642,10 @@ namespace BriteMex.Data.Impedance100_NOAHAud
         {
             BriteMex.Data.Impedance100.TImpedanceSession noah = new Impedance100.TImpedanceSession();
 
-            Impedance100.Helper.CopyElements(noah.TympTest, noahAud.TympTest, typeof(Impedance100.TTympTest3));
-            Impedance100.Helper.CopyElements(noah.ReflexTest, noahAud.ReflexTest, typeof(Impedance100.TReflexTest16));
-            Impedance100.Helper.CopyElements(noah.EtfIntactTest, noahAud.EtfIntactTest, typeof(Impedance100.TEtfIntactTest1));
-            Impedance100.Helper.CopyElements(noah.EtfPerforatedTest, (Impedance100.TEtfPerfTest1)noahAud.EtfPerforatedTest, typeof(Impedance100.TEtfPerfTest1));
+            Common.Helper.CopyElements(noah.TympTest, noahAud.TympTest, typeof(Impedance100.TTympTest3));
+            Common.Helper.CopyElements(noah.ReflexTest, noahAud.ReflexTest, typeof(Impedance100.TReflexTest16));
+            Common.Helper.CopyElements(noah.EtfIntactTest, noahAud.EtfIntactTest, typeof(Impedance100.TEtfIntactTest1));
+            Common.Helper.CopyElements(noah.EtfPerforatedTest, (Impedance100.TEtfPerfTest1)noahAud.EtfPerforatedTest, typeof(Impedance100.TEtfPerfTest1));
 
             return noah;
         }

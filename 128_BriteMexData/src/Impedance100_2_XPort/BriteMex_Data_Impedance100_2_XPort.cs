@@ -46,7 +46,7 @@ namespace BriteMex.Data.Impedance100_2_XPort
 		{
 			// Copies only the members declared by the standard type; NormRegion goes through
 			// ToNoahExt.
-			BriteMex.Data.Impedance100.Helper.CopyElements(noah, xport, typeof(BriteMex.Data.Impedance100.TTyMeasCond));
+			BriteMex.Data.Common.Helper.CopyElements(noah, xport, typeof(BriteMex.Data.Impedance100.TTyMeasCond));
 		}
 
 		internal static void ToNoahExt(TTyMeasCondExt noah, TTyMeasCond xport)
@@ -57,7 +57,7 @@ namespace BriteMex.Data.Impedance100_2_XPort
 
 		internal static void FromNoah(TTyMeasCond xport, BriteMex.Data.Impedance100.TTyMeasCond noah)
 		{
-			BriteMex.Data.Impedance100.Helper.CopyElements(xport, noah, typeof(BriteMex.Data.Impedance100.TTyMeasCond));
+			BriteMex.Data.Common.Helper.CopyElements(xport, noah, typeof(BriteMex.Data.Impedance100.TTyMeasCond));
 		}
 
 		internal static void FromNoahExt(TTyMeasCond xport, TTyMeasCondExt noah)
@@ -163,7 +163,7 @@ namespace BriteMex.Data.Impedance100_2_XPort
 		{
 			// Copies the base test fields, then the condition, whose extended part goes through
 			// ToNoahExt.
-			BriteMex.Data.Impedance100.Helper.CopyElements(noah, xPort, typeof(BriteMex.Data.Impedance100.TTympTestBase));
+			BriteMex.Data.Common.Helper.CopyElements(noah, xPort, typeof(BriteMex.Data.Impedance100.TTympTestBase));
 			TTyMeasCond.ToNoah(noah.MeasCond, xPort.MeasCond);
 		}
 
@@ -177,7 +177,7 @@ namespace BriteMex.Data.Impedance100_2_XPort
 
 		internal static void FromNoah(TTympTest xPort, BriteMex.Data.Impedance100.TTympTest noah)
 		{
-			BriteMex.Data.Impedance100.Helper.CopyElements(xPort, noah, typeof(BriteMex.Data.Impedance100.TTympTestBase));
+			BriteMex.Data.Common.Helper.CopyElements(xPort, noah, typeof(BriteMex.Data.Impedance100.TTympTestBase));
 			TTyMeasCond.FromNoah(xPort.MeasCond, noah.MeasCond);
 		}
 
@@ -329,7 +329,7 @@ namespace BriteMex.Data.Impedance100_2_XPort
 		/// </summary>
 		internal static void ToNoah(BriteMex.Data.Impedance100.TImpMeasCond noah, TImpMeasCond xport)
 		{
-			BriteMex.Data.Impedance100.Helper.CopyElements(noah, xport, typeof(BriteMex.Data.Impedance100.TImpMeasCond));
+			BriteMex.Data.Common.Helper.CopyElements(noah, xport, typeof(BriteMex.Data.Impedance100.TImpMeasCond));
 		}
 
 		internal static void ToNoahExt(TImpMeasCondExt noah, TImpMeasCond xPort)
@@ -346,7 +346,7 @@ namespace BriteMex.Data.Impedance100_2_XPort
 
 		internal static void FromNoah(TImpMeasCond xport, BriteMex.Data.Impedance100.TImpMeasCond noah)
 		{
-			BriteMex.Data.Impedance100.Helper.CopyElements(xport, noah, typeof(BriteMex.Data.Impedance100.TImpMeasCond));
+			BriteMex.Data.Common.Helper.CopyElements(xport, noah, typeof(BriteMex.Data.Impedance100.TImpMeasCond));
 		}
 
 		internal static void FromNoahExt(TImpMeasCond xPort, TImpMeasCondExt noah)
@@ -492,7 +492,7 @@ namespace BriteMex.Data.Impedance100_2_XPort
 		
 		internal static void ToNoah(BriteMex.Data.Impedance100.TReflexTest noah, TReflexTest xPort)
 		{
-			BriteMex.Data.Impedance100.Helper.CopyElements(noah, xPort, typeof(BriteMex.Data.Impedance100.TReflexTestBase));
+			BriteMex.Data.Common.Helper.CopyElements(noah, xPort, typeof(BriteMex.Data.Impedance100.TReflexTestBase));
 			TImpMeasCond.ToNoah(noah.ImpMeasCond, xPort.ImpMeasCond);
 		}
 
@@ -508,7 +508,7 @@ namespace BriteMex.Data.Impedance100_2_XPort
 
 		internal static void FromNoah(TReflexTest xPort, BriteMex.Data.Impedance100.TReflexTest noah)
 		{
-			BriteMex.Data.Impedance100.Helper.CopyElements(xPort, noah, typeof(BriteMex.Data.Impedance100.TReflexTestBase));
+			BriteMex.Data.Common.Helper.CopyElements(xPort, noah, typeof(BriteMex.Data.Impedance100.TReflexTestBase));
 			// Any result other than Unknown or ImpTRUE is collapsed to ImpFALSE, so the extended
 			// record only ever carries these three values.
 			if (xPort.Result != BriteMex.Data.Impedance100.TReflexResult.Unknown && xPort.Result != BriteMex.Data.Impedance100.TReflexResult.ImpTRUE)
@@ -571,7 +571,7 @@ namespace BriteMex.Data.Impedance100_2_XPort
 		
 		internal static void ToNoah(BriteMex.Data.Impedance100.TEtfIntactTest noah, TEtfIntactTest xPort)
 		{
-			BriteMex.Data.Impedance100.Helper.CopyElements(noah, xPort, typeof(BriteMex.Data.Impedance100.TEtfIntactBase));
+			BriteMex.Data.Common.Helper.CopyElements(noah, xPort, typeof(BriteMex.Data.Impedance100.TEtfIntactBase));
 			TTyMeasCond.ToNoah(noah.MeasCond, xPort.MeasCond);
 		}
 
@@ -585,7 +585,7 @@ namespace BriteMex.Data.Impedance100_2_XPort
 
 		internal static void FromNoah(TEtfIntactTest xPort, BriteMex.Data.Impedance100.TEtfIntactTest noah)
 		{
-			BriteMex.Data.Impedance100.Helper.CopyElements(xPort, noah, typeof(BriteMex.Data.Impedance100.TEtfIntactBase));
+			BriteMex.Data.Common.Helper.CopyElements(xPort, noah, typeof(BriteMex.Data.Impedance100.TEtfIntactBase));
 			TTyMeasCond.FromNoah(xPort.MeasCond, noah.MeasCond);
 		}
 

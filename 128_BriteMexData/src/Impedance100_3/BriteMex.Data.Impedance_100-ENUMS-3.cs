@@ -46,7 +46,8 @@ namespace BriteMex.Data.Impedance100_3
   public enum TympRecordMode
   {
     Compensated = 0,
-    NonCompensated = 1
+    NonCompensated = 1,
+    Unknown = 2
   }
 
   /// <summary>
@@ -55,7 +56,10 @@ namespace BriteMex.Data.Impedance100_3
   public enum SweepDirection
   {
     Positive = 0,
-    Negative = 1
+    Negative = 1,
+    // names the 100_3 conversion uses
+    Rising = Positive,
+    Falling = Negative
   }
 
   /// <summary>

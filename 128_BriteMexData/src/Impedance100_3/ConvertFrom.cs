@@ -245,7 +245,7 @@ namespace BriteMex.Data.Impedance100_3
                 {
                     if (p.Pressure > pMax)
                     {
-                        t.Baseline = new BriteMex.Data.Common.Complex(p.G, p.B);
+                        t.Baseline = new Complex(p.G, p.B);
                         pMax = p.Pressure;
                     }
                 }

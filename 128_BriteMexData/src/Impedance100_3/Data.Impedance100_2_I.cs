@@ -29,9 +29,9 @@ namespace BriteMex.Data.Impedance100_3
         [XmlAttribute]
         public double B { get; set; }
 
-        public Complex GetAdmittance()
+        public System.Numerics.Complex GetAdmittance()
         {
-            return new Complex(G, B);
+            return new System.Numerics.Complex(G, B);
         }
 
         public AdmittancePressurePoint()
@@ -41,7 +41,7 @@ namespace BriteMex.Data.Impedance100_3
         /// Rounds both parts to six decimals, so 0.12345678 is stored as 0.123457 and the stored
         /// attributes keep a fixed precision.
         /// </summary>
-        public AdmittancePressurePoint(double pressure, Complex admittance)
+        public AdmittancePressurePoint(double pressure, System.Numerics.Complex admittance)
         {
             Pressure = pressure;
             G = Math.Round(admittance.Real, 6); B = Math.Round(admittance.Imaginary, 6);
