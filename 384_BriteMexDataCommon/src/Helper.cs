@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.IO;
+using System.Text;
+using IxbeVel.XmlActionSerializer.Interface;
 
 using NorsaVel.BinarySerializer;
 
@@ -10,6 +12,24 @@ namespace BriteMex.Data.Common {
 		public const short NaValShort = -32767;
 
 	
+		/// <summary>
+		/// The XML a record carries after its XmlStartMarker (Aud200_13, Impedance100_3): the
+		/// marker, then the text as the binary serializer writes a Unicode string, its byte count
+		/// and the bytes. Null when the record holds no marker.
+		/// </summary>
+		public static object GetXmlFromBlob(byte[] blob) {
+			byte[] marker = XmlStartMarker.xmlMarkerBytes;
+			for (int start = 0; start + marker.Length + 4 <= blob.Length; start++) {
+				int i = 0;
+				while (i < marker.Length && blob[start + i] == marker[i]) i++;
+				if (i < marker.Length) continue;
+				var reader = new BinaryReader(new MemoryStream(blob, start + marker.Length, blob.Length - start - marker.Length));
+				int length = reader.ReadInt32();
+				return new XmlMeasurementData(Encoding.Unicode.GetString(reader.ReadBytes(length)));
+			}
+			return null;
+		}
+
 		public static void CopyElements (object output, object input, Type type) {
 			// Non-public properties are included, so private accessors are copied as well.
 			BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;

@@ -277,7 +277,9 @@ namespace BriteMex.Data.Common
 		/// PublicData is 0, so the default value of this enum selects the public part; the others
 		/// follow as 1 and 2.
 		/// </summary>
-		PublicData = 0, PrivateData, FriendlyData
+		PublicData = 0, PrivateData, FriendlyData,
+		// names the kernel uses
+		Public = PublicData, Private = PrivateData, Xml = FriendlyData
 	}
 	#endregion
 }

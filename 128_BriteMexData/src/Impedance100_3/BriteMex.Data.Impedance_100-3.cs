@@ -154,7 +154,7 @@ namespace BriteMex.Data.Impedance100_3
     }
   }
 
-  [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
+  [Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
   public class TImpedanceSessionNoah : BriteMex.Data.Impedance100_1.TImpedanceSession, IFriendlyConverter
   {
     /// <summary>

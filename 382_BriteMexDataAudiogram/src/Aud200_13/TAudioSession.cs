@@ -19,7 +19,7 @@ namespace BriteMex.Data.Audiogram.Aud200_13
 	/// </summary>
 	[XmlType(Namespace = "urn:schemas-jaldera-com:aud200_13")]
 	[XmlRoot(Namespace = "urn:schemas-jaldera-com:aud200_13")]
-	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
+	[Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
 	public class TAudioSession : Aud200_12.TAudioSession, IFriendlyConverter
 	{
 		#region Global SSAT:
