@@ -48,6 +48,9 @@ namespace BriteMex.Data.Common {
 			}
 			
 			foreach (PropertyInfo property in propertyInfos) {
+				// Read-only views (the *All lists) and indexers have nothing to copy.
+				if (!property.CanWrite || property.GetIndexParameters().Length > 0)
+					continue;
 				if (property.GetType().IsSubclassOf(typeof(ListHelperBase)))	{
 					var iObject = (ListHelperBase) property.GetValue(input, null);
 				}
