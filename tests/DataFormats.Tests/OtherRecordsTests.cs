@@ -3,11 +3,22 @@ using NUnit.Framework;
 using BriteMex.Data.HIDevice100;
 using BriteMex.Data.JournalEntry100;
 using BriteMex.Data.SpeechMapping0;
+using IxbeVel.XmlActionSerializer.Interface;
+using OtherInfo = BriteMex.Data.OtherInfo_0_0.OtherInfo;
+using OtherInfoAction = BriteMex.Data.OtherInfo_0_0.OtherInfoAction;
+using OtherInfoXml = BriteMex.Data.OtherInfo_0_0XML.OtherInfo;
+using QuestionnaireInfo = BriteMex.Data.Questionnaire_0_0.QuestionnaireInfo;
+using QuestionnaireInfoXml = BriteMex.Data.Questionnaire_0_0XML.QuestionnaireInfo;
+using VersionId = BriteMex.Data.Questionnaire_0_0.VersionId;
+using VideoOtoscopy = BriteMex.Data.VideoOtoscopy_0_0.VideoOtoscopy;
+using VideoOtoscopyImage = BriteMex.Data.VideoOtoscopy_0_0.VideoOtoscopyImage;
+using VideoOtoscopyXml = BriteMex.Data.VideoOtoscopy_0_0XML.VideoOtoscopy;
 
 namespace DataFormats.Tests
 {
     /// <summary>
-    /// Records with a single version: journal entry, hearing-instrument device, speech mapping.
+    /// Records with a single version: journal entry, hearing-instrument device, speech mapping,
+    /// questionnaire, other info, video otoscopy; the last three also in their XML form.
     /// </summary>
     [TestFixture]
     public class OtherRecordsTests
@@ -71,6 +82,73 @@ namespace DataFormats.Tests
                 Assert.AreEqual(640, read.SpeechMapping.FftCurve[0].AverageCurve[1]);
             }
             Assert.AreEqual(bytes, Records.Bytes(back));
+        }
+    
+        static T ThroughXml<T>(IFriendlyConverter record)
+        {
+            object xml = record.Convert();
+            var read = (IFriendlyConverter)typeof(Records).GetMethod("FromXml").MakeGenericMethod(xml.GetType()).Invoke(null, new object[] { Records.Xml(xml) });
+            return (T)read.Convert();
+        }
+
+        [Test]
+        public void Questionnaire_ReadsBackEqual_AsRecordAndAsXml()
+        {
+            var info = new QuestionnaireInfo { VersionId = VersionId.Tinnitus_Tfi_1_0, Payload = "<Answers><Q1>3</Q1></Answers>" };
+            info.Attributes.Add("Intake");
+
+            byte[] bytes = Records.Bytes(info);
+            var back = Records.Read<QuestionnaireInfo>(bytes);
+            var fromXml = ThroughXml<QuestionnaireInfo>(info);
+
+            Assert.AreEqual(bytes, Records.Bytes(back));
+            foreach (var read in new[] { back, fromXml })
+            {
+                Assert.AreEqual(VersionId.Tinnitus_Tfi_1_0, read.VersionId);
+                Assert.AreEqual("<Answers><Q1>3</Q1></Answers>", read.Payload);
+                Assert.AreEqual("Intake", read.Attributes[0]);
+            }
+        }
+
+        [Test]
+        public void OtherInfo_ReadsBackEqual_AsRecordAndAsXml()
+        {
+            var info = new OtherInfo();
+            var action = new OtherInfoAction { DataType = new Guid("6f1c2a40-8e1b-4d3f-9a55-0b7f3c2d1e11"), Description = "tinnitus match", Date = new DateTime(2024, 4, 2, 9, 0, 0) };
+            action.Data.FromArray(new byte[] { 1, 2, 3, 250 });
+            info.Actions.Add(action);
+
+            byte[] bytes = Records.Bytes(info);
+            var back = Records.Read<OtherInfo>(bytes);
+            var fromXml = ThroughXml<OtherInfo>(info);
+
+            Assert.AreEqual(bytes, Records.Bytes(back));
+            foreach (var read in new[] { back, fromXml })
+            {
+                Assert.AreEqual(action.DataType, read.Actions[0].DataType);
+                Assert.AreEqual("tinnitus match", read.Actions[0].Description);
+                Assert.AreEqual(new byte[] { 1, 2, 3, 250 }, read.Actions[0].Data.ToArray());
+            }
+        }
+
+        [Test]
+        public void VideoOtoscopy_ReadsBackEqual_AsRecordAndAsXml()
+        {
+            var session = new VideoOtoscopy();
+            var image = new VideoOtoscopyImage { Comment = "left ear, wax", Drawings = "", Date = new DateTime(2024, 5, 6, 14, 0, 0) };
+            image.Image.FromArray(new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 0, 16 });
+            session.Images.Add(image);
+
+            byte[] bytes = Records.Bytes(session);
+            var back = Records.Read<VideoOtoscopy>(bytes);
+            var fromXml = ThroughXml<VideoOtoscopy>(session);
+
+            Assert.AreEqual(bytes, Records.Bytes(back));
+            foreach (var read in new[] { back, fromXml })
+            {
+                Assert.AreEqual("left ear, wax", read.Images[0].Comment);
+                Assert.AreEqual(new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 0, 16 }, read.Images[0].Image.ToArray());
+            }
         }
     }
 }
