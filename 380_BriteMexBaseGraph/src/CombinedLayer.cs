@@ -255,7 +255,7 @@ namespace BriteMex.BaseGraph
 				try
 				{
 					if (shape.Volatile == Volatile)
-						shape.GenericDraw(drawObject, baseGraph);
+						shape.GenericDraw<T>(drawObject, baseGraph);
 				}
 				catch (Exception)
 				{

@@ -147,5 +147,13 @@ namespace BriteMex.BaseGraph
             // item.
             InnerList.CopyTo(array, index);
         }
+    
+        /// <summary>
+        /// The points on the screen.
+        /// </summary>
+        public Point[] ToScreen(ITransformer transformer)
+        {
+            return CollectionTransformer.ToScreen(this, transformer);
+        }
     }
 }

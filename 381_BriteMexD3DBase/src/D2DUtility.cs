@@ -42,17 +42,17 @@ namespace BriteMex.D3DBase
         static object lockObject = new object();
         #endregion
 
-        public static Brush CreateBrush(RenderTarget renderTarget, Color color)
+        public static Brush CreateBrush(this RenderTarget renderTarget, Color color)
         {
             return renderTarget.CreateSolidColorBrush(CreateColor(color));
         }
 
-        public static Brush CreateBrush(RenderTarget renderTarget, Color color, float alphaCorrection)
+        public static Brush CreateBrush(this RenderTarget renderTarget, Color color, float alphaCorrection)
         {
             return renderTarget.CreateSolidColorBrush(CreateColor(color, alphaCorrection));
         }
 
-        public static Brush CreateBrush(RenderTarget renderTarget, System.Drawing.Brush brush)
+        public static Brush CreateBrush(this RenderTarget renderTarget, System.Drawing.Brush brush)
         {
             if (brush is SolidBrush)
             {
@@ -82,7 +82,7 @@ namespace BriteMex.D3DBase
             }
         }
 
-        public static RectF CreateD2DRect(Rectangle rect)
+        public static RectF CreateD2DRect(this Rectangle rect)
         {
             return CreateD2DRect(rect.Left, rect.Top, rect.Right, rect.Bottom);
         }
@@ -162,7 +162,7 @@ namespace BriteMex.D3DBase
             return FontStyle.Normal;
         }
 
-        public static Point2F CreatePoint2F(Point point)
+        public static Point2F CreatePoint2F(this Point point)
         {
             return CreatePoint2F(point.X, point.Y);
         }
@@ -337,7 +337,7 @@ namespace BriteMex.D3DBase
         /// first point itself is not emitted and must start the figure. For a closed figure, the
         /// last segment returns to screenPoints[0]. An empty array throws.
         /// </summary>
-        public static BezierSegment[] CreateBezierPoints(Point[] screenPoints, Microsoft.WindowsAPICodePack.DirectX.Direct2D1.FigureEnd figureEnd)
+        public static BezierSegment[] CreateBezierPoints(this Point[] screenPoints, Microsoft.WindowsAPICodePack.DirectX.Direct2D1.FigureEnd figureEnd)
         {
             // A closed figure whose last point repeats the first drops that duplicate. Otherwise
             // the curve would get a zero-length closing segment.

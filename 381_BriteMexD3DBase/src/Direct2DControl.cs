@@ -6,6 +6,8 @@ using Microsoft.WindowsAPICodePack.DirectX;
 using Microsoft.WindowsAPICodePack.DirectX.Direct2D1;
 using Microsoft.WindowsAPICodePack.DirectX.DirectWrite;
 using DxD2D1 = Microsoft.WindowsAPICodePack.DirectX.Direct2D1;
+using Brush = Microsoft.WindowsAPICodePack.DirectX.Direct2D1.Brush;
+using SizeF = Microsoft.WindowsAPICodePack.DirectX.Direct2D1.SizeF;
 
 namespace BriteMex.D3DBase
 {

@@ -14,6 +14,7 @@ using ToolBar = System.Windows.Controls.ToolBar;
 using ButtonBase = System.Windows.Controls.Primitives.ButtonBase;
 using Size = System.Drawing.Size;
 using Image = System.Windows.Controls.Image;
+using Visibility = System.Windows.Visibility;
 
 
 namespace BriteMex.GuiTools
