@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.Serialization;
+using System.Text;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 using Rebus.Config;
 using Rebus.Messages;
 using Rebus.Serialization;
@@ -11,8 +12,8 @@ namespace ValdaVan.Modules.Common.RemoteCall.Interface
 {
     /// <summary>
     /// How remote calls travel between the processes of the machine: Rebus's file-system
-    /// transport, one folder per queue under QueueDirectory, the messages written by the
-    /// NetDataContractSerializer so that the call arguments keep their types.
+    /// transport, one folder per queue under QueueDirectory, the messages written as JSON with
+    /// their types named.
     /// </summary>
     public static class RemoteCallTransport
     {
@@ -38,26 +39,27 @@ namespace ValdaVan.Modules.Common.RemoteCall.Interface
                 .Serialization(s => s.Register(c => new RemoteCallSerializer()));
         }
 
+        /// <summary>
+        /// JSON with the .NET type names written in, as Rebus's own JSON serializer wrote the
+        /// messages that the remote-call types (DataContract members, the int and Type wrappers)
+        /// were made for.
+        /// </summary>
         private class RemoteCallSerializer : ISerializer
         {
+            private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All };
+
             public Task<TransportMessage> Serialize(Message message)
             {
                 var headers = new Dictionary<string, string>(message.Headers);
                 headers[Headers.Type] = message.Body.GetType().AssemblyQualifiedName;
-                using (var stream = new MemoryStream())
-                {
-                    new NetDataContractSerializer().WriteObject(stream, message.Body);
-                    return Task.FromResult(new TransportMessage(headers, stream.ToArray()));
-                }
+                var body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(message.Body, Settings));
+                return Task.FromResult(new TransportMessage(headers, body));
             }
 
             public Task<Message> Deserialize(TransportMessage transportMessage)
             {
-                using (var stream = new MemoryStream(transportMessage.Body))
-                {
-                    var body = new NetDataContractSerializer().ReadObject(stream);
-                    return Task.FromResult(new Message(new Dictionary<string, string>(transportMessage.Headers), body));
-                }
+                var body = JsonConvert.DeserializeObject(Encoding.UTF8.GetString(transportMessage.Body), Settings);
+                return Task.FromResult(new Message(new Dictionary<string, string>(transportMessage.Headers), body));
             }
         }
     }
