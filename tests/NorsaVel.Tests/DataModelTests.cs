@@ -112,8 +112,8 @@ namespace NorsaVel.Tests
     }
 
     [TestFixture]
-    [Ignore("Waits for framework (requests.md): the container refuses [RegisterType(typeof(ICommandModelRepository<>))] (no lifetime marker), " +
-            "and DomainCommandProcessorInternal<T> cannot be built (216's ILazyResolve; open generic), so no command reaches a command model.")]
+    [Ignore("Waits for the kernel's 397 BriteMex.Kernel.DiContainer: its LazyResolver is the Jalvetro.Framework.DI.Interface.ILazyResolve " +
+            "that DomainCommandProcessorInternal<T> takes (set up as 401 ServiceInterface does); without it no command reaches a command model.")]
     public class DataModelTests
     {
         class NoResources : IResourceDictionaryRegistrationHandler
