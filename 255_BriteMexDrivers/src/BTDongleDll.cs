@@ -12,6 +12,8 @@ namespace BriteMex.Drivers
     enum BTSLIB_RETURN_CODE : byte
     {
         BTSLIB_ERROR_SUCCESS = 0,
+        BTSLIB_SUCCESS = BTSLIB_ERROR_SUCCESS,
+        BTSLIB_RC_SUCCESS = BTSLIB_ERROR_SUCCESS,
 
         /* connection refusals */
         BTSLIB_ERROR_L2CAP_CONNECT_FAILED = 128,
@@ -47,7 +49,9 @@ namespace BriteMex.Drivers
         BTSLIB_ERROR_USB_INSTALL_FAILED = 177,
         BTSLIB_ERROR_MEMORY_ALLOC_FAILED = 178,
         BTSLIB_ERROR_PARAMETER_INVALID = 179,
-        BTSLIB_ERROR_UNKNOWN = 255
+        BTSLIB_ERR_INVALID_PARAMETER = BTSLIB_ERROR_PARAMETER_INVALID,
+        BTSLIB_ERROR_UNKNOWN = 255,
+        BTSLIB_ERR_INVALID_HANDLE = BTSLIB_ERROR_UNKNOWN
     }
 
 
@@ -127,7 +131,7 @@ namespace BriteMex.Drivers
     /// Layout must match the native USB entry exactly; each string field is a fixed inline buffer
     /// of 260 characters rather than a pointer.
     /// </summary>
-    struct t_btslib_usb_entry
+    public struct t_btslib_usb_entry
     {
         internal ushort vid;
         internal ushort pid;

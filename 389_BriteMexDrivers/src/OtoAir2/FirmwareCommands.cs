@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using FTD2XX_NET;
 
 namespace BriteMex.Drivers.OtoAir2
 {
@@ -211,7 +212,7 @@ namespace BriteMex.Drivers.OtoAir2
     /// Numeric values match the codes reported by the upgrade process, so they must not be
     /// renumbered.
     /// </summary>
-    public enum Otoair2FwUpgradeErrorCodes
+    public enum Otoair2LoaderErrorCodes
     {
         SUCCESS_CODE = 0,
         ERROR_CODE_TOO_MANY_PORTS = 1,

@@ -8,6 +8,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using BriteMex.Diagnostics;
+using FTD2XX_NET;
 
 namespace BriteMex.Drivers.OtoAir2
 {

@@ -11,7 +11,7 @@ using BriteMex.GuiTools;
 using BriteMex.Diagnostics;
 using BriteMex.Utility;
 
-using BriteMex.Drivers.Interfaces;
+using FTD2XX_NET;
 using BriteMex.LowLevelUtility;
 using NorsaVel.BinarySerializer;
 
