@@ -5,11 +5,17 @@ using MSVidCtlLib;
 
 namespace BriteMex.SoundUtility
 {
+    /// <summary>
+    /// Where a graph is: Init until it first runs.
+    /// </summary>
     public enum PlayState
     {
+        Init,
         Stopped,
         Paused,
-        Playing
+        Running,
+        Playing = Running,
+        Stoped = Stopped
     }
 
     /// <summary>
@@ -75,7 +81,7 @@ namespace BriteMex.SoundUtility
         private readonly DSDevice audioRenderer;
         private readonly MixerControl.MixerPreferences mixerPreferences;
         private MixerControl.MixerOutputReference outputMixer;
-        private PlayState state = PlayState.Stopped;
+        private PlayState state = PlayState.Init;
         private Volume currentVolume;
         private bool mute;
 
@@ -186,7 +192,7 @@ namespace BriteMex.SoundUtility
             SoundcardHandler.RegisterGraphToMixer(this, audioRenderer, outputMixer);
             TriggerStartEvent();
             ((IMediaControl)graphBuilder).Run();
-            state = PlayState.Playing;
+            state = PlayState.Running;
             StartOneSecondTimerEvents();
         }
 
@@ -214,7 +220,7 @@ namespace BriteMex.SoundUtility
 
         public virtual void Stop()
         {
-            if (state == PlayState.Stopped)
+            if (state == PlayState.Stopped || state == PlayState.Init)
                 return;
             ((IMediaControl)graphBuilder).Stop();
             state = PlayState.Stopped;
