@@ -290,6 +290,8 @@ namespace BriteMex.SoundCardIO
         WAVE_SINESWEEP,
         WAVE_WHITENOISE,
         WAVE_SILENCE,
+        Sinus = WAVE_SINE,
+        Silence = WAVE_SILENCE,
     }
     
     #endregion
