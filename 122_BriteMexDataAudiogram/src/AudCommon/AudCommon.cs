@@ -86,7 +86,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		AssrEhl								=	7,
 		Bekesy								=	8,
 		AutoHw								=	9,
-		AutoScreening						=  10
+		AutoScreening						=  10,
+		// names Aud200 uses for the members above
+		None = Undefined,
+		tatNormal = Standard,
+		Conventional = Standard
 	}
 
 	/// <summary>
@@ -116,7 +120,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		/// -32768 is 1&lt;&lt;15 inside a 16-bit field, so the mask fills exactly one Int16. If it
 		/// were written as 1&lt;&lt;15 it would no longer fit in Int16 when cast.
 		/// </summary>
-		pta_User3							=	-32768
+		pta_User3							=	-32768,
+		// names Aud200 uses for the members above
+		Undefined = pta_None,
+		None = pta_None,
+		Off = pta_None,
+		tavNone = pta_None
 	}
 
 	/// <summary>
@@ -148,7 +157,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 	{
 		NotSpecified	= 0,
 		Symmetrical		= 1,
-		Asymmetrical	= 2
+		Asymmetrical	= 2,
+		// names Aud200 uses for the members above
+		Default = NotSpecified
 	}
 
 	public enum AmtasSeverity
@@ -172,7 +183,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SevereNormal	= 16,
 		SevereMild		= 17,
 		SevereModerate	= 18,
-		ProfoundSevere	= 19
+		ProfoundSevere	= 19,
+		// names Aud200 uses for the members above
+		Default = NotSpecified
 	}
 
 	public enum AmtasIndication
@@ -181,7 +194,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Conductive				= 1,
 		Sensorineural			= 2,
 		Mixed					= 3,
-		SensorineuralOrMixed	= 4
+		SensorineuralOrMixed	= 4,
+		// names Aud200 uses for the members above
+		Default = NotSpecified
 	}
 
 	public enum AmtasConfiguration
@@ -193,7 +208,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Rising			= 4,
 		Trough			= 5,
 		Peaked			= 6,
-		Other			= 7
+		Other			= 7,
+		// names Aud200 uses for the members above
+		Default = NotSpecified
 	}
 
 	public enum AirBoneFreefield
@@ -232,7 +249,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		st_CdStream_Stimulus = 1026,
 		st_TEN			= 1027,
 		st_ISTS			= 1028,
-		st_FileStream_NoEq = 1029
+		st_FileStream_NoEq = 1029,
+		// names Aud200 uses for the members above
+		Unknown = st_Unknown,
+		Undefined = st_Unknown,
+		Pure = st_NoSignal
 	}
 
 	public enum TSpeechThresholdType
@@ -244,7 +265,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		th_SAT			= 4,
 		th_User1		= 21,
 		th_User2		= 22,
-		th_User3		= 23
+		th_User3		= 23,
+		// names Aud200 uses for the members above
+		SRT = th_SRT,
+		SpeechDetectionThreshold = th_SDT,
+		PlateauAvg = th_NotUsed,
+		Invalid = th_Unknown
 	}
 
 	public enum TAUXParm
@@ -264,7 +290,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ta_BodyParts		= 12,
 		ta_User1			= 21,
 		ta_User2			= 22,
-		ta_User3			= 23
+		ta_User3			= 23,
+		// names Aud200 uses for the members above
+		Unknown = ta_Unknown,
+		NotUsed = ta_NoAUXParm
 	};
 
 	public enum SpeechMeasurementType
@@ -275,7 +304,21 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		UncomfortableLevel				= 3,
 		WordRecognitionScore			= 4,
 		GenericSpeechMeasurement		= 5,
-		Unspecified						= 6
+		Unspecified						= 6,
+		// names Aud200 uses for the members above
+		High50 = Unspecified,
+		SIS = SpeechDetectionThreshold,
+		SRT = SpeechRecognisionThreshold,
+		SpeechReceptionThreshold = SpeechRecognisionThreshold,
+		smtSRT = SpeechRecognisionThreshold,
+		MCL = MostComfortableLevel,
+		smtMCL = MostComfortableLevel,
+		UCL = UncomfortableLevel,
+		smtUCL = UncomfortableLevel,
+		Speech = WordRecognitionScore,
+		DiscriminationLoss = WordRecognitionScore,
+		smtDL = WordRecognitionScore,
+		Above50 = GenericSpeechMeasurement
 	}
 
 	public enum TPointStatus
@@ -289,7 +332,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ps_CouldNotTest		= 6,
 		ps_User1			= 21,
 		ps_User2			= 22,
-		ps_User3			= 23
+		ps_User3			= 23,
+		// names Aud200 uses for the members above
+		psNormal = ps_Unknown
 	};
 
 	
@@ -323,7 +368,14 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		so_AC						= 1028,
 		so_AC2						= 1029,
 		so_BC						= 1030,
-		so_FF						= 1031
+		so_FF						= 1031,
+		// names Aud200 uses for the members above
+		Unknown = so_Unknown,
+		Carry = so_NoSignalOutput,
+		soDA21 = so_NoSignalOutput,
+		FreeField = so_FF,
+		Undefined = so_Unknown,
+		SpeakerLeft = so_FFL
 	} ;
 
 	public enum TPresentType
@@ -339,7 +391,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		pt_SiSi				= 8,
 		pt_User1				= 21,
 		pt_User2				= 22,
-		pt_User3				= 23
+		pt_User3				= 23,
+		// names Aud200 uses for the members above
+		Unknown = pt_Unknown,
+		Continuous = pt_NoPresentType,
+		Unpulsed = pt_Continuos,
+		ptPulsed = pt_Pulse
 	} ;
 
 	// Inline Transducer types
@@ -369,7 +426,32 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		tt_InsertEarMold		= 1029,
 		tt_HDA300			= 1030,
 		tt_OTOinsert			= 1031,
-		tt_NB71				= 1032
+		tt_NB71				= 1032,
+		// names Aud200 uses for the members above
+		Unknown = tt_Unknown,
+		NotUsed = tt_NoTransType,
+		TDH39 = tt_TDH39,
+		HaVFR003 = tt_HDA200,
+		ER3A = tt_EARTONE3A,
+		DT48 = tt_DT48,
+		TDH49 = tt_TDH49,
+		B71 = tt_B71,
+		B72 = tt_B72,
+		Bentone = tt_Beoton,
+		Holmco = tt_Holmberg,
+		User1 = tt_User1,
+		User2 = tt_User2,
+		User3 = tt_User3,
+		rOtoPro = tt_TDH50,
+		K_HV1A = tt_KOSS_HV_1A,
+		rER2 = tt_InsertsER2,
+		rME70 = tt_ME70,
+		rInsFoam = tt_InsertFoamTip,
+		rInsMold = tt_InsertEarMold,
+		rHD300 = tt_HDA300,
+		rOtoIns31 = tt_OTOinsert,
+		rNB71 = tt_NB71,
+		None = tt_NoTransType
 	}
 
 
@@ -389,7 +471,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		tc_ANSIS36_FFEQ		= 11,
 		tc_User1				= 21,
 		tc_User2				= 22,
-		tc_User3				= 23
+		tc_User3				= 23,
+		// names Aud200 uses for the members above
+		Unknown = tc_Unknown,
+		NotUsed = tc_NoTransCalStand
 	}
 
 	public enum TdBWeighting
@@ -402,7 +487,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		dw_CSL				= 5,
 		dw_User1				= 21,
 		dw_User2				= 22,
-		dw_User3				= 23
+		dw_User3				= 23,
+		// names Aud200 uses for the members above
+		Unknown = dw_Unknown,
+		NotUsed = dw_NodBWeighting
 	}
 
 	public enum THICondition
@@ -414,7 +502,13 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		hc_Aided2			= 4,
 		hc_User1				= 21,
 		hc_User2				= 22,
-		hc_User3				= 23
+		hc_User3				= 23,
+		// names Aud200 uses for the members above
+		Unknown = hc_Unknown,
+		NoCondition = hc_NoCondition,
+		Aided = hc_Aided1,
+		UnAidedContralateralOccluded = hc_User1,
+		EarplugContralateralOccluded = hc_User2
 	}
 
 	public enum MldPresentationMode
@@ -428,7 +522,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		VideoWithStandardMessage			= 0,
 		VideoWithCategory			= 1,
 		VideoWithoutTrailer				= 2,
-		NoVideo		= 3
+		NoVideo		= 3,
+		// names Aud200 uses for the members above
+		DummyLipRead = VideoWithStandardMessage
 	}
 
 	/// <summary>
