@@ -7,6 +7,7 @@ using BriteMex.Questionnaires;
 using BriteMex.Questionnaires.CTEQuestionnaire.ViewModel;
 using NorsaVel.GenericXmlSerializer;
 using NUnit.Framework;
+using EvaluationResult = BriteMex.Questionnaires.CTEQuestionnaire.ViewModel.EvaluationResult;
 
 namespace Questionnaire.Tests
 {

@@ -108,7 +108,7 @@ namespace BriteMex.Questionnaires.CTEQuestionnaire
             // Throws if the current index is past the end of Evaluations; a null slot counts as
             // not missing.
             var currentEvaluation = _data.Evaluations[_indexOfCurrentEvaluation];
-            return currentEvaluation != null && currentEvaluation.EvaluationResult == EvaluationResult.NoEvaluation;
+            return currentEvaluation != null && currentEvaluation.EvaluationResult == ViewModel.EvaluationResult.NoEvaluation;
         }
     }
 }
