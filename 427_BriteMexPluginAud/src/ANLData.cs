@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using BriteMex.Utility.CSharp;
-using BriteMex.Utility.Linq;
 
 namespace BriteMex.Plugin.Aud
 {

@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using System.Drawing.Design;
 using BriteMex.Plugin.Aud.Data;
-using BriteMex.Utility.CSharp;
-using BriteMex.Utility.Linq;
 
 namespace BriteMex.Plugin.Aud
 {

@@ -1,8 +1,5 @@
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Data.Audiogram.Common;
 using BriteMex.Plugin.Aud.Data;
-using BriteMex.Utility.CSharp;
-using BriteMex.Utility.Linq;
 
 namespace BriteMex.Plugin.Aud
 {

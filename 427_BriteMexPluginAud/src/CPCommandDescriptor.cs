@@ -1,4 +1,3 @@
-using Intelligent.Channel;
 
 namespace BriteMex.Plugin.Aud
 {

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 
 using BriteMex.Plugin.Aud.Data;
-using BriteMex.Utility.CSharp;
-using BriteMex.Utility.Linq;
 using Binary = NorsaVel.BinarySerializer;
 using T = System.Int16;
 

@@ -90,14 +90,14 @@ namespace BriteMex.Plugin.Aud
         /// Copies the stored audiogram's points, keyed by Freq1, and its measurement conditions
         /// tagged as a DLI test. The comment is not taken from the stored form.
         /// </summary>
-        public DLIAudiogram(Data.Audiogram.Aud200.TDLIAudiogram noah)
+        public DLIAudiogram(BriteMex.Data.Audiogram.Aud200.TDLIAudiogram noah)
         {
             int count = noah.Curve.Count;
 
             Curve = new DLIPointSortedList();
             for (int index = 0; index < count; index++)
             {
-                Data.Audiogram.AudCommon.TDLIPoint tDLIPoint = noah.Curve[index];
+                BriteMex.Data.Audiogram.AudCommon.TDLIPoint tDLIPoint = noah.Curve[index];
                 // The list is keyed by Freq1, so the points come out in frequency order.
                 Curve.Add(tDLIPoint.Freq1, new DLIPoint(tDLIPoint.Freq1, tDLIPoint.Intensity1, tDLIPoint.Intensity2, tDLIPoint.ModSize));
             }
@@ -148,7 +148,7 @@ namespace BriteMex.Plugin.Aud
             {
                 // Points are written by position in frequency order, because the sorted list's
                 // Values follow its keys.
-                noah.Curve[index] = (Data.Audiogram.AudCommon.TDLIPoint)dliAudiogram.Curve.Values[index];
+                noah.Curve[index] = (BriteMex.Data.Audiogram.AudCommon.TDLIPoint)dliAudiogram.Curve.Values[index];
             }
             return noah;
         }
@@ -158,7 +158,7 @@ namespace BriteMex.Plugin.Aud
 		/// </summary>
 		/// <param name="audiogram">the DLIAudiogram to check</param>
 		/// <returns>true if the DLIAudiogram is defined</returns>
-		public static bool IsDefined(Data.Audiogram.Aud200.TDLIAudiogram audiogram)
+		public static bool IsDefined(BriteMex.Data.Audiogram.Aud200.TDLIAudiogram audiogram)
 		{
 			// Only the first stored point is checked. The audiogram counts as defined when that
 			// point is valid.

@@ -1,4 +1,3 @@
-using BriteMex.Data.Audiogram.Common;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Aud

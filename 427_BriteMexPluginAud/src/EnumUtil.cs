@@ -2,7 +2,6 @@ namespace BriteMex.Plugin.Aud
 {
     using Diagnostics;
     using LowLevelUtility;
-    using Media;
     using System;
     using Utility;
 
@@ -631,37 +630,37 @@ namespace BriteMex.Plugin.Aud
         {
             switch (signalOutput)
             {
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.PhoneLeftToPhoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.PhoneLeftToPhoneRight:
                     return Transducers.ACLFPhoneLeft;
 
-                case Data.Audiogram.AudCommon.TSignalOutput.RightPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightPhone:
                     return Transducers.ACLFPhoneRight;
 
-                case Data.Audiogram.AudCommon.TSignalOutput.Bone:
-                case Data.Audiogram.AudCommon.TSignalOutput.BoneLeftToBoneRight:
-                case Data.Audiogram.AudCommon.TSignalOutput.BoneSumOnTogether:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.Bone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.BoneLeftToBoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.BoneSumOnTogether:
                     // Only Forehead selects BCForehead. Every other BoneConductorSelection value
                     // gives BCMastoid.
                     return (boneConductor == BoneConductorSelection.Forehead) ? Transducers.BCForehead : Transducers.BCMastoid;
-                case Data.Audiogram.AudCommon.TSignalOutput.Soundfield:
-                case Data.Audiogram.AudCommon.TSignalOutput.SoundfieldLeftToSoundfieldRight2:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.Soundfield:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SoundfieldLeftToSoundfieldRight2:
                     return Transducers.FFSpeaker1;                
 
-                case Data.Audiogram.AudCommon.TSignalOutput.SoundfieldRight2:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SoundfieldRight2:
                     return Transducers.FFSpeaker2;
 
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftInsert:                
-                case Data.Audiogram.AudCommon.TSignalOutput.PhLeftToInsertLeft:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftInsert:                
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.PhLeftToInsertLeft:
                     return Transducers.ACInsertLeft;
 
-                case Data.Audiogram.AudCommon.TSignalOutput.RightInsert:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightInsert:
                     return Transducers.ACInsertRight;
 
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftHigherFrequencyPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.PhoneHLeftToHPhoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftHigherFrequencyPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.PhoneHLeftToHPhoneRight:
                     return Transducers.ACHFPhoneLeft;
-                case Data.Audiogram.AudCommon.TSignalOutput.RightHigherFrequencyPhone:                    
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightHigherFrequencyPhone:                    
                     return Transducers.ACHFPhoneRight;
                 // Outputs that have no socket here, such as the noise, user and empty outputs,
                 // throw.
@@ -775,33 +774,33 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Unlisted outputs fall back to Phone and do not throw.
         /// </summary>
-        public static TransducerSelection GetTransducer(Data.Audiogram.AudCommon.TSignalOutput signalOutput)
+        public static TransducerSelection GetTransducer(BriteMex.Data.Audiogram.AudCommon.TSignalOutput signalOutput)
         {
             switch (signalOutput)
             {
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.RightPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.PhoneLeftToPhoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.PhoneLeftToPhoneRight:
                     return TransducerSelection.Phone;
 
-                case Data.Audiogram.AudCommon.TSignalOutput.Bone:
-                case Data.Audiogram.AudCommon.TSignalOutput.BoneLeftToBoneRight:
-                case Data.Audiogram.AudCommon.TSignalOutput.BoneSumOnTogether:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.Bone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.BoneLeftToBoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.BoneSumOnTogether:
                     return TransducerSelection.BoneConductor;
 
-                case Data.Audiogram.AudCommon.TSignalOutput.Soundfield:
-                case Data.Audiogram.AudCommon.TSignalOutput.SoundfieldRight2:
-                case Data.Audiogram.AudCommon.TSignalOutput.SoundfieldLeftToSoundfieldRight2:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.Soundfield:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SoundfieldRight2:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SoundfieldLeftToSoundfieldRight2:
                     return TransducerSelection.SoundField;
 
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftInsert:
-                case Data.Audiogram.AudCommon.TSignalOutput.RightInsert:
-                case Data.Audiogram.AudCommon.TSignalOutput.PhLeftToInsertLeft:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftInsert:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightInsert:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.PhLeftToInsertLeft:
                     return TransducerSelection.InsertPhone;
 
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftHigherFrequencyPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.RightHigherFrequencyPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.PhoneHLeftToHPhoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftHigherFrequencyPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightHigherFrequencyPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.PhoneHLeftToHPhoneRight:
                     return TransducerSelection.HF_Phone;
                 
                 default:
@@ -809,7 +808,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static string ToString(this Data.Audiogram.AudCommon.TTransType transType)
+        public static string ToString(this BriteMex.Data.Audiogram.AudCommon.TTransType transType)
         {
             switch (transType)
             {
@@ -1016,7 +1015,7 @@ namespace BriteMex.Plugin.Aud
         /// TEN has a Signal but no stored TSignalType here, so it throws, unlike GetSignalFrom,
         /// which accepts it.
         /// </summary>
-        public static Data.Audiogram.AudCommon.TSignalType GetTSignalTypeFrom(MaskingNoiseType maskingNoiseType)
+        public static BriteMex.Data.Audiogram.AudCommon.TSignalType GetTSignalTypeFrom(MaskingNoiseType maskingNoiseType)
         {
             switch (maskingNoiseType)
             {
@@ -1037,7 +1036,7 @@ namespace BriteMex.Plugin.Aud
         /// Maps a stored signal type to a signal. Line-in, CD, WAV and SourceA_2522Hz become
         /// SourceB only when inputChannelNo is 2. A null channel or any other value gives SourceA.
         /// </summary>
-        public static Signal GetSignal(Data.Audiogram.AudCommon.TSignalType signal, int? inputChannelNo = null)
+        public static Signal GetSignal(BriteMex.Data.Audiogram.AudCommon.TSignalType signal, int? inputChannelNo = null)
         {
             switch (signal)
             {
@@ -1050,7 +1049,7 @@ namespace BriteMex.Plugin.Aud
                 case (BriteMex.Data.Audiogram.AudCommon.TSignalType.LineIn):
                 case (BriteMex.Data.Audiogram.AudCommon.TSignalType.CD_Reader):
                 case (BriteMex.Data.Audiogram.AudCommon.TSignalType.WAV_File):
-                case Data.Audiogram.AudCommon.TSignalType.SourceA_2522Hz:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalType.SourceA_2522Hz:
                     if (inputChannelNo == 2)
                     {
                         return Signal.SourceB; 
@@ -1082,7 +1081,7 @@ namespace BriteMex.Plugin.Aud
         /// alone cannot tell them apart, so GetSignal needs the input channel to recover which one
         /// it was.
         /// </summary>
-        public static Data.Audiogram.AudCommon.TSignalType GetSignalType(Signal signal, SoundSource source)
+        public static BriteMex.Data.Audiogram.AudCommon.TSignalType GetSignalType(Signal signal, SoundSource source)
         {
             switch (signal)
             {
@@ -1237,36 +1236,36 @@ namespace BriteMex.Plugin.Aud
         /// Outputs named "X to Y", the summed and noise outputs, and any value not listed are
         /// treated as binaural.
         /// </summary>
-        public static RoutingSelection GetRouting(Data.Audiogram.AudCommon.TSignalOutput signalOutput)
+        public static RoutingSelection GetRouting(BriteMex.Data.Audiogram.AudCommon.TSignalOutput signalOutput)
         {
             switch (signalOutput)
             {
-                case Data.Audiogram.AudCommon.TSignalOutput.SoundfieldLeftToSoundfieldRight2:
-                case Data.Audiogram.AudCommon.TSignalOutput.PhLeftToInsertLeft:
-                case Data.Audiogram.AudCommon.TSignalOutput.PhoneHLeftToHPhoneRight:
-                case Data.Audiogram.AudCommon.TSignalOutput.PhoneLeftToPhoneRight:
-                case Data.Audiogram.AudCommon.TSignalOutput.BoneSumOnTogether:
-                case Data.Audiogram.AudCommon.TSignalOutput.NBN_Masking:
-                case Data.Audiogram.AudCommon.TSignalOutput.LowNoiseNoise:
-                case Data.Audiogram.AudCommon.TSignalOutput.HighNoiseNoise:
-                case Data.Audiogram.AudCommon.TSignalOutput.ABR_Ears_interchange:
-                case Data.Audiogram.AudCommon.TSignalOutput.SumOutputSources:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SoundfieldLeftToSoundfieldRight2:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.PhLeftToInsertLeft:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.PhoneHLeftToHPhoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.PhoneLeftToPhoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.BoneSumOnTogether:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.NBN_Masking:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LowNoiseNoise:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.HighNoiseNoise:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.ABR_Ears_interchange:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SumOutputSources:
                     return RoutingSelection.Left_and_Right;
                 
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftHigherFrequencyPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftInsert:
-                case Data.Audiogram.AudCommon.TSignalOutput.Bone:
-                case Data.Audiogram.AudCommon.TSignalOutput.Soundfield:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftHigherFrequencyPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftInsert:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.Bone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.Soundfield:
                     return RoutingSelection.Left;
 
-                case Data.Audiogram.AudCommon.TSignalOutput.RightPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.RightHigherFrequencyPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.RightInsert:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightHigherFrequencyPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightInsert:
                 // BoneLeftToBoneRight counts as Right here and in IsRight, but as Bone in
                 // GetTransducer.
-                case Data.Audiogram.AudCommon.TSignalOutput.BoneLeftToBoneRight:
-                case Data.Audiogram.AudCommon.TSignalOutput.SoundfieldRight2:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.BoneLeftToBoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SoundfieldRight2:
                     return RoutingSelection.Right;
 
                 // Unlisted outputs, including Empty and NoSignalOutput, default to both ears and
@@ -1280,7 +1279,7 @@ namespace BriteMex.Plugin.Aud
         /// Only single-sided outputs have a side. Binaural outputs are reported through the trace
         /// and then fall back to Left.
         /// </summary>
-        public static RightLeft GetSide(Data.Audiogram.AudCommon.TSignalOutput signalOutput)
+        public static RightLeft GetSide(BriteMex.Data.Audiogram.AudCommon.TSignalOutput signalOutput)
         {
             RoutingSelection routing = EnumUtil.GetRouting(signalOutput);
             if (routing == RoutingSelection.Left_and_Right)
@@ -1297,15 +1296,15 @@ namespace BriteMex.Plugin.Aud
         /// Returns false for every output not listed, including binaural ones, so false does not
         /// mean Left.
         /// </summary>
-        public static bool IsRight(Data.Audiogram.AudCommon.TSignalOutput signalOutput)
+        public static bool IsRight(BriteMex.Data.Audiogram.AudCommon.TSignalOutput signalOutput)
         {
             switch (signalOutput)
             {                
-                case Data.Audiogram.AudCommon.TSignalOutput.RightPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.RightHigherFrequencyPhone:                
-                case Data.Audiogram.AudCommon.TSignalOutput.RightInsert:
-                case Data.Audiogram.AudCommon.TSignalOutput.SoundfieldRight2:
-                case Data.Audiogram.AudCommon.TSignalOutput.BoneLeftToBoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightHigherFrequencyPhone:                
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightInsert:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SoundfieldRight2:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.BoneLeftToBoneRight:
                     return true;
                 
                 default:
@@ -1378,7 +1377,7 @@ namespace BriteMex.Plugin.Aud
             return null;
         }
 
-        public static bool IsRightOrLeft(EarStates ear)
+        public static bool IsRightOrLeft(this EarStates ear)
         {
             if (ear == EarStates.Left || ear == EarStates.Right)
             {
@@ -1508,7 +1507,7 @@ namespace BriteMex.Plugin.Aud
         /// Unlisted results fall back to None. ToReliabilityResult does the same in the other
         /// direction.
         /// </summary>
-        public static NonePoorFairGood FromReliabilityResult(Data.Audiogram.Aud200_2.ReliabilityResult reliabilityResult)
+        public static NonePoorFairGood FromReliabilityResult(BriteMex.Data.Audiogram.Aud200_2.ReliabilityResult reliabilityResult)
         {
             switch (reliabilityResult)
             {
@@ -1525,7 +1524,7 @@ namespace BriteMex.Plugin.Aud
         }
 
 
-        public static Data.Audiogram.Aud200_2.ReliabilityResult ToReliabilityResult(NonePoorFairGood npfg)
+        public static BriteMex.Data.Audiogram.Aud200_2.ReliabilityResult ToReliabilityResult(NonePoorFairGood npfg)
         {
             switch (npfg)
             {
@@ -1549,8 +1548,8 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         public static bool IsSweep(BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod method)
         {
-            return method == Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepUp ||
-                   method == Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepDown; 
+            return method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepUp ||
+                   method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepDown; 
         }
 
         public static string GetTextForGui(QuickSinTestType testType)
@@ -1598,7 +1597,7 @@ namespace BriteMex.Plugin.Aud
         }
         
 
-        public static string LipReadDisplayModeToString(Data.Audiogram.AudCommon.LipReadDisplayMode displayMode)
+        public static string LipReadDisplayModeToString(BriteMex.Data.Audiogram.AudCommon.LipReadDisplayMode displayMode)
         {
             // All three video layouts show the same "Video" text.
             switch (displayMode)
@@ -1675,22 +1674,22 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Bone outputs and the "X to Y" combined outputs are not accepted for loudness scaling.
         /// </summary>
-        public static bool IsSupportedByLs(Data.Audiogram.AudCommon.TSignalOutput signalOutput)
+        public static bool IsSupportedByLs(BriteMex.Data.Audiogram.AudCommon.TSignalOutput signalOutput)
         {
             switch (signalOutput)
             {
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.RightPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.Soundfield:
-                case Data.Audiogram.AudCommon.TSignalOutput.SoundfieldRight2:
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftInsert:
-                case Data.Audiogram.AudCommon.TSignalOutput.RightInsert:
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftHigherFrequencyPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.RightHigherFrequencyPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.NBN_Masking:
-                case Data.Audiogram.AudCommon.TSignalOutput.LowNoiseNoise:
-                case Data.Audiogram.AudCommon.TSignalOutput.HighNoiseNoise:
-                case Data.Audiogram.AudCommon.TSignalOutput.SumOutputSources:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.Soundfield:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SoundfieldRight2:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftInsert:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightInsert:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftHigherFrequencyPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightHigherFrequencyPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.NBN_Masking:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LowNoiseNoise:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.HighNoiseNoise:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SumOutputSources:
                     return true;
                 default: 
                     return false;
@@ -1733,11 +1732,11 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static string LoudnessScalingMethodToString(Data.LoudnessScaling.LoudnessScaling_110_1.LoudnessScalingMethod method)
+        public static string LoudnessScalingMethodToString(BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1.LoudnessScalingMethod method)
         {
             switch (method)
             {
-                case Data.LoudnessScaling.LoudnessScaling_110_1.LoudnessScalingMethod.Adaptive:
+                case BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1.LoudnessScalingMethod.Adaptive:
                     return AudStringResources.Adaptive;
                 case BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1.LoudnessScalingMethod.NonAdaptive:
                     return AudStringResources.NonAdaptive;
@@ -1746,7 +1745,7 @@ namespace BriteMex.Plugin.Aud
                 case BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1.LoudnessScalingMethod.Unknown:
                     return AudStringResources.Unknown;
                 // The short-lived methods have no display text and show an empty string.
-                case Data.LoudnessScaling.LoudnessScaling_110_1.LoudnessScalingMethod.ShortLivedAdaptive:
+                case BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1.LoudnessScalingMethod.ShortLivedAdaptive:
                 case BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1.LoudnessScalingMethod.ShortLivedNonAdaptive:
                     return "";
                 default:
@@ -2067,7 +2066,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static Data.Audiogram.AudCommon.THICondition GetThiAided(AidedConditionSimple simple)
+        public static BriteMex.Data.Audiogram.AudCommon.THICondition GetThiAided(AidedConditionSimple simple)
         {
             return THIConditionFromAidedCondition(GetAided(simple)); 
         }
@@ -2093,7 +2092,7 @@ namespace BriteMex.Plugin.Aud
         /// An unknown THICondition first becomes Unaided, so this overload never throws for an
         /// out-of-range value.
         /// </summary>
-        public static AidedConditionSimple GetAidedSimple(Data.Audiogram.AudCommon.THICondition aided)
+        public static AidedConditionSimple GetAidedSimple(BriteMex.Data.Audiogram.AudCommon.THICondition aided)
         {
             return GetAidedSimple(AidedConditionFromTHICondition(aided));
         }
@@ -2162,16 +2161,16 @@ namespace BriteMex.Plugin.Aud
                 case BriteMex.Data.Audiogram.AudCommon.ToneAudiogramType.Vra:
                     return AudStringResources.Vra;
 
-                case Data.Audiogram.AudCommon.ToneAudiogramType.ABR_EHL:
+                case BriteMex.Data.Audiogram.AudCommon.ToneAudiogramType.ABR_EHL:
                     return AudStringResources.AbrEhl;
-                case Data.Audiogram.AudCommon.ToneAudiogramType.ASSR_EHL:
+                case BriteMex.Data.Audiogram.AudCommon.ToneAudiogramType.ASSR_EHL:
                     return AudStringResources.AssrEhl;
 
-                case Data.Audiogram.AudCommon.ToneAudiogramType.Bekesy:
+                case BriteMex.Data.Audiogram.AudCommon.ToneAudiogramType.Bekesy:
                     return AudStringResources.Bekesy;                
-                case Data.Audiogram.AudCommon.ToneAudiogramType.Auto_HW:
+                case BriteMex.Data.Audiogram.AudCommon.ToneAudiogramType.Auto_HW:
                     return AudStringResources.AutoHw;
-                case Data.Audiogram.AudCommon.ToneAudiogramType.Auto_Screening:
+                case BriteMex.Data.Audiogram.AudCommon.ToneAudiogramType.Auto_Screening:
                     return AudStringResources.AutoScreening;
 
                 default:
@@ -2183,47 +2182,47 @@ namespace BriteMex.Plugin.Aud
         /// These instances are built once, when the class is first used. Their text is read from
         /// AudStringResources at that moment and is not read again later.
         /// </summary>
-        public static readonly StructAndString<Data.Audiogram.AudCommon.TAUXParm> AuxMonoSyllabic = new StructAndString<Data.Audiogram.AudCommon.TAUXParm>(Data.Audiogram.AudCommon.TAUXParm.AUX_MONOSYLLABIC, AudStringResources.AuxMonoSyllabic);
-        public static readonly StructAndString<Data.Audiogram.AudCommon.TAUXParm> AuxMultiSyllabic = new StructAndString<Data.Audiogram.AudCommon.TAUXParm>(Data.Audiogram.AudCommon.TAUXParm.AUX_MULTISYLLABIC, AudStringResources.AuxMultiSyllabic);
-        public static readonly StructAndString<Data.Audiogram.AudCommon.TAUXParm> AuxDichotic = new StructAndString<Data.Audiogram.AudCommon.TAUXParm>(Data.Audiogram.AudCommon.TAUXParm.AUX_DICHOTIC, AudStringResources.AuxDichotic);
-        public static readonly StructAndString<Data.Audiogram.AudCommon.TAUXParm> AuxFreiburger = new StructAndString<Data.Audiogram.AudCommon.TAUXParm>(Data.Audiogram.AudCommon.TAUXParm.AUX_FREIBUERGER, AudStringResources.AuxFreiburger);
-        public static readonly StructAndString<Data.Audiogram.AudCommon.TAUXParm> AuxReim = new StructAndString<Data.Audiogram.AudCommon.TAUXParm>(Data.Audiogram.AudCommon.TAUXParm.AUX_REIM, AudStringResources.AuxReim);
-        public static readonly StructAndString<Data.Audiogram.AudCommon.TAUXParm> AuxNumerals = new StructAndString<Data.Audiogram.AudCommon.TAUXParm>(Data.Audiogram.AudCommon.TAUXParm.AUX_NUMERALS, AudStringResources.AuxNumerals);
-        public static readonly StructAndString<Data.Audiogram.AudCommon.TAUXParm> AuxSpondaic = new StructAndString<Data.Audiogram.AudCommon.TAUXParm>(Data.Audiogram.AudCommon.TAUXParm.AUX_SPONDAIC, AudStringResources.AuxSpondaic);
-        public static readonly StructAndString<Data.Audiogram.AudCommon.TAUXParm> AuxConversationalSpeech = new StructAndString<Data.Audiogram.AudCommon.TAUXParm>(Data.Audiogram.AudCommon.TAUXParm.AUX_CONVERSATIONALSPEECH, AudStringResources.AuxConversationalSpeech);
-        public static readonly StructAndString<Data.Audiogram.AudCommon.TAUXParm> AuxPhoneticallyBalanced = new StructAndString<Data.Audiogram.AudCommon.TAUXParm>(Data.Audiogram.AudCommon.TAUXParm.AUX_PHONETICALLYBALANCED, AudStringResources.AuxPhoneticallyBalanced);
-        public static readonly StructAndString<Data.Audiogram.AudCommon.TAUXParm> AuxSentenceMaterial = new StructAndString<Data.Audiogram.AudCommon.TAUXParm>(Data.Audiogram.AudCommon.TAUXParm.AUX_SENTENCEMATERIAL, AudStringResources.AuxSentenceMaterial);
-        public static readonly StructAndString<Data.Audiogram.AudCommon.TAUXParm> AuxBodyParts = new StructAndString<Data.Audiogram.AudCommon.TAUXParm>(Data.Audiogram.AudCommon.TAUXParm.AUX_BODYPARTS, AudStringResources.AuxBodyParts);
+        public static readonly StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm> AuxMonoSyllabic = new StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm>(BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_MONOSYLLABIC, AudStringResources.AuxMonoSyllabic);
+        public static readonly StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm> AuxMultiSyllabic = new StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm>(BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_MULTISYLLABIC, AudStringResources.AuxMultiSyllabic);
+        public static readonly StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm> AuxDichotic = new StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm>(BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_DICHOTIC, AudStringResources.AuxDichotic);
+        public static readonly StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm> AuxFreiburger = new StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm>(BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_FREIBUERGER, AudStringResources.AuxFreiburger);
+        public static readonly StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm> AuxReim = new StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm>(BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_REIM, AudStringResources.AuxReim);
+        public static readonly StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm> AuxNumerals = new StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm>(BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_NUMERALS, AudStringResources.AuxNumerals);
+        public static readonly StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm> AuxSpondaic = new StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm>(BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_SPONDAIC, AudStringResources.AuxSpondaic);
+        public static readonly StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm> AuxConversationalSpeech = new StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm>(BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_CONVERSATIONALSPEECH, AudStringResources.AuxConversationalSpeech);
+        public static readonly StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm> AuxPhoneticallyBalanced = new StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm>(BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_PHONETICALLYBALANCED, AudStringResources.AuxPhoneticallyBalanced);
+        public static readonly StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm> AuxSentenceMaterial = new StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm>(BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_SENTENCEMATERIAL, AudStringResources.AuxSentenceMaterial);
+        public static readonly StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm> AuxBodyParts = new StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm>(BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_BODYPARTS, AudStringResources.AuxBodyParts);
 
         /// <summary>
         /// Returns the shared static instance for each value, so callers all get the same object.
         /// Unlisted values give null.
         /// </summary>
-        public static StructAndString<Data.Audiogram.AudCommon.TAUXParm> AddStringTo(Data.Audiogram.AudCommon.TAUXParm auxParm)
+        public static StructAndString<BriteMex.Data.Audiogram.AudCommon.TAUXParm> AddStringTo(BriteMex.Data.Audiogram.AudCommon.TAUXParm auxParm)
         {
             switch (auxParm)
             {
-                case Data.Audiogram.AudCommon.TAUXParm.AUX_MONOSYLLABIC:
+                case BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_MONOSYLLABIC:
                     return EnumUtil.AuxMonoSyllabic;
-                case Data.Audiogram.AudCommon.TAUXParm.AUX_MULTISYLLABIC:
+                case BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_MULTISYLLABIC:
                     return EnumUtil.AuxMultiSyllabic;
-                case Data.Audiogram.AudCommon.TAUXParm.AUX_DICHOTIC:
+                case BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_DICHOTIC:
                     return EnumUtil.AuxDichotic;
-                case Data.Audiogram.AudCommon.TAUXParm.AUX_FREIBUERGER:
+                case BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_FREIBUERGER:
                     return EnumUtil.AuxFreiburger;
-                case Data.Audiogram.AudCommon.TAUXParm.AUX_REIM:
+                case BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_REIM:
                     return EnumUtil.AuxReim;
-                case Data.Audiogram.AudCommon.TAUXParm.AUX_NUMERALS:
+                case BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_NUMERALS:
                     return EnumUtil.AuxNumerals;
-                case Data.Audiogram.AudCommon.TAUXParm.AUX_SPONDAIC:
+                case BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_SPONDAIC:
                     return EnumUtil.AuxSpondaic;
-                case Data.Audiogram.AudCommon.TAUXParm.AUX_CONVERSATIONALSPEECH:
+                case BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_CONVERSATIONALSPEECH:
                     return EnumUtil.AuxConversationalSpeech;
-                case Data.Audiogram.AudCommon.TAUXParm.AUX_PHONETICALLYBALANCED:
+                case BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_PHONETICALLYBALANCED:
                     return EnumUtil.AuxPhoneticallyBalanced;
-                case Data.Audiogram.AudCommon.TAUXParm.AUX_SENTENCEMATERIAL:
+                case BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_SENTENCEMATERIAL:
                     return EnumUtil.AuxSentenceMaterial;
-                case Data.Audiogram.AudCommon.TAUXParm.AUX_BODYPARTS:
+                case BriteMex.Data.Audiogram.AudCommon.TAUXParm.AUX_BODYPARTS:
                     return EnumUtil.AuxBodyParts;
 
                 default:
@@ -2235,31 +2234,31 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Unlisted conditions fall back to Unaided, in both directions.
         /// </summary>
-        public static Data.Audiogram.AudCommon.THICondition THIConditionFromAidedCondition(AidedCondition condition)
+        public static BriteMex.Data.Audiogram.AudCommon.THICondition THIConditionFromAidedCondition(AidedCondition condition)
         {
             switch (condition)
             {
                 case AidedCondition.Unaided:
-                    return Data.Audiogram.AudCommon.THICondition.Unaided;
+                    return BriteMex.Data.Audiogram.AudCommon.THICondition.Unaided;
                 case AidedCondition.Aided1:
-                    return Data.Audiogram.AudCommon.THICondition.Aided;
+                    return BriteMex.Data.Audiogram.AudCommon.THICondition.Aided;
                 case AidedCondition.Aided2:
-                    return Data.Audiogram.AudCommon.THICondition.Aided2;
+                    return BriteMex.Data.Audiogram.AudCommon.THICondition.Aided2;
                 default:
-                    return Data.Audiogram.AudCommon.THICondition.Unaided;
+                    return BriteMex.Data.Audiogram.AudCommon.THICondition.Unaided;
             }
         }
         
         
-        public static AidedCondition AidedConditionFromTHICondition(Data.Audiogram.AudCommon.THICondition condition)
+        public static AidedCondition AidedConditionFromTHICondition(BriteMex.Data.Audiogram.AudCommon.THICondition condition)
         {
             switch (condition)
             {
-                case Data.Audiogram.AudCommon.THICondition.Unaided:
+                case BriteMex.Data.Audiogram.AudCommon.THICondition.Unaided:
                     return AidedCondition.Unaided;
-                case Data.Audiogram.AudCommon.THICondition.Aided:
+                case BriteMex.Data.Audiogram.AudCommon.THICondition.Aided:
                     return AidedCondition.Aided1;
-                case Data.Audiogram.AudCommon.THICondition.Aided2:
+                case BriteMex.Data.Audiogram.AudCommon.THICondition.Aided2:
                     return AidedCondition.Aided2;
                 default:
                     return AidedCondition.Unaided;
@@ -2271,42 +2270,42 @@ namespace BriteMex.Plugin.Aud
         /// Bone, user, empty and ABR outputs have no AC or SF text and throw ArgumentException.
         /// Values not listed at all throw ArgumentOutOfRangeException.
         /// </summary>
-        public static string SignalOutputToString_NoBone(Data.Audiogram.AudCommon.TSignalOutput signalOutput)
+        public static string SignalOutputToString_NoBone(BriteMex.Data.Audiogram.AudCommon.TSignalOutput signalOutput)
         {
             switch (signalOutput)
             {
                 //AC
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.RightPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.PhoneLeftToPhoneRight:
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftInsert:
-                case Data.Audiogram.AudCommon.TSignalOutput.RightInsert:
-                case Data.Audiogram.AudCommon.TSignalOutput.PhLeftToInsertLeft:
-                case Data.Audiogram.AudCommon.TSignalOutput.LeftHigherFrequencyPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.RightHigherFrequencyPhone:
-                case Data.Audiogram.AudCommon.TSignalOutput.PhoneHLeftToHPhoneRight:
-                case Data.Audiogram.AudCommon.TSignalOutput.NBN_Masking:
-                case Data.Audiogram.AudCommon.TSignalOutput.LowNoiseNoise:
-                case Data.Audiogram.AudCommon.TSignalOutput.HighNoiseNoise:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.PhoneLeftToPhoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftInsert:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightInsert:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.PhLeftToInsertLeft:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LeftHigherFrequencyPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.RightHigherFrequencyPhone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.PhoneHLeftToHPhoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.NBN_Masking:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.LowNoiseNoise:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.HighNoiseNoise:
                     return AudStringResources.AC;
 
                 // SF
-                case Data.Audiogram.AudCommon.TSignalOutput.Soundfield:
-                case Data.Audiogram.AudCommon.TSignalOutput.SoundfieldRight2:
-                case Data.Audiogram.AudCommon.TSignalOutput.SoundfieldLeftToSoundfieldRight2:
-                case Data.Audiogram.AudCommon.TSignalOutput.SumOutputSources:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.Soundfield:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SoundfieldRight2:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SoundfieldLeftToSoundfieldRight2:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.SumOutputSources:
                     return AudStringResources.SF;
 
                 // Can't convert
-                case Data.Audiogram.AudCommon.TSignalOutput.NoSignalOutput:
-                case Data.Audiogram.AudCommon.TSignalOutput.Empty:
-                case Data.Audiogram.AudCommon.TSignalOutput.ABR_Ears_interchange:                        
-                case Data.Audiogram.AudCommon.TSignalOutput.Bone:
-                case Data.Audiogram.AudCommon.TSignalOutput.BoneLeftToBoneRight:
-                case Data.Audiogram.AudCommon.TSignalOutput.BoneSumOnTogether:
-                case Data.Audiogram.AudCommon.TSignalOutput.User1:
-                case Data.Audiogram.AudCommon.TSignalOutput.User2:
-                case Data.Audiogram.AudCommon.TSignalOutput.User3:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.NoSignalOutput:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.Empty:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.ABR_Ears_interchange:                        
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.Bone:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.BoneLeftToBoneRight:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.BoneSumOnTogether:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.User1:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.User2:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalOutput.User3:
                         throw new ArgumentException("Bad TSignaloutput at this point: " + signalOutput);
                 
                 default:
@@ -2320,16 +2319,16 @@ namespace BriteMex.Plugin.Aud
         /// Handles only Warble, NBN_Stimulus and ISTS. Every other signal throws, so use the
         /// overload that takes a SoundSource for the rest.
         /// </summary>
-        public static Data.Audiogram.AudCommon.TSignalType GetSignalType(Signal signal)
+        public static BriteMex.Data.Audiogram.AudCommon.TSignalType GetSignalType(Signal signal)
         {
             switch (signal)
             {
                 case Signal.Warble:
-                    return Data.Audiogram.AudCommon.TSignalType.Warble;
+                    return BriteMex.Data.Audiogram.AudCommon.TSignalType.Warble;
                 case Signal.NBN_Stimulus:
-                    return Data.Audiogram.AudCommon.TSignalType.NBN_Stimulus;
+                    return BriteMex.Data.Audiogram.AudCommon.TSignalType.NBN_Stimulus;
                 case Signal.ISTS:
-                    return Data.Audiogram.AudCommon.TSignalType.ISTS;
+                    return BriteMex.Data.Audiogram.AudCommon.TSignalType.ISTS;
                 default:
                     throw new ArgumentOutOfRangeException("I cannot handle this signal: " + signal);
             }

@@ -6,12 +6,7 @@ namespace BriteMex.Plugin.Aud
 
     using IxbeVel.MeasurementMetaData;
     using BriteMex.Data.Audiogram;
-    using BriteMex.Data.Audiogram.LevelData;
-    using BriteMex.Data.AudiogramStorage;
     using BriteMex.Data.Common;
-    using BriteMex.Data.Common.Language;
-    using BriteMex.Drivers.Common.Abstracts;
-    using BriteMex.Plugin.Aud.Content.UserData;
     using BriteMex.Utility;
     using BriteMex.Data.LoudnessScaling;
 

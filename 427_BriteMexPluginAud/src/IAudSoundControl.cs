@@ -2,7 +2,6 @@ using System;
 
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.SoundUtility;
-using BriteMex.Utility.CSharp;
 
 namespace BriteMex.Plugin.Aud
 {

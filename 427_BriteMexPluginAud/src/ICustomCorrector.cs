@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using BriteMex.Drivers.DeviceTypes;
-using BriteMex.Utility.CSharp;
 
 namespace BriteMex.Plugin.Aud
 {

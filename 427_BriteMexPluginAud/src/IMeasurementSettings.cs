@@ -279,9 +279,9 @@ namespace BriteMex.Plugin.Aud
         /// Single-channel forms of Channel1On/Channel2On and the reverse flags below, taking the
         /// channel as an argument.
         /// </summary>
-        bool IsChannelOn(Suite.Plugin.Aud.Channel channel);
+        bool IsChannelOn(Channel channel);
      
-        bool IsChannelReverse(Suite.Plugin.Aud.Channel channel);
+        bool IsChannelReverse(Channel channel);
  
         /// <summary>
         /// Tells whether channel 1 is currently acting as the stimulus channel; see

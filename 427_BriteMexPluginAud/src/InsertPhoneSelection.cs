@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using BriteMex.Utility.LocaleUtilities;
 
 namespace BriteMex.Plugin.Aud
 {
@@ -10,6 +9,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Binaural.</summary>
         Binaural,
         /// <summary>Monaural.</summary>
-        Monaural
+        Monaural,
+        /// <summary>Left.</summary>
+        Left
     }
 }

@@ -6,6 +6,7 @@ using BriteMex.Data.Audiogram.Aud200_7;
 using BriteMex.Data.Audiogram.Aud200_8;
 using BriteMex.Diagnostics;
 using BriteMex.LowLevelUtility;
+using IxbeVel.MeasurementMetaData.Interface;
 
 namespace BriteMex.Plugin.Aud
 {

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using BriteMex.Utility.LocaleUtilities;
 
 namespace BriteMex.Plugin.Aud
 {

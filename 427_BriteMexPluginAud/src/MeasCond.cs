@@ -10,8 +10,6 @@ using AUXParmDescrAbbreviation = System.String;
 using TTransDescr = System.String;
 using BriteMex.Data.Audiogram.Aud200;
 using BriteMex.Data.Audiogram.Aud200_9;
-using BriteMex.Data.Audiogram.Aud100;
-using BriteMex.Data.Audiogram.Aud100_9;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1;
 using System.Diagnostics;

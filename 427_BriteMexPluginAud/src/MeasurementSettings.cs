@@ -13,9 +13,9 @@ namespace BriteMex.Plugin.Aud
     {
         private const bool ResetScoreOnIntensityChangeDefault = true;
         private const bool UsingWordListsDefault = false;
-        private const WordListPlayMode WordListPlayModeDefault = WordListPlayMode.PlaySingleWord;
-        private const WordCounterMode WordCounterModeDefault = WordCounterMode.Both;
-        private const WordListMode WordListModeDefault = WordListMode.TimerOn;
+        private const WordListPlayMode WordListPlayModeDefault = Aud.WordListPlayMode.PlaySingleWord;
+        private const WordCounterMode WordCounterModeDefault = Aud.WordCounterMode.Both;
+        private const WordListMode WordListModeDefault = Aud.WordListMode.TimerOn;
         /// <summary>
         /// -32767 is the no-value marker that the intensity and frequency code also checks for.
         /// </summary>
@@ -58,7 +58,7 @@ namespace BriteMex.Plugin.Aud
         private const bool SoundcardModeDefault = false;
         private const short MinFreqDefault = 125;
         private const short MaxFreqDefault = 20000;
-        private const FrequencyResolution FrequencyResolutionDefault = FrequencyResolution.Standard;
+        private const FrequencyResolution FrequencyResolutionDefault = Aud.FrequencyResolution.Standard;
         private const Audiometers AudiometerDefault = Audiometers.Demo;
 
         private readonly MeasCond _measCond;

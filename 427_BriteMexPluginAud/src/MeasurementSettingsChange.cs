@@ -1,4 +1,3 @@
-using BriteMex.Plugin.Aud.Messaging;
 
 namespace BriteMex.Plugin.Aud
 {

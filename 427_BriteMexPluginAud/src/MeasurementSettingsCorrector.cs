@@ -1,7 +1,7 @@
-using BriteMex.Drivers.Types;
 using System;
 using System.Collections.Generic;
 using BriteMex.Data.Audiogram;
+using AudCommon = BriteMex.Data.Audiogram.AudCommon;
 
 namespace BriteMex.Plugin.Aud
 {
@@ -1217,7 +1217,7 @@ namespace BriteMex.Plugin.Aud
         /// are returned to the client.
         /// </summary>
         internal static void CorrectToneFrequency(MeasurementSettings ms, MeasurementSettings deltaMs,
-            bool effectiveFrequencyRangeChanged)
+            bool effectiveFrequencyRangeChanged = false)
         {
             // Frequencies are re-snapped when the client changed them or when anything that
             // defines the valid set changed: the effective range, the resolution or the

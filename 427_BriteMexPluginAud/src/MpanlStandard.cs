@@ -25,7 +25,15 @@ namespace BriteMex.Plugin.Aud
         /// NOTE: Noah/SIRIT is equal to the ISO 8253-1:1998( with corrections ) standard.
         /// For the MEM dBHL-level correction, the ISO 8253-1:1998 are used.
         /// </summary>
-        ISO_8253_1_2010
+        ISO_8253_1_2010,
+
+        /// <summary>Hearsafe</summary>
+        Hearsafe,
+
+        // names the converters and the noise handler use for the members above
+        ANSI3_1_1999 = ANSI_S3_1_1999,
+        Ansi = ANSI_S3_1_1999,
+        ISO8253_1_2010 = ISO_8253_1_2010
     };
 
 }

@@ -1,5 +1,4 @@
 using System;
-using BriteMex.Plugin.Aud.Messaging;
 
 namespace BriteMex.Plugin.Aud
 {

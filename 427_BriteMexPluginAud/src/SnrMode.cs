@@ -13,6 +13,9 @@ namespace BriteMex.Plugin.Aud
         Manual,
 
         /// <summary>Automatically set SNR values to tone threshold + set point</summary>
-        Automatic
+        Automatic,
+
+        // name the measurement condition uses for the member above
+        On = Manual
     }
 }

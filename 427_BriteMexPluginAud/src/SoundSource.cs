@@ -15,6 +15,9 @@ namespace BriteMex.Plugin.Aud
         AudioCD,
 
         /// <summary>Line in</summary>
-        LineIn
+        LineIn,
+
+        // name the signal type conversion uses for the member above
+        CD_Reader = AudioCD
     }
 }

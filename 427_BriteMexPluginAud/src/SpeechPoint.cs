@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BriteMex.Data.Audiogram;
+using AudCommon = BriteMex.Data.Audiogram.AudCommon;
 
 namespace BriteMex.Plugin.Aud
 {

@@ -9,5 +9,8 @@ namespace BriteMex.Plugin.Aud
         Spiq,
         /// <summary>Performs QuickSin or HINT</summary>
         Spin,
+
+        // name the corrector uses for the member above
+        Hint = Spin,
     }
 }

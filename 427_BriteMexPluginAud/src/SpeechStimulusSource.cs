@@ -11,5 +11,8 @@ namespace BriteMex.Plugin.Aud
 
         /// <summary>Channel B - High Level</summary>
         SourceB,
+
+        // name the input number conversion uses for the member above
+        Input1 = SourceA
     };
 }

@@ -13,6 +13,12 @@ namespace BriteMex.Plugin.Aud
         Warning,
 
         /// <summary>Error</summary>
-        Error
+        Error,
+
+        // names the views and the noise handler use for the members above
+        Unspecified = Unknown, Empty = Unknown, NotTested = Unknown,
+        Ok = OK, Valid = OK, Confirmed = OK, Pass = OK,
+        Deviating = Warning,
+        Failed = Error, Fail = Error
     }
 }

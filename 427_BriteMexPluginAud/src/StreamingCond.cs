@@ -1,5 +1,4 @@
 using System;
-using BriteMex.Core.License;
 
 namespace BriteMex.Plugin.Aud
 {

@@ -115,6 +115,63 @@ namespace BriteMex.Plugin.Aud
                    || (signalOutput == TSignalOutput.Hf_Right) || signalOutput == TSignalOutput.Hf_Earbud;
         }
 
+        public static bool IsInsert(this TTransType transType)
+        {
+            switch (transType)
+            {
+                case TTransType.InsertPhone:
+                case TTransType.Insert_ER3C:
+                case TTransType.Hfs:
+                case TTransType.InsertFoamTip:
+                case TTransType.InsertEarMold:
+                case TTransType.InsertEarbud:
+                case TTransType.Insert:
+                case TTransType.InsertAndRotatableMicrophone:
+                case TTransType.InsertsER2:
+                case TTransType.Inserts3A:
+                case TTransType.OTOinsert:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        public static bool IsHF(this TTransType transType)
+        {
+            switch (transType)
+            {
+                case TTransType.HighFrequencyHeadphone:
+                case TTransType.CircumAural:
+                case TTransType.PhonePlusHF:
+                case TTransType.HDA200:
+                case TTransType.HDA300:
+                case TTransType.KOSS:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
+        public static bool IsPhone(this TTransType transType)
+        {
+            switch (transType)
+            {
+                case TTransType.Phone:
+                case TTransType.SupraAural:
+                case TTransType.EarCalibratedPhone:
+                case TTransType.DefaultPhone:
+                case TTransType.DefaultEarCalibratedPhone:
+                case TTransType.TDH39:
+                case TTransType.TDH49:
+                case TTransType.TDH50:
+                case TTransType.DT48:
+                case TTransType.ME70:
+                    return true;
+                default:
+                    return false;
+            }
+        }
+
         public static bool IsPhone1(TSignalOutput signalOutput)
         {
             return (signalOutput == TSignalOutput.PhoneBinaural)

@@ -1,5 +1,4 @@
 using System;
-using Jalvetro.Support;
 using BriteMex.Data.Audiogram.Aud200_9;
 using BriteMex.Data.Audiogram.AudCommon;
 

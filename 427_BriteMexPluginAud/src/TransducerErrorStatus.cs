@@ -10,6 +10,11 @@ namespace BriteMex.Plugin.Aud
         TransducerXisNotAvailable,
 
         /// <summary>No transducers are available</summary>
-        NoTransducersAreAvailable
+        NoTransducersAreAvailable,
+
+        // names the device drivers use for the members above
+        NoErrors = NoError,
+        Changed = TransducerXisNotAvailable,
+        Unavailable = NoTransducersAreAvailable
     }
 }

@@ -46,6 +46,16 @@ namespace BriteMex.Plugin.Aud
 
         FFSpeaker4 = (int)SocketId.FFSpeaker4,
 
-        FFSpeaker5 = (int)SocketId.FFSpeaker5
+        FFSpeaker5 = (int)SocketId.FFSpeaker5,
+
+        /// <summary>No transducer</summary>
+        None = 0,
+
+        // names the validator and corrector use for the members above
+        Unknown = None,
+        HeadphonesLeft = ACLFPhoneLeft, HeadphonesRight = ACLFPhoneRight,
+        ACPhone2Left = ACHFPhoneLeft, ACPhone2Right = ACHFPhoneRight,
+        InsertLeft = ACInsertLeft, InsertRight = ACInsertRight,
+        SpeakerLeft = FFSpeaker1, SpeakerRight = FFSpeaker2
     }
 }

@@ -21,6 +21,10 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// This comes after the two special channels; Ch1 and Ch2 are the only regular channels.
         /// </summary>
-        TalkForward = 4
+        TalkForward = 4,
+
+        // names the command descriptor uses for the members above
+        Main = Ch1,
+        Delayed = Ch2
     }
 }

@@ -7,6 +7,8 @@ namespace BriteMex.Plugin.Aud.Data
         /// Codes are explicit and not contiguous. 11, 33, 36, 40, 41, 55, 57, 58, 64 to 66 and 87
         /// to 89 are unassigned, so no range arithmetic over this enum can be trusted.
         /// </summary>
+        /// <summary>No key</summary>
+        NoKey = 0,
         ACPL_CH1_ST_TONE = 1,
         ACPL_CH1_ST_WARBLE = 2,
         ACPL_CH1_ST_NBN = 3,
