@@ -7,11 +7,9 @@ using GeneralPlugInData = BriteMex.Plugin;
 
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Drivers;
-using BriteMex.Drivers.PortTypes;
 using BriteMex.License;
 using BriteMex.Plugin;
 using BriteMex.Utility;
-using ObjectLinking;
 using BriteMex.LowLevelUtility;
 using BriteMex.Data.Audiogram;
 using BriteMex.Data.Audiogram.Aud200_5;

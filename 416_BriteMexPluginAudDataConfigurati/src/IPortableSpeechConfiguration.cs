@@ -1,7 +1,6 @@
 using BriteMex.Data.Audiogram;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Drivers;
-using BriteMex.Drivers.PortTypes;
 using BriteMex.Plugin;
 using BriteMex.Utility;
 

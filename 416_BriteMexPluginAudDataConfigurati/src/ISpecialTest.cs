@@ -1,7 +1,6 @@
 using System;
 
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Drivers.PortTypes;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {

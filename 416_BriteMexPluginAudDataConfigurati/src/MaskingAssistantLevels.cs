@@ -50,7 +50,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             trEarsPhone.MinIAs.Add(new MinIA(12500, 600));
             // The key is the TransducerSelection value cast to TTransType, so the two enums must
             // keep matching numeric values.
-            defaultTransducers.Add((Suite.Data.Audiogram.AudCommon.TTransType)TransducerSelection.SoundField, trEarsPhone);
+            defaultTransducers.Add((BriteMex.Data.Audiogram.AudCommon.TTransType)TransducerSelection.SoundField, trEarsPhone);
 
             var trEphone = new MaskingAssistantTransducer
             {
@@ -68,7 +68,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             trEphone.MinIAs.Add(new MinIA(6000, 400));
             trEphone.MinIAs.Add(new MinIA(8000, 400));
             trEphone.MinIAs.Add(new MinIA(12500, 400));
-            defaultTransducers.Add((Suite.Data.Audiogram.AudCommon.TTransType)TransducerSelection.HF_Phone, trEphone);
+            defaultTransducers.Add((BriteMex.Data.Audiogram.AudCommon.TTransType)TransducerSelection.HF_Phone, trEphone);
 
             var trBc = new MaskingAssistantTransducer
             {
@@ -86,7 +86,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             trBc.MinIAs.Add(new MinIA(6000, 400));
             trBc.MinIAs.Add(new MinIA(8000, 400));
             trBc.MinIAs.Add(new MinIA(12500, 400));
-            defaultTransducers.Add((Suite.Data.Audiogram.AudCommon.TTransType)TransducerSelection.BoneConductor, trBc);
+            defaultTransducers.Add((BriteMex.Data.Audiogram.AudCommon.TTransType)TransducerSelection.BoneConductor, trBc);
 
             // The working list is filled from the defaults, while defaultTransducers stays
             // available for later resets.

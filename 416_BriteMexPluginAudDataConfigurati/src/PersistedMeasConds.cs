@@ -398,11 +398,11 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 
         /// <summary>
         /// Copies only the speech, stimulus and transducer fields into a new MeasCond; other fields
-        /// keep what MeasCond(forNew: false) sets.
+        /// keep what MeasCond(initialize: false) sets.
         /// </summary>
         public static MeasCond GetApplySubsetForSpeech(MeasCond mc)
         {
-            var ret = new MeasCond(forNew: false)
+            var ret = new MeasCond(initialize: false)
             {
                 SpeechThresType = mc.SpeechThresType,
                 SpeechMeasurementType = mc.SpeechMeasurementType,

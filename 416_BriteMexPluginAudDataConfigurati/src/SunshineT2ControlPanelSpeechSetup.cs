@@ -1,5 +1,4 @@
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Drivers.PortTypes;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {
@@ -42,9 +41,9 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 
             // The WithoutSideEffects setters are used because the lists above are already set by
             // hand; cycling is off for routing, signal type and tests.
-            SetCycleRoutingWithoutSideEffects(on: false);
-            SetCycleSignalTypeWithoutSideEffects(on: false);
-            SetCycleTestsWithoutSideEffects(on: false);
+            SetCycleRoutingWithoutSideEffects(newValue: false);
+            SetCycleSignalTypeWithoutSideEffects(newValue: false);
+            SetCycleTestsWithoutSideEffects(newValue: false);
 
             // The side effects was done manually above, so we do not want them done automatically.
             // So we call the version with "WithoutSideEffects" above. 

@@ -1,5 +1,4 @@
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Drivers.PortTypes;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {
@@ -37,9 +36,9 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 
             // Same as the speech panel: the WithoutSideEffects setters keep the hand-set lists
             // above as they are, with all cycling off.
-            SetCycleRoutingWithoutSideEffects(on: false);
-            SetCycleSignalTypeWithoutSideEffects(on: false);
-            SetCycleTestsWithoutSideEffects(on: false);
+            SetCycleRoutingWithoutSideEffects(newValue: false);
+            SetCycleSignalTypeWithoutSideEffects(newValue: false);
+            SetCycleTestsWithoutSideEffects(newValue: false);
 
             // The side effects was done manually above, so we do not want them done automatically.
             // So we call the version with "WithoutSideEffects" above. 

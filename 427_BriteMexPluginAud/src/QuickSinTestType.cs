@@ -22,5 +22,8 @@ namespace BriteMex.Plugin.Aud
 
         /// <summary>A QuickSin practice mode.</summary>
         Practice,
+        // names the configuration uses
+        QUICK_SIN_STANDARD = Standard, QUICK_SIN_OMNI = Omni, QUICK_SIN_DIRECTIONAL = Directional, QUICK_SIN_HIGH_FREQUENCY_EMPHASIS = HFE,
+        QUICK_SIN_HIGH_FREQUENCY_EMPHASIS_LOW_PASS = HFELP, QUICK_SIN_PRACTICE = Practice
     }
 }

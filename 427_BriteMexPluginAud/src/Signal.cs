@@ -35,5 +35,9 @@ namespace BriteMex.Plugin.Aud
 
         /// <summary>ISTS signal.</summary>
         ISTS,
+        // names the configuration uses
+        Continous, Pulsed, Warble1KHz, Warble2KHz,
+        Warble3KHz, SimpleSpeech, SimpleLooping, ComplexLooping,
+        ICRA, Music, USSISpeechSpectrum
     };
 }

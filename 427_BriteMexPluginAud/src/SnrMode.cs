@@ -15,7 +15,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Automatically set SNR values to tone threshold + set point</summary>
         Automatic,
 
-        // name the measurement condition uses for the member above
+        // name the measurement condition uses for Manual
         On = Manual
     }
 }

@@ -17,7 +17,10 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Line in</summary>
         LineIn,
 
-        // name the signal type conversion uses for the member above
+        /// <summary>No source</summary>
+        None,
+
+        // name the signal type conversion uses for AudioCD
         CD_Reader = AudioCD
     }
 }

@@ -18,6 +18,8 @@ namespace BriteMex.Plugin.Aud
         Socket3 = 0x4,
         Socket4 = 0x8,
         Socket5 = 0x10,
+        // names the configuration uses
+        Speaker1 = FrontLeft, Speaker2 = FrontRight, Speaker3 = Socket3
     };
 
     /// <summary>

@@ -10,7 +10,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Performs QuickSin or HINT</summary>
         Spin,
 
-        // name the corrector uses for the member above
+        // name the corrector uses for Spin
         Hint = Spin,
     }
 }

@@ -12,7 +12,9 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Channel B - High Level</summary>
         SourceB,
 
-        // name the input number conversion uses for the member above
-        Input1 = SourceA
+        // names the input number conversion and the configuration use for SourceA
+        Input1 = SourceA,
+        // names the configuration uses
+        Default = SourceA
     };
 }

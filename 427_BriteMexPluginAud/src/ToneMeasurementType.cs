@@ -29,7 +29,10 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// MCL type measurement
         /// </summary>
-        MCL
+        MCL,
+        // names the configuration uses
+        Manual, Bekesy, BekBk, BekEs,
+        Carhart
     };
 
 }

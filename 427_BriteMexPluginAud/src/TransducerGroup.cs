@@ -30,7 +30,9 @@ namespace BriteMex.Plugin.Aud
         /// FreeFieldSpeaker4
         /// FreeFieldSpeaker5
         /// </summary>
-        SF
+        SF,
+        // names the configuration uses
+        Air = AC, Bone = BC, Speaker = SF
     };
 
     /// <summary>Defines type of transducers.</summary>

@@ -19,6 +19,8 @@ namespace BriteMex.Plugin.Aud
         BoneConductor,
 
         /// <summary>Sound field</summary>
-        SoundField
+        SoundField,
+        // names the configuration uses
+        NoiseSpeaker
     }
 }

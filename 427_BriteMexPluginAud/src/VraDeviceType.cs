@@ -30,5 +30,11 @@ namespace BriteMex.Plugin.Aud
 
         /// <summary>Pehratak VDS-1500</summary>
         NorveriaVDS1500,
+
+        // names the configuration uses
+        Fw01, Fw02, Kermit, SylviaLeftFw01,
+        SylviaLeftFw02, SylviaRightFw01,
+        // name the pediatric configuration uses for Animatronic
+        Fish = Animatronic
     }
 }
