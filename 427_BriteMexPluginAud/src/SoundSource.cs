@@ -15,6 +15,12 @@ namespace BriteMex.Plugin.Aud
         AudioCD,
 
         /// <summary>Line in</summary>
-        LineIn
+        LineIn,
+
+        /// <summary>No source</summary>
+        None,
+
+        // name the signal type conversion uses for AudioCD
+        CD_Reader = AudioCD
     }
 }
