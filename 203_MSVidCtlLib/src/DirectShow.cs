@@ -1,4 +1,4 @@
-// Stands in for the DirectShow COM interfaces of the MSVidCtlLib interop assembly: the members the sound graphs call (no DirectShow runtime exists here).
+// The DirectShow interfaces and types of the MSVidCtl type library that the sound graphs use (their members as the graphs call them).
 using System;
 using System.Runtime.InteropServices;
 
