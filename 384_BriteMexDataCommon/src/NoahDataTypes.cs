@@ -258,7 +258,12 @@ namespace BriteMex.Data.Common
 		// Names the callers use for the members above.
 		True = BOOL_TRUE,
 		False = BOOL_FALSE,
-		Undefined = BOOL_Undefined
+		Undefined = BOOL_Undefined,
+		TTrue = BOOL_TRUE,
+		TFalse = BOOL_FALSE,
+		bTrue = BOOL_TRUE,
+		bFalse = BOOL_FALSE,
+		bl_Undefined = BOOL_Undefined
 	};
 	#endregion
 
@@ -272,7 +277,9 @@ namespace BriteMex.Data.Common
 		/// PublicData is 0, so the default value of this enum selects the public part; the others
 		/// follow as 1 and 2.
 		/// </summary>
-		PublicData = 0, PrivateData, FriendlyData
+		PublicData = 0, PrivateData, FriendlyData,
+		// names the kernel uses
+		Public = PublicData, Private = PrivateData, Xml = FriendlyData
 	}
 	#endregion
 }
