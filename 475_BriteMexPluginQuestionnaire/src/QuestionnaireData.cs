@@ -1,7 +1,6 @@
 using System;
 using BriteMex.Data.Questionnaire_0_0;
 using BriteMex.LowLevelUtility;
-using IxbeVel.MeasurementMetaData.Interface;
 using BriteMex.Questionnaires.CTEQuestionnaire.ViewModel;
 using NorsaVel.GenericXmlSerializer;
 
