@@ -1,9 +1,5 @@
-using BriteMex.Helpers;
-using BriteMex.Common.Implementations;
 using System.ComponentModel;
 using BriteMex.Utility;
-using BriteMex.Plugin.Aud.Types.Data;
-using BriteMex.Plugin.Aud.Types;
 
 
 namespace BriteMex.Plugin.Aud.Data.Configuration

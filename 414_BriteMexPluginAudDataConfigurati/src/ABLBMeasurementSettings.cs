@@ -1,8 +1,4 @@
-using BriteMex.Helpers;
 using BriteMex.Utility;
-using BriteMex.Common.Implementations;
-using BriteMex.Plugin.Aud.Types.Data;
-using BriteMex.Plugin.Aud.Types;
 
 
 namespace BriteMex.Plugin.Aud.Data.Configuration

@@ -4,13 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Plugin.Aud.Config;
-using BriteMex.Plugin.Aud.Config.Clone;
-using BriteMex.Plugin.Aud.Config.ViewOptions;
-using BriteMex.Plugin.Aud.Framework;
-using BriteMex.Plugin.Aud.Mount;
 using BriteMex.Utility;
-using BriteMex.Plugin.Aud.Data.Configuration.ViewOptions.GeneralClone;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {

@@ -1,8 +1,5 @@
 using System;
 using System.ComponentModel;
-using BriteMex.Plugin.Aud.Data.Configuration.QuickSin;
-using BriteMex.Plugin.Aud.Types;
-using BriteMex.Plugin.Aud.Types.Data;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration

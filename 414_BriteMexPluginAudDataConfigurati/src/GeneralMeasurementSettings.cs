@@ -6,7 +6,6 @@ using BriteMex.Utility;
 using BriteMex.Plugin.Aud;
 using BriteMex.Data.Audiogram;
 using BriteMex.Data.Audiogram.Aud200_5;
-using BriteMex.Utility.TypeConverters;
 using Marshall = BriteMex.Diagnostics.Marshall;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration

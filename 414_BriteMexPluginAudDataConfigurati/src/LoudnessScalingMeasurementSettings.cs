@@ -5,7 +5,6 @@ using BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1;
 using BriteMex.LowLevelUtility;
 using BriteMex.Utility;
 using System.Linq;
-using BriteMex.Plugin.Aud.Types;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {

@@ -3,7 +3,6 @@ using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;
-using BriteMex.Plugin.Aud.Types;
 using System.Drawing.Design;
 using System.ComponentModel;
 using System.Windows.Forms.Design;

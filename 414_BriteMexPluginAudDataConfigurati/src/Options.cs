@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 
 using BriteMex.Plugin;
-using BriteMex.Common.Strings;
 using BriteMex.Diagnostics;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration

@@ -3,7 +3,6 @@ using BriteMex.Utility;
 
 using BriteMex.LowLevelUtility;
 using BriteMex.License;
-using BriteMex.GuiTools.WpfControls;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {

@@ -1,14 +1,6 @@
-using BriteMex.Plugin.Aud.Config;
-using BriteMex.Plugin.Aud.Config.Clone;
-using BriteMex.Plugin.Aud.Config.ViewOptions;
-using BriteMex.Plugin.Aud.Framework;
-using BriteMex.Plugin.Aud.Framework.Visuals.FieldCategory;
-using BriteMex.Plugin.Aud.Mount;
-using BriteMex.Plugin.Aud.Plugin.Resources;
 using BriteMex.Utility;
 using System;
 using System.ComponentModel;
-using BriteMex.Plugin.Aud.Data.Configuration.ViewOptions.GeneralClone;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {

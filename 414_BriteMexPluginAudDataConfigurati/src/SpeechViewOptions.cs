@@ -4,12 +4,7 @@ using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using BriteMex.Plugin.Aud.Config.Clone;
-using BriteMex.Plugin.Aud.Config.ViewOptions;
-using BriteMex.Plugin.Aud.Framework.Catalog;
 using BriteMex.Utility;
-using BriteMex.Plugin.Aud.Mount;
-using BriteMex.Plugin.Aud.Plugin.Resources;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {

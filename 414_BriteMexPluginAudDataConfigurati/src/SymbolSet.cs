@@ -1,10 +1,8 @@
-using BriteMex.Common.Strings;
 using System;
 using System.ComponentModel;
 using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.IO;
-using BriteMex.DataConstruction;
 using BriteMex.Diagnostics;
 using System.Reflection;
 using System.Threading;

@@ -2,7 +2,6 @@ using System.Drawing.Design;
 using BriteMex.LowLevelUtility;
 using BriteMex.Utility;
 using BriteMex.Plugin.Aud;
-using BriteMex.GuiTools.WpfControls;
 using BriteMex.License;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration
