@@ -1,0 +1,9 @@
+namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
+{
+    /// <summary>
+    /// Generates the reports that an IReporting prints, in process or behind the report server's queue.
+    /// </summary>
+    public interface IReportingGenerator : IReportingCommon
+    {
+    }
+}
