@@ -8,6 +8,7 @@ using BriteMex.Kernel.Data.Noah4;
 using BriteMex.Kernel.Data.OTObase;
 using BriteMex.Kernel.Data.Types;
 using System.ComponentModel;
+using ICommand = BriteMex.Kernel.Data.NoahBase.ICommand;
 namespace BriteMex.Kernel.Data.Noah
 {
     /// <summary>

@@ -3,6 +3,7 @@ using BriteMex.Kernel.Data.NoahBase;
 using BriteMex.Kernel.Data.Types;
 using BriteMex.Plugin;
 using BriteMex.LowLevelUtility;
+using ICommand = BriteMex.Kernel.Data.NoahBase.ICommand;
 
 namespace BriteMex.Kernel.Data.Noah
 {

@@ -80,7 +80,7 @@ namespace Himsa.Noah.Modules
         public int ModuleId { get; set; }
         public DataType DataType { get; set; }
         public DateTime ActionGroup { get; set; }
-        public int DeviceType { get; set; }
+        public short DeviceType { get; set; }
         public string Description { get; set; }
         public int[] ReferencedActions { get; set; }
         public FastView FastView { get; private set; }

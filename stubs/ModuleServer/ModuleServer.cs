@@ -62,7 +62,7 @@ namespace ModuleServer
         DateTime ActionGroup { get; set; }
         int ModuleID { get; }
         string Description { get; set; }
-        int DeviceType { get; set; }
+        short DeviceType { get; set; }
         object PublicData { get; set; }
         object PrivateData { get; set; }
         Actions ReferencedActions { get; }
@@ -92,7 +92,7 @@ namespace ModuleServer
         public DateTime ActionGroup { get; set; }
         public int ModuleID { get; internal set; }
         public string Description { get; set; }
-        public int DeviceType { get; set; }
+        public short DeviceType { get; set; }
         public object PublicData { get; set; }
         public object PrivateData { get; set; }
         public Actions ReferencedActions { get; private set; }

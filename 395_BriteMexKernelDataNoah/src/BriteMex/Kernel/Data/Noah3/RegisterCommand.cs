@@ -12,7 +12,7 @@ namespace BriteMex.Kernel.Data.Noah3
     /// </summary>
     sealed class RegisterCommand : IRegisterCommand
     {
-        private readonly NoahInformation noahInformation = new NoahInformation(NoahLaunchMode.GUI);
+        private NoahInformation noahInformation = new NoahInformation(NoahLaunchMode.GUI);
 
         internal override Launcher Launcher { get; set; }
 

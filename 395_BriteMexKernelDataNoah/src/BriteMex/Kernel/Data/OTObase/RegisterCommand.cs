@@ -2,6 +2,7 @@ using BriteMex.Diagnostics;
 using BriteMex.Kernel.Data.Noah;
 using BriteMex.Kernel.Data.NoahBase;
 using BriteMex.Kernel.Data.Types;
+using BriteMex.Plugin;
 
 namespace BriteMex.Kernel.Data.OTObase
 {
@@ -10,7 +11,7 @@ namespace BriteMex.Kernel.Data.OTObase
     /// </summary>
     sealed class RegisterCommand : IRegisterCommand
     {
-        private readonly NoahInformation noahInformation = new NoahInformation(NoahLaunchMode.GUI);
+        private NoahInformation noahInformation = new NoahInformation(NoahLaunchMode.GUI);
 
         internal override Launcher Launcher { get; set; }
 
