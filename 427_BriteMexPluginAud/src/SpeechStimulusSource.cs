@@ -11,5 +11,10 @@ namespace BriteMex.Plugin.Aud
 
         /// <summary>Channel B - High Level</summary>
         SourceB,
+
+        // names the input number conversion and the configuration use for SourceA
+        Input1 = SourceA,
+        // names the configuration uses
+        Default = SourceA
     };
 }
