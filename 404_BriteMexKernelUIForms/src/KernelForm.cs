@@ -61,7 +61,7 @@ namespace BriteMex.Kernel.UI.Forms
         private string trackedTm;
         private DateTime trackedTmStart;
 
-        public KernelForm(IRunningMode runningMode, AllUsersKernelConfiguration allUsersKernelConfiguration)
+        public KernelForm(IRunningMode runningMode, IAllUsersKernelConfiguration allUsersKernelConfiguration)
         {
             this.runningMode = runningMode;
             SuspendLayout();

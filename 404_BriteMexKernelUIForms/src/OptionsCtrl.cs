@@ -93,7 +93,7 @@ namespace BriteMex.Kernel.UI.Forms
 
 			_balloonTip = new ToolTip();
 			_balloonTip.IsBalloon = true;
-			_balloonTip.ToolTipIcon = ToolTipIcon.Info;
+			_balloonTip.ToolTipIcon = System.Windows.Forms.ToolTipIcon.Info;
 
 			Text = ResourceStrings.General;
 

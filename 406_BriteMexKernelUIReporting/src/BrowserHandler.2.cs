@@ -9,12 +9,11 @@ namespace BriteMex.Kernel.UI.Reporting
 	public partial class BrowserHandler
 	{
 		/// <summary>
-		/// The concrete report page. Setting it writes the page to a temporary file and loads it;
-		/// print commands given while it loads wait for DocumentCompleted.
+		/// Shows the concrete report page: writes it to a temporary file and loads it; print
+		/// commands given while it loads wait for DocumentCompleted.
 		/// </summary>
-		public XPathNavigator Document
+		private void LoadDocument(XPathNavigator value)
 		{
-			set
 			{
 				document = value;
 				DeleteTemporaryFile();

@@ -79,6 +79,7 @@ namespace BriteMex.Kernel.UI.Reporting
 		public XPathNavigator Document
 		{
 			get { return document; }
+			set { LoadDocument(value); }
 		}
 		
 		private void PrintPreviewTemplateDelegate()

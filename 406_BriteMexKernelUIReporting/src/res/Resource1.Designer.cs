@@ -1,4 +1,4 @@
-namespace BriteMex.Kernel.UI.Reporting
+namespace BriteMex.Kernel.UI.Reporting.res
 {
     /// <summary>
     ///   A strongly-typed resource class for the report template selection texts.
@@ -12,7 +12,7 @@ namespace BriteMex.Kernel.UI.Reporting
             get
             {
                 if (object.ReferenceEquals(resourceMan, null))
-                    resourceMan = new global::System.Resources.ResourceManager("BriteMex.Kernel.UI.Reporting.Resource1", typeof(Resource1).Assembly);
+                    resourceMan = new global::System.Resources.ResourceManager("BriteMex.Kernel.UI.Reporting.res.Resource1", typeof(Resource1).Assembly);
                 return resourceMan;
             }
         }
