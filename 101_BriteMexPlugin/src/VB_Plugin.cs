@@ -27,7 +27,7 @@ namespace BriteMex.Plugin
 
 namespace BriteMex.Plugin
 {
-	public enum NoahLaunchMode { Normal, IMCServer }
+	public enum NoahLaunchMode { Normal, IMCServer, GUI = Normal, Background = IMCServer }
 }
 
 namespace BriteMex.Plugin

@@ -9,51 +9,54 @@ namespace BriteMex.GuiTools
     /// Asks the user to pick one of several choices (radio buttons). The result is the index of the
     /// choice picked, or Cancelled when the user cancelled.
     /// </summary>
-    public class MultipleChoiceDialog : Form
+    public static class MultipleChoiceDialog
     {
         /// <summary>The result when the dialog was cancelled.</summary>
         public const int Cancelled = -1;
 
-        private readonly List<RadioButton> buttons = new List<RadioButton>();
-
-        private MultipleChoiceDialog(string title, string text, bool canCancel, bool topMost, int defaultChoice, IList<string> choices)
+        private sealed class ChoiceForm : Form
         {
-            Text = title;
-            TopMost = topMost;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterScreen;
-            MinimizeBox = false;
-            MaximizeBox = false;
-            ShowInTaskbar = false;
-            AutoSize = true;
-            AutoSizeMode = AutoSizeMode.GrowAndShrink;
-            Padding = new Padding(12);
+            private readonly List<RadioButton> buttons = new List<RadioButton>();
 
-            var layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Dock = DockStyle.Fill };
-            layout.Controls.Add(new Label { Text = text, AutoSize = true, MaximumSize = new Size(420, 0), Margin = new Padding(0, 0, 0, 8) });
-            foreach (string choice in choices)
+            internal ChoiceForm(string title, string text, bool canCancel, bool topMost, int defaultChoice, IList<string> choices)
             {
-                var button = new RadioButton { Text = choice, AutoSize = true, Checked = buttons.Count == defaultChoice };
-                buttons.Add(button);
-                layout.Controls.Add(button);
-            }
-            var buttonRow = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, AutoSize = true, Anchor = AnchorStyles.Right };
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            AcceptButton = ok;
-            if (canCancel)
-            {
-                var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-                CancelButton = cancel;
-                buttonRow.Controls.Add(cancel);
-            }
-            buttonRow.Controls.Add(ok);
-            layout.Controls.Add(buttonRow);
-            Controls.Add(layout);
-        }
+                Text = title;
+                TopMost = topMost;
+                FormBorderStyle = FormBorderStyle.FixedDialog;
+                StartPosition = FormStartPosition.CenterScreen;
+                MinimizeBox = false;
+                MaximizeBox = false;
+                ShowInTaskbar = false;
+                AutoSize = true;
+                AutoSizeMode = AutoSizeMode.GrowAndShrink;
+                Padding = new Padding(12);
 
-        private int Choice
-        {
-            get { return buttons.FindIndex(b => b.Checked); }
+                var layout = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, Dock = DockStyle.Fill };
+                layout.Controls.Add(new Label { Text = text, AutoSize = true, MaximumSize = new Size(420, 0), Margin = new Padding(0, 0, 0, 8) });
+                foreach (string choice in choices)
+                {
+                    var button = new RadioButton { Text = choice, AutoSize = true, Checked = buttons.Count == defaultChoice };
+                    buttons.Add(button);
+                    layout.Controls.Add(button);
+                }
+                var buttonRow = new FlowLayoutPanel { FlowDirection = FlowDirection.RightToLeft, AutoSize = true, Anchor = AnchorStyles.Right };
+                var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
+                AcceptButton = ok;
+                if (canCancel)
+                {
+                    var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
+                    CancelButton = cancel;
+                    buttonRow.Controls.Add(cancel);
+                }
+                buttonRow.Controls.Add(ok);
+                layout.Controls.Add(buttonRow);
+                Controls.Add(layout);
+            }
+
+            internal int Choice
+            {
+                get { return buttons.FindIndex(b => b.Checked); }
+            }
         }
 
         /// <summary>The index of the choice picked; choice defaultChoice is preselected.</summary>
@@ -68,7 +71,7 @@ namespace BriteMex.GuiTools
         /// </summary>
         public static int Show(string title, string text, bool canCancel, bool topMost, int defaultChoice, string[] choices)
         {
-            using (var dialog = new MultipleChoiceDialog(title, text, canCancel, topMost, defaultChoice, choices))
+            using (var dialog = new ChoiceForm(title, text, canCancel, topMost, defaultChoice, choices))
             {
                 DialogResult answer = dialog.ShowDialog();
                 if (answer != DialogResult.OK)
