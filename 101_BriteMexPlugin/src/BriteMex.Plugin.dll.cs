@@ -2178,6 +2178,11 @@ namespace BriteMex.Plugin
         /// Ears Left and Right.
         /// </summary>
         Both = 0x8,
+
+        /// <summary>
+        /// No ear is selected yet.
+        /// </summary>
+        NoSelection = None,
     }
 
     /// <summary>
@@ -2327,7 +2332,12 @@ namespace BriteMex.Plugin
         /// <summary>
         /// The battery is not power gauge
         /// </summary>
-        NotBatteryPowered
+        NotBatteryPowered,
+
+        /// <summary>
+        /// The battery is charged enough (the name the simulated devices report).
+        /// </summary>
+        High = Full
     };
 
 

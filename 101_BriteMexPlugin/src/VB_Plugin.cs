@@ -27,7 +27,7 @@ namespace BriteMex.Plugin
 
 namespace BriteMex.Plugin
 {
-	public enum NoahLaunchMode { Normal, IMCServer, GUI = Normal, Background = IMCServer }
+	public enum NoahLaunchMode { Normal, IMCServer, NoahLaunchModeAll, GUI = Normal, Background = IMCServer }
 }
 
 namespace BriteMex.Plugin
@@ -202,7 +202,7 @@ namespace BriteMex.Plugin
 	/// <summary>
 	/// Undefined is -1 so that protocol numbers can match their zero-based integer values.
 	/// </summary>
-	public enum TOCProtocol { Undefined = -1, protocol_0 = 0, protocol_1 = 1, protocol_2 = 2 }
+	public enum TOCProtocol { Undefined = -1, protocol_0 = 0, protocol_1 = 1, protocol_2 = 2, Unknown = Undefined }
 }
 
 namespace BriteMex.Plugin
@@ -230,6 +230,7 @@ namespace BriteMex.Plugin
 		/// </summary>
 		oc_SetProtocolNo = 1,
 		oc_ShowModule = 2,
+		SetTOCProtocol = oc_SetProtocolNo,
 	}
 }
 

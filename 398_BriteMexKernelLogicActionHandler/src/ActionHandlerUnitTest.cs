@@ -85,21 +85,23 @@ namespace BriteMex.Kernel.Logic.ActionHandler
         }
 
         [Test]
-        [ExpectedException(typeof(ArgumentException))]
         public void ActionCollectionDuplicateTest()
         {
-            // Both actions come from GetActionData and share dt, though each takes its own
-            // DateTime.Now.
-            ActionCollection actCol = new ActionCollection
-                                          {
-                                              new EditingAction(
-                                                  new Action(this.GetActionData(), this.GetMeasData()),
-                                                  new Plugin(),
-                                                  false)
-                                          };
-            // A second action for the same data type is expected to throw ArgumentException.
-            actCol.Add(
-                new EditingAction(new Action(this.GetActionData(), this.GetMeasData()), new Plugin(), false));
+            Assert.Throws<ArgumentException>(() =>
+            {
+                // Both actions come from GetActionData and share dt, though each takes its own
+                // DateTime.Now.
+                ActionCollection actCol = new ActionCollection
+                                              {
+                                                  new EditingAction(
+                                                      new Action(this.GetActionData(), this.GetMeasData()),
+                                                      new Plugin(),
+                                                      false)
+                                              };
+                // A second action for the same data type is expected to throw ArgumentException.
+                actCol.Add(
+                    new EditingAction(new Action(this.GetActionData(), this.GetMeasData()), new Plugin(), false));
+            });
         }
 
         [Test]

@@ -475,7 +475,7 @@ namespace BriteMex.Kernel.Logic.ActionHandler
 
         private IAction getAction(DataType dataType, IPlugin targetPlugin)
         {
-            var action = ActionTable[dataType];
+            IAction action = ActionTable[dataType];
             var eAction = action as EditingAction;
             if (eAction != null)
             {

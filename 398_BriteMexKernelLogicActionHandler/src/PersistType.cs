@@ -17,7 +17,16 @@ namespace BriteMex.Kernel.Logic.ActionHandler
         /// <summary>
         /// Settings used for creating a backup
         /// </summary>
-        Backup
+        Backup,
+
+        /// <summary>
+        /// Saving to the host database (Noah).
+        /// </summary>
+        Noah,
+
+        // The names the session file persister uses.
+        Save = User,
+        BackUp = Backup
     }
 
 }

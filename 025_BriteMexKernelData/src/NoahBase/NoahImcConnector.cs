@@ -8,7 +8,7 @@ namespace BriteMex.Kernel.Data.NoahBase
     /// inherits, raising events for the commands, data and stop requests
     /// it receives.
     /// </summary>
-    public class NoahImcConnector : IIMCHandlerPlugin
+    public class NoahImcConnector : IIMCHandlerPlugin, IIMCHandler
     {
         #region IIMCHandlerPlugin Members
 
