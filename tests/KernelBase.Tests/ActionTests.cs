@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Xml;
+using BriteMex.Kernel.Logic.ActionHandler;
+using BriteMex.Kernel.Logic.ActionSerializer;
+using BriteMex.Plugin;
+using IxbeVel.MeasurementMetaData.Interface;
+using NorsaVel.NoahDataTypeCodes;
+using NUnit.Framework;
+using Action = BriteMex.Plugin.Action;
+
+namespace KernelBase.Tests
+{
+    /// <summary>
+    /// A measurement being edited: changed, undone and redone through the kernel's action handler,
+    /// and written as XML by the session serializer.
+    /// </summary>
+    [TestFixture]
+    public class ActionTests
+    {
+        const short AudModule = 9653;
+
+        /// <summary>Measurement data as plug-ins keep it: XML serializable and cloneable.</summary>
+        public class Thresholds : IPluginMeasurementData
+        {
+            public int[] Levels { get; set; }
+
+            public object Clone()
+            {
+                return new Thresholds { Levels = (int[])Levels.Clone() };
+            }
+        }
+
+        static ActionData Header(short moduleId, DateTime created)
+        {
+            return new ActionData(new ActionId(DataType.Audiogram, created), created, 200, 13, moduleId, 0, created, "Tone audiogram", null);
+        }
+
+        static int[] Levels(Handler handler)
+        {
+            return ((Thresholds)handler.ActionTable[DataType.Audiogram].MeasurementData).Levels;
+        }
+
+        [Test]
+        public void AnEditedMeasurementIsChangedUndoneAndRedone()
+        {
+            using (var handler = new Handler())
+            {
+                var action = new Action(Header(AudModule, DateTime.Now), new Thresholds { Levels = new[] { 10, 20 } });
+                handler.BeginEditing(new IAction[] { action }, new TestPlugin(), false);
+
+                handler.Do("Threshold", "Tone", new[] { DataType.Audiogram }, new ICloneable[] { new Thresholds { Levels = new[] { 15, 25 } } });
+                Assert.AreEqual(new[] { 15, 25 }, Levels(handler));
+                Assert.IsTrue(handler.CanUndo);
+
+                handler.Undo();
+                Assert.AreEqual(new[] { 10, 20 }, Levels(handler));
+                Assert.IsTrue(handler.CanRedo);
+
+                handler.Redo();
+                Assert.AreEqual(new[] { 15, 25 }, Levels(handler));
+            }
+        }
+
+        [Test]
+        public void OnlyTodaysOwnMeasurementsCanBeEdited()
+        {
+            using (var handler = new Handler())
+            {
+                var foreign = new Action(Header(9512, DateTime.Now), new Thresholds { Levels = new int[0] });
+                var old = new Action(Header(AudModule, DateTime.Now.AddDays(-2)), new Thresholds { Levels = new int[0] });
+                var protectedHeader = Header(AudModule, DateTime.Now);
+                protectedHeader.WriteProtected = true;
+
+                Assert.Throws<NotSupportedException>(() => handler.BeginEditing(new IAction[] { foreign }, new TestPlugin(), false));
+                Assert.Throws<NotSupportedException>(() => handler.BeginEditing(new IAction[] { old }, new TestPlugin(), false));
+                Assert.Throws<NotSupportedException>(() => handler.BeginEditing(new IAction[] { new Action(protectedHeader, new Thresholds()) }, new TestPlugin(), false));
+                Assert.IsFalse(handler.ActionTable.Contains(DataType.Audiogram));
+            }
+        }
+
+        [Test]
+        public void ASessionIsWrittenAsXml()
+        {
+            DateTime created = DateTime.Now;
+            var actors = new Actors("AB", new Client("17", "Doe", "Jane", "1970-01-01", Gender.Female));
+            var action = new NoahAction(Header(AudModule, created), new Thresholds { Levels = new[] { 10, 20 } });
+
+            var document = new XmlDocument();
+            using (var stream = new MemoryStream())
+            {
+                ActionListSerializer.Serialize(new[] { action }, actors, created, stream);
+                stream.Position = 0;
+                document.Load(stream);
+            }
+
+            var names = new XmlNamespaceManager(document.NameTable);
+            names.AddNamespace("z", "urn:schemas-jaldera-com:ZalriVio");
+            Assert.IsNotNull(document.SelectSingleNode("/z:Session/Actors/Client[Id='17']", names));
+            Assert.AreEqual("Tone audiogram", document.SelectSingleNode("/z:Session/z:Action/ActionData/Description", names).InnerText);
+            Assert.AreEqual("20", document.SelectSingleNode("/z:Session/z:Action/z:Public/Thresholds/Levels/int[2]", names).InnerText);
+        }
+    }
+}
