@@ -8,6 +8,7 @@ namespace BriteMex.Data.Audiogram.AudCommon {
 	/// The two channels of a point, 8 bytes in the binary records (see Size); -32767 marks a value
 	/// that was not measured.
 	/// </summary>
+	[XmlType(Namespace = AudDefines.NameSpace)]
 	public abstract class BasePoint : IBaseElement {
 		protected BasePoint() { Freq1 = -32767; Freq2 = -32767; Intensity1 = -32767; Intensity2 = -32767; }
 		[XmlAttribute]
@@ -28,6 +29,7 @@ namespace BriteMex.Data.Audiogram.AudCommon {
 		public bool IsValid() { return Intensity1 != -32767 || Intensity2 != -32767; }
 	}
 
+	[XmlType(Namespace = AudDefines.NameSpace)]
 	public class TTonePoint : BasePoint {
 		public TTonePoint() { Status = TPointStatus.ps_NoStatus; }
 		[XmlAttribute]

@@ -570,11 +570,13 @@ namespace BriteMex.Data.Audiogram.Aud200_12XML
         #region Convert from NOAH to XML
 
         /// <summary>
-        /// A 13-series session already carries this XML as text and is deserialized directly, with
-        /// no field mapping.
+        /// A 13-series session that already carries this XML as text is deserialized directly, with
+        /// no field mapping; one still being filled (no XML yet, as the plug-in saves it) is mapped.
         /// </summary>
         public static implicit operator TAudioSession(Aud200_13.TAudioSession audioSession)
         {
+            if (string.IsNullOrEmpty(audioSession.XmlData))
+                return ConvertExplicitly(audioSession);
             return GenericXmlSerializer.XmlStringToObject<TAudioSession>(audioSession.XmlData);
         }
 

@@ -148,6 +148,7 @@ namespace BriteMex.Data.Audiogram.Aud200_4XML
     /// as attributes and are left out when they hold their defaults.
     /// </summary>
     [XmlRoot(Namespace="urn:schemas-jaldera-com:aud200_4XML")]
+    [XmlType(Namespace="urn:schemas-jaldera-com:aud200_4XML")]
     public class TTonePoint : AudCommon.TTonePoint, IBaseElement
     {
         private TPointStatus _secondaryStatus;
@@ -288,6 +289,7 @@ namespace BriteMex.Data.Audiogram.Aud200_4XML
     /// <summary>
     /// A speech point with the status that 200_3 keeps in its own table beside the curve.
     /// </summary>
+    [XmlType(Namespace="urn:schemas-jaldera-com:aud200_4XML")]
     public class TSpeechStatusPoint : TSpeechPoint, IBaseElement, ICloneable
     {
         public TSpeechStatusPoint()

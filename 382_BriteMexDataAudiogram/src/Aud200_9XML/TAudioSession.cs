@@ -630,7 +630,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9XML {
 
             // Overflow entries are already in XML form and are appended as they are, after all
             // fixed-slot entries.
-            foreach (var audiogram in audioSession.GenericSpeechAudiograms) {
+            foreach (Aud200_9.TSpeechAudiogram audiogram in audioSession.GenericSpeechAudiograms) {
                 if (audiogram.MeasCond.SpeechMeasurementType ==
                     SpeechMeasurementType.Speech) {
                     audiograms42.Add(audiogram);
@@ -688,7 +688,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9XML {
 
             // Both SRT and SIS overflow entries return to this list, matching the shared slots
             // above.
-            foreach (var audiogram in audioSession.GenericSpeechAudiograms) {
+            foreach (Aud200_9.TSpeechAudiogram audiogram in audioSession.GenericSpeechAudiograms) {
                 if ((audiogram.MeasCond.SpeechMeasurementType ==
                         SpeechMeasurementType.SRT)
                     ||
@@ -759,7 +759,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9XML {
                 audiograms42.Add(audiogram42);
             }
 
-            foreach (var audiogram in audioSession.GenericSpeechAudiograms) {
+            foreach (Aud200_9.TSpeechAudiogram audiogram in audioSession.GenericSpeechAudiograms) {
                 if (audiogram.MeasCond.SpeechMeasurementType ==
                     SpeechMeasurementType.MCL) {
                     audiograms42.Add(audiogram);
@@ -808,7 +808,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9XML {
                 audiograms42.Add(audiogram42);
             }
 
-            foreach (var audiogram in audioSession.GenericSpeechAudiograms) {
+            foreach (Aud200_9.TSpeechAudiogram audiogram in audioSession.GenericSpeechAudiograms) {
                 if (audiogram.MeasCond.SpeechMeasurementType ==
                     SpeechMeasurementType.UCL) {
                     audiograms42.Add(audiogram);
@@ -930,7 +930,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9XML {
             var dlList = new List<Aud200_4XML.TSpeechDLAudiogram>();
             int index = 0;
 
-            foreach (var audiogram in audioSessionXML.SpeechDLAudiogram) {
+            foreach (Aud200_9.TSpeechAudiogram audiogram in audioSessionXML.SpeechDLAudiogram) {
                 // Only the first 36 DL entries take fixed slots. For example, 40 DL entries give
                 // 36 slotted ones with ReferenceIndex 0 to 35, and 4 generic ones.
                 if (dlList.Count < 36) {
@@ -962,7 +962,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9XML {
 
             var srtList = new List<Aud200_4XML.TSpeechSRTAudiogram>();
             index = 0;
-            foreach (var audiogram in audioSessionXML.SpeechSRTAudiogram) {
+            foreach (Aud200_9.TSpeechAudiogram audiogram in audioSessionXML.SpeechSRTAudiogram) {
                 // SRT and SIS together take at most 18 slots. Their description fields are saved
                 // to the extension but not cleared, unlike DL.
                 if (srtList.Count < 18) {
@@ -989,7 +989,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9XML {
 
             var mclList = new List<Aud200_4XML.TSpeechMCLAudiogram>();
             index = 0;
-            foreach (var audiogram in audioSessionXML.SpeechMCLAudiogram) {
+            foreach (Aud200_9.TSpeechAudiogram audiogram in audioSessionXML.SpeechMCLAudiogram) {
                 // MCL has 9 slots. Later entries go to the generic list.
                 if (mclList.Count < 9) {
                     var descriptionExt = new Aud200_9.SpeechDataExtension() {
@@ -1014,7 +1014,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9XML {
 
             var uclList = new List<Aud200_4XML.TSpeechUCLAudiogram>();
             index = 0;
-            foreach (var audiogram in audioSessionXML.SpeechUCLAudiogram) {
+            foreach (Aud200_9.TSpeechAudiogram audiogram in audioSessionXML.SpeechUCLAudiogram) {
                 // UCL has 9 slots. Later entries go to the generic list.
                 if (uclList.Count < 9) {
                     var descriptionExt = new Aud200_9.SpeechDataExtension() {
