@@ -23,6 +23,11 @@ namespace BriteMex.Data.Audiogram.Aurical_Aud100_8{
         Left = 2,
         Right = 4,
         Both = 8,
+        // the second output of a one-ear speech result: the masker on the other ear, or none
+        MaskedLeft = Right,
+        NotMaskedLeft = Left,
+        MaskedRight = Left,
+        NotMaskedRight = Right,
     }
 
     /// <summary>

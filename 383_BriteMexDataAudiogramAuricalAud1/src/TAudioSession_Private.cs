@@ -354,6 +354,10 @@ namespace BriteMex.Data.Audiogram.Aurical_Aud100_8
 				
 		}
 
+		public interface ISpeechDLAudiogramItems : IItems<TSpeechDLAudiogram>
+		{
+		}
+
 		public interface ISnrItems
 		{
 			int count {get;}

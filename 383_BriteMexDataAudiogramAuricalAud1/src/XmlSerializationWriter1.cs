@@ -50,7 +50,7 @@ namespace BriteMex.Data.Audiogram.Aurical_Aud100_8 {
                 // Items are read through the BaseArrayOf<TToneTHRAudiogram> indexer. isNullable is
                 // true, so a null item becomes an xsi:nil TToneTHRAudiogram element, and the
                 // positions of the items after it are kept.
-                this.Write16_TToneTHRAudiogram(@"TToneTHRAudiogram", @"", ((global::BriteMex.Data.Common.BaseArrayOf<global::BriteMex.Data.Audiogram.Aud100.TToneTHRAudiogram>)(ia))[ib], true, false);
+                this.Write16_TToneTHRAudiogram(@"TToneTHRAudiogram", @"", ((global::BriteMex.Data.Common.ArrayOf<global::BriteMex.Data.Audiogram.Aud100.TToneTHRAudiogram>)(ia))[ib], true, false);
             }
             WriteEndElement();
         }
@@ -440,7 +440,7 @@ namespace BriteMex.Data.Audiogram.Aurical_Aud100_8 {
                 // An empty list writes an empty ToneTHRAudiograms element. A null entry becomes a
                 // nil TToneTHRAudiogram, so later entries keep their positions.
                 for (int ib = 0; (ib < ia.Count); ib = (ib + 1)) {
-                    this.Write16_TToneTHRAudiogram(@"TToneTHRAudiogram", @"", ((global::BriteMex.Data.Common.BaseArrayOf<global::BriteMex.Data.Audiogram.Aud100.TToneTHRAudiogram>)(ia))[ib], true, false);
+                    this.Write16_TToneTHRAudiogram(@"TToneTHRAudiogram", @"", ((global::BriteMex.Data.Common.ArrayOf<global::BriteMex.Data.Audiogram.Aud100.TToneTHRAudiogram>)(ia))[ib], true, false);
                 }
                 WriteEndElement();
             }
@@ -1310,7 +1310,7 @@ namespace BriteMex.Data.Audiogram.Aurical_Aud100_8 {
                         // Items are read through the BaseArrayOf<TToneTHRAudiogram> indexer, as in
                         // the root list writer. A null entry becomes a nil TToneTHRAudiogram in
                         // aurical_aud100_8.
-                        this.Write64_TToneTHRAudiogram(@"TToneTHRAudiogram", @"urn:schemas-jaldera-com:aurical_aud100_8", ((global::BriteMex.Data.Common.BaseArrayOf<global::BriteMex.Data.Audiogram.Aud100.TToneTHRAudiogram>)(ia19))[ib19], true, false);
+                        this.Write64_TToneTHRAudiogram(@"TToneTHRAudiogram", @"urn:schemas-jaldera-com:aurical_aud100_8", ((global::BriteMex.Data.Common.ArrayOf<global::BriteMex.Data.Audiogram.Aud100.TToneTHRAudiogram>)(ia19))[ib19], true, false);
                     }
                     WriteEndElement();
                 }

@@ -253,7 +253,17 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names Aud200 uses for the members above
 		Unknown = st_Unknown,
 		Undefined = st_Unknown,
-		Pure = st_NoSignal
+		Pure = st_Tone,
+		// names Aurical_Aud100_8 uses
+		SignalType_Undefined = st_Unknown,
+		SIG_UNKNOWN = st_Unknown,
+		Warble = st_Warble,
+		Narrow_Band = st_NBN,
+		White = st_WN,
+		Select = st_SN,
+		CarouselSpeech = st_AUX,
+		ContralateralSpeech = st_MIC,
+		Null = st_PN
 	}
 
 	public enum TSpeechThresholdType
@@ -270,7 +280,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SRT = th_SRT,
 		SpeechDetectionThreshold = th_SDT,
 		PlateauAvg = th_NotUsed,
-		Invalid = th_Unknown
+		Invalid = th_Unknown,
+		// names Aurical_Aud100_8 uses
+		SRT_ITM_QSIN = th_SRT,
+		FIDID_DIOTICCORD = th_SDT,
+		SRT_DIOTICCORD = th_NotUsed
 	}
 
 	public enum TAUXParm
@@ -375,7 +389,22 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		soDA21 = so_NoSignalOutput,
 		FreeField = so_FF,
 		Undefined = so_Unknown,
-		SpeakerLeft = so_FFL
+		SpeakerLeft = so_FFL,
+		// names Aurical_Aud100_8 uses
+		Unspecified = so_Unknown,
+		NoOutput = so_NoSignalOutput,
+		OUT_NOTAPPL = so_NoSignalOutput,
+		Left = so_ACL,
+		Right = so_ACR,
+		OUT_LEFT = so_ACL,
+		OUT_RIGHT = so_ACR,
+		OUT_BOTH = so_ACBin,
+		LeftIPSI = so_IPL,
+		RightIPSI = so_IPR,
+		LeftCONTRA = so_BCL,
+		RightCONTRA = so_BCR,
+		LeftFREE_FIELD = so_FFL,
+		RightFREE_FIELD = so_FFR
 	} ;
 
 	public enum TPresentType
@@ -394,9 +423,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		pt_User3				= 23,
 		// names Aud200 uses for the members above
 		Unknown = pt_Unknown,
-		Continuous = pt_NoPresentType,
+		Continuous = pt_Continuos,
 		Unpulsed = pt_Continuos,
-		ptPulsed = pt_Pulse
+		ptPulsed = pt_Pulse,
+		// names Aurical_Aud100_8 uses
+		PresentType_None = pt_NoPresentType,
+		PresentType_Continuous = pt_Continuos
 	} ;
 
 	// Inline Transducer types
@@ -451,7 +483,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		rHD300 = tt_HDA300,
 		rOtoIns31 = tt_OTOinsert,
 		rNB71 = tt_NB71,
-		None = tt_NoTransType
+		None = tt_NoTransType,
+		// names Aurical_Aud100_8 uses
+		NotSpecified = tt_NoTransType,
+		TR_UNKNOWN = tt_Unknown,
+		Headphones = tt_TDH39
 	}
 
 
@@ -508,7 +544,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		NoCondition = hc_NoCondition,
 		Aided = hc_Aided1,
 		UnAidedContralateralOccluded = hc_User1,
-		EarplugContralateralOccluded = hc_User2
+		EarplugContralateralOccluded = hc_User2,
+		// names Aurical_Aud100_8 uses
+		THCondition_Normal = hc_NoCondition,
+		CO_UNAID = hc_UnAided,
+		CO_AID = hc_Aided1
 	}
 
 	public enum MldPresentationMode

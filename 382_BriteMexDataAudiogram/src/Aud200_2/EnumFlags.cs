@@ -19,7 +19,11 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 	{
 		Empty       = 0,
 		Plus        = 1,
-		Minus       = 2
+		Minus       = 2,
+		// names Aurical_Aud100_8 uses
+		NotSpecified = Empty,
+		AC          = Plus,
+		BC          = Minus
 	}
 	public enum StengerResult : Int16
 	{
@@ -49,7 +53,12 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		Unmeasurable= 1,
 		Left        = 2,
 		Right       = 3,
-		Center      = 4
+		Center      = 4,
+		// names Aurical_Aud100_8 uses
+		NotSpecified = Empty,
+		BothLeft    = Left,
+		BothRight   = Right,
+		BothNoDifference = Center
 	}
 	#endregion [ Enumerations ]
 }
