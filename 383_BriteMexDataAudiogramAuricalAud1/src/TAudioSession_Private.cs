@@ -358,7 +358,7 @@ namespace BriteMex.Data.Audiogram.Aurical_Aud100_8
 		{
 		}
 
-		public interface ISnrItems
+		public interface ISnrItems : IItems<bool>
 		{
 			int count {get;}
 		}

@@ -90,7 +90,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names Aud200 uses for the members above
 		None = Undefined,
 		tatNormal = Standard,
-		Conventional = Standard
+		Conventional = Standard,
+		// names the Aud plug-in (427 and the aud folders) uses
+		ABR_EHL = AbrEhl,
+		ASSR_EHL = AssrEhl,
+		Auto_HW = AutoHw,
+		Auto_Screening = AutoScreening
 	}
 
 	/// <summary>
@@ -217,7 +222,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 	{
 		Air			= 0,
 		Bone		= 1,
-		FreeField	= 2
+		FreeField	= 2,
+		// names the Aud plug-in (427 and the aud folders) uses
+		Freefield = FreeField
 	}
 
 	public enum TSignalType
@@ -263,7 +270,81 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Select = st_SN,
 		CarouselSpeech = st_AUX,
 		ContralateralSpeech = st_MIC,
-		Null = st_PN
+		Null = st_PN,
+		// names the Aud plug-in (427 and the aud folders) uses
+		Tone = st_Tone,
+		ToneStimulus = st_Tone,
+		PURE_TONE = st_Tone,
+		Warbletone = st_Warble,
+		WarbleTone = st_Warble,
+		NBN = st_NBN,
+		NBN_Masking = st_NBN,
+		NarrowBandNoise = st_NBN,
+		NbNoise = st_NBN,
+		NBN_Stimulus = st_NBN_Stimulus,
+		SpeechNoise = st_SN,
+		WhiteNoise = st_WN,
+		WbNoise = st_WN,
+		PsmNoise = st_PN,
+		Mic = st_MIC,
+		Microphone = st_MIC,
+		SpeechFromMicrophone = st_MIC,
+		None = st_NoSignal,
+		Empty = st_NoSignal,
+		NoSignal = st_NoSignal,
+		Silence = st_NoSignal,
+		SWITCH_OFF = st_NoSignal,
+		WAV_File = st_FileStream_Stimulus,
+		SpeechStimulus = st_FileStream_Stimulus,
+		CD_Reader = st_CdStream_Stimulus,
+		AudioCD = st_CdStream_Stimulus,
+		LineIn = st_AUX,
+		InputStimulus = st_AUX,
+		TEN = st_TEN,
+		ISTS = st_ISTS,
+		BBNoiseStimulus = 4096,
+		Contralateral = 4097,
+		Crosschanneltone = 4098,
+		DISCOMFORT = 4099,
+		EnvironmentStimulus = 4100,
+		Ext_WAVFile_1 = 4101,
+		Ext_WAVFile_2 = 4102,
+		InputNoise = 4103,
+		InputUsb1Stimulus = 4104,
+		InputUsb2Stimulus = 4105,
+		InputUsb3Stimulus = 4106,
+		InputUsb4Stimulus = 4107,
+		Ipsilateral = 4108,
+		LongWillowTone = 4109,
+		MasterHearingAid = 4110,
+		MusicStimulus = 4111,
+		NORMAL_RECEIVER_CONFIGURATION = 4112,
+		Noise = 4113,
+		OPEN_SET_PHONEMIC_BALANCE = 4114,
+		PichelPa2 = 4115,
+		PichelPa2Tr = 4116,
+		PichelPa2TrCh1 = 4117,
+		PichelPa2TrCh2 = 4118,
+		PlayBack = 4119,
+		PsdStimulus = 4120,
+		SPEECH_DISCOMFORT_MASKED = 4121,
+		SourceA_2522Hz = 4122,
+		SpeechFromSourceA = 4123,
+		SpeechFromSourceB = 4124,
+		SpeechFromSourceC = 4125,
+		SpeechStimuliGenerator = 4126,
+		SweepStimulus = 4127,
+		WORD_RECOGNITION = 4128,
+		WillowTone = 4129,
+		TLineIn = 4130,
+		TMicrophone = 4131,
+		TWAV = 4132,
+		TWavLoudnessScaling = 4133,
+		TWavLoudnessScalingLoudness = 4134,
+		TWavLoudnessScalingLoudnessDiscomfort = 4135,
+		TWhiteNoise = 4136,
+		TuserFile = 4137,
+		TuserMp3 = 4138
 	}
 
 	public enum TSpeechThresholdType
@@ -284,7 +365,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names Aurical_Aud100_8 uses
 		SRT_ITM_QSIN = th_SRT,
 		FIDID_DIOTICCORD = th_SDT,
-		SRT_DIOTICCORD = th_NotUsed
+		SRT_DIOTICCORD = th_NotUsed,
+		// names the Aud plug-in (427 and the aud folders) uses
+		DirectSrt = 4096,
+		IndirectSrt = 4097,
+		ThresholdManual = 4098
 	}
 
 	public enum TAUXParm
@@ -307,7 +392,22 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ta_User3			= 23,
 		// names Aud200 uses for the members above
 		Unknown = ta_Unknown,
-		NotUsed = ta_NoAUXParm
+		NotUsed = ta_NoAUXParm,
+		// names the Aud plug-in (427 and the aud folders) uses
+		AUX_MONOSYLLABIC = ta_MonoSyllabicWords,
+		AUX_MULTISYLLABIC = ta_MultiSyllabicWords,
+		AUX_DICHOTIC = ta_DichoticWords,
+		AUX_FREIBUERGER = ta_Freiburger,
+		AUX_REIM = ta_Reim,
+		AUX_NUMERALS = ta_Numerals,
+		AUX_SPONDAIC = ta_SpondaicWords,
+		AUX_CONVERSATIONALSPEECH = ta_ConversationalSpeech,
+		AUX_PHONETICALLYBALANCED = ta_PhoneticallyBalanced,
+		AUX_SENTENCEMATERIAL = ta_SentenceMaterial,
+		AUX_BODYPARTS = ta_BodyParts,
+		None = ta_NoAUXParm,
+		NoiseAndTalkOver = 4096,
+		UserDefined = 4097
 	};
 
 	public enum SpeechMeasurementType
@@ -332,7 +432,22 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Speech = WordRecognitionScore,
 		DiscriminationLoss = WordRecognitionScore,
 		smtDL = WordRecognitionScore,
-		Above50 = GenericSpeechMeasurement
+		Above50 = GenericSpeechMeasurement,
+		// names the Aud plug-in (427 and the aud folders) uses
+		Srt = SpeechRecognisionThreshold,
+		Mcl = MostComfortableLevel,
+		Ucl = UncomfortableLevel,
+		WRS = WordRecognitionScore,
+		Undefined = Unspecified,
+		SrtPhonemic = 4096,
+		SpeechInNoise = 4097,
+		Identification = 4098,
+		Repetition = 4099,
+		SNR = 4100,
+		MLD = 4101,
+		MCLRefProc = 4102,
+		EmptyCredit = 4103,
+		ReversedMD = 4104
 	}
 
 	public enum TPointStatus
@@ -348,7 +463,16 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ps_User2			= 22,
 		ps_User3			= 23,
 		// names Aud200 uses for the members above
-		psNormal = ps_Unknown
+		psNormal = ps_Unknown,
+		// names the Aud plug-in (427 and the aud folders) uses
+		psUnknown = ps_Unknown,
+		psNone = ps_NoStatus,
+		psNoResponse = ps_NoResponse,
+		psNoResponseBC = 4096,
+		psNoResponsePrimary = 4097,
+		psDefinedPrimary = 4098,
+		psDefinedPrimaryBC = 4099,
+		psDefinedPrimarySecondary = 4100
 	};
 
 	
@@ -404,7 +528,100 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		LeftCONTRA = so_BCL,
 		RightCONTRA = so_BCR,
 		LeftFREE_FIELD = so_FFL,
-		RightFREE_FIELD = so_FFR
+		RightFREE_FIELD = so_FFR,
+		// names the Aud plug-in (427 and the aud folders) uses
+		PhoneLeft = so_ACL,
+		LeftPhone = so_ACL,
+		AC_L = so_ACL,
+		HeadphonesLeft = so_ACL,
+		PhoneRight = so_ACR,
+		RightPhone = so_ACR,
+		AC_R = so_ACR,
+		HeadphonesRight = so_ACR,
+		PhoneBinaural = so_ACBin,
+		Both = so_ACBin,
+		AC_B = so_ACBin,
+		PhoneLeftToPhoneRight = so_ACBin,
+		BcLeft = so_BCL,
+		BoneLeft = so_BCL,
+		BCL = so_BCL,
+		BcRight = so_BCR,
+		BoneRight = so_BCR,
+		BcBinaural = so_BCBin,
+		BoneBoth = so_BCBin,
+		BoneLeftToBoneRight = so_BCBin,
+		SfLeft = so_FFL,
+		Soundfield = so_FFL,
+		Speaker1Left = so_FFL,
+		SfRight = so_FFR,
+		SoundfieldRight2 = so_FFR,
+		Speaker1Right = so_FFR,
+		Binaural = so_FFBin,
+		SoundfieldLeftToSoundfieldRight2 = so_FFBin,
+		InsertLeft = so_IPL,
+		LeftInsert = so_IPL,
+		IP_L = so_IPL,
+		InsertRight = so_IPR,
+		RightInsert = so_IPR,
+		IP_R = so_IPR,
+		InsertBinaural = so_IPBin,
+		InsertBoth = so_IPBin,
+		IP_B = so_IPBin,
+		Hf_Left = so_AC2L,
+		LeftHigherFrequencyPhone = so_AC2L,
+		Hf_Right = so_AC2R,
+		RightHigherFrequencyPhone = so_AC2R,
+		Hf_Binaural = so_AC2Bin,
+		PhoneHLeftToHPhoneRight = so_AC2Bin,
+		InsertEarbud = so_IP,
+		AcEarbud = so_AC,
+		Hf_Earbud = so_AC2,
+		BOA = so_BC,
+		Bone = so_BC,
+		BoneConductor = so_BC,
+		Socket1 = so_FF,
+		NoSignalOutput = so_NoSignalOutput,
+		None = so_NoSignalOutput,
+		OFF = so_NoSignalOutput,
+		Empty = so_Unknown,
+		User1 = so_User1,
+		User2 = so_User2,
+		User3 = so_User3,
+		AC_CLP_L = 4096,
+		AC_CLP_R = 4097,
+		AC_CLP_B = 4098,
+		PhLeftToInsertLeft = 4099,
+		BoneSumOnTogether = 4100,
+		BoneBothInSeries = 4101,
+		NBN_Masking = 4102,
+		LowNoiseNoise = 4103,
+		HighNoiseNoise = 4104,
+		ABR_Ears_interchange = 4105,
+		SumOutputSources = 4106,
+		ExtLeft = 4107,
+		ExtRight = 4108,
+		ExtBoth = 4109,
+		ExtInsertLeft = 4110,
+		ExtInsertRight = 4111,
+		ExtInsertBoth = 4112,
+		DIR = 4113,
+		MNR = 4114,
+		TDH_OUTPUT = 4115,
+		ACIndustrial = 4116,
+		ACIndustrial_Left = 4117,
+		ACIndustrial_Right = 4118,
+		TDF = 4119,
+		TDF22 = 4120,
+		TDF22_Left = 4121,
+		TDF22_Right = 4122,
+		TDF_Left = 4123,
+		TDF_Right = 4124,
+		TDH = 4125,
+		TDH49 = 4126,
+		TDH49_Left = 4127,
+		TDH49_Right = 4128,
+		TDH_Left = 4129,
+		TDH_Right = 4130
 	} ;
 
 	public enum TPresentType
@@ -428,7 +645,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ptPulsed = pt_Pulse,
 		// names Aurical_Aud100_8 uses
 		PresentType_None = pt_NoPresentType,
-		PresentType_Continuous = pt_Continuos
+		PresentType_Continuous = pt_Continuos,
+		// names the Aud plug-in (427 and the aud folders) uses
+		None = pt_NoPresentType,
+		WarbleTone = 4096
 	} ;
 
 	// Inline Transducer types
@@ -487,7 +707,43 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names Aurical_Aud100_8 uses
 		NotSpecified = tt_NoTransType,
 		TR_UNKNOWN = tt_Unknown,
-		Headphones = tt_TDH39
+		Headphones = tt_TDH39,
+		// names the Aud plug-in (427 and the aud folders) uses
+		HDA200 = tt_HDA200,
+		HDA300 = tt_HDA300,
+		TDH50 = tt_TDH50,
+		KOSS = tt_KOSS_HV_1A,
+		InsertsER2 = tt_InsertsER2,
+		ME70 = tt_ME70,
+		InsertFoamTip = tt_InsertFoamTip,
+		InsertEarMold = tt_InsertEarMold,
+		OTOinsert = tt_OTOinsert,
+		NB71 = tt_NB71,
+		Beoton = tt_Beoton,
+		Holmberg = tt_Holmberg,
+		Inserts3A = tt_EARTONE3A,
+		NoTransType = tt_NoTransType,
+		NoTransducer = tt_NoTransType,
+		Empty = tt_Unknown,
+		AirConduction = 4096,
+		Andy = 4097,
+		CircumAural = 4098,
+		DefaultEarCalibratedPhone = 4099,
+		DefaultPhone = 4100,
+		EarCalibratedPhone = 4101,
+		ForeheadBcl = 4102,
+		Hfs = 4103,
+		HighFrequencyHeadphone = 4104,
+		Insert = 4105,
+		InsertAndRotatableMicrophone = 4106,
+		InsertEarbud = 4107,
+		InsertPhone = 4108,
+		Insert_ER3C = 4109,
+		MasToidBone = 4110,
+		Phone = 4111,
+		PhonePlusHF = 4112,
+		SupraAural = 4113,
+		VibrationBinaural = 4114
 	}
 
 
@@ -510,7 +766,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		tc_User3				= 23,
 		// names Aud200 uses for the members above
 		Unknown = tc_Unknown,
-		NotUsed = tc_NoTransCalStand
+		NotUsed = tc_NoTransCalStand,
+		// names the Aud plug-in (427 and the aud folders) uses
+		None = tc_NoTransCalStand
 	}
 
 	public enum TdBWeighting
@@ -526,7 +784,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		dw_User3				= 23,
 		// names Aud200 uses for the members above
 		Unknown = dw_Unknown,
-		NotUsed = dw_NodBWeighting
+		NotUsed = dw_NodBWeighting,
+		// names the Aud plug-in (427 and the aud folders) uses
+		None = dw_NodBWeighting
 	}
 
 	public enum THICondition
@@ -548,7 +808,15 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names Aurical_Aud100_8 uses
 		THCondition_Normal = hc_NoCondition,
 		CO_UNAID = hc_UnAided,
-		CO_AID = hc_Aided1
+		CO_AID = hc_Aided1,
+		// names the Aud plug-in (427 and the aud folders) uses
+		Unaided = hc_UnAided,
+		Aided2 = hc_Aided2,
+		AidedInsert = 4096,
+		AidedSound = 4097,
+		UnaidedInsert = 4098,
+		HeatingAid = 4099,
+		HeatinfAidFm = 4100
 	}
 
 	public enum MldPresentationMode
@@ -564,7 +832,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		VideoWithoutTrailer				= 2,
 		NoVideo		= 3,
 		// names Aud200 uses for the members above
-		DummyLipRead = VideoWithStandardMessage
+		DummyLipRead = VideoWithStandardMessage,
+		// names the Aud plug-in (427 and the aud folders) uses
+		Triple = 4096,
+		FaceOnlyLeft = 4097,
+		FaceOnlyRight = 4098
 	}
 
 	/// <summary>

@@ -13,6 +13,9 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1
 		NonAdaptive,
 		NonAdaptiveManual,
 		Adaptive,
-		AdaptiveManual
-		}
+		AdaptiveManual,
+		// names the Aud plug-in (427 and the aud folders) uses
+		ShortLivedAdaptive = 6,
+		ShortLivedNonAdaptive = 7
+	}
 	}

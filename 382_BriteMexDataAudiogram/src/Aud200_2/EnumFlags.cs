@@ -13,7 +13,9 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		Empty       = 0,
 		Good        = 1,
 		Fair        = 2,
-		Poor        = 3
+		Poor        = 3,
+		// names the Aud plug-in (427 and the aud folders) uses
+		None = Empty
 	}
 	public enum RinneResult : Int16
 	{

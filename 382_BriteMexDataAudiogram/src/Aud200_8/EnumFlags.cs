@@ -10,7 +10,10 @@ namespace BriteMex.Data.Audiogram.Aud200_8
 	{
 		IncreasingSweep = 0,
 		DecreasingSweep = 1,
-		Fixed = 2
+		Fixed = 2,
+		// names the Aud plug-in (427 and the aud folders) uses
+		SweepUp = IncreasingSweep,
+		SweepDown = DecreasingSweep
 	}
 
 	/// <summary>
@@ -23,7 +26,11 @@ namespace BriteMex.Data.Audiogram.Aud200_8
 		None = 1,
 		Left = 2,
 		Right = 4,
-		Both = 8
+		Both = 8,
+		// names the Aud plug-in (427 and the aud folders) uses
+		Binaural = Both,
+		Mute = None,
+		RightLeft = 16
 	}
 	#endregion [ Enumerations ]
 }
