@@ -13,13 +13,19 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		Empty       = 0,
 		Good        = 1,
 		Fair        = 2,
-		Poor        = 3
+		Poor        = 3,
+		// names the Aud plug-in (427 and the aud folders) uses
+		None = Empty
 	}
 	public enum RinneResult : Int16
 	{
 		Empty       = 0,
 		Plus        = 1,
-		Minus       = 2
+		Minus       = 2,
+		// names Aurical_Aud100_8 uses
+		NotSpecified = Empty,
+		AC          = Plus,
+		BC          = Minus
 	}
 	public enum StengerResult : Int16
 	{
@@ -49,7 +55,12 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		Unmeasurable= 1,
 		Left        = 2,
 		Right       = 3,
-		Center      = 4
+		Center      = 4,
+		// names Aurical_Aud100_8 uses
+		NotSpecified = Empty,
+		BothLeft    = Left,
+		BothRight   = Right,
+		BothNoDifference = Center
 	}
 	#endregion [ Enumerations ]
 }
