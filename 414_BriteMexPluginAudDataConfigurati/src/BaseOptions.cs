@@ -456,6 +456,15 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// Creats a copy of itself.
         /// </summary>
         public abstract object Clone();
+
+        /// <summary>
+        /// Makes the property descriptions (texts, visibility) be read again, e.g. after the
+        /// device or the running test changed.
+        /// </summary>
+        public void InvalidatePropertyCache()
+        {
+            TypeDescriptor.Refresh(this);
+        }
         #endregion
     }
 }

@@ -6,7 +6,6 @@ using BriteMex.Utility;
 using BriteMex.Plugin.Aud;
 using BriteMex.Data.Audiogram;
 using BriteMex.Data.Audiogram.Aud200_5;
-using Marshall = BriteMex.Diagnostics.Marshall;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {
@@ -117,7 +116,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 
 		#region Constructor
 
-		public GeneralMeasurementSettings() : base()
+		public GeneralMeasurementSettings() : base(AudNotificationID.ConfigUpdated)
 		{
 			// Forward every nested option change as a change of this object, so one subscription
 			// here sees edits made deep in the tree.

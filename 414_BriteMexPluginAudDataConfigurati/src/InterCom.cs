@@ -74,7 +74,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
     /// The enum converter hides the Diotic and Monotic ear states so they are not offered as
     /// choices.
     /// </summary>
-    public class MultispeakerSaveAsTypeConverter : Libraries.BinarySerializer.EnumTypeConverter
+    public class MultispeakerSaveAsTypeConverter : NorsaVel.BinarySerializer.EnumTypeConverter
     {
         /// <summary>
         /// The constructor is private, so instances come only through the TypeConverter attribute

@@ -8,6 +8,8 @@ using System.Linq;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {
+    using Action = System.Action;
+
     /// <summary>
     /// Settings for one loudness-scaling test. Every setter goes through SetAndNotify with its own
     /// notification ID, so listeners can tell which setting changed.
@@ -343,16 +345,16 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// </summary>
         static int GetCorrectedIndex(int index)
         {
-            if (index < 0) return MeasurementSettings.StandardFrequencyLow.Length - 1;
-            else if (index >= MeasurementSettings.StandardFrequencyLow.Length) return 0;
+            if (index < 0) return Aud.MeasurementSettings.StandardFrequencyLow.Length - 1;
+            else if (index >= Aud.MeasurementSettings.StandardFrequencyLow.Length) return 0;
             else return index;
         }
 
         /// <summary>
         /// A static copy of the reference. GetCorrectedIndex checks against
-        /// MeasurementSettings.StandardFrequencyLow, so both must stay the same array.
+        /// Aud.MeasurementSettings.StandardFrequencyLow, so both must stay the same array.
         /// </summary>
-        static short[] standardFrequencyLow = MeasurementSettings.StandardFrequencyLow;
+        static short[] standardFrequencyLow = Aud.MeasurementSettings.StandardFrequencyLow;
         /// <summary>
         /// The starting frequency and index must describe the same list entry, because later steps
         /// move relative to frequencyIndex.

@@ -1,6 +1,7 @@
 using System;
 using BriteMex.Plugin;
 using System.ComponentModel;
+using BriteMex.Utility;
 using System.Xml.Serialization;
 using BriteMex.Diagnostics;
 

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using Marshall = BriteMex.Diagnostics.Marshall;
+using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {
@@ -29,7 +29,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 			new MultiSpeakerConfigurationTalkForward();
 
 
-		public MultiSpeakerConfiguration() : base()
+		public MultiSpeakerConfiguration() : base(AudNotificationID.MultispeakerConfiguration)
 		{
 			channel1.OptionsChanged += channel1_OptionsChanged;
 			channel2.OptionsChanged += channel2_OptionsChanged;

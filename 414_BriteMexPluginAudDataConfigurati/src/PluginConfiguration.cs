@@ -907,7 +907,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 		/// When set to NewActionDefaultChoices.NEW, the default option will be to create a new dataset.
 		/// When set to NewActionDefaultChoices.OVERWRITE, the default option will be to overwrite the last dataset
 		/// </summary>
-		public BriteMex.Plugin.Aud.NewActionDefaultChoices NewAudActionDefaultChoice
+		public NewActionDefaultChoices NewAudActionDefaultChoice
 		{
 			get
 			{

@@ -28,7 +28,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         {
             // If the license state cannot be determined (null), it counts as not licensed, so
             // WarbleFast is withheld.
-            var isAudBasicLicenced = LazySingletonBase<Suite.License.FeatureLicenseControl>.Instance.IsFeatureEnabled(Suite.License.ControledFeatures.AuraMeasurementsTemporalModulationTone) ?? false;
+            var isAudBasicLicenced = LazySingletonBase<BriteMex.License.FeatureLicenseControl>.Instance.IsFeatureEnabled(BriteMex.License.ControledFeatures.AuraMeasurementsTemporalModulationTone) ?? false;
 
             // The Contains checks make repeated calls safe: the value is never added twice or
             // removed when absent.

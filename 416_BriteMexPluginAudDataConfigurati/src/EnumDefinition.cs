@@ -126,7 +126,9 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// <summary>
         /// The unsupported symbols
         /// </summary>
-        Unsupported = Aided1 | Aided2 | UCL | MCL | SDT | SRT
+        Unsupported = Aided1 | Aided2 | UCL | MCL | SDT | SRT,
+        // name the symbol set uses
+        HashInHashWhiteLeft = 0x1000000 << 4
     }
 
     /// <summary>
@@ -147,7 +149,9 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// <summary>
         /// Calibration
         /// </summary>
-        Calibration = 2
+        Calibration = 2,
+        // names the configuration uses
+        On = Active, NotInService = Inactive
     }
 
     /// <summary>

@@ -713,21 +713,15 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 	}
 
 	/// <summary>
-	/// Position on the CD source; all values are kept as strings.
+	/// The CD drive and track the speech material is played from.
 	/// </summary>
 	public interface ICdSelection
 	{
-		// CD Player Track
-		String Track { get; set; }
+		// CD drive letter
+		char CurrentCdDrive { get; set; }
 
-		// CD Player - Index
-		String Index { get; set; }
-
-		// CD Player - Start
-		String Start { get; set; }
-
-		// CD Player - End
-		String End { get; set; }
+		// CD Player Track, from 0
+		int CdTrackIndex { get; set; }
 	}
 
 	public interface IQuickSINChannel

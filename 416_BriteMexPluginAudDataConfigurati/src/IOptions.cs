@@ -3,13 +3,19 @@ using System;
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {
 	/// <summary>
+	/// Can take over the values of another instance.
+	/// </summary>
+	public interface IInitializeable
+	{
+		void Initialize(object initialObject);
+	}
+
+	/// <summary>
 	/// Base of every options group: copied from another instance with Initialize, cloned with Clone.
 	/// </summary>
-	public interface IBaseOptions : ICloneable
+	public interface IBaseOptions : IInitializeable, ICloneable
 	{
 		event EventHandler OptionsChanged;
-
-		void Initialize(object initialObject);
 	}
 
 	/// <summary>
@@ -52,11 +58,14 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 
 	public interface IABLBMeasurementSettings : IBaseMeasurementOptions, IBaseOptions, ICloneable
 	{
+		ISpecialTestChannelSettings Channel1 { get; }
 	}
 
 	public interface IAmtasMeasurementSettings : IBaseMeasurementOptions, IBaseOptions, ICloneable
 	{
 		bool IncludeBoneConduction { get; set; }
+
+		IInteroctaveFrequencies InteroctaveFrequencies { get; }
 	}
 
 	public interface IBekesyMeasurementSettings : IBaseMeasurementOptions, IBaseOptions, ICloneable
@@ -70,6 +79,28 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 		bool SwitchEarsAutomatically { get; set; }
 
 		int Reversals { get; set; }
+
+		IBekesyChannel Channel1 { get; }
+
+		IBekesyChannel Channel2 { get; }
+
+		IRange FrequencyRangeSelection { get; }
+
+		IBekesyFreqSelections FreqSelections { get; }
+	}
+
+	public interface IBekesyChannel
+	{
+		bool Inverse { get; set; }
+
+		TransducerSelection Transducer { get; set; }
+	}
+
+	/// <summary>
+	/// The fixed frequencies the Bekesy test runs at, one flag per frequency.
+	/// </summary>
+	public interface IBekesyFreqSelections
+	{
 	}
 
 	public interface IANLMeasurementSettings : IBaseMeasurementOptions, IBaseOptions, ICloneable

@@ -16,6 +16,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// <summary>
         /// Cancel the creation of a new audiogram.
         /// </summary>
-        CancelCreationOfNewAudiogram
+        CancelCreationOfNewAudiogram,
+        // name the configuration uses
+        NEW = CreateNewAudiogram
     }
 }

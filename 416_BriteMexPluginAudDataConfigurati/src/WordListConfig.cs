@@ -21,6 +21,5 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 
 		public bool AlwaysScorePhonemesNumerically { get; set; }
 
-		public bool CalculateWordScore { get; set; }
-	}
+		public bool CalculateWordScore { get; set; }	}
 }

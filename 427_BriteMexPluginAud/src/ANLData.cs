@@ -39,7 +39,9 @@ namespace BriteMex.Plugin.Aud
         MCL_High,
         MCL_Low,
         MCL_Real,
-        BNL_Manual
+        BNL_Manual,
+        // names the configuration defaults use
+        SweepFrequencyTest = Unspecified
     }
 
     //In accordance with V2 data structure

@@ -827,5 +827,17 @@ namespace BriteMex.Plugin.Aud {
                 return ResourceManager.GetString("Zero", resourceCulture);
             }
         }
+
+        public static string Decibel {
+            get {
+                return ResourceManager.GetString("Decibel", resourceCulture);
+            }
+        }
+
+        public static string MilliSecond {
+            get {
+                return ResourceManager.GetString("MilliSecond", resourceCulture);
+            }
+        }
     }
 }

@@ -6,6 +6,9 @@ namespace BriteMex.Plugin.Aud
     {
         Ch1,
         Ch2,
+        // names the configuration uses
+        First = Ch1, One = Ch1, Channel1 = Ch1, Left = Ch1,
+        Second = Ch2, Two = Ch2, Channel2 = Ch2, Right = Ch2
     }
 
     /// <summary>

@@ -9,7 +9,9 @@ namespace BriteMex.Plugin.Aud
     public enum ArrowKeys
     {
         UpIncrease,
-        UpGraphCursor
+        UpGraphCursor,
+        // names the configuration defaults use
+        LevelKnob = UpIncrease, Null = UpIncrease, StimulusLevel = UpIncrease
 
     }
 
@@ -18,7 +20,9 @@ namespace BriteMex.Plugin.Aud
     {
         Fixed,
         SweepUp,
-        SweepDown
+        SweepDown,
+        // names the configuration defaults use
+        Manual = Fixed
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -44,7 +48,9 @@ namespace BriteMex.Plugin.Aud
     {
         Unaided,
         Aided1,
-        Aided2
+        Aided2,
+        // names the configuration defaults use
+        Unknown = Unaided
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -86,14 +92,18 @@ namespace BriteMex.Plugin.Aud
     {
         None,
         Wrap,
-        Butterfly
+        Butterfly,
+        // names the configuration defaults use
+        Off = None
     }
     [TypeConverter(typeof(LocalEnumTypeConverter))]
     public enum AutoScoreMode
     {
         Ignore,
         CorrectsOnly,
-        IncorrectsOnly
+        IncorrectsOnly,
+        // names the configuration defaults use
+        Transparent = Ignore
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]

@@ -190,6 +190,14 @@ namespace BriteMex.Plugin.Aud
         DragonflyDemo,
         Dragonfly,
         NoDevice,
+        Clarinova,
+        D208,
+        Callisto,
+        Cruncher,
+        // names the configuration defaults use
+        AuraJazz = Demo,
+        // names the configuration uses
+        AsteraD106 = Astera, IteraD210 = Itera
     }
     public enum BasicAudiometerType
     {
@@ -246,7 +254,9 @@ namespace BriteMex.Plugin.Aud
         db2,
         db3,
         db4,
-        db5
+        db5,
+        // names the configuration defaults use
+        Nine = db1
     }
 
     public enum ExtendedOutputType
@@ -263,7 +273,9 @@ namespace BriteMex.Plugin.Aud
     public enum FixedFrequencySteadyPulsed
     {
         FixedFrequencySteady,
-        FixedFrequencyPulsed
+        FixedFrequencyPulsed,
+        // names the configuration defaults use
+        Pulsed = FixedFrequencyPulsed
     };
 
     /// <summary>
@@ -278,7 +290,11 @@ namespace BriteMex.Plugin.Aud
         Oct12th,
         Oct24th,
         Oct48th,
-        Hertz
+        Hertz,
+        // names the configuration defaults use
+        OneHertz = Hertz, OneThird = Standard,
+        // names the configuration uses
+        TenthHertz = 7
     }
 
     public enum FreeFieldOutputSelection

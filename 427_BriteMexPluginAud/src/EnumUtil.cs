@@ -1377,6 +1377,14 @@ namespace BriteMex.Plugin.Aud
             return null;
         }
 
+        /// <summary>
+        /// The noises a channel masks with.
+        /// </summary>
+        public static bool IsMasking(this Signal signal)
+        {
+            return signal == Signal.NBN_Masking || signal == Signal.WhiteNoise || signal == Signal.SpeechNoise || signal == Signal.TEN;
+        }
+
         public static bool IsRightOrLeft(this EarStates ear)
         {
             if (ear == EarStates.Left || ear == EarStates.Right)

@@ -14,7 +14,9 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Order the words with the shortest response time first</summary>
         TimeAsc = 0x0002,
         /// <summary>Order the words with the longest response time first</summary>
-        TimeDesc = 0x0004
+        TimeDesc = 0x0004,
+        // names the configuration defaults use
+        StoredOrder = IndexAsc
     }
 
     /// <summary>Defines the word list playback mode.</summary>
@@ -30,7 +32,9 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Implicit value 2. New modes must be appended here so the existing values stay the same.
         /// </summary>
-        PlayOnCount
+        PlayOnCount,
+        // names the configuration defaults use
+        Short = TimerOn
     }
 
     /// <summary>Defines options for scoring a word list.</summary>
@@ -40,7 +44,9 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Scoring is done per each list word.</summary>
         WordScoring,
         /// <summary>Scoring is done per each list phoneme</summary>
-        PhonemeScoring
+        PhonemeScoring,
+        // names the configuration defaults use
+        PerWord = WordScoring
     }
 
     /// <summary>Allows the user to select score options on the WordListSpirit2</summary>
@@ -52,7 +58,9 @@ namespace BriteMex.Plugin.Aud
         /// <summary>User can only select INCORRECT word score color value.</summary>
         IncorrectsOnly,
         /// <summary>User can select all the word score color values.</summary>
-        Both
+        Both,
+        // names the configuration defaults use
+        SinglePress = Both
     }
 
     /// <summary>Allows the user to choose between 1 word at a time to playback or consecutively playback.</summary>

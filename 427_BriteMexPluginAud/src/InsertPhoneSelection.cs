@@ -11,6 +11,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Monaural.</summary>
         Monaural,
         /// <summary>Left.</summary>
-        Left
+        Left,
+        // names the configuration defaults use
+        UpperArmStandard = Binaural
     }
 }

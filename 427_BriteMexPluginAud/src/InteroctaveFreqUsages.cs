@@ -17,6 +17,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Use 6000Hz interval.</summary>
         Use6000Hz = 0x8,
         /// <summary>Use them all</summary>
-        UseThemAll = 0xF
+        UseThemAll = 0xF,
+        // names the configuration uses
+        Bit2 = Use750Hz, Bit3 = Use1500Hz, Bit4 = Use3000Hz, Bit5 = Use6000Hz
     }
 }

@@ -31,6 +31,8 @@ namespace BriteMex.Plugin.Aud
         Plus35dBFixed,
         Plus40dBFixed,
         Plus45dBFixed,
-        Plus50dBFixed
+        Plus50dBFixed,
+        // names the configuration defaults use
+        PresentationLevel5 = Plus5dBRelative
     }
 }

@@ -17,6 +17,8 @@ namespace BriteMex.Plugin.Aud
         _3_5s,
         _4s,
         _4_5s,
-        _5s
+        _5s,
+        // names the configuration defaults use
+        Short = _1s
     }
 }

@@ -10,6 +10,8 @@ namespace BriteMex.Plugin.Aud
         /// Number of response categories offered on the loudness scale.
         /// </summary>
         Seven,
-        Eleven
+        Eleven,
+        // names the configuration defaults use
+        Ten = Eleven
     }
 }

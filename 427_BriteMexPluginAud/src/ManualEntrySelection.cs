@@ -12,6 +12,10 @@ namespace BriteMex.Plugin.Aud
         Off,
         Standard,
         ABR,
-        ASSR
+        ASSR,
+        // names the configuration uses
+        Audiometry = Standard,
+        // names the configuration uses
+        ECochG = 4
     }
 }

@@ -9,6 +9,14 @@ namespace BriteMex.Plugin.Aud
         NBN,
         WN,
         SN,
-        TEN
+        TEN,
+        /// <summary>No masking noise</summary>
+        NoMasking,
+        // names the configuration defaults use
+        Speech = SN,
+        // names the configuration uses
+        White = WN,
+        // names the tone settings use
+        Narrowband = NBN, Speechspectrum = SN, WhiteNoise = WN
     }
 }

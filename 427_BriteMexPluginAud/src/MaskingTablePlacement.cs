@@ -10,6 +10,8 @@ namespace BriteMex.Plugin.Aud
         /// Picks which graph, the test ear's or the masking ear's, shows the masking table.
         /// </summary>
         TestEarGraph,
-        MaskingEarGraph
+        MaskingEarGraph,
+        // names the configuration defaults use
+        Right = TestEarGraph
     }
 }

@@ -10,6 +10,8 @@ namespace BriteMex.Plugin.Aud
         Tabular,
 
         /// <summary>Graphical view</summary>
-        Graphical
+        Graphical,
+        // names the configuration defaults use
+        GraphView = Graphical
     }
 }

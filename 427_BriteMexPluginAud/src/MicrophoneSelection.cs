@@ -11,5 +11,7 @@ namespace BriteMex.Plugin.Aud
 
         /// <summary>Headset</summary>
         Headset,
+        // names the configuration defaults use
+        ActivePatient = Table
     };
 }

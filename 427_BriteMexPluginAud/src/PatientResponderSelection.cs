@@ -14,7 +14,9 @@ namespace BriteMex.Plugin.Aud
         /// For an input signal (push-activated), one way to differentiate between the left and right ears is based 
         /// on the pulse-width pattern. Using this technique, the Diagnostic Audiometer can control 
         /// both patient response switch inputs using the same physical input connection.</summary>
-        Dual
+        Dual,
+        // names the configuration defaults use
+        ResponderPushButton = Single
     };
 
 }

@@ -21,6 +21,11 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Selects Left And Right
         /// </summary>
-        Left_and_Right
+        Left_and_Right,
+        // names the configuration defaults use
+        Binaural = Left_and_Right, RightOnly = Right, T2L = Left, Sound = Right,
+        _HA_2 = Left_and_Right, _SpecialTest = Right,
+        // names the configuration uses
+        LeftOnly = Left, LeftRight = Left_and_Right
     }
 }

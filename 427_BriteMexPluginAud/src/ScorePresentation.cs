@@ -12,6 +12,8 @@ namespace BriteMex.Plugin.Aud
         ShowRecognisedScore,
 
         /// <summary>Provide the NOT recognized score as percent score</summary>
-        ShowNotRecognisedScore
+        ShowNotRecognisedScore,
+        // names the configuration defaults use
+        Percentage = ShowRecognisedScore
     }
 }

@@ -38,6 +38,15 @@ namespace BriteMex.Plugin.Aud
         // names the configuration uses
         Continous, Pulsed, Warble1KHz, Warble2KHz,
         Warble3KHz, SimpleSpeech, SimpleLooping, ComplexLooping,
-        ICRA, Music, USSISpeechSpectrum
+        ICRA, Music, USSISpeechSpectrum,
+        // names the configuration defaults use
+        Generator = Tone, Line2 = SourceB, Narrow = NBN_Stimulus, NarrowBandNoise = NBN_Stimulus,
+        None = Tone, Off = Tone, OnPulsed = Pulsed,
+        // names the configuration uses
+        Line1 = SourceA, External1 = SourceA, Speech = SourceA, CdPlayer = SourceB,
+        Narrowband = NBN_Masking, SpeechSpectrum = SpeechNoise, WarbleTone = Warble, BroadBandNoise = WhiteNoise,
+        White = WhiteNoise, OnContinuous = Continous, OnInterrupted = Pulsed, Blue = 22,
+        Brown = 23, Gray = 24, Green = 25, FaverStepByStep = 26,
+        OfflineSignal = 27, WarbleFast = 28
     };
 }

@@ -16,6 +16,8 @@ namespace BriteMex.Plugin.Aud
         Automatic,
 
         // name the measurement condition uses for Manual
-        On = Manual
+        On = Manual,
+        // names the configuration defaults use
+        IgnoreSNR = Off
     }
 }

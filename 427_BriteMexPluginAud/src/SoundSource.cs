@@ -21,6 +21,8 @@ namespace BriteMex.Plugin.Aud
         None,
 
         // name the signal type conversion uses for AudioCD
-        CD_Reader = AudioCD
+        CD_Reader = AudioCD,
+        // names the configuration defaults use
+        SoundFile = File
     }
 }

@@ -12,5 +12,7 @@ namespace BriteMex.Plugin.Aud
 
         // name the corrector uses for Spin
         Hint = Spin,
+        // names the configuration defaults use
+        SPIQ = Spiq
     }
 }

@@ -15,6 +15,8 @@ namespace BriteMex.Plugin.Aud
         // names the input number conversion and the configuration use for SourceA
         Input1 = SourceA,
         // names the configuration uses
-        Default = SourceA
+        Default = SourceA,
+        // names the configuration defaults use
+        Internal = SourceA
     };
 }

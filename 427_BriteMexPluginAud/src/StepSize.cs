@@ -13,5 +13,7 @@ namespace BriteMex.Plugin.Aud
 
         /// <summary>Five db.</summary>
         db5 = 5,
+        // names the configuration defaults use
+        Five = db5, Step5dB = db5, _5 = db5
     };
 }

@@ -31,6 +31,8 @@ namespace BriteMex.Plugin.Aud
         _8_5s,
         _9s,
         _9_5s,
-        _10s
+        _10s,
+        // names the configuration defaults use
+        Varies = Manual
     }
 }

@@ -18,6 +18,10 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// View Stimulus Position Fix To Right
         /// </summary>
-        FixToRight
+        FixToRight,
+        // names the configuration defaults use
+        RightUpperArm = FollowGraphsAndTables,
+        // names the configuration uses
+        Audiometer = FollowGraphsAndTables, Configuration = FixToLeft, Reverse = FixToRight
     }
 }

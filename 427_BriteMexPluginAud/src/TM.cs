@@ -31,7 +31,10 @@ namespace BriteMex.Plugin.Aud
         LoudnessScaling,
         /// <summary>ANL</summary>
         ANL,
+        ExternalSoundSource,
         /// <summary>Generic</summary>
-        Generic = int.MaxValue
+        Generic = int.MaxValue,
+        // names the configuration uses
+        AbsoluteLoudnessBalance = ABLB, DigitalIntensityDiscrimination = DLI
     }
 }

@@ -32,7 +32,9 @@ namespace BriteMex.Plugin.Aud
         MCL,
         // names the configuration uses
         Manual, Bekesy, BekBk, BekEs,
-        Carhart
+        Carhart,
+        // names the configuration defaults use
+        Threshold = THR
     };
 
 }

@@ -21,6 +21,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Sound field</summary>
         SoundField,
         // names the configuration uses
-        NoiseSpeaker
+        NoiseSpeaker,
+        // names the configuration defaults use
+        Headphone = Phone, TDH39 = Phone, TDH50 = Phone, _Ear_3A = InsertPhone
     }
 }

@@ -56,6 +56,9 @@ namespace BriteMex.Plugin.Aud
         HeadphonesLeft = ACLFPhoneLeft, HeadphonesRight = ACLFPhoneRight,
         ACPhone2Left = ACHFPhoneLeft, ACPhone2Right = ACHFPhoneRight,
         InsertLeft = ACInsertLeft, InsertRight = ACInsertRight,
-        SpeakerLeft = FFSpeaker1, SpeakerRight = FFSpeaker2
+        SpeakerLeft = FFSpeaker1, SpeakerRight = FFSpeaker2,
+        // names the configuration uses
+        Button = 100, ButtonOn_Dig = 101, ButtonOn_Tim = 102, ButtonCon_Dig = 103,
+        ButtonCon_Tim = 104
     }
 }

@@ -31,6 +31,8 @@ namespace BriteMex.Plugin.Aud
         Plus20dB,
 
         /// <summary> +30 </summary>
-        Plus30dB
+        Plus30dB,
+        // names the configuration defaults use
+        NormalHearing = ZeroDB
     }
 }
