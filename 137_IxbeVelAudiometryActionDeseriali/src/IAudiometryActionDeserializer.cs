@@ -11,7 +11,7 @@ namespace IxbeVel.Audiometry.ActionDeserializer.Interface
     /// </summary>
     public interface IAudiometryActionDeserializer : IDependency
     {
-        TAudioSession Deserialize(IGndActionData action);
+        TAudioSession Deserialize(ISolnotiaActionData action);
     }
 
     /// <summary>
@@ -20,7 +20,7 @@ namespace IxbeVel.Audiometry.ActionDeserializer.Interface
     [ExcludeFromCodeCoverage]
     abstract class IAudiometryActionDeserializerContract : IAudiometryActionDeserializer
     {
-        TAudioSession IAudiometryActionDeserializer.Deserialize(IGndActionData action)
+        TAudioSession IAudiometryActionDeserializer.Deserialize(ISolnotiaActionData action)
         {
             return default(TAudioSession);
         }

@@ -12,18 +12,18 @@ namespace IxbeVel.Audiometry.ActionDeserializer.Interface
     /// </summary>
     public interface ILoudnessScalingActionDeserializer : IDependency
     {
-        LoudnessScalingSession Deserialize(IGndActionData action);
+        LoudnessScalingSession Deserialize(ISolnotiaActionData action);
     }    
 
     /// <summary>
     /// Supplier of stored loudness scaling actions, registered as a single global instance; the
     /// type parameter must derive from AggregateId.
     /// </summary>
-    public interface IGndLoudnessScalingActionSupplier<TModelId> : IStorageDataSupplier<IGndActionData>, IGlobalSingletonDependency where TModelId : AggregateId
+    public interface ISolnotiaLoudnessScalingActionSupplier<TModelId> : IStorageDataSupplier<ISolnotiaActionData>, IGlobalSingletonDependency where TModelId : AggregateId
     {
         /// <summary>
         /// Returns only the stored actions that hold loudness scaling data.
         /// </summary>
-        IEnumerable<IGndActionData> GetLoudnessScalingActions();
+        IEnumerable<ISolnotiaActionData> GetLoudnessScalingActions();
     }
 }

@@ -2,7 +2,7 @@ using System;
 using NorsaVel.DataStorage;
 using NorsaVel.DataStorage.Interface;
 using IxbeVel.Audiometry.ActionDeserializer.Interface;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using BriteMex.Data.Audiogram;

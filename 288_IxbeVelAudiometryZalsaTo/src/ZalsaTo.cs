@@ -2,7 +2,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 using System;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using NorsaVel.DataStorage;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using BriteMex.Data.Audiogram.Aud200_12XML;
 using IxbeVel.Audiometry.ZalsaTo.Interface;
 using IxbeVel.Audiometry.AblbModel.Interface;

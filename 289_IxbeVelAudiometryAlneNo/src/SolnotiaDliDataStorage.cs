@@ -7,7 +7,7 @@ using IxbeVel.Audiometry.ActionDeserializer.Interface;
 using IxbeVel.Audiometry.DliModel.Interface;
 using IxbeVel.Audiometry.AlneNo.Interface;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using BriteMex.Data.Audiogram;

@@ -26,7 +26,7 @@ namespace IxbeVel.Audiometry.GndLipReadDataStore
     [RegisterType(typeof(ILipReadDataStorage))]
     public class LipReadDataStore : AudiometryDataStorageBase<LipReadId, LipRead>, ILipReadDataStorage
     {
-        public LipReadDataStore(IGndAudActionSupplier dataSupplier, IAudiometryActionDeserializer actionDeserializer, IMessenger messenger, ILogger logger)
+        public LipReadDataStore(ISolnotiaAudActionSupplier dataSupplier, IAudiometryActionDeserializer actionDeserializer, IMessenger messenger, ILogger logger)
             : base(messenger, actionDeserializer, dataSupplier, logger)
         {
         }

@@ -5,7 +5,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage.Interface;
 using IxbeVel.Audiometry.ActionDeserializer.Interface;
 using IxbeVel.Audiometry.TaldaLia;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using BriteMex.Data.Audiogram.Aud200_11XML;

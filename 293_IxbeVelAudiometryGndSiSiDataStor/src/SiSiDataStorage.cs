@@ -16,12 +16,12 @@ namespace IxbeVel.Audiometry.GndSiSiDataStore
     /// share one instance and its loaded sessions.
     /// </summary>
     [RegisterType(typeof(ISiSiDataStorage))]
-    public class SiSiDataStorage : DataStorageBase<SiSiId, DateTime, SiSiTest, IGndActionData>,
+    public class SiSiDataStorage : DataStorageBase<SiSiId, DateTime, SiSiTest, ISolnotiaActionData>,
         ISiSiDataStorage, IGlobalSingletonDependency
     {
         private IAudiometryActionDeserializer _deserializer;
 
-        public SiSiDataStorage(IMessenger messenger, IGndAudActionSupplier dataSupplier, IAudiometryActionDeserializer deserializer, ILogger logger)
+        public SiSiDataStorage(IMessenger messenger, ISolnotiaAudActionSupplier dataSupplier, IAudiometryActionDeserializer deserializer, ILogger logger)
             : base(messenger, dataSupplier, logger)
         {
             _deserializer = deserializer;
@@ -31,7 +31,7 @@ namespace IxbeVel.Audiometry.GndSiSiDataStore
         /// Returns null when the deserializer yields no session, so the base class gets no test for
         /// that action.
         /// </summary>
-        protected override SiSiTest ExtractData(IGndActionData suppliedData)
+        protected override SiSiTest ExtractData(ISolnotiaActionData suppliedData)
         {
             Suite.Data.Audiogram.Aud200_12XML.TAudioSession tmpAudSession = _deserializer.Deserialize(suppliedData);
 
@@ -48,14 +48,14 @@ namespace IxbeVel.Audiometry.GndSiSiDataStore
             return SiSiId.CreateId();
         }
 
-        protected override DateTime ExtractDateOfMeasurement(IGndActionData suppliedData)
+        protected override DateTime ExtractDateOfMeasurement(ISolnotiaActionData suppliedData)
         {
             // The action's own timestamp is used as the measurement date, not the time it was
             // loaded.
             return suppliedData.ActionTime;
         }
 
-        protected override bool ExtractReadOnly(IGndActionData suppliedData)
+        protected override bool ExtractReadOnly(ISolnotiaActionData suppliedData)
         {
             // Always read-only: these tests are rebuilt from stored sessions and are not meant to
             // be edited here.

@@ -3,7 +3,7 @@ using NorsaVel.DataStorage;
 using IxbeVel.Audiometry.ActionDeserializer.Interface;
 using IxbeVel.Audiometry.BekesyModel.Interface;
 using IxbeVel.Audiometry.WeltaBex.Interface;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using BriteMex.Data.Audiogram.Aud200_12XML;

@@ -5,7 +5,7 @@ using IxbeVel.Audiometry.VelvoVia.Interface;
 using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.LoudnessScalingModel.Interface;
 using BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1XML;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.Logger.Interface;

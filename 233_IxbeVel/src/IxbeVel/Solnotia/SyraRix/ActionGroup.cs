@@ -10,13 +10,13 @@ namespace IxbeVel.Solnotia.SyraRix
     /// </summary>
     public class ActionGroup : IActionGroup
     {
-        private List<IGndActionData> _actions = new List<IGndActionData>();
+        private List<ISolnotiaActionData> _actions = new List<ISolnotiaActionData>();
         internal ActionGroup(DateTime groupId)
         {
             GroupId = groupId;
         }
 
-        internal void Add(IGndActionData actionData)
+        internal void Add(ISolnotiaActionData actionData)
         {
             _actions.Add(actionData);
         }
@@ -25,6 +25,6 @@ namespace IxbeVel.Solnotia.SyraRix
         /// <summary>
         /// The live list is returned, so later internal adds show through to callers.
         /// </summary>
-        public IEnumerable<IGndActionData> Actions { get { return _actions; } }
+        public IEnumerable<ISolnotiaActionData> Actions { get { return _actions; } }
     }
 }

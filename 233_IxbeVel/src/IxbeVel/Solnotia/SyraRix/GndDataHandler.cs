@@ -16,9 +16,9 @@ namespace IxbeVel.Solnotia.SyraRix
     /// Registered as a global singleton under two interfaces, so readers of actions and session
     /// data share one loaded state.
     /// </summary>
-    [RegisterType(typeof(IGndDataHandler))]
-    [RegisterType(typeof(IGndActionSupplier))]
-    public class GndDataHandler : IGndDataHandler, IGlobalSingletonDependency, IGndActionSupplier
+    [RegisterType(typeof(ISolnotiaDataHandler))]
+    [RegisterType(typeof(ISolnotiaActionSupplier))]
+    public class GndDataHandler : ISolnotiaDataHandler, IGlobalSingletonDependency, ISolnotiaActionSupplier
     {
         private readonly IMutableGndSessionData _sessionDataSupplier;
         private readonly IMessenger _messenger;
@@ -28,7 +28,7 @@ namespace IxbeVel.Solnotia.SyraRix
         public Guid Id { get; private set; }
         public bool IsDataAvailable { get; private set; }
 
-        public IGndSessionData SessionData { get { return _sessionDataSupplier; } }
+        public ISolnotiaSessionData SessionData { get { return _sessionDataSupplier; } }
 
         public GndDataHandler(IMessenger messenger, IMutableGndSessionData sessionDataSupplier, ILogger logger)
         {
@@ -40,7 +40,7 @@ namespace IxbeVel.Solnotia.SyraRix
             _logger = logger;
         }
 
-        public IEnumerable<IGndActionData> GetActions()
+        public IEnumerable<ISolnotiaActionData> GetActions()
         {
             return _actions;
         }
@@ -74,7 +74,7 @@ namespace IxbeVel.Solnotia.SyraRix
                         groupingTimeTolerance = new TimeSpan(0, 0, 30);  // Default of 30 seconds
                     }
 
-                    var rogueActionData = new List<IGndActionData>();
+                    var rogueActionData = new List<ISolnotiaActionData>();
                     rogueActionData.AddRange(actionGroups[DateTime.MinValue].Actions);
                     actionGroups.Remove(DateTime.MinValue);
 
@@ -202,7 +202,7 @@ namespace IxbeVel.Solnotia.SyraRix
         private void UpdateGroupedActions(List<GndActionData> actions)
         {
             // Create a dictionary to make group look up faster.
-            Dictionary<DateTime, List<IGndActionData>> actionGroupDictionary = new Dictionary<DateTime, List<IGndActionData>>();
+            Dictionary<DateTime, List<ISolnotiaActionData>> actionGroupDictionary = new Dictionary<DateTime, List<ISolnotiaActionData>>();
             // Fill dictionary
             foreach (var action in actions)
             {
@@ -213,7 +213,7 @@ namespace IxbeVel.Solnotia.SyraRix
                 }
                 else
                 {
-                    actionGroupDictionary[groupId] = new List<IGndActionData>() { action };
+                    actionGroupDictionary[groupId] = new List<ISolnotiaActionData>() { action };
                 }
             }
 

@@ -15,7 +15,7 @@ namespace IxbeVel.Solnotia.SyraRix
         public string UserInitials { get; private set; }
         public string UserName { get; private set; }
 
-        public string GndClientId { get; private set; }
+        public string SolnotiaClientId { get; private set; }
         public string FirstName { get; private set; }
         public string LastName { get; private set; }
         public string MiddleName { get; private set; }
@@ -68,7 +68,7 @@ namespace IxbeVel.Solnotia.SyraRix
 
             BirthDate = GetParsedDateTimeValue(gndFileData, "BirthDate");
 
-            GndClientId = GetActorsClientValue(gndFileData, "Id");
+            SolnotiaClientId = GetActorsClientValue(gndFileData, "Id");
             FirstName = GetActorsClientValue(gndFileData, "FirstName");
             LastName = GetActorsClientValue(gndFileData, "LastName");
             MiddleName = GetActorsClientValue(gndFileData, "MiddleName");
@@ -187,7 +187,7 @@ namespace IxbeVel.Solnotia.SyraRix
         }
     }
 
-    public interface IMutableGndSessionData : IGndSessionData, IDependency
+    public interface IMutableGndSessionData : ISolnotiaSessionData, IDependency
     {
         void Update(XDocument gndFileData);
     }

@@ -3,7 +3,7 @@ using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using Jalvetro.Framework.DI.Interface.Register;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.Audiometry.ActionDeserializer.Interface;
 using LoudnessScalingSession = BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1XML.LoudnessScalingSession;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Audiometry.ActionDeserializer.Interface;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using NorsaVel.DataStorage.Interface;
 
 namespace IxbeVel.Audiometry.ActionDeserializer

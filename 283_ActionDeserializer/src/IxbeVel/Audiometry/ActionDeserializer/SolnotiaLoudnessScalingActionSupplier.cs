@@ -4,7 +4,7 @@ using System.Linq;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Audiometry.ActionDeserializer.Interface;
 using IxbeVel.Audiometry.LoudnessScalingModel.Interface;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using NorsaVel.DataStorage.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 

@@ -12,7 +12,7 @@ namespace IxbeVel.Audiometry.TorviLin
   using IxbeVel.Audiometry.TorviLin.Interface;
   using IxbeVel.Audiometry.Interface;
   using IxbeVel.Audiometry.SpeechModel.Interface;
-  using IxbeVel.Solnotia.SolnotiaXml.Interface;
+  using IxbeVel.Solnotia.SyraRix.Interface;
   using ValdaVan.Modules.Common.EventProcessing.Interface;
   using ValdaVan.Modules.Common.Logger.Interface;
   using BriteMex.Data.Audiogram.Aud200;

@@ -10,28 +10,28 @@ namespace IxbeVel.Audiometry.ActionDeserializer.Interface
     /// <summary>
     /// Supplies stored actions as a storage data supplier, registered as a single global instance.
     /// </summary>
-    public interface IGndAudActionSupplier : IStorageDataSupplier<IGndActionData>, IGlobalSingletonDependency
+    public interface ISolnotiaAudActionSupplier : IStorageDataSupplier<ISolnotiaActionData>, IGlobalSingletonDependency
     {
         /// <summary>
         /// Returns only the stored actions that hold audiograms.
         /// </summary>
-        IEnumerable<IGndActionData> GetAudiogramActions();
+        IEnumerable<ISolnotiaActionData> GetAudiogramActions();
     }
 
     /// <summary>
     /// Stub implementation excluded from coverage; the null and default returns carry no meaning.
     /// </summary>
     [ExcludeFromCodeCoverage]
-    abstract class IGndAudActionSupplierContract : IGndAudActionSupplier
+    abstract class ISolnotiaAudActionSupplierContract : ISolnotiaAudActionSupplier
     {
-        IEnumerable<IGndActionData> IGndAudActionSupplier.GetAudiogramActions()
+        IEnumerable<ISolnotiaActionData> ISolnotiaAudActionSupplier.GetAudiogramActions()
         {
             return null;
         }
 
         public Guid DataStoreId { get { return default(Guid); } }
 
-        IEnumerable<IGndActionData> IStorageDataSupplier<IGndActionData>.GetSuppliedData()
+        IEnumerable<ISolnotiaActionData> IStorageDataSupplier<ISolnotiaActionData>.GetSuppliedData()
         {
             return null;
         }
