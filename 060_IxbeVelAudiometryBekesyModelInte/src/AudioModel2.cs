@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using IxbeVel.Audiometry.Interface;
 using System.Runtime.Serialization;
-using IxbeVel.Audiometry.Interface.Intensity;
+using static IxbeVel.Audiometry.Interface.Intensity;
 
 namespace IxbeVel.Audiometry.BekesyModel.Interface
 {

@@ -1,7 +1,7 @@
 namespace IxbeVel.Audiometry.DliModel.Interface {
   using System.Runtime.Serialization;
   using IxbeVel.Audiometry.Interface;
-  using IxbeVel.Audiometry.Interface.Intensity;
+  using static IxbeVel.Audiometry.Interface.Intensity;
 
   /// <summary>
   /// One measurement's key: the unit the curve levels are expressed in, the ear tested and the

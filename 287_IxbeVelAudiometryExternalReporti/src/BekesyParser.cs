@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using NorsaVel.NoahDataTypeCodes;
 using IxbeVel.Audiometry.BekesyModel.Interface;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Intensity;
+using static IxbeVel.Audiometry.Interface.Intensity;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
 using BriteMex.Data.Audiogram;
 using BriteMex.Data.Audiogram.Aud200_8;

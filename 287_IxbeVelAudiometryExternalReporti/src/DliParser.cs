@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using NorsaVel.NoahDataTypeCodes;
 using IxbeVel.Audiometry.DliModel.Interface;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Intensity;
+using static IxbeVel.Audiometry.Interface.Intensity;
 using BriteMex.Data.Audiogram.AudCommon;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
 using BriteMex.Plugin;

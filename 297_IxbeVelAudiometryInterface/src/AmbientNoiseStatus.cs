@@ -12,7 +12,16 @@ namespace IxbeVel.Audiometry.Interface
         [EnumMember]
         Warning,
         [EnumMember]
-        Error
+        Error,
+
+        // The names the callers give these values
+        Undefined = Unknown,
+        NotEvaluated = Unknown,
+        Ok = OK,
+        Pass = OK,
+        Marginal = Warning,
+        Caution = Warning,
+        Fail = Error
     }
     
     /// <summary>

@@ -54,7 +54,8 @@ namespace IxbeVel.Audiometry.Interface
     {
         Standard,
         Spiq,
-        Spin
+        Spin,
+        MetricA = Standard
     }
 
     [DataContract]

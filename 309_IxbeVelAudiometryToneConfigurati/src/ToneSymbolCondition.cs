@@ -1,6 +1,7 @@
 using System.Runtime.Serialization;
 using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.ToneConfigurationModel.Interface.Common;
+using Ears = IxbeVel.Audiometry.Interface.Ears;
 
 namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface
 {

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
-using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.Events;
 
 namespace IxbeVel.Audiometry.AblbConfigurationModel.Interface.Events
 {

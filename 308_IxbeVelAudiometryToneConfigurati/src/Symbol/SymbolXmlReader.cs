@@ -8,6 +8,7 @@ using System.Xml.Linq;
 using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.ToneConfigurationModel.Interface;
 using IxbeVel.Audiometry.ToneConfigurationModel.Interface.Common;
+using Ears = IxbeVel.Audiometry.Interface.Ears;
 
 namespace IxbeVel.Audiometry.ToneConfigurationModel.Symbol
 {
