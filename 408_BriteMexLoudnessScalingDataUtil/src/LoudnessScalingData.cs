@@ -836,7 +836,7 @@ namespace BriteMex.LoudnessScaling.DataUtil
                 returnedContourCurves.Add(category, new List<Point>());
             }
 
-            foreach (var function in LoudnessScalingFunctions)
+            foreach (LoudnessScalingFunction function in LoudnessScalingFunctions)
             {
                 if (function.DataFit != null)
                 {

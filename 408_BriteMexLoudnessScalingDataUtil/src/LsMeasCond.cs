@@ -204,7 +204,7 @@ namespace BriteMex.LoudnessScaling.DataUtil
         /// The Total forms are not counted as binaural here. GetSide therefore returns
         /// EarStates.None for them.
         /// </summary>
-        public static bool IsBinaural(TSignalOutput signalOutput)
+        public static bool IsBinaural(this TSignalOutput signalOutput)
         {
             switch (signalOutput)
             {
@@ -222,7 +222,7 @@ namespace BriteMex.LoudnessScaling.DataUtil
         /// <summary>
         /// Left is tested before right and binaural, though the three sets do not overlap.
         /// </summary>
-        public static EarStates GetSide(TSignalOutput signalOutput)
+        public static EarStates GetSide(this TSignalOutput signalOutput)
         {
             if (IsLeft(signalOutput))
             {
@@ -275,7 +275,7 @@ namespace BriteMex.LoudnessScaling.DataUtil
         /// <summary>
         /// Unlike IsBinaural, this includes the Total form of the family.
         /// </summary>
-        public static bool IsPhone2(TSignalOutput signalOutput)
+        public static bool IsPhone2(this TSignalOutput signalOutput)
         {
             return
                 signalOutput == TSignalOutput.BinauralPhone2 ||

@@ -344,7 +344,41 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TWavLoudnessScalingLoudnessDiscomfort = 4135,
 		TWhiteNoise = 4136,
 		TuserFile = 4137,
-		TuserMp3 = 4138
+		TuserMp3 = 4138,
+		// names 408 LoudnessScaling.DataUtil uses (codes from 8192 up: the loudness scaling outputs and signals)
+		Pure1996 = 8192,
+		Noise_BB = 8193,
+		Noise_NB1 = 8194,
+		Noise_NB2 = 8195,
+		Noise_NB3 = 8196,
+		HistandardISOSpeech = 8197,
+		HistandardMCLDSpeech = 8198,
+		WorldStandardSpeech = 8199,
+		WorldStandardMCLDSpeech = 8200,
+		Puretone_1000S = 8201,
+		Puretone_1000SC = 8202,
+		Puretone_2900S = 8203,
+		Puretone_2900SC = 8204,
+		Puretone_3000S = 8205,
+		Puretone_3000SC = 8206,
+		Puretone_4000S = 8207,
+		SingleInterval_125 = 8208,
+		SingleInterval_250 = 8209,
+		SingleInterval_500 = 8210,
+		SingleInterval_750 = 8211,
+		SingleInterval_1000 = 8212,
+		SingleInterval_1500 = 8213,
+		SingleInterval_2000 = 8214,
+		SingleInterval_3000 = 8215,
+		SingleInterval_4000 = 8216,
+		SingleInterval_6000 = 8217,
+		SingleInterval_8000 = 8218,
+		Spondee = 8219,
+		ActiveMotorsMCLDSpeech = 8220,
+		ActiveMotorsISO7029Speech = 8221,
+		ActiveMotorsNoise = 8222,
+		EvemoDifferenceSpeech = 8223,
+		PatCanalMCL = 8224
 	}
 
 	public enum TSpeechThresholdType
@@ -621,7 +655,47 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TDH49_Left = 4127,
 		TDH49_Right = 4128,
 		TDH_Left = 4129,
-		TDH_Right = 4130
+		TDH_Right = 4130,
+		// names 408 LoudnessScaling.DataUtil uses (codes from 8192 up: the loudness scaling outputs and signals)
+		LeftPhone2 = so_AC2L,
+		RightPhone2 = so_AC2R,
+		BinauralPhone2 = so_AC2Bin,
+		BinauralTotal = 8192,
+		BinauralPhone2Total = 8193,
+		LeftMasked = 8194,
+		RightMasked = 8195,
+		BinauralMasked = 8196,
+		BinauralMaskedTotal = 8197,
+		LeftAlternate = 8198,
+		RightAlternate = 8199,
+		BinauralAlternate = 8200,
+		BinauralAlternateTotal = 8201,
+		LeftActive = 8202,
+		RightActive = 8203,
+		BinauralActive = 8204,
+		BinauralActiveTotal = 8205,
+		Past = 8206,
+		TIP_Empty = 8207,
+		TIP_None = 8208,
+		TIP_Phone = 8209,
+		TIP_HFphone = 8210,
+		TIP_HDA13 = 8211,
+		TIP_HDA13_HFphone = 8212,
+		TIP_HDA13_HDA13 = 8213,
+		TIP_HDA13_HFphone_HDA13_HFphone = 8214,
+		TIP_Phone_HFphone = 8215,
+		TIP_HFphone_Phone = 8216,
+		TIP_None_None = 8217,
+		TIP_None_TwoMonosWithTwoPhones = 8218,
+		TIP_ActiveMotorsPatCanalMode = 8219,
+		TIP_Splitter = 8220,
+		TIP_SplitterWithPhone = 8221,
+		TIP_SplitterWithPhoneWithPhone = 8222,
+		TIP_ActiveMotorsPatCanalMode2 = 8223,
+		TIP_BP10_PH10 = 8224,
+		TIP_BP10_PH10_Phone = 8225,
+		TIP_Phone_BP10_PH10 = 8226,
+		TIP_BP10_PH10_HFphone = 8227
 	} ;
 
 	public enum TPresentType
@@ -816,7 +890,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		AidedSound = 4097,
 		UnaidedInsert = 4098,
 		HeatingAid = 4099,
-		HeatinfAidFm = 4100
+		HeatinfAidFm = 4100,
+		// names 408 LoudnessScaling.DataUtil uses (codes from 8192 up: the loudness scaling outputs and signals)
+		Unknown2 = 8192
 	}
 
 	public enum MldPresentationMode

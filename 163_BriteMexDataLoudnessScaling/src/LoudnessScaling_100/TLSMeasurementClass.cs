@@ -19,7 +19,14 @@ public enum TLSSignalOutput
 	User1 = 5,
 	User2 = 6,
 	User3 = 7,
-	Fix10 = 8 // not kept in the 100 format
+	Fix10 = 8, // not kept in the 100 format
+	// names 408 LoudnessScaling.DataUtil uses
+	Freefield = SoundField,
+	None = Unknown,
+	Left = 9,
+	Right = 10,
+	bilateral = 11,
+	TwoPhones = 12
 	}
 
 public enum TLSSignalType 
@@ -37,13 +44,36 @@ public enum TLSSignalType
 	User1=10,
 	User2=11,
 	User3=12,
-	Binaural110 = 13 // not kept in the 100 format
+	Binaural110 = 13, // not kept in the 100 format
+	// names 408 LoudnessScaling.DataUtil uses
+	SL_Tone = Tone,
+	SL_BB = 20,
+	SL_NB1 = 21,
+	SL_NB2 = 22,
+	SL_NB3 = 23,
+	SL_Speech = 24,
+	SL_MCLD = 25,
+	SL_WSpeech = 26,
+	SL_WMCLD = 27,
+	SL_Siren = 28,
+	SL_1000S = 29,
+	SL_1000SC = 30,
+	SL_2900S = 31,
+	SL_2900SC = 32,
+	SL_3000S = 33,
+	SL_3000SC = 34,
+	SL_4000S = 35,
+	SL_L = 36,
+	SL_R = 37
 	}
 public enum TLSdBWeighting 
 	{
 	Unknown = 0,
 	dw_HL = 1,	
-	dw_SPL = 2	
+	dw_SPL = 2,
+	// names 408 LoudnessScaling.DataUtil uses: it stores its measurement as an A and a B entry
+	A_weighted = 3,
+	B_weighted = 4
 	} 
 
 

@@ -14,6 +14,11 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110
 	NotAided = 1,
 	LeftAided = 2,
 	RightAided = 3,	
-	BothAided=4
+	BothAided=4,
+	// names 408 LoudnessScaling.DataUtil uses
+	Unaided = NotAided,
+	AidedLeft = LeftAided,
+	AidedRight = RightAided,
+	AidedBoth = BothAided
 	}
 }
