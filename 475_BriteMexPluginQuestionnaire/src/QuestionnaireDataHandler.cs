@@ -116,13 +116,14 @@ namespace BriteMex.Plugin.Questionnaire
         private ActionData CreateActionData(DateTime timeStamp, string description, int subtype)
         {
             return new ActionData(
-                new ActionId(DataTypeHelper.DataTypeWithInstance(DataType.Questionnaire, subtype), timeStamp),
+                new ActionId(DataTypeHelper.DataTypeWithInstance(DataType.QuestionnaireInfo, subtype), timeStamp),
                 timeStamp, 
                 CurrentFormat, CurrentFormatExt, 
                 ModuleId, 
                 (short)pluginId, 
                 DateTime.Now,
-                description);
+                description,
+                null);
         }
 
         private void fireUserTryingToEditOldData()
@@ -235,7 +236,7 @@ namespace BriteMex.Plugin.Questionnaire
         //Check if the data type is from our plugin
         private static bool IsQuestionnaireInfo(DataType type)
         {
-            return DataTypeHelper.DataTypeWithoutInstance(type) == DataType.Questionnaire;
+            return DataTypeHelper.DataTypeWithoutInstance(type) == DataType.QuestionnaireInfo;
         }
         
         /// <summary>
@@ -333,7 +334,7 @@ namespace BriteMex.Plugin.Questionnaire
         {
             lock (dataLock)
             {
-                return kernelAccess.GetAllActions(DataType.Questionnaire);
+                return kernelAccess.GetAllActions(DataType.QuestionnaireInfo);
             }
         }
 
@@ -346,7 +347,7 @@ namespace BriteMex.Plugin.Questionnaire
                 // We POSSIBLY have many
                 for (subType = 0; subType < 16; subType ++)
                 {
-                    DataType dt = DataTypeHelper.DataTypeWithInstance(DataType.Questionnaire, subType);
+                    DataType dt = DataTypeHelper.DataTypeWithInstance(DataType.QuestionnaireInfo, subType);
                     var actions = kernelAccess.GetAllActions(dt);
                     if (actions != null)
                     {
@@ -377,7 +378,7 @@ namespace BriteMex.Plugin.Questionnaire
         /// </summary>
         public string GetStartupTm()
         {
-            var action = kernelAccess.GetNewestAction(DataType.Questionnaire);
+            var action = kernelAccess.GetNewestAction(DataType.QuestionnaireInfo);
             if (action == null)
                 return null;
 
@@ -450,7 +451,7 @@ namespace BriteMex.Plugin.Questionnaire
             else 
                 TrackingAnalyst.Instance.TrackFeature("Questionnaire.Delete." + qinfo.VersionId); 
             
-            return kernelAccess.ChangeData(DataTypeHelper.DataTypeWithInstance(DataType.Questionnaire, qData.SubType), newQData, UpdateMeasurementSingle, noahDescription);
+            return kernelAccess.ChangeData(DataTypeHelper.DataTypeWithInstance(DataType.QuestionnaireInfo, qData.SubType), newQData, UpdateMeasurementSingle, noahDescription);
         }
 
         // For the client only!
@@ -506,7 +507,7 @@ namespace BriteMex.Plugin.Questionnaire
                     else 
                         TrackingAnalyst.Instance.TrackFeature("Questionnaire.Save." + qinfo.VersionId); 
 
-                    return kernelAccess.ChangeData(DataTypeHelper.DataTypeWithInstance(DataType.Questionnaire, qData.SubType), newQData, UpdateMeasurementSingle, noahDescription);
+                    return kernelAccess.ChangeData(DataTypeHelper.DataTypeWithInstance(DataType.QuestionnaireInfo, qData.SubType), newQData, UpdateMeasurementSingle, noahDescription);
             } 
             // Reached only if a new EditStatus value is added without a case above.
             throw new Exception("SetQuestionnaireInfo says unknown EditStatus: " + status);

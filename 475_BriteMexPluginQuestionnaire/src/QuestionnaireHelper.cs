@@ -11,7 +11,7 @@ namespace BriteMex.Plugin.Questionnaire
         public static QuestionnaireData FromNoah(NoahAction noahAction)
         {
             // Exact comparison: a type with a nonzero instance part gives null.
-            if (noahAction.ActionData.ActionId.DataType != NorsaVel.NoahDataTypeCodes.DataType.Questionnaire)
+            if (noahAction.ActionData.ActionId.DataType != NorsaVel.NoahDataTypeCodes.DataType.QuestionnaireInfo)
                 return null; 
             
             var questionnaireInfo = noahAction.PublicData as QuestionnaireInfo;

@@ -102,7 +102,7 @@ namespace BriteMex.Plugin.Questionnaire
         {
             // Only questionnaire actions, with any instance, are converted; all other actions give
             // null.
-            if (DataTypeHelper.DataTypeWithoutInstance(action.ActionData.ActionId.DataType) == DataType.Questionnaire)
+            if (DataTypeHelper.DataTypeWithoutInstance(action.ActionData.ActionId.DataType) == DataType.QuestionnaireInfo)
             {
                 return dataHandler.ToNoah(action);
             }

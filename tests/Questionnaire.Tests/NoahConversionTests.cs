@@ -25,7 +25,7 @@ namespace Questionnaire.Tests
 
         static IAction ActionOf(DataType dataType, QuestionnaireData data)
         {
-            var actionData = new ActionData(new ActionId(dataType, data.DateTime), data.DateTime, 0, 0, 9651, (short)PluginId.GenericQuestionnairePlugin, DateTime.Now, data.NoahDescription);
+            var actionData = new ActionData(new ActionId(dataType, data.DateTime), data.DateTime, 0, 0, 9651, (short)PluginId.GenericQuestionnairePlugin, DateTime.Now, data.NoahDescription, null);
             return new Action(actionData, data);
         }
 
@@ -36,9 +36,9 @@ namespace Questionnaire.Tests
             var date = new DateTime(2020, 5, 4, 10, 30, 0);
             var stored = Tfi(date, "<MultipleChoices><Answers><int>3</int><int>-1</int></Answers></MultipleChoices>");
 
-            var noahAction = plugin.ToNoah(ActionOf(DataTypeHelper.DataTypeWithInstance(DataType.Questionnaire, 2), stored));
+            var noahAction = plugin.ToNoah(ActionOf(DataTypeHelper.DataTypeWithInstance(DataType.QuestionnaireInfo, 2), stored));
 
-            Assert.AreEqual(DataType.Questionnaire, noahAction.ActionData.ActionId.DataType);
+            Assert.AreEqual(DataType.QuestionnaireInfo, noahAction.ActionData.ActionId.DataType);
             Assert.AreEqual(date, noahAction.ActionData.ActionId.DateTime);
             Assert.AreEqual(9651, noahAction.ActionData.ModuleId);
             Assert.AreEqual((short)PluginId.GenericQuestionnairePlugin, noahAction.ActionData.DeviceType);
@@ -62,14 +62,14 @@ namespace Questionnaire.Tests
             Assert.IsNull(plugin.ToNoah(ActionOf(DataType.OrderForm, data)), "another data type");
 
             // A deleted questionnaire keeps its entry with an empty payload; it is not written out.
-            Assert.IsNull(plugin.ToNoah(ActionOf(DataType.Questionnaire, Tfi(DateTime.Now, " "))), "empty payload");
+            Assert.IsNull(plugin.ToNoah(ActionOf(DataType.QuestionnaireInfo, Tfi(DateTime.Now, " "))), "empty payload");
         }
 
         [Test]
         public void ANoahActionOfAnotherDataTypeGivesNoQuestionnaire()
         {
             var plugin = PluginLoadingTests.Entry.Instance;
-            var actionData = new ActionData(new ActionId(DataType.OrderForm, DateTime.Now), DateTime.Now, 0, 0, 9651, 0, DateTime.Now, "");
+            var actionData = new ActionData(new ActionId(DataType.OrderForm, DateTime.Now), DateTime.Now, 0, 0, 9651, 0, DateTime.Now, "", null);
             var action = plugin.FromNoah(new NoahAction(actionData, new QuestionnaireInfo()));
 
             Assert.AreSame(actionData, action.ActionData);

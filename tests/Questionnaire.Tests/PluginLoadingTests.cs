@@ -33,7 +33,7 @@ namespace Questionnaire.Tests
 
             Assert.IsInstanceOf<QuestionnairePlugin>(entry.Instance);
             Assert.IsTrue(entry.Implements<IPseudoPlugin>());
-            Assert.That(entry.CanCreate, Has.Member(DataType.Questionnaire));
+            Assert.That(entry.CanCreate, Has.Member(DataType.QuestionnaireInfo));
             Assert.AreEqual("Questionnaire", entry.Meta.Text);
             // A pseudo plug-in has no test modality, so the loader disables it; the kernel still
             // hands it questionnaire data.
