@@ -5,7 +5,7 @@ using IxbeVel.Audiometry.ToneModel.Interface;
 using IxbeVel.Audiometry.ToneModel.Interface.Events;
 using IxbeVel.Audiometry.ToneModel.Interface.Measurements;
 using IxbeVel.Audiometry.ToneModel.Interface.Tests;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using System.Collections.Generic; 
 
 namespace IxbeVel.Audiometry.ToneModel

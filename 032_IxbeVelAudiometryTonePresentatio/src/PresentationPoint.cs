@@ -1,6 +1,6 @@
 using NorsaVel.Utilities;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.ToneModel.Interface.Measurements;
 using System.Collections.Generic;
 

@@ -7,7 +7,6 @@ using IxbeVel.Solnotia.SyraRix.Interface;
 using BriteMex.Data.Audiogram.Aud200_11;
 using BriteMex.Data.Audiogram.Aud200_12;
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Data.Audiogram.Tags;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 

@@ -187,9 +187,9 @@ namespace IxbeVel.Audiometry.ExternalReportingConfigurationProvider
             _messenger.Send(command);
         }
 
-        private Modules.Audiometry.Interface.SymbolAppearance ParseSymbolAppearance(SymbolAppearance symbolAppearance)
+        private IxbeVel.Audiometry.Interface.SymbolAppearance ParseSymbolAppearance(SymbolAppearance symbolAppearance)
         {
-            return new Modules.Audiometry.Interface.SymbolAppearance(symbolAppearance.ImageFile, ParserHelper.ParseDashStyle(symbolAppearance.DashStyle), symbolAppearance.VertOffset, symbolAppearance.HorOffset, ParserHelper.ParseColor(symbolAppearance.Color));
+            return new IxbeVel.Audiometry.Interface.SymbolAppearance(symbolAppearance.ImageFile, ParserHelper.ParseDashStyle(symbolAppearance.DashStyle), symbolAppearance.VertOffset, symbolAppearance.HorOffset, ParserHelper.ParseColor(symbolAppearance.Color));
         }
         /// <summary>
         /// Splits one flag combination into the separate parts of a speech symbol condition. Every

@@ -13,7 +13,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         /// Turns raw Bekesy settings into conditions; unknown ear or update method values are
         /// reported through debug rather than thrown.
         /// </summary>
-        public static MeasurementConditions ParseBekesyConditions(Suite.Data.Audiogram.Aud200_8.FrequencyUpdateMethod frequencyUpdateMethod,
+        public static MeasurementConditions ParseBekesyConditions(BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod frequencyUpdateMethod,
             Intensity.Intensity.IntensityUnit intensityUnit,
             TSignalType signalType1,
             TSignalOutput signalOutput1,
@@ -33,15 +33,15 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         /// Unrecognised update methods map to Unknown after a debug failure, so a new source value
         /// does not stop parsing.
         /// </summary>
-        static FrequencyUpdateMethod ParseFrequencyUpdateMethod(Suite.Data.Audiogram.Aud200_8.FrequencyUpdateMethod frequencyUpdateMethod, IDebug debug)
+        static FrequencyUpdateMethod ParseFrequencyUpdateMethod(BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod frequencyUpdateMethod, IDebug debug)
         {
             switch (frequencyUpdateMethod)
             {
-                case Suite.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.Bekesy:
+                case BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.Bekesy:
                     return FrequencyUpdateMethod.Bekesy;
-                case Suite.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.DualTone:
+                case BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.DualTone:
                     return FrequencyUpdateMethod.DualTone;
-                case Suite.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.Pip:
+                case BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.Pip:
                     return FrequencyUpdateMethod.Pip;
                 default:
                     debug.Fail("Unexpected value of frequencyUpdateMethod");
@@ -53,7 +53,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         /// Mirrors the ABLB ear mapping: None, Both or unknown outputs fall back to Left after a
         /// debug failure.
         /// </summary>
-        static Interface.Ear ParseEar(Suite.Data.Audiogram.AudCommon.TSignalOutput signalOutput, IDebug debug)
+        static Interface.Ear ParseEar(BriteMex.Data.Audiogram.AudCommon.TSignalOutput signalOutput, IDebug debug)
         {
             switch (ParserHelper.GetEar(signalOutput))
             {

@@ -50,7 +50,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         /// <returns>
         /// The <see cref="IEnumerable"/>.
         /// </returns>
-        private static IEnumerable<LipReadTest> ParseLipReadTests(List<Suite.Plugin.Aud.LipReadTestData> lipReadList, IDebug debug)
+        private static IEnumerable<LipReadTest> ParseLipReadTests(List<BriteMex.Plugin.Aud.LipReadTestData> lipReadList, IDebug debug)
         {
             var lipReadTests = new List<LipReadTest>();
             foreach (var item in lipReadList)
@@ -72,7 +72,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         /// <returns>
         /// The <see cref="LipReadTest"/>.
         /// </returns>
-        private static LipReadTest ParseLipReadTest(Suite.Plugin.Aud.LipReadTestData item, IDebug debug)
+        private static LipReadTest ParseLipReadTest(BriteMex.Plugin.Aud.LipReadTestData item, IDebug debug)
         {
             // Both the transducer and the ear are derived from the first signal output, so they
             // always describe the same channel.
@@ -103,7 +103,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         /// <returns>
         /// The <see cref="PotentialSentenceList"/>.
         /// </returns>
-        private static PotentialSentenceList ParsePotentialSentenceList(int listId, VarList<Suite.Data.Audiogram.Aud200_8.PotentialSentenceData> rawSentenceList)
+        private static PotentialSentenceList ParsePotentialSentenceList(int listId, VarList<BriteMex.Data.Audiogram.Aud200_8.PotentialSentenceData> rawSentenceList)
         {
             return new PotentialSentenceList(listId, ParseSentenceData(rawSentenceList));
         }
@@ -120,18 +120,18 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         /// <returns>
         /// The <see cref="LipReadDisplayMode"/>.
         /// </returns>
-        private static LipReadModel.Interface.Enums.LipReadDisplayMode ParseDisplayMode(Suite.Data.Audiogram.AudCommon.LipReadDisplayMode lipReadDisplayMode, IDebug debug)
+        private static LipReadModel.Interface.Enums.LipReadDisplayMode ParseDisplayMode(BriteMex.Data.Audiogram.AudCommon.LipReadDisplayMode lipReadDisplayMode, IDebug debug)
         {
             // Each stored display mode maps onto the report mode of the same name.
             switch (lipReadDisplayMode)
             {
-                case Suite.Data.Audiogram.AudCommon.LipReadDisplayMode.PotentialDisplay:
+                case BriteMex.Data.Audiogram.AudCommon.LipReadDisplayMode.PotentialDisplay:
                     return LipReadModel.Interface.Enums.LipReadDisplayMode.PotentialDisplay;
-                case Suite.Data.Audiogram.AudCommon.LipReadDisplayMode.PotentialDisplayRestart:
+                case BriteMex.Data.Audiogram.AudCommon.LipReadDisplayMode.PotentialDisplayRestart:
                     return LipReadModel.Interface.Enums.LipReadDisplayMode.PotentialDisplayRestart;
-                case Suite.Data.Audiogram.AudCommon.LipReadDisplayMode.PotentialStimulus:
+                case BriteMex.Data.Audiogram.AudCommon.LipReadDisplayMode.PotentialStimulus:
                     return LipReadModel.Interface.Enums.LipReadDisplayMode.PotentialStimulus;
-                case Suite.Data.Audiogram.AudCommon.LipReadDisplayMode.RealValue:
+                case BriteMex.Data.Audiogram.AudCommon.LipReadDisplayMode.RealValue:
                     return LipReadModel.Interface.Enums.LipReadDisplayMode.RealValue;
                 default:
                     // Unknown display modes are reported through the debug service and fall back

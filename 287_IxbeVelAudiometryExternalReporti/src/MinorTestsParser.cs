@@ -2,9 +2,9 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
 {
   using System.Collections.Generic;
   using System.Linq;
-  using Suite.Plugin.Aud.Logic;
-  using Suite.Data.Audiogram.Aud200_2;
-  using Suite.Plugin.Aud;
+  using BriteMex.Plugin.Aud.Logic;
+  using BriteMex.Data.Audiogram.Aud200_2;
+  using BriteMex.Plugin.Aud;
 
   using MinorTestsModel = MinorTestsModel.Interface;
 

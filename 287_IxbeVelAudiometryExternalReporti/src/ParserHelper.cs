@@ -1,15 +1,15 @@
 namespace IxbeVel.Audiometry.ExternalReportingDataProvider
 {
   using System;
-  using Platform.Modules.Common.EnvironmentServices.Interface;
-  using Suite.Data.Audiogram.AudCommon;
-  using Suite.Plugin;
-  using Suite.Plugin.Aud;
-  using Modules.Audiometry.Interface;
-  using Suite.Plugin.Aud.Logic;
-  using IDebug = Platform.Modules.Common.EnvironmentServices.Interface.IDebug;
-  using AmbientNoiseStatus = Modules.Audiometry.Interface.AmbientNoiseStatus;
-  using QuickSinTestType = Modules.Audiometry.Interface.QuickSinTestType;
+  using ValdaVan.Modules.Common.EnvironmentServices.Interface;
+  using BriteMex.Data.Audiogram.AudCommon;
+  using BriteMex.Plugin;
+  using BriteMex.Plugin.Aud;
+  using IxbeVel.Audiometry.Interface;
+  using BriteMex.Plugin.Aud.Logic;
+  using IDebug = ValdaVan.Modules.Common.EnvironmentServices.Interface.IDebug;
+  using AmbientNoiseStatus = IxbeVel.Audiometry.Interface.AmbientNoiseStatus;
+  using QuickSinTestType = IxbeVel.Audiometry.Interface.QuickSinTestType;
 
   /// <summary>
   /// Static mapping helpers that turn stored test data into the reporting model's ears,
@@ -97,7 +97,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
       }
     }
 
-    public static AmbientNoiseStatus CreateAmbientNoise(Suite.Plugin.Aud.AmbientNoiseStatus ambientNoiseStatus)
+    public static AmbientNoiseStatus CreateAmbientNoise(BriteMex.Plugin.Aud.AmbientNoiseStatus ambientNoiseStatus)
     {
       // The plugin status is cast to Status by its numeric value, so the two enums must keep
       // matching values for the mapping below to hold.
@@ -195,22 +195,22 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
     /// </summary>
     private static Transducer GetAirTransducer(TTransType transducerType)
     {
-      AirTransducer.AirTransducerType airTransducerType = Modules.Audiometry.Interface.AirTransducer.AirTransducerType.Other;
+      AirTransducer.AirTransducerType airTransducerType = IxbeVel.Audiometry.Interface.AirTransducer.AirTransducerType.Other;
       switch (transducerType)
       {
         case TTransType.Audiotester:
         case TTransType.PhTDH39:
         case TTransType.DouApLG161D:
-          airTransducerType = Modules.Audiometry.Interface.AirTransducer.AirTransducerType.Circumaural;
+          airTransducerType = IxbeVel.Audiometry.Interface.AirTransducer.AirTransducerType.Circumaural;
           break;
         case TTransType.Telephonix:
         case TTransType.PD40Left:
         case TTransType.PD40Right:
-          airTransducerType = Modules.Audiometry.Interface.AirTransducer.AirTransducerType.Insert;
+          airTransducerType = IxbeVel.Audiometry.Interface.AirTransducer.AirTransducerType.Insert;
           break;
         case TTransType.PhDD45:
         case TTransType.UNKNOWN7LBArray:
-          airTransducerType = Modules.Audiometry.Interface.AirTransducer.AirTransducerType.Supraural;
+          airTransducerType = IxbeVel.Audiometry.Interface.AirTransducer.AirTransducerType.Supraural;
           break;
         case TTransType.Unknown:
         case TTransType.KH:
@@ -227,10 +227,10 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         case TTransType.IER211LInsert:
         case TTransType.IER211RInsert:
         case TTransType.IER211Insert:
-          airTransducerType = Modules.Audiometry.Interface.AirTransducer.AirTransducerType.Other;
+          airTransducerType = IxbeVel.Audiometry.Interface.AirTransducer.AirTransducerType.Other;
           break;
         default:
-          airTransducerType = Modules.Audiometry.Interface.AirTransducer.AirTransducerType.Other;
+          airTransducerType = IxbeVel.Audiometry.Interface.AirTransducer.AirTransducerType.Other;
           break;
       }
       return new AirTransducer(transducerType.ToString(), airTransducerType);
@@ -373,21 +373,21 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
     /// Only the six male target variants are mapped; any other plugin value throws
     /// ArgumentOutOfRangeException.
     /// </summary>
-    internal static QuickSinTestType Convert(Suite.Plugin.Aud.QuickSinTestType inputType)
+    internal static QuickSinTestType Convert(BriteMex.Plugin.Aud.QuickSinTestType inputType)
     {
       switch (inputType)
       {
-        case Suite.Plugin.Aud.QuickSinTestType.TargetMale_SnrOneToFive_Online:
+        case BriteMex.Plugin.Aud.QuickSinTestType.TargetMale_SnrOneToFive_Online:
           return QuickSinTestType.TargetMale_SnrOneToFive_Online;
-        case Suite.Plugin.Aud.QuickSinTestType.TargetMale_SnrFiveToZero_Online:
+        case BriteMex.Plugin.Aud.QuickSinTestType.TargetMale_SnrFiveToZero_Online:
           return QuickSinTestType.TargetMale_SnrFiveToZero_Online;
-        case Suite.Plugin.Aud.QuickSinTestType.TargetMale_SnrZeroToM5_Online:
+        case BriteMex.Plugin.Aud.QuickSinTestType.TargetMale_SnrZeroToM5_Online:
           return QuickSinTestType.TargetMale_SnrZeroToM5_Online;
-        case Suite.Plugin.Aud.QuickSinTestType.TargetMale_SnrOneToFive_Offline:
+        case BriteMex.Plugin.Aud.QuickSinTestType.TargetMale_SnrOneToFive_Offline:
           return QuickSinTestType.TargetMale_SnrOneToFive_Offline;
-        case Suite.Plugin.Aud.QuickSinTestType.TargetMale_SnrFiveToZero_Offline:
+        case BriteMex.Plugin.Aud.QuickSinTestType.TargetMale_SnrFiveToZero_Offline:
           return QuickSinTestType.TargetMale_SnrFiveToZero_Offline;
-        case Suite.Plugin.Aud.QuickSinTestType.TargetMale_SnrZeroToM5_Offline:
+        case BriteMex.Plugin.Aud.QuickSinTestType.TargetMale_SnrZeroToM5_Offline:
           return QuickSinTestType.TargetMale_SnrZeroToM5_Offline;
         default:
           throw new ArgumentOutOfRangeException();

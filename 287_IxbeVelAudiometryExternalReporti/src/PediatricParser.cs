@@ -68,13 +68,13 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
             }
         }
 
-        private static PediatricResponseType ParseResponse(Suite.Plugin.Aud.PediatricResponseType response, IDebug debug)
+        private static PediatricResponseType ParseResponse(BriteMex.Plugin.Aud.PediatricResponseType response, IDebug debug)
         {
             switch (response)
             {
-                case Suite.Plugin.Aud.PediatricResponseType.rtAccepted: return PediatricResponseType.Accepted ;
-                case Suite.Plugin.Aud.PediatricResponseType.rtRejected: return PediatricResponseType.Rejected;
-                case Suite.Plugin.Aud.PediatricResponseType.rtPostponed: return PediatricResponseType.Postponed;
+                case BriteMex.Plugin.Aud.PediatricResponseType.rtAccepted: return PediatricResponseType.Accepted ;
+                case BriteMex.Plugin.Aud.PediatricResponseType.rtRejected: return PediatricResponseType.Rejected;
+                case BriteMex.Plugin.Aud.PediatricResponseType.rtPostponed: return PediatricResponseType.Postponed;
                 default:
                     debug.Fail("Unexpected value for Response");
                     // Unknown responses are reported as Postponed, not as a rejection.

@@ -46,7 +46,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         /// <returns>
         /// The <see cref="IEnumerable"/>.
         /// </returns>
-        private static IEnumerable<QuickSinTest> ParseQuickSinTests(System.Collections.Generic.List<Suite.Plugin.Aud.QuickSINTestData> list, IDebug debug)
+        private static IEnumerable<QuickSinTest> ParseQuickSinTests(System.Collections.Generic.List<BriteMex.Plugin.Aud.QuickSINTestData> list, IDebug debug)
         {
             var quicksinTests = new List<QuickSinTest>();
             foreach (var item in list)
@@ -68,7 +68,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         /// <returns>
         /// The <see cref="QuickSinTest"/>.
         /// </returns>
-        private static QuickSinTest ParseQuickSINTestData(Suite.Plugin.Aud.QuickSINTestData item, IDebug debug)
+        private static QuickSinTest ParseQuickSINTestData(BriteMex.Plugin.Aud.QuickSINTestData item, IDebug debug)
         {            
             // The SNR loss is taken already rounded from the stored data, and both channel
             // intensities are converted to dB.
@@ -95,7 +95,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         /// <returns>
         /// The <see cref="IEnumerable"/>.
         /// </returns>
-        private static IEnumerable<SentenceList> ParseSentenseListList(VarList<Suite.Data.Audiogram.Aud200_7.SentenceList> sentencesListList)
+        private static IEnumerable<SentenceList> ParseSentenseListList(VarList<BriteMex.Data.Audiogram.Aud200_7.SentenceList> sentencesListList)
         {
             var listSentenseList = new List<SentenceList>();
             // Sentence lists keep their stored order, so list positions match between source and
@@ -107,12 +107,12 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
             return listSentenseList;
         }
 
-        private static SentenceList ParseSentenseList(Suite.Data.Audiogram.Aud200_7.SentenceList sentenceList)
+        private static SentenceList ParseSentenseList(BriteMex.Data.Audiogram.Aud200_7.SentenceList sentenceList)
         {
             return new SentenceList(sentenceList.ListId, ParseSentenseData(sentenceList.RawSentenceList));
         }
 
-        private static IEnumerable<SentenceData> ParseSentenseData(VarList<Suite.Data.Audiogram.Aud200_7.SentenceData> varList)
+        private static IEnumerable<SentenceData> ParseSentenseData(VarList<BriteMex.Data.Audiogram.Aud200_7.SentenceData> varList)
         {
             var sentenseDataList = new List<SentenceData>();
             for (int i = 0; i < varList.Count; i++)

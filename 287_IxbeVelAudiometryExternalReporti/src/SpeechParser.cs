@@ -47,25 +47,25 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
             return tests;
         }
 
-        private static bool ParseMeasurementType(Suite.Data.Audiogram.AudCommon.SpeechMeasurementType speechMeasurementType, out SpeechTestType testType) {
+        private static bool ParseMeasurementType(BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType speechMeasurementType, out SpeechTestType testType) {
             // The out value is set to Mcl first only to satisfy definite assignment. It is
             // discarded when the method returns false.
             testType = SpeechTestType.Mcl;
 
             switch (speechMeasurementType) {
-                case Suite.Data.Audiogram.AudCommon.SpeechMeasurementType.Lmcl:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.Lmcl:
                     testType = SpeechTestType.Lmcl;
                     break;
-                case Suite.Data.Audiogram.AudCommon.SpeechMeasurementType.Mcl:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.Mcl:
                     testType = SpeechTestType.Mcl;
                     break;
-                case Suite.Data.Audiogram.AudCommon.SpeechMeasurementType.Srt:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.Srt:
                     testType = SpeechTestType.Srt;
                     break;
-                case Suite.Data.Audiogram.AudCommon.SpeechMeasurementType.WrsForm203:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.WrsForm203:
                     testType = SpeechTestType.WordRecognition;
                     break;
-                case Suite.Data.Audiogram.AudCommon.SpeechMeasurementType.Tust:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.Tust:
                     testType = SpeechTestType.Tust;
                     break;
                 default:
@@ -105,18 +105,18 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
             // The source follows the stimulus channel's signal type. Several playback and live
             // types all collapse into PcAudio.
             switch (channel1IsStimulus ? measCond.SignalType1 : measCond.SignalType2) {
-                case Suite.Data.Audiogram.AudCommon.TSignalType.SphRnd:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalType.SphRnd:
                     return StimulusSource.File;
-                case Suite.Data.Audiogram.AudCommon.TSignalType.SphOpn:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalType.SphOpn:
                     return StimulusSource.Mla;
-                case Suite.Data.Audiogram.AudCommon.TSignalType.Loudspk:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalType.Loudspk:
                     return StimulusSource.Loudspeaker;
-                case Suite.Data.Audiogram.AudCommon.TSignalType.DigitalAudioPlayback:
-                case Suite.Data.Audiogram.AudCommon.TSignalType.File:
-                case Suite.Data.Audiogram.AudCommon.TSignalType.Live:
-                case Suite.Data.Audiogram.AudCommon.TSignalType.PcLoudspk:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalType.DigitalAudioPlayback:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalType.File:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalType.Live:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalType.PcLoudspk:
                     return StimulusSource.PcAudio;
-                case Suite.Data.Audiogram.AudCommon.TSignalType.Unspecified:
+                case BriteMex.Data.Audiogram.AudCommon.TSignalType.Unspecified:
                 default:
                     return StimulusSource.Unspecified;
             }
@@ -144,20 +144,20 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         private static Response GetResponse(ISpeechPoint point) {
             var status = point.Status;
             switch (status) {
-                case Suite.Data.Audiogram.AudCommon.TPointStatus.NoResponse:
+                case BriteMex.Data.Audiogram.AudCommon.TPointStatus.NoResponse:
                     return Response.NoResponse;
-                case Suite.Data.Audiogram.AudCommon.TPointStatus.TiMasked:
+                case BriteMex.Data.Audiogram.AudCommon.TPointStatus.TiMasked:
                     return Response.Masked;
-                case Suite.Data.Audiogram.AudCommon.TPointStatus.Ok:
+                case BriteMex.Data.Audiogram.AudCommon.TPointStatus.Ok:
                     return Response.Normal;
-                case Suite.Data.Audiogram.AudCommon.TPointStatus.Dep:
+                case BriteMex.Data.Audiogram.AudCommon.TPointStatus.Dep:
                     return Response.Discomfort;
-                case Suite.Data.Audiogram.AudCommon.TPointStatus.Catch:
-                case Suite.Data.Audiogram.AudCommon.TPointStatus.Nots:
-                case Suite.Data.Audiogram.AudCommon.TPointStatus.Unspecified:
-                case Suite.Data.Audiogram.AudCommon.TPointStatus.Skipped:
-                case Suite.Data.Audiogram.AudCommon.TPointStatus.SkippedNe:
-                case Suite.Data.Audiogram.AudCommon.TPointStatus.SkippedDep:
+                case BriteMex.Data.Audiogram.AudCommon.TPointStatus.Catch:
+                case BriteMex.Data.Audiogram.AudCommon.TPointStatus.Nots:
+                case BriteMex.Data.Audiogram.AudCommon.TPointStatus.Unspecified:
+                case BriteMex.Data.Audiogram.AudCommon.TPointStatus.Skipped:
+                case BriteMex.Data.Audiogram.AudCommon.TPointStatus.SkippedNe:
+                case BriteMex.Data.Audiogram.AudCommon.TPointStatus.SkippedDep:
                     return Response.Unspecified;
                 default:
                     return Response.Unspecified;
@@ -183,18 +183,18 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
             return specialSignalApplied;
         }
 
-        private static Intensity GetSignalIntensity(ISpeechPoint speechPoint, Suite.Data.Audiogram.AudCommon.TdBWeighting weighting, bool channel1IsStimulus) {
+        private static Intensity GetSignalIntensity(ISpeechPoint speechPoint, BriteMex.Data.Audiogram.AudCommon.TdBWeighting weighting, bool channel1IsStimulus) {
             Intensity.IntensityUnit unit =
-                (weighting == Suite.Data.Audiogram.AudCommon.TdBWeighting.DbSl) ? Intensity.IntensityUnit.HlRelative : Intensity.IntensityUnit.Absolute;
+                (weighting == BriteMex.Data.Audiogram.AudCommon.TdBWeighting.DbSl) ? Intensity.IntensityUnit.HlRelative : Intensity.IntensityUnit.Absolute;
 
             // The stimulus level comes from the stimulus channel, converted by ParserHelper.
             // Channel 1's weighting sets the unit either way.
             return new Intensity(channel1IsStimulus ? ParserHelper.GetIntensityInDb(speechPoint.Intensity1) : ParserHelper.GetIntensityInDb(speechPoint.Intensity2), unit);
         }
 
-        private static Intensity GetMaskingIntensity(ISpeechPoint speechPoint, Suite.Data.Audiogram.AudCommon.TdBWeighting weighting, bool channel1IsStimulus) {
+        private static Intensity GetMaskingIntensity(ISpeechPoint speechPoint, BriteMex.Data.Audiogram.AudCommon.TdBWeighting weighting, bool channel1IsStimulus) {
             Intensity.IntensityUnit unit =
-                (weighting == Suite.Data.Audiogram.AudCommon.TdBWeighting.DbSl) ? Intensity.IntensityUnit.HlRelative : Intensity.IntensityUnit.Absolute;
+                (weighting == BriteMex.Data.Audiogram.AudCommon.TdBWeighting.DbSl) ? Intensity.IntensityUnit.HlRelative : Intensity.IntensityUnit.Absolute;
 
             // Masking reads the non-stimulus channel. A NaN level gives null so that "no masking"
             // stays distinct from a zero level.
@@ -209,7 +209,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
             return speechSentence;
         }
 
-        private static IEnumerable<SpeechSentenceData> ParseSentenceList(List<Suite.Data.Audiogram.Aud200_9.SpeechSentenceData> list) {
+        private static IEnumerable<SpeechSentenceData> ParseSentenceList(List<BriteMex.Data.Audiogram.Aud200_9.SpeechSentenceData> list) {
             List<SpeechSentenceData> parsedList = new List<SpeechSentenceData>();
 
             // Order is kept, one output entry per stored sentence, including sentences not yet

@@ -33,7 +33,7 @@ namespace IxbeVel.Audiometry.GndSiSiDataStore
         /// </summary>
         protected override SiSiTest ExtractData(ISolnotiaActionData suppliedData)
         {
-            Suite.Data.Audiogram.Aud200_12XML.TAudioSession tmpAudSession = _deserializer.Deserialize(suppliedData);
+            BriteMex.Data.Audiogram.Aud200_12XML.TAudioSession tmpAudSession = _deserializer.Deserialize(suppliedData);
 
             if (tmpAudSession != null)
             {

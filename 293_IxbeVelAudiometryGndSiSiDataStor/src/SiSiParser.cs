@@ -23,7 +23,7 @@ namespace IxbeVel.Audiometry.GndSiSiDataStore
             ParseSiSiAudiogram(audSession.SiSiAudiogram);
         }
 
-        private void ParseSiSiAudiogram(Suite.Data.Audiogram.Aud200_6XML.TSiSiAudiogram2 sisiAudiogram)
+        private void ParseSiSiAudiogram(BriteMex.Data.Audiogram.Aud200_6XML.TSiSiAudiogram2 sisiAudiogram)
         {
             // With no audiogram or no audiogram list, nothing is assigned, so Measurements,
             // CommentLeft and CommentRight keep their defaults.

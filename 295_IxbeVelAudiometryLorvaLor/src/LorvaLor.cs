@@ -25,7 +25,7 @@ namespace IxbeVel.Audiometry.LorvaLor
         /// A new parser is built per session because the parser accumulates evaluations in its own
         /// list; reusing one would mix sessions.
         /// </summary>
-        protected override Tinnitus Parse(Suite.Data.Audiogram.Aud200_12XML.TAudioSession audSession)
+        protected override Tinnitus Parse(BriteMex.Data.Audiogram.Aud200_12XML.TAudioSession audSession)
         {
             TinnitusParser parser = new TinnitusParser(audSession);
             return parser.ParseTinnitus();

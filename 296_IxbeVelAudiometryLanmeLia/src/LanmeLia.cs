@@ -25,7 +25,7 @@ namespace IxbeVel.Audiometry.LanmeLia
         /// A new ToneParser is built per session because the parser keeps per-session state in
         /// fields and is not reset between calls.
         /// </summary>
-        protected override Tone Parse(Suite.Data.Audiogram.Aud200_12XML.TAudioSession audSession)
+        protected override Tone Parse(BriteMex.Data.Audiogram.Aud200_12XML.TAudioSession audSession)
         {
             var parser = new ToneParser(audSession);
             return parser.ParseTone();

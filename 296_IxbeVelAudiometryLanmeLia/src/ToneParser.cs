@@ -20,6 +20,7 @@ using ToneAudiogramType = BriteMex.Data.Audiogram.AudCommon.ToneAudiogramType;
 using PediatricResponseType = IxbeVel.Audiometry.ToneModel.Interface.Pediatric.PediatricResponseType;
 using TTonePoint = BriteMex.Data.Audiogram.AudCommon.TTonePoint;
 using TToneTHRPoint = BriteMex.Data.Audiogram.Aud200_11XML.TTonePoint;
+using TAudioSession = BriteMex.Data.Audiogram.Aud200_12XML.TAudioSession;
 
 namespace IxbeVel.Audiometry.LanmeLia 
 {
@@ -123,13 +124,13 @@ namespace IxbeVel.Audiometry.LanmeLia
         /// Any value other than NoResponse or Response, including future values, becomes
         /// UnsureResponse rather than failing.
         /// </summary>
-        private PediatricResponseType GetPediatricResponse(Suite.Data.Audiogram.Aud200_9.PediatricResponseType pediatricResponseType)
+        private PediatricResponseType GetPediatricResponse(BriteMex.Data.Audiogram.Aud200_9.PediatricResponseType pediatricResponseType)
         {
             switch (pediatricResponseType)
             {
-                case Suite.Data.Audiogram.Aud200_9.PediatricResponseType.NoResponse:
+                case BriteMex.Data.Audiogram.Aud200_9.PediatricResponseType.NoResponse:
                     return PediatricResponseType.NoResponse;
-                case Suite.Data.Audiogram.Aud200_9.PediatricResponseType.Response:
+                case BriteMex.Data.Audiogram.Aud200_9.PediatricResponseType.Response:
                     return PediatricResponseType.Response;
                 default:
                     return (PediatricResponseType.UnsureResponse);
@@ -262,9 +263,9 @@ namespace IxbeVel.Audiometry.LanmeLia
         /// Only points passing IsDefined are kept, so zero or missing frequencies and invalid,
         /// starting, unknown or no-response points never reach the test.
         /// </summary>
-        private void  ParseThresholdAudiograms(Suite.Data.Audiogram.Aud200_11XML.TToneTHRAudiograms audiograms)
+        private void  ParseThresholdAudiograms(BriteMex.Data.Audiogram.Aud200_11XML.TToneTHRAudiograms audiograms)
         {
-           foreach (Suite.Data.Audiogram.Aud200_11XML.TToneTHRAudiogram audiogram in audiograms)
+           foreach (BriteMex.Data.Audiogram.Aud200_11XML.TToneTHRAudiogram audiogram in audiograms)
             {
                 var channel1IsStimulus = ParserHelpers.Channel1IsStimulus(audiogram.MeasCond);
                 var measConditions = GetMeasurementConditions(audiogram.MeasCond, channel1IsStimulus, LevelType.THR);

@@ -22,7 +22,13 @@ namespace IxbeVel.Audiometry.Interface
             [EnumMember]
             Insert,
             [EnumMember]
-            Unknown
+            Unknown,
+
+            // The transfer functions of the audiometer data, by the transducers they belong to
+            transFunctionID_0 = SupraAural,
+            transFunctionID_1 = CircumAural,
+            transFunctionID_2 = Insert,
+            transFunctionID_3 = Unknown
         }
 
         public AirTransducer(string transducerIdentifier, AirTransducerType transducer)

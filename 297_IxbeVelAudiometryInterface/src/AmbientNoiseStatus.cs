@@ -21,6 +21,8 @@ namespace IxbeVel.Audiometry.Interface
         Pass = OK,
         Marginal = Warning,
         Caution = Warning,
+        Loud = Warning,
+        TooLoud = Error,
         Fail = Error
     }
     

@@ -17,7 +17,10 @@ namespace IxbeVel.Audiometry.Interface
             [EnumMember]
             HL,
             [EnumMember]
-            SPL
+            SPL,
+
+            DecibelHL = HL,
+            DecibelSpl = SPL
         }
 
         [DataMember]

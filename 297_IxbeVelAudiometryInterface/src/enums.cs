@@ -16,6 +16,11 @@ namespace IxbeVel.Audiometry.Interface
 
         [EnumMember]
         Aided2 = 2,
+
+        // The names of the audiometer data
+        Unaided = UnAided,
+        AidedLeft = Aided1,
+        AidedRight = Aided2,
     }
 
     /// <summary>
@@ -36,7 +41,15 @@ namespace IxbeVel.Audiometry.Interface
 
         HFELP,
 
-        Practice
+        Practice,
+
+        // How the sentence lists were chosen, as the audiometer data records it
+        qstUserMonitoredND,
+        qstListPasswordUnknown,
+        qstListSequential,
+        qstListRandom,
+        qstUnknownND,
+        qstForceNoRandomSeed
     }
 
     /// <summary>
@@ -70,6 +83,11 @@ namespace IxbeVel.Audiometry.Interface
         [EnumMember]
         Binaural,
         [EnumMember]
-        LeftRight
+        LeftRight,
+
+        // The names the action deserializers use
+        right = Right,
+        left = Left,
+        none = Unspecified
     }
 }

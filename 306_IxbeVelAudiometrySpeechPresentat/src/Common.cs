@@ -45,21 +45,21 @@ namespace IxbeVel.Audiometry.SpeechPresentation
             return _speechTestTypeResources.GetString(testType);
         }
 
-        public static SpeechTestType GetSpeechTestType(Modules.Audiometry.SpeechConfigurationModel.Interface.Common.SpeechTestType testType)
+        public static SpeechTestType GetSpeechTestType(IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common.SpeechTestType testType)
         {
             switch (testType)
             {
-                case Modules.Audiometry.SpeechConfigurationModel.Interface.Common.SpeechTestType.MCL:
+                case IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common.SpeechTestType.MCL:
                     return SpeechTestType.MCL;
-                case Modules.Audiometry.SpeechConfigurationModel.Interface.Common.SpeechTestType.SDT:
-                    return Modules.Audiometry.SpeechModel.Interface.SpeechTestType.SDT;
-                case Modules.Audiometry.SpeechConfigurationModel.Interface.Common.SpeechTestType.SRT:
-                    return Modules.Audiometry.SpeechModel.Interface.SpeechTestType.SRT;
-                case Modules.Audiometry.SpeechConfigurationModel.Interface.Common.SpeechTestType.UCL:
-                    return Modules.Audiometry.SpeechModel.Interface.SpeechTestType.UCL;
-                case Modules.Audiometry.SpeechConfigurationModel.Interface.Common.SpeechTestType.WRS:
+                case IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common.SpeechTestType.SDT:
+                    return IxbeVel.Audiometry.SpeechModel.Interface.SpeechTestType.SDT;
+                case IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common.SpeechTestType.SRT:
+                    return IxbeVel.Audiometry.SpeechModel.Interface.SpeechTestType.SRT;
+                case IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common.SpeechTestType.UCL:
+                    return IxbeVel.Audiometry.SpeechModel.Interface.SpeechTestType.UCL;
+                case IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common.SpeechTestType.WRS:
                 default:
-                    return Modules.Audiometry.SpeechModel.Interface.SpeechTestType.WRS;
+                    return IxbeVel.Audiometry.SpeechModel.Interface.SpeechTestType.WRS;
             }
         }
 

@@ -15,6 +15,11 @@ namespace IxbeVel.Audiometry.ToneModel.Interface
         [EnumMember]
         Fair,
         [EnumMember]
-        Poor
+        Poor,
+
+        // The names of the audiometer data
+        Valid = Good,
+        Invalid = Poor,
+        Unreliable = Undetermined
     }
 }

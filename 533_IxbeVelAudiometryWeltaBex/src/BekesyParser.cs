@@ -1,7 +1,7 @@
 using IxbeVel.Audiometry.ActionDeserializer.Interface;
 using IxbeVel.Audiometry.BekesyModel.Interface;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Intensity;
+using static IxbeVel.Audiometry.Interface.Intensity;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Data.Audiogram.Aud200_12XML;
 using System.Collections.Generic;

@@ -80,16 +80,16 @@ namespace IxbeVel.Audiometry.DorriRix
             );
         }
 
-        private MldPresentationMode GetMldPresentationMode(Suite.Data.Audiogram.AudCommon.MldPresentationMode
+        private MldPresentationMode GetMldPresentationMode(BriteMex.Data.Audiogram.AudCommon.MldPresentationMode
             mldPresentationMode)
         {
             switch (mldPresentationMode)
             {
-                case Suite.Data.Audiogram.AudCommon.MldPresentationMode.Simultaneous:
+                case BriteMex.Data.Audiogram.AudCommon.MldPresentationMode.Simultaneous:
                     return MldPresentationMode.Simultaneous;
-                case Suite.Data.Audiogram.AudCommon.MldPresentationMode.MaskingGreaterSignal:
+                case BriteMex.Data.Audiogram.AudCommon.MldPresentationMode.MaskingGreaterSignal:
                     return MldPresentationMode.MaskingGreaterSignal;
-                case Suite.Data.Audiogram.AudCommon.MldPresentationMode.SignalGreaterMasking:
+                case BriteMex.Data.Audiogram.AudCommon.MldPresentationMode.SignalGreaterMasking:
                     return MldPresentationMode.SignalGreaterMasking;
                 default:
                     // Any unrecognised mode falls back to Simultaneous instead of failing.

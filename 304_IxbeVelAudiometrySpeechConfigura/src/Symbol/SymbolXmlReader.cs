@@ -1,5 +1,5 @@
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common;
 using System;

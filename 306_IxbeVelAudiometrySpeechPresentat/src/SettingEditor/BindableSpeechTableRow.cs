@@ -1,7 +1,7 @@
 using System;
 using NorsaVel.WpfMvvm;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common;
 

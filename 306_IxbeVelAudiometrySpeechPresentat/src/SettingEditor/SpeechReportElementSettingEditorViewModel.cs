@@ -12,7 +12,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DialogService.Interface;
 
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;

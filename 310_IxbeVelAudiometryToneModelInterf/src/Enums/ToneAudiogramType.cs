@@ -34,5 +34,17 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Enums
         AutoHw,
         [EnumMember]
         AutoScreening,
+
+        // The methods of the audiometer data
+        Conventional = Standard,
+        Tracking = 100,
+        SISI,
+        BekesyMLC,
+        TEMP,
+        SDT,
+        ABLB,
+        ULInt,
+        LFF,
+        EHF,
     }
 }

@@ -13,6 +13,9 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         [EnumMember]
         UCL,
         [EnumMember]
-        MCL
+        MCL,
+
+        // The names of the audiometer data
+        THR = Threshold
     }
 }

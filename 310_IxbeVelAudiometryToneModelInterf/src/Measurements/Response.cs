@@ -39,6 +39,14 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         ///     Response no response
         /// </summary>
         [EnumMember]
-        NoResponse
+        NoResponse,
+
+        // The responses of the audiometer data
+        Heard = Normal,
+        NotHeard = NoResponse,
+        Uncomfortable = 100,
+        PowerLimit,
+        UnmaskableNoResponse,
+        Absent
     }
 }

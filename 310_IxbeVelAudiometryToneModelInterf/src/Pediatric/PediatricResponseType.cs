@@ -13,6 +13,11 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Pediatric
         [EnumMember]
         Negative,
         [EnumMember]
-        Uncertain
+        Uncertain,
+
+        // The names of the audiometer data
+        Response = Positive,
+        NoResponse = Negative,
+        UnsureResponse = Uncertain
     }
 }

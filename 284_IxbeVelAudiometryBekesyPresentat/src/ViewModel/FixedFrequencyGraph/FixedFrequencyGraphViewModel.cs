@@ -55,7 +55,7 @@ namespace IxbeVel.Audiometry.BekesyPresentation.ViewModel.FixedFrequencyGraph
         public const string XAXIS_CAPTION_SETTING_KEY = "XAxisCaption";
 
         private readonly ICurrentBekesyController _controller;
-        private readonly Libraries.DataModel.ViewModelUpdater _viewModelUpdater;
+        private readonly NorsaVel.DataModel.ViewModelUpdater _viewModelUpdater;
         private readonly IToneAudiogramSymbolProvider _toneSymbolProvider;
 
         private ReportElementSettingsVO _settings;

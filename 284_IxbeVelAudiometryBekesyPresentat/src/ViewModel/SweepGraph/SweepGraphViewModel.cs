@@ -187,7 +187,7 @@ namespace IxbeVel.Audiometry.BekesyPresentation.ViewModel.SweepGraph
             _viewModelUpdater.RegisterUpdatesOnSelectedDataModel<BekesyId>(BekesyDataChanged, _controller);
         }
 
-        private void BekesyDataChanged(Platform.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<BekesyId> obj)
+        private void BekesyDataChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<BekesyId> obj)
         {
             UpdateData();
         }

@@ -66,7 +66,7 @@ namespace IxbeVel.Audiometry.DliPresentation.ViewModel.DliCommentTable
             Comments = new ObservableCollection<CommentTableDataItem>();
         }
 
-        private void HandleCurrentDliDataChanged(Platform.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<DliId> ev)
+        private void HandleCurrentDliDataChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<DliId> ev)
         {
             UpdateData();
         }

@@ -9,7 +9,7 @@ using NorsaVel.GraphLibrary.Layers.Series;
 using NorsaVel.GraphLibrary.Shape;
 using NorsaVel.WpfMvvm;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.PediatricPresentation.Interface;
 using IxbeVel.Audiometry.TonePresentation.Interface;
 using IxbeVel.Audiometry.ToneConfigurationModel.Interface;

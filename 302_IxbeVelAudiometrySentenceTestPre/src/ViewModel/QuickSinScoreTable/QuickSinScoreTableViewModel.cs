@@ -134,12 +134,12 @@ namespace IxbeVel.Audiometry.SentenceTestPresentation.ViewModel.QuickSinScoreTab
 			Enum.TryParse(_settings.GetStringSetting(TABLE_TESTTYPE_SETTING_KEY), out _selectedTest);
 		}
 
-		public void CurrentQuickSinChanged(Platform.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<QuickSinId> ev)
+		public void CurrentQuickSinChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<QuickSinId> ev)
 		{
 			UpdateData();
 		}
 
-		public void CurrentLipReadChanged(Platform.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<LipReadId> ev)
+		public void CurrentLipReadChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<LipReadId> ev)
 		{
 			UpdateData();
 		}

@@ -116,7 +116,7 @@ namespace IxbeVel.Audiometry.SiSiPresentation.ViewModel.SiSiCommentTable
             ShowIfContent = Convert.ToBoolean(_settings.GetBooleanSetting("ShowOnlyIfContent"));
         }
 
-        private void CurrentSiSiDataChanged(Platform.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<SiSiId> obj)
+        private void CurrentSiSiDataChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<SiSiId> obj)
         {
             UpdateData();
         }

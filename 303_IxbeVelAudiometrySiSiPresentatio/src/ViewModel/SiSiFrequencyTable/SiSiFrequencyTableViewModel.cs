@@ -125,7 +125,7 @@ namespace IxbeVel.Audiometry.SiSiPresentation.ViewModel.SiSiFrequencyTable
             DataItems = new ObservableCollection<DataTableItem>();
         }
 
-        private void SiSiDataChanged(Platform.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<SiSiId> obj)
+        private void SiSiDataChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<SiSiId> obj)
         {
             UpdateData();
         }

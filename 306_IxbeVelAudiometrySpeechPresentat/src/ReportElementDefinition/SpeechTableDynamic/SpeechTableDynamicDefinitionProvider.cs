@@ -6,7 +6,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ReportElementDefinition.SpeechTa
     using Jalvetro.Framework.DI.Interface;
     using Jalvetro.Framework.DI.Interface.Register;
     using IxbeVel.Audiometry.Interface;
-    using IxbeVel.Audiometry.Interface.Transducer;
+    using static IxbeVel.Audiometry.Interface.Transducer;
     using IxbeVel.Audiometry.SpeechConfigurationModel.Interface;
     using IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common;
     using IxbeVel.Audiometry.SpeechPresentation.SettingEditor;

@@ -13,7 +13,7 @@ using NorsaVel.GraphLibrary.Layers.Common;
 using NorsaVel.GraphLibrary.Layers.Series;
 using NorsaVel.WpfMvvm;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.SpeechModel.Interface;
 using IxbeVel.Audiometry.SpeechPresentation.Interface;
 using IxbeVel.Common.GlobalConfigurationModel.Interface;

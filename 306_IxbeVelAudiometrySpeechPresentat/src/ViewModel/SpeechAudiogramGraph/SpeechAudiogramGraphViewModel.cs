@@ -15,7 +15,7 @@ using NorsaVel.GraphLibrary.Shape;
 using NorsaVel.GraphLibrary.WpfHelpers;
 using NorsaVel.Utilities;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Event;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface.NormativeData;
@@ -328,7 +328,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechAudiogramGraph {
     /// <summary>
     /// Any change of the selected speech data model rebuilds every layer.
     /// </summary>
-    public void CurrentAudiogramChanged(Platform.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<SpeechId> ev) {
+    public void CurrentAudiogramChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<SpeechId> ev) {
       UpdateData();
     }
 

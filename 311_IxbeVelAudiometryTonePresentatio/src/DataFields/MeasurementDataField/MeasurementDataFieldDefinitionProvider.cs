@@ -6,7 +6,7 @@ using System.Resources;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.ToneModel.Interface.Measurements;
 using IxbeVel.Audiometry.TonePresentation.ReportElementDefinition;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;

@@ -38,7 +38,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.Reliabilit
         /// The bool editor factory and the two texts are passed to the base class for the
         /// show-only-if-content option.
         /// </summary>
-        public ReliabilityTableDefinitionProvider(IObjectFactory<IReliabilityTableViewModel> factory, IToneReportElementSettingsProvider toneReportElementSettingsProvider, IObjectFactory<Modules.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors.IBoolSettingEditorDefinition> boolSettingEditorDefinitionFactory)
+        public ReliabilityTableDefinitionProvider(IObjectFactory<IReliabilityTableViewModel> factory, IToneReportElementSettingsProvider toneReportElementSettingsProvider, IObjectFactory<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors.IBoolSettingEditorDefinition> boolSettingEditorDefinitionFactory)
             : base(Lang.ReliabilityTable(), boolSettingEditorDefinitionFactory, Lang.ShowOnlyDisplayName(), Lang.ShowOnlyDescription())
         {
             _toneReportElementSettingsProvider = toneReportElementSettingsProvider;

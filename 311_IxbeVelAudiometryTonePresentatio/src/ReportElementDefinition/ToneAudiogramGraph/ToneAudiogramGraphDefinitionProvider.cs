@@ -8,8 +8,8 @@ namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.ToneAudiog
     using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
     using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
     using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
-    using Framework.DI.Interface;
-    using Tools.CustomTool.Interface;
+    using Jalvetro.Framework.DI.Interface;
+    using Jalvetro.Tools.CustomTool.Interface;
     using System.Collections.Generic;
     using System.Linq;
 

@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Resources;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.TonePresentation.ViewModel.ToneThresholdTable;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;

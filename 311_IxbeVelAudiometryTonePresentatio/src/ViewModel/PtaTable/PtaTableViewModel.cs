@@ -10,7 +10,7 @@ using NorsaVel.DataModel;
 using NorsaVel.DataModel.Interface;
 using NorsaVel.WpfMvvm;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.ToneConfigurationModel.Interface;
 using IxbeVel.Audiometry.ToneConfigurationModel.Interface.Event;
 using IxbeVel.Audiometry.ToneModel.Interface;
@@ -202,7 +202,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.PtaTable
             _siiCalculator = new SiiCalculator();
         }
 
-        private void CurrentToneDataChanged(Platform.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<ToneId> obj)
+        private void CurrentToneDataChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<ToneId> obj)
         {
             UpdateData();
         }

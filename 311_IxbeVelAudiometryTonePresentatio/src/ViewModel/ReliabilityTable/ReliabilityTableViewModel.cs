@@ -62,7 +62,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ReliabilityTable
 			_configurationRepository = configurationRepository;
 		}
 
-		private void CurrentToneDataChanged( Platform.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<ToneId> obj )
+		private void CurrentToneDataChanged( ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<ToneId> obj )
 		{
 			UpdateData();
 		}

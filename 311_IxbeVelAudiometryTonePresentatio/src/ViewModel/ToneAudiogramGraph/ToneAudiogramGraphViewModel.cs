@@ -3,7 +3,7 @@ using System.Windows.Media;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataModel.Interface;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.SpeechModel.Interface;
 using IxbeVel.Audiometry.SpeechPresentation.Interface;
 using IxbeVel.Audiometry.TonePresentation.Interface;

@@ -12,7 +12,7 @@ using NorsaVel.DataModel;
 using NorsaVel.DataModel.Interface;
 using NorsaVel.WpfMvvm;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.TonePresentation.Interface;
 using IxbeVel.Audiometry.ToneModel.Interface;
 using IxbeVel.Audiometry.ToneModel.Interface.Corrections;

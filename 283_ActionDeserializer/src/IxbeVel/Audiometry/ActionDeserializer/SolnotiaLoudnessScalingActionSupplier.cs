@@ -42,8 +42,8 @@ namespace IxbeVel.Audiometry.ActionDeserializer
             // Keeps left-ear actions when TModelId can take a left id and right-ear actions when
             // it can take a right id. A common base of both ids keeps both ears; an id type that
             // fits neither keeps nothing.
-            return ((typeof(TModelId).IsAssignableFrom(typeof(LoudnessScalingLId)) && action.DataType == DataType.LoudnessScalingL)
-            ||(typeof(TModelId).IsAssignableFrom(typeof(LoudnessScalingRId)) && action.DataType == DataType.LoudnessScalingR));
+            return ((typeof(TModelId).IsAssignableFrom(typeof(LoudnessScalingLId)) && action.DataType == DataType.LoudnessScaling_L)
+            ||(typeof(TModelId).IsAssignableFrom(typeof(LoudnessScalingRId)) && action.DataType == DataType.LoudnessScaling_R));
         }
 
         #region Implementation of IStorageDataSupplier
