@@ -5,7 +5,8 @@ namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter {
     public class DslTypes {
         public enum ClientType {
             Pediatric = 0,
-            Adult = 1
+            Adult = 1,
+            ADULT = Adult
         }
 
         /// <summary>
@@ -18,7 +19,8 @@ namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter {
             BODY,
             CIC_DEEP,
             CIC_SHALLOW,
-            RITE = 7
+            RITE = 7,
+            NO_AID = 8
         }
 
         public enum CompressionType {
@@ -28,7 +30,8 @@ namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter {
 
         public enum Aurality {
             Monaural = 0,
-            Binaural = 1
+            Binaural = 1,
+            BINAURAL = Binaural
         }
 
         /// <summary>
@@ -39,7 +42,8 @@ namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter {
             mm1,
             mm2,
             mm3_5,
-            Open = 5
+            Open = 5,
+            OPEN = Open
         }
 
         public enum DslTransducer {
@@ -68,13 +72,15 @@ namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter {
 
         public enum DslProgramType {
             Quiet = 0,
-            Noise = 1
+            Noise = 1,
+            UNAIDED = 2
         }
 
         public enum VerificationSignal {
             Speech = 0,
             PureTone = 1,
-            SpeechNoise = 2
+            SpeechNoise = 2,
+            PINK_NOISE = 3
         }
 
         public enum DslVerificationFormat {
@@ -83,6 +89,7 @@ namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter {
             Reig = 2,
             CouplerGain = 3,
             CouplerSpl = 4,
+            SPL = 5,
             /// <summary>
             /// Sl is 16, so this enum is not a continuous range.
             /// </summary>
@@ -93,7 +100,9 @@ namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter {
             Recd = 0,
             Redd,
             Reug,
-            DirectRecd
+            DirectRecd,
+            RECD = Recd,
+            REUG = Reug
         }
 
         public enum AcousticTransformProcedure {
@@ -110,12 +119,15 @@ namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter {
 
         public enum InputResolution {
             Audiometric9Point = 0,
-            Thirdoctave21Point
+            Thirdoctave21Point,
+            INPUT_ANSI_FULL_RESOLUTION = Thirdoctave21Point
         }
 
         public enum Ear {
             Left = 0,
-            Right = 1
+            Right = 1,
+            LEFT = Left,
+            RIGHT = Right
         }
 
         /// <summary>
@@ -136,7 +148,8 @@ namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter {
                 if (earValues == null) {
                     earValues = new ReadOnlyList<Ear>();
 
-                    foreach (Ear ear in System.Enum.GetValues(typeof(Ear))) {
+                    // Distinct, because LEFT and RIGHT are other names of Left and Right.
+                    foreach (Ear ear in System.Linq.Enumerable.Distinct(System.Linq.Enumerable.Cast<Ear>(System.Enum.GetValues(typeof(Ear))))) {
                         earValues.Add(ear);
                     }
                 }

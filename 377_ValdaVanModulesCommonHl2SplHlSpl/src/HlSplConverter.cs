@@ -6,7 +6,6 @@ using ValdaVan.Modules.Common.Hl2Spl.HlSplConverter.Interface;
 using ValdaVan.Modules.Common.Hl2Spl.RecdPredicter.Interface;
 using ValdaVan.Modules.Common.Hl2Spl.ReugPredicter.Interface;
 using ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface;
-using ValdaVan.Modules.Common.Hl2Spl.HlSplConverter.Helper;
 
 namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter
 {
@@ -31,7 +30,7 @@ namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter
 		/// or RECD prediction is unavailable. Intermediate points are added before the conversion,
 		/// so the output can have more points than the input.
 		/// </summary>
-		public ICurve Hl2Spl(ICurve hlCurve, Transducer transducer, Coupler coupler, Earpiece earpiece, ReugOrientation orientation, ICurve reugCurve, FittingMode fittingMode, DateTime? dateOfBirth, DateTime? sessionDate, IntermediatePoints createIntermediatePoints)
+		public ICurve Hl2Spl(ICurve hlCurve, Transducer transducer, Coupler coupler, Earpiece earpiece, ReugOrientation orientation, ICurve reugCurve, FittingMode fittingMode, DateTime? dateOfBirth, DateTime? sessionDate, IntermediatePoints createIntermediatePoints = IntermediatePoints.NoIntermediatePoints)
 		{
 			if (hlCurve == null)
 			{
