@@ -354,7 +354,11 @@ namespace BriteMex.Data.Audiogram.Aurical_Aud100_8
 				
 		}
 
-		public interface ISnrItems
+		public interface ISpeechDLAudiogramItems : IItems<TSpeechDLAudiogram>
+		{
+		}
+
+		public interface ISnrItems : IItems<bool>
 		{
 			int count {get;}
 		}
