@@ -625,9 +625,9 @@ namespace BriteMex.Data.Audiogram.Aurical_Aud100_8 {
             this.id67_OffTime2 = base.Reader.NameTable.Add("OffTime2");
             this.id93_TSiSiAudiogram = base.Reader.NameTable.Add("TSiSiAudiogram");
             this.id77_Condition2 = base.Reader.NameTable.Add("Condition2");
-            // This namespace is added here alongside the others; none of the readers shown compare
-            // against it.
-            this.id2_Item = base.Reader.NameTable.Add("urn:schemas-jaldera-com:plugin");
+            // The empty namespace: the root elements, the children without a namespace and every
+            // attribute are compared against it.
+            this.id2_Item = base.Reader.NameTable.Add("");
             this.id12_TPrivateSpeech = base.Reader.NameTable.Add("TPrivateSpeech");
             this.id18_Srt = base.Reader.NameTable.Add("Srt");
             this.id80_ToneMCLAudiogram = base.Reader.NameTable.Add("ToneMCLAudiogram");
