@@ -2183,6 +2183,27 @@ namespace BriteMex.Plugin
         /// No ear is selected yet.
         /// </summary>
         NoSelection = None,
+
+        // Further names and flags the plug-ins use (aud routing, kernel ear toggle).
+        Binaural = Both,
+        Bin = Both,
+        BothEars = Both,
+        EitherEar = Both,
+        LeftEar = Left,
+        RightEar = Right,
+        Off = None,
+        Mute = None,
+        /// <summary>Left and right ear as two channels (its own flag: combined with Both in routing).</summary>
+        Left_and_Right = 0x10,
+        LeftAndRigth = Left_and_Right,
+        RightLeft = 0x20,
+        Middle = 0x40,
+        Primary = 0x80,
+        Diotic = 0x100,
+        Monotic = 0x200,
+        /// <summary>One ear, not yet said which (the kernel's ear toggle: Left, Right, Monaural, Binaural).</summary>
+        Monaural = 0x400,
+        SuspectedPingPong = 0x800,
     }
 
     /// <summary>

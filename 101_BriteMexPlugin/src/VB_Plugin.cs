@@ -246,7 +246,7 @@ namespace BriteMex.Plugin
 
 namespace BriteMex.Plugin
 {
-	public enum Visibility { NotSpecified, Visible, Hidden }
+	public enum Visibility { NotSpecified, Visible, Hidden, Hide = Hidden, Show = Visible }
 }
 
 namespace BriteMex.Plugin

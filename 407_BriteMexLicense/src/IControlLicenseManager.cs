@@ -67,6 +67,13 @@ namespace BriteMex.License
         FrequencySpecificWarble,
         PortableSoundField,
         LockSpeechStimulusOutputToSpeaker1,
+        // Appended (new bits, off unless a licence sets them).
+        FullMasking = 30,
+        Infrasound = 31,
+        ENDBOSModule = 32,
+        Faver = 33,
+        Norm = 34,
+        AuraMeasurementsTemporalModulationTone = 35,
     }
 
 }

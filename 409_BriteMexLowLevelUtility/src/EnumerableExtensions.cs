@@ -28,5 +28,43 @@ namespace BriteMex.LowLevelUtility
                 index++;
             }
         }
+
+        /// <summary>
+        /// The positions of the matching elements as bytes (for lists of at most 256 entries);
+        /// a position above 255 throws OverflowException.
+        /// </summary>
+        public static IEnumerable<byte> ByteIndexesWhere<T>(this IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            if (source == null)
+                throw new ArgumentNullException("source");
+            return ByteIndexesWhereIterator(source, predicate);
+        }
+
+        private static IEnumerable<byte> ByteIndexesWhereIterator<T>(IEnumerable<T> source, Func<T, bool> predicate)
+        {
+            foreach (int index in IndexesWhereIterator(source, predicate))
+                yield return checked((byte)index);
+        }
+
+        /// <summary>
+        /// Same number of elements, equal (Equals) position by position. Both null is true, one
+        /// null false.
+        /// </summary>
+        public static bool AreEqualIfOrdered<T>(this IList<T> first, IList<T> second)
+        {
+            if (ReferenceEquals(first, second))
+                return true;
+            if (first == null || second == null)
+                return false;
+            if (first.Count != second.Count)
+                return false;
+            var comparer = EqualityComparer<T>.Default;
+            for (int i = 0; i < first.Count; i++)
+            {
+                if (!comparer.Equals(first[i], second[i]))
+                    return false;
+            }
+            return true;
+        }
     }
 }

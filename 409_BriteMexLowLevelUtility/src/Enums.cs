@@ -79,6 +79,10 @@ namespace BriteMex.LowLevelUtility
         RightDown,
         LeftUp,
         LeftDown,
+        Right = 4,
+        Left = 5,
+        Up = 6,
+        Down = 7,
     }
 
     public enum Operation

@@ -5,6 +5,7 @@ using BriteMex.LowLevelUtility;
 using OdsTrace = BriteMex.Diagnostics.OdsTrace;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 
 namespace BriteMex.Diagnostics
@@ -35,7 +36,160 @@ namespace BriteMex.Diagnostics
         /// Holds exception dialogs opened with an id, from just before ShowDialog until it returns,
         /// so CloseWarning and CloseWarnings can reach them.
         /// </summary>
-        private static Dictionary<Guid, MessageBoxException> _activeWarnings = new Dictionary<Guid, MessageBoxException>();
+        /// (The values are MessageBoxException windows; the field is typed object so that touching
+        /// this class needs no WPF assembly: under Mono there is none, and a WPF-typed static field
+        /// made every call fail with TypeLoadException.)
+        private static Dictionary<Guid, object> _activeWarnings = new Dictionary<Guid, object>();
+
+        /// <summary>
+        /// Set once a WPF dialog could not be created (no PresentationFramework, e.g. under Mono);
+        /// from then on the Windows Forms dialogs are used straight away.
+        /// </summary>
+        private static bool _wpfUnavailable;
+
+        /// <summary>
+        /// Runs a WPF dialog action; false when WPF is not there (the action's types cannot be
+        /// loaded), so the caller shows its Windows Forms counterpart. Exceptions the dialog itself
+        /// throws are passed on.
+        /// </summary>
+        private static bool TryWpf(Action wpfAction)
+        {
+            if (_wpfUnavailable)
+                return false;
+            try
+            {
+                wpfAction();
+                return true;
+            }
+            catch (Exception ex) when (IsMissingWpf(ex))
+            {
+                _wpfUnavailable = true;
+                OdsTrace.Instance.WriteWarning("WPF dialogs are not available, using Windows Forms dialogs: " + ex.Message);
+                return false;
+            }
+        }
+
+        private static bool IsMissingWpf(Exception ex)
+        {
+            for (var e = ex; e != null; e = e.InnerException)
+            {
+                if (e is TypeLoadException || e is System.IO.FileNotFoundException || e is System.IO.FileLoadException
+                    || e is MissingMethodException || e is TypeInitializationException || e is BadImageFormatException)
+                    return true;
+            }
+            return false;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void CloseWpfWindow(object window)
+        {
+            ((Window)window).Close();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ShowWpfExceptionDialog(Exception e, IWin32Window owner, bool topMost, Guid? id)
+        {
+            var dialog = new MessageBoxException(e);
+            if (topMost)
+            {
+                dialog.Topmost = true;
+            }
+            if (id != null)
+            {
+                // Add throws if this id is already open. The caller's catch then shows the
+                // plain fallback box and raises ExceptionReceived.
+                _activeWarnings.Add((Guid)id, dialog);
+            }
+            try
+            {
+                dialog.ShowDialog(owner);
+            }
+            finally
+            {
+                if (id != null)
+                {
+                    // Runs after the dialog returns, whether the user closed it or
+                    // CloseWarning did.
+                    _activeWarnings.Remove((Guid)id);
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ShowWpfExceptionDialog(Exception e)
+        {
+            new MessageBoxException(e).ShowDialog();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static bool ShowWpfCheckmarkBox(string text, string caption, IWin32Window owner, bool showCheckBox)
+        {
+            MessageBoxWithCheckmark dlg = MessageBoxWithCheckmark.GetMessageBox(text, caption, showCheckBox);
+            dlg.ShowDialog(owner);
+            return dlg.DontShowChecked;
+        }
+
+        /// <summary>
+        /// The Windows Forms exception dialog (message and details), used when WPF is missing.
+        /// </summary>
+        private static void ShowFormsExceptionDialog(Exception e, IWin32Window owner, bool topMost)
+        {
+            using (var form = new ExceptionDetailsForm(e))
+            {
+                form.TopMost = topMost;
+                if (owner != null && !topMost)
+                    form.ShowDialog(owner);
+                else
+                    form.ShowDialog();
+            }
+        }
+
+        /// <summary>
+        /// The Windows Forms warning box with the "don't show again" check box, used when WPF is
+        /// missing. Returns whether the box was ticked.
+        /// </summary>
+        private static bool ShowFormsCheckmarkBox(string text, string caption, IWin32Window owner, bool showCheckBox)
+        {
+            using (var form = new Form())
+            using (var label = new Label())
+            using (var ok = new Button())
+            using (var check = new CheckBox())
+            {
+                form.Text = "  " + caption;
+                form.FormBorderStyle = FormBorderStyle.FixedDialog;
+                form.MinimizeBox = false;
+                form.MaximizeBox = false;
+                form.ShowInTaskbar = false;
+                form.StartPosition = owner != null ? FormStartPosition.CenterParent : FormStartPosition.CenterScreen;
+                form.TopMost = owner == null;
+                form.ClientSize = new System.Drawing.Size(420, showCheckBox ? 160 : 130);
+
+                label.Text = text;
+                label.SetBounds(12, 12, 396, 80);
+                label.AutoEllipsis = true;
+                form.Controls.Add(label);
+
+                if (showCheckBox)
+                {
+                    check.Text = BriteMex.OdsResourceManager.Instance.GetString("DontShow") ?? "Don't show this again";
+                    check.SetBounds(12, 98, 300, 24);
+                    form.Controls.Add(check);
+                }
+
+                ok.Text = "OK";
+                ok.DialogResult = DialogResult.OK;
+                ok.SetBounds(form.ClientSize.Width - 92, form.ClientSize.Height - 34, 80, 26);
+                form.Controls.Add(ok);
+                form.AcceptButton = ok;
+                form.CancelButton = ok;
+
+                if (owner != null)
+                    form.ShowDialog(owner);
+                else
+                    form.ShowDialog();
+                return showCheckBox && check.Checked;
+            }
+        }
 
         /// <summary>
         /// Disposes the owner control, so nothing else may keep using it afterwards. Calling this
@@ -55,7 +209,7 @@ namespace BriteMex.Diagnostics
         {
             foreach (var pair in _activeWarnings)
             {
-                ((Window)pair.Value).Close();
+                TryWpf(() => CloseWpfWindow(pair.Value));
                 OdsTrace.Instance.WriteError("Warning closed, GUID: " + pair.Key.ToString());
             }
 
@@ -67,12 +221,12 @@ namespace BriteMex.Diagnostics
 
         public static void CloseWarning(Guid identifier)
         {
-            MessageBoxException dialog;
+            object dialog;
             // An unknown id leaves dialog null, so the call does nothing.
             _activeWarnings.TryGetValue(identifier, out dialog);
             if (dialog != null)
             {
-                ((Window)dialog).Close();
+                TryWpf(() => CloseWpfWindow(dialog));
                 // Removing the entry here makes the Remove that runs after ShowDialog returns a
                 // no-op.
                 _activeWarnings.Remove(identifier);
@@ -99,8 +253,6 @@ namespace BriteMex.Diagnostics
             {
                 try
                 {
-                    var dialog = new MessageBoxException(e);
-
                     bool isOwnerVisible = false;
 
                     try
@@ -114,26 +266,10 @@ namespace BriteMex.Diagnostics
 
                     // Without a visible owner the dialog is made topmost so it cannot open behind
                     // other windows.
-                    if (!isOwnerVisible)
+                    if (!TryWpf(() => ShowWpfExceptionDialog(e, owner, !isOwnerVisible, id)))
                     {
-                        dialog.Topmost = true;
+                        ShowFormsExceptionDialog(e, isOwnerVisible ? owner : null, !isOwnerVisible);
                     }
-
-                    if (id != null)
-                    {
-                        // Add throws if this id is already open. The outer catch then shows the
-                        // plain fallback box and raises ExceptionReceived.
-                        _activeWarnings.Add((Guid)id, dialog);
-                    }
-
-                    dialog.ShowDialog(owner);
-                    if (id != null)
-                    {
-                        // Runs after the dialog returns, whether the user closed it or
-                        // CloseWarning did.
-                        _activeWarnings.Remove((Guid)id);
-                    }
-
 
                     // Always OK. ExceptionReceived is not raised when the dialog was shown.
                     return DialogResult.OK;
@@ -172,10 +308,12 @@ namespace BriteMex.Diagnostics
             {
                 try
                 {
-                    MessageBoxException dialog = new MessageBoxException(e);
                     // This path neither registers in _activeWarnings nor sets Topmost, so
                     // CloseWarnings cannot close this dialog.
-                    dialog.ShowDialog();
+                    if (!TryWpf(() => ShowWpfExceptionDialog(e)))
+                    {
+                        ShowFormsExceptionDialog(e, null, true);
+                    }
                     return DialogResult.OK;
                 }
                 catch (Exception)
@@ -303,14 +441,17 @@ namespace BriteMex.Diagnostics
                 // If it is not in the disabled list then show the dialog
                 if (!warningKeys.Contains(key))
                 {
-                    MessageBoxWithCheckmark dlg = MessageBoxWithCheckmark.GetMessageBox(text,
-                        BriteMex.OdsResourceManager.Instance.GetString("WarningDlg"), showCheckBox);
-                    dlg.ShowDialog(owner);
+                    string caption = BriteMex.OdsResourceManager.Instance.GetString("WarningDlg");
+                    bool dontShow = false;
+                    if (!TryWpf(() => dontShow = ShowWpfCheckmarkBox(text, caption, owner, showCheckBox)))
+                    {
+                        dontShow = ShowFormsCheckmarkBox(text, caption, owner, showCheckBox);
+                    }
                     // The buttons argument only decides routing. A shown dialog always reports OK.
                     retVal = DialogResult.OK;
 
                     // The key is silenced only when the checkbox was offered and ticked.
-                    if (showCheckBox && dlg.DontShowChecked)
+                    if (showCheckBox && dontShow)
                     {
                         warningKeys.Add(key);
                     }
