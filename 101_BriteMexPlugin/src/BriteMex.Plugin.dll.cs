@@ -1154,8 +1154,44 @@ namespace BriteMex.Plugin
         /// <summary>
         /// Determines if the application is currently editing a session
         /// </summary>
-        IsEditing
+        IsEditing,
 
+        // The names the kernel's strategy and the plug-ins use. Aliases answer the same request;
+        // the others are new requests (the kernel answers null to those it does not know).
+        ActorConfiguration = Actors,
+        ActorsSelection = Actors,
+        AlternativeClientName = AlternativeClient,
+        Clothoid = SyncObject,
+        Sync = SyncObject,
+        FormForSynchronize = SyncObject,
+        DataSavePath = MeasurementDataFilePath,
+        EndUserConfiguration = UserTestName,
+        EffectiveLockUserTests = AreUserTestsLocked,
+        InstalledSharedDataPath = SharedSettingsFilePath,
+        SharedRootFolderPath = SharedSettingsFilePath,
+        SharedDefaultFilePath = SharedSettingsFilePath,
+        InstalledUserSettingsDataPath = UserSettingsDefaultFilePath,
+        PersonalRootFolderPath = UserSettingsDefaultFilePath,
+        UserDefaultPath = UserSettingsDefaultFilePath,
+        FactoryDefaultDataPath = FactoryDefaultFilePath,
+        FactoryDefaultRootFolderPath = FactoryDefaultFilePath,
+        FactoryDefaultPath = FactoryDefaultFilePath,
+#pragma warning disable 618
+        StandaloneSessionMode = IsStandalone,
+#pragma warning restore 618
+        PluginRunningMode = RunningMode,
+        Deployment = RunningMode,
+        PluginAttribute = PluginMetaData,
+        ManuallySelectedTestModality = SelectedTestModality,
+        isEditingTestProtocol = IsEditing,
+        /// <summary>My Documents\My Suite.</summary>
+        InstalledDataPath = 100,
+        GlobalOptionsFilePath,
+        ClientListPath,
+        FullDialogTypeName,
+        Application,
+        AlignUnitActive,
+        NpmEnabled,
     }
 
 
@@ -2619,9 +2655,16 @@ namespace BriteMex.Plugin
     public interface IEvaluateMeasurements
     {
         /// <summary>
-        /// Invoke the plugin's evaluation method.
+        /// Evaluates the session's measurements against the requirements of the plug-in's entry in
+        /// requiredMeasurements.config (the XML below it).
         /// </summary>
-        EvaluationResult EvaluateMeasurements();
+        EvaluationResult EvaluateMeasurements(System.Xml.XmlNode requirements);
+
+        /// <summary>
+        /// The controls that show an evaluation result (the kernel shows them read-only when a
+        /// save finds requirements not met); null when there is nothing to show.
+        /// </summary>
+        System.Collections.Generic.List<System.Windows.Controls.UserControl> GetEvaluationUI(EvaluationResult evaluationResult);
     }
 
     /// <summary>

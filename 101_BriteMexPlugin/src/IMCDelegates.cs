@@ -3,6 +3,17 @@ using System;
 namespace BriteMex.Plugin
 {
     /// <summary>
+    /// Results of an IMC server request (IMCClientCmdEventArgs.lResult): eSuccess when a plug-in
+    /// took the request, eDone when none supports it (no error), eError when it failed.
+    /// </summary>
+    public enum IMCServerEvent
+    {
+        eSuccess = 0,
+        eDone = 1,
+        eError = -1
+    }
+
+    /// <summary>
     /// Inter module Communication client commando  EventArgs
     /// </summary>
     public class IMCClientCmdEventArgs: EventArgs

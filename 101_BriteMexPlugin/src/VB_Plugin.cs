@@ -179,7 +179,9 @@ namespace BriteMex.Plugin
 	/// </summary>
 	public enum SharedKernelConfigurationId
 	{
-		Undefined, SeverityOverlay
+		Undefined, SeverityOverlay,
+		/// <summary>The severity overlay's data changed (the same configuration item).</summary>
+		SeverityOverlayData = SeverityOverlay
 	}
 }
 
@@ -246,7 +248,7 @@ namespace BriteMex.Plugin
 
 namespace BriteMex.Plugin
 {
-	public enum Visibility { NotSpecified, Visible, Hidden, Hide = Hidden, Show = Visible }
+	public enum Visibility { NotSpecified, Visible, Hidden, Hide = Hidden, Show = Visible, AsInitial = NotSpecified }
 }
 
 namespace BriteMex.Plugin

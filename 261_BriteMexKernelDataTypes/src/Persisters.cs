@@ -42,6 +42,13 @@ namespace BriteMex.Kernel.Data.Types
         void RefreshCache();
         void RefreshCache(IEnumerable<string> typesToUpdate);
         void Save(string fileName, List<string> filter, bool refreshCache = true);
+
+        /// <summary>
+        /// Loads a settings file. With <paramref name="specificPlugin"/> only the entries of the
+        /// modules in the file are replaced (a user test of one plug-in); <paramref name="valueType"/>
+        /// is the kind of the entries (ValuePair for view options with measurement settings).
+        /// </summary>
+        void Load(string fileName, bool specificPlugin, Type valueType);
     }
 
     /// <summary>

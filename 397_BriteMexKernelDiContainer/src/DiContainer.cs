@@ -469,7 +469,13 @@ namespace BriteMex.Kernel.DiContainer
 		/// <summary>
 		///  5. print to XPS, no pop-up window
 		/// </summary>
-		PrintToXps  // 5. print to XPS, no pop-up window
+		PrintToXps,  // 5. print to XPS, no pop-up window
+
+		// The names the kernel service's reporting provider (401) uses.
+		Print = PrintToDefaultPrinter,
+		PrintSelect = PrintWithPrinterSelection,
+		Preview = PrintPreview,
+		Export = PrintToPdf
 	}
 
 	/// <summary>

@@ -35,6 +35,13 @@ namespace BriteMex.Kernel.Logic.PluginManager
         // the wizard config file have been loaded (for V12)
         private const string loadCompleteMarker = "";
 
+        /// <summary>
+        /// The prefix of view options keys in the settings cache and for the configuration
+        /// consumers (empty: a plug-in's view options go under its bare type name, beside
+        /// "MeasSettings" + type name for its measurement settings).
+        /// </summary>
+        public const string ViewOptionsPrefix = BriteMex.Plugin.OptionsTypePrefix.ViewOptions;
+
         public static readonly string DefaultSharedPath = Path.Combine(InstalledInfo.CommonApplicationData, JalvetroPath);
         public static readonly string DefaultPrivatePath = Path.Combine(InstalledInfo.LocalApplicationData, JalvetroPath);
 

@@ -18,12 +18,12 @@ namespace BriteMex.Kernel.Logic.Service
             _owner = owner;
         }
 
-        public Modules.MeasurementMetaData.Interface.ActionData ActionData
+        public IxbeVel.MeasurementMetaData.Interface.ActionData ActionData
         {
             get { return _action.ActionData; }
         }
 
-        public BriteMex.LowLevelUtility.IPluginMeasurementData MeasurementData
+        public IPluginMeasurementData MeasurementData
         {
             get { return _action.MeasurementData; }
         }

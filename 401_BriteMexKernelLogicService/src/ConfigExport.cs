@@ -114,7 +114,7 @@ namespace BriteMex.Kernel.Logic.Service
 			}
 
 			// Package all files in zip and delete the plainfiles
-			var e = new CompressPackage(CompressPackage.ActionType.Compress, fileName, tmpFolder);
+			var e = new CompressPackage(CompressPackage.ActionType.Compress, fileName, tmpFolder, null);
 			e.RunPackage();
 			foreach (var file in Directory.GetFiles(tmpFolder))
 			{
@@ -179,7 +179,7 @@ namespace BriteMex.Kernel.Logic.Service
 			Directory.CreateDirectory(tmpFolder);
 
 			// Unpack all files from the zip into the import folder
-			var e = new CompressPackage(CompressPackage.ActionType.Decompress, fileName, null, tmpFolder);
+			var e = new CompressPackage(CompressPackage.ActionType.UnCompress, fileName, null, tmpFolder);
 			e.RunPackage();
 
 			PathDictionary dictionary;

@@ -20,10 +20,7 @@ using BriteMex.LowLevelUtility;
 using BriteMex.Plugin;
 
 using Measurement = System.Object;
-using BriteMex.Utility.Extensionmethod;
-using DiMeasurement = BriteMex.Utility.DiDependentTypes.Measurement;
 using BriteMex.Kernel.Logic.ActionSerializer;
-using DiMeasurementMetaData = IxbeVel.MeasurementMetaData.Interface.ImmutableMeasurementMetaData;
 
 
 namespace BriteMex.Kernel.Logic.Service

@@ -12,6 +12,8 @@ namespace BriteMex.Kernel.Logic.Service
         /// </summary>
         GlobalOption = 0,
 
+        GlobalOptions = GlobalOption,
+
         /// <summary>
         /// Reflects the results of <see cref="GlobalValue.FactoryDefaultRootFolderPath"/>.
         /// </summary>

@@ -1,6 +1,7 @@
 namespace BriteMex.Kernel.Logic.Service
 {
     using System;
+    using System.Collections;
     using System.Collections.Generic;
     using System.Collections.Specialized;
     using System.ComponentModel;

@@ -577,8 +577,8 @@ namespace BriteMex.Kernel.Logic.Service
         {
             foreach (NoahAction noahAction in actionList)
             {
-                if (noahAction.ActionData.ActionId.DataType.DataTypeWithoutInstance() ==
-                    actionId.DataType.DataTypeWithoutInstance())
+                if (DataTypeHelper.DataTypeWithoutInstance(noahAction.ActionData.ActionId.DataType) ==
+                    DataTypeHelper.DataTypeWithoutInstance(actionId.DataType))
                 {
                     if (noahAction.ActionData.ActionId.DateTime == actionId.DateTime)
                     {
