@@ -59,17 +59,13 @@ namespace BriteMex.Kernel.Logic.Service
 
 			var tmpFolder = Path.Combine(Path.GetTempPath(), "ZalriVioExport");
 
+			// Whatever an earlier, interrupted run left there goes first (files and folders).
 			if (Directory.Exists(tmpFolder))
 			{
-				foreach (var file in Directory.GetFiles(tmpFolder))
-				{
-					File.Delete(file);
-				}
+				Directory.Delete(tmpFolder, true);
 			}
-			else
-			{
-				Directory.CreateDirectory(tmpFolder);
-			}
+
+			Directory.CreateDirectory(tmpFolder);
 
 			var pd = new PathDictionary(MakeRelativePathFunc(sharedFolderPath, true), zalrivioVersion);
 			foreach (var item in items)
@@ -116,11 +112,7 @@ namespace BriteMex.Kernel.Logic.Service
 			// Package all files in zip and delete the plainfiles
 			var e = new CompressPackage(CompressPackage.ActionType.Compress, fileName, tmpFolder, null);
 			e.RunPackage();
-			foreach (var file in Directory.GetFiles(tmpFolder))
-			{
-				File.Delete(file);
-			}
-			Directory.Delete(tmpFolder);
+			Directory.Delete(tmpFolder, true);
 		}
 
 		public static Version GetVersion(string fileName)
@@ -164,16 +156,11 @@ namespace BriteMex.Kernel.Logic.Service
 		public static void Import(string fileName, bool importOptionalValues)
 		{
 			var tmpFolder = Path.Combine(Path.GetTempPath(), "ZalriVioImport");
+
+			// Whatever an earlier, interrupted run left there goes first (files and folders).
 			if (Directory.Exists(tmpFolder))
 			{
-				foreach (var file in Directory.GetFiles(tmpFolder))
-				{
-					File.Delete(file);
-				}
-			}
-			else
-			{
-				Directory.CreateDirectory(tmpFolder);
+				Directory.Delete(tmpFolder, true);
 			}
 
 			Directory.CreateDirectory(tmpFolder);
@@ -249,11 +236,7 @@ namespace BriteMex.Kernel.Logic.Service
 			}
 
 			// Delete all files in the import folder and the import folder itself
-			foreach (var file in Directory.GetFiles(tmpFolder))
-			{
-				File.Delete(file);
-			}
-			Directory.Delete(tmpFolder);
+			Directory.Delete(tmpFolder, true);
 		}
 
 		internal static XmlDocument ImportWithoutOptionalValues(string tempFolder, string temporaryFileName, string originalFile, Stream tmpStream)
@@ -333,7 +316,8 @@ namespace BriteMex.Kernel.Logic.Service
 			var exclude = excludeSharedFolderPath;
 			foreach (var item in magicPaths)
 			{
-				if (!exclude && inputString.StartsWith(item.Item1, true, null))
+				// A folder the system does not have (empty) would match every text.
+				if (!exclude && !string.IsNullOrEmpty(item.Item1) && inputString.StartsWith(item.Item1, true, null))
 				{
 					// Standard relative answer will return below with the above SharedFolderPath
 					// The relative path will contain information to compute the absolute path on import when the SharedFolderPath differs...
@@ -373,7 +357,14 @@ namespace BriteMex.Kernel.Logic.Service
 				if (!exclude && inputString.StartsWith(item.Item2, true, null)) // case insensitive substring test
 				{
 					inputString = inputString.Substring(item.Item2.Length);
-					inputString = inputString.ToLower().Replace("gn jaltatec", "Jaltatec");
+					// The old vendor folder name becomes "Jaltatec" (in any case). The rest keeps its
+					// case: on a case-sensitive file system (Linux) a lower-cased path is another file.
+					inputString = System.Text.RegularExpressions.Regex.Replace(inputString, "gn jaltatec", "Jaltatec", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+					if (Path.DirectorySeparatorChar == '/')
+					{
+						// An export made on Windows names its folders with backslashes.
+						inputString = inputString.Replace('\\', '/');
+					}
 					return PathUtility.MakeAbsolute(item.Item1, inputString);
 				}
 
