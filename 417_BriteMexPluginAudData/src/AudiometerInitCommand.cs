@@ -3,7 +3,6 @@ namespace BriteMex.Plugin.Aud.Data
     using BriteMex.Data.Audiogram.AudCommon;
     using BriteMex.Diagnostics;
     using BriteMex.Drivers;
-    using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
 
     /// <summary>
     /// Builds the default measurement settings for the demo audiometer and restores them on

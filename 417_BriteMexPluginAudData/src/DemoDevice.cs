@@ -7,7 +7,6 @@ namespace BriteMex.Plugin.Aud.Data
     using BriteMex.Data.Audiogram.AudCommon;
     using BriteMex.Diagnostics;
     using BriteMex.Drivers;
-    using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
     using BriteMex.SoundUtility;
     using BriteMex.Plugin;
 
@@ -299,7 +298,7 @@ namespace BriteMex.Plugin.Aud.Data
         /// Same channel logic as GetSoundStatusCommand, but a sounding channel 1 in free-field mode
         /// reports that it is waiting for a reflex test result.
         /// </summary>
-        private static SoundStatus GetSoundStatus1(IMeasurementSettings measSettings)
+        private static SoundStatus GetSoundStatus1(Aud.IMeasurementSettings measSettings)
         {
             bool on = measSettings.Channel1On || (measSettings.Channel2On && measSettings.StimLock);
 
@@ -314,7 +313,7 @@ namespace BriteMex.Plugin.Aud.Data
             return SoundStatus.Off;
         }
 
-        private static SoundStatus GetSoundStatus2(IMeasurementSettings measSettings)
+        private static SoundStatus GetSoundStatus2(Aud.IMeasurementSettings measSettings)
         {
             bool on = measSettings.Channel2On || (measSettings.Channel1On && measSettings.StimLock);
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Drivers;
-using BriteMex.Drivers.DeviceTypes;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 

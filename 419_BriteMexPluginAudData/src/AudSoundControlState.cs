@@ -1,5 +1,4 @@
 using BriteMex.Diagnostics;
-using BriteMex.Plugin.Aud.Logic.DeviceManagerTypes;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;
 

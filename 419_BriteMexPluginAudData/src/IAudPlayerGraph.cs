@@ -23,5 +23,11 @@ namespace BriteMex.Plugin.Aud.Data
         /// 再生中のトラック上の位置
         /// </summary>
         int PositionMsec { get; }
+
+        void Run(int startPosmSec, int durationmSec);
+
+        void Pause();
+
+        void Stop();
     }
 }

@@ -28,6 +28,8 @@ namespace BriteMex.Plugin.Aud
         ToneUcl,
         ToneMcl,
         Mld,
-        Dli
+        Dli,
+        // names the demo and manual devices use
+        Tone = ManualThreshold, FreeField = 13, AudiometerMode = 14
     }
 }

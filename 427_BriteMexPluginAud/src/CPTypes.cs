@@ -194,10 +194,13 @@ namespace BriteMex.Plugin.Aud
         D208,
         Callisto,
         Cruncher,
+        _2473_Duet,
         // names the configuration defaults use
         AuraJazz = Demo,
         // names the configuration uses
-        AsteraD106 = Astera, IteraD210 = Itera
+        AsteraD106 = Astera, IteraD210 = Itera,
+        // names the demo and manual devices use
+        Dragon = Dragonfly, IDAGunnar = Demo
     }
     public enum BasicAudiometerType
     {
@@ -294,7 +297,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         OneHertz = Hertz, OneThird = Standard,
         // names the configuration uses
-        TenthHertz = 7
+        TenthHertz = 7,
+        // names the demo and manual devices use
+        Octave = Standard, AltRes = LowStandard
     }
 
     public enum FreeFieldOutputSelection

@@ -34,7 +34,9 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         PlayOnCount,
         // names the configuration defaults use
-        Short = TimerOn
+        Short = TimerOn,
+        // names the demo and manual devices use
+        Words = TimerOn, CUVA = 3
     }
 
     /// <summary>Defines options for scoring a word list.</summary>
@@ -60,7 +62,9 @@ namespace BriteMex.Plugin.Aud
         /// <summary>User can select all the word score color values.</summary>
         Both,
         // names the configuration defaults use
-        SinglePress = Both
+        SinglePress = Both,
+        // names the demo and manual devices use
+        IncorrectResponses = IncorrectsOnly, PlusMinus = Both
     }
 
     /// <summary>Allows the user to choose between 1 word at a time to playback or consecutively playback.</summary>
@@ -71,6 +75,8 @@ namespace BriteMex.Plugin.Aud
         PlaySingleWord,
 
         /// <summary>Play every word in the list consecutively</summary>
-        PlayEntireWordList
+        PlayEntireWordList,
+        // names the demo and manual devices use
+        Continuous = PlayEntireWordList, Auto = PlaySingleWord
     }
 }

@@ -18,6 +18,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Measurement is running
         /// </summary>
-        Run
+        Run,
+        // names the demo and manual devices use
+        IDLE = Stop, Off = Stop, PLAYING = Run
     }
 }

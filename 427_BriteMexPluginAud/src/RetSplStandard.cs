@@ -21,6 +21,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Define Ret-SPL standard as Custom, possibly defined in software. 
         /// </summary>
-        Custom
+        Custom,
+        // names the demo and manual devices use
+        TransSpeciTrueRetspl = 3
     }
 }

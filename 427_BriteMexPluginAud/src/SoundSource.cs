@@ -23,6 +23,8 @@ namespace BriteMex.Plugin.Aud
         // name the signal type conversion uses for AudioCD
         CD_Reader = AudioCD,
         // names the configuration defaults use
-        SoundFile = File
+        SoundFile = File,
+        // names the demo and manual devices use
+        Cd_Track1 = AudioCD, Cd_Track2 = AudioCD, File_OneChannel = File
     }
 }

@@ -23,6 +23,8 @@ namespace BriteMex.Plugin.Aud
         /// describe a pressed-again cycle only for SoundOff and the muted values.
         /// </summary>
         SoundOnSisiLow,
-        SoundOnSisiHigh
+        SoundOnSisiHigh,
+        // names the demo and manual devices use
+        Off = SoundOff, On = SoundOn, OnWaitingForFreeFieldReflexTestResult = 6
     }
 }

@@ -13,6 +13,8 @@ namespace BriteMex.Plugin.Aud
         Track1 = 0x1,
 
         /// <summary>Track 2</summary>
-        Track2 = 0x2
+        Track2 = 0x2,
+        // names the players use
+        Mix00 = Track1, Mix11 = Track2, Left = Track1, Right = Track2
     }
 }

@@ -89,7 +89,7 @@ namespace BriteMex.Plugin.Aud
             return false;
         }
 
-        public static bool IsBone(TSignalOutput signalOutput)
+        public static bool IsBone(this TSignalOutput signalOutput)
         {
             return signalOutput == TSignalOutput.BcLeft || signalOutput == TSignalOutput.BcRight || signalOutput == TSignalOutput.BcBinaural || signalOutput == TSignalOutput.BOA;
         }
@@ -99,7 +99,7 @@ namespace BriteMex.Plugin.Aud
             return signalOutput == TSignalOutput.Binaural || signalOutput == TSignalOutput.SfLeft || signalOutput == TSignalOutput.SfRight || signalOutput == TSignalOutput.FreeField;
         }
 
-        public static bool IsInsert(TSignalOutput signalOutput)
+        public static bool IsInsert(this TSignalOutput signalOutput)
         {
             return signalOutput == TSignalOutput.InsertBinaural
                    || signalOutput == TSignalOutput.InsertLeft
@@ -842,7 +842,7 @@ namespace BriteMex.Plugin.Aud
         /// Channel 1 is checked first, so when both channels carry a USB1 or USB2 stimulus, channel
         /// 1's type is returned; Unknown means neither does.
         /// </summary>
-        public static TSignalType ExtractStreamingSignalType(IMeasCond measCond)
+        public static TSignalType ExtractStreamingSignalType(this IMeasCond measCond)
         {
             if (measCond.SignalType1 == TSignalType.InputUsb2Stimulus || measCond.SignalType1 == TSignalType.InputUsb1Stimulus)
             {

@@ -34,7 +34,9 @@ namespace BriteMex.Plugin.Aud
         Manual, Bekesy, BekBk, BekEs,
         Carhart,
         // names the configuration defaults use
-        Threshold = THR
+        Threshold = THR,
+        // names the demo and manual devices use
+        BoneConduction = THR, ManualMeasurement = Manual
     };
 
 }

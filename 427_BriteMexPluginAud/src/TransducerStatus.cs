@@ -18,6 +18,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// transducer is available ans calibrated (= ok)
         /// </summary>
-        OK
+        OK,
+        // names the demo and manual devices use
+        Connected = OK, Ok = OK
     }
 }

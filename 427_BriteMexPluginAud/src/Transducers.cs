@@ -59,6 +59,12 @@ namespace BriteMex.Plugin.Aud
         SpeakerLeft = FFSpeaker1, SpeakerRight = FFSpeaker2,
         // names the configuration uses
         Button = 100, ButtonOn_Dig = 101, ButtonOn_Tim = 102, ButtonCon_Dig = 103,
-        ButtonCon_Tim = 104
+        ButtonCon_Tim = 104,
+        // names the demo and manual devices use
+        Tdh39Left = ACLFPhoneLeft, Tdh39Right = ACLFPhoneRight, Hda200Left = ACHFPhoneLeft, Hda200Right = ACHFPhoneRight,
+        BoneLeft = BCMastoid, BoneRight = BCForehead, Speaker1 = FFSpeaker1, Speaker2 = FFSpeaker2,
+        Speaker3 = FFSpeaker3, Speaker4 = FFSpeaker4, Speaker5 = FFSpeaker5, Speaker_1 = FFSpeaker1,
+        Speaker_2 = FFSpeaker2, Insert_1 = ACInsertLeft, Insert_2 = ACInsertRight, Headphone_1 = ACLFPhoneLeft,
+        Headphone_2 = ACLFPhoneRight, BoneTransducer_1 = BCMastoid, BoneTransducer_2 = BCForehead
     }
 }
