@@ -150,8 +150,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier125", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier125
         {
-            get { return Get(TToneAvgFrequencies.HzAvg125); }
-            set { Set(TToneAvgFrequencies.HzAvg125, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_125); }
+            set { Set(TToneAvgFrequencies.ptaFreq_125, value); }
         }
 
         [XmlAttribute]
@@ -159,8 +159,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier250", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier250
         {
-            get { return Get(TToneAvgFrequencies.HzAvg250); }
-            set { Set(TToneAvgFrequencies.HzAvg250, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_250); }
+            set { Set(TToneAvgFrequencies.ptaFreq_250, value); }
         }
 
         [XmlAttribute]
@@ -168,8 +168,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier500", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier500
         {
-            get { return Get(TToneAvgFrequencies.HzAvg500); }
-            set { Set(TToneAvgFrequencies.HzAvg500, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_500); }
+            set { Set(TToneAvgFrequencies.ptaFreq_500, value); }
         }
 
         [XmlAttribute]
@@ -177,8 +177,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier750", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier750
         {
-            get { return Get(TToneAvgFrequencies.HzAvg750); }
-            set { Set(TToneAvgFrequencies.HzAvg750, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_750); }
+            set { Set(TToneAvgFrequencies.ptaFreq_750, value); }
         }
 
         [XmlAttribute]
@@ -186,8 +186,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier1000", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier1000
         {
-            get { return Get(TToneAvgFrequencies.HzAvg1000); }
-            set { Set(TToneAvgFrequencies.HzAvg1000, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_1000); }
+            set { Set(TToneAvgFrequencies.ptaFreq_1000, value); }
         }
 
         [XmlAttribute]
@@ -195,8 +195,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier1500", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier1500
         {
-            get { return Get(TToneAvgFrequencies.HzAvg1500); }
-            set { Set(TToneAvgFrequencies.HzAvg1500, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_1500); }
+            set { Set(TToneAvgFrequencies.ptaFreq_1500, value); }
         }
 
         [XmlAttribute]
@@ -204,8 +204,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier2000", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier2000
         {
-            get { return Get(TToneAvgFrequencies.HzAvg2000); }
-            set { Set(TToneAvgFrequencies.HzAvg2000, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_2000); }
+            set { Set(TToneAvgFrequencies.ptaFreq_2000, value); }
         }
 
         [XmlAttribute]
@@ -213,8 +213,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier3000", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier3000
         {
-            get { return Get(TToneAvgFrequencies.HzAvg3000); }
-            set { Set(TToneAvgFrequencies.HzAvg3000, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_3000); }
+            set { Set(TToneAvgFrequencies.ptaFreq_3000, value); }
         }
 
         [XmlAttribute]
@@ -222,8 +222,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier4000", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier4000
         {
-            get { return Get(TToneAvgFrequencies.HzAvg4000); }
-            set { Set(TToneAvgFrequencies.HzAvg4000, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_4000); }
+            set { Set(TToneAvgFrequencies.ptaFreq_4000, value); }
         }
 
         [XmlAttribute]
@@ -231,8 +231,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier6000", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier6000
         {
-            get { return Get(TToneAvgFrequencies.HzAvg6000); }
-            set { Set(TToneAvgFrequencies.HzAvg6000, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_6000); }
+            set { Set(TToneAvgFrequencies.ptaFreq_6000, value); }
         }
 
         [XmlAttribute]
@@ -240,8 +240,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier8000", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier8000
         {
-            get { return Get(TToneAvgFrequencies.HzAvg8000); }
-            set { Set(TToneAvgFrequencies.HzAvg8000, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_8000); }
+            set { Set(TToneAvgFrequencies.ptaFreq_8000, value); }
         }
 
         [XmlAttribute]
@@ -249,8 +249,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier12500", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier12500
         {
-            get { return Get(TToneAvgFrequencies.HzAvg12500); }
-            set { Set(TToneAvgFrequencies.HzAvg12500, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_12500); }
+            set { Set(TToneAvgFrequencies.ptaFreq_12500, value); }
         }
 
         [XmlAttribute]
@@ -258,8 +258,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [GlobalizedProperty("Multiplier16000", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
         public virtual int Multiplier16000
         {
-            get { return Get(TToneAvgFrequencies.HzAvg16000); }
-            set { Set(TToneAvgFrequencies.HzAvg16000, value); }
+            get { return Get(TToneAvgFrequencies.ptaFreq_16000); }
+            set { Set(TToneAvgFrequencies.ptaFreq_16000, value); }
         }
 
         SortedList<int, TToneAvg> _toneAvgTranslated;

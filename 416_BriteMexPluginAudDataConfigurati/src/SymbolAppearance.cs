@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
@@ -9,9 +8,16 @@ using BriteMex.Utility;
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {
 	/// <summary>
-	/// The symbols chosen for the audiogram, keyed by symbol.
+	/// The symbols chosen for the audiogram, keyed by symbol; kept with the configuration.
 	/// </summary>
-	public class SymbolDictionary : Dictionary<Symbols, SymbolAppearance>
+	public class SymbolDictionary : SerializableDictionary<Symbols, SymbolAppearance, SymbolDictionaryEntry>
+	{
+	}
+
+	/// <summary>
+	/// One symbol of the dictionary as written to XML.
+	/// </summary>
+	public class SymbolDictionaryEntry : SerializableKeyValuePair<Symbols, SymbolAppearance>
 	{
 	}
 

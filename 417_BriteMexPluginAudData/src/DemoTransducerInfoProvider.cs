@@ -129,7 +129,8 @@ namespace BriteMex.Plugin.Aud.Data
                 // Every entry shares the frequency range 125 to 20000, which matches minFreq and
                 // maxFreq in the manual default settings; the calibration date is taken when the
                 // provider is constructed.
-                transducerDict.Add(transducer, new TransducerInfo(transType, serialNumber, name, TransducerStatus.Connected, 125, 20000, DateTime.Now, false, "1977", "demouser", 0, 1, 1, 0));
+                // Indexer, not Add: several member names share one value.
+                transducerDict[transducer] = (new TransducerInfo(transType, serialNumber, name, TransducerStatus.Connected, 125, 20000, DateTime.Now, false, "1977", "demouser", 0, 1, 1, 0));
             }
             return transducerDict;
         }

@@ -54,7 +54,8 @@ namespace BriteMex.Plugin.Aud.Data
                     // Every transducer gets status Ok and a range of 125 to 20000 Hz;
                     // DemoFrequencyCalculator reads these bounds for inserts. The time stamp is
                     // taken at each read, so it changes between calls.
-                    dict.Add(t, new BriteMex.Plugin.Aud.TransducerInfo(transType,
+                    // Indexer, not Add: several member names share one value.
+                    dict[t] = (new BriteMex.Plugin.Aud.TransducerInfo(transType,
                                                                        transPrefix,
                                                                        transName,
                                                                        TransducerStatus.Ok,

@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using System.Xml.Serialization;
+using BriteMex.Plugin.Aud;
+using BriteMex.Plugin.Aud.Data.Configuration;
+using NUnit.Framework;
+
+namespace Aud.Tests
+{
+    /// <summary>
+    /// The configuration the plug-in hands to the kernel through IPersistConfiguration, written to
+    /// XML and read back as the kernel's settings persister does.
+    /// </summary>
+    [TestFixture]
+    public class ConfigurationTests
+    {
+        private Configuration configuration;
+
+        [SetUp]
+        public void CreateConfiguration()
+        {
+            configuration = new Configuration();
+        }
+
+        [TearDown]
+        public void DropConfiguration()
+        {
+            ((IDisposable)configuration).Dispose();
+        }
+
+        private static string Save(object settings)
+        {
+            using (var writer = new StringWriter())
+            {
+                new XmlSerializer(settings.GetType()).Serialize(writer, settings);
+                return writer.ToString();
+            }
+        }
+
+        private static object Load(Type type, string xml)
+        {
+            using (var reader = new StringReader(xml))
+            {
+                return new XmlSerializer(type).Deserialize(reader);
+            }
+        }
+
+        [Test]
+        public void MeasurementSettingsAreSavedAndLoaded()
+        {
+            var persisted = (IPersistConfiguration)configuration;
+            var general = (GeneralMeasurementSettings)persisted.GeneralMeasurementSettings;
+            general.ResetLevelOnTransducerChange = !general.ResetLevelOnTransducerChange;
+            general.FrequencyResolution = FrequencyResolution.Oct12th;
+            var expectedReset = general.ResetLevelOnTransducerChange;
+            string xml = Save(general);
+
+            ((IDisposable)configuration).Dispose();
+            configuration = new Configuration();
+            persisted = (IPersistConfiguration)configuration;
+            Assert.AreNotEqual(FrequencyResolution.Oct12th, ((GeneralMeasurementSettings)persisted.GeneralMeasurementSettings).FrequencyResolution);
+            persisted.GeneralMeasurementSettings = Load(typeof(GeneralMeasurementSettings), xml);
+
+            Assert.AreEqual(FrequencyResolution.Oct12th, ((IConfiguration)configuration).GeneralMeasurementSettings.FrequencyResolution);
+            Assert.AreEqual(expectedReset, ((GeneralMeasurementSettings)persisted.GeneralMeasurementSettings).ResetLevelOnTransducerChange);
+        }
+    
+        [Test]
+        public void PluginConfigurationIsSavedAndLoaded()
+        {
+            var persisted = (IPersistConfiguration)configuration;
+            var plugin = (PluginConfiguration)persisted.PluginConfiguration;
+            plugin.LookPatientInTheEye = !plugin.LookPatientInTheEye;
+            var expected = plugin.LookPatientInTheEye;
+            string xml = Save(plugin);
+
+            ((IDisposable)configuration).Dispose();
+            configuration = new Configuration();
+            persisted = (IPersistConfiguration)configuration;
+            persisted.PluginConfiguration = Load(typeof(PluginConfiguration), xml);
+
+            Assert.AreEqual(expected, ((IConfiguration)configuration).PluginConfiguration.LookPatientInTheEye);
+        }
+    }
+}
