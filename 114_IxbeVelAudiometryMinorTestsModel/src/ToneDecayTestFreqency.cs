@@ -14,5 +14,9 @@ namespace IxbeVel.Audiometry.MinorTestsModel.Interface
         Frequency1Khz,
         [EnumMember]
         Frequency2Khz,
+
+        _0_5_KHZ = Frequency05Khz,
+        _1_KHZ = Frequency1Khz,
+        _2_KHZ = Frequency2Khz,
     }
 }

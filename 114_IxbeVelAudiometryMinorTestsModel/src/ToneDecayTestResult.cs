@@ -22,5 +22,14 @@ namespace IxbeVel.Audiometry.MinorTestsModel.Interface
         Negative,
         [EnumMember]
         Positive,
+
+        // The names the session parser uses: a positive tone decay fails the test
+        Fails = Positive,
+        PassUnmasked = Negative,
+        PassMaskingAlways = 100,
+        PassMaskingBelow,
+        PassMaskingStandard,
+        PassUnmaskedUnilateralInferior,
+        PassUnmaskedUnilateralSuperior,
     }
 }

@@ -10,6 +10,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using BriteMex.Data.Audiogram.Aud200_11XML;
 using BriteMex.Data.Audiogram.Aud200_12XML;
+using TAudioSession = BriteMex.Data.Audiogram.Aud200_12XML.TAudioSession;
 using BriteMex.Data.Audiogram.Aud200_2;
 using BriteMex.Data.Audiogram.Aud200_5;
 using IxbeVel.Audiometry.MinorTestsModel.Interface;

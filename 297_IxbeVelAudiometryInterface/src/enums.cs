@@ -59,7 +59,11 @@ namespace IxbeVel.Audiometry.Interface
     public enum SpecialSignals
     {
         BothChannelStimulus,
-        BothChannelsMasking
+        BothChannelsMasking,
+
+        // What the other channel played during a speech-in-noise point
+        Silence,
+        RandomNoise
     }
 
     [DataContract]

@@ -14,7 +14,12 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		NoResponse,
 		CouldNotTest,
 		DidNotTest,
-		AlwaysResponse
+		AlwaysResponse,
+
+		// The responses of the audiometer data
+		TooUncomfortable,
+		Problem,
+		NotSet
 	}
 
 	[DataContract]

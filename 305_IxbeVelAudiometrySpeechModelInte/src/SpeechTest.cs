@@ -10,7 +10,14 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		SpeechRecognisionThreshold,
 		MostComfortableLevel,
 		UncomfortableLevel,
-		WordRecognitionScore
+		WordRecognitionScore,
+
+		// The names of the audiometer data
+		SDT = SpeechDetectionThreshold,
+		SRT = SpeechRecognisionThreshold,
+		MCL = MostComfortableLevel,
+		UCL = UncomfortableLevel,
+		DL = WordRecognitionScore
 	}
 
 	[DataContract]
@@ -20,7 +27,14 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		Live,
 		LineIn,
 		Cd,
-		File
+		File,
+
+		// The sources of the audiometer data
+		Speech,
+		VariSpeechNoise,
+		VariSpeechNoiseHL,
+		Silence,
+		NotSet = Unknown
 	}
 
 	[DataContract]

@@ -14,5 +14,10 @@ namespace IxbeVel.Audiometry.MinorTestsModel.Interface.Enums
         Plus,
         [EnumMember]
         Minus,
+
+        // The names the session parser uses
+        Positive = Plus,
+        Negative = Minus,
+        Undefined = Empty,
     }
 }

@@ -18,5 +18,12 @@ namespace IxbeVel.Audiometry.MinorTestsModel.Interface.Enums
         Center,
         [EnumMember]
         Unmeasurable,
+
+        // The names the session parser uses
+        Symmetrical = Center,
+        Undefined = Empty,
+        Inconsistent = 100,
+        InconsistentBad,
+        InconsistentGood,
     }
 }

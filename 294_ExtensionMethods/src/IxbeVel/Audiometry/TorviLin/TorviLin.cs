@@ -19,6 +19,7 @@ namespace IxbeVel.Audiometry.TorviLin
   using BriteMex.Data.Audiogram.Aud200_11;
   using Aud200_11XML = BriteMex.Data.Audiogram.Aud200_11XML;
   using BriteMex.Data.Audiogram.Aud200_12XML;
+  using TAudioSession = BriteMex.Data.Audiogram.Aud200_12XML.TAudioSession;
   using Aud200_4XML = BriteMex.Data.Audiogram.Aud200_4XML;
   using Aud200_9 = BriteMex.Data.Audiogram.Aud200_9;
   using BriteMex.Data.Audiogram.AudCommon;
@@ -251,8 +252,8 @@ namespace IxbeVel.Audiometry.TorviLin
 
     private StimulusSource ParseStimulusSource( Aud200_9.TSpeechMeasCond measCond , bool channel1IsStimulus )
     {
-      // The signal type of the stimulus channel decides the source; RandomNoise, Silence,
-      // VariSpeechNoiseOff and NoSignal all count as silence.
+      // The signal type of the stimulus channel decides the source; RandomNoise,
+      // VariSpeechNoiseOff and NoSignal (Silence) all count as silence.
       switch( channel1IsStimulus ? measCond.SignalType1Ext : measCond.SignalType2Ext )
       {
         case TSignalType.Speech:
@@ -262,7 +263,6 @@ namespace IxbeVel.Audiometry.TorviLin
         case TSignalType.VariSpeechNoiseHL:
           return StimulusSource.VariSpeechNoiseHL;
         case TSignalType.RandomNoise:
-        case TSignalType.Silence:
         case TSignalType.VariSpeechNoiseOff:
         case TSignalType.NoSignal:
           return StimulusSource.Silence;
