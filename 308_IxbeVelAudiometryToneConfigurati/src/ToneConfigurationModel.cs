@@ -208,6 +208,15 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel
                     ToneConfigurationId.UniqueId, symbolDefinition));
         }
 
+        /// <summary>
+        /// Catches any command without a dedicated overload; reaching it means the command type is
+        /// not handled here.
+        /// </summary>
+        public void Process(IDomainCommand<ToneConfigurationId> cmd)
+        {
+            throw new InvalidOperationException("Unknown command " + cmd);
+        }
+
         public void Process(BSAConfigurationCommand cmd)
         {
             // Only the BSA configuration comes from the command. The other settings are copied
@@ -361,7 +370,7 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel
         /// </summary>
         public IToneConfiguration DefaultReadModel
         {
-            get { return Configuration; }
+            get { return (IToneConfiguration)Configuration; }
         }
 
         /// <summary>

@@ -1,5 +1,7 @@
+using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using NorsaVel.ConfigurationModel;
 using IxbeVel.Audiometry.ToneConfigurationModel.Interface;
 using ValdaVan.Modules.Common.ConfigurationRepository.Interface;

@@ -9,6 +9,10 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface.Common
     Bone,
     SoundField,
     Unknown,
+    // The names of the symbol XML tags
+    AirConduction = Air,
+    BoneConduction = Bone,
+    FreeField = SoundField,
   }
 
   public enum Ears
@@ -23,7 +27,10 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface.Common
   {
     Threshold,
     UnComfortableLevel,
-    MostComfortableLevel
+    MostComfortableLevel,
+    // The names of the symbol XML tags; no level tag is a threshold
+    None = Threshold,
+    UncomfortableLevel = UnComfortableLevel
   }
 
   public enum Response
@@ -32,6 +39,7 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface.Common
     AlwaysResponse,
     NoResponse,
     CouldNotTest,
-    DidNotTest
+    DidNotTest,
+    AlwaysRespond = AlwaysResponse
   }
 }

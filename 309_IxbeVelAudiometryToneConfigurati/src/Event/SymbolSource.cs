@@ -11,6 +11,10 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface.Event
     [EnumMember]
     FileSystem,
     [EnumMember]
-    External
+    External,
+
+    // The symbols shipped with the program, and the ones imported from a file
+    FactoryDefault = FileSystem,
+    Imported = External
   }
 }
