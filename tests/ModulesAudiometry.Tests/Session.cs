@@ -81,11 +81,16 @@ namespace ModulesAudiometry.Tests
         /// </summary>
         public static string File(DateTime sessionTime, params Tuple<DateTime, Aud200_13.TAudioSession>[] audiograms)
         {
+            return File(sessionTime, audiograms.Select(a => Tuple.Create(a.Item1, ((IFriendlyConverter)a.Item2).Convert())).ToArray());
+        }
+
+        public static string File(DateTime sessionTime, params Tuple<DateTime, object>[] audiograms)
+        {
             var p = XNamespace.Get(Plugin);
             var actions = audiograms.Select(a => new XElement(p + "Action",
                 new XElement(p + "ActionData", new XAttribute("ActionGroup", Time(sessionTime)),
                     new XElement(p + "ActionId", new XAttribute("DataType", "Audiogram"), new XAttribute("DateTime", Time(a.Item1)))),
-                new XElement(p + "PublicData", XElement.Parse(Xml(((IFriendlyConverter)a.Item2).Convert())))));
+                new XElement(p + "PublicData", XElement.Parse(Xml(a.Item2)))));
             var file = new XElement(p + "Session", new XAttribute("Date", Time(sessionTime)),
                 new XElement(p + "Actors", new XElement(p + "Client", new XAttribute("Id", "4711"), new XAttribute("FirstName", "Ada"), new XAttribute("LastName", "Lovelace"))),
                 new XElement(p + "Actions", actions));
