@@ -9,9 +9,9 @@ using IxbeVel.SessionComment.ActionDeserializer.Interface;
 namespace IxbeVel.SessionComment.ActionDeserializer
 {
     [RegisterType(typeof(IGndSessionCommentActionSupplier))]
-    public class GndSessionCommentActionSupplier : IGndSessionCommentActionSupplier, IStorageDataSupplier<IGndActionData>, IGlobalSingletonDependency
+    public class GndSessionCommentActionSupplier : IGndSessionCommentActionSupplier, IStorageDataSupplier<ISolnotiaActionData>, IGlobalSingletonDependency
     {
-        private readonly IGndActionSupplier _actionSupplier;
+        private readonly ISolnotiaActionSupplier _actionSupplier;
 
         /// <summary>
         /// Reports the wrapped supplier's store id, so storage treats this filtered view as part of
@@ -19,12 +19,12 @@ namespace IxbeVel.SessionComment.ActionDeserializer
         /// </summary>
         public Guid DataStoreId => _actionSupplier.Id;
 
-        public GndSessionCommentActionSupplier(IGndActionSupplier actionSupplier)
+        public GndSessionCommentActionSupplier(ISolnotiaActionSupplier actionSupplier)
         {
             _actionSupplier = actionSupplier;
         }
 
-        public IEnumerable<IGndActionData> GetSuppliedData()
+        public IEnumerable<ISolnotiaActionData> GetSuppliedData()
         {
             // Only session-type actions pass. The filter runs lazily, each time the result is
             // enumerated.

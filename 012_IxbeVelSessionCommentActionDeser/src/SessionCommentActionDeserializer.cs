@@ -11,13 +11,13 @@ namespace IxbeVel.SessionComment.ActionDeserializer
     [RegisterType(typeof(ISessionCommentActionDeserializer))]
     public class SessionCommentActionDeserializer : ISessionCommentActionDeserializer, IDependency
     {
-        public JournalEntry Deserialize(IGndActionData action)
+        public JournalEntry Deserialize(ISolnotiaActionData action)
         {
             JournalEntry comment = null;
 
             // Searches all descendants at any depth, matching on local name only, so the namespace
             // check below decides which element counts.
-            foreach (var xml in action.GndDataContent.Descendants().Where(p=>p.Name.LocalName=="JournalEntry"))
+            foreach (var xml in action.SolnotiaDataContent.Descendants().Where(p=>p.Name.LocalName=="JournalEntry"))
             {
                 var ns = xml.Name.NamespaceName;
                 if (ns == "urn:schemas-jaldera-com:journalentry200")

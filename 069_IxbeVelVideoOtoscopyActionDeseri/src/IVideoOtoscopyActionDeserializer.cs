@@ -1,7 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Solnotia.SyraRix.Interface;
-using BriteMex.Data.VideoOtoscopy_0_0XML;
+using VideoOtoscopy = BriteMex.Data.VideoOtoscopy_0_0XML.VideoOtoscopy;
 
 namespace IxbeVel.VideoOtoscopy.ActionDeserializer.Interface
 {
@@ -15,7 +15,7 @@ namespace IxbeVel.VideoOtoscopy.ActionDeserializer.Interface
         /// The CA1720 warning is suppressed for the object naming rule.
         /// </summary>
         [SuppressMessage("Microsoft.Naming", "CA1720:IdentifiersShouldNotContainTypeNames", MessageId = "object")]
-        VideoOtoscopy Deserialize(IGndActionData action);
+        VideoOtoscopy Deserialize(ISolnotiaActionData action);
     }
 
     /// <summary>
@@ -26,7 +26,7 @@ namespace IxbeVel.VideoOtoscopy.ActionDeserializer.Interface
     {
         #region IVideoOtoscopyActionDeserializer Members
 
-        public VideoOtoscopy Deserialize(IGndActionData action)
+        public VideoOtoscopy Deserialize(ISolnotiaActionData action)
         {
             return null;
         }

@@ -113,6 +113,8 @@ namespace IxbeVel.Solnotia.SyraRix.Interface
         /// Appending new members after the last one keeps the existing numeric values unchanged.
         /// </summary>
         EarScan_L,
-        EarScan_R
+        EarScan_R,
+
+        Session
     };
 }

@@ -1,6 +1,6 @@
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage.Interface;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.VideoOtoscopy.ActionDeserializer.Interface;
 using IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;

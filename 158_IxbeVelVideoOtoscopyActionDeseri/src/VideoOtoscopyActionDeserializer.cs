@@ -1,5 +1,5 @@
 using Jalvetro.Framework.DI.Interface.Register;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.VideoOtoscopy.ActionDeserializer.Interface;
 using VideoOtoscopy_0_0XML = BriteMex.Data.VideoOtoscopy_0_0XML;
 using System.Linq;

@@ -13,6 +13,7 @@ namespace IxbeVel.Session.SessionModel.Interface
         [EnumMember]
         Male,
         [EnumMember]
-        Female
+        Female,
+        NotAssigned = Unknown
     }
 }

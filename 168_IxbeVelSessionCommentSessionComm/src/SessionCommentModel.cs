@@ -7,6 +7,7 @@ using ValdaVan.Modules.Common.Logger.Interface;
 
 namespace IxbeVel.SessionComment.SessionCommentModel
 {
+    using SessionComment = IxbeVel.SessionComment.SessionCommentModel.Interface.SessionComment;
     /// <summary>
     /// Command side for one session comment, keyed by SessionCommentId with DateTime as the base
     /// type's second type argument and SessionComment as the entity type.

@@ -4,6 +4,7 @@ using NorsaVel.DataModel;
 
 namespace IxbeVel.SessionComment.SessionCommentModel
 {
+    using SessionComment = IxbeVel.SessionComment.SessionCommentModel.Interface.SessionComment;
     /// <summary>
     /// Query side for one session comment, built from its id alone.
     /// </summary>

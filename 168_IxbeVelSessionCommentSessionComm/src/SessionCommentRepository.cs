@@ -1,6 +1,6 @@
 using Jalvetro.Framework.DI.Interface;
 using IxbeVel.SessionComment.SessionCommentModel.Interface;
-using IxbeVel.SessionComment.SolnotiaSessionCommentDataStore.Interface;
+using IxbeVel.SessionComment.GndSessionCommentDataStore.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataModel;
 using NorsaVel.DataModel.Interface;
@@ -8,9 +8,11 @@ using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.Logger.Interface;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 
 namespace IxbeVel.SessionComment.SessionCommentModel
 {
+    using SessionComment = IxbeVel.SessionComment.SessionCommentModel.Interface.SessionComment;
     /// <summary>
     /// Registered under both interfaces, so either lookup yields the same single shared instance.
     /// </summary>

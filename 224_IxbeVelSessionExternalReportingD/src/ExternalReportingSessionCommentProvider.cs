@@ -9,6 +9,7 @@ using ValdaVan.Modules.Common.Logger.Interface;
 
 namespace IxbeVel.Session.ExternalReportingDataProvider
 {
+    using SessionComment = IxbeVel.SessionComment.SessionCommentModel.Interface.SessionComment;
     [RegisterType( typeof( ISessionCommentDataStore ) )]
     public class ExternalReportingSessionCommentProvider : DataStorageBase<SessionCommentId, DateTime, SessionComment, SessionCommentContainer>,
                                                            ISessionCommentDataStore

@@ -2,6 +2,7 @@ using IxbeVel.SessionComment.SessionCommentModel.Interface;
 
 namespace IxbeVel.Session.ExternalReportingDataProvider
 {
+    using SessionComment = IxbeVel.SessionComment.SessionCommentModel.Interface.SessionComment;
     public static class SessionCommentParser
     {
         /// <summary>

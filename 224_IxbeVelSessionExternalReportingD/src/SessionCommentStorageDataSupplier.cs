@@ -10,6 +10,13 @@ using BriteMex.Plugin;
 
 namespace IxbeVel.Session.ExternalReportingDataProvider
 {
+    /// <summary>
+    /// The SessionCommentContainer records the kernel hands over, as the store reads them.
+    /// </summary>
+    public interface ISessionCommentStorageDataSupplier : IStorageDataSupplier<SessionCommentContainer>
+    {
+    }
+
     [RegisterType( typeof( ISessionCommentStorageDataSupplier ) )]
     public class SessionCommentStorageDataSupplier : ISessionCommentStorageDataSupplier, IExternalDataConsumer
     {

@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using IxbeVel.MeasurementMetaData.Interface;
 using IxbeVel.Session.SessionModel.Interface;
+using Client = IxbeVel.Session.SessionModel.Interface.Client;
 
 namespace IxbeVel.Session.ExternalReportingDataProvider
 {
@@ -73,20 +74,20 @@ namespace IxbeVel.Session.ExternalReportingDataProvider
         }
 
 
-        private static Modules.Session.SessionModel.Interface.Gender GetGender( MeasurementMetaData.Interface.Gender gender )
+        private static SessionModel.Interface.Gender GetGender( MeasurementMetaData.Interface.Gender gender )
         {
             switch( gender )
             {
                 case( MeasurementMetaData.Interface.Gender.Male ):
-                    return Modules.Session.SessionModel.Interface.Gender.Male;
+                    return SessionModel.Interface.Gender.Male;
                 case( MeasurementMetaData.Interface.Gender.Female ):
-                    return Modules.Session.SessionModel.Interface.Gender.Female;
+                    return SessionModel.Interface.Gender.Female;
                 case( MeasurementMetaData.Interface.Gender.Unknown ):
-                    return Modules.Session.SessionModel.Interface.Gender.Unknown;
+                    return SessionModel.Interface.Gender.Unknown;
 
                 // Any gender value added later falls back to Unknown rather than failing.
                 default:
-                    return Modules.Session.SessionModel.Interface.Gender.Unknown;
+                    return SessionModel.Interface.Gender.Unknown;
             }
         }
     }

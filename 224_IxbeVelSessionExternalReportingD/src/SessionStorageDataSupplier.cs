@@ -11,6 +11,13 @@ using BriteMex.Plugin;
 
 namespace IxbeVel.Session.ExternalReportingDataProvider
 {
+    /// <summary>
+    /// The SessionDataContainer records the kernel hands over, as the store reads them.
+    /// </summary>
+    public interface ISessionStorageDataSupplier : IStorageDataSupplier<SessionDataContainer>
+    {
+    }
+
     [RegisterType( typeof( ISessionStorageDataSupplier ) )]
     public class SessionStorageDataSupplier : ISessionStorageDataSupplier, IExternalDataConsumer
     {

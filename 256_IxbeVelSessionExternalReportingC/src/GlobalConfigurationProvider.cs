@@ -5,7 +5,6 @@ using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Common.GlobalConfigurationModel.Interface;
 using IxbeVel.Common.GlobalConfigurationModel.Interface.Commands;
 using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
-using ValdaVan.Modules.Common.ConfigurationRepository.Interface.DomainModeling;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using BriteMex.DiDependentTypes;

@@ -28,7 +28,7 @@ namespace IxbeVel.Solnotia.GndFileStorage.ToolbarItem
     [GenerateLangText("ErrorLoadingDataMessageBoxDescription", "Error loading data: {0}")]
     public class OpenFileToolbarItem : IReportBuilderToolbarButton
     {
-        readonly IGndDataHandler _noahDataHandler;
+        readonly ISolnotiaDataHandler _noahDataHandler;
         readonly IDialogService _dialogService;
         readonly IApplicationConfiguration _configurationInfo;
         readonly ITracking _tracker;
@@ -44,7 +44,7 @@ namespace IxbeVel.Solnotia.GndFileStorage.ToolbarItem
 
         public ICommand Command { get; private set; }
 
-        public OpenFileToolbarItem(IGndDataHandler noahDataHandler, 
+        public OpenFileToolbarItem(ISolnotiaDataHandler noahDataHandler, 
             IDialogService dialogService, 
             IApplicationConfiguration configurationInfo,
             ITracking tracker)

@@ -15,7 +15,7 @@ namespace IxbeVel.Session.GndSessionDataStore
 	/// that interface.
 	/// </summary>
 	[RegisterType(typeof(ISessionDataStore))]
-	public class GndSessionDataStore : DataStorageBase<SessionId, DateTime, Session.SessionModel.Interface.Session, IGndSessionData>, ISessionDataStore
+	public class GndSessionDataStore : DataStorageBase<SessionId, DateTime, Session.SessionModel.Interface.Session, ISolnotiaSessionData>, ISessionDataStore
 	{
 		public GndSessionDataStore(IMessenger messenger, IGndSessionDataSupplier dataSupplier, ILogger logger) : 
 			base(messenger, dataSupplier, logger)
@@ -27,19 +27,19 @@ namespace IxbeVel.Session.GndSessionDataStore
 			return new SessionId(Guid.NewGuid());
 		}
 
-		protected override Session.SessionModel.Interface.Session ExtractData(IGndSessionData suppliedData)
+		protected override Session.SessionModel.Interface.Session ExtractData(ISolnotiaSessionData suppliedData)
 		{
 			return new SessionParser(suppliedData).ParseSession();
 		}
 
-		protected override DateTime ExtractDateOfMeasurement(IGndSessionData suppliedData)
+		protected override DateTime ExtractDateOfMeasurement(ISolnotiaSessionData suppliedData)
 		{
 			// The session time taken from the supplied data becomes the measurement date of the
 			// stored record.
 			return suppliedData.SessionTime;
 		}		
 
-		protected override bool ExtractReadOnly(IGndSessionData suppliedData)
+		protected override bool ExtractReadOnly(ISolnotiaSessionData suppliedData)
 		{
 			// Every record from this store is read-only, whatever the supplied data holds.
 			return true;

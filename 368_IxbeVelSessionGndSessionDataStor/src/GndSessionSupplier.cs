@@ -9,7 +9,7 @@ namespace IxbeVel.Session.GndSessionDataStore
 	[RegisterType(typeof(IGndSessionDataSupplier))]
 	public class GndSessionSupplier: IGndSessionDataSupplier
 	{
-		public GndSessionSupplier(IGndActionSupplier actionSupplier)
+		public GndSessionSupplier(ISolnotiaActionSupplier actionSupplier)
 		{
 			_actionSupplier = actionSupplier;
 		}
@@ -18,12 +18,12 @@ namespace IxbeVel.Session.GndSessionDataStore
 		/// </summary>
 		public Guid DataStoreId => _actionSupplier.Id;
 
-		public IEnumerable<IGndSessionData> GetSuppliedData()
+		public IEnumerable<ISolnotiaSessionData> GetSuppliedData()
 		{
 			// Always a one-item list holding the action supplier's current session data.
-			return new List<IGndSessionData>() { _actionSupplier.SessionData };
+			return new List<ISolnotiaSessionData>() { _actionSupplier.SessionData };
 		}
-		private readonly IGndActionSupplier _actionSupplier;
+		private readonly ISolnotiaActionSupplier _actionSupplier;
 	}
 
 	

@@ -6,8 +6,8 @@ namespace IxbeVel.Session.GndSessionDataStore
 {
 	internal class SessionParser
 	{
-		private IGndSessionData _suppliedData;
-		public SessionParser(IGndSessionData suppliedData)
+		private ISolnotiaSessionData _suppliedData;
+		public SessionParser(ISolnotiaSessionData suppliedData)
 		{
 			_suppliedData = suppliedData;
 		}
@@ -17,16 +17,16 @@ namespace IxbeVel.Session.GndSessionDataStore
 			return new Session.SessionModel.Interface.Session(ParseClient(_suppliedData), ParseExaminer(_suppliedData));
 		}
 
-		private Examiner ParseExaminer(IGndSessionData suppliedData)
+		private Examiner ParseExaminer(ISolnotiaSessionData suppliedData)
 		{
 			return new Examiner(suppliedData.UserInitials, suppliedData.UserName);
 		}
 
-		private Client ParseClient(IGndSessionData suppliedData)
+		private Client ParseClient(ISolnotiaSessionData suppliedData)
 		{
 			// Facility is always built from two empty strings, since the supplied data carries no
 			// facility fields.
-			return new Client(suppliedData.GndClientId, new ClientName(suppliedData.Title, suppliedData.FirstName, suppliedData.MiddleName, suppliedData.LastName),
+			return new Client(suppliedData.SolnotiaClientId, new ClientName(suppliedData.Title, suppliedData.FirstName, suppliedData.MiddleName, suppliedData.LastName),
 				suppliedData.BirthDate, suppliedData.SocialSecurityNo, ParseGender(suppliedData.Gender),
 				new ClientAddress(suppliedData.Address1, suppliedData.Address2, suppliedData.Address3, suppliedData.City, suppliedData.State, suppliedData.Country, suppliedData.PostalCode),
 				new ClientTelephone(suppliedData.HomeTelephone, suppliedData.WorkTelephone, suppliedData.MobileTelephone), suppliedData.Email,

@@ -1,7 +1,7 @@
 using System;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.VideoOtoscopy.ActionDeserializer.Interface;
 using IxbeVel.VideoOtoscopy.PrineDex.Interface;
 using IxbeVel.VideoOtoscopy.Interface;

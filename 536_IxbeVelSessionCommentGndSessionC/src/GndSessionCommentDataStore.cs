@@ -17,7 +17,7 @@ namespace IxbeVel.SessionComment.GndSessionCommentDataStore {
   public class GndSessionCommentDataStore : DataStorageBase<SessionCommentId,
                                                            System.DateTime,
                                                            SessionCommentModel.Interface.SessionComment,
-                                                           IGndActionData>,
+                                                           ISolnotiaActionData>,
                                                      ISessionCommentDataStore,
                                                      IGlobalSingletonDependency
   {
@@ -35,7 +35,7 @@ namespace IxbeVel.SessionComment.GndSessionCommentDataStore {
       return new SessionCommentId(System.Guid.NewGuid());
     }
 
-    protected override SessionCommentModel.Interface.SessionComment ExtractData(IGndActionData suppliedData) {
+    protected override SessionCommentModel.Interface.SessionComment ExtractData(ISolnotiaActionData suppliedData) {
       JournalEntry journalEntry = _actionDeserializer.Deserialize(suppliedData);
 
       // A null journal entry from the deserializer yields a null comment rather than an exception;
@@ -53,14 +53,14 @@ namespace IxbeVel.SessionComment.GndSessionCommentDataStore {
     /// The action's own timestamp serves as the measurement date, not the time the comment is
     /// loaded.
     /// </summary>
-    protected override System.DateTime ExtractDateOfMeasurement(IGndActionData suppliedData) {
+    protected override System.DateTime ExtractDateOfMeasurement(ISolnotiaActionData suppliedData) {
       return suppliedData.ActionTime;
     }
 
     /// <summary>
     /// Every comment from this store is read-only, whatever the supplied action holds.
     /// </summary>
-    protected override bool ExtractReadOnly(IGndActionData suppliedData) {
+    protected override bool ExtractReadOnly(ISolnotiaActionData suppliedData) {
       return true;
     }
   }
