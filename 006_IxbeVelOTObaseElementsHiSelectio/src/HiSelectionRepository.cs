@@ -1,6 +1,7 @@
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using NorsaVel.DataModel;
 using NorsaVel.DataModel.Interface;
 using IxbeVel.OTObaseElements.HiSelectionModel.Interface;

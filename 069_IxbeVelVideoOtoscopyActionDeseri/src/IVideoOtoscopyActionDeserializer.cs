@@ -1,10 +1,10 @@
 using System.Diagnostics.CodeAnalysis;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Solnotia.SyraRix.Interface;
-using VideoOtoscopy = BriteMex.Data.VideoOtoscopy_0_0XML.VideoOtoscopy;
 
 namespace IxbeVel.VideoOtoscopy.ActionDeserializer.Interface
 {
+    using VideoOtoscopy = BriteMex.Data.VideoOtoscopy_0_0XML.VideoOtoscopy;
     /// <summary>
     /// Implementations are picked up through dependency injection because the interface derives
     /// from IDependency; callers resolve it rather than constructing one.

@@ -41,8 +41,8 @@ namespace IxbeVel.VideoOtoscopy.ActionDeserializer
         /// </summary>
         private bool IsValidAction(ISolnotiaActionData action)
         {
-            return typeof(T).IsAssignableFrom(typeof(VideoOtoscopyLId)) && action.DataType == DataType.VideoOtoscopyLId ||
-                   typeof(T).IsAssignableFrom(typeof(VideoOtoscopyRId)) && action.DataType == DataType.VideoOtoscopyRId;
+            return typeof(T).IsAssignableFrom(typeof(VideoOtoscopyLId)) && action.DataType == DataType.VideoOtoscopy_L ||
+                   typeof(T).IsAssignableFrom(typeof(VideoOtoscopyRId)) && action.DataType == DataType.VideoOtoscopy_R;
         }
     }
 }

@@ -8,6 +8,7 @@ using ValdaVan.Modules.Common.Logger.Interface;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using IxbeVel.VideoOtoscopy.Interface;
 using IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface;
 using IxbeVel.VideoOtoscopy.PrineDex.Interface;
