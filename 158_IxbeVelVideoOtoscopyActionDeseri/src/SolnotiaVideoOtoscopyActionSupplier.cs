@@ -1,6 +1,6 @@
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage.Interface;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.VideoOtoscopy.ActionDeserializer.Interface;
 using IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
@@ -41,8 +41,8 @@ namespace IxbeVel.VideoOtoscopy.ActionDeserializer
         /// </summary>
         private bool IsValidAction(ISolnotiaActionData action)
         {
-            return typeof(T).IsAssignableFrom(typeof(VideoOtoscopyLId)) && action.DataType == DataType.VideoOtoscopyLId ||
-                   typeof(T).IsAssignableFrom(typeof(VideoOtoscopyRId)) && action.DataType == DataType.VideoOtoscopyRId;
+            return typeof(T).IsAssignableFrom(typeof(VideoOtoscopyLId)) && action.DataType == DataType.VideoOtoscopy_L ||
+                   typeof(T).IsAssignableFrom(typeof(VideoOtoscopyRId)) && action.DataType == DataType.VideoOtoscopy_R;
         }
     }
 }
