@@ -26,9 +26,13 @@ namespace Kernel.Tests
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             using (var process = Process.Start(start))
             {
-                var output = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-                Assert.AreEqual(0, process.ExitCode, output);
+                // A failure shows the exception dialog (evaluation build) and waits there.
+                if (!process.WaitForExit(120000))
+                {
+                    process.Kill();
+                    Assert.Fail("BuildTypeCache did not end");
+                }
+                Assert.AreEqual(0, process.ExitCode, process.StandardOutput.ReadToEnd());
             }
             Assert.IsTrue(File.Exists(TypeCache));
         }
