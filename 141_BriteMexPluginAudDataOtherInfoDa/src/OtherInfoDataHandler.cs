@@ -85,7 +85,7 @@ namespace BriteMex.Plugin.Aud.Data.OtherInfoDataHandler
             // Only an action written in the current NOAH format, with an external format no newer
             // than ours, by this module and this plugin counts as our own; CanEdit refuses
             // anything else.
-            return actionData.ActionId.DataType == (DataType)NoahDataTypeCodes.OtherInfoPublic &&
+            return actionData.ActionId.DataType == DataType.OtherInfo &&
                    actionData.Format == CurrentFormat &&
                    actionData.FormatExt <= CurrentFormatExt &&
                    actionData.ModuleId == ModuleId &&
@@ -107,7 +107,7 @@ namespace BriteMex.Plugin.Aud.Data.OtherInfoDataHandler
         {
             // The action id and the action time use the same timestamp, so an action is identified
             // by when it was taken; the creation time is always now.
-            return new ActionData(new ActionId((DataType)NoahDataTypeCodes.OtherInfoPublic, timeStamp),
+            return new ActionData(new ActionId(DataType.OtherInfo, timeStamp),
                                   timeStamp,
                                   CurrentFormat,
                                   CurrentFormatExt,
@@ -166,7 +166,7 @@ namespace BriteMex.Plugin.Aud.Data.OtherInfoDataHandler
             {
                 if (isEditing)
                 {
-                    lockedTypes.Add((DataType)NoahDataTypeCodes.OtherInfoPublic);
+                    lockedTypes.Add(DataType.OtherInfo);
                 }
             }
 
@@ -211,7 +211,7 @@ namespace BriteMex.Plugin.Aud.Data.OtherInfoDataHandler
 
             lock (lockData)
             {
-                if (action.ActionData.ActionId.DataType == (DataType)NoahDataTypeCodes.OtherInfoPublic)
+                if (action.ActionData.ActionId.DataType == DataType.OtherInfo)
                 {
                     measurementData = action.MeasurementData as OtherInfoOldenburg;
                     if (measurementData == null)
@@ -220,7 +220,7 @@ namespace BriteMex.Plugin.Aud.Data.OtherInfoDataHandler
                     }
                     else
                     {
-                        if (action.ActionData.ActionId.DataType == (DataType)NoahDataTypeCodes.OtherInfoPublic)
+                        if (action.ActionData.ActionId.DataType == DataType.OtherInfo)
                         {
                             // Only an action with the same timestamp as the current one refreshes
                             // its status, since the timestamp is what identifies it.
@@ -263,7 +263,7 @@ namespace BriteMex.Plugin.Aud.Data.OtherInfoDataHandler
             {
                 foreach (DataType type in dataTypes)
                 {
-                    if (type == (DataType)NoahDataTypeCodes.OtherInfoPublic)
+                    if (type == DataType.OtherInfo)
                     {
                         // Only the kernel's notice ends editing here; EndEditing asks the kernel
                         // but does not clear the flag.
@@ -486,7 +486,7 @@ namespace BriteMex.Plugin.Aud.Data.OtherInfoDataHandler
         public bool GetActionsFromKernel()
         {
             // Fetched before taking the lock so the kernel call does not block other readers.
-            IAction[] newActions = kernelAccess.GetAllActions((DataType)NoahDataTypeCodes.OtherInfoPublic, false, null);
+            IAction[] newActions = kernelAccess.GetAllActions(DataType.OtherInfo, false, null);
             bool returnbool = false;
 
             lock (lockData)
@@ -643,7 +643,7 @@ namespace BriteMex.Plugin.Aud.Data.OtherInfoDataHandler
                 }
             }
 
-            kernelAccess.ChangeData((DataType)NoahDataTypeCodes.OtherInfoPublic, actionData, UpdateMeasurement, actionDescription);
+            kernelAccess.ChangeData(DataType.OtherInfo, actionData, UpdateMeasurement, actionDescription);
 
             if (newActionCreated)
             {
