@@ -48,7 +48,9 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Scoring is done per each list phoneme</summary>
         PhonemeScoring,
         // names the configuration defaults use
-        PerWord = WordScoring
+        PerWord = WordScoring,
+        // names the speech views use
+        Points = 2
     }
 
     /// <summary>Allows the user to select score options on the WordListSpirit2</summary>
@@ -64,7 +66,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         SinglePress = Both,
         // names the demo and manual devices use
-        IncorrectResponses = IncorrectsOnly, PlusMinus = Both
+        IncorrectResponses = IncorrectsOnly, PlusMinus = Both,
+        // names the speech views use
+        Points = 3
     }
 
     /// <summary>Allows the user to choose between 1 word at a time to playback or consecutively playback.</summary>
