@@ -25,5 +25,13 @@ namespace IxbeVel.Audiometry.LoudnessScalingModel.Interface
 
 		[EnumMember]
 		NonAdaptiveManual,
+
+		// The methods of the loudness scaling data
+		MaxLLD = 100,
+		MaxLLD2,
+		Dyn,
+		Dyn2,
+		Retro,
+		Hughson,
 	}
 }

@@ -23,6 +23,15 @@ namespace IxbeVel.Audiometry.LoudnessScalingModel.Interface
         [EnumMember]
         SpeechNoise,
         [EnumMember]
-        WhiteNoise
+        WhiteNoise,
+
+        // The signals of the loudness scaling data
+        Sine = Tone,
+        Narrowband = NarrowBandNoise,
+        Voice = SpeechNoise,
+        Own = 100,
+        Stimuli,
+        Pulsatin,
+        Harmonic
     }
 }

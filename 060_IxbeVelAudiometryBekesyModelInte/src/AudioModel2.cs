@@ -127,7 +127,12 @@ namespace IxbeVel.Audiometry.BekesyModel.Interface
         Unknown = 0,
         IncreasingSweep = 1,
         DecreasingSweep = 2,
-        Fixed = 3
+        Fixed = 3,
+
+        // The names the session parser uses, in the same order as the audiometer data's methods
+        SemiContinuous = IncreasingSweep,
+        Manual = DecreasingSweep,
+        Logarithmic = Fixed
     }
 
     public enum SignalType
@@ -137,6 +142,7 @@ namespace IxbeVel.Audiometry.BekesyModel.Interface
         /// </summary>
         Unknown = 0,
         Pulsed = 1,
-        Steady = 2
+        Steady = 2,
+        Continuous = Steady
     }
 }

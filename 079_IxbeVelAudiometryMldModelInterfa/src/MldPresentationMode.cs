@@ -9,6 +9,14 @@ namespace IxbeVel.Audiometry.MldModel.Interface
 
         SpiN0,
 
-        S0Npi
+        S0Npi,
+
+        // The names the presentation and the session parser use, in the same order as the
+        // audiometer data's modes
+        SPN0 = SpiN0,
+        S0NP = S0Npi,
+        Simultaneous = S0N0,
+        MaskingGreaterSignal = SpiN0,
+        SignalGreaterMasking = S0Npi
     }
 }

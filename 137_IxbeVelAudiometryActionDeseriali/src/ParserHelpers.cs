@@ -429,7 +429,7 @@ namespace IxbeVel.Audiometry.ActionDeserializer.Interface
         /// </summary>
         /// <param name="level"></param>
         /// <returns></returns>
-        public static double ParseLevel(short level)
+        public static double ParseLevel(this short level)
         {
             //[-32767 := -3276,7]
             if (level == -32767)

@@ -31,6 +31,15 @@ namespace IxbeVel.Audiometry.AblbConfigurationModel
 
         //Commands
 
+        /// <summary>
+        /// Catches any command without a dedicated overload; reaching it means the command type is
+        /// not handled here.
+        /// </summary>
+        public void Process(IDomainCommand<AblbConfigurationId> cmd)
+        {
+            throw new System.InvalidOperationException("Unknown command " + cmd);
+        }
+
         public void Process(AblbSymbolConfigurationCommand cmd)
         {
             var id = cmd.AggregateId;

@@ -19,7 +19,26 @@ namespace IxbeVel.Audiometry.TinnitusModel.Interface
         ISTS,
         FileStreamNoEq,
         SourceA,
-        SourceB
+        SourceB,
+
+        // The tinnitus signals the session parser names
+        PureTone = Tone,
+        Continuous = 100,
+        ContinuousL,
+        ContinuousR,
+        ContinuousLRSame,
+        ContinuousInterauralPhaseDifference,
+        ShortContinuous,
+        EchoBurstHighLevel,
+        EchoBurstLowLevel,
+        EchoBurstMiddleLevel,
+        PulsatingTone,
+        Pulsing,
+        Short,
+        Burst,
+        Long,
+        LongPeriodic,
+        Subjective
     } ;
 
     /// <summary>
@@ -32,7 +51,13 @@ namespace IxbeVel.Audiometry.TinnitusModel.Interface
         Partial,
         Reduced,
         Absent,
-        Undefined
+        Undefined,
+
+        // The names the session parser uses, in the same order as the audiometer data's
+        HasInhibCharMasking = Complete,
+        HasInhibChar = Partial,
+        NoInhibChar = Absent,
+        NotTested = Undefined
     } ;
 
     /// <summary>
@@ -45,6 +70,13 @@ namespace IxbeVel.Audiometry.TinnitusModel.Interface
         Partial,
         None,
         Exacerbation,
-        Undefined
+        Undefined,
+
+        // The names the session parser uses, in the same order as the audiometer data's
+        BeyondLimitHighAndPlausible = Complete,
+        BeyondLimitAndALittlePlausible = Partial,
+        NoBeyondLimitPlausible = None,
+        NoBeyondLimitImplausible = Exacerbation,
+        NotTested = Undefined
     } ;
 }

@@ -2,6 +2,7 @@ using BriteMex.Data.Audiogram.AudCommon;
 using System.Collections.Generic;
 using System.Linq;
 using BriteMex.Data.Audiogram.Aud200_12XML;
+using TAudioSession = BriteMex.Data.Audiogram.Aud200_12XML.TAudioSession;
 using BriteMex.Data.Audiogram.Aud200;
 using IxbeVel.Audiometry.AblbModel.Interface;
 using IxbeVel.Audiometry.ActionDeserializer.Interface;

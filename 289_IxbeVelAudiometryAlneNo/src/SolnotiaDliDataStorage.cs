@@ -14,6 +14,7 @@ using BriteMex.Data.Audiogram;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Data.Audiogram.Aud200;
 using BriteMex.Data.Audiogram.Aud200_6XML;
+using TDLIAudiogram2 = BriteMex.Data.Audiogram.Aud200_6XML.TDLIAudiogram2;
 
 namespace IxbeVel.Audiometry.AlneNo
 {

@@ -16,6 +16,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using BriteMex.Data.Audiogram.Aud200_10XML;
 using BriteMex.Data.Audiogram.Aud200_12XML;
+using TAudioSession = BriteMex.Data.Audiogram.Aud200_12XML.TAudioSession;
 using BriteMex.Data.Audiogram.Aud200_8;
 using LipRead = IxbeVel.Audiometry.LipReadModel.Interface.LipRead;
 using PotentialSentenceList = IxbeVel.Audiometry.LipReadModel.Interface.PotentialSentenceList;

@@ -11,6 +11,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using BriteMex.Data.Audiogram.Aud200_11;
 using BriteMex.Data.Audiogram.Aud200_12XML;
+using TAudioSession = BriteMex.Data.Audiogram.Aud200_12XML.TAudioSession;
 using BriteMex.Data.Audiogram.Aud200_7;
 using QuickSin = IxbeVel.Audiometry.QuickSinModel.Interface.QuickSin;
 using QuickSinTest = IxbeVel.Audiometry.QuickSinModel.Interface.QuickSinTest;

@@ -61,5 +61,18 @@ namespace IxbeVel.Audiometry.GndSiSiDataStore
             // be edited here.
             return true;
         }
+
+        /// <summary>
+        /// Throws instead of returning false, so a caller that tries to edit gets an exception.
+        /// </summary>
+        public override bool Open(SiSiId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
+
+        public override bool Close(SiSiId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
     }
 }

@@ -28,7 +28,24 @@ namespace IxbeVel.Audiometry.Interface
             transFunctionID_0 = SupraAural,
             transFunctionID_1 = CircumAural,
             transFunctionID_2 = Insert,
-            transFunctionID_3 = Unknown
+            transFunctionID_3 = Unknown,
+
+            // The names the session parsers and presentation use
+            Phone = SupraAural,
+            Headphone = SupraAural,
+            AirHeadphone = SupraAural,
+            TDH39 = SupraAural,
+            Radioear = SupraAural,
+            Supraural = SupraAural,
+            Supra_Aural = SupraAural,
+            left = SupraAural,
+            right = SupraAural,
+            HfPhone = CircumAural,
+            Circumaural = CircumAural,
+            Ear = Insert,
+            Other = Unknown,
+            other = Unknown,
+            not_set = Unknown
         }
 
         public AirTransducer(string transducerIdentifier, AirTransducerType transducer)

@@ -20,7 +20,25 @@ namespace IxbeVel.Audiometry.Interface
             SPL,
 
             DecibelHL = HL,
-            DecibelSpl = SPL
+            DecibelSpl = SPL,
+            dB = HL,
+            Db = HL,
+            dBHL = HL,
+            dBHl = HL,
+            Db_HL = HL,
+            DbHl = HL,
+            DeciBel = HL,
+            DecibelHearingLevel = HL,
+            HearingLevel_dBHL = HL,
+            Absolute = HL,
+            Level = HL,
+            dBSPL = SPL,
+            DbSpl = SPL,
+            // dB above the threshold (sensation level), and dB A-weighted
+            [EnumMember]
+            HlRelative,
+            [EnumMember]
+            A
         }
 
         [DataMember]

@@ -29,7 +29,9 @@ namespace IxbeVel.Audiometry.Interface
     public enum Ear
     {
         Left = 0,
-        Right = 1
+        Right = 1,
+        LEFT = Left,
+        RIGHT = Right
     }
 
     public enum QuickSinTestType
@@ -92,6 +94,18 @@ namespace IxbeVel.Audiometry.Interface
         // The names the action deserializers use
         right = Right,
         left = Left,
-        none = Unspecified
+        none = Unspecified,
+        LEFT = Left,
+        RIGHT = Right,
+        BINAURAL = Binaural,
+        LeftEar = Left,
+        RightEar = Right,
+        BinauralEar = Binaural,
+        Bi = Binaural,
+        Both = Binaural,
+        None = Unspecified,
+        Unknown = Unspecified,
+        // no aided ear
+        Unaided = Unspecified
     }
 }

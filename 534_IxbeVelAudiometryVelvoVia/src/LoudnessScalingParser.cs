@@ -5,6 +5,7 @@ using IxbeVel.Audiometry.LoudnessScalingModel.Interface;
 using BriteMex.Data.LoudnessScaling.LoudnessScaling_110;
 using BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1;
 using BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1XML;
+using LoudnessScalingSession = BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1XML.LoudnessScalingSession;
 using LoudnessScaling_100 = BriteMex.Data.LoudnessScaling.LoudnessScaling_100;
 using LoudnessScaling_110 = BriteMex.Data.LoudnessScaling.LoudnessScaling_110;
 using Ear = IxbeVel.Audiometry.Interface.Ear;

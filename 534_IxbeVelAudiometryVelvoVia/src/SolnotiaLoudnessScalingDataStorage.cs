@@ -50,7 +50,7 @@ namespace IxbeVel.Audiometry.VelvoVia
             if (loudnessScalingSession != null)
             {
                 LoudnessScalingParser parser = new LoudnessScalingParser(loudnessScalingSession,
-                    suppliedData.DataType == DataType.LoudnessScalingLeftData ? Ear.Left : Ear.Right);
+                    suppliedData.DataType == DataType.LoudnessScaling_L ? Ear.Left : Ear.Right);
                 return parser.ParseLoudnessScalingTest();
             }
             return null;

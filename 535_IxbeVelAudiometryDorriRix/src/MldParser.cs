@@ -5,6 +5,7 @@ using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.MldModel.Interface;
 using BriteMex.Data.Audiogram.Aud200;
 using BriteMex.Data.Audiogram.Aud200_12XML;
+using TAudioSession = BriteMex.Data.Audiogram.Aud200_12XML.TAudioSession;
 using BriteMex.Data.Audiogram.Aud200_4;
 using BriteMex.Data.Audiogram.AudCommon;
 using Aid = IxbeVel.Audiometry.Interface.Aid;

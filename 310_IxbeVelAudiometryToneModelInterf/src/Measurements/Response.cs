@@ -43,6 +43,7 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
 
         // The responses of the audiometer data
         Heard = Normal,
+        Yes = Normal,
         NotHeard = NoResponse,
         Uncomfortable = 100,
         PowerLimit,

@@ -30,6 +30,14 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
 		[DataMember]
 		public AmbientNoiseStatus AmbientNoise { get; private set; }
 
+		/// <summary>
+		/// Masking counts as applied when the point carries a masking intensity.
+		/// </summary>
+		public bool MaskingApplied
+		{
+			get { return Masking != null; }
+		}
+
 		public TonePoint(Response response, double frequency, Intensity intensity, double maskingFrequency, Intensity masking,
 			Response secondaryResponse, Intensity secondaryIntensity, Intensity maskingThreshold, AmbientNoiseStatus ambientNoise)
 		{
