@@ -14,6 +14,13 @@ namespace IxbeVel.Pmm.SpeechMappingModel.Interface
     [DataContract]
     public class SpeechMappingMeasurement : Measurement
     {
+        [DataMember]
+        public string MeasurementDescription { get; }
+        [DataMember]
+        public Color PreferredColor { get; }
+        [DataMember]
+        public IEnumerable<DynamicCurvePoint> ProbeMicDynamicCurve { get; }
+
         public SpeechMappingMeasurement(int curveId, DateTime? timeOfMeasurement, MeasurementConditions conditions, string comment, IEnumerable<MeasurementPoint> curve, double measuredSignalLevel, string measurementDescription, Color preferredColor, IEnumerable<DynamicCurvePoint> probeMicDynamicCurve)
             : base(curveId, timeOfMeasurement, conditions, comment, curve, measuredSignalLevel)
         {

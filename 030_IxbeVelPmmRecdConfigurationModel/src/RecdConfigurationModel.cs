@@ -1,4 +1,5 @@
 using System;
+using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Common.ApplicationConfiguration.Interface;
 using IxbeVel.Pmm.PmmConfigurationModel.Interface;

@@ -10,6 +10,11 @@ namespace IxbeVel.Pmm.Interface
     public class MeasurementPoint
     {
         /// <summary>
+        /// The frequency of a point the stored data leaves undefined.
+        /// </summary>
+        public const int UnknownValue = -32767;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="MeasurementPoint"/> class for a Pmm measurement.
         /// </summary>
         /// <param name="frequency">the frequency.</param>

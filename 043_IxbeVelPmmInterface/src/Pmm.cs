@@ -19,7 +19,11 @@ namespace IxbeVel.Pmm.Interface
         /// The right ear
         /// </summary>
         [EnumMember]
-        Right
+        Right,
+
+        L = Left,
+
+        R = Right
     }
 
     /// <summary>
@@ -45,7 +49,11 @@ namespace IxbeVel.Pmm.Interface
         /// The coupler fitting mode
         /// </summary>
         [EnumMember]
-        Coupler
+        Coupler,
+
+        REUR = RealEar,
+
+        Binaural = RealEar
     }
 
     /// <summary>

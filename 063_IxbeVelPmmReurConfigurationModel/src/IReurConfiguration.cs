@@ -5,7 +5,7 @@ namespace IxbeVel.Pmm.ReurConfigurationModel.Interface {
 	/// <summary>
 	/// This interface represents the configuration.
 	/// </summary>
-	public interface IReurConfiguration : IConfiguration<Platform.Modules.Common.ConfigurationRepository.Interface.ViewSettingsCategory> {
+	public interface IReurConfiguration : IConfiguration<ValdaVan.Modules.Common.ConfigurationRepository.Interface.ViewSettingsCategory> {
 		/// <summary>
 		/// The color of the curve.
 		/// </summary>

@@ -54,7 +54,19 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         Curve6,
         RECD,
         REOR,
-        REUR
+        REUR,
+        Unknown,
+
+        // The names the modules give the six measurement curves and the RECD/REOR/REUR curves.
+        A1 = Curve1, One = Curve1, IgA = Curve1, Original = Curve1, DifferenceCurve = Curve1, UnconditionalLeft = Curve1,
+        A2 = Curve2, Two = Curve2, IgM = Curve2, Smooth = Curve2, OriginalCurve = Curve2, ChessExcludedLeft = Curve2,
+        A3 = Curve3, Three = Curve3, IgG1 = Curve3, Wavelet = Curve3, TargetCurve = Curve3, ChessIncludedLeft = Curve3,
+        A4 = Curve4, Four = Curve4, IgG2 = Curve4, BayesShrink = Curve4, UnconditionalRight = Curve4,
+        A5 = Curve5, Five = Curve5, IgG3 = Curve5, BayesShrinkWavelet = Curve5, ChessExcludedRight = Curve5,
+        A6 = Curve6, IgG4 = Curve6, SureShrink = Curve6, ChessIncludedRight = Curve6,
+        Recd = RECD, ReferenceMic = RECD, MMeasRight = RECD, Base = RECD, Overlay = RECD, Measured = RECD,
+        Reor = REOR, CurveReog = REOR, Polyline = REOR, Fit = REOR,
+        Reur = REUR, CurveReug = REUR, AbstrCurve1 = REUR, Virtual = REUR
     }
 
     public enum OverlayType
@@ -85,6 +97,8 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
     {
         Step,
         Smooth,
+        Linear = Step,
+        Line = Step,
     }
 
     public enum RangeType
@@ -107,7 +121,8 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         /// <summary>
         /// HL is fixed at 0, so a default Scale value is HL.
         /// </summary>
-        HL = 0, SPL
+        HL = 0, SPL,
+        Linear = HL
     }
 
     public class PmmConfigurationId : ConfigurationModelId

@@ -1,6 +1,6 @@
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataModel;
-using IxbeVel.Pmm.SolnotiaTubeCalibrationDataStore.Interface;
+using IxbeVel.Pmm.GndTubeCalibrationDataStore.Interface;
 using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.TubeCalibrationModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;

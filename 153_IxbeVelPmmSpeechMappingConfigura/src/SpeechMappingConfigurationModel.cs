@@ -104,7 +104,7 @@ namespace IxbeVel.Pmm.SpeechMappingConfigurationModel
             PushBroadbandCorrectionEvent(cmd.AggregateId, cmd.TransactionId, cmd.BroadbandCorrection);
         }
 
-        private void PushCurveResolutionEvent(SpeechMappingConfigurationId id, TransactionId transactionId, Modules.Pmm.PmmConfigurationModel.Interface.CompressionRatioResolution? compressionRatio)
+        private void PushCurveResolutionEvent(SpeechMappingConfigurationId id, TransactionId transactionId, IxbeVel.Pmm.PmmConfigurationModel.Interface.CompressionRatioResolution? compressionRatio)
         {
             _eventStream.Push(transactionId, new CurveResolutionUpdatedEvent(id, compressionRatio));
         }
@@ -119,7 +119,7 @@ namespace IxbeVel.Pmm.SpeechMappingConfigurationModel
             _eventStream.Push(transactionId, new CurveTypeUpdatedEvent(id, curveType));
         }
 
-        private void PushScaleConfigurationEvent(SpeechMappingConfigurationId id, TransactionId transactionId, Modules.Pmm.PmmConfigurationModel.Interface.Scale? scale)
+        private void PushScaleConfigurationEvent(SpeechMappingConfigurationId id, TransactionId transactionId, IxbeVel.Pmm.PmmConfigurationModel.Interface.Scale? scale)
         {
             _eventStream.Push(transactionId, new ScaleConfigurationUpdatedEvent(id, scale));
         }

@@ -18,7 +18,7 @@ namespace IxbeVel.Pmm.SpeechMappingConfigurationModel
         IQueryModel<CurveResolutionUpdatedEvent>,
         IQueryModel<MeasurementTypeUpdatedEvent>
     {
-        public Modules.Pmm.PmmConfigurationModel.Interface.Scale? Scale { get; private set; }
+        public IxbeVel.Pmm.PmmConfigurationModel.Interface.Scale? Scale { get; private set; }
 
         public CompressionRatioResolution? CurveResolution { get; private set; }
 

@@ -11,6 +11,9 @@ namespace IxbeVel.Pmm.ReurModel.Interface
     [System.Runtime.Serialization.DataContractAttribute]
     public class ReurMeasurement : Measurement
     {
+        [System.Runtime.Serialization.DataMember]
+        public IEnumerable<DynamicCurvePoint> ProbeMicDynamicCurve { get; }
+
         public ReurMeasurement(int curveId, DateTime? timeOfMeasurement, MeasurementConditions conditions, string comment, IEnumerable<MeasurementPoint> curve, double measuredSignalLevel, IEnumerable<DynamicCurvePoint> probeMicDynamicCurve)
             : base(curveId, timeOfMeasurement, conditions, comment, curve, measuredSignalLevel)
         {

@@ -4,8 +4,12 @@ using BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.Data.RemHit.Rem200_7XML;
 using IxbeVel.Pmm.RearModel.Interface;
-using IxbeVel.Pmm.RemDataParser;
+using IxbeVel.Pmm.IxteFen;
 using Rem200_2 = BriteMex.Data.RemHit.Rem200_2;
+using RemSession = BriteMex.Data.RemHit.Rem200_7XML.RemSession;
+using Measurement = BriteMex.Data.RemHit.Rem200_6XML.Measurement;
+using MeasurementWithRefMicDynamic = BriteMex.Data.RemHit.Rem200_6XML.Measurement;
+using TTargetCurve = BriteMex.Data.RemHit.Rem200_2XML.TTargetCurve;
 
 namespace IxbeVel.Pmm.RearDataParser
 {
@@ -116,7 +120,7 @@ namespace IxbeVel.Pmm.RearDataParser
         /// </summary>
         private FittingRuleSetting ParseFittingDetails(TTargetCurve targetCurve)
         {
-            var fittingRuleDetails = targetCurve.FittingRuleSetting.Object as Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.IGenericFittingDetails;
+            var fittingRuleDetails = targetCurve.FittingRuleSetting.Object as ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.IGenericFittingDetails;
             if (fittingRuleDetails == null)
                 return null;
             return new FittingRuleSetting(ParseFittingRuleTransducer(fittingRuleDetails.Transducer), 
@@ -195,21 +199,21 @@ namespace IxbeVel.Pmm.RearDataParser
         /// Any transducer outside the listed ones, including values added to the source enum later,
         /// maps to UNKNOWN instead of failing.
         /// </summary>
-        private Transducer ParseFittingRuleTransducer(Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer transducer)
+        private Transducer ParseFittingRuleTransducer(ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer transducer)
         {
             switch (transducer)
             {
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer.HA1:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer.HA1:
                     return Transducer.HA1;
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer.HA2:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer.HA2:
                     return Transducer.HA2;
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer.HDA200:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer.HDA200:
                     return Transducer.HDA200;
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer.DD45:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer.DD45:
                     return Transducer.DD45;
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer.EARTONEINSERT3A:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer.EARTONEINSERT3A:
                     return Transducer.EARTONEINSERT3A;
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer.EARTONEINSERT5A:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Transducer.EARTONEINSERT5A:
                     return Transducer.EARTONEINSERT5A;
             }
             return Transducer.UNKNOWN;
@@ -218,13 +222,13 @@ namespace IxbeVel.Pmm.RearDataParser
         /// <summary>
         /// Couplers other than AC40 and AC73 map to UNKNOWN.
         /// </summary>
-        private Coupler ParseFittingRuleCoupler(Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Coupler coupler)
+        private Coupler ParseFittingRuleCoupler(ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Coupler coupler)
         {
             switch (coupler)
             {
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Coupler.AC40:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Coupler.AC40:
                     return Coupler.AC40;
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Coupler.AC73:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Coupler.AC73:
                     return Coupler.AC73;
             }
             return Coupler.UNKNOWN;
@@ -233,13 +237,13 @@ namespace IxbeVel.Pmm.RearDataParser
         /// <summary>
         /// Earpieces other than FlexTip and PowerDome map to UNKNOWN.
         /// </summary>
-        private Earpiece ParseFittingRuleEarpiece(Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Earpiece earpiece)
+        private Earpiece ParseFittingRuleEarpiece(ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Earpiece earpiece)
         {
             switch (earpiece)
             {
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Earpiece.FlexTip:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Earpiece.FlexTip:
                     return Earpiece.FlexTip;
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Earpiece.PowerDome:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Earpiece.PowerDome:
                     return Earpiece.PowerDome;
             }
             return Earpiece.UNKNOWN;
@@ -248,15 +252,15 @@ namespace IxbeVel.Pmm.RearDataParser
         /// <summary>
         /// Orientations other than the three listed map to UNKNOWN.
         /// </summary>
-        private ReugOrientation ParseFittingRuleReugOrientation(Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.ReugOrientation orientation)
+        private ReugOrientation ParseFittingRuleReugOrientation(ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.ReugOrientation orientation)
         {
             switch (orientation)
             {
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.ReugOrientation.Vertical:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.ReugOrientation.Vertical:
                     return ReugOrientation.Vertical;
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.ReugOrientation.Horizontal90:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.ReugOrientation.Horizontal90:
                     return ReugOrientation.Horizontal90;
-                case Platform.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.ReugOrientation.Horizontal180:
+                case ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.ReugOrientation.Horizontal180:
                     return ReugOrientation.Horizontal180;
             }
             return ReugOrientation.UNKNOWN;

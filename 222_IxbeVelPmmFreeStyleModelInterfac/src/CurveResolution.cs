@@ -12,6 +12,10 @@ namespace IxbeVel.Pmm.FreeStyleModel.Interface
         [EnumMember]
         ThreePointsPerOctave,
         [EnumMember]
-        TwentyFourPointsPerOctave
+        TwentyFourPointsPerOctave,
+
+        Resolution21 = ThreePointsPerOctave,
+
+        Resolution161 = TwentyFourPointsPerOctave
     }
 }

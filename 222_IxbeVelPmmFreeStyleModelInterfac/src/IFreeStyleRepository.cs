@@ -1,13 +1,8 @@
 using NorsaVel.DataModel.Interface;
 using System;
-using Jalvetro.Framework.DI.Interface.ServiceLocation;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Pmm.Interface;
-using NorsaVel.DataStorage.Interface.AsyncInterfaces;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
-using ValdaVan.Modules.Common.EventProcessing.Interface.IntegrationEvents;
-using ValdaVan.Modules.Common.EventProcessing.Interface.ApplicationMessages;
-using ValdaVan.Modules.Common.EventProcessing.Interface.Messages;
 
 namespace IxbeVel.Pmm.FreeStyleModel.Interface
 {

@@ -16,6 +16,9 @@ namespace IxbeVel.Pmm.TubeCalibrationModel.Interface
     [DataContract]
     public class TubeCalibrationTest : Test<Measurement>
     {
+        [DataMember]
+        public DateTime? ReferenceMicCalibrationDate { get; }
+
         public TubeCalibrationTest(DateTime? referencedAudiogramDataId, IEnumerable<Measurement> measurements, DateTime? referenceMicCalibrationDate)
             : base(referencedAudiogramDataId, measurements)
         {

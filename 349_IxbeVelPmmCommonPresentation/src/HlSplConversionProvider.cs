@@ -42,12 +42,12 @@ namespace IxbeVel.Pmm.CommonPresentation
         /// Called by the base class when an ear's fitting details change; tells the interface that
         /// curves converted for that ear are now stale.
         /// </summary>
-        protected override void FittingDetailsChanged(Modules.Pmm.Interface.Ear ear)
+        protected override void FittingDetailsChanged(IxbeVel.Pmm.Interface.Ear ear)
         {
             _messenger.Send(new HlSplConversionChangedEvent(ear));
         }
 
-        public System.Collections.Generic.IEnumerable<CurvePoint> Spl2Hl(System.Collections.Generic.IEnumerable<CurvePoint> curveToConvert, Modules.Pmm.Interface.Ear ear, Modules.Pmm.Interface.FittingMode fittingMode)
+        public System.Collections.Generic.IEnumerable<CurvePoint> Spl2Hl(System.Collections.Generic.IEnumerable<CurvePoint> curveToConvert, IxbeVel.Pmm.Interface.Ear ear, IxbeVel.Pmm.Interface.FittingMode fittingMode)
         {
             if (curveToConvert == null) return null;
 
@@ -76,7 +76,7 @@ namespace IxbeVel.Pmm.CommonPresentation
             return FromICurve(hlCurveIntern);
         }
 
-        public System.Collections.Generic.IEnumerable<CurvePoint> Hl2Spl(System.Collections.Generic.IEnumerable<CurvePoint> curveToConvert, Modules.Pmm.Interface.Ear ear, Modules.Pmm.Interface.FittingMode fittingMode, IntermediatePoints createIntermediatePoints)
+        public System.Collections.Generic.IEnumerable<CurvePoint> Hl2Spl(System.Collections.Generic.IEnumerable<CurvePoint> curveToConvert, IxbeVel.Pmm.Interface.Ear ear, IxbeVel.Pmm.Interface.FittingMode fittingMode, IntermediatePoints createIntermediatePoints)
         {
             if (curveToConvert == null) return null;
 

@@ -12,21 +12,21 @@ namespace IxbeVel.Pmm.CommonPresentation
         /// Any value not listed, including a newly added member, silently falls back to Rec_HB3
         /// rather than throwing.
         /// </summary>
-        public static Transducer ToTransducer(this Modules.Pmm.RearModel.Interface.Transducer transducer)
+        public static Transducer ToTransducer(this IxbeVel.Pmm.RearModel.Interface.Transducer transducer)
         {
             switch (transducer)
             {
-                case Modules.Pmm.RearModel.Interface.Transducer.Rec_HB3:
+                case IxbeVel.Pmm.RearModel.Interface.Transducer.Rec_HB3:
                     return Transducer.Rec_HB3;
-                case Modules.Pmm.RearModel.Interface.Transducer.Rec_HB7:
+                case IxbeVel.Pmm.RearModel.Interface.Transducer.Rec_HB7:
                     return Transducer.Rec_HB7;
-                case Modules.Pmm.RearModel.Interface.Transducer.Rec_HF6:
+                case IxbeVel.Pmm.RearModel.Interface.Transducer.Rec_HF6:
                     return Transducer.Rec_HF6;
-                case Modules.Pmm.RearModel.Interface.Transducer.Rec_HG7:
+                case IxbeVel.Pmm.RearModel.Interface.Transducer.Rec_HG7:
                     return Transducer.Rec_HG7;
-                case Modules.Pmm.RearModel.Interface.Transducer.Rec_HP9:
+                case IxbeVel.Pmm.RearModel.Interface.Transducer.Rec_HP9:
                     return Transducer.Rec_HP9;
-                case Modules.Pmm.RearModel.Interface.Transducer.Rec_HF12:
+                case IxbeVel.Pmm.RearModel.Interface.Transducer.Rec_HF12:
                     return Transducer.Rec_HF12;
             }
 
@@ -36,13 +36,13 @@ namespace IxbeVel.Pmm.CommonPresentation
         /// <summary>
         /// Unlisted couplers fall back to DSM_v1.
         /// </summary>
-        public static Coupler ToCoupler(this Modules.Pmm.RearModel.Interface.Coupler coupler)
+        public static Coupler ToCoupler(this IxbeVel.Pmm.RearModel.Interface.Coupler coupler)
         {
             switch (coupler)
             {
-                case Modules.Pmm.RearModel.Interface.Coupler.DSM_v1:
+                case IxbeVel.Pmm.RearModel.Interface.Coupler.DSM_v1:
                     return Coupler.DSM_v1;
-                case Modules.Pmm.RearModel.Interface.Coupler.ZwVerriegelt_v1:
+                case IxbeVel.Pmm.RearModel.Interface.Coupler.ZwVerriegelt_v1:
                     return Coupler.ZwVerriegelt_v1;
             }
 
@@ -52,13 +52,13 @@ namespace IxbeVel.Pmm.CommonPresentation
         /// <summary>
         /// Unlisted earpieces fall back to Standard.
         /// </summary>
-        public static Earpiece ToEarpiece(this Modules.Pmm.RearModel.Interface.Earpiece earpiece)
+        public static Earpiece ToEarpiece(this IxbeVel.Pmm.RearModel.Interface.Earpiece earpiece)
         {
             switch (earpiece)
             {
-                case Modules.Pmm.RearModel.Interface.Earpiece.Standard:
+                case IxbeVel.Pmm.RearModel.Interface.Earpiece.Standard:
                     return Earpiece.Standard;
-                case Modules.Pmm.RearModel.Interface.Earpiece.SMI:
+                case IxbeVel.Pmm.RearModel.Interface.Earpiece.SMI:
                     return Earpiece.SMI;
             }
 
@@ -68,15 +68,15 @@ namespace IxbeVel.Pmm.CommonPresentation
         /// <summary>
         /// Unlisted orientations fall back to TIP.
         /// </summary>
-        public static ReugOrientation ToReugOrientation(this Modules.Pmm.RearModel.Interface.ReugOrientation orientation)
+        public static ReugOrientation ToReugOrientation(this IxbeVel.Pmm.RearModel.Interface.ReugOrientation orientation)
         {
             switch (orientation)
             {
-                case Modules.Pmm.RearModel.Interface.ReugOrientation.TIP:
+                case IxbeVel.Pmm.RearModel.Interface.ReugOrientation.TIP:
                     return ReugOrientation.TIP;
-                case Modules.Pmm.RearModel.Interface.ReugOrientation.BTE:
+                case IxbeVel.Pmm.RearModel.Interface.ReugOrientation.BTE:
                     return ReugOrientation.BTE;
-                case Modules.Pmm.RearModel.Interface.ReugOrientation.ITE:
+                case IxbeVel.Pmm.RearModel.Interface.ReugOrientation.ITE:
                     return ReugOrientation.ITE;
             }
 
@@ -86,13 +86,13 @@ namespace IxbeVel.Pmm.CommonPresentation
         /// <summary>
         /// Any mode other than Direct or NAL is treated as Direct.
         /// </summary>
-        public static FittingMode ToFittingMode(this Modules.Pmm.Interface.FittingMode fittingMode)
+        public static FittingMode ToFittingMode(this IxbeVel.Pmm.Interface.FittingMode fittingMode)
         {
             switch (fittingMode)
             {
-                case Modules.Pmm.Interface.FittingMode.Direct:
+                case IxbeVel.Pmm.Interface.FittingMode.Direct:
                     return FittingMode.Direct;
-                case Modules.Pmm.Interface.FittingMode.NAL:
+                case IxbeVel.Pmm.Interface.FittingMode.NAL:
                     return FittingMode.NAL;
                 default:
                     return FittingMode.Direct;

@@ -18,7 +18,7 @@ namespace IxbeVel.Pmm.CommonPresentation
     [RegisterType(typeof(ISimpleHlSplConversionProvider))]
     public class SimpleHlSplConversionProvider : ISimpleHlSplConversionProvider, IHlSplConversionProvider, IGlobalSingletonDependency
     {
-        public IEnumerable<CurvePoint> Hl2Spl(IEnumerable<CurvePoint> curveToConvert, Modules.Pmm.Interface.Ear ear, Modules.Pmm.Interface.FittingMode fittingMode, IntermediatePoints createIntermediatePoints)
+        public IEnumerable<CurvePoint> Hl2Spl(IEnumerable<CurvePoint> curveToConvert, IxbeVel.Pmm.Interface.Ear ear, IxbeVel.Pmm.Interface.FittingMode fittingMode, IntermediatePoints createIntermediatePoints)
         {
             // Always the ISO 389-7 table with KEMAR plus the constant 2 dB correction, whatever
             // ear or mode is passed.
@@ -26,7 +26,7 @@ namespace IxbeVel.Pmm.CommonPresentation
             return HlSplCurveConversion(curveToConvert, conversionTable, createIntermediatePoints);
         }
 
-        public IEnumerable<CurvePoint> Spl2Hl(IEnumerable<CurvePoint> curveToConvert, Modules.Pmm.Interface.Ear ear, Modules.Pmm.Interface.FittingMode fittingMode)
+        public IEnumerable<CurvePoint> Spl2Hl(IEnumerable<CurvePoint> curveToConvert, IxbeVel.Pmm.Interface.Ear ear, IxbeVel.Pmm.Interface.FittingMode fittingMode)
         {
             var conversionTable = GetReferenceTable(HlSplConversionType.ISO_389_7WithKemarAndMonauralCorrection);
             return SplHlCurveConversion(curveToConvert, conversionTable);

@@ -31,7 +31,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
                     return Scale.ChangeInHearingLossVsNalNl2;
             }
         }
-        internal static RangeDefinition ParseRangeDefinition(Suite.Plugin.Rem.Data.Configuration.Range range, IDebug debug)
+        internal static RangeDefinition ParseRangeDefinition(BriteMex.Plugin.Rem.Data.Configuration.Range range, IDebug debug)
         {
             // The argument order gain, HL, SPL must match the RangeDefinition constructor.
             // Swapping them would apply one view's limits to another view.
@@ -101,13 +101,13 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
             }
         }
 
-        internal static FittingMode ParseFittingMode(Suite.Plugin.Rem.Types.FittingMode fittingMode, IDebug debug)
+        internal static FittingMode ParseFittingMode(BriteMex.Plugin.Rem.Types.FittingMode fittingMode, IDebug debug)
         {
             switch (fittingMode)
             {
-                case Suite.Plugin.Rem.Types.FittingMode.Spl:
+                case BriteMex.Plugin.Rem.Types.FittingMode.Spl:
                     return FittingMode.Spl;
-                case Suite.Plugin.Rem.Types.FittingMode.HearingLossHl:
+                case BriteMex.Plugin.Rem.Types.FittingMode.HearingLossHl:
                     return FittingMode.HearingLoss;
                 default:
                     debug.Fail("Unexpected value for fittingMode: " + fittingMode);
@@ -117,13 +117,13 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
             }
         }
 
-        internal static PmmConfigurationModel.Interface.CurveStyle ParseCurveStyle(Suite.Plugin.Rem.Data.Configuration.CurveStyle curveStyle, IDebug debug)
+        internal static PmmConfigurationModel.Interface.CurveStyle ParseCurveStyle(BriteMex.Plugin.Rem.Data.Configuration.CurveStyle curveStyle, IDebug debug)
         {
             switch (curveStyle)
             {
-                case Suite.Plugin.Rem.Data.Configuration.CurveStyle.Smooth:
+                case BriteMex.Plugin.Rem.Data.Configuration.CurveStyle.Smooth:
                     return PmmConfigurationModel.Interface.CurveStyle.Smooth;
-                case Suite.Plugin.Rem.Data.Configuration.CurveStyle.Linear:
+                case BriteMex.Plugin.Rem.Data.Configuration.CurveStyle.Linear:
                     return PmmConfigurationModel.Interface.CurveStyle.Linear;
                 default:
                     debug.Fail("Unexpected value for fittingMode: " + curveStyle);

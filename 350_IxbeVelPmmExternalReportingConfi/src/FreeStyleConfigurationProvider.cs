@@ -116,7 +116,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
         /// Every command in this class gets a fresh TransactionId, so each setting travels as its
         /// own transaction.
         /// </summary>
-        private void UpdateScaling(Suite.Plugin.Shared.Vsm.Types.GraphType viewModeScale)
+        private void UpdateScaling(BriteMex.Plugin.Shared.Vsm.Types.GraphType viewModeScale)
         {
             var command = new ScaleConfigurationCommand<FreeStyleConfigurationId>(
                 new TransactionId(), FreeStyleConfigurationId.UniqueId, CommonParsers.ParseScale(viewModeScale, _debug));
@@ -221,7 +221,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
         /// Each ear gets its own parser over that ear's VisibilityOneSide, and each parser is still
         /// indexed by all six curve ids.
         /// </summary>
-        private void UpdateVisibility(Suite.Plugin.Rem.Data.Configuration.Visibility curveVisibility)
+        private void UpdateVisibility(BriteMex.Plugin.Rem.Data.Configuration.Visibility curveVisibility)
         {
             var command =
                 new CurveVisibilityCommand<FreeStyleConfigurationId>(new TransactionId(),
@@ -237,7 +237,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
             _messenger.Send(command);
         }
 
-        private void UpdateFrequencyWeighting(Suite.Plugin.Rem.Types.FrequencyWeighting frequencyWeighting)
+        private void UpdateFrequencyWeighting(BriteMex.Plugin.Rem.Types.FrequencyWeighting frequencyWeighting)
         {
             var command = new Convenience.FrequencyWeightingUpdatedCommand(new TransactionId(), FreeStyleConfigurationId.UniqueId,
                 ParseFrequencyWeighting(frequencyWeighting));
@@ -248,13 +248,13 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
         /// Linear and Octave map one to one. Any other value is reported through _debug.Fail and
         /// then treated as Linear, so a command is still sent.
         /// </summary>
-        private FreeStyleConfigurationModel.Interface.FrequencyWeighting ParseFrequencyWeighting(Suite.Plugin.Rem.Types.FrequencyWeighting frequencyWeighting)
+        private FreeStyleConfigurationModel.Interface.FrequencyWeighting ParseFrequencyWeighting(BriteMex.Plugin.Rem.Types.FrequencyWeighting frequencyWeighting)
         {
             switch (frequencyWeighting)
             {
-                case Suite.Plugin.Rem.Types.FrequencyWeighting.Linear:
+                case BriteMex.Plugin.Rem.Types.FrequencyWeighting.Linear:
                     return FreeStyleConfigurationModel.Interface.FrequencyWeighting.Linear;
-                case Suite.Plugin.Rem.Types.FrequencyWeighting.Octave:
+                case BriteMex.Plugin.Rem.Types.FrequencyWeighting.Octave:
                     return FreeStyleConfigurationModel.Interface.FrequencyWeighting.Octave;
                 default:
                     _debug.Fail("Unexpected value for frequencyWeighting: " + frequencyWeighting);
@@ -262,7 +262,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
             }
         }
 
-        private void UpdateCurveColors(Suite.Plugin.Rem.Data.Configuration.ColorCollection curveColors)
+        private void UpdateCurveColors(BriteMex.Plugin.Rem.Data.Configuration.ColorCollection curveColors)
         {
             var command =
                 new CurveColorCommand<FreeStyleConfigurationId>(new TransactionId(), FreeStyleConfigurationId.UniqueId,
@@ -271,7 +271,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
             _messenger.Send(command);
         }
 
-        private void UpdateFittingMode(Suite.Plugin.Rem.Types.FittingMode fittingMode)
+        private void UpdateFittingMode(BriteMex.Plugin.Rem.Types.FittingMode fittingMode)
         {
             var command =
                 new FittingModeCommand<FreeStyleConfigurationId>(new TransactionId(), FreeStyleConfigurationId.UniqueId,
@@ -310,7 +310,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
         /// Only the notification ids listed here are forwarded, and others are silently ignored.
         /// ValueObject must hold the type that matches the id, or the cast throws.
         /// </summary>
-        private void _freeStyleViewOptions_OptionsChangedId(object sender, Suite.Plugin.EventArgsId<ViewOptionsNotificationID> e)
+        private void _freeStyleViewOptions_OptionsChangedId(object sender, BriteMex.Plugin.EventArgsId<ViewOptionsNotificationID> e)
         {
             switch (e.Id)
             {
@@ -324,11 +324,11 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
                     break;
 
                 case ViewOptionsNotificationID.ViewModeScale:
-                    UpdateScaling((Suite.Plugin.Shared.Vsm.Types.GraphType)e.ValueObject);
+                    UpdateScaling((BriteMex.Plugin.Shared.Vsm.Types.GraphType)e.ValueObject);
                     break;
 
                 case ViewOptionsNotificationID.CurveVisibility:
-                    UpdateVisibility((Suite.Plugin.Rem.Data.Configuration.Visibility)e.ValueObject);
+                    UpdateVisibility((BriteMex.Plugin.Rem.Data.Configuration.Visibility)e.ValueObject);
                     break;
 
                 case ViewOptionsNotificationID.F2BViewMode_01:
@@ -340,7 +340,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
                     break;
 
                 case ViewOptionsNotificationID.FrequencyWeighting:
-                    UpdateFrequencyWeighting((Suite.Plugin.Rem.Types.FrequencyWeighting)e.ValueObject);
+                    UpdateFrequencyWeighting((BriteMex.Plugin.Rem.Types.FrequencyWeighting)e.ValueObject);
                     break;
             }
         }
@@ -367,17 +367,17 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
         /// Only colors, fitting mode and style come from the plugin view. Other notification ids
         /// are ignored.
         /// </summary>
-        private void _pluginViewOptions_OptionsChangedId(object sender, Suite.Plugin.EventArgsId<ViewOptionsNotificationID> e)
+        private void _pluginViewOptions_OptionsChangedId(object sender, BriteMex.Plugin.EventArgsId<ViewOptionsNotificationID> e)
         {
             switch (e.Id)
             {
                 case ViewOptionsNotificationID.CurveColors:
 
-                    UpdateCurveColors((Suite.Plugin.Rem.Data.Configuration.ColorCollection)e.ValueObject);
+                    UpdateCurveColors((BriteMex.Plugin.Rem.Data.Configuration.ColorCollection)e.ValueObject);
                     break;
 
                 case ViewOptionsNotificationID.FittingMode:
-                    UpdateFittingMode((Suite.Plugin.Rem.Types.FittingMode)e.ValueObject);
+                    UpdateFittingMode((BriteMex.Plugin.Rem.Types.FittingMode)e.ValueObject);
                     break;
 
                 case ViewOptionsNotificationID.CurveStyle:

@@ -21,19 +21,19 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
   /// </summary>
   internal class CurveParser<TPoint> where TPoint : IBasePoint
   {
-    public CurveParser(Suite.Modules.FftCurve.Interface.Curve low, Suite.Modules.FftCurve.Interface.Curve high,
-      Suite.Modules.FftCurve.Interface.Curve peak, Func<int, int, int, int, TPoint> createPoint)
+    public CurveParser(BriteMex.Modules.FftCurve.Interface.Curve low, BriteMex.Modules.FftCurve.Interface.Curve high,
+      BriteMex.Modules.FftCurve.Interface.Curve peak, Func<int, int, int, int, TPoint> createPoint)
     {
       Points = ParsePoints(low, high, peak, createPoint);
     }
 
-    public CurveParser(Suite.Modules.FftCurve.Interface.Curve low, Suite.Modules.FftCurve.Interface.Curve high,
+    public CurveParser(BriteMex.Modules.FftCurve.Interface.Curve low, BriteMex.Modules.FftCurve.Interface.Curve high,
       Func<int, int, int, TPoint> createPoint)
     {
       Points = ParsePoints(low, high, createPoint);
     }
 
-    public CurveParser(Suite.Modules.FftCurve.Interface.Curve targetCurve, Func<int, int, TPoint> createPoint)
+    public CurveParser(BriteMex.Modules.FftCurve.Interface.Curve targetCurve, Func<int, int, TPoint> createPoint)
     {
       Points = ParsePoints(targetCurve, createPoint);
     }
@@ -42,8 +42,8 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
     /// The three curves are zipped by index, not matched by frequency. Any length mismatch yields
     /// an empty list, and an index whose frequencies differ is skipped rather than aligned.
     /// </summary>
-    private List<TPoint> ParsePoints(Suite.Modules.FftCurve.Interface.Curve low,
-      Suite.Modules.FftCurve.Interface.Curve high, Suite.Modules.FftCurve.Interface.Curve peak,
+    private List<TPoint> ParsePoints(BriteMex.Modules.FftCurve.Interface.Curve low,
+      BriteMex.Modules.FftCurve.Interface.Curve high, BriteMex.Modules.FftCurve.Interface.Curve peak,
       Func<int, int, int, int, TPoint> createPoint)
     {
       var points = new List<TPoint>();
@@ -70,8 +70,8 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
     /// <summary>
     /// Same index-wise pairing as the three-curve overload; unequal counts give an empty list.
     /// </summary>
-    private List<TPoint> ParsePoints(Suite.Modules.FftCurve.Interface.Curve low,
-      Suite.Modules.FftCurve.Interface.Curve high, Func<int, int, int, TPoint> createPoint)
+    private List<TPoint> ParsePoints(BriteMex.Modules.FftCurve.Interface.Curve low,
+      BriteMex.Modules.FftCurve.Interface.Curve high, Func<int, int, int, TPoint> createPoint)
     {
       var points = new List<TPoint>();
       if (low.Points.Count != high.Points.Count)
@@ -94,7 +94,7 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
     /// <summary>
     /// Single curve: every point is passed through, and only the point's own validity filters it.
     /// </summary>
-    private List<TPoint> ParsePoints(Suite.Modules.FftCurve.Interface.Curve targetCurve,
+    private List<TPoint> ParsePoints(BriteMex.Modules.FftCurve.Interface.Curve targetCurve,
       Func<int, int, TPoint> createPoint)
     {
       var points = new List<TPoint>();

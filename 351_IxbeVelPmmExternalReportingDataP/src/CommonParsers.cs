@@ -38,13 +38,13 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
             return source.ReferencedAudiogramId;
         }
 
-        public static FittingMode ConverFittingMode(Suite.Plugin.Rem.Types.FittingMode fittingMode, IDebug _debug)
+        public static FittingMode ConverFittingMode(BriteMex.Plugin.Rem.Types.FittingMode fittingMode, IDebug _debug)
         {
             switch (fittingMode)
             {
-                case Suite.Plugin.Rem.Types.FittingMode.Real:
+                case BriteMex.Plugin.Rem.Types.FittingMode.Real:
                     return FittingMode.Real;
-                case Suite.Plugin.Rem.Types.FittingMode.Acoustic:
+                case BriteMex.Plugin.Rem.Types.FittingMode.Acoustic:
                     return FittingMode.Acoustic;
                 // Unknown modes are reported through the debug service and then mapped to the
                 // default FittingMode rather than throwing, so parsing continues.

@@ -7,7 +7,7 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
     /// Wraps one stored record with the timestamp that identifies it and the timestamp of its
     /// linked audiogram, if any.
     /// </summary>
-    public class PmmDataContainer : Libraries.DataStorage.Interface.ISuppliedData<DateTime>
+    public class PmmDataContainer : NorsaVel.DataStorage.Interface.ISuppliedData<DateTime>
     {
         public PmmDataContainer(Record content, DateTime dataId, DateTime? referencedAudiogramDataId)
         {

@@ -38,12 +38,12 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
         {
             // Only WxReflex entries are used for the date, so data stored only under other test
             // types leaves the result undated.
-            if (suppliedData.Content[Suite.Plugin.Rem.Data.StateStore.TestType.WxReflex].Any())
+            if (suppliedData.Content[BriteMex.Plugin.Rem.Data.StateStore.TestType.WxReflex].Any())
             {
                 // The descending Timestamp order puts the latest entry first; among entries with
                 // equal times the earlier one in source order is kept.
                 var latest = suppliedData
-                    .Content[Suite.Plugin.Rem.Data.StateStore.TestType.WxReflex].
+                    .Content[BriteMex.Plugin.Rem.Data.StateStore.TestType.WxReflex].
                     OrderByDescending(x => x.Value.Timestamp).FirstOrDefault().Value;
 
                 if (latest != null)

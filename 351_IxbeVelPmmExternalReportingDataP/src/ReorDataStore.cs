@@ -38,13 +38,13 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
         {
             // The date is taken only from the WxTymp entries, so a record with data under other
             // test types but none here is dated default(DateTime).
-            if (suppliedData.Content[Suite.Plugin.Rem.Data.StateStore.TestType.WxTymp].Any())
+            if (suppliedData.Content[BriteMex.Plugin.Rem.Data.StateStore.TestType.WxTymp].Any())
             {
                 // OrderByDescending then FirstOrDefault picks the entry with the largest
                 // Timestamp; with equal timestamps the first in source order wins, since the sort
                 // is stable.
                 var latest = suppliedData
-                    .Content[Suite.Plugin.Rem.Data.StateStore.TestType.WxTymp]
+                    .Content[BriteMex.Plugin.Rem.Data.StateStore.TestType.WxTymp]
                     .OrderByDescending(x => x.Value.Timestamp).FirstOrDefault().Value;
 
                 if (latest != null)

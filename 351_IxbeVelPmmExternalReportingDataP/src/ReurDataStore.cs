@@ -38,12 +38,12 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
         {
             // Only WxAr entries date the result; if they are empty the method returns
             // default(DateTime) even when other test types hold data.
-            if (suppliedData.Content[Suite.Plugin.Rem.Data.StateStore.TestType.WxAr].Any())
+            if (suppliedData.Content[BriteMex.Plugin.Rem.Data.StateStore.TestType.WxAr].Any())
             {
                 // Sorting by Timestamp descending makes the first element the latest entry; ties
                 // keep source order.
                 var latest = suppliedData
-                    .Content[Suite.Plugin.Rem.Data.StateStore.TestType.WxAr]
+                    .Content[BriteMex.Plugin.Rem.Data.StateStore.TestType.WxAr]
                     .OrderByDescending(x => x.Value.Timestamp).FirstOrDefault().Value;
 
                 if (latest != null)

@@ -19,7 +19,7 @@ namespace IxbeVel.Pmm.FreeStylePresentation {
             double sum = 0;
             foreach(CurvePoint cp in points) {
                 if (!double.IsNaN(cp.Level)) {
-                    sum += Math.Pow(10, (cp.Level + Modules.Pmm.CommonPresentation.Utility.PmmUtility.AWeightingCorrection(cp.Frequency)) / 10);
+                    sum += Math.Pow(10, (cp.Level + IxbeVel.Pmm.CommonPresentation.Utility.PmmUtility.AWeightingCorrection(cp.Frequency)) / 10);
                 }
             }
             // Returns ten times the level in dB, truncated. For example, two points at 60 dB after

@@ -1,11 +1,11 @@
 using System;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.Pmm.FreeStyleModel.Interface;
 using IxbeVel.Pmm.CynoNo.Interface;
 using IxbeVel.Pmm.ActionDeserializer.Interface;
-using IxbeVel.Pmm.SolnotiaRemDataStore;
+using IxbeVel.Pmm.IxteFen;
 using IxbeVel.Pmm.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
@@ -61,6 +61,19 @@ namespace IxbeVel.Pmm.CynoNo
 		protected override bool ExtractReadOnly(ISolnotiaActionData suppliedData)
 		{
 			return true;
+		}
+
+		/// <summary>
+		/// The stored actions are read only; they are never opened for editing.
+		/// </summary>
+		public override bool Open(TModelId modelId)
+		{
+			throw new NotSupportedException("We do not support open and close of data for editing.");
+		}
+
+		public override bool Close(TModelId modelId)
+		{
+			throw new NotSupportedException("We do not support open and close of data for editing.");
 		}
 	}
 

@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using IxbeVel.Pmm.Interface;
-using IxbeVel.Pmm.SolnotiaRemDataStore;
+using IxbeVel.Pmm.IxteFen;
 using IxbeVel.Pmm.FreeStyleModel.Interface;
 using BriteMex.Data.RemHit.Rem200_7XML;
 using FSM = IxbeVel.Pmm.FreeStyleModel.Interface;
+using DynamicCurveWithExtension = BriteMex.Data.RemHit.Rem200_6XML.DynamicCurveWithExtension;
 
 namespace IxbeVel.Pmm.CynoNo
 {

@@ -3,16 +3,16 @@ namespace IxbeVel.Pmm.GndRecdDataStore
     // Suppose to be an Observable Data Store that contains all analysis result from 'Pmm Analysis Modules'
 
     using System;
-    using ActionDeserializer.Interface;
-    using Framework.DI.Interface.Register;
+    using IxbeVel.Pmm.ActionDeserializer.Interface;
+    using Jalvetro.Framework.DI.Interface.Register;
     using Interface;
-    using Libraries.DataStorage;
-    using Platform.Modules.Common.EventProcessing.Interface;
-    using Platform.Modules.Common.EventProcessing.Interface.DomainModeling;
-    using Platform.Modules.Common.Logger.Interface;
+    using NorsaVel.DataStorage;
+    using ValdaVan.Modules.Common.EventProcessing.Interface;
+    using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+    using ValdaVan.Modules.Common.Logger.Interface;
     using RecdModel.Interface;
-    using Gnd.GndXml.Interface;
-    using GndRemDataStore;
+    using IxbeVel.Solnotia.SyraRix.Interface;
+    using IxbeVel.Pmm.IxteFen;
 
     /// <summary>
     /// Data store for one ear's RECD tests, keyed by model id and measurement time. Each supplied

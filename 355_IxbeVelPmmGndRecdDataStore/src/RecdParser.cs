@@ -2,11 +2,11 @@ namespace IxbeVel.Pmm.GndRecdDataStore
 {
     using System;
     using System.Collections.Generic;
-    using GndRemDataStore;
+    using IxbeVel.Pmm.IxteFen;
     using RecdModel.Interface;
-    using Suite.Data.RemHit.Rem200_1;
-    using Suite.Data.RemHit.RemHit200;
-    using Suite.Data.RemHit.Rem200_7XML;
+    using BriteMex.Data.RemHit.Rem200_1;
+    using BriteMex.Data.RemHit.RemHit200;
+    using BriteMex.Data.RemHit.Rem200_7XML;
 
     /// <summary>
     /// Builds one RecdTest from a single RemSession. All parsing happens in the constructor, so
@@ -42,7 +42,7 @@ namespace IxbeVel.Pmm.GndRecdDataStore
         /// their defaults. The test then has an empty measurement list and a null coupler time.
         /// </summary>
         private void ParseMeasurement(Measurement measurement, TCouplerType couplerType,
-            Suite.Data.Common.TNOAHDateAndTime measDateTime)
+            BriteMex.Data.Common.TNOAHDateAndTime measDateTime)
         {
             if (measurement.IsValid())
             {

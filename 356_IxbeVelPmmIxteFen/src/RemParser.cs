@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.Pmm.Interface;
 using BriteMex.Data.Common;
 using BriteMex.Data.RemHit.Rem200_1;

@@ -2,7 +2,7 @@ using System;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage;
 using NorsaVel.DataStorage.Interface;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.Pmm.ActionDeserializer.Interface;
 using IxbeVel.Pmm.FendeMex.Interface;
 using IxbeVel.Pmm.ReorModel.Interface;
@@ -67,7 +67,7 @@ namespace IxbeVel.Pmm.FendeMex
             {
                 // The audiogram reference is read from the raw action, not from the deserialized
                 // session, so it is kept even if the session omits it.
-                var remParser = new ReorParser(remSession, SolnotiaRemDataStore.RemParser.ExtractReferencedAudiogramDataId(suppliedData));
+                var remParser = new ReorParser(remSession, IxteFen.RemParser.ExtractReferencedAudiogramDataId(suppliedData));
                 return remParser.ParseReorTest();
             }
             return null;
@@ -83,6 +83,19 @@ namespace IxbeVel.Pmm.FendeMex
         protected override  bool ExtractReadOnly(ISolnotiaActionData suppliedData)
         {
             return true;
+        }
+
+        /// <summary>
+        /// The stored actions are read only; they are never opened for editing.
+        /// </summary>
+        public override bool Open(TModelId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
+
+        public override bool Close(TModelId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
         }
     }
 

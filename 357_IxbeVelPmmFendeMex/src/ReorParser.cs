@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using NorsaVel.BinarySerializer;
-using IxbeVel.Pmm.SolnotiaRemDataStore;
+using IxbeVel.Pmm.IxteFen;
 using IxbeVel.Pmm.ReorModel.Interface;
 using BriteMex.Data.RemHit.Rem200_7XML;
 using IxbeVel.Pmm.Interface;
+using Measurement = BriteMex.Data.RemHit.Rem200_6XML.Measurement;
 
 namespace IxbeVel.Pmm.FendeMex
 {

@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using IxbeVel.Pmm.ReurModel.Interface;
-using IxbeVel.Pmm.SolnotiaRemDataStore;
+using IxbeVel.Pmm.IxteFen;
 using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.Data.RemHit.Rem200_7XML;
-using Measurement = BriteMex.Data.RemHit.Rem200_7XML.Measurement;
+using Measurement = BriteMex.Data.RemHit.Rem200_6XML.Measurement;
+using RemSession = BriteMex.Data.RemHit.Rem200_7XML.RemSession;
 
 namespace IxbeVel.Pmm.TelbeNix
 {

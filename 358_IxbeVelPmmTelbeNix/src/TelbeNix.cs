@@ -1,7 +1,7 @@
 using System;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.Pmm.TelbeNix.Interface;
 using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.ReurModel.Interface;
@@ -10,7 +10,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.Logger.Interface;
 using BriteMex.Data.RemHit.Rem200_7XML;
 using IxbeVel.Pmm.ActionDeserializer.Interface;
-using IxbeVel.Pmm.SolnotiaRemDataStore;
+using IxbeVel.Pmm.IxteFen;
 
 namespace IxbeVel.Pmm.TelbeNix
 {
@@ -85,6 +85,19 @@ namespace IxbeVel.Pmm.TelbeNix
       protected override bool ExtractReadOnly(ISolnotiaActionData suppliedData)
       {
          return true;
+      }
+
+      /// <summary>
+      /// The stored actions are read only; they are never opened for editing.
+      /// </summary>
+      public override bool Open(TModelId modelId)
+      {
+         throw new NotSupportedException("We do not support open and close of data for editing.");
+      }
+
+      public override bool Close(TModelId modelId)
+      {
+         throw new NotSupportedException("We do not support open and close of data for editing.");
       }
    }
 

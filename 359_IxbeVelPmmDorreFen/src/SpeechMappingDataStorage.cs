@@ -1,7 +1,7 @@
 using System;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage;
-using IxbeVel.Pmm.SolnotiaRemDataStore;
+using IxbeVel.Pmm.IxteFen;
 using IxbeVel.Pmm.DorreFen.Interface;
 using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.ActionDeserializer.Interface;
@@ -13,7 +13,7 @@ using BriteMex.Data.SpeechMapping0;
 namespace IxbeVel.Pmm.DorreFen {
 	[RegisterTypeAttribute(typeof(ISpeechMappingDataStorage<>))]
 	public class SpeechMappingDataStorage<TModelId>
-		: DataStorageBase<TModelId, DateTime, SpeechMappingTest, Solnotia.SolnotiaXml.Interface.ISolnotiaActionData>
+		: DataStorageBase<TModelId, DateTime, SpeechMappingTest, IxbeVel.Solnotia.SyraRix.Interface.ISolnotiaActionData>
 		, ISpeechMappingDataStorage<TModelId> where TModelId : ModelIdWithEarSide, new( ) {
 		private readonly ISpeechMappingActionDeserializer _deserializer;
 
@@ -26,7 +26,7 @@ namespace IxbeVel.Pmm.DorreFen {
 	    /// A record the deserializer cannot turn into an occlusion yields null instead of a test,
 	    /// so callers must expect null per record.
 	    /// </summary>
-	    protected override SpeechMappingTest ExtractData( Solnotia.SolnotiaXml.Interface.ISolnotiaActionData suppliedData ) {
+	    protected override SpeechMappingTest ExtractData( IxbeVel.Solnotia.SyraRix.Interface.ISolnotiaActionData suppliedData ) {
 			SpeechMappinOcclusion parsedSpeechMappingOcclusion = _deserializer.Deserialize( suppliedData );
 			if(parsedSpeechMappingOcclusion == null) {
 				return null;
@@ -46,7 +46,7 @@ namespace IxbeVel.Pmm.DorreFen {
 		/// The stored action time is used as the measurement date and acts as the key type of this
 		/// storage.
 		/// </summary>
-		protected override DateTime ExtractDateOfMeasurement( Solnotia.SolnotiaXml.Interface.ISolnotiaActionData suppliedData ) {
+		protected override DateTime ExtractDateOfMeasurement( IxbeVel.Solnotia.SyraRix.Interface.ISolnotiaActionData suppliedData ) {
 			return suppliedData.ActionTime;
 		}
 
@@ -55,7 +55,7 @@ namespace IxbeVel.Pmm.DorreFen {
 		/// Tests are never edited in place, so every record is reported as read-only whatever it
 		/// contains.
 		/// </summary>
-		protected override bool ExtractReadOnly( Solnotia.SolnotiaXml.Interface.ISolnotiaActionData suppliedData ) {
+		protected override bool ExtractReadOnly( IxbeVel.Solnotia.SyraRix.Interface.ISolnotiaActionData suppliedData ) {
 			// Every Speech Mapping Occlusion in R-EM is saved as new ActionDataStream. They are read only!
 			return true;
 		}

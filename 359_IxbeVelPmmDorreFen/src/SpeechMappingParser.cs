@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using IxbeVel.Pmm.SolnotiaRemDataStore;
+using IxbeVel.Pmm.IxteFen;
 using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.SpeechMappingModel.Interface;
 using BriteMex.Data.SpeechMapping0;

@@ -1,4 +1,3 @@
-using ValdaVan.Modules.Common.EventProcessing.Interface.MessageBus;
 
 namespace IxbeVel.Pmm.NoiseReductionModel.Interface.Commands
 {

@@ -1,13 +1,13 @@
 namespace IxbeVel.Pmm.FreeStylePresentation.ReportElementDefinition.FreeStyleLegend
 {
-    using Framework.DI.Interface;
-    using Framework.DI.Interface.Register;
-    using Tools.CustomTool.Interface;
-    using Modules.Pmm.FreeStyleConfigurationModel.Interface;
-    using Modules.Pmm.FreeStylePresentation.ViewModel.FreeStyleLegend;
-    using Modules.ReportBuilder.ReportBuilderModel.Interface;
-    using Modules.ReportBuilder.ReportBuilderModel.Interface.Definition;
-    using Modules.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
+    using Jalvetro.Framework.DI.Interface;
+    using Jalvetro.Framework.DI.Interface.Register;
+    using Jalvetro.Tools.CustomTool.Interface;
+    using IxbeVel.Pmm.FreeStyleConfigurationModel.Interface;
+    using IxbeVel.Pmm.FreeStylePresentation.ViewModel.FreeStyleLegend;
+    using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
+    using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
+    using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
 
@@ -175,8 +175,8 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ReportElementDefinition.FreeStyleLeg
                 .SetBooleanSetting("F2BSettingKey", true)
                 .SetStringSetting("FrequencyWeighting", FrequencyWeighting.None.ToString())
                 .SetTranslatableSetting("HeaderText", Lang.DefaultHeaderText())
-                .SetStringSetting("EarState", Modules.Pmm.Interface.Ear.Right.ToString())
-                .SetStringSetting("FittingMode", Modules.Pmm.Interface.FittingMode.FreeFitting.ToString())
+                .SetStringSetting("EarState", IxbeVel.Pmm.Interface.Ear.Right.ToString())
+                .SetStringSetting("FittingMode", IxbeVel.Pmm.Interface.FittingMode.FreeFitting.ToString())
                 .SetColorSetting("FreeStyleCurve1Color", "#9400D3")
                 .SetColorSetting("FreeStyleCurve2Color", "#FF8C00")
                 .SetColorSetting("FreeStyleCurve3Color", "#87CEFA")

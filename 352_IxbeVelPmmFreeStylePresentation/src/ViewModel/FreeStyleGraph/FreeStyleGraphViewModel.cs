@@ -133,7 +133,7 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ViewModel.FreeStyleGraph
         /// Subscribes to every live configuration and data event before any settings exist, then
         /// builds an empty graph. Stored settings arrive later through Initialize.
         /// </summary>
-        public FreeStyleGraphViewModel(IGUIMessenger messenger, ICurrentFreeStyleController<FreeStyleLId> currentFreeStyleLeftController, ICurrentFreeStyleController<FreeStyleRId> currentFreeStyleRightController, IConfigurationRepository<Platform.Modules.Common.ConfigurationRepository.Interface.ViewSettingsCategory> configurationRepository, IRangeProvider rangeProvider, IHlSplConversionProvider splConversionProvider, IUclPredictionProvider uclPredictionProvider, IPmmSymbolProvider pmmSymbolProvider, IReferencedAudiogramSupplier referencedAudiogramSupplier, ITinnitusSupplier tinnitusSupplier, ILogger logger, ILazyResolve lazyResolver, IGraphRangeGenerator graphRangeGenerator)
+        public FreeStyleGraphViewModel(IGUIMessenger messenger, ICurrentFreeStyleController<FreeStyleLId> currentFreeStyleLeftController, ICurrentFreeStyleController<FreeStyleRId> currentFreeStyleRightController, IConfigurationRepository<ValdaVan.Modules.Common.ConfigurationRepository.Interface.ViewSettingsCategory> configurationRepository, IRangeProvider rangeProvider, IHlSplConversionProvider splConversionProvider, IUclPredictionProvider uclPredictionProvider, IPmmSymbolProvider pmmSymbolProvider, IReferencedAudiogramSupplier referencedAudiogramSupplier, ITinnitusSupplier tinnitusSupplier, ILogger logger, ILazyResolve lazyResolver, IGraphRangeGenerator graphRangeGenerator)
             : base(configurationRepository, logger)
         {
             // A fresh identity per instance, so two graph elements in one report can be told
@@ -618,7 +618,7 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ViewModel.FreeStyleGraph
             var cartesionPoints = new List<PmmSymbol>();
             cartesionPoints.Add(new PmmSymbol(100, 0));
             cartesionPoints.Add(new PmmSymbol(11500, 0));
-            var curveLine = new Libraries.GraphLibrary.Shape.LineShape();
+            var curveLine = new NorsaVel.GraphLibrary.Shape.LineShape();
             curveLine.SetFormatting(Brushes.Black, 1, 1);
             curveLine.SetLine(cartesionPoints);
             this.Series.Add(curveLine);
@@ -1240,7 +1240,7 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ViewModel.FreeStyleGraph
             ParseOverlaySettings();
             if (_visibleOverlays.Contains(OverlayType.Severity))
             {
-                _severityOverlayBoundaries = new SeverityOverlayPoints(_settings.GetComplexXmlSetting<Modules.Common.SeveritySettingsEditor.Interface.SeverityOverlayBoundary[]>(FreeStyle_SEVERITY_SETTING_KEY));
+                _severityOverlayBoundaries = new SeverityOverlayPoints(_settings.GetComplexXmlSetting<IxbeVel.Common.SeveritySettingsEditor.Interface.SeverityOverlayBoundary[]>(FreeStyle_SEVERITY_SETTING_KEY));
             }
         }
 

@@ -3,13 +3,13 @@ namespace IxbeVel.Pmm.NoiseReductionPresentation.ReportElementDefinition.NoiseRe
     using System;
     using System.Diagnostics.CodeAnalysis;
     using System.Resources;
-    using Framework.DI.Interface;
-    using Framework.DI.Interface.Register;
-    using Modules.Pmm.NoiseReductionPresentation.ViewModel.NoiseReductionLegend;
-    using Modules.ReportBuilder.ReportBuilderModel.Interface;
-    using Modules.ReportBuilder.ReportBuilderModel.Interface.Definition;
-    using Modules.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
-    using Tools.CustomTool.Interface;
+    using Jalvetro.Framework.DI.Interface;
+    using Jalvetro.Framework.DI.Interface.Register;
+    using IxbeVel.Pmm.NoiseReductionPresentation.ViewModel.NoiseReductionLegend;
+    using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
+    using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
+    using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
+    using Jalvetro.Tools.CustomTool.Interface;
 
     /// <summary>
     /// Class providing definition for custom Noise Reduction Legend object and and settng editors.
@@ -155,7 +155,7 @@ namespace IxbeVel.Pmm.NoiseReductionPresentation.ReportElementDefinition.NoiseRe
             // odd-numbered curves carry a visibility flag, one flag per curve pair.
             return new ReportElementSettingsVO(this.ElementType, this.ElementVersion)
                 .SetTranslatableSetting("HeaderText",Lang.DefaultHeaderText())
-                .SetStringSetting("EarKey", Modules.Pmm.Interface.Ear.Left.ToString())
+                .SetStringSetting("EarKey", IxbeVel.Pmm.Interface.Ear.Left.ToString())
                 .SetColorSetting("Curve1Color", "#9400D3")
                 .SetColorSetting("Curve2Color", "#FF8C00")
                 .SetColorSetting("Curve3Color", "#87CEFA")

@@ -452,7 +452,7 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.OnTargetGraph
             var curve4Color = _settings.GetColorSetting(OnTarget_CURVE4_COLOR_SETTING_KEY);
             var curve5Color = _settings.GetColorSetting(OnTarget_CURVE5_COLOR_SETTING_KEY);
 
-            var settingsCurveColors = new Modules.Pmm.CommonPresentation.Interface.CurveColors
+            var settingsCurveColors = new IxbeVel.Pmm.CommonPresentation.Interface.CurveColors
             {
                 {Curves.One, ColorConverterUtility.GetColorFromHexValue(curve1Color)},
                 {Curves.Two, ColorConverterUtility.GetColorFromHexValue(curve2Color)},
@@ -468,7 +468,7 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.OnTargetGraph
         
         private void ParseCurveVisibilitySettings()
         {
-            var settingsCurveVisibility = new Modules.Pmm.CommonPresentation.Interface.CurveVisibility
+            var settingsCurveVisibility = new IxbeVel.Pmm.CommonPresentation.Interface.CurveVisibility
             {
                 { SettingKeyToCurve(OnTarget_CURVE1_VISIBILITY_SETTING_KEY), Convert.ToBoolean(_settings.GetBooleanSetting(OnTarget_CURVE1_VISIBILITY_SETTING_KEY))},
                 { SettingKeyToCurve(OnTarget_CURVE2_VISIBILITY_SETTING_KEY), Convert.ToBoolean(_settings.GetBooleanSetting(OnTarget_CURVE2_VISIBILITY_SETTING_KEY))},
