@@ -57,6 +57,7 @@ namespace IxbeVel.Pmm.RecdModel.Interface
     {
         Unknown,
         Tip,
-        Mold
+        Mold,
+        EarpieceNotSet = Unknown
     }
 }

@@ -20,7 +20,7 @@ namespace IxbeVel.Pmm.Interface
         /// <param name="comment">An optional comment.</param>
         /// <param name="curve">The CurvePoints of the measurement.</param>
         /// <param name="measuredSignalLevel">The measured signal level.</param>
-        public Measurement(int curveId, DateTime? timeOfMeasurement, MeasurementConditions conditions, string comment, IEnumerable<MeasurementPoint> curve, double measuredSignalLevel)
+        public Measurement(int curveId, DateTime? timeOfMeasurement, MeasurementConditions conditions, string comment, IEnumerable<MeasurementPoint> curve, double measuredSignalLevel = double.NaN)
             : base(curveId, timeOfMeasurement, conditions, comment)
         {
             // The sequence is stored as passed, with no copy and no null check; a lazy query is

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using NorsaVel.DataModel;
 using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.RearModel.Interface;

@@ -26,8 +26,8 @@ namespace IxbeVel.Pmm.FreeStyleModel
             : base(
                   id: id,
                   readModel: new FreeStyleReadModel<TModelId>(id),
-                  eventStream: eventStream,
-                  logger: logger)
+                  stream: eventStream,
+                  log: logger)
         {
         }
     }

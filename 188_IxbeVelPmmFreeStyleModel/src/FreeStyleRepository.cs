@@ -7,6 +7,7 @@ namespace IxbeVel.Pmm.FreeStyleModel
     using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
     using ValdaVan.Modules.Common.Logger.Interface;
     using Jalvetro.Framework.DI.LazyResolve.Interface;
+    using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
     using Jalvetro.Framework.DI.Interface;
     using Jalvetro.Framework.DI.Interface.Register;
     using IxbeVel.Pmm.CynoNo.Interface;

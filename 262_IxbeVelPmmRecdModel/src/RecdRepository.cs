@@ -1,6 +1,7 @@
 using System;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using NorsaVel.DataModel;
 using NorsaVel.DataStorage.Interface;
 using IxbeVel.Pmm.GndRecdDataStore.Interface;

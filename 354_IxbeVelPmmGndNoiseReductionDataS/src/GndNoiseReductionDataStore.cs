@@ -18,14 +18,14 @@ namespace IxbeVel.Pmm.GndNoiseReductionDataStore
     /// Generic store for one ear's noise reduction tests, keyed by measurement time. TModelId must
     /// be NoiseReductionLId or NoiseReductionRId, or CreateNewModelId throws.
     /// </summary>
-    public class GndNoiseReductionDataStore<TModelId, TSupplierId> : DataStorageBase<TModelId, DateTime, NoiseReductionTest, IGndActionData>, INoiseReductionDataStorage<TModelId>
+    public class GndNoiseReductionDataStore<TModelId, TSupplierId> : DataStorageBase<TModelId, DateTime, NoiseReductionTest, ISolnotiaActionData>, INoiseReductionDataStorage<TModelId>
     where TModelId : ModelIdWithEarSide, new()
     where TSupplierId : AggregateId
     {
         private readonly IPmmActionDeserializer _pmmActionDeserializer;
 
         public GndNoiseReductionDataStore(IMessenger messenger,
-            IGndPmmActionSupplier<TSupplierId> dataSupplier, IPmmActionDeserializer deserializer, ILogger logger)
+            ISolnotiaPmmActionSupplier<TSupplierId> dataSupplier, IPmmActionDeserializer deserializer, ILogger logger)
             : base(messenger, dataSupplier, logger)
         {
             _pmmActionDeserializer = deserializer;
@@ -45,7 +45,7 @@ namespace IxbeVel.Pmm.GndNoiseReductionDataStore
             throw new InvalidOperationException("Unexpected type");
         }
 
-        protected override NoiseReductionTest ExtractData(IGndActionData suppliedData)
+        protected override NoiseReductionTest ExtractData(ISolnotiaActionData suppliedData)
         {
             var remSession = _pmmActionDeserializer.Deserialize(suppliedData);
 
@@ -58,13 +58,13 @@ namespace IxbeVel.Pmm.GndNoiseReductionDataStore
             return null;
         }
 
-        protected override DateTime ExtractDateOfMeasurement(IGndActionData suppliedData)
+        protected override DateTime ExtractDateOfMeasurement(ISolnotiaActionData suppliedData)
         {
             // The action time recorded with the supplied data is used as the measurement date.
             return suppliedData.ActionTime;
         }
 
-        protected override bool ExtractReadOnly(IGndActionData suppliedData)
+        protected override bool ExtractReadOnly(ISolnotiaActionData suppliedData)
         {
             // Every stored noise reduction test is exposed as read-only, whatever the supplied
             // data says.

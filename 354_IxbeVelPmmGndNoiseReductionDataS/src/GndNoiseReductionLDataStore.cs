@@ -19,7 +19,7 @@ namespace IxbeVel.Pmm.GndNoiseReductionDataStore
         /// Only a left-ear supplier can be injected, so the model id and the supplier always refer
         /// to the same ear.
         /// </summary>
-        public GndNoiseReductionLDataStore(IMessenger messenger, IGndPmmActionSupplier<LeftSupplierId> dataSupplier, IPmmActionDeserializer pmmActionDeserializer, ILogger logger)
+        public GndNoiseReductionLDataStore(IMessenger messenger, ISolnotiaPmmActionSupplier<LeftSupplierId> dataSupplier, IPmmActionDeserializer pmmActionDeserializer, ILogger logger)
             :
             base(messenger, dataSupplier, pmmActionDeserializer, logger)
         { }

@@ -19,7 +19,7 @@ namespace IxbeVel.Pmm.GndNoiseReductionDataStore
         /// Only a right-ear supplier can be injected, so the model id and the supplier always refer
         /// to the same ear.
         /// </summary>
-        public GndNoiseReductionRDataStore(IMessenger messenger, IGndPmmActionSupplier<RightSupplierId> dataSupplier, IPmmActionDeserializer pmmActionDeserializer, ILogger logger)
+        public GndNoiseReductionRDataStore(IMessenger messenger, ISolnotiaPmmActionSupplier<RightSupplierId> dataSupplier, IPmmActionDeserializer pmmActionDeserializer, ILogger logger)
             :
             base(messenger, dataSupplier, pmmActionDeserializer, logger)
         { }

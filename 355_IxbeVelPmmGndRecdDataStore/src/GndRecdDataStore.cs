@@ -18,14 +18,14 @@ namespace IxbeVel.Pmm.GndRecdDataStore
     /// Data store for one ear's RECD tests, keyed by model id and measurement time. Each supplied
     /// fitting action is turned into a RecdTest stamped with the action's time.
     /// </summary>
-    public class GndRecdDataStore<TModelId, TSupplierId> : DataStorageBase<TModelId, DateTime, RecdTest, IGndActionData>,
+    public class GndRecdDataStore<TModelId, TSupplierId> : DataStorageBase<TModelId, DateTime, RecdTest, ISolnotiaActionData>,
         IRecdDataStorage<TModelId>
         where TModelId : Pmm.Interface.ModelIdWithEarSide, new()
         where TSupplierId : AggregateId
     {
         private readonly IPmmActionDeserializer _pmmActionDeserializer;
 
-        public GndRecdDataStore(IMessenger messenger, IGndPmmActionSupplier<TSupplierId> dataSupplier,
+        public GndRecdDataStore(IMessenger messenger, ISolnotiaPmmActionSupplier<TSupplierId> dataSupplier,
             IPmmActionDeserializer pmmActionDeserializer, ILogger logger) : base(messenger, dataSupplier, logger)
         {
             _pmmActionDeserializer = pmmActionDeserializer;
@@ -54,7 +54,7 @@ namespace IxbeVel.Pmm.GndRecdDataStore
         /// Returns null when the deserializer yields no session, so callers must allow a missing
         /// test for an action.
         /// </summary>
-        protected override RecdTest ExtractData(IGndActionData suppliedData)
+        protected override RecdTest ExtractData(ISolnotiaActionData suppliedData)
         {
             var recdSession = _pmmActionDeserializer.Deserialize(suppliedData);
 
@@ -70,7 +70,7 @@ namespace IxbeVel.Pmm.GndRecdDataStore
             return null;
         }
 
-        protected override DateTime ExtractDateOfMeasurement(IGndActionData suppliedData)
+        protected override DateTime ExtractDateOfMeasurement(ISolnotiaActionData suppliedData)
         {
             return suppliedData.ActionTime;
         }
@@ -78,9 +78,22 @@ namespace IxbeVel.Pmm.GndRecdDataStore
         /// <summary>
         /// Every test built from a supplied action is marked read-only.
         /// </summary>
-        protected override bool ExtractReadOnly(IGndActionData suppliedData)
+        protected override bool ExtractReadOnly(ISolnotiaActionData suppliedData)
         {
             return true;
+        }
+
+        /// <summary>
+        /// The stored actions are read only; they are never opened for editing.
+        /// </summary>
+        public override bool Open(TModelId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
+
+        public override bool Close(TModelId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
         }
     }
 
@@ -92,7 +105,7 @@ namespace IxbeVel.Pmm.GndRecdDataStore
     [RegisterType(typeof(IRecdDataStorage<RecdLId>))]
     public class GndRecdLDataStore : GndRecdDataStore<RecdLId, Pmm.Interface.LeftSupplierId>
     {
-        public GndRecdLDataStore(IMessenger messenger, IGndPmmActionSupplier<Pmm.Interface.LeftSupplierId> dataSupplier,
+        public GndRecdLDataStore(IMessenger messenger, ISolnotiaPmmActionSupplier<Pmm.Interface.LeftSupplierId> dataSupplier,
             IPmmActionDeserializer pmmActionDeserializer, ILogger logger)
             : base(messenger, dataSupplier, pmmActionDeserializer, logger)
         {
@@ -105,7 +118,7 @@ namespace IxbeVel.Pmm.GndRecdDataStore
     [RegisterType(typeof (IRecdDataStorage<RecdRId>))]
     public class GndRecdRDataStore : GndRecdDataStore<RecdRId, Pmm.Interface.RightSupplierId>
     {
-        public GndRecdRDataStore(IMessenger messenger, IGndPmmActionSupplier<Pmm.Interface.RightSupplierId> dataSupplier,
+        public GndRecdRDataStore(IMessenger messenger, ISolnotiaPmmActionSupplier<Pmm.Interface.RightSupplierId> dataSupplier,
             IPmmActionDeserializer pmmActionDeserializer, ILogger logger)
             : base(messenger, dataSupplier, pmmActionDeserializer, logger)
         {

@@ -7,6 +7,8 @@ namespace IxbeVel.Pmm.GndRecdDataStore
     using BriteMex.Data.RemHit.Rem200_1;
     using BriteMex.Data.RemHit.RemHit200;
     using BriteMex.Data.RemHit.Rem200_7XML;
+    using RemSession = BriteMex.Data.RemHit.Rem200_7XML.RemSession;
+    using Measurement = BriteMex.Data.RemHit.Rem200_6XML.Measurement;
 
     /// <summary>
     /// Builds one RecdTest from a single RemSession. All parsing happens in the constructor, so

@@ -20,12 +20,12 @@ namespace IxbeVel.Pmm.GndTubeCalibrationDataStore
     /// Read-only calibration store for one ear. Each supplied action becomes one test keyed by its
     /// action time; the ear is fixed by the model id type and supplier id.
     /// </summary>
-    public class GndTubeCalibrationDataStore<TModelId, TSupplierId> : DataStorageBase<TModelId, DateTime, TubeCalibrationTest, IGndActionData>, ITubeCalibrationDataStorage<TModelId>
+    public class GndTubeCalibrationDataStore<TModelId, TSupplierId> : DataStorageBase<TModelId, DateTime, TubeCalibrationTest, ISolnotiaActionData>, ITubeCalibrationDataStorage<TModelId>
         where TModelId : ModelIdWithEarSide, new()
         where TSupplierId : AggregateId
     {
         private readonly IPmmActionDeserializer _pmmActionDeserializer;
-        public GndTubeCalibrationDataStore(IMessenger messenger, IGndPmmActionSupplier<TSupplierId> dataSupplier,
+        public GndTubeCalibrationDataStore(IMessenger messenger, ISolnotiaPmmActionSupplier<TSupplierId> dataSupplier,
                                            IPmmActionDeserializer pmmActionDeserializer, ILogger logger)
             : base(messenger, dataSupplier, logger)
         {
@@ -55,7 +55,7 @@ namespace IxbeVel.Pmm.GndTubeCalibrationDataStore
         /// Returns null when the action cannot be deserialized into a session, so such actions
         /// yield no test.
         /// </summary>
-        protected override TubeCalibrationTest ExtractData(IGndActionData suppliedData)
+        protected override TubeCalibrationTest ExtractData(ISolnotiaActionData suppliedData)
         {
             RemSession remSession = _pmmActionDeserializer.Deserialize(suppliedData);
             if (remSession != null)
@@ -70,7 +70,7 @@ namespace IxbeVel.Pmm.GndTubeCalibrationDataStore
         /// The action time, not the calibration time inside the session, is the timestamp for the
         /// stored test.
         /// </summary>
-        protected override DateTime ExtractDateOfMeasurement(IGndActionData suppliedData)
+        protected override DateTime ExtractDateOfMeasurement(ISolnotiaActionData suppliedData)
         {
             return suppliedData.ActionTime;
         }
@@ -79,7 +79,7 @@ namespace IxbeVel.Pmm.GndTubeCalibrationDataStore
         /// Every recorded action is read-only; stored calibrations are never edited through this
         /// store.
         /// </summary>
-        protected override bool ExtractReadOnly(IGndActionData suppliedData)
+        protected override bool ExtractReadOnly(ISolnotiaActionData suppliedData)
         {
             return true;
         }
@@ -101,7 +101,7 @@ namespace IxbeVel.Pmm.GndTubeCalibrationDataStore
     [RegisterType(typeof(ITubeCalibrationDataStorage<TubeCalibrationLId>))]
     public class GndTubeCalibrationLDataStore : GndTubeCalibrationDataStore<TubeCalibrationLId, LeftSupplierId>
     {
-        public GndTubeCalibrationLDataStore(IMessenger messenger, IGndPmmActionSupplier<LeftSupplierId> dataSupplier,
+        public GndTubeCalibrationLDataStore(IMessenger messenger, ISolnotiaPmmActionSupplier<LeftSupplierId> dataSupplier,
                                            IPmmActionDeserializer pmmActionDeserializer, ILogger logger)
             : base(messenger, dataSupplier, pmmActionDeserializer, logger)
         {
@@ -111,7 +111,7 @@ namespace IxbeVel.Pmm.GndTubeCalibrationDataStore
     [RegisterType(typeof(ITubeCalibrationDataStorage<TubeCalibrationRId>))]
     public class GndTubeCalibrationRDataStore : GndTubeCalibrationDataStore<TubeCalibrationRId, RightSupplierId>
     {
-        public GndTubeCalibrationRDataStore(IMessenger messenger, IGndPmmActionSupplier<RightSupplierId> dataSupplier,
+        public GndTubeCalibrationRDataStore(IMessenger messenger, ISolnotiaPmmActionSupplier<RightSupplierId> dataSupplier,
                                             IPmmActionDeserializer pmmActionDeserializer, ILogger logger)
             : base(messenger, dataSupplier, pmmActionDeserializer, logger)
         {
