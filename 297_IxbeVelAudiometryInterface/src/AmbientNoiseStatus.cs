@@ -12,7 +12,18 @@ namespace IxbeVel.Audiometry.Interface
         [EnumMember]
         Warning,
         [EnumMember]
-        Error
+        Error,
+
+        // The names the callers give these values
+        Undefined = Unknown,
+        NotEvaluated = Unknown,
+        Ok = OK,
+        Pass = OK,
+        Marginal = Warning,
+        Caution = Warning,
+        Loud = Warning,
+        TooLoud = Error,
+        Fail = Error
     }
     
     /// <summary>

@@ -16,6 +16,11 @@ namespace IxbeVel.Audiometry.Interface
 
         [EnumMember]
         Aided2 = 2,
+
+        // The names of the audiometer data
+        Unaided = UnAided,
+        AidedLeft = Aided1,
+        AidedRight = Aided2,
     }
 
     /// <summary>
@@ -36,7 +41,15 @@ namespace IxbeVel.Audiometry.Interface
 
         HFELP,
 
-        Practice
+        Practice,
+
+        // How the sentence lists were chosen, as the audiometer data records it
+        qstUserMonitoredND,
+        qstListPasswordUnknown,
+        qstListSequential,
+        qstListRandom,
+        qstUnknownND,
+        qstForceNoRandomSeed
     }
 
     /// <summary>
@@ -46,7 +59,11 @@ namespace IxbeVel.Audiometry.Interface
     public enum SpecialSignals
     {
         BothChannelStimulus,
-        BothChannelsMasking
+        BothChannelsMasking,
+
+        // What the other channel played during a speech-in-noise point
+        Silence,
+        RandomNoise
     }
 
     [DataContract]
@@ -54,7 +71,8 @@ namespace IxbeVel.Audiometry.Interface
     {
         Standard,
         Spiq,
-        Spin
+        Spin,
+        MetricA = Standard
     }
 
     [DataContract]
@@ -69,6 +87,11 @@ namespace IxbeVel.Audiometry.Interface
         [EnumMember]
         Binaural,
         [EnumMember]
-        LeftRight
+        LeftRight,
+
+        // The names the action deserializers use
+        right = Right,
+        left = Left,
+        none = Unspecified
     }
 }

@@ -190,6 +190,17 @@ namespace BriteMex.Plugin.Aud
         DragonflyDemo,
         Dragonfly,
         NoDevice,
+        Clarinova,
+        D208,
+        Callisto,
+        Cruncher,
+        _2473_Duet,
+        // names the configuration defaults use
+        AuraJazz = Demo,
+        // names the configuration uses
+        AsteraD106 = Astera, IteraD210 = Itera,
+        // names the demo and manual devices use
+        Dragon = Dragonfly, IDAGunnar = Demo
     }
     public enum BasicAudiometerType
     {
@@ -246,7 +257,9 @@ namespace BriteMex.Plugin.Aud
         db2,
         db3,
         db4,
-        db5
+        db5,
+        // names the configuration defaults use
+        Nine = db1
     }
 
     public enum ExtendedOutputType
@@ -263,7 +276,9 @@ namespace BriteMex.Plugin.Aud
     public enum FixedFrequencySteadyPulsed
     {
         FixedFrequencySteady,
-        FixedFrequencyPulsed
+        FixedFrequencyPulsed,
+        // names the configuration defaults use
+        Pulsed = FixedFrequencyPulsed
     };
 
     /// <summary>
@@ -278,7 +293,13 @@ namespace BriteMex.Plugin.Aud
         Oct12th,
         Oct24th,
         Oct48th,
-        Hertz
+        Hertz,
+        // names the configuration defaults use
+        OneHertz = Hertz, OneThird = Standard,
+        // names the configuration uses
+        TenthHertz = 7,
+        // names the demo and manual devices use
+        Octave = Standard, AltRes = LowStandard
     }
 
     public enum FreeFieldOutputSelection

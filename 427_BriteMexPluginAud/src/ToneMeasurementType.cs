@@ -32,7 +32,11 @@ namespace BriteMex.Plugin.Aud
         MCL,
         // names the configuration uses
         Manual, Bekesy, BekBk, BekEs,
-        Carhart
+        Carhart,
+        // names the configuration defaults use
+        Threshold = THR,
+        // names the demo and manual devices use
+        BoneConduction = THR, ManualMeasurement = Manual
     };
 
 }
