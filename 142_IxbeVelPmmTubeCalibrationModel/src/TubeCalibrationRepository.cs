@@ -1,12 +1,13 @@
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataModel;
-using IxbeVel.Pmm.SolnotiaTubeCalibrationDataStore.Interface;
+using IxbeVel.Pmm.GndTubeCalibrationDataStore.Interface;
 using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.TubeCalibrationModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.Logger.Interface;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using Jalvetro.Framework.DI.Interface;
 
 namespace IxbeVel.Pmm.TubeCalibrationModel
