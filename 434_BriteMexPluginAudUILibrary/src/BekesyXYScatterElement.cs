@@ -32,7 +32,7 @@ namespace BriteMex.Plugin.Aud.UILibrary {
             
             List<Point> points = new List<Point>();
 	        foreach (SymbolPoint tp in series.Points) {
-	            Point p = tp;
+	            Point p = (Point)tp;
 	            Point p2 = transformer.Data2Canvas(p);
 	            points.Add(p2);
 	        }

@@ -349,7 +349,7 @@ namespace BriteMex.Plugin.Aud.UILibrary
             graphLayer.InsertIntoShapes(0, secondaryCurveShape);
             
             wpfGraph.Add(graphLayer);
-            wpfGraph.Refresh(preserveForeignObjects: false);
+            wpfGraph.Refresh(false);
 
             // Re-measures so MeasureOverride can apply the aspect ratio of the new ranges.
             Measure(new Size(ActualWidth, ActualHeight));
