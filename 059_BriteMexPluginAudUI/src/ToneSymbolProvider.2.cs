@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
 using BriteMex.Utility;
 using System.Windows.Media;
 using System.Windows;

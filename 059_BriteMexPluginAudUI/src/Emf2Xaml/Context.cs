@@ -1,4 +1,5 @@
 using System;
+using ValdaVan.Modules.Common.EmfSymbols.Convert;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Controls;

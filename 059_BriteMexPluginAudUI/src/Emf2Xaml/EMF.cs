@@ -1,4 +1,5 @@
 using System;
+using ValdaVan.Modules.Common.EmfSymbols.Convert;
 using System.IO;
 using System.Drawing.Text;
 using System.Windows;

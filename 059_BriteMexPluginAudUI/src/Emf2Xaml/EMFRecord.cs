@@ -1,4 +1,5 @@
 using System;
+using ValdaVan.Modules.Common.EmfSymbols.Convert;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

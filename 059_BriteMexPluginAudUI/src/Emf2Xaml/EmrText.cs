@@ -1,6 +1,7 @@
 namespace BriteMex.Plugin.Aud.UI.Emf2Xaml
 {
     using System.IO;
+    using ValdaVan.Modules.Common.EmfSymbols.Convert;
     using System.Text;
     using System.Windows;
     

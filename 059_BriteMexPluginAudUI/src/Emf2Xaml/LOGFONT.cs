@@ -1,4 +1,5 @@
 using System.IO;
+using ValdaVan.Modules.Common.EmfSymbols.Convert;
 using System.Text;
 namespace BriteMex.Plugin.Aud.UI.Emf2Xaml
 {
