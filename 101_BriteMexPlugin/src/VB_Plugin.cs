@@ -27,7 +27,7 @@ namespace BriteMex.Plugin
 
 namespace BriteMex.Plugin
 {
-	public enum NoahLaunchMode { Normal, IMCServer, GUI = Normal, Background = IMCServer }
+	public enum NoahLaunchMode { Normal, IMCServer, NoahLaunchModeAll, GUI = Normal, Background = IMCServer }
 }
 
 namespace BriteMex.Plugin
@@ -179,7 +179,9 @@ namespace BriteMex.Plugin
 	/// </summary>
 	public enum SharedKernelConfigurationId
 	{
-		Undefined, SeverityOverlay
+		Undefined, SeverityOverlay,
+		/// <summary>The severity overlay's data changed (the same configuration item).</summary>
+		SeverityOverlayData = SeverityOverlay
 	}
 }
 
@@ -202,7 +204,7 @@ namespace BriteMex.Plugin
 	/// <summary>
 	/// Undefined is -1 so that protocol numbers can match their zero-based integer values.
 	/// </summary>
-	public enum TOCProtocol { Undefined = -1, protocol_0 = 0, protocol_1 = 1, protocol_2 = 2 }
+	public enum TOCProtocol { Undefined = -1, protocol_0 = 0, protocol_1 = 1, protocol_2 = 2, Unknown = Undefined }
 }
 
 namespace BriteMex.Plugin
@@ -230,6 +232,7 @@ namespace BriteMex.Plugin
 		/// </summary>
 		oc_SetProtocolNo = 1,
 		oc_ShowModule = 2,
+		SetTOCProtocol = oc_SetProtocolNo,
 	}
 }
 
@@ -245,7 +248,7 @@ namespace BriteMex.Plugin
 
 namespace BriteMex.Plugin
 {
-	public enum Visibility { NotSpecified, Visible, Hidden }
+	public enum Visibility { NotSpecified, Visible, Hidden, Hide = Hidden, Show = Visible, AsInitial = NotSpecified }
 }
 
 namespace BriteMex.Plugin
