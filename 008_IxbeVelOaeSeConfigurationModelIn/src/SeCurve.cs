@@ -10,6 +10,10 @@ namespace IxbeVel.Oae.SeConfigurationModel.Interface
         Curve3,
         Curve4,
         Curve5,
-        Curve6
+        Curve6,
+
+        // the names other parts of the suite use for the same curves
+        C1 = Curve1, C2 = Curve2, C3 = Curve3, C4 = Curve4, C5 = Curve5, C6 = Curve6,
+        SeLeft1 = Curve1, SeLeft2 = Curve2, SeLeft3 = Curve3, SeRight1 = Curve4, SeRight2 = Curve5, SeRight3 = Curve6
     }
 }

@@ -18,7 +18,10 @@ namespace IxbeVel.Oae.TeConfigurationModel.Interface {
         [EnumMember]
         Curve5,
         [EnumMember]
-        Curve6
+        Curve6,
+
+        // the names other parts of the suite use for the same curves
+        C1 = Curve1, C2 = Curve2, C3 = Curve3, C4 = Curve4, C5 = Curve5, C6 = Curve6
     } // TeCurve
 
 } // namespace

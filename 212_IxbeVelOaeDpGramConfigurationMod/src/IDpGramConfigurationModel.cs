@@ -14,7 +14,11 @@ namespace IxbeVel.Oae.DpGramConfigurationModel.Interface
         Curve3,
         Curve4,
         Curve5,
-        Curve6
+        Curve6,
+
+        // the names other parts of the suite use for the same six curves, in the same order
+        Dp1 = Curve1, Dp2 = Curve2, Dp3 = Curve3, Dp4 = Curve4, Dp5 = Curve5, Dp6 = Curve6,
+        Alpha = Curve1, Beta = Curve2, Gamma = Curve3, Delta = Curve4, DpLeft = Curve5, DpRight = Curve6
     }
 
     public enum DisplayDp
@@ -50,11 +54,11 @@ namespace IxbeVel.Oae.DpGramConfigurationModel.Interface
         /// Reports whether a curve should be shown; a curve is identified by ear, curve index and
         /// time stamp together.
         /// </summary>
-        bool ShowCurve(Modules.Oae.Interface.Ear ear, int curveIx, System.DateTime timeStamp);
+        bool ShowCurve(IxbeVel.Oae.Interface.Ear ear, int curveIx, System.DateTime timeStamp);
 
         /// <summary>
         /// Uses the same ear, index and time stamp key as ShowCurve.
         /// </summary>
-        bool IsHighlightedCurve(Modules.Oae.Interface.Ear ear, int curveIx, System.DateTime timeStamp);
+        bool IsHighlightedCurve(IxbeVel.Oae.Interface.Ear ear, int curveIx, System.DateTime timeStamp);
     }
 }

@@ -1,0 +1,13 @@
+namespace IxbeVel.Oae.SeConfigurationModel.Interface
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Windows.Media;
+
+    /// <summary>
+    /// The colour of each curve; a copy is taken with Clone.
+    /// </summary>
+    public interface ISeCurveColors : IDictionary<SeCurve, Color>, ICloneable
+    {
+    }
+}
