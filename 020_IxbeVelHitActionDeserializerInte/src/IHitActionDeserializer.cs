@@ -9,12 +9,12 @@ namespace IxbeVel.Hit.ActionDeserializer.Interface {
 	/// during event processing.
 	/// </summary>
 	public interface IHitActionDeserializer : IDependency {
-		HitSession Deserialize(IGndActionData action);
+		HitSession Deserialize(ISolnotiaActionData action);
 	}
 
 	[ExcludeFromCodeCoverage]
 	internal abstract class IHitActionDeserializerContract : IHitActionDeserializer {
-		HitSession IHitActionDeserializer.Deserialize(IGndActionData action) {
+		HitSession IHitActionDeserializer.Deserialize(ISolnotiaActionData action) {
 			return null;
 		}
 	}

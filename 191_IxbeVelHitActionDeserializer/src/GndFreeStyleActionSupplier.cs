@@ -10,21 +10,21 @@ namespace IxbeVel.Hit.ActionDeserializer
   /// T selects the ear: a type assignable from FreeStyleLId keeps left-ear actions, one assignable
   /// from FreeStyleRId keeps right-ear actions, and other types keep nothing.
   /// </summary>
-  [RegisterType(typeof (IGndFreeStyleActionSupplier<>))]
-  public class GndFreeStyleActionSupplier<T> : GndHitActionSupplier, IGndFreeStyleActionSupplier<T> where T : AggregateId
+  [RegisterType(typeof (ISolnotiaFreeStyleActionSupplier<>))]
+  public class GndFreeStyleActionSupplier<T> : GndHitActionSupplier, ISolnotiaFreeStyleActionSupplier<T> where T : AggregateId
   {
-    public GndFreeStyleActionSupplier(IGndActionSupplier actionSupplier)
+    public GndFreeStyleActionSupplier(ISolnotiaActionSupplier actionSupplier)
       : base(actionSupplier)
     {
     }
 
-    protected override bool IsValidAction(IGndActionData action)
+    protected override bool IsValidAction(ISolnotiaActionData action)
     {
       // && binds tighter than ||, so each type test pairs only with its own DataType check.
       return typeof (T).IsAssignableFrom(typeof (FreeStyleLId))
-        && action.DataType == DataType.HitLeft ||
+        && action.DataType == DataType.HIT_L ||
              typeof (T).IsAssignableFrom(typeof (FreeStyleRId)) &&
-             action.DataType == DataType.HitRight;
+             action.DataType == DataType.HIT_R;
     }
   }
 }

@@ -8,9 +8,9 @@ namespace IxbeVel.Hit.ActionDeserializer
 {
   public abstract class GndHitActionSupplier
   {
-    private readonly IGndActionSupplier _actionSupplier;
+    private readonly ISolnotiaActionSupplier _actionSupplier;
 
-    protected GndHitActionSupplier(IGndActionSupplier actionSupplier)
+    protected GndHitActionSupplier(ISolnotiaActionSupplier actionSupplier)
     {
       _actionSupplier = actionSupplier;
     }
@@ -18,7 +18,7 @@ namespace IxbeVel.Hit.ActionDeserializer
     /// <summary>
     /// Filtering is lazy, so GetActions runs again on each enumeration of the result.
     /// </summary>
-    public IEnumerable<IGndActionData> GetSuppliedData()
+    public IEnumerable<ISolnotiaActionData> GetSuppliedData()
     {
       return _actionSupplier.GetActions()
                             .Where(IsValidAction);
@@ -31,6 +31,6 @@ namespace IxbeVel.Hit.ActionDeserializer
     /// <summary>
     /// Decides per action whether it belongs to this supplier's ear and model.
     /// </summary>
-    protected abstract bool IsValidAction(IGndActionData action);
+    protected abstract bool IsValidAction(ISolnotiaActionData action);
   }
 }

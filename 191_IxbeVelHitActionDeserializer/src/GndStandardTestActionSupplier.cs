@@ -10,22 +10,22 @@ namespace IxbeVel.Hit.ActionDeserializer
   /// T selects the ear: StandardTestLId-compatible types get left-ear actions,
   /// StandardTestRId-compatible types right-ear ones. A type matching both gets both.
   /// </summary>
-  [RegisterType(typeof (IGndStandardTestActionSupplier<>))]
-  public class GndStandardTestActionSupplier<T> : GndHitActionSupplier, IGndStandardTestActionSupplier<T> where T : AggregateId
+  [RegisterType(typeof (ISolnotiaStandardTestActionSupplier<>))]
+  public class GndStandardTestActionSupplier<T> : GndHitActionSupplier, ISolnotiaStandardTestActionSupplier<T> where T : AggregateId
   {
-    public GndStandardTestActionSupplier(IGndActionSupplier actionSupplier)
+    public GndStandardTestActionSupplier(ISolnotiaActionSupplier actionSupplier)
       : base(actionSupplier)
     {
     }
 
-    protected override bool IsValidAction(IGndActionData action)
+    protected override bool IsValidAction(ISolnotiaActionData action)
     {
       // Both checks can pass for one T, so a common base type receives left and right actions.
       if (typeof (T).IsAssignableFrom(typeof (StandardTestLId)) &&
-          action.DataType == DataType.HitLeft)
+          action.DataType == DataType.HIT_L)
         return true;
       if (typeof (T).IsAssignableFrom(typeof (StandardTestRId)) &&
-          action.DataType == DataType.HitRight)
+          action.DataType == DataType.HIT_R)
         return true;
       return false;
     }

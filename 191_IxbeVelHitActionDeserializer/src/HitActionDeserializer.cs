@@ -15,14 +15,14 @@ namespace IxbeVel.Hit.ActionDeserializer
   [RegisterType(typeof (IHitActionDeserializer))]
   public class HitActionDeserializer : IHitActionDeserializer
   {
-    public HitSession Deserialize(IGndActionData action)
+    public HitSession Deserialize(ISolnotiaActionData action)
     {
       HitSession result = null;
 
       // Every HitSession element is visited and a later match overwrites an earlier one, so the
       // last recognized one wins; with none, null is returned.
       foreach (var hitSessionNode in
-        action.GndDataContent.Descendants().Where(h => h.Name.LocalName == "HitSession"))
+        action.SolnotiaDataContent.Descendants().Where(h => h.Name.LocalName == "HitSession"))
       {
         var hitFormat = hitSessionNode.Name.NamespaceName;
         // The namespace names the format version; unknown namespaces are skipped.

@@ -2,9 +2,9 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
 {
     using System.Diagnostics.CodeAnalysis;
     using System.Diagnostics.Contracts;
-    using DI.Interface.Register;
-    using Gnd.GndXml.Interface;
-    using Suite.Data.Oae.DpGram200_2XML;
+    using Jalvetro.Framework.DI.Interface.Register;
+    using IxbeVel.Solnotia.SyraRix.Interface;
+    using BriteMex.Data.Oae.DpGram200_2XML;
 
     /// <summary>
     /// Contract interface definition for <see cref="IDpGramActionDeserializer" />
@@ -18,7 +18,7 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
         /// Contract.Requires or Ensures placed here is applied by the Code Contracts rewriter to
         /// every implementer of the interface.
         /// </summary>
-        DpGramSession IDpGramActionDeserializer.Deserialize(IGndActionData action)
+        DpGramSession IDpGramActionDeserializer.Deserialize(ISolnotiaActionData action)
         {
             // The body is never executed as real logic; default only satisfies the compiler and
             // says nothing about what implementers return.
@@ -37,6 +37,6 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
         /// </summary>
         /// <param name="action">the action data</param>
         /// <returns>a deserialized DpGram session</returns>
-        DpGramSession Deserialize(IGndActionData action);
+        DpGramSession Deserialize(ISolnotiaActionData action);
     }
 }

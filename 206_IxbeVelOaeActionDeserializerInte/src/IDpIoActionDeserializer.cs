@@ -2,9 +2,9 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
 {
     using System.Diagnostics.CodeAnalysis;
     using System.Diagnostics.Contracts;
-    using DI.Interface.Register;
-    using Gnd.GndXml.Interface;
-    using Suite.Data.Oae.DpIo200_2XML;
+    using Jalvetro.Framework.DI.Interface.Register;
+    using IxbeVel.Solnotia.SyraRix.Interface;
+    using BriteMex.Data.Oae.DpIo200_2XML;
 
     /// <summary>
     /// Contract interface definition for <see cref="IDpIoActionDeserializer" />
@@ -17,7 +17,7 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
         /// Explicit implementation keeps this contract method off the public surface; conditions
         /// written here bind every DpIo deserializer through the Code Contracts rewriter.
         /// </summary>
-        DpIoSession IDpIoActionDeserializer.Deserialize(IGndActionData action)
+        DpIoSession IDpIoActionDeserializer.Deserialize(ISolnotiaActionData action)
         {
             // Placeholder return required by the compiler; it does not mean implementations may
             // return null.
@@ -36,6 +36,6 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
         /// </summary>
         /// <param name="action">the action data</param>
         /// <returns>a deserialized DpIo session</returns>
-        DpIoSession Deserialize(IGndActionData action);
+        DpIoSession Deserialize(ISolnotiaActionData action);
     }
 }

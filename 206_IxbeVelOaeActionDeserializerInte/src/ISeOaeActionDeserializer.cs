@@ -1,9 +1,9 @@
 namespace IxbeVel.Oae.ActionDeserializer.Interface
 {
     using System.Diagnostics.Contracts;
-    using DI.Interface.Register;
-    using Gnd.GndXml.Interface;
-    using Suite.Data.Oae.SOae200_1XML;
+    using Jalvetro.Framework.DI.Interface.Register;
+    using IxbeVel.Solnotia.SyraRix.Interface;
+    using BriteMex.Data.Oae.SOae200_1XML;
 
     /// <summary>
     /// Contract interface definition for <see cref="ISeOaeActionDeserializer" />
@@ -15,7 +15,7 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
         /// Public implementation; any contract conditions written here apply to every SeOae
         /// deserializer through the Code Contracts rewriter.
         /// </summary>
-        public SOaeSession Deserialize(IGndActionData action)
+        public SOaeSession Deserialize(ISolnotiaActionData action)
         {
             // default only makes the abstract contract class compile; it defines no null-return
             // rule for implementers.
@@ -34,6 +34,6 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
         /// </summary>
         /// <param name="action">the action data</param>
         /// <returns>a deserialized SeOae session</returns>
-        SOaeSession Deserialize(IGndActionData action);
+        SOaeSession Deserialize(ISolnotiaActionData action);
     }
 }

@@ -2,9 +2,9 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
 {
     using System.Diagnostics.CodeAnalysis;
     using System.Diagnostics.Contracts;
-    using DI.Interface.Register;
-    using Gnd.GndXml.Interface;
-    using Suite.Data.Oae.TeOae200_2XML;
+    using Jalvetro.Framework.DI.Interface.Register;
+    using IxbeVel.Solnotia.SyraRix.Interface;
+    using BriteMex.Data.Oae.TeOae200_2XML;
 
     /// <summary>
     /// Contract interface definition for <see cref="ITeOaeActionDeserializer" />
@@ -17,7 +17,7 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
         /// Explicit implementation hides this contract member from the public surface while
         /// conditions placed here still bind all TeOae deserializers.
         /// </summary>
-        TeOaeSession ITeOaeActionDeserializer.Deserialize(IGndActionData action)
+        TeOaeSession ITeOaeActionDeserializer.Deserialize(ISolnotiaActionData action)
         {
             // Placeholder return to satisfy the compiler; it says nothing about implementers
             // returning null.
@@ -36,6 +36,6 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
         /// </summary>
         /// <param name="action">the action data</param>
         /// <returns>a deserialized TeOae session</returns>
-        TeOaeSession Deserialize(IGndActionData action);
+        TeOaeSession Deserialize(ISolnotiaActionData action);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using NorsaVel.DataModel;
 using NorsaVel.DataModel.Interface;
 using IxbeVel.Oae.DraveTo.Interface;

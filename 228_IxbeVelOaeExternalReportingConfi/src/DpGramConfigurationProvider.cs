@@ -236,7 +236,7 @@ namespace IxbeVel.Oae.ExternalReportingConfigurationProvider
                         updateOverlays = true;
                         break;
                     case ConfigurationId.DpPlotPosition:
-                        UpdateDpPlotPosition((Suite.Plugin.Oae.Common.Types.DpPlotPosition)configPropertyInfo.NewValue);
+                        UpdateDpPlotPosition((BriteMex.Plugin.Oae.Common.Types.DpPlotPosition)configPropertyInfo.NewValue);
                         break;
                     case ConfigurationId.NormData:
                         UpdateNormativeDataOverlay((string)configPropertyInfo.NewValue);
@@ -313,7 +313,7 @@ namespace IxbeVel.Oae.ExternalReportingConfigurationProvider
             _messenger.Send(cmd);
         }
 
-        private void UpdateDpPlotPosition(Suite.Plugin.Oae.Common.Types.DpPlotPosition dpPlotPosition)
+        private void UpdateDpPlotPosition(BriteMex.Plugin.Oae.Common.Types.DpPlotPosition dpPlotPosition)
         {
             var cmd = new DpGraphPlotPositionCommand(new TransactionId(), DpGramConfigurationId.UniqueId, ParseDpPlotPosition(dpPlotPosition));
             _messenger.Send(cmd);
@@ -395,17 +395,17 @@ namespace IxbeVel.Oae.ExternalReportingConfigurationProvider
         /// <summary>
         /// Unlike the symbol mapping, an unknown plot position throws instead of falling back.
         /// </summary>
-        private static DpPlotPosition ParseDpPlotPosition(Suite.Plugin.Oae.Common.Types.DpPlotPosition dpPlotPosition)
+        private static DpPlotPosition ParseDpPlotPosition(BriteMex.Plugin.Oae.Common.Types.DpPlotPosition dpPlotPosition)
         {
             switch (dpPlotPosition)
             {
-                case Suite.Plugin.Oae.Common.Types.DpPlotPosition.TopLeft:
+                case BriteMex.Plugin.Oae.Common.Types.DpPlotPosition.TopLeft:
                     return DpPlotPosition.TopLeft;
-                case Suite.Plugin.Oae.Common.Types.DpPlotPosition.BottomLeft:
+                case BriteMex.Plugin.Oae.Common.Types.DpPlotPosition.BottomLeft:
                     return DpPlotPosition.BottomLeft;
-                case Suite.Plugin.Oae.Common.Types.DpPlotPosition.TopRight:
+                case BriteMex.Plugin.Oae.Common.Types.DpPlotPosition.TopRight:
                     return DpPlotPosition.TopRight;
-                case Suite.Plugin.Oae.Common.Types.DpPlotPosition.BottomRight:
+                case BriteMex.Plugin.Oae.Common.Types.DpPlotPosition.BottomRight:
                     return DpPlotPosition.BottomRight;
                 default:
                     throw new ArgumentException("Not a valid Dp Plot Position.");

@@ -20,8 +20,8 @@ namespace IxbeVel.Oae.ExternalReportingConfigurationProvider
         {
             // Both ears are always given a key, so the lookups below never throw for Left or
             // Right; an ear with no selection maps to null.
-            _selectedHistoricalCurves[Ear.Left] = selectedHistoricalCurves.FirstOrDefault(x => x.Ear == Suite.Plugin.Oae.Common.Types.Ear.Left);
-            _selectedHistoricalCurves[Ear.Right] = selectedHistoricalCurves.FirstOrDefault(x => x.Ear == Suite.Plugin.Oae.Common.Types.Ear.Right);
+            _selectedHistoricalCurves[Ear.Left] = selectedHistoricalCurves.FirstOrDefault(x => x.Ear == BriteMex.Plugin.Oae.Common.Types.Ear.Left);
+            _selectedHistoricalCurves[Ear.Right] = selectedHistoricalCurves.FirstOrDefault(x => x.Ear == BriteMex.Plugin.Oae.Common.Types.Ear.Right);
         }
 
         bool IDpIoCurveSelection.IsHighlightedCurve(Ear ear, int curveIx, DateTime dataSetTimeStamp)

@@ -13,8 +13,8 @@ namespace IxbeVel.Oae.ExternalReportingConfigurationProvider
     using BriteMex.Plugin.Oae.Common.OaeConfiguration;
     using BriteMex.Plugin.Oae.Common.Types;
 
-    using Framework.DI.Interface.Register;
-    using Platform.Modules.Common.EventProcessing.Interface.DomainModeling;
+    using Jalvetro.Framework.DI.Interface.Register;
+    using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
     using BriteMex.Utility;
 

@@ -14,12 +14,12 @@ namespace IxbeVel.Oae.ActionDeserializer
     [RegisterType(typeof(IDpGramActionDeserializer))]
     public class DpGramActionDeserializer : IDpGramActionDeserializer
     {
-        public BriteMex.Data.Oae.DpGram200_2XML.DpGramSession Deserialize(IGndActionData action)
+        public BriteMex.Data.Oae.DpGram200_2XML.DpGramSession Deserialize(ISolnotiaActionData action)
         {
             BriteMex.Data.Oae.DpGram200_2XML.DpGramSession deserializedDpGramSessionXml = null;
             // Matches by local name only, so every version's namespace is picked up and sorted out
             // by the switch below.
-            var dpGramToDeserialize = action.GndDataContent.Descendants().Where(p => p.Name.LocalName == "DpGramSession");
+            var dpGramToDeserialize = action.SolnotiaDataContent.Descendants().Where(p => p.Name.LocalName == "DpGramSession");
             if (dpGramToDeserialize != null)
             {
                 foreach (var XmlData in dpGramToDeserialize)

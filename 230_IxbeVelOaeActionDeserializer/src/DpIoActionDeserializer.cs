@@ -13,12 +13,12 @@ namespace  IxbeVel.Oae.ActionDeserializer
     [RegisterType(typeof(IDpIoActionDeserializer))]
     public class DpIoActionDeserializer : IDpIoActionDeserializer
     {
-        public BriteMex.Data.Oae.DpIo200_2XML.DpIoSession Deserialize(IGndActionData action)
+        public BriteMex.Data.Oae.DpIo200_2XML.DpIoSession Deserialize(ISolnotiaActionData action)
         {
             BriteMex.Data.Oae.DpIo200_2XML.DpIoSession deserializedDpIoSessionXml = null;
 
             // Local name only; the namespace decides the format version in the switch below.
-            var dpioToDeserialize = action.GndDataContent.Descendants().Where(p => p.Name.LocalName == "DpIoSession");
+            var dpioToDeserialize = action.SolnotiaDataContent.Descendants().Where(p => p.Name.LocalName == "DpIoSession");
             if (dpioToDeserialize != null)
             {
                 foreach (var xmlData in dpioToDeserialize)

@@ -13,12 +13,12 @@ namespace IxbeVel.Oae.ActionDeserializer
     /// <summary>
     /// T selects the ear through SeOaeLId or SeOaeRId assignability.
     /// </summary>
-    [RegisterType(typeof(IGndSeOaeActionSupplier<>))]
-    public class GndSeOaeActionSupplier<T> : IGndSeOaeActionSupplier<T> where T : AggregateId
+    [RegisterType(typeof(ISolnotiaSeOaeActionSupplier<>))]
+    public class GndSeOaeActionSupplier<T> : ISolnotiaSeOaeActionSupplier<T> where T : AggregateId
     {
-        private readonly IGndActionSupplier _actionSupplier;
+        private readonly ISolnotiaActionSupplier _actionSupplier;
 
-        public System.Collections.Generic.IEnumerable<IGndActionData> GetSuppliedData()
+        public System.Collections.Generic.IEnumerable<ISolnotiaActionData> GetSuppliedData()
         {
             return GetActions();
         }
@@ -28,23 +28,23 @@ namespace IxbeVel.Oae.ActionDeserializer
             get { return _actionSupplier.Id; }
         }
 
-        public GndSeOaeActionSupplier(IGndActionSupplier actionSupplier)
+        public GndSeOaeActionSupplier(ISolnotiaActionSupplier actionSupplier)
         {
             _actionSupplier = actionSupplier;
         }
 
-        public System.Collections.Generic.IEnumerable<IGndActionData> GetActions()
+        public System.Collections.Generic.IEnumerable<ISolnotiaActionData> GetActions()
         {
             // Filtering is deferred, so each enumeration queries the underlying supplier again.
             return _actionSupplier.GetActions().Where(x => IsSeOaeAction(x));
         }
 
-        private bool IsSeOaeAction(IGndActionData action)
+        private bool IsSeOaeAction(ISolnotiaActionData action)
         {
             // A T assignable from both id types accepts both ears' sessions.
-            if (typeof(T).IsAssignableFrom(typeof(SeOaeLId)) && action.DataType == DataType.SeOaeLSession)
+            if (typeof(T).IsAssignableFrom(typeof(SeOaeLId)) && action.DataType == DataType.SOAE_L)
                 return true;
-            else if(typeof(T).IsAssignableFrom(typeof(SeOaeRId)) && action.DataType == DataType.SeOaeRSession)
+            else if(typeof(T).IsAssignableFrom(typeof(SeOaeRId)) && action.DataType == DataType.SOAE_R)
                 return true;
             return false;
         }

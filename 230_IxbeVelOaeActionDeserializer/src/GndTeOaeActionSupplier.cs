@@ -14,12 +14,12 @@ namespace IxbeVel.Oae.ActionDeserializer
     /// <summary>
     /// T selects the ear through TeOaeLId or TeOaeRId assignability.
     /// </summary>
-    [RegisterType(typeof(IGndTeOaeActionSupplier<>))]
-    public class GndTeOaeActionSupplier<T> : IGndTeOaeActionSupplier<T> where T : AggregateId
+    [RegisterType(typeof(ISolnotiaTeOaeActionSupplier<>))]
+    public class GndTeOaeActionSupplier<T> : ISolnotiaTeOaeActionSupplier<T> where T : AggregateId
     {
-        private readonly IGndActionSupplier _actionSupplier;
+        private readonly ISolnotiaActionSupplier _actionSupplier;
 
-        public System.Collections.Generic.IEnumerable<IGndActionData> GetSuppliedData()
+        public System.Collections.Generic.IEnumerable<ISolnotiaActionData> GetSuppliedData()
         {
             return GetTeOaeActions();
         }
@@ -29,23 +29,23 @@ namespace IxbeVel.Oae.ActionDeserializer
             get { return _actionSupplier.Id; }
         }
 
-        public GndTeOaeActionSupplier(IGndActionSupplier supplier)
+        public GndTeOaeActionSupplier(ISolnotiaActionSupplier supplier)
         {
             _actionSupplier = supplier;
         }
 
-        public System.Collections.Generic.IEnumerable<IGndActionData> GetTeOaeActions()
+        public System.Collections.Generic.IEnumerable<ISolnotiaActionData> GetTeOaeActions()
         {
             // Deferred filter; each enumeration calls the underlying supplier again.
             return _actionSupplier.GetActions().Where(x => IsTeOaeAction(x));
         }
 
-        private bool IsTeOaeAction(IGndActionData action)
+        private bool IsTeOaeAction(ISolnotiaActionData action)
         {
             // A T assignable from both id types accepts both ears' sessions.
-            if (typeof(T).IsAssignableFrom(typeof(TeOaeLId)) && action.DataType == DataType.TeOaeLSession)
+            if (typeof(T).IsAssignableFrom(typeof(TeOaeLId)) && action.DataType == DataType.TEOAE_L)
                 return true;
-            else if(typeof(T).IsAssignableFrom(typeof(TeOaeRId)) && action.DataType == DataType.TeOaeRSession)
+            else if(typeof(T).IsAssignableFrom(typeof(TeOaeRId)) && action.DataType == DataType.TEOAE_R)
                 return true;
             return false;
         }

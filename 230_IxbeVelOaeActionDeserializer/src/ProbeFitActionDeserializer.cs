@@ -11,14 +11,14 @@ using ProbeFit200_1 = BriteMex.Data.Oae.ProbeFit200_1.ProbeFitSession;
 
 namespace IxbeVel.Oae.ActionDeserializer
 {
-    [RegisterType(typeof(IGndProbeFitActionDeserializer))]
-    public class ProbeFitActionDeserializer : IGndProbeFitActionDeserializer
+    [RegisterType(typeof(ISolnotiaProbeFitActionDeserializer))]
+    public class ProbeFitActionDeserializer : ISolnotiaProbeFitActionDeserializer
     {
-        public BriteMex.Data.Oae.ProbeFit200_2XML.ProbeFitSession Deserialize(IGndActionData action)
+        public BriteMex.Data.Oae.ProbeFit200_2XML.ProbeFitSession Deserialize(ISolnotiaActionData action)
         {
             BriteMex.Data.Oae.ProbeFit200_2XML.ProbeFitSession deserializedOaeToOtoAsProbefitSession = null;
             var probefitToDeserialize =
-                action.GndDataContent.Descendants().Where(p => p.Name.LocalName == "ProbeFitSession");
+                action.SolnotiaDataContent.Descendants().Where(p => p.Name.LocalName == "ProbeFitSession");
             if (probefitToDeserialize != null)
             {
                 foreach (var XmlData in probefitToDeserialize)

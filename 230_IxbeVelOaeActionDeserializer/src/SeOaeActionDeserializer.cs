@@ -14,12 +14,12 @@ namespace IxbeVel.Oae.ActionDeserializer
     [RegisterType(typeof(ISeOaeActionDeserializer))]
     public class SeOaeActionDeserializer : ISeOaeActionDeserializer
     {
-        public BriteMex.Data.Oae.SOae200_1XML.SOaeSession Deserialize(IGndActionData action)
+        public BriteMex.Data.Oae.SOae200_1XML.SOaeSession Deserialize(ISolnotiaActionData action)
         {
             BriteMex.Data.Oae.SOae200_1XML.SOaeSession resultingSOaeSessionXml = null;
 
             // Local name only; the namespace is matched in the switch.
-            var soaeToDeserialize = action.GndDataContent.Descendants().Where(p => p.Name.LocalName == "SOaeSession");
+            var soaeToDeserialize = action.SolnotiaDataContent.Descendants().Where(p => p.Name.LocalName == "SOaeSession");
             if (soaeToDeserialize != null)
             {
                 foreach (var xmlData in soaeToDeserialize)

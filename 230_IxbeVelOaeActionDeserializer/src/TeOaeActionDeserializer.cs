@@ -13,12 +13,12 @@ namespace IxbeVel.Oae.ActionDeserializer
     [RegisterType(typeof(ITeOaeActionDeserializer))]
     public class TeOaeActionDeserializer : ITeOaeActionDeserializer
     {
-        public BriteMex.Data.Oae.TeOae200_2XML.TeOaeSession Deserialize(IGndActionData action)
+        public BriteMex.Data.Oae.TeOae200_2XML.TeOaeSession Deserialize(ISolnotiaActionData action)
         {
             BriteMex.Data.Oae.TeOae200_2XML.TeOaeSession deserializedTeOaeSessionXml = null;
 
             // Local name only; the namespace picks the version below.
-            var teoaeToDeserialize = action.GndDataContent.Descendants().Where(p => p.Name.LocalName == "TeOaeSession");
+            var teoaeToDeserialize = action.SolnotiaDataContent.Descendants().Where(p => p.Name.LocalName == "TeOaeSession");
             if (teoaeToDeserialize != null)
             {
                 foreach (var xmlData in teoaeToDeserialize)

@@ -1,5 +1,5 @@
 using IxbeVel.Oae.Interface;
-using IxbeVel.Oae.ProbeFitDataParser;
+using IxbeVel.Oae.AlleZa;
 using IxbeVel.Oae.TeSeModel.Interface;
 using System;
 using System.Collections.Generic;
@@ -133,13 +133,13 @@ namespace IxbeVel.Oae.TeSeDataParser
         /// <summary>
         /// Any stimulus correction value other than the three known ones maps to Undefined.
         /// </summary>
-        private TeSeStimulusCorrection ParseStimulusCorrection(Suite.Data.Oae.SOae200_1.TStimulusCorrection stimulusCorrection)
+        private TeSeStimulusCorrection ParseStimulusCorrection(BriteMex.Data.Oae.SOae200_1.TStimulusCorrection stimulusCorrection)
         {
-            if (stimulusCorrection == Suite.Data.Oae.SOae200_1.TStimulusCorrection.NoAdjustment)
+            if (stimulusCorrection == BriteMex.Data.Oae.SOae200_1.TStimulusCorrection.NoAdjustment)
                 return TeSeStimulusCorrection.None;
-            else if (stimulusCorrection == Suite.Data.Oae.SOae200_1.TStimulusCorrection.RevEar)
+            else if (stimulusCorrection == BriteMex.Data.Oae.SOae200_1.TStimulusCorrection.RevEar)
                 return TeSeStimulusCorrection.ReversedProbe;
-            else if (stimulusCorrection == Suite.Data.Oae.SOae200_1.TStimulusCorrection.CalEar)
+            else if (stimulusCorrection == BriteMex.Data.Oae.SOae200_1.TStimulusCorrection.CalEar)
                 return TeSeStimulusCorrection.Calibrated;
             else
                 return TeSeStimulusCorrection.Undefined;
@@ -148,11 +148,11 @@ namespace IxbeVel.Oae.TeSeDataParser
         /// Every mode other than the two spontaneous ones, including unknown values, falls back to
         /// Transient.
         /// </summary>
-        private SpontaneousMeasurementMode ParseSpontaneousMeasurementMode(Suite.Data.Oae.SOae200_1.TSpontaneousMeasurementMode spontaneousMode)
+        private SpontaneousMeasurementMode ParseSpontaneousMeasurementMode(BriteMex.Data.Oae.SOae200_1.TSpontaneousMeasurementMode spontaneousMode)
         {
-            if (spontaneousMode == Suite.Data.Oae.SOae200_1.TSpontaneousMeasurementMode.SOAE)
+            if (spontaneousMode == BriteMex.Data.Oae.SOae200_1.TSpontaneousMeasurementMode.SOAE)
                 return SpontaneousMeasurementMode.SpontaneousOaeMode;
-            else if (spontaneousMode == Suite.Data.Oae.SOae200_1.TSpontaneousMeasurementMode.SOAErms)
+            else if (spontaneousMode == BriteMex.Data.Oae.SOae200_1.TSpontaneousMeasurementMode.SOAErms)
                 return SpontaneousMeasurementMode.SpontaneousOaeRMode;
             else
                 return SpontaneousMeasurementMode.Transient;

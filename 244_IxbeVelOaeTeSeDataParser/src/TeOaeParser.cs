@@ -1,6 +1,6 @@
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using IxbeVel.Oae.Interface;
-using IxbeVel.Oae.ProbeFitDataParser;
+using IxbeVel.Oae.AlleZa;
 using IxbeVel.Oae.TeSeModel.Interface;
 using BriteMex.Data.Oae.TeSeCommon200_1;
 using BriteMex.Data.Oae.TeOae200_1XML;
@@ -22,7 +22,7 @@ namespace IxbeVel.Oae.TeSeDataParser
         /// Filled by ParseTeSe and never cleared, so a second call duplicates the tests.
         /// </summary>
         private List<TeSeTest> _tests;
-        private Suite.Data.Oae.TeOae200_2XML.TeOaeSession _teOaeSession;
+        private BriteMex.Data.Oae.TeOae200_2XML.TeOaeSession _teOaeSession;
         private XmlClasses.ProbeFitSession _probeFitSession;
         ProbeFitParser probeFitParser = new ProbeFitParser();
 
@@ -35,7 +35,7 @@ namespace IxbeVel.Oae.TeSeDataParser
         /// <param name="probeFitSession">
         ///     ProbeFit session data
         /// </param>
-        public TeOaeParser(Suite.Data.Oae.TeOae200_2XML.TeOaeSession teOaeSession, XmlClasses.ProbeFitSession probeFitSession)
+        public TeOaeParser(BriteMex.Data.Oae.TeOae200_2XML.TeOaeSession teOaeSession, XmlClasses.ProbeFitSession probeFitSession)
         {
             _tests = new List<TeSeTest>();
             _teOaeSession = teOaeSession;
@@ -98,7 +98,7 @@ namespace IxbeVel.Oae.TeSeDataParser
         /// Stimulus correction, stimulus level and stimulus parameters come from the curve rather
         /// than the shared setup, so each test reflects what was actually used for that curve.
         /// </summary>
-        private MeasurementSetup ParseMeasurementSetup(Suite.Data.Oae.TeOae200_1XML.TeMeasurementSetup xmlMeasurementSetup, TEOAECurve teOaeCurve)
+        private MeasurementSetup ParseMeasurementSetup(BriteMex.Data.Oae.TeOae200_1XML.TeMeasurementSetup xmlMeasurementSetup, TEOAECurve teOaeCurve)
         {
             return new TeSeModel.Interface.TeMeasurementSetup(                        
                     xmlMeasurementSetup.MeasurementTitle,
@@ -121,21 +121,21 @@ namespace IxbeVel.Oae.TeSeDataParser
         }
 
         /// <summary>
-        /// Any stimulus type other than click or tone burst gives UnknownStimulus.
+        /// Any stimulus type other than click or tone burst gives Unknown.
         /// </summary>
         private StimulusType ParseStimulasType(BriteMex.Data.Oae.TeOae200.TTEOAEStimType tstimulasType)
         {
-            StimulusType stimType = StimulusType.UnknownStimulus;
+            StimulusType stimType = StimulusType.Unknown;
             switch (tstimulasType)
             {
-                case Suite.Data.Oae.TeOae200.TTEOAEStimType.Click:
+                case BriteMex.Data.Oae.TeOae200.TTEOAEStimType.oaest_Click:
                     {
-                        stimType = StimulusType.ClickStimulus;
+                        stimType = StimulusType.Click;
                         break;
                     }
-                case Suite.Data.Oae.TeOae200.TTEOAEStimType.ToneBurst:
+                case BriteMex.Data.Oae.TeOae200.TTEOAEStimType.oaest_ToneBurst:
                     {
-                        stimType = StimulusType.ToneBurstStimulus;
+                        stimType = StimulusType.PureTone;
                         break;
                     }
             }
@@ -217,7 +217,7 @@ namespace IxbeVel.Oae.TeSeDataParser
                 // Overall statistics have no single frequency, so NaN is passed as their
                 // frequency.
                 TeSeBandStatistics teSeBandStatistics = FromNoahBandStatistics(teBandStatistic, double.NaN);
-                teSeBandStatisticsDict.Add(TeSeBand.OverallStats, teSeBandStatistics);
+                teSeBandStatisticsDict.Add(TeSeBand.Overall, teSeBandStatistics);
             }
             
             TeSeStatistics result = new TeSeStatistics(teSeBandStatisticsDict);
@@ -233,17 +233,17 @@ namespace IxbeVel.Oae.TeSeDataParser
         {
             switch (band)
             {
-                case TeSeBand.Band1:
+                case TeSeBand.f1kHz:
                     return 1000;
-                case TeSeBand.Band2:
+                case TeSeBand.f1_5kHz:
                     return 1500;
-                case TeSeBand.Band3:
+                case TeSeBand.f2kHz:
                     return 2000;
-                case TeSeBand.Band4:
+                case TeSeBand.f3kHz:
                     return 3000;
-                case TeSeBand.Band5:
+                case TeSeBand.f4kHz:
                     return 4000;
-                case TeSeBand.OverallStats:
+                case TeSeBand.Overall:
                     return double.NaN;
                 default:
                     return double.NaN;
@@ -255,17 +255,17 @@ namespace IxbeVel.Oae.TeSeDataParser
             switch (frequency)
             {
                 case 1000:
-                    return TeSeBand.Band1;
+                    return TeSeBand.f1kHz;
                 case 1500:
-                    return TeSeBand.Band2;
+                    return TeSeBand.f1_5kHz;
                 case 2000:
-                    return TeSeBand.Band3;
+                    return TeSeBand.f2kHz;
                 case 3000:
-                    return TeSeBand.Band4;
+                    return TeSeBand.f3kHz;
                 case 4000:
-                    return TeSeBand.Band5;
+                    return TeSeBand.f4kHz;
                 default:
-                    return TeSeBand.Undefined;
+                    return TeSeBand.Unknown;
             }
         }
 
@@ -286,14 +286,14 @@ namespace IxbeVel.Oae.TeSeDataParser
             seValue = ParseLevel(noahBandStatistics.EmissionStrength);
             snrValue = ParseLevel(noahBandStatistics.SNRatio);
 
-            // Undefined means not tested, Fail means fail, and every other value, including
-            // unknown ones, counts as pass.
+            // Undefined means not tested, NotAccepted means fail, and every other value,
+            // including unknown ones, counts as pass.
             AcceptanceCriteriaResult acceptanceCriteriaResult =
                 (noahBandStatistics.Accepted == TAcceptanceCriteriaResult.Undefined) ?
-                    AcceptanceCriteriaResult.AcceptanceCriteria_NotTested :
-                    ((noahBandStatistics.Accepted == TAcceptanceCriteriaResult.Fail) ?
-                        AcceptanceCriteriaResult.AcceptanceCriteria_Fail :
-                        AcceptanceCriteriaResult.AcceptanceCriteria_Pass);
+                    AcceptanceCriteriaResult.NoAcceptanceCriteria :
+                    ((noahBandStatistics.Accepted == TAcceptanceCriteriaResult.NotAccepted) ?
+                        AcceptanceCriteriaResult.NotAccepted :
+                        AcceptanceCriteriaResult.Accepted);
 
             TeSeBandStatistics teSeBandStatistics = new TeSeBandStatistics(teSeBandFrequency, seValue, snrValue, ceValue, acceptanceCriteriaResult);
 
@@ -323,10 +323,10 @@ namespace IxbeVel.Oae.TeSeDataParser
 
             AcceptanceCriteriaResult acceptanceCriteriaResult =
                 (noahBandStatistics.Accepted == TAcceptanceCriteriaResult.Undefined) ?
-                    AcceptanceCriteriaResult.AcceptanceCriteria_NotTested :
-                    ((noahBandStatistics.Accepted == TAcceptanceCriteriaResult.Fail) ?
-                        AcceptanceCriteriaResult.AcceptanceCriteria_Fail :
-                        AcceptanceCriteriaResult.AcceptanceCriteria_Pass);
+                    AcceptanceCriteriaResult.NoAcceptanceCriteria :
+                    ((noahBandStatistics.Accepted == TAcceptanceCriteriaResult.NotAccepted) ?
+                        AcceptanceCriteriaResult.NotAccepted :
+                        AcceptanceCriteriaResult.Accepted);
 
             TeSeBandStatistics TeSeoverAllBandStatistics = new TeSeBandStatistics(teSeBandStatistics.Frequency, ceValue, seValue, snrValue, acceptanceCriteriaResult);
 
@@ -334,20 +334,20 @@ namespace IxbeVel.Oae.TeSeDataParser
         }
 
         /// <summary>
-        /// Any adjustment value not listed here maps to Undefined.
+        /// Any adjustment value not listed here maps to Unknown.
         /// </summary>
         private TeSeStimulusCorrection ParseStimulusCorrection(TStimAdjust stimAdjust)
         {
             switch (stimAdjust)
             {
-                case TStimAdjust.NoStimulusAdjustment:
-                    return TeSeStimulusCorrection.None;
-                case TStimAdjust.ReversedProbe:
-                    return TeSeStimulusCorrection.ReversedProbe;
-                case TStimAdjust.Calibrated:
-                    return TeSeStimulusCorrection.Calibrated;
+                case TStimAdjust.sa_Coupler:
+                    return TeSeStimulusCorrection.CouplerCorrected;
+                case TStimAdjust.sa_VolumeCorrected:
+                    return TeSeStimulusCorrection.CavityCorrected;
+                case TStimAdjust.sa_Insitu:
+                    return TeSeStimulusCorrection.InSituTeSe;
                 default:
-                    return TeSeStimulusCorrection.Undefined;
+                    return TeSeStimulusCorrection.Unknown;
             }
         }
         #endregion

@@ -24,32 +24,32 @@ namespace IxbeVel.Oae.TeSeDataParser
         #region Data conversion routines
 
         /// <summary>
-        /// Result values not matched below, including Undefined, stay Undefined.
+        /// Result values not matched below, including Undefined, give Unknown.
         /// </summary>
         protected IxbeVel.Oae.Interface.MeasurementResult ParseResult(TTeSeCurveResult curveResult)
         {
-            IxbeVel.Oae.Interface.MeasurementResult result = IxbeVel.Oae.Interface.MeasurementResult.Undefined;
+            IxbeVel.Oae.Interface.MeasurementResult result = IxbeVel.Oae.Interface.MeasurementResult.Unknown;
 
             switch (curveResult)
             {
-                case TTeSeCurveResult.Accepted:
+                case TTeSeCurveResult.Pass:
                     {
-                        result = MeasurementResult.Accepted;
+                        result = MeasurementResult.Pass;
                         break;
                     }
-                case TTeSeCurveResult.Incomplete:
+                case TTeSeCurveResult.Refer:
                     {
-                        result = MeasurementResult.Incomplete;
+                        result = MeasurementResult.Refer;
                         break;
                     }
-                case TTeSeCurveResult.NoRepsonse:
+                case TTeSeCurveResult.ProbeFitBad:
                     {
-                        result = MeasurementResult.NoResponse;
+                        result = MeasurementResult.ProbeFitBad;
                         break;
                     }
-                case TTeSeCurveResult.Rejected:
+                case TTeSeCurveResult.MeatalContamination:
                     {
-                        result = MeasurementResult.Rejected;
+                        result = MeasurementResult.MeatalContamination;
                         break;
                     }
             }

@@ -23,7 +23,7 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
     public class HitStorageDataSupplier<TModelId> : ExternalDataConsumerBase<TModelId, HitDataContainer>,
         IHitStorageDataSupplier<TModelId> where TModelId : ModelIdWithEarSide, new()
     {
-        public HitStorageDataSupplier(Platform.Modules.Common.EventProcessing.Interface.IMessenger messenger,
+        public HitStorageDataSupplier(ValdaVan.Modules.Common.EventProcessing.Interface.IMessenger messenger,
             IExternalDataConsumers externalDataConsumers) : base(messenger, externalDataConsumers, new List<DataType>()
                 {
                    new TModelId().EarSide == Ear.Left? DataType.AuditoryCapabilities : DataType.AuditoryCapabilities2

@@ -95,7 +95,7 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
             if (distortionMeasurement != null)
             {
                 List<DistortionPoint> distortionPoints = new List<DistortionPoint>();
-                foreach (Suite.Drivers.AuricalHit.DistortionPoint distortionPoint in distortionMeasurement.Curve)
+                foreach (BriteMex.Drivers.AuricalHit.DistortionPoint distortionPoint in distortionMeasurement.Curve)
                 {
                     distortionPoints.Add(ParseDistortionPoints(distortionPoint));
                 }
@@ -155,7 +155,7 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
                                                 StandardSweepTestType.SwitchPointTest);
         }
 
-        private static DistortionPoint ParseDistortionPoints(Suite.Drivers.AuricalHit.DistortionPoint item)
+        private static DistortionPoint ParseDistortionPoints(BriteMex.Drivers.AuricalHit.DistortionPoint item)
         {
             return new DistortionPoint(item.Freq, item.Input, item.Output1Harm, item.Output2Harm, item.Output3Harm, item.DistortionPct);
         }

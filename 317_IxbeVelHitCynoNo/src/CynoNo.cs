@@ -18,13 +18,13 @@ namespace IxbeVel.Hit.CynoNo
     /// </summary>
     [RegisterType(typeof(IFreeStyleDataStorage<>))]
     public class CynoNo<TModelId>
-        : DataStorageBase<TModelId, DateTime, FreeStyleTestSet, IGndActionData>, IFreeStyleDataStorage<TModelId>
+        : DataStorageBase<TModelId, DateTime, FreeStyleTestSet, ISolnotiaActionData>, IFreeStyleDataStorage<TModelId>
         where TModelId : ModelIdWithEarSide, new()
     {
         private readonly IHitActionDeserializer _hitActionDeserializer;
 
         public CynoNo(IMessenger messenger,
-                                                 IGndFreeStyleActionSupplier<TModelId> hitActionSupplier,
+                                                 ISolnotiaFreeStyleActionSupplier<TModelId> hitActionSupplier,
                                                  IHitActionDeserializer hitActionDeserializer,
                                                  ILogger logger)
             : base(messenger, hitActionSupplier, logger)
@@ -41,7 +41,7 @@ namespace IxbeVel.Hit.CynoNo
         /// A record the deserializer cannot read gives null, and so does a null session, so neither
         /// throws here.
         /// </summary>
-        protected override FreeStyleTestSet ExtractData(IGndActionData suppliedData)
+        protected override FreeStyleTestSet ExtractData(ISolnotiaActionData suppliedData)
         {
             var deserializedData = _hitActionDeserializer.Deserialize(suppliedData);
             if (deserializedData != null)
@@ -53,7 +53,7 @@ namespace IxbeVel.Hit.CynoNo
             return null;
         }
 
-        protected override DateTime ExtractDateOfMeasurement(IGndActionData suppliedData)
+        protected override DateTime ExtractDateOfMeasurement(ISolnotiaActionData suppliedData)
         {
             return suppliedData.ActionTime;
         }
@@ -62,7 +62,7 @@ namespace IxbeVel.Hit.CynoNo
         /// Every entry from action records is read-only, which agrees with Open and Close refusing
         /// to edit.
         /// </summary>
-        protected override bool ExtractReadOnly(IGndActionData suppliedData)
+        protected override bool ExtractReadOnly(ISolnotiaActionData suppliedData)
         {
             return true;
         }

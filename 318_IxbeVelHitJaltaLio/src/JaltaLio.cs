@@ -2,7 +2,7 @@ using System;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage;
 using NorsaVel.DataStorage.Interface;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.Hit.ActionDeserializer.Interface;
 using IxbeVel.Hit.JaltaLio.Interface;
 using IxbeVel.Hit.Interface;

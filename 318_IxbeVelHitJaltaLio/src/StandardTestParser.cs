@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.Hit.Interface;
 using IxbeVel.Hit.StandardTestModel.Interface;
 using BriteMex.Data.RemHit.Hit200;

@@ -28,7 +28,7 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         {
             // A safe cast: a setup of another DP type yields a null setup on the test rather than
             // an exception, unlike the DP-IO parser which casts directly.
-            var setup = measurementSetup as Suite.Plugin.Oae.Common.Types.DpGramMeasurementSetup;
+            var setup = measurementSetup as BriteMex.Plugin.Oae.Common.Types.DpGramMeasurementSetup;
             if (setup != null)
             {
                 // Common setup fields are read through the base reference and DP-gram only fields
@@ -72,17 +72,17 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         /// <summary>
         /// Maps the supplied points-per-octave value onto the model enum by name.
         /// </summary>
-        private static PointsPerOctave ParsePointsPerOctave(Suite.Plugin.Oae.Common.Types.PointsPerOctave pointsPerOctave)
+        private static PointsPerOctave ParsePointsPerOctave(BriteMex.Plugin.Oae.Common.Types.PointsPerOctave pointsPerOctave)
         {
             switch (pointsPerOctave)
             {
-                case Suite.Plugin.Oae.Common.Types.PointsPerOctave.Zero: return PointsPerOctave.Zero;
-                case Suite.Plugin.Oae.Common.Types.PointsPerOctave.Quarter: return PointsPerOctave.Quarter;
-                case Suite.Plugin.Oae.Common.Types.PointsPerOctave.Half: return PointsPerOctave.Half;
-                case Suite.Plugin.Oae.Common.Types.PointsPerOctave.One: return PointsPerOctave.One;
-                case Suite.Plugin.Oae.Common.Types.PointsPerOctave.Two: return PointsPerOctave.Two;
-                case Suite.Plugin.Oae.Common.Types.PointsPerOctave.Four: return PointsPerOctave.Four;
-                case Suite.Plugin.Oae.Common.Types.PointsPerOctave.Eight: return PointsPerOctave.Eight;
+                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Zero: return PointsPerOctave.Zero;
+                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Quarter: return PointsPerOctave.Quarter;
+                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Half: return PointsPerOctave.Half;
+                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.One: return PointsPerOctave.One;
+                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Two: return PointsPerOctave.Two;
+                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Four: return PointsPerOctave.Four;
+                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Eight: return PointsPerOctave.Eight;
                 // Any value outside the known set falls back to Eight, the densest setting, so an
                 // unexpected input never throws.
                 default: return PointsPerOctave.Eight;

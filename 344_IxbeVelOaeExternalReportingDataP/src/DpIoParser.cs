@@ -26,7 +26,7 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         {
             // A direct cast, so a setup that is not a DP-IO setup throws InvalidCastException
             // instead of producing a null setup.
-            var diag = (Suite.Plugin.Oae.Common.Types.DpIoMeasurementSetup)measurementSetup;
+            var diag = (BriteMex.Plugin.Oae.Common.Types.DpIoMeasurementSetup)measurementSetup;
 
             return new DpModel.Interface.DpIoMeasurementSetup(
                 diag.Title,

@@ -145,7 +145,7 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
                 ParseSubPoints(point.DpSubPoints));
         }
 
-        private static Dictionary<DpType, DpSubPoint> ParseSubPoints(Suite.Plugin.Oae.Common.Types.DpSubPoint[] dpSubPoints)
+        private static Dictionary<DpType, DpSubPoint> ParseSubPoints(BriteMex.Plugin.Oae.Common.Types.DpSubPoint[] dpSubPoints)
         {
             var subPoints = new Dictionary<DpType, DpSubPoint>();
 
@@ -159,19 +159,19 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
             return subPoints;
         }
 
-        private static DpPointResult ParseDpPointResult(Suite.Plugin.Oae.Common.Types.DpPointResult dpPointResult)
+        private static DpPointResult ParseDpPointResult(BriteMex.Plugin.Oae.Common.Types.DpPointResult dpPointResult)
         {
             switch (dpPointResult)
             {
-                case Suite.Plugin.Oae.Common.Types.DpPointResult.Undefined: return DpPointResult.Undefined;
-                case Suite.Plugin.Oae.Common.Types.DpPointResult.Pass: return DpPointResult.Pass;
-                case Suite.Plugin.Oae.Common.Types.DpPointResult.Refer: return DpPointResult.Refer;
-                case Suite.Plugin.Oae.Common.Types.DpPointResult.Fail: return DpPointResult.Fail;
+                case BriteMex.Plugin.Oae.Common.Types.DpPointResult.Undefined: return DpPointResult.Undefined;
+                case BriteMex.Plugin.Oae.Common.Types.DpPointResult.Pass: return DpPointResult.Pass;
+                case BriteMex.Plugin.Oae.Common.Types.DpPointResult.Refer: return DpPointResult.Refer;
+                case BriteMex.Plugin.Oae.Common.Types.DpPointResult.Fail: return DpPointResult.Fail;
                 default: return DpPointResult.Undefined;
             }
         }
 
-        private static FrequencySpectrum ParseFrequencySpectrum(Suite.Plugin.Oae.Common.Types.FrequencySpectrum frequencySpectrum)
+        private static FrequencySpectrum ParseFrequencySpectrum(BriteMex.Plugin.Oae.Common.Types.FrequencySpectrum frequencySpectrum)
         {
             return new FrequencySpectrum(
                 frequencySpectrum.Resolution,
@@ -180,18 +180,18 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
                 frequencySpectrum.StartFrequency);
         }
 
-        private static DpPointStatus ParseDpPointStatus(Suite.Plugin.Oae.Common.Types.DpPointStatus dpPointStatus)
+        private static DpPointStatus ParseDpPointStatus(BriteMex.Plugin.Oae.Common.Types.DpPointStatus dpPointStatus)
         {
             switch (dpPointStatus)
             {
-                case Suite.Plugin.Oae.Common.Types.DpPointStatus.Undefined: return DpPointStatus.Undefined;
-                case Suite.Plugin.Oae.Common.Types.DpPointStatus.Valid: return DpPointStatus.Valid;
-                case Suite.Plugin.Oae.Common.Types.DpPointStatus.Invalid: return DpPointStatus.Invalid;
+                case BriteMex.Plugin.Oae.Common.Types.DpPointStatus.Undefined: return DpPointStatus.Undefined;
+                case BriteMex.Plugin.Oae.Common.Types.DpPointStatus.Valid: return DpPointStatus.Valid;
+                case BriteMex.Plugin.Oae.Common.Types.DpPointStatus.Invalid: return DpPointStatus.Invalid;
                 default: return DpPointStatus.Undefined;
             }
         }
 
-        private static DpSubPoint ParseSubPoint(Suite.Plugin.Oae.Common.Types.DpSubPoint dpSubPoint)
+        private static DpSubPoint ParseSubPoint(BriteMex.Plugin.Oae.Common.Types.DpSubPoint dpSubPoint)
         {
             return new DpSubPoint(
                 dpSubPoint.Dp,
@@ -222,19 +222,19 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         }
 
         internal static DpStimulusCorrection ParseStimulusCorrection(
-            Suite.Plugin.Oae.Common.Types.StimulusCorrection stimulusCorrection)
+            BriteMex.Plugin.Oae.Common.Types.StimulusCorrection stimulusCorrection)
         {
             switch (stimulusCorrection)
             {
-                case Suite.Plugin.Oae.Common.Types.StimulusCorrection.Undefined:
+                case BriteMex.Plugin.Oae.Common.Types.StimulusCorrection.Undefined:
                     return DpStimulusCorrection.Undefined;
-                case Suite.Plugin.Oae.Common.Types.StimulusCorrection.ClosedCorrection:
+                case BriteMex.Plugin.Oae.Common.Types.StimulusCorrection.ClosedCorrection:
                     return DpStimulusCorrection.ClosedCorrection;
-                case Suite.Plugin.Oae.Common.Types.StimulusCorrection.OpenCorrection:
+                case BriteMex.Plugin.Oae.Common.Types.StimulusCorrection.OpenCorrection:
                     return DpStimulusCorrection.OpenCorrection;
-                case Suite.Plugin.Oae.Common.Types.StimulusCorrection.BothCorrection:
+                case BriteMex.Plugin.Oae.Common.Types.StimulusCorrection.BothCorrection:
                     return DpStimulusCorrection.BothCorrection;
-                case Suite.Plugin.Oae.Common.Types.StimulusCorrection.NoCorrection:
+                case BriteMex.Plugin.Oae.Common.Types.StimulusCorrection.NoCorrection:
                     return DpStimulusCorrection.NoCorrection;
                 default:
                     // Unknown values are treated as NoCorrection, the same as an explicit
@@ -244,13 +244,13 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         }
 
         internal static SweepDirection ParseSweepDirection(
-            Suite.Plugin.Oae.Common.Types.SweepDirection sweepDirection)
+            BriteMex.Plugin.Oae.Common.Types.SweepDirection sweepDirection)
         {
             switch (sweepDirection)
             {
-                case Suite.Plugin.Oae.Common.Types.SweepDirection.UpSweep:
+                case BriteMex.Plugin.Oae.Common.Types.SweepDirection.UpSweep:
                     return SweepDirection.UpSweep;
-                case Suite.Plugin.Oae.Common.Types.SweepDirection.DownSweep:
+                case BriteMex.Plugin.Oae.Common.Types.SweepDirection.DownSweep:
                     return SweepDirection.DownSweep;
                 default:
                     // Anything other than UpSweep or DownSweep, including unknown values, is

@@ -10,11 +10,11 @@ public static class ProbeFitParser
 	/// <summary>
 	/// Null in gives null out, so a measurement without a matched probe fit can still be reported.
 	/// </summary>
-	public static Modules.Oae.Interface.MeatalResponse ParseMeatalResponse(Suite.Plugin.Oae.Common.Types.MeatalResponse meatalResponse)
+	public static IxbeVel.Oae.Interface.MeatalResponse ParseMeatalResponse(BriteMex.Plugin.Oae.Common.Types.MeatalResponse meatalResponse)
 	{
 		if (meatalResponse != null)
 		{
-			var mr = new Modules.Oae.Interface.MeatalResponse(ParseProbeFitStatus(meatalResponse.ProbeFitStatus), meatalResponse.EarCanalVolume,
+			var mr = new IxbeVel.Oae.Interface.MeatalResponse(ParseProbeFitStatus(meatalResponse.ProbeFitStatus), meatalResponse.EarCanalVolume,
 				meatalResponse.Stimuluslevel, meatalResponse.TimeSpectrum, meatalResponse.TimeResolution,
 				meatalResponse.FrequencyResolution, meatalResponse.FrequencySpectrum, meatalResponse.StartFrequency, meatalResponse.TimeSpectrumEndLive, meatalResponse.FrequencySpectrumEndLive);
 
@@ -27,18 +27,18 @@ public static class ProbeFitParser
 	/// <summary>
 	/// Any status not listed, including values added later, maps to Unknown instead of throwing.
 	/// </summary>
-	private static Modules.Oae.Interface.ProbeFitStatus ParseProbeFitStatus(Suite.Plugin.Oae.Common.Types.ProbeFitStatus probeFitStatus)
+	private static IxbeVel.Oae.Interface.ProbeFitStatus ParseProbeFitStatus(BriteMex.Plugin.Oae.Common.Types.ProbeFitStatus probeFitStatus)
 	{
 		switch (probeFitStatus)
 		{
-			case Suite.Plugin.Oae.Common.Types.ProbeFitStatus.NotAttempted:
-				return Modules.Oae.Interface.ProbeFitStatus.NotAttempted;
-			case Suite.Plugin.Oae.Common.Types.ProbeFitStatus.Successful:
-				return Modules.Oae.Interface.ProbeFitStatus.Successful;
-			case Suite.Plugin.Oae.Common.Types.ProbeFitStatus.Failed:
-				return Modules.Oae.Interface.ProbeFitStatus.Failed;
+			case BriteMex.Plugin.Oae.Common.Types.ProbeFitStatus.NotAttempted:
+				return IxbeVel.Oae.Interface.ProbeFitStatus.NotAttempted;
+			case BriteMex.Plugin.Oae.Common.Types.ProbeFitStatus.Successful:
+				return IxbeVel.Oae.Interface.ProbeFitStatus.Successful;
+			case BriteMex.Plugin.Oae.Common.Types.ProbeFitStatus.Failed:
+				return IxbeVel.Oae.Interface.ProbeFitStatus.Failed;
 		}
 		
-		return Modules.Oae.Interface.ProbeFitStatus.Unknown;
+		return IxbeVel.Oae.Interface.ProbeFitStatus.Unknown;
 	}
 }

@@ -19,9 +19,9 @@ public static class SeOaeParser<TModelId> where TModelId : AggregateId
 	/// </summary>
 	public static TeSeMeasurementSetup ParseMeasurementSetup(TeSeMeasurementSetupCommon measurementSetup)
 	{
-		var se = (Suite.Plugin.Oae.Common.Types.SeMeasurementSetup)measurementSetup;
+		var se = (BriteMex.Plugin.Oae.Common.Types.SeMeasurementSetup)measurementSetup;
 		
-		return new Modules.Oae.TeSeModel.Interface.SeMeasurementSetup(
+		return new IxbeVel.Oae.TeSeModel.Interface.SeMeasurementSetup(
 			se.Title,
 			se.DeviceSerialNo,
 			ParseStimulusCorrection(se.StimulusCorrection),
@@ -41,36 +41,36 @@ public static class SeOaeParser<TModelId> where TModelId : AggregateId
 	/// <summary>
 	/// Unrecognised values fall through to Unknown.
 	/// </summary>
-	private static Modules.Oae.TeSeModel.Interface.TeSeStimulusCorrection ParseStimulusCorrection(Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection teSeStimulusCorrection)
+	private static IxbeVel.Oae.TeSeModel.Interface.TeSeStimulusCorrection ParseStimulusCorrection(BriteMex.Plugin.Oae.Common.Types.TeSeStimulusCorrection teSeStimulusCorrection)
 	{
 		switch (teSeStimulusCorrection)
 		{
-			case Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection.ECE:
-				return Modules.Oae.TeSeModel.Interface.TeSeStimulusCorrection.ECE;
-			case Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection.DS:
-				return Modules.Oae.TeSeModel.Interface.TeSeStimulusCorrection.DS;
-			case Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection.SL:
-				return Modules.Oae.TeSeModel.Interface.TeSeStimulusCorrection.SL;
-			case Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection.Unknown:
+			case BriteMex.Plugin.Oae.Common.Types.TeSeStimulusCorrection.ECE:
+				return IxbeVel.Oae.TeSeModel.Interface.TeSeStimulusCorrection.ECE;
+			case BriteMex.Plugin.Oae.Common.Types.TeSeStimulusCorrection.DS:
+				return IxbeVel.Oae.TeSeModel.Interface.TeSeStimulusCorrection.DS;
+			case BriteMex.Plugin.Oae.Common.Types.TeSeStimulusCorrection.SL:
+				return IxbeVel.Oae.TeSeModel.Interface.TeSeStimulusCorrection.SL;
+			case BriteMex.Plugin.Oae.Common.Types.TeSeStimulusCorrection.Unknown:
 			default:
-				return Modules.Oae.TeSeModel.Interface.TeSeStimulusCorrection.Unknown;
+				return IxbeVel.Oae.TeSeModel.Interface.TeSeStimulusCorrection.Unknown;
 		}
 	}
 	
 	/// <summary>
 	/// Unrecognised modes map to Unknown instead of throwing.
 	/// </summary>
-	private static Modules.Oae.TeSeModel.Interface.SpontaneousMeasurementMode ParseSpontaneousMeasurementMode(Suite.Plugin.Oae.Common.Types.SpontaneousMeasurementMode spontaneousMode)
+	private static IxbeVel.Oae.TeSeModel.Interface.SpontaneousMeasurementMode ParseSpontaneousMeasurementMode(BriteMex.Plugin.Oae.Common.Types.SpontaneousMeasurementMode spontaneousMode)
 	{
 		switch (spontaneousMode)
 		{
-			case Suite.Plugin.Oae.Common.Types.SpontaneousMeasurementMode.Analog:
-				return Modules.Oae.TeSeModel.Interface.SpontaneousMeasurementMode.Analog;
-			case Suite.Plugin.Oae.Common.Types.SpontaneousMeasurementMode.Digital:
-				return Modules.Oae.TeSeModel.Interface.SpontaneousMeasurementMode.Digital;
-			case Suite.Plugin.Oae.Common.Types.SpontaneousMeasurementMode.Unknown:
+			case BriteMex.Plugin.Oae.Common.Types.SpontaneousMeasurementMode.Analog:
+				return IxbeVel.Oae.TeSeModel.Interface.SpontaneousMeasurementMode.Analog;
+			case BriteMex.Plugin.Oae.Common.Types.SpontaneousMeasurementMode.Digital:
+				return IxbeVel.Oae.TeSeModel.Interface.SpontaneousMeasurementMode.Digital;
+			case BriteMex.Plugin.Oae.Common.Types.SpontaneousMeasurementMode.Unknown:
 			default:
-				return Modules.Oae.TeSeModel.Interface.SpontaneousMeasurementMode.Unknown;
+				return IxbeVel.Oae.TeSeModel.Interface.SpontaneousMeasurementMode.Unknown;
 		}
 	}
 }

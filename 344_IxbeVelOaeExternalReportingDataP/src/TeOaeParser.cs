@@ -34,7 +34,7 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         /// </summary>
         private static TeSeMeasurementSetup ParseMeasurementSetup(TeSeMeasurementSetupCommon measurementSetup)
         {
-            if (measurementSetup is Suite.Plugin.Oae.Common.Types.TeMeasurementSetup oaeMeasurementSetup)
+            if (measurementSetup is BriteMex.Plugin.Oae.Common.Types.TeMeasurementSetup oaeMeasurementSetup)
             {
                 // Values are passed in the order the constructor declares. Several of them share a
                 // numeric type, so swapping two of them would still compile.
@@ -65,17 +65,17 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         /// Any value without its own case, including one added to the plugin enum later, becomes
         /// None.
         /// </summary>
-        private static TeSeStimulusCorrection ParseStimulusCorrection(Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection teSeStimulusCorrection)
+        private static TeSeStimulusCorrection ParseStimulusCorrection(BriteMex.Plugin.Oae.Common.Types.TeSeStimulusCorrection teSeStimulusCorrection)
         {
             switch (teSeStimulusCorrection)
             {
-                case Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection.Calculated:
+                case BriteMex.Plugin.Oae.Common.Types.TeSeStimulusCorrection.Calculated:
                     return TeSeStimulusCorrection.Calculated;
-                case Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection.Calibration:
+                case BriteMex.Plugin.Oae.Common.Types.TeSeStimulusCorrection.Calibration:
                     return TeSeStimulusCorrection.Calibration;
-                case Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection.Etymotic:
+                case BriteMex.Plugin.Oae.Common.Types.TeSeStimulusCorrection.Etymotic:
                     return TeSeStimulusCorrection.Etymotic;
-                case Suite.Plugin.Oae.Common.Types.TeSeStimulusCorrection.None:
+                case BriteMex.Plugin.Oae.Common.Types.TeSeStimulusCorrection.None:
                 default:
                     return TeSeStimulusCorrection.None;
             }
@@ -85,15 +85,15 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         /// ClickWave is also the fallback, so an unrecognised stimulus type is reported as
         /// ClickWave.
         /// </summary>
-        private static StimulusType ParseStimulusType(Suite.Plugin.Oae.Common.Types.StimulusType stimulusType)
+        private static StimulusType ParseStimulusType(BriteMex.Plugin.Oae.Common.Types.StimulusType stimulusType)
         {
             switch (stimulusType)
             {
-                case Suite.Plugin.Oae.Common.Types.StimulusType.LinearSwept:
+                case BriteMex.Plugin.Oae.Common.Types.StimulusType.LinearSwept:
                     return StimulusType.LinearSwept;
-                case Suite.Plugin.Oae.Common.Types.StimulusType.Tonal:
+                case BriteMex.Plugin.Oae.Common.Types.StimulusType.Tonal:
                     return StimulusType.Tonal;
-                case Suite.Plugin.Oae.Common.Types.StimulusType.ClickWave:
+                case BriteMex.Plugin.Oae.Common.Types.StimulusType.ClickWave:
                 default:
                     return StimulusType.ClickWave;
             }
@@ -103,7 +103,7 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         /// Only the five bands named here are carried over. A band added on the plugin side would
         /// be dropped unless it is added here too.
         /// </summary>
-        private static TeSeAcceptanceCriteria ParseAcceptanceCriteria(Suite.Plugin.Oae.Common.Types.TeSeAcceptanceCriteria teSeAcceptanceCriteria)
+        private static TeSeAcceptanceCriteria ParseAcceptanceCriteria(BriteMex.Plugin.Oae.Common.Types.TeSeAcceptanceCriteria teSeAcceptanceCriteria)
         {
             return new TeSeAcceptanceCriteria(
                 ParseTeAcceptanceCriteriaPerBand(teSeAcceptanceCriteria.Band1000),
@@ -118,7 +118,7 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         /// <summary>
         /// The per-band settings are copied as they are, with no range check.
         /// </summary>
-        private static TeAcceptanceCriteriaPerBand ParseTeAcceptanceCriteriaPerBand(Suite.Plugin.Oae.Common.Types.TeAcceptanceCriteriaPerBand band)
+        private static TeAcceptanceCriteriaPerBand ParseTeAcceptanceCriteriaPerBand(BriteMex.Plugin.Oae.Common.Types.TeAcceptanceCriteriaPerBand band)
         {
             return new TeAcceptanceCriteriaPerBand(
                 band.Selected,

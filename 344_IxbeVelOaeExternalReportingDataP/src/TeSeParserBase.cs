@@ -8,7 +8,7 @@ using System.Collections.Generic;
 namespace IxbeVel.Oae.ExternalReportingDataProvider
 {
     using MeasurementResult = IxbeVel.Oae.Interface.MeasurementResult;
-    using TeBand = Suite.Plugin.Oae.Common.Types.TeSeBand;
+    using TeBand = BriteMex.Plugin.Oae.Common.Types.TeSeBand;
     using TeSeBand = IxbeVel.Oae.TeSeModel.Interface.TeSeBand;
     using TeSeStatistics = IxbeVel.Oae.TeSeModel.Interface.TeSeStatistics;
     using TeSeBandStatistics = IxbeVel.Oae.TeSeModel.Interface.TeSeBandStatistics;
@@ -94,19 +94,19 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         /// <summary>
         /// Stored values without their own case fall through to Pass.
         /// </summary>
-        private static MeasurementResult ParseTeSeResult(Suite.Plugin.Oae.Common.Types.MeasurementResult measurementResult)
+        private static MeasurementResult ParseTeSeResult(BriteMex.Plugin.Oae.Common.Types.MeasurementResult measurementResult)
         {
             switch (measurementResult)
             {
-                case Suite.Plugin.Oae.Common.Types.MeasurementResult.ManuallyAccepted:
+                case BriteMex.Plugin.Oae.Common.Types.MeasurementResult.ManuallyAccepted:
                     return MeasurementResult.ManuallyAccepted;
-                case Suite.Plugin.Oae.Common.Types.MeasurementResult.PassNotRef:
+                case BriteMex.Plugin.Oae.Common.Types.MeasurementResult.PassNotRef:
                     return MeasurementResult.PassNotRef;
-                case Suite.Plugin.Oae.Common.Types.MeasurementResult.Fail:
+                case BriteMex.Plugin.Oae.Common.Types.MeasurementResult.Fail:
                     return MeasurementResult.Fail;
-                case Suite.Plugin.Oae.Common.Types.MeasurementResult.Stopped:
+                case BriteMex.Plugin.Oae.Common.Types.MeasurementResult.Stopped:
                     return MeasurementResult.Stopped;
-                case Suite.Plugin.Oae.Common.Types.MeasurementResult.Pass:
+                case BriteMex.Plugin.Oae.Common.Types.MeasurementResult.Pass:
                 default:
                     return MeasurementResult.Pass;
             }
@@ -116,7 +116,7 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         /// Walks every value of the plugin band enum, including None and Total. So the statistics
         /// indexer must accept each of them.
         /// </summary>
-        private static TeSeStatistics ParseTeSeStatics(Suite.Plugin.Oae.Common.Types.TeSeStatistics statistics)
+        private static TeSeStatistics ParseTeSeStatics(BriteMex.Plugin.Oae.Common.Types.TeSeStatistics statistics)
         {
             var dict = new Dictionary<TeSeBand, TeSeBandStatistics>();
             foreach (TeBand band in Enum.GetValues(typeof(TeBand)))
@@ -130,7 +130,7 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
             return new TeSeStatistics(dict);
         }
 
-        private static TeSeBandStatistics ParseStatisticsBand(Suite.Plugin.Oae.Common.Types.TeSeBandStatistics bandStatistics, TeBand band)
+        private static TeSeBandStatistics ParseStatisticsBand(BriteMex.Plugin.Oae.Common.Types.TeSeBandStatistics bandStatistics, TeBand band)
         {
             return new TeSeBandStatistics(
                 bandStatistics.Frequency,
@@ -171,16 +171,16 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         /// The default label is placed before None. Both share one body, so any unlisted value maps
         /// to None.
         /// </summary>
-        private static AcceptanceCriteriaResult ParseAcceptanceCriteria(Suite.Plugin.Oae.Common.Types.AcceptanceCriteriaResult acceptanceCriteriaResult)
+        private static AcceptanceCriteriaResult ParseAcceptanceCriteria(BriteMex.Plugin.Oae.Common.Types.AcceptanceCriteriaResult acceptanceCriteriaResult)
         {
             switch (acceptanceCriteriaResult)
             {
-                case Suite.Plugin.Oae.Common.Types.AcceptanceCriteriaResult.Pass:
+                case BriteMex.Plugin.Oae.Common.Types.AcceptanceCriteriaResult.Pass:
                     return AcceptanceCriteriaResult.Pass;
-                case Suite.Plugin.Oae.Common.Types.AcceptanceCriteriaResult.Fail:
+                case BriteMex.Plugin.Oae.Common.Types.AcceptanceCriteriaResult.Fail:
                     return AcceptanceCriteriaResult.Fail;
                 default:
-                case Suite.Plugin.Oae.Common.Types.AcceptanceCriteriaResult.None:
+                case BriteMex.Plugin.Oae.Common.Types.AcceptanceCriteriaResult.None:
                     return AcceptanceCriteriaResult.None;
             }
         }

@@ -134,15 +134,15 @@ namespace IxbeVel.Oae.DrariTor
             return value10 / 10d;
         }
 
-        DpModel.Interface.SweepDirection ParseSweepDirection(Suite.Data.Oae.DpGram200_1.SweepDirection sweepDirection)
+        DpModel.Interface.SweepDirection ParseSweepDirection(BriteMex.Data.Oae.DpGram200_1.SweepDirection sweepDirection)
         {
             switch (sweepDirection)
             {
-                case Suite.Data.Oae.DpGram200_1.SweepDirection.Descending:
-                    return DpModel.Interface.SweepDirection.Descending;
-                case Suite.Data.Oae.DpGram200_1.SweepDirection.Alternating:
-                    return DpModel.Interface.SweepDirection.Alternating;
-                // Any direction without an explicit case, including ascending, maps to Unknown.
+                case BriteMex.Data.Oae.DpGram200_1.SweepDirection.LowToHigh:
+                    return DpModel.Interface.SweepDirection.LowToHigh;
+                case BriteMex.Data.Oae.DpGram200_1.SweepDirection.HighToLow:
+                    return DpModel.Interface.SweepDirection.HighToLow;
+                // Any direction without an explicit case maps to Unknown.
                 default:
                     return DpModel.Interface.SweepDirection.Unknown;
             }
@@ -169,14 +169,14 @@ namespace IxbeVel.Oae.DrariTor
         {
             switch (tStimulusCorrection)
             {
-                case TStimulusCorrection.Off:
-                    return DpStimulusCorrection.Off;
-                case TStimulusCorrection.PressureBalancing:
-                    return DpStimulusCorrection.PressureBalancing;
-                case TStimulusCorrection.OriginalAllAmplitudeCorrection:
-                    return DpStimulusCorrection.OriginalAllAmplitudeCorrection;
-                case TStimulusCorrection.OriginalOneAmplitudeCorrection:
-                    return DpStimulusCorrection.OriginalOneAmplitudeCorrection;
+                case TStimulusCorrection.NotCorrected:
+                    return DpStimulusCorrection.CouplerCorrected;
+                case TStimulusCorrection.CavityCorrected:
+                    return DpStimulusCorrection.CavityCorrected;
+                case TStimulusCorrection.InSitu:
+                    return DpStimulusCorrection.InSitu;
+                case TStimulusCorrection.Chirp:
+                    return DpStimulusCorrection.Chirp;
                 // Unlisted correction modes map to Unknown instead of failing.
                 default:
                     return DpStimulusCorrection.Unknown;
@@ -237,18 +237,18 @@ namespace IxbeVel.Oae.DrariTor
         {
             switch (pointsPerOctave)
             {
-                case Suite.Data.Oae.DpGram200_1.PointsPerOctave.ThreePointFiveSix:
-                    return DpModel.Interface.PointsPerOctave.ThreePointFiveSix;
-                case Suite.Data.Oae.DpGram200_1.PointsPerOctave.Five:
-                    return DpModel.Interface.PointsPerOctave.Five;
-                case Suite.Data.Oae.DpGram200_1.PointsPerOctave.Two:
-                    return DpModel.Interface.PointsPerOctave.Two;
-                case Suite.Data.Oae.DpGram200_1.PointsPerOctave.Three:
-                    return DpModel.Interface.PointsPerOctave.Three;
-                case Suite.Data.Oae.DpGram200_1.PointsPerOctave.Four:
-                    return DpModel.Interface.PointsPerOctave.Four;
-                case Suite.Data.Oae.DpGram200_1.PointsPerOctave.One:
-                    return DpModel.Interface.PointsPerOctave.One;
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_1:
+                    return DpModel.Interface.PointsPerOctave.Fr_1;
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_AudiometricFrequencies:
+                    return DpModel.Interface.PointsPerOctave.Fr_AudiometricFrequencies;
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_3:
+                    return DpModel.Interface.PointsPerOctave.Fr_3;
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_4:
+                    return DpModel.Interface.PointsPerOctave.Fr_4;
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_6:
+                    return DpModel.Interface.PointsPerOctave.Fr_6;
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_10:
+                    return DpModel.Interface.PointsPerOctave.Fr_10;
                 // Unlisted point densities map to Unknown.
                 default:
                     return DpModel.Interface.PointsPerOctave.Unknown;
@@ -286,17 +286,15 @@ namespace IxbeVel.Oae.DrariTor
         {
             switch (dpGramResult)
             {
-                case DpGramResult.Invalid:
-                    return MeasurementResult.Invalid;
                 case DpGramResult.Pass:
-                    return MeasurementResult.Passed;
-                case DpGramResult.ReferToDoctor:
-                    return MeasurementResult.ReferToDoctor;
-                case DpGramResult.Uncertain:
-                    return MeasurementResult.Uncertain;
-                // Unrecognised results are treated as Invalid, the same as an explicit Invalid.
+                    return MeasurementResult.Pass;
+                case DpGramResult.Refer:
+                    return MeasurementResult.Refer;
+                case DpGramResult.ProbeFitBad:
+                    return MeasurementResult.ProbeFitBad;
+                // Unrecognised results are treated as Unknown, the same as an explicit Unknown.
                 default:
-                    return MeasurementResult.Invalid;
+                    return MeasurementResult.Unknown;
             }
         }
 
@@ -324,12 +322,12 @@ namespace IxbeVel.Oae.DrariTor
         {
             switch (ix)
             {
-                case 0: return DpType.Dp;
-                case 1: return DpType.Reject;
-                case 2: return DpType.MaxLevel;
-                case 3: return DpType.NoiseFloor;
-                case 4: return DpType.Phase;
-                case 5: return DpType.ResponseDpAmplitude;
+                case 0: return DpType.Dp1;
+                case 1: return DpType.Dp2;
+                case 2: return DpType.Dp3;
+                case 3: return DpType.Dp4;
+                case 4: return DpType.Dp5;
+                case 5: return DpType.Dp6;
                 default: throw new ArgumentOutOfRangeException();
             }
         }
@@ -339,8 +337,8 @@ namespace IxbeVel.Oae.DrariTor
             var subPoints = new Dictionary<DpType, DpSubPoint>();
             for (int ix = 0; ix < xmlPoint.DpSubPoints.Count; ix++)
             {
-                // The sub-point's position in the list decides its key: 0 is Dp, 1 Reject, 2
-                // MaxLevel, 3 NoiseFloor, 4 Phase, 5 ResponseDpAmplitude. A point with more than
+                // The sub-point's position in the list decides its key: 0 is Dp1, 1 Dp2 and so on
+                // up to 5, Dp6. A point with more than
                 // six sub-points throws from IxToDpType, and reordering the stored list changes
                 // which type each value is filed under.
                 subPoints.Add(
@@ -379,17 +377,15 @@ namespace IxbeVel.Oae.DrariTor
         {
             switch (dpPointResult)
             {
-                case Suite.Data.Oae.DpCommon200_1.DpPointResult.Invalid:
-                    return DpModel.Interface.DpPointResult.Invalid;
-                case Suite.Data.Oae.DpCommon200_1.DpPointResult.Pass:
-                    return DpModel.Interface.DpPointResult.Pass;
-                case Suite.Data.Oae.DpCommon200_1.DpPointResult.Reject:
-                    return DpModel.Interface.DpPointResult.Reject;
-                case Suite.Data.Oae.DpCommon200_1.DpPointResult.Uncertain:
-                    return DpModel.Interface.DpPointResult.Uncertain;
-                // Unrecognised point results fall back to Invalid.
+                case BriteMex.Data.Oae.DpCommon200_1.DpPointResult.Accepted:
+                    return DpModel.Interface.DpPointResult.Accepted;
+                case BriteMex.Data.Oae.DpCommon200_1.DpPointResult.Rejected:
+                    return DpModel.Interface.DpPointResult.Rejected;
+                case BriteMex.Data.Oae.DpCommon200_1.DpPointResult.Noisy:
+                    return DpModel.Interface.DpPointResult.Noisy;
+                // Unrecognised point results fall back to Unknown.
                 default:
-                    return DpModel.Interface.DpPointResult.Invalid;
+                    return DpModel.Interface.DpPointResult.Unknown;
             }
         }
 

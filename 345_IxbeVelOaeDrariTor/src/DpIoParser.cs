@@ -88,7 +88,7 @@ namespace IxbeVel.Oae.DrariTor
                     dpIo.Timestamp.DateAndTime,
                     ix,
                     dpIo.DpIoMeasurementSetup.Norm.Text,
-                    MeasurementResult.Good,
+                    MeasurementResult.Unknown,
                     ParsePoints(dpIo.DpIoPoint20)
                     );
                 _internalTestList.Add(test);
@@ -104,7 +104,7 @@ namespace IxbeVel.Oae.DrariTor
             for (var i = 0; i < dpIoPoint20.Count; i++)
             {
                 var point = dpIoPoint20[i];
-                if (point.IsValid())
+                if (((BriteMex.Data.Common.IBaseElement)point).IsValid())
                 {
                     dpPoints.Add(ParseDpPoint(point));
                 }
@@ -146,15 +146,15 @@ namespace IxbeVel.Oae.DrariTor
         }
 
         /// <summary>
-        /// An increment of zero counts as Up. Only the sentinel gives NoSweep.
+        /// An increment of zero counts as low to high. Only the sentinel gives Unknown.
         /// </summary>
         private static SweepDirection ParseSweepDirection(short increment)
         {
             if (increment == ShortInvalidValue)
             {
-                return SweepDirection.NoSweep;
+                return SweepDirection.Unknown;
             }
-            return increment >= 0 ? SweepDirection.Up : SweepDirection.Down;
+            return increment >= 0 ? SweepDirection.LowToHigh : SweepDirection.HighToLow;
         }
 
         /// <summary>
@@ -188,17 +188,17 @@ namespace IxbeVel.Oae.DrariTor
             switch (ix)
             {
                 case 0:
-                    return DpType.All;
+                    return DpType.Dp1;
                 case 1:
-                    return DpType.NotSpecified;
+                    return DpType.Dp2;
                 case 2:
-                    return DpType.RealOnly;
+                    return DpType.Dp3;
                 case 3:
-                    return DpType.RealCancel;
+                    return DpType.Dp4;
                 case 4:
-                    return DpType.ImageOnly;
+                    return DpType.Dp5;
                 case 5:
-                    return DpType.ImageCancel;
+                    return DpType.Dp6;
                 default:
                     throw new ArgumentOutOfRangeException();
             }
@@ -228,7 +228,7 @@ namespace IxbeVel.Oae.DrariTor
                 ParsePointResult(xmlPoint.DpPointResult),
                 ParseFrequencySpectrum(xmlPoint.ValidSamples, xmlPoint.MinFreq, xmlPoint.MaxFreq),
                 ParseValue100(xmlPoint.PointTime),
-                DpPointStatus.Invalid,
+                DpPointStatus.Unknown,
                 subpoints);
         }
 
@@ -253,15 +253,13 @@ namespace IxbeVel.Oae.DrariTor
         {
             switch (dpPointResult)
             {
-                // NoResult and any unlisted value both fall through to Unknown.
-                case DpCommon200_1.DpPointResult.NoResult:
-                    break;
-                case DpCommon200_1.DpPointResult.Pass:
-                    return DpPointResult.Pass;
-                case DpCommon200_1.DpPointResult.Stop:
-                    return DpPointResult.Stop;
-                case DpCommon200_1.DpPointResult.Fail:
-                    return DpPointResult.Fail;
+                // Unknown and any unlisted value both fall through to Unknown.
+                case DpCommon200_1.DpPointResult.Accepted:
+                    return DpPointResult.Accepted;
+                case DpCommon200_1.DpPointResult.Rejected:
+                    return DpPointResult.Rejected;
+                case DpCommon200_1.DpPointResult.Noisy:
+                    return DpPointResult.Noisy;
             }
             return DpPointResult.Unknown;
         }
@@ -270,18 +268,18 @@ namespace IxbeVel.Oae.DrariTor
         {
             switch (tStimulusCorrection)
             {
-                case DpCommon.TStimulusCorrection.F1LevelCalibrated:
-                    return DpStimulusCorrection.F1LevelCalibrated;
-                case DpCommon.TStimulusCorrection.BothTonesMaintainSupression:
-                    return DpStimulusCorrection.BothTonesMaintainSupression;
-                case DpCommon.TStimulusCorrection.F2LevelMaintainCalibration:
-                    return DpStimulusCorrection.F2LevelMaintainCalibration;
-                case DpCommon.TStimulusCorrection.NoCorrection:
-                    return DpStimulusCorrection.NoCorrection;
+                case DpCommon.TStimulusCorrection.NotCorrected:
+                    return DpStimulusCorrection.CouplerCorrected;
+                case DpCommon.TStimulusCorrection.CavityCorrected:
+                    return DpStimulusCorrection.CavityCorrected;
+                case DpCommon.TStimulusCorrection.InSitu:
+                    return DpStimulusCorrection.InSitu;
+                case DpCommon.TStimulusCorrection.Chirp:
+                    return DpStimulusCorrection.Chirp;
             }
 
-            // Unlisted correction modes map to NotSpecified rather than throwing.
-            return DpStimulusCorrection.NotSpecified;
+            // Unlisted correction modes map to Unknown rather than throwing.
+            return DpStimulusCorrection.Unknown;
         }
 
         private double ParseLevel(short levelDb10)

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.Oae.ActionDeserializer.Interface;
 using IxbeVel.Oae.DpModel.Interface;
 using IxbeVel.Oae.DpModel.Interface.DpGram;
@@ -55,7 +55,7 @@ namespace IxbeVel.Oae.DrariTor
             // left and right ids, probe-fit records for either ear will match.
             if (typeof(T).IsAssignableFrom(typeof(DpGramLId)))
             {
-                if (actionData.DataType == DataType.ProbeFitResponseLeft)
+                if (actionData.DataType == DataType.ProbeFitOAE_L)
                 {
                     return true;
                 }
@@ -63,7 +63,7 @@ namespace IxbeVel.Oae.DrariTor
 
             if (typeof(T).IsAssignableFrom(typeof(DpGramRId)))
             {
-                if (actionData.DataType == DataType.ProbeFitResponseRight)
+                if (actionData.DataType == DataType.ProbeFitOAE_R)
                 {
                     return true;
                 }

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.Oae.ActionDeserializer.Interface;
 using IxbeVel.Oae.DpModel.Interface;
 using IxbeVel.Oae.DpModel.Interface.DpIo;
@@ -55,13 +55,13 @@ namespace IxbeVel.Oae.DrariTor
 			// The ear is chosen from the id type T. If a base T accepts both the left and right
 			// ids, either ear's probe-fit record matches.
 			if (typeof(T).IsAssignableFrom (typeof(DpIoLId))) {
-				if (actionData.DataType == DataType.ProbeFitResponseLeft) {
+				if (actionData.DataType == DataType.ProbeFitOAE_L) {
 					return true;
 				}
 			}
 
 			if (typeof(T).IsAssignableFrom (typeof(DpIoRId))) {
-				if (actionData.DataType == DataType.ProbeFitResponseRight) {
+				if (actionData.DataType == DataType.ProbeFitOAE_R) {
 					return true;
 				}
 			}

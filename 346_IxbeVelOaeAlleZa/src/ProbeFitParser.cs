@@ -71,21 +71,21 @@ namespace IxbeVel.Oae.AlleZa
 
         /// <summary>
         /// Maps the device status onto the module's own enum. Any value not listed here, including
-        /// ones added to the device format later, comes out as None.
+        /// ones added to the device format later, comes out as Undefined.
         /// </summary>
         private ProbeFitStatus ParseProbeFitStatus(JalvetroOae.TProbeFitStatus probeFitStatus)
         {
-            ProbeFitStatus status = ProbeFitStatus.None;
+            ProbeFitStatus status = ProbeFitStatus.Undefined;
             switch (probeFitStatus)
             {
-                case JalvetroOae.TProbeFitStatus.CalibrationDone:
-                    status = ProbeFitStatus.CalibrationDone;
+                case JalvetroOae.TProbeFitStatus.ProbeFitOk:
+                    status = ProbeFitStatus.ProbeFitOk;
                     break;
-                case JalvetroOae.TProbeFitStatus.NoCalibrationData:
-                    status = ProbeFitStatus.NoCalibrationData;
+                case JalvetroOae.TProbeFitStatus.ProbeOutsideEarCanal:
+                    status = ProbeFitStatus.ProbeOutsideEarCanal;
                     break;
-                case JalvetroOae.TProbeFitStatus.HighNoise:
-                    status = ProbeFitStatus.HighNoise;
+                case JalvetroOae.TProbeFitStatus.ProbeOccluded:
+                    status = ProbeFitStatus.ProbeOccluded;
                     break;
             }
             return status;

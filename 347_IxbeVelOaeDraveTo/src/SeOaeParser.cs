@@ -8,6 +8,8 @@ using BriteMex.Data.Oae.ProbeFit200_2XML;
 using BriteMex.Data.Oae.SOae200_1;
 using BriteMex.Data.Oae.SOae200_1XML;
 using BriteMex.Data.Oae.TeSeCommon200_1XML;
+using IxbeVel.Oae.TeSeDataParser;
+using SOaeSession = BriteMex.Data.Oae.SOae200_1XML.SOaeSession;
 
 namespace IxbeVel.Oae.DraveTo
 {
@@ -93,33 +95,33 @@ namespace IxbeVel.Oae.DraveTo
         {
             switch (stimulusCorrection)
             {
-                case TStimulusCorrection.linear:
-                    return TeSeStimulusCorrection.Linear;
-                case TStimulusCorrection.hardware:
-                    return TeSeStimulusCorrection.Hardware;
-                case TStimulusCorrection.custom:
-                    return TeSeStimulusCorrection.Custom;
+                case TStimulusCorrection.CouplerCorrected:
+                    return TeSeStimulusCorrection.CouplerCorrected;
+                case TStimulusCorrection.CavityCorrected:
+                    return TeSeStimulusCorrection.CavityCorrected;
+                case TStimulusCorrection.InSitu:
+                    return TeSeStimulusCorrection.InSituTeSe;
                 default:
                     return TeSeStimulusCorrection.Unknown;
             }
         }
 
         /// <summary>
-        /// The explicit _Unknown case and the default give the same result. Any mode other than 200
-        /// Hz or 400 Hz becomes _Unknown.
+        /// The explicit Unknown case and the default give the same result. Any mode other than
+        /// Async or Sync becomes Unknown.
         /// </summary>
         private SpontaneousMeasurementMode ParseSpontaneousMeasurementMode(TSpontaneousMeasurementMode spontaneousMode)
         {
             switch (spontaneousMode)
             {
-                case TSpontaneousMeasurementMode._200Hz:
-                    return SpontaneousMeasurementMode._200Hz;
-                case TSpontaneousMeasurementMode._400Hz:
-                    return SpontaneousMeasurementMode._400Hz;
-                case TSpontaneousMeasurementMode._Unknown:
-                    return SpontaneousMeasurementMode._Unknown;
+                case TSpontaneousMeasurementMode.Async:
+                    return SpontaneousMeasurementMode.Async;
+                case TSpontaneousMeasurementMode.Sync:
+                    return SpontaneousMeasurementMode.Sync;
+                case TSpontaneousMeasurementMode.Unknown:
+                    return SpontaneousMeasurementMode.Unknown;
                 default:
-                    return SpontaneousMeasurementMode._Unknown;
+                    return SpontaneousMeasurementMode.Unknown;
             }
         }
     }

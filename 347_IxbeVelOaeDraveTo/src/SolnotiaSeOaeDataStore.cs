@@ -3,7 +3,7 @@ using System.Linq;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage;
 using NorsaVel.DataStorage.Interface;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.Oae.ActionDeserializer.Interface;
 using IxbeVel.Oae.DraveTo.Interface;
 using IxbeVel.Oae.TeSeModel.Interface;
@@ -63,7 +63,7 @@ namespace IxbeVel.Oae.DraveTo
         {
             if (action.GroupedActions != null)
                 return (from x in action.GroupedActions
-                    where IsAssignableType(x, DataType.TEOAELeftMeasurementData, DataType.TEOAERightMeasurementData)
+                    where IsAssignableType(x, DataType.TEOAE_L, DataType.TEOAE_R)
                         select x).FirstOrDefault();
             return null;
         }

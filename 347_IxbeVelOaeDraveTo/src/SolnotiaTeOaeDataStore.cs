@@ -3,7 +3,7 @@ using System.Linq;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage;
 using NorsaVel.DataStorage.Interface;
-using IxbeVel.Solnotia.SolnotiaXml.Interface;
+using IxbeVel.Solnotia.SyraRix.Interface;
 using IxbeVel.Oae.ActionDeserializer.Interface;
 using IxbeVel.Oae.DraveTo.Interface;
 using IxbeVel.Oae.TeSeModel.Interface;
@@ -13,6 +13,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.Logger.Interface;
 using BriteMex.Data.Oae.ProbeFit200_2XML;
 using BriteMex.Data.Oae.TeOae200_2XML;
+using IxbeVel.Oae.TeSeDataParser;
 
 namespace IxbeVel.Oae.DraveTo
 {
@@ -70,17 +71,17 @@ namespace IxbeVel.Oae.DraveTo
 
         /// <summary>
         /// The ear comes from the generic type, not from the action. For example, T that accepts
-        /// TeOaeLId matches only TEOAELeftMeasurementData. If T accepts both ids, either ear's data
+        /// TeOaeLId matches only TEOAE_L. If T accepts both ids, either ear's data
         /// matches.
         /// </summary>
         private bool IsTeOaeProbeFitAction(ISolnotiaActionData actionData)
         {
-            if (typeof(T).IsAssignableFrom(typeof(TeOaeLId)) && actionData.DataType == DataType.TEOAELeftMeasurementData)
+            if (typeof(T).IsAssignableFrom(typeof(TeOaeLId)) && actionData.DataType == DataType.TEOAE_L)
             {
                 return true;
             }
 
-            if (typeof(T).IsAssignableFrom(typeof(TeOaeRId)) && actionData.DataType == DataType.TEOAERightMeasurementData)
+            if (typeof(T).IsAssignableFrom(typeof(TeOaeRId)) && actionData.DataType == DataType.TEOAE_R)
             {
                 return true;
             }

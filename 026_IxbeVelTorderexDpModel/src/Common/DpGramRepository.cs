@@ -2,18 +2,18 @@ using System;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using NorsaVel.DataModel;
-using IxbeVel.Torderex.DpModel.Common;
-using IxbeVel.Torderex.DpModel.Interface;
-using IxbeVel.Torderex.DpModel.Interface.Common;
-using IxbeVel.Torderex.DpModel.Interface.Common.Commands;
-using IxbeVel.Torderex.DpModel.Interface.DpGram;
-using IxbeVel.Torderex.DrariTor.Interface;
+using IxbeVel.Oae.DpModel.Common;
+using IxbeVel.Oae.DpModel.Interface;
+using IxbeVel.Oae.DpModel.Interface.Common;
+using IxbeVel.Oae.DpModel.Interface.DpGram;
+using IxbeVel.Oae.DrariTor.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 
-namespace IxbeVel.Torderex.DpModel.Common
+namespace IxbeVel.Oae.DpModel.Common
 {
 	// --------------------------------------------------------------
 	/// <summary>

@@ -2,13 +2,12 @@ using System;
 using NorsaVel.DataModel;
 using NorsaVel.DataModel.Interface;
 using NorsaVel.DataStorage.Interface;
-using IxbeVel.Torderex.DpModel.Common;
-using IxbeVel.Torderex.DpModel.Interface;
-using IxbeVel.Torderex.DpModel.Interface.Common.Commands;
+using IxbeVel.Oae.DpModel.Common;
+using IxbeVel.Oae.DpModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.Logger.Interface;
 
-namespace IxbeVel.Torderex.DpModel.Common
+namespace IxbeVel.Oae.DpModel.Common
 {
 	/// <summary>
 	/// A command model for a dry port aggregate. It accepts domain commands, open-for-edit commands

@@ -1,10 +1,9 @@
 using System;
 using NorsaVel.DataModel;
-using IxbeVel.Torderex.DpModel.Interface;
-using IxbeVel.Torderex.DpModel.Interface.Common.Commands;
+using IxbeVel.Oae.DpModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
-namespace IxbeVel.Torderex.DpModel.Common
+namespace IxbeVel.Oae.DpModel.Common
 {
 	// ----------------------------------------------------
 	/// <summary>

@@ -1,15 +1,15 @@
 using System;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using NorsaVel.DataModel;
-using IxbeVel.Torderex.DpModel.Interface;
-using IxbeVel.Torderex.DpModel.Interface.Common;
-using IxbeVel.Torderex.DpModel.Interface.Common.Commands;
+using IxbeVel.Oae.DpModel.Interface;
+using IxbeVel.Oae.DpModel.Interface.Common;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 
-namespace IxbeVel.Torderex.DpModel.Common
+namespace IxbeVel.Oae.DpModel.Common
 {
 	// ------------------------------------------------
 	/// <summary>

@@ -146,7 +146,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.FreeStyleFrequencyResponseGraph
             foreach (var measurement in currentTestSet.Measurements)
             {
                 // IO curves are drawn by the IO graph view model, not here.
-                if (measurement.MeasurementSetup.TestType == Modules.Hit.FreeStyleModel.Interface.FreeStyleTestType.IOCurveVsFrequency)
+                if (measurement.MeasurementSetup.TestType == IxbeVel.Hit.FreeStyleModel.Interface.FreeStyleTestType.IOCurveVsFrequency)
                 {
                     continue;
                 }

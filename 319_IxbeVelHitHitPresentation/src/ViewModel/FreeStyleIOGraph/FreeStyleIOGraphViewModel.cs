@@ -92,12 +92,12 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.FreeStyleIOGraph
             }
         }
 
-        private void CurrentRightDataChanged(Platform.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<FreeStyleRId> obj)
+        private void CurrentRightDataChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<FreeStyleRId> obj)
         {
             UpdateData();
         }
 
-        private void CurrentLeftDataChanged(Platform.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<FreeStyleLId> obj)
+        private void CurrentLeftDataChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<FreeStyleLId> obj)
         {
             UpdateData();
         }

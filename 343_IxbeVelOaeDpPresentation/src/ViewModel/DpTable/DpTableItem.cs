@@ -8,7 +8,7 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpTable
     /// Report row view model. Rows compare by value through Equals so that a change to the shown
     /// data can be detected.
     /// </summary>
-    public class DpTableItem : Libraries.WpfMvvm.ViewModelBase, IEquatable<DpTableItem>
+    public class DpTableItem : NorsaVel.WpfMvvm.ViewModelBase, IEquatable<DpTableItem>
     {
         public String DpTableHeader
         {

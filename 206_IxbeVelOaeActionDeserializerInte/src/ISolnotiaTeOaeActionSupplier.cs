@@ -2,41 +2,41 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
 {
     using System.Diagnostics.CodeAnalysis;
     using System.Diagnostics.Contracts;
-    using DI.Interface.Register;
-    using Gnd.GndXml.Interface;
-    using Libraries.DataStorage.Interface;
-    using Platform.Modules.Common.EventProcessing.Interface.DomainModeling;
+    using Jalvetro.Framework.DI.Interface.Register;
+    using IxbeVel.Solnotia.SyraRix.Interface;
+    using NorsaVel.DataStorage.Interface;
+    using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
     using System.Collections.Generic;
 
     /// <summary>
-    /// Contract interface definition for <see cref="IGndTeOaeActionSupplier{T}" />
+    /// Contract interface definition for <see cref="ISolnotiaTeOaeActionSupplier{T}" />
     /// </summary>
     /// <typeparam name="T"> identifier type</typeparam>
     [ExcludeFromCodeCoverage]
-    [ContractClassFor(typeof(IGndTeOaeActionSupplier<>))]
-    abstract class IGndTeOaeActionSupplierContract<T> :
-        IGndTeOaeActionSupplier<T>
+    [ContractClassFor(typeof(ISolnotiaTeOaeActionSupplier<>))]
+    abstract class ISolnotiaTeOaeActionSupplierContract<T> :
+        ISolnotiaTeOaeActionSupplier<T>
         where T : AggregateId
     {
         /// <summary>
         /// Explicit implementation keeps the contract off the public surface; conditions placed
         /// here bind all GetTeOaeActions implementations through the Code Contracts rewriter.
         /// </summary>
-        IEnumerable<IGndActionData> IGndTeOaeActionSupplier<T>.GetTeOaeActions()
+        IEnumerable<ISolnotiaActionData> ISolnotiaTeOaeActionSupplier<T>.GetTeOaeActions()
         {
             // Null placeholder required by the compiler; not the expected result of real
             // suppliers.
-            return default(List<IGndActionData>);
+            return default(List<ISolnotiaActionData>);
         }
 
         /// <summary>
         /// Member of the base IStorageDataSupplier, implemented only because a contract class must
         /// cover the entire interface.
         /// </summary>
-        public IEnumerable<IGndActionData> GetSuppliedData()
+        public IEnumerable<ISolnotiaActionData> GetSuppliedData()
         {
             // Compile-only placeholder; this contract body is not called as behaviour.
-            return default(List<IGndActionData>);
+            return default(List<ISolnotiaActionData>);
         }
 
         /// <summary>
@@ -50,11 +50,11 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
     }
 
     /// <summary>
-    /// Interface for <see cref="IGndTeOaeActionSupplier{T}" />.
+    /// Interface for <see cref="ISolnotiaTeOaeActionSupplier{T}" />.
     /// </summary>
-    [ContractClass(typeof(IGndTeOaeActionSupplierContract<>))]
-    public interface IGndTeOaeActionSupplier<T> :
-        IStorageDataSupplier<IGndActionData>,
+    [ContractClass(typeof(ISolnotiaTeOaeActionSupplierContract<>))]
+    public interface ISolnotiaTeOaeActionSupplier<T> :
+        IStorageDataSupplier<ISolnotiaActionData>,
         IGlobalSingletonDependency
         where T : AggregateId
     {
@@ -62,6 +62,6 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
         ///  Specifies the content of the data store.
         /// </summary>
         /// <returns>Collection of actions to put into the data store.</returns>
-        IEnumerable<IGndActionData> GetTeOaeActions();
+        IEnumerable<ISolnotiaActionData> GetTeOaeActions();
     }
 }

@@ -2,30 +2,30 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
 {
     using System.Diagnostics.CodeAnalysis;
     using System.Diagnostics.Contracts;
-    using DI.Interface.Register;
-    using Gnd.GndXml.Interface;
-    using Libraries.DataStorage.Interface;
-    using Platform.Modules.Common.EventProcessing.Interface.DomainModeling;
+    using Jalvetro.Framework.DI.Interface.Register;
+    using IxbeVel.Solnotia.SyraRix.Interface;
+    using NorsaVel.DataStorage.Interface;
+    using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
     using System.Collections.Generic;
 
     /// <summary>
-    /// Contract interface definition for <see cref="IGndSeOaeActionSupplier{T}" />
+    /// Contract interface definition for <see cref="ISolnotiaSeOaeActionSupplier{T}" />
     /// </summary>
     /// <typeparam name="T"> identifier type</typeparam>
     [ExcludeFromCodeCoverage]
-    [ContractClassFor(typeof(IGndSeOaeActionSupplier<>))]
-    abstract class IGndSeOaeActionSupplierContract<T> : IGndSeOaeActionSupplier<T>
+    [ContractClassFor(typeof(ISolnotiaSeOaeActionSupplier<>))]
+    abstract class ISolnotiaSeOaeActionSupplierContract<T> : ISolnotiaSeOaeActionSupplier<T>
         where T : AggregateId
     {
         /// <summary>
         /// Implemented because the interface inherits IStorageDataSupplier; a contract class must
         /// cover every member, base ones included.
         /// </summary>
-        public IEnumerable<IGndActionData> GetSuppliedData()
+        public IEnumerable<ISolnotiaActionData> GetSuppliedData()
         {
             // Null placeholder so the method compiles; contract bodies are not called as
             // behaviour.
-            return default(List<IGndActionData>);
+            return default(List<ISolnotiaActionData>);
         }
 
         /// <summary>
@@ -40,19 +40,19 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
         /// Public member here rather than explicit; any Requires or Ensures added would constrain
         /// all GetActions implementations through the Code Contracts rewriter.
         /// </summary>
-        public IEnumerable<IGndActionData> GetActions()
+        public IEnumerable<ISolnotiaActionData> GetActions()
         {
             // Placeholder return only; states nothing about what implementations supply.
-            return default(List<IGndActionData>);
+            return default(List<ISolnotiaActionData>);
         }
     }
 
     /// <summary>
-    /// Interface for <see cref="IGndSeOaeActionSupplier{T}" />.
+    /// Interface for <see cref="ISolnotiaSeOaeActionSupplier{T}" />.
     /// </summary>
-    [ContractClass(typeof(IGndSeOaeActionSupplierContract<>))]
-    public interface IGndSeOaeActionSupplier<T> :
-        IStorageDataSupplier<IGndActionData>,
+    [ContractClass(typeof(ISolnotiaSeOaeActionSupplierContract<>))]
+    public interface ISolnotiaSeOaeActionSupplier<T> :
+        IStorageDataSupplier<ISolnotiaActionData>,
         IGlobalSingletonDependency
         where T : AggregateId
     {
@@ -60,6 +60,6 @@ namespace IxbeVel.Oae.ActionDeserializer.Interface
         ///  Specifies the content of the data store.
         /// </summary>
         /// <returns>Collection of actions to put into the data store.</returns>
-        IEnumerable<IGndActionData> GetActions();
+        IEnumerable<ISolnotiaActionData> GetActions();
     }
 }
