@@ -95,7 +95,7 @@ namespace BriteMex.Drivers
                     // This folder is only written to the trace. Extraction goes to tempFolder.
                     string outputFolder = Path.Combine(InstalledInfo.BaseDirectory, @"Firmware\");
                     OdsTrace.Instance.WriteVerbose("firmwarefolder: " + outputFolder);
-                    CompressPackage unzip = new CompressPackage( CompressPackage.ActionType.Decompress, compressedFirmwareFile, null,
+                    CompressPackage unzip = new CompressPackage( CompressPackage.ActionType.UnCompress, compressedFirmwareFile, null,
                         tempFolder);
                     unzip.RunPackage();
 

@@ -177,7 +177,7 @@ namespace BriteMex.Drivers.OtoAir2
 					OdsTrace.Instance.WriteVerbose(LOGGING_STATEMENT_PREFIX + "firmwarefolder: " + fwfolder);
 
 					// decompress into temporary folder (1 file)
-					CompressPackage cp = new CompressPackage(CompressPackage.ActionType.decompress, _compressedFirmwareFile, null, _tempFolder, 1024 * 4);
+					CompressPackage cp = new CompressPackage(CompressPackage.ActionType.UnCompress, _compressedFirmwareFile, null, _tempFolder, 1024 * 4);
 					cp.RunPackage();
 
 					// get firmware name
