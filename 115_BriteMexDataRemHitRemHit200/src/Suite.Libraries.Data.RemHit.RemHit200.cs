@@ -1228,6 +1228,8 @@ namespace BriteMex.Data.RemHit.RemHit200
         ct_NU = -32767,
         _2cc = ct_2cc, // names Hit200_1/_2 and Rem200 use
         NotDefined = ct_NU,
+        IEC711 = ct_711, // names the VSM/REM probe coupler data (506) use
+        IEC711MOD = 10,
         Undefined = ct_NU,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]

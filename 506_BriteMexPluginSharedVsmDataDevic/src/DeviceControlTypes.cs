@@ -7,6 +7,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 	internal enum CommandID
 	{
 		// Kernel commands: 
+		KRN_CMD_ANY							=	0,
 		KRN_CMD_GET_SYS_INFO				=	1,
 		KRN_CMD_RESET						=	2,
 		KRN_CMD_GET_EVENT_ENTRY				=	3,
@@ -17,6 +18,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 		KRN_CMD_GEN_ERROR					=	8,
 		KRN_CMD_GET_MEM_STATUS				=	9,
 		KRN_CMD_SAVE_SERIAL					=   10,
+		KRN_CMD_LAST						=	99,
 
 		// FFT task commands:   
 		FFT_CMD_TEST						=	100,

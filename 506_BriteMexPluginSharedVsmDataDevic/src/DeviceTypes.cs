@@ -3,7 +3,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 	public enum DeviceType
 	{
 		SpeechLink100,
-		Eagle
+		Eagle,
+		VSM1
 	}
 
 	/// <summary>

@@ -4,6 +4,7 @@ using BriteMex.Diagnostics;
 using BriteMex.Data.RemHit;
 using BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Data.RemHit.Rem200_4;
+using RemHit200 = BriteMex.Data.RemHit.RemHit200;
 
 namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 {

@@ -25,7 +25,9 @@ namespace BriteMex.Data.RemHit.Rem200_4
     {
         Unknown = 0,
         HA1 = 1,
-        HA2 = 2
+        HA2 = 2,
+        ADAPTER1 = HA1, // names the VSM/REM probe coupler data (506) use
+        ADAPTER2 = HA2
     }
 
     /// <summary>
@@ -53,7 +55,8 @@ namespace BriteMex.Data.RemHit.Rem200_4
     {
         Unknown = 0,
         Tip = 1,
-        Mold = 2
+        Mold = 2,
+        EARPIECE10 = 3 // the probe's coupler earpiece (506)
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter
