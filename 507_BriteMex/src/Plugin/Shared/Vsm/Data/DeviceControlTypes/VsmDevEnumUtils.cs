@@ -1,5 +1,3 @@
-using BriteMex.Data.Rem;
-using BriteMex.Data.RemHit;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 
@@ -30,14 +28,14 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes
 		{
 			switch (probeSelection)
 			{
-				case EarStates.AcLeft:
-					return ear == EarStates.AcLeft;
-				case EarStates.AcRight:
-					return ear == EarStates.AcRight;
+				case EarStates.Left:
+					return ear == EarStates.Left;
+				case EarStates.Right:
+					return ear == EarStates.Right;
 				// Both expands to exactly the two individual ears, so Both never includes Both
 				// itself.
 				case EarStates.Both:
-					return ear == EarStates.AcLeft || ear == EarStates.AcRight;
+					return ear == EarStates.Left || ear == EarStates.Right;
 				// Any other selection, such as none, includes no ear.
 				default:
 					return false;

@@ -3,11 +3,7 @@ using System.Timers;
 using System.Collections;
 using BriteMex.Diagnostics;
 
-using BriteMex.Data.Rem;
-using BriteMex.Data.Rem_200;
 
-using BriteMex.Data.RemHit;
-using BriteMex.Data.RemHit_200;
 
 namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 {
