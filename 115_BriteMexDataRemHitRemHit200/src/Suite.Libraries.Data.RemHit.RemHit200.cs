@@ -1344,5 +1344,7 @@ namespace BriteMex.Data.RemHit.RemHit200
         False,
         True,
         Undefined = -32767,
+        BtFalse = False, // names IxbeVel.Pmm.IxteFen uses
+        BtTrue = True,
     }
 }
