@@ -51,6 +51,12 @@ namespace IxbeVel.Pmm.Interface
         [EnumMember]
         Coupler,
 
+        /// <summary>
+        /// No fitting mode applies (speech mapping)
+        /// </summary>
+        [EnumMember]
+        NotUsed,
+
         REUR = RealEar,
 
         Binaural = RealEar

@@ -1229,6 +1229,15 @@ namespace BriteMex.Data.RemHit.RemHit200
         _2cc = ct_2cc, // names Hit200_1/_2 and Rem200 use
         NotDefined = ct_NU,
         Undefined = ct_NU,
+        NIL = ct_None, // names IxbeVel.Pmm.GndRecdDataStore uses, in the order of 039 RecdCouplerType
+        Loo_Ben = ct_RealEar,
+        Knon9a = ct_711,
+        HA2 = ct_2cc,
+        IEC318 = ct_FreibKK,
+        A10 = ct_FreibKKK,
+        D3 = ct_User1,
+        D5 = ct_User2,
+        Fl = ct_User3,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum TFittingRule

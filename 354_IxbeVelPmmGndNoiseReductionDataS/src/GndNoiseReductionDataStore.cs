@@ -70,5 +70,15 @@ namespace IxbeVel.Pmm.GndNoiseReductionDataStore
             // data says.
             return true;
         }
+
+        public override bool Open(TModelId modelId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public override bool Close(TModelId modelId)
+        {
+            throw new NotImplementedException();
+        }
     }
 }

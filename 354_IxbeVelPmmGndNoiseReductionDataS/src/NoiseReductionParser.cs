@@ -4,6 +4,7 @@ using IxbeVel.Pmm.IxteFen;
 using IxbeVel.Pmm.NoiseReductionModel.Interface;
 using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.Data.RemHit.Rem200_7XML;
+using RemSession = BriteMex.Data.RemHit.Rem200_7XML.RemSession;
 
 namespace IxbeVel.Pmm.GndNoiseReductionDataStore
 {

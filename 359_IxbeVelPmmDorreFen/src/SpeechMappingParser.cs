@@ -4,6 +4,7 @@ using IxbeVel.Pmm.IxteFen;
 using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.SpeechMappingModel.Interface;
 using BriteMex.Data.SpeechMapping0;
+using BriteMex.Data.Common;
 using System;
 
 namespace IxbeVel.Pmm.DorreFen {
