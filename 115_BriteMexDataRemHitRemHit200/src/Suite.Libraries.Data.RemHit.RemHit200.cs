@@ -1231,6 +1231,15 @@ namespace BriteMex.Data.RemHit.RemHit200
         IEC711 = ct_711, // names the VSM/REM probe coupler data (506) use
         IEC711MOD = 10,
         Undefined = ct_NU,
+        NIL = ct_None, // names IxbeVel.Pmm.GndRecdDataStore uses, in the order of 039 RecdCouplerType
+        Loo_Ben = ct_RealEar,
+        Knon9a = ct_711,
+        HA2 = ct_2cc,
+        IEC318 = ct_FreibKK,
+        A10 = ct_FreibKKK,
+        D3 = ct_User1,
+        D5 = ct_User2,
+        Fl = ct_User3,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum TFittingRule
@@ -1346,5 +1355,7 @@ namespace BriteMex.Data.RemHit.RemHit200
         False,
         True,
         Undefined = -32767,
+        BtFalse = False, // names IxbeVel.Pmm.IxteFen uses
+        BtTrue = True,
     }
 }
