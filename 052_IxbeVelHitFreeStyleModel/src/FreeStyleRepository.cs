@@ -1,4 +1,5 @@
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataModel;

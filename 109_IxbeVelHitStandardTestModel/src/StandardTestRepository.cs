@@ -5,6 +5,7 @@ using IxbeVel.Hit.StandardTestModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using ValdaVan.Modules.Common.Logger.Interface;
 using Jalvetro.Framework.DI.Interface;
 using IxbeVel.Hit.Interface;

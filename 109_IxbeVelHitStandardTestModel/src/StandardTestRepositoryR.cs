@@ -2,6 +2,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using IxbeVel.Hit.StandardTestModel.Interface;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using Jalvetro.Framework.DI.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
