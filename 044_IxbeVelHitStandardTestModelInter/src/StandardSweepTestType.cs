@@ -27,6 +27,9 @@ namespace IxbeVel.Hit.StandardTestModel.Interface
         [EnumMember]
         DirectionalityRearPart = 6,
         [EnumMember]
-        InputOutput = 7
+        InputOutput = 7,
+        // names the HIT standard-test parser (318) uses
+        [EnumMember] SPL90, [EnumMember] FullOnGain, [EnumMember] RTS, [EnumMember] TeleCoil,
+        [EnumMember] Directionality0deg, [EnumMember] Directionality180deg, [EnumMember] IOCurves
     }
 }

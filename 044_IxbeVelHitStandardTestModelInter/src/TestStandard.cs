@@ -22,6 +22,9 @@ namespace IxbeVel.Hit.StandardTestModel.Interface
         [EnumMember]
         Ansi1987 = 5,
         [EnumMember]
-        Ansi1996 = 6
+        Ansi1996 = 6,
+        // names the HIT standard-test parser (318) uses
+        [EnumMember] Undefined, [EnumMember] ISO, [EnumMember] IEC, [EnumMember] ANSIS322009, [EnumMember] ANSIS322014,
+        [EnumMember] PrescriptionDuringFitting, [EnumMember] PrescriptionDuringProgramming
     }
 }

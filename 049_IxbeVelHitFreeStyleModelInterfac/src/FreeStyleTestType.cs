@@ -27,6 +27,8 @@ namespace IxbeVel.Hit.FreeStyleModel.Interface
         InputOutput = 4,
 
         [EnumMember]
-        Live = 5
+        Live = 5,
+        // names the HIT free-style parser (317) uses
+        [EnumMember] Curve, [EnumMember] Tone, [EnumMember] Speech, [EnumMember] Ntr, [EnumMember] Mpo
     }
 }

@@ -1199,7 +1199,10 @@ namespace BriteMex.Data.RemHit.RemHit200
         bp_User2,
         bp_User3,
         Bp_NU = -32767,
-        none = bp_None, // name Hit200_1 uses
+        none = bp_None, // name Hit200_1 uses,
+        // names the HIT standard-test and free-style parsers (318, 317) use
+        Size_675 = bp_Bat675, Size_13 = bp_Bat13, Size_312 = bp_Bat312, Size_10 = 100, Size_Other = 101,
+        HiPiln675 = bp_Bat675, HiPiln13 = bp_Bat13, HiPiln312 = bp_Bat312, HiPiln10 = Size_10, HiPiln5 = 102,
     }
     public enum TBattType
     {
@@ -1211,7 +1214,10 @@ namespace BriteMex.Data.RemHit.RemHit200
         bt_User2,
         bt_User3,
         Bt_NU = -32767,
-        _10AA312V12V = bt_None, // name Hit200_1 uses
+        _10AA312V12V = bt_None, // name Hit200_1 uses,
+        // names the HIT standard-test and free-style parsers (318, 317) use
+        btUndefined = Bt_NU, btRechargeable = 100, btRechargeableLiIon = 101, btNonRechargeable = 102, btExternal = 103,
+        HiBattUndef = Bt_NU, HiBattMain = 110, HiBattExt = 111, HiBit7Pill = 112, HiBattUsb = 113, HiBattExternalPower = 114, HiBattPill = 115, HiBattBoxJack = 116,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum TCouplerType
@@ -1229,6 +1235,9 @@ namespace BriteMex.Data.RemHit.RemHit200
         _2cc = ct_2cc, // names Hit200_1/_2 and Rem200 use
         NotDefined = ct_NU,
         Undefined = ct_NU,
+        // names the HIT standard-test and free-style parsers (318, 317) use
+        ctUndefined = ct_NU, ctHA1 = 100, ctHA2 = 101, ctHA4 = 102, ctHA6 = 103, ctRister = 104, ctHA1_Insitu = 105, ctHA3_Insitu = 106,
+        HiCouplerTypeUnknown = ct_NU, HcoupA5 = 110, FreedomLenze = 111, GenericCoupler = 112, Plexmold = 113, Cobra6Hc = 114, Cobra6Cc = 115, Cobra42Cc = 116,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum TFittingRule
@@ -1294,7 +1303,10 @@ namespace BriteMex.Data.RemHit.RemHit200
         std_Undefined = -32767,
         hsOrder = std_ANSI1996, // names AuricalHit_0_9 uses
         hsIso2003 = std_ISO2005,
-        NoInit = std_Undefined, // name Hit200_1 uses
+        NoInit = std_Undefined, // name Hit200_1 uses,
+        // names the HIT standard-test parser (318) uses
+        hsUndefined = std_Undefined, hsISO_387_7_2003 = 100, hsIEC_60118_7_2005 = 101, hsANSI_S3_22_2009 = 102, hsANSI_S3_22_2014 = 103,
+        hsPrescriptionFormulaDuringFitting = 104, hsPrescriptionFormulaDuringProgramming = 105,
     }
     public enum TMeasMode
     {

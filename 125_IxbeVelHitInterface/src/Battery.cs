@@ -36,6 +36,10 @@ namespace IxbeVel.Hit.Interface
 		[EnumMember]
 		Mercury_675,
 		[EnumMember]
-		ShortCircuit
-	}
+		ShortCircuit,
+		// names the HIT parsers (317, 318) use
+		[EnumMember] Undefined, [EnumMember] NiMH, [EnumMember] LiIon, [EnumMember] Battery5, [EnumMember] Battery10,
+		[EnumMember] Battery13, [EnumMember] Battery312, [EnumMember] Battery675, [EnumMember] BatteryUndefined,
+		[EnumMember] Cable, [EnumMember] USBPower, [EnumMember] UsbCharger, [EnumMember] BoxJack
+    }
 }

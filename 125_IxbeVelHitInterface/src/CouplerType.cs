@@ -13,6 +13,8 @@ namespace IxbeVel.Hit.Interface
 		[EnumMember]
 		TwoCcCoupler,
 		[EnumMember]
-		EarSimulator
-	}
+		EarSimulator,
+		// names the HIT parsers (317, 318) use
+		[EnumMember] Undefined, [EnumMember] RIS, [EnumMember] Insitu, [EnumMember] Coupler, [EnumMember] Earmold, [EnumMember] None
+    }
 }

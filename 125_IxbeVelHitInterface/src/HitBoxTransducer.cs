@@ -13,6 +13,8 @@ namespace IxbeVel.Hit.Interface
 		[DataMember]
 		BackSpeaker,
 		[DataMember]
-		TeleCoil
-	}
+		TeleCoil,
+		// names the HIT free-style parser (317) uses
+		[DataMember] ComTest, [DataMember] Headphone, [DataMember] Receiver
+    }
 }

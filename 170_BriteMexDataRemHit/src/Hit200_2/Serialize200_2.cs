@@ -38,8 +38,10 @@ namespace BriteMex.Data.RemHit.Hit200_2
 		ven65Db = FreeStyleStdSweep,
 		ven50Db = FreeStyleStdSweep,
 		wn65Db = FreeStyleFftAvg,
-		ioWithFreqWithDefaults = FreeStyleInputOutput
-	}
+		ioWithFreqWithDefaults = FreeStyleInputOutput,
+		// names the HIT free-style parser (317) uses
+		HiTestFrCurve = 100, HiTestIOCurve = 101, GainCurve = 102, HiTestMpo = 103, HiTestNtr = 104, Speech = 105, Tone = 106,
+    }
 
 	public class TFreeStyleMeasSetup : ICloneable
 	{
