@@ -1,5 +1,4 @@
 using Jalvetro.Framework.DI.Interface.Register;
-using IxbeVel.Immittance.Interface.Settings;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 namespace IxbeVel.Immittance.Interface

@@ -1,4 +1,3 @@
-using IxbeVel.Immittance.Interface.Settings;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using System;
 
