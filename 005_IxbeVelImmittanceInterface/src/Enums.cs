@@ -43,7 +43,16 @@ namespace IxbeVel.Immittance.Interface
     ZalriVio,
     Zodilink,
     Capella,
-    Foreign
+    Foreign,
+    // Members of the version the callers use.
+    None,
+    FromBTDevice,
+    FreshDataForRecording,
+    Recording,
+    Manufacturing,
+    Gsi,
+    ZodiacSmallUsb,
+    ZodiacLargeUsb
   };
 
   public enum DbStepSize
@@ -52,6 +61,8 @@ namespace IxbeVel.Immittance.Interface
     Db2,
     Db5,
     Db10,
+    // Member of the version the callers use.
+    Zero,
   };
 
   /// <summary>
@@ -212,6 +223,12 @@ namespace IxbeVel.Immittance.Interface
     LBN,
     HBN,
     Unknown,
+    // Members of the version the callers use.
+    FivehundredHz,
+    OneThousandHz,
+    TwoThousandHz,
+    FourThousandHz,
+    BroadbandNoise,
   };
 
   public enum ReflexType

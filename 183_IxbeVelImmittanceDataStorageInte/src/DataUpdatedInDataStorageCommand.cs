@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.DataStorage.Interface
   /// Carries one measurement's new data with its timestamps and origin. Properties are set only in
   /// the constructor, so a command never changes after it is created.
   /// </summary>
-  public sealed class DataUpdatedInDataStorageCommand<TID, TDATA> : CommandBase<TID>
+  public sealed class DataUpdatedInDataStorageCommand<TID, TDATA> : IxbeVel.Immittance.Interface.CommandBase<TID>
   {
     /// <summary>
     /// MeasurementId is a DateTime, not a counter, and is kept apart from dateOfMeasurement. Origin
@@ -34,7 +34,7 @@ namespace IxbeVel.Immittance.DataStorage.Interface
   /// <summary>
   /// Records only the origin for an aggregate, with no measurement data.
   /// </summary>
-  public class SetDataOriginCommand<T> : CommandBase<T>
+  public class SetDataOriginCommand<T> : IxbeVel.Immittance.Interface.CommandBase<T>
   {
     public SetDataOriginCommand(TransactionId transactionId, T aggregateId, DataOrigin dataOrigin) : base(transactionId, aggregateId)
     {

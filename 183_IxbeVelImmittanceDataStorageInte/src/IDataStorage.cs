@@ -62,7 +62,7 @@ namespace IxbeVel.Immittance.DataStorage.Interface
   /// Data storage for any measurements
   /// </summary>
   /// <typeparam name="TId">Type of the aggregate Id</typeparam>
-  public interface IDataStorage<TId> : Libraries.DataStorage.Interface.IDataStorage<TId, DateTime>, IGlobalSingletonDependency where TId : AggregateId
+  public interface IDataStorage<TId> : NorsaVel.DataStorage.Interface.IDataStorage<TId, DateTime>, IGlobalSingletonDependency where TId : AggregateId
   {
     /// <summary>
     /// Removes model from the storage

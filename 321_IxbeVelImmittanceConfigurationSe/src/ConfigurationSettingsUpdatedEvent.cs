@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
     /// Always targets the singleton settings aggregate. It carries only the settings that changed,
     /// keyed by id.
     /// </summary>
-    public sealed class ConfigurationSettingsUpdatedEvent : EventBase<ConfigurationSettingModelId>
+    public sealed class ConfigurationSettingsUpdatedEvent : IxbeVel.Immittance.Interface.EventBase<ConfigurationSettingModelId>
     {
         /// <summary>
         /// With a default eventId, the value passed to EventBase is Guid.Empty.

@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
     /// <summary>
     /// Requests that the listed settings be applied to the singleton settings aggregate.
     /// </summary>
-    public sealed class SetConfigurationSettingsCommand : CommandBase<ConfigurationSettingModelId>
+    public sealed class SetConfigurationSettingsCommand : IxbeVel.Immittance.Interface.CommandBase<ConfigurationSettingModelId>
     {
         public SetConfigurationSettingsCommand(TransactionId transactionId, Dictionary<ConfigurationSettingId, object> newSettings)
             : base(transactionId, ConfigurationSettingModelId.UniqueId)

@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
     /// <summary>
     /// Requests new ETFP settings within the given transaction, addressed to the ETFP model id.
     /// </summary>
-    public class SetETFPMeasurementSettingsCommand : CommandBase<SettingsModelId>
+    public class SetETFPMeasurementSettingsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetETFPMeasurementSettingsCommand(TransactionId transactionId, Dictionary<ETFPMeasurementSettingId, object> newSettings)
             : base(transactionId, ETFPMeasurementSettingsModelId.UniqueId)

@@ -13,7 +13,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
     /// dictionary is not copied.
     /// </summary>
     public sealed class SetGeneralMeasurementSettingsCommand
-        : CommandBase<SettingsModelId>
+        : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetGeneralMeasurementSettingsCommand(TransactionId transactionId, Dictionary<GeneralMeasurementSettingId, object> newSettings) : base(transactionId,
             GeneralMeasurementSettingModelId.UniqueId)

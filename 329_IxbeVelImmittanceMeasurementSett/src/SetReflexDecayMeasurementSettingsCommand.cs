@@ -13,7 +13,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
     /// reference.
     /// </summary>
     public sealed class SetReflexDecayMeasurementSettingsCommand
-        : CommandBase<SettingsModelId>
+        : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetReflexDecayMeasurementSettingsCommand(TransactionId transactionId, Dictionary<ReflexDecayMeasurementSettingId, object> newSettings) : base(transactionId, ReflexDecayMeasurementSettingsModelId.UniqueId)
         {

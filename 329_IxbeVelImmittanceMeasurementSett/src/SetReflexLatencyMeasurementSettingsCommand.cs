@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
     /// Requests new reflex latency settings within a transaction, addressed to the latency model
     /// id.
     /// </summary>
-    public sealed class SetReflexLatencyMeasurementSettingsCommand : CommandBase<SettingsModelId>
+    public sealed class SetReflexLatencyMeasurementSettingsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetReflexLatencyMeasurementSettingsCommand(TransactionId transactionId, Dictionary<ReflexLatencyMeasurementSettingId, object> newSettings)
             : base(transactionId, ReflexLatencyMeasurementSettingsModelId.UniqueId)

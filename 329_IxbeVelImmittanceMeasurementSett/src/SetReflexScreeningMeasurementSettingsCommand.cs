@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
     /// Requests new reflex screening settings within a transaction, addressed to the screening
     /// model id.
     /// </summary>
-    public sealed class SetReflexScreeningMeasurementSettingsCommand : CommandBase<SettingsModelId>
+    public sealed class SetReflexScreeningMeasurementSettingsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetReflexScreeningMeasurementSettingsCommand(TransactionId transactionId, Dictionary<ReflexScreeningMeasurementSettingId, object> newSettings)
             : base(transactionId, ReflexScreeningMeasurementSettingsModelId.UniqueId)

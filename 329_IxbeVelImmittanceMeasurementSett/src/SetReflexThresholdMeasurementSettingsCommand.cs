@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
     /// Requests new reflex threshold settings within a transaction, addressed to the threshold
     /// model id.
     /// </summary>
-    public sealed class SetReflexThresholdMeasurementSettingsCommand : CommandBase<SettingsModelId>
+    public sealed class SetReflexThresholdMeasurementSettingsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetReflexThresholdMeasurementSettingsCommand(TransactionId transactionId, Dictionary<ReflexThresholdMeasurementSettingId, object> newSettings)
             : base(transactionId, ReflexThresholdMeasurementSettingsModelId.UniqueId)

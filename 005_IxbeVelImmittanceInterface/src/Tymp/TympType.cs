@@ -9,7 +9,10 @@ namespace IxbeVel.Immittance.Interface.Tymp
     B,
     C,
     D,
-    E
+    E,
+    // Members of the version the callers use.
+    Deep,
+    Shallow
   }
   /// <summary>
   /// BandG plots both B and G on orthogonal axes, while the other values plot one quantity.

@@ -11,7 +11,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.ManualTymp
     /// <summary>
     /// Sends new manual-tymp values; the receiver sees the same dictionary instance, not a copy.
     /// </summary>
-    public class SetManualTympMeasurementSettingsCommand : CommandBase<SettingsModelId>
+    public class SetManualTympMeasurementSettingsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetManualTympMeasurementSettingsCommand(TransactionId transactionId, Dictionary<ManualTympMeasurementSettingId, object> newSettings) : base(transactionId, ManualTympMeasurementSettingsModelId.UniqueId)
         {

@@ -12,7 +12,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
     /// Targets the tympanometry model; values in NewSettings are boxed and must match the type each
     /// reader casts to.
     /// </summary>
-    public class SetTympMeasurementSettingsCommand : CommandBase<SettingsModelId>
+    public class SetTympMeasurementSettingsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetTympMeasurementSettingsCommand(TransactionId transactionId, Dictionary<TympMeasurementSettingId, object> newSettings) : base(transactionId, TympMeasurementSettingsModelId.UniqueId)
         {

@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Decay
     /// <summary>
     /// Carries only the decay settings to change, keyed by id, to the decay settings model.
     /// </summary>
-    public class SetReflexDecayViewOptionsCommand : CommandBase<SettingsModelId>
+    public class SetReflexDecayViewOptionsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetReflexDecayViewOptionsCommand(TransactionId transactionId, Dictionary<ReflexDecayViewOptionId, Object> newSettings) 
             : base(transactionId, ReflexDecayViewOptionModelId.UniqueId)

@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.ETFP
     /// <summary>
     /// Carries only the ETFP settings to change, keyed by id, to the ETFP settings model.
     /// </summary>
-    public class SetETFPViewOptionsCommand : CommandBase<SettingsModelId>
+    public class SetETFPViewOptionsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetETFPViewOptionsCommand(TransactionId transactionId, Dictionary<ETFPViewOptionId, Object> newSettings) 
             : base(transactionId, ETFPViewOptionModelId.UniqueId)

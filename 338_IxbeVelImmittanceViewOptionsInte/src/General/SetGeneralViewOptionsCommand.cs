@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.General
     /// <summary>
     /// Carries only the general settings to change, keyed by id, to the general settings model.
     /// </summary>
-    public sealed class SetGeneralViewOptionsCommand : CommandBase<SettingsModelId>
+    public sealed class SetGeneralViewOptionsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetGeneralViewOptionsCommand(TransactionId transactionId, Dictionary<GeneralViewOptionId, Object> newSettings) 
             : base(transactionId, GeneralViewOptionModelId.UniqueId)

@@ -11,7 +11,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.ManualTymp
     /// The optional selection args pass the GUI selection action along with the manual tymp
     /// settings change.
     /// </summary>
-    public sealed class SetManualTympViewOptionsCommand : CommandBase<SettingsModelId>
+    public sealed class SetManualTympViewOptionsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetManualTympViewOptionsCommand(TransactionId transactionId, Dictionary<ManualTympViewOptionId, Object> newSettings, TympSelectionArgs? selectionArgs = null) 
             : base(transactionId, ManualTympViewOptionsModelId.UniqueId)

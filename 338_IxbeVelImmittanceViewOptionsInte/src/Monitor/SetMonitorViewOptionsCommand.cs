@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Monitor
     /// <summary>
     /// Carries only the monitor settings to change, keyed by id, to the monitor settings model.
     /// </summary>
-    public sealed class SetMonitorViewOptionsCommand : CommandBase<SettingsModelId>
+    public sealed class SetMonitorViewOptionsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetMonitorViewOptionsCommand(TransactionId transactionId, Dictionary<MonitorViewOptionId, Object> newSettings) 
             : base(transactionId, MonitorViewOptionModelId.UniqueId)

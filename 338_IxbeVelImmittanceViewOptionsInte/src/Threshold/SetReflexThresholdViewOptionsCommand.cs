@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Threshold
     /// <summary>
     /// Carries only the threshold settings to change, keyed by id, to the threshold settings model.
     /// </summary>
-    public class SetReflexThresholdViewOptionsCommand : CommandBase<SettingsModelId>
+    public class SetReflexThresholdViewOptionsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         public SetReflexThresholdViewOptionsCommand(TransactionId transactionId, Dictionary<ReflexThresholdViewOptionId, Object> newSettings) 
             : base(transactionId, ReflexThresholdViewOptionModelId.UniqueId)

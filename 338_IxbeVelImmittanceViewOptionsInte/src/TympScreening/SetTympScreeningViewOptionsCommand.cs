@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.TympScreening
     /// Asks the tymp screening settings model to apply only the ids present in the dictionary; ids
     /// left out keep their values.
     /// </summary>
-    public sealed class SetTympScreeningViewOptionsCommand : CommandBase<SettingsModelId>
+    public sealed class SetTympScreeningViewOptionsCommand : IxbeVel.Immittance.Interface.CommandBase<SettingsModelId>
     {
         /// <summary>
         /// The selection args are optional and travel with the settings so the handler can tell a

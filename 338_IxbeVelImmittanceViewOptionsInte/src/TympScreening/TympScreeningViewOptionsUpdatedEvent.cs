@@ -11,7 +11,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.TympScreening
     /// Reports which tymp screening settings changed; each getter returns null when its id is not
     /// in the dictionary, meaning "unchanged", not "off".
     /// </summary>
-    public sealed class TympScreeningViewOptionsUpdatedEvent : EventBase<SettingsModelId>
+    public sealed class TympScreeningViewOptionsUpdatedEvent : IxbeVel.Immittance.Interface.EventBase<SettingsModelId>
     {
         public TympScreeningViewOptionsUpdatedEvent(Dictionary<TympScreeningViewOptionId, Object> newSettings, TympSelectionArgs? selectionArgs = null ) 
             : base(TympScreeningViewOptionsModelId.UniqueId)
