@@ -4,7 +4,7 @@ using System;
 
 namespace IxbeVel.Immittance.DataController.Interface
 {
-    public class ActiveModelChangedEvent<TId> : EventBase<TId> where TId : AggregateId
+    public class ActiveModelChangedEvent<TId> : IxbeVel.Immittance.Interface.EventBase<TId> where TId : AggregateId
     {
         /// <summary>
         /// The second base argument is a default-constructed Guid, so every instance passes the

@@ -5,7 +5,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 namespace IxbeVel.Immittance.ExternalPort.Interface
 {
-    public class FwUpgradeRequest : EventBase<AggregateId>
+    public class FwUpgradeRequest : IxbeVel.Immittance.Interface.EventBase<AggregateId>
     {
         /// <summary>
         /// Always passes default(Guid) as the event id, unlike the other events, which let callers

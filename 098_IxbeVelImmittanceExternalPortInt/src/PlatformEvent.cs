@@ -4,7 +4,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 namespace IxbeVel.Immittance.ExternalPort.Interface
 {
-    public sealed class PlatformEvent : EventBase<AggregateId>
+    public sealed class PlatformEvent : IxbeVel.Immittance.Interface.EventBase<AggregateId>
     {
         /// <summary>
         /// Leaving id as default(Guid) passes an empty Guid to the base; what the base does with it

@@ -4,7 +4,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 namespace IxbeVel.Immittance.ExternalPort.Interface
 {
-    public sealed class RequestRaisedEvent : EventBase<AggregateId> 
+    public sealed class RequestRaisedEvent : IxbeVel.Immittance.Interface.EventBase<AggregateId> 
     {
         /// <summary>
         /// The id parameter defaults to default(Guid) and is handed unchanged to the base

@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.DeviceValues.Interface
     /// <summary>
     /// Update the active <see cref="ProbeType" />.
     /// </summary>
-    public class UpdateActiveProbeCommand : CommandBase<DeviceDetailsId>
+    public class UpdateActiveProbeCommand : IxbeVel.Immittance.Interface.CommandBase<DeviceDetailsId>
     {
         /// <summary>
         /// The currently active <see cref="ProbeType" />.

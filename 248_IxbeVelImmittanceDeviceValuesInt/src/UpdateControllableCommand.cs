@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.DeviceValues.Interface
     /// <summary>
     /// Update command for <see cref="IDeviceDetails.Controllable" />.
     /// </summary>
-    public class UpdateControllableCommand : CommandBase<DeviceDetailsId>
+    public class UpdateControllableCommand : IxbeVel.Immittance.Interface.CommandBase<DeviceDetailsId>
     {
         /// <summary>
         /// The new value for <see cref="IDeviceDetails.Controllable" />.

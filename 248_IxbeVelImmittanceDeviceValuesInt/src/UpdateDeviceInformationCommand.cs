@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.DeviceValues.Interface
     /// <summary>
     /// Command to replace the device information on the shared device details aggregate.
     /// </summary>
-    public class UpdateDeviceInformationCommand : CommandBase<DeviceDetailsId>
+    public class UpdateDeviceInformationCommand : IxbeVel.Immittance.Interface.CommandBase<DeviceDetailsId>
     {
         public DeviceInfo DeviceInformation { get; private set; }
 

@@ -12,7 +12,7 @@ namespace IxbeVel.Immittance.DataModel.Interface
     /// when the first constructor is used.
     /// </summary>
     public sealed class CommitToStorageEvent<TId, TITest, TDataId, TIDataItem>
-        : EventBase<TId> where TId : AggregateId where TITest : class, ITest
+        : IxbeVel.Immittance.Interface.EventBase<TId> where TId : AggregateId where TITest : class, ITest
     {
         /// <summary>
         /// Takes the model id from the read model, so readModel must not be null here.

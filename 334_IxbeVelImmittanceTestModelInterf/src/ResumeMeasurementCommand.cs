@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
     /// Resume selects between resuming and the other action. IsHighSoundPause defaults to true when
     /// the caller leaves it out.
     /// </summary>
-    public class ResumeMeasurementCommand : CommandBase<MeasurementHandlerId>
+    public class ResumeMeasurementCommand : IxbeVel.Immittance.Interface.CommandBase<MeasurementHandlerId>
     {
         public bool Resume { get; private set; }
         public bool IsHighSoundPause { get; private set; }

@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
     /// The command always targets MeasurementHandlerId.UniqueId, so callers cannot aim it at
     /// another handler.
     /// </summary>
-    public sealed class SetActiveMeasurementSettingsCommand : CommandBase<MeasurementHandlerId>
+    public sealed class SetActiveMeasurementSettingsCommand : IxbeVel.Immittance.Interface.CommandBase<MeasurementHandlerId>
     {
         public SettingsModelId MeasurementSettingsId { get; private set; }
 

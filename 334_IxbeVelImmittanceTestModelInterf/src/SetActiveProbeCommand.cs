@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
     /// <summary>
     /// Each instance creates a new TransactionId and always targets DeviceHandlerId.UniqueId.
     /// </summary>
-    public class SetActiveProbeCommand : CommandBase<DeviceHandlerId>
+    public class SetActiveProbeCommand : IxbeVel.Immittance.Interface.CommandBase<DeviceHandlerId>
     {
         public SetActiveProbeCommand(ProbeType probe) : base(new TransactionId(), DeviceHandlerId.UniqueId)
         {

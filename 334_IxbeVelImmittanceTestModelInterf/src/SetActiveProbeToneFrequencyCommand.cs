@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
     /// Each instance creates a new TransactionId. The frequency is passed through without any range
     /// check.
     /// </summary>
-    public class SetActiveProbeToneFrequencyCommand : CommandBase<DeviceHandlerId>
+    public class SetActiveProbeToneFrequencyCommand : IxbeVel.Immittance.Interface.CommandBase<DeviceHandlerId>
     {
         public SetActiveProbeToneFrequencyCommand(int probeToneFrequency) : base(new TransactionId(), DeviceHandlerId.UniqueId)
         {

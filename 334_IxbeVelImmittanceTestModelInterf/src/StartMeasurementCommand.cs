@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
     /// IsSequence tells whether the start belongs to a sequence. The value is fixed at
     /// construction.
     /// </summary>
-    public sealed class StartMeasurementCommand : CommandBase<MeasurementHandlerId>
+    public sealed class StartMeasurementCommand : IxbeVel.Immittance.Interface.CommandBase<MeasurementHandlerId>
     {
         private readonly bool _isSequence;
 

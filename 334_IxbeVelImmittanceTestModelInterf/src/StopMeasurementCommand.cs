@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
     /// <summary>
     /// ActiveTm is optional, defaults to null, and stays publicly settable after construction.
     /// </summary>
-    public class StopMeasurementCommand : CommandBase<MeasurementHandlerId>
+    public class StopMeasurementCommand : IxbeVel.Immittance.Interface.CommandBase<MeasurementHandlerId>
     {
         public StopMeasurementCommand(TransactionId transactionId, MeasurementHandlerId aggregateId, SettingsModelId activeTm = null)
             : base(transactionId, aggregateId)

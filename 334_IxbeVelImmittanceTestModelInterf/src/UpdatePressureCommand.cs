@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
     /// <summary>
     /// Update defaults to true. Pressure is stored without any range check.
     /// </summary>
-    public sealed class UpdatePressureCommand : CommandBase<MeasurementHandlerId>
+    public sealed class UpdatePressureCommand : IxbeVel.Immittance.Interface.CommandBase<MeasurementHandlerId>
     {
         public UpdatePressureCommand(TransactionId transactionId, MeasurementHandlerId aggregateId, double pressure, bool update = true)
             : base(transactionId, aggregateId)

@@ -139,7 +139,7 @@ namespace IxbeVel.Immittance.DataModel.Patient
                 stream.Initialize(
                     id,
                     new List<IEvent<PatientId>>(),
-                    new EventBase<PatientId>(id, Guid.Empty));
+                    new IxbeVel.Immittance.Interface.EventBase<PatientId>(id, Guid.Empty));
 
                 knownModel = new PatientCmdModel(id, stream, dataSignificance);
                 // The model is registered before its stored data is restored. If Restore throws,

@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.ETFP
 	/// <summary>
 	/// Command to abort the running ETFP curve; it carries only the ids.
 	/// </summary>
-	public class AbortETFPCurveCommand: CommandBase<ETFPId>
+	public class AbortETFPCurveCommand: IxbeVel.Immittance.Interface.CommandBase<ETFPId>
 	{
 		public AbortETFPCurveCommand(
 			TransactionId transactionId,

@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.ETFP
     /// <summary>
     /// Command adding pressure points to the ETFP curve.
     /// </summary>
-    public class AddETFPPointsCommand : CommandBase<ETFPId>
+    public class AddETFPPointsCommand : IxbeVel.Immittance.Interface.CommandBase<ETFPId>
     {
         public AddETFPPointsCommand(TransactionId transId, ETFPId id, IList<PressureTimePoint> curve) : base(transId, id)
         {

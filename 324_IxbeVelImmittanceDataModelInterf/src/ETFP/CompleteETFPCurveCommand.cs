@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.ETFP
 	/// <summary>
 	/// Command completing the ETFP curve with its detected tube openings.
 	/// </summary>
-	public class CompleteETFPCurveCommand : CommandBase<ETFPId>
+	public class CompleteETFPCurveCommand : IxbeVel.Immittance.Interface.CommandBase<ETFPId>
 	{
 		public CompleteETFPCurveCommand(
 			TransactionId transactionId, ETFPId etfpId, List<ETFPTubeOpening> tubeOpenings) : base(transactionId, etfpId)

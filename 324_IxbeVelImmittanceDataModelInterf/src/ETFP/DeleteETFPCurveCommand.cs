@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.ETFP
 	/// <summary>
 	/// Command deleting the ETFP curve of the given test.
 	/// </summary>
-	public class DeleteETFPCurveCommand : CommandBase<ETFPId>
+	public class DeleteETFPCurveCommand : IxbeVel.Immittance.Interface.CommandBase<ETFPId>
 	{
 		public DeleteETFPCurveCommand(
 			TransactionId transactionId,

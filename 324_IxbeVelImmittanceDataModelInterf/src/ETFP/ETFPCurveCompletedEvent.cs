@@ -10,7 +10,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.ETFP
 	/// Event recording ETFP curve completion and its tube openings.
 	/// </summary>
 	[DataContract]
-	public class ETFPCurveCompletedEvent: EventBase<ETFPId>
+	public class ETFPCurveCompletedEvent: IxbeVel.Immittance.Interface.EventBase<ETFPId>
 	{
 
 		[Obsolete]

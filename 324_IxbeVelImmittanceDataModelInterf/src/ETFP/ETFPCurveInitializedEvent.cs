@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.ETFP
 	/// Event that opens an ETFP curve with its sweep settings and pressure limits.
 	/// </summary>
 	[DataContract]
-	public class ETFPCurveInitializedEvent : EventBase<ETFPId> 
+	public class ETFPCurveInitializedEvent : IxbeVel.Immittance.Interface.EventBase<ETFPId> 
 	{
 		[Obsolete]
 		public ETFPCurveInitializedEvent()

@@ -10,7 +10,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.ETFP
 	/// Event carrying received ETFP tests and their measurement date.
 	/// </summary>
 	[DataContract]
-	public class ETFPCurvesDataReceivedEvent: EventBase<ETFPId>
+	public class ETFPCurvesDataReceivedEvent: IxbeVel.Immittance.Interface.EventBase<ETFPId>
     {
 
         [Obsolete]

@@ -11,7 +11,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.ETFP
 	/// Command carrying received ETFP tests and their measurement date.
 	/// </summary>
 	[DataContract]
-	public class ETFPCurvesReceivedCommand: CommandBase<ETFPId>
+	public class ETFPCurvesReceivedCommand: IxbeVel.Immittance.Interface.CommandBase<ETFPId>
 	{
 		public ETFPCurvesReceivedCommand(
 			TransactionId transactionId,

@@ -10,7 +10,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.ETFP
 	/// Event storing a batch of ETFP pressure points.
 	/// </summary>
 	[DataContract]
-	public class ETFPPointsStoredEvent: EventBase<ETFPId>
+	public class ETFPPointsStoredEvent: IxbeVel.Immittance.Interface.EventBase<ETFPId>
     {
 
         [Obsolete]

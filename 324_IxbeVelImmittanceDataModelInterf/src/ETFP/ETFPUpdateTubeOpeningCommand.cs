@@ -4,7 +4,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 namespace IxbeVel.Immittance.DataModel.Interface.ETFP
 {
-    public class ETFPUpdateTubeOpeningCommand : CommandBase<ETFPId>
+    public class ETFPUpdateTubeOpeningCommand : IxbeVel.Immittance.Interface.CommandBase<ETFPId>
     {
         public List<UpdateTubeOpeningPairs> Updates { get; private set; }
 

@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.ETFP
     /// <summary>
     /// Carries the base data and sweep settings used to start a new tube-function curve.
     /// </summary>
-    public class InitializeETFPCurveCommand : CommandBase<ETFPId>
+    public class InitializeETFPCurveCommand : IxbeVel.Immittance.Interface.CommandBase<ETFPId>
     {
         public TestBaseData BaseData { get; private set; }
         public int SweepSpeed { get; private set; }

@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.ETFP
     /// <summary>
     /// Carries no payload; the ear to swap is found through the aggregate id.
     /// </summary>
-    public class SwapEarETFPCurveCommand : CommandBase<ETFPId>
+    public class SwapEarETFPCurveCommand : IxbeVel.Immittance.Interface.CommandBase<ETFPId>
     {
         public SwapEarETFPCurveCommand(TransactionId transactionId, ETFPId id)
             : base(transactionId, id)

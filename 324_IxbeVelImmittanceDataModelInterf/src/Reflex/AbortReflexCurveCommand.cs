@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
     /// Command that aborts the reflex curve of the given aggregate; it carries no data beyond the
     /// ids.
     /// </summary>
-    public sealed class AbortReflexCurveCommand : CommandBase<ReflexId>
+    public sealed class AbortReflexCurveCommand : IxbeVel.Immittance.Interface.CommandBase<ReflexId>
     {
         public AbortReflexCurveCommand(TransactionId transactionId, ReflexId reflexId)
             : base(transactionId, reflexId)

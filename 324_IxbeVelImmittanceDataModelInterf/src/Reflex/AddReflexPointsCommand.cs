@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
     /// <summary>
     /// This command is sent when adding points to deflection curve.
     /// </summary>
-    public sealed class AddReflexPointsCommand : CommandBase<ReflexId>
+    public sealed class AddReflexPointsCommand : IxbeVel.Immittance.Interface.CommandBase<ReflexId>
     {
         /// <summary>
         /// The constructor always replaces this initial list.

@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
     /// Base for reflex curve commands that carry a test id and reflex type; the internal
     /// constructor keeps creation inside this assembly.
     /// </summary>
-    public class ChangeReflexCurveBaseCommand : CommandBase<ReflexId>
+    public class ChangeReflexCurveBaseCommand : IxbeVel.Immittance.Interface.CommandBase<ReflexId>
     {
         internal ChangeReflexCurveBaseCommand(TransactionId transactionId, ReflexId reflexId, int testId, ReflexType reflexType)
             : base(transactionId, reflexId)

@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
     /// <summary>
     /// Command carrying the computed results of a finished reflex curve.
     /// </summary>
-    public class CompleteReflexCurveCommand : CommandBase<ReflexId>
+    public class CompleteReflexCurveCommand : IxbeVel.Immittance.Interface.CommandBase<ReflexId>
     {
         /// <summary>
         /// LastCurveInGroup and VerificationNeeded are carried as given; nothing here checks them.

@@ -12,7 +12,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
     /// Command that starts a reflex curve with its base data and measurement conditions; IsSequence
     /// defaults to false.
     /// </summary>
-    public sealed class InitializeReflexCurveCommand : CommandBase<ReflexId>
+    public sealed class InitializeReflexCurveCommand : IxbeVel.Immittance.Interface.CommandBase<ReflexId>
     {
         public IReflexMeasCond ReflexMeasCond { get; private set; }
 

@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
     /// <summary>
     /// Command that pauses the reflex measurement of the given aggregate.
     /// </summary>
-    public sealed class PauseReflexMeasurementCommand : CommandBase<ReflexId>
+    public sealed class PauseReflexMeasurementCommand : IxbeVel.Immittance.Interface.CommandBase<ReflexId>
     {
         public PauseReflexMeasurementCommand(TransactionId transactionId, ReflexId receiverId)
             : base(transactionId, receiverId)

@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
     /// <summary>
     /// Command carrying received reflex tests together with their measurement date.
     /// </summary>
-    public class ReflexCurvesReceivedCommand : CommandBase<ReflexId>
+    public class ReflexCurvesReceivedCommand : IxbeVel.Immittance.Interface.CommandBase<ReflexId>
     {
         public IEnumerable<ImmutableReflexTest> Tests { get; private set; }
 

@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
 	/// <summary>
 	/// Command asking the aggregate to update group ids; it carries no other data.
 	/// </summary>
-	public class ReflexUpdateGroupIdCommand: CommandBase<ReflexId>
+	public class ReflexUpdateGroupIdCommand: IxbeVel.Immittance.Interface.CommandBase<ReflexId>
 	{
 		public ReflexUpdateGroupIdCommand(
 			TransactionId transactionId, 

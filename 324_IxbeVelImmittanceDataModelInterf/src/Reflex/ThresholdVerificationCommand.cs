@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
     /// <summary>
     /// Command to request verification of a threshold at a given output, signal type and level.
     /// </summary>
-    public class ThresholdVerificationCommand : CommandBase<ReflexId>
+    public class ThresholdVerificationCommand : IxbeVel.Immittance.Interface.CommandBase<ReflexId>
     {
         /// <summary>
         /// The values are stored exactly as given; no range check is done on stimulusLevel.

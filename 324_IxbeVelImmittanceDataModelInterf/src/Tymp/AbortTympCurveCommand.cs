@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Tymp
     /// <summary>
     /// Command to abort the curve that is being measured for the given tymp id.
     /// </summary>
-    public class AbortTympCurveCommand : CommandBase<TympId>
+    public class AbortTympCurveCommand : IxbeVel.Immittance.Interface.CommandBase<TympId>
     {
         public AbortTympCurveCommand(TransactionId transactionId, TympId tympId) : base(transactionId, tympId)
         {

@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Tymp
     /// <summary>
     /// Command carrying measured points to add to the curve of the given tymp id.
     /// </summary>
-    public class AddTympPointsCommand : CommandBase<TympId>
+    public class AddTympPointsCommand : IxbeVel.Immittance.Interface.CommandBase<TympId>
     {
         public AddTympPointsCommand(TransactionId transId, TympId id, IList<AdmittancePressurePoint> curve)
             : base(transId, id)

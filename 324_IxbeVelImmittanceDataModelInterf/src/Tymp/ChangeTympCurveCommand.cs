@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Tymp
     /// Command to edit a stored curve; null or false arguments mean that part of the curve is left
     /// unchanged.
     /// </summary>
-    public class ChangeTympCurveCommand : CommandBase<TympId> {
+    public class ChangeTympCurveCommand : IxbeVel.Immittance.Interface.CommandBase<TympId> {
         public ChangeTympCurveCommand(TransactionId transactionId,
             TympId tympId,
             int testId,

@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Tymp
     /// <summary>
     /// Command that ends the running curve measurement.
     /// </summary>
-    public sealed class CompleteTympCurveCommand : CommandBase<TympId>
+    public sealed class CompleteTympCurveCommand : IxbeVel.Immittance.Interface.CommandBase<TympId>
     {
         /// <summary>
         /// highSpeedWarning flags a curve that was measured with a high-speed warning raised.

@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Tymp
     /// <summary>
     /// Command to delete one curve by test id, or every curve, with the ear given.
     /// </summary>
-    public sealed class DeleteTympCurveCommand : CommandBase<TympId>
+    public sealed class DeleteTympCurveCommand : IxbeVel.Immittance.Interface.CommandBase<TympId>
     {
         public DeleteTympCurveCommand(TransactionId transactionId, 
                                       TympId tympId, 

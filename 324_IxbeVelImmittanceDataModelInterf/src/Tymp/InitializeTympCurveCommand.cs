@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Tymp
     /// <summary>
     /// Command that starts a new curve with its base data and sweep settings.
     /// </summary>
-    public sealed class InitializeTympCurveCommand : CommandBase<TympId>
+    public sealed class InitializeTympCurveCommand : IxbeVel.Immittance.Interface.CommandBase<TympId>
     {
         public InitializeTympCurveCommand(
             TransactionId transactionId,

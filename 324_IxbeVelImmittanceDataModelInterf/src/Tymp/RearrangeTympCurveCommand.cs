@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Tymp
     /// Command that changes the position of the curve with the given test id, in the way set by
     /// RearrangeMode.
     /// </summary>
-    public class RearrangeTympCurveCommand : CommandBase<TympId>
+    public class RearrangeTympCurveCommand : IxbeVel.Immittance.Interface.CommandBase<TympId>
     {
         public RearrangeTympCurveCommand(TransactionId transactionId,
                                          TympId tympId,

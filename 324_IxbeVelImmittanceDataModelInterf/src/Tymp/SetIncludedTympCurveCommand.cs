@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Tymp
     /// <summary>
     /// Command that sets whether the curve with the given test id is included.
     /// </summary>
-    public sealed class SetIncludedTympCurveCommand : CommandBase<TympId>
+    public sealed class SetIncludedTympCurveCommand : IxbeVel.Immittance.Interface.CommandBase<TympId>
     {
         public SetIncludedTympCurveCommand(TransactionId transId, TympId id, int testId, bool included) : base(transId, id)
         {

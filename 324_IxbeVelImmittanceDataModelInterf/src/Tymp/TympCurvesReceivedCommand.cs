@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Tymp
     /// <summary>
     /// Command carrying curves received from a device, all sharing one measurement date.
     /// </summary>
-    public class TympCurvesReceivedCommand : CommandBase<TympId>
+    public class TympCurvesReceivedCommand : IxbeVel.Immittance.Interface.CommandBase<TympId>
     {
         public TympCurvesReceivedCommand(TransactionId transactionId,
                                          TympId tympId,

@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.TestModel.Interface.ETFP
     /// SweepSpeed here is a plain int, while the tymp event uses TympSweepSpeed. The pressure
     /// limits are stored without checks.
     /// </summary>
-    public class ETFPCurveInitiatedEvent : EventBase<AggregateId>
+    public class ETFPCurveInitiatedEvent : IxbeVel.Immittance.Interface.EventBase<AggregateId>
     {
         public ETFPCurveInitiatedEvent(AggregateId id, TestBaseData basedata, int sweepSpeed, SweepDirection sweepDirection, double positivePressure, double negativePressure)
             : base(id)

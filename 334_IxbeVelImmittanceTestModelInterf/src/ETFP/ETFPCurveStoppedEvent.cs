@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.TestModel.Interface.ETFP
     /// <summary>
     /// Ends a curve either way: IsComplete tells a completed curve from a stopped one.
     /// </summary>
-    public class ETFPCurveStoppedEvent: EventBase<AggregateId>
+    public class ETFPCurveStoppedEvent: IxbeVel.Immittance.Interface.EventBase<AggregateId>
     {
         
         /// <summary>

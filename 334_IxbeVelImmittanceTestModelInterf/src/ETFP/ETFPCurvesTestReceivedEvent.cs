@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.TestModel.Interface.ETFP
     /// <summary>
     /// Holds the received tube-function tests. The list is kept by reference, not copied.
     /// </summary>
-    public class ETFPCurvesTestReceivedEvent : EventBase<AggregateId>
+    public class ETFPCurvesTestReceivedEvent : IxbeVel.Immittance.Interface.EventBase<AggregateId>
     {
         public ETFPCurvesTestReceivedEvent(AggregateId id, List<IETFPTest> tests, DateTime dateOfMeasurement)
             : base(id)

@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.TestModel.Interface.ETFP
     /// Carries one batch of measured pressure-time points for a running curve, raised with an empty
     /// Guid.
     /// </summary>
-    public class ETFPPointsMeasuredEvent: EventBase<AggregateId>
+    public class ETFPPointsMeasuredEvent: IxbeVel.Immittance.Interface.EventBase<AggregateId>
     {
         /// <summary>
         /// The initializer is always replaced by the constructor, so a null curve argument leaves

@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.TestModel.Interface.ETFP
     /// Asks the measurement handler to stop the pump; it carries only the transaction and the
     /// handler id.
     /// </summary>
-    public class ETFPStopPumpCommand: CommandBase<MeasurementHandlerId>
+    public class ETFPStopPumpCommand: IxbeVel.Immittance.Interface.CommandBase<MeasurementHandlerId>
     {
         public ETFPStopPumpCommand(TransactionId transactionId, MeasurementHandlerId aggregateId): base (transactionId, aggregateId)
         {

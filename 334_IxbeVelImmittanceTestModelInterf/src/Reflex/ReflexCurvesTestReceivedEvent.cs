@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.TestModel.Interface.Reflex
     /// <summary>
     /// Holds the received reflex tests. The list is kept by reference, not copied.
     /// </summary>
-    public class ReflexCurvesTestReceivedEvent : EventBase<AggregateId>
+    public class ReflexCurvesTestReceivedEvent : IxbeVel.Immittance.Interface.EventBase<AggregateId>
     {
         public ReflexCurvesTestReceivedEvent(AggregateId id, List<IReflexTest> tests, DateTime dateOfMeasurement)
             : base(id)

@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.TestModel.Interface.Tymp
     /// Records the settings a tymp curve was started with, including whether the tymp type is
     /// calculated.
     /// </summary>
-    public sealed class TympCurveInitiatedEvent : EventBase<AggregateId>
+    public sealed class TympCurveInitiatedEvent : IxbeVel.Immittance.Interface.EventBase<AggregateId>
     {
         public TympCurveInitiatedEvent(AggregateId id, TestBaseData basedata, int probeToneFrequency, TympSweepSpeed sweepSpeed, SweepDirection sweepDirection, bool tympTypeCalculationEnabled) : base(id)
         {

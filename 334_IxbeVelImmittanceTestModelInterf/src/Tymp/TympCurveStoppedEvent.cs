@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.TestModel.Interface.Tymp
     /// <summary>
     /// HighSpeedWarning defaults to false when it is not given.
     /// </summary>
-    public sealed class TympCurveStoppedEvent : EventBase<AggregateId>
+    public sealed class TympCurveStoppedEvent : IxbeVel.Immittance.Interface.EventBase<AggregateId>
     {
         public TympCurveStoppedEvent(AggregateId id, bool highSpeedWarning = false) : base(id)
         {

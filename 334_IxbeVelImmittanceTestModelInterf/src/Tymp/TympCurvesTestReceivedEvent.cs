@@ -10,7 +10,7 @@ namespace IxbeVel.Immittance.TestModel.Interface.Tymp
     /// Holds the received tymp tests. The list is kept by reference, so later changes by the caller
     /// show through here.
     /// </summary>
-    public class TympCurvesTestReceivedEvent : EventBase<AggregateId>
+    public class TympCurvesTestReceivedEvent : IxbeVel.Immittance.Interface.EventBase<AggregateId>
     {
         public TympCurvesTestReceivedEvent(AggregateId id, List<ITympTest> tympTests, DateTime dateOfMeasurement)
             : base(id)

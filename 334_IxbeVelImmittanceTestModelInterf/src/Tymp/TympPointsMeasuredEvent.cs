@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.TestModel.Interface.Tymp
     /// Copies the incoming sequence, so later changes to the source do not affect Curve. A null
     /// curve throws.
     /// </summary>
-    public class TympPointsMeasuredEvent : EventBase<AggregateId>
+    public class TympPointsMeasuredEvent : IxbeVel.Immittance.Interface.EventBase<AggregateId>
     {
         public TympPointsMeasuredEvent(AggregateId id, IEnumerable<AdmittancePressurePoint> curve) : base(id)
         {

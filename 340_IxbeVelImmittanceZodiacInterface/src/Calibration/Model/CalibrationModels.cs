@@ -13,7 +13,7 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
 	/// Requests a microphone correction change; IsInsert chooses which phone type the correction
 	/// applies to.
 	/// </summary>
-	public class CalibrationMicrophoneCorrectionCmd : CommandBase<CalibrationId>
+	public class CalibrationMicrophoneCorrectionCmd : IxbeVel.Immittance.Interface.CommandBase<CalibrationId>
 	{
 		public MicrophoneCorrections Correction { get; private set; }
 		public bool InUse { get; private set; }
@@ -45,7 +45,7 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
 		}
 	}
 
-	public class CalibrationReflexLevelsHLCmd : CommandBase<CalibrationId>
+	public class CalibrationReflexLevelsHLCmd : IxbeVel.Immittance.Interface.CommandBase<CalibrationId>
 	{
 		public bool Contra { get; private set; }
 		public bool IsQuickCheck { get; private set; }
@@ -59,7 +59,7 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
 		}
 	}
 
-	public class CalibrationProbeToneLevelsCmd : CommandBase<CalibrationId>
+	public class CalibrationProbeToneLevelsCmd : IxbeVel.Immittance.Interface.CommandBase<CalibrationId>
 	{
 		public CalibrationProbeToneSignalLevels Levels { get; private set; }
 		public bool IsQuickCheck { get; private set; }
@@ -71,7 +71,7 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
 		}
 	}
 
-	public class CalibrationAdmittanceDataCmd : CommandBase<CalibrationId>
+	public class CalibrationAdmittanceDataCmd : IxbeVel.Immittance.Interface.CommandBase<CalibrationId>
 	{
 		public IList<CalibrationAdmittanceData> Data { get; private set; }
 		public IList<double> Deviations_226Hz { get; private set; }
@@ -115,7 +115,7 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
 	/// <summary>
 	/// Generic command carrying one calibration value to apply.
 	/// </summary>
-	public class CalibrationDataCmd<T> : CommandBase<CalibrationId>
+	public class CalibrationDataCmd<T> : IxbeVel.Immittance.Interface.CommandBase<CalibrationId>
     {
 		public T Field { get; private set; }
         /// <summary>
@@ -144,7 +144,7 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
     /// <summary>
 	/// The command
 	/// </summary>
-    public class CalibrationPressureCmd : CommandBase<CalibrationId>
+    public class CalibrationPressureCmd : IxbeVel.Immittance.Interface.CommandBase<CalibrationId>
     {
 		public IList<CalibrationPressurePoint> Value { get; private set; }
 	    /// <summary>
@@ -178,7 +178,7 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
 		public CalibrationPressureSensor Sensor { get; private set; }
     }
 
-	public class CalibrationProbeStatusCmd : CommandBase<CalibrationId>
+	public class CalibrationProbeStatusCmd : IxbeVel.Immittance.Interface.CommandBase<CalibrationId>
 	{
 		public CalStatusEnum Status { get; private set; }
 		public CalibrationProbeStatusField StatusField { get; private set; }
