@@ -205,7 +205,7 @@ namespace IxbeVel.Immittance.Interface
         /// Sort key for showing signal types: tones rise by frequency, followed by the noise types.
         /// The gaps leave room for new entries, as 250 Hz and 6 kHz already use.
         /// </summary>
-        public static int GetOrder(ReflexSignalType signalType)
+        public static int GetOrder(this ReflexSignalType signalType)
         {
             switch (signalType)
             {

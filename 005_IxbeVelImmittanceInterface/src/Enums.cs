@@ -51,8 +51,8 @@ namespace IxbeVel.Immittance.Interface
     Recording,
     Manufacturing,
     Gsi,
-    ZodiacSmallUsb,
-    ZodiacLargeUsb
+    ZodiacSmallUsb = Zodilink,
+    ZodiacLargeUsb = Capella
   };
 
   public enum DbStepSize
@@ -205,6 +205,10 @@ namespace IxbeVel.Immittance.Interface
     None,
     Screener,
     Diagnostic,
+    // Members of the version the callers use.
+    Unknown,
+    Type226,
+    ES3,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -224,11 +228,11 @@ namespace IxbeVel.Immittance.Interface
     HBN,
     Unknown,
     // Members of the version the callers use.
-    FivehundredHz,
-    OneThousandHz,
-    TwoThousandHz,
-    FourThousandHz,
-    BroadbandNoise,
+    FivehundredHz = Freq500Hz,
+    OneThousandHz = Freq1kHz,
+    TwoThousandHz = Freq2kHz,
+    FourThousandHz = Freq4kHz,
+    BroadbandNoise = BBN,
   };
 
   public enum ReflexType
@@ -238,6 +242,9 @@ namespace IxbeVel.Immittance.Interface
     Decay,
     YMonitoring,
     Latency,
+    // Members of the version the callers use.
+    Stimulus,
+    ReflexCurve,
   }
 
   public enum SequenceStateEnum

@@ -7,6 +7,8 @@ namespace IxbeVel.Immittance.DataModel.Interface
     {
         SingleTransaction,
         UpdateTransaction,
-        EndTransaction
+        EndTransaction,
+        // Members of the version the callers use.
+        CommitImmediately,
     }
 }

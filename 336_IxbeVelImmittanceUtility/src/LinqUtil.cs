@@ -19,7 +19,7 @@ namespace IxbeVel.Immittance.Utility
             yield return value;
         }
 
-        public static bool AreEqual<T>(IEnumerable<T> collection1, IEnumerable<T> collection2)
+        public static bool AreEqual<T>(this IEnumerable<T> collection1, IEnumerable<T> collection2)
         {
             // element1 must not be null, or Equals throws.
             return AreInRelation(collection1, collection2, (element1, element2) => element1.Equals(element2));

@@ -9,6 +9,9 @@ namespace IxbeVel.Immittance.Interface.Reflex
 
     Ipsi,
     Contra,
+    // Members of the version the callers use.
+    Ipsilateral = Ipsi,
+    Contralateral = Contra,
   }
 
   /// <summary>

@@ -11,8 +11,8 @@ namespace IxbeVel.Immittance.Interface.Tymp
     D,
     E,
     // Members of the version the callers use.
-    Deep,
-    Shallow
+    Deep = AD,
+    Shallow = AS
   }
   /// <summary>
   /// BandG plots both B and G on orthogonal axes, while the other values plot one quantity.
@@ -31,7 +31,9 @@ namespace IxbeVel.Immittance.Interface.Tymp
     Speed200,
     Speed400,
     Speed600,
-    Manual
+    Manual,
+    // Members of the version the callers use.
+    Single,
   };
   public enum TympQuantity
   { 

@@ -30,6 +30,8 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         Manuel,
         AutoNR,
         ManuelNR,
-        NotTested
+        NotTested,
+        // Members of the version the callers use.
+        None = NoStatus,
     }
 }
