@@ -18,6 +18,7 @@ using ReflexSignalType = IxbeVel.Immittance.Interface.ReflexSignalType;
 using ReflexTest = IxbeVel.Immittance.DataModel.Interface.Reflex.ReflexTest;
 using ReflexType = IxbeVel.Immittance.Interface.ReflexType;
 using StimulusOutput = IxbeVel.Immittance.Interface.Reflex.StimulusOutput;
+using Ear = IxbeVel.Immittance.Interface.Ear;
 using SweepDirection = IxbeVel.Immittance.Interface.SweepDirection;
 using ThresholdStatus = IxbeVel.Immittance.DataModel.Interface.Reflex.ThresholdStatus;
 using TympRecordMode = BriteMex.Data.Impedance100_3.TympRecordMode;

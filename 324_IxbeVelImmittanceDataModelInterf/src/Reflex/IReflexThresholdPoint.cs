@@ -16,7 +16,10 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         BBN,
         LBN,
         HBN,
-        NBN
+        NBN,
+        // Members of the version the callers use.
+        Ipsilateral,
+        Hugh,
     }
 
     public enum ThresholdStatus
