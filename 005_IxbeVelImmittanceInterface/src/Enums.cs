@@ -43,7 +43,16 @@ namespace IxbeVel.Immittance.Interface
     ZalriVio,
     Zodilink,
     Capella,
-    Foreign
+    Foreign,
+    // Members of the version the callers use.
+    None,
+    FromBTDevice,
+    FreshDataForRecording,
+    Recording,
+    Manufacturing,
+    Gsi,
+    ZodiacSmallUsb = Zodilink,
+    ZodiacLargeUsb = Capella
   };
 
   public enum DbStepSize
@@ -52,6 +61,8 @@ namespace IxbeVel.Immittance.Interface
     Db2,
     Db5,
     Db10,
+    // Member of the version the callers use.
+    Zero,
   };
 
   /// <summary>
@@ -194,6 +205,10 @@ namespace IxbeVel.Immittance.Interface
     None,
     Screener,
     Diagnostic,
+    // Members of the version the callers use.
+    Unknown,
+    Type226,
+    ES3,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -212,6 +227,12 @@ namespace IxbeVel.Immittance.Interface
     LBN,
     HBN,
     Unknown,
+    // Members of the version the callers use.
+    FivehundredHz = Freq500Hz,
+    OneThousandHz = Freq1kHz,
+    TwoThousandHz = Freq2kHz,
+    FourThousandHz = Freq4kHz,
+    BroadbandNoise = BBN,
   };
 
   public enum ReflexType
@@ -221,6 +242,9 @@ namespace IxbeVel.Immittance.Interface
     Decay,
     YMonitoring,
     Latency,
+    // Members of the version the callers use.
+    Stimulus,
+    ReflexCurve,
   }
 
   public enum SequenceStateEnum
