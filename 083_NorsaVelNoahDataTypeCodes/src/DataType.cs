@@ -272,7 +272,19 @@ namespace NorsaVel.NoahDataTypeCodes
         HearingScreener = Immittance+5,
         PromptActionData = Immittance+6,
         Result = Immittance+7,
-        Session = Immittance+8
+        Session = Immittance+8,
+        #endregion
+
+        #region The data types the kernel's module entry points (KernelMain*) are launched for, and its print containers
+        AUD = Audiogram,
+        HIT = HIT_L,
+        REM = REM_L,
+        Report = JalvetroActors,
+        ReportConfig = JalvetroKernelOptions,
+        Unspecified = JalvetroPrintRuntimeOptions,
+        IM3 = Immittance+9,
+        IM4, DPOAE, SFOAE, DPT_DPOAE, DPT_SFOAE, DPM_SFOAE, DPM_DPOAE, PEG_DPOAE, PEG_SFOAE, PEG_DPT_DPOAE, PEG_DPT_SFOAE,
+        OPWIN, CAMREAD, CAMMEASURE, VSM, VSM_FOLDER, REM_WM
         #endregion
     }
 }

@@ -10,7 +10,7 @@ namespace BriteMex.Plugin
 		string Data { get; set; }
 
 		/// <summary>The current note may be changed.</summary>
-		bool EditingAllowed { get; }
+		bool EditingPossible { get; }
 
 		/// <summary>Starts a new note, based on the existing one or empty.</summary>
 		void NewAction(bool basedOnExisting);

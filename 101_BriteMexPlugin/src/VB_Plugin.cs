@@ -73,6 +73,12 @@ namespace BriteMex.Plugin
 		UserTestsAreUnlocked,
 		UserTest_Disable_LockOpen,
 		UserTest_Enable_LockOpen,
+		/// <summary>The kernel's names for the user-test lock notifications.</summary>
+		VerdictLocked = UserTestsAreLocked,
+		VerdictUnlocked = UserTestsAreUnlocked,
+		/// <summary>The kernel window's task pane content was hidden or shown.</summary>
+		TaskPaneContentHidden = UserTest_Enable_LockOpen + 1,
+		TaskPaneContentVisible,
 	}
 }
 
@@ -169,6 +175,8 @@ namespace BriteMex.Plugin
 	public enum Question
 	{
 		MayIChangeRouting,
+		IsEarChangeAllowed,
+		IsEarIndepdenceKeptWhenSwitching,
 	}
 }
 

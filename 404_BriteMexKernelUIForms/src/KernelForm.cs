@@ -542,10 +542,10 @@ namespace BriteMex.Kernel.UI.Forms
         /// <summary>
         /// The battery level in percent of the named device; a null name hides the level.
         /// </summary>
-        public void SetBatteryLevel(int level, string deviceName)
+        public void SetBatteryLevel(BatteryLevel level, string deviceName)
         {
             batteryBar.Visible = deviceName != null;
-            batteryBar.Value = Math.Max(0, Math.Min(100, level));
+            batteryBar.Value = level == BatteryLevel.Half ? 50 : (level == BatteryLevel.None || level == BatteryLevel.Empty) ? 0 : 100;
             batteryBar.ToolTipText = deviceName;
         }
 

@@ -17,6 +17,7 @@ using IxbeVel.MeasurementMetaData.Interface;
 using BriteMex.Kernel.Data.NoahBase;
 using BriteMex.Kernel.Logic.PluginManager;
 using BriteMex.Kernel.UI.Reporting;
+using ICommand = BriteMex.Plugin.ICommand;
 
 namespace BriteMex.Kernel.UI.Process {
   /// <summary>

@@ -15,6 +15,7 @@ using System.Globalization;
 
 namespace BriteMex.Kernel.UI.Process
 {
+    using Plugin = BriteMex.Kernel.Data.Types.Plugin;
     /// <summary>
     /// Options dialog wrapper. It keeps a temp snapshot of the settings taken at construction and
     /// routes open, save, save-as-default and user-test saves through the service.

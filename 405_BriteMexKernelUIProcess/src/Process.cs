@@ -1306,7 +1306,7 @@ namespace BriteMex.Kernel.UI.Process
             }
 
             // If nothing else go back to previous selected TM.
-            defaultTM = _service.OptionsDialogConfiguration.ViewOptions.SelectedTM;
+            defaultTM = ((BriteMex.Kernel.Logic.PluginManager.ViewOptions)_service.OptionsDialogConfiguration.ViewOptions).SelectedTM;
             if (defaultTM != null)
             {
                 return defaultTM;
@@ -1318,7 +1318,7 @@ namespace BriteMex.Kernel.UI.Process
                 if (plugin.Disabled == false && plugin.TestModalities.Count > 0)
                 {
                     // The fallback is also written back as the saved SelectedTM.
-                    defaultTM = _service.OptionsDialogConfiguration.ViewOptions.SelectedTM = plugin.TestModalities[0].TypeName;
+                    defaultTM = ((BriteMex.Kernel.Logic.PluginManager.ViewOptions)_service.OptionsDialogConfiguration.ViewOptions).SelectedTM = plugin.TestModalities[0].TypeName;
                     break;
                 }
             }
@@ -1475,7 +1475,7 @@ namespace BriteMex.Kernel.UI.Process
             // Passing null skips the launch data types, so the saved or first available test
             // modality is stored as SelectedTM before the active one is selected again.
             var bestTm = GetBestAssociatedTMByType(GetStartupTMType(null));
-            Service.OptionsDialogConfiguration.ViewOptions.SelectedTM = bestTm.TypeName;
+            ((BriteMex.Kernel.Logic.PluginManager.ViewOptions)Service.OptionsDialogConfiguration.ViewOptions).SelectedTM = bestTm.TypeName;
             SelectTmByType(_service.ActiveTestModalityType);
         }
 

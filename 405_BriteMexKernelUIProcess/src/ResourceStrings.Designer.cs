@@ -321,6 +321,11 @@ namespace BriteMex.Kernel.UI.Process
             get { return ResourceManager.GetString("Cancel", resourceCulture); }
         }
 
+        internal static string ActionDescription
+        {
+            get { return ResourceManager.GetString("ActionDescription", resourceCulture); }
+        }
+
         internal static string OK
         {
             get { return ResourceManager.GetString("OK", resourceCulture); }

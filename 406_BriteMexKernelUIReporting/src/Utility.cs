@@ -36,7 +36,7 @@ namespace BriteMex.Kernel.UI.Reporting {
 		/// <summary>
 		/// Cuts from the first default marker to the end of the string. Null gives an empty string.
 		/// </summary>
-		public static string RemoveDefaultMarker(string str) {
+		public static string RemoveDefaultMarker(this string str) {
 			if(str == null)
 				return String.Empty;
 

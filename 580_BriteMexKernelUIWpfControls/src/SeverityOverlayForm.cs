@@ -10,7 +10,7 @@ namespace BriteMex.Kernel.UI.WpfControls
     /// </summary>
     public class SeverityOverlayForm : MeasureForm
     {
-        public SeverityOverlayForm(SeverityOverlay severityOverlay)
+        public SeverityOverlayForm(BriteMex.Plugin.ISeverityOverlay severityOverlay)
         {
             Text = Resources.SeverityOverlay;
             StartPosition = FormStartPosition.CenterParent;

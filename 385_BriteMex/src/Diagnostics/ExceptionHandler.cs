@@ -639,7 +639,7 @@ namespace BriteMex.Diagnostics
         /// Used for error showing in a service
         /// <param name="text">For IOE strings use the strings in resources (see IOResource.resx for more details)</param>
         /// </summary>
-        public static DialogResult ShowWarningDialog(string text, MessageBoxButtons buttons)
+        public static DialogResult ShowWarningDialog(string text, MessageBoxButtons buttons = MessageBoxButtons.OK)
         {
             // A null Owner leads to the topmost box.
             return ExceptionHandler.ShowWarningDialog(text, Owner, buttons);
