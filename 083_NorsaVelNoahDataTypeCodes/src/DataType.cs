@@ -2,7 +2,7 @@ namespace NorsaVel.NoahDataTypeCodes
 {
     /// <summary>
     /// Every base value must stay below 1024 so it fits under the mask in DataTypeHelper; any
-    /// higher value would overlap the instance bits. The highest base value here is 528. The codes
+    /// higher value would overlap the instance bits. The highest base value here is 530. The codes
     /// are grouped by range: 1 to 137 for measurement and fitting data, 256 to 262 for journal,
     /// order, questionnaire, attachment and ear scan records, 300 to 302 for eTONA messages, and
     /// 513 to 515 for kernel and option data. The eTONA and kernel entries are defined as offsets
@@ -257,6 +257,8 @@ namespace NorsaVel.NoahDataTypeCodes
         ImmittanceRight = Impedance_R,
         CO_LoudnessScaling = LoudnessScaling_L,
         CR_LoudnessScaling = LoudnessScaling_R,
+        LoudnessScalingLeft = LoudnessScaling_L,
+        LoudnessScalingRight = LoudnessScaling_R,
         CO_VideoOtoscopy = VideoOtoscopy_L,
         CR_VideoOtoscopy = VideoOtoscopy_R,
         OtherMeasurementLeft = OtherMeasurement_L,
@@ -272,7 +274,9 @@ namespace NorsaVel.NoahDataTypeCodes
         HearingScreener = Immittance+5,
         PromptActionData = Immittance+6,
         Result = Immittance+7,
-        Session = Immittance+8
+        Session = Immittance+8,
+        LoudnessScalingActionStatusLeft = Immittance+9,
+        LoudnessScalingActionStatusRight = Immittance+10
         #endregion
     }
 }

@@ -32,7 +32,12 @@ namespace NorsaVel.BinarySerializer
             /// <summary>
             /// Uncompress in a way that's compatible with BinarySerializer
             /// </summary>
-            UnCompressBinary
+            UnCompressBinary,
+            /// <summary>
+            /// Uncompress one file to standard file system (the name the drivers use)
+            /// </summary>
+            Decompress = UnCompress,
+            decompress = UnCompress
 		}
 
 		private ActionType Action { get; set; }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace BriteMex.LowLevelUtility
 {
@@ -65,6 +66,18 @@ namespace BriteMex.LowLevelUtility
                     return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// The same for sequences without an indexer (VarList): equal element by element.
+        /// </summary>
+        public static bool AreEqualIfOrdered<T>(this IEnumerable<T> first, IEnumerable<T> second)
+        {
+            if (ReferenceEquals(first, second))
+                return true;
+            if (first == null || second == null)
+                return false;
+            return first.SequenceEqual(second);
         }
     }
 }
