@@ -30,13 +30,15 @@ namespace BuildTypeCache {
 				return 0;
 			}
 			catch(Exception ex) {
-				if(!ReleaseInfo.ReleaseVersion) {
+				// Only an exact, case-sensitive first argument "NoHaltOnError" skips the key wait,
+				// so an unattended build step never blocks; any other argument still halts.
+				// The evaluation build's exception dialog is modal, so it halts too: not with NoHaltOnError.
+				bool noHaltOnError = args.Length > 0 && "NoHaltOnError" == args[0];
+				if(!ReleaseInfo.ReleaseVersion && !noHaltOnError) {
 					ExceptionHandler.ShowExceptionDialog(ex, true);
 				}
 				
-				// Only an exact, case-sensitive first argument "NoHaltOnError" skips the key wait,
-				// so an unattended build step never blocks; any other argument still halts.
-				if(args.Length > 0 && "NoHaltOnError" == args[0]) {
+				if(noHaltOnError) {
 					Console.WriteLine(ex.ToString());
 				}
 				else {

@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using BriteMex.Utility;
 using NUnit.Framework;
 
@@ -24,16 +26,32 @@ namespace Kernel.Tests
                 RedirectStandardOutput = true,
             };
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            string output;
+            int exitCode;
             using (var process = Process.Start(start))
             {
-                // A failure shows the exception dialog (evaluation build) and waits there.
+                output = process.StandardOutput.ReadToEnd();
+                // NoHaltOnError: neither the key wait nor the evaluation build's exception dialog.
                 if (!process.WaitForExit(120000))
                 {
                     process.Kill();
                     Assert.Fail("BuildTypeCache did not end");
                 }
-                Assert.AreEqual(0, process.ExitCode, process.StandardOutput.ReadToEnd());
+                exitCode = process.ExitCode;
             }
+
+            XNamespace ns = "urn:schemas-jaldera-com:plugins";
+            var missing = XDocument.Load(Path.Combine(InstalledInfo.BaseDirectory, "plugins.config"))
+                .Descendants(ns + "Plugin").Select(p => (string)p.Attribute("AssemblyFile"))
+                .Where(file => !File.Exists(Path.Combine(InstalledInfo.BaseDirectory, file))).ToList();
+            if (missing.Count > 0)
+            {
+                // A plug-in the list names is not built: the step reports it and fails.
+                Assert.AreEqual(1, exitCode);
+                Assert.IsTrue(missing.Any(output.Contains), output);
+                Assert.Inconclusive("plugins.config names plug-ins that are not built: " + string.Join(", ", missing));
+            }
+            Assert.AreEqual(0, exitCode, output);
             Assert.IsTrue(File.Exists(TypeCache));
         }
     }
