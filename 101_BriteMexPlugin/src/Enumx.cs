@@ -131,5 +131,90 @@ namespace BriteMex.Plugin
 		return ResourceManager.GetString("Unknown", resourceCulture);
 	    }
 	}
+
+	public static string AC {
+	    get {
+		return ResourceManager.GetString("AC", resourceCulture);
+	    }
+	}
+
+	public static string BC {
+	    get {
+		return ResourceManager.GetString("BC", resourceCulture);
+	    }
+	}
+
+	public static string SF {
+	    get {
+		return ResourceManager.GetString("SF", resourceCulture);
+	    }
+	}
+
+	public static string Binaural {
+	    get {
+		return ResourceManager.GetString("Binaural", resourceCulture);
+	    }
+	}
+
+	public static string Unaided {
+	    get {
+		return ResourceManager.GetString("Unaided", resourceCulture);
+	    }
+	}
+
+	public static string Aided {
+	    get {
+		return ResourceManager.GetString("Aided", resourceCulture);
+	    }
+	}
+
+	public static string Aided1 {
+	    get {
+		return ResourceManager.GetString("Aided1", resourceCulture);
+	    }
+	}
+
+	public static string Aided2 {
+	    get {
+		return ResourceManager.GetString("Aided2", resourceCulture);
+	    }
+	}
+
+	public static string TinnitusComplete {
+	    get {
+		return ResourceManager.GetString("TinnitusComplete", resourceCulture);
+	    }
+	}
+
+	public static string TinnitusPartial {
+	    get {
+		return ResourceManager.GetString("TinnitusPartial", resourceCulture);
+	    }
+	}
+
+	public static string TinnitusReduced {
+	    get {
+		return ResourceManager.GetString("TinnitusReduced", resourceCulture);
+	    }
+	}
+
+	public static string TinnitusAbsent {
+	    get {
+		return ResourceManager.GetString("TinnitusAbsent", resourceCulture);
+	    }
+	}
+
+	public static string TinnitusNone {
+	    get {
+		return ResourceManager.GetString("TinnitusNone", resourceCulture);
+	    }
+	}
+
+	public static string TinnitusExacerbation {
+	    get {
+		return ResourceManager.GetString("TinnitusExacerbation", resourceCulture);
+	    }
+	}
+
     }
 }
