@@ -378,7 +378,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ActiveMotorsISO7029Speech = 8221,
 		ActiveMotorsNoise = 8222,
 		EvemoDifferenceSpeech = 8223,
-		PatCanalMCL = 8224
+		PatCanalMCL = 8224,
+		// names 416 Data.Configuration uses (codes from 12288 up)
+		SpeechMic = st_MIC,
+		StenPulsed = 12288,
+		StenCont = 12289
 	}
 
 	public enum TSpeechThresholdType
@@ -403,7 +407,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the Aud plug-in (427 and the aud folders) uses
 		DirectSrt = 4096,
 		IndirectSrt = 4097,
-		ThresholdManual = 4098
+		ThresholdManual = 4098,
+		// names 416 Data.Configuration uses (codes from 12288 up)
+		SpeechThresholdTypeBinaural = 12288,
+		SpeechThresholdTypeSingleLeft = 12289,
+		SpeechThresholdTypeBinauralSNR = 12290
 	}
 
 	public enum TAUXParm
@@ -481,7 +489,17 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		MLD = 4101,
 		MCLRefProc = 4102,
 		EmptyCredit = 4103,
-		ReversedMD = 4104
+		ReversedMD = 4104,
+		// names 416 Data.Configuration uses (codes from 12288 up)
+		Word = 12288,
+		UluPhrase = 12289,
+		UluSentence = 12290,
+		UluSentenceInNoise = 12291,
+		DoubleStairsWords = 12292,
+		DoubleStairsSentences = 12293,
+		DoubleStairsAuditoryVisual = 12294,
+		SingleStairsWords = 12295,
+		SingleStairsSentences = 12296
 	}
 
 	public enum TPointStatus
@@ -695,7 +713,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TIP_BP10_PH10 = 8224,
 		TIP_BP10_PH10_Phone = 8225,
 		TIP_Phone_BP10_PH10 = 8226,
-		TIP_BP10_PH10_HFphone = 8227
+		TIP_BP10_PH10_HFphone = 8227,
+		// names 416 Data.Configuration uses (codes from 12288 up)
+		Telephone = 12288,
+		InsertEar = 12289
 	} ;
 
 	public enum TPresentType
@@ -722,7 +743,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		PresentType_Continuous = pt_Continuos,
 		// names the Aud plug-in (427 and the aud folders) uses
 		None = pt_NoPresentType,
-		WarbleTone = 4096
+		WarbleTone = 4096,
+		// names 416 Data.Configuration uses (codes from 12288 up)
+		Off = pt_NoPresentType
 	} ;
 
 	// Inline Transducer types
@@ -892,7 +915,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		HeatingAid = 4099,
 		HeatinfAidFm = 4100,
 		// names 408 LoudnessScaling.DataUtil uses (codes from 8192 up: the loudness scaling outputs and signals)
-		Unknown2 = 8192
+		Unknown2 = 8192,
+		// names 416 Data.Configuration uses (codes from 12288 up)
+		THICBinarschwelle = 12288
 	}
 
 	public enum MldPresentationMode
