@@ -9,5 +9,8 @@ namespace BriteMex.Drivers
 		AURICAL_AUD = 1,
 		ACP = 2,
 		A450 = 3,
+		// Names 508 SparcRemDevice uses: the Sparc ("AURICAL Aud") and Dragonfly (A450 firmware) controllers.
+		EZ_C = AURICAL_AUD,
+		EZ_C_A450 = A450,
 	}
 }

@@ -7,7 +7,10 @@ namespace BriteMex.License
     {
         Software,
         Device,
-        Mask
+        Mask,
+        // Names 508 SparcRemDevice uses: the device's own licences, and the masking licences.
+        Dongle = Device,
+        Operation = Mask
     }
 
     /// <summary>
@@ -18,5 +21,7 @@ namespace BriteMex.License
     {
         AudiometerFeatures,
         PmmFeatures,
+        // Named by 508 SparcRemDevice; it has no mask here, so a licence of this group is refused.
+        Paid,
     }
 }

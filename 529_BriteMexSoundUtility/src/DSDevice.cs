@@ -29,7 +29,9 @@ namespace BriteMex.SoundUtility
         SPEAKER_TOP_FRONT_RIGHT = 0x4000,
         SPEAKER_TOP_BACK_LEFT = 0x8000,
         SPEAKER_TOP_BACK_CENTER = 0x10000,
-        SPEAKER_TOP_BACK_RIGHT = 0x20000
+        SPEAKER_TOP_BACK_RIGHT = 0x20000,
+        /// <summary>The first output channel alone (508 SparcRemDevice routes it mono).</summary>
+        Ch1 = SPEAKER_FRONT_LEFT
     }
 
     /// <summary>
