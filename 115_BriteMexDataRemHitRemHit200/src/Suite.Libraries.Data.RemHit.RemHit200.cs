@@ -1240,6 +1240,15 @@ namespace BriteMex.Data.RemHit.RemHit200
         D3 = ct_User1,
         D5 = ct_User2,
         Fl = ct_User3,
+        ctUnknown = 0, // the hearing-aid coupler kinds the REM plug-in's data types (480) name
+        ctHA1OR2 = 10,
+        ctHA3,
+        ctITE,
+        ctITC,
+        ctCIC,
+        ctBTE,
+        ctBody_Coupler,
+        ctRITE,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum TFittingRule
@@ -1274,7 +1283,15 @@ namespace BriteMex.Data.RemHit.RemHit200
         fr_DSL_V4_2,
         fr_Custom,
 
-        fr_Undefined = -32767
+        fr_Undefined = -32767,
+
+        // names the REM plug-in's data types (480 TargetRuleConverter) use, paired by its target rules
+        frLinNAF1 = fr_NAL_NL1,
+        frWDRCvar = fr_DSL_V5_0,
+        frNalNL2 = fr_NAL_NL2,
+        frCustomNAL = fr_DSL_V4_2,
+        frX = fr_Custom,
+        frMan = 0,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum THIType

@@ -1,4 +1,5 @@
 using System;
+using NorsaVel.BinarySerializer;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 
@@ -14,6 +15,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
 	/// </summary>
 	public class LocalEnumTypeConverter : EnumTypeConverter
 	{ 
+		public LocalEnumTypeConverter() : base(typeof(EnumStrings)) { }
 	}
     
     /// <summary>

@@ -31,7 +31,17 @@ namespace BriteMex.Data.RemHit.Rem200_1
         Undefined = (int) Enumx.Undefined,
 
         PredictedDsl4 = -32766,
-        PredictedCustom = -32765
+        PredictedCustom = -32765,
+
+        // names the REM plug-in's data types (480 AppliedReurType) use, paired by their display texts
+        areMeasured = MeasuredReur,
+        areEntered = EnteredReur,
+        areKemar = Kemar,
+        arePredicted = PredictedDsl,
+        arecustomNAL1 = PredictedNalNl1,
+        arecustomNAL2 = PredictedNalNl2,
+        arecustomNAL = PredictedDsl4,
+        areCustom = PredictedCustom
     }
 
     #endregion

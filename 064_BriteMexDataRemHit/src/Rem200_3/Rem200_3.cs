@@ -38,7 +38,16 @@ namespace BriteMex.Data.RemHit.Rem200_3
         Undefined = (int) Enumx.Undefined,
 
         PredictedDsl4 = -32766,
-        PredictedCustom = -32765
+        PredictedCustom = -32765,
+
+        // names the REM plug-in's data types (480 AppliedRecdType) use, paired by their display texts
+        arecdCustomAverage = CustomAverageRECD,
+        arecdMeasured = MeasuredRECD,
+        arecdPredicted = PredictedDsl,
+        arecdCustomNAL1 = PredictedNalNl1,
+        arecdCustomNAL2 = PredictedNalNl2,
+        arecdCustomNAL = PredictedDsl4,
+        arecdCustom = PredictedCustom
     }
 
     public class TAppliedRecdConverter : EnumTypeConverter
