@@ -282,6 +282,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// Specifies measured type of HA2.
 		/// </summary>
 		MeasuredHa2,
+		// names 492 EnumUtil uses
+		[ComponentModel.Browsable(false)] Ha1 = MeasuredHa1,
+		[ComponentModel.Browsable(false)] Ha2 = MeasuredHa2,
+		[ComponentModel.Browsable(false)] Hdt,
 	}
 
 	/// <summary>
@@ -391,7 +395,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies HA2 type.
         /// </summary>
-        HA2
+        HA2,
+        // names 492 EnumUtil uses
+        [ComponentModel.Browsable(false)] Ha1 = HA1,
+        [ComponentModel.Browsable(false)] Ha2 = HA2
     }
 
     /// <summary>
@@ -423,7 +430,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies OwnMold type.
         /// </summary>
-        OwnMold
+        OwnMold,
+        // names 492 EnumUtil uses
+        [ComponentModel.Browsable(false)] Tip = FoamTip,
+        [ComponentModel.Browsable(false)] Mold = OwnMold
     }
 
     /// <summary>
@@ -924,6 +934,11 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies the Ha2Mold type.
         /// </summary>
         Ha2Mold = (int)RemHit200.TRECDType.recdHA2ITPlusMold,
+        // names 492 EnumUtil uses (its free-field earpiece is the tip, its tip the mold)
+        [ComponentModel.Browsable(false)] Ha1Ff = Ha1Tip,
+        [ComponentModel.Browsable(false)] Ha2Ff = Ha2Tip,
+        [ComponentModel.Browsable(false)] Ha1P = Ha1Mold,
+        [ComponentModel.Browsable(false)] Ha2P = Ha2Mold,
     }
 
     /// <summary>
@@ -1008,6 +1023,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies HA2 type.
         /// </summary>
         HA2 = 1,
+        [ComponentModel.Browsable(false)] Ha2 = HA2, // name 492 EnumUtil uses
     }
 
     /// <summary>
@@ -1024,6 +1040,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies OwnMold type.
         /// </summary>
         OwnMold = 1,
+        [ComponentModel.Browsable(false)] Mold = OwnMold, // name 492 EnumUtil uses
     }
 
     /// <summary>
@@ -1601,7 +1618,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// <summary>
 		/// Specifies the Ha2 type.
 		/// </summary>
-		HA2 = (int)RemHit200.TRECDType.recdHA2IT
+		HA2 = (int)RemHit200.TRECDType.recdHA2IT,
+		// names 492 EnumUtil uses
+		[ComponentModel.Browsable(false)] Ha1 = HA1,
+		[ComponentModel.Browsable(false)] Ha2 = HA2
 	}
     /// <summary>
     /// Specifies the DSL4 compression threshold. 

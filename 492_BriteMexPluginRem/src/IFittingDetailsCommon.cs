@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 
 using BriteMex.Data.RemHit;
+using RemHit200 = BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Plugin.Rem.DataTypes;
 
 using IxbeVel.MeasurementMetaData.Interface;

@@ -6,8 +6,6 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using NorsaVel.BinarySerializer;
-using IxbeVel.MeasurementMetaData.Interface.Shared;
-using ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.Data;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Shared.Vsm;
 

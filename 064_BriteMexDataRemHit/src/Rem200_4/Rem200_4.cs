@@ -27,7 +27,10 @@ namespace BriteMex.Data.RemHit.Rem200_4
         HA1 = 1,
         HA2 = 2,
         ADAPTER1 = HA1, // names the VSM/REM probe coupler data (506) use
-        ADAPTER2 = HA2
+        ADAPTER2 = HA2,
+        Ha1 = HA1, // names the REM plug-in's EnumUtil (492) uses
+        Ha2 = HA2,
+        Other = 3
     }
 
     /// <summary>
@@ -56,7 +59,8 @@ namespace BriteMex.Data.RemHit.Rem200_4
         Unknown = 0,
         Tip = 1,
         Mold = 2,
-        EARPIECE10 = 3 // the probe's coupler earpiece (506)
+        EARPIECE10 = 3, // the probe's coupler earpiece (506)
+        FreeField = 4 // the free-field earpiece the REM plug-in's EnumUtil (492) names
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter
