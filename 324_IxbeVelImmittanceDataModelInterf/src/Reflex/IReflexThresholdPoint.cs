@@ -16,7 +16,10 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         BBN,
         LBN,
         HBN,
-        NBN
+        NBN,
+        // Members of the version the callers use.
+        Ipsilateral,
+        Hugh,
     }
 
     public enum ThresholdStatus
@@ -30,6 +33,8 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         Manuel,
         AutoNR,
         ManuelNR,
-        NotTested
+        NotTested,
+        // Members of the version the callers use.
+        None = NoStatus,
     }
 }
