@@ -76,11 +76,17 @@ namespace ModulesPmm.Tests
         /// </summary>
         public static string File(DateTime sessionTime, string dataType, params Tuple<DateTime, IFriendlyConverter>[] remSessions)
         {
+            return File(sessionTime, dataType, remSessions.Select(a => Tuple.Create(a.Item1, a.Item2.Convert())).ToArray());
+        }
+
+        /// <summary>A session file with one action per record (its XML form), of the given Noah data type.</summary>
+        public static string File(DateTime sessionTime, string dataType, params Tuple<DateTime, object>[] records)
+        {
             var p = XNamespace.Get(Plugin);
-            var actions = remSessions.Select(a => new XElement(p + "Action",
+            var actions = records.Select(a => new XElement(p + "Action",
                 new XElement(p + "ActionData", new XAttribute("ActionGroup", Time(sessionTime)),
                     new XElement(p + "ActionId", new XAttribute("DataType", dataType), new XAttribute("DateTime", Time(a.Item1)))),
-                new XElement(p + "PublicData", XElement.Parse(Xml(a.Item2.Convert())))));
+                new XElement(p + "PublicData", XElement.Parse(Xml(a.Item2)))));
             var file = new XElement(p + "Session", new XAttribute("Date", Time(sessionTime)),
                 new XElement(p + "Actors", new XElement(p + "Client", new XAttribute("Id", "4711"), new XAttribute("FirstName", "Ada"), new XAttribute("LastName", "Lovelace"))),
                 new XElement(p + "Actions", actions));
