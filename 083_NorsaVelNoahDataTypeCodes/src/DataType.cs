@@ -253,6 +253,12 @@ namespace NorsaVel.NoahDataTypeCodes
         DPGramRight = DPGram_R,
         DPIOLeft = DPIOOAE_L,
         DPIORight = DPIOOAE_R,
+        DPOAE_L = DPGram_L, // names the OAE plug-in (461 OaeDataTypeHelper) uses
+        DPOAE_R = DPGram_R,
+        DPOAE_IO_L = DPIOOAE_L,
+        DPOAE_IO_R = DPIOOAE_R,
+        EXT_PROBE_IP_L = ProbeFitOAE_L,
+        EXT_PROBE_IP_R = ProbeFitOAE_R,
         ImmittanceLeft = Impedance_L,
         ImmittanceRight = Impedance_R,
         CO_LoudnessScaling = LoudnessScaling_L,

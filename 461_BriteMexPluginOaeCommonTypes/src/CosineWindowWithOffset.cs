@@ -1,6 +1,6 @@
 using System;
 
-using BriteMex.SoundCardIO.DspLib;
+using static BriteMex.SoundCardIO.DspLib;
 
 namespace BriteMex.Plugin.Oae.Common.Types
 {

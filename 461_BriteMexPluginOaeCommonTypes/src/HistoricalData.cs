@@ -1,13 +1,7 @@
 using System.Collections.Generic;
 
 namespace BriteMex.Plugin.Oae.Common.Types {
-  public enum OaeDataType {
-    None,
-    Soae,
-    Teoae,
-    Dpoae,
-    IoOae
-  };
+  // OaeDataType: second copy (older names None/Soae/Teoae/Dpoae/IoOae); the one built is in PluginCommonTypes.cs
 
   /// <summary>
   /// Earlier curves of one OAE data type, with one entry per ear.

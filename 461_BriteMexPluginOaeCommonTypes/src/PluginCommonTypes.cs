@@ -2,11 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using BriteMex.Plugin.Interface;
-using BriteMex.Plugin.Oae;
-using BriteMex.Plugin.Oae.Types;
-using BriteMex.Plugin.Types;
-using BriteMex.Utility.NumericalRange;
 
 namespace BriteMex.Plugin.Oae.Common.Types
 {
