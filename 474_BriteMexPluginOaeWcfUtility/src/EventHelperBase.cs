@@ -6,6 +6,8 @@ using BriteMex.Plugin.Oae.Common.Types;
 
 namespace BriteMex.Plugin.Oae.WcfUtility
 {
+    using Action = System.Action;
+
     public partial class EventHelperBase<TEventSource, TCallBack> : IEventHelper, IDisposable
         where TEventSource : class
         where TCallBack : class, ICallBack
