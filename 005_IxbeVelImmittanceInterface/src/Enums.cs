@@ -209,6 +209,7 @@ namespace IxbeVel.Immittance.Interface
     Unknown,
     Type226,
     ES3,
+    QuickCheck,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.

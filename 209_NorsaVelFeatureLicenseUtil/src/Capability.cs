@@ -141,5 +141,24 @@ namespace NorsaVel.FeatureLicense.Util
         /// </summary>
         NotInUse_62 = 62,
         NotInUse_63 = 63,
+        // Members of the version the callers use.
+        ETF_Eartip_Detection,
+        ETF_Patient_Type,
+        ETF_Recording,
+        ETF_Tones,
+        Patient_Data,
+        Reflex_Contra_JmpStart_0,
+        Reflex_Contra_JmpStart_25,
+        Reflex_Contra_JmpStart_50,
+        Reflex_Contra_JmpStart_75,
+        Reflex_Ipsi,
+        Reflex_TypePatterns,
+        Tymp_AllFrequencies,
+        Tymp_Diagnostic,
+        Tymp_Peak,
+        Tymp_Rate,
+        Tymp_RefData,
+        Tymp_RefDataWithPressure,
+        Tymp_Tymp226,
     }
 }

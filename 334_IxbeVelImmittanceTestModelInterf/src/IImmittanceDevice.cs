@@ -16,7 +16,9 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Idle,
         Occluded,
         Ready = 10,
-        Unknown = -1
+        Unknown = -1,
+        // Members of the version the callers use.
+        OK,
     }
 
     /// <summary>

@@ -28,7 +28,10 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
     /// </summary>
     public enum CalStatusEnum
     {
-        Empty, NotToMeasure, NotMeasured, Done
+        Empty, NotToMeasure, NotMeasured, Done,
+        // Members of the version the callers use.
+        Available,
+        Unavailable,
     }
 
     /// <summary>

@@ -1,0 +1,10 @@
+namespace IxbeVel.Immittance.Zodiac.Interface
+{
+    /// <summary>
+    /// The serial port that talks to a Zodiac; the implementation also is the raw port
+    /// (NorsaVel.Devices.ZodiacRaw.ISerialPortRaw) that the device driver casts it to.
+    /// </summary>
+    public interface IZodiacSerialPort
+    {
+    }
+}
