@@ -158,7 +158,9 @@ namespace IxbeVel.Immittance.Interface
     AwaitingAutoStart,
     AwaitingManualTymp,
     YRecorder,
-    ETFP
+    ETFP,
+    // Members of the version the callers use.
+    Tpp,
   }
 
   public enum PlayButtonStateEnum
@@ -234,6 +236,14 @@ namespace IxbeVel.Immittance.Interface
     TwoThousandHz = Freq2kHz,
     FourThousandHz = Freq4kHz,
     BroadbandNoise = BBN,
+    FourKHz,
+    OneKHz,
+    PinkNoise,
+    SpeechNoise,
+    Tone1000HZIpsiSteadyState,
+    Tone500HzIpsiPulse,
+    Tone500HzIpsiSteadyState,
+    TwoKHz,
   };
 
   public enum ReflexType

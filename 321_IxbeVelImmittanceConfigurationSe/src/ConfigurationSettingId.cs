@@ -19,6 +19,15 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
         DeviceSoundOptions = 5,
         AutoStartHighSensitivityEnabled = 6,
         AvailableProbeToneFrequenciesForToggle = 7,
+        // Members of the version the callers use.
+        Error,
+        SetAnnualCalibrationSettings,
+        SetDeviceSoundOptions,
+        SetHighSensitivityAutoStart,
+        SetKnownDevices,
+        SetProbeToneFrequenciesToUseList,
+        SetSelectedDevice,
+        SetUseOnlyOtoAir,
     }
 
 }

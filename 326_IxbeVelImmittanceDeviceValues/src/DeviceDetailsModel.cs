@@ -51,7 +51,7 @@ namespace IxbeVel.Immittance.DeviceValues
                                new DeviceDetailsResetEvent());
 
             _deviceDetailsReadModel = new DeviceDetailsReadModel(_deviceManager, _messenger);
-            _stream.RegisterQueryModel<IEvent<DeviceDetailsId>>(_deviceDetailsReadModel);
+            _stream.RegisterQueryModel(_deviceDetailsReadModel);
         }
 
         public DeviceDetailsId DeviceDetailsId { get { return UniqueAggregateId<DeviceDetailsId>.UniqueId; } }

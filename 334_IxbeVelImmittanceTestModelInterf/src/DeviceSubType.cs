@@ -10,6 +10,8 @@ namespace IxbeVel.Immittance.TestModel.Interface
         ZodiacStandalone = 2,
         ZodiacBlackBox = 3,
         OTOflex = 4,
-        OTOflexDemo = 5
+        OTOflexDemo = 5,
+        // Members of the version the callers use.
+        None,
     }
 }

@@ -19,6 +19,9 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Unknown = -1,
         // Members of the version the callers use.
         OK,
+        Active,
+        Ignore,
+        NotUsed,
     }
 
     /// <summary>

@@ -11,7 +11,9 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Insert, 
         TDH39,
         None,
-        Unknown
+        Unknown,
+        // Members of the version the callers use.
+        HDA200,
     }
 }
 

@@ -34,6 +34,7 @@ namespace IxbeVel.Immittance.Interface.Tymp
     Manual,
     // Members of the version the callers use.
     Single,
+    SearchTpp,
   };
   public enum TympQuantity
   { 
