@@ -11,7 +11,7 @@ namespace IxbeVel.Immittance.Interface
     /// </summary>
     public static class EnumUtil
     {
-        public static ImmittanceSubType Convert(ReflexType reflexType)
+        public static ImmittanceSubType Convert(this ReflexType reflexType)
         {
             switch (reflexType)
             {
@@ -34,7 +34,7 @@ namespace IxbeVel.Immittance.Interface
         /// <summary>
         /// Offsets are steps of 5 from -50 to +50.
         /// </summary>
-        public static double Convert(PressureOffset po)
+        public static double Convert(this PressureOffset po)
         {
             switch (po)
             {
@@ -137,7 +137,7 @@ namespace IxbeVel.Immittance.Interface
             throw new ArgumentOutOfRangeException("I can't handle this double: "+pressureOffsetDouble);
         }
 
-        public static bool IsInUse(BaselineCompensation baselineCompensation)
+        public static bool IsInUse(this BaselineCompensation baselineCompensation)
         {
             // Standard and component-based compensation both count as in use.
             switch (baselineCompensation)
@@ -151,7 +151,7 @@ namespace IxbeVel.Immittance.Interface
             throw new ArgumentOutOfRangeException("Unknown BaselineCompensation: " + baselineCompensation);
         }
 
-        public static int Convert(DbStepSize stepSize)
+        public static int Convert(this DbStepSize stepSize)
         {
             switch (stepSize)
             {
@@ -168,7 +168,7 @@ namespace IxbeVel.Immittance.Interface
             }
         }
 
-        public static double Convert(Admittance admittance)
+        public static double Convert(this Admittance admittance)
         {
             switch (admittance)
             {
@@ -238,7 +238,7 @@ namespace IxbeVel.Immittance.Interface
             }
         }
 
-        public static bool IsIpsi(StimulusOutput stimOutput)
+        public static bool IsIpsi(this StimulusOutput stimOutput)
         {
             switch (stimOutput)
             {
@@ -259,7 +259,7 @@ namespace IxbeVel.Immittance.Interface
         /// <summary>
         /// Repeat and DoNextLevel both need one extra check.
         /// </summary>
-        public static int GetNumberOfChecks(ThresholdVerification verification)
+        public static int GetNumberOfChecks(this ThresholdVerification verification)
         {
             switch (verification)
             {
@@ -292,7 +292,7 @@ namespace IxbeVel.Immittance.Interface
         /// Only the combined and screening types count as reflex here; threshold, decay and latency
         /// do not.
         /// </summary>
-        public static bool IsReflex(MeasurementType measurementType)
+        public static bool IsReflex(this MeasurementType measurementType)
         {
             switch (measurementType)
             {
@@ -319,7 +319,7 @@ namespace IxbeVel.Immittance.Interface
         /// <summary>
         /// TympManual returns false; only Tymp and TympAndReflex are true.
         /// </summary>
-        public static bool IsTymp(MeasurementType measurementType)
+        public static bool IsTymp(this MeasurementType measurementType)
         {
             switch (measurementType)
             {
@@ -343,7 +343,7 @@ namespace IxbeVel.Immittance.Interface
             }
         }
 
-        public static string Convert(Ear ear)
+        public static string Convert(this Ear ear)
         {
             switch (ear)
             {
@@ -359,7 +359,7 @@ namespace IxbeVel.Immittance.Interface
         /// <summary>
         /// Cycles Y to B and G, then B, then G, then back to Y.
         /// </summary>
-        public static TympCurvePresentation Toggle(TympCurvePresentation presentation)
+        public static TympCurvePresentation Toggle(this TympCurvePresentation presentation)
         {
             switch (presentation)
             {
@@ -376,7 +376,7 @@ namespace IxbeVel.Immittance.Interface
             }
         }
 
-        public static Ear? GetEar(LeftRightBoth lrb)
+        public static Ear? GetEar(this LeftRightBoth lrb)
         {
             switch (lrb)
             {
@@ -392,7 +392,7 @@ namespace IxbeVel.Immittance.Interface
             }
         }
 
-        public static LeftRightBoth FromEar(Ear ear)
+        public static LeftRightBoth FromEar(this Ear ear)
         {
             switch (ear)
             {
@@ -407,7 +407,7 @@ namespace IxbeVel.Immittance.Interface
             }
         }
 
-        public static Ear GetOtherEar(Ear ear)
+        public static Ear GetOtherEar(this Ear ear)
         {
             switch (ear)
             {
@@ -422,7 +422,7 @@ namespace IxbeVel.Immittance.Interface
             }
         }
 
-        public static int Convert(TympSweepSpeed speed)
+        public static int Convert(this TympSweepSpeed speed)
         {
             switch (speed)
             {

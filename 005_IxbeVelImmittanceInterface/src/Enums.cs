@@ -63,6 +63,12 @@ namespace IxbeVel.Immittance.Interface
     Db10,
     // Member of the version the callers use.
     Zero,
+    // Members of the version the callers use.
+    DbStepSize_3dB,
+    L2Db,
+    NotSet,
+    Three,
+    ZeroPointFiveDbStepSize,
   };
 
   /// <summary>
@@ -72,7 +78,9 @@ namespace IxbeVel.Immittance.Interface
   {
     Unspecified,
     Left,
-    Right
+    Right,
+    // Members of the version the callers use.
+    Both,
   }
 
   public enum EndEditingStatus
@@ -109,6 +117,8 @@ namespace IxbeVel.Immittance.Interface
     Seconds40 = 40,
     Seconds50 = 50,
     Seconds60 = 60,
+    // Members of the version the callers use.
+    s30,
   };
 
   public enum IpsiCheckResult
@@ -200,6 +210,7 @@ namespace IxbeVel.Immittance.Interface
     Plus40,
     Plus45,
     Plus50,
+    // Members of the version the callers use.
   }
 
   public enum ProbeType
@@ -244,6 +255,37 @@ namespace IxbeVel.Immittance.Interface
     Tone500HzIpsiPulse,
     Tone500HzIpsiSteadyState,
     TwoKHz,
+    Acoustic,
+    Bbn,
+    BroadBandNoise,
+    Broadband,
+    Clicking,
+    ContraLateral,
+    HighPassNoise,
+    Hpn,
+    Ips1000Hz,
+    Ips2000Hz,
+    Ips4000Hz,
+    Ips500Hz,
+    Ipsilateral,
+    LowPassNoise,
+    Lpn,
+    NarrowBandNoise_Screen,
+    Pistol,
+    Posterior,
+    Reflex_1k2kHz,
+    Reflex_220Hz_to_1k2kHz,
+    Reflex_520Hz,
+    Sine1000_Screen,
+    Sine2000_Screen,
+    Sine4000_Screen,
+    Sine500_Screen,
+    Tone1000Hz,
+    Tone2000Hz,
+    Tone4000Hz,
+    Tone500Hz,
+    TonePure1000Hz,
+    TonePure500Hz,
   };
 
   public enum ReflexType
@@ -256,6 +298,7 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use.
     Stimulus,
     ReflexCurve,
+    None,
   }
 
   public enum SequenceStateEnum
@@ -270,13 +313,22 @@ namespace IxbeVel.Immittance.Interface
   public enum SweepDirection
   {
     Positive,
-    Negative
+    Negative,
+    // Members of the version the callers use.
+    SweepForward,
+    TowardPositive,
+    SweepBackward,
+    UpDows,
   }
 
   public enum ThresholdSearch
   {
     Automatic,
-    Manual
+    Manual,
+    // Members of the version the callers use.
+    Regular,
+    ThresholdSearchBracket,
+    Two_Of_Three_Average,
   }
 
   public enum ThresholdVerification
@@ -284,7 +336,11 @@ namespace IxbeVel.Immittance.Interface
     None,
     Repeat,
     DoNextLevel,
-    DoNextTwoLevels
+    DoNextTwoLevels,
+    // Members of the version the callers use.
+    AlwaysVerify,
+    NoThresholdVerification,
+    ThresholdVerificationDown,
   }
 
   /// <summary>

@@ -9,6 +9,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         SweepSpeed,
         SweepDirection,
         PositivePressure,
-        NegativePressure
+        NegativePressure,
+        // Members of the version the callers use.
+        Invalid,
     }
 }

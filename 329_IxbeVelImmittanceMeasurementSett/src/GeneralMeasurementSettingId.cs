@@ -11,6 +11,9 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         PressureOffset,
         StimulusPresentationOrder,
         AutoSequence,
-        StartSequenceFromShoulderBox
+        StartSequenceFromShoulderBox,
+        // Members of the version the callers use.
+        NoSetting,
+        ProbeTone_Frequency,
     }
 }

@@ -9,6 +9,12 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         ManualSignalType,
         ManualStimulusOutput,
         ManualStimulusLevel,
-        MaxAllowedStimulusLevel
+        MaxAllowedStimulusLevel,
+        // Members of the version the callers use.
+        DesiredLevel,
+        MaximumAllowedStimulusLevel,
+        None,
+        SignalType,
+        StimulusOutput,
     }
 }

@@ -16,6 +16,25 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         ScreeningUse2000Hz,
         ScreeningUse4000Hz,
         ScreeningUseBBN,
-        MaxNumberOfPresentations
+        MaxNumberOfPresentations,
+        // Members of the version the callers use.
+        DecayPresentationOrder,
+        ScreeningMaxNumberOfPresentations,
+        ScreeningUseNoise,
+        StartLevel1000Hz,
+        StartLevel2000Hz,
+        StartLevel4000Hz,
+        StartLevel500Hz,
+        StartLevelNoise,
+        Use1000Hz,
+        Use2000Hz,
+        Use4000Hz,
+        Use500Hz,
+        UseNoise,
+        UseScreeningOfAcoustic,
+        UseScreeningOfContraLateral,
+        UseScreeningOfIpsilateral,
+        UseScreeningOfPistol,
+        UseScreeningOfPosterior,
     }
 }

@@ -26,6 +26,23 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         ContraStimulus,
         ThresholdSearch,
         MaxAllowedStimulusLevel,
-        InitializedCompleted
+        InitializedCompleted,
+        // Members of the version the callers use.
+        ContraStimulusType,
+        CriterionValue,
+        DevicedBump,
+        HighRangeStimulusStartLevel,
+        IncludeContra,
+        IncludeContraHearingLossInSequencer,
+        IncludeIpsi,
+        IncludeIpsiHearingLossInSequencer,
+        IncludePulsedBilateralInSequencer,
+        InitializedFromProvider,
+        LowRangeStimulusStartLevel,
+        ManualLevel,
+        None,
+        NotSet,
+        ReflexThresholdStimulus,
+        StimulusOutputMultisignal,
     }
 }

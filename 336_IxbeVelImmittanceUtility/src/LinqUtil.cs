@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.Utility
         /// <summary>
         /// Lazy: e is enumerated only when the result is, and value always comes last.
         /// </summary>
-        public static IEnumerable<T> Add<T>(IEnumerable<T> e, T value)
+        public static IEnumerable<T> Add<T>(this IEnumerable<T> e, T value)
         {
             foreach (T item in e)
             {
@@ -25,7 +25,7 @@ namespace IxbeVel.Immittance.Utility
             return AreInRelation(collection1, collection2, (element1, element2) => element1.Equals(element2));
         }
 
-        public static bool AreInRelation<T1, T2>(
+        public static bool AreInRelation<T1, T2>(this 
             IEnumerable<T1> collection1,
             IEnumerable<T2> collection2,
             Func<T1, T2, bool> relation)
@@ -64,7 +64,7 @@ namespace IxbeVel.Immittance.Utility
             return true;
         }
 
-        public static T GetLast<T>(IEnumerable<T> collection)
+        public static T GetLast<T>(this IEnumerable<T> collection)
         {
             var list = collection.ToList();
             int last = list.Count();
@@ -72,7 +72,7 @@ namespace IxbeVel.Immittance.Utility
             return list[last - 1];
         }
 
-        public static IEnumerable<Tuple<T1, T2>> GetCartesianProduct<T1, T2>(IEnumerable<T1> first, IEnumerable<T2> second)
+        public static IEnumerable<Tuple<T1, T2>> GetCartesianProduct<T1, T2>(this IEnumerable<T1> first, IEnumerable<T2> second)
         {
             // second is enumerated again for each element of first, e.g. 2 x 3 elements give 6
             // pairs.
@@ -97,7 +97,15 @@ namespace IxbeVel.Immittance.Utility
             return oldArray;
         }
 
-        public static T2[] ConvertArray<T, T2>(T[] input, Dictionary<T, T2[]> conversion)
+        /// <summary>
+        /// The same swap, called on the array (oldArray.GetSwappedArray(index, value)).
+        /// </summary>
+        public static T[] GetSwappedArray<T>(this T[] oldArray, int newIndexOfNewValue, T newValue) where T : struct
+        {
+            return GetSwappedArray(newIndexOfNewValue, newValue, oldArray);
+        }
+
+        public static T2[] ConvertArray<T, T2>(this T[] input, Dictionary<T, T2[]> conversion)
         {
             if (input == null || conversion == null)
             {
@@ -125,7 +133,7 @@ namespace IxbeVel.Immittance.Utility
         /// input collapse and unfilled slots keep default(T). For example {B, A, B} with order {A,
         /// B, C} gives {A, B, default}.
         /// </summary>
-        public static T[] Sort<T>(IEnumerable<T> unsortedElements, T[] sortingOrder) where T : struct
+        public static T[] Sort<T>(this IEnumerable<T> unsortedElements, T[] sortingOrder) where T : struct
         {
             if (unsortedElements == null || sortingOrder == null)
             {
@@ -153,7 +161,7 @@ namespace IxbeVel.Immittance.Utility
             return sortedArray;
         }
 
-        public static T[] SortWithIndexes<T>(IEnumerable<T> unsortedElements, int[] indexes)
+        public static T[] SortWithIndexes<T>(this IEnumerable<T> unsortedElements, int[] indexes)
         {
             if (unsortedElements == null || indexes == null)
             {
@@ -180,7 +188,7 @@ namespace IxbeVel.Immittance.Utility
             return sortedArray;
         }
 
-        public static IEnumerable<int> IndexesWhere<T>(IEnumerable<T> source, Func<T, bool> predicate)
+        public static IEnumerable<int> IndexesWhere<T>(this IEnumerable<T> source, Func<T, bool> predicate)
         {
             if (source == null)
             {
@@ -200,7 +208,7 @@ namespace IxbeVel.Immittance.Utility
             }
         }
 
-        public static List<T1> GetFirstItems<T1, T2>(IEnumerable<Tuple<T1, T2>> tuples)
+        public static List<T1> GetFirstItems<T1, T2>(this IEnumerable<Tuple<T1, T2>> tuples)
         {
             return tuples.Select(tup => tup.Item1).ToList();
         }

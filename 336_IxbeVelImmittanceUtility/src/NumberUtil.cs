@@ -56,7 +56,7 @@ namespace IxbeVel.Immittance.Utility
             return value;
         }
 
-        public static double PossiblyRoundDown(double roundDownTarget, int divisor)
+        public static double PossiblyRoundDown(this double roundDownTarget, int divisor)
         {
             // Floors toward negative infinity: 17 with divisor 5 gives 15, -3 with divisor 5 gives
             // -5.

@@ -4,5 +4,9 @@ namespace IxbeVel.Immittance.Interface.Reflex
   {
     Steady,
     Pulsed,
+    // Members of the version the callers use.
+    ContraStimulusOmni,
+    Ipsi250Hz,
+    Disabled,
   };
 }

@@ -12,6 +12,10 @@ namespace IxbeVel.Immittance.Interface.Reflex
     // Members of the version the callers use.
     Ipsilateral = Ipsi,
     Contralateral = Contra,
+    Internal,
+    MinusTenDecibelAttenuation,
+    StimulusOutputIpsilateral,
+    PulsedBothEars,
   }
 
   /// <summary>

@@ -26,7 +26,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
 		readonly IDeviceDetails _deviceDetails;
 		readonly IMessenger _messenger;
 
-		public ReflexDecayMeasurementSettingsModel(Framework.DI.Interface.IObjectFactory<IEventStream<SettingsModelId>> streamFactory,
+		public ReflexDecayMeasurementSettingsModel(IObjectFactory<IEventStream<SettingsModelId>> streamFactory,
             IMessenger messenger,
             ILogger log,
             IDeviceDetailsProvider deviceDetailsProvider)

@@ -2,13 +2,13 @@ namespace IxbeVel.Immittance.MeasurementSettings.ETFP
 {
     using ValdaVan.Modules.Common.EventProcessing.Interface;
     using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
-    using DeviceValues.Interface.Frequency;
+    // using DeviceValues.Interface.Frequency; (no such namespace; nothing from it is used)
     using IxbeVel.Immittance.Interface;
     using IxbeVel.Immittance.MeasurementSettings.Interface;
     using IxbeVel.Immittance.MeasurementSettings.Interface.Tymp;
     using ValdaVan.Modules.Common.Logger.Interface;
-    using Framework.DI.Interface;
-    using Framework.DI.Interface.Register;
+    using Jalvetro.Framework.DI.Interface;
+    using Jalvetro.Framework.DI.Interface.Register;
 
     /// <summary>
     /// Settings model for the ETFP sweep: validates incoming setting changes and records them as

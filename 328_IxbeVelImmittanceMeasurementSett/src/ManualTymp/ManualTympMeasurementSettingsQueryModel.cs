@@ -1,3 +1,5 @@
+using IxbeVel.Immittance.Interface;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using System;
 using System.Collections.Generic;
 using IxbeVel.Immittance.MeasurementSettings.Interface.ManualTymp;
@@ -9,7 +11,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.ManualTymp
     /// Read-side view of the manual tymp settings. Its state changes only through the processed
     /// events.
     /// </summary>
-    public sealed class ManualTympMeasurementSettingsQueryModel : IManualTympMeasurementSettings
+    public sealed class ManualTympMeasurementSettingsQueryModel : IManualTympMeasurementSettings,
+        IQueryModel<IEvent<SettingsModelId>>, IQueryModel<ManualTympMeasurementSettingsUpdatedEvent>, IQueryModel<ManualTympMeasurementSettingsResetEvent>
     {
         private readonly IMessenger _messenger;
 
@@ -25,6 +28,12 @@ namespace IxbeVel.Immittance.MeasurementSettings.ManualTymp
         public int MaximumPressure { get; private set; }
 
         public int DesiredManualTympPressure { get; private set; }
+
+        [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
+        public void Process(IEvent<SettingsModelId> ev)
+        {
+            throw new NotSupportedException();
+        }
 
         public void Reset()
         {

@@ -1,3 +1,4 @@
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using System;
 using System.Collections.Generic;
 using IxbeVel.Immittance.Interface;
@@ -10,13 +11,20 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
     /// Read-side view of the reflex threshold settings, filled only by the updated and reset
     /// events. Values start at their type defaults until the first event is processed.
     /// </summary>
-    public class ReflexThresholdMeasurementSettingsQueryModel : IReflexThresholdMeasurementSettings
+    public class ReflexThresholdMeasurementSettingsQueryModel : IReflexThresholdMeasurementSettings,
+        IQueryModel<IEvent<SettingsModelId>>, IQueryModel<ReflexThresholdMeasurementSettingsUpdatedEvent>, IQueryModel<ReflexThresholdMeasurementSettingsResetEvent>
     {
         private double _manualStimulusLevel;
         private double _stimulusStartLevel;
         private double _stimulusStartLevelNoise;
         private double _stimulusMaxLevel;
         private ReflexSignalType _manualSignalType;
+
+        [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
+        public void Process(IEvent<SettingsModelId> ev)
+        {
+            throw new NotSupportedException();
+        }
 
         public void Reset()
         {
@@ -126,7 +134,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
         /// Manual measurements always start at the manual stimulus level. Automatic ones pick the
         /// noise start level or the tone start level from the flag.
         /// </summary>
-        public double GetStimulusStartLevel(bool manualMeasurement, bool isReflexSignalTypeNoise)
+        public double GetStimulusStartLevel(bool manualMeasurement = false, bool isReflexSignalTypeNoise = false)
         {
             // Nested conditional: the outer test is manualMeasurement, the inner one is
             // isReflexSignalTypeNoise.
@@ -160,7 +168,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
         /// In manual mode the start level and the max level are the same value, so a manual run
         /// uses a single level.
         /// </summary>
-        public double GetStimulusMaxLevel(bool manualMeasurement)
+        public double GetStimulusMaxLevel(bool manualMeasurement = false)
         {
             return !manualMeasurement ? _stimulusMaxLevel : _manualStimulusLevel;
         }

@@ -9,6 +9,10 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.ManualTymp
         MinimumPressure,
         MaximumPressure,
         ResetPressure,
-        DesiredManualTympPressure
+        DesiredManualTympPressure,
+        // Members of the version the callers use.
+        DesiredPressure,
+        MeasurementSequence,
+        None,
     }
 }

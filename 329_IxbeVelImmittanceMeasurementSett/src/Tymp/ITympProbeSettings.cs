@@ -9,7 +9,12 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
     public enum TympMeasurementStopCriteria
     {
         NoStopCriteria,
-        StopWhenYReachesZero
+        StopWhenYReachesZero,
+        // Members of the version the callers use.
+        Manual,
+        MaximumAllPressuresAndToneless,
+        OneResult,
+        TwoOfThreeResults,
     }
 
 

@@ -25,6 +25,29 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         StopCriteriumDiagnostic,
         TympTypeCalculationEnabledDiagnostic,
 
-        InitializedCompleted
+        InitializedCompleted,
+        // Members of the version the callers use.
+        None,
+        OutOfRangeContinueToNextMeas,
+        SettingDiagnosticMethodEndPressure,
+        SettingDiagnosticMethodMinPressure,
+        SettingDiagnosticMethodStopCriterium,
+        SettingScreeningMethodCdTonepeakDisabled,
+        SettingScreeningMethodEndPressure,
+        SettingScreeningMethodMinPressure,
+        SettingScreeningMethodStopCriterium,
+        SettingStimulusProbeTonePressureSweepDirection,
+        SettingStimulusProbeTonePressureSweepDirectionCommon,
+        SettingStimulusProbeTonePressureSweepSpeed,
+        SettingStimulusProbeTonePressureSweepSpeedCommon,
+        SettingStimulusProbeTonePressureSweepUsage,
+        SettingUseScreening,
+        SettingUseTymp,
+        SettingsInitialized,
+        SweepSpeedDiagnostic,
+        SweepSpeedScreener,
+        SwitchOffTympTypeCalculation,
+        TympTypeCalculationDiagnostic,
+        TympTypeCalculationTymp,
     }
 }

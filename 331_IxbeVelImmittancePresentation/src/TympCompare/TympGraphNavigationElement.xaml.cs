@@ -2,7 +2,7 @@ namespace IxbeVel.Immittance.Presentation.TympCompare
 {
     using System.Diagnostics.CodeAnalysis;
     using NorsaVel.GraphLibrary.Shape;
-    using Libraries.MeasureControls;
+    using NorsaVel.MeasureControls;
 
     [ExcludeFromCodeCoverage]
     public partial class TympGraphNavigationElement

@@ -16,9 +16,9 @@ namespace IxbeVel.Immittance.Zodiac.Handlers
     using DataModel.Interface.Tymp;
     using DataModel.Interface.Reflex;
     using DataModel.Interface.ETFP;
-    using Platform.Modules.Common.Logger.Interface;
-    using Libraries.Devices.ZodiacRaw;
-    using Libraries.Devices.ZodiacRaw.Commands;
+    using ValdaVan.Modules.Common.Logger.Interface;
+    using NorsaVel.Devices.ZodiacRaw;
+    using NorsaVel.Devices.ZodiacRaw.Commands;
     using Commands;
 
     internal static class CouplerRETSPLs
