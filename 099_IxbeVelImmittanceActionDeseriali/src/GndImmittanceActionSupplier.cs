@@ -32,14 +32,14 @@ namespace IxbeVel.Immittance.ActionDeserializer {
         /// </summary>
         private static List<DataType> immittanceTypes = new List<DataType>
         {
-            DataType.borelis_upper_slices,
-            DataType.non_borelis_upper_slices
+            DataType.Impedance_L,
+            DataType.Impedance_R
         };
 
         /// <summary>
         /// The action supplier is field.
         /// </summary>
-        private readonly IGndActionSupplier _actionSupplier;
+        private readonly ISolnotiaActionSupplier _actionSupplier;
 
         /// <summary>
         /// The immittance action deserializer is field.
@@ -51,7 +51,7 @@ namespace IxbeVel.Immittance.ActionDeserializer {
         /// </summary>
         /// <param name="supplier">The supplier.</param>
         /// <param name="immittanceActionDeserializer">The immittance action deserializer.</param>
-        public GndImmittanceActionSupplier(IGndActionSupplier supplier, IImmittanceActionDeserializer immittanceActionDeserializer)
+        public GndImmittanceActionSupplier(ISolnotiaActionSupplier supplier, IImmittanceActionDeserializer immittanceActionDeserializer)
         {
             // Both dependencies are kept as given; a null here surfaces only later, when the
             // supplier or a group's left or right action is used.
@@ -80,7 +80,7 @@ namespace IxbeVel.Immittance.ActionDeserializer {
         /// <returns>
         ///   <c>true</c> if the specified action is immittance; otherwise, <c>false</c>.
         /// </returns>
-        private bool IsImmittanceAction(IGndActionData action, DataType type)
+        private bool IsImmittanceAction(ISolnotiaActionData action, DataType type)
         {
             return action.DataType == type;
         }

@@ -22,11 +22,11 @@ namespace IxbeVel.Immittance.ActionDeserializer {
         /// <exception cref="System.ArgumentException">The type  + typeof(ImpedanceSession).ToString() +  cannot be deserialized
         /// or
         /// The type  + typeof(Imp100_2_XPort.TImpedanceSession).ToString() +  cannot be deserialized</exception>
-        public ImpedanceSession Deserialize(IGndActionData action) {
+        public ImpedanceSession Deserialize(ISolnotiaActionData action) {
             ImpedanceSession found = null;
             // Matches on local name only, so both the older XPort root and the current root are
             // found regardless of namespace; the namespace decides the format below.
-            var xmlElements = action.GndDataContent.Descendants().Where(t => t.Name.LocalName == "TImpedanceSession" || t.Name.LocalName == "ImpedanceSession");
+            var xmlElements = action.SolnotiaDataContent.Descendants().Where(t => t.Name.LocalName == "TImpedanceSession" || t.Name.LocalName == "ImpedanceSession");
             if (xmlElements != null)
                 foreach (XElement node in xmlElements) {
                     // Elements with any other namespace are skipped and leave the result

@@ -27,7 +27,7 @@ namespace IxbeVel.Immittance.ActionDeserializer {
             get {
                 // Caches only non-null results, so a missing side is searched again on every
                 // access.
-                if (_leftCache == null) _leftCache = GetImmActionData(DataType.borelis_upper_slices);
+                if (_leftCache == null) _leftCache = GetImmActionData(DataType.Impedance_L);
                 return _leftCache;
             }
         }
@@ -36,7 +36,7 @@ namespace IxbeVel.Immittance.ActionDeserializer {
             get {
                 // Right uses the other data type; the left and right mapping depends only on these
                 // two values matching what the supplier queries.
-                if (_rightCache == null) _rightCache = GetImmActionData(DataType.non_borelis_upper_slices);
+                if (_rightCache == null) _rightCache = GetImmActionData(DataType.Impedance_R);
                 return _rightCache;
             }
         }

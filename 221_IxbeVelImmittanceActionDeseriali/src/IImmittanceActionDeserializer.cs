@@ -9,6 +9,6 @@ namespace IxbeVel.Immittance.ActionDeserializer.Interface
     /// </summary>
     public interface IImmittanceActionDeserializer : IDependency
     {
-        ImpedanceSession Deserialize(IGndActionData action);
+        ImpedanceSession Deserialize(ISolnotiaActionData action);
     }
 }

@@ -29,6 +29,6 @@ namespace IxbeVel.Immittance.ActionDeserializer.Interface
         /// <summary>
         /// Null here is a placeholder return, not a statement of how real deserializers behave.
         /// </summary>
-        ImpedanceSession IImmittanceActionDeserializer.Deserialize(IGndActionData action) { return null; }
+        ImpedanceSession IImmittanceActionDeserializer.Deserialize(ISolnotiaActionData action) { return null; }
     }
 }
