@@ -139,9 +139,9 @@ using BriteMex.Utility;
 						((IDisposable)p.Instance).Dispose();
 					}
 				}
-				catch (FileLoadException)
+				catch (IOException)
 				{
-					// Plugins whose assemblies cannot be loaded are skipped.
+					// Plugins whose assemblies cannot be loaded (or are missing: FileNotFoundException) are skipped.
 				}
 			}  
 

@@ -1167,7 +1167,7 @@ namespace BriteMex.Kernel.UI.Process
         private void SelectTmByType(string startupTmType)
         {
             var tm = GetBestAssociatedTMByType(startupTmType);
-            startupTmType = tm.TypeName;
+            startupTmType = tm != null ? tm.TypeName : null;
 
             if (startupTmType != null)
             {

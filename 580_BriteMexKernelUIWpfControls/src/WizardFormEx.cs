@@ -74,7 +74,10 @@ namespace BriteMex.Kernel.UI.WpfControls
             PluginSelection = new PluginSelectionCtrl();
             foreach (Plugin plugin in service.Plugins)
             {
-                if (!plugin.Implements<IPseudoPlugin>())
+                bool pseudo;
+                // A plug-in whose assembly is missing is left out (loading it disabled and hid it).
+                try { pseudo = plugin.Implements<IPseudoPlugin>(); } catch (System.IO.IOException) { continue; }
+                if (!pseudo)
                     PluginSelection.AddPlugin(plugin.TypeName, plugin.Meta != null ? plugin.Meta.Text : plugin.TypeName, plugin.Disabled, plugin.CanCreate);
             }
             PluginSelection.EnsureNoOpenActionsForPluginEvent += (s, e) => e.Result = service.EnsureNoOpenActionsForPlugin(e.PluginTypeName);
