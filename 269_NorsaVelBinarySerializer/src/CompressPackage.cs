@@ -178,7 +178,8 @@ namespace NorsaVel.BinarySerializer
 		{
 			try
 			{
-				System.Uri partUri = PackUriHelper.CreatePartUri(new System.Uri(".\\" + Path.GetFileName(fileToAdd), UriKind.Relative));
+				// Named by the file name alone: Mono keeps a ".\\" prefix in the part name, which .NET drops.
+				System.Uri partUri = PackUriHelper.CreatePartUri(new System.Uri(Path.GetFileName(fileToAdd), UriKind.Relative));
 				if (zipFile.PartExists(partUri))
 				{
 					zipFile.DeletePart(partUri);

@@ -132,7 +132,6 @@ namespace KernelBase.Tests
         }
 
         [Test]
-        [Ignore("Waits for 269 CompressPackage (norsavel): under Mono it names the zip parts \".\\\\name\", so the lookup of PathDictionary.xml by name finds nothing (see shared/requests.md)")]
         public void PackageCarriesTheProgramVersion()
         {
             string settingsFile = Path.Combine(_shared, "Any.OTOset");
