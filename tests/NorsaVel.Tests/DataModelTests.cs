@@ -112,13 +112,22 @@ namespace NorsaVel.Tests
     }
 
     [TestFixture]
-    [Ignore("Waits for the kernel's 397 BriteMex.Kernel.DiContainer: its LazyResolver is the Jalvetro.Framework.DI.Interface.ILazyResolve " +
-            "that DomainCommandProcessorInternal<T> takes (set up as 401 ServiceInterface does); without it no command reaches a command model.")]
     public class DataModelTests
     {
         class NoResources : IResourceDictionaryRegistrationHandler
         {
             public void Register(Uri resourceDictionaryUri) { }
+        }
+
+        /// <summary>The container as the kernel hands it to its lazy resolver (401 ResolverClass is internal).</summary>
+        class Resolver : BriteMex.Plugin.IDiResolver
+        {
+            readonly JalvetroUnityContainer container;
+            public Resolver(JalvetroUnityContainer container) { this.container = container; }
+            public T Resolve<T>() { return container.Resolve<T>(); }
+            public object Resolve(Type interfaceType) { return container.Resolve(interfaceType); }
+            public IEnumerable<T> ResolveComposition<T>() where T : ICompositionDependency { return ((ILazyResolve)container).ResolveComposition<T>(); }
+            public IEnumerable<object> ResolveComposition(Type type) { return ((ILazyResolve)container).ResolveComposition(type); }
         }
 
         static readonly DateTime Measured = new DateTime(2021, 3, 4, 9, 15, 0);
@@ -138,9 +147,11 @@ namespace NorsaVel.Tests
             {
                 Path.Combine(dir, "Jalvetro.Framework.DI.dll"),
                 Path.Combine(dir, "ValdaVan.Modules.Common.EventProcessing.dll"),
+                Path.Combine(dir, "BriteMex.Kernel.DiContainer.dll"),
                 Path.Combine(dir, "NorsaVel.Tests.dll")
             });
             container.Resolve<IDomainCommandProcessor>();
+            ((BriteMex.Kernel.DiContainer.LazyResolver)container.Resolve<Jalvetro.Framework.DI.Interface.ILazyResolve>()).SetResolver(new Resolver(container));
             messenger = container.Resolve<IMessenger>();
             supplier = container.Resolve<INoteSupplier>();
             supplier.Notes.Add(new SuppliedNote { DataId = Measured, Text = "Tinnitus left since May" });
