@@ -2,7 +2,7 @@ namespace NorsaVel.NoahDataTypeCodes
 {
     /// <summary>
     /// Every base value must stay below 1024 so it fits under the mask in DataTypeHelper; any
-    /// higher value would overlap the instance bits. The highest base value here is 530. The codes
+    /// higher value would overlap the instance bits. The highest base value here is 549. The codes
     /// are grouped by range: 1 to 137 for measurement and fitting data, 256 to 262 for journal,
     /// order, questionnaire, attachment and ear scan records, 300 to 302 for eTONA messages, and
     /// 513 to 515 for kernel and option data. The eTONA and kernel entries are defined as offsets
@@ -293,8 +293,10 @@ namespace NorsaVel.NoahDataTypeCodes
         IM3 = Immittance+9,
         IM4, DPOAE, SFOAE, DPT_DPOAE, DPT_SFOAE, DPM_SFOAE, DPM_DPOAE, PEG_DPOAE, PEG_SFOAE, PEG_DPT_DPOAE, PEG_DPT_SFOAE,
         OPWIN, CAMREAD, CAMMEASURE, VSM, VSM_FOLDER, REM_WM,
-        LoudnessScalingActionStatusLeft,
-        LoudnessScalingActionStatusRight
+        #endregion
+
+        #region Loudness scaling action status (408)
+        LoudnessScalingActionStatusLeft, LoudnessScalingActionStatusRight
         #endregion
     }
 }
