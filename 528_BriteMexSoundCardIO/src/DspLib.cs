@@ -53,7 +53,9 @@ namespace BriteMex.SoundCardIO
 
     public enum TimeWindowType
     {
-      None, Rectangular, Hamming, Blackman, BlackmanHarris, Nuttall4, Tukey, Hann, FlatTop, RectangularNormed
+      None, Rectangular, Hamming, Blackman, BlackmanHarris, Nuttall4, Tukey, Hann, FlatTop, RectangularNormed,
+      // names the Aud file player (419) passes for its equaliser FIR
+      Welch0, Kaiser09
     }
 
     public interface ITimeWindow

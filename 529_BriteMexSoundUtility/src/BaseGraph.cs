@@ -259,7 +259,7 @@ namespace BriteMex.SoundUtility
         /// connected afterwards.
         /// </summary>
         [CLSCompliant(false)]
-        protected void ConnectFilters(IBaseFilter outFilter, int outPinIndex, IBaseFilter inFilter, int inPinIndex, bool checkConnection)
+        protected void ConnectFilters(IBaseFilter outFilter, int outPinIndex, IBaseFilter inFilter, int inPinIndex, bool checkConnection = false)
         {
             IPin outPin, inPin;
             Utils.GetPin(outFilter, _PinDirection.PINDIR_OUTPUT, outPinIndex, out outPin);

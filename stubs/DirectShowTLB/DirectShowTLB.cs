@@ -36,6 +36,12 @@ namespace DirectShowTLB
         void SetMode(int dwFlags);
     }
 
+    [ComImport, Guid("56A868A6-0AD4-11CE-B03A-0020AF0BA770"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IFileSourceFilter
+    {
+        void Load([MarshalAs(UnmanagedType.LPWStr)] string pszFileName, ref MSVidCtlLib._AMMediaType pmt);
+    }
+
     [ComImport, Guid("52D6F586-9F0F-4824-8FC8-E32CA04930C2"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IDMOWrapperFilter
     {

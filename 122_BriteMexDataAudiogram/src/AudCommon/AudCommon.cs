@@ -449,7 +449,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		AUX_BODYPARTS = ta_BodyParts,
 		None = ta_NoAUXParm,
 		NoiseAndTalkOver = 4096,
-		UserDefined = 4097
+		UserDefined = 4097,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		PERCENT_75 = 12288
 	};
 
 	public enum SpeechMeasurementType
@@ -499,7 +501,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		DoubleStairsSentences = 12293,
 		DoubleStairsAuditoryVisual = 12294,
 		SingleStairsWords = 12295,
-		SingleStairsSentences = 12296
+		SingleStairsSentences = 12296,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		SPIN = 12297
 	}
 
 	public enum TPointStatus
@@ -924,7 +928,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 	{
 		S0N0	= 0,
 		SpiN0	= 1,
-		S0Npi	= 2
+		S0Npi	= 2,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		Magnitude = 12288
 	}
 	public enum LipReadDisplayMode
 	{
@@ -948,6 +954,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 	{
 		ShowStandardMessage			= 0,
 		ShowCategory			= 1,
-		NoShow				= 2
+		NoShow				= 2,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		None = 12288
 	}
 }

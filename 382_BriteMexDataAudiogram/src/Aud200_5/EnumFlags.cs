@@ -12,14 +12,21 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 	public enum ERAType : Int32
 	{
 		ABR = 0,
-		ASSR = 1
+		ASSR = 1,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		ElectrocochleographyClicks = 12288,
+		// names 414 Data.Configuration uses
+		AuditoryBrainstemResponse = ABR
 	}
 	[TypeConverter(typeof(Aud200_2EnumTypeConverter))]
 	public enum ERAConversionSelection : Int32
 	{
 		None = 0,
 		Default = 1,
-		Custom = 2
+		Custom = 2,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		Clinical = 12288,
+		Manual = 12289
 	}
 
 	/// <summary>
@@ -28,7 +35,13 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 	public enum ManualEntryType
 	{
 		Standard = 0,
-		ElectricResponse = 1
+		ElectricResponse = 1,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		Audiometer = 12288,
+		ERA = 12289,
+		Other = 12290,
+		None = 12291,
+		NoEntery = 12292
 	}
 	#endregion [ Enumerations ]
 }
