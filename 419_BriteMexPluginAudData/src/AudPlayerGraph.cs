@@ -3,6 +3,7 @@ using System.Threading;
 using BriteMex.Plugin;
 using BriteMex.Diagnostics;
 using BriteMex.SoundUtility;
+using MSVidCtlLib;
 
 namespace BriteMex.Plugin.Aud.Data
 {
@@ -11,6 +12,10 @@ namespace BriteMex.Plugin.Aud.Data
     /// </summary>
     internal abstract class AudPlayerGraph : BaseGraph, IAudPlayerGraph
     {
+        // Read by PositionmSec; 529's BaseGraph keeps neither of them.
+        private bool disposing;
+        private IMediaSeeking mediaSeeking { get { return graphBuilder as IMediaSeeking; } }
+
 
         /// <summary>
         /// Should we try and play the file till the end
@@ -115,6 +120,7 @@ namespace BriteMex.Plugin.Aud.Data
         /// </summary>
         public override void Dispose()
         {
+            disposing = true;
             // Disposes the timer before the graph is torn down; otherwise a callback could read
             // the position from a released graph.
             StopPositionSurveillanceTimer();

@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Aud.Data
             {
                 sourceFilter = CreateAndAddFilter(graphBuilder, this.jalvetroAudioCdFilterId, filterName);                
                 DirectShowTLB.IFileSourceFilter fsf = (DirectShowTLB.IFileSourceFilter)sourceFilter;
-                DirectShowTLB._AMMediaType ammt = new DirectShowTLB._AMMediaType();
+                MSVidCtlLib._AMMediaType ammt = new MSVidCtlLib._AMMediaType();
                 OdsTrace.Instance.WriteVerbose("Load CD track");
                 fsf.Load(trackName, ref ammt);
                 OdsTrace.Instance.WriteVerbose("CD track loaded");
