@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Data.Audiogram.AudCommon.Helpers;
 using BriteMex.Data.Audiogram.Aud200_2;
 using BriteMex.Data.Audiogram.Aud200_5;
 using BriteMex.Plugin.Aud.Data.Configuration;

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using BriteMex.Drivers;
 
 namespace BriteMex.Plugin.Aud.Logic {
     /// <summary>

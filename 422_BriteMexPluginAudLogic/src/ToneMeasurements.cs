@@ -107,7 +107,7 @@ namespace BriteMex.Plugin.Aud.Logic {
             // Only continuous-tone curves with the requested aided state whose first signal output
             // matches either candidate are kept.
             IEnumerable<IToneAudiogram> currentAudiograms = toneAudiograms.Where(
-                toneAudiogram => toneAudiogram.MeasCond.ToneMeasurementType == BriteMex.Data.Audiogram.AudCommon.ToneMeasurementType.Continuous &&
+                toneAudiogram => toneAudiogram.MeasCond.ToneMeasurementType == ToneMeasurementType.Continuous &&
                 toneAudiogram.MeasCond.GetAided() == aided &&
                 (toneAudiogram.MeasCond.SignalOutput1 == soMatch1 ||
                 toneAudiogram.MeasCond.SignalOutput1 == soMatch2)).ToList();

@@ -12,6 +12,9 @@ namespace BriteMex.Plugin.Aud
         TestEarGraph,
         MaskingEarGraph,
         // names the configuration defaults use
-        Right = TestEarGraph
-    }
+        Right = TestEarGraph,
+		// names 422 and 431 use: the table on the masking ear's graph (sides swapped), or on both
+		RightLeft = MaskingEarGraph,
+		BothSides = 2
+	}
 }

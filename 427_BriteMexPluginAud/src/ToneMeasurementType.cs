@@ -36,7 +36,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         Threshold = THR,
         // names the demo and manual devices use
-        BoneConduction = THR, ManualMeasurement = Manual
-    };
+        BoneConduction = THR, ManualMeasurement = Manual,
+		// name 422 ToneMeasurements uses for the threshold curves of the masking table
+		Continuous = THR
+	};
 
 }

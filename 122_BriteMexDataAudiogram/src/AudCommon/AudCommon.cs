@@ -224,7 +224,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Bone		= 1,
 		FreeField	= 2,
 		// names the Aud plug-in (427 and the aud folders) uses
-		Freefield = FreeField
+		Freefield = FreeField,
+		// name 422 ToneMeasurements uses
+		AirPhones = Air
 	}
 
 	public enum TSignalType
@@ -382,7 +384,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 416 Data.Configuration uses (codes from 12288 up)
 		SpeechMic = st_MIC,
 		StenPulsed = 12288,
-		StenCont = 12289
+		StenCont = 12289,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		CdTrack1 = 12290,
+		CdTrack2 = 12291,
+		Pulsed = 12292,
+		SteadyState = st_Tone
 	}
 
 	public enum TSpeechThresholdType
@@ -503,7 +510,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SingleStairsWords = 12295,
 		SingleStairsSentences = 12296,
 		// names 414 Data.Configuration uses (codes from 12288 up)
-		SPIN = 12297
+		SPIN = 12297,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		ManualMeasurement = 12298,
+		PhoneticallyBalanced50WordList = 12299
 	}
 
 	public enum TPointStatus
@@ -528,7 +538,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		psNoResponsePrimary = 4097,
 		psDefinedPrimary = 4098,
 		psDefinedPrimaryBC = 4099,
-		psDefinedPrimarySecondary = 4100
+		psDefinedPrimarySecondary = 4100,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Normal = ps_Unknown,
+		Subthreshold = 12288
 	};
 
 	
@@ -720,7 +733,19 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TIP_BP10_PH10_HFphone = 8227,
 		// names 416 Data.Configuration uses (codes from 12288 up)
 		Telephone = 12288,
-		InsertEar = 12289
+		InsertEar = 12289,
+		// names 422 ToneMeasurements uses
+		TDH50PhonesLeftEar = so_ACL,
+		TDH50PhonesRightEar = so_ACR,
+		S1 = 12290,
+		S2 = 12291,
+		FreefieldLeft = so_FFL,
+		FreefieldRight = so_FFR,
+		BC300LeftMastoid = so_BCL,
+		BC300RightMastoid = so_BCR,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Headphones = so_AC,
+		TDH39Headphones = so_AC
 	} ;
 
 	public enum TPresentType
@@ -844,7 +869,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Phone = 4111,
 		PhonePlusHF = 4112,
 		SupraAural = 4113,
-		VibrationBinaural = 4114
+		VibrationBinaural = 4114,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		EAR3A = tt_EARTONE3A,
+		TDH39P = tt_TDH39,
+		Normal = tt_Unknown
 	}
 
 
@@ -887,7 +916,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Unknown = dw_Unknown,
 		NotUsed = dw_NodBWeighting,
 		// names the Aud plug-in (427 and the aud folders) uses
-		None = dw_NodBWeighting
+		None = dw_NodBWeighting,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Auto = 12288,
+		Digital = 12289
 	}
 
 	public enum THICondition
@@ -930,7 +962,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SpiN0	= 1,
 		S0Npi	= 2,
 		// names 414 Data.Configuration uses (codes from 12288 up)
-		Magnitude = 12288
+		Magnitude = 12288,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Delta = 12289,
+		PresentationFullBoost = 12290
 	}
 	public enum LipReadDisplayMode
 	{
