@@ -74,6 +74,17 @@ namespace BriteMex.License
         Faver = 33,
         Norm = 34,
         AuraMeasurementsTemporalModulationTone = 35,
-    }
+		// names 417's T2 demo device lists (off unless a licence sets them)
+		AudiogramWithEnhancedSpeech = 36,
+		AudiogramWithSpeech = 37,
+		AudiogramWithoutSpeech = 38,
+		GSI = 39,
+		HarmonyAudiometer = 40,
+		HelpWithDragonflyOrAudio_100 = 41,
+		HelpWithOption1 = 42,
+		HelpWithOption2 = 43,
+		Procedure = 44,
+		SSNLwithinWRSPresentationSequence = 45
+	}
 
 }
