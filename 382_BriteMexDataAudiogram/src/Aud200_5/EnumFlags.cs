@@ -25,8 +25,8 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		Default = 1,
 		Custom = 2,
 		// names 414 Data.Configuration uses (codes from 12288 up)
-		Clinical = 12288,
-		Manual = 12289
+		Clinical = Default,
+		Manual = Custom
 	}
 
 	/// <summary>
@@ -38,10 +38,11 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		ElectricResponse = 1,
 		// names 414 Data.Configuration uses (codes from 12288 up)
 		Audiometer = 12288,
-		ERA = 12289,
-		Other = 12290,
-		None = 12291,
-		NoEntery = 12292
+		ERA = ElectricResponse,
+		// no manual entry: the standard audiogram (HasStandardAudiogram asks for None)
+		Other = Standard,
+		None = Standard,
+		NoEntery = Standard
 	}
 	#endregion [ Enumerations ]
 }
