@@ -754,7 +754,7 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
   /// <summary>
   /// Characteristics of extended text outputs.
   /// </summary>
-  internal enum ExtTextOutOptions
+  public enum ExtTextOutOptions
   {
     /// <summary>
     /// The color of the background rectangle can be specified. The color 
@@ -828,7 +828,7 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
   /// <summary>
   /// The type of enhanced metafile.
   /// </summary>
-  internal enum FormatSignature
+  public enum FormatSignature
   {
     /// <summary>
     /// EnhMetaHeader or EnhMetaHeader3.
@@ -849,7 +849,7 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
   /// for EMR_EXTTEXTOUTA and EMR_EXTTEXTOUTW for the duration of the 
   /// record in which they are contained.
   /// </remarks>
-  internal enum GraphicsMode
+  public enum GraphicsMode
   {
     /// <summary>
     ///  When the application sets the mode to the enumeration value GM_COMPATIBLE, the playback device 
