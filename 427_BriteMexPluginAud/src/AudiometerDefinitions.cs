@@ -30,6 +30,8 @@ namespace BriteMex.Plugin.Aud
         Mld,
         Dli,
         // names the demo and manual devices use
-        Tone = ManualThreshold, FreeField = 13, AudiometerMode = 14
-    }
+        Tone = ManualThreshold, FreeField = 13, AudiometerMode = 14,
+		// name 235's unit-test factory uses
+		Speciale = 15
+	}
 }

@@ -18,6 +18,8 @@ namespace BriteMex.Plugin.Aud
         // name the measurement condition uses for Manual
         On = Manual,
         // names the configuration defaults use
-        IgnoreSNR = Off
-    }
+        IgnoreSNR = Off,
+		// name 235's unit-test factory uses
+		SNR_Speech_Noise = 3
+	}
 }

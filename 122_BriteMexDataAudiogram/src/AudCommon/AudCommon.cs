@@ -389,7 +389,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		CdTrack1 = 12290,
 		CdTrack2 = 12291,
 		Pulsed = 12292,
-		SteadyState = st_Tone
+		SteadyState = st_Tone,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		stMask = 12293,
+		stNone = st_NoSignal,
+		stSAM = 12294
 	}
 
 	public enum TSpeechThresholdType
@@ -745,7 +749,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		BC300RightMastoid = so_BCR,
 		// names 417 (demo and manual devices) uses (codes from 12288 up)
 		Headphones = so_AC,
-		TDH39Headphones = so_AC
+		TDH39Headphones = so_AC,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		soLeft = so_ACL,
+		soLouder = 12292
 	} ;
 
 	public enum TPresentType
@@ -873,7 +880,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 417 (demo and manual devices) uses (codes from 12288 up)
 		EAR3A = tt_EARTONE3A,
 		TDH39P = tt_TDH39,
-		Normal = tt_Unknown
+		Normal = tt_Unknown,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		ttHeadphone = tt_TDH39
 	}
 
 
@@ -953,7 +962,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 408 LoudnessScaling.DataUtil uses (codes from 8192 up: the loudness scaling outputs and signals)
 		Unknown2 = 8192,
 		// names 416 Data.Configuration uses (codes from 12288 up)
-		THICBinarschwelle = 12288
+		THICBinarschwelle = 12288,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		hiCondSinister = 12289
 	}
 
 	public enum MldPresentationMode
