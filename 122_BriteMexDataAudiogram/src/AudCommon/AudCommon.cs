@@ -224,7 +224,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Bone		= 1,
 		FreeField	= 2,
 		// names the Aud plug-in (427 and the aud folders) uses
-		Freefield = FreeField
+		Freefield = FreeField,
+		// name 422 ToneMeasurements uses
+		AirPhones = Air
 	}
 
 	public enum TSignalType
@@ -382,7 +384,16 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 416 Data.Configuration uses (codes from 12288 up)
 		SpeechMic = st_MIC,
 		StenPulsed = 12288,
-		StenCont = 12289
+		StenCont = 12289,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		CdTrack1 = 12290,
+		CdTrack2 = 12291,
+		Pulsed = 12292,
+		SteadyState = st_Tone,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		stMask = 12293,
+		stNone = st_NoSignal,
+		stSAM = 12294
 	}
 
 	public enum TSpeechThresholdType
@@ -449,7 +460,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		AUX_BODYPARTS = ta_BodyParts,
 		None = ta_NoAUXParm,
 		NoiseAndTalkOver = 4096,
-		UserDefined = 4097
+		UserDefined = 4097,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		PERCENT_75 = 12288
 	};
 
 	public enum SpeechMeasurementType
@@ -499,7 +512,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		DoubleStairsSentences = 12293,
 		DoubleStairsAuditoryVisual = 12294,
 		SingleStairsWords = 12295,
-		SingleStairsSentences = 12296
+		SingleStairsSentences = 12296,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		SPIN = 12297,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		ManualMeasurement = 12298,
+		PhoneticallyBalanced50WordList = 12299
 	}
 
 	public enum TPointStatus
@@ -524,7 +542,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		psNoResponsePrimary = 4097,
 		psDefinedPrimary = 4098,
 		psDefinedPrimaryBC = 4099,
-		psDefinedPrimarySecondary = 4100
+		psDefinedPrimarySecondary = 4100,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Normal = ps_Unknown,
+		Subthreshold = 12288
 	};
 
 	
@@ -716,7 +737,22 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TIP_BP10_PH10_HFphone = 8227,
 		// names 416 Data.Configuration uses (codes from 12288 up)
 		Telephone = 12288,
-		InsertEar = 12289
+		InsertEar = 12289,
+		// names 422 ToneMeasurements uses
+		TDH50PhonesLeftEar = so_ACL,
+		TDH50PhonesRightEar = so_ACR,
+		S1 = 12290,
+		S2 = 12291,
+		FreefieldLeft = so_FFL,
+		FreefieldRight = so_FFR,
+		BC300LeftMastoid = so_BCL,
+		BC300RightMastoid = so_BCR,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Headphones = so_AC,
+		TDH39Headphones = so_AC,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		soLeft = so_ACL,
+		soLouder = 12292
 	} ;
 
 	public enum TPresentType
@@ -840,7 +876,13 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Phone = 4111,
 		PhonePlusHF = 4112,
 		SupraAural = 4113,
-		VibrationBinaural = 4114
+		VibrationBinaural = 4114,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		EAR3A = tt_EARTONE3A,
+		TDH39P = tt_TDH39,
+		Normal = tt_Unknown,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		ttHeadphone = tt_TDH39
 	}
 
 
@@ -883,7 +925,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Unknown = dw_Unknown,
 		NotUsed = dw_NodBWeighting,
 		// names the Aud plug-in (427 and the aud folders) uses
-		None = dw_NodBWeighting
+		None = dw_NodBWeighting,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Auto = 12288,
+		Digital = 12289
 	}
 
 	public enum THICondition
@@ -917,14 +962,21 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 408 LoudnessScaling.DataUtil uses (codes from 8192 up: the loudness scaling outputs and signals)
 		Unknown2 = 8192,
 		// names 416 Data.Configuration uses (codes from 12288 up)
-		THICBinarschwelle = 12288
+		THICBinarschwelle = 12288,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		hiCondSinister = 12289
 	}
 
 	public enum MldPresentationMode
 	{
 		S0N0	= 0,
 		SpiN0	= 1,
-		S0Npi	= 2
+		S0Npi	= 2,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		Magnitude = 12288,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Delta = 12289,
+		PresentationFullBoost = 12290
 	}
 	public enum LipReadDisplayMode
 	{
@@ -948,6 +1000,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 	{
 		ShowStandardMessage			= 0,
 		ShowCategory			= 1,
-		NoShow				= 2
+		NoShow				= 2,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		None = 12288
 	}
 }
