@@ -95,7 +95,17 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ABR_EHL = AbrEhl,
 		ASSR_EHL = AssrEhl,
 		Auto_HW = AutoHw,
-		Auto_Screening = AutoScreening
+		Auto_Screening = AutoScreening,
+		// names the audiometry data stores (288-296, 533-535) use
+		Tracking = 12288,
+		SISI = 12289,
+		BekesyMLC = 12290,
+		TEMP = 12291,
+		SDT = 12292,
+		ABLB = 12293,
+		ULInt = 12294,
+		LFF = 12295,
+		EHF = 12296
 	}
 
 	/// <summary>
@@ -378,7 +388,42 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ActiveMotorsISO7029Speech = 8221,
 		ActiveMotorsNoise = 8222,
 		EvemoDifferenceSpeech = 8223,
-		PatCanalMCL = 8224
+		PatCanalMCL = 8224,
+		// names the audiometry action deserializer (137) uses
+		Narrowband = st_NBN,
+		SpeechIntelligibility = 12288,
+		SpeechMessage = 12289,
+		SpeechLTASpectrum = 12290,
+		UtSignalLTASpeechMasker = 12291,
+		UtSignalLTASS30Masker = 12292,
+		SpeechNoiseNoMasking = 12293,
+		UtCrtListIntelSpeechNoise = 12294,
+		ClarusText = 12295,
+		ToneNoDelay = 12296,
+		// names the audiometry data stores (288-296, 533-535) use
+		VariSpeechNoise = 12297,
+		VariSpeechNoiseHL = 12298,
+		VariSpeechNoiseSPL = 12299,
+		VariSpeechNoiseOff = 12300,
+		RandomNoise = 12301,
+		Speech = 12302,
+		SIGNAL_CONTINUOUS = 12303,
+		SIGNAL_CONTINUOUS_L = 12304,
+		SIGNAL_CONTINUOUS_R = 12305,
+		SIGNAL_CONTINUOUS_LR_SAME = 12306,
+		SIGNAL_CONTINUOUS_INTERAURAL_PHASE_DIFFERENCE = 12307,
+		SIGNAL_SHORT_CONTINUOUS = 12308,
+		SIGNAL_ECHO_BURST_HIGH_LEVEL = 12309,
+		SIGNAL_ECHO_BURST_LOW_LEVEL = 12310,
+		SIGNAL_ECHO_BURST_MIDDLE_LEVEL = 12311,
+		SIGNAL_PULSATING_TONE = 12312,
+		SIGNAL_PULSING = 12313,
+		SIGNAL_PURETONE = 12314,
+		SIGNAL_SHORT = 12315,
+		SIGNAL_BURST = 12316,
+		SIGNAL_LONG = 12317,
+		SIGNAL_LONG_PERIODIC = 12318,
+		SIGNAL_SUBJECTIVE = 12319
 	}
 
 	public enum TSpeechThresholdType
@@ -481,7 +526,14 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		MLD = 4101,
 		MCLRefProc = 4102,
 		EmptyCredit = 4103,
-		ReversedMD = 4104
+		ReversedMD = 4104,
+		// names the audiometry data stores (288-296, 533-535) use
+		TSpeechSDT = SpeechDetectionThreshold,
+		TSpeechSRT = SpeechRecognisionThreshold,
+		TSpeechMCL = MostComfortableLevel,
+		TSpeechUCL = UncomfortableLevel,
+		TSpeechDiscriminationInNoise = 12288,
+		TSpeechMeasurementTypeRESERVED2 = 12289
 	}
 
 	public enum TPointStatus
@@ -506,7 +558,20 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		psNoResponsePrimary = 4097,
 		psDefinedPrimary = 4098,
 		psDefinedPrimaryBC = 4099,
-		psDefinedPrimarySecondary = 4100
+		psDefinedPrimarySecondary = 4100,
+		// names the audiometry data stores (288-296, 533-535) use
+		NotHeard = ps_NoResponse,
+		nrcNoResponse = ps_NoResponse,
+		nrcProblem = ps_CouldNotTest,
+		ResponseTooLoud = 12288,
+		nrcTooUncomfortable = ResponseTooLoud,
+		HighPowerLimitReached = 12289,
+		UnmaskableNoResponse = 12290,
+		Invalid = 12291,
+		// names the audiometry data stores (288-296, 533-535) use
+		NoResponse = ps_NoResponse,
+		Unknown = ps_Unknown,
+		Sarting = 12292
 	};
 
 	
@@ -695,7 +760,29 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TIP_BP10_PH10 = 8224,
 		TIP_BP10_PH10_Phone = 8225,
 		TIP_Phone_BP10_PH10 = 8226,
-		TIP_BP10_PH10_HFphone = 8227
+		TIP_BP10_PH10_HFphone = 8227,
+		// names the audiometry action deserializer (137) uses
+		ACCondA = so_ACR,
+		ACCondB = so_ACL,
+		AirConducted = so_ACBin,
+		BcCondA = so_BCR,
+		BcCondB = so_BCL,
+		BoneConducted = so_BCBin,
+		IntConvA = so_FFR,
+		IntConvB = so_FFL,
+		InternalConvertor = so_FFBin,
+		IPodAirCondA = 12288,
+		IPodAirCondB = 12289,
+		IPodAirConducted = 12290,
+		VonBekesyCondA = 12291,
+		AuriFone = 12292,
+		SpeakerPixel = 12293,
+		auriFone1ChIpodAC = 12294,
+		auriFone2ChIpodAC = 12295,
+		auriFoneNOAHMobile = 12296,
+		auriFoneNOAHFit = 12297,
+		// names the audiometry data stores (288-296, 533-535) use
+		soLeftAid = 12298
 	} ;
 
 	public enum TPresentType
@@ -817,7 +904,23 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Phone = 4111,
 		PhonePlusHF = 4112,
 		SupraAural = 4113,
-		VibrationBinaural = 4114
+		VibrationBinaural = 4114,
+		// names the audiometry action deserializer (137) uses
+		Hda200 = tt_HDA200,
+		BEOTON = tt_Beoton,
+		Otoins = tt_OTOinsert,
+		UserSelectedTransType1 = tt_User1,
+		UserSelectedTransType2 = tt_User2,
+		UserSelectedTransType3 = tt_User3,
+		UserSelectedTransType10 = 12288,
+		UserSelectedTransType12 = 12289,
+		UserSelectedTransType13 = 12290,
+		Soft20 = 12291,
+		K69 = 12292,
+		OTODynPlus = 12293,
+		ER13 = 12294,
+		// names the audiometry data stores (288-296, 533-535) use
+		ttRecorded = 12295
 	}
 
 
@@ -860,7 +963,13 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Unknown = dw_Unknown,
 		NotUsed = dw_NodBWeighting,
 		// names the Aud plug-in (427 and the aud folders) uses
-		None = dw_NodBWeighting
+		None = dw_NodBWeighting,
+		// names the audiometry action deserializer (137) uses
+		Hl = dw_HTL,
+		// names the audiometry data stores (288-296, 533-535) use
+		A = 12288,
+		// names the audiometry data stores (288-296, 533-535) use
+		SPL = dw_SPL
 	}
 
 	public enum THICondition
@@ -892,14 +1001,29 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		HeatingAid = 4099,
 		HeatinfAidFm = 4100,
 		// names 408 LoudnessScaling.DataUtil uses (codes from 8192 up: the loudness scaling outputs and signals)
-		Unknown2 = 8192
+		Unknown2 = 8192,
+		// names the audiometry action deserializer (137) uses
+		UnAidedPacket = hc_UnAided,
+		AidedPacket = hc_Aided1,
+		BinauralPacket = hc_Aided2,
+		UnAided_A = 12288,
+		UnAided_B = 12289,
+		utCondUnaided1 = 12290,
+		utCondUnaided2 = 12291,
+		// names the audiometry data stores (288-296, 533-535) use
+		AID1 = hc_Aided1,
+		AID2 = hc_Aided2
 	}
 
 	public enum MldPresentationMode
 	{
 		S0N0	= 0,
 		SpiN0	= 1,
-		S0Npi	= 2
+		S0Npi	= 2,
+		// names the audiometry data stores (288-296, 533-535) use
+		Simultaneous = 3,
+		MaskingGreaterSignal = 4,
+		SignalGreaterMasking = 5
 	}
 	public enum LipReadDisplayMode
 	{

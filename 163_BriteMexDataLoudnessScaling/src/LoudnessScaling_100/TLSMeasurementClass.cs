@@ -26,7 +26,17 @@ public enum TLSSignalOutput
 	Left = 9,
 	Right = 10,
 	bilateral = 11,
-	TwoPhones = 12
+	TwoPhones = 12,
+	// names the audiometry data stores (288-296, 533-535) use
+	fdbUnknown = Unknown,
+	fdbHeadphone = Phone,
+	// names the audiometry data stores (288-296, 533-535) use
+	fdbInsert = InsertPhone,
+	fdbFreeField = SoundField,
+	fdbBone = BoneConduction,
+	fdbAudioOutputU1 = User1,
+	fdbAudioOutU2 = User2,
+	fdbReceiver = 13
 	}
 
 public enum TLSSignalType 
@@ -64,7 +74,17 @@ public enum TLSSignalType
 	SL_3000SC = 34,
 	SL_4000S = 35,
 	SL_L = 36,
-	SL_R = 37
+	SL_R = 37,
+	// names the audiometry data stores (288-296, 533-535) use
+	fdbSineTone = Tone,
+	fdbWarbleTone = Warble,
+	fdbNarrowbandNoise = NBN,
+	fdbVoiceNoise = SpeechNoise,
+	fdbOwn = 38,
+	fdbStimulisNoise = 39,
+	fdbPinkNoise = 40,
+	fdbPulsatingTone = 41,
+	fdbHarmonicContent = 42
 	}
 public enum TLSdBWeighting 
 	{

@@ -19,6 +19,13 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110
 	Unaided = NotAided,
 	AidedLeft = LeftAided,
 	AidedRight = RightAided,
-	AidedBoth = BothAided
+	AidedBoth = BothAided,
+	// names the audiometry data stores (288-296, 533-535) use
+	fdbLeftCh = LeftAided,
+	fdbRightCh = RightAided,
+	fdbAllAids = BothAided,
+	// names the audiometry data stores (288-296, 533-535) use
+	fdbNone = NotAided,
+	fdbBest = 5
 	}
 }

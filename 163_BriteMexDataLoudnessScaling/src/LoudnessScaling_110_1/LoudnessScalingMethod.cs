@@ -16,6 +16,13 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1
 		AdaptiveManual,
 		// names the Aud plug-in (427 and the aud folders) uses
 		ShortLivedAdaptive = 6,
-		ShortLivedNonAdaptive = 7
+		ShortLivedNonAdaptive = 7,
+		// names the audiometry data stores (288-296, 533-535) use
+		fdbMaxLLDOwn = 8,
+		fdbLLDIGOwn = 9,
+		fdbCategorical = 10,
+		fdbMCL = 11,
+		fdbHughson = 12,
+		Max = 13
 	}
 	}

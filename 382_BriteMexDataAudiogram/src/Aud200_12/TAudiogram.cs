@@ -20,7 +20,14 @@ namespace BriteMex.Data.Audiogram.Aud200_12
         Augmented   =   0x01,
         // names Aud200_12XML uses
         qstNormal   =   Standard,
-        qstSpeechTest = Augmented
+        qstSpeechTest = Augmented,
+        // names the audiometry action deserializer (137) uses
+        qstUserMonitoredND = 0x02,
+        qstListPasswordUnknown = 0x03,
+        qstListSequential = 0x04,
+        qstListRandom = 0x05,
+        qstUnknownND = 0x06,
+        qstForceNoRandomSeed = 0x07
     }
 }
 

@@ -15,7 +15,11 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		Fair        = 2,
 		Poor        = 3,
 		// names the Aud plug-in (427 and the aud folders) uses
-		None = Empty
+		None = Empty,
+		// names the audiometry data stores (288-296, 533-535) use
+		Valid = Good,
+		Invalid = Poor,
+		Unknown = 4096
 	}
 	public enum RinneResult : Int16
 	{
@@ -25,13 +29,21 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		// names Aurical_Aud100_8 uses
 		NotSpecified = Empty,
 		AC          = Plus,
-		BC          = Minus
+		BC          = Minus,
+		// names the audiometry data stores (288-296, 533-535) use
+		PositiveWithReverberation = 4096,
+		PositiveWithoutReverberation = 4097,
+		NegativeWithoutReverberation = 4098
 	}
 	public enum StengerResult : Int16
 	{
 		Empty       = 0,
 		Plus        = 1,
-		Minus       = 2
+		Minus       = 2,
+		// names the audiometry data stores (288-296, 533-535) use
+		Undefined = Empty,
+		PositiveResult = Plus,
+		NegativeResult = Minus
 	}
 	public enum ToneDecayResult : Int16
 	{
@@ -44,7 +56,15 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		Mild        = 3,
 		Moderate    = 4,
 		Negative    = 5,
-		Positive    = 6
+		Positive    = 6,
+		// names the audiometry data stores (288-296, 533-535) use
+		FailsTest = 4096,
+		PassMaskingAlways = 4097,
+		PassMaskingBelow = 4098,
+		PassMaskingStandard = 4099,
+		PassUnmaskedUnilateralInferior = 4100,
+		PassUnmaskedUnilateralSuperior = 4101,
+		PassUnmasked = 4102
 	}
 	public enum WeberResult : Int16
 	{
@@ -60,7 +80,13 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		NotSpecified = Empty,
 		BothLeft    = Left,
 		BothRight   = Right,
-		BothNoDifference = Center
+		BothNoDifference = Center,
+		// names the audiometry data stores (288-296, 533-535) use
+		Undefined = Empty,
+		Symmetrical = Center,
+		Inconsistent = 4096,
+		InconsistentBad = 4097,
+		InconsistentGood = 4098
 	}
 	#endregion [ Enumerations ]
 }

@@ -13,7 +13,11 @@ namespace BriteMex.Data.Audiogram.Aud200_8
 		Fixed = 2,
 		// names the Aud plug-in (427 and the aud folders) uses
 		SweepUp = IncreasingSweep,
-		SweepDown = DecreasingSweep
+		SweepDown = DecreasingSweep,
+		// names the audiometry data stores (288-296, 533-535) use
+		Continuous = 3,
+		Discrete = 4,
+		Logarithmic = 5
 	}
 
 	/// <summary>

@@ -10,7 +10,13 @@ namespace BriteMex.Data.Audiogram.Aud200_9
 		/// <summary>
 		/// Undefined is 4, not 0, so a default-initialised value reads as Complete.
 		/// </summary>
-		Undefined = 4
+		Undefined = 4,
+		// names the audiometry data stores (288-296, 533-535) use
+		BeyondLimitHighAndPlausible = 5,
+		NoBeyondLimitImplausible = 6,
+		NoBeyondLimitPlausible = 7,
+		// names the audiometry data stores (288-296, 533-535) use
+		BeyondLimitAndALittlePlausible = 8
 	}
 	public enum TinnitusInhibChar
 	{
@@ -18,7 +24,12 @@ namespace BriteMex.Data.Audiogram.Aud200_9
 		Partial = 1,
 		Reduced = 2,
 		Absent = 3,
-		Undefined = 4
+		Undefined = 4,
+		// names the audiometry data stores (288-296, 533-535) use
+		NotTested = Undefined,
+		HasInhibChar = 5,
+		HasInhibCharMasking = 6,
+		NoInhibChar = 7
 	}
 	public enum PediatricResponseType
 	{
@@ -27,7 +38,10 @@ namespace BriteMex.Data.Audiogram.Aud200_9
 		/// </summary>
 		Positive = 0,
 		Negative = 1,
-		Uncertain = 2
+		Uncertain = 2,
+		// names the audiometry data stores (288-296, 533-535) use
+		Response = Positive,
+		NoResponse = Negative
 	}
 	#endregion [ Enumerations ]
 }
