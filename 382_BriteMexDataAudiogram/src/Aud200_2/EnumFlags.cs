@@ -31,9 +31,9 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		AC          = Plus,
 		BC          = Minus,
 		// names the audiometry data stores (288-296, 533-535) use
-		PositiveWithReverberation = 4096,
-		PositiveWithoutReverberation = 4097,
-		NegativeWithoutReverberation = 4098
+		PositiveWithReverberation = Plus,
+		PositiveWithoutReverberation = 4096,
+		NegativeWithoutReverberation = Minus
 	}
 	public enum StengerResult : Int16
 	{
