@@ -97,15 +97,15 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Auto_HW = AutoHw,
 		Auto_Screening = AutoScreening,
 		// names the audiometry data stores (288-296, 533-535) use
-		Tracking = 12288,
-		SISI = 12289,
-		BekesyMLC = 12290,
-		TEMP = 12291,
-		SDT = 12292,
-		ABLB = 12293,
-		ULInt = 12294,
-		LFF = 12295,
-		EHF = 12296
+		Tracking = 16384,
+		SISI = 16385,
+		BekesyMLC = 16386,
+		TEMP = 16387,
+		SDT = 16388,
+		ABLB = 16389,
+		ULInt = 16390,
+		LFF = 16391,
+		EHF = 16392
 	}
 
 	/// <summary>
@@ -389,41 +389,45 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ActiveMotorsNoise = 8222,
 		EvemoDifferenceSpeech = 8223,
 		PatCanalMCL = 8224,
+		// names 416 Data.Configuration uses (codes from 12288 up)
+		SpeechMic = st_MIC,
+		StenPulsed = 12288,
+		StenCont = 12289,
 		// names the audiometry action deserializer (137) uses
 		Narrowband = st_NBN,
-		SpeechIntelligibility = 12288,
-		SpeechMessage = 12289,
-		SpeechLTASpectrum = 12290,
-		UtSignalLTASpeechMasker = 12291,
-		UtSignalLTASS30Masker = 12292,
-		SpeechNoiseNoMasking = 12293,
-		UtCrtListIntelSpeechNoise = 12294,
-		ClarusText = 12295,
-		ToneNoDelay = 12296,
+		SpeechIntelligibility = 16384,
+		SpeechMessage = 16385,
+		SpeechLTASpectrum = 16386,
+		UtSignalLTASpeechMasker = 16387,
+		UtSignalLTASS30Masker = 16388,
+		SpeechNoiseNoMasking = 16389,
+		UtCrtListIntelSpeechNoise = 16390,
+		ClarusText = 16391,
+		ToneNoDelay = 16392,
 		// names the audiometry data stores (288-296, 533-535) use
-		VariSpeechNoise = 12297,
-		VariSpeechNoiseHL = 12298,
-		VariSpeechNoiseSPL = 12299,
-		VariSpeechNoiseOff = 12300,
-		RandomNoise = 12301,
-		Speech = 12302,
-		SIGNAL_CONTINUOUS = 12303,
-		SIGNAL_CONTINUOUS_L = 12304,
-		SIGNAL_CONTINUOUS_R = 12305,
-		SIGNAL_CONTINUOUS_LR_SAME = 12306,
-		SIGNAL_CONTINUOUS_INTERAURAL_PHASE_DIFFERENCE = 12307,
-		SIGNAL_SHORT_CONTINUOUS = 12308,
-		SIGNAL_ECHO_BURST_HIGH_LEVEL = 12309,
-		SIGNAL_ECHO_BURST_LOW_LEVEL = 12310,
-		SIGNAL_ECHO_BURST_MIDDLE_LEVEL = 12311,
-		SIGNAL_PULSATING_TONE = 12312,
-		SIGNAL_PULSING = 12313,
-		SIGNAL_PURETONE = 12314,
-		SIGNAL_SHORT = 12315,
-		SIGNAL_BURST = 12316,
-		SIGNAL_LONG = 12317,
-		SIGNAL_LONG_PERIODIC = 12318,
-		SIGNAL_SUBJECTIVE = 12319
+		VariSpeechNoise = 16393,
+		VariSpeechNoiseHL = 16394,
+		VariSpeechNoiseSPL = 16395,
+		VariSpeechNoiseOff = 16396,
+		RandomNoise = 16397,
+		Speech = 16398,
+		SIGNAL_CONTINUOUS = 16399,
+		SIGNAL_CONTINUOUS_L = 16400,
+		SIGNAL_CONTINUOUS_R = 16401,
+		SIGNAL_CONTINUOUS_LR_SAME = 16402,
+		SIGNAL_CONTINUOUS_INTERAURAL_PHASE_DIFFERENCE = 16403,
+		SIGNAL_SHORT_CONTINUOUS = 16404,
+		SIGNAL_ECHO_BURST_HIGH_LEVEL = 16405,
+		SIGNAL_ECHO_BURST_LOW_LEVEL = 16406,
+		SIGNAL_ECHO_BURST_MIDDLE_LEVEL = 16407,
+		SIGNAL_PULSATING_TONE = 16408,
+		SIGNAL_PULSING = 16409,
+		SIGNAL_PURETONE = 16410,
+		SIGNAL_SHORT = 16411,
+		SIGNAL_BURST = 16412,
+		SIGNAL_LONG = 16413,
+		SIGNAL_LONG_PERIODIC = 16414,
+		SIGNAL_SUBJECTIVE = 16415
 	}
 
 	public enum TSpeechThresholdType
@@ -448,7 +452,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the Aud plug-in (427 and the aud folders) uses
 		DirectSrt = 4096,
 		IndirectSrt = 4097,
-		ThresholdManual = 4098
+		ThresholdManual = 4098,
+		// names 416 Data.Configuration uses (codes from 12288 up)
+		SpeechThresholdTypeBinaural = 12288,
+		SpeechThresholdTypeSingleLeft = 12289,
+		SpeechThresholdTypeBinauralSNR = 12290
 	}
 
 	public enum TAUXParm
@@ -527,13 +535,23 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		MCLRefProc = 4102,
 		EmptyCredit = 4103,
 		ReversedMD = 4104,
+		// names 416 Data.Configuration uses (codes from 12288 up)
+		Word = 12288,
+		UluPhrase = 12289,
+		UluSentence = 12290,
+		UluSentenceInNoise = 12291,
+		DoubleStairsWords = 12292,
+		DoubleStairsSentences = 12293,
+		DoubleStairsAuditoryVisual = 12294,
+		SingleStairsWords = 12295,
+		SingleStairsSentences = 12296,
 		// names the audiometry data stores (288-296, 533-535) use
 		TSpeechSDT = SpeechDetectionThreshold,
 		TSpeechSRT = SpeechRecognisionThreshold,
 		TSpeechMCL = MostComfortableLevel,
 		TSpeechUCL = UncomfortableLevel,
-		TSpeechDiscriminationInNoise = 12288,
-		TSpeechMeasurementTypeRESERVED2 = 12289
+		TSpeechDiscriminationInNoise = 16384,
+		TSpeechMeasurementTypeRESERVED2 = 16385
 	}
 
 	public enum TPointStatus
@@ -563,15 +581,15 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		NotHeard = ps_NoResponse,
 		nrcNoResponse = ps_NoResponse,
 		nrcProblem = ps_CouldNotTest,
-		ResponseTooLoud = 12288,
+		ResponseTooLoud = 16384,
 		nrcTooUncomfortable = ResponseTooLoud,
-		HighPowerLimitReached = 12289,
-		UnmaskableNoResponse = 12290,
-		Invalid = 12291,
+		HighPowerLimitReached = 16385,
+		UnmaskableNoResponse = 16386,
+		Invalid = 16387,
 		// names the audiometry data stores (288-296, 533-535) use
 		NoResponse = ps_NoResponse,
 		Unknown = ps_Unknown,
-		Sarting = 12292
+		Sarting = 16388
 	};
 
 	
@@ -761,6 +779,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TIP_BP10_PH10_Phone = 8225,
 		TIP_Phone_BP10_PH10 = 8226,
 		TIP_BP10_PH10_HFphone = 8227,
+		// names 416 Data.Configuration uses (codes from 12288 up)
+		Telephone = 12288,
+		InsertEar = 12289,
 		// names the audiometry action deserializer (137) uses
 		ACCondA = so_ACR,
 		ACCondB = so_ACL,
@@ -771,18 +792,18 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		IntConvA = so_FFR,
 		IntConvB = so_FFL,
 		InternalConvertor = so_FFBin,
-		IPodAirCondA = 12288,
-		IPodAirCondB = 12289,
-		IPodAirConducted = 12290,
-		VonBekesyCondA = 12291,
-		AuriFone = 12292,
-		SpeakerPixel = 12293,
-		auriFone1ChIpodAC = 12294,
-		auriFone2ChIpodAC = 12295,
-		auriFoneNOAHMobile = 12296,
-		auriFoneNOAHFit = 12297,
+		IPodAirCondA = 16384,
+		IPodAirCondB = 16385,
+		IPodAirConducted = 16386,
+		VonBekesyCondA = 16387,
+		AuriFone = 16388,
+		SpeakerPixel = 16389,
+		auriFone1ChIpodAC = 16390,
+		auriFone2ChIpodAC = 16391,
+		auriFoneNOAHMobile = 16392,
+		auriFoneNOAHFit = 16393,
 		// names the audiometry data stores (288-296, 533-535) use
-		soLeftAid = 12298
+		soLeftAid = 16394
 	} ;
 
 	public enum TPresentType
@@ -809,7 +830,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		PresentType_Continuous = pt_Continuos,
 		// names the Aud plug-in (427 and the aud folders) uses
 		None = pt_NoPresentType,
-		WarbleTone = 4096
+		WarbleTone = 4096,
+		// names 416 Data.Configuration uses (codes from 12288 up)
+		Off = pt_NoPresentType
 	} ;
 
 	// Inline Transducer types
@@ -912,15 +935,15 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		UserSelectedTransType1 = tt_User1,
 		UserSelectedTransType2 = tt_User2,
 		UserSelectedTransType3 = tt_User3,
-		UserSelectedTransType10 = 12288,
-		UserSelectedTransType12 = 12289,
-		UserSelectedTransType13 = 12290,
-		Soft20 = 12291,
-		K69 = 12292,
-		OTODynPlus = 12293,
-		ER13 = 12294,
+		UserSelectedTransType10 = 16384,
+		UserSelectedTransType12 = 16385,
+		UserSelectedTransType13 = 16386,
+		Soft20 = 16387,
+		K69 = 16388,
+		OTODynPlus = 16389,
+		ER13 = 16390,
 		// names the audiometry data stores (288-296, 533-535) use
-		ttRecorded = 12295
+		ttRecorded = 16391
 	}
 
 
@@ -967,7 +990,7 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry action deserializer (137) uses
 		Hl = dw_HTL,
 		// names the audiometry data stores (288-296, 533-535) use
-		A = 12288,
+		A = 16384,
 		// names the audiometry data stores (288-296, 533-535) use
 		SPL = dw_SPL
 	}
@@ -1002,14 +1025,16 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		HeatinfAidFm = 4100,
 		// names 408 LoudnessScaling.DataUtil uses (codes from 8192 up: the loudness scaling outputs and signals)
 		Unknown2 = 8192,
+		// names 416 Data.Configuration uses (codes from 12288 up)
+		THICBinarschwelle = 12288,
 		// names the audiometry action deserializer (137) uses
 		UnAidedPacket = hc_UnAided,
 		AidedPacket = hc_Aided1,
 		BinauralPacket = hc_Aided2,
-		UnAided_A = 12288,
-		UnAided_B = 12289,
-		utCondUnaided1 = 12290,
-		utCondUnaided2 = 12291,
+		UnAided_A = 16384,
+		UnAided_B = 16385,
+		utCondUnaided1 = 16386,
+		utCondUnaided2 = 16387,
 		// names the audiometry data stores (288-296, 533-535) use
 		AID1 = hc_Aided1,
 		AID2 = hc_Aided2
