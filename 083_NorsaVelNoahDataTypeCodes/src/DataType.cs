@@ -288,7 +288,10 @@ namespace NorsaVel.NoahDataTypeCodes
         IM4, DPOAE, SFOAE, DPT_DPOAE, DPT_SFOAE, DPM_SFOAE, DPM_DPOAE, PEG_DPOAE, PEG_SFOAE, PEG_DPT_DPOAE, PEG_DPT_SFOAE,
         OPWIN, CAMREAD, CAMMEASURE, VSM, VSM_FOLDER, REM_WM,
         LoudnessScalingActionStatusLeft,
-        LoudnessScalingActionStatusRight
+        LoudnessScalingActionStatusRight,
+        // names 224 Session.ExternalReportingDataProvider consumes: the session record, and its comment after the codes above
+        SessionId_Session = Session,
+        DataCollectorId_SessionComment = LoudnessScalingActionStatusRight+1
         #endregion
     }
 }

@@ -60,5 +60,16 @@ namespace IxbeVel.Session.ExternalReportingDataProvider
         {
             return true;
         }
+
+        // Read-only records of a stored session, as the other Solnotia stores: never opened for editing.
+        public override bool Open(SessionCommentId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
+
+        public override bool Close(SessionCommentId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
     }
 }

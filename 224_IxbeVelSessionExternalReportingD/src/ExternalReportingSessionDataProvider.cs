@@ -58,5 +58,16 @@ namespace IxbeVel.Session.ExternalReportingDataProvider
         {
             return true;
         }
+
+        // Read-only records of a stored session, as the other Solnotia stores: never opened for editing.
+        public override bool Open(SessionId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
+
+        public override bool Close(SessionId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
     }
 }

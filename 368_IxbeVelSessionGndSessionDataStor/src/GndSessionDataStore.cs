@@ -44,5 +44,16 @@ namespace IxbeVel.Session.GndSessionDataStore
 			// Every record from this store is read-only, whatever the supplied data holds.
 			return true;
 		}
+
+		// Read-only records of a stored session, as the other Solnotia stores: never opened for editing.
+		public override bool Open(SessionId modelId)
+		{
+			throw new NotSupportedException("We do not support open and close of data for editing.");
+		}
+
+		public override bool Close(SessionId modelId)
+		{
+			throw new NotSupportedException("We do not support open and close of data for editing.");
+		}
 	}	
 }

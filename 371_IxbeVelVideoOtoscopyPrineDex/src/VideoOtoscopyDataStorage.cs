@@ -49,5 +49,16 @@ namespace IxbeVel.VideoOtoscopy.PrineDex
         protected override bool ExtractReadOnly(ISolnotiaActionData suppliedData) {
             return true;
         }
+
+        // Read-only records of a stored session, as the other Solnotia stores: never opened for editing.
+        public override bool Open(TModelId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
+
+        public override bool Close(TModelId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
     }
 }

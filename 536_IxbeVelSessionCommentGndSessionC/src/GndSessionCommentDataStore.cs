@@ -1,3 +1,4 @@
+using System;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage;
 using IxbeVel.Solnotia.SyraRix.Interface;
@@ -63,5 +64,16 @@ namespace IxbeVel.SessionComment.GndSessionCommentDataStore {
     protected override bool ExtractReadOnly(ISolnotiaActionData suppliedData) {
       return true;
     }
+
+      // Read-only records of a stored session, as the other Solnotia stores: never opened for editing.
+      public override bool Open(SessionCommentId modelId)
+      {
+          throw new NotSupportedException("We do not support open and close of data for editing.");
+      }
+
+      public override bool Close(SessionCommentId modelId)
+      {
+          throw new NotSupportedException("We do not support open and close of data for editing.");
+      }
   }
 }

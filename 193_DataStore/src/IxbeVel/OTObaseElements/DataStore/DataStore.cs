@@ -57,5 +57,16 @@ namespace IxbeVel.OTObaseElements.DataStore
         {
         }
         #endregion
+
+        // Read-only records of a stored session, as the other Solnotia stores: never opened for editing.
+        public override bool Open(ElementId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
+
+        public override bool Close(ElementId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
     }
 }
