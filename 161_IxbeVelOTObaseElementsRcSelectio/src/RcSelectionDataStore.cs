@@ -51,6 +51,14 @@ namespace IxbeVel.OTObaseElements.RcSelectionDataStore
             return true;
         }
 
+        public override bool Open(RcSelectionId modelId) {
+            throw new NotImplementedException();
+        }
+
+        public override bool Close(RcSelectionId modelId) {
+            throw new NotImplementedException();
+        }
+
         /// <summary>
         /// Supplier that always yields an empty list, so the base store is fed no entries from it.
         /// </summary>
