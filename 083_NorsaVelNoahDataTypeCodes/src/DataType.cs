@@ -296,7 +296,10 @@ namespace NorsaVel.NoahDataTypeCodes
         #endregion
 
         #region Loudness scaling action status (408)
-        LoudnessScalingActionStatusLeft, LoudnessScalingActionStatusRight
+        LoudnessScalingActionStatusLeft, LoudnessScalingActionStatusRight,
+        // names 224 Session.ExternalReportingDataProvider consumes: the session record, and its comment after the codes above
+        SessionId_Session = Session,
+        DataCollectorId_SessionComment = LoudnessScalingActionStatusRight+1
         #endregion
     }
 }

@@ -95,7 +95,17 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ABR_EHL = AbrEhl,
 		ASSR_EHL = AssrEhl,
 		Auto_HW = AutoHw,
-		Auto_Screening = AutoScreening
+		Auto_Screening = AutoScreening,
+		// names the audiometry data stores (288-296, 533-535) use
+		Tracking = 16384,
+		SISI = 16385,
+		BekesyMLC = 16386,
+		TEMP = 16387,
+		SDT = 16388,
+		ABLB = 16389,
+		ULInt = 16390,
+		LFF = 16391,
+		EHF = 16392
 	}
 
 	/// <summary>
@@ -393,7 +403,42 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
 		stMask = 12293,
 		stNone = st_NoSignal,
-		stSAM = 12294
+		stSAM = 12294,
+		// names the audiometry action deserializer (137) uses
+		Narrowband = st_NBN,
+		SpeechIntelligibility = 16384,
+		SpeechMessage = 16385,
+		SpeechLTASpectrum = 16386,
+		UtSignalLTASpeechMasker = 16387,
+		UtSignalLTASS30Masker = 16388,
+		SpeechNoiseNoMasking = 16389,
+		UtCrtListIntelSpeechNoise = 16390,
+		ClarusText = 16391,
+		ToneNoDelay = 16392,
+		// names the audiometry data stores (288-296, 533-535) use
+		VariSpeechNoise = 16393,
+		VariSpeechNoiseHL = 16394,
+		VariSpeechNoiseSPL = 16395,
+		VariSpeechNoiseOff = 16396,
+		RandomNoise = 16397,
+		Speech = 16398,
+		SIGNAL_CONTINUOUS = 16399,
+		SIGNAL_CONTINUOUS_L = 16400,
+		SIGNAL_CONTINUOUS_R = 16401,
+		SIGNAL_CONTINUOUS_LR_SAME = 16402,
+		SIGNAL_CONTINUOUS_INTERAURAL_PHASE_DIFFERENCE = 16403,
+		SIGNAL_SHORT_CONTINUOUS = 16404,
+		SIGNAL_ECHO_BURST_HIGH_LEVEL = 16405,
+		SIGNAL_ECHO_BURST_LOW_LEVEL = 16406,
+		SIGNAL_ECHO_BURST_MIDDLE_LEVEL = 16407,
+		SIGNAL_PULSATING_TONE = 16408,
+		SIGNAL_PULSING = 16409,
+		SIGNAL_PURETONE = 16410,
+		SIGNAL_SHORT = 16411,
+		SIGNAL_BURST = 16412,
+		SIGNAL_LONG = 16413,
+		SIGNAL_LONG_PERIODIC = 16414,
+		SIGNAL_SUBJECTIVE = 16415
 	}
 
 	public enum TSpeechThresholdType
@@ -517,7 +562,14 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SPIN = 12297,
 		// names 417 (demo and manual devices) uses (codes from 12288 up)
 		ManualMeasurement = 12298,
-		PhoneticallyBalanced50WordList = 12299
+		PhoneticallyBalanced50WordList = 12299,
+		// names the audiometry data stores (288-296, 533-535) use
+		TSpeechSDT = SpeechDetectionThreshold,
+		TSpeechSRT = SpeechRecognisionThreshold,
+		TSpeechMCL = MostComfortableLevel,
+		TSpeechUCL = UncomfortableLevel,
+		TSpeechDiscriminationInNoise = 16384,
+		TSpeechMeasurementTypeRESERVED2 = 16385
 	}
 
 	public enum TPointStatus
@@ -545,7 +597,20 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		psDefinedPrimarySecondary = 4100,
 		// names 417 (demo and manual devices) uses (codes from 12288 up)
 		Normal = ps_Unknown,
-		Subthreshold = 12288
+		Subthreshold = 12288,
+		// names the audiometry data stores (288-296, 533-535) use
+		NotHeard = ps_NoResponse,
+		nrcNoResponse = ps_NoResponse,
+		nrcProblem = ps_CouldNotTest,
+		ResponseTooLoud = 16384,
+		nrcTooUncomfortable = ResponseTooLoud,
+		HighPowerLimitReached = 16385,
+		UnmaskableNoResponse = 16386,
+		Invalid = 16387,
+		// names the audiometry data stores (288-296, 533-535) use
+		NoResponse = ps_NoResponse,
+		Unknown = ps_Unknown,
+		Sarting = 16388
 	};
 
 	
@@ -752,7 +817,29 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TDH39Headphones = so_AC,
 		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
 		soLeft = so_ACL,
-		soLouder = 12292
+		soLouder = 12292,
+		// names the audiometry action deserializer (137) uses
+		ACCondA = so_ACR,
+		ACCondB = so_ACL,
+		AirConducted = so_ACBin,
+		BcCondA = so_BCR,
+		BcCondB = so_BCL,
+		BoneConducted = so_BCBin,
+		IntConvA = so_FFR,
+		IntConvB = so_FFL,
+		InternalConvertor = so_FFBin,
+		IPodAirCondA = 16384,
+		IPodAirCondB = 16385,
+		IPodAirConducted = 16386,
+		VonBekesyCondA = 16387,
+		AuriFone = 16388,
+		SpeakerPixel = 16389,
+		auriFone1ChIpodAC = 16390,
+		auriFone2ChIpodAC = 16391,
+		auriFoneNOAHMobile = 16392,
+		auriFoneNOAHFit = 16393,
+		// names the audiometry data stores (288-296, 533-535) use
+		soLeftAid = 16394
 	} ;
 
 	public enum TPresentType
@@ -882,7 +969,23 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TDH39P = tt_TDH39,
 		Normal = tt_Unknown,
 		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
-		ttHeadphone = tt_TDH39
+		ttHeadphone = tt_TDH39,
+		// names the audiometry action deserializer (137) uses
+		Hda200 = tt_HDA200,
+		BEOTON = tt_Beoton,
+		Otoins = tt_OTOinsert,
+		UserSelectedTransType1 = tt_User1,
+		UserSelectedTransType2 = tt_User2,
+		UserSelectedTransType3 = tt_User3,
+		UserSelectedTransType10 = 16384,
+		UserSelectedTransType12 = 16385,
+		UserSelectedTransType13 = 16386,
+		Soft20 = 16387,
+		K69 = 16388,
+		OTODynPlus = 16389,
+		ER13 = 16390,
+		// names the audiometry data stores (288-296, 533-535) use
+		ttRecorded = 16391
 	}
 
 
@@ -928,7 +1031,13 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		None = dw_NodBWeighting,
 		// names 417 (demo and manual devices) uses (codes from 12288 up)
 		Auto = 12288,
-		Digital = 12289
+		Digital = 12289,
+		// names the audiometry action deserializer (137) uses
+		Hl = dw_HTL,
+		// names the audiometry data stores (288-296, 533-535) use
+		A = 16384,
+		// names the audiometry data stores (288-296, 533-535) use
+		SPL = dw_SPL
 	}
 
 	public enum THICondition
@@ -964,7 +1073,18 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 416 Data.Configuration uses (codes from 12288 up)
 		THICBinarschwelle = 12288,
 		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
-		hiCondSinister = 12289
+		hiCondSinister = 12289,
+		// names the audiometry action deserializer (137) uses
+		UnAidedPacket = hc_UnAided,
+		AidedPacket = hc_Aided1,
+		BinauralPacket = hc_Aided2,
+		UnAided_A = 16384,
+		UnAided_B = 16385,
+		utCondUnaided1 = 16386,
+		utCondUnaided2 = 16387,
+		// names the audiometry data stores (288-296, 533-535) use
+		AID1 = hc_Aided1,
+		AID2 = hc_Aided2
 	}
 
 	public enum MldPresentationMode
@@ -976,7 +1096,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Magnitude = 12288,
 		// names 417 (demo and manual devices) uses (codes from 12288 up)
 		Delta = 12289,
-		PresentationFullBoost = 12290
+		PresentationFullBoost = 12290,
+		// names the audiometry data stores (288-296, 533-535) use
+		Simultaneous = 3,
+		MaskingGreaterSignal = 4,
+		SignalGreaterMasking = 5
 	}
 	public enum LipReadDisplayMode
 	{
