@@ -2240,6 +2240,10 @@ namespace BriteMex.Plugin
         /// <summary>One ear, not yet said which (the kernel's ear toggle: Left, Right, Monaural, Binaural).</summary>
         Monaural = 0x400,
         SuspectedPingPong = 0x800,
+        // Names shared-vsm (509, 514, 518), REM 491 and aud 059 use.
+        LeftOnly = Left,
+        RightOnly = Right,
+        LeftRight = Left_and_Right,
     }
 
     /// <summary>

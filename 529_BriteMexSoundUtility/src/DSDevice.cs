@@ -121,7 +121,7 @@ namespace BriteMex.SoundUtility
                 int next = 0;
                 foreach (SpeakerChannels speaker in Enum.GetValues(typeof(SpeakerChannels)))
                 {
-                    if (speaker != SpeakerChannels.None && (AvailableSpeakerChannels & speaker) == speaker)
+                    if (speaker != SpeakerChannels.None && (AvailableSpeakerChannels & speaker) == speaker && !index.ContainsKey(speaker))
                         index[speaker] = next++;
                 }
                 return index;
