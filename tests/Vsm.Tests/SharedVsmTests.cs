@@ -53,5 +53,18 @@ namespace Vsm.Tests
             Assert.AreEqual("42", list[0].SerialNumber);
             Assert.AreEqual("00:22", list[1].BluetoothAddress);
         }
+
+        // The Sparc REM routing names the first channel Ch1 (an alias of front left): a 5.1 card still
+        // numbers its outputs by channel-mask bit, so back left is output 4.
+        [Test]
+        public void OutputChannelsAreNumberedByMaskBit()
+        {
+            var card = new BriteMex.SoundUtility.DSDevice("Speakers", "USB Audio Device", null);
+            card.AvailableSpeakerChannels = (BriteMex.SoundUtility.SpeakerChannels)0x3F;
+            var index = card.OutputChannelIndex;
+            Assert.AreEqual(6, index.Count);
+            Assert.AreEqual(0, index[BriteMex.SoundUtility.SpeakerChannels.Ch1]);
+            Assert.AreEqual(4, index[BriteMex.SoundUtility.SpeakerChannels.SPEAKER_BACK_LEFT]);
+        }
     }
 }
