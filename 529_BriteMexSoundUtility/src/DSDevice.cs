@@ -31,7 +31,10 @@ namespace BriteMex.SoundUtility
         SPEAKER_TOP_BACK_CENTER = 0x10000,
         SPEAKER_TOP_BACK_RIGHT = 0x20000,
         /// <summary>The first output channel alone (508 SparcRemDevice routes it mono).</summary>
-        Ch1 = SPEAKER_FRONT_LEFT
+        Ch1 = SPEAKER_FRONT_LEFT,
+        // Names 512 SoundControl uses.
+        FrontLeft = SPEAKER_FRONT_LEFT,
+        FrontRight = SPEAKER_FRONT_RIGHT
     }
 
     /// <summary>
@@ -50,6 +53,12 @@ namespace BriteMex.SoundUtility
     public class DSDevice : IDisposable
     {
         private string friendlyNameExtended;
+        private string friendlyName;
+
+        /// <summary>A sound card known by its definition, not found by enumeration (no endpoint).</summary>
+        protected DSDevice()
+        {
+        }
 
         /// <param name="description">The endpoint's name, e.g. "Speakers".</param>
         /// <param name="deviceName">The sound card's name, e.g. "USB Audio Device".</param>
@@ -69,7 +78,17 @@ namespace BriteMex.SoundUtility
         /// </summary>
         public string FriendlyName
         {
-            get { return DeviceDescription + " (" + DeviceName + ")"; }
+            get { return friendlyName ?? DeviceDescription + " (" + DeviceName + ")"; }
+            protected set { friendlyName = value; }
+        }
+
+        /// <summary>What the sound card is (its make) or what it is used for.</summary>
+        public DSDeviceType DsDeviceType { get; set; }
+
+        /// <summary>Vendor and product id of the card, from its endpoint.</summary>
+        public virtual USB_ID USB_ID
+        {
+            get { return MmDevice == null ? new USB_ID() : MmDevice.USB_ID; }
         }
 
         /// <summary>
