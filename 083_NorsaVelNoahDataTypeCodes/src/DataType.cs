@@ -2,7 +2,7 @@ namespace NorsaVel.NoahDataTypeCodes
 {
     /// <summary>
     /// Every base value must stay below 1024 so it fits under the mask in DataTypeHelper; any
-    /// higher value would overlap the instance bits. The highest base value here is 530. The codes
+    /// higher value would overlap the instance bits. The highest base value here is 549. The codes
     /// are grouped by range: 1 to 137 for measurement and fitting data, 256 to 262 for journal,
     /// order, questionnaire, attachment and ear scan records, 300 to 302 for eTONA messages, and
     /// 513 to 515 for kernel and option data. The eTONA and kernel entries are defined as offsets
@@ -253,6 +253,12 @@ namespace NorsaVel.NoahDataTypeCodes
         DPGramRight = DPGram_R,
         DPIOLeft = DPIOOAE_L,
         DPIORight = DPIOOAE_R,
+        DPOAE_L = DPGram_L, // names the OAE plug-in (461 OaeDataTypeHelper) uses
+        DPOAE_R = DPGram_R,
+        DPOAE_IO_L = DPIOOAE_L,
+        DPOAE_IO_R = DPIOOAE_R,
+        EXT_PROBE_IP_L = ProbeFitOAE_L,
+        EXT_PROBE_IP_R = ProbeFitOAE_R,
         ImmittanceLeft = Impedance_L,
         ImmittanceRight = Impedance_R,
         CO_LoudnessScaling = LoudnessScaling_L,
@@ -287,8 +293,13 @@ namespace NorsaVel.NoahDataTypeCodes
         IM3 = Immittance+9,
         IM4, DPOAE, SFOAE, DPT_DPOAE, DPT_SFOAE, DPM_SFOAE, DPM_DPOAE, PEG_DPOAE, PEG_SFOAE, PEG_DPT_DPOAE, PEG_DPT_SFOAE,
         OPWIN, CAMREAD, CAMMEASURE, VSM, VSM_FOLDER, REM_WM,
-        LoudnessScalingActionStatusLeft,
-        LoudnessScalingActionStatusRight
+        #endregion
+
+        #region Loudness scaling action status (408)
+        LoudnessScalingActionStatusLeft, LoudnessScalingActionStatusRight,
+        // names 224 Session.ExternalReportingDataProvider consumes: the session record, and its comment after the codes above
+        SessionId_Session = Session,
+        DataCollectorId_SessionComment = LoudnessScalingActionStatusRight+1
         #endregion
     }
 }
