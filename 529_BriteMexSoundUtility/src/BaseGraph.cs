@@ -131,7 +131,7 @@ namespace BriteMex.SoundUtility
         /// <summary>
         /// Left and right level in dB (0 is full volume); kept while muted.
         /// </summary>
-        public Volume CurrentVolume
+        public virtual Volume CurrentVolume
         {
             get { return currentVolume; }
             set
@@ -194,6 +194,19 @@ namespace BriteMex.SoundUtility
             ((IMediaControl)graphBuilder).Run();
             state = PlayState.Running;
             StartOneSecondTimerEvents();
+        }
+
+        /// <summary>
+        /// Seeks back to the start; the stop position is kept.
+        /// </summary>
+        public virtual void PositionToStart()
+        {
+            var seeking = graphBuilder as IMediaSeeking;
+            if (seeking != null)
+            {
+                long position = 0;
+                seeking.SetPositions(ref position, 0x1, ref position, 0x0);
+            }
         }
 
         /// <summary>
