@@ -1,0 +1,46 @@
+using System;
+using System.Linq;
+using BriteMex.Data.Common;
+using IxbeVel.Pmm.RearModel.Interface;
+using NUnit.Framework;
+using Rem200_8 = BriteMex.Data.RemHit.Rem200_8;
+
+namespace ModulesPmm.Tests
+{
+    [TestFixture]
+    public class RearTests
+    {
+        static readonly DateTime SessionTime = new DateTime(2022, 5, 6, 10, 0, 0);
+        static readonly DateTime Measured = new DateTime(2022, 5, 6, 11, 5, 0);
+
+        [Test]
+        public void AidedResponseOfTheSessionReachesTheRearReadModel()
+        {
+            var rem = new Rem200_8.RemSession();
+            rem.REAR[0].MeasCond.ManufCode = TManufCode.mfc_GNJaltatec;
+            rem.REAR[0].MeasCond.SignalLevel = 650;
+            rem.REAR[0].FreqCrv[0].Freq = 1000;
+            rem.REAR[0].FreqCrv[0].Output = 873;
+            rem.REIR[0].FreqCrv[0].Freq = 1000;
+            rem.REIR[0].FreqCrv[0].Output = 223;
+            rem.RearExtension[0].Timestamp.DateAndTime = Measured;
+            rem.RearRefMicDynamicCurves[0].RefMicDynamicR21Curve[0].Freq = 1000;
+            rem.RearRefMicDynamicCurves[0].RefMicDynamicR21Curve[0].Low = 600;
+            rem.RearRefMicDynamicCurves[0].RefMicDynamicR21Curve[0].High = 700;
+
+            using (var session = new Session("IxbeVel.Pmm.GndRearDataStore.dll", "IxbeVel.Pmm.RearModel.dll"))
+            {
+                session.Load(Session.File(SessionTime, "REM_R", Tuple.Create(Measured, (IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem)));
+
+                var repository = session.Container.Resolve<IRearRepository<RearRId>>();
+                var test = repository.GetReadModel(repository.GetDescriptors().Single().Value).DataSet;
+
+                var measurement = test.Measurements.Single();
+                Assert.AreEqual(Measured, measurement.TimeOfMeasurement);
+                Assert.AreEqual(new[] { 1000 }, measurement.Curve.Select(x => x.Frequency).ToArray());
+                Assert.AreEqual(new[] { 87.3 }, measurement.Curve.Select(x => x.Output).ToArray());
+                Assert.AreEqual(new[] { 22.3 }, measurement.ReirCurve.Select(x => x.Output).ToArray());
+            }
+        }
+    }
+}
