@@ -95,7 +95,17 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ABR_EHL = AbrEhl,
 		ASSR_EHL = AssrEhl,
 		Auto_HW = AutoHw,
-		Auto_Screening = AutoScreening
+		Auto_Screening = AutoScreening,
+		// names the audiometry data stores (288-296, 533-535) use
+		Tracking = 16384,
+		SISI = 16385,
+		BekesyMLC = 16386,
+		TEMP = 16387,
+		SDT = 16388,
+		ABLB = 16389,
+		ULInt = 16390,
+		LFF = 16391,
+		EHF = 16392
 	}
 
 	/// <summary>
@@ -224,7 +234,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Bone		= 1,
 		FreeField	= 2,
 		// names the Aud plug-in (427 and the aud folders) uses
-		Freefield = FreeField
+		Freefield = FreeField,
+		// name 422 ToneMeasurements uses
+		AirPhones = Air
 	}
 
 	public enum TSignalType
@@ -382,7 +394,51 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 416 Data.Configuration uses (codes from 12288 up)
 		SpeechMic = st_MIC,
 		StenPulsed = 12288,
-		StenCont = 12289
+		StenCont = 12289,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		CdTrack1 = 12290,
+		CdTrack2 = 12291,
+		Pulsed = 12292,
+		SteadyState = st_Tone,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		stMask = 12293,
+		stNone = st_NoSignal,
+		stSAM = 12294,
+		// names the audiometry action deserializer (137) uses
+		Narrowband = st_NBN,
+		SpeechIntelligibility = 16384,
+		SpeechMessage = 16385,
+		SpeechLTASpectrum = 16386,
+		UtSignalLTASpeechMasker = 16387,
+		UtSignalLTASS30Masker = 16388,
+		SpeechNoiseNoMasking = 16389,
+		UtCrtListIntelSpeechNoise = 16390,
+		ClarusText = 16391,
+		ToneNoDelay = 16392,
+		// names the audiometry data stores (288-296, 533-535) use
+		VariSpeechNoise = 16393,
+		VariSpeechNoiseHL = 16394,
+		VariSpeechNoiseSPL = 16395,
+		VariSpeechNoiseOff = 16396,
+		RandomNoise = 16397,
+		Speech = 16398,
+		SIGNAL_CONTINUOUS = 16399,
+		SIGNAL_CONTINUOUS_L = 16400,
+		SIGNAL_CONTINUOUS_R = 16401,
+		SIGNAL_CONTINUOUS_LR_SAME = 16402,
+		SIGNAL_CONTINUOUS_INTERAURAL_PHASE_DIFFERENCE = 16403,
+		SIGNAL_SHORT_CONTINUOUS = 16404,
+		SIGNAL_ECHO_BURST_HIGH_LEVEL = 16405,
+		SIGNAL_ECHO_BURST_LOW_LEVEL = 16406,
+		SIGNAL_ECHO_BURST_MIDDLE_LEVEL = 16407,
+		SIGNAL_PULSATING_TONE = 16408,
+		SIGNAL_PULSING = 16409,
+		SIGNAL_PURETONE = 16410,
+		SIGNAL_SHORT = 16411,
+		SIGNAL_BURST = 16412,
+		SIGNAL_LONG = 16413,
+		SIGNAL_LONG_PERIODIC = 16414,
+		SIGNAL_SUBJECTIVE = 16415
 	}
 
 	public enum TSpeechThresholdType
@@ -449,7 +505,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		AUX_BODYPARTS = ta_BodyParts,
 		None = ta_NoAUXParm,
 		NoiseAndTalkOver = 4096,
-		UserDefined = 4097
+		UserDefined = 4097,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		PERCENT_75 = 12288
 	};
 
 	public enum SpeechMeasurementType
@@ -499,7 +557,19 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		DoubleStairsSentences = 12293,
 		DoubleStairsAuditoryVisual = 12294,
 		SingleStairsWords = 12295,
-		SingleStairsSentences = 12296
+		SingleStairsSentences = 12296,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		SPIN = 12297,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		ManualMeasurement = 12298,
+		PhoneticallyBalanced50WordList = 12299,
+		// names the audiometry data stores (288-296, 533-535) use
+		TSpeechSDT = SpeechDetectionThreshold,
+		TSpeechSRT = SpeechRecognisionThreshold,
+		TSpeechMCL = MostComfortableLevel,
+		TSpeechUCL = UncomfortableLevel,
+		TSpeechDiscriminationInNoise = 16384,
+		TSpeechMeasurementTypeRESERVED2 = 16385
 	}
 
 	public enum TPointStatus
@@ -524,7 +594,23 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		psNoResponsePrimary = 4097,
 		psDefinedPrimary = 4098,
 		psDefinedPrimaryBC = 4099,
-		psDefinedPrimarySecondary = 4100
+		psDefinedPrimarySecondary = 4100,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Normal = ps_Unknown,
+		Subthreshold = 12288,
+		// names the audiometry data stores (288-296, 533-535) use
+		NotHeard = ps_NoResponse,
+		nrcNoResponse = ps_NoResponse,
+		nrcProblem = ps_CouldNotTest,
+		ResponseTooLoud = 16384,
+		nrcTooUncomfortable = ResponseTooLoud,
+		HighPowerLimitReached = 16385,
+		UnmaskableNoResponse = 16386,
+		Invalid = 16387,
+		// names the audiometry data stores (288-296, 533-535) use
+		NoResponse = ps_NoResponse,
+		Unknown = ps_Unknown,
+		Sarting = 16388
 	};
 
 	
@@ -716,7 +802,44 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TIP_BP10_PH10_HFphone = 8227,
 		// names 416 Data.Configuration uses (codes from 12288 up)
 		Telephone = 12288,
-		InsertEar = 12289
+		InsertEar = 12289,
+		// names 422 ToneMeasurements uses
+		TDH50PhonesLeftEar = so_ACL,
+		TDH50PhonesRightEar = so_ACR,
+		S1 = 12290,
+		S2 = 12291,
+		FreefieldLeft = so_FFL,
+		FreefieldRight = so_FFR,
+		BC300LeftMastoid = so_BCL,
+		BC300RightMastoid = so_BCR,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Headphones = so_AC,
+		TDH39Headphones = so_AC,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		soLeft = so_ACL,
+		soLouder = 12292,
+		// names the audiometry action deserializer (137) uses
+		ACCondA = so_ACR,
+		ACCondB = so_ACL,
+		AirConducted = so_ACBin,
+		BcCondA = so_BCR,
+		BcCondB = so_BCL,
+		BoneConducted = so_BCBin,
+		IntConvA = so_FFR,
+		IntConvB = so_FFL,
+		InternalConvertor = so_FFBin,
+		IPodAirCondA = 16384,
+		IPodAirCondB = 16385,
+		IPodAirConducted = 16386,
+		VonBekesyCondA = 16387,
+		AuriFone = 16388,
+		SpeakerPixel = 16389,
+		auriFone1ChIpodAC = 16390,
+		auriFone2ChIpodAC = 16391,
+		auriFoneNOAHMobile = 16392,
+		auriFoneNOAHFit = 16393,
+		// names the audiometry data stores (288-296, 533-535) use
+		soLeftAid = 16394
 	} ;
 
 	public enum TPresentType
@@ -840,7 +963,29 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Phone = 4111,
 		PhonePlusHF = 4112,
 		SupraAural = 4113,
-		VibrationBinaural = 4114
+		VibrationBinaural = 4114,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		EAR3A = tt_EARTONE3A,
+		TDH39P = tt_TDH39,
+		Normal = tt_Unknown,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		ttHeadphone = tt_TDH39,
+		// names the audiometry action deserializer (137) uses
+		Hda200 = tt_HDA200,
+		BEOTON = tt_Beoton,
+		Otoins = tt_OTOinsert,
+		UserSelectedTransType1 = tt_User1,
+		UserSelectedTransType2 = tt_User2,
+		UserSelectedTransType3 = tt_User3,
+		UserSelectedTransType10 = 16384,
+		UserSelectedTransType12 = 16385,
+		UserSelectedTransType13 = 16386,
+		Soft20 = 16387,
+		K69 = 16388,
+		OTODynPlus = 16389,
+		ER13 = 16390,
+		// names the audiometry data stores (288-296, 533-535) use
+		ttRecorded = 16391
 	}
 
 
@@ -883,7 +1028,16 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Unknown = dw_Unknown,
 		NotUsed = dw_NodBWeighting,
 		// names the Aud plug-in (427 and the aud folders) uses
-		None = dw_NodBWeighting
+		None = dw_NodBWeighting,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Auto = 12288,
+		Digital = 12289,
+		// names the audiometry action deserializer (137) uses
+		Hl = dw_HTL,
+		// names the audiometry data stores (288-296, 533-535) use
+		A = 16384,
+		// names the audiometry data stores (288-296, 533-535) use
+		SPL = dw_SPL
 	}
 
 	public enum THICondition
@@ -917,14 +1071,36 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 408 LoudnessScaling.DataUtil uses (codes from 8192 up: the loudness scaling outputs and signals)
 		Unknown2 = 8192,
 		// names 416 Data.Configuration uses (codes from 12288 up)
-		THICBinarschwelle = 12288
+		THICBinarschwelle = 12288,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		hiCondSinister = 12289,
+		// names the audiometry action deserializer (137) uses
+		UnAidedPacket = hc_UnAided,
+		AidedPacket = hc_Aided1,
+		BinauralPacket = hc_Aided2,
+		UnAided_A = 16384,
+		UnAided_B = 16385,
+		utCondUnaided1 = 16386,
+		utCondUnaided2 = 16387,
+		// names the audiometry data stores (288-296, 533-535) use
+		AID1 = hc_Aided1,
+		AID2 = hc_Aided2
 	}
 
 	public enum MldPresentationMode
 	{
 		S0N0	= 0,
 		SpiN0	= 1,
-		S0Npi	= 2
+		S0Npi	= 2,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		Magnitude = 12288,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Delta = 12289,
+		PresentationFullBoost = 12290,
+		// names the audiometry data stores (288-296, 533-535) use
+		Simultaneous = 3,
+		MaskingGreaterSignal = 4,
+		SignalGreaterMasking = 5
 	}
 	public enum LipReadDisplayMode
 	{
@@ -948,6 +1124,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 	{
 		ShowStandardMessage			= 0,
 		ShowCategory			= 1,
-		NoShow				= 2
+		NoShow				= 2,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		None = 12288
 	}
 }
