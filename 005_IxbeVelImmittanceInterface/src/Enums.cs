@@ -43,7 +43,16 @@ namespace IxbeVel.Immittance.Interface
     ZalriVio,
     Zodilink,
     Capella,
-    Foreign
+    Foreign,
+    // Members of the version the callers use.
+    None,
+    FromBTDevice,
+    FreshDataForRecording,
+    Recording,
+    Manufacturing,
+    Gsi,
+    ZodiacSmallUsb = Zodilink,
+    ZodiacLargeUsb = Capella
   };
 
   public enum DbStepSize
@@ -52,6 +61,14 @@ namespace IxbeVel.Immittance.Interface
     Db2,
     Db5,
     Db10,
+    // Member of the version the callers use.
+    Zero,
+    // Members of the version the callers use.
+    DbStepSize_3dB,
+    L2Db,
+    NotSet,
+    Three,
+    ZeroPointFiveDbStepSize,
   };
 
   /// <summary>
@@ -61,7 +78,9 @@ namespace IxbeVel.Immittance.Interface
   {
     Unspecified,
     Left,
-    Right
+    Right,
+    // Members of the version the callers use.
+    Both,
   }
 
   public enum EndEditingStatus
@@ -98,6 +117,8 @@ namespace IxbeVel.Immittance.Interface
     Seconds40 = 40,
     Seconds50 = 50,
     Seconds60 = 60,
+    // Members of the version the callers use.
+    s30,
   };
 
   public enum IpsiCheckResult
@@ -147,7 +168,9 @@ namespace IxbeVel.Immittance.Interface
     AwaitingAutoStart,
     AwaitingManualTymp,
     YRecorder,
-    ETFP
+    ETFP,
+    // Members of the version the callers use.
+    Tpp,
   }
 
   public enum PlayButtonStateEnum
@@ -187,6 +210,7 @@ namespace IxbeVel.Immittance.Interface
     Plus40,
     Plus45,
     Plus50,
+    // Members of the version the callers use.
   }
 
   public enum ProbeType
@@ -194,6 +218,11 @@ namespace IxbeVel.Immittance.Interface
     None,
     Screener,
     Diagnostic,
+    // Members of the version the callers use.
+    Unknown,
+    Type226,
+    ES3,
+    QuickCheck,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -212,6 +241,51 @@ namespace IxbeVel.Immittance.Interface
     LBN,
     HBN,
     Unknown,
+    // Members of the version the callers use.
+    FivehundredHz = Freq500Hz,
+    OneThousandHz = Freq1kHz,
+    TwoThousandHz = Freq2kHz,
+    FourThousandHz = Freq4kHz,
+    BroadbandNoise = BBN,
+    FourKHz,
+    OneKHz,
+    PinkNoise,
+    SpeechNoise,
+    Tone1000HZIpsiSteadyState,
+    Tone500HzIpsiPulse,
+    Tone500HzIpsiSteadyState,
+    TwoKHz,
+    Acoustic,
+    Bbn,
+    BroadBandNoise,
+    Broadband,
+    Clicking,
+    ContraLateral,
+    HighPassNoise,
+    Hpn,
+    Ips1000Hz,
+    Ips2000Hz,
+    Ips4000Hz,
+    Ips500Hz,
+    Ipsilateral,
+    LowPassNoise,
+    Lpn,
+    NarrowBandNoise_Screen,
+    Pistol,
+    Posterior,
+    Reflex_1k2kHz,
+    Reflex_220Hz_to_1k2kHz,
+    Reflex_520Hz,
+    Sine1000_Screen,
+    Sine2000_Screen,
+    Sine4000_Screen,
+    Sine500_Screen,
+    Tone1000Hz,
+    Tone2000Hz,
+    Tone4000Hz,
+    Tone500Hz,
+    TonePure1000Hz,
+    TonePure500Hz,
   };
 
   public enum ReflexType
@@ -221,6 +295,10 @@ namespace IxbeVel.Immittance.Interface
     Decay,
     YMonitoring,
     Latency,
+    // Members of the version the callers use.
+    Stimulus,
+    ReflexCurve,
+    None,
   }
 
   public enum SequenceStateEnum
@@ -235,13 +313,22 @@ namespace IxbeVel.Immittance.Interface
   public enum SweepDirection
   {
     Positive,
-    Negative
+    Negative,
+    // Members of the version the callers use.
+    SweepForward,
+    TowardPositive,
+    SweepBackward,
+    UpDows,
   }
 
   public enum ThresholdSearch
   {
     Automatic,
-    Manual
+    Manual,
+    // Members of the version the callers use.
+    Regular,
+    ThresholdSearchBracket,
+    Two_Of_Three_Average,
   }
 
   public enum ThresholdVerification
@@ -249,7 +336,11 @@ namespace IxbeVel.Immittance.Interface
     None,
     Repeat,
     DoNextLevel,
-    DoNextTwoLevels
+    DoNextTwoLevels,
+    // Members of the version the callers use.
+    AlwaysVerify,
+    NoThresholdVerification,
+    ThresholdVerificationDown,
   }
 
   /// <summary>

@@ -1234,7 +1234,27 @@ namespace BriteMex.Data.RemHit.RemHit200
         ct_NU = -32767,
         _2cc = ct_2cc, // names Hit200_1/_2 and Rem200 use
         NotDefined = ct_NU,
+        IEC711 = ct_711, // names the VSM/REM probe coupler data (506) use
+        IEC711MOD = 10,
         Undefined = ct_NU,
+        NIL = ct_None, // names IxbeVel.Pmm.GndRecdDataStore uses, in the order of 039 RecdCouplerType
+        Loo_Ben = ct_RealEar,
+        Knon9a = ct_711,
+        HA2 = ct_2cc,
+        IEC318 = ct_FreibKK,
+        A10 = ct_FreibKKK,
+        D3 = ct_User1,
+        D5 = ct_User2,
+        Fl = ct_User3,
+        ctUnknown = 0, // the hearing-aid coupler kinds the REM plug-in's data types (480) name
+        ctHA1OR2 = 10,
+        ctHA3,
+        ctITE,
+        ctITC,
+        ctCIC,
+        ctBTE,
+        ctBody_Coupler,
+        ctRITE,
         // names the HIT standard-test and free-style parsers (318, 317) use
         ctUndefined = ct_NU, ctHA1 = 100, ctHA2 = 101, ctHA4 = 102, ctHA6 = 103, ctRister = 104, ctHA1_Insitu = 105, ctHA3_Insitu = 106,
         HiCouplerTypeUnknown = ct_NU, HcoupA5 = 110, FreedomLenze = 111, GenericCoupler = 112, Plexmold = 113, Cobra6Hc = 114, Cobra6Cc = 115, Cobra42Cc = 116,
@@ -1272,7 +1292,15 @@ namespace BriteMex.Data.RemHit.RemHit200
         fr_DSL_V4_2,
         fr_Custom,
 
-        fr_Undefined = -32767
+        fr_Undefined = -32767,
+
+        // names the REM plug-in's data types (480 TargetRuleConverter) use, paired by its target rules
+        frLinNAF1 = fr_NAL_NL1,
+        frWDRCvar = fr_DSL_V5_0,
+        frNalNL2 = fr_NAL_NL2,
+        frCustomNAL = fr_DSL_V4_2,
+        frX = fr_Custom,
+        frMan = 0,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum THIType
@@ -1356,5 +1384,7 @@ namespace BriteMex.Data.RemHit.RemHit200
         False,
         True,
         Undefined = -32767,
+        BtFalse = False, // names IxbeVel.Pmm.IxteFen uses
+        BtTrue = True,
     }
 }
