@@ -2195,6 +2195,8 @@ namespace BriteMex.Plugin
         /// Undefined.
         /// </summary>
         Undefined = 0x0,
+        // name of the version 424 uses
+        UnspecifiedEar = Undefined,
         /// <summary>
         /// No earChannel.
         /// </summary>

@@ -84,7 +84,9 @@ namespace BriteMex.License
 		HelpWithOption1 = 42,
 		HelpWithOption2 = 43,
 		Procedure = 44,
-		SSNLwithinWRSPresentationSequence = 45
-	}
+		SSNLwithinWRSPresentationSequence = 45,
+        // names of the version 424 uses
+        MultiSpeaker_1_8 = 46, MultiSpeaker_2_1 = 47
+    }
 
 }

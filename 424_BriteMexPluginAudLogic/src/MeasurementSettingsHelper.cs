@@ -3,18 +3,11 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Data.Audiogram.ThiNormalDistributions;
 using BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1;
 using BriteMex.Diagnostics;
 using BriteMex.License;
 using BriteMex.LowLevelUtility;
-using BriteMex.Plugin.Aud.BekesyEarlyReflex;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Languages;
-using BriteMex.Plugin.Aud.Logic.Fitting;
-using BriteMex.Plugin.Aud.Resource;
-using BriteMex.Plugin.GlobalEnums;
-using BriteMex.Plugin.Interfaces;
 using BriteMex.SoundUtility;
 
 namespace BriteMex.Plugin.Aud.Logic

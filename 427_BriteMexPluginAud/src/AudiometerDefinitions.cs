@@ -32,6 +32,8 @@ namespace BriteMex.Plugin.Aud
         // names the demo and manual devices use
         Tone = ManualThreshold, FreeField = 13, AudiometerMode = 14,
 		// name 235's unit-test factory uses
-		Speciale = 15
-	}
+		Speciale = 15,
+        // names of the version 424 uses
+        ABLB = 12288, MLD = 12289
+    }
 }

@@ -22,7 +22,9 @@ namespace BriteMex.Plugin.Aud
         SweepUp,
         SweepDown,
         // names the configuration defaults use
-        Manual = Fixed
+        Manual = Fixed,
+        // names of the version 424 uses
+        Steady = 12288
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -33,7 +35,9 @@ namespace BriteMex.Plugin.Aud
         SupraAural,
         InsertFoamTip,
         InsertEarMould,
-        Mixed
+        Mixed,
+        // names of the version 424 uses
+        Undefined = 12288
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]

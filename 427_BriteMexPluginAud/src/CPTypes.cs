@@ -200,7 +200,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration uses
         AsteraD106 = Astera, IteraD210 = Itera,
         // names the demo and manual devices use
-        Dragon = Dragonfly, IDAGunnar = Demo
+        Dragon = Dragonfly, IDAGunnar = Demo,
+        // names of the version 424 uses
+        AC33 = 12288, AC40 = 12289, DGAudioMouse2 = 12290, SKSlush = 12291
     }
     public enum BasicAudiometerType
     {
@@ -221,7 +223,9 @@ namespace BriteMex.Plugin.Aud
     public enum BoneConductorSelection
     {
         Mastoid,
-        Forehead
+        Forehead,
+        // names of the version 424 uses
+        Tone_100 = 12288
     };
 
     public enum BooleanOperation
@@ -259,7 +263,9 @@ namespace BriteMex.Plugin.Aud
         db4,
         db5,
         // names the configuration defaults use
-        Nine = db1
+        Nine = db1,
+        // names of the version 424 uses
+        EIGHT = 12288, FIFTY = 12289, FOUR = 12290, FOURTY = 12291, SIX = 12292, TEN = 12293, THIRTY = 12294, TWENTY = 12295, TWO = 12296, ZERO = 12297
     }
 
     public enum ExtendedOutputType
@@ -299,7 +305,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration uses
         TenthHertz = 7,
         // names the demo and manual devices use
-        Octave = Standard, AltRes = LowStandard
+        Octave = Standard, AltRes = LowStandard,
+        // names of the version 424 uses
+        TenHz = 12288
     }
 
     public enum FreeFieldOutputSelection

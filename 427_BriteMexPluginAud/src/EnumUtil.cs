@@ -244,7 +244,7 @@ namespace BriteMex.Plugin.Aud
         /// The Demo device counts as an Astera. This is consistent with the help keywords, which
         /// send Demo to the Astera pages.
         /// </summary>
-        public static bool IsAstera(Audiometers audiometer)
+        public static bool IsAstera(this Audiometers audiometer)
         {
             switch (audiometer)
             {
@@ -572,7 +572,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static TransducerGroup GetTransducerGroupFrom(TransducerSelection transducer)
+        public static TransducerGroup GetTransducerGroupFrom(this TransducerSelection transducer)
         {
             switch (transducer)
             {
@@ -1036,7 +1036,7 @@ namespace BriteMex.Plugin.Aud
         /// Maps a stored signal type to a signal. Line-in, CD, WAV and SourceA_2522Hz become
         /// SourceB only when inputChannelNo is 2. A null channel or any other value gives SourceA.
         /// </summary>
-        public static Signal GetSignal(BriteMex.Data.Audiogram.AudCommon.TSignalType signal, int? inputChannelNo = null)
+        public static Signal GetSignal(this BriteMex.Data.Audiogram.AudCommon.TSignalType signal, int? inputChannelNo = null)
         {
             switch (signal)
             {
@@ -1081,7 +1081,7 @@ namespace BriteMex.Plugin.Aud
         /// alone cannot tell them apart, so GetSignal needs the input channel to recover which one
         /// it was.
         /// </summary>
-        public static BriteMex.Data.Audiogram.AudCommon.TSignalType GetSignalType(Signal signal, SoundSource source)
+        public static BriteMex.Data.Audiogram.AudCommon.TSignalType GetSignalType(this Signal signal, SoundSource source)
         {
             switch (signal)
             {
@@ -1236,7 +1236,7 @@ namespace BriteMex.Plugin.Aud
         /// Outputs named "X to Y", the summed and noise outputs, and any value not listed are
         /// treated as binaural.
         /// </summary>
-        public static RoutingSelection GetRouting(BriteMex.Data.Audiogram.AudCommon.TSignalOutput signalOutput)
+        public static RoutingSelection GetRouting(this BriteMex.Data.Audiogram.AudCommon.TSignalOutput signalOutput)
         {
             switch (signalOutput)
             {
@@ -1318,7 +1318,7 @@ namespace BriteMex.Plugin.Aud
         /// Values other than Left, Right and Both fall back to both ears instead of throwing.
         /// GetLeftRightBoth does the same.
         /// </summary>
-        public static RoutingSelection GetRouting(EarStates ear)
+        public static RoutingSelection GetRouting(this EarStates ear)
         {
             switch (ear)
             {
@@ -1443,7 +1443,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static RoutingSelection RightLeft2RoutingSelection(RightLeft rl)
+        public static RoutingSelection RightLeft2RoutingSelection(this RightLeft rl)
         {
             switch (rl)
             {
@@ -2082,7 +2082,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Aided always maps to Aided1. Aided2 can be reached only through the full AidedCondition.
         /// </summary>
-        public static AidedCondition GetAided(AidedConditionSimple simple)
+        public static AidedCondition GetAided(this AidedConditionSimple simple)
         {
             switch (simple)
             {
@@ -2108,7 +2108,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Aided1 and Aided2 both collapse to Aided, so GetAided on the result always gives Aided1.
         /// </summary>
-        public static AidedConditionSimple GetAidedSimple(AidedCondition aided)
+        public static AidedConditionSimple GetAidedSimple(this AidedCondition aided)
         {
             switch (aided)
             {
@@ -2242,7 +2242,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Unlisted conditions fall back to Unaided, in both directions.
         /// </summary>
-        public static BriteMex.Data.Audiogram.AudCommon.THICondition THIConditionFromAidedCondition(AidedCondition condition)
+        public static BriteMex.Data.Audiogram.AudCommon.THICondition THIConditionFromAidedCondition(this AidedCondition condition)
         {
             switch (condition)
             {
@@ -2258,7 +2258,7 @@ namespace BriteMex.Plugin.Aud
         }
         
         
-        public static AidedCondition AidedConditionFromTHICondition(BriteMex.Data.Audiogram.AudCommon.THICondition condition)
+        public static AidedCondition AidedConditionFromTHICondition(this BriteMex.Data.Audiogram.AudCommon.THICondition condition)
         {
             switch (condition)
             {
@@ -2327,7 +2327,7 @@ namespace BriteMex.Plugin.Aud
         /// Handles only Warble, NBN_Stimulus and ISTS. Every other signal throws, so use the
         /// overload that takes a SoundSource for the rest.
         /// </summary>
-        public static BriteMex.Data.Audiogram.AudCommon.TSignalType GetSignalType(Signal signal)
+        public static BriteMex.Data.Audiogram.AudCommon.TSignalType GetSignalType(this Signal signal)
         {
             switch (signal)
             {

@@ -50,7 +50,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         PerWord = WordScoring,
         // names the speech views use
-        Points = 2
+        Points = 2,
+        // names of the version 424 uses
+        Items = 12288, Phonemes = 12289
     }
 
     /// <summary>Allows the user to select score options on the WordListSpirit2</summary>
@@ -68,7 +70,9 @@ namespace BriteMex.Plugin.Aud
         // names the demo and manual devices use
         IncorrectResponses = IncorrectsOnly, PlusMinus = Both,
         // names the speech views use
-        Points = 3
+        Points = 3,
+        // names of the version 424 uses
+        FromIncorrectResponses = 12288, FromWordList = 12289
     }
 
     /// <summary>Allows the user to choose between 1 word at a time to playback or consecutively playback.</summary>

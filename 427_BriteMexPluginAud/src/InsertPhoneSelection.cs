@@ -13,6 +13,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Left.</summary>
         Left,
         // names the configuration defaults use
-        UpperArmStandard = Binaural
+        UpperArmStandard = Binaural,
+        // names of the version 424 uses
+        TDH = 12288, Tubal_IP30 = 12289
     }
 }

@@ -14,5 +14,7 @@ namespace BriteMex.Plugin.Aud
         Medium,
         /// <summary>Loud.</summary>
         Loud,
+        // names of the version 424 uses
+        TooLoud = 12288
     }
 }

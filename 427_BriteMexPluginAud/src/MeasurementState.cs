@@ -20,6 +20,8 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         Run,
         // names the demo and manual devices use
-        IDLE = Stop, Off = Stop, PLAYING = Run
+        IDLE = Stop, Off = Stop, PLAYING = Run,
+        // names of the version 424 uses
+        Continuous = 12288, Idle = 12289
     }
 }

@@ -12,6 +12,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Headset</summary>
         Headset,
         // names the configuration defaults use
-        ActivePatient = Table
+        ActivePatient = Table,
+        // names of the version 424 uses
+        Desktop = 12288
     };
 }

@@ -24,6 +24,8 @@ namespace BriteMex.Plugin.Aud
         Practice,
         // names the configuration uses
         QUICK_SIN_STANDARD = Standard, QUICK_SIN_OMNI = Omni, QUICK_SIN_DIRECTIONAL = Directional, QUICK_SIN_HIGH_FREQUENCY_EMPHASIS = HFE,
-        QUICK_SIN_HIGH_FREQUENCY_EMPHASIS_LOW_PASS = HFELP, QUICK_SIN_PRACTICE = Practice
+        QUICK_SIN_HIGH_FREQUENCY_EMPHASIS_LOW_PASS = HFELP, QUICK_SIN_PRACTICE = Practice,
+        // names of the version 424 uses
+        SNRInQuietBabble = 12288, SNRInQuietWN = 12289
     }
 }

@@ -26,6 +26,8 @@ namespace BriteMex.Plugin.Aud
         Binaural = Left_and_Right, RightOnly = Right, T2L = Left, Sound = Right,
         _HA_2 = Left_and_Right, _SpecialTest = Right,
         // names the configuration uses
-        LeftOnly = Left, LeftRight = Left_and_Right
+        LeftOnly = Left, LeftRight = Left_and_Right,
+        // names of the version 424 uses
+        Contralateral = 12288, Diotic = 12289, Front = 12290, Monaural = 12291
     }
 }

@@ -47,6 +47,8 @@ namespace BriteMex.Plugin.Aud
         Narrowband = NBN_Masking, SpeechSpectrum = SpeechNoise, WarbleTone = Warble, BroadBandNoise = WhiteNoise,
         White = WhiteNoise, OnContinuous = Continous, OnInterrupted = Pulsed, Blue = 22,
         Brown = 23, Gray = 24, Green = 25, FaverStepByStep = 26,
-        OfflineSignal = 27, WarbleFast = 28
+        OfflineSignal = 27, WarbleFast = 28,
+        // names of the version 424 uses
+        File = 12288, FreshNoise = 12289, Left = 12290, Line = 12291, LineIn = 12292, Microphone = 12293, Noise = 12294, Right = 12295, Sweep = 12296, Unknown = 12297
     };
 }

@@ -25,6 +25,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         SoundFile = File,
         // names the demo and manual devices use
-        Cd_Track1 = AudioCD, Cd_Track2 = AudioCD, File_OneChannel = File
+        Cd_Track1 = AudioCD, Cd_Track2 = AudioCD, File_OneChannel = File,
+        // names of the version 424 uses
+        Cd = 12288
     }
 }

@@ -29,5 +29,7 @@ namespace BriteMex.Plugin.Aud
 
         /// <summary>MicMic type of measurement</summary>
         MicMic,
+        // names of the version 424 uses
+        LeftRight_Diotic_File = 12288, LeftRight_Diotic_Microphone = 12289, LeftRight_Diotic_Multichannel = 12290, Microphone_File = 12291, Microphone_Multichannel = 12292, Multichannel = 12293, Multichannel_Microphone = 12294, Noise_Noise = 12295
     };
 }

@@ -14,6 +14,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Five db.</summary>
         db5 = 5,
         // names the configuration defaults use
-        Five = db5, Step5dB = db5, _5 = db5
+        Five = db5, Step5dB = db5, _5 = db5,
+        // names of the version 424 uses
+        One = 12288, Two = 12289
     };
 }

@@ -463,7 +463,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Unlisted types, InsertFoamTip included, show as a foam-tip insert.
         /// </summary>
-        public static ACTransducers4View GetACTransducers4View(TTransType transType)
+        public static ACTransducers4View GetACTransducers4View(this TTransType transType)
         {
             switch (transType)
             {
@@ -584,7 +584,7 @@ namespace BriteMex.Plugin.Aud
         /// Output families map one to one, earbuds included; NoOutput and any other value fall back
         /// to Phone.
         /// </summary>
-        public static TransducerSelection GetTransducer(TSignalOutput signalOutput)
+        public static TransducerSelection GetTransducer(this TSignalOutput signalOutput)
         {
             switch (signalOutput)
             {
@@ -665,7 +665,7 @@ namespace BriteMex.Plugin.Aud
         /// output, any other ear gives that family's binaural output. Earbud and BOA collapse into
         /// their family's outputs, and outputs outside these families are returned unchanged.
         /// </summary>
-        public static TSignalOutput ChangeToSide(TSignalOutput signalOutput, EarStates side)
+        public static TSignalOutput ChangeToSide(this TSignalOutput signalOutput, EarStates side)
         {
             switch (signalOutput)
             {
@@ -1016,7 +1016,7 @@ namespace BriteMex.Plugin.Aud
             return ChangeToSide(signalOutput, GetOtherSide(signalOutput));
         }
 
-        public static bool IsAir(TSignalOutput signalOutput)
+        public static bool IsAir(this TSignalOutput signalOutput)
         {
             return IsPhone(signalOutput) || IsInsert(signalOutput);
         }
@@ -1365,7 +1365,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Outputs with no side and not binaural, such as earbuds, BOA or FreeField, give None.
         /// </summary>
-        public static EarStates GetSide(TSignalOutput signalOutput)
+        public static EarStates GetSide(this TSignalOutput signalOutput)
         {
             if (IsLeft(signalOutput))
             {
@@ -1847,7 +1847,7 @@ namespace BriteMex.Plugin.Aud
         /// signal-type check. Otherwise channel 2 is chosen only when channel 1 is not a stimulus
         /// and channel 2 is; when both or neither are stimuli, channel 1 wins.
         /// </summary>
-        public static Channel GetStimulusChannel(IMeasCond measCond)
+        public static Channel GetStimulusChannel(this IMeasCond measCond)
         {
             if (measCond.IsABLB)
             {
@@ -2104,7 +2104,7 @@ namespace BriteMex.Plugin.Aud
         /// Multi-speaker mode reports the save-as ear as a sound-field output: Left maps to SfLeft,
         /// Both to Binaural, and any other value, including None, to SfRight.
         /// </summary>
-        public static TSignalOutput GetStimulusOutput(IMeasCond measCond)
+        public static TSignalOutput GetStimulusOutput(this IMeasCond measCond)
         {
             if (!measCond.UseMultiSpeaker)
             {

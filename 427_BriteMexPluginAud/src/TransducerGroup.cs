@@ -32,7 +32,9 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         SF,
         // names the configuration uses
-        Air = AC, Bone = BC, Speaker = SF
+        Air = AC, Bone = BC, Speaker = SF,
+        // names of the version 424 uses
+        ER3A = 12288, HDA_200 = 12289
     };
 
     /// <summary>Defines type of transducers.</summary>

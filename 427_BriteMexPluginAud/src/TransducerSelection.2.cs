@@ -23,6 +23,10 @@ namespace BriteMex.Plugin.Aud
         // names the configuration uses
         NoiseSpeaker,
         // names the configuration defaults use
-        Headphone = Phone, TDH39 = Phone, TDH50 = Phone, _Ear_3A = InsertPhone
+        TDH39 = Phone, TDH50 = Phone, _Ear_3A = InsertPhone,
+        // names of the version 424 uses
+        Bone = 12288, ER3A = 12289, HDA_200 = 12290, HDA_300 = 12291, MultiSpeaker = 12292, Sound = 12293, Speaker1 = 12294, Speaker2 = 12295, Speaker3 = 12296, TDH = 12297, Vibration = 12298,
+        // names of the version 424 uses
+        Headphone = 12299
     }
 }

@@ -65,6 +65,8 @@ namespace BriteMex.Plugin.Aud
         BoneLeft = BCMastoid, BoneRight = BCForehead, Speaker1 = FFSpeaker1, Speaker2 = FFSpeaker2,
         Speaker3 = FFSpeaker3, Speaker4 = FFSpeaker4, Speaker5 = FFSpeaker5, Speaker_1 = FFSpeaker1,
         Speaker_2 = FFSpeaker2, Insert_1 = ACInsertLeft, Insert_2 = ACInsertRight, Headphone_1 = ACLFPhoneLeft,
-        Headphone_2 = ACLFPhoneRight, BoneTransducer_1 = BCMastoid, BoneTransducer_2 = BCForehead
+        Headphone_2 = ACLFPhoneRight, BoneTransducer_1 = BCMastoid, BoneTransducer_2 = BCForehead,
+        // names of the version 424 uses
+        BoneConductor100 = 12288, BoneConductor200 = 12289, HpLt = 12290, HpRt = 12291, PhnLt = 12292, PhnRt = 12293, SfSpeaker1 = 12294, SfSpeaker1Right = 12295, SfSpeaker2 = 12296, SfSpeaker2Right = 12297
     }
 }

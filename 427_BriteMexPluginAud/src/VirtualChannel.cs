@@ -25,6 +25,8 @@ namespace BriteMex.Plugin.Aud
 
         // names the command descriptor uses for the members above
         Main = Ch1,
-        Delayed = Ch2
+        Delayed = Ch2,
+        // names of the version 424 uses
+        One = 12288, Two = 12289
     }
 }

@@ -393,8 +393,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
 		stMask = 12293,
 		stNone = st_NoSignal,
-		stSAM = 12294
-	}
+		stSAM = 12294,
+        // names of the version 424 uses
+        npt = 12295, rec_L_R = 12296, soundFile = 12297, streaming_Left = 12298, streaming_Mix = 12299, streaming_Right = 12300
+    }
 
 	public enum TSpeechThresholdType
 	{
@@ -462,8 +464,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		NoiseAndTalkOver = 4096,
 		UserDefined = 4097,
 		// names 414 Data.Configuration uses (codes from 12288 up)
-		PERCENT_75 = 12288
-	};
+		PERCENT_75 = 12288,
+        // names of the version 424 uses
+        aux_Speech = 12289
+    };
 
 	public enum SpeechMeasurementType
 	{
@@ -752,8 +756,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TDH39Headphones = so_AC,
 		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
 		soLeft = so_ACL,
-		soLouder = 12292
-	} ;
+		soLouder = 12292,
+        // names of the version 424 uses
+        sgnout_BC = 12293, sgnout_BinauralEarphone = 12294, sgnout_BinauralHP = 12295, sgnout_BinauralMSpkr = 12296, sgnout_BinauralSpeaker = 12297, sgnout_LeftBC = 12298, sgnout_LeftEarphone = 12299, sgnout_LeftHP = 12300, sgnout_LeftMSpkr = 12301, sgnout_LeftSpeaker = 12302, sgnout_RightBC = 12303, sgnout_RightEarphone = 12304, sgnout_RightHP = 12305, sgnout_RightMSpkr = 12306, sgnout_RightSpeaker = 12307, sgnout_Unknown = 12308, soBoneHighHead = 12309, soHeadphone = 12310, soHighHeadphone1 = 12311, soHighHeadphone2 = 12312, soHighHeadphone4 = 12313, soInsert = 12314
+    } ;
 
 	public enum TPresentType
 	{
@@ -781,8 +787,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		None = pt_NoPresentType,
 		WarbleTone = 4096,
 		// names 416 Data.Configuration uses (codes from 12288 up)
-		Off = pt_NoPresentType
-	} ;
+		Off = pt_NoPresentType,
+        // names of the version 424 uses
+        pres_Alternating = 12288, pres_Burst = 12289, pres_Continuous = 12290, pres_Manual = 12291, pres_PulseInverted = 12292, pres_Pulsed = 12293
+    } ;
 
 	// Inline Transducer types
 
