@@ -1,5 +1,8 @@
 namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums
 {
+    /// <summary>The ear a requirement result is for.</summary>
+    public enum Ear { Left, Right }
+
     /// <summary>Outcome of one required measurement (speech points, tests).</summary>
     public enum RequirementStatus { Ok, Accepted, NotAccepted, Missing, NotMeasured, NotEnough, Exceeded }
 
