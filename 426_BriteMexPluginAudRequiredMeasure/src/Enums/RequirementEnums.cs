@@ -12,6 +12,15 @@ namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums
     /// <summary>State of a required threshold frequency point.</summary>
     public enum ThresholdMeasuredStatus { Ok, Measured, Missing, NotMeasured, NotSupported, OutOfReach, UserConfirmedAccepted }
 
+    /// <summary>Masking check of a threshold or speech point.</summary>
+    public enum ThresholdMaskingStatus { Ok, Accepted, Missing, NotSupported, Aborted, MaskingLevelTooLow, MaskingLevelTooHigh }
+
+    /// <summary>Whether the presentation level of a speech point fits its requirement.</summary>
+    public enum SpeechLevelStatus { None, NotAccepted }
+
+    /// <summary>Whether the word list type of a speech point fits its requirement.</summary>
+    public enum SpeechWordlistTypeStatus { None, NotAccepted }
+
     /// <summary>Transducer check of a threshold point.</summary>
     public enum ThresholdTransducerStatus { Undefined, Not_Accepted, Occlusion_Ucl_Exceeded, WrongModel, WrongSerialNo }
 
