@@ -8,13 +8,13 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
     using System.Windows.Forms;
     using DiContainer;
     using GuiTools;
-    using Platform.Modules.Common.EventProcessing.Interface;
-    using Modules.Immittance.DeviceValues.Interface;
-    using Modules.Immittance.ExternalPort.Interface;
-    using Modules.Immittance.Interface;
-    using Modules.Immittance.MeasurementSettings.Interface;
-    using Modules.Immittance.Presentation.Interface;
-    using Modules.Immittance.TestModel.Interface;
+    using ValdaVan.Modules.Common.EventProcessing.Interface;
+    using IxbeVel.Immittance.DeviceValues.Interface;
+    using IxbeVel.Immittance.ExternalPort.Interface;
+    using IxbeVel.Immittance.Interface;
+    using IxbeVel.Immittance.MeasurementSettings.Interface;
+    using IxbeVel.Immittance.Presentation.Interface;
+    using IxbeVel.Immittance.TestModel.Interface;
     using SettingsAdapters;
     using Utility;
 
