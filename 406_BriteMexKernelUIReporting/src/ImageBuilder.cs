@@ -34,7 +34,7 @@ namespace BriteMex.Kernel.UI.Reporting
 
 		private readonly ActionResolve _actionResolver;
 
-		private static Graphics _graphics = new System.Drawing.Printing.PrinterSettings().CreateMeasurementGraphics();
+		private static Graphics _graphics = CreateMeasurementGraphics();
 
 		public ImageBuilder(
 			IDictionary<string, object> printElementCache,
@@ -103,7 +103,20 @@ namespace BriteMex.Kernel.UI.Reporting
 		{
 			// Printer settings can change between reports, so the measurement graphics are
 			// rebuilt. All ImageBuilder instances share this static field.
-			_graphics = new System.Drawing.Printing.PrinterSettings().CreateMeasurementGraphics();
+			_graphics = CreateMeasurementGraphics();
+		}
+
+		private static Graphics CreateMeasurementGraphics()
+		{
+			try
+			{
+				return new System.Drawing.Printing.PrinterSettings().CreateMeasurementGraphics();
+			}
+			catch (NotImplementedException)
+			{
+				// Mono has no printer measurement graphics: measure on a bitmap instead.
+				return Graphics.FromImage(new Bitmap(1, 1));
+			}
 		}
 
 		public static double PrinterDpiX
