@@ -1,0 +1,87 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BriteMex.Kernel.Adapters.StandaloneAdapter;
+using BriteMex.Kernel.Data.Types;
+using BriteMex.Kernel.Logic.PluginManager;
+using BriteMex.Kernel.UI.Forms;
+using BriteMex.Kernel.UI.Forms.Wizard;
+using BriteMex.Kernel.UI.WpfControls;
+using NUnit.Framework;
+
+namespace Kernel.Tests
+{
+    /// <summary>
+    /// The program's start as ZalriVio.exe's Main makes it: the container window builds KernelMain, whose
+    /// process starts the kernel service, loads plugins.config (its audiometry plug-in may be missing) and
+    /// shows the kernel window. A first start (no wizard.config) runs the configuration wizard first.
+    /// </summary>
+    [TestFixture, RequiresSTA]
+    public class StartTests
+    {
+        static readonly string WizardConfig = Path.Combine(SerializerBase.DefaultSharedPath, "wizard.config");
+
+        static T Find<T>(Control parent) where T : Control
+        {
+            foreach (Control c in parent.Controls)
+            {
+                var found = c as T ?? Find<T>(c);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        static void PumpUntil(Func<bool> done, int seconds = 60)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done() && watch.Elapsed.TotalSeconds < seconds)
+                Application.DoEvents();
+        }
+
+        [Test]
+        public void FirstStartOffersTheWizardThenShowsTheMainWindowWithTheKernelMenus()
+        {
+            File.Delete(WizardConfig);
+            // The client details window at a new session is WPF, which Mono cannot show: the user's
+            // options turn it off (kernel.config, as the options dialog saves it).
+            Directory.CreateDirectory(SerializerBase.DefaultPrivatePath);
+            File.WriteAllText(Path.Combine(SerializerBase.DefaultPrivatePath, "kernel.config"),
+                "<Options xmlns=\"urn:schemas-jaldera-com:kerneloptions\" ShowClientDetails=\"false\" />");
+            string[] wizardPages = null;
+            // The wizard is modal: a timer on this thread closes it, as the user would. (It cannot be
+            // finished while no measurement plug-in is enabled: at least one must stay enabled.)
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var wizard = Application.OpenForms.OfType<WizardFormEx>().FirstOrDefault();
+                if (wizard == null)
+                    return;
+                timer.Stop();
+                wizardPages = new[] { Find<PluginSelectionCtrl>(wizard) }.Select(p => p == null ? null : p.GetType().Name).ToArray();
+                wizard.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).OfType<Button>().Single(b => b.Text == "Cancel").PerformClick();
+            };
+            timer.Start();
+
+            using (var form = new ContainerForm(Launcher.NA, new string[0]))
+            {
+                form.Show();
+                PumpUntil(() => Find<KernelForm>(form) != null && Find<KernelForm>(form).Initialized);
+                timer.Dispose();
+
+                CollectionAssert.AreEqual(new[] { "PluginSelectionCtrl" }, wizardPages);
+                FileAssert.DoesNotExist(WizardConfig);
+                var kernelForm = Find<KernelForm>(form);
+                Assert.IsNotNull(kernelForm);
+                Assert.IsTrue(kernelForm.Visible);
+                // The kernel's menus, which the container merges into its own when a test modality
+                // becomes active (none does while plugins.config's plug-ins are missing).
+                CollectionAssert.AreEqual(new[] { "File", "Edit", "View", "Measurement", "Tools", "Reports", "Help" },
+                    kernelForm.MainMenu.MenuItems.Cast<MenuItem>().Select(m => m.Text.Replace("&", "")).ToArray());
+                form.Close();
+            }
+        }
+    }
+}
