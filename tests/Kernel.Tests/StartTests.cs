@@ -9,6 +9,7 @@ using BriteMex.Kernel.Logic.PluginManager;
 using BriteMex.Kernel.UI.Forms;
 using BriteMex.Kernel.UI.Forms.Wizard;
 using BriteMex.Kernel.UI.WpfControls;
+using BriteMex.Diagnostics;
 using NUnit.Framework;
 
 namespace Kernel.Tests
@@ -39,6 +40,55 @@ namespace Kernel.Tests
             var watch = Stopwatch.StartNew();
             while (!done() && watch.Elapsed.TotalSeconds < seconds)
                 Application.DoEvents();
+        }
+
+        /// <summary>Starts the program as above, closing the wizard; returns the container window.</summary>
+        static ContainerForm Start(out KernelForm kernelForm, params string[] args)
+        {
+            File.Delete(WizardConfig);
+            Directory.CreateDirectory(SerializerBase.DefaultPrivatePath);
+            File.WriteAllText(Path.Combine(SerializerBase.DefaultPrivatePath, "kernel.config"),
+                "<Options xmlns=\"urn:schemas-jaldera-com:kerneloptions\" ShowClientDetails=\"false\" />");
+            var form = new ContainerForm(Launcher.NA, args);
+            using (CloseDialogs(form))
+            {
+                form.Show();
+                PumpUntil(() => Find<KernelForm>(form) != null && Find<KernelForm>(form).Initialized);
+            }
+            kernelForm = Find<KernelForm>(form);
+            return form;
+        }
+
+        /// <summary>Closes every dialog that opens over the main window (as Cancel or OK would).</summary>
+        static Timer CloseDialogs(Form main)
+        {
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f != main && f.Modal).ToArray())
+                    dialog.Close();
+            };
+            timer.Start();
+            return timer;
+        }
+
+        [Test]
+        public void HelpShowSuppressedWarningsEnablesThemAgain()
+        {
+            KernelForm kernelForm;
+            using (var form = Start(out kernelForm))
+            {
+                ExceptionHandler.DisableWarning("StartTests");
+                var help = kernelForm.MainMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text.Replace("&", "") == "Help");
+                using (CloseDialogs(form))
+                {
+                    help.MenuItems.Cast<MenuItem>().Single(m => m.Text.Replace("&", "").StartsWith("Show suppressed warnings")).PerformClick();
+                    PumpUntil(() => false, 3);
+                }
+
+                Assert.IsFalse(ExceptionHandler.IsWarningDisabled("StartTests"));
+                form.Close();
+            }
         }
 
         [Test]
