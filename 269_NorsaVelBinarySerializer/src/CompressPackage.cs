@@ -32,7 +32,12 @@ namespace NorsaVel.BinarySerializer
             /// <summary>
             /// Uncompress in a way that's compatible with BinarySerializer
             /// </summary>
-            UnCompressBinary
+            UnCompressBinary,
+            /// <summary>
+            /// Uncompress one file to standard file system (the name the drivers use)
+            /// </summary>
+            Decompress = UnCompress,
+            decompress = UnCompress
 		}
 
 		private ActionType Action { get; set; }
@@ -173,7 +178,8 @@ namespace NorsaVel.BinarySerializer
 		{
 			try
 			{
-				System.Uri partUri = PackUriHelper.CreatePartUri(new System.Uri(".\\" + Path.GetFileName(fileToAdd), UriKind.Relative));
+				// Named by the file name alone: Mono keeps a ".\\" prefix in the part name, which .NET drops.
+				System.Uri partUri = PackUriHelper.CreatePartUri(new System.Uri(Path.GetFileName(fileToAdd), UriKind.Relative));
 				if (zipFile.PartExists(partUri))
 				{
 					zipFile.DeletePart(partUri);

@@ -9,6 +9,13 @@ namespace IxbeVel.Immittance.Interface.Reflex
 
     Ipsi,
     Contra,
+    // Members of the version the callers use.
+    Ipsilateral = Ipsi,
+    Contralateral = Contra,
+    Internal,
+    MinusTenDecibelAttenuation,
+    StimulusOutputIpsilateral,
+    PulsedBothEars,
   }
 
   /// <summary>

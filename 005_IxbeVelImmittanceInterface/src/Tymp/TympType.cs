@@ -9,7 +9,10 @@ namespace IxbeVel.Immittance.Interface.Tymp
     B,
     C,
     D,
-    E
+    E,
+    // Members of the version the callers use.
+    Deep = AD,
+    Shallow = AS
   }
   /// <summary>
   /// BandG plots both B and G on orthogonal axes, while the other values plot one quantity.
@@ -28,7 +31,10 @@ namespace IxbeVel.Immittance.Interface.Tymp
     Speed200,
     Speed400,
     Speed600,
-    Manual
+    Manual,
+    // Members of the version the callers use.
+    Single,
+    SearchTpp,
   };
   public enum TympQuantity
   { 
