@@ -42,10 +42,20 @@ namespace Kernel.Tests
                 Application.DoEvents();
         }
 
+        /// <summary>
+        /// As after installing: no wizard.config and no DI cache (the program writes dependencyCache.bin at
+        /// its first start from the assemblies beside it).
+        /// </summary>
+        static void FirstStartFiles()
+        {
+            File.Delete(WizardConfig);
+            File.Delete(Path.Combine(BriteMex.Utility.InstalledInfo.BaseDirectory, "dependencyCache.bin"));
+        }
+
         /// <summary>Starts the program as above, closing the wizard; returns the container window.</summary>
         static ContainerForm Start(out KernelForm kernelForm, params string[] args)
         {
-            File.Delete(WizardConfig);
+            FirstStartFiles();
             Directory.CreateDirectory(SerializerBase.DefaultPrivatePath);
             File.WriteAllText(Path.Combine(SerializerBase.DefaultPrivatePath, "kernel.config"),
                 "<Options xmlns=\"urn:schemas-jaldera-com:kerneloptions\" ShowClientDetails=\"false\" />");
@@ -94,7 +104,7 @@ namespace Kernel.Tests
         [Test]
         public void FirstStartOffersTheWizardThenShowsTheMainWindowWithTheKernelMenus()
         {
-            File.Delete(WizardConfig);
+            FirstStartFiles();
             // The client details window at a new session is WPF, which Mono cannot show: the user's
             // options turn it off (kernel.config, as the options dialog saves it).
             Directory.CreateDirectory(SerializerBase.DefaultPrivatePath);
