@@ -69,7 +69,10 @@ namespace IxbeVel.Audiometry.Interface
             [EnumMember]
             SoundField,
             [EnumMember]
-            Unknown
+            Unknown,
+            // names the speech configuration model (304) uses
+            Headphone = Air,
+            Freefield = SoundField
         }
 
         [DataMember]

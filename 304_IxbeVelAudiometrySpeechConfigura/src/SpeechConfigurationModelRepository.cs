@@ -1,7 +1,6 @@
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface;
 using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
-using ValdaVan.Modules.Common.ConfigurationRepository.Interface.ConfigurationJournaling;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 namespace IxbeVel.Audiometry.SpeechConfigurationModel

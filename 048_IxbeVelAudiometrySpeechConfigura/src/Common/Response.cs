@@ -17,6 +17,8 @@ namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common
         [EnumMember]
         CouldNotTest = 3,
         [EnumMember]
-        DidNotTest = 4
+        DidNotTest = 4,
+        // names the speech configuration model (304) uses
+        Undefined = Normal
     }
 }

@@ -13,6 +13,8 @@ namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common
         [EnumMember]
         TimeAsc,
         [EnumMember]
-        TimeDesc
+        TimeDesc,
+        // names the speech configuration model (304) uses
+        SDT
     }
 }

@@ -18,6 +18,12 @@ namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common
         [EnumMember]
         UncomfortableLevel,
         [EnumMember]
-        WordRecognitionScore
+        WordRecognitionScore,
+        // names the speech configuration model (304) uses
+        Other,
+        SDT = SpeechDetectionThreshold,
+        SRT = SpeechRecognisionThreshold,
+        MCL = MostComfortableLevel,
+        UCL = UncomfortableLevel
     }
 }

@@ -12,5 +12,7 @@ namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Event
         FileSystem,
         [EnumMember]
         External,
+        // names the speech configuration model (304) uses
+        Default = FileSystem
     }
 }
