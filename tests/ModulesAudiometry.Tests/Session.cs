@@ -49,6 +49,7 @@ namespace ModulesAudiometry.Tests
             "IxbeVel.Audiometry.LanmeLia.dll", "IxbeVel.Audiometry.ToneModel.dll",
             "IxbeVel.Audiometry.TorviLin.dll", "IxbeVel.Audiometry.SpeechModel.dll",
             "IxbeVel.Audiometry.RenveRel.dll", "IxbeVel.Audiometry.MinorTestsModel.dll",
+            "IxbeVel.Session.GndSessionDataStore.dll", "IxbeVel.Session.SessionModel.dll",
         };
 
         public readonly JalvetroUnityContainer Container;
