@@ -32,6 +32,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
         /// <summary>
         /// Other situations
         /// </summary>
-        Misc
+        Misc,
+        // names 315 GndFileStorage.ToolbarItem uses
+        ReportBuilder
     }
 }

@@ -40,6 +40,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
         /// </summary>
         TimeNewToSave,
         TimeOpenToSaveAs,
-        TimeSaveAsToSaveAs
+        TimeSaveAsToSaveAs,
+        // names 315 GndFileStorage.ToolbarItem uses
+        ReportBuilderFileLoadData
     }
 }
