@@ -1,5 +1,6 @@
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.RequiredMeasurements.Interface;
+using BriteMex.Kernel.RequiredMeasurements.Interface;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
 using Microsoft.Win32;
 using System;
