@@ -19,5 +19,12 @@ namespace IxbeVel.Audiometry.TinnitusPresentation.Interface
         /// The symbol will be a threshold symbol.
         /// </summary>
         ThresholdSymbol,
+        // names the tinnitus presentation (307) uses
+        PitchMatching,
+        PitchMatching_Checked,
+        LoudnessMatching,
+        LoudnessMatching_ToLoudFound,
+        LoudnessMatching_OkFound,
+        Hearing
     }
 }

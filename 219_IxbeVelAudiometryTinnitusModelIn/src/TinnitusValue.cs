@@ -38,7 +38,9 @@ namespace IxbeVel.Audiometry.TinnitusModel.Interface
         Burst,
         Long,
         LongPeriodic,
-        Subjective
+        Subjective,
+        // names the tinnitus presentation (307) uses
+        noiseDat
     } ;
 
     /// <summary>
@@ -57,7 +59,9 @@ namespace IxbeVel.Audiometry.TinnitusModel.Interface
         HasInhibCharMasking = Complete,
         HasInhibChar = Partial,
         NoInhibChar = Absent,
-        NotTested = Undefined
+        NotTested = Undefined,
+        // names the tinnitus presentation (307) uses
+        noDat = Undefined
     } ;
 
     /// <summary>
@@ -77,6 +81,8 @@ namespace IxbeVel.Audiometry.TinnitusModel.Interface
         BeyondLimitAndALittlePlausible = Partial,
         NoBeyondLimitPlausible = None,
         NoBeyondLimitImplausible = Exacerbation,
-        NotTested = Undefined
+        NotTested = Undefined,
+        // names the tinnitus presentation (307) uses
+        noDat = Undefined
     } ;
 }
