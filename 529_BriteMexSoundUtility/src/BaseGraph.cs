@@ -131,7 +131,7 @@ namespace BriteMex.SoundUtility
         /// <summary>
         /// Left and right level in dB (0 is full volume); kept while muted.
         /// </summary>
-        public Volume CurrentVolume
+        public virtual Volume CurrentVolume
         {
             get { return currentVolume; }
             set
@@ -197,6 +197,19 @@ namespace BriteMex.SoundUtility
         }
 
         /// <summary>
+        /// Seeks back to the start; the stop position is kept.
+        /// </summary>
+        public virtual void PositionToStart()
+        {
+            var seeking = graphBuilder as IMediaSeeking;
+            if (seeking != null)
+            {
+                long position = 0;
+                seeking.SetPositions(ref position, 0x1, ref position, 0x0);
+            }
+        }
+
+        /// <summary>
         /// Plays from startPosmSec for durationmSec; a negative duration plays to the end.
         /// </summary>
         public virtual void Run(int startPosmSec, int durationmSec)
@@ -259,7 +272,7 @@ namespace BriteMex.SoundUtility
         /// connected afterwards.
         /// </summary>
         [CLSCompliant(false)]
-        protected void ConnectFilters(IBaseFilter outFilter, int outPinIndex, IBaseFilter inFilter, int inPinIndex, bool checkConnection)
+        protected void ConnectFilters(IBaseFilter outFilter, int outPinIndex, IBaseFilter inFilter, int inPinIndex, bool checkConnection = false)
         {
             IPin outPin, inPin;
             Utils.GetPin(outFilter, _PinDirection.PINDIR_OUTPUT, outPinIndex, out outPin);

@@ -234,7 +234,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Bone		= 1,
 		FreeField	= 2,
 		// names the Aud plug-in (427 and the aud folders) uses
-		Freefield = FreeField
+		Freefield = FreeField,
+		// name 422 ToneMeasurements uses
+		AirPhones = Air
 	}
 
 	public enum TSignalType
@@ -393,6 +395,15 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SpeechMic = st_MIC,
 		StenPulsed = 12288,
 		StenCont = 12289,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		CdTrack1 = 12290,
+		CdTrack2 = 12291,
+		Pulsed = 12292,
+		SteadyState = st_Tone,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		stMask = 12293,
+		stNone = st_NoSignal,
+		stSAM = 12294,
 		// names the audiometry action deserializer (137) uses
 		Narrowband = st_NBN,
 		SpeechIntelligibility = 16384,
@@ -494,7 +505,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		AUX_BODYPARTS = ta_BodyParts,
 		None = ta_NoAUXParm,
 		NoiseAndTalkOver = 4096,
-		UserDefined = 4097
+		UserDefined = 4097,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		PERCENT_75 = 12288
 	};
 
 	public enum SpeechMeasurementType
@@ -545,6 +558,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		DoubleStairsAuditoryVisual = 12294,
 		SingleStairsWords = 12295,
 		SingleStairsSentences = 12296,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		SPIN = 12297,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		ManualMeasurement = 12298,
+		PhoneticallyBalanced50WordList = 12299,
 		// names the audiometry data stores (288-296, 533-535) use
 		TSpeechSDT = SpeechDetectionThreshold,
 		TSpeechSRT = SpeechRecognisionThreshold,
@@ -577,6 +595,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		psDefinedPrimary = 4098,
 		psDefinedPrimaryBC = 4099,
 		psDefinedPrimarySecondary = 4100,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Normal = ps_Unknown,
+		Subthreshold = 12288,
 		// names the audiometry data stores (288-296, 533-535) use
 		NotHeard = ps_NoResponse,
 		nrcNoResponse = ps_NoResponse,
@@ -782,6 +803,21 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 416 Data.Configuration uses (codes from 12288 up)
 		Telephone = 12288,
 		InsertEar = 12289,
+		// names 422 ToneMeasurements uses
+		TDH50PhonesLeftEar = so_ACL,
+		TDH50PhonesRightEar = so_ACR,
+		S1 = 12290,
+		S2 = 12291,
+		FreefieldLeft = so_FFL,
+		FreefieldRight = so_FFR,
+		BC300LeftMastoid = so_BCL,
+		BC300RightMastoid = so_BCR,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Headphones = so_AC,
+		TDH39Headphones = so_AC,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		soLeft = so_ACL,
+		soLouder = 12292,
 		// names the audiometry action deserializer (137) uses
 		ACCondA = so_ACR,
 		ACCondB = so_ACL,
@@ -928,6 +964,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		PhonePlusHF = 4112,
 		SupraAural = 4113,
 		VibrationBinaural = 4114,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		EAR3A = tt_EARTONE3A,
+		TDH39P = tt_TDH39,
+		Normal = tt_Unknown,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		ttHeadphone = tt_TDH39,
 		// names the audiometry action deserializer (137) uses
 		Hda200 = tt_HDA200,
 		BEOTON = tt_Beoton,
@@ -987,6 +1029,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		NotUsed = dw_NodBWeighting,
 		// names the Aud plug-in (427 and the aud folders) uses
 		None = dw_NodBWeighting,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Auto = 12288,
+		Digital = 12289,
 		// names the audiometry action deserializer (137) uses
 		Hl = dw_HTL,
 		// names the audiometry data stores (288-296, 533-535) use
@@ -1027,6 +1072,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Unknown2 = 8192,
 		// names 416 Data.Configuration uses (codes from 12288 up)
 		THICBinarschwelle = 12288,
+		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
+		hiCondSinister = 12289,
 		// names the audiometry action deserializer (137) uses
 		UnAidedPacket = hc_UnAided,
 		AidedPacket = hc_Aided1,
@@ -1045,6 +1092,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		S0N0	= 0,
 		SpiN0	= 1,
 		S0Npi	= 2,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		Magnitude = 12288,
+		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		Delta = 12289,
+		PresentationFullBoost = 12290,
 		// names the audiometry data stores (288-296, 533-535) use
 		Simultaneous = 3,
 		MaskingGreaterSignal = 4,
@@ -1072,6 +1124,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 	{
 		ShowStandardMessage			= 0,
 		ShowCategory			= 1,
-		NoShow				= 2
+		NoShow				= 2,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		None = 12288
 	}
 }

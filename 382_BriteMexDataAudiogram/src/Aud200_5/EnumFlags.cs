@@ -12,14 +12,21 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 	public enum ERAType : Int32
 	{
 		ABR = 0,
-		ASSR = 1
+		ASSR = 1,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		ElectrocochleographyClicks = 12288,
+		// names 414 Data.Configuration uses
+		AuditoryBrainstemResponse = ABR
 	}
 	[TypeConverter(typeof(Aud200_2EnumTypeConverter))]
 	public enum ERAConversionSelection : Int32
 	{
 		None = 0,
 		Default = 1,
-		Custom = 2
+		Custom = 2,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		Clinical = Default,
+		Manual = Custom
 	}
 
 	/// <summary>
@@ -28,7 +35,14 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 	public enum ManualEntryType
 	{
 		Standard = 0,
-		ElectricResponse = 1
+		ElectricResponse = 1,
+		// names 414 Data.Configuration uses (codes from 12288 up)
+		Audiometer = 12288,
+		ERA = ElectricResponse,
+		// no manual entry: the standard audiogram (HasStandardAudiogram asks for None)
+		Other = Standard,
+		None = Standard,
+		NoEntery = Standard
 	}
 	#endregion [ Enumerations ]
 }
