@@ -122,6 +122,14 @@ namespace BriteMex.Kernel.UI.Process
                 var evaluationResults = Service.Save(_fileName, measurementDescription, new MeasurementEvaluationInfo(!Service.RunningMode.ImcServer));
                 
                 if (evaluationResults != null && evaluationResults.Count > 0)
+                    ShowEvaluation(evaluationResults, measurementDescription);
+            }
+            catch (OperationCanceledException) { Canceled = true; }
+		}
+
+        // Apart from StandardSave, so that a save without evaluation results needs no WPF (Mono has none).
+        void ShowEvaluation(System.Collections.Generic.Dictionary<Data.Types.Plugin, EvaluationResult> evaluationResults, string measurementDescription)
+        {
                 {
                     var controls = Service.CollectEvaluationUI(evaluationResults);
 
@@ -211,9 +219,7 @@ namespace BriteMex.Kernel.UI.Process
                         }
                     }
                 }
-            }
-            catch (OperationCanceledException) { Canceled = true; }
-		}
+        }
 
         /// <summary>
         /// Returns true if command was canceled by user.

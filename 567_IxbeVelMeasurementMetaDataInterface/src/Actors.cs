@@ -21,7 +21,7 @@ namespace IxbeVel.MeasurementMetaData.Interface
     /// Who takes part in a session: the user (examiner) and the client.
     /// </summary>
     [Serializable]
-    public class Actors
+    public class Actors : ICloneable
     {
         /// <summary>No actors known (not loaded yet).</summary>
         public static readonly Actors Empty = new Actors();
@@ -65,6 +65,11 @@ namespace IxbeVel.MeasurementMetaData.Interface
         public override string ToString()
         {
             return string.Format("User: {0}, Client: {1}", UserInitials, Client);
+        }
+
+        public object Clone()
+        {
+            return MemberwiseClone();
         }
     }
 

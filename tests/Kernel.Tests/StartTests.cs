@@ -53,12 +53,12 @@ namespace Kernel.Tests
         }
 
         /// <summary>Starts the program as above, closing the wizard; returns the container window.</summary>
-        static ContainerForm Start(out KernelForm kernelForm, params string[] args)
+        internal static ContainerForm Start(out KernelForm kernelForm, string options = "", params string[] args)
         {
             FirstStartFiles();
             Directory.CreateDirectory(SerializerBase.DefaultPrivatePath);
             File.WriteAllText(Path.Combine(SerializerBase.DefaultPrivatePath, "kernel.config"),
-                "<Options xmlns=\"urn:schemas-jaldera-com:kerneloptions\" ShowClientDetails=\"false\" />");
+                "<Options xmlns=\"urn:schemas-jaldera-com:kerneloptions\" ShowClientDetails=\"false\" " + options + " />");
             var form = new ContainerForm(Launcher.NA, args);
             using (CloseDialogs(form))
             {
