@@ -165,12 +165,12 @@ namespace BriteMex.Kernel.Logic.Service
 
         public string UndoCommand
         {
-            get { return _actionHandler.UndoCommandName; }
+            get { return _actionHandler.CanUndo ? _actionHandler.UndoCommandName : null; }
         }
 
         public string RedoCommand
         {
-            get { return _actionHandler.RedoCommandName; }
+            get { return _actionHandler.CanRedo ? _actionHandler.RedoCommandName : null; }
         }
 
         /// <summary>The test modality the next undo belongs to (the kernel switches to it first); null when unknown.</summary>
