@@ -3,6 +3,7 @@ using System.Linq;
 using BriteMex.Data.Impedance100_3;
 using IxbeVel.Immittance.ActionDeserializer.Interface;
 using NUnit.Framework;
+using Tests.Shared;
 
 namespace Imm.Tests
 {
@@ -18,9 +19,9 @@ namespace Imm.Tests
             var record = new ImpedanceSession { DateOfMeasurement = Measured };
             record.TympTests.Add(new TympTest { ProbeToneFrequency = 226, Tpp = -20, StaticAdmittance = 0.7, Ecv = 1.1 });
 
-            using (var session = new Session())
+            using (var session = new ModuleSession("IxbeVel.Immittance.ActionDeserializer.dll"))
             {
-                session.Load(Session.File(SessionTime, Tuple.Create("Impedance_L", Measured, (object)record)));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("Impedance_L", Measured, (object)record)));
 
                 var group = session.Container.Resolve<IGndImmittanceActionSupplier>().GetImmittanceActions().Single();
 

@@ -2,6 +2,7 @@ using System;
 using IxbeVel.Audiometry.MinorTestsModel.Interface;
 using IxbeVel.Audiometry.MinorTestsModel.Interface.Enums;
 using NUnit.Framework;
+using Tests.Shared;
 using Aud200_2 = BriteMex.Data.Audiogram.Aud200_2;
 using Aud200_12XML = BriteMex.Data.Audiogram.Aud200_12XML;
 
@@ -21,9 +22,9 @@ namespace ModulesAudiometry.Tests
             xml.Rinne.Right = Aud200_2.RinneResult.Minus;
             xml.StengerTone.Value = Aud200_2.StengerResult.Minus;
 
-            using (var session = new Session())
+            using (var session = new ModuleSession("IxbeVel.Audiometry.ActionDeserializer.dll", "IxbeVel.Audiometry.RenveRel.dll", "IxbeVel.Audiometry.MinorTestsModel.dll"))
             {
-                session.Load(Session.File(SessionTime, Tuple.Create(Measured, (object)xml)));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("Audiogram", Measured, (object)xml)));
 
                 var repository = session.Container.Resolve<IMinorTestsRepository>();
                 var minorTests = repository.GetReadModel(repository.GetDescriptors()[Measured]).DataSet;

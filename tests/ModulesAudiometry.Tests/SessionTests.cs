@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using IxbeVel.Session.SessionModel.Interface;
 using NUnit.Framework;
+using Tests.Shared;
 
 namespace ModulesAudiometry.Tests
 {
@@ -12,9 +13,9 @@ namespace ModulesAudiometry.Tests
         public void ClientOfTheSessionFileReachesTheSessionReadModel()
         {
             var sessionTime = new DateTime(2021, 3, 4, 9, 0, 0);
-            using (var session = new Session())
+            using (var session = new ModuleSession("IxbeVel.Session.GndSessionDataStore.dll", "IxbeVel.Session.SessionModel.dll"))
             {
-                session.Load(Session.File(sessionTime, new Tuple<DateTime, object>[0]));
+                session.Load(ModuleSession.File(sessionTime));
 
                 var repository = session.Container.Resolve<ISessionRepository>();
                 var client = repository.GetReadModel(repository.GetDescriptors().Single().Value).DataSet.Client;

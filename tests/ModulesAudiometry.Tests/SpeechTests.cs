@@ -4,6 +4,7 @@ using BriteMex.Data.Audiogram.AudCommon;
 using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.SpeechModel.Interface;
 using NUnit.Framework;
+using Tests.Shared;
 using Aud200_9 = BriteMex.Data.Audiogram.Aud200_9;
 using Aud200_11XML = BriteMex.Data.Audiogram.Aud200_11XML;
 using Aud200_12XML = BriteMex.Data.Audiogram.Aud200_12XML;
@@ -38,9 +39,9 @@ namespace ModulesAudiometry.Tests
         [Test]
         public void SpeechAudiogramOfTheSessionReachesTheSpeechReadModel()
         {
-            using (var session = new Session())
+            using (var session = new ModuleSession("IxbeVel.Audiometry.ActionDeserializer.dll", "IxbeVel.Audiometry.TorviLin.dll", "IxbeVel.Audiometry.SpeechModel.dll"))
             {
-                session.Load(Session.File(SessionTime, Tuple.Create(Measured, (object)RightSrt())));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("Audiogram", Measured, (object)RightSrt())));
 
                 var repository = session.Container.Resolve<ISpeechRepository>();
                 var readModel = repository.GetReadModel(repository.GetDescriptors()[Measured]);

@@ -4,7 +4,9 @@ using BriteMex.Data.Audiogram.AudCommon;
 using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.ToneModel.Interface;
 using IxbeVel.Audiometry.ToneModel.Interface.Measurements;
+using IxbeVel.XmlActionSerializer.Interface;
 using NUnit.Framework;
+using Tests.Shared;
 using Aud200_13 = BriteMex.Data.Audiogram.Aud200_13;
 
 namespace ModulesAudiometry.Tests
@@ -37,9 +39,9 @@ namespace ModulesAudiometry.Tests
         [Test]
         public void ToneAudiogramOfTheSessionReachesTheToneReadModel()
         {
-            using (var session = new Session())
+            using (var session = new ModuleSession("IxbeVel.Audiometry.ActionDeserializer.dll", "IxbeVel.Audiometry.LanmeLia.dll", "IxbeVel.Audiometry.ToneModel.dll"))
             {
-                session.Load(Session.File(SessionTime, Tuple.Create(Measured, LeftAirThreshold())));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("Audiogram", Measured, ((IFriendlyConverter)LeftAirThreshold()).Convert())));
 
                 var repository = session.Container.Resolve<IToneRepository>();
                 var readModel = repository.GetReadModel(repository.GetDescriptors()[Measured]);

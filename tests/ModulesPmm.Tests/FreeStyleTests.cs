@@ -3,6 +3,7 @@ using System.Linq;
 using BriteMex.Data.Common;
 using IxbeVel.Pmm.FreeStyleModel.Interface;
 using NUnit.Framework;
+using Tests.Shared;
 using Rem200_8 = BriteMex.Data.RemHit.Rem200_8;
 
 namespace ModulesPmm.Tests
@@ -31,9 +32,9 @@ namespace ModulesPmm.Tests
             rem.FreestyleRefMicDynamicCurves[0].RefMicDynamicR21Curve[0].Low = 500;
             rem.FreestyleRefMicDynamicCurves[0].RefMicDynamicR21Curve[0].High = 700;
 
-            using (var session = new Session("IxbeVel.Pmm.CynoNo.dll", "IxbeVel.Pmm.FreeStyleModel.dll"))
+            using (var session = new ModuleSession("IxbeVel.Pmm.ActionDeserializer.dll", "IxbeVel.Pmm.CynoNo.dll", "IxbeVel.Pmm.FreeStyleModel.dll"))
             {
-                session.Load(Session.File(SessionTime, "REM_L", Tuple.Create(Measured, (IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem)));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("REM_L", Measured, ((IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem).Convert())));
 
                 var repository = session.Container.Resolve<IFreeStyleRepository<FreeStyleLId>>();
                 var test = repository.GetReadModel(repository.GetDescriptors().Single().Value).DataSet;

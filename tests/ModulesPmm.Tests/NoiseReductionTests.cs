@@ -5,6 +5,7 @@ using IxbeVel.Pmm.GndNoiseReductionDataStore.Interface;
 using IxbeVel.Pmm.NoiseReductionModel.Interface;
 using NorsaVel.DataStorage.Interface;
 using NUnit.Framework;
+using Tests.Shared;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using Rem200_8 = BriteMex.Data.RemHit.Rem200_8;
 
@@ -28,9 +29,9 @@ namespace ModulesPmm.Tests
             curve.FreqMeas.FreqCrv[0].Output = 612;
             curve.Timestamp.DateAndTime = Measured;
 
-            using (var session = new Session("IxbeVel.Pmm.GndNoiseReductionDataStore.dll"))
+            using (var session = new ModuleSession("IxbeVel.Pmm.ActionDeserializer.dll", "IxbeVel.Pmm.GndNoiseReductionDataStore.dll"))
             {
-                session.Load(Session.File(SessionTime, "REM_L", Tuple.Create(Measured, (IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem)));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("REM_L", Measured, ((IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem).Convert())));
 
                 NoiseReductionTest restored = null;
                 session.Container.Resolve<IMessenger>().Register<DataUpdatedInDataStorageCommand<NoiseReductionLId, DateTime, NoiseReductionTest>>(this, c => restored = c.DataSet);

@@ -3,6 +3,7 @@ using System.Linq;
 using BriteMex.Data.Common;
 using IxbeVel.Pmm.RearModel.Interface;
 using NUnit.Framework;
+using Tests.Shared;
 using Rem200_8 = BriteMex.Data.RemHit.Rem200_8;
 
 namespace ModulesPmm.Tests
@@ -28,9 +29,9 @@ namespace ModulesPmm.Tests
             rem.RearRefMicDynamicCurves[0].RefMicDynamicR21Curve[0].Low = 600;
             rem.RearRefMicDynamicCurves[0].RefMicDynamicR21Curve[0].High = 700;
 
-            using (var session = new Session("IxbeVel.Pmm.GndRearDataStore.dll", "IxbeVel.Pmm.RearModel.dll"))
+            using (var session = new ModuleSession("IxbeVel.Pmm.ActionDeserializer.dll", "IxbeVel.Pmm.GndRearDataStore.dll", "IxbeVel.Pmm.RearModel.dll"))
             {
-                session.Load(Session.File(SessionTime, "REM_R", Tuple.Create(Measured, (IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem)));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("REM_R", Measured, ((IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem).Convert())));
 
                 var repository = session.Container.Resolve<IRearRepository<RearRId>>();
                 var test = repository.GetReadModel(repository.GetDescriptors().Single().Value).DataSet;

@@ -3,6 +3,7 @@ using System.Linq;
 using BriteMex.Data.RemHit.RemHit200;
 using IxbeVel.Pmm.RecdModel.Interface;
 using NUnit.Framework;
+using Tests.Shared;
 using Rem200_8 = BriteMex.Data.RemHit.Rem200_8;
 
 namespace ModulesPmm.Tests
@@ -27,9 +28,9 @@ namespace ModulesPmm.Tests
             rem.RecdCouplerMeasurementTime.DateAndTime = Measured;
             rem.RECouplerExtension.Timestamp.DateAndTime = Measured;
 
-            using (var session = new Session("IxbeVel.Pmm.GndRecdDataStore.dll", "IxbeVel.Pmm.RecdModel.dll"))
+            using (var session = new ModuleSession("IxbeVel.Pmm.ActionDeserializer.dll", "IxbeVel.Pmm.GndRecdDataStore.dll", "IxbeVel.Pmm.RecdModel.dll"))
             {
-                session.Load(Session.File(SessionTime, "REM_R", Tuple.Create(Measured, (IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem)));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("REM_R", Measured, ((IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem).Convert())));
 
                 var repository = session.Container.Resolve<IRecdRepository<RecdRId>>();
                 var descriptor = repository.GetDescriptors().Single();

@@ -6,6 +6,7 @@ using IxbeVel.Pmm.FendeMex.Interface;
 using IxbeVel.Pmm.ReorModel.Interface;
 using NorsaVel.DataStorage.Interface;
 using NUnit.Framework;
+using Tests.Shared;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using Rem200_8 = BriteMex.Data.RemHit.Rem200_8;
 
@@ -27,9 +28,9 @@ namespace ModulesPmm.Tests
             rem.REOR.FreqCrv[0].Output = 42;
             rem.ReorExtension.Timestamp.DateAndTime = Measured;
 
-            using (var session = new Session("IxbeVel.Pmm.FendeMex.dll"))
+            using (var session = new ModuleSession("IxbeVel.Pmm.ActionDeserializer.dll", "IxbeVel.Pmm.FendeMex.dll"))
             {
-                session.Load(Session.File(SessionTime, "REM_R", Tuple.Create(Measured, (IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem)));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("REM_R", Measured, ((IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem).Convert())));
 
                 ReorTest restored = null;
                 session.Container.Resolve<IMessenger>().Register<DataUpdatedInDataStorageCommand<ReorRId, DateTime, ReorTest>>(this, c => restored = c.DataSet);

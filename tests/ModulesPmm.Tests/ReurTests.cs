@@ -4,6 +4,7 @@ using BriteMex.Data.Common;
 using BriteMex.Data.RemHit.RemHit200;
 using IxbeVel.Pmm.ReurModel.Interface;
 using NUnit.Framework;
+using Tests.Shared;
 using Rem200_8 = BriteMex.Data.RemHit.Rem200_8;
 
 namespace ModulesPmm.Tests
@@ -34,9 +35,9 @@ namespace ModulesPmm.Tests
         [Test]
         public void ReurOfTheSessionReachesTheReurReadModel()
         {
-            using (var session = new Session("IxbeVel.Pmm.TelbeNix.dll", "IxbeVel.Pmm.ReurModel.dll"))
+            using (var session = new ModuleSession("IxbeVel.Pmm.ActionDeserializer.dll", "IxbeVel.Pmm.TelbeNix.dll", "IxbeVel.Pmm.ReurModel.dll"))
             {
-                session.Load(Session.File(SessionTime, "REM_L", Tuple.Create(Measured, (IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)UnaidedResponse())));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("REM_L", Measured, ((IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)UnaidedResponse()).Convert())));
 
                 var repository = session.Container.Resolve<IReurRepository<ReurLId>>();
                 var readModel = repository.GetLatest();

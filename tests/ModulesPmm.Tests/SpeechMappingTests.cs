@@ -5,6 +5,7 @@ using IxbeVel.Pmm.DorreFen.Interface;
 using IxbeVel.Pmm.SpeechMappingModel.Interface;
 using NorsaVel.DataStorage.Interface;
 using NUnit.Framework;
+using Tests.Shared;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 
 namespace ModulesPmm.Tests
@@ -26,9 +27,9 @@ namespace ModulesPmm.Tests
             curveSet.AverageCurve[0] = 600;
             curveSet.AverageCurve[1] = 555;
 
-            using (var session = new Session("IxbeVel.Pmm.DorreFen.dll"))
+            using (var session = new ModuleSession("IxbeVel.Pmm.ActionDeserializer.dll", "IxbeVel.Pmm.DorreFen.dll"))
             {
-                session.Load(Session.File(SessionTime, "OtherMeasurement_L", Tuple.Create(Measured, (object)occlusion)));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("OtherMeasurement_L", Measured, (object)occlusion)));
 
                 SpeechMappingTest restored = null;
                 session.Container.Resolve<IMessenger>().Register<DataUpdatedInDataStorageCommand<SpeechMappingLId, DateTime, SpeechMappingTest>>(this, c => restored = c.DataSet);

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using IxbeVel.Pmm.TubeCalibrationModel.Interface;
 using NUnit.Framework;
+using Tests.Shared;
 using Rem200_8 = BriteMex.Data.RemHit.Rem200_8;
 
 namespace ModulesPmm.Tests
@@ -21,9 +22,9 @@ namespace ModulesPmm.Tests
             rem.TubeCalibration.TubeCalibrationTime.DateAndTime = Calibrated;
             rem.ReferenceMicCalibrationDate = new DateTime(2022, 1, 3);
 
-            using (var session = new Session("IxbeVel.Pmm.GndTubeCalibrationDataStore.dll", "IxbeVel.Pmm.TubeCalibrationModel.dll"))
+            using (var session = new ModuleSession("IxbeVel.Pmm.ActionDeserializer.dll", "IxbeVel.Pmm.GndTubeCalibrationDataStore.dll", "IxbeVel.Pmm.TubeCalibrationModel.dll"))
             {
-                session.Load(Session.File(SessionTime, "REM_L", Tuple.Create(Calibrated, (IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem)));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("REM_L", Calibrated, ((IxbeVel.XmlActionSerializer.Interface.IFriendlyConverter)rem).Convert())));
 
                 var repository = session.Container.Resolve<ITubeCalibrationRepository<TubeCalibrationLId>>();
                 var test = repository.GetReadModel(repository.GetDescriptors().Single().Value).DataSet;

@@ -4,6 +4,7 @@ using IxbeVel.Hit.Interface;
 using IxbeVel.Hit.StandardTestModel.Interface;
 using BriteMex.Data.Common;
 using NUnit.Framework;
+using Tests.Shared;
 using Hit200_2 = BriteMex.Data.RemHit.Hit200_2;
 
 namespace OaeHit.Tests
@@ -31,9 +32,9 @@ namespace OaeHit.Tests
         [Test]
         public void StandardTestOfTheSessionReachesTheStandardTestReadModel()
         {
-            using (var session = new Session("IxbeVel.Hit.ActionDeserializer.dll", "IxbeVel.Hit.JaltaLio.dll", "IxbeVel.Hit.StandardTestModel.dll"))
+            using (var session = new ModuleSession("IxbeVel.Hit.ActionDeserializer.dll", "IxbeVel.Hit.JaltaLio.dll", "IxbeVel.Hit.StandardTestModel.dll"))
             {
-                session.Load(Session.File(SessionTime, "HIT_L", Tuple.Create(Measured, (object)StandardTest())));
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("HIT_L", Measured, (object)StandardTest())));
 
                 var repository = session.Container.Resolve<IStandardTestRepository<StandardTestLId>>();
                 var id = repository.GetDescriptors()[Measured];

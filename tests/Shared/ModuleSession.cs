@@ -8,23 +8,21 @@ using BriteMex.Diagnostics;
 using BriteMex.Kernel.DiContainer;
 using BriteMex.Plugin;
 using IxbeVel.Solnotia.SyraRix.Interface;
-using IxbeVel.XmlActionSerializer.Interface;
 using Jalvetro.Framework.DI.Interface.Initialize;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.Libraries.UnityShell;
 using NUnit.Framework;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
-using Aud200_13 = BriteMex.Data.Audiogram.Aud200_13;
 
-namespace ModulesAudiometry.Tests
+namespace Tests.Shared
 {
     /// <summary>
-    /// The audiometry modules as a program starts them: the container over the module assemblies
-    /// (the kernel's DI container assembly among them for its lazy resolver, given its resolver as
-    /// the kernel's service does), the domain command processor, then a session file loaded through
-    /// the Gnd data handler.
+    /// Modules as a program starts them: the container over the module assemblies (with the kernel's
+    /// DI container assembly for its lazy resolver, given its resolver as the kernel's service does),
+    /// the domain command processor, then a session file loaded through the Gnd data handler.
+    /// Linked into the module test projects.
     /// </summary>
-    class Session : IDisposable
+    class ModuleSession : IDisposable
     {
         class NoResources : IResourceDictionaryRegistrationHandler
         {
@@ -42,23 +40,20 @@ namespace ModulesAudiometry.Tests
             public IEnumerable<object> ResolveComposition(Type type) { return _container.Resolve<Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve>().ResolveComposition(type); }
         }
 
-        static readonly string[] Modules =
+        static readonly string[] Framework =
         {
             "Jalvetro.Framework.DI.dll", "ValdaVan.Modules.Common.EventProcessing.dll", "BriteMex.Kernel.DiContainer.dll",
-            "IxbeVel.Solnotia.SyraRix.dll", "IxbeVel.Audiometry.ActionDeserializer.dll",
-            "IxbeVel.Audiometry.LanmeLia.dll", "IxbeVel.Audiometry.ToneModel.dll",
-            "IxbeVel.Audiometry.TorviLin.dll", "IxbeVel.Audiometry.SpeechModel.dll",
-            "IxbeVel.Audiometry.RenveRel.dll", "IxbeVel.Audiometry.MinorTestsModel.dll",
-            "IxbeVel.Session.GndSessionDataStore.dll", "IxbeVel.Session.SessionModel.dll",
+            "IxbeVel.Solnotia.SyraRix.dll",
         };
 
         public readonly JalvetroUnityContainer Container;
 
-        public Session()
+        /// <param name="modules">The module assemblies (file names in the output folder) besides the framework's.</param>
+        public ModuleSession(params string[] modules)
         {
             var dir = TestContext.CurrentContext.TestDirectory;
             Container = new JalvetroUnityContainer(null);
-            Container.Initialize(new NoResources(), Modules.Select(x => Path.Combine(dir, x)));
+            Container.Initialize(new NoResources(), Framework.Concat(modules).Select(x => Path.Combine(dir, x)));
             Container.AddInstance(OdsTrace.Instance.Logger);
             ((LazyResolver)Container.Resolve<Jalvetro.Framework.DI.Interface.ILazyResolve>()).SetResolver(new Resolver(Container));
             Container.Resolve<IDomainCommandProcessor>();
@@ -77,21 +72,16 @@ namespace ModulesAudiometry.Tests
         const string Plugin = "urn:schemas-jaldera-com:plugin";
 
         /// <summary>
-        /// A session file: the client, then one action per audiometry session of the audiometer
-        /// (its XML form, as the plug-in stores it behind the record), each with its action id.
+        /// A session file: the client, then one action per record (Noah data type, action time and
+        /// the record's XML form, as the plug-in stores it behind the record).
         /// </summary>
-        public static string File(DateTime sessionTime, params Tuple<DateTime, Aud200_13.TAudioSession>[] audiograms)
-        {
-            return File(sessionTime, audiograms.Select(a => Tuple.Create(a.Item1, ((IFriendlyConverter)a.Item2).Convert())).ToArray());
-        }
-
-        public static string File(DateTime sessionTime, params Tuple<DateTime, object>[] audiograms)
+        public static string File(DateTime sessionTime, params Tuple<string, DateTime, object>[] records)
         {
             var p = XNamespace.Get(Plugin);
-            var actions = audiograms.Select(a => new XElement(p + "Action",
+            var actions = records.Select(a => new XElement(p + "Action",
                 new XElement(p + "ActionData", new XAttribute("ActionGroup", Time(sessionTime)),
-                    new XElement(p + "ActionId", new XAttribute("DataType", "Audiogram"), new XAttribute("DateTime", Time(a.Item1)))),
-                new XElement(p + "PublicData", XElement.Parse(Xml(a.Item2)))));
+                    new XElement(p + "ActionId", new XAttribute("DataType", a.Item1), new XAttribute("DateTime", Time(a.Item2)))),
+                new XElement(p + "PublicData", XElement.Parse(Xml(a.Item3)))));
             var file = new XElement(p + "Session", new XAttribute("Date", Time(sessionTime)),
                 new XElement(p + "Actors", new XElement(p + "Client", new XAttribute("Id", "4711"), new XAttribute("FirstName", "Ada"), new XAttribute("LastName", "Lovelace"))),
                 new XElement(p + "Actions", actions));
