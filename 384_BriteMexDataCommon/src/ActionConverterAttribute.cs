@@ -35,7 +35,7 @@ namespace BriteMex.Data.Common
 
 		public override string ToString()
 		{
-			return string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}_{3}",
+			return string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}",
 				ToString(DataType, Part, Format), Version, ModuleId);
 		}
 

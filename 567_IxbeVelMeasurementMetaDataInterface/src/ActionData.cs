@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
+using NorsaVel.NoahDataTypeCodes;
 
 namespace IxbeVel.MeasurementMetaData.Interface
 {
@@ -77,12 +78,13 @@ namespace IxbeVel.MeasurementMetaData.Interface
         }
 
         /// <summary>
-        /// A plain ActionData with the same values, without what a derived class of the
-        /// instance adds, as it is stored.
+        /// A plain ActionData with the same values, its data type without the instance part, as
+        /// it is stored.
         /// </summary>
         public ActionData WithoutInstance()
         {
-            var plain = new ActionData(ActionId, ActionGroup, Format, FormatExt, ModuleId, DeviceType, LastModifiedDate, Description, ReferencedActions);
+            var plainId = new ActionId(DataTypeHelper.DataTypeWithoutInstance(ActionId.DataType), ActionId.DateTime);
+            var plain = new ActionData(plainId, ActionGroup, Format, FormatExt, ModuleId, DeviceType, LastModifiedDate, Description, ReferencedActions);
             plain.WriteProtected = WriteProtected;
             return plain;
         }
