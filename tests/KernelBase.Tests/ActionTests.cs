@@ -79,26 +79,36 @@ namespace KernelBase.Tests
             }
         }
 
+        /// <summary>A questionnaire as 475 keeps it: its kind as the data type's instance part, the answers in the binary form.</summary>
+        static NoahAction Questionnaire(DateTime created)
+        {
+            var answers = new BriteMex.Data.Questionnaire_0_0.QuestionnaireInfo { VersionIdNumber = 1, Payload = "<Answers a='3'/>" };
+            answers.Attributes.Add("Tfi.txt");
+            var type = DataTypeHelper.DataTypeWithInstance(DataType.QuestionnaireInfo, 2);
+            return new NoahAction(new ActionData(new ActionId(type, created), created, 0, 0, 9651, 0, created, "Questionnaire", null), answers);
+        }
+
         [Test]
         public void ASessionIsWrittenAsXml()
         {
-            DateTime created = DateTime.Now;
+            DateTime created = new DateTime(2026, 3, 4, 10, 11, 12);
             var actors = new Actors("AB", new Client("17", "Doe", "Jane", "1970-01-01", Gender.Female));
-            var action = new NoahAction(Header(AudModule, created), new Thresholds { Levels = new[] { 10, 20 } });
 
             var document = new XmlDocument();
             using (var stream = new MemoryStream())
             {
-                ActionListSerializer.Serialize(new[] { action }, actors, created, stream);
+                ActionListSerializer.Serialize(new[] { Questionnaire(created) }, actors, created, stream);
                 stream.Position = 0;
                 document.Load(stream);
             }
 
             var names = new XmlNamespaceManager(document.NameTable);
             names.AddNamespace("z", "urn:schemas-jaldera-com:ZalriVio");
+            names.AddNamespace("q", "urn:schemas-jaldera-com:Questionnaire0_0XML");
             Assert.IsNotNull(document.SelectSingleNode("/z:Session/Actors/Client[Id='17']", names));
-            Assert.AreEqual("Tone audiogram", document.SelectSingleNode("/z:Session/z:Action/ActionData/Description", names).InnerText);
-            Assert.AreEqual("20", document.SelectSingleNode("/z:Session/z:Action/z:Public/Thresholds/Levels/int[2]", names).InnerText);
+            // Stored without the instance part, and the answers in their XML form.
+            Assert.AreEqual("QuestionnaireInfo", document.SelectSingleNode("/z:Session/z:Action/ActionData/ActionId/DataType", names).InnerText);
+            Assert.AreEqual("<Answers a='3'/>", document.SelectSingleNode("/z:Session/z:Action/z:Public/q:QuestionnaireInfo/q:Payload", names).InnerText);
         }
     }
 }
