@@ -16,6 +16,16 @@ namespace BriteMex.Kernel.UI.Process
     {
       KernelForm.FocusTabControl();
 
+      // user32 is Windows only: elsewhere (Mono) the enclosing window is the form that the managed
+      // parent chain ends in.
+      if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+      {
+        KernelForm.Visible = _visible;
+        KernelForm.FindForm().Visible = _visible;
+        KernelForm.ViewState = _visible ? UI.Forms.ViewState.Ready : UI.Forms.ViewState.Hidden;
+        return;
+      }
+
       // Shows or hides the enclosing MDI child or app window, not just the form, so the whole host
       // frame appears or disappears.
       var handle = GetParentMdiChild(KernelForm.Handle);
