@@ -72,6 +72,7 @@ namespace BriteMex.Kernel.UI.WpfControls
             var configuration = service.AllUsersKernelConfiguration;
 
             PluginSelection = new PluginSelectionCtrl();
+            bool pluginListed = false;
             foreach (Plugin plugin in service.Plugins)
             {
                 bool pseudo;
@@ -79,9 +80,13 @@ namespace BriteMex.Kernel.UI.WpfControls
                 try { pseudo = plugin.Implements<IPseudoPlugin>(); } catch (System.IO.IOException) { continue; }
                 if (!pseudo)
                     PluginSelection.AddPlugin(plugin.TypeName, plugin.Meta != null ? plugin.Meta.Text : plugin.TypeName, plugin.Disabled, plugin.CanCreate);
+                pluginListed |= !pseudo;
             }
             PluginSelection.EnsureNoOpenActionsForPluginEvent += (s, e) => e.Result = service.EnsureNoOpenActionsForPlugin(e.PluginTypeName);
-            pages.Add(PluginSelection);
+            // With no plug-in to choose the page has nothing to offer (and its rule that one plug-in
+            // stays enabled could never be met): the wizard starts at the preferences.
+            if (pluginListed)
+                pages.Add(PluginSelection);
 
             Preferences = new OptionsCtrl(service.RunningMode, configuration.SharedFolderPath, SerializerBase.DefaultSharedPath,
                 configuration.CustomReportFolderPath, options.AlternativeClientName);

@@ -24,7 +24,7 @@ namespace Kernel.Tests
     {
         static readonly string WizardConfig = Path.Combine(SerializerBase.DefaultSharedPath, "wizard.config");
 
-        static T Find<T>(Control parent) where T : Control
+        internal static T Find<T>(Control parent) where T : Control
         {
             foreach (Control c in parent.Controls)
             {
@@ -35,7 +35,7 @@ namespace Kernel.Tests
             return null;
         }
 
-        static void PumpUntil(Func<bool> done, int seconds = 60)
+        internal static void PumpUntil(Func<bool> done, int seconds = 60)
         {
             var watch = Stopwatch.StartNew();
             while (!done() && watch.Elapsed.TotalSeconds < seconds)
@@ -59,6 +59,12 @@ namespace Kernel.Tests
             Directory.CreateDirectory(SerializerBase.DefaultPrivatePath);
             File.WriteAllText(Path.Combine(SerializerBase.DefaultPrivatePath, "kernel.config"),
                 "<Options xmlns=\"urn:schemas-jaldera-com:kerneloptions\" ShowClientDetails=\"false\" " + options + " />");
+            return Restart(out kernelForm, args);
+        }
+
+        /// <summary>Starts the program again on the files the last start left (as Main does: a new container and KernelMain).</summary>
+        internal static ContainerForm Restart(out KernelForm kernelForm, params string[] args)
+        {
             var form = new ContainerForm(Launcher.NA, args);
             using (CloseDialogs(form))
             {
@@ -111,8 +117,7 @@ namespace Kernel.Tests
             File.WriteAllText(Path.Combine(SerializerBase.DefaultPrivatePath, "kernel.config"),
                 "<Options xmlns=\"urn:schemas-jaldera-com:kerneloptions\" ShowClientDetails=\"false\" />");
             string[] wizardPages = null;
-            // The wizard is modal: a timer on this thread closes it, as the user would. (It cannot be
-            // finished while no measurement plug-in is enabled: at least one must stay enabled.)
+            // The wizard is modal: a timer on this thread closes it, as the user would.
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
             {
@@ -120,7 +125,7 @@ namespace Kernel.Tests
                 if (wizard == null)
                     return;
                 timer.Stop();
-                wizardPages = new[] { Find<PluginSelectionCtrl>(wizard) }.Select(p => p == null ? null : p.GetType().Name).ToArray();
+                wizardPages = new Control[] { Find<PluginSelectionCtrl>(wizard), Find<OptionsCtrl>(wizard) }.Where(p => p != null).Select(p => p.GetType().Name).ToArray();
                 wizard.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).OfType<Button>().Single(b => b.Text == "Cancel").PerformClick();
             };
             timer.Start();
@@ -131,7 +136,8 @@ namespace Kernel.Tests
                 PumpUntil(() => Find<KernelForm>(form) != null && Find<KernelForm>(form).Initialized);
                 timer.Dispose();
 
-                CollectionAssert.AreEqual(new[] { "PluginSelectionCtrl" }, wizardPages);
+                // Its first page is the preferences: the applications page has no plug-in to offer.
+                CollectionAssert.AreEqual(new[] { "OptionsCtrl" }, wizardPages);
                 FileAssert.DoesNotExist(WizardConfig);
                 var kernelForm = Find<KernelForm>(form);
                 Assert.IsNotNull(kernelForm);

@@ -1,0 +1,78 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using BriteMex.Kernel.Logic.PluginManager;
+using BriteMex.Kernel.UI.Forms;
+using BriteMex.Kernel.UI.WpfControls;
+using NUnit.Framework;
+
+namespace Kernel.Tests
+{
+    /// <summary>
+    /// Job 3: the user's preferences (initials, language, report folder) set on the configuration
+    /// wizard's preferences page, as Tools opens it, are saved and shown again at the next start.
+    /// </summary>
+    [TestFixture, RequiresSTA]
+    public class OptionsTests
+    {
+        /// <summary>Opens Tools &gt; Configuration wizard; <paramref name="use"/> works its preferences page and names the button to press.</summary>
+        static void Wizard(KernelForm kernelForm, Func<OptionsCtrl, string> use)
+        {
+            var tools = kernelForm.MainMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text.Replace("&", "") == "Tools");
+            var timer = new Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var wizard = Application.OpenForms.OfType<WizardFormEx>().FirstOrDefault();
+                if (wizard == null)
+                    return;
+                timer.Stop();
+                var button = use(StartTests.Find<OptionsCtrl>(wizard));
+                wizard.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).OfType<Button>().Single(b => b.Text == button).PerformClick();
+            };
+            timer.Start();
+            tools.MenuItems.Cast<MenuItem>().Single(m => m.Text.Replace("&", "").StartsWith("Configuration wizard")).PerformClick();
+            timer.Dispose();
+            // The wizard's settings are written on a pool thread.
+            StartTests.PumpUntil(() => false, 2);
+        }
+
+        [Test]
+        public void PreferencesSetInTheWizardAreReadBackAtTheNextStart()
+        {
+            string reports = Path.Combine(Path.GetTempPath(), "OptionsTests", "Reports");
+            string initials = null, language = null, reportFolder = null;
+            // The initials are the user's (actors.config); Start clears the options and the configuration.
+            File.Delete(Path.Combine(SerializerBase.DefaultSharedPath, "actors.config"));
+            KernelForm kernelForm;
+            using (var form = StartTests.Start(out kernelForm))
+            {
+                Wizard(kernelForm, page =>
+                {
+                    page.Initials = "QZ";
+                    page.SelectedLanguage = CultureInfo.GetCultureInfo("en");
+                    page.CustomReportFolderPath = reports;
+                    return "Finish";
+                });
+                form.Close();
+            }
+
+            using (var form = StartTests.Restart(out kernelForm))
+            {
+                Wizard(kernelForm, page =>
+                {
+                    initials = page.Initials;
+                    language = page.SelectedLanguage.Name;
+                    reportFolder = page.CustomReportFolderPath;
+                    return "Cancel";
+                });
+                form.Close();
+            }
+
+            Assert.AreEqual("QZ", initials);
+            Assert.AreEqual("en", language);
+            Assert.AreEqual(reports, reportFolder);
+        }
+    }
+}
