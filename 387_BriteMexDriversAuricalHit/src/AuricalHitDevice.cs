@@ -3,7 +3,8 @@ namespace BriteMex.Drivers.AuricalHit
     using Diagnostics;
     using GuiTools;
     using SoundCardIO;
-    using SoundUtility.MixerControl;
+    using SoundUtility;
+    using static SoundUtility.MixerControl;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -871,7 +872,7 @@ namespace BriteMex.Drivers.AuricalHit
             EqualizationResult equalizationResult = EqualizeService.PerformBoxEqualization_161(SupportedDevices.AuricalHit, transducer, signalLevel + 20);
 
             logVerbose("StartBroadbandPinkNoise equalization result: " + equalizationResult.Status);
-            if (equalizationResult.Status != EqualizationResult.Result.Ok)
+            if (equalizationResult.Status != EqualizationStatus.Success)
             {
                 sendErrorStatus(new ApplicationException(equalizationResult.Message));
                 return;

@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Xml.Serialization;
 using BriteMex.Diagnostics;
-using BriteMex.Drivers.UsbHidDevice;
 using BriteMex.GuiTools;
 using BriteMex.Plugin;
 using BriteMex.SoundCardIO;
@@ -34,7 +33,7 @@ namespace BriteMex.Drivers.AuricalHit
 		private IAuricalHitDevice<IDeviceOptions> device;
         string debugName = "NA";
         private bool disposed;
-		private IsoRSeries fftSpectraIsoR = IsoRSeries.IsoRA;
+		private IsoRSeries fftSpectraIsoR = IsoRSeries.IsoR10;
 		private double fftTimeWindowLength = 100;
 		/// <summary>
 		/// Signalled on every enqueue so the dequeuer does not sit out its one-second wait.

@@ -2,7 +2,6 @@ using System;
 
 using BriteMex.SoundUtility;
 using BriteMex.Drivers.PortTypes;
-using BriteMex.Drivers.DeviceTypes;
 using BriteMex.Diagnostics;
 
 namespace BriteMex.Drivers.AuricalHit

@@ -1,5 +1,4 @@
 using BriteMex.Drivers.PortTypes;
-using BriteMex.Drivers.DeviceTypes;
 
 namespace BriteMex.Drivers.AuricalHit
 {
@@ -41,7 +40,7 @@ namespace BriteMex.Drivers.AuricalHit
 
     internal enum ReplyType
     {
-        ACKR, ACKF, DATA, FAIL
+        CONTINUE, ACKF, DATA, FAIL
     }
 
     /// <summary>

@@ -529,7 +529,7 @@ public class CalibrationWizard : IDisposable
 			MeasFftNoiseSqSum = null;
 			MeasFftNoisePeak = null;
 			fftStopWatch = Stopwatch.StartNew();
-			deviceHandler.StartFftSpectra(IsoRSeries.IsoR80, 200.0, TimeWindowType.Flattop_3, applyDbfsCorrection: true, MicrophoneGainStep.Plus18dB);
+			deviceHandler.StartFftSpectra(IsoRSeries.IsoR80, 200.0, TimeWindowType.Flattop_3, autoAdjustCouplerGain: true, MicrophoneGainStep.Plus18dB);
 			break;
 		}
 	}

@@ -48,7 +48,48 @@ namespace BriteMex.Drivers.AuricalHit
 			FftData = fftData;
 		}
 
+		/// <summary>
+		/// Short text for logs. Types without a case give only the type name.
+		/// </summary>
+		public string ToDescString()
+		{
+			string text = null;
+			switch (Type)
+			{
+			case DeviceDataType.DeviceStatus:
+				text = DeviceStatus.ToString();
+				break;
+			case DeviceDataType.InputOutputPoint:
+				text = InputOutputPoint.Input.ToString("F1") + "; " + InputOutputPoint.Output.ToString("F1");
+				break;
+			case DeviceDataType.FrequencyPoint:
+				text = FrequencyPoint.Freq.ToString("F1") + "; " + FrequencyPoint.Input.ToString("F1") + "; " + FrequencyPoint.Output.ToString("F1");
+				break;
+			case DeviceDataType.DistortionPoint:
+				text = DistortionPoint.Freq.ToString("F1") + "; " + DistortionPoint.DistortionPct.ToString("F1");
+				break;
+			// Value and SweepAvgValue read Value.Value, which throws if Value was left null.
+			case DeviceDataType.Value:
+				text = Value.Value.ToString("F1");
+				break;
+			case DeviceDataType.SweepAvgValue:
+				text = Value.Value.ToString("F1");
+				break;
+			// Shows the length of the first channel's FFT.
+			case DeviceDataType.FftData:
+				text = FftData.Ch1Fft.Length.ToString();
+				break;
+			}
+			if (text != null)
+			{
+				return $"{Type} ({text})";
+			}
+			return Type.ToString();
+		}
+
 		public DeviceDataType DeviceDataType { get; private set; }
+		public DeviceDataType Type { get { return DeviceDataType; } }
+		public Tuple<double[], double[]> PairOfValues { get { return Values2; } }
 		public DeviceStatus? DeviceStatus { get; private set; }
         /// <summary>
         /// Still writable after construction, unlike the other members.

@@ -1,7 +1,7 @@
 using System;
 
 using BriteMex.SoundCardIO;
-using BriteMex.SoundCardIO.DspLib;
+using static BriteMex.SoundCardIO.DspLib;
 using BriteMex.Drivers.PortTypes;
 
 namespace BriteMex.Drivers.AuricalHit

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using BriteMex.Drivers.DeviceTypes;
 using BriteMex.Drivers.PortTypes;
 
 namespace BriteMex.Drivers.AuricalHit

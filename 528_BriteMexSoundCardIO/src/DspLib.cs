@@ -46,6 +46,12 @@ namespace BriteMex.SoundCardIO
           return new HannTimeWindow(L);
         case TimeWindowType.FlatTop:
           return new FlatTopTimeWindow(L);
+        case TimeWindowType.Hanning:
+          return new HannTimeWindow(L);
+        case TimeWindowType.Kaiser:
+          return new Kaiser15TimeWindow(L);
+        case TimeWindowType.BlackmanHarris74:
+          return new CosineTermsWindow(L, new List<double>() { 0.40217, -0.49703, 0.09392, -0.00183 }, 0.5, TimeWindowType.BlackmanHarris74);
         default:
           throw new ArgumentException("ConstructTimeWindow Unknown type: " + type.ToString());
       }
@@ -55,7 +61,10 @@ namespace BriteMex.SoundCardIO
     {
       None, Rectangular, Hamming, Blackman, BlackmanHarris, Nuttall4, Tukey, Hann, FlatTop, RectangularNormed,
       // names the Aud file player (419) passes for its equaliser FIR
-      Welch0, Kaiser09
+      Welch0, Kaiser09,
+      // names the HIT driver (387, oae-hit) passes for its spectra
+      Hanning, Kaiser, BlackmanHarris74,
+      Flattop_3 = FlatTop
     }
 
     public interface ITimeWindow
@@ -95,7 +104,9 @@ namespace BriteMex.SoundCardIO
 
     public enum IsoRSeries
     {
-      IsoR10, IsoR20, IsoR40, IsoR80
+      IsoR10, IsoR20, IsoR40, IsoR80,
+      // name the HIT driver (387, oae-hit) reads
+      R10 = IsoR10
     }
 
     private static ReadOnlyCollection<double> calculateRSeries(int ppd)

@@ -34,7 +34,10 @@ namespace BriteMex.SoundUtility
         Ch1 = SPEAKER_FRONT_LEFT,
         // Names 512 SoundControl uses.
         FrontLeft = SPEAKER_FRONT_LEFT,
-        FrontRight = SPEAKER_FRONT_RIGHT
+        FrontRight = SPEAKER_FRONT_RIGHT,
+        // Names 387 AuricalHit uses (oae-hit).
+        Left = SPEAKER_FRONT_LEFT,
+        Right = SPEAKER_FRONT_RIGHT
     }
 
     /// <summary>
@@ -197,6 +200,31 @@ namespace BriteMex.SoundUtility
         public static DSDevice GetCaptureDevice(List<DSDevice> devices, DSDevice captureId)
         {
             return devices.Find(device => CompareDevices(device, captureId, true));
+        }
+
+        /// <summary>
+        /// The render endpoint of the USB sound card with these ids whose name holds the friendly
+        /// name, or null when that card is not attached.
+        /// </summary>
+        public static DSDevice GetRenderDevice(string friendlyName, USB_ID usbId)
+        {
+            return EnumerateRenderDevices().Find(device => device.USB_ID.VID == usbId.VID && device.USB_ID.PID == usbId.PID
+                && device.FriendlyName.IndexOf(friendlyName, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        public static DSDevice GetDefaultRenderDevice()
+        {
+            return DeviceVista.GetDefaultRenderDevice();
+        }
+
+        /// <summary>
+        /// The capture endpoint of the USB sound card with these ids whose name holds the friendly
+        /// name, or null when that card is not attached.
+        /// </summary>
+        public static DSDevice GetCaptureDevice(string friendlyName, USB_ID usbId)
+        {
+            return EnumerateCaptureDevices().Find(device => device.USB_ID.VID == usbId.VID && device.USB_ID.PID == usbId.PID
+                && device.FriendlyName.IndexOf(friendlyName, StringComparison.OrdinalIgnoreCase) >= 0);
         }
 
         /// <summary>

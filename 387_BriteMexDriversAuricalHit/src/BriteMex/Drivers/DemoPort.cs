@@ -31,6 +31,11 @@ namespace BriteMex.Drivers {
 
         }
 
+        public void Connect (object portOptions)
+        {
+            Connect ();
+        }
+
         public DemoPortOptions Options {
             get { return options; }
         }
