@@ -1233,6 +1233,8 @@ namespace BriteMex.Data.RemHit.RemHit200
         ct_User3,
         ct_NU = -32767,
         _2cc = ct_2cc, // names Hit200_1/_2 and Rem200 use
+        EarSimulator = ct_711, // names the HIT plug-in (439, oae-hit) uses
+        Unknown = ct_NU,
         NotDefined = ct_NU,
         IEC711 = ct_711, // names the VSM/REM probe coupler data (506) use
         IEC711MOD = 10,

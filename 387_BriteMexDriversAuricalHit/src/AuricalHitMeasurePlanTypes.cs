@@ -17,7 +17,9 @@ namespace BriteMex.Drivers.AuricalHit
         /// A member's index is not its count; PPO12 has underlying value 3. StartFrequencySweep
         /// takes the count as an int, so convert rather than cast.
         /// </summary>
-        PPO1, PPO3, PPO6, PPO12, PPO24
+        PPO1, PPO3, PPO6, PPO12, PPO24,
+        // names the HIT plug-in (439-442) uses
+        One = PPO1, Three = PPO3, Six = PPO6, Twelve = PPO12, TwentyFour = PPO24
     }
 
     public enum SupportedDevices
@@ -25,7 +27,9 @@ namespace BriteMex.Drivers.AuricalHit
         /// <summary>
         /// NoDevice is the default value, 0, so an unset field means no device.
         /// </summary>
-        NoDevice, AuricalHitDemo, AuricalHit
+        NoDevice, AuricalHitDemo, AuricalHit,
+        // names the HIT plug-in (439-442) uses
+        None = NoDevice, AuricalHitHardwareSimulator = AuricalHitDemo, DEMO_DEVICE = AuricalHitDemo, AURICAL_HIT = AuricalHit
     }
 
     internal enum SoundCardMode

@@ -61,7 +61,9 @@ namespace BriteMex.Drivers.AuricalHit
 		/// <summary>
 		/// The explicit values fix the numbering against the device.
 		/// </summary>
-		FrontSpeaker = 0, BackSpeaker = 1, TeleCoil = 2
+		FrontSpeaker = 0, BackSpeaker = 1, TeleCoil = 2,
+		// names the HIT plug-in (439-442) uses: speaker, back speaker, telecoil pick-up
+		S = FrontSpeaker, BsP = BackSpeaker, P = TeleCoil
 	};
 
 	/// <summary>
@@ -69,7 +71,9 @@ namespace BriteMex.Drivers.AuricalHit
 	/// </summary>
 	public enum Battery
 	{
-		Undefined, NoPresent, Custom, ZA5, ZA10, ZA13, ZA312, ZA675, Me5, Me10, Me13, Me312, Me675, ShortCircuit
+		Undefined, NoPresent, Custom, ZA5, ZA10, ZA13, ZA312, ZA675, Me5, Me10, Me13, Me312, Me675, ShortCircuit,
+		// name the HIT plug-in (439) uses
+		Unknown = Undefined
 	};
 	#endregion Enums
 }
