@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using BriteMex.Drivers.AuricalHit;
-using BriteMex.Drivers.AuricalHit.Ui.MeasureInterface;
 using BriteMex.Utility;
 
 namespace BriteMex.Drivers.AuricalHit.Ui

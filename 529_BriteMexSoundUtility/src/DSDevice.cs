@@ -218,6 +218,24 @@ namespace BriteMex.SoundUtility
         }
 
         /// <summary>
+        /// Whether the default playback endpoint's name holds this name.
+        /// </summary>
+        public static bool IsDeviceDefaultRender(string friendlyName)
+        {
+            DSDevice device = DeviceVista.GetDefaultRenderDevice();
+            return device != null && device.FriendlyName.IndexOf(friendlyName, StringComparison.OrdinalIgnoreCase) >= 0;
+        }
+
+        /// <summary>
+        /// Whether the default recording endpoint's name holds this name.
+        /// </summary>
+        public static bool IsDeviceDefaultCaptureDevice(string friendlyName)
+        {
+            DSDevice device = DeviceVista.GetDefaultCaptureDevice();
+            return device != null && device.FriendlyName.IndexOf(friendlyName, StringComparison.OrdinalIgnoreCase) >= 0;
+        }
+
+        /// <summary>
         /// The capture endpoint of the USB sound card with these ids whose name holds the friendly
         /// name, or null when that card is not attached.
         /// </summary>

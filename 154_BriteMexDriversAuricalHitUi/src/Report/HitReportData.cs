@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BriteMex.Drivers.DeviceTypes;
 using BriteMex.GuiTools;
 using BriteMex.Utility;
 using BriteMex.WpfGraph;

@@ -40,7 +40,10 @@ namespace BriteMex.Drivers.AuricalHit
 	public enum CalibrationTest
 	{
 		TestFront90, TestFront60, TestBack70, TestIoFront1kHz, TestThdFront90, TestNoise,
-		TestRefMicCalibration, TestCouplerMicCalibration, TestFftNoise, None
+		TestRefMicCalibration, TestCouplerMicCalibration, TestFftNoise, None,
+		// names the HIT calibration UI (154) uses
+		FrontPoint90 = TestFront90, FrontPoint60 = TestFront60, BackPoint70 = TestBack70, InOutFrontPoint1kHz = TestIoFront1kHz,
+		THD1kHzISPL = TestThdFront90, Noise = TestNoise, BackgroundNoise = TestFftNoise
 	};
 
 	public enum EqualizationStatus
