@@ -11,7 +11,6 @@ using BriteMex.Data.Audiogram;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Diagnostics;
 using BriteMex.Drivers;
-using BriteMex.Plugin.Aud.Types;
 using BriteMex.SoundCardIO;
 using BriteMex.SoundUtility;
 using Device = BriteMex.Plugin.Device;

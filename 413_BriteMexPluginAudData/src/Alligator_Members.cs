@@ -5,6 +5,7 @@ namespace BriteMex.Plugin.Aud.Data
 	using System;
     using System.Collections.Generic;
     using BriteMex.Drivers;
+    using BriteMex.Drivers.Silabs;
 
 
     /// <summary>

@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading;
 using BriteMex.SoundCardIO;
 using BriteMex.SoundUtility;
-using BriteMex.Plugin.Aud.Data.SoundControl;
 using ValueOutOfRangeException = BriteMex.SoundCardIO.ValueOutOfRangeException;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud;

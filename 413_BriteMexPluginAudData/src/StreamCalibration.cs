@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BriteMex.Drivers;
 using BriteMex.Plugin.Aud;
-using BriteMex.Plugin.Aud.Data.SoundControl;
 using BriteMex.SoundCardIO;
 using BriteMex.SoundUtility;
 using System.Collections.ObjectModel;

@@ -6,7 +6,6 @@ namespace BriteMex.Plugin.Aud.Data
     using System.Linq;
 
     using BriteMex.Data.Audiogram.AudCommon;
-    using BriteMex.Plugin.Aud.Data.SoundControl;
     using BriteMex.SoundCardIO;
     using BriteMex.Utility;
     using BriteMex.Plugin.Aud;
