@@ -23,7 +23,19 @@ namespace BriteMex.Drivers
         AudioStreamBLevel,
         OperatorDesktopMicInputLevel,
         OperatorHeadsetMicInputLevel,
-        PatientMicLevel
+        PatientMicLevel,
+        // aud-ui: names the audiometer driver (413) uses
+        LineInA = ExternalALevel,
+        LineInB = ExternalBLevel,
+        MicHs = OperatorHeadsetMicInputLevel,
+        MicTable = OperatorDesktopMicInputLevel,
+        MonitorSpeakerA = MonitorChan1Level,
+        MonitorSpeakerB = MonitorChan2Level,
+        PrSignal = PatientResponseLevel,
+        StreamingA = AudioStreamALevel,
+        StreamingB = AudioStreamBLevel,
+        TalkBack = PatientMicLevel,
+        TalkForward = OperatorMicOutputLevel,
     }
 
     #region State machine

@@ -64,6 +64,13 @@ namespace BriteMex.Plugin.Aud.Data
         ExternalBInputNoEq      = 13,
         AudioStreamAInputNoEq   = 14,
         AudioStreamBInputNoEq   = 15,
+        // names AlligatorDevice uses
+        Generator1 = SignalGenerator1,
+        Generator2 = SignalGenerator2,
+        SourceAudioStreamA = AudioStreamAInput,
+        SourceAudioStreamB = AudioStreamBInput,
+        SourceAudioStreamLeftA = AudioStreamAInput,
+        SourceAudioStreamLeftB = AudioStreamBInput,
     }
 
     public enum SwitchId

@@ -34,6 +34,14 @@ namespace BriteMex.Plugin.Aud
 		// name 235's unit-test factory uses
 		Speciale = 15,
         // names of the version 424 uses
-        ABLB = 12288, MLD = 12289
+        ABLB = 12288, MLD = 12289,
+        // aud-ui: names the audiometer driver (413) uses
+        SisiTest = Sisi,
+        DliTest = Dli,
+        Intercom = 20480,
+        StimulusBurstTest = 20481,
+        Tisi = 20482,
+        Ts = 20483,
+        UnbalancedMasking = 20484,
     }
 }

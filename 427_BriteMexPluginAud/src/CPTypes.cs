@@ -202,7 +202,11 @@ namespace BriteMex.Plugin.Aud
         // names the demo and manual devices use
         Dragon = Dragonfly, IDAGunnar = Demo,
         // names of the version 424 uses
-        AC33 = 12288, AC40 = 12289, DGAudioMouse2 = 12290, SKSlush = 12291
+        AC33 = 12288, AC40 = 12289, DGAudioMouse2 = 12290, SKSlush = 12291,
+        // aud-ui: names the audiometer driver (413) uses
+        Dual = 20480,
+        Equinox = 20481,
+        Otometer = 20482,
     }
     public enum BasicAudiometerType
     {
@@ -225,7 +229,9 @@ namespace BriteMex.Plugin.Aud
         Mastoid,
         Forehead,
         // names of the version 424 uses
-        Tone_100 = 12288
+        Tone_100 = 12288,
+        // aud-ui: names the audiometer driver (413) uses
+        ForeHead = Forehead,
     };
 
     public enum BooleanOperation
@@ -307,7 +313,9 @@ namespace BriteMex.Plugin.Aud
         // names the demo and manual devices use
         Octave = Standard, AltRes = LowStandard,
         // names of the version 424 uses
-        TenHz = 12288
+        TenHz = 12288,
+        // aud-ui: names the audiometer driver (413) uses
+        FrequencyResolution1kHz = 20480,
     }
 
     public enum FreeFieldOutputSelection

@@ -36,7 +36,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         Short = TimerOn,
         // names the demo and manual devices use
-        Words = TimerOn, CUVA = 3
+        Words = TimerOn, CUVA = 3,
+        // aud-ui: names the audiometer driver (413) uses
+        OnePresentation = 20480,
     }
 
     /// <summary>Defines options for scoring a word list.</summary>
@@ -72,7 +74,9 @@ namespace BriteMex.Plugin.Aud
         // names the speech views use
         Points = 3,
         // names of the version 424 uses
-        FromIncorrectResponses = 12288, FromWordList = 12289
+        FromIncorrectResponses = 12288, FromWordList = 12289,
+        // aud-ui: names the audiometer driver (413) uses
+        WithoutWords = 20480,
     }
 
     /// <summary>Allows the user to choose between 1 word at a time to playback or consecutively playback.</summary>
@@ -85,6 +89,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Play every word in the list consecutively</summary>
         PlayEntireWordList,
         // names the demo and manual devices use
-        Continuous = PlayEntireWordList, Auto = PlaySingleWord
+        Continuous = PlayEntireWordList, Auto = PlaySingleWord,
+        // aud-ui: names the audiometer driver (413) uses
+        Off = 20480,
     }
 }

@@ -22,6 +22,9 @@ namespace BriteMex.Plugin.Aud
         // names the demo and manual devices use
         IDLE = Stop, Off = Stop, PLAYING = Run,
         // names of the version 424 uses
-        Continuous = 12288, Idle = 12289
+        Continuous = 12288, Idle = 12289,
+        // aud-ui: names the audiometer driver (413) uses
+        Finished = 20480,
+        PresentingPreviousData = 20481,
     }
 }

@@ -25,6 +25,14 @@ namespace BriteMex.Plugin.Aud
         SoundOnSisiLow,
         SoundOnSisiHigh,
         // names the demo and manual devices use
-        Off = SoundOff, On = SoundOn, OnWaitingForFreeFieldReflexTestResult = 6
+        Off = SoundOff, On = SoundOn, OnWaitingForFreeFieldReflexTestResult = 6,
+        // aud-ui: names the audiometer driver (413) uses
+        Muted = SoundMutedSignOn,
+        NotAvailable = SoundMutedSignOff,
+        AmModulated = 20480,
+        Pulsed = 20481,
+        Error = 20482,
+        SisiIncremented = SoundOnSisiHigh,
+        SisiMaxIncrements = 20483,
     }
 }

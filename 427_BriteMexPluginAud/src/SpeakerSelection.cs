@@ -19,7 +19,15 @@ namespace BriteMex.Plugin.Aud
         Socket4 = 0x8,
         Socket5 = 0x10,
         // names the configuration uses
-        Speaker1 = FrontLeft, Speaker2 = FrontRight, Speaker3 = Socket3
+        Speaker1 = FrontLeft, Speaker2 = FrontRight, Speaker3 = Socket3,
+        // aud-ui: names the audiometer driver (413) uses
+        Speaker4 = Socket4,
+        Speaker5 = Socket5,
+        Spkr1 = FrontLeft,
+        Spkr2 = FrontRight,
+        Spkr3 = Socket3,
+        Spkr4 = Socket4,
+        Spkr5 = Socket5,
     };
 
     /// <summary>

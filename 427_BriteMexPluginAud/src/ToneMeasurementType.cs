@@ -38,7 +38,9 @@ namespace BriteMex.Plugin.Aud
         // names the demo and manual devices use
         BoneConduction = THR, ManualMeasurement = Manual,
 		// name 422 ToneMeasurements uses for the threshold curves of the masking table
-		Continuous = THR
+		Continuous = THR,
+        // aud-ui: names the audiometer driver (413) uses
+        FreeField = 20480,
 	};
 
 }

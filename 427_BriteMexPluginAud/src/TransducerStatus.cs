@@ -20,6 +20,8 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         OK,
         // names the demo and manual devices use
-        Connected = OK, Ok = OK
+        Connected = OK, Ok = OK,
+        // aud-ui: names the audiometer driver (413) uses
+        PortableCalibration = 20480,
     }
 }

@@ -67,6 +67,14 @@ namespace BriteMex.Plugin.Aud
         Speaker_2 = FFSpeaker2, Insert_1 = ACInsertLeft, Insert_2 = ACInsertRight, Headphone_1 = ACLFPhoneLeft,
         Headphone_2 = ACLFPhoneRight, BoneTransducer_1 = BCMastoid, BoneTransducer_2 = BCForehead,
         // names of the version 424 uses
-        BoneConductor100 = 12288, BoneConductor200 = 12289, HpLt = 12290, HpRt = 12291, PhnLt = 12292, PhnRt = 12293, SfSpeaker1 = 12294, SfSpeaker1Right = 12295, SfSpeaker2 = 12296, SfSpeaker2Right = 12297
+        BoneConductor100 = 12288, BoneConductor200 = 12289, HpLt = 12290, HpRt = 12291, PhnLt = 12292, PhnRt = 12293, SfSpeaker1 = 12294, SfSpeaker1Right = 12295, SfSpeaker2 = 12296, SfSpeaker2Right = 12297,
+        // aud-ui: names the audiometer driver (413) uses
+        Speaker500 = FFSpeaker1,
+        Speaker4000 = FFSpeaker2,
+        Speaker6000 = FFSpeaker3,
+        Speaker10000 = FFSpeaker4,
+        Speaker14000 = FFSpeaker5,
+        TransducerId0 = FFSpeaker1,
+        TransducerId4 = FFSpeaker5,
     }
 }

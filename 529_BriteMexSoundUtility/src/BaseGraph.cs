@@ -15,7 +15,9 @@ namespace BriteMex.SoundUtility
         Paused,
         Running,
         Playing = Running,
-        Stoped = Stopped
+        Stoped = Stopped,
+        // aud-ui: names the audiometer driver (413) uses
+        Idle = Init,
     }
 
     /// <summary>

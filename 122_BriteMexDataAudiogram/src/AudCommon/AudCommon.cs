@@ -440,7 +440,26 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SIGNAL_LONG_PERIODIC = 16414,
 		SIGNAL_SUBJECTIVE = 16415,
         // names of the version 424 uses
-        npt = 12295, rec_L_R = 12296, soundFile = 12297, streaming_Left = 12298, streaming_Mix = 12299, streaming_Right = 12300
+        npt = 12295, rec_L_R = 12296, soundFile = 12297, streaming_Left = 12298, streaming_Mix = 12299, streaming_Right = 12300,
+		// aud-ui: names the audiometer driver (413) uses
+		PureTone = st_Tone,
+		NarrowbandNoise = st_NBN,
+		NarrowbandNoiseStimulus = st_NBN_Stimulus,
+		OperatorMicrophone = st_MIC,
+		Cd = st_CdStream_Stimulus,
+		WavAudio = st_FileStream_Stimulus,
+		WavNoAdaptiveEqAudio = st_FileStream_NoEq,
+		ttISTS = st_ISTS,
+		ttTEN_emIn = st_TEN,
+		File = 20480,
+		SpeechIn = 20481,
+		SensaBW = 20482,
+		WavNoAdaptiveEqFreeSoundFieldAudio = 20483,
+		WavNoAdaptiveEqOneMeterAudio = 20484,
+		ttNoise_FF_On = 20485,
+		ttNoise_IP_On = 20486,
+		tt_FreshenEnv = 20487,
+		Fresh = tt_FreshenEnv,
     }
 
 	public enum TSpeechThresholdType
@@ -573,7 +592,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TSpeechMCL = MostComfortableLevel,
 		TSpeechUCL = UncomfortableLevel,
 		TSpeechDiscriminationInNoise = 16384,
-		TSpeechMeasurementTypeRESERVED2 = 16385
+		TSpeechMeasurementTypeRESERVED2 = 16385,
+		// aud-ui: names the audiometer driver (413) uses
+		FreeField = 20480,
 	}
 
 	public enum TPointStatus
@@ -614,7 +635,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		NoResponse = ps_NoResponse,
 		Unknown = ps_Unknown,
-		Sarting = 16388
+		Sarting = 16388,
+		// aud-ui: names the audiometer driver (413) uses
+		Presenting = 20480,
 	};
 
 	
@@ -845,7 +868,26 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		soLeftAid = 16394,
         // names of the version 424 uses
-        sgnout_BC = 12293, sgnout_BinauralEarphone = 12294, sgnout_BinauralHP = 12295, sgnout_BinauralMSpkr = 12296, sgnout_BinauralSpeaker = 12297, sgnout_LeftBC = 12298, sgnout_LeftEarphone = 12299, sgnout_LeftHP = 12300, sgnout_LeftMSpkr = 12301, sgnout_LeftSpeaker = 12302, sgnout_RightBC = 12303, sgnout_RightEarphone = 12304, sgnout_RightHP = 12305, sgnout_RightMSpkr = 12306, sgnout_RightSpeaker = 12307, sgnout_Unknown = 12308, soBoneHighHead = 12309, soHeadphone = 12310, soHighHeadphone1 = 12311, soHighHeadphone2 = 12312, soHighHeadphone4 = 12313, soInsert = 12314
+        sgnout_BC = 12293, sgnout_BinauralEarphone = 12294, sgnout_BinauralHP = 12295, sgnout_BinauralMSpkr = 12296, sgnout_BinauralSpeaker = 12297, sgnout_LeftBC = 12298, sgnout_LeftEarphone = 12299, sgnout_LeftHP = 12300, sgnout_LeftMSpkr = 12301, sgnout_LeftSpeaker = 12302, sgnout_RightBC = 12303, sgnout_RightEarphone = 12304, sgnout_RightHP = 12305, sgnout_RightMSpkr = 12306, sgnout_RightSpeaker = 12307, sgnout_Unknown = 12308, soBoneHighHead = 12309, soHeadphone = 12310, soHighHeadphone1 = 12311, soHighHeadphone2 = 12312, soHighHeadphone4 = 12313, soInsert = 12314,
+		// aud-ui: names the audiometer driver (413) uses
+		NoSignal = so_NoSignalOutput,
+		AcCap = 20480,
+		AcExtHigh1 = 20481,
+		AcExtHigh2 = 20482,
+		AcFont = 20483,
+		AcHigh = 20484,
+		AcNormHum = 20485,
+		BcForhead = 20486,
+		BcMastoid = 20487,
+		BcMatroid = 20488,
+		FfBoth = 20489,
+		FfFrontal = 20490,
+		FfSurround = 20491,
+		Ins1 = 20492,
+		Ins2 = 20493,
+		Ins3 = 20494,
+		LeftEar = so_ACL,
+		RightEar = so_ACR,
     } ;
 
 	public enum TPresentType
@@ -876,7 +918,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 416 Data.Configuration uses (codes from 12288 up)
 		Off = pt_NoPresentType,
         // names of the version 424 uses
-        pres_Alternating = 12288, pres_Burst = 12289, pres_Continuous = 12290, pres_Manual = 12291, pres_PulseInverted = 12292, pres_Pulsed = 12293
+        pres_Alternating = 12288, pres_Burst = 12289, pres_Continuous = 12290, pres_Manual = 12291, pres_PulseInverted = 12292, pres_Pulsed = 12293,
+		// aud-ui: names the audiometer driver (413) uses
+		Pulsed = pt_Pulse,
     } ;
 
 	// Inline Transducer types
@@ -993,7 +1037,42 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		OTODynPlus = 16389,
 		ER13 = 16390,
 		// names the audiometry data stores (288-296, 533-535) use
-		ttRecorded = 16391
+		ttRecorded = 16391,
+		// aud-ui: names the audiometer driver (413) uses
+		UNKNOWN = tt_Unknown,
+		ttB71 = tt_B71,
+		ttB72 = tt_B72,
+		ttBeoton = tt_Beoton,
+		ttDT48 = tt_DT48,
+		ttHDA200 = tt_HDA200,
+		ttHDA300 = tt_HDA300,
+		ttHolmberg = tt_Holmberg,
+		ttInserts3A = tt_EARTONE3A,
+		ttKossHV1A = tt_KOSS_HV_1A,
+		ttME70 = tt_ME70,
+		ttNB71 = tt_NB71,
+		ttOTOinsert = tt_OTOinsert,
+		ttTDH39 = tt_TDH39,
+		ttTDH49 = tt_TDH49,
+		ttTDH50 = tt_TDH50,
+		ttInserts = tt_InsertsER2,
+		ER2 = 20480,
+		IP30 = 20481,
+		BCL = 20482,
+		EARBUDS = 20483,
+		EARINSERTS = 20484,
+		PREMIUM95 = 20485,
+		SOUNDFIELDLEFT = 20486,
+		TIPHONEINSERTS = 20487,
+		ttDD45 = 20488,
+		ttDD45_FF = 20489,
+		ttInsert = 20490,
+		ttInsertCalbr = 20491,
+		ttInsertRetest = 20492,
+		ttInsert_485 = 20493,
+		ttInsert_485calbr = 20494,
+		ttTDH39_78_24_53 = 20495,
+		ttTDH39_pnula = 20496,
 	}
 
 
@@ -1108,7 +1187,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		Simultaneous = 3,
 		MaskingGreaterSignal = 4,
-		SignalGreaterMasking = 5
+		SignalGreaterMasking = 5,
+		// aud-ui: names the audiometer driver (413) uses
+		Ipsi = 20480,
 	}
 	public enum LipReadDisplayMode
 	{
