@@ -2162,7 +2162,7 @@ namespace BriteMex.Plugin.Aud.Data
                                                   : e.Full.MeasCond.SignalType2;
             var soc = MeasCondHelper.GetStimulusOutput(e.Full.MeasCond).SignalOutputToSocket(e.Full.MeasCond.BoneConductorSelection);
 
-            GetToneAndSpeechCalibration(soc);
+            GetToneAndSpeechCalibration((SocketId)soc);
             StreamSignal signal = new StreamSignal(streamingSignalType);
             if (!UseStreaming(channel, e.Full, AlligatorSharedMembers))
             {
@@ -2243,7 +2243,7 @@ namespace BriteMex.Plugin.Aud.Data
                         if (needNewFile || (streamingDriver.State != PlayState.Idle))
                         {
                             _delayedStreamingSettingsApplying = true;  // this parameter is set like this, causing the - rather obscure - strange behavior that fakeoffset influences DelayedStreamingSettings.  
-                            GetToneAndSpeechCalibration(soc);
+                            GetToneAndSpeechCalibration((SocketId)soc);
 
                             // The channel is muted before its stream is restarted, and the 300 ms
                             // wait gives the device time to act. ch1OnChange and ch2OnChange make

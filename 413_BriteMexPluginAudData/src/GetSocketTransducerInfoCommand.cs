@@ -40,7 +40,7 @@ namespace BriteMex.Plugin.Aud.Data
         {
             get
 			{
-                return TheAlligatorSharedMembers.transducerInfo[this.socketId];
+                return TheAlligatorSharedMembers.transducerInfo[(Transducers)this.socketId];
 			}
         }
     }

@@ -14,7 +14,7 @@ using Audiogram = BriteMex.Data.Audiogram;
 
 namespace BriteMex.Plugin.Aud.Data
 {
-    public class SetMeasurementSettingsCommand : AlligatorCommand, ISetMeasurementSettingsCommand
+    public class SetMeasurementSettingsCommand : AlligatorCommand, ISetMeasurementSettingsCommand, IHasDeviceInfo
     {
         public SetMeasurementSettingsCommand()
         {

@@ -119,7 +119,7 @@ namespace BriteMex.Plugin.Aud.Data
             audSoundControl.PlayToEndOfStream = true;
             audSoundControl.EqualizerOn = false;
 
-            IMeasCond measCond = measurementSettings.MeasCond;
+            BriteMex.Plugin.Aud.IMeasCond measCond = measurementSettings.MeasCond;
 
             double streamRms_dB = StreamFresh.GetRms_dB(frequency);
             double gain_dB = StreamCalibration.GetToneGain_dB(

@@ -44,7 +44,7 @@ namespace BriteMex.Plugin.Aud.Data
         public static Tuple<double, double> GetBand(double frequency, ISignalBandwidths signalBandWidths)
         {
             List<double> actualSignalBandWidths = signalBandWidths.Widths
-                .Select(w => w.Frequency).ToList();
+                .Select(w => (double)w.Frequency).ToList();
 
             List<double> actualPercentages = signalBandWidths.Widths
                 .Select(w => (double)w.Percent).ToList();

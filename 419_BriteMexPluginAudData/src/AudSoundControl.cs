@@ -10,7 +10,7 @@ namespace BriteMex.Plugin.Aud.Data
     /// audiometer. Instances are kept by key (e.g. "Device") so that the views reach the one the
     /// device uses.
     /// </summary>
-    public class AudSoundControl : IAudSoundControl, IDisposable
+    public partial class AudSoundControl : IAudSoundControl, IDisposable
     {
         private static readonly Dictionary<string, AudSoundControl> instances = new Dictionary<string, AudSoundControl>();
 
@@ -222,6 +222,7 @@ namespace BriteMex.Plugin.Aud.Data
             while (graph != null && graph.State == PlayState.Playing)
             {
                 System.Threading.Thread.Sleep(20);
+                PulsingDuringBlockingMethods?.Invoke(this, EventArgs.Empty);
             }
         }
 

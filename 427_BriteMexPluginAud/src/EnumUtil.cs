@@ -626,7 +626,7 @@ namespace BriteMex.Plugin.Aud
         /// Forehead gives the forehead transducer and any other value gives the mastoid one.
         /// Left-to-right combined outputs map to their left socket.
         /// </summary>
-        public static Transducers SignalOutputToSocket(BriteMex.Data.Audiogram.AudCommon.TSignalOutput signalOutput, BoneConductorSelection boneConductor)
+        public static Transducers SignalOutputToSocket(this BriteMex.Data.Audiogram.AudCommon.TSignalOutput signalOutput, BoneConductorSelection boneConductor)
         {
             switch (signalOutput)
             {

@@ -23,6 +23,10 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         Custom,
         // names the demo and manual devices use
-        TransSpeciTrueRetspl = 3
+        TransSpeciTrueRetspl = 3,
+        // aud-ui: names the audiometer driver (413) uses
+        Ansi = ANSI,
+        Iec = IEC,
+        Japan = 20480,
     }
 }

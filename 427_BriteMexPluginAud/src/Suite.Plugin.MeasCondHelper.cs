@@ -2153,7 +2153,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Multi-speaker mode has no single stimulus transducer, so Unknown is returned.
         /// </summary>
-        public static TTransType GetStimulusTransducer(IMeasCond measCond)
+        public static TTransType GetStimulusTransducer(this IMeasCond measCond)
         {
             if (measCond.UseMultiSpeaker)
             {
