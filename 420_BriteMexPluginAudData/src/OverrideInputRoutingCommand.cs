@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
 using BriteMex.Drivers;
 
 namespace BriteMex.Plugin.Aud.Data

@@ -3,8 +3,6 @@ namespace BriteMex.Plugin.Aud.Data
     using System;
     using BriteMex.Diagnostics;
     using BriteMex.Drivers;
-    using BriteMex.Drivers.DeviceTypes;
-    using BriteMex.Plugin.Aud.Types;
 
     public struct AcLimits
     {

@@ -1,4 +1,3 @@
-using BriteMex.Plugin.Aud.Types;
 
 namespace BriteMex.Plugin.Aud.Data
 {

@@ -1,7 +1,6 @@
 using System;
 using BriteMex.Data.Audiogram;
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Plugin.Aud.AlligatorCommon;
 
 namespace BriteMex.Plugin.Aud.Data
 {

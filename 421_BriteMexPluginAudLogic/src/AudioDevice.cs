@@ -5,6 +5,7 @@ using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Utility;
 using Client = IxbeVel.MeasurementMetaData.Interface.Client;
+using VuDataEventArgs = BriteMex.Plugin.Aud.Data.VuDataEventArgs;
 using BriteMex.Diagnostics;
 using BriteMex.License;
 using System;

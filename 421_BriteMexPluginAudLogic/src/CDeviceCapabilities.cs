@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BriteMex.Drivers;
-using BriteMex.Plugin.Aud.Properties;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Data.Itera;
 

@@ -8,6 +8,7 @@ namespace BriteMex.Plugin.Aud.Logic
     using BriteMex.Diagnostics;
     using BriteMex.Drivers;
     using BriteMex.License;
+    using BriteMex.Data.License;
     using BriteMex.LowLevelUtility;
     using BriteMex.Plugin.Aud.Data;
     using BriteMex.Plugin.Aud.Logic;

@@ -9,7 +9,6 @@ using System.Threading;
 using BriteMex.Drivers;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Data.Itera;
-using BriteMex.Plugin.Aud.Properties;
 using BriteMex.Diagnostics;
 namespace BriteMex.Plugin.Aud.Logic
 {
@@ -77,7 +76,7 @@ namespace BriteMex.Plugin.Aud.Logic
         /// </summary>
         /// <param name="knownDevices">The known devices.</param>
         /// <returns>The options of the demo devices not contained in the known devices.</returns>
-        public IEnumerable<DeviceOptions> GetMissingDemoDevices(Suite.Plugin.Aud.Data.Configuration.DeviceList knownDevices)
+        public IEnumerable<DeviceOptions> GetMissingDemoDevices(BriteMex.Plugin.Aud.Data.Configuration.DeviceList knownDevices)
         {
             // Avoid duplication of demo device entries if the user uses a settings version old enough to miss one or more demo devices
             List<DeviceOptions> res = new List<DeviceOptions>();
