@@ -12,5 +12,8 @@ namespace BriteMex.Drivers
 		// Names 508 SparcRemDevice uses: the Sparc ("AURICAL Aud") and Dragonfly (A450 firmware) controllers.
 		EZ_C = AURICAL_AUD,
 		EZ_C_A450 = A450,
+		// aud-ui: names the Sparc/Dragonfly driver (420) uses
+		Sparc = AURICAL_AUD,
+		Dragonfly = A450,
 	}
 }

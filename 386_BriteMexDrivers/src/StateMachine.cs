@@ -36,6 +36,8 @@ namespace BriteMex.Drivers
         StreamingB = AudioStreamBLevel,
         TalkBack = PatientMicLevel,
         TalkForward = OperatorMicOutputLevel,
+        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        RefMicOut = 13,
     }
 
     #region State machine

@@ -86,7 +86,18 @@ namespace BriteMex.License
 		Procedure = 44,
 		SSNLwithinWRSPresentationSequence = 45,
         // names of the version 424 uses
-        MultiSpeaker_1_8 = 46, MultiSpeaker_2_1 = 47
+        MultiSpeaker_1_8 = 46, MultiSpeaker_2_1 = 47,
+        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        FlexLine = 20480,
+        GnData = 20481,
+        HighFrequency = 20482,
+        LivePureTones = 20483,
+        Masking = 20484,
+        OAE = 20485,
+        OTC = 20486,
+        Refit = 20487,
+        SDAC = 20488,
+        TestSuite = 20489,
     }
 
 }

@@ -91,6 +91,10 @@ namespace BriteMex.Plugin.Aud.Data
         Swich13NotUsed          = 13,
         ForceMonoInsert         = 14,
         AkrxReplyEnable         = 15,
-        LevelLock               = 16
+        LevelLock               = 16,
+        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        AirBoneClick = 17,
+        RefMicOut = 18,
+        SigBypDspOn = 19,
     }
 }

@@ -37,6 +37,11 @@ namespace BriteMex.Plugin.Aud.Data
         FreeField               = 4,
         FreeFieldMulti          = 5,
         BoneForehead            = 6,
+        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        Left = ACHighFreq,
+        Right = ACLowFreq,
+        Transducer3 = Insert,
+        PortableSpeech = 7,
     }
 
     // Use AttenuatorValue instead...

@@ -1,5 +1,6 @@
 using System;
 using BriteMex.Data.Audiogram;
+using AudCommon = BriteMex.Data.Audiogram.AudCommon;
 using System.IO;
 using BriteMex.Diagnostics;
 using System.Collections.Generic;

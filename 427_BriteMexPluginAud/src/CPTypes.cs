@@ -207,6 +207,9 @@ namespace BriteMex.Plugin.Aud
         Dual = 20480,
         Equinox = 20481,
         Otometer = 20482,
+        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        CYROTIA_DRAGONFLY_A450 = Dragonfly,
+        CYROTIA_DRAGONFLY_CLASSIC = Sparc,
     }
     public enum BasicAudiometerType
     {

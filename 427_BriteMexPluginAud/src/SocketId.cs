@@ -41,6 +41,14 @@ namespace BriteMex.Plugin.Aud
 
         FFSpeaker4      = 12,
 
-        FFSpeaker5      = 13
+        FFSpeaker5      = 13,
+        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        NoiseBam = 20480,
+        PortableSpeech = 14,
+        PortableSpeechNbn = 15,
+        ReceptorFreefield = 20483,
+        ReceptorMastoid = 20484,
+        Stimulus = 20485,
+        TalkforwardDm = 20486,
     };
 }

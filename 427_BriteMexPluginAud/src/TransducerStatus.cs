@@ -23,5 +23,7 @@ namespace BriteMex.Plugin.Aud
         Connected = OK, Ok = OK,
         // aud-ui: names the audiometer driver (413) uses
         PortableCalibration = 20480,
+        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        TransducertypeNotCalibrated = 20481,
     }
 }

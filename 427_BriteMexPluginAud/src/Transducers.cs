@@ -76,5 +76,7 @@ namespace BriteMex.Plugin.Aud
         Speaker14000 = FFSpeaker5,
         TransducerId0 = FFSpeaker1,
         TransducerId4 = FFSpeaker5,
+        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        S2 = FFSpeaker2,
     }
 }

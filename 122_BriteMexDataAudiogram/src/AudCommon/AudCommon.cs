@@ -1073,6 +1073,13 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ttInsert_485calbr = 20494,
 		ttTDH39_78_24_53 = 20495,
 		ttTDH39_pnula = 20496,
+		// aud-ui: names the Sparc/Dragonfly driver (420) uses
+		B71_Mastoid = tt_B71,
+		EAR3_3A = tt_EARTONE3A,
+		ME70_RSPL = tt_ME70,
+		OTO_Insert = tt_OTOinsert,
+		PD_95 = PREMIUM95,
+		ME70_NBN = tt_NB71,
 	}
 
 
