@@ -15,6 +15,7 @@ using BriteMex.Plugin.Aud.Data.Itera.Properties;
 using BriteMex.Plugin.Aud.Data.Serial;
 using System.ComponentModel;
 using Timer=System.Timers.Timer;
+using TraceLevel = System.Diagnostics.TraceLevel;
 using BriteMex.Diagnostics;
 
 namespace BriteMex.Plugin.Aud.Data

@@ -2,9 +2,11 @@
 
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Diagnostics;
+using BriteMex.Drivers;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 
@@ -260,7 +262,7 @@ namespace BriteMex.Plugin.Aud.Data
       tonePoint.Freq1 = (short)frequency;
       tonePoint.Freq2 = (short)frequency;
 
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Frequency=" + frequency.ToString(CultureInfo.InvariantCulture));
       OnMeasurementSettingsChanged();
     }
@@ -278,7 +280,7 @@ namespace BriteMex.Plugin.Aud.Data
       if (level2 == -10)
         level2 = -10000;
 
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Intensity (ch1,ch2) =" + level1.ToString(CultureInfo.InvariantCulture) + ","+ level2.ToString(CultureInfo.InvariantCulture));
       // Real levels outside -450 to 1500 tenths (-45 to 150 dB) are reported as error 200, but the
       // values are still stored below.
@@ -317,7 +319,7 @@ namespace BriteMex.Plugin.Aud.Data
       speechPoint.Intensity1 = tonePoint.Intensity1;
       speechPoint.Intensity2 = tonePoint.Intensity2;
 
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Intensity (stimulus,masking) =" + tonePoint.Intensity1.Value.ToString(CultureInfo.InvariantCulture) + "," + tonePoint.Intensity2.Value.ToString(CultureInfo.InvariantCulture));
       OnMeasurementSettingsChanged();
     }
@@ -361,7 +363,7 @@ namespace BriteMex.Plugin.Aud.Data
       // These casts are used only for trace output; the switches below work on the raw ints.
       var in1 = (SignalType)input1;
       var in2 = (SignalType)input2;
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Signal type (ch1,ch2) =" + in1 + ", " + in2);
 
       var stimulusChannel = Channel.One;
@@ -394,7 +396,7 @@ namespace BriteMex.Plugin.Aud.Data
         stimulusChannel = Channel.Two;
       }
 
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
       {
         if (isStimulus(input1) && isStimulus(input2))
           OdsTrace.Instance.WriteInfo("Stimulus channels: Both");
@@ -523,7 +525,7 @@ namespace BriteMex.Plugin.Aud.Data
           break;
       }
 
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
       {
         OdsTrace.Instance.WriteInfo("Signal type stimulus/Stim1: " + measCond.SignalType1 + ", channel " + measCond.InputChannelNo1);
         OdsTrace.Instance.WriteInfo("Signal type masking/Stim2 : " + measCond.SignalType2 + ", channel " + measCond.InputChannelNo2);
@@ -534,7 +536,7 @@ namespace BriteMex.Plugin.Aud.Data
       // settings event itself.
       if (toneToSpeechReset)
       {
-        if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+        if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
           OdsTrace.Instance.WriteInfo("Internal TRA");
         TRA(lastOutput1, lastOutput2);
       }
@@ -622,7 +624,7 @@ namespace BriteMex.Plugin.Aud.Data
       sharedMembers.FFTransducer = (Transducer)transducerFF;
       sharedMembers.BCTransducer = (Transducer)transducerBC;
 
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Transducers available (AC, SP, FF, BC): " + sharedMembers.ACTransducer + ", " + sharedMembers.SPTransducer + ", " + sharedMembers.FFTransducer + ", " + sharedMembers.BCTransducer);
     }
 
@@ -769,7 +771,7 @@ namespace BriteMex.Plugin.Aud.Data
           (Transducer)((int)sharedMembers.SPTransducer + (int)sharedMembers.FFTransducer), (Transducer)((int)sharedMembers.SPTransducer + (int)sharedMembers.FFTransducer), sharedMembers.ACTransducer, sharedMembers.BCTransducer, Transducer.Unknown, Transducer.NotSelected
         };
       
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Transducer (ch1, ch2)=" + temp1 + "," + temp2);
 
       
@@ -875,7 +877,7 @@ namespace BriteMex.Plugin.Aud.Data
         measCond.SignalOutput2 = TSignalOutput.NotSelected;
 
 
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
       {
         OdsTrace.Instance.WriteInfo("Signal output1: " + measCond.SignalOutput1);
         OdsTrace.Instance.WriteInfo("Signal output2: " + measCond.SignalOutput2);
@@ -926,14 +928,14 @@ namespace BriteMex.Plugin.Aud.Data
     {
       // The minor part is padded to two digits: 3 and 7 give "3.07".
       sharedMembers.version = string.Format(CultureInfo.InvariantCulture, "{0}.{1:00}", major, minor);
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Device version: " + sharedMembers.version);
     }
 
     public void SER(int serialNumber)
     {
       sharedMembers.serialNo = serialNumber;
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Device SN: " + serialNumber.ToString(CultureInfo.InvariantCulture));
     }
 
@@ -1040,7 +1042,7 @@ namespace BriteMex.Plugin.Aud.Data
 
     public void PAT(int patientResponderActivated)
     {
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Patient responder =" + patientResponderActivated.ToString(CultureInfo.InvariantCulture));
       OnPatientResponse(patientResponderActivated == 1);
     }
@@ -1092,7 +1094,7 @@ namespace BriteMex.Plugin.Aud.Data
         sharedMembers.lastCalibration = new DateTime(1900, 01, 01);
         info1Status = TransducerStatus.NoTransducer;
       }
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Last calibration: " + sharedMembers.lastCalibration.ToShortDateString());
 
       // A transducer value of 0 overrides the status to OK, even after the invalid-date fallback.
@@ -1135,20 +1137,20 @@ namespace BriteMex.Plugin.Aud.Data
 
     public void INF(string comment)
     {
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Device info: " + comment);
     }
 
     public void GAC(string clientId)
     {
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Client added to list: " + clientId);
       sharedMembers.testedClients.Add(clientId);
     }
 
     public void CLC(string clientId)
     {
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Client changed: " + clientId);
       // A client change is ignored until BRN has identified the device.
       if (sharedMembers.brand == Brands.Unknown)
@@ -1167,7 +1169,7 @@ namespace BriteMex.Plugin.Aud.Data
     /// </summary>
     public void TID(int testId)
     {
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Test changed: " + (AudiometerTestMode)(testId + 1));
       sharedMembers.testId = (AudiometerTestMode)(testId + 1);
       measCond.TestMode = sharedMembers.testId;
@@ -1205,7 +1207,7 @@ namespace BriteMex.Plugin.Aud.Data
       if ((int)sharedMembers.measurementState == measurementState)
         return;
 
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Measurement state changed: " + measurementState.ToString(CultureInfo.InvariantCulture));
       sharedMembers.measurementState = (MeasurementState)measurementState;
       OnMeasurementSettingsChanged();
@@ -1226,7 +1228,7 @@ namespace BriteMex.Plugin.Aud.Data
       if (useFailCounts)
         speechPoint.Score = (short)((100 - percent) * 100);
 
-      if (OdsTrace.Instance.Level >= TraceLevel.Debug)
+      if (OdsTrace.Instance.Level >= TraceLevel.Verbose)
         OdsTrace.Instance.WriteInfo("Pass count: " + passCount.ToString(CultureInfo.InvariantCulture) + ", Fail count: " + failCount.ToString(CultureInfo.InvariantCulture) + ", Total count: " + totalCount.ToString(CultureInfo.InvariantCulture) +
           ", Pass Score: " + (score.Score / 100).ToString(CultureInfo.InvariantCulture) + "%, Use fail counts:"+ useFailCounts.ToString(CultureInfo.InvariantCulture));
       OnMeasurementSettingsChanged();

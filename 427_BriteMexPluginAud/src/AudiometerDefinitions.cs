@@ -43,5 +43,14 @@ namespace BriteMex.Plugin.Aud
         Tisi = 20482,
         Ts = 20483,
         UnbalancedMasking = 20484,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        Idle = None,
+        Normal = ManualThreshold,
+        SpeechMeasurement = Speech,
+        ToneMeasurement = ManualThreshold,
+        UCL = ToneUcl,
+        MCL = ToneMcl,
+        BCL = 20485,
+        Done = 20486,
     }
 }

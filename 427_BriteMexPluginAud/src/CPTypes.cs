@@ -210,6 +210,9 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the Sparc/Dragonfly driver (420) uses
         CYROTIA_DRAGONFLY_A450 = Dragonfly,
         CYROTIA_DRAGONFLY_CLASSIC = Sparc,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        AudirackStandalone = Itera,
+        AudirackStandaloneXeta = Xeta,
     }
     public enum BasicAudiometerType
     {
@@ -319,6 +322,8 @@ namespace BriteMex.Plugin.Aud
         TenHz = 12288,
         // aud-ui: names the audiometer driver (413) uses
         FrequencyResolution1kHz = 20480,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        Interpolated = 20481,
     }
 
     public enum FreeFieldOutputSelection

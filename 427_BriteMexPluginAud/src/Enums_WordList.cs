@@ -39,6 +39,9 @@ namespace BriteMex.Plugin.Aud
         Words = TimerOn, CUVA = 3,
         // aud-ui: names the audiometer driver (413) uses
         OnePresentation = 20480,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        RandomSelect = 20481,
+        Rehabilitation = 20482,
     }
 
     /// <summary>Defines options for scoring a word list.</summary>
@@ -77,6 +80,9 @@ namespace BriteMex.Plugin.Aud
         FromIncorrectResponses = 12288, FromWordList = 12289,
         // aud-ui: names the audiometer driver (413) uses
         WithoutWords = 20480,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        Ascending = 20481,
+        OnlyWord = 20482,
     }
 
     /// <summary>Allows the user to choose between 1 word at a time to playback or consecutively playback.</summary>
@@ -92,5 +98,8 @@ namespace BriteMex.Plugin.Aud
         Continuous = PlayEntireWordList, Auto = PlaySingleWord,
         // aud-ui: names the audiometer driver (413) uses
         Off = 20480,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        OnlyOnce = PlaySingleWord,
+        Unknown = 20481,
     }
 }

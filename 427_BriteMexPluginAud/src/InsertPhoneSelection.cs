@@ -18,5 +18,8 @@ namespace BriteMex.Plugin.Aud
         TDH = 12288, Tubal_IP30 = 12289,
         // aud-ui: names the audiometer driver (413) uses
         Mono = Monaural,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        Insert = 20480,
+        MonoInsert = 20481,
     }
 }

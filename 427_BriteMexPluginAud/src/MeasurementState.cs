@@ -26,5 +26,7 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the audiometer driver (413) uses
         Finished = 20480,
         PresentingPreviousData = 20481,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        NotInitialized = 20482,
     }
 }

@@ -20,6 +20,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         IgnoreSNR = Off,
 		// name 235's unit-test factory uses
-		SNR_Speech_Noise = 3
+		SNR_Speech_Noise = 3,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        Database = 20480,
 	}
 }

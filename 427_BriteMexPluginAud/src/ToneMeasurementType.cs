@@ -41,6 +41,10 @@ namespace BriteMex.Plugin.Aud
 		Continuous = THR,
         // aud-ui: names the audiometer driver (413) uses
         FreeField = 20480,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        ThresholdAudiometry = THR,
+        LevelAudiometry = UCL,
+        MaskingLevel = MCL,
 	};
 
 }

@@ -25,5 +25,7 @@ namespace BriteMex.Plugin.Aud
         PortableCalibration = 20480,
         // aud-ui: names the Sparc/Dragonfly driver (420) uses
         TransducertypeNotCalibrated = 20481,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        NoTransducer = NotPresent,
     }
 }

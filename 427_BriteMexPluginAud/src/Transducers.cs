@@ -78,5 +78,8 @@ namespace BriteMex.Plugin.Aud
         TransducerId4 = FFSpeaker5,
         // aud-ui: names the Sparc/Dragonfly driver (420) uses
         S2 = FFSpeaker2,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        AirPhone = ACLFPhoneLeft,
+        RightInsert = ACInsertRight,
     }
 }

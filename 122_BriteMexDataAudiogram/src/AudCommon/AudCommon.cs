@@ -460,6 +460,14 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ttNoise_IP_On = 20486,
 		tt_FreshenEnv = 20487,
 		Fresh = tt_FreshenEnv,
+		// aud-ui: names the Itera/Xeta driver (418) uses
+		PT = st_Tone,
+		WB = st_Warble,
+		WN = st_WN,
+		MIC = st_MIC,
+		CD = st_CdStream_Stimulus,
+		NotSelected = st_NoSignal,
+		FT = 20488,
     }
 
 	public enum TSpeechThresholdType
@@ -638,6 +646,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Sarting = 16388,
 		// aud-ui: names the audiometer driver (413) uses
 		Presenting = 20480,
+		// aud-ui: names the Itera/Xeta driver (418) uses
+		AlwaysResponse = ps_AlwaysResponse,
+		Unoptainable = ps_NotMeasureable,
 	};
 
 	
@@ -888,6 +899,20 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Ins3 = 20494,
 		LeftEar = so_ACL,
 		RightEar = so_ACR,
+		// aud-ui: names the Itera/Xeta driver (418) uses
+		ACLeft = so_ACL,
+		ACRight = so_ACR,
+		BCLeft = so_BCL,
+		BCRight = so_BCR,
+		BinauralAC = so_ACBin,
+		BinauralBC = so_BCBin,
+		BinauralInsert = so_IPBin,
+		BinauralSpeaker = so_FFBin,
+		LeftEarInsert = so_IPL,
+		RightEarInsert = so_IPR,
+		LeftEarSpeaker = so_FFL,
+		RightEarSpeaker = so_FFR,
+		NotSelected = so_NoSignalOutput,
     } ;
 
 	public enum TPresentType
@@ -921,6 +946,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
         pres_Alternating = 12288, pres_Burst = 12289, pres_Continuous = 12290, pres_Manual = 12291, pres_PulseInverted = 12292, pres_Pulsed = 12293,
 		// aud-ui: names the audiometer driver (413) uses
 		Pulsed = pt_Pulse,
+		// aud-ui: names the Itera/Xeta driver (418) uses
+		CONT = pt_Continuos,
+		PULS = pt_Pulse,
+		WARB = WarbleTone,
+		Mix = 20480,
     } ;
 
 	// Inline Transducer types
@@ -1080,6 +1110,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		OTO_Insert = tt_OTOinsert,
 		PD_95 = PREMIUM95,
 		ME70_NBN = tt_NB71,
+		// aud-ui: names the Itera/Xeta driver (418) uses
+		NotSelected = tt_NoTransType,
+		EarTone = tt_EARTONE3A,
+		B71BC = tt_B71,
+		B72BC = tt_B72,
+		Custom = tt_User1,
 	}
 
 
@@ -1131,7 +1167,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		A = 16384,
 		// names the audiometry data stores (288-296, 533-535) use
-		SPL = dw_SPL
+		SPL = dw_SPL,
+		// aud-ui: names the Itera/Xeta driver (418) uses
+		dBHL = dw_HTL,
 	}
 
 	public enum THICondition

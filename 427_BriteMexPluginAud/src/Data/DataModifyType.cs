@@ -28,6 +28,9 @@ namespace BriteMex.Plugin.Aud.Data
         SwapCurves,
 
         /// <summary>Swap Whole Curve</summary>
-        SwapAllCurves
+        SwapAllCurves,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        New = StorePoint,
+        Modify = ModifyPoint,
     }
 }
