@@ -24,7 +24,7 @@ namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer
         {
             switch (device.SilabsDeviceType)
             {
-                case Suite.Drivers.SilabsDeviceType.DG2:
+                case BriteMex.Drivers.SilabsDeviceType.DG2:
                     switch (transducerType)
                     {
                         case TransducerCategory.SupraAural:
@@ -42,8 +42,8 @@ namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer
                             return position == Position.Bone2 ? SocketId.P7 : SocketId.P8;
                     }
                     break;
-                case Suite.Drivers.SilabsDeviceType.Noah5:
-                case Suite.Drivers.SilabsDeviceType.X6x5:
+                case BriteMex.Drivers.SilabsDeviceType.Noah5:
+                case BriteMex.Drivers.SilabsDeviceType.X6x5:
                     switch (transducerType)
                     {
                         case TransducerCategory.SupraAural:

@@ -29,10 +29,11 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 using BriteMex.Plugin.Aud.Logic.RequiredMeasurements;
 
 using BriteMex.Plugin.Aud.Audiotrail.Interface;
+using SpeechMeasType = BriteMex.Plugin.Aud.RequiredMeasurements.Interface.SpeechMeasType;
+using ValdaVan.Modules.Common.JalvetroStateMachine.Interface;
 using System.IO;
 using BriteMex.Utility;
 using BriteMex.Data.Audiogram.Aud200_2;

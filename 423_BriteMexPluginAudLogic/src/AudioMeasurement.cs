@@ -37,6 +37,9 @@ namespace BriteMex.Plugin.Aud.Logic
     using BriteMex.Plugin.Aud.Data.Configuration;
     using TAudioSession = BriteMex.Data.Audiogram.Aud200_12.TAudioSession;
     using TAudioSessionXml = BriteMex.Data.Audiogram.Aud200_12XML.TAudioSession;
+    using TMeasCond = BriteMex.Data.Audiogram.Aud200.TMeasCond;
+    using BaseAudiogram = BriteMex.Data.Audiogram.Aud200.BaseAudiogram;
+    using TABLBAudiogram1 = BriteMex.Data.Audiogram.Aud200.TABLBAudiogram1;
 
     public sealed class AudioMeasurement : AudioMeasurementBase, INoahConverter
     {

@@ -6,13 +6,11 @@ using BriteMex.Data.Audiogram.Aud200_8;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Data;
-using BriteMex.Plugin.Services;
 using BriteMex.Utility;
 using Math = System.Math;
 using Timer = System.Timers.Timer;
 using System.Diagnostics;
 using System.Runtime;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 
 namespace BriteMex.Plugin.Aud.Logic
 {

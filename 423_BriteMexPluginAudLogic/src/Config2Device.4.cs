@@ -56,16 +56,16 @@ namespace BriteMex.Plugin.Aud.Logic
             }
         }
 
-        private void SetDeviceLevel(MeasurementSettings measSettings, IConfiguration configParam, TM activeTM, Suite.Plugin.Aud.Channel channel)
+        private void SetDeviceLevel(MeasurementSettings measSettings, IConfiguration configParam, TM activeTM, BriteMex.Plugin.Aud.Channel channel)
         {
             // Only Channel1 and Channel2 assign a level, so any other channel reaches the switch
             // with null. Callers must pass one of the two whenever the mode is in the
             // level-writing group below.
             ILevel level = null;
-            if(channel == Suite.Plugin.Aud.Channel.Channel1) {
+            if(channel == BriteMex.Plugin.Aud.Channel.Channel1) {
                 level = configParam.GeneralMeasurementSettings.MeasurementSelection.Channel1.Level;
             }
-            if(channel == Suite.Plugin.Aud.Channel.Channel2) {
+            if(channel == BriteMex.Plugin.Aud.Channel.Channel2) {
                 level = configParam.GeneralMeasurementSettings.MeasurementSelection.Channel2.Level;
             }
 
@@ -110,72 +110,72 @@ namespace BriteMex.Plugin.Aud.Logic
                 case TM.HFA_PTA:
                     // Each channel is copied only when the device reports it as changed, so an
                     // untouched channel keeps its stored config value.
-                    if(MeasurementSettingsHelper.NewValueToneIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel1)) {
+                    if(MeasurementSettingsHelper.NewValueToneIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel1)) {
                         configParam.GeneralMeasurementSettings.MeasurementSelection.Channel1.Level.Value =
-                            MeasurementSettingsHelper.GetValueToneIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel1);
+                            MeasurementSettingsHelper.GetValueToneIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel1);
                     }
 
-                    if(MeasurementSettingsHelper.NewValueToneIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel2)) {
+                    if(MeasurementSettingsHelper.NewValueToneIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel2)) {
                         configParam.GeneralMeasurementSettings.MeasurementSelection.Channel2.Level.Value =
-                            MeasurementSettingsHelper.GetValueToneIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel2);
+                            MeasurementSettingsHelper.GetValueToneIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel2);
                     }
                     break;
                 case TM.LRT:
                 case TM.MPLL:
                 case TM.LRT_Lip_Tracking:
                 case TM.BIR:
-                    if(MeasurementSettingsHelper.NewValueSpeechIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel1)) {
+                    if(MeasurementSettingsHelper.NewValueSpeechIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel1)) {
                         configParam.GeneralMeasurementSettings.MeasurementSelection.Channel1.Level.Value =
-                            MeasurementSettingsHelper.GetValueSpeechIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel1);
+                            MeasurementSettingsHelper.GetValueSpeechIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel1);
                     }
 
-                    if(MeasurementSettingsHelper.NewValueSpeechIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel2)) {
+                    if(MeasurementSettingsHelper.NewValueSpeechIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel2)) {
                         configParam.GeneralMeasurementSettings.MeasurementSelection.Channel2.Level.Value =
-                            MeasurementSettingsHelper.GetValueSpeechIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel2);
+                            MeasurementSettingsHelper.GetValueSpeechIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel2);
                     }
                     break;
                 case TM.ABL:
-                    if(MeasurementSettingsHelper.NewValueAblbIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel1)) {
+                    if(MeasurementSettingsHelper.NewValueAblbIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel1)) {
                         configParam.GeneralMeasurementSettings.MeasurementSelection.Channel1.Level.Value =
-                            MeasurementSettingsHelper.GetValueAblbIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel1);
+                            MeasurementSettingsHelper.GetValueAblbIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel1);
                     }
 
-                    if(MeasurementSettingsHelper.NewValueAblbIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel2)) {
+                    if(MeasurementSettingsHelper.NewValueAblbIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel2)) {
                         configParam.GeneralMeasurementSettings.MeasurementSelection.Channel2.Level.Value =
-                            MeasurementSettingsHelper.GetValueAblbIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel2);
+                            MeasurementSettingsHelper.GetValueAblbIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel2);
                     }
                     break;
                 case TM.SISI:
-                    if(MeasurementSettingsHelper.NewValueSisiIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel1)) {
+                    if(MeasurementSettingsHelper.NewValueSisiIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel1)) {
                         configParam.GeneralMeasurementSettings.MeasurementSelection.Channel1.Level.Value =
-                            MeasurementSettingsHelper.GetValueSisiIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel1);
+                            MeasurementSettingsHelper.GetValueSisiIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel1);
                     }
 
-                    if(MeasurementSettingsHelper.NewValueSisiIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel2)) {
+                    if(MeasurementSettingsHelper.NewValueSisiIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel2)) {
                         configParam.GeneralMeasurementSettings.MeasurementSelection.Channel2.Level.Value =
-                            MeasurementSettingsHelper.GetValueSisiIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel2);
+                            MeasurementSettingsHelper.GetValueSisiIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel2);
                     }
                     break;
                 case TM.MLD:
-                    if(MeasurementSettingsHelper.NewValueMldIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel1)) {
+                    if(MeasurementSettingsHelper.NewValueMldIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel1)) {
                         configParam.GeneralMeasurementSettings.MeasurementSelection.Channel1.Level.Value =
-                            MeasurementSettingsHelper.GetValueMldIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel1);
+                            MeasurementSettingsHelper.GetValueMldIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel1);
                     }
 
-                    if(MeasurementSettingsHelper.NewValueMldIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel2)) {
+                    if(MeasurementSettingsHelper.NewValueMldIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel2)) {
                         configParam.GeneralMeasurementSettings.MeasurementSelection.Channel2.Level.Value =
-                            MeasurementSettingsHelper.GetValueMldIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel2);
+                            MeasurementSettingsHelper.GetValueMldIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel2);
                     }
                     break;
                 case TM.DLI:
-                    if(MeasurementSettingsHelper.NewValueDliIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel1)) {
+                    if(MeasurementSettingsHelper.NewValueDliIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel1)) {
                         configParam.GeneralMeasurementSettings.MeasurementSelection.Channel1.Level.Value =
-                            MeasurementSettingsHelper.GetValueDliIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel1);
+                            MeasurementSettingsHelper.GetValueDliIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel1);
                     }
 
-                    if(MeasurementSettingsHelper.NewValueDliIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel2)) {
+                    if(MeasurementSettingsHelper.NewValueDliIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel2)) {
                         configParam.GeneralMeasurementSettings.MeasurementSelection.Channel2.Level.Value =
-                            MeasurementSettingsHelper.GetValueDliIntensity(measSettings, Suite.Plugin.Aud.Channel.Channel2);
+                            MeasurementSettingsHelper.GetValueDliIntensity(measSettings, BriteMex.Plugin.Aud.Channel.Channel2);
                     }
                     break;
                 // Bekesy has a device level on the way out but none is read back. This only logs a
@@ -403,27 +403,27 @@ namespace BriteMex.Plugin.Aud.Logic
                 // Channel order is fixed: Channel1 first, then Channel2.
                 case TM.PTA:
                     MeasurementSettingsHelper.SetDevicePulsedChanged(measSettings,
-                    configParam.ToneMeasurementSettings.Pulsed, activeTM, Suite.Plugin.Aud.Channel.Channel1, configParam);
+                    configParam.ToneMeasurementSettings.Pulsed, activeTM, BriteMex.Plugin.Aud.Channel.Channel1, configParam);
                     MeasurementSettingsHelper.SetDevicePulsedChanged(measSettings,
-                    configParam.ToneMeasurementSettings.Pulsed, activeTM, Suite.Plugin.Aud.Channel.Channel2, configParam);
+                    configParam.ToneMeasurementSettings.Pulsed, activeTM, BriteMex.Plugin.Aud.Channel.Channel2, configParam);
                     break;
                 case TM.Ped:
                     MeasurementSettingsHelper.SetDevicePulsedChanged(measSettings,
-                    configParam.PediatricMeasurementSettings.Pulsed, activeTM, Suite.Plugin.Aud.Channel.Channel1, configParam);
+                    configParam.PediatricMeasurementSettings.Pulsed, activeTM, BriteMex.Plugin.Aud.Channel.Channel1, configParam);
                     MeasurementSettingsHelper.SetDevicePulsedChanged(measSettings,
-                    configParam.PediatricMeasurementSettings.Pulsed, activeTM, Suite.Plugin.Aud.Channel.Channel2, configParam);
+                    configParam.PediatricMeasurementSettings.Pulsed, activeTM, BriteMex.Plugin.Aud.Channel.Channel2, configParam);
                     break;
                 case TM.MLD:
                     MeasurementSettingsHelper.SetDevicePulsedChanged(measSettings,
-                    configParam.MLDMeasurementSettings.Pulsed, activeTM, Suite.Plugin.Aud.Channel.Channel1, configParam);
+                    configParam.MLDMeasurementSettings.Pulsed, activeTM, BriteMex.Plugin.Aud.Channel.Channel1, configParam);
                     MeasurementSettingsHelper.SetDevicePulsedChanged(measSettings,
-                    configParam.MLDMeasurementSettings.Pulsed, activeTM, Suite.Plugin.Aud.Channel.Channel2, configParam);
+                    configParam.MLDMeasurementSettings.Pulsed, activeTM, BriteMex.Plugin.Aud.Channel.Channel2, configParam);
                     break;
                 case TM.Bek:
                     MeasurementSettingsHelper.SetDevicePulsedChanged(measSettings,
-                    configParam.BekesyMeasurementSettings.Pulsed, activeTM, Suite.Plugin.Aud.Channel.Channel1, configParam);
+                    configParam.BekesyMeasurementSettings.Pulsed, activeTM, BriteMex.Plugin.Aud.Channel.Channel1, configParam);
                     MeasurementSettingsHelper.SetDevicePulsedChanged(measSettings,
-                    configParam.BekesyMeasurementSettings.Pulsed, activeTM, Suite.Plugin.Aud.Channel.Channel2, configParam);
+                    configParam.BekesyMeasurementSettings.Pulsed, activeTM, BriteMex.Plugin.Aud.Channel.Channel2, configParam);
                     break;
                 case TM.when_not_in_tm:
                 case TM.LRT:

@@ -2,7 +2,6 @@ using System;
 
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.MeasurementSettingsService;
 using BriteMex.Diagnostics;
 
 

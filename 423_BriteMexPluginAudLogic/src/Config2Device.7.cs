@@ -601,7 +601,7 @@ internal partial class Config2Device : IDisposable
 
     private void SetDeviceLsMethod(
         MeasurementSettings measSettings,
-        Suite.Data.LoudnessScaling.LoudnessScaling_110_1
+        BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1
             .LoudnessScalingMethod method)
     {
         measSettings.MeasCond.LsMethod = method;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using BriteMex.Diagnostics;
-using BriteMex.Drivers.PortTypes;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;

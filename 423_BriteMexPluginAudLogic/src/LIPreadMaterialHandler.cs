@@ -35,7 +35,7 @@ namespace BriteMex.Plugin.Aud.Logic
 
         }
 
-        public event Action SelectedMaterialChanged;
+        public event System.Action SelectedMaterialChanged;
         public LIPreadSentenceSettings SelectedMaterial { get ; private set; }
 
         public bool IsMaterialSelected { get { return null != SelectedMaterial; } }

@@ -1,5 +1,4 @@
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Utility.Audiogram;
 
 namespace BriteMex.Plugin.Aud.Logic
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using NorsaVel.NoahDataTypeCodes;
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Data.Audiogram_100;
 using BriteMex.Plugin;
 using BriteMex.Data.Audiogram.Aud200_7;
 using BriteMex.Diagnostics;

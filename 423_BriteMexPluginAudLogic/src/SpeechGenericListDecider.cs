@@ -57,7 +57,7 @@ namespace BriteMex.Plugin.Aud.Logic
         /// <summary>
         /// Types without a case get 0, so pass 1 always flags them true.
         /// </summary>
-        private static int MaxCount(Data.Audiogram.AudCommon.SpeechMeasurementType type)
+        private static int MaxCount(BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType type)
         {
 
             switch (type)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BriteMex.Plugin.Aud;
-using BriteMex.Plugin.Aud.Visitors;
 using BriteMex.Data.Audiogram.AudCommon;
 
 namespace BriteMex.Plugin.Aud.Logic

@@ -10,7 +10,7 @@ namespace BriteMex.Plugin.Aud.Logic
     /// </summary>
     public class VraDevices
     {
-        private Suite.Drivers.GarmeLia.NorveriaDevice _norveriaDevice;
+        private BriteMex.Drivers.GarmeLia.NorveriaDevice _norveriaDevice;
         private VraDeviceType _currentType;
 
         private VraDevices()
@@ -92,7 +92,7 @@ namespace BriteMex.Plugin.Aud.Logic
             if (Started != null) Started(ActiveVra);
         }
 
-        public event Action Stopped;
+        public event System.Action Stopped;
 
         private void NorveriaDevice_Error()
         {

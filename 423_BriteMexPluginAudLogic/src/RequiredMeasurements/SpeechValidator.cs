@@ -9,7 +9,6 @@ using BriteMex.Plugin.Aud.Audiotrail.Interface;
 using BriteMex.Plugin.Aud.RequiredMeasurements.Interface;
 using BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums;
 using IxbeVel.RequiredMeasurements.Interface.Aud;
-using BriteMex.Plugin.Aud.Logic.DeviceManagerTypes;
 using BriteMex.LowLevelUtility;
 
 namespace BriteMex.Plugin.Aud.Logic.RequiredMeasurements

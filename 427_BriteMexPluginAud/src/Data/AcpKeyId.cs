@@ -68,5 +68,7 @@ namespace BriteMex.Plugin.Aud.Data
         Incorrect,
         Reset,
         Store
+        // aud-logic: the keypad channel names of the VRA location keys (ACPHandler), the same keys
+        , Ach3 = StimLock, Ach4 = Tracking, Ach17 = Reset
     }
 }
