@@ -39,6 +39,16 @@ namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface {
             set { requirementsMet = value; }
         }
 
+        // aud-logic: the limits of the speech requirement that 423's speech validator checks
+        /// <summary>Whether effective masking of the non-test ear is required.</summary>
+        public bool EffectiveMaskingSelected { get; set; }
+
+        /// <summary>The share of tests (percent) that may be entered by hand; 0 turns the check off.</summary>
+        public double MaxManualEntryPercentage { get; set; }
+
+        /// <summary>The share of tests (percent) that may be could-not/did-not test or no-response; 0 turns the check off.</summary>
+        public double MaxCntDntNrPercentage { get; set; }
+
         #region ICloneable interface implementation
 
         /// <summary>
@@ -51,7 +61,11 @@ namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface {
                 clonedFrequencies.Add((SpeechTestPoint) speechTestPoint.Clone());
             }
 
-            return new SpeechEvaluation(clonedFrequencies, requirementsMet);
+            return new SpeechEvaluation(clonedFrequencies, requirementsMet) {
+                EffectiveMaskingSelected = EffectiveMaskingSelected,
+                MaxManualEntryPercentage = MaxManualEntryPercentage,
+                MaxCntDntNrPercentage = MaxCntDntNrPercentage
+            };
         }
 
         #endregion

@@ -4,7 +4,6 @@ using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.RequiredMeasurements.Interface;
 using BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums;
-using BriteMex.Plugin.Properties;
 using System;
 using System.Collections.Generic;
 using System.IO;

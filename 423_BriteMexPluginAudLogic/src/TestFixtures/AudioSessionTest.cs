@@ -2,9 +2,6 @@ using System;
 
 
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Types;
-using BriteMex.Plugin.Aud.Data.OtherInfoHandler;
-using BriteMex.LowLevelUtility.Debug;
 
 using NUnit.Framework;
 using BriteMex.Plugin.Aud;
@@ -13,7 +10,6 @@ using BCE_ActionData = IxbeVel.MeasurementMetaData.Interface.ActionData;
 using System.Windows.Forms;
 using IxbeVel.MeasurementMetaData.Interface;
 using NorsaVel.NoahDataTypeCodes;
-using NorsaVel.Test.UnitTestHelper;
 
 namespace BriteMex.Plugin.Aud.Logic.TestFixtures
 {

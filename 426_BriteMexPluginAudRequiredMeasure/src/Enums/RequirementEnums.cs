@@ -33,3 +33,9 @@ namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums
     /// <summary>Error found on a UCL point.</summary>
     public enum UclError { None }
 }
+
+namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums
+{
+    // aud-logic: the status of a required most comfortable level (423 tone validation)
+    public enum MclMeasuredStatus { Ok, Measured, Inserted, Missing, NotSupported, OutOfReach }
+}
