@@ -299,7 +299,9 @@ namespace NorsaVel.NoahDataTypeCodes
         LoudnessScalingActionStatusLeft, LoudnessScalingActionStatusRight,
         // names 224 Session.ExternalReportingDataProvider consumes: the session record, and its comment after the codes above
         SessionId_Session = Session,
-        DataCollectorId_SessionComment = LoudnessScalingActionStatusRight+1
+        DataCollectorId_SessionComment = LoudnessScalingActionStatusRight+1,
         #endregion
+        // aud-logic: names 423 uses (other version)
+        AudioGram = Audiogram, AudiometricData = 12289, BekesyAndToneCurves = 12290, FreeFieldAudiogram = 12291, NoahAction = 12292
     }
 }

@@ -2246,6 +2246,8 @@ namespace BriteMex.Plugin
         LeftOnly = Left,
         RightOnly = Right,
         LeftRight = Left_and_Right,
+        // aud-logic: names 423 uses (other version)
+        All = 12288, Unchanged = 12289, Unknown = Undefined
     }
 
     /// <summary>
@@ -2452,7 +2454,9 @@ namespace BriteMex.Plugin
         /// <summary>
         /// This is sent to all kernel extenders when the kernel have handled an exception while trying to update the plugins.
         /// </summary>
-        UpdateAfterError
+        UpdateAfterError,
+        // aud-logic: names 423 uses (other version)
+        AutoSweepSummaryId = 12288, AutoSweepUserId = 12289, DeviceAvailabilityChanged = 12290, FrequencyCalibrationChanged = 12291, Load = LoadData, MasterVolumeMode = 12293, Open = OpenForEditing, Save = SaveData, TwoCcOnLevelChanged = 12296, UnCalibratedMode = 12297
     }
 
     /// <summary>

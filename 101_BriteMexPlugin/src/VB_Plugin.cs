@@ -22,7 +22,10 @@ namespace BriteMex.Plugin
 
 namespace BriteMex.Plugin
 {
-	public enum MeasuredAmbientNoiseStatus { BelowNoiseFloor, Valid }
+	public enum MeasuredAmbientNoiseStatus { BelowNoiseFloor, Valid,
+        // aud-logic: names 423 uses (other version)
+        AboveExif = Valid, BelowExif = BelowNoiseFloor
+    }
 }
 
 namespace BriteMex.Plugin
@@ -250,8 +253,10 @@ namespace BriteMex.Plugin
 	{
 		Undefined, AuditBasePanel, None, Gentle, ChargeIt, UI, ExternalSave, NoahPlugin, DockledTool,
 		// The command line switch /AuditBase starts the ChargeIt tray mode.
-		AuditBase = ChargeIt
-	}
+		AuditBase = ChargeIt,
+        // aud-logic: names 423 uses (other version)
+        SilentMode = 12288
+    }
 }
 
 namespace BriteMex.Plugin

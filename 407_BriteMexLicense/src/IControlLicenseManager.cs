@@ -86,7 +86,9 @@ namespace BriteMex.License
 		Procedure = 44,
 		SSNLwithinWRSPresentationSequence = 45,
         // names of the version 424 uses
-        MultiSpeaker_1_8 = 46, MultiSpeaker_2_1 = 47
+        MultiSpeaker_1_8 = 46, MultiSpeaker_2_1 = 47,
+        // aud-logic: names 423 uses (other version)
+        MPANLTestSupport = 12288, TestModalityABLB = 12289, TestModalityBekesyTracking = 12290, TestModalityDLI = 12291, TestModalityFreeFieldAudiogram = 12292, TestModalityFreeFieldDualSpeech = 12293, TestModalityFreeFieldSpeech = 12294, TestModalityMLB = 12295, TestModalityMLD = 12296, TestModalityModifiedSISI = 12297, TestModalityNBN = 12298
     }
 
 }

@@ -10,7 +10,9 @@ namespace BriteMex.License
         Mask,
         // Names 508 SparcRemDevice uses: the device's own licences, and the masking licences.
         Dongle = Device,
-        Operation = Mask
+        Operation = Mask,
+        // aud-logic: names 423 uses (other version)
+        ENTITLEMENT = 12288, FEATURE = 12289
     }
 
     /// <summary>
@@ -23,5 +25,7 @@ namespace BriteMex.License
         PmmFeatures,
         // Named by 508 SparcRemDevice; it has no mask here, so a licence of this group is refused.
         Paid,
+        // aud-logic: names 423 uses (other version)
+        AudFeatureGroup = AudiometerFeatures
     }
 }

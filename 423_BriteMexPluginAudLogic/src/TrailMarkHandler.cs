@@ -6,6 +6,8 @@ using System.Collections.Generic;
 
 namespace BriteMex.Plugin.Aud.Logic
 {
+    using Status = BriteMex.Plugin.Aud.Audiotrail.Interface.Status;
+
     /// <summary>
     /// Turns measurement, settings and patient-response events into marks on the audit trail. It
     /// keeps the last trailed settings and the last patient response, so later marks can describe

@@ -28,6 +28,8 @@ namespace BriteMex.Plugin.Aud.Logic
         /// <summary>
         /// Multi-frequency operation test running
         /// </summary>
-        RunningMulti
+        RunningMulti,
+        // aud-logic: names 423 uses (other version)
+        Idle = 12288, Paused = 12289, TestRunning = 12290, TestRunningSingleFrequency = 12291
     }
 }

@@ -7,6 +7,8 @@ namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface {
         Sdt,
         Mcl,
         Ucl,
-        Wrs
+        Wrs,
+        // aud-logic: names 423 uses (other version)
+        Srt_70 = 12288, Uc = 12289
     }
 }

@@ -50,7 +50,9 @@ namespace BriteMex.Plugin.Aud
     {
         UnAided, // 0
         Aided1,  // 1
-        Aided2   // 2
+        Aided2, // 2
+        // aud-logic: names 423 uses (other version)
+        Aided = 12288, Unaided = UnAided
     }
 
     /// <summary>
@@ -60,7 +62,9 @@ namespace BriteMex.Plugin.Aud
     {
         AC, // = 0, = same as tone AC, SF, BC
         BC,
-        SF
+        SF,
+        // aud-logic: names 423 uses (other version)
+        Headset = 12288
     }
     //Replaces Condition2 and selections in Dialog
     [Flags]
@@ -70,7 +74,9 @@ namespace BriteMex.Plugin.Aud
         None = 1,
         Left = 2,
         Right = 4,
-        Binaural = 8
+        Binaural = 8,
+        // aud-logic: names 423 uses (other version)
+        Both = 12288
     }
 
 }

@@ -8,7 +8,9 @@ namespace BriteMex.Plugin.Aud
         Ch2,
         // names the configuration uses
         First = Ch1, One = Ch1, Channel1 = Ch1, Left = Ch1,
-        Second = Ch2, Two = Ch2, Channel2 = Ch2, Right = Ch2
+        Second = Ch2, Two = Ch2, Channel2 = Ch2, Right = Ch2,
+        // aud-logic: names 423 uses (other version)
+        Left_Right_Binaural = 12288, Speech = 12289, Tone = 12290
     }
 
     /// <summary>
@@ -34,6 +36,8 @@ namespace BriteMex.Plugin.Aud
 		// name 235's unit-test factory uses
 		Speciale = 15,
         // names of the version 424 uses
-        ABLB = 12288, MLD = 12289
+        ABLB = 12288, MLD = 12289,
+        // aud-logic: names 423 uses (other version)
+        A_NU = 12290, Air = 12291, AirLeftMasking = 12292, AirRightMasking = 12293, BekesyManual = 12294, BekesySweep = 12295, BekesyTracking = 12296, Bone = 12297, BoneConduction = 12298, ContinuousPlot = 12299, DLI = Dli, DLT = 12301, Free = 12302, HFID = 12303, HFIgnC = 12304, HFU = 12305, HFUgnC = 12306, Hi100Mode = 12307, HighFreqAutoTracking = 12308, HughsonWestlake = 12309, Incremental = 12310, Loudness = 12311, LoudnessBalance = 12312, LoudnessScaling = 12313, MLB = 12314, MPS = 12315, MPS_A_NU = 12316, MPS_L1L2 = 12317, MldTest = 12318, Pulsed = 12319, PureTone = 12320, SISI = Sisi, SpeechAudiometry = 12322, SpeechLeftMasking = 12323, SpeechRightMasking = 12324, Tdt = 12325, TwoTone = 12326, UserResponseControlled = 12327
     }
 }

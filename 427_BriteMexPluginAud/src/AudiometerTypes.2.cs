@@ -24,7 +24,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         Manual = Fixed,
         // names of the version 424 uses
-        Steady = 12288
+        Steady = 12288,
+        // aud-logic: names 423 uses (other version)
+        FixedFreqMeas = 12289, ManualMHz = 12290
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -54,7 +56,9 @@ namespace BriteMex.Plugin.Aud
         Aided1,
         Aided2,
         // names the configuration defaults use
-        Unknown = Unaided
+        Unknown = Unaided,
+        // aud-logic: names 423 uses (other version)
+        Aided = 12288, Manifest = 12289, On = 12290
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]

@@ -172,7 +172,9 @@ namespace BriteMex.Plugin.Aud
         SpeechRequiredResponses,
 
         // Added 2015-10-11 for Oldenburg
-        Intensity
+        Intensity,
+        // aud-logic: names 423 uses (other version)
+        ABStoreTPoint = 12288, Ach23_Broadband = 12289, Ach25_Narrowband = 12290, AreSpeechAndNoiseSeparated = 12291, ChangeArrowButtonsDuration = 12292, ChangeMeasurementSetting = 12293, ChangeMicrophoneSelection = 12294, ChangeMikcalDuration = 12295, ChangeMikcalMovingDuration = 12296, ChangeSpeechRecordingType = 12297, ChangeVraDuration = 12298, ClosePC = 12299, CommentCount = 12300, CurrentCdDrive = 12301, DLIMeasureState = 12302, DLPOAEStoreTPoint = 12303, DbDown = 12304, DliStoreTPoint = 12305, Frequency = 12306, Inverse = 12307, LevelStep1 = 12308, LoadDefaultSettings_VraLeft = 12309, LoadDefaultSettings_VraRight = 12310, MasterVolumeUp = 12311, Measurement = 12312, Media = 12313, MldPresentationMode = 12314, MultiSpeaker = 12315, NameChannel = 12316, ProcedureActivate = 12317, QuickSinContPlayback = 12318, QuickSinSelectedTestItem = 12319, RBLDStoreTPoint = 12320, ResetTests = 12321, ResetTestsSpeechAbove = 12322, SISIStorePointAndProceed = 12323, SOAEStoreTPoint = 12324, SPACStepSizeSpecialTest = 12325, SetAidedCondition = 12326, SetDevice = 12327, SetMaskerOnOff = 12328, SetModulationType = 12329, SetProcIsActive = 12330, SetReference = 12331, SetRouting = 12332, SetSignal = 12333, SetSmallCalibrationPlayStopState = 12334, SetTransducer = 12335, ShowHideExternalSpeechDevice = 12336, ShowHideHibernate = 12337, ShowHideMaskerDialog = 12338, ShowHideMikcalDialog = 12339, Signal = 12340, SingelStimulus = 12341, SmallCalibrationAbortStop = 12342, Snr = 12343, SnrMode = 12344, SoundSource = 12345, Space = 12346, SpeechFiveDownTenUpOrLader = 12347, SpeechMethod = 12348, SpeechMinimumResponses = 12349, StartingIntensityBasedOnPta = 12350, StepSize = 12351, StimulusLock = 12352, StoreSpeechPointAndProceed = 12353, SwitchChannel = 12354, THTapeStepSize = 12355, THTapeStepSizeSpecialTest = 12356, THTapeTrack = 12357, ToneFiveDownTenUpOrLader = 12358, WaveListId = 12359
     }
 
     /// <summary>
@@ -202,7 +204,9 @@ namespace BriteMex.Plugin.Aud
         // names the demo and manual devices use
         Dragon = Dragonfly, IDAGunnar = Demo,
         // names of the version 424 uses
-        AC33 = 12288, AC40 = 12289, DGAudioMouse2 = 12290, SKSlush = 12291
+        AC33 = 12288, AC40 = 12289, DGAudioMouse2 = 12290, SKSlush = 12291,
+        // aud-logic: names 423 uses (other version)
+        AI_12CE = 12292, AI_61B = 12293, AccuScreen = 12294, Aud100 = 12295, Aud100A = 12296, Aud200 = 12297, Aurical = 12298, AuricalOld = 12299, Capella = 12300, Imp = 12301, Infinity = 12302, Jaltatec_MADSystem = 12303, Maestro = 12304, Mobile = 12305, Mobile_Ace = 12306, None = 12307, SystemONE = 12308, Tympanometer = 12309, Tympanometer2 = 12310, Tympanometer3 = 12311, Ultra = 12312, Unknown = 12313
     }
     public enum BasicAudiometerType
     {
@@ -307,7 +311,9 @@ namespace BriteMex.Plugin.Aud
         // names the demo and manual devices use
         Octave = Standard, AltRes = LowStandard,
         // names of the version 424 uses
-        TenHz = 12288
+        TenHz = 12288,
+        // aud-logic: names 423 uses (other version)
+        Char = 12289, Coarse = 12290, OneHundredth = 12291
     }
 
     public enum FreeFieldOutputSelection

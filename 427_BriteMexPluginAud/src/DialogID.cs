@@ -7,6 +7,8 @@ namespace BriteMex.Plugin.Aud
     /// </summary>
     public enum DialogID
     {
-        TestSelector
+        TestSelector,
+        // aud-logic: names 423 uses (other version)
+        Masker = 12288
     }
 }

@@ -85,6 +85,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Play every word in the list consecutively</summary>
         PlayEntireWordList,
         // names the demo and manual devices use
-        Continuous = PlayEntireWordList, Auto = PlaySingleWord
+        Continuous = PlayEntireWordList, Auto = PlaySingleWord,
+        // aud-logic: names 423 uses (other version)
+        Normal = 12288
     }
 }

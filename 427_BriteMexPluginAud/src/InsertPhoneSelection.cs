@@ -15,6 +15,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         UpperArmStandard = Binaural,
         // names of the version 424 uses
-        TDH = 12288, Tubal_IP30 = 12289
+        TDH = 12288, Tubal_IP30 = 12289,
+        // aud-logic: names 423 uses (other version)
+        Stereo = 12290
     }
 }

@@ -17,6 +17,8 @@ namespace BriteMex.Plugin.Aud
         Loud = 8,
         LoudVeryLoud = 9,
         VeryLoud = 10,
-        ExtremelyLoud = 11
+        ExtremelyLoud = 11,
+        // aud-logic: names 423 uses (other version)
+        NotAcceptable = 12288, Score0 = 12289, Score1 = 12290, Score10 = 12291, Score2 = 12292, Score3 = 12293, Score4 = 12294, Score5 = 12295, Score6 = 12296, Score7 = 12297, Score8 = 12298, Score9 = 12299
     }
 }

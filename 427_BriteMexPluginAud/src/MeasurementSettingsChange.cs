@@ -130,5 +130,7 @@ namespace BriteMex.Plugin.Aud
         /// MS: "Frequency- Repeated"
         /// </summary>
         FrequencyDownRepeated,
+        // aud-logic: names 423 uses (other version)
+        Idle = 12288, ManualFreqChangeFirstDown_Frequency = 12289, ManualFreqChangeFirstUp_Frequency = 12290, ManualFreqChangeRepeatDown_Frequency = 12291, ManualFreqChangeRepeatUp_Frequency = 12292, Off = 12293
     }
 }

@@ -22,6 +22,8 @@ namespace BriteMex.Plugin.Aud
         // names the demo and manual devices use
         IDLE = Stop, Off = Stop, PLAYING = Run,
         // names of the version 424 uses
-        Continuous = 12288, Idle = 12289
+        Continuous = 12288, Idle = 12289,
+        // aud-logic: names 423 uses (other version)
+        Play = 12290, Pretone = 12291, Testing = 12292
     }
 }

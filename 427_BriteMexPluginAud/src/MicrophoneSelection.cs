@@ -14,6 +14,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         ActivePatient = Table,
         // names of the version 424 uses
-        Desktop = 12288
+        Desktop = 12288,
+        // aud-logic: names 423 uses (other version)
+        Faster = 12289, Slower = 12290
     };
 }

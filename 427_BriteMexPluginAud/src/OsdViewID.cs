@@ -33,7 +33,9 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Mic Level
         /// </summary>
-        MicLevel
+        MicLevel,
+        // aud-logic: names 423 uses (other version)
+        HL_Left = 12288, HL_Right = 12289, Mic = 12290, PC = 12291, Routing = 12292
     };
 
 }

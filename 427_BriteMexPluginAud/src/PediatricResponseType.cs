@@ -10,6 +10,8 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         Positive,
         Negative,
-        Uncertain
+        Uncertain,
+        // aud-logic: names 423 uses (other version)
+        DeletePoint = 12288, StorePresentatedNoResponse = 12289, StorePresentatedResponse = 12290
     }
 }

@@ -74,5 +74,7 @@ namespace BriteMex.Plugin.Aud
         Eight,
         Nine,
         UpdateScore,
+        // aud-logic: names 423 uses (other version)
+        Abort = 12288, NextStimulus = 12289, PrevWord = 12290
     };
 }

@@ -26,6 +26,8 @@ namespace BriteMex.Plugin.Aud
         QUICK_SIN_STANDARD = Standard, QUICK_SIN_OMNI = Omni, QUICK_SIN_DIRECTIONAL = Directional, QUICK_SIN_HIGH_FREQUENCY_EMPHASIS = HFE,
         QUICK_SIN_HIGH_FREQUENCY_EMPHASIS_LOW_PASS = HFELP, QUICK_SIN_PRACTICE = Practice,
         // names of the version 424 uses
-        SNRInQuietBabble = 12288, SNRInQuietWN = 12289
+        SNRInQuietBabble = 12288, SNRInQuietWN = 12289,
+        // aud-logic: names 423 uses (other version)
+        QuickSIN = 12290, SplitListQuickSINLowPredictability = 12291
     }
 }

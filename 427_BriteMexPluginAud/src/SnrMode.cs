@@ -20,6 +20,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         IgnoreSNR = Off,
 		// name 235's unit-test factory uses
-		SNR_Speech_Noise = 3
-	}
+		SNR_Speech_Noise = 3,
+        // aud-logic: names 423 uses (other version)
+        DOWN = 12288, NoNoise = 12289, UP = 12290
+    }
 }

@@ -27,6 +27,8 @@ namespace BriteMex.Plugin.Aud
         // names the demo and manual devices use
         Cd_Track1 = AudioCD, Cd_Track2 = AudioCD, File_OneChannel = File,
         // names of the version 424 uses
-        Cd = 12288
+        Cd = 12288,
+        // aud-logic: names 423 uses (other version)
+        Extern = 12289, Signal = 12290
     }
 }

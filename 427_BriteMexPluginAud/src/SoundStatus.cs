@@ -25,6 +25,8 @@ namespace BriteMex.Plugin.Aud
         SoundOnSisiLow,
         SoundOnSisiHigh,
         // names the demo and manual devices use
-        Off = SoundOff, On = SoundOn, OnWaitingForFreeFieldReflexTestResult = 6
+        Off = SoundOff, On = SoundOn, OnWaitingForFreeFieldReflexTestResult = 6,
+        // aud-logic: names 423 uses (other version)
+        MaskerOn = 12288, SoundStopped = 12289, StimAndMaskerOn = 12290, StimOn = 12291
     }
 }

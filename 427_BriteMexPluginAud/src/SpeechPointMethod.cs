@@ -13,6 +13,8 @@ namespace BriteMex.Plugin.Aud
         // name the corrector uses for Spin
         Hint = Spin,
         // names the configuration defaults use
-        SPIQ = Spiq
+        SPIQ = Spiq,
+        // aud-logic: names 423 uses (other version)
+        Madison = 12288, RightESideOnly = 12289, TenPercentGuide = 12290
     }
 }

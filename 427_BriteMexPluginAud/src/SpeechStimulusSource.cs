@@ -17,6 +17,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration uses
         Default = SourceA,
         // names the configuration defaults use
-        Internal = SourceA
+        Internal = SourceA,
+        // aud-logic: names 423 uses (other version)
+        Lou1 = 12288
     };
 }

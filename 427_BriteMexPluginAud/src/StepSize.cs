@@ -16,6 +16,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         Five = db5, Step5dB = db5, _5 = db5,
         // names of the version 424 uses
-        One = 12288, Two = 12289
+        One = 12288, Two = 12289,
+        // aud-logic: names 423 uses (other version)
+        StepFiveUpTenDown = 12290, dB10 = 12291, dB2 = db2, dB5 = db5
     };
 }

@@ -33,6 +33,8 @@ namespace BriteMex.Plugin.Aud
         _9_5s,
         _10s,
         // names the configuration defaults use
-        Varies = Manual
+        Varies = Manual,
+        // aud-logic: names 423 uses (other version)
+        Normal = 12288
     }
 }

@@ -22,6 +22,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         RightUpperArm = FollowGraphsAndTables,
         // names the configuration uses
-        Audiometer = FollowGraphsAndTables, Configuration = FixToLeft, Reverse = FixToRight
+        Audiometer = FollowGraphsAndTables, Configuration = FixToLeft, Reverse = FixToRight,
+        // aud-logic: names 423 uses (other version)
+        Normal = 12288, Tonotopical = 12289
     }
 }

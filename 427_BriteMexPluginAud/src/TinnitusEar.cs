@@ -18,7 +18,9 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Both Ears
         /// </summary>
-        Both
+        Both,
+        // aud-logic: names 423 uses (other version)
+        Binaural = 12288
     }
 
 }

@@ -48,6 +48,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// InhibitionCharacteristic
         /// </summary>
-        InhibitionCharacteristic
+        InhibitionCharacteristic,
+        // aud-logic: names 423 uses (other version)
+        InhibChar = 12288
     }
 }

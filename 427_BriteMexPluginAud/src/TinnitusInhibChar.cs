@@ -23,6 +23,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Absent
         /// </summary>
-        Absent
+        Absent,
+        // aud-logic: names 423 uses (other version)
+        CompleteInhibition = 12288, NoValue = 12289, NotInhibited = 12290, NotInhibitedMasker = 12291, PartInhibition = 12292
     }
 }

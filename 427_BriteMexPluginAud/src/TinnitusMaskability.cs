@@ -23,6 +23,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Exacerbation
         /// </summary>
-        Exacerbation
+        Exacerbation,
+        // aud-logic: names 423 uses (other version)
+        CompletelySuppressed = 12288, NoValue = 12289, OnsetAndOffset = 12290, PartlySuppressed = 12291, Unmaskable = 12292
     }
 }

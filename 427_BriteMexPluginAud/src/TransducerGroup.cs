@@ -34,7 +34,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration uses
         Air = AC, Bone = BC, Speaker = SF,
         // names of the version 424 uses
-        ER3A = 12288, HDA_200 = 12289
+        ER3A = 12288, HDA_200 = 12289,
+        // aud-logic: names 423 uses (other version)
+        Noah = 12290, TP1TP2 = 12291, TP3 = 12292
     };
 
     /// <summary>Defines type of transducers.</summary>
@@ -58,6 +60,8 @@ namespace BriteMex.Plugin.Aud
         /// FreeFieldSpeaker4
         /// FreeFieldSpeaker5
         /// </summary>
-        SF
+        SF,
+        // aud-logic: names 423 uses (other version)
+        Noah = 12288, TP3 = 12289
     }
 }

@@ -35,6 +35,8 @@ namespace BriteMex.Plugin.Aud
         Fw01, Fw02, Kermit, SylviaLeftFw01,
         SylviaLeftFw02, SylviaRightFw01,
         // name the pediatric configuration uses for Animatronic
-        Fish = Animatronic
+        Fish = Animatronic,
+        // aud-logic: names 423 uses (other version)
+        NorveriaIR7000_Generic = 12288, NorveriaIR7000_SystemBVM = 12289, NorveriaVDS1500_Generic = 12290, Otodynamics_XM5000_AdSib = 12291, Otodynamics_XM5000_Rainbow = 12292
     }
 }

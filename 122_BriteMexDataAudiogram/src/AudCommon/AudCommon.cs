@@ -105,8 +105,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ABLB = 16389,
 		ULInt = 16390,
 		LFF = 16391,
-		EHF = 16392
-	}
+		EHF = 16392,
+        // aud-logic: names 423 uses (other version)
+        ERA_ABR = 16393, Prothetic = 16394, Unknown = 16395
+    }
 
 	/// <summary>
 	/// The values are bit flags, so a tone average can name several frequencies at once. Each bit
@@ -165,8 +167,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ptaFreq_16000						= 16000,
 		ptaFreq_User1						= 30000,
 		ptaFreq_User2						= 30001,
-		ptaFreq_User3						= 30002
-	}
+		ptaFreq_User3						= 30002,
+        // aud-logic: names 423 uses (other version)
+        FREQ_1000 = 30003, FREQ_2000 = 30004, FREQ_500 = 30005
+    }
 
 	public enum AmtasSymmetry
 	{
@@ -440,7 +444,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SIGNAL_LONG_PERIODIC = 16414,
 		SIGNAL_SUBJECTIVE = 16415,
         // names of the version 424 uses
-        npt = 12295, rec_L_R = 12296, soundFile = 12297, streaming_Left = 12298, streaming_Mix = 12299, streaming_Right = 12300
+        npt = 12295, rec_L_R = 12296, soundFile = 12297, streaming_Left = 12298, streaming_Mix = 12299, streaming_Right = 12300,
+        // aud-logic: names 423 uses (other version)
+        ContinuouslyFrequencyScanning = 16416, InVivo = 16417, LD_Noise = 16418, Nb = 16419, Off = 16420, PTone = 16421, Wobble = 16422, cdMono = 16423, fileMono = 16424, fileMonoFilt = 16425, fileStereo = 16426, fileStereoFilt = 16427, lineMono = 16428, liveMono = 16429
     }
 
 	public enum TSpeechThresholdType
@@ -469,8 +475,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 416 Data.Configuration uses (codes from 12288 up)
 		SpeechThresholdTypeBinaural = 12288,
 		SpeechThresholdTypeSingleLeft = 12289,
-		SpeechThresholdTypeBinauralSNR = 12290
-	}
+		SpeechThresholdTypeBinauralSNR = 12290,
+        // aud-logic: names 423 uses (other version)
+        ASHA = 12291, Mcl = 12292, SpeechAudiometery = 12293, SpeechThresUnknown = 12294
+    }
 
 	public enum TAUXParm
 	{
@@ -573,8 +581,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TSpeechMCL = MostComfortableLevel,
 		TSpeechUCL = UncomfortableLevel,
 		TSpeechDiscriminationInNoise = 16384,
-		TSpeechMeasurementTypeRESERVED2 = 16385
-	}
+		TSpeechMeasurementTypeRESERVED2 = 16385,
+        // aud-logic: names 423 uses (other version)
+        AdaptiveSitology = 16386, CustomSpeechAudiometry = 16387, HINT_25ipWWW = 16388, Live = 16389, None = 16390, OnlineSpeechList = 16391, Recording = 16392, S2_13Percent = 16393, S3_23Percent = 16394, S4_36Percent = 16395, SRT2 = 16396, Sisi = 16397, SpeechAudiometry = 16398, SpeechInNoise_SRT = 16399, SrtNoise = 16400, Standard = 16401, UC = 16402
+    }
 
 	public enum TPointStatus
 	{
@@ -614,8 +624,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		NoResponse = ps_NoResponse,
 		Unknown = ps_Unknown,
-		Sarting = 16388
-	};
+		Sarting = 16388,
+        // aud-logic: names 423 uses (other version)
+        AtClipping = 16389, AtHearingDevice = 16390, AtInputLimiting = 16391, AtMaskingDjusted = 16392, AtMeasured = 16393, AtOutputLimiting = 16394, Cant = 16395, ClearHughsonWestlakeTestData = 16396, ClearOperationalData = 16397, DataStored = 16398, DeletePlotData = 16399, DeleteStimulus = 16400, Dont = 16401, Heard = 16402, IgnorePresentation = 16403, IgnorePressed = 16404, IncLevelTooHigh = 16405, MaskedNotAllowed = 16406, Measured = 16407, None = 16408, Nr = 16409, PT_NO_RESPONSE = 16410, PT_PT = 16411, PresentHighOk = 16412, PresentMediumPoor = 16413, PresentedNoResponse = 16414, PresentedResponse = 16415, Tested = 16416, UpperExceedingLimit = 16417
+    };
 
 	
 	public enum TSignalOutput
@@ -845,7 +857,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		soLeftAid = 16394,
         // names of the version 424 uses
-        sgnout_BC = 12293, sgnout_BinauralEarphone = 12294, sgnout_BinauralHP = 12295, sgnout_BinauralMSpkr = 12296, sgnout_BinauralSpeaker = 12297, sgnout_LeftBC = 12298, sgnout_LeftEarphone = 12299, sgnout_LeftHP = 12300, sgnout_LeftMSpkr = 12301, sgnout_LeftSpeaker = 12302, sgnout_RightBC = 12303, sgnout_RightEarphone = 12304, sgnout_RightHP = 12305, sgnout_RightMSpkr = 12306, sgnout_RightSpeaker = 12307, sgnout_Unknown = 12308, soBoneHighHead = 12309, soHeadphone = 12310, soHighHeadphone1 = 12311, soHighHeadphone2 = 12312, soHighHeadphone4 = 12313, soInsert = 12314
+        sgnout_BC = 12293, sgnout_BinauralEarphone = 12294, sgnout_BinauralHP = 12295, sgnout_BinauralMSpkr = 12296, sgnout_BinauralSpeaker = 12297, sgnout_LeftBC = 12298, sgnout_LeftEarphone = 12299, sgnout_LeftHP = 12300, sgnout_LeftMSpkr = 12301, sgnout_LeftSpeaker = 12302, sgnout_RightBC = 12303, sgnout_RightEarphone = 12304, sgnout_RightHP = 12305, sgnout_RightMSpkr = 12306, sgnout_RightSpeaker = 12307, sgnout_Unknown = 12308, soBoneHighHead = 12309, soHeadphone = 12310, soHighHeadphone1 = 12311, soHighHeadphone2 = 12312, soHighHeadphone4 = 12313, soInsert = 12314,
+        // aud-logic: names 423 uses (other version)
+        A02 = 16395, ATE = 16396, AirLeft = 16397, AirRight = 16398, Bone_Left_Mastoid = 16399, Bone_Right_Mastoid = 16400, FieldLeft = 16401, FieldRight = 16402, Hi100_Both = 16403, Insert = 16404, Left_IEC = 16405, Mask_Left = 16406, Mask_Right = 16407, OneToOne = 16408, Rit = 16409, Surface_Masking = 16410, TDH39 = 16411, TDH49P = 16412, TDH50 = 16413, TDH51 = 16414, TDH58 = 16415, Tdh = TDH, signalOutputTransducer2Speaker = 16417
     } ;
 
 	public enum TPresentType
@@ -876,7 +890,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names 416 Data.Configuration uses (codes from 12288 up)
 		Off = pt_NoPresentType,
         // names of the version 424 uses
-        pres_Alternating = 12288, pres_Burst = 12289, pres_Continuous = 12290, pres_Manual = 12291, pres_PulseInverted = 12292, pres_Pulsed = 12293
+        pres_Alternating = 12288, pres_Burst = 12289, pres_Continuous = 12290, pres_Manual = 12291, pres_PulseInverted = 12292, pres_Pulsed = 12293,
+        // aud-logic: names 423 uses (other version)
+        ContinuousBeat = 12294, ManualPip = 12295, Pulsed = 12296, Steady = 12297
     } ;
 
 	// Inline Transducer types
@@ -993,8 +1009,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		OTODynPlus = 16389,
 		ER13 = 16390,
 		// names the audiometry data stores (288-296, 533-535) use
-		ttRecorded = 16391
-	}
+		ttRecorded = 16391,
+        // aud-logic: names 423 uses (other version)
+        E = 16392, Masking_signal = 16393, Stimulus_signal = 16394, ttAccel = 16395, ttBCLabBox = 16396, ttBoneFi = 16397, ttEar3A = 16398, ttFA23 = 16399, ttHDA300 = tt_HDA300, ttHH2 = 16401, ttHifiMan_HE_400SE_2020 = 16402, ttIP3 = 16403, ttIP30 = 16404, ttKoss75HJCBBA9 = 16405, ttMasker = 16406, ttPlasticTIP = 16407, ttPlasticTIPHeadPhone = 16408, ttRadioEar = 16409, ttSRL = 16410, ttTDH39 = tt_TDH39, ttTDH39P = 16412, ttTester = 16413, ttUnknown = tt_Unknown, ttUser03 = 16415, ttUser06 = 16416, ttVibration = 16417
+    }
 
 
 	public enum TTransCalStand
@@ -1045,8 +1063,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		A = 16384,
 		// names the audiometry data stores (288-296, 533-535) use
-		SPL = dw_SPL
-	}
+		SPL = dw_SPL,
+        // aud-logic: names 423 uses (other version)
+        Z = 16385, dBHL = 16386, dBWeighting_OFF = 16387
+    }
 
 	public enum THICondition
 	{
@@ -1092,8 +1112,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		utCondUnaided2 = 16387,
 		// names the audiometry data stores (288-296, 533-535) use
 		AID1 = hc_Aided1,
-		AID2 = hc_Aided2
-	}
+		AID2 = hc_Aided2,
+        // aud-logic: names 423 uses (other version)
+        AidedHA2 = 16388, AidedHA3 = 16389, BilateralHi100Masked = 16390, BimodalLeftHi100Masked = 16391, BimodalRightHi100Masked = 16392, Binaural_Aided = 16393, Binaural_Unaided = 16394, CONDITIONUNKNOWN = 16395, Monaural_Aided = 16396, Monaural_Unaided = 16397, NotAided = 16398, TestGroup = 16399
+    }
 
 	public enum MldPresentationMode
 	{
@@ -1108,8 +1130,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		Simultaneous = 3,
 		MaskingGreaterSignal = 4,
-		SignalGreaterMasking = 5
-	}
+		SignalGreaterMasking = 5,
+        // aud-logic: names 423 uses (other version)
+        A12M = 12291, A1M = 12292, A2M = 12293
+    }
 	public enum LipReadDisplayMode
 	{
 		VideoWithStandardMessage			= 0,

@@ -19,8 +19,10 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		// names the audiometry data stores (288-296, 533-535) use
 		Valid = Good,
 		Invalid = Poor,
-		Unknown = 4096
-	}
+		Unknown = 4096,
+        // aud-logic: names 423 uses (other version)
+        VeryGood = 12288
+    }
 	public enum RinneResult : Int16
 	{
 		Empty       = 0,
@@ -33,8 +35,10 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		// names the audiometry data stores (288-296, 533-535) use
 		PositiveWithReverberation = Plus,
 		PositiveWithoutReverberation = 4096,
-		NegativeWithoutReverberation = Minus
-	}
+		NegativeWithoutReverberation = Minus,
+        // aud-logic: names 423 uses (other version)
+        RinneTypeA = 12288, RinneTypeB = 12289
+    }
 	public enum StengerResult : Int16
 	{
 		Empty       = 0,
@@ -43,8 +47,10 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		// names the audiometry data stores (288-296, 533-535) use
 		Undefined = Empty,
 		PositiveResult = Plus,
-		NegativeResult = Minus
-	}
+		NegativeResult = Minus,
+        // aud-logic: names 423 uses (other version)
+        Pass = 12288
+    }
 	public enum ToneDecayResult : Int16
 	{
 		/// <summary>
@@ -64,8 +70,10 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		PassMaskingStandard = 4099,
 		PassUnmaskedUnilateralInferior = 4100,
 		PassUnmaskedUnilateralSuperior = 4101,
-		PassUnmasked = 4102
-	}
+		PassUnmasked = 4102,
+        // aud-logic: names 423 uses (other version)
+        ToneDecaysLikely = 12288, ToneDecaysPossible = 12289, ToneDecaysSignificant = 12290, ToneDecaysTreatable = 12291, ToneDecaysUnLikely = 12292, ToneDecaysUnTreatable = 12293
+    }
 	public enum WeberResult : Int16
 	{
 		Empty       = 0,
@@ -86,7 +94,9 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		Symmetrical = Center,
 		Inconsistent = 4096,
 		InconsistentBad = 4097,
-		InconsistentGood = 4098
-	}
+		InconsistentGood = 4098,
+        // aud-logic: names 423 uses (other version)
+        Bilateral = 12288, NotDone = 12289, Other = 12290, RightES = 12291
+    }
 	#endregion [ Enumerations ]
 }

@@ -16,8 +16,10 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		// names 414 Data.Configuration uses (codes from 12288 up)
 		ElectrocochleographyClicks = 12288,
 		// names 414 Data.Configuration uses
-		AuditoryBrainstemResponse = ABR
-	}
+		AuditoryBrainstemResponse = ABR,
+        // aud-logic: names 423 uses (other version)
+        Automatic = 12289, Prothetic = 12290
+    }
 	[TypeConverter(typeof(Aud200_2EnumTypeConverter))]
 	public enum ERAConversionSelection : Int32
 	{
@@ -42,7 +44,9 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		// no manual entry: the standard audiogram (HasStandardAudiogram asks for None)
 		Other = Standard,
 		None = Standard,
-		NoEntery = Standard
-	}
+		NoEntery = Standard,
+        // aud-logic: names 423 uses (other version)
+        Level = 12289, dBERA = 12290
+    }
 	#endregion [ Enumerations ]
 }

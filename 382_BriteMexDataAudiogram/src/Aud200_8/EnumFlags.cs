@@ -17,8 +17,10 @@ namespace BriteMex.Data.Audiogram.Aud200_8
 		// names the audiometry data stores (288-296, 533-535) use
 		Continuous = 3,
 		Discrete = 4,
-		Logarithmic = 5
-	}
+		Logarithmic = 5,
+        // aud-logic: names 423 uses (other version)
+        NewPointEveryFrequencyChange = 12288
+    }
 
 	/// <summary>
 	/// Values are single bits, so ear states can be combined; Undefined (0) is no bit set.

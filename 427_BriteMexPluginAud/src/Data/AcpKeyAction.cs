@@ -12,6 +12,8 @@ namespace BriteMex.Plugin.Aud.Data
         Off,
 
         /// <summary>Key repeated</summary>
-        Repeat
+        Repeat,
+        // aud-logic: names 423 uses (other version)
+        Down = 12288, Up = 12289
     }
 }

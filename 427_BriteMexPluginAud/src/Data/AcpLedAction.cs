@@ -15,6 +15,8 @@ namespace BriteMex.Plugin.Aud.Data
         Flashing,
 
         /// <summary>LED group off</summary>
-        GroupOff
+        GroupOff,
+        // aud-logic: names 423 uses (other version)
+        Blink = 12288, LEDOff = 12289, SwitchOff = 12290, SwitchOn = 12291
     }
 }

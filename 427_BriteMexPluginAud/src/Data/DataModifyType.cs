@@ -28,6 +28,8 @@ namespace BriteMex.Plugin.Aud.Data
         SwapCurves,
 
         /// <summary>Swap Whole Curve</summary>
-        SwapAllCurves
+        SwapAllCurves,
+        // aud-logic: names 423 uses (other version)
+        AddPulsedAudiogram = 12288, AddToneAudiogram = 12289, ClearHughsonWestlakeTestData = 12290, ClearOperationalData = 12291, Delete = 12292, DeleteAll = 12293, DeleteData = 12294, DeleteDataPoint = 12295, DeletePlotData = 12296, DeleteSpeechCurve = 12297, DeleteTestData = 12298, DeleteToneCurve = 12299, Modify = 12300, SelectMeasCond = 12301, SetDLIComment = 12302, SetDataPoint = 12303, SetMaskingThreshold = 12304, SetSISIComment = 12305, SpeechDataModified = 12306, Store = 12307, SwapCurve = 12308
     }
 }
