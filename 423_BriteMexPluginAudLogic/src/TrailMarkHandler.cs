@@ -191,9 +191,9 @@ namespace BriteMex.Plugin.Aud.Logic
                                        modification,
                                        testMode,
                                        stimulusChannel,
-                                       routing: e.MeasCond.GetRouting(true),
-                                       stimulusTransducer: e.MeasCond.GetTransducer(stimulusChannel),
-                                       maskingTransducer: e.MeasCond.GetTransducer(stimulusChannel.GetOtherChannel()),
+                                       routing: GetRouting(e.MeasCond, true),
+                                       stimulusTransducer: GetTransducer(e.MeasCond, stimulusChannel),
+                                       maskingTransducer: GetTransducer(e.MeasCond, stimulusChannel.GetOtherChannel()),
                                        frequency: e.TonePoint.Freq1 ?? e.TonePoint.Freq2 ?? Int32.MinValue,
                                        stimulusValue: (stimulusChannel == Channel.Channel1 ? ParseDb10(e.TonePoint.Intensity1) : ParseDb10(e.TonePoint.Intensity2)),
                                        maskingValue: (stimulusChannel == Channel.Channel1 ? ParseDb10(e.TonePoint.Intensity2) : ParseDb10(e.TonePoint.Intensity1)),
@@ -210,9 +210,9 @@ namespace BriteMex.Plugin.Aud.Logic
                                        modification,
                                        testMode,
                                        stimulusChannel,
-                                       routing: e.MeasCond.GetRouting(true),
-                                       stimulusTransducer: e.MeasCond.GetTransducer(stimulusChannel),
-                                       maskingTransducer: e.MeasCond.GetTransducer(stimulusChannel.GetOtherChannel()),
+                                       routing: GetRouting(e.MeasCond, true),
+                                       stimulusTransducer: GetTransducer(e.MeasCond, stimulusChannel),
+                                       maskingTransducer: GetTransducer(e.MeasCond, stimulusChannel.GetOtherChannel()),
                                        frequency: e.SisiPoint.Freq1 ?? Int32.MinValue,
                                        stimulusValue: (stimulusChannel == Channel.Channel1 ? ParseDb10(e.SisiPoint.Intensity1) : ParseDb10(e.SisiPoint.Intensity2)),
                                        maskingValue: (stimulusChannel == Channel.Channel1 ? ParseDb10(e.SisiPoint.Intensity2) : ParseDb10(e.SisiPoint.Intensity1)),
@@ -224,9 +224,9 @@ namespace BriteMex.Plugin.Aud.Logic
                                        modification,
                                        testMode,
                                        stimulusChannel,
-                                       routing: e.MeasCond.GetRouting(true),
-                                       stimulusTransducer: e.MeasCond.GetTransducer(stimulusChannel),
-                                       maskingTransducer: e.MeasCond.GetTransducer(stimulusChannel.GetOtherChannel()),
+                                       routing: GetRouting(e.MeasCond, true),
+                                       stimulusTransducer: GetTransducer(e.MeasCond, stimulusChannel),
+                                       maskingTransducer: GetTransducer(e.MeasCond, stimulusChannel.GetOtherChannel()),
                                        frequency: e.TonePoint.Freq1 ?? e.TonePoint.Freq2 ?? Int32.MinValue,
                                        stimulusValue: (stimulusChannel == Channel.Channel1 ? ParseDb10(e.TonePoint.Intensity1) : ParseDb10(e.TonePoint.Intensity2)),
                                        maskingValue: (stimulusChannel == Channel.Channel1 ? ParseDb10(e.TonePoint.Intensity2) : ParseDb10(e.TonePoint.Intensity1)),
@@ -238,9 +238,9 @@ namespace BriteMex.Plugin.Aud.Logic
                                        modification,
                                        testMode,
                                        stimulusChannel,
-                                       routing: e.MeasCond.GetRouting(true),
-                                       stimulusTransducer: e.MeasCond.GetTransducer(stimulusChannel),
-                                       maskingTransducer: e.MeasCond.GetTransducer(stimulusChannel.GetOtherChannel()),
+                                       routing: GetRouting(e.MeasCond, true),
+                                       stimulusTransducer: GetTransducer(e.MeasCond, stimulusChannel),
+                                       maskingTransducer: GetTransducer(e.MeasCond, stimulusChannel.GetOtherChannel()),
                                        frequency: e.TonePoint.Freq1 ?? e.TonePoint.Freq2 ?? Int32.MinValue,
                                        stimulusValue: (stimulusChannel == Channel.Channel1 ? ParseDb10(e.TonePoint.Intensity1) : ParseDb10(e.TonePoint.Intensity2)),
                                        maskingValue: (stimulusChannel == Channel.Channel1 ? ParseDb10(e.TonePoint.Intensity2) : ParseDb10(e.TonePoint.Intensity1)),
@@ -252,9 +252,9 @@ namespace BriteMex.Plugin.Aud.Logic
                                        modification,
                                        testMode,
                                        stimulusChannel,
-                                       routing: e.MeasCond.GetRouting(true),
-                                       stimulusTransducer: e.MeasCond.GetTransducer(stimulusChannel),
-                                       maskingTransducer: e.MeasCond.GetTransducer(stimulusChannel.GetOtherChannel()),
+                                       routing: GetRouting(e.MeasCond, true),
+                                       stimulusTransducer: GetTransducer(e.MeasCond, stimulusChannel),
+                                       maskingTransducer: GetTransducer(e.MeasCond, stimulusChannel.GetOtherChannel()),
                                        frequency: e.MldPoint.Freq1 ?? Int32.MinValue,
                                        stimulusValue: (stimulusChannel == Channel.Channel1 ? ParseDb10(e.MldPoint.Intensity1) : ParseDb10(e.MldPoint.Intensity2)),
                                        maskingValue: (stimulusChannel == Channel.Channel1 ? ParseDb10(e.MldPoint.Intensity2) : ParseDb10(e.MldPoint.Intensity1)),
@@ -266,9 +266,9 @@ namespace BriteMex.Plugin.Aud.Logic
                                        modification,
                                        testMode,
                                        stimulusChannel,
-                                       routing: e.MeasCond.GetRouting(true),
-                                       stimulusTransducer: e.MeasCond.GetTransducer(stimulusChannel),
-                                       maskingTransducer: e.MeasCond.GetTransducer(stimulusChannel.GetOtherChannel()),
+                                       routing: GetRouting(e.MeasCond, true),
+                                       stimulusTransducer: GetTransducer(e.MeasCond, stimulusChannel),
+                                       maskingTransducer: GetTransducer(e.MeasCond, stimulusChannel.GetOtherChannel()),
                                        frequency: e.DLIPoint.Freq1 ?? Int32.MinValue,
                                        stimulusValue: (stimulusChannel == Channel.Channel1 ? ParseDb10(e.DLIPoint.Intensity1) : ParseDb10(e.DLIPoint.Intensity2)),
                                        maskingValue: (stimulusChannel == Channel.Channel1 ? ParseDb10(e.DLIPoint.Intensity2) : ParseDb10(e.DLIPoint.Intensity1)),
@@ -354,13 +354,13 @@ namespace BriteMex.Plugin.Aud.Logic
                         MeasurementType = Convert(e.MeasCond.SpeechMeasurementType),
                         CurveIndex = e.MeasCond.Index ?? Int32.MinValue,
 
-                        Ear = e.MeasCond.GetRouting(true),
+                        Ear = GetRouting(e.MeasCond, true),
 
                         StimulusLevel = (stimulusChannel == Channel.Channel1 ? ParseDb10(e.SpeechPoint.Intensity1) : ParseDb10(e.SpeechPoint.Intensity2)),
                         MaskingLevel = (stimulusChannel == Channel.Channel1 ? ParseDb10(e.SpeechPoint.Intensity2) : ParseDb10(e.SpeechPoint.Intensity1)),
 
-                        StimulusTransducer = e.MeasCond.GetTransducer(stimulusChannel),
-                        MaskingTransducer = e.MeasCond.GetTransducer(stimulusChannel.GetOtherChannel()),
+                        StimulusTransducer = GetTransducer(e.MeasCond, stimulusChannel),
+                        MaskingTransducer = GetTransducer(e.MeasCond, stimulusChannel.GetOtherChannel()),
 
                         Score = (e.SpeechPoint.Score == null || e.SpeechPoint.Score.Value == -32767) ? Double.NaN : e.SpeechPoint.Score.Value,
 
@@ -378,10 +378,10 @@ namespace BriteMex.Plugin.Aud.Logic
                         MeasurementType = Convert(e.MeasCond.SpeechMeasurementType),
                         CurveIndex = e.MeasCond.Index ?? Int32.MinValue,
 
-                        Ear = e.MeasCond.GetRouting(true),
+                        Ear = GetRouting(e.MeasCond, true),
 
                         StimulusLevel = (stimulusChannel == Channel.Channel1 ? ParseDb10(e.SpeechPoint.Intensity1) : ParseDb10(e.SpeechPoint.Intensity2)),
-                        StimulusTransducer = e.MeasCond.GetTransducer(stimulusChannel)
+                        StimulusTransducer = GetTransducer(e.MeasCond, stimulusChannel)
 
                     };
                     break;
@@ -392,9 +392,9 @@ namespace BriteMex.Plugin.Aud.Logic
                         MeasurementType = Convert(e.MeasCond.SpeechMeasurementType),
                         CurveIndex = e.MeasCond.Index ?? Int32.MinValue,
 
-                        Ear = e.MeasCond.GetRouting(true),
+                        Ear = GetRouting(e.MeasCond, true),
 
-                        StimulusTransducer = e.MeasCond.GetTransducer(stimulusChannel)
+                        StimulusTransducer = GetTransducer(e.MeasCond, stimulusChannel)
 
                     };
                     break;

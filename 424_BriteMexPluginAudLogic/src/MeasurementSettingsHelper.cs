@@ -14,13 +14,13 @@ namespace BriteMex.Plugin.Aud.Logic
 {
 	public static class MeasurementSettingsHelper
 	{
-		public static bool NewValueAidedCondition(IDeltaMeasurementSettings measSettings)
+		public static bool NewValueAidedCondition(this IDeltaMeasurementSettings measSettings)
 		{
 			// Either channel condition counts because the setter always writes both equally.
 			return NewValue(measSettings.MeasCond.Condition1) || NewValue(measSettings.MeasCond.Condition2);
 		}
 
-		public static AidedCondition GetValueAidedCondition(IDeltaMeasurementSettings measSettings)
+		public static AidedCondition GetValueAidedCondition(this IDeltaMeasurementSettings measSettings)
 		{
 			if (NewValue(measSettings.MeasCond.Condition1))
 				return measSettings.MeasCond.Condition1.Value.AidedConditionFromTHICondition();
@@ -32,7 +32,7 @@ namespace BriteMex.Plugin.Aud.Logic
 			return measSettings.MeasCond.Condition1.AidedConditionFromTHICondition().GetAidedSimple();
 		}
 
-		public static bool NewValueContinuous(IDeltaMeasurementSettings measSettings, Channel channel)
+		public static bool NewValueContinuous(this IDeltaMeasurementSettings measSettings, Channel channel)
 		{
 			if (channel == Channel.One)
 				return NewValue(measSettings.Channel1Reverse);
@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Aud.Logic
 			return false;
 		}
 
-		public static bool GetValueContinuous(IDeltaMeasurementSettings measSettings, Channel channel)
+		public static bool GetValueContinuous(this IDeltaMeasurementSettings measSettings, Channel channel)
 		{
 			if (channel == Channel.One)
 				return measSettings.Channel1Reverse.Value;
@@ -50,71 +50,71 @@ namespace BriteMex.Plugin.Aud.Logic
 			return false;
 		}
 
-		public static bool IsMaskingOn(IMeasurementSettings ms, Channel channel)
+		public static bool IsMaskingOn(this IMeasurementSettings ms, Channel channel)
 		{
 			if (channel != Channel.One)
 				return ms.Channel2Reverse;
 			return ms.Channel1Reverse;
 		}
 
-		public static bool NewValueBoneConductor(IDeltaMeasurementSettings measSettings)
+		public static bool NewValueBoneConductor(this IDeltaMeasurementSettings measSettings)
 		{
 			return NewValue(measSettings.MeasCond.BoneConductorSelection);
 		}
 
-		public static BoneConductorSelection GetValueBoneConductor(IDeltaMeasurementSettings measSettings)
+		public static BoneConductorSelection GetValueBoneConductor(this IDeltaMeasurementSettings measSettings)
 		{
 			return measSettings.MeasCond.BoneConductorSelection.Value;
 		}
 
-		public static bool NewValueInsertPhone(IDeltaMeasurementSettings measSettings)
+		public static bool NewValueInsertPhone(this IDeltaMeasurementSettings measSettings)
 		{
 			return NewValue(measSettings.MeasCond.InsertPhoneSelection);
 		}
 
-		public static InsertPhoneSelection GetValueInsertPhone(IDeltaMeasurementSettings measSettings)
+		public static InsertPhoneSelection GetValueInsertPhone(this IDeltaMeasurementSettings measSettings)
 		{
 			return measSettings.MeasCond.InsertPhoneSelection.Value;
 		}
 
-		public static bool NewValuePatientResponder(IDeltaMeasurementSettings measSettings)
+		public static bool NewValuePatientResponder(this IDeltaMeasurementSettings measSettings)
 		{
 			return NewValue(measSettings.MeasCond.PatientResponderSelection);
 		}
 
-		public static PatientResponderSelection GetValuePatientResponder(IDeltaMeasurementSettings measSettings)
+		public static PatientResponderSelection GetValuePatientResponder(this IDeltaMeasurementSettings measSettings)
 		{
 			return measSettings.MeasCond.PatientResponderSelection.Value;
 		}
 
-		public static bool NewValueFrequency(IDeltaMeasurementSettings measSettings)
+		public static bool NewValueFrequency(this IDeltaMeasurementSettings measSettings)
 		{
 			return NewValue(measSettings.TonePoint.Freq1) || NewValue(measSettings.TonePoint.Freq2);
 		}
 
-		public static int GetValueFrequency(IDeltaMeasurementSettings measSettings)
+		public static int GetValueFrequency(this IDeltaMeasurementSettings measSettings)
 		{
 			if (NewValue(measSettings.TonePoint.Freq1))
 				return FromTHertz(measSettings.TonePoint.Freq1.Value);
 			return FromTHertz(measSettings.TonePoint.Freq2.Value);
 		}
 
-		public static bool NewValueFrequencyResolution(IDeltaMeasurementSettings measSettings)
+		public static bool NewValueFrequencyResolution(this IDeltaMeasurementSettings measSettings)
 		{
 			return NewValue(measSettings.FrequencyResolution);
 		}
 
-		public static FrequencyResolution GetValueFrequencyResolution(IDeltaMeasurementSettings measSettings)
+		public static FrequencyResolution GetValueFrequencyResolution(this IDeltaMeasurementSettings measSettings)
 		{
 			return measSettings.FrequencyResolution.Value;
 		}
 
-		public static bool NewValueAllowStim(IDeltaMeasurementSettings measSettings)
+		public static bool NewValueAllowStim(this IDeltaMeasurementSettings measSettings)
 		{
 			return NewValue(measSettings.InterCom.AllowToneStimulation);
 		}
 
-		public static bool GetValueAllowStim(IDeltaMeasurementSettings measSettings)
+		public static bool GetValueAllowStim(this IDeltaMeasurementSettings measSettings)
 		{
 			return measSettings.InterCom.AllowToneStimulation.Value;
 		}
@@ -762,32 +762,32 @@ namespace BriteMex.Plugin.Aud.Logic
 			return measSettings.StimulusDuration.Value;
 		}
 
-		public static bool NewValueStoreSeparateMaskedAndUnmaskedThresholds(IDeltaMeasurementSettings measSettings)
+		public static bool NewValueStoreSeparateMaskedAndUnmaskedThresholds(this IDeltaMeasurementSettings measSettings)
 		{
 			return NewValue(measSettings.MeasCond.StoreSeparateNonMaskingCurves);
 		}
 
-		public static bool GetValueStoreSeparateMaskedAndUnmaskedThresholds(IDeltaMeasurementSettings measSettings)
+		public static bool GetValueStoreSeparateMaskedAndUnmaskedThresholds(this IDeltaMeasurementSettings measSettings)
 		{
 			return (bool)measSettings.MeasCond.StoreSeparateNonMaskingCurves;
 		}
 
-		public static bool NewValueTurnMaskingOffOnStore(IDeltaMeasurementSettings measSettings)
+		public static bool NewValueTurnMaskingOffOnStore(this IDeltaMeasurementSettings measSettings)
 		{
 			return NewValue(measSettings.MeasCond.TurnMaskingOffOnStore);
 		}
 
-		public static bool GetValueTurnMaskingOffOnStore(IDeltaMeasurementSettings measSettings)
+		public static bool GetValueTurnMaskingOffOnStore(this IDeltaMeasurementSettings measSettings)
 		{
 			return (bool)measSettings.MeasCond.TurnMaskingOffOnStore;
 		}
 
-		public static bool NewValueResetLevelOnTransducerChange(IDeltaMeasurementSettings measSettings)
+		public static bool NewValueResetLevelOnTransducerChange(this IDeltaMeasurementSettings measSettings)
 		{
 			return NewValue(measSettings.MeasCond.ResetLevelOnTransducerChange);
 		}
 
-		public static bool GetValueResetLevelOnTransducerChange(IDeltaMeasurementSettings measSettings)
+		public static bool GetValueResetLevelOnTransducerChange(this IDeltaMeasurementSettings measSettings)
 		{
 			return (bool)measSettings.MeasCond.ResetLevelOnTransducerChange;
 		}
@@ -1379,7 +1379,7 @@ namespace BriteMex.Plugin.Aud.Logic
 		/// Combines ear routing and transducer into one device output code. Any combination not
 		/// listed, including an unknown routing, returns sgnout_Unknown rather than throwing.
 		/// </summary>
-		public static TSignalOutput GetSignalOutput(RoutingSelection route, TransducerSelection transducer)
+		public static TSignalOutput GetSignalOutput(this RoutingSelection route, TransducerSelection transducer)
 		{
 			switch (transducer) 
 			{ 
@@ -1488,19 +1488,19 @@ namespace BriteMex.Plugin.Aud.Logic
 		/// Both conditions always receive the same value. The getters read Condition1 first when
 		/// both are new.
 		/// </summary>
-		public static void SetDeviceAidedConditionChanged(MeasurementSettings measSettings, AidedCondition aidedCondition)
+		public static void SetDeviceAidedConditionChanged(this MeasurementSettings measSettings, AidedCondition aidedCondition)
 		{
 			measSettings.MeasCond.Condition1 = aidedCondition.THIConditionFromAidedCondition();
 			measSettings.MeasCond.Condition2 = measSettings.MeasCond.Condition1;
 		}
 
-		public static void SetDeviceAidedConditionChanged(MeasurementSettings measSettings, AidedConditionSimple simple)
+		public static void SetDeviceAidedConditionChanged(this MeasurementSettings measSettings, AidedConditionSimple simple)
 		{
 			AidedCondition aided = simple.GetAided();
 			SetDeviceAidedConditionChanged(measSettings, aided);
 		}
 
-		public static void SetDeviceContinuousChanged(MeasurementSettings measSettings, bool continuous, Channel channel)
+		public static void SetDeviceContinuousChanged(this MeasurementSettings measSettings, bool continuous, Channel channel)
 		{
 
 			if (channel == Channel.One)
@@ -1518,29 +1518,29 @@ namespace BriteMex.Plugin.Aud.Logic
 				measSettings.Channel2On = continuous;
 		}
 
-		public static void SetDeviceInsertPhoneChanged(MeasurementSettings measSettings, InsertPhoneSelection insertPhone)
+		public static void SetDeviceInsertPhoneChanged(this MeasurementSettings measSettings, InsertPhoneSelection insertPhone)
 		{
 			measSettings.MeasCond.InsertPhoneSelection = insertPhone;
 		}
 
-		public static void SetDeviceBoneConductorChanged(MeasurementSettings measSettings, BoneConductorSelection boneConductor)
+		public static void SetDeviceBoneConductorChanged(this MeasurementSettings measSettings, BoneConductorSelection boneConductor)
 		{
 			measSettings.MeasCond.BoneConductorSelection = boneConductor;
 		}
 
-		public static void SetDevicePatientResponderChanged(MeasurementSettings measSettings, PatientResponderSelection patientResponder)
+		public static void SetDevicePatientResponderChanged(this MeasurementSettings measSettings, PatientResponderSelection patientResponder)
 		{
 			measSettings.MeasCond.PatientResponderSelection = patientResponder;
 		}
 
-		public static void SetDeviceFrequencyChanged(MeasurementSettings measSettings, int frequency)
+		public static void SetDeviceFrequencyChanged(this MeasurementSettings measSettings, int frequency)
 		{
 			// Both tone frequencies are kept equal. GetValueFrequency prefers Freq1, falling back
 			// to Freq2.
 			measSettings.TonePoint.Freq2 = measSettings.TonePoint.Freq1 = frequency.THertz();
 		}
 
-		public static void SetDeviceFrequencyResolutionChanged(MeasurementSettings measSettings,FrequencyResolution frequencyResolution)
+		public static void SetDeviceFrequencyResolutionChanged(this MeasurementSettings measSettings,FrequencyResolution frequencyResolution)
 		{
 			measSettings.FrequencyResolution = frequencyResolution;
 		}
@@ -1586,7 +1586,7 @@ namespace BriteMex.Plugin.Aud.Logic
 			}
 		}
 
-		public static void SetDeviceAllowStimChanged(MeasurementSettings measSettings, bool allowStim)
+		public static void SetDeviceAllowStimChanged(this MeasurementSettings measSettings, bool allowStim)
 		{
 			measSettings.InterCom.AllowToneStimulation = allowStim;
 		}
@@ -2239,7 +2239,7 @@ namespace BriteMex.Plugin.Aud.Logic
 				measSettings.DLIPoint.ModSize = modSize.TdB10();
 		}
 
-		public static void SetDeviceSpecialTestStateChanged(MeasurementSettings measSettings, MeasurementState state)
+		public static void SetDeviceSpecialTestStateChanged(this MeasurementSettings measSettings, MeasurementState state)
 		{
 			measSettings.State = state;
 		}

@@ -25,6 +25,17 @@ namespace BriteMex.Plugin.Aud
             Succeeded = false;
         }
 
+        // aud-logic: commands that address no channel (423 Config2Device, 432 processes)
+        public CPCommandDescriptor(CPCommandID commandID, object argument)
+            : this(commandID, argument, (VirtualChannel?)null)
+        {
+        }
+
+        public CPCommandDescriptor(CPCommandID commandID)
+            : this(commandID, null, (VirtualChannel?)null)
+        {
+        }
+
         public CPCommandID CommandID { get; private set; }
 
         public object Argument { get; private set; }

@@ -221,7 +221,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Real devices, Xeta and any unlisted value give false.
         /// </summary>
-        public static bool IsDemoDevice(Audiometers audiometer)
+        public static bool IsDemoDevice(this Audiometers audiometer)
         {
             switch (audiometer)
             {
@@ -281,7 +281,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static bool IsIteraOrXeta(Audiometers audiometer)       
+        public static bool IsIteraOrXeta(this Audiometers audiometer)       
         {
             switch (audiometer)
             {
@@ -561,7 +561,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// This is lossy: BC becomes AC, so AddBCTo(RemoveBCFrom(BC)) gives AC, not BC.
         /// </summary>
-        public static TransducerGroupNoBC RemoveBCFrom(TransducerGroup transducerGroup)
+        public static TransducerGroupNoBC RemoveBCFrom(this TransducerGroup transducerGroup)
         {
             switch (transducerGroup)
             {
@@ -1554,7 +1554,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Only the two sweep directions count as sweeps.
         /// </summary>
-        public static bool IsSweep(BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod method)
+        public static bool IsSweep(this BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod method)
         {
             return method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepUp ||
                    method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepDown; 
@@ -1708,7 +1708,7 @@ namespace BriteMex.Plugin.Aud
         /// Scores go up in steps of 5, from VerySoft at 5 to ExtremelyLoud at 50. Undefined and
         /// NotHeard both give 0, so the two cannot be told apart after conversion.
         /// </summary>
-        public static short GetNumericalLsScore(LoudnessScalingScore score)
+        public static short GetNumericalLsScore(this LoudnessScalingScore score)
         {
             switch (score)
             {
@@ -1765,7 +1765,7 @@ namespace BriteMex.Plugin.Aud
         /// The durations run from 1 to 5 seconds in 0.5-second steps. For example, _2_5s gives
         /// 2500.
         /// </summary>
-        public static int ToMilliSeconds(LoudnessScalingDuration duration)
+        public static int ToMilliSeconds(this LoudnessScalingDuration duration)
         {
             switch (duration)
             {
@@ -2355,7 +2355,7 @@ namespace BriteMex.Plugin.Aud
             return ControlPanelSupport.No_Undefined;
         }
 
-        public static bool ControlPanelSupport2Bool(ControlPanelSupport support)
+        public static bool ControlPanelSupport2Bool(this ControlPanelSupport support)
         {
             if (support == ControlPanelSupport.Yes)
             {

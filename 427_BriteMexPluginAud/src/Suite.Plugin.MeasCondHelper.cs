@@ -517,7 +517,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Only Ch1 and Ch2 are valid; any other value throws.
         /// </summary>
-        public static Channel GetOtherChannel(Channel channel)
+        public static Channel GetOtherChannel(this Channel channel)
         {
             switch (channel)
             {
@@ -535,7 +535,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Any selection other than a single side maps to Left_and_Right.
         /// </summary>
-        public static RoutingSelection GetOtherRoutingSide(RoutingSelection routingSelection)
+        public static RoutingSelection GetOtherRoutingSide(this RoutingSelection routingSelection)
         {
             switch (routingSelection)
             {
@@ -1342,7 +1342,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Binaural and side-less outputs map to Left_and_Right.
         /// </summary>
-        public static RoutingSelection GetRoutingSelection(TSignalOutput signalOutput)
+        public static RoutingSelection GetRoutingSelection(this TSignalOutput signalOutput)
         {
             if (IsLeft(signalOutput))
             {
@@ -1399,7 +1399,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Anything neither air nor free field, NoOutput included, is reported as Bone.
         /// </summary>
-        public static AirBoneFreefield TSignalOutput2AirBoneFreefield(TSignalOutput signalOutput)
+        public static AirBoneFreefield TSignalOutput2AirBoneFreefield(this TSignalOutput signalOutput)
         {
             if (IsAir(signalOutput))
             {
@@ -1572,7 +1572,7 @@ namespace BriteMex.Plugin.Aud
         /// IsStimulusChannelFreeField returns false for it; callers that mix these helpers see
         /// different answers.
         /// </summary>
-        public static bool IsFreeField(IMeasCond measCond, short intensity1, short intensity2)
+        public static bool IsFreeField(this IMeasCond measCond, short intensity1, short intensity2)
         {
             if (measCond.UseMultiSpeaker)
             {
@@ -1596,7 +1596,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static bool IsFreeField(IMeasCond measCond)
+        public static bool IsFreeField(this IMeasCond measCond)
         {
             if (measCond.UseMultiSpeaker)
             {
@@ -1920,7 +1920,7 @@ namespace BriteMex.Plugin.Aud
             return TonePoint;
         }
 
-        public static bool IsLeft(IMeasCond measCond)
+        public static bool IsLeft(this IMeasCond measCond)
         {
             if (!measCond.UseMultiSpeaker)
             {
@@ -1932,7 +1932,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static bool IsRight(IMeasCond measCond)
+        public static bool IsRight(this IMeasCond measCond)
         {
             if (!measCond.UseMultiSpeaker)
             {
@@ -2153,7 +2153,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Multi-speaker mode has no single stimulus transducer, so Unknown is returned.
         /// </summary>
-        public static TTransType GetStimulusTransducer(IMeasCond measCond)
+        public static TTransType GetStimulusTransducer(this IMeasCond measCond)
         {
             if (measCond.UseMultiSpeaker)
             {
