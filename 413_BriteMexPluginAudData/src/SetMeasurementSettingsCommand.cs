@@ -6,7 +6,6 @@ using System.Text;
 using System.Threading;
 using BriteMex.SoundCardIO;
 using BriteMex.SoundUtility;
-using BriteMex.Plugin.Aud.Data.SoundControl;
 using ValueOutOfRangeException = BriteMex.SoundCardIO.ValueOutOfRangeException;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud;
@@ -15,7 +14,7 @@ using Audiogram = BriteMex.Data.Audiogram;
 
 namespace BriteMex.Plugin.Aud.Data
 {
-    public class SetMeasurementSettingsCommand : AlligatorCommand, ISetMeasurementSettingsCommand
+    public class SetMeasurementSettingsCommand : AlligatorCommand, ISetMeasurementSettingsCommand, IHasDeviceInfo
     {
         public SetMeasurementSettingsCommand()
         {

@@ -17,6 +17,8 @@ namespace BriteMex.Plugin.Aud
         // names of the version 424 uses
         TDH = 12288, Tubal_IP30 = 12289,
         // aud-logic: names 423 uses (other version)
-        Stereo = 12290
+        Stereo = 12290,
+        // aud-ui: names the audiometer driver (413) uses
+        Mono = Monaural,
     }
 }

@@ -29,6 +29,8 @@ namespace BriteMex.Plugin.Aud
         // names of the version 424 uses
         Cd = 12288,
         // aud-logic: names 423 uses (other version)
-        Extern = 12289, Signal = 12290
+        Extern = 12289, Signal = 12290,
+        // aud-ui: names the audiometer driver (413) uses
+        AudioCd = AudioCD,
     }
 }

@@ -35,6 +35,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         Varies = Manual,
         // aud-logic: names 423 uses (other version)
-        Normal = 12288
+        Normal = 12288,
+        // aud-ui: names the audiometer driver (413) uses
+        Continuous = 20480,
     }
 }

@@ -446,7 +446,26 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // names of the version 424 uses
         npt = 12295, rec_L_R = 12296, soundFile = 12297, streaming_Left = 12298, streaming_Mix = 12299, streaming_Right = 12300,
         // aud-logic: names 423 uses (other version)
-        ContinuouslyFrequencyScanning = 16416, InVivo = 16417, LD_Noise = 16418, Nb = 16419, Off = 16420, PTone = 16421, Wobble = 16422, cdMono = 16423, fileMono = 16424, fileMonoFilt = 16425, fileStereo = 16426, fileStereoFilt = 16427, lineMono = 16428, liveMono = 16429
+        ContinuouslyFrequencyScanning = 16416, InVivo = 16417, LD_Noise = 16418, Nb = 16419, Off = 16420, PTone = 16421, Wobble = 16422, cdMono = 16423, fileMono = 16424, fileMonoFilt = 16425, fileStereo = 16426, fileStereoFilt = 16427, lineMono = 16428, liveMono = 16429,
+		// aud-ui: names the audiometer driver (413) uses
+		PureTone = st_Tone,
+		NarrowbandNoise = st_NBN,
+		NarrowbandNoiseStimulus = st_NBN_Stimulus,
+		OperatorMicrophone = st_MIC,
+		Cd = st_CdStream_Stimulus,
+		WavAudio = st_FileStream_Stimulus,
+		WavNoAdaptiveEqAudio = st_FileStream_NoEq,
+		ttISTS = st_ISTS,
+		ttTEN_emIn = st_TEN,
+		File = 20480,
+		SpeechIn = 20481,
+		SensaBW = 20482,
+		WavNoAdaptiveEqFreeSoundFieldAudio = 20483,
+		WavNoAdaptiveEqOneMeterAudio = 20484,
+		ttNoise_FF_On = 20485,
+		ttNoise_IP_On = 20486,
+		tt_FreshenEnv = 20487,
+		Fresh = tt_FreshenEnv,
     }
 
 	public enum TSpeechThresholdType
@@ -584,7 +603,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TSpeechMeasurementTypeRESERVED2 = 16385,
         // aud-logic: names 423 uses (other version)
         AdaptiveSitology = 16386, CustomSpeechAudiometry = 16387, HINT_25ipWWW = 16388, Live = 16389, None = 16390, OnlineSpeechList = 16391, Recording = 16392, S2_13Percent = 16393, S3_23Percent = 16394, S4_36Percent = 16395, SRT2 = 16396, Sisi = 16397, SpeechAudiometry = 16398, SpeechInNoise_SRT = 16399, SrtNoise = 16400, Standard = 16401, UC = 16402
-    }
+    },
+		// aud-ui: names the audiometer driver (413) uses
+		FreeField = 20480,
+	}
 
 	public enum TPointStatus
 	{
@@ -627,7 +649,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Sarting = 16388,
         // aud-logic: names 423 uses (other version)
         AtClipping = 16389, AtHearingDevice = 16390, AtInputLimiting = 16391, AtMaskingDjusted = 16392, AtMeasured = 16393, AtOutputLimiting = 16394, Cant = 16395, ClearHughsonWestlakeTestData = 16396, ClearOperationalData = 16397, DataStored = 16398, DeletePlotData = 16399, DeleteStimulus = 16400, Dont = 16401, Heard = 16402, IgnorePresentation = 16403, IgnorePressed = 16404, IncLevelTooHigh = 16405, MaskedNotAllowed = 16406, Measured = 16407, None = 16408, Nr = 16409, PT_NO_RESPONSE = 16410, PT_PT = 16411, PresentHighOk = 16412, PresentMediumPoor = 16413, PresentedNoResponse = 16414, PresentedResponse = 16415, Tested = 16416, UpperExceedingLimit = 16417
-    };
+    };,
+		// aud-ui: names the audiometer driver (413) uses
+		Presenting = 20480,
+	};
 
 	
 	public enum TSignalOutput
@@ -859,7 +884,26 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // names of the version 424 uses
         sgnout_BC = 12293, sgnout_BinauralEarphone = 12294, sgnout_BinauralHP = 12295, sgnout_BinauralMSpkr = 12296, sgnout_BinauralSpeaker = 12297, sgnout_LeftBC = 12298, sgnout_LeftEarphone = 12299, sgnout_LeftHP = 12300, sgnout_LeftMSpkr = 12301, sgnout_LeftSpeaker = 12302, sgnout_RightBC = 12303, sgnout_RightEarphone = 12304, sgnout_RightHP = 12305, sgnout_RightMSpkr = 12306, sgnout_RightSpeaker = 12307, sgnout_Unknown = 12308, soBoneHighHead = 12309, soHeadphone = 12310, soHighHeadphone1 = 12311, soHighHeadphone2 = 12312, soHighHeadphone4 = 12313, soInsert = 12314,
         // aud-logic: names 423 uses (other version)
-        A02 = 16395, ATE = 16396, AirLeft = 16397, AirRight = 16398, Bone_Left_Mastoid = 16399, Bone_Right_Mastoid = 16400, FieldLeft = 16401, FieldRight = 16402, Hi100_Both = 16403, Insert = 16404, Left_IEC = 16405, Mask_Left = 16406, Mask_Right = 16407, OneToOne = 16408, Rit = 16409, Surface_Masking = 16410, TDH39 = 16411, TDH49P = 16412, TDH50 = 16413, TDH51 = 16414, TDH58 = 16415, Tdh = TDH, signalOutputTransducer2Speaker = 16417
+        A02 = 16395, ATE = 16396, AirLeft = 16397, AirRight = 16398, Bone_Left_Mastoid = 16399, Bone_Right_Mastoid = 16400, FieldLeft = 16401, FieldRight = 16402, Hi100_Both = 16403, Insert = 16404, Left_IEC = 16405, Mask_Left = 16406, Mask_Right = 16407, OneToOne = 16408, Rit = 16409, Surface_Masking = 16410, TDH39 = 16411, TDH49P = 16412, TDH50 = 16413, TDH51 = 16414, TDH58 = 16415, Tdh = TDH, signalOutputTransducer2Speaker = 16417,
+		// aud-ui: names the audiometer driver (413) uses
+		NoSignal = so_NoSignalOutput,
+		AcCap = 20480,
+		AcExtHigh1 = 20481,
+		AcExtHigh2 = 20482,
+		AcFont = 20483,
+		AcHigh = 20484,
+		AcNormHum = 20485,
+		BcForhead = 20486,
+		BcMastoid = 20487,
+		BcMatroid = 20488,
+		FfBoth = 20489,
+		FfFrontal = 20490,
+		FfSurround = 20491,
+		Ins1 = 20492,
+		Ins2 = 20493,
+		Ins3 = 20494,
+		LeftEar = so_ACL,
+		RightEar = so_ACR,
     } ;
 
 	public enum TPresentType
@@ -892,7 +936,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // names of the version 424 uses
         pres_Alternating = 12288, pres_Burst = 12289, pres_Continuous = 12290, pres_Manual = 12291, pres_PulseInverted = 12292, pres_Pulsed = 12293,
         // aud-logic: names 423 uses (other version)
-        ContinuousBeat = 12294, ManualPip = 12295, Pulsed = 12296, Steady = 12297
+        ContinuousBeat = 12294, ManualPip = 12295, Pulsed = pt_Pulse, Steady = 12297,
+		// aud-ui: names the audiometer driver (413) uses
     } ;
 
 	// Inline Transducer types
@@ -1012,7 +1057,41 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ttRecorded = 16391,
         // aud-logic: names 423 uses (other version)
         E = 16392, Masking_signal = 16393, Stimulus_signal = 16394, ttAccel = 16395, ttBCLabBox = 16396, ttBoneFi = 16397, ttEar3A = 16398, ttFA23 = 16399, ttHDA300 = tt_HDA300, ttHH2 = 16401, ttHifiMan_HE_400SE_2020 = 16402, ttIP3 = 16403, ttIP30 = 16404, ttKoss75HJCBBA9 = 16405, ttMasker = 16406, ttPlasticTIP = 16407, ttPlasticTIPHeadPhone = 16408, ttRadioEar = 16409, ttSRL = 16410, ttTDH39 = tt_TDH39, ttTDH39P = 16412, ttTester = 16413, ttUnknown = tt_Unknown, ttUser03 = 16415, ttUser06 = 16416, ttVibration = 16417
-    }
+    },
+		// aud-ui: names the audiometer driver (413) uses
+		UNKNOWN = tt_Unknown,
+		ttB71 = tt_B71,
+		ttB72 = tt_B72,
+		ttBeoton = tt_Beoton,
+		ttDT48 = tt_DT48,
+		ttHDA200 = tt_HDA200,
+		ttHolmberg = tt_Holmberg,
+		ttInserts3A = tt_EARTONE3A,
+		ttKossHV1A = tt_KOSS_HV_1A,
+		ttME70 = tt_ME70,
+		ttNB71 = tt_NB71,
+		ttOTOinsert = tt_OTOinsert,
+		ttTDH49 = tt_TDH49,
+		ttTDH50 = tt_TDH50,
+		ttInserts = tt_InsertsER2,
+		ER2 = 20480,
+		IP30 = 20481,
+		BCL = 20482,
+		EARBUDS = 20483,
+		EARINSERTS = 20484,
+		PREMIUM95 = 20485,
+		SOUNDFIELDLEFT = 20486,
+		TIPHONEINSERTS = 20487,
+		ttDD45 = 20488,
+		ttDD45_FF = 20489,
+		ttInsert = 20490,
+		ttInsertCalbr = 20491,
+		ttInsertRetest = 20492,
+		ttInsert_485 = 20493,
+		ttInsert_485calbr = 20494,
+		ttTDH39_78_24_53 = 20495,
+		ttTDH39_pnula = 20496,
+	}
 
 
 	public enum TTransCalStand
@@ -1133,7 +1212,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SignalGreaterMasking = 5,
         // aud-logic: names 423 uses (other version)
         A12M = 12291, A1M = 12292, A2M = 12293
-    }
+    },
+		// aud-ui: names the audiometer driver (413) uses
+		Ipsi = 20480,
+	}
 	public enum LipReadDisplayMode
 	{
 		VideoWithStandardMessage			= 0,
