@@ -602,8 +602,7 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TSpeechDiscriminationInNoise = 16384,
 		TSpeechMeasurementTypeRESERVED2 = 16385,
         // aud-logic: names 423 uses (other version)
-        AdaptiveSitology = 16386, CustomSpeechAudiometry = 16387, HINT_25ipWWW = 16388, Live = 16389, None = 16390, OnlineSpeechList = 16391, Recording = 16392, S2_13Percent = 16393, S3_23Percent = 16394, S4_36Percent = 16395, SRT2 = 16396, Sisi = 16397, SpeechAudiometry = 16398, SpeechInNoise_SRT = 16399, SrtNoise = 16400, Standard = 16401, UC = 16402
-    },
+        AdaptiveSitology = 16386, CustomSpeechAudiometry = 16387, HINT_25ipWWW = 16388, Live = 16389, None = 16390, OnlineSpeechList = 16391, Recording = 16392, S2_13Percent = 16393, S3_23Percent = 16394, S4_36Percent = 16395, SRT2 = 16396, Sisi = 16397, SpeechAudiometry = 16398, SpeechInNoise_SRT = 16399, SrtNoise = 16400, Standard = 16401, UC = 16402,
 		// aud-ui: names the audiometer driver (413) uses
 		FreeField = 20480,
 	}
@@ -648,8 +647,7 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Unknown = ps_Unknown,
 		Sarting = 16388,
         // aud-logic: names 423 uses (other version)
-        AtClipping = 16389, AtHearingDevice = 16390, AtInputLimiting = 16391, AtMaskingDjusted = 16392, AtMeasured = 16393, AtOutputLimiting = 16394, Cant = 16395, ClearHughsonWestlakeTestData = 16396, ClearOperationalData = 16397, DataStored = 16398, DeletePlotData = 16399, DeleteStimulus = 16400, Dont = 16401, Heard = 16402, IgnorePresentation = 16403, IgnorePressed = 16404, IncLevelTooHigh = 16405, MaskedNotAllowed = 16406, Measured = 16407, None = 16408, Nr = 16409, PT_NO_RESPONSE = 16410, PT_PT = 16411, PresentHighOk = 16412, PresentMediumPoor = 16413, PresentedNoResponse = 16414, PresentedResponse = 16415, Tested = 16416, UpperExceedingLimit = 16417
-    };,
+        AtClipping = 16389, AtHearingDevice = 16390, AtInputLimiting = 16391, AtMaskingDjusted = 16392, AtMeasured = 16393, AtOutputLimiting = 16394, Cant = 16395, ClearHughsonWestlakeTestData = 16396, ClearOperationalData = 16397, DataStored = 16398, DeletePlotData = 16399, DeleteStimulus = 16400, Dont = 16401, Heard = 16402, IgnorePresentation = 16403, IgnorePressed = 16404, IncLevelTooHigh = 16405, MaskedNotAllowed = 16406, Measured = 16407, None = 16408, Nr = 16409, PT_NO_RESPONSE = 16410, PT_PT = 16411, PresentHighOk = 16412, PresentMediumPoor = 16413, PresentedNoResponse = 16414, PresentedResponse = 16415, Tested = 16416, UpperExceedingLimit = 16417,
 		// aud-ui: names the audiometer driver (413) uses
 		Presenting = 20480,
 	};
@@ -1056,8 +1054,7 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		ttRecorded = 16391,
         // aud-logic: names 423 uses (other version)
-        E = 16392, Masking_signal = 16393, Stimulus_signal = 16394, ttAccel = 16395, ttBCLabBox = 16396, ttBoneFi = 16397, ttEar3A = 16398, ttFA23 = 16399, ttHDA300 = tt_HDA300, ttHH2 = 16401, ttHifiMan_HE_400SE_2020 = 16402, ttIP3 = 16403, ttIP30 = 16404, ttKoss75HJCBBA9 = 16405, ttMasker = 16406, ttPlasticTIP = 16407, ttPlasticTIPHeadPhone = 16408, ttRadioEar = 16409, ttSRL = 16410, ttTDH39 = tt_TDH39, ttTDH39P = 16412, ttTester = 16413, ttUnknown = tt_Unknown, ttUser03 = 16415, ttUser06 = 16416, ttVibration = 16417
-    },
+        E = 16392, Masking_signal = 16393, Stimulus_signal = 16394, ttAccel = 16395, ttBCLabBox = 16396, ttBoneFi = 16397, ttEar3A = 16398, ttFA23 = 16399, ttHDA300 = tt_HDA300, ttHH2 = 16401, ttHifiMan_HE_400SE_2020 = 16402, ttIP3 = 16403, ttIP30 = 16404, ttKoss75HJCBBA9 = 16405, ttMasker = 16406, ttPlasticTIP = 16407, ttPlasticTIPHeadPhone = 16408, ttRadioEar = 16409, ttSRL = 16410, ttTDH39 = tt_TDH39, ttTDH39P = 16412, ttTester = 16413, ttUnknown = tt_Unknown, ttUser03 = 16415, ttUser06 = 16416, ttVibration = 16417,
 		// aud-ui: names the audiometer driver (413) uses
 		UNKNOWN = tt_Unknown,
 		ttB71 = tt_B71,
@@ -1211,8 +1208,7 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		MaskingGreaterSignal = 4,
 		SignalGreaterMasking = 5,
         // aud-logic: names 423 uses (other version)
-        A12M = 12291, A1M = 12292, A2M = 12293
-    },
+        A12M = 12291, A1M = 12292, A2M = 12293,
 		// aud-ui: names the audiometer driver (413) uses
 		Ipsi = 20480,
 	}
