@@ -98,6 +98,8 @@ namespace BriteMex.License
         Refit = 20487,
         SDAC = 20488,
         TestSuite = 20489,
+        // aud-logic: names 423 uses (other version)
+        MPANLTestSupport = 12288, TestModalityABLB = 12289, TestModalityBekesyTracking = 12290, TestModalityDLI = 12291, TestModalityFreeFieldAudiogram = 12292, TestModalityFreeFieldDualSpeech = 12293, TestModalityFreeFieldSpeech = 12294, TestModalityMLB = 12295, TestModalityMLD = 12296, TestModalityModifiedSISI = 12297, TestModalityNBN = 12298
     }
 
 }

@@ -96,6 +96,8 @@ namespace BriteMex.Plugin.Aud
         PlayEntireWordList,
         // names the demo and manual devices use
         Continuous = PlayEntireWordList, Auto = PlaySingleWord,
+        // aud-logic: names 423 uses (other version)
+        Normal = 12288,
         // aud-ui: names the audiometer driver (413) uses
         Off = 20480,
         // aud-ui: names the Itera/Xeta driver (418) uses

@@ -23,6 +23,8 @@ namespace BriteMex.Plugin.Aud
         IDLE = Stop, Off = Stop, PLAYING = Run,
         // names of the version 424 uses
         Continuous = 12288, Idle = 12289,
+        // aud-logic: names 423 uses (other version)
+        Play = 12290, Pretone = 12291, Testing = 12292,
         // aud-ui: names the audiometer driver (413) uses
         Finished = 20480,
         PresentingPreviousData = 20481,

@@ -23,5 +23,7 @@ namespace BriteMex.Plugin.Aud
 		SNR_Speech_Noise = 3,
         // aud-ui: names the Itera/Xeta driver (418) uses
         Database = 20480,
-	}
+        // aud-logic: names 423 uses (other version)
+        DOWN = 12288, NoNoise = 12289, UP = 12290
+    }
 }
