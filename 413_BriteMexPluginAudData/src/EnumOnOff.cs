@@ -64,6 +64,13 @@ namespace BriteMex.Plugin.Aud.Data
         ExternalBInputNoEq      = 13,
         AudioStreamAInputNoEq   = 14,
         AudioStreamBInputNoEq   = 15,
+        // names AlligatorDevice uses
+        Generator1 = SignalGenerator1,
+        Generator2 = SignalGenerator2,
+        SourceAudioStreamA = AudioStreamAInput,
+        SourceAudioStreamB = AudioStreamBInput,
+        SourceAudioStreamLeftA = AudioStreamAInput,
+        SourceAudioStreamLeftB = AudioStreamBInput,
     }
 
     public enum SwitchId
@@ -84,6 +91,10 @@ namespace BriteMex.Plugin.Aud.Data
         Swich13NotUsed          = 13,
         ForceMonoInsert         = 14,
         AkrxReplyEnable         = 15,
-        LevelLock               = 16
+        LevelLock               = 16,
+        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        AirBoneClick = 17,
+        RefMicOut = 18,
+        SigBypDspOn = 19,
     }
 }
