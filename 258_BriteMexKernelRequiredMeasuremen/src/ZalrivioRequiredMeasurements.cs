@@ -32,6 +32,9 @@ namespace BriteMex.Kernel.RequiredMeasurements.Interface
 		/// </summary>
 		public System.Xml.XmlNode RequirementInfo { get; set; }
 
+		// aud-logic: the plug-in's common settings, as the audiometry (423) and REM (489) evaluations read them
+		public IxbeVel.RequiredMeasurements.Interface.CommonPluginConfiguration Configuration { get; set; }
+
 		public RequiredMeasurementsInfo()
 		{
 			// Defaults to true so an XmlSerializer-read entry lacking the IsCommentRequired
@@ -39,5 +42,19 @@ namespace BriteMex.Kernel.RequiredMeasurements.Interface
 			// applying attributes.
 			IsCommentRequired = true;
 		}
+	}
+}
+
+namespace IxbeVel.RequiredMeasurements.Interface
+{
+	/// <summary>
+	/// The settings a required-measurement configuration gives a plug-in beside its own
+	/// requirements: the text shown when requirements fail and whether a comment is then required.
+	/// </summary>
+	public class CommonPluginConfiguration
+	{
+		public string FailureDescription { get; set; }
+
+		public bool IsCommentRequired { get; set; }
 	}
 }

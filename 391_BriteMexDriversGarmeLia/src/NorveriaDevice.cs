@@ -19,7 +19,9 @@ namespace BriteMex.Drivers.GarmeLia
       Pattern2,
       Pattern3,
       Pattern4,
-      Pattern5
+      Pattern5,
+      // aud-logic: the pattern names 423 VraDevices uses (other version)
+      A = Pattern1, B = Pattern2, C = Pattern3, D = Pattern4, E = Pattern5
     }
 
     public enum Function
@@ -30,6 +32,8 @@ namespace BriteMex.Drivers.GarmeLia
       LightSound,
       ActionSound,
       LightActionSound,
+      // aud-logic: the effect names 423 VraDevices uses (other version): the visual and the animated toy, and sound (sent as the plain pattern)
+      Visual_Jaime_1 = Light, Animal_1 = Action, Sound = 12288
     }
 
     /// <summary>
