@@ -19,7 +19,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         BcHtl,
         BcUcl,
         PredictedUcl,
-        PredictedAidedHtl
+        PredictedAidedHtl,
+        // names the vsm state store (509) uses
+        ConductionLevel = Htl,
+        DiscomfortLevel = Ucl,
+        Bone = BcHtl,
+        DiscomfortLevelBone = BcUcl
     }
 
     public enum BinauralMode
@@ -70,7 +75,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     public enum GraphType
     {
         Hl = 0,
-        Spl
+        Spl,
+        // names the vsm state store (509) uses: an ISO 389 weighted audiogram, and the HL one
+        Average = 2,
+        Hearing = Hl
     }
 
     /// <summary>

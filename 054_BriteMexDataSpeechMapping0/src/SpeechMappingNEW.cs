@@ -360,6 +360,11 @@ namespace BriteMex.Data.SpeechMapping0 {
         Spl,
         
         Gain,
+        
+        // names the vsm state store (509) uses (area vsm)
+        Unknown = NoType,
+        Measurement = 3,
+        IndividualCurve = 4
     }
     
     public class TMeasCond {

@@ -299,7 +299,9 @@ namespace NorsaVel.NoahDataTypeCodes
         LoudnessScalingActionStatusLeft, LoudnessScalingActionStatusRight,
         // names 224 Session.ExternalReportingDataProvider consumes: the session record, and its comment after the codes above
         SessionId_Session = Session,
-        DataCollectorId_SessionComment = LoudnessScalingActionStatusRight+1
+        DataCollectorId_SessionComment = LoudnessScalingActionStatusRight+1,
         #endregion
+        // names the vsm state store (509) uses (area vsm)
+        None = Illegal
     }
 }

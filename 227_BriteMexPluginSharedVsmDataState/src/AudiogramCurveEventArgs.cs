@@ -10,7 +10,14 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         ClearCurve,
         ClearAllCurves,
         ModifyCurve,
-        ModifyDate
+        ModifyDate,
+        // names the vsm state store (509) uses
+        RetrieveData,
+        ReceivedData,
+        TransferData,
+        ConvertToInvisible,
+        Changed = SetPoint,
+        Remove = DeletePoint
     }
 
     public delegate void AudiogramCurveChangedEventHandler(object sender, AudiogramCurveChangedEventArgs e);

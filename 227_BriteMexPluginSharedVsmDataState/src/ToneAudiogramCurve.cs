@@ -86,7 +86,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
             set { dBWeighting = value; }
         }
 
-        bool IToneAudiogramCurve.AnyVisiblePoints
+        public bool AnyVisiblePoints
         {
             get
             {

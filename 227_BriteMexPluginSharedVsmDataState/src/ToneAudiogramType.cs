@@ -22,6 +22,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         /// <summary>
         /// Auditory steady-state response (ASSR) tonal audiogram.
         /// </summary>
-        ASSR = 2
+        ASSR = 2,
+
+        // names the vsm state store (509) uses: a behavioural (TBT) audiogram, one estimated
+        // from an electric response (Fit), one entered by hand, and no type
+        TBT = Standard,
+        Fit = ABR,
+        Manual = 3,
+        Unknown = 4
     }
 }

@@ -27,6 +27,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         /// <summary>
         /// Bone transducer.
         /// </summary>
-        Bone = 3
+        Bone = 3,
+
+        // names the vsm state store (509) uses: the receiver (phone), the insert phone and the
+        // EARTone 3A insert earphone
+        Receiver = Phone,
+        Sign15 = Insert,
+        EarPhone = 4
     }
 }

@@ -4,6 +4,11 @@ namespace BriteMex.Modules.FftCurve.Interface
     {
         Spl,
         Gain,
+        // names the vsm state store (509) uses (area vsm)
+        Minimixer97,
+        Minimixer98,
+        MeasuredNoise,
+        MeasuredTone = Spl,
     }
 
     /// <summary>

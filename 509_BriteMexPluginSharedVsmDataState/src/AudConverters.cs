@@ -7,7 +7,6 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
     using BriteMex.Data.Audiogram.Aud200_2;
     using BriteMex.Data.Audiogram.Aud200_5;
     using BriteMex.Data.Audiogram.Aud200_9;
-    using Shared.Vsm.Data.StateStore.AudiogramCurveExtensions;
     using BriteMex.Data.Audiogram.AudCommon;
     using NorsaVel.BinarySerializer;
     using BriteMex.Data.Common;
@@ -15,10 +14,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
     using IxbeVel.XmlActionSerializer.Interface;
     using NorsaVel.GenericXmlSerializer;
     using BriteMex.LowLevelUtility;
-    using Suite.Diagnostics;
-    using Suite.Plugin.Shared.Vsm.Types;
+    using BriteMex.Diagnostics;
+    using BriteMex.Plugin.Shared.Vsm.Types;
 
-    using AudiogramCurveWrappers;
 
     public static class AudConverters
     {
@@ -432,7 +430,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
                 curve.DBWeighting = graphType;
                 // An extended transducer type, when present, replaces the base type taken from the
                 // curve; index is valid here because a found audiogram always sets it.
-                if (toneAudiogramCurveExtension != null && toneAudiogramCurveExtension[index].MeasCondExtension.TransTypeExtended1 != TransType.None)
+                if (toneAudiogramCurveExtension != null && toneAudiogramCurveExtension[index].MeasCondExtension.TransTypeExtended1 != TTransType.None)
                 {
                     curve.TransducerType = toneAudiogramCurveExtension[index].MeasCondExtension.TransTypeExtended1;
                 }
@@ -554,12 +552,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         {
             // Extended transducer types override the base ones only when set to something other
             // than none.
-            if ((toneAudiogramCurveExtension != null) && (toneAudiogramCurveExtension.MeasCondExtension.TransTypeExtended1 != TransType.None))
+            if ((toneAudiogramCurveExtension != null) && (toneAudiogramCurveExtension.MeasCondExtension.TransTypeExtended1 != TTransType.None))
             {
                 audiogram.MeasCond.TransType1 = toneAudiogramCurveExtension.MeasCondExtension.TransTypeExtended1;
             }
 
-            if ((toneAudiogramCurveExtension != null) && (toneAudiogramCurveExtension.MeasCondExtension.TransTypeExtended2 != TransType.None))
+            if ((toneAudiogramCurveExtension != null) && (toneAudiogramCurveExtension.MeasCondExtension.TransTypeExtended2 != TTransType.None))
             {
                 audiogram.MeasCond.TransType2 = toneAudiogramCurveExtension.MeasCondExtension.TransTypeExtended2;
             }
@@ -567,12 +565,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
             // Insert transducers are still recorded with plain left, right or both outputs, so
             // those are remapped to their insert forms to match the outputs produced by the
             // transducer mapping.
-            if (audiogram.MeasCond.TransType1.IsInsert())
+            if (TTransTypeHelper.IsInsert(audiogram.MeasCond.TransType1))
             {
                 audiogram.MeasCond.SignalOutput1 = ACToInsert(audiogram.MeasCond.SignalOutput1);
             }
 
-            if (audiogram.MeasCond.TransType2.IsInsert())
+            if (TTransTypeHelper.IsInsert(audiogram.MeasCond.TransType2))
             {
                 audiogram.MeasCond.SignalOutput2 = ACToInsert(audiogram.MeasCond.SignalOutput2);
             }

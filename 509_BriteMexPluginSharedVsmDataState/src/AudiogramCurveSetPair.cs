@@ -9,7 +9,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
 	/// Holds the left and right AudiogramCurveSet and turns their change events into one pair-level
 	/// event, which can be held back while many changes are made.
 	/// </summary>
-	public class AudiogramCurveSetPair : IAudiogramCurveSetPair, BriteMex.LowLevelUtility.IPluginMeasurementData, System.ICloneable, INoahConverter
+	public class AudiogramCurveSetPair : IAudiogramCurveSetPair, BriteMex.Plugin.IPluginMeasurementData, System.ICloneable, INoahConverter
 	{
 
         public event System.EventHandler AudiogramCurveSetPairChanged;
@@ -40,16 +40,16 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
             this.right.AudiogramCurveSetChanged += new System.EventHandler(OnAudiogramCurveSetChanged);
         }
 
-		public static AudiogramCurveSetPair FromPluginMeasurementData(BriteMex.LowLevelUtility.IPluginMeasurementData cwis)
+		public static AudiogramCurveSetPair FromPluginMeasurementData(BriteMex.Plugin.IPluginMeasurementData cwis)
 		{
-			BriteMex.LowLevelUtility.PluginMeasurementData pluginMeth = cwis as BriteMex.LowLevelUtility.PluginMeasurementData;
+			BriteMex.Plugin.PluginMeasurementData pluginMeth = cwis as BriteMex.Plugin.PluginMeasurementData;
 			// PluginMeasurementData wrappers are unwrapped through Cloneable before the cast.
 			// Other inputs are cast directly, and any failure is logged.
 			return OdsTrace.Instance.CastWithErrorLog<AudiogramCurveSetPair>(pluginMeth==null ? (ICloneable)cwis : pluginMeth.Cloneable);
 		}
-		public static IAudiogramCurveSetPair FromPluginMeasurementData_interface(BriteMex.LowLevelUtility.IPluginMeasurementData cwis)
+		public static IAudiogramCurveSetPair FromPluginMeasurementData_interface(BriteMex.Plugin.IPluginMeasurementData cwis)
 		{
-			BriteMex.LowLevelUtility.PluginMeasurementData pluginMeth = cwis as BriteMex.LowLevelUtility.PluginMeasurementData;
+			BriteMex.Plugin.PluginMeasurementData pluginMeth = cwis as BriteMex.Plugin.PluginMeasurementData;
 			return OdsTrace.Instance.CastWithErrorLog<IAudiogramCurveSetPair>(pluginMeth==null ? (ICloneable)cwis : pluginMeth.Cloneable);
 		}
 

@@ -192,6 +192,19 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
 			}
 		}
 
+		private static FftCurveType FromNoah(CurveType curveType)
+		{
+			switch (curveType)
+			{
+				case CurveType.Measurement:
+					return FftCurveType.Minimixer97;
+				case CurveType.IndividualCurve:
+					return FftCurveType.Minimixer98;
+				default:
+					return FftCurveType.MeasuredTone;
+			}
+		}
+
 		private static void ToNoah(FftCurves fftData, TFftCurveSet noahFftData)
 		{	
 			noahFftData.MeasCond.CurveType = ToNoah(fftData.CurveType);
@@ -266,7 +279,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
 				FftCurves tmpFftData = new FftCurves();
 				FromNoah(noahFftData.FftCurve[loop], tmpFftData);
 				// Curves are keyed by their legend timestamp.
-				fftData.Add(tmpFftData, tmpFftData.Legend.Timestamp);
+				fftData.Add(tmpFftData, tmpFftData.Legend.Timestamp, false);
 				if (fftData.IsFull())
 					break;
 			}
@@ -289,7 +302,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
 		{	
 			// Read paths of FromNoah(TFftCurveSet) and FromNoah(TInt161, FftCurves) assign Noah
 			// types directly to plugin fields.
-			fftData.CurveType = noahFftData.MeasCond.CurveType;
+			fftData.CurveType = FromNoah(noahFftData.MeasCond.CurveType);
 			fftData.ReferenceLevel = noahFftData.MeasCond.ReferenceLevel;
 			fftData.SoundSource = noahFftData.MeasCond.SoundSourceDescr;
 			fftData.Legend = new CurveLegend();
@@ -316,7 +329,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
 				// Int16.MinValue marks a missing value and maps to NotAssigned.
 				if (noahFftData[loop] == Int16.MinValue)
 				{
-					fftData[loop] = AudiogramBaseConstants.NotAssigned;
+					fftData[loop] = SharedConstants.UndefInt32;
 				}
 				else
 				{

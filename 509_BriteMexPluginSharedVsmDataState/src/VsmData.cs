@@ -38,7 +38,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         /// Creates a settings object
         /// </summary>
         /// <param name="legendColors">Colors used for the curve legends</param>
-        public VsmData(Suite.Plugin.Shared.Vsm.Types.ICurveColors legendColors)
+        public VsmData(BriteMex.Plugin.Shared.Vsm.Types.ICurveColors legendColors)
 		{
     
             // Each ear can keep up to the maximum number of curves, and both ears share one
@@ -55,8 +55,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
                 speechMappingLegendHandler, occlusionLegendHandler);
             // Starts each ear with an empty action record: zero counts and DateTime.MinValue
             // times, with type 0x7d for the left ear and 0x7e for the right.
-            leftEar.ActionData = new ActionData(new ActionId((Libraries.NoahDataTypeCodes.DataType)0x7d, DateTime.MinValue), DateTime.MinValue, (short)0, (short)0, 0, (short)0, DateTime.MinValue, null, null);
-            rightEar.ActionData = new ActionData(new ActionId((Libraries.NoahDataTypeCodes.DataType)0x7e, DateTime.MinValue), DateTime.MinValue, (short)0, (short)0, 0, (short)0, DateTime.MinValue, null, null);
+            leftEar.ActionData = new ActionData(new ActionId((NorsaVel.NoahDataTypeCodes.DataType)0x7d, DateTime.MinValue), DateTime.MinValue, (short)0, (short)0, 0, (short)0, DateTime.MinValue, null, null);
+            rightEar.ActionData = new ActionData(new ActionId((NorsaVel.NoahDataTypeCodes.DataType)0x7e, DateTime.MinValue), DateTime.MinValue, (short)0, (short)0, 0, (short)0, DateTime.MinValue, null, null);
             // Tie ears together so internal data can share data
             this.leftEar.OtherEar = this.rightEar;
 			// Linked both ways so that adding or removing a curve in one ear keeps the time slots
@@ -146,7 +146,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
 			else
 			{
 				// Not supported argument, Why the hell do you pass the method a strange argument?
-                throw new Suite.Plugin.Shared.Vsm.Types.UnsupportedEarStateException();
+                throw new BriteMex.Plugin.Shared.Vsm.Types.UnsupportedEarStateException();
 			}
 		}
 
@@ -237,7 +237,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
 				else
 				{
 					// Not supported argument, Why the hell do you pass the method a strange argument?
-                    throw new Suite.Plugin.Shared.Vsm.Types.UnsupportedEarStateException();
+                    throw new BriteMex.Plugin.Shared.Vsm.Types.UnsupportedEarStateException();
 				}
 			}
 		}
@@ -536,8 +536,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
 
             // Same empty action records as in the constructor, so after Reset the object matches a
             // new instance.
-            leftEar.ActionData = new ActionData(new ActionId((Libraries.NoahDataTypeCodes.DataType)0x7d, DateTime.MinValue), DateTime.MinValue, (short)0, (short)0, 0, (short)0, DateTime.MinValue, null, null);
-            rightEar.ActionData = new ActionData(new ActionId((Libraries.NoahDataTypeCodes.DataType)0x7e, DateTime.MinValue), DateTime.MinValue, (short)0, (short)0, 0, (short)0, DateTime.MinValue, null, null);
+            leftEar.ActionData = new ActionData(new ActionId((NorsaVel.NoahDataTypeCodes.DataType)0x7d, DateTime.MinValue), DateTime.MinValue, (short)0, (short)0, 0, (short)0, DateTime.MinValue, null, null);
+            rightEar.ActionData = new ActionData(new ActionId((NorsaVel.NoahDataTypeCodes.DataType)0x7e, DateTime.MinValue), DateTime.MinValue, (short)0, (short)0, 0, (short)0, DateTime.MinValue, null, null);
         }
 
         #endregion

@@ -440,7 +440,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SIGNAL_LONG_PERIODIC = 16414,
 		SIGNAL_SUBJECTIVE = 16415,
         // names of the version 424 uses
-        npt = 12295, rec_L_R = 12296, soundFile = 12297, streaming_Left = 12298, streaming_Mix = 12299, streaming_Right = 12300
+        npt = 12295, rec_L_R = 12296, soundFile = 12297, streaming_Left = 12298, streaming_Mix = 12299, streaming_Right = 12300,
+        // names the vsm state store (509) uses (area vsm): the masking noise
+        Masking = st_NBN
     }
 
 	public enum TSpeechThresholdType
@@ -614,7 +616,13 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		NoResponse = ps_NoResponse,
 		Unknown = ps_Unknown,
-		Sarting = 16388
+		Sarting = 16388,
+		// names the vsm state store (509) uses (area vsm; codes from 20480 up)
+		OK = ps_Unknown,
+		NoMeasurement = ps_DidNotTest,
+		Overflow = ps_NotMeasureable,
+		NoChange = 20480,
+		ShortFilled = 20481
 	};
 
 	
@@ -845,7 +853,16 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		soLeftAid = 16394,
         // names of the version 424 uses
-        sgnout_BC = 12293, sgnout_BinauralEarphone = 12294, sgnout_BinauralHP = 12295, sgnout_BinauralMSpkr = 12296, sgnout_BinauralSpeaker = 12297, sgnout_LeftBC = 12298, sgnout_LeftEarphone = 12299, sgnout_LeftHP = 12300, sgnout_LeftMSpkr = 12301, sgnout_LeftSpeaker = 12302, sgnout_RightBC = 12303, sgnout_RightEarphone = 12304, sgnout_RightHP = 12305, sgnout_RightMSpkr = 12306, sgnout_RightSpeaker = 12307, sgnout_Unknown = 12308, soBoneHighHead = 12309, soHeadphone = 12310, soHighHeadphone1 = 12311, soHighHeadphone2 = 12312, soHighHeadphone4 = 12313, soInsert = 12314
+        sgnout_BC = 12293, sgnout_BinauralEarphone = 12294, sgnout_BinauralHP = 12295, sgnout_BinauralMSpkr = 12296, sgnout_BinauralSpeaker = 12297, sgnout_LeftBC = 12298, sgnout_LeftEarphone = 12299, sgnout_LeftHP = 12300, sgnout_LeftMSpkr = 12301, sgnout_LeftSpeaker = 12302, sgnout_RightBC = 12303, sgnout_RightEarphone = 12304, sgnout_RightHP = 12305, sgnout_RightMSpkr = 12306, sgnout_RightSpeaker = 12307, sgnout_Unknown = 12308, soBoneHighHead = 12309, soHeadphone = 12310, soHighHeadphone1 = 12311, soHighHeadphone2 = 12312, soHighHeadphone4 = 12313, soInsert = 12314,
+        // names the vsm state store (509) uses (area vsm; codes from 20480 up)
+        LeftRight = so_ACBin,
+        LeftRightInsert = so_IPBin,
+        LeftBone = so_BCL,
+        RightBone = so_BCR,
+        CenterBone = so_BCBin,
+        LeftInsert3A = 20480,
+        RightInsert3A = 20481,
+        LeftRightInsert3A = 20482
     } ;
 
 	public enum TPresentType
@@ -1045,7 +1062,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		A = 16384,
 		// names the audiometry data stores (288-296, 533-535) use
-		SPL = dw_SPL
+		SPL = dw_SPL,
+		// names the vsm state store (509) uses (area vsm; codes from 20480 up): ISO 389 is the HTL reference, KR another one
+		HearingLevel = dw_HTL,
+		UnspecifiedUnavailable = dw_Unknown,
+		ISO389_85 = dw_HTL,
+		KR = 20480
 	}
 
 	public enum THICondition
@@ -1092,7 +1114,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		utCondUnaided2 = 16387,
 		// names the audiometry data stores (288-296, 533-535) use
 		AID1 = hc_Aided1,
-		AID2 = hc_Aided2
+		AID2 = hc_Aided2,
+		// names the vsm state store (509) uses (area vsm)
+		HearingLevel = hc_NoCondition
 	}
 
 	public enum MldPresentationMode

@@ -16,7 +16,9 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		// names 414 Data.Configuration uses (codes from 12288 up)
 		ElectrocochleographyClicks = 12288,
 		// names 414 Data.Configuration uses
-		AuditoryBrainstemResponse = ABR
+		AuditoryBrainstemResponse = ABR,
+		// names the vsm state store (509) uses (area vsm): the zero value, no electric response type set
+		None = ABR
 	}
 	[TypeConverter(typeof(Aud200_2EnumTypeConverter))]
 	public enum ERAConversionSelection : Int32
@@ -42,7 +44,9 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		// no manual entry: the standard audiogram (HasStandardAudiogram asks for None)
 		Other = Standard,
 		None = Standard,
-		NoEntery = Standard
+		NoEntery = Standard,
+		// names the vsm state store (509) uses (area vsm; codes from 20480 up)
+		Manual = 20480
 	}
 	#endregion [ Enumerations ]
 }
