@@ -13,6 +13,20 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 		FiveHertz
 	}
 
+	/// <summary>
+	/// FFT averaging of the device and of the VSM averaging filter (522): the value is the weight
+	/// of the previous output in 1/1000.
+	/// </summary>
+	public enum AveragingLevel
+	{
+		NoAveraging = 0,
+		Level500 = 500,
+		MediumAveraging = 800,
+		HighAveraging = 950,
+		Medium800 = MediumAveraging,
+		Slow950 = HighAveraging
+	}
+
 	/// <summary>Probe attached to one ear of the device.</summary>
 	public enum ProbeType
 	{

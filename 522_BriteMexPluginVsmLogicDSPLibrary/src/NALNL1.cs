@@ -63,7 +63,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
             if (this.NALNL1Handle == IntPtr.Zero)
             {
                 string errorMessage = "Unable to load NALNL1.DLL";
-                NordemexTrace.Instance.WriteError(errorMessage);
+                OdsTrace.Instance.WriteError(errorMessage);
 
                 throw new Exception(errorMessage);
             }
@@ -71,7 +71,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
             int major = 0, minor = 0;
             NALNL1Wrabber.dllVersion(ref major, ref minor);
 
-            NordemexTrace.Instance.WriteVerbose("NAL-NL1 Version: " + major.ToString() + "." + minor.ToString());
+            OdsTrace.Instance.WriteVerbose("NAL-NL1 Version: " + major.ToString() + "." + minor.ToString());
         }
 
         /// <summary>
@@ -79,7 +79,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
         /// </summary>
         public void Dispose()
         {
-            NordemexTrace.Instance.WriteVerbose("Dispose: unload NALNL1.DLL");
+            OdsTrace.Instance.WriteVerbose("Dispose: unload NALNL1.DLL");
             NALNL1Wrabber.FreeLibrary(this.NALNL1Handle);
         }
 
@@ -124,8 +124,8 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
 
             if (WriteLog)
             {
-                NordemexTrace.Instance.WriteVerbose(logStringHz);
-                NordemexTrace.Instance.WriteVerbose(logStringHL);
+                OdsTrace.Instance.WriteVerbose(logStringHz);
+                OdsTrace.Instance.WriteVerbose(logStringHL);
             }
 
             return (Int32[])hlVector.Clone();
@@ -144,7 +144,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
                 return;
             }
 
-            NordemexTrace.Instance.WriteVerbose("Calculate CrossOverFrequencies");
+            OdsTrace.Instance.WriteVerbose("Calculate CrossOverFrequencies");
 
             Int32[] audiogram = this.GetAudiogramArray(this.audiogram, true);
 
@@ -177,9 +177,9 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
                 logStringREDD += String.Format(new CultureInfo(""), "{0,4:0.0}  ", reddD[i]);
             }
 
-            NordemexTrace.Instance.WriteVerbose(logStringRECD);
-            NordemexTrace.Instance.WriteVerbose(logStringREUD);
-            NordemexTrace.Instance.WriteVerbose(logStringREDD);
+            OdsTrace.Instance.WriteVerbose(logStringRECD);
+            OdsTrace.Instance.WriteVerbose(logStringREUD);
+            OdsTrace.Instance.WriteVerbose(logStringREDD);
 
             Double[] calculatedCrossoverFrequency = new Double[4];
             Int32[] tempAudiogram = (Int32[])audiogram.Clone();
@@ -217,29 +217,29 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
         {
             get
             {
-                NordemexTrace.Instance.WriteVerbose("Get NALNL1Parameters");
+                OdsTrace.Instance.WriteVerbose("Get NALNL1Parameters");
 
                 return this.param;
             }
 
             set 
             { 
-                NordemexTrace.Instance.WriteVerbose("Set NALNL1Parameters");
+                OdsTrace.Instance.WriteVerbose("Set NALNL1Parameters");
 
                 this.param = value;
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Channels      : {0}", this.param.Channels));
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Date of birth : {0}", this.param.DateOfBirth));
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Input level   : {0:0.0} dB", this.param.InputLeveldB10 / 10.0));
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Binaural      : {0}", this.param.Binaural));
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "HAType        : {0}", this.param.HAType));
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Limiting      : {0}", this.param.Limiting));
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Ref position  : {0}", this.param.MicrophoneReferencePosition));
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Orientation   : {0}", this.param.Orientation));
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "TargetType    : {0}", this.param.TargetType));
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Tubing        : {0}", this.param.Tubing));
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Vent          : {0}", this.param.Vent));
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "UseDiscrim    : {0}", this.param.UseDiscrimination));
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Recalc flags  : CO={0} TF={1} CT={2}", this.param.AutoRecalculateCrossOverFrequency, this.param.AutoRecalculateTestFrequency, this.param.AutoRecalculateCompressionThreshold));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Channels      : {0}", this.param.Channels));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Date of birth : {0}", this.param.DateOfBirth));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Input level   : {0:0.0} dB", this.param.InputLeveldB10 / 10.0));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Binaural      : {0}", this.param.Binaural));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "HAType        : {0}", this.param.HAType));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Limiting      : {0}", this.param.Limiting));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Ref position  : {0}", this.param.MicrophoneReferencePosition));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Orientation   : {0}", this.param.Orientation));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "TargetType    : {0}", this.param.TargetType));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Tubing        : {0}", this.param.Tubing));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Vent          : {0}", this.param.Vent));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "UseDiscrim    : {0}", this.param.UseDiscrimination));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Recalc flags  : CO={0} TF={1} CT={2}", this.param.AutoRecalculateCrossOverFrequency, this.param.AutoRecalculateTestFrequency, this.param.AutoRecalculateCompressionThreshold));
             }
         }
 
@@ -250,7 +250,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
         {
             set
             {
-                NordemexTrace.Instance.WriteVerbose("Set Audiogram");
+                OdsTrace.Instance.WriteVerbose("Set Audiogram");
 
                 if (this.audiogram != null)
                 {
@@ -275,7 +275,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
         {
             set
             {
-                NordemexTrace.Instance.WriteVerbose("Set AudiogramOtherEar");
+                OdsTrace.Instance.WriteVerbose("Set AudiogramOtherEar");
 
                 if (this.audiogramOtherEar != null)
                 {
@@ -380,7 +380,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
         {
             get
             {
-                NordemexTrace.Instance.WriteVerbose("Get CrossOver frequency:         " + this.crossOverFrequency[0].ToString() + "  " + this.crossOverFrequency[1].ToString() + "  " + this.crossOverFrequency[2].ToString());
+                OdsTrace.Instance.WriteVerbose("Get CrossOver frequency:         " + this.crossOverFrequency[0].ToString() + "  " + this.crossOverFrequency[1].ToString() + "  " + this.crossOverFrequency[2].ToString());
 
                 return (Int32[])this.crossOverFrequency.Clone();
             }
@@ -396,7 +396,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
                 }
 
                 this.crossOverFrequency = value;
-                NordemexTrace.Instance.WriteVerbose("Set CrossOver frequency:         " + this.crossOverFrequency[0].ToString() + "  " + this.crossOverFrequency[1].ToString() + "  " + this.crossOverFrequency[2].ToString());
+                OdsTrace.Instance.WriteVerbose("Set CrossOver frequency:         " + this.crossOverFrequency[0].ToString() + "  " + this.crossOverFrequency[1].ToString() + "  " + this.crossOverFrequency[2].ToString());
 
                 // Do a Bark frequency alignment according to the new frequency table
                 // - the setFreqWarpState(3) = BWC calculation using crossoverFrequencies
@@ -424,7 +424,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
                     return;
                 }
 
-                NordemexTrace.Instance.WriteVerbose("Calculate test frequencies");
+                OdsTrace.Instance.WriteVerbose("Calculate test frequencies");
 
                 Double[] outFrequency = new Double[5];
                 // The library returns frequency indexes, not Hz, again 1-based, so slot 0 is
@@ -461,7 +461,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
         {
             get
             {
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Get test frequencies:         {0,4:0} {1,4:0} {2,4:0} {3,4:0}", this.testFrequency[0], this.testFrequency[1], this.testFrequency[2], this.testFrequency[3]));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Get test frequencies:         {0,4:0} {1,4:0} {2,4:0} {3,4:0}", this.testFrequency[0], this.testFrequency[1], this.testFrequency[2], this.testFrequency[3]));
 
                 return (Int32[])this.testFrequency.Clone();
             }
@@ -477,7 +477,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
                 }
 
                 this.testFrequency = value;
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Set test frequencies:         {0,4:0} {1,4:0} {2,4:0} {3,4:0}", this.testFrequency[0], this.testFrequency[1], this.testFrequency[2], this.testFrequency[3]));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Set test frequencies:         {0,4:0} {1,4:0} {2,4:0} {3,4:0}", this.testFrequency[0], this.testFrequency[1], this.testFrequency[2], this.testFrequency[3]));
 
                 if (!this.param.AutoRecalculateCompressionThreshold)
                 {
@@ -487,7 +487,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
                     return;
                 }
 
-                NordemexTrace.Instance.WriteVerbose("Calculate compression threshold");
+                OdsTrace.Instance.WriteVerbose("Calculate compression threshold");
 
                 Double[] outCt = new Double[19];
 
@@ -517,8 +517,8 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
                     logStringCT += String.Format(new CultureInfo(""), "{0,4:0.0} ", outCt[i]);
                 }
 
-                NordemexTrace.Instance.WriteVerbose(logStringHz);
-                NordemexTrace.Instance.WriteVerbose(logStringCT);
+                OdsTrace.Instance.WriteVerbose(logStringHz);
+                OdsTrace.Instance.WriteVerbose(logStringCT);
 
                 // Get the compression threshold limited to the calculated test frequencies
                 Double[] CompressionThreshold = new Double[]
@@ -548,7 +548,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
         {
             get
             {
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Get compression threshold:    {0,4:0.0} {1,4:0.0} {2,4:0.0} {3,4:0.0}", this.compressionThreshold[0], this.compressionThreshold[1], this.compressionThreshold[2], this.compressionThreshold[3]));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Get compression threshold:    {0,4:0.0} {1,4:0.0} {2,4:0.0} {3,4:0.0}", this.compressionThreshold[0], this.compressionThreshold[1], this.compressionThreshold[2], this.compressionThreshold[3]));
 
                 return (Double[])this.compressionThreshold.Clone();
             }
@@ -559,9 +559,9 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
                 // changes the stored thresholds. Setting this property always recalculates the
                 // compression ratio, the gain at the test frequencies and the target curve.
                 this.compressionThreshold = value;
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Set compression threshold:    {0,4:0.0} {1,4:0.0} {2,4:0.0} {3,4:0.0}", this.compressionThreshold[0], this.compressionThreshold[1], this.compressionThreshold[2], this.compressionThreshold[3]));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Set compression threshold:    {0,4:0.0} {1,4:0.0} {2,4:0.0} {3,4:0.0}", this.compressionThreshold[0], this.compressionThreshold[1], this.compressionThreshold[2], this.compressionThreshold[3]));
 
-                NordemexTrace.Instance.WriteVerbose("Calculate compression ratio");
+                OdsTrace.Instance.WriteVerbose("Calculate compression ratio");
 
                 Double[] outcr = new Double[5];
 
@@ -614,7 +614,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
                     }
                 }
 
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Compression ratio:            {0,4:0.00} {1,4:0.00} {2,4:0.00} {3,4:0.00}", outcr[1], outcr[2], outcr[3], outcr[4]));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Compression ratio:            {0,4:0.00} {1,4:0.00} {2,4:0.00} {3,4:0.00}", outcr[1], outcr[2], outcr[3], outcr[4]));
 
                 // Set the values that ar stored also if there is a "jump" whitin the algorithm
                 Double[] compressionRatio = new Double[]
@@ -661,7 +661,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
                     }
                 }
 
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Gain at test frequencies:     {0,4:0.0} {1,4:0.0} {2,4:0.0} {3,4:0.0}", outgain[1], outgain[2], outgain[3], outgain[4]));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Gain at test frequencies:     {0,4:0.0} {1,4:0.0} {2,4:0.0} {3,4:0.0}", outgain[1], outgain[2], outgain[3], outgain[4]));
 
                 // Set the values that ar stored also if there is a "jump" whitin the algorithm
                 Double[] gainAtTestFrequency = new Double[]
@@ -673,7 +673,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
                 };
                 this.gainAtTestFrequency = (Double[])gainAtTestFrequency.Clone();
 
-                NordemexTrace.Instance.WriteVerbose("Calculate target gain");
+                OdsTrace.Instance.WriteVerbose("Calculate target gain");
 
                 // Calculate target gain
                 Double[] outtg = new Double[19];
@@ -760,11 +760,11 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
                     logStringTGd += String.Format(new CultureInfo(""), "{0,4:0.0} ", outtg[i]);
                 }
 
-                NordemexTrace.Instance.WriteVerbose(logStringHz);
-                NordemexTrace.Instance.WriteVerbose(logStringTG);
+                OdsTrace.Instance.WriteVerbose(logStringHz);
+                OdsTrace.Instance.WriteVerbose(logStringTG);
                 if (this.param.UseDiscrimination)
                 {
-                    NordemexTrace.Instance.WriteVerbose(logStringTGd);
+                    OdsTrace.Instance.WriteVerbose(logStringTGd);
                 }
 
                 // Set the values that are stored also if there is a "jump" whitin the algorithm
@@ -786,7 +786,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
         {
             get
             {
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Get CompressionRatio:         {0,4:0.00} {1,4:0.00} {2,4:0.00} {3,4:0.00}", this.compressionRatio[0], this.compressionRatio[1], this.compressionRatio[2], this.compressionRatio[3]));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Get CompressionRatio:         {0,4:0.00} {1,4:0.00} {2,4:0.00} {3,4:0.00}", this.compressionRatio[0], this.compressionRatio[1], this.compressionRatio[2], this.compressionRatio[3]));
 
                 return (Double[])this.compressionRatio.Clone();
             }
@@ -800,7 +800,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
         {
             get
             {
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Get GainAtTestFrequency:      {0,4:0.0} {1,4:0.0} {2,4:0.0} {3,4:0.0}", this.gainAtTestFrequency[0], this.gainAtTestFrequency[1], this.gainAtTestFrequency[2], this.gainAtTestFrequency[3]));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Get GainAtTestFrequency:      {0,4:0.0} {1,4:0.0} {2,4:0.0} {3,4:0.0}", this.gainAtTestFrequency[0], this.gainAtTestFrequency[1], this.gainAtTestFrequency[2], this.gainAtTestFrequency[3]));
 
                 return (Double[])this.gainAtTestFrequency.Clone();
             }
@@ -814,7 +814,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
         {
             get
             {
-                NordemexTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Get TG:   {0,4:0.0} {1,4:0.0} {2,4:0.0} {3,4:0.0} {4,4:0.0} {5,4:0.0} {6,4:0.0} {7,4:0.0} {8,4:0.0} {9,4:0.0} {10,4:0.0} {11,4:0.0} {12,4:0.0} {13,4:0.0} {14,4:0.0} {15,4:0.0} {16,4:0.0} {17,4:0.0} {18,4:0.0}", this.targetCurve[0], this.targetCurve[1], this.targetCurve[2], this.targetCurve[3], this.targetCurve[4], this.targetCurve[5], this.targetCurve[6], this.targetCurve[7], this.targetCurve[8], this.targetCurve[9], this.targetCurve[10], this.targetCurve[11], this.targetCurve[12], this.targetCurve[13], this.targetCurve[14], this.targetCurve[15], this.targetCurve[16], this.targetCurve[17], this.targetCurve[18]));
+                OdsTrace.Instance.WriteVerbose(String.Format(new CultureInfo(""), "Get TG:   {0,4:0.0} {1,4:0.0} {2,4:0.0} {3,4:0.0} {4,4:0.0} {5,4:0.0} {6,4:0.0} {7,4:0.0} {8,4:0.0} {9,4:0.0} {10,4:0.0} {11,4:0.0} {12,4:0.0} {13,4:0.0} {14,4:0.0} {15,4:0.0} {16,4:0.0} {17,4:0.0} {18,4:0.0}", this.targetCurve[0], this.targetCurve[1], this.targetCurve[2], this.targetCurve[3], this.targetCurve[4], this.targetCurve[5], this.targetCurve[6], this.targetCurve[7], this.targetCurve[8], this.targetCurve[9], this.targetCurve[10], this.targetCurve[11], this.targetCurve[12], this.targetCurve[13], this.targetCurve[14], this.targetCurve[15], this.targetCurve[16], this.targetCurve[17], this.targetCurve[18]));
 
                 return (Double[])this.targetCurve.Clone();
             }

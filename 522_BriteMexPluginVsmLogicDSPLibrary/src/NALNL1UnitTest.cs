@@ -86,7 +86,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DSPLibrary
 			if (nalNL1.CrossOverFrequency != null && nalNL1.TestFrequency != null && nalNL1.CompressionThreshold != null && nalNL1.CompressionRatio != null
 				&& nalNL1.GainAtTestFrequency != null)
 			{
-				ToneAudiogramCurve curve = nalNL1.TargetCurve;
+				Double[] curve = nalNL1.TargetCurve;
 			}
 
 			// Assigning null checks that clearing the audiogram does not throw.
