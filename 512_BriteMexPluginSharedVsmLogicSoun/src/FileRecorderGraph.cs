@@ -229,6 +229,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
 
         #region calibration
 
+        /// <summary>
+        /// The recorder renders nothing, so calibration mode only keeps the flag.
+        /// </summary>
+        public bool Calibrating { get; set; }
+
         protected internal override void calibrationOffset_CurrentVolumeChanged(object sender, EventArgs<Volume> e)
         {
         }

@@ -7,7 +7,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
     using BriteMex.Plugin.Shared.Vsm.Data.SparcRemDevice;
     using BriteMex.Plugin.Shared.Vsm.Types;
     using BriteMex.SoundUtility;
-    using BriteMex.SoundUtility.MixerControl;
+    using static BriteMex.SoundUtility.MixerControl;
     using MSVidCtlLib;
     using BriteMex.Drivers.AuricalHit;
     using BriteMex.Drivers;

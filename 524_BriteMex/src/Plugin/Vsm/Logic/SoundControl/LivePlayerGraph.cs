@@ -5,7 +5,7 @@ using MSVidCtlLib;    // IBaseFilter
 using BriteMex;
 using BriteMex.Diagnostics;
 using BriteMex.SoundUtility;
-using BriteMex.SoundUtility.MixerControl;
+using static BriteMex.SoundUtility.MixerControl;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 
 namespace BriteMex.Plugin.Vsm.Logic.SoundControl

@@ -15,7 +15,7 @@ using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Vsm.Data.StateStore;
 using BriteMex.SoundUtility;
-using BriteMex.SoundUtility.MixerControl;
+using static BriteMex.SoundUtility.MixerControl;
 
 namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 {
