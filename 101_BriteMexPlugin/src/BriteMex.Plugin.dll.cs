@@ -2246,6 +2246,8 @@ namespace BriteMex.Plugin
         LeftOnly = Left,
         RightOnly = Right,
         LeftRight = Left_and_Right,
+        // Name the vsm simulator (512 MultiFilterWrapper) uses for both ears.
+        Stereo = Both,
     }
 
     /// <summary>
