@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 
 using BriteMex.Diagnostics;
-using BriteMex.Drivers.Port;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 
 namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
