@@ -1175,6 +1175,22 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.Configuration
 			}
 		}
 
+		/// <summary>
+		/// The point at exactly this frequency, or null.
+		/// </summary>
+		ITonePoint IToneAudiogramCurve.GetTonePoint(int frequency)
+		{
+			foreach (ITonePoint point in base.List)
+			{
+				if (point.Frequency == frequency)
+				{
+					return point;
+				}
+			}
+
+			return null;
+		}
+
 		public BriteMex.Plugin.Shared.Vsm.Types.GraphType DBWeighting
 		{
 			get 
