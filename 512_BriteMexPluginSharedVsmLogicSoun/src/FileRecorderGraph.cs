@@ -5,6 +5,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
     using System.IO;
     using BriteMex.SoundUtility;
     using BriteMex.Diagnostics;
+    using DirectShowTLB;
 
     /// <summary>
     /// FileRecorderGraph records the output of the simulator to a file

@@ -1150,7 +1150,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
         {
             // Run and Stop pair as enter and exit of sound card usage, so each Run needs a
             // matching Stop.
-            auricalHITDevice.EnterSoundcardUsage(false);
+            auricalHITDevice.EnterSoundcardUsage(false, null);
 
             return true;
         }

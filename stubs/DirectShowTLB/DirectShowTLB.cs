@@ -10,6 +10,18 @@ namespace DirectShowTLB
     {
         public static readonly Guid FilterGraph = new Guid("E436EBB3-524F-11CE-9F53-0020AF0BA770");
         public static readonly Guid DMOWrapperFilter = new Guid("94297043-BD82-4DFD-B0DE-8177739C6D20");
+        // the filters 512's FileRecorderGraph builds its recording graph from
+        public static readonly Guid NullRenderer = new Guid("C1F400A4-3F08-11D3-9F0B-006008039E37");
+        public static readonly Guid WavDest = new Guid("3C78B8E2-6C4D-11D1-ADE2-0000F8754B99");
+        public static readonly Guid FileWriter = new Guid("8596E5F0-0DA5-11D0-BD21-00A0C911CE86");
+    }
+
+    /// <summary>
+    /// COM result codes the graphs compare exceptions against.
+    /// </summary>
+    public static class WinErr
+    {
+        public const int E_FAIL = unchecked((int)0x80004005);
     }
 
     public static class DMOCategory
@@ -51,6 +63,16 @@ namespace DirectShowTLB
     [ComImport, Guid("54C39221-8380-11D0-B3F0-00AA003761C5"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
     public interface IAMAudioInputMixer
     {
+        // the interface's first slots, in their COM order, up to the mix level that 512 sets
+        void put_Enable(bool fEnable);
+
+        void get_Enable(out bool pfEnable);
+
+        void put_Mono(bool fMono);
+
+        void get_Mono(out bool pfMono);
+
+        void put_MixLevel(double level);
     }
 
     [ComImport, Guid("55272A00-42CB-11CE-8135-00AA004BB851"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
