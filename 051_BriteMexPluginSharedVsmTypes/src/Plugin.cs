@@ -24,7 +24,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         ConductionLevel = Htl,
         DiscomfortLevel = Ucl,
         Bone = BcHtl,
-        DiscomfortLevelBone = BcUcl
+        DiscomfortLevelBone = BcUcl,
+        // name the vsm DSP library (511) uses
+        Predicted_Ucl = PredictedUcl
     }
 
     public enum BinauralMode
@@ -78,7 +80,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Spl,
         // names the vsm state store (509) uses: an ISO 389 weighted audiogram, and the HL one
         Average = 2,
-        Hearing = Hl
+        Hearing = Hl,
+        // names the vsm DSP library (511) uses
+        HL = Hl,
+        HI = Hl,
+        SPL = Spl
     }
 
     /// <summary>

@@ -145,7 +145,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
             {
                 return curve;
             }
-            IToneAudiogramCurve returnCurve = new UnsortedToneAudiogramCurve();
+            UnsortedToneAudiogramCurve returnCurve = new UnsortedToneAudiogramCurve();
             // The first point is added here because the loop below only adds each segment's end
             // point.
             ITonePoint previousPoint = curve[0];
@@ -332,7 +332,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
                 return curve;
             }
             var referenceCurve = new ToneAudiogramCurve( GetReferenceTable(conversionType));
-            ISymbolPoints returnCurve = new SpeechLetters();
+            SpeechLetters returnCurve = new SpeechLetters();
             for (int i = 0; i < curve.Count; i++)
             {
                 var nextPoint = curve[i];

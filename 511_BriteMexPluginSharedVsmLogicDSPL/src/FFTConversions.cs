@@ -29,31 +29,32 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
             if (coupler == null || coupler.IsEmpty)
                 return null;
 
-            // Coupler values 0 to 20 map in order to the 21 bands from 200 Hz to 20000 Hz;
-            // CouplerCurve must hold at least 21 values.
+            // Coupler values 0 to 20 map in order to the 21 bands from 200 Hz to 20000 Hz, held by
+            // position (the R21 points of 314 run from 100 Hz to 10 kHz); CouplerCurve must hold at
+            // least 21 values.
             return new CBCurve(21)
                                 {
-                                    [CurveType.CurveTypes.R21.R21_200] = coupler.CouplerCurve[0],
-                                    [CurveType.CurveTypes.R21.R21_250] = coupler.CouplerCurve[1],
-                                    [CurveType.CurveTypes.R21.R21_315] = coupler.CouplerCurve[2],
-                                    [CurveType.CurveTypes.R21.R21_400] = coupler.CouplerCurve[3],
-                                    [CurveType.CurveTypes.R21.R21_500] = coupler.CouplerCurve[4],
-                                    [CurveType.CurveTypes.R21.R21_630] = coupler.CouplerCurve[5],
-                                    [CurveType.CurveTypes.R21.R21_800] = coupler.CouplerCurve[6],
-                                    [CurveType.CurveTypes.R21.R21_1000] = coupler.CouplerCurve[7],
-                                    [CurveType.CurveTypes.R21.R21_1250] = coupler.CouplerCurve[8],
-                                    [CurveType.CurveTypes.R21.R21_1600] = coupler.CouplerCurve[9],
-                                    [CurveType.CurveTypes.R21.R21_2000] = coupler.CouplerCurve[10],
-                                    [CurveType.CurveTypes.R21.R21_2500] = coupler.CouplerCurve[11],
-                                    [CurveType.CurveTypes.R21.R21_3150] = coupler.CouplerCurve[12],
-                                    [CurveType.CurveTypes.R21.R21_4000] = coupler.CouplerCurve[13],
-                                    [CurveType.CurveTypes.R21.R21_5000] = coupler.CouplerCurve[14],
-                                    [CurveType.CurveTypes.R21.R21_6300] = coupler.CouplerCurve[15],
-                                    [CurveType.CurveTypes.R21.R21_8000] = coupler.CouplerCurve[16],
-                                    [CurveType.CurveTypes.R21.R21_10000] = coupler.CouplerCurve[17],
-                                    [CurveType.CurveTypes.R21.R21_12500] = coupler.CouplerCurve[18],
-                                    [CurveType.CurveTypes.R21.R21_16000] = coupler.CouplerCurve[19],
-                                    [CurveType.CurveTypes.R21.R21_20000] = coupler.CouplerCurve[20]
+                                    [0] = coupler.CouplerCurve[0],
+                                    [1] = coupler.CouplerCurve[1],
+                                    [2] = coupler.CouplerCurve[2],
+                                    [3] = coupler.CouplerCurve[3],
+                                    [4] = coupler.CouplerCurve[4],
+                                    [5] = coupler.CouplerCurve[5],
+                                    [6] = coupler.CouplerCurve[6],
+                                    [7] = coupler.CouplerCurve[7],
+                                    [8] = coupler.CouplerCurve[8],
+                                    [9] = coupler.CouplerCurve[9],
+                                    [10] = coupler.CouplerCurve[10],
+                                    [11] = coupler.CouplerCurve[11],
+                                    [12] = coupler.CouplerCurve[12],
+                                    [13] = coupler.CouplerCurve[13],
+                                    [14] = coupler.CouplerCurve[14],
+                                    [15] = coupler.CouplerCurve[15],
+                                    [16] = coupler.CouplerCurve[16],
+                                    [17] = coupler.CouplerCurve[17],
+                                    [18] = coupler.CouplerCurve[18],
+                                    [19] = coupler.CouplerCurve[19],
+                                    [20] = coupler.CouplerCurve[20]
                                 };
 
         }

@@ -40,7 +40,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
             int k = 0;
 
             // extrapolate from first frequency lower than or equal first frequency in reference table
-            while (k < fftReferenceCurve.Length && fftReferenceCurve[k].Frequency < referenceTable[0].Frequency)
+            while (k < fftReferenceCurve.Length && fftReferenceCurve.Frequency(k) < referenceTable[0].Frequency)
             {
                 // Frequencies below the first table point keep the first table level; the level is
                 // held flat, not extended along a slope.
@@ -57,11 +57,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
                 // be positive and distinct, or the logarithm or the division fails.
                 double log2Rationsk = (right.Level - left.Level) / (System.Math.Log10((double)right.Frequency/left.Frequency));
                 // interpolate (logarithmically)
-                while (k < fftReferenceCurve.Length && fftReferenceCurve[k].Frequency < right.Frequency)
+                while (k < fftReferenceCurve.Length && fftReferenceCurve.Frequency(k) < right.Frequency)
                 {
                     // The result is truncated toward zero by the int cast, which the unit tests
                     // rely on.
-                    int interpolatedLevel = (int)(System.Math.Log10((double)fftReferenceCurve[k].Frequency / left.Frequency) * log2Rationsk + left.Level);
+                    int interpolatedLevel = (int)(System.Math.Log10((double)fftReferenceCurve.Frequency(k) / left.Frequency) * log2Rationsk + left.Level);
                     fftReferenceCurve[k] = interpolatedLevel;
                     k++;
                 }

@@ -17,6 +17,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
 			return reducedFftFrequencies[index];
 		}
 
+		public override object Clone()
+		{
+			ThirdOctaveCenterFrequencies clone = new ThirdOctaveCenterFrequencies();
+			clone.InitializeCurve(this);
+			return clone;
+		}
+
 		/// <summary>
 		/// The base length is taken from this array, so its length sets the curve length.
 		/// </summary>

@@ -18,6 +18,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
 			return reducedFftFrequencies[index];
 		}
 
+		public override object Clone()
+		{
+			ThirdOctaveShiftedFrequencies clone = new ThirdOctaveShiftedFrequencies();
+			clone.InitializeCurve(this);
+			return clone;
+		}
+
 		/// <summary>
 		/// Must stay 21 entries long, because the base length is taken from this array.
 		/// </summary>
