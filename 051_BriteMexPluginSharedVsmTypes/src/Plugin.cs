@@ -26,7 +26,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Bone = BcHtl,
         DiscomfortLevelBone = BcUcl,
         // name the vsm DSP library (511) uses
-        Predicted_Ucl = PredictedUcl
+        Predicted_Ucl = PredictedUcl,
+        // names the vsm audiogram data (521) uses
+        Hearing = Htl,
+        LoudnessDiscomfort = Ucl,
+        PredictedAided = PredictedAidedHtl
     }
 
     public enum BinauralMode

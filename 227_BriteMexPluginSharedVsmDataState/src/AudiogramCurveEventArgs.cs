@@ -17,7 +17,14 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         TransferData,
         ConvertToInvisible,
         Changed = SetPoint,
-        Remove = DeletePoint
+        Remove = DeletePoint,
+        // names the vsm audiogram data (521) uses
+        Setpoint = SetPoint,
+        Delete = DeletePoint,
+        Clear = ClearCurve,
+        ClearAll = ClearAllCurves,
+        Replace = ModifyCurve,
+        SetTimestamp = ModifyDate
     }
 
     public delegate void AudiogramCurveChangedEventHandler(object sender, AudiogramCurveChangedEventArgs e);

@@ -13,6 +13,12 @@ namespace BriteMex.Plugin.Vsm.VsmTypes
         HearingLossSimulator,
         HearingInstrumentSimulator,
         SpeechMapping,
-        Occlusion
+        Occlusion,
+        // names the audiogram data (521) uses: Init before a test is chosen, Main the client's
+        // audiogram, and the two simulators' copies
+        Init = NotCS,
+        Main = Audiogram,
+        HLS = HearingLossSimulator,
+        HIS = HearingInstrumentSimulator
     }
 }

@@ -3,10 +3,8 @@ using System.Text;
 
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Types;
-using BriteMex.Plugin.Shared.Vsm.Logic.DspLibraryTypes;
 using BriteMex.Plugin.Vsm.VsmTypes;
 
 using BriteMex.Plugin.Vsm.Logic.DSPLibrary;
