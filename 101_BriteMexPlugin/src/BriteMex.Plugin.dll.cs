@@ -2247,7 +2247,9 @@ namespace BriteMex.Plugin
         RightOnly = Right,
         LeftRight = Left_and_Right,
         // aud-logic: names 423 uses (other version)
-        All = 12288, Unchanged = 12289, Unknown = Undefined
+        All = 12288, Unchanged = 12289, Unknown = Undefined,
+        // Name the vsm simulator (512 MultiFilterWrapper) uses for both ears.
+        Stereo = Both,
     }
 
     /// <summary>
