@@ -10,6 +10,7 @@ using IxbeVel.Immittance.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using BriteMex.Data.Impedance100_3;
+using Ear = IxbeVel.Immittance.Interface.Ear;
 
 
 namespace IxbeVel.Immittance.GndDataStoreBase {
@@ -17,7 +18,7 @@ namespace IxbeVel.Immittance.GndDataStoreBase {
     /// Each supplied action group gets a fresh TId, so ids are not stable across reloads of the
     /// supplier's data.
     /// </summary>
-    public abstract class GndDataStoreBase<TId, TITest> : IDataStorage<TId>, IDataStorage<TId, DateTime>, IGlobalSingletonDependency
+    public abstract class GndDataStoreBase<TId, TITest> : IDataStorage<TId>, NorsaVel.DataStorage.Interface.IDataStorage<TId, DateTime>, IGlobalSingletonDependency
         where TId : AggregateId, new() where TITest : ITest {
         private readonly IMessenger _messenger;
         private readonly IGndImmittanceActionSupplier _immittanceDataStore;
@@ -147,6 +148,32 @@ namespace IxbeVel.Immittance.GndDataStoreBase {
             _messenger.Send(new StorageResetEvent<TId>());
 
             return true;
+        }
+
+        public bool Open(TId modelId)
+        {
+            return ContainsModel(modelId);
+        }
+
+        public bool Close(TId modelId)
+        {
+            return ContainsModel(modelId);
+        }
+
+        public EndEditingStatus CloseImmittance(TId modelId)
+        {
+            // Data read from a gnd file is never written back.
+            return EndEditingStatus.DataWasDiscarded;
+        }
+
+        public void Remove(TId modelId)
+        {
+            var groupId = GetGroupId(modelId);
+            if (!groupId.IsValid())
+                return;
+            _descriptors.Remove(groupId);
+            _immittanceId2ImmittanceAction.Remove(modelId);
+            _messenger.Send(new StorageResetEvent<TId>());
         }
     }
 }
