@@ -14,7 +14,9 @@ namespace IxbeVel.Immittance.Interface
   public enum AdmittanceError
   {
     NO_ERROR,
-    ERROR
+    ERROR,
+    // Members of the version the callers use (imm).
+    None,
   }
 
   public enum AdmittanceUnit
@@ -81,6 +83,9 @@ namespace IxbeVel.Immittance.Interface
     Right,
     // Members of the version the callers use.
     Both,
+    // Members of the version the callers use (imm).
+    RightEar = Right,
+    LeftEar = Left,
   }
 
   public enum EndEditingStatus
@@ -124,13 +129,17 @@ namespace IxbeVel.Immittance.Interface
   public enum IpsiCheckResult
   {
     NO_ERROR,
-    ERROR
+    ERROR,
+    // Members of the version the callers use (imm).
+    Passed,
   }
 
   public enum LeakCheckResult
   {
     NO_LEAK,
-    LEAK
+    LEAK,
+    // Members of the version the callers use (imm).
+    None,
   }
 
   public enum LeftRightBoth
@@ -152,6 +161,17 @@ namespace IxbeVel.Immittance.Interface
     Resuming,
     Aborted,
     Completed,
+    // Members of the version the callers use (imm).
+    MeasurementStopped,
+    SequenceStepCompleted,
+    MeasurementResumed,
+    ContinueMeasurement,
+    WaitForNextMeasurement,
+    MeasurementPaused,
+    Stopping,
+    Pausing,
+    Stopped,
+    Error,
   }
 
   public enum MeasurementType
@@ -171,6 +191,15 @@ namespace IxbeVel.Immittance.Interface
     ETFP,
     // Members of the version the callers use.
     Tpp,
+    // Members of the version the callers use (imm).
+    Reflex,
+    ReflexDiagnostic,
+    ReflexSequence,
+    Decay,
+    ReflexLocator,
+    ManualTest,
+    AutoTest,
+    NoTest,
   }
 
   public enum PlayButtonStateEnum
@@ -223,6 +252,12 @@ namespace IxbeVel.Immittance.Interface
     Type226,
     ES3,
     QuickCheck,
+    // Members of the version the callers use (imm).
+    Active,
+    Screener226,
+    Diagnostic226,
+    ScreenerProbe = Screener,
+    DiagnosticProbe = Diagnostic,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -286,6 +321,16 @@ namespace IxbeVel.Immittance.Interface
     Tone500Hz,
     TonePure1000Hz,
     TonePure500Hz,
+    // Members of the version the callers use (imm).
+    Ipsi,
+    Tone250Hz,
+    Tone3000Hz,
+    Tone6000Hz,
+    LowPassBandNoise,
+    HighPassBandNoise,
+    OnlyToneTest,
+    Noise,
+    Tone,
   };
 
   public enum ReflexType
@@ -299,6 +344,23 @@ namespace IxbeVel.Immittance.Interface
     Stimulus,
     ReflexCurve,
     None,
+    // Members of the version the callers use (imm).
+    Diagnostic,
+    Locator,
+    Active,
+    Ipsilateral,
+    ThresholdIpsi,
+    ThresholdContra,
+    DecayIpsi,
+    DecayContra,
+    MonitoringYIpsi,
+    ToneDecay,
+    ThresholdByPresence,
+    Contralateral,
+    RefLatency,
+    FatiguePercentage,
+    ReflexThreshold,
+    AcousticReflex,
   }
 
   public enum SequenceStateEnum
@@ -307,7 +369,13 @@ namespace IxbeVel.Immittance.Interface
     QuickCheckSequenceOrThresholdSearchStarted,
     Aborted,
     Completed,
-    QuickCheckSeqenceOrThresholdSearchCompleted
+    QuickCheckSeqenceOrThresholdSearchCompleted,
+    // Members of the version the callers use (imm).
+    Abort,
+    StepStart,
+    Start,
+    StepComplete,
+    Complete,
   }
 
   public enum SweepDirection
@@ -319,6 +387,9 @@ namespace IxbeVel.Immittance.Interface
     TowardPositive,
     SweepBackward,
     UpDows,
+    // Members of the version the callers use (imm).
+    Descending = Negative,
+    Ascending = Positive,
   }
 
   public enum ThresholdSearch
@@ -341,6 +412,15 @@ namespace IxbeVel.Immittance.Interface
     AlwaysVerify,
     NoThresholdVerification,
     ThresholdVerificationDown,
+    // Members of the version the callers use (imm).
+    Off,
+    One,
+    Two,
+    Three,
+    DoNotRepeat,
+    AutoThresholdLogic_v1,
+    AutoThreshold_Logic_v1_5,
+    RepeatPositiveResponse,
   }
 
   /// <summary>

@@ -187,16 +187,16 @@ namespace IxbeVel.Immittance.DemoDevices
                     sensitivityLbn,
                     sensitivityHbn
                 },
-                {ReflexSignalType.Tone250Hz, new DemoReflexSignalCal(RetSpl250, sensitivity250, double.NaN)},
-                {ReflexSignalType.Tone500Hz, new DemoReflexSignalCal(RetSpl500, sensitivity500, double.NaN)},
-                {ReflexSignalType.Tone1000Hz, new DemoReflexSignalCal(RetSpl1000, sensitivity1000, double.NaN)},
-                {ReflexSignalType.Tone2000Hz, new DemoReflexSignalCal(RetSpl2000, sensitivity2000, double.NaN)},
-                {ReflexSignalType.Tone3000Hz, new DemoReflexSignalCal(RetSpl3000, sensitivity3000, double.NaN)},
-                {ReflexSignalType.Tone4000Hz, new DemoReflexSignalCal(RetSpl4000, sensitivity4000, double.NaN)},
-                {ReflexSignalType.Tone6000Hz, new DemoReflexSignalCal(RetSpl6000, sensitivity6000, double.NaN)},
-                {ReflexSignalType.BroadBandNoise, new DemoReflexSignalCal(retSplBbn, sensitivityBbn, double.NaN)},
-                {ReflexSignalType.LowPassBandNoise, new DemoReflexSignalCal(retSplLbn, sensitivityLbn, double.NaN)},
-                {ReflexSignalType.HighPassBandNoise, new DemoReflexSignalCal(retSplHbn, sensitivityHbn, double.NaN)}
+                [ReflexSignalType.Tone250Hz] = new DemoReflexSignalCal(RetSpl250, sensitivity250, double.NaN),
+                [ReflexSignalType.Tone500Hz] = new DemoReflexSignalCal(RetSpl500, sensitivity500, double.NaN),
+                [ReflexSignalType.Tone1000Hz] = new DemoReflexSignalCal(RetSpl1000, sensitivity1000, double.NaN),
+                [ReflexSignalType.Tone2000Hz] = new DemoReflexSignalCal(RetSpl2000, sensitivity2000, double.NaN),
+                [ReflexSignalType.Tone3000Hz] = new DemoReflexSignalCal(RetSpl3000, sensitivity3000, double.NaN),
+                [ReflexSignalType.Tone4000Hz] = new DemoReflexSignalCal(RetSpl4000, sensitivity4000, double.NaN),
+                [ReflexSignalType.Tone6000Hz] = new DemoReflexSignalCal(RetSpl6000, sensitivity6000, double.NaN),
+                [ReflexSignalType.BroadBandNoise] = new DemoReflexSignalCal(retSplBbn, sensitivityBbn, double.NaN),
+                [ReflexSignalType.LowPassBandNoise] = new DemoReflexSignalCal(retSplLbn, sensitivityLbn, double.NaN),
+                [ReflexSignalType.HighPassBandNoise] = new DemoReflexSignalCal(retSplHbn, sensitivityHbn, double.NaN)
             };
         }
         /// <summary>

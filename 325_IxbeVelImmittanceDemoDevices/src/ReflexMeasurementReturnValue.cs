@@ -16,7 +16,7 @@ namespace IxbeVel.Immittance.DemoDevices
         private readonly bool _verifyNextLevel;
         private readonly bool _reflexFoundAutomatically;
 
-        public ReflexMeasurementReturnValue(MeasurementState newState, bool reflexFoundAutomatically, double level, bool? turnItUp, bool repeatLevel = false, bool verifyNextLevel = false)
+        public ReflexMeasurementReturnValue(MeasurementState newState, bool reflexFoundAutomatically, double level, bool? turnItUp = null, bool repeatLevel = false, bool verifyNextLevel = false)
         {
             _newState = newState;
             _level = level;

@@ -10,5 +10,7 @@ namespace IxbeVel.Immittance.DemoDevices
         OnlyPresenceFound,
         AbsenceFound,
         AbsenceAndPresenceFound,
+        // Members of the version the callers use (imm).
+        NoneFound,
     }
 }

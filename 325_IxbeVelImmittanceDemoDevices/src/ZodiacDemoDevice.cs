@@ -10,16 +10,12 @@ namespace IxbeVel.Immittance.DemoDevices
     using System.Threading.Tasks;
     using System.Windows;
     using System.Windows.Media.Imaging;
-    using Control;
-    using DemoDeviceSettings.Reflex;
-    using DemoDeviceSettings.Tymp;
     using NorsaVel.FeatureLicense.Util;
     using IxbeVel.Immittance.DataController.Interface.Patient;
     using IxbeVel.Immittance.DataModel.Interface;
     using IxbeVel.Immittance.DataModel.Interface.Patient;
     using IxbeVel.Immittance.DataModel.Interface.Reflex;
     using IxbeVel.Immittance.DataModel.Interface.Tymp;
-    using IxbeVel.Immittance.DemoDevices.Reflex;
     using IxbeVel.Immittance.DemoDevices.ZodiacDemoControl;
     using IxbeVel.Immittance.Interface;
     using IxbeVel.Immittance.Interface.Tymp;

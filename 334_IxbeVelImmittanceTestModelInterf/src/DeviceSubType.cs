@@ -13,5 +13,8 @@ namespace IxbeVel.Immittance.TestModel.Interface
         OTOflexDemo = 5,
         // Members of the version the callers use.
         None,
+        // Members of the version the callers use (imm).
+        AURICALHIT,
+        Screener,
     }
 }

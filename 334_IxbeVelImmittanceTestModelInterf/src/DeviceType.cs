@@ -7,6 +7,8 @@ namespace IxbeVel.Immittance.TestModel.Interface
     {
         Unknown = 0,
         Zodiac = 1,
-        OTOflex = 2
+        OTOflex = 2,
+        // Members of the version the callers use (imm).
+        OtoFlex = OTOflex,
     }
 }

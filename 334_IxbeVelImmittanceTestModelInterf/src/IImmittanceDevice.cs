@@ -22,6 +22,10 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Active,
         Ignore,
         NotUsed,
+        // Members of the version the callers use (imm).
+        Sealed,
+        Blocked,
+        Misconnection,
     }
 
     /// <summary>

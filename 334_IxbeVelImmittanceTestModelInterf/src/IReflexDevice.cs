@@ -14,6 +14,8 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Unknown,
         // Members of the version the callers use.
         HDA200,
+        // Members of the version the callers use (imm).
+        Arm,
     }
 }
 

@@ -27,7 +27,12 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
 		/// <summary>Cavity for reflex calibration</summary>
 		Volume_5_0_cc, 
 		/// <summary>HF Resistor</summary>
-		HF_Resistor
+		HF_Resistor,
+		// Members of the version the callers use (imm).
+		ENS8,
+		Small,
+		Large,
+		Neonate,
 	}
 
 	/// <summary>Represents the device calibration cavity states</summary>
@@ -38,7 +43,10 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
 		/// <summary>Device is measuring with the calibration cavity</summary>
 		Measuring,
 		/// <summary>Device has found the cavity</summary>
-		Done
+		Done,
+		// Members of the version the callers use (imm).
+		Required,
+		Complete,
 	}
 
 	/// <summary>Specifies the coupler used for calibration</summary>
@@ -53,7 +61,10 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
 		/// <summary>Supra-aural phone coupler IEC 303, 6 cc</summary>
 		SupraAural_IEC_303_6cc,
 		/// <summary>Supra-aural phone ear simulator IEC 318</summary>
-		SupraAural_IEC_318_EAS
+		SupraAural_IEC_318_EAS,
+		// Members of the version the callers use (imm).
+		None,
+		IEC318,
 	}
 
 }

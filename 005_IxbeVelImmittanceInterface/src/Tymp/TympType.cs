@@ -12,7 +12,13 @@ namespace IxbeVel.Immittance.Interface.Tymp
     E,
     // Members of the version the callers use.
     Deep = AD,
-    Shallow = AS
+    Shallow = AS,
+    // Members of the version the callers use (imm).
+    TypeB = B,
+    TypeAs = AS,
+    TypeUndetermined = Unknown,
+    TypeAd = AD,
+    TypeC = C,
   }
   /// <summary>
   /// BandG plots both B and G on orthogonal axes, while the other values plot one quantity.
@@ -35,6 +41,9 @@ namespace IxbeVel.Immittance.Interface.Tymp
     // Members of the version the callers use.
     Single,
     SearchTpp,
+    // Members of the version the callers use (imm).
+    Slow,
+    Fastest,
   };
   public enum TympQuantity
   { 

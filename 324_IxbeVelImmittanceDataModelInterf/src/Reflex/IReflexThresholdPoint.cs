@@ -36,5 +36,10 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         NotTested,
         // Members of the version the callers use.
         None = NoStatus,
+        // Members of the version the callers use (imm).
+        Found,
+        NoValidThreshold,
+        ManualMode,
+        NoIpsiPossibleForDiagnostic,
     }
 }

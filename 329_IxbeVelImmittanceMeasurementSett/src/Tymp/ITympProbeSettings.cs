@@ -15,6 +15,11 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         MaximumAllPressuresAndToneless,
         OneResult,
         TwoOfThreeResults,
+        // Members of the version the callers use (imm).
+        DefaultPressureRange,
+        YEqualsZero,
+        StopsAtTympPeakPressure,
+        StopsAtFirstReflexPeak,
     }
 
 

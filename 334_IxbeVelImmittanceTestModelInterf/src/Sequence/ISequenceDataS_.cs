@@ -10,7 +10,11 @@ namespace IxbeVel.Immittance.TestModel.Interface.Sequence
         Tymp,
         Threshold,
         Decay,
-        Screening
+        Screening,
+        // Members of the version the callers use (imm).
+        AcousticReflex,
+        DecayIpsi,
+        DecayContra,
     }
 
     public interface ISequenceDataSink

@@ -63,5 +63,9 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
         LevelCal_RelfexContra_Saved, // resultvalue: description "result_data", value(Dictionary<ReflexSignalType, double> data). Contains sensitivities.  resultvalue: "result_coupler", value(CalibrationCoupler x) where x is coupler
         LevelCal_RelfexIpsi_Saved, // resultvalue: description "result_data", value(Dictionary<ReflexSignalType, double> data) Contains sensitivities.  resultvalue: "result_coupler", value(CalibrationCoupler x) where x is coupler
         LevelCal_Probe_Saved, // resultvalue: description "result_data", value(Dictionary<int, double> data) Contains sensitivities. resultvalue: "result_coupler", value(CalibrationCoupler x) where x is coupler
+        // Members of the version the callers use (imm).
+        Aborted,
+        ToleranceUpdate,
+        Complete,
     }
 }
