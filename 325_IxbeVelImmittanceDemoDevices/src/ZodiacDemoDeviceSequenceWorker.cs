@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using IxbeVel.Immittance.Interface;
-using IxbeVel.Immittance.TestModel.Interface;
 using IxbeVel.Immittance.TestModel.Interface.Reflex;
 using IxbeVel.Immittance.TestModel.Interface.Sequence;
 using IxbeVel.Immittance.TestModel.Interface.Tymp;

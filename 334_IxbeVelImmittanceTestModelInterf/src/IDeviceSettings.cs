@@ -1,4 +1,4 @@
-namespace IxbeVel.Immittance.TestModel.Interface
+namespace IxbeVel.Immittance.Interface
 {
     /// <summary>
     /// The settings of one measurement step as handed to a device (tymp, reflex, ETFP); devices
