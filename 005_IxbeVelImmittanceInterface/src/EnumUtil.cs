@@ -449,7 +449,7 @@ namespace IxbeVel.Immittance.Interface
         /// Speed100. Negative values give Manual unless considerSign is false, in which case -120
         /// gives Speed100.
         /// </summary>
-        public static TympSweepSpeed ToSpeedEnum(int speed, bool considerSign = true)
+        public static TympSweepSpeed ToSpeedEnum(this int speed, bool considerSign = true)
         {
             var val = considerSign ? speed : Math.Abs(speed);
             if (val <= 0)

@@ -256,6 +256,13 @@ namespace IxbeVel.Immittance.Interface
     Active,
     Screener226,
     Diagnostic226,
+    // Members of the version the callers use (imm).
+    T226,
+    T230,
+    T325,
+    Probe226Hz,
+    Probe678Hz,
+    Probe1000Hz,
     ScreenerProbe = Screener,
     DiagnosticProbe = Diagnostic,
   }
@@ -277,11 +284,6 @@ namespace IxbeVel.Immittance.Interface
     HBN,
     Unknown,
     // Members of the version the callers use.
-    FivehundredHz = Freq500Hz,
-    OneThousandHz = Freq1kHz,
-    TwoThousandHz = Freq2kHz,
-    FourThousandHz = Freq4kHz,
-    BroadbandNoise = BBN,
     FourKHz,
     OneKHz,
     PinkNoise,
@@ -331,6 +333,33 @@ namespace IxbeVel.Immittance.Interface
     OnlyToneTest,
     Noise,
     Tone,
+    // Members of the version the callers use (imm).
+    DPOAE,
+    FMTone,
+    Narrow500,
+    Narrow1000,
+    Narrow2000,
+    Narrow4000,
+    Pure500,
+    Pure1000,
+    Pure2000,
+    Pure4000,
+    WBN,
+    SineTone125Hz,
+    SineTone250Hz,
+    SineTone500Hz,
+    SineTone1000Hz,
+    SineTone2000Hz,
+    SineTone4000Hz,
+    Wideband100Hz8000Hz,
+    Wideband200Hz4000Hz,
+    Wideband500Hz3000Hz,
+    Wideband1000Hz4000Hz,
+    FivehundredHz = Freq500Hz,
+    OneThousandHz = Freq1kHz,
+    TwoThousandHz = Freq2kHz,
+    FourThousandHz = Freq4kHz,
+    BroadbandNoise = BBN,
   };
 
   public enum ReflexType
@@ -361,6 +390,13 @@ namespace IxbeVel.Immittance.Interface
     FatiguePercentage,
     ReflexThreshold,
     AcousticReflex,
+    // Members of the version the callers use (imm).
+    DPOAE,
+    Difference,
+    Reflex,
+    ContinuousIpsi,
+    PureTone,
+    Tone6dB,
   }
 
   public enum SequenceStateEnum

@@ -11,6 +11,8 @@ namespace IxbeVel.Immittance.GndETFPDataStore
     using ValdaVan.Modules.Common.EventProcessing.Interface;
     using BriteMex.Data.Impedance100_3;
     using BriteMex.Plugin.Immittance2.Libraries.ToFromNoah;
+    using ETFPTest = IxbeVel.Immittance.DataModel.Interface.ETFP.ETFPTest;
+    using Ear = IxbeVel.Immittance.Interface.Ear;
 
     /// <summary>
     /// Resolved through IDataStorage&lt;ETFPId&gt;, and shared as a single instance across the

@@ -10,12 +10,15 @@ namespace IxbeVel.Immittance.Interface.Reflex
     Ipsi,
     Contra,
     // Members of the version the callers use.
-    Ipsilateral = Ipsi,
-    Contralateral = Contra,
     Internal,
     MinusTenDecibelAttenuation,
     StimulusOutputIpsilateral,
     PulsedBothEars,
+    // Members of the version the callers use (imm).
+    In,
+    HighFrequencyRange,
+    Ipsilateral = Ipsi,
+    Contralateral = Contra,
   }
 
   /// <summary>

@@ -10,15 +10,22 @@ namespace IxbeVel.Immittance.Interface.Tymp
     C,
     D,
     E,
-    // Members of the version the callers use.
+    // Members of the version the callers use (imm).
+    CAs,
+    AA,
+    Cs,
+    N,
+    // Members of the version the callers use (imm).
+    Ad,
+    As,
     Deep = AD,
     Shallow = AS,
-    // Members of the version the callers use (imm).
     TypeB = B,
     TypeAs = AS,
     TypeUndetermined = Unknown,
     TypeAd = AD,
     TypeC = C,
+    None = Unknown,
   }
   /// <summary>
   /// BandG plots both B and G on orthogonal axes, while the other values plot one quantity.

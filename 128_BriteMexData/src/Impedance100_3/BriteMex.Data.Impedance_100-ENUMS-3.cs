@@ -15,7 +15,12 @@ namespace BriteMex.Data.Impedance100_3
     /// Starts at 1, so a default (zero) value is not a named member.
     /// </summary>
     Ipsi = 1,                       // IPSI = An IPSILATERAL (same side) reflex
-    Contra = 2
+    Contra = 2,
+    // Members of the version the callers use (imm).
+    Contralateral,
+    In,
+    HighAccuracy,
+    HighFrequencyRange,
   }
 
 
@@ -25,7 +30,17 @@ namespace BriteMex.Data.Impedance100_3
     Threshold = 1,
     Decay = 2,
     YMonitoring = 3,
-    Latency = 4
+    Latency = 4,
+    // Members of the version the callers use (imm).
+    DPOAE,
+    Difference,
+    None,
+    Reflex,
+    ContinuousIpsi,
+    Contralateral,
+    Ipsilateral,
+    PureTone,
+    SixdB,
   }
 
   /// <summary>
@@ -40,14 +55,26 @@ namespace BriteMex.Data.Impedance100_3
     B = 4,
     C = 5,
     D = 6,
-    E = 7
+    E = 7,
+    // Members of the version the callers use (imm).
+    CAs,
+    AA,
+    Cs,
+    N,
+    // Members of the version the callers use (imm).
+    Ad,
+    As,
+    None = Unknown,
   }
 
   public enum TympRecordMode
   {
     Compensated = 0,
     NonCompensated = 1,
-    Unknown = 2
+    Unknown = 2,
+    // Members of the version the callers use (imm).
+    Render,
+    Admittance,
   }
 
   /// <summary>
@@ -59,7 +86,10 @@ namespace BriteMex.Data.Impedance100_3
     Negative = 1,
     // names the 100_3 conversion uses
     Rising = Positive,
-    Falling = Negative
+    Falling = Negative,
+    // Members of the version the callers use (imm).
+    Ascending = Positive,
+    Descending = Negative,
   }
 
   /// <summary>
@@ -78,7 +108,30 @@ namespace BriteMex.Data.Impedance100_3
     BBN = 8,
     LBN = 9,
     HBN = 10,
-    Unknown = 11
+    Unknown = 11,
+    // Members of the version the callers use (imm).
+    DPOAE,
+    FMTone,
+    Narrow500,
+    Narrow1000,
+    Narrow2000,
+    Narrow4000,
+    Pure500,
+    Pure1000,
+    Pure2000,
+    Pure4000,
+    WBN,
+    PureTone,
+    SineTone125Hz,
+    SineTone250Hz,
+    SineTone500Hz,
+    SineTone1000Hz,
+    SineTone2000Hz,
+    SineTone4000Hz,
+    Wideband100Hz8000Hz,
+    Wideband200Hz4000Hz,
+    Wideband500Hz3000Hz,
+    Wideband1000Hz4000Hz,
   }
 
   public enum ThresholdStatus
@@ -88,7 +141,19 @@ namespace BriteMex.Data.Impedance100_3
     Manuel = 2,
     AutoNR = 3,
     ManuelNR = 4,
-    NotTested = 5
+    NotTested = 5,
+    // Members of the version the callers use (imm).
+    NoContraRefThreshold,
+    NoThresholdFound,
+    None,
+    ReflexAbsent,
+    ReflexPresent,
+    ThresholdValid,
+    Normal,
+    NotPresent,
+    ReverseSingular,
+    ReverseSlope,
+    Unreliable,
   }
 
   public enum ProbeType
@@ -96,5 +161,12 @@ namespace BriteMex.Data.Impedance100_3
     Unknown = 0,
     QuickCheck = 1,
     Diagnostic = 2,
+    // Members of the version the callers use (imm).
+    T226,
+    T230,
+    T325,
+    Probe226Hz,
+    Probe678Hz,
+    Probe1000Hz,
   }
 }

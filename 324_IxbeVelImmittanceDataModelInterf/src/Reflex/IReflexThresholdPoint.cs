@@ -35,11 +35,22 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         ManuelNR,
         NotTested,
         // Members of the version the callers use.
-        None = NoStatus,
         // Members of the version the callers use (imm).
         Found,
         NoValidThreshold,
         ManualMode,
         NoIpsiPossibleForDiagnostic,
+        // Members of the version the callers use (imm).
+        NoContraRefThreshold,
+        NoThresholdFound,
+        ReflexAbsent,
+        ReflexPresent,
+        ThresholdValid,
+        Normal,
+        NotPresent,
+        Reverse_Singular,
+        Reverse_Slope,
+        Unreliable,
+        None = NoStatus,
     }
 }
