@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using BriteMex.Kernel.Logic.ActionHandler;
 using BriteMex.Kernel.Logic.ActionSerializer;
@@ -89,17 +90,22 @@ namespace KernelBase.Tests
         }
 
         [Test]
-        public void ASessionIsWrittenAsXml()
+        public void ASessionIsWrittenAsXmlAndReadBack()
         {
             DateTime created = new DateTime(2026, 3, 4, 10, 11, 12);
             var actors = new Actors("AB", new Client("17", "Doe", "Jane", "1970-01-01", Gender.Female));
 
             var document = new XmlDocument();
+            Actors readActors;
+            DateTime readDate;
+            NoahAction[] read;
             using (var stream = new MemoryStream())
             {
                 ActionListSerializer.Serialize(new[] { Questionnaire(created) }, actors, created, stream);
                 stream.Position = 0;
                 document.Load(stream);
+                stream.Position = 0;
+                ActionListSerializer.Deserialize(stream, document.OuterXml, out readActors, out readDate, out read);
             }
 
             var names = new XmlNamespaceManager(document.NameTable);
@@ -109,6 +115,13 @@ namespace KernelBase.Tests
             // Stored without the instance part, and the answers in their XML form.
             Assert.AreEqual("QuestionnaireInfo", document.SelectSingleNode("/z:Session/z:Action/ActionData/ActionId/DataType", names).InnerText);
             Assert.AreEqual("<Answers a='3'/>", document.SelectSingleNode("/z:Session/z:Action/z:Public/q:QuestionnaireInfo/q:Payload", names).InnerText);
+
+            // Read back through the questionnaire data's converters: the binary form again.
+            Assert.AreEqual(created, readDate);
+            Assert.AreEqual("Jane", readActors.Client.FirstName);
+            var answers = (BriteMex.Data.Questionnaire_0_0.QuestionnaireInfo)read.Single().PublicData;
+            Assert.AreEqual("<Answers a='3'/>", answers.Payload);
+            Assert.AreEqual("Tfi.txt", answers.Attributes[0]);
         }
     }
 }

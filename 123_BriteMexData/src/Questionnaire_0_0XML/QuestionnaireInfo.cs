@@ -16,6 +16,7 @@ namespace BriteMex.Data.Questionnaire_0_0XML
     /// </summary>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace = QuestionnaireInfo.NameSpace)]
     [System.Xml.Serialization.XmlRootAttribute(Namespace = QuestionnaireInfo.NameSpace)]
+    [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.QuestionnaireInfo, BriteMex.Data.Common.NoahDataPart.Xml, 0, 0, 9651)]
     public class QuestionnaireInfo : IFriendlyConverter
     {
         /// <summary>
