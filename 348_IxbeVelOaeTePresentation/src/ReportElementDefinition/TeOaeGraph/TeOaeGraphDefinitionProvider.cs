@@ -8,7 +8,7 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
 using Jalvetro.Tools.CustomTool.Interface;
-using ElementDefinition = IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition;
+using ElementDefinition = IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 
 namespace IxbeVel.Oae.TePresentation.ReportElementDefinition.TeOaeGraph
 {

@@ -1,4 +1,4 @@
-using Jalvetro.Tools.CustomTool.Interface.Contracts;
+using System.Diagnostics.Contracts;
 using NorsaVel.GraphLibrary.Layers.Series;
 
 namespace IxbeVel.Oae.TePresentation.ViewModel.TeOaeGraph
