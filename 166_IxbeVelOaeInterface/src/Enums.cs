@@ -9,7 +9,10 @@ namespace IxbeVel.Oae.Interface
 		DpOae,
 		TeOae,
 		DpIo,
-		SOae
+		SOae,
+		// names the TE/SE presentation (348) uses
+		TOAE = TeOae,
+		SOAE = SOae
 	}
 
 	internal class Enums

@@ -6,6 +6,9 @@ namespace IxbeVel.Oae.Interface
 	public enum OaeViewMode
 	{
 		Left,
-		Right
+		Right,
+		// the TE graph's and table's default report modes (348)
+		Rtf,
+		BodyPlotMode
 	}
 }

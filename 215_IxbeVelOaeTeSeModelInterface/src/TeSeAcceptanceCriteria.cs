@@ -104,7 +104,10 @@ namespace IxbeVel.Oae.TeSeModel.Interface
     {
         NoAcceptanceCriteria = 0,
         NotAccepted = 1,
-        Accepted = 2
+        Accepted = 2,
+        // names the TE presentation (348) reads
+        Undefined = NoAcceptanceCriteria,
+        Passed = Accepted
     }
 
     [DataContract]

@@ -104,7 +104,10 @@ namespace IxbeVel.Oae.TeSeModel.Interface
         f2kHz = 3,
         f3kHz = 4,
         f4kHz = 5,
-        Overall = 6
+        Overall = 6,
+        // names the TE presentation (348) uses; Wideband has no statistics of its own
+        Band1000 = f1kHz, Band1500 = f1_5kHz, Band2000 = f2kHz, Band3000 = f3kHz, Band4000 = f4kHz, All = Overall,
+        Wideband = 7
     }
 
     [DataContract]

@@ -15,7 +15,7 @@ namespace IxbeVel.Oae.TePresentation.ViewModel.TeOaeGraph
 
         public object Symbol { get; private set; }
 
-        public TeOaeSymbol(double frequency, double intensity, IEmfSymbolVM symbolVm)
+        public TeOaeSymbol(double frequency, double intensity, IEmfSymbolVM symbolVm = null)
         {
             X = frequency;
             Y = intensity;
