@@ -4,13 +4,15 @@ using IxbeVel.Immittance.TestModel.Interface.Reflex;
 using IxbeVel.Immittance.TestModel.Interface.Tymp;
 using ValdaVan.Modules.Common.BtSerial.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
+using Jalvetro.Framework.DI.Interface.Register;
 
 namespace IxbeVel.Immittance.OtoFlex.Interface
 {
     /// <summary>
-    /// An OTOflex reached over one of the Bluetooth serial providers: tymp and reflex.
+    /// An OTOflex reached over one of the Bluetooth serial providers: tymp and reflex. A new
+    /// instance per device found (IObjectFactory).
     /// </summary>
-    public interface IOtoFlexDevice : ITympDevice, IReflexDevice
+    public interface IOtoFlexDevice : ITympDevice, IReflexDevice, IDependency
     {
         void Initialize(List<IBtSerial> btSerial, IConnectInfo connectInfo, ILogger logger);
 
