@@ -10,7 +10,21 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         ClearCurve,
         ClearAllCurves,
         ModifyCurve,
-        ModifyDate
+        ModifyDate,
+        // names the vsm state store (509) uses
+        RetrieveData,
+        ReceivedData,
+        TransferData,
+        ConvertToInvisible,
+        Changed = SetPoint,
+        Remove = DeletePoint,
+        // names the vsm audiogram data (521) uses
+        Setpoint = SetPoint,
+        Delete = DeletePoint,
+        Clear = ClearCurve,
+        ClearAll = ClearAllCurves,
+        Replace = ModifyCurve,
+        SetTimestamp = ModifyDate
     }
 
     public delegate void AudiogramCurveChangedEventHandler(object sender, AudiogramCurveChangedEventArgs e);

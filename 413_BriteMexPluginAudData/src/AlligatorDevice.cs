@@ -11,7 +11,6 @@ using BriteMex.Data.Audiogram;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Diagnostics;
 using BriteMex.Drivers;
-using BriteMex.Plugin.Aud.Types;
 using BriteMex.SoundCardIO;
 using BriteMex.SoundUtility;
 using Device = BriteMex.Plugin.Device;
@@ -2163,7 +2162,7 @@ namespace BriteMex.Plugin.Aud.Data
                                                   : e.Full.MeasCond.SignalType2;
             var soc = MeasCondHelper.GetStimulusOutput(e.Full.MeasCond).SignalOutputToSocket(e.Full.MeasCond.BoneConductorSelection);
 
-            GetToneAndSpeechCalibration(soc);
+            GetToneAndSpeechCalibration((SocketId)soc);
             StreamSignal signal = new StreamSignal(streamingSignalType);
             if (!UseStreaming(channel, e.Full, AlligatorSharedMembers))
             {
@@ -2244,7 +2243,7 @@ namespace BriteMex.Plugin.Aud.Data
                         if (needNewFile || (streamingDriver.State != PlayState.Idle))
                         {
                             _delayedStreamingSettingsApplying = true;  // this parameter is set like this, causing the - rather obscure - strange behavior that fakeoffset influences DelayedStreamingSettings.  
-                            GetToneAndSpeechCalibration(soc);
+                            GetToneAndSpeechCalibration((SocketId)soc);
 
                             // The channel is muted before its stream is restarted, and the 300 ms
                             // wait gives the device time to act. ch1OnChange and ch2OnChange make

@@ -20,6 +20,12 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         OK,
         // names the demo and manual devices use
-        Connected = OK, Ok = OK
+        Connected = OK, Ok = OK,
+        // aud-ui: names the audiometer driver (413) uses
+        PortableCalibration = 20480,
+        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        TransducertypeNotCalibrated = 20481,
+        // aud-ui: names the Itera/Xeta driver (418) uses
+        NoTransducer = NotPresent,
     }
 }

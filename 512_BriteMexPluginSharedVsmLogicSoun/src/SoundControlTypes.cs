@@ -7,7 +7,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
     using BriteMex.Plugin.Shared.Vsm.Data.SparcRemDevice;
     using BriteMex.Plugin.Shared.Vsm.Types;
     using BriteMex.SoundUtility;
-    using BriteMex.SoundUtility.MixerControl;
+    using static BriteMex.SoundUtility.MixerControl;
     using MSVidCtlLib;
     using BriteMex.Drivers.AuricalHit;
     using BriteMex.Drivers;
@@ -1150,7 +1150,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
         {
             // Run and Stop pair as enter and exit of sound card usage, so each Run needs a
             // matching Stop.
-            auricalHITDevice.EnterSoundcardUsage(false);
+            auricalHITDevice.EnterSoundcardUsage(false, null);
 
             return true;
         }
