@@ -21,10 +21,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 	{
 		NoAveraging = 0,
 		Level500 = 500,
-		MediumAveraging = 800,
-		HighAveraging = 950,
-		Medium800 = MediumAveraging,
-		Slow950 = HighAveraging
+		Medium800 = 800,
+		Slow950 = 950,
+		// the filter's levels: medium weighs the previous output by one half (522's unit test)
+		MediumAveraging = Level500,
+		HighAveraging = Medium800
 	}
 
 	/// <summary>Probe attached to one ear of the device.</summary>
