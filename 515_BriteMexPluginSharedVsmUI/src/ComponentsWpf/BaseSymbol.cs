@@ -1,6 +1,6 @@
 namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
 {
-    using Libraries.GraphLibrary.Layers.Series;
+    using NorsaVel.GraphLibrary.Layers.Series;
 
     /// <summary>
     ///     Class BaseSymbol.

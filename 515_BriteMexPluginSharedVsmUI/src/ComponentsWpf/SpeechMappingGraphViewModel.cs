@@ -19,6 +19,7 @@ using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf.Shapes;
 using BriteMex.Utility;
 using Brushes = System.Windows.Media.Brushes;
+using Point = System.Windows.Point;
 
 namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
 {

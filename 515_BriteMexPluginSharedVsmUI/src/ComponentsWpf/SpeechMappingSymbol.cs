@@ -1,6 +1,6 @@
 namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
 {
-    using Libraries.GraphLibrary.Layers.Series;
+    using NorsaVel.GraphLibrary.Layers.Series;
 
     /// <summary>
     /// Plain symbol whose values are all given at construction; the properties stay settable

@@ -3,9 +3,9 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf.Shapes
     using System.Collections.Generic;
     using System.Windows;
     using System.Windows.Media;
-    using Libraries.GraphLibrary;
-    using Libraries.GraphLibrary.Layers.Series;
-    using Libraries.WpfMvvm;
+    using NorsaVel.GraphLibrary;
+    using NorsaVel.GraphLibrary.Layers.Series;
+    using NorsaVel.WpfMvvm;
 
     /// <summary>
     /// Series drawn as pairs of symbols: each pair becomes a pin or a bar that stands on the

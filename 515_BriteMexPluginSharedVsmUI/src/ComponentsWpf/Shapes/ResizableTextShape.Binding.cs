@@ -1,6 +1,6 @@
 namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf.Shapes
 {
-    using Libraries.GraphLibrary.Shape;
+    using NorsaVel.GraphLibrary.Shape;
 
     /// <summary>
     /// Adds nothing to TextShape; it exists as its own type.
