@@ -33,6 +33,10 @@ namespace BriteMex.Plugin.Aud
         _9_5s,
         _10s,
         // names the configuration defaults use
-        Varies = Manual
+        Varies = Manual,
+        // aud-logic: names 423 uses (other version)
+        Normal = 12288,
+        // aud-ui: names the audiometer driver (413) uses
+        Continuous = 20480,
     }
 }

@@ -10,9 +10,22 @@ namespace IxbeVel.Immittance.Interface.Tymp
     C,
     D,
     E,
-    // Members of the version the callers use.
+    // Members of the version the callers use (imm).
+    CAs,
+    AA,
+    Cs,
+    N,
+    // Members of the version the callers use (imm).
+    Ad,
+    As,
     Deep = AD,
-    Shallow = AS
+    Shallow = AS,
+    TypeB = B,
+    TypeAs = AS,
+    TypeUndetermined = Unknown,
+    TypeAd = AD,
+    TypeC = C,
+    None = Unknown,
   }
   /// <summary>
   /// BandG plots both B and G on orthogonal axes, while the other values plot one quantity.
@@ -35,6 +48,9 @@ namespace IxbeVel.Immittance.Interface.Tymp
     // Members of the version the callers use.
     Single,
     SearchTpp,
+    // Members of the version the callers use (imm).
+    Slow,
+    Fastest,
   };
   public enum TympQuantity
   { 

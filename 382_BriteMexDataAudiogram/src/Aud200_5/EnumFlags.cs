@@ -17,6 +17,8 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		ElectrocochleographyClicks = 12288,
 		// names 414 Data.Configuration uses
 		AuditoryBrainstemResponse = ABR,
+        // aud-logic: names 423 uses (other version)
+        Automatic = 12289, Prothetic = 12290,
 		// names the vsm state store (509) uses (area vsm): the zero value, no electric response type set
 		None = ABR
 	}
@@ -45,8 +47,10 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		Other = Standard,
 		None = Standard,
 		NoEntery = Standard,
-		// names the vsm state store (509) uses (area vsm; codes from 20480 up)
-		Manual = 20480
+        // aud-logic: names 423 uses (other version)
+        Level = 12289, dBERA = 12290,
+		// names the vsm state store (509) uses (area vsm; codes from 24576 up)
+		Manual = 24576
 	}
 	#endregion [ Enumerations ]
 }
