@@ -84,7 +84,7 @@ namespace BriteMex.SoundUtility
         private readonly MixerControl.MixerPreferences mixerPreferences;
         private MixerControl.MixerOutputReference outputMixer;
         private PlayState state = PlayState.Init;
-        private Volume currentVolume;
+        private readonly Volume currentVolume = new Volume();
         private bool mute;
 
         /// <param name="existingFilterGraph">A graph to add to, or null for a new one.</param>
@@ -98,6 +98,7 @@ namespace BriteMex.SoundUtility
                 throw new ArgumentException("Either a renderer or a filter graph has to be supplied");
 
             this.mixerPreferences = mixerPreferences ?? new MixerControl.MixerPreferences();
+            currentVolume.CurrentVolumeChanged += currentVolume_CurrentVolumeChanged;
             graphBuilder = existingFilterGraph ?? CreateGraphBuilder();
             mediaEventEx = graphBuilder as IMediaEventEx;
 
@@ -138,8 +139,7 @@ namespace BriteMex.SoundUtility
             get { return currentVolume; }
             set
             {
-                currentVolume = value;
-                ApplyVolume();
+                currentVolume.Initialize(value);
             }
         }
 
@@ -314,6 +314,12 @@ namespace BriteMex.SoundUtility
             renderFilter = null;
             if (audioRenderer != null)
                 audioRenderer.Dispose();
+        }
+
+        /// <summary>A change of the current volume reaches the graph; derived graphs add their own levels.</summary>
+        protected virtual void currentVolume_CurrentVolumeChanged(object sender, BriteMex.Plugin.EventArgs<Volume> e)
+        {
+            ApplyVolume();
         }
 
         private void ApplyVolume()

@@ -280,17 +280,64 @@ namespace BriteMex.SoundUtility
     /// <summary>
     /// The level of the left and the right channel in dB, 0 being full volume.
     /// </summary>
-    public struct Volume
+    public class Volume
     {
-        public Volume(double leftVolume, double rightVolume)
-            : this()
+        private double leftVolume;
+        private double rightVolume;
+
+        /// <summary>Raised when either level changes, and by Initialize.</summary>
+        public event EventHandler<BriteMex.Plugin.EventArgs<Volume>> CurrentVolumeChanged;
+
+        public Volume()
         {
-            LeftVolume = leftVolume;
-            RightVolume = rightVolume;
         }
 
-        public double LeftVolume { get; set; }
+        public Volume(double leftVolume, double rightVolume)
+        {
+            this.leftVolume = leftVolume;
+            this.rightVolume = rightVolume;
+        }
 
-        public double RightVolume { get; set; }
+        /// <param name="step">The step in dB by which the user changes the level.</param>
+        public Volume(double leftVolume, double rightVolume, double step)
+            : this(leftVolume, rightVolume)
+        {
+            Step = step;
+        }
+
+        public double Step { get; set; }
+
+        public double LeftVolume
+        {
+            get { return leftVolume; }
+            set { if (leftVolume != value) { leftVolume = value; OnChanged(); } }
+        }
+
+        public double RightVolume
+        {
+            get { return rightVolume; }
+            set { if (rightVolume != value) { rightVolume = value; OnChanged(); } }
+        }
+
+        /// <summary>Takes the levels of other in place, so the subscribers stay attached.</summary>
+        public void Initialize(Volume other)
+        {
+            leftVolume = other.leftVolume;
+            rightVolume = other.rightVolume;
+            Step = other.Step;
+            OnChanged();
+        }
+
+        public static Volume operator +(Volume a, Volume b)
+        {
+            return new Volume(a.leftVolume + b.leftVolume, a.rightVolume + b.rightVolume, a.Step);
+        }
+
+        private void OnChanged()
+        {
+            var handler = CurrentVolumeChanged;
+            if (handler != null)
+                handler(this, new BriteMex.Plugin.EventArgs<Volume>(this));
+        }
     }
 }
