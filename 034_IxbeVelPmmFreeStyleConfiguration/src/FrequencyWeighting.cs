@@ -6,6 +6,16 @@ namespace IxbeVel.Pmm.FreeStyleConfigurationModel.Interface
 	public enum FrequencyWeighting
 	{
 		None,
-		AWeighting
+		AWeighting,
+
+        // modules-pmm: the names the Pmm presentations (349) use
+        Off = None,
+        NoFrequencyWeighting = None,
+        UnWeighted = None,
+        FlatFilter = None,
+        On = AWeighting,
+        Weighted = AWeighting,
+        AFilter = AWeighting,
+        FrequencyWeighting = AWeighting
 	}
 }

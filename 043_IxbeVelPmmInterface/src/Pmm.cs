@@ -59,7 +59,14 @@ namespace IxbeVel.Pmm.Interface
 
         REUR = RealEar,
 
-        Binaural = RealEar
+        Binaural = RealEar,
+
+        // modules-pmm: the names the Pmm presentations (349) use
+        RealEarAidedResponse = RealEar,
+        CouplerResponse = Coupler,
+        CCoupler2cc = Coupler,
+        Direct = RealEar,
+        NAL
     }
 
     /// <summary>
@@ -85,7 +92,19 @@ namespace IxbeVel.Pmm.Interface
         /// The insertion gain graph
         /// </summary>
         [EnumMember]
-        InsertionGain
+        InsertionGain,
+
+        // modules-pmm: the names the Pmm presentations (349, 352, 361, 364, 365) use
+        Ar = AidedResponse,
+        Ag = AidedGain,
+        Ig = InsertionGain,
+        OutputSPL = AidedResponse,
+        GainCorrected = AidedGain,
+        OutputCorrected = InsertionGain,
+        New = AidedResponse,
+        Response = AidedResponse,
+        StaticFitting = AidedResponse,
+        Gain = AidedGain
     }
 
     /// <summary>

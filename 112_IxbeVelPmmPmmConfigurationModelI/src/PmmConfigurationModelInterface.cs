@@ -91,6 +91,11 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
 		Tinnitus,
 		UnusableArea,
 		UsedUG,
+
+        // modules-pmm: the names the Pmm presentations (349) use
+        ReferenceCurveRetm = ReferenceCurve,
+        PercentileRetmFull = Percentile,
+        PercentilePercOnly = Percentile
     }
 
     public enum CurveStyle
@@ -99,13 +104,24 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         Smooth,
         Linear = Step,
         Line = Step,
+
+        // modules-pmm: the names the Pmm presentations (349) use
+        Polyline = Smooth,
+        Curve = Smooth,
+        Catalog = Smooth
     }
 
     public enum RangeType
     {
         HL,
         SPL,
-        Gain
+        Gain,
+
+        // modules-pmm: the names the Pmm presentations (349) use
+        GAIN = Gain,
+        PostDampingCorrections = HL,
+        UclScaleDisplay = SPL,
+        Correction = Gain
     }
 
     public enum CompressionRatioResolution
@@ -113,6 +129,10 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         OneOctave,
         ThreeBandsPerOctave,
         TwentyFourBandsPerOctave,
+
+        // modules-pmm: the names the Pmm presentations (349) use
+        One = OneOctave,
+        OneThird = ThreeBandsPerOctave
 
     }
 
@@ -122,7 +142,14 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         /// HL is fixed at 0, so a default Scale value is HL.
         /// </summary>
         HL = 0, SPL,
-        Linear = HL
+        Linear = HL,
+        // modules-pmm: the names the Pmm presentations (349, 352, 361, 364, 365) use
+        Hl = HL,
+        DbHL = HL,
+        Intensity = HL,
+        Spl = SPL,
+        DbSpl = SPL,
+        dBSpl = SPL
     }
 
     public class PmmConfigurationId : ConfigurationModelId

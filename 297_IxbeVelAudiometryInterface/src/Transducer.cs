@@ -72,7 +72,11 @@ namespace IxbeVel.Audiometry.Interface
             Unknown,
             // names the speech configuration model (304) uses
             Headphone = Air,
-            Freefield = SoundField
+            Freefield = SoundField,
+
+            // modules-pmm: the names the Pmm presentations (349) use
+            SupraAural = Air,
+            Insert = Air
         }
 
         [DataMember]

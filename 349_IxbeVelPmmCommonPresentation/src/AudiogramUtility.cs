@@ -1,6 +1,6 @@
 using System.Linq;
 using IxbeVel.Audiometry.Interface;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.ToneModel.Interface;
 using IxbeVel.Audiometry.ToneModel.Interface.Measurements;
 using IxbeVel.Audiometry.ToneModel.Interface.Tests;

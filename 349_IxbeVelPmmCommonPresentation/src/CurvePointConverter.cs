@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using IxbeVel.Audiometry.Interface.Transducer;
+using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.ToneModel.Interface.Measurements;
 using IxbeVel.Audiometry.ToneModel.Interface.Tests;
 using IxbeVel.Pmm.CommonPresentation.Interface;

@@ -10,6 +10,10 @@ using IxbeVel.Pmm.RearPresentation.Interface;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface;
 using CurvePoint = IxbeVel.Pmm.CommonPresentation.Interface.CurvePoint;
+using Transducer = IxbeVel.Pmm.RearModel.Interface.Transducer;
+using Coupler = IxbeVel.Pmm.RearModel.Interface.Coupler;
+using Earpiece = IxbeVel.Pmm.RearModel.Interface.Earpiece;
+using ReugOrientation = IxbeVel.Pmm.RearModel.Interface.ReugOrientation;
 
 namespace IxbeVel.Pmm.CommonPresentation
 {

@@ -1,4 +1,3 @@
-using IxbeVel.Pmm.CommonPresentation.Interface.DataModel;
 using IxbeVel.Pmm.Interface;
 using ValdaVan.Modules.Common.Hl2Spl.HlSplConverter.Interface;
 

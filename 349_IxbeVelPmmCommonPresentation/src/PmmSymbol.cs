@@ -7,7 +7,7 @@ namespace IxbeVel.Pmm.CommonPresentation
     /// </summary>
     public class PmmSymbol : ISymbol
     {
-        public PmmSymbol(double x, double y, object symbol)
+        public PmmSymbol(double x, double y, object symbol = null)
         {
             X = x;
             Y = y;

@@ -13,6 +13,13 @@ namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter.Interface
         EveryAudiometricFrequency,
         Audiometric = EveryAudiometricFrequency,
         Octave,
-        ALL
+        ALL,
+        // modules-pmm: the names the Pmm presentation overlays pass (349)
+        No = NoIntermediatePoints,
+        Exclude = NoIntermediatePoints,
+        On = EveryAudiometricFrequency,
+        Yes = EveryAudiometricFrequency,
+        PureTone = EveryAudiometricFrequency,
+        Every500Hz = EveryAudiometricFrequency
     }
 }

@@ -11,7 +11,10 @@ namespace IxbeVel.ReportBuilder.ReportBuilderModel.Interface.DataField
     {
         None,
         Datetime,
-        Numeric
+        Numeric,
+
+        // modules-pmm: the names the Pmm presentations (349) use
+        Date = Datetime
     }
 
     /// <summary>

@@ -7,7 +7,16 @@ namespace NorsaVel.GraphLibrary.Shape
     {
         Normal,
         Smooth,
-        Step
+        Step,
+
+        // modules-pmm: the names the Pmm presentations (349) use
+        Line = Normal,
+        Linear = Normal,
+        Line_Step = Step,
+        SymmetricStep = Step,
+        UsedUgStep = Step,
+        Centered = Smooth,
+        UsedUgFirstDerivative = Smooth
     }
 
     /// <summary>

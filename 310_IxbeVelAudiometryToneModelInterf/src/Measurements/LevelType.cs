@@ -16,6 +16,15 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         MCL,
 
         // The names of the audiometer data
-        THR = Threshold
+        THR = Threshold,
+
+        // modules-pmm: the names the Pmm presentations (349) use
+        HearingLevel = Threshold,
+        Htl = Threshold,
+        Hl = Threshold,
+        UncomfortableLevel = UCL,
+        Ucl = UCL,
+        Ul = UCL,
+        Ptf
     }
 }

@@ -48,6 +48,10 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         Uncomfortable = 100,
         PowerLimit,
         UnmaskableNoResponse,
-        Absent
+        Absent,
+
+        // modules-pmm: the names the Pmm presentations (349) use
+        In = Normal,
+        None = Unknown
     }
 }

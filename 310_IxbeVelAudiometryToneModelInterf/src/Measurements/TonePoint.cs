@@ -51,5 +51,11 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
 			MaskingThreshold = maskingThreshold;
 			AmbientNoise = ambientNoise;
 		}
+
+		// modules-pmm: the short forms the Pmm presentations (349) use; no masking, no secondary response
+		public TonePoint(Response response, double frequency, Intensity intensity, double maskingFrequency = double.NaN)
+			: this(response, frequency, intensity, maskingFrequency, null, Response.Unknown, null, null, null)
+		{
+		}
 	}
 }

@@ -7,6 +7,7 @@ namespace IxbeVel.Pmm.CommonPresentation.Overlays
     using IxbeVel.Pmm.CommonPresentation.Interface;
     using IxbeVel.Pmm.FreeStyleConfigurationModel.Interface;
     using IxbeVel.Pmm.Interface;
+    using Ear = IxbeVel.Pmm.Interface.Ear;
     using IxbeVel.Pmm.PmmConfigurationModel.Interface;
     using ValdaVan.Modules.Common.Hl2Spl.HlSplConverter.Interface;
     using NorsaVel.GraphLibrary;

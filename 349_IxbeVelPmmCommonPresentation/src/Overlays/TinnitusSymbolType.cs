@@ -8,6 +8,9 @@ namespace IxbeVel.Pmm.CommonPresentation.Overlays
     {
         UnselectedTinnitusSymbol,
         ThresholdSymbol,
-        SelectedTinnitusSymbol
+        SelectedTinnitusSymbol,
+
+        // the symbol type the tinnitus overlay draws for a narrow-band-noise tinnitus
+        TinnitusBandNarrowBandNoise
     }
 }

@@ -10,12 +10,14 @@ using IxbeVel.Pmm.CommonPresentation.Overlays;
 using IxbeVel.Pmm.CommonPresentation.Utility;
 using IxbeVel.Pmm.FreeStyleConfigurationModel.Interface;
 using IxbeVel.Pmm.Interface;
+using Ear = IxbeVel.Pmm.Interface.Ear;
 using IxbeVel.Pmm.PmmConfigurationModel.Interface;
 using ValdaVan.Modules.Common.Hl2Spl.HlSplConverter.Interface;
 using System.Windows.Media;
 using System;
 using NorsaVel.GraphLibrary.Layers.Series;
 using NorsaVel.GraphLibrary.Shape;
+using MeasurementConditions = IxbeVel.Audiometry.ToneModel.Interface.Measurements.MeasurementConditions;
 
 namespace IxbeVel.Pmm.CommonPresentation.Overlays
 {

@@ -13,7 +13,7 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
         /// Returns default(T) when the setting is null, empty or not a member name or number of T;
         /// Enum.TryParse here is case-sensitive.
         /// </summary>
-        public static T ParseEnumSetting<T>(string settingKey, ReportElementSettingsVO settings) where T : struct
+        public static T ParseEnumSetting<T>(this string settingKey, ReportElementSettingsVO settings) where T : struct
         {
             var value = settings.GetStringSetting(settingKey);
             T result;
@@ -29,7 +29,7 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
         /// <summary>
         /// A missing setting reads as false.
         /// </summary>
-        public static bool GetBoolSettingValue(string key, ReportElementSettingsVO settings) 
+        public static bool GetBoolSettingValue(this string key, ReportElementSettingsVO settings) 
         {
             var value = settings.GetBooleanSetting(key);
             return value.HasValue && value.Value;

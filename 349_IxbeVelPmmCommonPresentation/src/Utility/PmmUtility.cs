@@ -501,7 +501,7 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
         /// </summary>
         /// <param name="curve">Curve being adjusted</param>
         /// <returns>Weighted curve</returns>
-        public static IEnumerable<CurvePoint> ConvertToFrequencyWeightingScale(IEnumerable<CurvePoint> curve)
+        public static IEnumerable<CurvePoint> ConvertToFrequencyWeightingScale(this IEnumerable<CurvePoint> curve)
         {
             var weightedPoints = new List<CurvePoint>();
             foreach (var curvePoint in curve)

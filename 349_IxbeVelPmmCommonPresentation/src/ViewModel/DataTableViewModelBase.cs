@@ -15,6 +15,7 @@ using IxbeVel.Pmm.CommonPresentation.Utility;
 using IxbeVel.Pmm.FreeStyleConfigurationModel.Interface;
 using IxbeVel.Pmm.FreeStyleModel.Interface;
 using IxbeVel.Pmm.Interface;
+using Ear = IxbeVel.Pmm.Interface.Ear;
 using IxbeVel.Pmm.PmmConfigurationModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 
@@ -25,7 +26,6 @@ using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using ValdaVan.Modules.Common.Hl2Spl.HlSplConverter.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using ValdaVan.Modules.Common.EmfSymbols.Interface;
-using NorsaVel.WpfMvvm.ComponentModel;
 using Jalvetro.Tools.CustomTool.Interface;
 using System.Diagnostics.CodeAnalysis;
 
