@@ -16,7 +16,8 @@ namespace NorsaVel.GraphLibrary.Shape
         SymmetricStep = Step,
         UsedUgStep = Step,
         Centered = Smooth,
-        UsedUgFirstDerivative = Smooth
+        UsedUgFirstDerivative = Smooth,
+        Curve = Smooth
     }
 
     /// <summary>

@@ -26,6 +26,17 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
             return default(T);
         }
 
+        // The same, called on the settings with the key (156, 352, 361, 364, 365).
+        public static T ParseEnumSetting<T>(this ReportElementSettingsVO settings, string settingKey) where T : struct
+        {
+            return ParseEnumSetting<T>(settingKey, settings);
+        }
+
+        public static bool GetBoolSettingValue(this ReportElementSettingsVO settings, string key)
+        {
+            return GetBoolSettingValue(key, settings);
+        }
+
         /// <summary>
         /// A missing setting reads as false.
         /// </summary>
