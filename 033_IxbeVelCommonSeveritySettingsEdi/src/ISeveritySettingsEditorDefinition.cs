@@ -1,6 +1,9 @@
+using Jalvetro.Framework.DI.Interface.Register;
+using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
+
 namespace IxbeVel.Common.SeveritySettingsEditor.Interface
 {
-    public interface ISeveritySettingsEditorDefinition
+    public interface ISeveritySettingsEditorDefinition : IReportElementSettingsEditorDefinition, IDependency
     {
 
         /// <summary>

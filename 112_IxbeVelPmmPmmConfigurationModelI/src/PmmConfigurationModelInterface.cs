@@ -108,7 +108,9 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         // modules-pmm: the names the Pmm presentations (349) use
         Polyline = Smooth,
         Curve = Smooth,
-        Catalog = Smooth
+        Catalog = Smooth,
+        StraightLine = Step,
+        Spline = Smooth
     }
 
     public enum RangeType

@@ -11,7 +11,7 @@ using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 
 
-namespace IxbeVel.Pmm.CommonPresentation
+namespace IxbeVel.Pmm.CommonPresentation.ViewModel
 {
     /// <summary>
     /// Provides base functionality for the vm of a report element.

@@ -17,7 +17,9 @@ namespace NorsaVel.GraphLibrary.Shape
         UsedUgStep = Step,
         Centered = Smooth,
         UsedUgFirstDerivative = Smooth,
-        Curve = Smooth
+        Curve = Smooth,
+        Spline = Smooth,
+        Cspline = Smooth
     }
 
     /// <summary>

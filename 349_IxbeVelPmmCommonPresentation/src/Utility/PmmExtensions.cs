@@ -26,6 +26,12 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
             return default(T);
         }
 
+        // PmmConfiguration.GetPreferredValue called on the configuration value (352, 361, 364).
+        public static T GetPreferredValue<T>(this T configurationValue, T templateValue, bool isWysiwyg)
+        {
+            return PmmConfiguration.GetPreferredValue(configurationValue, templateValue, isWysiwyg);
+        }
+
         // The same, called on the settings with the key (156, 352, 361, 364, 365).
         public static T ParseEnumSetting<T>(this ReportElementSettingsVO settings, string settingKey) where T : struct
         {

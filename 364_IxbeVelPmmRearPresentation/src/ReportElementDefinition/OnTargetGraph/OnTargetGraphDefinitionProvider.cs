@@ -10,6 +10,7 @@ using IxbeVel.Pmm.RearPresentation.ViewModel.OnTargetGraph;
 
 namespace IxbeVel.Pmm.RearPresentation.ReportElementDefinition.OnTargetGraph
 {
+    using ReportElementDefinition = global::IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition;
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementSettingsProvider))]
     [GenerateLangText("OnTargetGraph", "On Target Graph")]

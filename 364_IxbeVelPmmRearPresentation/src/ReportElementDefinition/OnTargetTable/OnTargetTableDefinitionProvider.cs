@@ -9,6 +9,7 @@ using IxbeVel.Pmm.Interface;
 
 namespace IxbeVel.Pmm.RearPresentation.ReportElementDefinition.OnTargetTable
 {
+    using ReportElementDefinition = global::IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition;
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementSettingsProvider))]
     [GenerateLangText("Tag", "PMM")]

@@ -14,6 +14,8 @@ using IxbeVel.Pmm.CommonPresentation.Interface.Events;
 using IxbeVel.Pmm.CommonPresentation.Utility;
 using IxbeVel.Pmm.CommonPresentation.ViewModel;
 using IxbeVel.Pmm.Interface;
+using Ear = IxbeVel.Pmm.Interface.Ear;
+using EnumResourceProvider = IxbeVel.Pmm.Interface.EnumResourceProvider<IxbeVel.Pmm.Interface.Ear>;
 using IxbeVel.Pmm.PmmConfigurationModel.Interface;
 using IxbeVel.Pmm.PmmConfigurationModel.Interface.Events;
 using IxbeVel.Pmm.RearPresentation.Interface;
@@ -71,7 +73,7 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.RemDataTable
         private ICurveColors _curveColors;
         private IRearConfiguration _rearConfiguration;
 
-        private readonly EnumResourceProvider<Ear> _earResourceProvider = new EnumResourceProvider<Ear>(typeof(AidedResponseResources));
+        private readonly EnumResourceProvider _earResourceProvider = new EnumResourceProvider(typeof(AidedResponseResources));
         /// <summary>
         /// Column frequencies in Hz. GetDefaultFrequency indexes this array from 0 to 8, so
         /// changing its length means changing that method too. Every row gets exactly these

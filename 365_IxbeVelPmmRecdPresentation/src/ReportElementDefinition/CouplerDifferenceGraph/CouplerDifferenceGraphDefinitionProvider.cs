@@ -16,6 +16,7 @@ using IxbeVel.Pmm.PmmConfigurationModel.Interface;
 
 namespace IxbeVel.Pmm.RecdPresentation.ReportElementDefinition.CouplerDifferenceGraph
 {
+    using ReportElementDefinition = global::IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition;
     // Each attribute declares a resource key with its default English text. The Lang methods below
     // look up these same keys, so both must be renamed together.
     [GenerateLangText("AxisCaption", "Axis Caption")]

@@ -14,6 +14,7 @@ using Jalvetro.Tools.CustomTool.Interface;
 
 namespace IxbeVel.Pmm.RecdPresentation.ReportElementDefinition.EarResponseGraph
 {
+    using ReportElementDefinition = global::IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition;
     // Each key must have a matching Lang accessor, and each Lang accessor needs its key here, or
     // GetText throws at runtime.
     [GenerateLangText("EarResponseGraph", "RECD Ear Response Graph")]

@@ -11,6 +11,7 @@ using Jalvetro.Tools.CustomTool.Interface;
 
 namespace IxbeVel.Pmm.RecdPresentation.ReportElementDefinition.RecdCouplerInfo
 {
+    using ReportElementDefinition = global::IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition;
     /// <summary>
     /// Definition provider for recd coupler info
     /// </summary>

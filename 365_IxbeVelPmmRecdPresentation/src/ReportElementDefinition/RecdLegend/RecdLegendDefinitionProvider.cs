@@ -13,6 +13,7 @@ using Jalvetro.Tools.CustomTool.Interface;
 
 namespace IxbeVel.Pmm.RecdPresentation.ReportElementDefinition.RecdLegend
 {
+    using ReportElementDefinition = global::IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition;
     /// <summary>
     /// Handles definitions of RECD legends.
     /// </summary>

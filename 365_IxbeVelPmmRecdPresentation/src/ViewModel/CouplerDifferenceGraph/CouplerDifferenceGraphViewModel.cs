@@ -16,7 +16,6 @@ using IxbeVel.Pmm.PmmConfigurationModel.Interface;
 using IxbeVel.Pmm.PmmConfigurationModel.Interface.Events;
 using IxbeVel.Pmm.RecdConfigurationModel.Interface;
 using IxbeVel.Pmm.RecdModel.Interface;
-using IxbeVel.Pmm.RecdModel.Interface.IoC;
 using IxbeVel.Pmm.RecdPresentation.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
