@@ -10,6 +10,7 @@ using System.Windows.Input;
 
 namespace BriteMex.Plugin.Rem.UI.ProbeDepthIndicator
 {
+    using ICommand = System.Windows.Input.ICommand;
     public class XYGraphVMBase : XYGraphMultiViewVMBase
     {
         /// <summary>
