@@ -7,7 +7,19 @@ namespace NorsaVel.GraphLibrary.Shape
     {
         Normal,
         Smooth,
-        Step
+        Step,
+
+        // modules-pmm: the names the Pmm presentations (349) use
+        Line = Normal,
+        Linear = Normal,
+        Line_Step = Step,
+        SymmetricStep = Step,
+        UsedUgStep = Step,
+        Centered = Smooth,
+        UsedUgFirstDerivative = Smooth,
+        Curve = Smooth,
+        Spline = Smooth,
+        Cspline = Smooth
     }
 
     /// <summary>

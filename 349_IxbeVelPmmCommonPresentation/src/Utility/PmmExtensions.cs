@@ -13,7 +13,7 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
         /// Returns default(T) when the setting is null, empty or not a member name or number of T;
         /// Enum.TryParse here is case-sensitive.
         /// </summary>
-        public static T ParseEnumSetting<T>(string settingKey, ReportElementSettingsVO settings) where T : struct
+        public static T ParseEnumSetting<T>(this string settingKey, ReportElementSettingsVO settings) where T : struct
         {
             var value = settings.GetStringSetting(settingKey);
             T result;
@@ -26,10 +26,27 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
             return default(T);
         }
 
+        // PmmConfiguration.GetPreferredValue called on the configuration value (352, 361, 364).
+        public static T GetPreferredValue<T>(this T configurationValue, T templateValue, bool isWysiwyg)
+        {
+            return PmmConfiguration.GetPreferredValue(configurationValue, templateValue, isWysiwyg);
+        }
+
+        // The same, called on the settings with the key (156, 352, 361, 364, 365).
+        public static T ParseEnumSetting<T>(this ReportElementSettingsVO settings, string settingKey) where T : struct
+        {
+            return ParseEnumSetting<T>(settingKey, settings);
+        }
+
+        public static bool GetBoolSettingValue(this ReportElementSettingsVO settings, string key)
+        {
+            return GetBoolSettingValue(key, settings);
+        }
+
         /// <summary>
         /// A missing setting reads as false.
         /// </summary>
-        public static bool GetBoolSettingValue(string key, ReportElementSettingsVO settings) 
+        public static bool GetBoolSettingValue(this string key, ReportElementSettingsVO settings) 
         {
             var value = settings.GetBooleanSetting(key);
             return value.HasValue && value.Value;
