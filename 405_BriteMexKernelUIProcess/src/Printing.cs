@@ -172,7 +172,12 @@ namespace BriteMex.Kernel.UI.Process
             Graphics g = owner.CreateGraphics();
             Metafile mf = GetMetafile(g);
             Bitmap bm = GetBitmap(g);
-            ClipboardMetafileHelper.PutImagesOnClipboard(owner.Handle, mf, bm);
+            // user32 is Windows only: elsewhere (Mono) a copy of the bitmap (the clipboard keeps it) goes on
+            // the clipboard through WinForms.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                System.Windows.Forms.Clipboard.SetImage(new Bitmap(bm));
+            else
+                ClipboardMetafileHelper.PutImagesOnClipboard(owner.Handle, mf, bm);
             mf.Dispose();
             bm.Dispose();
             g.Dispose();
