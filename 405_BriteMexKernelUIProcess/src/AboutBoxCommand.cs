@@ -30,7 +30,9 @@ namespace BriteMex.Kernel.UI.Process
       var pluginVersions = new Dictionary<string, Tuple<Version, string>>();
       foreach (var plugin in Service.Plugins)
       {
-        var name = plugin.Meta.Text;
+        string name;
+        // A configured plug-in whose assembly is missing is left out, as the kernel leaves it out at start.
+        try { name = plugin.Meta.Text; } catch (System.IO.FileNotFoundException) { continue; }
         if (name.IndexOf("[") >= 0 || name.IndexOf("]") >= 0)
         {
           // Skip plugins whose name contains brackets.

@@ -149,5 +149,37 @@ namespace Kernel.Tests
                 form.Close();
             }
         }
+
+        [Test]
+        public void StartInTrayKeepsTheWindowHiddenInTheTray()
+        {
+            KernelForm kernelForm;
+            using (var form = Start(out kernelForm, "", "/TrayEnable", "/StartInTray"))
+            {
+                // kernel.config (the user's options) exists, so the program starts in the tray.
+                Assert.IsNotNull(kernelForm);
+                Assert.IsTrue(BriteMex.Kernel.UI.Process.TrayControlSingleton.Instance.Tray);
+                Assert.IsFalse(form.Visible);
+                form.Dispose();
+            }
+        }
+
+        [Test]
+        public void HelpAboutListsThePluginsThatLoad()
+        {
+            KernelForm kernelForm;
+            using (var form = Start(out kernelForm))
+            {
+                var help = kernelForm.MainMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text.Replace("&", "") == "Help");
+                help.MenuItems.Cast<MenuItem>().Single(m => m.Text.Replace("&", "").StartsWith("About")).PerformClick();
+                PumpUntil(() => false, 2);
+                var about = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "AboutBox");
+                // The plug-ins that load (the questionnaire); the audiometry plug-in's assembly is not built yet.
+                var plugins = Find<ListView>(about).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                CollectionAssert.AreEqual(new[] { "Questionnaire" }, plugins);
+                about.Close();
+                form.Close();
+            }
+        }
     }
 }
