@@ -14,6 +14,8 @@ namespace BriteMex.Data.RemHit.Rem200_8
 	[Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
 	[XmlType(Namespace = nameSpace)]
 	[XmlRoot(Namespace = RemSession.nameSpace)]
+	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.REM_L, BriteMex.Data.Common.NoahDataPart.Public, 200, 8, 9651, ContentType = BriteMex.Data.Common.ContentType.Xml)]
+	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.REM_R, BriteMex.Data.Common.NoahDataPart.Public, 200, 8, 9651, ContentType = BriteMex.Data.Common.ContentType.Xml)]
 	public class RemSession : Rem200_7.RemSession, IFriendlyConverter
 	{
 		public new const string nameSpace = "urn:schemas-jaldera-com:rem200_8";

@@ -11,6 +11,8 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1
     [XmlType(Namespace = nameSpace)]
     [XmlRoot(Namespace = nameSpace)]
     [Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
+    [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.LoudnessScaling_L, BriteMex.Data.Common.NoahDataPart.Public, 100, 1, 9651)]
+    [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.LoudnessScaling_R, BriteMex.Data.Common.NoahDataPart.Public, 100, 1, 9651)]
     public class LoudnessScalingSession : LoudnessScaling_110.LoudnessScalingSession, IFriendlyConverter
     {
         public const string nameSpace = "urn:schemas-jaldera-com:LoudnessScaling_110_1";

@@ -13,6 +13,8 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1XML
     /// </summary>
     [XmlType(Namespace = nameSpace)]
     [XmlRoot(Namespace = nameSpace)]
+    [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.LoudnessScaling_L, BriteMex.Data.Common.NoahDataPart.Xml, 100, 1, 9651)]
+    [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.LoudnessScaling_R, BriteMex.Data.Common.NoahDataPart.Xml, 100, 1, 9651)]
     public class LoudnessScalingSession:IFriendlyConverter
     {
         public const string nameSpace = "urn:schemas-jaldera-com:LoudnessScaling_110_1XML";

@@ -127,6 +127,8 @@ namespace BriteMex.Data.RemHit.Hit200_2
 
 
 	[XmlType(Namespace = nameSpace), XmlRoot(Namespace = nameSpace)]
+	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.HIT_L, BriteMex.Data.Common.NoahDataPart.Public, 200, 2, 9651)]
+	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.HIT_R, BriteMex.Data.Common.NoahDataPart.Public, 200, 2, 9651)]
 	public class HitSession : Hit200_1.HitSession
 	{
 		/// <summary>

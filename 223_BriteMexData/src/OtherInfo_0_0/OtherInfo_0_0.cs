@@ -89,6 +89,7 @@ namespace BriteMex.Data.OtherInfo_0_0
     /// </summary>
 	[System.Xml.Serialization.XmlType(Namespace="urn:schemas-jaldera-com:otherinfo_0_0_9651")]
 	[System.Xml.Serialization.XmlRoot(Namespace="urn:schemas-jaldera-com:otherinfo_0_0_9651")]
+	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.OtherInfo, BriteMex.Data.Common.NoahDataPart.Public, 0, 0, 9651)]
 	public class OtherInfo : IFriendlyConverter
 	{
 		public const string nameSpace = "urn:schemas-jaldera-com:otherinfo_0_0_9651";

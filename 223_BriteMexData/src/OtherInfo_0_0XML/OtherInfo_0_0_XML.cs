@@ -45,6 +45,7 @@ namespace BriteMex.Data.OtherInfo_0_0XML
     /// </summary>
     [XmlType(Namespace="urn:schemas-jaldera-com:OtherInfo0_0XML")]
     [XmlRoot(Namespace="urn:schemas-jaldera-com:OtherInfo0_0XML")]
+    [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.OtherInfo, BriteMex.Data.Common.NoahDataPart.Xml, 0, 0, 9651)]
     public class OtherInfo : IFriendlyConverter
     {
         public const string NameSpace = "urn:schemas-jaldera-com:OtherInfo0_0XML";
