@@ -19,7 +19,7 @@ namespace BriteMex.Data.Audiogram.Aud200_12
 	[Compression(NorsaVel.BinarySerializer.Compression.DoCompress)]
 	[XmlType(Namespace = "urn:schemas-jaldera-com:aud200_12")]
 	[XmlRoot(Namespace = "urn:schemas-jaldera-com:aud200_12")]
-	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.FreeFieldAudiogram, BriteMex.Data.Common.NoahDataPart.Public, 200, 12, 9651)]
+	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.Audiogram, BriteMex.Data.Common.NoahDataPart.Public, 200, 12, 9651)]
 	public class TAudioSession : BriteMex.Data.Audiogram.Aud200_11.TAudioSession, IFriendlyConverter
 	{
 		public const string nameSpace = "urn:schemas-jaldera-com:aud200_12";

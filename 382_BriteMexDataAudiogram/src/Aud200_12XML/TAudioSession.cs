@@ -26,7 +26,7 @@ namespace BriteMex.Data.Audiogram.Aud200_12XML
     /// </summary>
     [XmlType(Namespace = NameSpace)]
     [XmlRoot(Namespace = NameSpace)]
-    [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.FreeFieldAudiogram, BriteMex.Data.Common.NoahDataPart.Xml, 200, 12, 9651)]
+    [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.Audiogram, BriteMex.Data.Common.NoahDataPart.Xml, 200, 12, 9651)]
     public class TAudioSession : IFriendlyConverter
     {
         public TAudioSession()

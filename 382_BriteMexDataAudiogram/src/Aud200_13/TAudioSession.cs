@@ -20,7 +20,7 @@ namespace BriteMex.Data.Audiogram.Aud200_13
 	[XmlType(Namespace = "urn:schemas-jaldera-com:aud200_13")]
 	[XmlRoot(Namespace = "urn:schemas-jaldera-com:aud200_13")]
 	[Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
-	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.FreeFieldAudiogram, BriteMex.Data.Common.NoahDataPart.Public, 200, 13, 9651, ContentType = BriteMex.Data.Common.ContentType.Xml)]
+	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.Audiogram, BriteMex.Data.Common.NoahDataPart.Public, 200, 13, 9651, ContentType = BriteMex.Data.Common.ContentType.Xml)]
 	public class TAudioSession : Aud200_12.TAudioSession, IFriendlyConverter
 	{
 		#region Global SSAT:
