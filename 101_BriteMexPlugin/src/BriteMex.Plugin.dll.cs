@@ -2247,7 +2247,11 @@ namespace BriteMex.Plugin
         RightOnly = Right,
         LeftRight = Left_and_Right,
         // aud-logic: names 423 uses (other version)
-        All = 12288, Unchanged = 12289, Unknown = Undefined
+        All = 12288, Unchanged = 12289, Unknown = Undefined,
+        // aud-ui: names the audio device (421) uses
+        MS21Binaural = 20480,
+        MS21LeftEar = 20481,
+        MS21RightEar = 20482,
     }
 
     /// <summary>

@@ -9,6 +9,8 @@ namespace BriteMex.Drivers
         /// Zero is Disconnected, so a default-initialized value means disconnected.
         /// </summary>
         Disconnected = 0,
-        Connected = 1
+        Connected = 1,
+        // aud-ui: names the audio device (421) uses
+        NotConnected = 20480,
     }
 }

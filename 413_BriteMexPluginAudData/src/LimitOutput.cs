@@ -4,14 +4,21 @@ namespace BriteMex.Plugin.Aud.Data
     /// Keeps the channel maxima the device reports within the hearing levels the selected
     /// transducers are rated for.
     /// </summary>
-    internal static class LimitOutput
+    public static class LimitOutput
     {
+        /// <summary>Whether the limiting is done; the audio device switches it on.</summary>
+        public static bool LimitOutputActive { get; set; }
+
         /// <summary>
         /// Lowers a channel's maximum to its transducer's rated maximum (MeasurementSettingsCorrector);
-        /// a lower maximum from the device is kept.
+        /// a lower maximum from the device is kept. Nothing is changed while LimitOutputActive is off.
         /// </summary>
         public static void LimitTransducerHL(MeasurementSettings measurementSettings)
         {
+            if (!LimitOutputActive)
+            {
+                return;
+            }
             var rated = new MeasurementSettings(measurementSettings);
             MeasurementSettingsCorrector.CorrectMaxLevels(rated);
             if (measurementSettings.Channel1MaxLevel > rated.Channel1MaxLevel)

@@ -151,7 +151,9 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// </summary>
         Calibration = 2,
         // names the configuration uses
-        On = Active, NotInService = Inactive
+        On = Active, NotInService = Inactive,
+        // aud-ui: names the audio device (421) uses
+        Off = 20480,
     }
 
     /// <summary>

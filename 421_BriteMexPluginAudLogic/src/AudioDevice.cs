@@ -8,6 +8,8 @@ using Client = IxbeVel.MeasurementMetaData.Interface.Client;
 using VuDataEventArgs = BriteMex.Plugin.Aud.Data.VuDataEventArgs;
 using BriteMex.Diagnostics;
 using BriteMex.License;
+using BriteMex.Data.License;
+using TraceLevel = System.Diagnostics.TraceLevel;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,7 +27,7 @@ namespace BriteMex.Plugin.Aud.Logic
     /// Main class for the Audio Device
     /// </summary>
     [LicenseProvider(typeof(HWLicenseProvider))]
-    public class AudioDevice : DeviceBase, IAudioDevice, IAudioDeviceSimple
+    public class AudioDevice : DeviceBase, IAudioDevice, IAudioDeviceSimple, IDeviceService
     {
         private readonly HWLicenseProvider _licenseProvider = new HWLicenseProvider("xetalicense.config");
         private bool _fullRefreshSetting;

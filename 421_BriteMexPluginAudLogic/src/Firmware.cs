@@ -121,7 +121,7 @@ namespace BriteMex.Plugin.Aud.Logic
                                                                            if (handler != null)
                                                                                handler(this,
                                                                                    new UpgradeProgressChangedEventArgs(
-                                                                                       progressPercentage, description));
+                                                                                       progressPercentage, null, description));
                                                                        });
             }
         }

@@ -1826,13 +1826,13 @@ namespace BriteMex.Plugin.Aud.Logic
 		/// The streaming level mirrors the line-in level so either source path plays at the same
 		/// level. The value is stored raw, not in tenths of a dB.
 		/// </summary>
-		public static void SetDeviceSourceAChanged(MeasurementSettings measSettings, int newLevel)
+		public static void SetDeviceSourceAChanged(this MeasurementSettings measSettings, int newLevel)
 		{
 			measSettings.InterCom.LineInLevelA = (short)newLevel;
 			measSettings.InterCom.StreamingLevelA = (short)newLevel;
 		}
 
-		public static void SetDeviceSourceBChanged(MeasurementSettings measSettings, int newLevel)
+		public static void SetDeviceSourceBChanged(this MeasurementSettings measSettings, int newLevel)
 		{
 			measSettings.InterCom.LineInLevelB = (short)newLevel;
 			measSettings.InterCom.StreamingLevelB = (short)newLevel;

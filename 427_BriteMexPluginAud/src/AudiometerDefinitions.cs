@@ -56,5 +56,10 @@ namespace BriteMex.Plugin.Aud
         MCL = ToneMcl,
         BCL = 20485,
         Done = 20486,
+        // aud-ui: names the audio device (421) uses
+        Bypass = 20487,
+        Hfa = 20488,
+        HfaCalibration = 20489,
+        Masking = 20490,
     }
 }

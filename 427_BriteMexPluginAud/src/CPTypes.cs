@@ -217,6 +217,20 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the Itera/Xeta driver (418) uses
         AudirackStandalone = Itera,
         AudirackStandaloneXeta = Xeta,
+        // aud-ui: names the audio device (421) uses
+        Audiosoft = 20483,
+        AudiosoftDemo = 20484,
+        Auricalaud = 20485,
+        Auricals = 20486,
+        DemoAudiometer = 20487,
+        GarnotiaA450 = 20488,
+        I2Beta = 20489,
+        ManualAudiometer = 20490,
+        Micado = 20491,
+        Simulator = 20492,
+        StandAlone = 20493,
+        T2DemoAudiometer = 20494,
+        Undefined = 20495,
     }
     public enum BasicAudiometerType
     {
@@ -291,7 +305,9 @@ namespace BriteMex.Plugin.Aud
         Bone,
         FreeFieldOutput1,
         FreeFieldOutput2,
-        FreeFieldOutput3
+        FreeFieldOutput3,
+        // aud-ui: names the audio device (421) uses
+        HearingAidTest = 20480,
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -330,11 +346,18 @@ namespace BriteMex.Plugin.Aud
         FrequencyResolution1kHz = 20480,
         // aud-ui: names the Itera/Xeta driver (418) uses
         Interpolated = 20481,
+        // aud-ui: names the audio device (421) uses
+        DiscreteSweepIn1and3rdA = 20482,
+        DiscreteSweepInand4pA = 20483,
+        and4pA = 20484,
     }
 
     public enum FreeFieldOutputSelection
     {
         SpeakerOutput,
-        Lineout
+        Lineout,
+        // aud-ui: names the audio device (421) uses
+        LineOut = 20480,
+        Speaker = 20481,
     }
 }

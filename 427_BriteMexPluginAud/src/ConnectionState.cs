@@ -9,6 +9,9 @@ namespace BriteMex.Plugin.Aud
         Disconnected,
         Connected,
         Connecting,
-        Initialized
+        Initialized,
+        // aud-ui: names the audio device (421) uses
+        NoConnection = Disconnected,
+        NotConnected = Disconnected,
     }
 }

@@ -131,6 +131,32 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         FrequencyDownRepeated,
         // aud-logic: names 423 uses (other version)
-        Idle = 12288, ManualFreqChangeFirstDown_Frequency = 12289, ManualFreqChangeFirstUp_Frequency = 12290, ManualFreqChangeRepeatDown_Frequency = 12291, ManualFreqChangeRepeatUp_Frequency = 12292, Off = 12293
+        Idle = 12288, ManualFreqChangeFirstDown_Frequency = 12289, ManualFreqChangeFirstUp_Frequency = 12290, ManualFreqChangeRepeatDown_Frequency = 12291, ManualFreqChangeRepeatUp_Frequency = 12292, Off = 12293,
+        // aud-ui: names the audio device (421) uses
+        ABLBDone = 20480,
+        ABLBInit = 20481,
+        ABLBInverse = 20482,
+        ABLBReverse = 20483,
+        LevelDown1 = 20484,
+        LevelDown2 = 20485,
+        LevelDownDeltaSound = 20486,
+        LevelDownLinked = 20487,
+        LevelUp1 = 20488,
+        LevelUp2 = 20489,
+        LevelUpDeltaSound = 20490,
+        LevelUpLinked = 20491,
+        Masked1Off = 20492,
+        Masked1On = 20493,
+        Masked2On = 20494,
+        ModSizeStepUpDLI = 20495,
+        ModeSizeStepDownDLI = 20496,
+        StimulusOffCh1 = 20497,
+        StimulusOffCh2 = 20498,
+        StimulusOnCh1 = 20499,
+        StimulusOnCh2 = 20500,
+        SweepFreqStepDown = 20501,
+        SweepFreqStepUp = 20502,
+        ToneFreqStepDown = 20503,
+        ToneFreqStepUp = 20504,
     }
 }

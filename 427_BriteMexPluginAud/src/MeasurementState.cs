@@ -30,5 +30,7 @@ namespace BriteMex.Plugin.Aud
         PresentingPreviousData = 20481,
         // aud-ui: names the Itera/Xeta driver (418) uses
         NotInitialized = 20482,
+        // aud-ui: names the audio device (421) uses
+        Start = 20483,
     }
 }

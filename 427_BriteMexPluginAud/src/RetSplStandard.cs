@@ -28,5 +28,8 @@ namespace BriteMex.Plugin.Aud
         Ansi = ANSI,
         Iec = IEC,
         Japan = 20480,
+        // aud-ui: names the audio device (421) uses
+        Ansi3006 = 20481,
+        Ieee389 = 20482,
     }
 }

@@ -50,5 +50,9 @@ namespace BriteMex.Plugin.Aud
         ReceptorMastoid = 20484,
         Stimulus = 20485,
         TalkforwardDm = 20486,
+        // aud-ui: names the audio device (421) uses
+        Undefined = 0,
+        eCalibratedLineOutput = 16,
+        eFieldCalibratedSpeakerPhones = 17,
     };
 }

@@ -188,7 +188,7 @@ namespace BriteMex.Plugin.Aud
                    || signalOutput == TSignalOutput.Hf_Earbud;
         }
 
-        public static bool IsLeft(TSignalOutput signalOutput)
+        public static bool IsLeft(this TSignalOutput signalOutput)
         {
             switch (signalOutput)
             {
@@ -204,7 +204,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static bool IsRight(TSignalOutput signalOutput)
+        public static bool IsRight(this TSignalOutput signalOutput)
         {
             switch (signalOutput)
             {
@@ -220,7 +220,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static bool IsBinaural(TSignalOutput signalOutput)
+        public static bool IsBinaural(this TSignalOutput signalOutput)
         {
             switch (signalOutput)
             {
@@ -1046,7 +1046,7 @@ namespace BriteMex.Plugin.Aud
         /// A NoValue intensity means the channel is not presented, so it cannot be the stimulus
         /// whatever its signal type.
         /// </summary>
-        public static bool IsChannel1StimulusSignal(IMeasCond meascond, short intensity1)
+        public static bool IsChannel1StimulusSignal(this IMeasCond meascond, short intensity1)
         {
             return intensity1 != NoValue && IsChannel1StimulusSignal(meascond);
         }
@@ -1100,7 +1100,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static bool IsChannel2StimulusSignal(IMeasCond meascond, short intensity2)
+        public static bool IsChannel2StimulusSignal(this IMeasCond meascond, short intensity2)
         {
             return intensity2 != NoValue && IsChannel2StimulusSignal(meascond);
         }
@@ -1169,7 +1169,7 @@ namespace BriteMex.Plugin.Aud
         /// Channel 1 flagged as always-stimulus can never be noise. Channel 2 has no such override
         /// in IsChannel2Noise.
         /// </summary>
-        public static bool IsChannel1Noise(IMeasCond measCond, short intensity1)
+        public static bool IsChannel1Noise(this IMeasCond measCond, short intensity1)
         {
             if (measCond.Ch1IsAllwaysStimulus)
             {
@@ -1204,7 +1204,7 @@ namespace BriteMex.Plugin.Aud
             return measCond.UseMultiSpeaker || (measCond.SignalOutput1 != TSignalOutput.NoOutput) && (measCond.TransType1 != TTransType.NoTransducer);
         }
 
-        public static bool IsChannel2Noise(IMeasCond measCond, short intensity2)
+        public static bool IsChannel2Noise(this IMeasCond measCond, short intensity2)
         {
             if (intensity2 == NoValue)
             {
@@ -1668,7 +1668,7 @@ namespace BriteMex.Plugin.Aud
         /// Two stimulus channels, or a binaural output on either channel, rule out a one-channel
         /// monaural setup; everything else, including no stimulus at all, returns true.
         /// </summary>
-        public static bool Is1ChannelMonaural(IMeasCond meascond, ITonePoint tonePoint)
+        public static bool Is1ChannelMonaural(this IMeasCond meascond, ITonePoint tonePoint)
         {
             bool c = IsChannel1StimulusSignal(meascond, tonePoint.Intensity1);
             bool b = IsChannel2StimulusSignal(meascond, tonePoint.Intensity2);
@@ -1705,7 +1705,7 @@ namespace BriteMex.Plugin.Aud
         /// transducer kind. Failing that, two stimulus channels are not one-channel binaural, and a
         /// binaural output on either channel is.
         /// </summary>
-        public static bool Is1ChannelBinaural(IMeasCond meascond, short intensity1, short intensity2)
+        public static bool Is1ChannelBinaural(this IMeasCond meascond, short intensity1, short intensity2)
         {
             if (meascond.SignalType1 == meascond.SignalType2
                 && meascond.InputChannelNo1 == meascond.InputChannelNo2
@@ -1984,7 +1984,7 @@ namespace BriteMex.Plugin.Aud
             return true;
         }
 
-        public static bool IsMaskingOn(IMeasurementSettings measurementSettings)
+        public static bool IsMaskingOn(this IMeasurementSettings measurementSettings)
         {
             if (!IsMaskingSetup(measurementSettings))
             {
@@ -2217,7 +2217,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static TSignalType GetStimulusSignal(IMeasCond measCond)
+        public static TSignalType GetStimulusSignal(this IMeasCond measCond)
         {
             if (GetStimulusChannel(measCond) == Channel.Ch1)
             {
@@ -2373,12 +2373,12 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static bool Is2ChannelMonaural(IMeasCond meascond, short intensity1, short intensity2)
+        public static bool Is2ChannelMonaural(this IMeasCond meascond, short intensity1, short intensity2)
         {
             return Is2Channel(meascond, intensity1, intensity2) && IsMixed(meascond);
         }
 
-        public static bool Is2ChannelBinaural(IMeasCond meascond, short intensity1, short intensity2)
+        public static bool Is2ChannelBinaural(this IMeasCond meascond, short intensity1, short intensity2)
         {
             return Is2Channel(meascond, intensity1, intensity2) && !IsMixed(meascond);
         }

@@ -27,5 +27,7 @@ namespace BriteMex.Plugin.Aud
         TransducertypeNotCalibrated = 20481,
         // aud-ui: names the Itera/Xeta driver (418) uses
         NoTransducer = NotPresent,
+        // aud-ui: names the audio device (421) uses
+        Headset = 20482,
     }
 }

@@ -81,5 +81,8 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the Itera/Xeta driver (418) uses
         AirPhone = ACLFPhoneLeft,
         RightInsert = ACInsertRight,
+        // aud-ui: names the audio device (421) uses
+        CalibratedLineOutput = (int)SocketId.eCalibratedLineOutput,
+        FieldCalibratedSpeakerPhones = (int)SocketId.eFieldCalibratedSpeakerPhones,
     }
 }

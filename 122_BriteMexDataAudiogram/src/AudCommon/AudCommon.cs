@@ -474,6 +474,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		CD = st_CdStream_Stimulus,
 		NotSelected = st_NoSignal,
 		FT = 20488,
+		// aud-ui: names the audio device (421) uses
+		DemoMultiToneSweep = 20489,
     }
 
 	public enum TSpeechThresholdType
@@ -927,6 +929,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		LeftEarSpeaker = so_FFL,
 		RightEarSpeaker = so_FFR,
 		NotSelected = so_NoSignalOutput,
+		// aud-ui: names the audio device (421) uses
+		eBC = 20495,
+		eRef33 = 20496,
+		eRef34 = 20497,
+		eRef35 = 20498,
+		eTDH = 20499,
     } ;
 
 	public enum TPresentType

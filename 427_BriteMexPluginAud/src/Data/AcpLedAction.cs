@@ -17,6 +17,9 @@ namespace BriteMex.Plugin.Aud.Data
         /// <summary>LED group off</summary>
         GroupOff,
         // aud-logic: names 423 uses (other version)
-        Blink = 12288, LEDOff = 12289, SwitchOff = 12290, SwitchOn = 12291
+        Blink = 12288, LEDOff = 12289, SwitchOff = 12290, SwitchOn = 12291,
+        // aud-ui: names the audio device (421) uses
+        Flash = 20480,
+        RadioOn = 20481,
     }
 }

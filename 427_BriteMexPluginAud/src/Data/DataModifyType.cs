@@ -32,6 +32,11 @@ namespace BriteMex.Plugin.Aud.Data
         // aud-ui: names the Itera/Xeta driver (418) uses
         New = StorePoint,
         // aud-logic: names 423 uses (other version)
-        AddPulsedAudiogram = 12288, AddToneAudiogram = 12289, ClearHughsonWestlakeTestData = 12290, ClearOperationalData = 12291, Delete = 12292, DeleteAll = 12293, DeleteData = 12294, DeleteDataPoint = 12295, DeletePlotData = 12296, DeleteSpeechCurve = 12297, DeleteTestData = 12298, DeleteToneCurve = 12299, Modify = 12300, SelectMeasCond = 12301, SetDLIComment = 12302, SetDataPoint = 12303, SetMaskingThreshold = 12304, SetSISIComment = 12305, SpeechDataModified = 12306, Store = 12307, SwapCurve = 12308
+        AddPulsedAudiogram = 12288, AddToneAudiogram = 12289, ClearHughsonWestlakeTestData = 12290, ClearOperationalData = 12291, Delete = 12292, DeleteAll = 12293, DeleteData = 12294, DeleteDataPoint = 12295, DeletePlotData = 12296, DeleteSpeechCurve = 12297, DeleteTestData = 12298, DeleteToneCurve = 12299, Modify = 12300, SelectMeasCond = 12301, SetDLIComment = 12302, SetDataPoint = 12303, SetMaskingThreshold = 12304, SetSISIComment = 12305, SpeechDataModified = 12306, Store = 12307, SwapCurve = 12308,
+        // aud-ui: names the audio device (421) uses
+        Add = 20480,
+        CurveDelete = 20481,
+        MaskingThreshold = 20482,
+        SwapData = 20483,
     }
 }
