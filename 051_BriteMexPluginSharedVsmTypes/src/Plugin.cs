@@ -19,7 +19,18 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         BcHtl,
         BcUcl,
         PredictedUcl,
-        PredictedAidedHtl
+        PredictedAidedHtl,
+        // names the vsm state store (509) uses
+        ConductionLevel = Htl,
+        DiscomfortLevel = Ucl,
+        Bone = BcHtl,
+        DiscomfortLevelBone = BcUcl,
+        // name the vsm DSP library (511) uses
+        Predicted_Ucl = PredictedUcl,
+        // names the vsm audiogram data (521) uses
+        Hearing = Htl,
+        LoudnessDiscomfort = Ucl,
+        PredictedAided = PredictedAidedHtl
     }
 
     public enum BinauralMode
@@ -70,7 +81,14 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     public enum GraphType
     {
         Hl = 0,
-        Spl
+        Spl,
+        // names the vsm state store (509) uses: an ISO 389 weighted audiogram, and the HL one
+        Average = 2,
+        Hearing = Hl,
+        // names the vsm DSP library (511) uses
+        HL = Hl,
+        HI = Hl,
+        SPL = Spl
     }
 
     /// <summary>

@@ -302,6 +302,8 @@ namespace NorsaVel.NoahDataTypeCodes
         DataCollectorId_SessionComment = LoudnessScalingActionStatusRight+1,
         #endregion
         // aud-logic: names 423 uses (other version)
-        AudioGram = Audiogram, AudiometricData = 12289, BekesyAndToneCurves = 12290, FreeFieldAudiogram = 12291, NoahAction = 12292
+        AudioGram = Audiogram, AudiometricData = 12289, BekesyAndToneCurves = 12290, FreeFieldAudiogram = 12291, NoahAction = 12292,
+        // names the vsm state store (509) uses (area vsm)
+        None = Illegal
     }
 }

@@ -2252,6 +2252,8 @@ namespace BriteMex.Plugin
         MS21Binaural = 20480,
         MS21LeftEar = 20481,
         MS21RightEar = 20482,
+        // Name the vsm simulator (512 MultiFilterWrapper) uses for both ears.
+        Stereo = Both,
     }
 
     /// <summary>

@@ -5,6 +5,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
     using System.IO;
     using BriteMex.SoundUtility;
     using BriteMex.Diagnostics;
+    using DirectShowTLB;
 
     /// <summary>
     /// FileRecorderGraph records the output of the simulator to a file
@@ -228,6 +229,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
         #endregion
 
         #region calibration
+
+        /// <summary>
+        /// The recorder renders nothing, so calibration mode only keeps the flag.
+        /// </summary>
+        public bool Calibrating { get; set; }
 
         protected internal override void calibrationOffset_CurrentVolumeChanged(object sender, EventArgs<Volume> e)
         {

@@ -476,6 +476,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		FT = 20488,
 		// aud-ui: names the audio device (421) uses
 		DemoMultiToneSweep = 20489,
+        // names the vsm state store (509) uses (area vsm): the masking noise
+        Masking = st_NBN
     }
 
 	public enum TSpeechThresholdType
@@ -663,6 +665,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// aud-ui: names the Itera/Xeta driver (418) uses
 		AlwaysResponse = ps_AlwaysResponse,
 		Unoptainable = ps_NotMeasureable,
+		// names the vsm state store (509) uses (area vsm; codes from 24576 up)
+		OK = ps_Unknown,
+		NoMeasurement = ps_DidNotTest,
+		Overflow = ps_NotMeasureable,
+		NoChange = 24576,
+		ShortFilled = 24577
 	};
 
 	
@@ -935,6 +943,15 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		eRef34 = 20497,
 		eRef35 = 20498,
 		eTDH = 20499,
+        // names the vsm state store (509) uses (area vsm; codes from 24576 up)
+        LeftRight = so_ACBin,
+        LeftRightInsert = so_IPBin,
+        LeftBone = so_BCL,
+        RightBone = so_BCR,
+        CenterBone = so_BCBin,
+        LeftInsert3A = 24576,
+        RightInsert3A = 24577,
+        LeftRightInsert3A = 24578
     } ;
 
 	public enum TPresentType
@@ -1191,8 +1208,13 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		SPL = dw_SPL,
         // aud-logic: names 423 uses (other version)
-        Z = 16385, dBHL = 16386, dBWeighting_OFF = 16387
-    }
+        Z = 16385, dBHL = 16386, dBWeighting_OFF = 16387,
+		// names the vsm state store (509) uses (area vsm; codes from 24576 up): ISO 389 is the HTL reference, KR another one
+		HearingLevel = dw_HTL,
+		UnspecifiedUnavailable = dw_Unknown,
+		ISO389_85 = dw_HTL,
+		KR = 24576
+	}
 
 	public enum THICondition
 	{
@@ -1240,8 +1262,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		AID1 = hc_Aided1,
 		AID2 = hc_Aided2,
         // aud-logic: names 423 uses (other version)
-        AidedHA2 = 16388, AidedHA3 = 16389, BilateralHi100Masked = 16390, BimodalLeftHi100Masked = 16391, BimodalRightHi100Masked = 16392, Binaural_Aided = 16393, Binaural_Unaided = 16394, CONDITIONUNKNOWN = 16395, Monaural_Aided = 16396, Monaural_Unaided = 16397, NotAided = 16398, TestGroup = 16399
-    }
+        AidedHA2 = 16388, AidedHA3 = 16389, BilateralHi100Masked = 16390, BimodalLeftHi100Masked = 16391, BimodalRightHi100Masked = 16392, Binaural_Aided = 16393, Binaural_Unaided = 16394, CONDITIONUNKNOWN = 16395, Monaural_Aided = 16396, Monaural_Unaided = 16397, NotAided = 16398, TestGroup = 16399,
+		// names the vsm state store (509) uses (area vsm)
+		HearingLevel = hc_NoCondition
+	}
 
 	public enum MldPresentationMode
 	{

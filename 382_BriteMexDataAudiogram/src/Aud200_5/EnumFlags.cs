@@ -18,8 +18,10 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		// names 414 Data.Configuration uses
 		AuditoryBrainstemResponse = ABR,
         // aud-logic: names 423 uses (other version)
-        Automatic = 12289, Prothetic = 12290
-    }
+        Automatic = 12289, Prothetic = 12290,
+		// names the vsm state store (509) uses (area vsm): the zero value, no electric response type set
+		None = ABR
+	}
 	[TypeConverter(typeof(Aud200_2EnumTypeConverter))]
 	public enum ERAConversionSelection : Int32
 	{
@@ -46,7 +48,9 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		None = Standard,
 		NoEntery = Standard,
         // aud-logic: names 423 uses (other version)
-        Level = 12289, dBERA = 12290
-    }
+        Level = 12289, dBERA = 12290,
+		// names the vsm state store (509) uses (area vsm; codes from 24576 up)
+		Manual = 24576
+	}
 	#endregion [ Enumerations ]
 }

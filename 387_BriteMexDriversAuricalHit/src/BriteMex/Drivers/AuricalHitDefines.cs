@@ -40,7 +40,10 @@ namespace BriteMex.Drivers.AuricalHit
 	public enum CalibrationTest
 	{
 		TestFront90, TestFront60, TestBack70, TestIoFront1kHz, TestThdFront90, TestNoise,
-		TestRefMicCalibration, TestCouplerMicCalibration, TestFftNoise, None
+		TestRefMicCalibration, TestCouplerMicCalibration, TestFftNoise, None,
+		// names the HIT calibration UI (154) uses
+		FrontPoint90 = TestFront90, FrontPoint60 = TestFront60, BackPoint70 = TestBack70, InOutFrontPoint1kHz = TestIoFront1kHz,
+		THD1kHzISPL = TestThdFront90, Noise = TestNoise, BackgroundNoise = TestFftNoise
 	};
 
 	public enum EqualizationStatus
@@ -61,7 +64,9 @@ namespace BriteMex.Drivers.AuricalHit
 		/// <summary>
 		/// The explicit values fix the numbering against the device.
 		/// </summary>
-		FrontSpeaker = 0, BackSpeaker = 1, TeleCoil = 2
+		FrontSpeaker = 0, BackSpeaker = 1, TeleCoil = 2,
+		// names the HIT plug-in (439-442) uses: speaker, back speaker, telecoil pick-up
+		S = FrontSpeaker, BsP = BackSpeaker, P = TeleCoil
 	};
 
 	/// <summary>
@@ -69,7 +74,9 @@ namespace BriteMex.Drivers.AuricalHit
 	/// </summary>
 	public enum Battery
 	{
-		Undefined, NoPresent, Custom, ZA5, ZA10, ZA13, ZA312, ZA675, Me5, Me10, Me13, Me312, Me675, ShortCircuit
+		Undefined, NoPresent, Custom, ZA5, ZA10, ZA13, ZA312, ZA675, Me5, Me10, Me13, Me312, Me675, ShortCircuit,
+		// name the HIT plug-in (439) uses
+		Unknown = Undefined
 	};
 	#endregion Enums
 }
