@@ -1,5 +1,4 @@
 using DirectShowLib;
-using BriteMex.Drivers.UsbHidDevice;
 using System;
 using System.Windows.Forms;
 
