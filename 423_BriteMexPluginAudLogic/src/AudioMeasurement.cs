@@ -40,6 +40,12 @@ namespace BriteMex.Plugin.Aud.Logic
     using TMeasCond = BriteMex.Data.Audiogram.Aud200.TMeasCond;
     using BaseAudiogram = BriteMex.Data.Audiogram.Aud200.BaseAudiogram;
     using TABLBAudiogram1 = BriteMex.Data.Audiogram.Aud200.TABLBAudiogram1;
+    using TToneTHRAudiogram = BriteMex.Data.Audiogram.Aud200.TToneTHRAudiogram;
+    using TToneUCLAudiogram = BriteMex.Data.Audiogram.Aud200.TToneUCLAudiogram;
+    using TToneMCLAudiogram = BriteMex.Data.Audiogram.Aud200.TToneMCLAudiogram;
+    using TSiSiAudiogram = BriteMex.Data.Audiogram.Aud200.TSiSiAudiogram;
+    using TDLIAudiogram = BriteMex.Data.Audiogram.Aud200.TDLIAudiogram;
+    using TABLBAudiogram = BriteMex.Data.Audiogram.Aud200.TABLBAudiogram;
 
     public sealed class AudioMeasurement : AudioMeasurementBase, INoahConverter
     {

@@ -25,8 +25,8 @@ namespace BriteMex.Plugin.Aud.Logic
         {
           if (tPoint.Intensity1 != NA)
           {
-            if (tPoint.Status == Data.Audiogram.AudCommon.TPointStatus.Normal ||
-              tPoint.Status == Data.Audiogram.AudCommon.TPointStatus.PresentButAbsent)
+            if (tPoint.Status == BriteMex.Data.Audiogram.AudCommon.TPointStatus.Normal ||
+              tPoint.Status == BriteMex.Data.Audiogram.AudCommon.TPointStatus.PresentButAbsent)
             {
               return tPoint.Intensity1;
             }
@@ -79,8 +79,8 @@ namespace BriteMex.Plugin.Aud.Logic
       {
         if (tPoint.Intensity1 != NA)
         {
-          if (tPoint.Status == Data.Audiogram.AudCommon.TPointStatus.Normal ||
-            tPoint.Status == Data.Audiogram.AudCommon.TPointStatus.PresentButAbsent)
+          if (tPoint.Status == BriteMex.Data.Audiogram.AudCommon.TPointStatus.Normal ||
+            tPoint.Status == BriteMex.Data.Audiogram.AudCommon.TPointStatus.PresentButAbsent)
           {
             if (tPoint.Freq1 < freq)
             {

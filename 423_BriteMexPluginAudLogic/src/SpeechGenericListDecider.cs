@@ -62,15 +62,15 @@ namespace BriteMex.Plugin.Aud.Logic
 
             switch (type)
             {
-                case Data.Audiogram.AudCommon.SpeechMeasurementType.CI22:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.CI22:
                     return 1;
-                case Data.Audiogram.AudCommon.SpeechMeasurementType.CNC:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.CNC:
                     return 1;
-                case Data.Audiogram.AudCommon.SpeechMeasurementType.Quiet:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.Quiet:
                     return 1;
-                case Data.Audiogram.AudCommon.SpeechMeasurementType.Noisy:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.Noisy:
                     return 1;
-                case Data.Audiogram.AudCommon.SpeechMeasurementType.LDL:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.LDL:
                     return 4;
             }
             return 0;
@@ -103,14 +103,14 @@ namespace BriteMex.Plugin.Aud.Logic
         {
             switch (meas.Type)
             {
-                case Data.Audiogram.AudCommon.SpeechMeasurementType.CI22:
-                case Data.Audiogram.AudCommon.SpeechMeasurementType.CNC:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.CI22:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.CNC:
                     // CI22 and CNC share one limit of 12 false-marked measurements across all
                     // sides and aidings.
-                    return _markedAsFalseInIteration2.Count(m => m.Type == Data.Audiogram.AudCommon.SpeechMeasurementType.CI22 || m.Type == Data.Audiogram.AudCommon.SpeechMeasurementType.CNC) >= 12;
-                case Data.Audiogram.AudCommon.SpeechMeasurementType.Quiet:
-                case Data.Audiogram.AudCommon.SpeechMeasurementType.Noisy:
-                case Data.Audiogram.AudCommon.SpeechMeasurementType.LDL:
+                    return _markedAsFalseInIteration2.Count(m => m.Type == BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.CI22 || m.Type == BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.CNC) >= 12;
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.Quiet:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.Noisy:
+                case BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.LDL:
                     // Quiet, Noisy and LDL each have their own limit of 12 per type, counting
                     // across all sides and aidings.
                     return _markedAsFalseInIteration2.Count(m => m.Type == meas.Type) >= 12;

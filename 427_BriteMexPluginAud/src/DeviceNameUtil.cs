@@ -29,7 +29,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Gives the canonical name of the group; names outside any group come back unchanged.
         /// </summary>
-        public static string GetRealDeviceName(string deviceName)
+        public static string GetRealDeviceName(this string deviceName)
         {
             switch (deviceName)
             {
@@ -54,7 +54,7 @@ namespace BriteMex.Plugin.Aud
         /// Same as GetRealDeviceName, except the Aurical group maps to Aurical, not AuricalAud, and
         /// Dragonfly names are not mapped.
         /// </summary>
-        public static string GetDeviceNameForOldenburg(string deviceName)
+        public static string GetDeviceNameForOldenburg(this string deviceName)
         {
             switch (deviceName)
             {

@@ -1442,7 +1442,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static bool IsAir(IMeasCond measCond)
+        public static bool IsAir(this IMeasCond measCond)
         {
             if (measCond.UseMultiSpeaker)
             {
@@ -1942,6 +1942,12 @@ namespace BriteMex.Plugin.Aud
             {
                 return measCond.MultiSpeakerSaveAs == EarStates.Right;
             }
+        }
+
+        // aud-logic: a binaural presentation over the outputs themselves, not a sound field multi-speaker one (423 speech validation)
+        public static bool IsTrueBinaural(this IMeasCond measCond)
+        {
+            return !measCond.UseMultiSpeaker && IsBinaural(measCond);
         }
 
         public static bool IsBinaural(IMeasCond measCond)

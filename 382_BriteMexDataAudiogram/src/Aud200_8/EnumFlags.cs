@@ -19,7 +19,7 @@ namespace BriteMex.Data.Audiogram.Aud200_8
 		Discrete = 4,
 		Logarithmic = 5,
         // aud-logic: names 423 uses (other version)
-        NewPointEveryFrequencyChange = 12288
+        NewPointEveryFrequencyChange = 12288, FrequencySmoothing = 12289, FrequencyInOctaves = 12290, FrequencyInFixedIntervals = 12291
     }
 
 	/// <summary>
