@@ -38,6 +38,7 @@ namespace BriteMex.Plugin.Aud.Logic
     using TAudioSession = BriteMex.Data.Audiogram.Aud200_12.TAudioSession;
     using TAudioSessionXml = BriteMex.Data.Audiogram.Aud200_12XML.TAudioSession;
     using TMeasCond = BriteMex.Data.Audiogram.Aud200.TMeasCond;
+    using IMeasCond = BriteMex.Plugin.Aud.IMeasCond;
     using BaseAudiogram = BriteMex.Data.Audiogram.Aud200.BaseAudiogram;
     using TABLBAudiogram1 = BriteMex.Data.Audiogram.Aud200.TABLBAudiogram1;
     using TToneTHRAudiogram = BriteMex.Data.Audiogram.Aud200.TToneTHRAudiogram;
@@ -751,7 +752,7 @@ private IMeasCond GetMeasCondForMaskingScanner(ToneDataChange dataChange)
             response.Tone.EraConversionTable = audioSessionXml.ManualEntryType == BriteMex.Data.Audiogram.Aud200_5.ManualEntryType.Level ? FromNoah(audioSessionXml.EraConversionTable, EraConversionFrequencies) : null;
             for (int q = 0; q < audioSessionXml.QuickSinList.Count; q++)
             {
-                response.AddToQuickSinList(new QuickSINTestData(audioSessionXml.QuickSinList[q], audioSessionXml.QuickSinList[q].TestType));
+                response.AddToQuickSinList(new QuickSINTestData(audioSessionXml.QuickSinList[q], (QuickSinTestType)audioSessionXml.QuickSinList[q].TestType));
             }
 
             for (int k = 0; k < audioSessionXml.LipReadExtList.Count; k++)
@@ -782,14 +783,14 @@ private IMeasCond GetMeasCondForMaskingScanner(ToneDataChange dataChange)
             {
                 BriteMex.Plugin.Aud.ANLDataModel data = new BriteMex.Plugin.Aud.ANLDataModel()
                 {
-                    Aided = xmlANLData.Aided,
+                    Aided = (BriteMex.Plugin.Aud.ANLAidedMode)xmlANLData.Aided,
                     BNL = xmlANLData.BNL,
                     Comment = xmlANLData.Comment,
-                    Ear = xmlANLData.Ear,
+                    Ear = (BriteMex.Plugin.Aud.ANLSide)xmlANLData.Ear,
                     MCLHigh = xmlANLData.MCLHigh,
                     MCLLow = xmlANLData.MCLLow,
                     MCLReal = xmlANLData.MCLReal,
-                    Transducer = xmlANLData.Transducer
+                    Transducer = (BriteMex.Plugin.Aud.ANLTransducer)xmlANLData.Transducer
                 };
 
                 response.ANLMeasurements.Measurements.Add(data);
@@ -812,7 +813,7 @@ private IMeasCond GetMeasCondForMaskingScanner(ToneDataChange dataChange)
 
         private static TQuickSinTestType ConvertQuickSinTestTypeToNoahx(QuickSinTestType testType)
         {
-            return new TQuickSinTestType() { TestType = testType };
+            return new TQuickSinTestType() { TestType = (TQuickSinTestTypeEnum)testType };
         }
 
         private static TQuickSinTestTypeEnum ConvertQuickSinTestTypeToNoah(QuickSinTestType testType)
@@ -822,7 +823,7 @@ private IMeasCond GetMeasCondForMaskingScanner(ToneDataChange dataChange)
 
         private static QuickSinTestType ConvertQuickSinTestTypeFromNoah(TQuickSinTestType testType)
         {
-            return testType.TestType;
+            return (QuickSinTestType)testType.TestType;
         }
 
 
@@ -1268,14 +1269,14 @@ private IMeasCond GetMeasCondForMaskingScanner(ToneDataChange dataChange)
             {
                 BriteMex.Data.Audiogram.Aud200_12XML.ANLDataModel data = new BriteMex.Data.Audiogram.Aud200_12XML.ANLDataModel()
                 {
-                    Aided = measurement.Aided,
+                    Aided = (BriteMex.Data.Audiogram.Aud200_12XML.ANLAidedMode)measurement.Aided,
                     BNL = measurement.BNL,
                     Comment = measurement.Comment,
-                    Ear = measurement.Ear,
+                    Ear = (BriteMex.Data.Audiogram.Aud200_12XML.ANLSide)measurement.Ear,
                     MCLHigh = measurement.MCLHigh,
                     MCLLow = measurement.MCLLow,
                     MCLReal = measurement.MCLReal,
-                    Transducer = measurement.Transducer
+                    Transducer = (BriteMex.Data.Audiogram.Aud200_12XML.ANLTransducer)measurement.Transducer
                 };
 
                 xmlANLData.Add(data);

@@ -92,7 +92,7 @@ namespace BriteMex.Plugin.Aud.Logic
             (speechResponse as PediatricCondition).Routing = EnumUtil.GetRouting(ext.TransducerAndRouting);
             speechResponse.Signal = EnumUtil.GetSignal(ext.Signal);
             speechResponse.Id = ext.Id;
-            speechResponse.Response = ext.Response;
+            speechResponse.Response = (PediatricResponseType)ext.Response;
             return speechResponse;
         }
 
@@ -106,7 +106,7 @@ namespace BriteMex.Plugin.Aud.Logic
             (audiogramResponse as PediatricCondition).Routing = EnumUtil.GetRouting(ext.TransducerAndRouting);
             audiogramResponse.Signal = EnumUtil.GetSignal(ext.Signal);
             audiogramResponse.Id = ext.Id;
-            audiogramResponse.Response = ext.Response;  
+            audiogramResponse.Response = (PediatricResponseType)ext.Response;  
             // Only audiogram responses carry a frequency; the speech path copies every other field
             // but has none.
             audiogramResponse.Frequency = ext.Frequency;
@@ -125,7 +125,7 @@ namespace BriteMex.Plugin.Aud.Logic
             ext.TransducerAndRouting = MeasurementSettingsHelper.GetSignalOutput(data.Routing, data.Transducer);
             ext.Signal = data.Signal.GetSignalType();
             ext.Id = data.Id;
-            ext.Response = data.Response;
+            ext.Response = (BriteMex.Data.Audiogram.Aud200_9.PediatricResponseType)data.Response;
             ext.Frequency = data.Frequency;  
             return ext;
         }
@@ -139,7 +139,7 @@ namespace BriteMex.Plugin.Aud.Logic
             ext.TransducerAndRouting = MeasurementSettingsHelper.GetSignalOutput(data.Routing, data.Transducer);
             ext.Signal = data.Signal.GetSignalType();
             ext.Id = data.Id;
-            ext.Response = data.Response;
+            ext.Response = (BriteMex.Data.Audiogram.Aud200_9.PediatricResponseType)data.Response;
             return ext;
         }
     }

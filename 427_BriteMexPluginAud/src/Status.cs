@@ -19,6 +19,8 @@ namespace BriteMex.Plugin.Aud
         Unspecified = Unknown, Empty = Unknown, NotTested = Unknown,
         Ok = OK, Valid = OK, Confirmed = OK, Pass = OK,
         Deviating = Warning,
-        Failed = Error, Fail = Error
+        Failed = Error, Fail = Error,
+        // aud-logic: names 423 test data uses
+        NotOk = Error, Warning2 = Warning
     }
 }

@@ -48,12 +48,13 @@ namespace BriteMex.Plugin.Aud.Audiotrail.Interface
 
     public class PatientResponseTrailMark : ITrailMark
     {
-        public PatientResponseTrailMark(bool leftOn, bool rightOn, bool previousLeftOn, bool previousRightOn)
+        /// <summary>A side whose state the responder did not report (null) counts as not pressed.</summary>
+        public PatientResponseTrailMark(bool? leftOn, bool? rightOn, bool? previousLeftOn, bool? previousRightOn)
         {
-            LeftOn = leftOn;
-            RightOn = rightOn;
-            PreviousLeftOn = previousLeftOn;
-            PreviousRightOn = previousRightOn;
+            LeftOn = leftOn ?? false;
+            RightOn = rightOn ?? false;
+            PreviousLeftOn = previousLeftOn ?? false;
+            PreviousRightOn = previousRightOn ?? false;
         }
 
         public bool LeftOn { get; private set; }

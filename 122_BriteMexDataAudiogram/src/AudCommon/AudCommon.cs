@@ -605,7 +605,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         AdaptiveSitology = 16386, CustomSpeechAudiometry = 16387, HINT_25ipWWW = 16388, Live = 16389, None = 16390, OnlineSpeechList = 16391, Recording = 16392, S2_13Percent = 16393, S3_23Percent = 16394, S4_36Percent = 16395, SRT2 = 16396, Sisi = 16397, SpeechAudiometry = 16398, SpeechInNoise_SRT = 16399, SrtNoise = 16400, Standard = 16401, UC = 16402,
 		// aud-ui: names the audiometer driver (413) uses
 		FreeField = 20480,
-	}
+        // aud-logic: names 423 uses (other version)
+        CI22 = 20481, CNC = 20482, LDL = 20483, Noisy = 20484, Quiet = 20485
+    }
 
 	public enum TPointStatus
 	{
@@ -650,7 +652,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         AtClipping = 16389, AtHearingDevice = 16390, AtInputLimiting = 16391, AtMaskingDjusted = 16392, AtMeasured = 16393, AtOutputLimiting = 16394, Cant = 16395, ClearHughsonWestlakeTestData = 16396, ClearOperationalData = 16397, DataStored = 16398, DeletePlotData = 16399, DeleteStimulus = 16400, Dont = 16401, Heard = 16402, IgnorePresentation = 16403, IgnorePressed = 16404, IncLevelTooHigh = 16405, MaskedNotAllowed = 16406, Measured = 16407, None = 16408, Nr = 16409, PT_NO_RESPONSE = 16410, PT_PT = 16411, PresentHighOk = 16412, PresentMediumPoor = 16413, PresentedNoResponse = 16414, PresentedResponse = 16415, Tested = 16416, UpperExceedingLimit = 16417,
 		// aud-ui: names the audiometer driver (413) uses
 		Presenting = 20480,
-	};
+        // aud-logic: names 423 uses (other version)
+        PresentButAbsent = 20481
+    };
 
 	
 	public enum TSignalOutput

@@ -180,10 +180,10 @@ namespace BriteMex.Plugin.Aud.Data
         private readonly bool? rightResponseOn;
         private readonly int timeStamp;
 
-        public PatientResponseEventArgs(bool? leftResponseOn, bool? rightResponseOn, int timeStamp)
+        public PatientResponseEventArgs(bool? onLeft, bool? onRight, int timeStamp)
         {
-            this.leftResponseOn = leftResponseOn;
-            this.rightResponseOn = rightResponseOn;
+            this.leftResponseOn = onLeft;
+            this.rightResponseOn = onRight;
             this.timeStamp = timeStamp;
         }
 
