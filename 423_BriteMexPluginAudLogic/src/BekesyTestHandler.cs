@@ -191,7 +191,7 @@ namespace BriteMex.Plugin.Aud.Logic
         {
             get
             {
-                return this.currentState.IsTestRunning();
+                return ServiceTypesEnumUtil.IsTestRunning(this.currentState);
             }
         }
 
@@ -1097,7 +1097,7 @@ namespace BriteMex.Plugin.Aud.Logic
 
         private void Audiometer_PatientResponse(object sender, PatientResponseEventArgs e)
         {
-            bool patientResponseOn = e.RightResponseOn | e.LeftResponseOn;
+            bool patientResponseOn = (e.RightResponseOn | e.LeftResponseOn) == true;
             // Only a change of the button state counts, so repeated events with the same state add
             // no point.
             if (this.savedPatientResponseOn != patientResponseOn)

@@ -39,6 +39,8 @@ namespace BriteMex.Plugin.Aud.Logic
         public event EventHandler<System.EventArgs> ShowUclSearchScreenEvent;
         public event EventHandler<System.EventArgs> NewSessionWithoutDataLoadingEvent;
         public event EventHandler<BriteMex.Plugin.EventArgs<Exception>> ErrorReceived;
+        /// <summary>A test cannot start: per frequency (frequency, min level, max level) whose level range is empty.</summary>
+        public event EventHandler<BriteMex.Plugin.EventArgs<System.Collections.Generic.List<Tuple<int, int, int>>>> InvalidStateDetected;
         /// <summary>A control panel command a loudness scaling view asks the process to run (args: EventArgs of CPCommandDescriptor).</summary>
         public event EventHandler<System.EventArgs> CommandRequest;
 
@@ -60,6 +62,7 @@ namespace BriteMex.Plugin.Aud.Logic
         public void FireShowThrSearchScreenEvent() { Raise(ShowThrSearchScreenEvent); }
         public void FireShowUclSearchScreenEvent() { Raise(ShowUclSearchScreenEvent); }
         public void FireErrorReceived(Exception e) { Raise(ErrorReceived, new BriteMex.Plugin.EventArgs<Exception>(e)); }
+        public void Fire_InvalidStateDetected(System.Collections.Generic.List<Tuple<int, int, int>> stateInfo) { Raise(InvalidStateDetected, new BriteMex.Plugin.EventArgs<System.Collections.Generic.List<Tuple<int, int, int>>>(stateInfo)); }
 
         public void FireCommandRequest(object sender, System.EventArgs args)
         {

@@ -34,7 +34,7 @@ namespace BriteMex.Plugin.Aud.Logic
         {
             // The ear comes from the first signal output, and it selects which per-ear audiogram
             // is changed.
-            EarStates ear = MeasCondHelper.GetSide(sisiDataChange_.MeasCond.SignalOutput1.Value);
+            EarStates ear = MeasCondHelper.GetSide(sisiDataChange_.MeasCond.SignalOutput1);
 
             switch (sisiDataChange_.DataModifyType)
             {

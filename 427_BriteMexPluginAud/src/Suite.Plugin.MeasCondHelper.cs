@@ -2051,7 +2051,7 @@ namespace BriteMex.Plugin.Aud
             return false;
         }
 
-        public static EarStates GetSide(IMeasCond measCond)
+        public static EarStates GetSide(this IMeasCond measCond)
         {
             Channel channel = GetStimulusChannel(measCond);
 
