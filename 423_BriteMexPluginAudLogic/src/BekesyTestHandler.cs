@@ -547,7 +547,7 @@ namespace BriteMex.Plugin.Aud.Logic
                         IMeasurementSettings ms;
                         AudService.Instance.Audiometer.GetMeasurementSettings(out ms);
                         TonePoint tonePoint = new TonePoint(ms.TonePoint);
-                        if (!ms.IsMaskingOn())
+                        if (!ms.IsMaskingOn(ms.MeasCond.GetStimulusChannel().GetOtherChannel()))
                         {
                             // Remove the meeaningless mask level from the tone point.
                             tonePoint.Intensity2 = -32767;

@@ -111,3 +111,35 @@ namespace BriteMex.Plugin.Aud.Logic
         public MeasurementViewMode SpeechViewMode { get; private set; }
     }
 }
+
+namespace BriteMex.Plugin.Aud.Logic
+{
+    /// <summary>A new Stenger result of the tone test.</summary>
+    public class StengerChangeTone : IStengerChange
+    {
+        public StengerChangeTone(BriteMex.Data.Audiogram.Aud200_2.StengerResult result)
+        {
+            Result = result;
+        }
+
+        public BriteMex.Data.Audiogram.Aud200_2.StengerResult Result { get; private set; }
+    }
+
+    /// <summary>A new Stenger result of the speech test.</summary>
+    public class StengerChangeSpeech : IStengerChange
+    {
+        public StengerChangeSpeech(BriteMex.Data.Audiogram.Aud200_2.StengerResult result)
+        {
+            Result = result;
+        }
+
+        public BriteMex.Data.Audiogram.Aud200_2.StengerResult Result { get; private set; }
+    }
+
+    /// <summary>The tester and the test date of the audiogram.</summary>
+    public class AudiometricPropertiesChange : IAudiometricPropertiesChange
+    {
+        public string Tester { get; set; }
+        public System.DateTime Date { get; set; }
+    }
+}

@@ -1474,10 +1474,10 @@ namespace BriteMex.Plugin.Aud.Logic
 		                if (verySoftFound[freqIndex] && tooLoudFound[freqIndex])
 		                {
 		                    // Move directly to next freq or main iteration
-		                    TestHandlerState newState = freqIndex == frequencies.Count - 1
+		                    TestHandlerState nextState = freqIndex == frequencies.Count - 1
 		                                                  ? TestHandlerState.RunningAdaptiveMainIteration
 		                                                  : TestHandlerState.RunningAdaptivePreThrSearch;
-		                    SetNextState(newState);
+		                    SetNextState(nextState);
 		                }
 		                else if (!verySoftFound[freqIndex])
 		                {
@@ -1539,10 +1539,10 @@ namespace BriteMex.Plugin.Aud.Logic
 		                if (verySoftFound[freqIndex] && tooLoudFound[freqIndex])
 		                {
 		                    // Move directly to next freq or main iteration
-		                    TestHandlerState newState = freqIndex == frequencies.Count - 1
+		                    TestHandlerState nextState = freqIndex == frequencies.Count - 1
 		                                                  ? TestHandlerState.RunningAdaptiveMainIteration
 		                                                  : TestHandlerState.RunningAdaptivePreThrSearch;
-		                    SetNextState(newState);
+		                    SetNextState(nextState);
 		                }
 		                else if (!tooLoudFound[freqIndex])
 		                {

@@ -385,7 +385,7 @@ namespace BriteMex.Plugin.Aud.Logic
             {
                 var spMeasCond = contraAc.MeasCond;
                 // Uses the transducer of the contralateral audiogram, not the ipsi one.
-                var spTransducer = maskingAssistantLevels.TransducerList.GetTransducer(spMeasCond.TransType1);
+                var spTransducer = maskingAssistantLevels.TransducerList.GetTransducer(spMeasCond.TransType1.GetValueOrDefault());
                 maskingWarning = MaskingAssistant.GetACMaskingWarning(contraAcTonePoint, ipsiAc, ipsiBc, spTransducer);
             }
             UpdateMaskingWarning(contraAc, contraAcTonePoint, maskingWarning);
