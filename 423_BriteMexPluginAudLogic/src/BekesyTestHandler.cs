@@ -191,7 +191,7 @@ namespace BriteMex.Plugin.Aud.Logic
         {
             get
             {
-                return this.currentState.IsTestRunning();
+                return ServiceTypesEnumUtil.IsTestRunning(this.currentState);
             }
         }
 
@@ -547,7 +547,7 @@ namespace BriteMex.Plugin.Aud.Logic
                         IMeasurementSettings ms;
                         AudService.Instance.Audiometer.GetMeasurementSettings(out ms);
                         TonePoint tonePoint = new TonePoint(ms.TonePoint);
-                        if (!ms.IsMaskingOn())
+                        if (!ms.IsMaskingOn(ms.MeasCond.GetStimulusChannel().GetOtherChannel()))
                         {
                             // Remove the meeaningless mask level from the tone point.
                             tonePoint.Intensity2 = -32767;
@@ -1097,7 +1097,7 @@ namespace BriteMex.Plugin.Aud.Logic
 
         private void Audiometer_PatientResponse(object sender, PatientResponseEventArgs e)
         {
-            bool patientResponseOn = e.RightResponseOn | e.LeftResponseOn;
+            bool patientResponseOn = (e.RightResponseOn | e.LeftResponseOn) == true;
             // Only a change of the button state counts, so repeated events with the same state add
             // no point.
             if (this.savedPatientResponseOn != patientResponseOn)

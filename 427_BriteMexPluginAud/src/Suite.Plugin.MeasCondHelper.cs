@@ -1442,7 +1442,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static bool IsAir(IMeasCond measCond)
+        public static bool IsAir(this IMeasCond measCond)
         {
             if (measCond.UseMultiSpeaker)
             {
@@ -1944,6 +1944,12 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
+        // aud-logic: a binaural presentation over the outputs themselves, not a sound field multi-speaker one (423 speech validation)
+        public static bool IsTrueBinaural(this IMeasCond measCond)
+        {
+            return !measCond.UseMultiSpeaker && IsBinaural(measCond);
+        }
+
         public static bool IsBinaural(IMeasCond measCond)
         {
             if (!measCond.UseMultiSpeaker)
@@ -2045,7 +2051,7 @@ namespace BriteMex.Plugin.Aud
             return false;
         }
 
-        public static EarStates GetSide(IMeasCond measCond)
+        public static EarStates GetSide(this IMeasCond measCond)
         {
             Channel channel = GetStimulusChannel(measCond);
 

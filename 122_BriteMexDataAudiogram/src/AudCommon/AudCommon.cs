@@ -617,7 +617,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         AdaptiveSitology = 16386, CustomSpeechAudiometry = 16387, HINT_25ipWWW = 16388, Live = 16389, None = 16390, OnlineSpeechList = 16391, Recording = 16392, S2_13Percent = 16393, S3_23Percent = 16394, S4_36Percent = 16395, SRT2 = 16396, Sisi = 16397, SpeechAudiometry = 16398, SpeechInNoise_SRT = 16399, SrtNoise = 16400, Standard = 16401, UC = 16402,
 		// aud-ui: names the audiometer driver (413) uses
 		FreeField = 20480,
-	}
+        // aud-logic: names 423 uses (other version)
+        CI22 = 20481, CNC = 20482, LDL = 20483, Noisy = 20484, Quiet = 20485
+    }
 
 	public enum TPointStatus
 	{
@@ -670,8 +672,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		NoMeasurement = ps_DidNotTest,
 		Overflow = ps_NotMeasureable,
 		NoChange = 24576,
-		ShortFilled = 24577
-	};
+		ShortFilled = 24577,
+        // aud-logic: names 423 uses (other version)
+        PresentButAbsent = 20481
+    };
 
 	
 	public enum TSignalOutput
