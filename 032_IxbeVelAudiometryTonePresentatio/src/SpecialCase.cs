@@ -6,6 +6,9 @@ namespace IxbeVel.Audiometry.TonePresentation.Interface
     public enum SpecialCase
     {
         Normal,
-        Bc
+        Bc,
+
+        // modules-audiometry: the name the Bekesy presentation (284) uses
+        None = Normal
     }
 }

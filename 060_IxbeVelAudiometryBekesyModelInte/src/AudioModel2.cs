@@ -132,7 +132,10 @@ namespace IxbeVel.Audiometry.BekesyModel.Interface
         // The names the session parser uses, in the same order as the audiometer data's methods
         SemiContinuous = IncreasingSweep,
         Manual = DecreasingSweep,
-        Logarithmic = Fixed
+        Logarithmic = Fixed,
+
+        // modules-audiometry: the name the Bekesy presentation (284) uses for fixed-frequency tracking
+        Bekesy = Fixed
     }
 
     public enum SignalType
@@ -143,6 +146,10 @@ namespace IxbeVel.Audiometry.BekesyModel.Interface
         Unknown = 0,
         Pulsed = 1,
         Steady = 2,
-        Continuous = Steady
+        Continuous = Steady,
+
+        // modules-audiometry: the names the Bekesy presentation (284) uses
+        Wbn,
+        BekesyContinious = Steady
     }
 }

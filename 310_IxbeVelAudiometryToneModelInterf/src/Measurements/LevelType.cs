@@ -25,6 +25,9 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         UncomfortableLevel = UCL,
         Ucl = UCL,
         Ul = UCL,
-        Ptf
+        Ptf,
+
+        // modules-audiometry: the name the Bekesy presentation (284) uses
+        Hearing = Threshold
     }
 }

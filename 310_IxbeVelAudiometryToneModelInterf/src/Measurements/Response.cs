@@ -52,6 +52,11 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
 
         // modules-pmm: the names the Pmm presentations (349) use
         In = Normal,
-        None = Unknown
+        None = Unknown,
+
+        // modules-audiometry: the names the Bekesy presentation (284) uses
+        Present = Normal,
+        ResponsePressed = Normal,
+        NoResponsePressed = NoResponse
     }
 }

@@ -8,6 +8,7 @@ using IxbeVel.Audiometry.BekesyModel.Interface;
 using IxbeVel.Audiometry.BekesyPresentation.Interface;
 using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.ToneModel.Interface.Measurements;
+using MeasurementConditions = IxbeVel.Audiometry.ToneModel.Interface.Measurements.MeasurementConditions;
 using IxbeVel.Audiometry.TonePresentation.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
@@ -322,7 +323,7 @@ namespace IxbeVel.Audiometry.BekesyPresentation.ViewModel.FixedFrequencyGraph
             var presentationTonepoint = PresentationPoint.Create(new MeasurementConditions(ears,
                                                                                      new AirTransducer("", AirTransducer.AirTransducerType.TDH39),
                                                                                     null, LevelType.Hearing),
-                                                                 tonePoint, isMasked: false, specialCase: SpecialCase.None, discomfort: false);
+                                                                 tonePoint, false, SpecialCase.None, false);
             var symbolAppearance = _toneSymbolProvider.GetSymbolAppearance(presentationTonepoint, _preferWyswyg);
             if (symbolAppearance != null)
             {

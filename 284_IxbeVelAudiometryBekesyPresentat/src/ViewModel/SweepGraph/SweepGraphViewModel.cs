@@ -8,6 +8,7 @@ using IxbeVel.Audiometry.BekesyModel.Interface;
 using IxbeVel.Audiometry.BekesyPresentation.Interface;
 using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.ToneModel.Interface.Measurements;
+using MeasurementConditions = IxbeVel.Audiometry.ToneModel.Interface.Measurements.MeasurementConditions;
 using IxbeVel.Audiometry.TonePresentation.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
