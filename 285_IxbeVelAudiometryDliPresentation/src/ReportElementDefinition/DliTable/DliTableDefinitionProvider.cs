@@ -2,6 +2,7 @@ namespace IxbeVel.Audiometry.DliPresentation.ReportElementDefinition.DliTable
 {
     using Jalvetro.Framework.DI.Interface;
     using Jalvetro.Framework.DI.Interface.Register;
+    using Register = Jalvetro.Framework.DI.Interface.Register;
     using IxbeVel.Audiometry.DliPresentation.ViewModel.DliTable;
     using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
     using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;

@@ -1,6 +1,7 @@
 namespace IxbeVel.Audiometry.DliPresentation.ViewModel.DliCommentTable
 {
     using Jalvetro.Framework.DI.Interface.Register;
+    using Register = Jalvetro.Framework.DI.Interface.Register;
     using NorsaVel.DataModel;
     using NorsaVel.WpfMvvm;
     using IxbeVel.Audiometry.DliModel.Interface;
