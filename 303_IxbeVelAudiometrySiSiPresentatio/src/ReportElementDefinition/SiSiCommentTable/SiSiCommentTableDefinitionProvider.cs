@@ -9,7 +9,6 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
 using Jalvetro.Tools.CustomTool.Interface;
-using Jalvetro.Tools.CustomTool.Interface.CodeGenerator;
 
 namespace IxbeVel.Audiometry.SiSiPresentation.ReportElementDefinition.SiSiCommentTable
 {
@@ -32,7 +31,7 @@ namespace IxbeVel.Audiometry.SiSiPresentation.ReportElementDefinition.SiSiCommen
 
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementSettingsProvider))]
-    public class SiSiCommentTableDefinitionProvider : ElementDefinitionProviderBase
+    public partial class SiSiCommentTableDefinitionProvider : ElementDefinitionProviderBase
     {
         private const int ELEMENT_VERSION = 1;
         private const string ELEMENT_TYPE = "IxbeVel.Audiometry.SiSiPresentation.ReportElementDefinition.SiSiCommentTable";

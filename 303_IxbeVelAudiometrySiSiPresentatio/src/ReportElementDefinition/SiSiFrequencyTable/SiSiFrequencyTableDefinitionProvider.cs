@@ -5,7 +5,6 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
 using Jalvetro.Tools.CustomTool.Interface;
-using Jalvetro.Tools.CustomTool.Interface.CodeGenerator;
 
 namespace IxbeVel.Audiometry.SiSiPresentation.ReportElementDefinition.SiSiFrequencyTable
 {
@@ -26,7 +25,7 @@ namespace IxbeVel.Audiometry.SiSiPresentation.ReportElementDefinition.SiSiFreque
 
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementSettingsProvider))]
-    public class SiSiFrequencyTableDefinitionProvider : ElementDefinitionProviderBase
+    public partial class SiSiFrequencyTableDefinitionProvider : ElementDefinitionProviderBase
     {
         private const int ELEMENT_VERSION = 1;
         /// <summary>

@@ -9,7 +9,6 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
 using Jalvetro.Tools.CustomTool.Interface;
-using Jalvetro.Tools.CustomTool.Interface.CodeGenerator;
 
 namespace IxbeVel.Audiometry.SiSiPresentation.ReportElementDefinition.SiSiTable
 {
@@ -31,7 +30,7 @@ namespace IxbeVel.Audiometry.SiSiPresentation.ReportElementDefinition.SiSiTable
 
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementSettingsProvider))]
-    public class SiSiTableDefinitionProvider : ElementDefinitionProviderBase
+    public partial class SiSiTableDefinitionProvider : ElementDefinitionProviderBase
     {
         private const int ELEMENT_VERSION = 1;
         /// <summary>
