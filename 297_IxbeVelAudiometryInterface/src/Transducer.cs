@@ -76,7 +76,10 @@ namespace IxbeVel.Audiometry.Interface
 
             // modules-pmm: the names the Pmm presentations (349) use
             SupraAural = Air,
-            Insert = Air
+            Insert = Air,
+
+            // modules-audiometry: the name the sentence test presentation (302) uses
+            Sound = SoundField
         }
 
         [DataMember]

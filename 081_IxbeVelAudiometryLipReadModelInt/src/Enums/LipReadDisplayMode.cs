@@ -8,6 +8,12 @@ namespace IxbeVel.Audiometry.LipReadModel.Interface.Enums
         VideoWithStandardMessage,
         VideoWithCategory,
         VideoWithoutTrailer,
-        NoVideo
+        NoVideo,
+
+        // modules-audiometry: the names the sentence test presentation (302) uses
+        FullScreen = VideoWithStandardMessage,
+        PictureInPicture = VideoWithCategory,
+        SideBySide = VideoWithoutTrailer,
+        None = NoVideo
     }
 }
