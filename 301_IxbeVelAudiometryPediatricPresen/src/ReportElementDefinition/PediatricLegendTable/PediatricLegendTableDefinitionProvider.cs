@@ -16,6 +16,8 @@ using Jalvetro.Tools.CustomTool.Interface;
 
 namespace IxbeVel.Audiometry.PediatricPresentation.ReportElementDefinition.PediatricLegendTable
 {
+    using ReportElementDefinition = IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition;
+
 	/// <summary>
 	/// Registered both as a definition provider and a settings provider.
 	/// </summary>

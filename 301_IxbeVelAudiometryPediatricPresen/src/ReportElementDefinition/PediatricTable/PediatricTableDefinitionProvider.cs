@@ -20,6 +20,8 @@ using Jalvetro.Tools.CustomTool.Interface;
 
 namespace IxbeVel.Audiometry.PediatricPresentation.ReportElementDefinition.PediatricTable
 {
+    using ReportElementDefinition = IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition;
+
 	/// <summary>
 	/// Registered under three interfaces so one instance supplies the element definition, its
 	/// settings editors and its multipage behaviour.

@@ -19,7 +19,6 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.MultiPage;
 using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
-using ValdaVan.Modules.Common.ConfigurationRepository.Interface.Changed;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
