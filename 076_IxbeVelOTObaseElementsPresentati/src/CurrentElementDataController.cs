@@ -1,5 +1,4 @@
 using System;
-using Jalvetro.Framework.DI.Interface.DomainLogic;
 using Jalvetro.Framework.DI.Interface.Register;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;

@@ -37,6 +37,14 @@ namespace IxbeVel.ReportBuilder.ReportBuilderModel.Interface.DataField
             Tags = tags.ToList().AsReadOnly();
         }
 
+        /// <summary>
+        /// A field whose value is shown as it is (no formatting); the form the OTObase elements (076) use.
+        /// </summary>
+        public DataFieldDefinition(string displayName, string dataFieldType, ReportElementSettingsVO defaultSettings, IEnumerable<string> tags)
+            : this(displayName, dataFieldType, defaultSettings, FormattingType.None, tags)
+        {
+        }
+
         public string DisplayName { get; private set; }
 
         public string DataFieldType { get; private set; }
