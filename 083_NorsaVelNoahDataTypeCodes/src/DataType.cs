@@ -2,7 +2,7 @@ namespace NorsaVel.NoahDataTypeCodes
 {
     /// <summary>
     /// Every base value must stay below 1024 so it fits under the mask in DataTypeHelper; any
-    /// higher value would overlap the instance bits. The highest base value here is 549. The codes
+    /// higher value would overlap the instance bits. The highest base value here is 550. The codes
     /// are grouped by range: 1 to 137 for measurement and fitting data, 256 to 262 for journal,
     /// order, questionnaire, attachment and ear scan records, 300 to 302 for eTONA messages, and
     /// 513 to 515 for kernel and option data. The eTONA and kernel entries are defined as offsets
@@ -302,7 +302,8 @@ namespace NorsaVel.NoahDataTypeCodes
         DataCollectorId_SessionComment = LoudnessScalingActionStatusRight+1,
         #endregion
         // aud-logic: names 423 uses (other version)
-        AudioGram = Audiogram, AudiometricData = 12289, BekesyAndToneCurves = 12290, FreeFieldAudiogram = 12291, NoahAction = 12292,
+        // (423 writes and reads its audiogram actions under these names; codes stay below the instance bits)
+        AudioGram = Audiogram, AudiometricData = Audiogram, BekesyAndToneCurves = Audiogram, FreeFieldAudiogram = Audiogram, NoahAction = DataCollectorId_SessionComment+1,
         // names the vsm state store (509) uses (area vsm)
         None = Illegal
     }
