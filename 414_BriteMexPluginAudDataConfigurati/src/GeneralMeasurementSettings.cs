@@ -122,6 +122,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 			// here sees edits made deep in the tree.
 			speakerConfiguration.OptionsChanged += HandleOptionsChanged;
 			measurementSelection.OptionsChanged += HandleOptionsChanged;
+			automatedTestGeneralConfiguration.OptionsChanged += HandleOptionsChanged;
 			interCom.OptionsChanged += HandleOptionsChanged;
 			frequencyRanges.OptionsChanged += HandleOptionsChanged;
 
@@ -412,6 +413,21 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 		IGeneralMeasurementSelection IGeneralMeasurementSettings.MeasurementSelection
 		{
 			get { return measurementSelection; }
+		}
+
+		AutomatedTestGeneralConfiguration automatedTestGeneralConfiguration =
+			new AutomatedTestGeneralConfiguration();
+
+		[GlobalizedProperty(Table = "BriteMex.Plugin.Aud.Data.Configuration.MeasurementSettings")]
+		public AutomatedTestGeneralConfiguration AutomatedTestGeneralConfiguration
+		{
+			get { return automatedTestGeneralConfiguration; }
+			set { automatedTestGeneralConfiguration.Initialize(value); }
+		}
+
+		IAutomatedTestGeneralConfiguration IGeneralMeasurementSettings.AutomatedTestGeneralConfiguration
+		{
+			get { return automatedTestGeneralConfiguration; }
 		}
 
 		[DefaultValue(ResetLevelOnTransducerChangeDefault)]

@@ -54,6 +54,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 			_ptaFrequencyMultipliersBc.OptionsChanged += ptaFrequencyMultipliersBC_OptionsChanged;
 			SpeakerNames.OptionsChanged += SpeakerNames_OptionsChanged;
 			OnScreenControls.OptionsChanged += OnScreenControls_OptionsChanged;
+			_requiredMeasurementOptions.OptionsChanged += SpeakerNames_OptionsChanged;
 		}
 
 		public override event System.EventHandler<Plugin.EventArgs<GeneralViewOptionsNotificationID>> IdentifiedOptionChanged;
@@ -155,6 +156,45 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         private void SpeakerNames_OptionsChanged(object sender, System.EventArgs e)
         {
             Notify(GeneralViewOptionsNotificationID.Unspecified);
+        }
+
+        private readonly RequiredMeasurementOptions _requiredMeasurementOptions = new RequiredMeasurementOptions();
+        [GlobalizedProperty("RequiredMeasurementOptions", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
+        public RequiredMeasurementOptions RequiredMeasurementOptions
+        {
+            get { return _requiredMeasurementOptions; }
+            set { _requiredMeasurementOptions.Initialize(value); }
+        }
+
+        IRequiredMeasurementOptions IGeneralViewOptions.RequiredMeasurementOptions
+        {
+            get { return _requiredMeasurementOptions; }
+        }
+
+        private System.Collections.Generic.IDictionary<string, BriteMex.Kernel.RequiredMeasurements.Interface.ZalrivioRequiredMeasurements> _availableRequiredMeasurementConfigs =
+            new System.Collections.Generic.Dictionary<string, BriteMex.Kernel.RequiredMeasurements.Interface.ZalrivioRequiredMeasurements>();
+        /// <summary>
+        /// The installation's required-measurement configurations, keyed by file path; filled by
+        /// the plug-in from its configuration loader, not stored with the options.
+        /// </summary>
+        [XmlIgnore]
+        [Browsable(false)]
+        public System.Collections.Generic.IDictionary<string, BriteMex.Kernel.RequiredMeasurements.Interface.ZalrivioRequiredMeasurements> AvailableRequiredMeasurementConfigs
+        {
+            get { return _availableRequiredMeasurementConfigs; }
+            set { _availableRequiredMeasurementConfigs = value ?? new System.Collections.Generic.Dictionary<string, BriteMex.Kernel.RequiredMeasurements.Interface.ZalrivioRequiredMeasurements>(); }
+        }
+
+        private PtaMethod _ptaMethod = PtaMethod.Average;
+        /// <summary>
+        /// How the pure-tone average is worked out: from the configured frequencies, or by Fletcher.
+        /// </summary>
+        [DefaultValue(PtaMethod.Average)]
+        [GlobalizedProperty("PTAMethod", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
+        public PtaMethod PTAMethod
+        {
+            get { return _ptaMethod; }
+            set { SetAndNotify(ref _ptaMethod, value, GeneralViewOptionsNotificationID.PTAMethod); }
         }
 
         private PtaFrequencyMultipliers _ptaFrequencyMultipliersAc = new PtaFrequencyMultipliersAC();

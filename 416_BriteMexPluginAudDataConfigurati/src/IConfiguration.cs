@@ -147,9 +147,31 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 	/// Display options shared by all views. IdentifiedOptionChanged carries an ID naming the option
 	/// that changed, so listeners can react to that option only.
 	/// </summary>
+	/// <summary>
+	/// The active required-measurement configuration, named by its file path.
+	/// </summary>
+	public interface IRequiredMeasurementOptions
+	{
+		string RequiredMeasurementsConfig { get; set; }
+	}
+
+	/// <summary>
+	/// The automated test flow (its key in the flow loader) that the automated test runs.
+	/// </summary>
+	public interface IAutomatedTestGeneralConfiguration
+	{
+		string AutomatedTestConfig { get; set; }
+	}
+
 	public interface IGeneralViewOptions : IBaseOptions, ICloneable
 	{
 		event EventHandler<GeneralPlugInData.EventArgs<GeneralViewOptionsNotificationID>> IdentifiedOptionChanged;
+
+		/// <summary>Which required-measurement configuration (its file path) is active.</summary>
+		IRequiredMeasurementOptions RequiredMeasurementOptions { get; }
+
+		/// <summary>The installation's required-measurement configurations, keyed by file path.</summary>
+		System.Collections.Generic.IDictionary<string, BriteMex.Kernel.RequiredMeasurements.Interface.ZalrivioRequiredMeasurements> AvailableRequiredMeasurementConfigs { get; set; }
 
 		MaskingTablePlacement MaskingTablePlacement { get; set; }
 
@@ -454,6 +476,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 	public interface IGeneralMeasurementSettings : IBaseMeasurementOptions, IBaseOptions, ICloneable
 	{
 		bool ClearImportedLinkData { get; }
+		IAutomatedTestGeneralConfiguration AutomatedTestGeneralConfiguration { get; }
 		MicrophoneSelection MicrophoneSelection { get; set; }
 
 		IInterCom InterCom { get; }
