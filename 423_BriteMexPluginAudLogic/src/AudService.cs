@@ -940,13 +940,13 @@ namespace BriteMex.Plugin.Aud.Logic
                 // fetched.
                 reader.XmlResolver = null;
                 MoveTo(reader, "TAudioSession");
-                var tAudioSessionSerializer = new Microsoft.Xml.Serialization.GeneratedAssembly.TAudioSessionSerializer();
+                var tAudioSessionSerializer = new BriteMex.Data.Audiogram.Aurical_Aud100_8.TAudioSessionSerializer();
                 from100 = tAudioSessionSerializer.Deserialize(reader) as BriteMex.Data.Audiogram.Aud100.TAudioSession;
                 if (from100 == null)
                     return null;
 
                 MoveTo(reader, "ToneNoMaskTHRAudiogram");
-                var noMaskTHRSerializer = new Microsoft.Xml.Serialization.GeneratedAssembly.ToneNoMaskTHRAudiogramSerializer();
+                var noMaskTHRSerializer = new BriteMex.Data.Audiogram.Aurical_Aud100_8.ToneNoMaskTHRAudiogramSerializer();
                 var noMask = noMaskTHRSerializer.Deserialize(reader) as BriteMex.Data.Audiogram.Aurical_Aud100_8.ToneNoMaskTHRAudiogram;
 
                 var importedData100_8 = new BriteMex.Data.Audiogram.Aurical_Aud100_8.TAudioSession(from100, noMask);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using IxbeVel.XmlActionSerializer.Interface;
+using BriteMex.Data.Common;
 using BriteMex.Diagnostics;
 
 namespace BriteMex.Plugin.Aud.Logic
@@ -49,6 +50,23 @@ namespace BriteMex.Plugin.Aud.Logic
 			}
 
 			return result;
+		}
+
+		/// <summary>
+		/// Adds the exported classes marked with <see cref="ActionConverterAttribute"/>, keyed by
+		/// the attribute's text (data type, part, format, version, module).
+		/// </summary>
+		private static void Load(Assembly assembly, IDictionary<string, System.Type> dataTypeDictionary)
+		{
+			foreach (System.Type exportedType in assembly.GetExportedTypes())
+			{
+				foreach (ActionConverterAttribute actionConverterAttribute in exportedType.GetCustomAttributes(typeof(ActionConverterAttribute), false))
+				{
+					string key = actionConverterAttribute.ToString();
+					OdsTrace.Instance.WriteVerbose("Found " + key + " converter");
+					dataTypeDictionary.Add(key, exportedType);
+				}
+			}
 		}
 
 		/// <summary>

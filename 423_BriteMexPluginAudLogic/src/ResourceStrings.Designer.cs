@@ -391,6 +391,24 @@ namespace BriteMex.Plugin.Aud.Logic {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Store pediatric response.
+        /// </summary>
+        internal static string StorePediatricResponse {
+            get {
+                return ResourceManager.GetString("StorePediatricResponse", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete pediatric response.
+        /// </summary>
+        internal static string DeletePediatricResponse {
+            get {
+                return ResourceManager.GetString("DeletePediatricResponse", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Link file {0} actions: {1}.
         /// </summary>
         internal static string NoahActionDescriptionForLink {

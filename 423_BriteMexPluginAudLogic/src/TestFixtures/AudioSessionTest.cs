@@ -10,6 +10,7 @@ using BCE_ActionData = IxbeVel.MeasurementMetaData.Interface.ActionData;
 using System.Windows.Forms;
 using IxbeVel.MeasurementMetaData.Interface;
 using NorsaVel.NoahDataTypeCodes;
+using IxbeVel.Immittance.Utility;
 
 namespace BriteMex.Plugin.Aud.Logic.TestFixtures
 {
@@ -168,7 +169,7 @@ namespace BriteMex.Plugin.Aud.Logic.TestFixtures
                 {
                     // Assumes both measurements hold the same number of audiograms and points in
                     // the same order; a mismatch throws rather than failing the assertion.
-                    a.Tone.AudiogramList[i].Curve[j].MaskingWarning = b.Tone.AudiogramList[i].Curve[j].MaskingWarning;
+                    ((TonePoint)a.Tone.AudiogramList[i].Curve[j]).MaskingWarning = b.Tone.AudiogramList[i].Curve[j].MaskingWarning;
                 }
             }
             // Stored dates may lose sub-second precision, so a value up to one second later is

@@ -1,0 +1,449 @@
+using System;
+using BriteMex.Data.Audiogram.AudCommon;
+using BriteMex.Diagnostics;
+using BriteMex.LowLevelUtility;
+using BriteMex.Plugin.Aud.Data;
+using BriteMex.Plugin.Aud.Data.Configuration;
+
+namespace BriteMex.Plugin.Aud.Logic
+{
+    /// <summary>
+    /// Singleton that runs the speech test beside the audiometer: it plays the speech source
+    /// through the audiometer's sound control, keeps the score of the presented items (lines of
+    /// text, phonemes) and sends it to the audiometer as its word and score counters, and stores
+    /// the scored speech point. The speech material (word lists) follows the audiometer's file
+    /// selection. The views follow it through its events.
+    /// </summary>
+    public class SpeechTestHandler
+    {
+        private IAudioDevice _audiometer;
+        private PauseStopPlay _soundControlState = PauseStopPlay.Stop;
+
+        private int _correctLines;
+        private int _scoredLines;
+        private int _correctPhonemes;
+        private int _scoredPhonemes;
+
+        /// <summary>Set by ResetScore(true): the next stored point starts a new speech measurement.</summary>
+        private bool _startNewMeasurement = true;
+
+        private string _lastFileSelection;
+        private short? _lastIntensity1;
+        private short? _lastIntensity2;
+        private bool? _lastUsingWordLists;
+        private bool? _lastUsingLiveSpeech;
+
+        private SpeechTestHandler()
+        {
+            LastAcTransducer = new TSignalOutput?[2];
+        }
+
+        #region Events
+
+        public event EventHandler PlayStarting;
+        public event EventHandler PlayPaused;
+        public event EventHandler PlayStopped;
+        public event EventHandler PlayWaitingForUserScore;
+        public event EventHandler ScoreReset;
+        public event EventHandler SoundFileChanged;
+        public event EventHandler<EventArgs<ScoreInfo>> ScoreEvent;
+        public event EventHandler<EventArgs<ISpeechMeasurement>> DisplaySpeechMeasurementEvent;
+        public event System.Action UsingWordListsChanged;
+        public event System.Action UsingLiveSpeechChanged;
+
+        #endregion
+
+        #region State
+
+        /// <summary>
+        /// The audiometer the speech test runs on; the service's audiometer unless one is set.
+        /// </summary>
+        public IAudioDevice Audiometer
+        {
+            get { return _audiometer ?? AudService.Instance.Audiometer; }
+            set { _audiometer = value; }
+        }
+
+        public IAudioDeviceSimple SimpleAudiometer
+        {
+            get { return Audiometer as IAudioDeviceSimple; }
+        }
+
+        /// <summary>
+        /// The speech point as it was before the user changed it in a view; the data change of the
+        /// following store carries it as the old point.
+        /// </summary>
+        public ISpeechPoint OldSpeechPoint { get; set; }
+
+        /// <summary>The last air-conduction transducers of channel 1 and 2 (index 0 and 1).</summary>
+        public TSignalOutput?[] LastAcTransducer { get; private set; }
+
+        public PauseStopPlay SoundControlState
+        {
+            get { return _soundControlState; }
+        }
+
+        public bool OnlyPlayOneLineOfText { get; set; }
+
+        /// <summary>The word lists of the selected speech file, or null when it has none.</summary>
+        public SpeechMaterial CurrentMaterial { get; private set; }
+
+        public WordDefinition CurrentWord
+        {
+            get { return CurrentMaterial == null ? null : CurrentMaterial.SelectedWord; }
+        }
+
+        public bool AreItemsIdentified
+        {
+            get { return CurrentMaterial != null && CurrentMaterial.AreItemsIdentified; }
+        }
+
+        public bool UsingWordLists
+        {
+            get { return AudService.Instance.Configuration.RuntimeState.UsingWordLists; }
+        }
+
+        /// <summary>The speech stimulus is the operator's microphone (live voice).</summary>
+        public bool UsingLiveSpeech
+        {
+            get
+            {
+                IMeasurementSettings measSettings = GetMeasurementSettings();
+                return measSettings != null && IsLive(measSettings);
+            }
+        }
+
+        public bool HasAudSoundControl
+        {
+            get { return SoundControl != null; }
+        }
+
+        private IAudSoundControl SoundControl
+        {
+            get
+            {
+                IAudioDevice audiometer = Audiometer;
+                return audiometer == null || !audiometer.Connected ? null : audiometer.AudSoundControl;
+            }
+        }
+
+        #endregion
+
+        #region Playing
+
+        public void Play()
+        {
+            if (_soundControlState == PauseStopPlay.Play)
+            {
+                return;
+            }
+            OnEvent(PlayStarting);
+            IAudSoundControl soundControl = SoundControl;
+            if (soundControl != null)
+            {
+                soundControl.Play();
+            }
+            _soundControlState = PauseStopPlay.Play;
+        }
+
+        public void Pause()
+        {
+            if (_soundControlState != PauseStopPlay.Play)
+            {
+                return;
+            }
+            IAudSoundControl soundControl = SoundControl;
+            if (soundControl != null)
+            {
+                soundControl.Pause();
+            }
+            _soundControlState = PauseStopPlay.Pause;
+            OnEvent(PlayPaused);
+        }
+
+        public void Stop()
+        {
+            IAudSoundControl soundControl = SoundControl;
+            if (soundControl != null && _soundControlState != PauseStopPlay.Stop)
+            {
+                soundControl.Stop();
+            }
+            _soundControlState = PauseStopPlay.Stop;
+            OnEvent(PlayStopped);
+        }
+
+        /// <summary>Plays again when the state given was playing (after a stop to change the source).</summary>
+        public void PossiblyPlay(PauseStopPlay? state)
+        {
+            if (state == PauseStopPlay.Play)
+            {
+                Play();
+            }
+        }
+
+        /// <summary>Stops playing and starts the score over.</summary>
+        public void Reset()
+        {
+            Stop();
+            ResetScore(false);
+        }
+
+        #endregion
+
+        #region Scoring
+
+        public bool AllowPlusScore(WordCounterMode wordCounterMode)
+        {
+            return wordCounterMode != WordCounterMode.IncorrectsOnly;
+        }
+
+        public bool AllowMinusScore(WordCounterMode wordCounterMode)
+        {
+            return wordCounterMode != WordCounterMode.CorrectsOnly;
+        }
+
+        /// <summary>The presented item was repeated correctly.</summary>
+        public void ScorePlus()
+        {
+            _correctLines++;
+            _scoredLines++;
+            SendScore();
+            OnScore(new ScoreInfo(null, ScoreState.Plus, null, null));
+        }
+
+        /// <summary>The presented item was not repeated correctly.</summary>
+        public void ScoreMinus()
+        {
+            _scoredLines++;
+            SendScore();
+            OnScore(new ScoreInfo(null, ScoreState.Minus, null, null));
+        }
+
+        /// <summary>Takes the counts of a view that scores the lines of text itself.</summary>
+        public void UpdateScore(int nCorrectLines, int nScoredLines, int nCorrectPhonemes, int nScoredPhonemes)
+        {
+            _correctLines = nCorrectLines;
+            _scoredLines = nScoredLines;
+            _correctPhonemes = nCorrectPhonemes;
+            _scoredPhonemes = nScoredPhonemes;
+            SendScore();
+        }
+
+        /// <summary>
+        /// Clears the score, here and in the audiometer's counters. With addSpeechMeasurement the
+        /// next stored point starts a new speech measurement instead of adding to the last one.
+        /// </summary>
+        public void ResetScore(bool addSpeechMeasurement)
+        {
+            _correctLines = 0;
+            _scoredLines = 0;
+            _correctPhonemes = 0;
+            _scoredPhonemes = 0;
+            if (addSpeechMeasurement)
+            {
+                _startNewMeasurement = true;
+            }
+
+            IAudioDevice audiometer = Audiometer;
+            if (audiometer != null && audiometer.Connected)
+            {
+                IConfiguration config = AudService.Instance.Configuration;
+                var measSettings = new MeasurementSettings();
+                MeasurementSettingsHelper.SetDeviceResetScoreCounter(measSettings,
+                                                                     config.SpeechMeasurementSettings.WordCounterMode,
+                                                                     (short)config.SpeechMeasurementSettings.TotalWordCount,
+                                                                     config.RuntimeState.UsingWordLists);
+                audiometer.SetMeasurementSettings(measSettings);
+            }
+            OnEvent(ScoreReset);
+        }
+
+        private void SendScore()
+        {
+            IAudioDevice audiometer = Audiometer;
+            if (audiometer == null || !audiometer.Connected)
+            {
+                return;
+            }
+            var measSettings = new MeasurementSettings();
+            MeasurementSettingsHelper.SetDeviceUpdateScoreCounter(measSettings,
+                                                                  (short)_correctLines, (short)_scoredLines,
+                                                                  (short)_correctPhonemes, (short)_scoredPhonemes,
+                                                                  AudService.Instance.Configuration, UsingWordLists, AreItemsIdentified);
+            audiometer.SetMeasurementSettings(measSettings);
+        }
+
+        private void OnScore(ScoreInfo scoreInfo)
+        {
+            var handler = ScoreEvent;
+            if (handler != null)
+            {
+                handler(this, new EventArgs<ScoreInfo>(scoreInfo));
+            }
+        }
+
+        #endregion
+
+        #region Storing
+
+        /// <summary>
+        /// Stores the speech point at the audiometer's present level and score, with the scored
+        /// sentences. Nothing is stored while nothing is scored, unless forceImmediateStore.
+        /// </summary>
+        public void Store(InternalSpeechSentenceList sentenceList, bool forceImmediateStore)
+        {
+            if (!forceImmediateStore && _scoredLines == 0 && _scoredPhonemes == 0)
+            {
+                return;
+            }
+            IMeasurementSettings measSettings = GetMeasurementSettings();
+            if (measSettings == null)
+            {
+                return;
+            }
+
+            var measCond = new MeasCond(measSettings.MeasCond);
+            if (_startNewMeasurement)
+            {
+                // A negative index asks for a new speech curve, as the audiometer's own speech store does.
+                measCond.Index = -1;
+            }
+            var speechPoint = new SpeechPoint(measSettings.SpeechPoint);
+            if (sentenceList != null)
+            {
+                speechPoint.InternalSpeechSentenceList = sentenceList;
+            }
+
+            Audiometer.StoreDataManual(DataModifyType.StorePoint, measCond, measSettings.TonePoint, speechPoint, null, null, null);
+            _startNewMeasurement = false;
+        }
+
+        /// <summary>Asks the views to show a stored speech measurement.</summary>
+        public void DisplaySpeechMeasurement(ISpeechMeasurement speechMeasurement)
+        {
+            var handler = DisplaySpeechMeasurementEvent;
+            if (handler != null)
+            {
+                handler(this, new EventArgs<ISpeechMeasurement>(speechMeasurement));
+            }
+        }
+
+        #endregion
+
+        #region Device changes
+
+        /// <summary>
+        /// Follows the audiometer's settings: a new file selection loads its word lists, a level
+        /// change resets the score when the configuration asks for it, and a change of word-list
+        /// use or of live voice is passed on to the views.
+        /// </summary>
+        public void UpdateStatus(IMeasurementSettings full, IDeltaMeasurementSettings delta)
+        {
+            if (full == null)
+            {
+                return;
+            }
+
+            string fileSelection = full.MeasCond.FileSelection;
+            if (fileSelection != _lastFileSelection)
+            {
+                _lastFileSelection = fileSelection;
+                LoadMaterial(full);
+            }
+
+            short intensity1 = full.SpeechPoint.Intensity1;
+            short intensity2 = full.SpeechPoint.Intensity2;
+            bool levelChanged = (_lastIntensity1.HasValue && _lastIntensity1 != intensity1) ||
+                                (_lastIntensity2.HasValue && _lastIntensity2 != intensity2);
+            _lastIntensity1 = intensity1;
+            _lastIntensity2 = intensity2;
+            if (levelChanged && AudService.Instance.Configuration.SpeechMeasurementSettings.ResetScoreOnIntensityChange)
+            {
+                ResetScore(false);
+            }
+
+            bool usingWordLists = full.UsingWordLists;
+            if (_lastUsingWordLists.HasValue && _lastUsingWordLists != usingWordLists)
+            {
+                OnEvent(UsingWordListsChanged);
+            }
+            _lastUsingWordLists = usingWordLists;
+
+            bool usingLiveSpeech = IsLive(full);
+            if (_lastUsingLiveSpeech.HasValue && _lastUsingLiveSpeech != usingLiveSpeech)
+            {
+                OnEvent(UsingLiveSpeechChanged);
+            }
+            _lastUsingLiveSpeech = usingLiveSpeech;
+        }
+
+        private void LoadMaterial(IMeasurementSettings measSettings)
+        {
+            SpeechMaterial material = null;
+            try
+            {
+                string path = SoundControl == null ? null : SpeechMaterialHelper.GetSelectedSpeechPath(measSettings, SoundControl);
+                material = string.IsNullOrEmpty(path) ? null : SpeechMaterialHelper.DeserializeFromFile(path);
+            }
+            catch (Exception ex)
+            {
+                OdsTrace.Instance.WriteWarning("SpeechTestHandler.LoadMaterial says: no word lists for the selection: " + ex.Message);
+            }
+            CurrentMaterial = material;
+            OnEvent(SoundFileChanged);
+        }
+
+        #endregion
+
+        private IMeasurementSettings GetMeasurementSettings()
+        {
+            IAudioDevice audiometer = Audiometer;
+            if (audiometer == null || !audiometer.Connected)
+            {
+                return null;
+            }
+            IMeasurementSettings measSettings;
+            audiometer.GetMeasurementSettings(out measSettings);
+            return measSettings;
+        }
+
+        private static bool IsLive(IMeasurementSettings measSettings)
+        {
+            Channel stimulusChannel = MeasCondHelper.GetStimulusChannel(measSettings.MeasCond);
+            TSignalType stimulus = stimulusChannel == Channel.Ch1 ? measSettings.MeasCond.SignalType1 : measSettings.MeasCond.SignalType2;
+            return stimulus == TSignalType.liveMono;
+        }
+
+        private void OnEvent(EventHandler handler)
+        {
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
+        }
+
+        private static void OnEvent(System.Action handler)
+        {
+            if (handler != null)
+            {
+                handler();
+            }
+        }
+
+        #region Singelton
+
+        private static readonly object dataLock = new object();
+        private static SpeechTestHandler instance;
+        public static SpeechTestHandler Instance
+        {
+            get
+            {
+                lock (dataLock)
+                {
+                    return instance ?? (instance = new SpeechTestHandler());
+                }
+            }
+        }
+        #endregion
+    }
+}
