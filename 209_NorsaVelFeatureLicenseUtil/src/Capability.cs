@@ -160,5 +160,7 @@ namespace NorsaVel.FeatureLicense.Util
         Tymp_RefData,
         Tymp_RefDataWithPressure,
         Tymp_Tymp226,
+        // Members of the version the callers use (imm2).
+        DirectionalMeasurements,
     }
 }
