@@ -71,6 +71,8 @@ namespace IxbeVel.Immittance.Interface
     NotSet,
     Three,
     ZeroPointFiveDbStepSize,
+    // Members of the version the callers use (imm2).
+    TwoDb = Db2,
   };
 
   /// <summary>
@@ -110,7 +112,9 @@ namespace IxbeVel.Immittance.Interface
     ReflexDecay,
     YMonitoring,
     ETFP,
-    Latency
+    Latency,
+    // Members of the version the callers use (imm2).
+    Reflex,
   }
 
   /// <summary>
@@ -200,6 +204,16 @@ namespace IxbeVel.Immittance.Interface
     ManualTest,
     AutoTest,
     NoTest,
+    // Members of the version the callers use (imm2).
+    R0 = Idle,
+    T1 = Tymp,
+    ManualT1 = TympManual,
+    E1 = ETFP,
+    None,
+    T0,
+    S2,
+    R1,
+    Immittance,
   }
 
   public enum PlayButtonStateEnum
@@ -265,6 +279,12 @@ namespace IxbeVel.Immittance.Interface
     Probe1000Hz,
     ScreenerProbe = Screener,
     DiagnosticProbe = Diagnostic,
+    // Members of the version the callers use (imm2).
+    Contralateral,
+    E226Hz,
+    ProbeTip,
+    ProbeTone,
+    Tymp,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -360,6 +380,13 @@ namespace IxbeVel.Immittance.Interface
     TwoThousandHz = Freq2kHz,
     FourThousandHz = Freq4kHz,
     BroadbandNoise = BBN,
+    // Members of the version the callers use (imm2).
+    ContraWb,
+    Ipsi1000,
+    Ipsi2000,
+    Ipsi4000,
+    Ipsi500,
+    Sweep2k,
   };
 
   public enum ReflexType
@@ -397,6 +424,14 @@ namespace IxbeVel.Immittance.Interface
     ContinuousIpsi,
     PureTone,
     Tone6dB,
+    // Members of the version the callers use (imm2).
+    Monitor = YMonitoring,
+    ReflexDecay,
+    ReflexLatency,
+    ReflexMonitoring,
+    TympScreening,
+    // Members of the version the callers use (imm2).
+    Manual,
   }
 
   public enum SequenceStateEnum
@@ -412,6 +447,9 @@ namespace IxbeVel.Immittance.Interface
     Start,
     StepComplete,
     Complete,
+    // Members of the version the callers use (imm2).
+    Paused,
+    Running,
   }
 
   public enum SweepDirection
@@ -480,6 +518,9 @@ namespace IxbeVel.Immittance.Interface
     ProbeCheck = 4,
 
     /// <summary>ZO_ModePowerSaving - for sleep</summary>
-    PowerSave = 5
+    PowerSave = 5,
+    // Members of the version the callers use (imm2).
+    DPgram,
+    OtoAcoustic,
   };
 }

@@ -17,5 +17,23 @@ namespace IxbeVel.Immittance.ExternalPort.Interface
         TympCompareActivated,
         ImmittanceDeactivated,
         ImmittanceActivated,
+        // Members of the version the callers use (imm2).
+        TympScreening = TympScreeningActivated,
+        ReflexThreshold = ReflexThresholdActivated,
+        ReflexDecay = ReflexDecayActivated,
+        ReflexMonitoring = YMonitoringActivated,
+        Acoustic = ReflexLatencyActivated,
+        EtfpScreening = ETFPActivated,
+        ManualTymp = ManualTympActivated,
+        AuralComfortRegistrationActivated,
+        ProbeCheckActivated,
+        SoftwareScreenActivated,
+        TympanometryActivated,
+        ZodiacOaeActivated,
+        ZodiacOaeDeactivated,
+        ZodiakAereflexActivated,
+        ZodiakDPgramActivated,
+        ZodiakReflexDecayActivated,
+        ZodiakTeoaeActivated,
     }
 }

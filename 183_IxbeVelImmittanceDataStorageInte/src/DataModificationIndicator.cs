@@ -64,6 +64,9 @@ namespace IxbeVel.Immittance.DataStorage.Interface
     /// <summary>
     /// User set Threshold of Pressure peak manually
     /// </summary>
-    TppManuallySet
+    TppManuallySet,
+    // Members of the version the callers use (imm2).
+    Completed,
+    Modified,
   }
 }

@@ -28,6 +28,8 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
         SetProbeToneFrequenciesToUseList,
         SetSelectedDevice,
         SetUseOnlyOtoAir,
+        // Members of the version the callers use (imm2).
+        UseOnlyOtoAirEnabled,
     }
 
 }

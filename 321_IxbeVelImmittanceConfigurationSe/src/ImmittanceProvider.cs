@@ -6,6 +6,9 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
     public enum ImmittanceProvider
     {
         OTOFlex,
-        Zodiac
+        Zodiac,
+        // Members of the version the callers use (imm2).
+        Manual,
+        Automatic,
     }
 }

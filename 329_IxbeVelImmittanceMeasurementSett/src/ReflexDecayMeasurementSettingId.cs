@@ -47,5 +47,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         SettingDecayMethodSignalType,
         SettingDecayMethodStimTime,
         SettingDecayMethodStimulusOutput,
+        // Members of the version the callers use (imm2).
+        DecayStimulusOutput,
+        StimulusLevel,
     }
 }

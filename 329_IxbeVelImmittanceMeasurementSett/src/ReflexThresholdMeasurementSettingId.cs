@@ -44,5 +44,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         NotSet,
         ReflexThresholdStimulus,
         StimulusOutputMultisignal,
+        // Members of the version the callers use (imm2).
+        ThrStimulusOutput,
     }
 }

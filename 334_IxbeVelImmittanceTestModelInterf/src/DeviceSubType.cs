@@ -16,5 +16,9 @@ namespace IxbeVel.Immittance.TestModel.Interface
         // Members of the version the callers use (imm).
         AURICALHIT,
         Screener,
+        // Members of the version the callers use (imm2).
+        OtoFlex = OTOflex,
+        Otoflex = OTOflex,
+        Zodiac,
     }
 }

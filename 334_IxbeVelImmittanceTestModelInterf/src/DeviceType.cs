@@ -10,5 +10,8 @@ namespace IxbeVel.Immittance.TestModel.Interface
         OTOflex = 2,
         // Members of the version the callers use (imm).
         OtoFlex = OTOflex,
+        // Members of the version the callers use (imm2).
+        ExternalPort,
+        ImmittanceProvider,
     }
 }

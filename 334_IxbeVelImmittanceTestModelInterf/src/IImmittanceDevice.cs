@@ -26,6 +26,10 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Sealed,
         Blocked,
         Misconnection,
+        // Members of the version the callers use (imm2).
+        Done,
+        InsertProbe,
+        ProbeOK,
     }
 
     /// <summary>

@@ -11,7 +11,10 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Reflex,
         Sequence,
         ETFP,
-        ManualTymp
+        ManualTymp,
+        // Members of the version the callers use (imm2).
+        T,
+        EtfpScreening,
     }
 
     public interface ITympScreeningMeasurementState : IMeasurementHandler

@@ -8,5 +8,7 @@ namespace IxbeVel.Immittance.Interface.Reflex
     ContraStimulusOmni,
     Ipsi250Hz,
     Disabled,
+    // Members of the version the callers use (imm2).
+    ContraOn,
   };
 }

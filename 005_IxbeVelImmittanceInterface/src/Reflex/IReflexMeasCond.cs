@@ -19,6 +19,11 @@ namespace IxbeVel.Immittance.Interface.Reflex
     HighFrequencyRange,
     Ipsilateral = Ipsi,
     Contralateral = Contra,
+    // Members of the version the callers use (imm2).
+    SO2,
+    Tone,
+    // Members of the version the callers use (imm2).
+    Off,
   }
 
   /// <summary>

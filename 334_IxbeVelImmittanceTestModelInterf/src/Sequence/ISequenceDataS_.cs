@@ -15,6 +15,8 @@ namespace IxbeVel.Immittance.TestModel.Interface.Sequence
         AcousticReflex,
         DecayIpsi,
         DecayContra,
+        // Members of the version the callers use (imm2).
+        Start,
     }
 
     public interface ISequenceDataSink
