@@ -24,7 +24,8 @@ namespace IxbeVel.Immittance.TestModel
     [RegisterType(typeof(ICommandModelRepository<DeviceHandlerId>))]
     public class DeviceHandler :
         IDeviceHandler,
-        ICommandModelRepository<DeviceHandlerId>
+        ICommandModelRepository<DeviceHandlerId>,
+        ICommandModel<DeviceHandlerId, IDomainCommand<DeviceHandlerId>>
     {
         #region Variables
 

@@ -238,11 +238,11 @@ namespace IxbeVel.Immittance.TestModel
             // Both setting commands share this transaction id.
             var transactionId = new TransactionId();
 
-            var refDecaySettings = new Dictionary<ReflexDecayMeasurementSettingId, object> { { ReflexDecayMeasurementSettingId.DecayStimulusOutput, Reflex.StimulusOutput.Off } };
+            var refDecaySettings = new Dictionary<ReflexDecayMeasurementSettingId, object> { { ReflexDecayMeasurementSettingId.DecayStimulusOutput, Immittance.Interface.Reflex.StimulusOutput.Off } };
             var setRefDecaySettingsCommand = new SetReflexDecayMeasurementSettingsCommand(transactionId, refDecaySettings);
             _messenger.Send(setRefDecaySettingsCommand);
 
-            var refThrSettings = new Dictionary<ReflexThresholdMeasurementSettingId, object> { { ReflexThresholdMeasurementSettingId.ThrStimulusOutput, Reflex.StimulusOutput.Off } };
+            var refThrSettings = new Dictionary<ReflexThresholdMeasurementSettingId, object> { { ReflexThresholdMeasurementSettingId.ThrStimulusOutput, Immittance.Interface.Reflex.StimulusOutput.Off } };
             var setRefThrSettingsCommand = new SetReflexThresholdMeasurementSettingsCommand(transactionId, refThrSettings);
             _messenger.Send(setRefThrSettingsCommand);
         }

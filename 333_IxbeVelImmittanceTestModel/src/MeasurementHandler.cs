@@ -509,14 +509,14 @@ namespace IxbeVel.Immittance.TestModel
 					GeneralMeasurementSettings,
 					_deviceDetails,
 					_configuration,
-					settingsHaveTriggeredInput: false,
-					outputStimulus: thresholdStimOutput,
-					defaultDecayReferenceLevel: _reflexDecayDefaultValues.GetSequenceDecayLevel(),
-					screeningInSequence: ReflexType.Threshold,
-					sequence: true,
-					currentModel: null,
-					filterFrequency: null,
-					hasTpp: hasTpp,
+					useManualSettings: false,
+					stimpulusOutputs: thresholdStimOutput,
+					decayFallBackLevel: _reflexDecayDefaultValues.GetSequenceDecayLevel(),
+					reflexType: ReflexType.Threshold,
+					isSequence: true,
+					reflexReadModel: null,
+					probeToneFrequency: null,
+					excludeTppWhenCaluculatingTargetPressure: !hasTpp,
                     onlineValues: _onlineValues);
 				itemList.Add(thresholdSettings);
 			}
@@ -533,14 +533,14 @@ namespace IxbeVel.Immittance.TestModel
 					GeneralMeasurementSettings,
 					_deviceDetails,
 					_configuration,
-					settingsHaveTriggeredInput: false,
-					outputStimulus: decayStimOutput,
-					defaultDecayReferenceLevel: _reflexDecayDefaultValues.GetSequenceDecayLevel(),
-					screeningInSequence: ReflexType.Decay,
-					sequence: true,
-					hasTpp: hasTpp,
-					currentModel:currentModel,
-					filterFrequency: GeneralMeasurementSettings.ProbeToneFrequency,
+					useManualSettings: false,
+					stimpulusOutputs: decayStimOutput,
+					decayFallBackLevel: _reflexDecayDefaultValues.GetSequenceDecayLevel(),
+					reflexType: ReflexType.Decay,
+					isSequence: true,
+					excludeTppWhenCaluculatingTargetPressure: !hasTpp,
+					reflexReadModel:currentModel,
+					probeToneFrequency: GeneralMeasurementSettings.ProbeToneFrequency,
                     onlineValues: _onlineValues);
 				itemList.Add(decaySettings);
 			}
@@ -616,11 +616,11 @@ namespace IxbeVel.Immittance.TestModel
 				}.ToArray(),
 				_reflexDecayDefaultValues.GetSequenceDecayLevel(),
 				reflexType,
-				sequence: false,
-				currentModel: null,
-				filterFrequency: null,
+				isSequence: false,
+				reflexReadModel: null,
+				probeToneFrequency: null,
                 onlineValues: _onlineValues,
-                hasTpp:hasTpp);
+                excludeTppWhenCaluculatingTargetPressure: !hasTpp);
 
 			return rds;
 		}

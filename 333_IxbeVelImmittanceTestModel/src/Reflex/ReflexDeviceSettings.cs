@@ -230,16 +230,16 @@ namespace IxbeVel.Immittance.TestModel.Reflex
 
         private static ReflexTestInfo GetReflexTestInfo(bool isRed, int probetoneFrequency, Tuple<StimulusOutput, ReflexSignalType> stimulusOutputAndSignalType)
         {
-            // Only the output decides ipsi or contra. The signal type fills both the signal and
-            // stimulus fields.
+            // Only the output decides ipsi or contra. The reflex type is the Stimulus type that the
+            // threshold look-up matches.
             bool isIpsi = stimulusOutputAndSignalType.Item1.IsIpsi();
 
             return new ReflexTestInfo(
                     isRed: isRed,
-                    probetoneFrequency: probetoneFrequency,
-                    reflexSignalType: stimulusOutputAndSignalType.Item2,
+                    probeToneFrequency: probetoneFrequency,
+                    stimulusType: stimulusOutputAndSignalType.Item2,
                     isIpsi: isIpsi,
-                    stimulusType: stimulusOutputAndSignalType.Item2);
+                    reflexType: ReflexType.Stimulus);
         }
 
         /// <summary>
