@@ -25,6 +25,22 @@ namespace IxbeVel.Immittance.DemoDevices
             if (_demoIsFast)
                 return;
 
+            // WPF is touched only where it is present: without it (under Mono) there is no
+            // dispatcher and no keyboard to read, as when Application.Current is null.
+            if (Type.GetType(WpfApplicationType, false) == null)
+            {
+                _demoIsFast = false;
+                return;
+            }
+
+            SetDemoIsFastFromKeyboard();
+        }
+
+        private const string WpfApplicationType =
+            "System.Windows.Application, PresentationFramework, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35";
+
+        private void SetDemoIsFastFromKeyboard()
+        {
             if (Application.Current == null)
             {
                 _demoIsFast = false;
