@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using BriteMex.Diagnostics;
+using IxbeVel.Immittance.DataModel.Interface.Tymp;
+using IxbeVel.Immittance.DemoDevices;
+using IxbeVel.Immittance.Interface;
+using IxbeVel.Immittance.Interface.Tymp;
+using IxbeVel.Immittance.MeasurementSettings.Interface.Tymp;
+using IxbeVel.Immittance.TestModel.Interface.Tymp;
+using NUnit.Framework;
+
+namespace Imm.Tests
+{
+    /// <summary>
+    /// The Immittance2 tymp job on the OTOflex demo device, which the program makes where no OTOflex
+    /// is at hand: the sweep is handed point by point to the test model's tymp sink. Runs without WPF
+    /// (the demo's key check for fast mode is skipped there), so the sweep takes its real time.
+    /// </summary>
+    [TestFixture]
+    public class DemoTympTests
+    {
+        /// <summary>The screener half of the settings the test model hands the device for a tymp.</summary>
+        class ScreenerSettings : ITympDeviceSettings
+        {
+            public int CurveNumber => 1;
+            public Ear Ear => Ear.Left;
+            public int ProbeToneFrequency => 226;
+            public int PumpSpeedScreener => 600;
+            public int PumpSpeedDiagnostic => 200;
+            public SweepDirection SweepDirectionScreener => SweepDirection.Positive;
+            public SweepDirection SweepDirectionDiagnostic => SweepDirection.Positive;
+            public int MinimumPressureScreener => -400;
+            public int MinimumPressureDiagnostic => -400;
+            public int MaximumPressureScreener => 200;
+            public int MaximumPressureDiagnostic => 200;
+            public TympNormData Norm => default(TympNormData);
+            public TympMeasurementStopCriteria TympMeasurementStopCriteriaScreener => TympMeasurementStopCriteria.NoStopCriteria;
+            public TympMeasurementStopCriteria TympMeasurementStopCriteriaDiagnostic => TympMeasurementStopCriteria.NoStopCriteria;
+            public bool TympTypeCalculationEnabledScreener => true;
+            public bool TympTypeCalculationEnabledDiagnostic => true;
+            public bool ManualTympResetPressure => false;
+            public ITympDeviceSettings TypedClone() { return this; }
+        }
+
+        /// <summary>Records what reaches the tymp sink, as the test model's sink receives it.</summary>
+        class Sink : ITympDataSink
+        {
+            public readonly ManualResetEvent Completed = new ManualResetEvent(false);
+            public readonly List<AdmittancePressurePoint> Points = new List<AdmittancePressurePoint>();
+            public Ear StartedEar = Ear.Unspecified;
+
+            public void TympCurveStarted(Ear ear, int probeToneFrequency, TympSweepSpeed sweepSpeed, SweepDirection sweepDirection, ProbeType probetype, bool tympTypeCalculationEnabled) { StartedEar = ear; }
+            public void TympPointsMeasured(List<AdmittancePressurePoint> curve) { Points.AddRange(curve); }
+            public void TympCurveCompleted(bool highSpeedWarning) { Completed.Set(); }
+            public void TympCurveAborted() { }
+            public void TympCurvesReceived(List<ITympTest> tests, DateTime dateOfMeasurement) { }
+        }
+
+        [Test]
+        public void TheDemoOtoFlexSweepsATympanogramWithItsPeakInsideThePressureRange()
+        {
+            var device = new OtoFlexDemoDevice(OdsTrace.Instance.Logger);
+            var sink = new Sink();
+            device.SetTympDataSink(sink);
+
+            device.StartTympMeasurement(new ScreenerSettings());
+
+            Assert.IsTrue(sink.Completed.WaitOne(TimeSpan.FromSeconds(30)), "the sweep did not complete");
+            Assert.AreEqual(Ear.Left, sink.StartedEar);
+            Assert.AreEqual(-400, sink.Points.First().Pressure);
+            Assert.AreEqual(200, sink.Points.Last().Pressure);
+            var peak = sink.Points.OrderByDescending(p => p.Admittance.Magnitude).First();
+            Assert.Greater(peak.Admittance.Magnitude, sink.Points.First().Admittance.Magnitude);
+            Assert.AreEqual(MeasurementType.Idle, device.MeasurementType);
+        }
+    }
+}
