@@ -285,6 +285,9 @@ namespace IxbeVel.Immittance.Interface
     ProbeTip,
     ProbeTone,
     Tymp,
+    // Members of the version the callers use (imm2).
+    Control,
+    ControlManual,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -387,6 +390,11 @@ namespace IxbeVel.Immittance.Interface
     Ipsi4000,
     Ipsi500,
     Sweep2k,
+    // Members of the version the callers use (imm2).
+    Contra,
+    ContraToneStim,
+    Ipsi1kHz,
+    IpsilateralToneStim,
   };
 
   public enum ReflexType
@@ -432,6 +440,8 @@ namespace IxbeVel.Immittance.Interface
     TympScreening,
     // Members of the version the callers use (imm2).
     Manual,
+    // Members of the version the callers use (imm2).
+    Monitoring = YMonitoring,
   }
 
   public enum SequenceStateEnum
@@ -464,6 +474,9 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm).
     Descending = Negative,
     Ascending = Positive,
+    // Members of the version the callers use (imm2).
+    PositivePressureFirst = Descending,
+    NegativePressureFirst = Ascending,
   }
 
   public enum ThresholdSearch
@@ -495,6 +508,8 @@ namespace IxbeVel.Immittance.Interface
     AutoThresholdLogic_v1,
     AutoThreshold_Logic_v1_5,
     RepeatPositiveResponse,
+    // Members of the version the callers use (imm2).
+    PulsedFullOnWhenNoReflex,
   }
 
   /// <summary>

@@ -10,5 +10,7 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
         // Members of the version the callers use (imm2).
         Manual,
         Automatic,
+        // Members of the version the callers use (imm2).
+        OtoFlex = OTOFlex,
     }
 }

@@ -24,6 +24,9 @@ namespace IxbeVel.Immittance.Interface.Reflex
     Tone,
     // Members of the version the callers use (imm2).
     Off,
+    // Members of the version the callers use (imm2).
+    Prim1,
+    Prim2,
   }
 
   /// <summary>

@@ -52,5 +52,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         Reverse_Slope,
         Unreliable,
         None = NoStatus,
+        // Members of the version the callers use (imm2).
+        Unmeasurable,
     }
 }

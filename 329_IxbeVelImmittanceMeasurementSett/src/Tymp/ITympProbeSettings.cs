@@ -20,6 +20,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         YEqualsZero,
         StopsAtTympPeakPressure,
         StopsAtFirstReflexPeak,
+        // Members of the version the callers use (imm2).
+        ComplianceDropBelowThreshold,
     }
 
 
