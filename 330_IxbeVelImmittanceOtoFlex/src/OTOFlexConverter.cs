@@ -132,6 +132,26 @@ namespace IxbeVel.Immittance.OtoFlex
 			}
 		}
 
+		/// <summary>
+		/// The analog output code that the settings packet sends for one side; the inverse of
+		/// Convert(int): the probe's output (Prim1, or ipsilateral) is 0, the other transducer's (Prim2,
+		/// or contralateral) is 1, the same for either side.
+		/// </summary>
+		public static long Convert(TestModel.Interface.EarSide.EarSide earSide, StimulusOutput stimulusOutput)
+		{
+			switch (stimulusOutput)
+			{
+				case StimulusOutput.Prim1:
+				case StimulusOutput.Ipsi:
+					return 0;
+				case StimulusOutput.Prim2:
+				case StimulusOutput.Contra:
+					return 1;
+				default:
+					throw new ArgumentOutOfRangeException("stimulusOutput");
+			}
+		}
+
 		public static StimulusOutput Convert(int stimOutput)
 		{
 			switch (stimOutput)

@@ -197,6 +197,19 @@ namespace IxbeVel.Immittance.OtoFlex
         CalibrationTest = 17,
         SequenceType = 18,
         DeleteMeas = 19,
+        // Members of the version the callers use (imm2).
+        BarometricPressure,
+        StepVersion,
+        HardwareVersion,
+        PlatformId,
+        SerialNumber,
+        Opmode,
+        Baudrate,
+        ButtonEvent,
+        SubPressure,
+        MeasPressure,
+        CalSource,
+        QualityIO,
     }
 
     /// <summary>
@@ -255,6 +268,29 @@ namespace IxbeVel.Immittance.OtoFlex
     /// <summary>
     /// Codes are sparse; CurrentSequence 899 sits just below the sequence types starting at 900.
     /// </summary>
+    /// <summary>
+    /// Values of the RunningState object, as the device reports them: 0 abort, 1 run, 2 complete.
+    /// </summary>
+    public enum OtoFlexRunningState
+    {
+        Abort = 0,
+        Run = 1,
+        Complete = 2,
+    }
+
+    /// <summary>
+    /// Reflex signal type codes of the settings packet and the reflex records; the tone codes are
+    /// the ones SetDeviceSettingsCommand sends.
+    /// </summary>
+    public enum TSignalType
+    {
+        None = 0,
+        PureTone500Hz = 1,
+        PureTone1000Hz = 2,
+        PureTone2000Hz = 4,
+        PureTone4000Hz = 16,
+    }
+
     public enum OtoFlexTestType
     {
         NotDefined = 0,
@@ -310,6 +346,10 @@ namespace IxbeVel.Immittance.OtoFlex
         SetOId = 6,
         Event = 7,
         DebugData = 255,
+        // Members of the version the callers use (imm2).
+        CommandAck = Ack,
+        CommandBusy = Nack,
+        UnknownData = Data,
     }
 
     /// <summary>

@@ -130,8 +130,8 @@ namespace IxbeVel.Immittance.OtoFlex
 			AddInt24ToPayload(2);
 			AddInt24ToPayload(0);
             // Stimulus output is converted once per ear, right ear first, then left.
-            AddInt24ToPayload(OTOFlexConverter.Convert(EarSideOtoFlex.EarSide.Right,_reflexDecayDeviceSettings.StimulusOutput));
-            AddInt24ToPayload(OTOFlexConverter.Convert(EarSideOtoFlex.EarSide.Left, _reflexDecayDeviceSettings.StimulusOutput));
+            AddInt24ToPayload(OTOFlexConverter.Convert(EarSideOtoFlex.EarSide.Right, _reflexDecayDeviceSettings.DeviceStimulusOutputs[0]));
+            AddInt24ToPayload(OTOFlexConverter.Convert(EarSideOtoFlex.EarSide.Left, _reflexDecayDeviceSettings.DeviceStimulusOutputs[0]));
             AddInt24ToPayload(90);
 			AddInt24ToPayload(95);
 			AddInt24ToPayload(114);
