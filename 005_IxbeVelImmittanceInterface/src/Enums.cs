@@ -71,6 +71,8 @@ namespace IxbeVel.Immittance.Interface
     NotSet,
     Three,
     ZeroPointFiveDbStepSize,
+    // Members of the version the callers use (imm2).
+    TwoDb = Db2,
   };
 
   /// <summary>
@@ -110,7 +112,9 @@ namespace IxbeVel.Immittance.Interface
     ReflexDecay,
     YMonitoring,
     ETFP,
-    Latency
+    Latency,
+    // Members of the version the callers use (imm2).
+    Reflex,
   }
 
   /// <summary>
@@ -200,6 +204,16 @@ namespace IxbeVel.Immittance.Interface
     ManualTest,
     AutoTest,
     NoTest,
+    // Members of the version the callers use (imm2).
+    R0 = Idle,
+    T1 = Tymp,
+    ManualT1 = TympManual,
+    E1 = ETFP,
+    None,
+    T0,
+    S2,
+    R1,
+    Immittance,
   }
 
   public enum PlayButtonStateEnum
@@ -265,6 +279,15 @@ namespace IxbeVel.Immittance.Interface
     Probe1000Hz,
     ScreenerProbe = Screener,
     DiagnosticProbe = Diagnostic,
+    // Members of the version the callers use (imm2).
+    Contralateral,
+    E226Hz,
+    ProbeTip,
+    ProbeTone,
+    Tymp,
+    // Members of the version the callers use (imm2).
+    Control,
+    ControlManual,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -360,6 +383,18 @@ namespace IxbeVel.Immittance.Interface
     TwoThousandHz = Freq2kHz,
     FourThousandHz = Freq4kHz,
     BroadbandNoise = BBN,
+    // Members of the version the callers use (imm2).
+    ContraWb,
+    Ipsi1000,
+    Ipsi2000,
+    Ipsi4000,
+    Ipsi500,
+    Sweep2k,
+    // Members of the version the callers use (imm2).
+    Contra,
+    ContraToneStim,
+    Ipsi1kHz,
+    IpsilateralToneStim,
   };
 
   public enum ReflexType
@@ -397,6 +432,16 @@ namespace IxbeVel.Immittance.Interface
     ContinuousIpsi,
     PureTone,
     Tone6dB,
+    // Members of the version the callers use (imm2).
+    Monitor = YMonitoring,
+    ReflexDecay,
+    ReflexLatency,
+    ReflexMonitoring,
+    TympScreening,
+    // Members of the version the callers use (imm2).
+    Manual,
+    // Members of the version the callers use (imm2).
+    Monitoring = YMonitoring,
   }
 
   public enum SequenceStateEnum
@@ -412,6 +457,9 @@ namespace IxbeVel.Immittance.Interface
     Start,
     StepComplete,
     Complete,
+    // Members of the version the callers use (imm2).
+    Paused,
+    Running,
   }
 
   public enum SweepDirection
@@ -426,6 +474,9 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm).
     Descending = Negative,
     Ascending = Positive,
+    // Members of the version the callers use (imm2).
+    PositivePressureFirst = Descending,
+    NegativePressureFirst = Ascending,
   }
 
   public enum ThresholdSearch
@@ -457,6 +508,8 @@ namespace IxbeVel.Immittance.Interface
     AutoThresholdLogic_v1,
     AutoThreshold_Logic_v1_5,
     RepeatPositiveResponse,
+    // Members of the version the callers use (imm2).
+    PulsedFullOnWhenNoReflex,
   }
 
   /// <summary>
@@ -480,6 +533,9 @@ namespace IxbeVel.Immittance.Interface
     ProbeCheck = 4,
 
     /// <summary>ZO_ModePowerSaving - for sleep</summary>
-    PowerSave = 5
+    PowerSave = 5,
+    // Members of the version the callers use (imm2).
+    DPgram,
+    OtoAcoustic,
   };
 }
