@@ -1388,5 +1388,8 @@ namespace BriteMex.Data.RemHit.RemHit200
         Undefined = -32767,
         BtFalse = False, // names IxbeVel.Pmm.IxteFen uses
         BtTrue = True,
+        nbTrue = True, // names the fitting details of data version 200_2 (478) use
+        cTrue = True,
+        NOAH_TRUE = True,
     }
 }

@@ -30,7 +30,12 @@ namespace BriteMex.Data.RemHit.Rem200_4
         ADAPTER2 = HA2,
         Ha1 = HA1, // names the REM plug-in's EnumUtil (492) uses
         Ha2 = HA2,
-        Other = 3
+        Other = 3,
+        // coupler adapters the fitting details of data version 200_2 (478) name
+        NAA = 4,
+        NAA_CA1_0006 = 5,
+        cOneCCAdapter = 6,
+        cNotApplicable = 7
     }
 
     /// <summary>
@@ -60,7 +65,14 @@ namespace BriteMex.Data.RemHit.Rem200_4
         Tip = 1,
         Mold = 2,
         EARPIECE10 = 3, // the probe's coupler earpiece (506)
-        FreeField = 4 // the free-field earpiece the REM plug-in's EnumUtil (492) names
+        FreeField = 4, // the free-field earpiece the REM plug-in's EnumUtil (492) names
+        // earpieces the fitting details of data version 200_2 (478) name
+        Standard = 5,
+        tiny = 6,
+        cThinTube = 7,
+        cSlimTip = 8,
+        TDH50P = 9,
+        TDH50_NS50 = 10
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter
