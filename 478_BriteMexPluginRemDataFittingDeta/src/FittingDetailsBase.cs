@@ -1,6 +1,7 @@
 using System;
 using BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Plugin.Rem.DataTypes;
+using BaseOptionTools = BriteMex.Utility.BaseOptionTools;
 using Rem200_4 = BriteMex.Data.RemHit.Rem200_4;
 using System.Xml.Serialization;
 

@@ -3,14 +3,11 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Xml.Serialization;
 using NorsaVel.BinarySerializer;
-using IxbeVel.BinaryDataTypes;
-using ValdaVan.Common.Types;
-using ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes;
 using ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface;
 using BriteMex.Data.RemHit;
+using RemHit200 = BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Data.RemHit.Rem200_4;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.TypeConverters;
 
 namespace BriteMex.Plugin.Rem.Data.FittingDetails_200_2
 {

@@ -2,15 +2,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using NorsaVel.BinarySerializer;
-using IxbeVel.BinaryDataTypes;
-using ValdaVan.Common.Types;
-using ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes;
 using BriteMex.Data.RemHit;
 using BriteMex.Data.RemHit.Rem200_4;
-using BriteMex.Modules.Common.Frequency;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.TypeConverters;
 
 namespace BriteMex.Plugin.Rem.Data.FittingDetails_200_2
 {

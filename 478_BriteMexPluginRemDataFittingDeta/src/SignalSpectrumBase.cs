@@ -1,7 +1,9 @@
 using System;
 using BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Plugin.Rem.DataTypes;
+using BaseOptionTools = BriteMex.Utility.BaseOptionTools;
 using BriteMex.Modules.FftCurve.Interface;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
 namespace BriteMex.Plugin.Rem.Data.FittingDetails_200_2
 {

@@ -42,6 +42,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies binaural.
         /// </summary>
         Binaural,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        [ComponentModel.Browsable(false)] Unilateral = Monaural,
     }
 
 	/// <summary>
@@ -58,6 +60,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// Specifies non linear compression.
 		/// </summary>
 		NonLinear,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		[ComponentModel.Browsable(false)] CompressionType_Standard = NonLinear,
+		[ComponentModel.Browsable(false)] Wdrc = NonLinear,
 	}
 
     /// <summary>
@@ -75,6 +80,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies REAG client type is selected.
         /// </summary>
         Reag,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        NMultiplier,
     }
 
     /// <summary>
@@ -92,6 +99,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies REAG client type is selected.
         /// </summary>
         Reag,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        InSitu,
     }
     
     /// <summary>
@@ -133,6 +142,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// default.
 		/// </summary>
 		None,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		Auto_detect,
 	}
 	
 	/// <summary>
@@ -149,6 +160,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// Specifies Narrowband.
 		/// </summary>
 		Narrowband,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		[ComponentModel.Browsable(false)] Wideband = Broadband,
 	}
 
 	/// <summary>
@@ -179,6 +192,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// Specifies open.
 		/// </summary>
 		Open,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		Turn_Home,
 	}
 	
 	/// <summary>
@@ -199,6 +214,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// Specifies MultiChannel.
 		/// </summary>
 		MultiChannel,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		Landing_Gain,
 	}
 
     /// <summary>
@@ -246,6 +263,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies BTE type.
         /// </summary>
         BTE,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Auto_detect,
     }
    
 	/// <summary>
@@ -261,7 +280,11 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// <summary>
 		/// Specifies orientation 45.
 		/// </summary>
-		_45
+		_45,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		Forehead_NAL,
+		NeutralPosition,
+		HearingProtector,
 	}
 
 	/// <summary>
@@ -286,6 +309,13 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		[ComponentModel.Browsable(false)] Ha1 = MeasuredHa1,
 		[ComponentModel.Browsable(false)] Ha2 = MeasuredHa2,
 		[ComponentModel.Browsable(false)] Hdt,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		NotApplicable,
+		Default,
+		Coupler,
+		Cc,
+		[ComponentModel.Browsable(false)] HA1_RECD = MeasuredHa1,
+		[ComponentModel.Browsable(false)] HA2_RECD = MeasuredHa2,
 	}
 
 	/// <summary>
@@ -326,6 +356,13 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies Loudspeaker.
         /// </summary>
         Loudspeaker,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Sim_2000,
+        Ar01,
+        Ar22,
+        Ar22Uf3,
+        Bone,
+        Dd45,
     }
     /// <summary>
     /// Specifies the NAL2 signal band width. 
@@ -342,6 +379,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies Narrowband.
         /// </summary>
         Narrowband,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Yes,
+        WidthTwo32,
     }
 
     /// <summary>
@@ -359,6 +399,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies Pediatric.
         /// </summary>
         Pediatric,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        PostLingual,
     }
 
     /// <summary>
@@ -380,6 +422,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// one is stored as.
         /// </summary>
         Dual,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Medium,
     }
 
     /// <summary>
@@ -398,7 +442,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         HA2,
         // names 492 EnumUtil uses
         [ComponentModel.Browsable(false)] Ha1 = HA1,
-        [ComponentModel.Browsable(false)] Ha2 = HA2
+        [ComponentModel.Browsable(false)] Ha2 = HA2,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Coupler,
+        Cc,
     }
 
     /// <summary>
@@ -414,7 +461,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies Client type.
         /// </summary>
-        Client
+        Client,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Yes,
     }
 
     /// <summary>
@@ -433,7 +482,12 @@ namespace BriteMex.Plugin.Rem.DataTypes
         OwnMold,
         // names 492 EnumUtil uses
         [ComponentModel.Browsable(false)] Tip = FoamTip,
-        [ComponentModel.Browsable(false)] Mold = OwnMold
+        [ComponentModel.Browsable(false)] Mold = OwnMold,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Standard,
+        Open,
+        Earpiece,
+        tiny,
     }
 
     /// <summary>
@@ -449,7 +503,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies NewHearingAidUser type.
         /// </summary>
-        NewHearingAidUser
+        NewHearingAidUser,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Unknown,
     }
 
     /// <summary>
@@ -465,7 +521,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies Bilateral type.
         /// </summary>
-        Bilateral
+        Bilateral,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        FullForward,
     }
 
     /// <summary>
@@ -485,7 +543,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies Shallow type.
         /// </summary>
-        Shallow
+        Shallow,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        [ComponentModel.Browsable(false)] Normal = Standard,
     }
 
     /// <summary>
@@ -529,6 +589,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies BTE type.
         /// </summary>
         BTE,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Open,
     }
 
     /// <summary>
@@ -544,7 +606,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies Tonal type.
         /// </summary>
-        Tonal
+        Tonal,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        [ComponentModel.Browsable(false)] English = NonTonal,
     }
 
     /// <summary>
@@ -564,7 +628,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies MultiChannel type.
         /// </summary>
-        MultiChannel
+        MultiChannel,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        ThirdParty,
     }
 
 
@@ -590,6 +656,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies Simulator type.
         /// </summary>
         Simulator,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        CalTarget,
     }
 
     /// <summary>
@@ -685,7 +753,11 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies orientation 45.
         /// </summary>
-        _45
+        _45,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        EarLevel,
+        NeutralPosition,
+        HearingProtector,
     }
 
     /// <summary>
@@ -701,7 +773,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies Measured type.
         /// </summary>
-        Measured
+        Measured,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        [ComponentModel.Browsable(false)] NotMeasured = Predicted,
     }
 
     /// <summary>
@@ -717,7 +791,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies head surface position.
         /// </summary>
-        HeadSurface
+        HeadSurface,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Calibration1,
     }
 
     /// <summary>
@@ -742,6 +818,12 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies Loudspeaker type.
         /// </summary>
         Loudspeaker,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        ER3A,
+        Ar01,
+        Ar22Uf3,
+        Bone,
+        Dd45,
     }
 
     /// <summary>
@@ -778,6 +860,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies RITE type.
         /// </summary>
         RITE = (int)RemHit200.THearingAidType.taitRITE,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Digital = 100,
     }
 
     /// <summary>
@@ -890,6 +974,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies the type Noise.
         /// </summary>
         Noise,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        General,
     }
 
     /// <summary>
@@ -909,7 +995,12 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies the SF90 type.
         /// </summary>
-        SF90 = (int)RemHit200.TReugOrientation.rotSF90
+        SF90 = (int)RemHit200.TReugOrientation.rotSF90,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        [ComponentModel.Browsable(false)] At0 = SF0,
+        [ComponentModel.Browsable(false)] At45 = SF45,
+        [ComponentModel.Browsable(false)] At90 = SF90,
+        Orientation_2cc = 100,
     }
     
     /// <summary>
@@ -939,6 +1030,15 @@ namespace BriteMex.Plugin.Rem.DataTypes
         [ComponentModel.Browsable(false)] Ha2Ff = Ha2Tip,
         [ComponentModel.Browsable(false)] Ha1P = Ha1Mold,
         [ComponentModel.Browsable(false)] Ha2P = Ha2Mold,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        DslDefault = 100,
+        DslCoupler2cc = 101,
+        DslCoupler6cc = 102,
+        DslSimulatedEar = 103,
+        TDH50P_NS3 = 104,
+        TDH50P_NS3_V2 = 105,
+        TDH50P_OLIVE6 = 106,
+        TDH50P_OLIVE6_V2 = 107,
     }
 
     /// <summary>
@@ -978,7 +1078,17 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies the Ls90 type.
         /// </summary>
-        Ls90 = (int)RemHit200.TTransducer.transERLS90
+        Ls90 = (int)RemHit200.TTransducer.transERLS90,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Transducer_Not_Specified = 100,
+        Ar01 = 101,
+        Ar01Uf3 = 102,
+        Ar22a = 103,
+        Ar22Uf3 = 104,
+        Bone = 105,
+        Dd45Dhh = 106,
+        Dd45Neutral = 107,
+        DtplusLound = 108,
     }
 
     /// <summary>
@@ -1006,7 +1116,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies the Open type.
         /// </summary>
-        Open = (int)RemHit200.TVentingType.vtoOpen
+        Open = (int)RemHit200.TVentingType.vtoOpen,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        VentingType_DAEX = 100,
     }
 
     /// <summary>
@@ -1023,7 +1135,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies HA2 type.
         /// </summary>
         HA2 = 1,
-        [ComponentModel.Browsable(false)] Ha2 = HA2, // name 492 EnumUtil uses
+        [ComponentModel.Browsable(false)] Ha2 = HA2, // name 492 EnumUtil uses,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Coupler,
+        Ear,
     }
 
     /// <summary>
@@ -1040,7 +1155,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies OwnMold type.
         /// </summary>
         OwnMold = 1,
-        [ComponentModel.Browsable(false)] Mold = OwnMold, // name 492 EnumUtil uses
+        [ComponentModel.Browsable(false)] Mold = OwnMold, // name 492 EnumUtil uses,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Closed,
+        Standard,
     }
 
     /// <summary>
@@ -1185,6 +1303,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies the SF90 type.
         /// </summary>
         SF90 = 2,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Ear,
+        MinPft90,
+        [ComponentModel.Browsable(false)] Zero = SF0,
     }
 
     /// <summary>
@@ -1225,6 +1347,15 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies the Ls90 type.
         /// </summary>
         Ls90 = 7,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Broadband,
+        Headphone,
+        InvertedFonixSpeaker,
+        InvertedOnsetSpeaker,
+        NormalFonixSpeaker,
+        NormalOnsetSpeaker,
+        PhonakSpeaker,
+        USASpeaker,
     }
 
     /// <summary>
@@ -1292,6 +1423,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies BTE type.
         /// </summary>
         BTE,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Digital,
     }
 
     /// <summary>
@@ -1356,7 +1489,15 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// Specifies the xdER3Cust type.
         /// </summary>
-        xdER3Cust = (int)RemHit200.TTransducer.xdER3Cust
+        xdER3Cust = (int)RemHit200.TTransducer.xdER3Cust,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Ax01 = 100,
+        Ax01Uf3 = 101,
+        Bone = 102,
+        Dd45Dhh = 103,
+        Dd45Neutral = 104,
+        DtplusLound = 105,
+        ER2 = 106,
 	}
 	
     /// <summary>
@@ -1372,7 +1513,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// <summary>
 		/// Specifies the Meas type.
 		/// </summary>
-		cHAXformMeas = (int)RemHit200.THAXformType.cHAXformMeas
+		cHAXformMeas = (int)RemHit200.THAXformType.cHAXformMeas,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		[ComponentModel.Browsable(false)] DEFAULT = cHAXformPred,
 	}
 	
     /// <summary>
@@ -1396,7 +1539,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// <summary>
 		/// Specifies the Redd type.
 		/// </summary>
-		cXformREDD = (int)RemHit200.TXformType.cXformREDD
+		cXformREDD = (int)RemHit200.TXformType.cXformREDD,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		[ComponentModel.Browsable(false)] DEFAULT_NORMAL = cXformPred,
 	}
     
     /// <summary>
@@ -1425,6 +1570,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies the Body type.
         /// </summary>
         BODY,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		Digital,
 	}
     /// <summary>
     /// Specifies the DSL4 acoustic input level. 
@@ -1518,7 +1665,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// <summary>
 		/// Specifies the LOUD LTASS.
 		/// </summary>
-		cSpectLOUD = (int)RemHit200.TLTASSType.cSpectLOUD
+		cSpectLOUD = (int)RemHit200.TLTASSType.cSpectLOUD,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		Preferential = 100,
 	}
     /// <summary>
     /// Specifies the DSL4 compression type. 
@@ -1533,7 +1682,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// <summary>
 		/// Specifies the Curv type.
 		/// </summary>
-		cIOCompCurv = (int)RemHit200.TCompType.cIOCompCurv
+		cIOCompCurv = (int)RemHit200.TCompType.cIOCompCurv,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		[ComponentModel.Browsable(false)] CT_WDRC = cIOCompCurv,
 	}
 	/// <summary>
 	/// Specifies the DSL4 IDR type. 
@@ -1548,7 +1699,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// <summary>
 		/// Specifies the Norm type.
 		/// </summary>
-		cIDRNorm = (int)RemHit200.TIDRType.cIDRNorm
+		cIDRNorm = (int)RemHit200.TIDRType.cIDRNorm,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		[ComponentModel.Browsable(false)] NormalIDR = cIDRNorm,
 	}
 	
 	/// <summary>
@@ -1583,7 +1736,12 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// <summary>
 		/// Specifies the 90 type.
 		/// </summary>
-		cAz90 = (int)RemHit200.TOrientation.cAz90
+		cAz90 = (int)RemHit200.TOrientation.cAz90,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		[ComponentModel.Browsable(false)] Zero = cAz0,
+		[ComponentModel.Browsable(false)] FourtyFive = cAz45,
+		[ComponentModel.Browsable(false)] Ninety = cAz90,
+		Orientation_2cc = 100,
 	}
     
     /// <summary>
@@ -1603,7 +1761,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// <summary>
 		/// Specifies the WDRC Var type.
 		/// </summary>
-        WDRCvar
+        WDRCvar,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		DSL_v4,
 	}
 	/// <summary>
 	/// Specifies the DSL4 RECD type. 
@@ -1621,7 +1781,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		HA2 = (int)RemHit200.TRECDType.recdHA2IT,
 		// names 492 EnumUtil uses
 		[ComponentModel.Browsable(false)] Ha1 = HA1,
-		[ComponentModel.Browsable(false)] Ha2 = HA2
+		[ComponentModel.Browsable(false)] Ha2 = HA2,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		Dsl4Default = 100,
+		Dsl4Coupler = 101,
 	}
     /// <summary>
     /// Specifies the DSL4 compression threshold. 
@@ -1657,6 +1820,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies the _65dB type.
         /// </summary>
         _65dB = (int)RemHit200.THICompressionThreshold.hict65dB,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        [ComponentModel.Browsable(false)] CompressionThreshold_40dB = _40dB,
     }
 
 	/// <summary>
@@ -1684,7 +1849,12 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// <summary>
         /// Specifies the average.
 		/// </summary>
-		Average
+		Average,
+		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+		No,
+		Undefined,
+		LowFreqOctaveBand,
+		Manual,
 	}
 
     /// <summary>
@@ -1707,5 +1877,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies none.
         /// </summary>
         None,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Yes,
+        [ComponentModel.Browsable(false)] Measured_UCL = Measured,
+        Manual,
     }
 }

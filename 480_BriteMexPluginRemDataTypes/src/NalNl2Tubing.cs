@@ -14,6 +14,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         N13,
         ThinTube,
         RITC,
-        None
+        None,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        VeryShort,
     }
 }

@@ -15,6 +15,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         _1mm,
         _2mm,
         _3mm,
-        Open
+        Open,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Leaky,
     }
 }

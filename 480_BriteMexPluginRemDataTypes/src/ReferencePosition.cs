@@ -8,5 +8,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
     {
         UndisturbedField,
         HeadSurface,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        HA_to_Ear,
+        MeasurementPoint,
     }
 }

@@ -16,6 +16,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// <summary>
         /// REAR
         /// </summary>
-        REAR
+        REAR,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        Meas649,
     }
 }
