@@ -35,7 +35,10 @@ namespace BriteMex.Data.RemHit.Rem200_4
         NAA = 4,
         NAA_CA1_0006 = 5,
         cOneCCAdapter = 6,
-        cNotApplicable = 7
+        cNotApplicable = 7,
+        // and those of 200_5 (037)
+        TCouplerAdapter_Coupler = 8,
+        TCouplerAdapter_Ear = 9
     }
 
     /// <summary>
@@ -72,7 +75,10 @@ namespace BriteMex.Data.RemHit.Rem200_4
         cThinTube = 7,
         cSlimTip = 8,
         TDH50P = 9,
-        TDH50_NS50 = 10
+        TDH50_NS50 = 10,
+        // and those of 200_5 (037)
+        TEarpiece_Standard = Standard,
+        TEarpiece_Closed = 11
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter
