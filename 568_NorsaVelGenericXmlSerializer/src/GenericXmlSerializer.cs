@@ -109,7 +109,7 @@ namespace NorsaVel.GenericXmlSerializer
             return version == null ? null : new Version(version.Value);
         }
 
-        public static explicit operator SerializableVersion(Version version)
+        public static implicit operator SerializableVersion(Version version)
         {
             return version == null ? null : new SerializableVersion(version);
         }
