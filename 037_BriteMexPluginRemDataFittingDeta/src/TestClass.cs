@@ -2,6 +2,7 @@ using BriteMex.Data.RemHit.Rem200_2;
 using BriteMex.Data.RemHit.Rem200_5;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_2;
 using BriteMex.Plugin.Rem.DataTypes;
+using RemSession = BriteMex.Data.RemHit.Rem200_5.RemSession;
 
 namespace BriteMex.Plugin.Rem.Data.FittingDetails_200_5
 {

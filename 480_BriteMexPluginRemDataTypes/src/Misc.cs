@@ -44,6 +44,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Binaural,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         [ComponentModel.Browsable(false)] Unilateral = Monaural,
+        Nonlinear, // the custom rule's amplification default (037)
     }
 
 	/// <summary>
@@ -1283,6 +1284,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
         /// Specifies the type Noise.
         /// </summary>
         Noise = 1,
+        Omnidirectional = 2, // the custom rule's program default (037)
     }
 
     /// <summary>
