@@ -1232,6 +1232,7 @@ namespace BriteMex.Data.RemHit.RemHit200
         ct_User2,
         ct_User3,
         ct_NU = -32767,
+        Unspecified = ct_NU, // the REM storage's (479) default
         _2cc = ct_2cc, // names Hit200_1/_2 and Rem200 use
         EarSimulator = ct_711, // names the HIT plug-in (439, oae-hit) uses
         Unknown = ct_NU,

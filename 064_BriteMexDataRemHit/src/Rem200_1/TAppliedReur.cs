@@ -41,7 +41,8 @@ namespace BriteMex.Data.RemHit.Rem200_1
         arecustomNAL1 = PredictedNalNl1,
         arecustomNAL2 = PredictedNalNl2,
         arecustomNAL = PredictedDsl4,
-        areCustom = PredictedCustom
+        areCustom = PredictedCustom,
+        Unaided = MeasuredReur // the REM storage's (479) default: the measured unaided response
     }
 
     #endregion

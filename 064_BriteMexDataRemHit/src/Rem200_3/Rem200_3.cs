@@ -47,7 +47,8 @@ namespace BriteMex.Data.RemHit.Rem200_3
         arecdCustomNAL1 = PredictedNalNl1,
         arecdCustomNAL2 = PredictedNalNl2,
         arecdCustomNAL = PredictedDsl4,
-        arecdCustom = PredictedCustom
+        arecdCustom = PredictedCustom,
+        Unspecified = Undefined // the REM storage's (479) default
     }
 
     public class TAppliedRecdConverter : EnumTypeConverter

@@ -38,7 +38,10 @@ namespace BriteMex.Data.RemHit.Rem200_4
         cNotApplicable = 7,
         // and those of 200_5 (037)
         TCouplerAdapter_Coupler = 8,
-        TCouplerAdapter_Ear = 9
+        TCouplerAdapter_Ear = 9,
+        // and those the REM storage (479) resets to
+        Unspecified = Unknown,
+        Off = 10
     }
 
     /// <summary>
@@ -78,7 +81,10 @@ namespace BriteMex.Data.RemHit.Rem200_4
         TDH50_NS50 = 10,
         // and those of 200_5 (037)
         TEarpiece_Standard = Standard,
-        TEarpiece_Closed = 11
+        TEarpiece_Closed = 11,
+        // and those the REM storage (479) resets to
+        Unspecified = Unknown,
+        SlimL5 = 12
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter
