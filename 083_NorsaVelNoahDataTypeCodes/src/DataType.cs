@@ -269,6 +269,8 @@ namespace NorsaVel.NoahDataTypeCodes
         CR_VideoOtoscopy = VideoOtoscopy_R,
         OtherMeasurementLeft = OtherMeasurement_L,
         OtherMeasurementRight = OtherMeasurement_R,
+        RealEarUnAidedResponseLeft = REM_L, // names the REM storage (479) gives its placeholder action
+        RealEarAidedResponseLeft = REM_L,
         #endregion
 
         #region Kernel data types with no code above: a group of their own below the instance bits
