@@ -32,7 +32,12 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             R19,
             R21,
             R145,
-            R161
+            R161,
+            // names the REM storage and logic (479, 481, 484, 489, 491) use: the Noah curve of 145
+            // points, and the 161-point curves the FFT data and the probe tube calibration are kept in
+            NoahCurveResolution_145 = R145,
+            FFT = R161,
+            DataResolution_PT2 = R161
         }
 
         /// <summary>
