@@ -15,11 +15,12 @@ using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Modules.FftCurve.Interface.CurveType;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using TCouplerAdapter = BriteMex.Data.RemHit.Rem200_4.TCouplerAdapter;
 using TCouplerType = BriteMex.Data.RemHit.RemHit200.TCouplerType;
 using CurveTypes = BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes;
+using CodedDataType = NorsaVel.NoahDataTypeCodes.DataType;
 
 namespace BriteMex.Plugin.Rem.Data
 {

@@ -1401,6 +1401,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// Specifies the right ear client.
 		/// </summary>
 		Right,
+		// names the REM storage (479) uses
+		[ComponentModel.Browsable(false)] LeftEar = Left,
+		[ComponentModel.Browsable(false)] RightEar = Right,
 	}
 
     /// <summary>

@@ -994,7 +994,8 @@ namespace BriteMex.Plugin.Rem
     public enum FittingMode
     {
       RealEar,
-      Coupler
+      Coupler,
+      [Browsable(false)] Default = RealEar // the fitting mode a record entry gets unless told (479)
     }
 
     public enum FrequencyWeighting
@@ -1169,7 +1170,8 @@ namespace BriteMex.Plugin.Rem
     {
       Not_Applicable,
       HeadSurface,
-      UndisturbedField
+      UndisturbedField,
+      [Browsable(false)] Unspecified = Not_Applicable // the REM storage's (479) default
     }
 
     /// <summary>
@@ -1192,7 +1194,13 @@ namespace BriteMex.Plugin.Rem
       Rear,
       FreeStyle,
       NoiseReduction,
-      Recd
+      Recd,
+      // the names the REM storage (479 Helpers.TM2Test) maps onto its test types
+      [Browsable(false)] Unaided = Reur,
+      [Browsable(false)] Occluded = Reor,
+      [Browsable(false)] Aided = Rear,
+      [Browsable(false)] HIFeatNR = NoiseReduction,
+      [Browsable(false)] RECD = Recd
     }
 
     /// <summary>

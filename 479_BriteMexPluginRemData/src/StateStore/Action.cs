@@ -1,5 +1,4 @@
 using IxbeVel.MeasurementMetaData.Interface;
-using BriteMex.Data.RemHit_200;
 using BriteMex.LowLevelUtility;
 using System;
 using ActionData = IxbeVel.MeasurementMetaData.Interface.ActionData;

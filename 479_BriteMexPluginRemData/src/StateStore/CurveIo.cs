@@ -1,4 +1,5 @@
 using BriteMex.Modules.FftCurve.Interface;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
 namespace BriteMex.Plugin.Rem.Data.StateStore
 {

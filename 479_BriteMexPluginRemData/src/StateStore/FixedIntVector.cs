@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using NorsaVel.BinarySerializer;
 using BriteMex.Modules.FftCurve.Interface;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
 namespace BriteMex.Plugin.Rem.Data.StateStore
 {

@@ -1,4 +1,3 @@
-using BriteMex.Data.RemHit_200;
 
 namespace BriteMex.Plugin.Rem.Data.StateStore
 {

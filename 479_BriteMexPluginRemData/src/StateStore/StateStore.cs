@@ -98,17 +98,19 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		ASS_REIG,					// Aided Sound Scourser - Real Ear Insertion Gain in dB
 		FallingPeak_SPL,			// Aided Pinknoise Peak Level in the ear-canal
 		Peak_SPL,					// Aided Pinknoise Peak Level measured on the head mic
+		AidedResponse,				// Aided response; the target curves follow it (Storage.IsTargetCurve)
 		Target_SPL,					// Target SPL [Menu - Targetfitting]
 		Target_GAIN,				// Target GAIN [Menu - Targetfitting]
 		Target_REIG,				// Target REIG [Menu - Targetfitting]
+		UnaidedStimTarget,			// Unaided stimulus target, the last of the target curves
 	}
 
 	/// <summary>
-	/// EnumX is passed here rather than typeof(TestType), so conversions follow that type's
+	/// Enumx (the plug-in base's enum texts) is passed here rather than typeof(TestType), so conversions follow that type's
 	/// members.
 	/// </summary>
 	public class TestTypeConverter : EnumTypeConverter
 	{
-		public TestTypeConverter() : base(typeof(EnumX)) { }
+		public TestTypeConverter() : base(typeof(Enumx)) { }
 	}
 }
