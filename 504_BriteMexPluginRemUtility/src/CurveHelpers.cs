@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using BriteMex.Modules.FftCurve.Interface;
-using BriteMex.Plugin.Rem.Data.DslRecordData;
-using BriteMex.Plugin.Rem.Data.Storage;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Diagnostics;
-using BriteMex.Plugin.Rem.Data.StateStoreFacade;
-using BriteMex.Plugin.Rem.Utilities;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using FittingDetails_200_5 = BriteMex.Plugin.Rem.Data.FittingDetails_200_5;
 
@@ -145,25 +143,25 @@ namespace BriteMex.Plugin.Rem.Utility
         {
             // Takes every eighth 161-point value from index 8 to 152. The output must hold at
             // least 19 elements.
-            output19[0] = input161.cB[CurveType.CurveTypes.R161.R161_8];
-            output19[1] = input161.cB[CurveType.CurveTypes.R161.R161_16];
-            output19[2] = input161.cB[CurveType.CurveTypes.R161.R161_24];
-            output19[3] = input161.cB[CurveType.CurveTypes.R161.R161_32];
-            output19[4] = input161.cB[CurveType.CurveTypes.R161.R161_40];
-            output19[5] = input161.cB[CurveType.CurveTypes.R161.R161_48];
-            output19[6] = input161.cB[CurveType.CurveTypes.R161.R161_56];
-            output19[7] = input161.cB[CurveType.CurveTypes.R161.R161_64];
-            output19[8] = input161.cB[CurveType.CurveTypes.R161.R161_72];
-            output19[9] = input161.cB[CurveType.CurveTypes.R161.R161_80];
-            output19[10] = input161.cB[CurveType.CurveTypes.R161.R161_88];
-            output19[11] = input161.cB[CurveType.CurveTypes.R161.R161_96];
-            output19[12] = input161.cB[CurveType.CurveTypes.R161.R161_104];
-            output19[13] = input161.cB[CurveType.CurveTypes.R161.R161_112];
-            output19[14] = input161.cB[CurveType.CurveTypes.R161.R161_120];
-            output19[15] = input161.cB[CurveType.CurveTypes.R161.R161_128];
-            output19[16] = input161.cB[CurveType.CurveTypes.R161.R161_136];
-            output19[17] = input161.cB[CurveType.CurveTypes.R161.R161_144];
-            output19[18] = input161.cB[CurveType.CurveTypes.R161.R161_152];
+            output19[0] = input161.cB[(CurveType.CurveTypes.R161)8];
+            output19[1] = input161.cB[(CurveType.CurveTypes.R161)16];
+            output19[2] = input161.cB[(CurveType.CurveTypes.R161)24];
+            output19[3] = input161.cB[(CurveType.CurveTypes.R161)32];
+            output19[4] = input161.cB[(CurveType.CurveTypes.R161)40];
+            output19[5] = input161.cB[(CurveType.CurveTypes.R161)48];
+            output19[6] = input161.cB[(CurveType.CurveTypes.R161)56];
+            output19[7] = input161.cB[(CurveType.CurveTypes.R161)64];
+            output19[8] = input161.cB[(CurveType.CurveTypes.R161)72];
+            output19[9] = input161.cB[(CurveType.CurveTypes.R161)80];
+            output19[10] = input161.cB[(CurveType.CurveTypes.R161)88];
+            output19[11] = input161.cB[(CurveType.CurveTypes.R161)96];
+            output19[12] = input161.cB[(CurveType.CurveTypes.R161)104];
+            output19[13] = input161.cB[(CurveType.CurveTypes.R161)112];
+            output19[14] = input161.cB[(CurveType.CurveTypes.R161)120];
+            output19[15] = input161.cB[(CurveType.CurveTypes.R161)128];
+            output19[16] = input161.cB[(CurveType.CurveTypes.R161)136];
+            output19[17] = input161.cB[(CurveType.CurveTypes.R161)144];
+            output19[18] = input161.cB[(CurveType.CurveTypes.R161)152];
         }
 
         /// <summary>
@@ -499,17 +497,17 @@ namespace BriteMex.Plugin.Rem.Utility
                     return false;
                 }
             }
-            if (curve.cB[CurveType.CurveTypes.R161.R161_8] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_32] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_56] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_70] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_80] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_94] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_104] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_118] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_128] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_142] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_152] != -32767)
+            if (curve.cB[(CurveType.CurveTypes.R161)8] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)32] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)56] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)70] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)80] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)94] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)104] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)118] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)128] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)142] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)152] != -32767)
             {
                 return true;
             }
@@ -596,27 +594,27 @@ namespace BriteMex.Plugin.Rem.Utility
                     return false;
                 }
             }
-            if (curve.cB[CurveType.CurveTypes.R161.R161_0] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_8] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_16] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_24] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_32] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_40] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_48] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_56] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_64] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_72] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_80] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_88] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_96] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_104] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_112] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_120] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_128] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_136] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_144] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_152] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_160] != -32767)
+            if (curve.cB[(CurveType.CurveTypes.R161)0] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)8] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)16] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)24] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)32] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)40] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)48] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)56] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)64] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)72] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)80] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)88] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)96] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)104] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)112] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)120] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)128] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)136] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)144] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)152] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)160] != -32767)
             {
                 return true;
             }
@@ -705,31 +703,31 @@ namespace BriteMex.Plugin.Rem.Utility
                     return false;
                 }
             }
-            if (curve.cB[CurveType.CurveTypes.R161.R161_0] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_8] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_16] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_24] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_32] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_40] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_48] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_56] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_64] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_70] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_72] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_80] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_88] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_94] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_96] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_104] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_112] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_118] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_120] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_128] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_136] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_142] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_144] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_152] != -32767 ||
-                curve.cB[CurveType.CurveTypes.R161.R161_160] != -32767)
+            if (curve.cB[(CurveType.CurveTypes.R161)0] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)8] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)16] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)24] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)32] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)40] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)48] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)56] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)64] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)70] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)72] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)80] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)88] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)94] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)96] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)104] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)112] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)118] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)120] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)128] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)136] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)142] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)144] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)152] != -32767 ||
+                curve.cB[(CurveType.CurveTypes.R161)160] != -32767)
             {
                 return true;
             }
@@ -747,17 +745,17 @@ namespace BriteMex.Plugin.Rem.Utility
             {
                 return curveR11;
             }
-            curveR11.cB[CurveType.CurveTypes.R11.R11_0] = curveR161.cB[CurveType.CurveTypes.R161.R161_8];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_1] = curveR161.cB[CurveType.CurveTypes.R161.R161_32];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_2] = curveR161.cB[CurveType.CurveTypes.R161.R161_56];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_3] = curveR161.cB[CurveType.CurveTypes.R161.R161_70];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_4] = curveR161.cB[CurveType.CurveTypes.R161.R161_80];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_5] = curveR161.cB[CurveType.CurveTypes.R161.R161_94];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_6] = curveR161.cB[CurveType.CurveTypes.R161.R161_104];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_7] = curveR161.cB[CurveType.CurveTypes.R161.R161_118];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_8] = curveR161.cB[CurveType.CurveTypes.R161.R161_128];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_9] = curveR161.cB[CurveType.CurveTypes.R161.R161_142];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_10] = curveR161.cB[CurveType.CurveTypes.R161.R161_152];
+            curveR11.cB[(CurveType.CurveTypes.R11)0] = curveR161.cB[(CurveType.CurveTypes.R161)8];
+            curveR11.cB[(CurveType.CurveTypes.R11)1] = curveR161.cB[(CurveType.CurveTypes.R161)32];
+            curveR11.cB[(CurveType.CurveTypes.R11)2] = curveR161.cB[(CurveType.CurveTypes.R161)56];
+            curveR11.cB[(CurveType.CurveTypes.R11)3] = curveR161.cB[(CurveType.CurveTypes.R161)70];
+            curveR11.cB[(CurveType.CurveTypes.R11)4] = curveR161.cB[(CurveType.CurveTypes.R161)80];
+            curveR11.cB[(CurveType.CurveTypes.R11)5] = curveR161.cB[(CurveType.CurveTypes.R161)94];
+            curveR11.cB[(CurveType.CurveTypes.R11)6] = curveR161.cB[(CurveType.CurveTypes.R161)104];
+            curveR11.cB[(CurveType.CurveTypes.R11)7] = curveR161.cB[(CurveType.CurveTypes.R161)118];
+            curveR11.cB[(CurveType.CurveTypes.R11)8] = curveR161.cB[(CurveType.CurveTypes.R161)128];
+            curveR11.cB[(CurveType.CurveTypes.R11)9] = curveR161.cB[(CurveType.CurveTypes.R161)142];
+            curveR11.cB[(CurveType.CurveTypes.R11)10] = curveR161.cB[(CurveType.CurveTypes.R161)152];
             return curveR11;
         }
 
@@ -927,17 +925,17 @@ namespace BriteMex.Plugin.Rem.Utility
             {
                 return curveR11;
             }
-            curveR11.cB[CurveType.CurveTypes.R11.R11_0] = curve.cB[CurveType.CurveTypes.R21.R21_1];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_1] = curve.cB[CurveType.CurveTypes.R21.R21_4];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_2] = curve.cB[CurveType.CurveTypes.R21.R21_7];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_3] = InterpolatePointOnR21Curve(750, CurveType.CurveTypes.R21.R21_8, CurveType.CurveTypes.R21.R21_9, curve);
-            curveR11.cB[CurveType.CurveTypes.R11.R11_4] = curve.cB[CurveType.CurveTypes.R21.R21_10];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_5] = InterpolatePointOnR21Curve(1500, CurveType.CurveTypes.R21.R21_11, CurveType.CurveTypes.R21.R21_12, curve);
-            curveR11.cB[CurveType.CurveTypes.R11.R11_6] = curve.cB[CurveType.CurveTypes.R21.R21_13];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_7] = InterpolatePointOnR21Curve(3000, CurveType.CurveTypes.R21.R21_14, CurveType.CurveTypes.R21.R21_15, curve);
-            curveR11.cB[CurveType.CurveTypes.R11.R11_8] = curve.cB[CurveType.CurveTypes.R21.R21_16];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_9] = InterpolatePointOnR21Curve(6000, CurveType.CurveTypes.R21.R21_17, CurveType.CurveTypes.R21.R21_18, curve);
-            curveR11.cB[CurveType.CurveTypes.R11.R11_10] = curve.cB[CurveType.CurveTypes.R21.R21_19];
+            curveR11.cB[(CurveType.CurveTypes.R11)0] = curve.cB[(CurveType.CurveTypes.R21)1];
+            curveR11.cB[(CurveType.CurveTypes.R11)1] = curve.cB[(CurveType.CurveTypes.R21)4];
+            curveR11.cB[(CurveType.CurveTypes.R11)2] = curve.cB[(CurveType.CurveTypes.R21)7];
+            curveR11.cB[(CurveType.CurveTypes.R11)3] = InterpolatePointOnR21Curve(750, (CurveType.CurveTypes.R21)8, (CurveType.CurveTypes.R21)9, curve);
+            curveR11.cB[(CurveType.CurveTypes.R11)4] = curve.cB[(CurveType.CurveTypes.R21)10];
+            curveR11.cB[(CurveType.CurveTypes.R11)5] = InterpolatePointOnR21Curve(1500, (CurveType.CurveTypes.R21)11, (CurveType.CurveTypes.R21)12, curve);
+            curveR11.cB[(CurveType.CurveTypes.R11)6] = curve.cB[(CurveType.CurveTypes.R21)13];
+            curveR11.cB[(CurveType.CurveTypes.R11)7] = InterpolatePointOnR21Curve(3000, (CurveType.CurveTypes.R21)14, (CurveType.CurveTypes.R21)15, curve);
+            curveR11.cB[(CurveType.CurveTypes.R11)8] = curve.cB[(CurveType.CurveTypes.R21)16];
+            curveR11.cB[(CurveType.CurveTypes.R11)9] = InterpolatePointOnR21Curve(6000, (CurveType.CurveTypes.R21)17, (CurveType.CurveTypes.R21)18, curve);
+            curveR11.cB[(CurveType.CurveTypes.R11)10] = curve.cB[(CurveType.CurveTypes.R21)19];
             return curveR11;
         }
 
@@ -952,17 +950,17 @@ namespace BriteMex.Plugin.Rem.Utility
             {
                 return curveR11;
             }
-            curveR11.cB[CurveType.CurveTypes.R11.R11_0] = curve.cB[CurveType.CurveTypes.R161.R161_8];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_1] = curve.cB[CurveType.CurveTypes.R161.R161_32];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_2] = curve.cB[CurveType.CurveTypes.R161.R161_56];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_3] = InterpolatePointOnR161Curve(750, CurveType.CurveTypes.R161.R161_64, CurveType.CurveTypes.R161.R161_72, curve);
-            curveR11.cB[CurveType.CurveTypes.R11.R11_4] = curve.cB[CurveType.CurveTypes.R161.R161_80];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_5] = InterpolatePointOnR161Curve(1500, CurveType.CurveTypes.R161.R161_88, CurveType.CurveTypes.R161.R161_96, curve);
-            curveR11.cB[CurveType.CurveTypes.R11.R11_6] = curve.cB[CurveType.CurveTypes.R161.R161_104];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_7] = InterpolatePointOnR161Curve(3000, CurveType.CurveTypes.R161.R161_112, CurveType.CurveTypes.R161.R161_120, curve);
-            curveR11.cB[CurveType.CurveTypes.R11.R11_8] = curve.cB[CurveType.CurveTypes.R161.R161_128];
-            curveR11.cB[CurveType.CurveTypes.R11.R11_9] = InterpolatePointOnR161Curve(6000, CurveType.CurveTypes.R161.R161_136, CurveType.CurveTypes.R161.R161_144, curve);
-            curveR11.cB[CurveType.CurveTypes.R11.R11_10] = curve.cB[CurveType.CurveTypes.R161.R161_152];
+            curveR11.cB[(CurveType.CurveTypes.R11)0] = curve.cB[(CurveType.CurveTypes.R161)8];
+            curveR11.cB[(CurveType.CurveTypes.R11)1] = curve.cB[(CurveType.CurveTypes.R161)32];
+            curveR11.cB[(CurveType.CurveTypes.R11)2] = curve.cB[(CurveType.CurveTypes.R161)56];
+            curveR11.cB[(CurveType.CurveTypes.R11)3] = InterpolatePointOnR161Curve(750, (CurveType.CurveTypes.R161)64, (CurveType.CurveTypes.R161)72, curve);
+            curveR11.cB[(CurveType.CurveTypes.R11)4] = curve.cB[(CurveType.CurveTypes.R161)80];
+            curveR11.cB[(CurveType.CurveTypes.R11)5] = InterpolatePointOnR161Curve(1500, (CurveType.CurveTypes.R161)88, (CurveType.CurveTypes.R161)96, curve);
+            curveR11.cB[(CurveType.CurveTypes.R11)6] = curve.cB[(CurveType.CurveTypes.R161)104];
+            curveR11.cB[(CurveType.CurveTypes.R11)7] = InterpolatePointOnR161Curve(3000, (CurveType.CurveTypes.R161)112, (CurveType.CurveTypes.R161)120, curve);
+            curveR11.cB[(CurveType.CurveTypes.R11)8] = curve.cB[(CurveType.CurveTypes.R161)128];
+            curveR11.cB[(CurveType.CurveTypes.R11)9] = InterpolatePointOnR161Curve(6000, (CurveType.CurveTypes.R161)136, (CurveType.CurveTypes.R161)144, curve);
+            curveR11.cB[(CurveType.CurveTypes.R11)10] = curve.cB[(CurveType.CurveTypes.R161)152];
             return curveR11;
         }
 
@@ -1044,7 +1042,7 @@ namespace BriteMex.Plugin.Rem.Utility
         /// </summary>
         public static int GetThirdOctaveEquivalentValue(Curve curve161, CurveType.CurveTypes.R161 centerFrequency)
         {
-            int first = centerFrequency >= CurveType.CurveTypes.R161.R161_4 ? (int)centerFrequency - 4 : 0;
+            int first = centerFrequency >= (CurveType.CurveTypes.R161)4 ? (int)centerFrequency - 4 : 0;
 
             double sum = 0;
 

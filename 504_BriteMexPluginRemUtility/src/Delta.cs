@@ -1,8 +1,4 @@
 using BriteMex.Modules.FftCurve.Interface;
-using BriteMex.Plugin.Rem.Types;
-using BriteMex.Plugin.Rem.Types.Measurement;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
-using BriteMex.Plugin.Shared.Vsm.Types.Measurement;
 
 namespace BriteMex.Plugin.Rem.Utility
 {

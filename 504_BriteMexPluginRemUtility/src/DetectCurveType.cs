@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BriteMex.Modules.FftCurve.Interface;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using Types = BriteMex.Plugin.Rem.Types;
 namespace BriteMex.Plugin.Rem.Utility
 {

@@ -103,6 +103,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Target_GAIN,				// Target GAIN [Menu - Targetfitting]
 		Target_REIG,				// Target REIG [Menu - Targetfitting]
 		UnaidedStimTarget,			// Unaided stimulus target, the last of the target curves
+		MeasMlAP_CP,				// Measured RECD coupler curve of a loud and a quiet entry (504 CurveHelpers.GetRecdCurve)
 	}
 
 	/// <summary>
