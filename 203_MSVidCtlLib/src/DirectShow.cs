@@ -66,6 +66,8 @@ namespace MSVidCtlLib
 
         void EnumFilters([MarshalAs(UnmanagedType.Interface)] out IEnumFilters ppEnum);
 
+        void Disconnect([MarshalAs(UnmanagedType.Interface)] IPin ppin);
+
         void Connect([MarshalAs(UnmanagedType.Interface)] IPin ppinOut, [MarshalAs(UnmanagedType.Interface)] IPin ppinIn);
 
         void AddSourceFilter([MarshalAs(UnmanagedType.LPWStr)] string lpcwstrFileName, [MarshalAs(UnmanagedType.LPWStr)] string lpcwstrFilterName, [MarshalAs(UnmanagedType.Interface)] out IBaseFilter ppFilter);
@@ -84,13 +86,10 @@ namespace MSVidCtlLib
     [ComImport, Guid("56A868B3-0AD4-11CE-B03A-0020AF0BA770"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
     public interface IBasicAudio
     {
-        void put_Volume(int lVolume);
+        // Each property's accessors in COM order: put, then get.
+        int Volume { set; get; }
 
-        void get_Volume(out int plVolume);
-
-        void put_Balance(int lBalance);
-
-        void get_Balance(out int plBalance);
+        int Balance { set; get; }
     }
 
     /// <summary>

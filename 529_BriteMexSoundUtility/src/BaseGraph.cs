@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using DirectShowTLB;
+using DirectShowWrapper;
 using MSVidCtlLib;
 
 namespace BriteMex.SoundUtility
@@ -80,6 +81,16 @@ namespace BriteMex.SoundUtility
         [CLSCompliant(false)]
         protected IBaseFilter renderFilter;
 
+        /// <summary>The graph's volume and balance control (the filter graph manager's IBasicAudio).</summary>
+        [CLSCompliant(false)]
+        protected IBasicAudio basicAudio;
+
+        /// <summary>The capture card's input mixer while a capture graph records (see GetInputMixer).</summary>
+        protected MixerControl.MixerInputReference inputMixer;
+
+        private IDirectShowWrap directShowWrap;
+        private bool pausedByMute;
+
         private readonly DSDevice audioRenderer;
         private readonly MixerControl.MixerPreferences mixerPreferences;
         private MixerControl.MixerOutputReference outputMixer;
@@ -101,6 +112,7 @@ namespace BriteMex.SoundUtility
             currentVolume.CurrentVolumeChanged += currentVolume_CurrentVolumeChanged;
             graphBuilder = existingFilterGraph ?? CreateGraphBuilder();
             mediaEventEx = graphBuilder as IMediaEventEx;
+            basicAudio = graphBuilder as IBasicAudio;
 
             if (rendererID != null)
             {
@@ -128,7 +140,49 @@ namespace BriteMex.SoundUtility
             {
                 mute = value;
                 ApplyVolume();
+                // A graph that pauses on mute stops taking its source while muted and goes on
+                // where it was when unmuted.
+                if (PauseOnMute)
+                {
+                    if (mute && state == PlayState.Running)
+                    {
+                        Pause();
+                        pausedByMute = true;
+                    }
+                    else if (!mute && pausedByMute)
+                    {
+                        pausedByMute = false;
+                        if (state == PlayState.Paused)
+                            Run();
+                    }
+                }
             }
+        }
+
+        /// <summary>
+        /// Whether muting pauses the graph (and unmuting runs it again) besides silencing it.
+        /// </summary>
+        public bool PauseOnMute { get; set; }
+
+        /// <summary>
+        /// The DirectShow wrapper that sets up a capture filter's buffers; created on first use.
+        /// </summary>
+        [CLSCompliant(false)]
+        protected IDirectShowWrap wrapper
+        {
+            get { return directShowWrap ?? (directShowWrap = CreateDirectShowWrapper()); }
+        }
+
+        /// <summary>
+        /// Opens the input mixer of the capture card, keeps its settings to restore them when the
+        /// graph is done, and prepares it to record (SetupInputMixerToCapture selects the input).
+        /// </summary>
+        protected MixerControl.MixerInputReference GetInputMixer(DSDevice captureDevice)
+        {
+            MixerControl.MixerInputReference mixer = MixerControl.OpenInputMixer(captureDevice);
+            MixerControl.SaveInputMixerStatus(mixer);
+            MixerControl.PrepareInputMixerToCapture(mixer);
+            return mixer;
         }
 
         /// <summary>
@@ -309,6 +363,12 @@ namespace BriteMex.SoundUtility
                 MixerControl.CloseOutputMixer(outputMixer);
                 outputMixer = null;
             }
+            if (inputMixer != null)
+            {
+                MixerControl.RestoreInputMixerStatus(inputMixer);
+                MixerControl.CloseInputMixer(inputMixer);
+                inputMixer = null;
+            }
             base.Dispose();
             SafeRelease(renderFilter);
             renderFilter = null;
@@ -324,13 +384,12 @@ namespace BriteMex.SoundUtility
 
         private void ApplyVolume()
         {
-            var basicAudio = graphBuilder as IBasicAudio;
             if (basicAudio == null)
                 return;
             int volume, balance;
             VolumeWithBalance(currentVolume, out volume, out balance);
-            basicAudio.put_Volume(mute ? Silence : volume);
-            basicAudio.put_Balance(balance);
+            basicAudio.Volume = mute ? Silence : volume;
+            basicAudio.Balance = balance;
         }
 
         private sealed class GraphWaveFormat : IWaveFormat

@@ -35,6 +35,11 @@ namespace BriteMex.SoundUtility
         // Names 512 SoundControl uses.
         FrontLeft = SPEAKER_FRONT_LEFT,
         FrontRight = SPEAKER_FRONT_RIGHT,
+        Center = SPEAKER_FRONT_CENTER,
+        RearLeft = SPEAKER_BACK_LEFT,
+        RearRight = SPEAKER_BACK_RIGHT,
+        SideLeft = SPEAKER_SIDE_LEFT,
+        SideRight = SPEAKER_SIDE_RIGHT,
         // Names 387 AuricalHit uses (oae-hit).
         Left = SPEAKER_FRONT_LEFT,
         Right = SPEAKER_FRONT_RIGHT
@@ -57,6 +62,7 @@ namespace BriteMex.SoundUtility
     {
         private string friendlyNameExtended;
         private string friendlyName;
+        private OutputChannelIndex outputChannelIndex;
 
         /// <summary>A sound card known by its definition, not found by enumeration (no endpoint).</summary>
         protected DSDevice()
@@ -133,21 +139,32 @@ namespace BriteMex.SoundUtility
         /// <summary>
         /// The position of each available speaker in the card's interleaved output: channels are
         /// ordered by their bit in the channel mask, so on a 5.1 card (FL, FR, FC, LFE, BL, BR)
-        /// the back left speaker is output channel 4.
+        /// the back left speaker is output channel 4. A card whose outputs are wired otherwise
+        /// (512 SoundControl's headset entries) has its own positions set with SetChannelIndex.
         /// </summary>
-        public IDictionary<SpeakerChannels, int> OutputChannelIndex
+        public OutputChannelIndex OutputChannelIndex
         {
-            get
-            {
-                var index = new Dictionary<SpeakerChannels, int>();
-                int next = 0;
-                foreach (SpeakerChannels speaker in Enum.GetValues(typeof(SpeakerChannels)))
-                {
-                    if (speaker != SpeakerChannels.None && (AvailableSpeakerChannels & speaker) == speaker && !index.ContainsKey(speaker))
-                        index[speaker] = next++;
-                }
-                return index;
-            }
+            get { return outputChannelIndex ?? (outputChannelIndex = new OutputChannelIndex(this)); }
+        }
+
+        /// <summary>Whether the card's hardware must be switched on before it plays.</summary>
+        public bool PowerOnRequired { get; set; }
+
+        /// <summary>The card's position in the enumerated device list.</summary>
+        public int Index { get; set; }
+
+        /// <summary>The input pin of the capture filter that records (line in, microphone ...).</summary>
+        public int CapturePinIndex { get; set; }
+
+        /// <summary>
+        /// A copy of this entry, for one more use of the same card: its channels, names, type and
+        /// set output positions can then be changed without touching this one.
+        /// </summary>
+        public DSDevice Clone()
+        {
+            DSDevice clone = (DSDevice)MemberwiseClone();
+            clone.outputChannelIndex = outputChannelIndex == null ? null : outputChannelIndex.CopyFor(clone);
+            return clone;
         }
 
         /// <summary>
@@ -183,6 +200,22 @@ namespace BriteMex.SoundUtility
         {
             return DeviceVista.GetRenderDevices();
         }
+
+        /// <summary>
+        /// The playback endpoints as wave-out renderers (the DirectShow audio renderer category).
+        /// </summary>
+        public static List<DSDevice> GetWaveOutRenderDevices()
+        {
+            List<DSDevice> devices = DeviceVista.GetRenderDevices();
+            foreach (DSDevice device in devices)
+            {
+                device.FilterCategory = AudioRendererCategory;
+            }
+            return devices;
+        }
+
+        /// <summary>CLSID_AudioRendererCategory, where DirectShow lists the wave-out renderers.</summary>
+        private static readonly Guid AudioRendererCategory = new Guid("E0F158E1-CB04-11D0-BD4E-00A0C911CE86");
 
         public static List<DSDevice> EnumerateCaptureDevices()
         {
@@ -258,6 +291,68 @@ namespace BriteMex.SoundUtility
             if (exact && a.MmDevice != null && b.MmDevice != null)
                 return a.MmDevice.Id == b.MmDevice.Id;
             return true;
+        }
+    }
+
+    /// <summary>
+    /// Which output of a sound card each speaker plays on: by the speaker's bit in the card's
+    /// channel mask, unless a position was set for it.
+    /// </summary>
+    public class OutputChannelIndex
+    {
+        private readonly DSDevice device;
+        private readonly Dictionary<SpeakerChannels, int> assigned = new Dictionary<SpeakerChannels, int>();
+
+        public OutputChannelIndex(DSDevice device)
+        {
+            this.device = device;
+        }
+
+        public int this[SpeakerChannels channel]
+        {
+            get
+            {
+                int index;
+                if (assigned.TryGetValue(channel, out index))
+                    return index;
+                return ByMaskBit()[channel];
+            }
+        }
+
+        /// <summary>How many speakers have an output.</summary>
+        public int Count
+        {
+            get
+            {
+                var channels = new HashSet<SpeakerChannels>(ByMaskBit().Keys);
+                channels.UnionWith(assigned.Keys);
+                return channels.Count;
+            }
+        }
+
+        public void SetChannelIndex(SpeakerChannels channel, int index)
+        {
+            assigned[channel] = index;
+        }
+
+        internal OutputChannelIndex CopyFor(DSDevice other)
+        {
+            var copy = new OutputChannelIndex(other);
+            foreach (var pair in assigned)
+                copy.assigned[pair.Key] = pair.Value;
+            return copy;
+        }
+
+        private Dictionary<SpeakerChannels, int> ByMaskBit()
+        {
+            var index = new Dictionary<SpeakerChannels, int>();
+            int next = 0;
+            foreach (SpeakerChannels speaker in Enum.GetValues(typeof(SpeakerChannels)))
+            {
+                if (speaker != SpeakerChannels.None && (device.AvailableSpeakerChannels & speaker) == speaker && !index.ContainsKey(speaker))
+                    index[speaker] = next++;
+            }
+            return index;
         }
     }
 
