@@ -2246,6 +2246,12 @@ namespace BriteMex.Plugin
         LeftOnly = Left,
         RightOnly = Right,
         LeftRight = Left_and_Right,
+        // Names the vsm service interface (180 DataHandler) uses.
+        EarLeft = Left,
+        EarRight = Right,
+        EarBoth = Both,
+        EarNone = None,
+        NoEar = None,
         // aud-logic: names 423 uses (other version)
         All = 12288, Unchanged = 12289, Unknown = Undefined,
         // aud-ui: names the audio device (421) uses
