@@ -305,6 +305,8 @@ namespace NorsaVel.NoahDataTypeCodes
         // (423 writes and reads its audiogram actions under these names; codes stay below the instance bits)
         AudioGram = Audiogram, AudiometricData = Audiogram, BekesyAndToneCurves = Audiogram, FreeFieldAudiogram = Audiogram, NoahAction = DataCollectorId_SessionComment+1,
         // names the vsm state store (509) uses (area vsm)
-        None = Illegal
+        None = Illegal,
+        // names the vsm data handler (180) uses: its audiogram (format 200) and the speech mapping of each ear
+        ExcincInputAndOutput = Audiogram, FftUncalibrated = SpeechMappingLeft, FftCalibrated = SpeechMappingRight
     }
 }
