@@ -16,6 +16,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         ReceivedData,
         TransferData,
         ConvertToInvisible,
+        // operations the vsm data handler (180) sends once for both ears
+        SetLegendText = 24576,
+        SetAudiogramLevelOffset = 24577,
         Changed = SetPoint,
         Remove = DeletePoint,
         // names the vsm audiogram data (521) uses

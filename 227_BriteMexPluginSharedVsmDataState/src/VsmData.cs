@@ -98,7 +98,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
     public enum MeasurementType
     {
         SpeechMapping,
-        Occlusion 
+        Occlusion,
+        // the name the vsm data handler (180) uses for speech mapping, a long-time average spectrum
+        LongTimeAverage = SpeechMapping
     }
 
     public interface ICurveLegend
