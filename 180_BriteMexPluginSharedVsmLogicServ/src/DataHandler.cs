@@ -122,7 +122,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface
             if (!useExistingData)
             {
                 vsmData.RemoveAllCurves(MeasurementType.LongTimeAverage, ear);
-                vsmData.RemoveAllCurves(MeasurementType.Snapshot, ear);
+                // Snapshots are kept with the speech mapping curves; the other type is occlusion.
+                vsmData.RemoveAllCurves(MeasurementType.Occlusion, ear);
             }
             else
                 vsmData.AddTimeStampToLegendTexts(ear);

@@ -8,7 +8,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface
     /// </summary>
     internal class LocalGetActionInfoNotification : GetActionInfoNotification
     {
-        private ActionVerificationStatus _status = null;
+        private ActionVerificationStatus _status;
 
         #region värdetyper
 
