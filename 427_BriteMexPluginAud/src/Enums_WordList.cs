@@ -57,7 +57,7 @@ namespace BriteMex.Plugin.Aud
         // names the speech views use
         Points = 2,
         // names of the version 424 uses
-        Items = 12288, Phonemes = 12289
+        Items = WordScoring, Phonemes = PhonemeScoring
     }
 
     /// <summary>Allows the user to select score options on the WordListSpirit2</summary>
