@@ -107,18 +107,6 @@ namespace BriteMex.Plugin.Aud.Logic
             this.Configuration.GeneralViewOptions.IdentifiedOptionChanged += this.GeneralViewOptions_IdentifiedOptionsChanged;
             this.Configuration.RuntimeState.LinkInstalled = IsLinkInstalled();
             FunctionLicense.LicensingChanged += FunctionLicense_LicensingChanged;
-            // The installation's required-measurement configurations are what the evaluation picks
-            // the active one from; the loader is registered in the DI container.
-            try
-            {
-                var requiredMeasurementsLoader = DiContainerClass.Instance.TryResolve<IRequiredMeasurementsLoader>();
-                if (requiredMeasurementsLoader != null)
-                    this.Configuration.GeneralViewOptions.AvailableRequiredMeasurementConfigs = requiredMeasurementsLoader.GetRequiredMeasurements();
-            }
-            catch (IOException ex)
-            {
-                OdsTrace.Instance.WriteWarning("AudService: no required-measurement configurations: " + ex.Message);
-            }
             RmeService = new RequiredMeasurementsEvaluationService(this.Configuration);
         }
 

@@ -248,7 +248,7 @@ namespace BriteMex.Plugin.Aud.Logic
             if (audiometer != null && audiometer.Connected)
             {
                 IConfiguration config = AudService.Instance.Configuration;
-                var measSettings = new MeasurementSettings();
+                var measSettings = new MeasurementSettings(false);
                 MeasurementSettingsHelper.SetDeviceResetScoreCounter(measSettings,
                                                                      config.SpeechMeasurementSettings.WordCounterMode,
                                                                      (short)config.SpeechMeasurementSettings.TotalWordCount,
@@ -265,7 +265,7 @@ namespace BriteMex.Plugin.Aud.Logic
             {
                 return;
             }
-            var measSettings = new MeasurementSettings();
+            var measSettings = new MeasurementSettings(false);
             MeasurementSettingsHelper.SetDeviceUpdateScoreCounter(measSettings,
                                                                   (short)_correctLines, (short)_scoredLines,
                                                                   (short)_correctPhonemes, (short)_scoredPhonemes,

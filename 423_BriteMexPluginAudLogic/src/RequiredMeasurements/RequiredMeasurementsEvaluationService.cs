@@ -57,6 +57,22 @@ namespace BriteMex.Plugin.Aud.Logic.RequiredMeasurements
             // initialized. GetCommonEvaluationPluginConfiguration then does not retry.
             audDataRequirementsInitialized = true;
 
+            // The installation's configurations, which the active one is picked from, come from the
+            // DI loader the first time they are needed.
+            if (Configuration.GeneralViewOptions.AvailableRequiredMeasurementConfigs.Count == 0)
+            {
+                try
+                {
+                    var loader = DiContainerClass.Instance.TryResolve<IRequiredMeasurementsLoader>();
+                    if (loader != null)
+                        Configuration.GeneralViewOptions.AvailableRequiredMeasurementConfigs = loader.GetRequiredMeasurements();
+                }
+                catch (IOException ex)
+                {
+                    BriteMex.Diagnostics.OdsTrace.Instance.WriteWarning("RequiredMeasurementsEvaluationService: no required-measurement configurations: " + ex.Message);
+                }
+            }
+
             // clone the needed requirements
             AudDataRequirements retVal = null;
             // The active config name is matched case-insensitively against the available configs.
