@@ -2011,7 +2011,7 @@ namespace BriteMex.Plugin.Aud.Logic
         }
 
         private string _currentClientId;
-        private Client _client;
+        private Client _client = Client.Empty;
 
         /// <summary>
         /// Checks to see if the device is connected and a real device, and can it be controlled (the audiometer core will let you)
