@@ -75,7 +75,7 @@ namespace BriteMex.Plugin.Aud.Logic {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Cannot save action. The measurement {0} - {1} - {2} is not of type &apos;Audiogram&apos; (found [{3}]).
+        ///   Looks up a localized string similar to Audiogram.
         /// </summary>
         internal static string AudiogramDataType {
             get {
@@ -418,7 +418,7 @@ namespace BriteMex.Plugin.Aud.Logic {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to NOAH. DataConnection = [{0},{1}], Client = [{2},{3}], Session = [{4},{5}], Patient = [{6},{7}], Case = [{8},{9}], Fit = [{10},{11}], Visit = [{12},{13}], employee = [{14},{15}], recipient = [{16},{17}],  audiometer = [{18},{19}]{20}.
+        ///   Looks up a localized string similar to {0} {1}.
         /// </summary>
         internal static string NOAHDescriptionFormatString {
             get {
