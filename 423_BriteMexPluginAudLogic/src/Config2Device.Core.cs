@@ -101,6 +101,11 @@ namespace BriteMex.Plugin.Aud.Logic
         /// <summary>Settings the audiometer changed itself (keys, its own screen) are taken into the configuration.</summary>
         private void deviceManager_MeasurementSettingsChanged(object sender, MeasurementSettingsEventArgs e)
         {
+            // With no test screen (AllTests) the audiometer is switched off and its settings belong
+            // to no test's configuration.
+            if (_activeTm == TM.AllTests)
+                return;
+
             ConfigFromMeasCond(e.Full, e.Delta, _activeTm, _deviceManager.DeviceCapabilities);
         }
     }
