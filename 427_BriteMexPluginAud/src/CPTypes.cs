@@ -209,6 +209,8 @@ namespace BriteMex.Plugin.Aud
         AC33 = 12288, AC40 = 12289, DGAudioMouse2 = 12290, SKSlush = 12291,
         // aud-logic: names 423 uses (other version)
         AI_12CE = 12292, AI_61B = 12293, AccuScreen = 12294, Aud100 = 12295, Aud100A = 12296, Aud200 = 12297, Aurical = 12298, AuricalOld = 12299, Capella = 12300, Imp = 12301, Infinity = 12302, Jaltatec_MADSystem = 12303, Maestro = 12304, Mobile = 12305, Mobile_Ace = 12306, None = 12307, SystemONE = 12308, Tympanometer = 12309, Tympanometer2 = 12310, Tympanometer3 = 12311, Ultra = 12312, Unknown = 12313,
+        // aud-logic: name the logic's test support (095) uses
+        Classic1000 = 12314,
         // aud-ui: names the audiometer driver (413) uses
         Dual = 20480,
         Equinox = 20481,

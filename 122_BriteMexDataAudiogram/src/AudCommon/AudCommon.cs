@@ -615,6 +615,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TSpeechMeasurementTypeRESERVED2 = 16385,
         // aud-logic: names 423 uses (other version)
         AdaptiveSitology = 16386, CustomSpeechAudiometry = 16387, HINT_25ipWWW = 16388, Live = 16389, None = 16390, OnlineSpeechList = 16391, Recording = 16392, S2_13Percent = 16393, S3_23Percent = 16394, S4_36Percent = 16395, SRT2 = 16396, Sisi = 16397, SpeechAudiometry = 16398, SpeechInNoise_SRT = 16399, SrtNoise = 16400, Standard = 16401, UC = 16402,
+        // aud-logic: name the logic's test support (095) uses (connected speech test)
+        CST = 16403,
 		// aud-ui: names the audiometer driver (413) uses
 		FreeField = 20480,
         // aud-logic: names 423 uses (other version)
