@@ -7,6 +7,7 @@ using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Drivers;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud.Data;
+using BriteMex.Data.License;
 
 namespace BriteMex.Plugin.Aud.Logic
 {

@@ -1,4 +1,3 @@
-using BriteMex.Plugin.Aud.Logic.NotificationHandlers;
 
 namespace BriteMex.Plugin.Aud.Logic
 {
