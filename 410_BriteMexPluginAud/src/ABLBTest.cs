@@ -11,7 +11,7 @@ namespace BriteMex.Plugin.Aud
     /// </summary>
     [CLSCompliant(false)]
     [ToolboxBitmap(typeof(SpeechAudiogram), "res.ABLB.png")]
-    [PluginMeta(typeof (ResourceStrings), "ABLBTest", "ABLBTestDescription")]
+    [PluginMeta(typeof (ResourceStrings), "ABLBTest", "ABLBTestDescription", null, "")]
     public class ABLBTest : TestModalityBase
     {
         /// <summary>

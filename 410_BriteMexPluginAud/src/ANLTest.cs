@@ -8,7 +8,7 @@ namespace BriteMex.Plugin.Aud
     /// <summary>
     /// Implements ANL modality.
     /// </summary>
-    [PluginMeta(typeof (ResourceStrings), "ANLTest", "ANLTestDescription")]
+    [PluginMeta(typeof (ResourceStrings), "ANLTest", "ANLTestDescription", null, "")]
     [ToolboxBitmap(typeof(ANLTest), "res.navigator-quickSIN.png")]
     internal class ANLTest : TestModalityBase
     {

@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Aud
   [CLSCompliant(false)]
   [ToolboxBitmapAttribute(typeof(AudPlugin), "res.AudPlugin.ico")]
   [PluginMeta(typeof(ResourceStrings), "AudPlugin", "AudPluginDescription", new[] { "Audiometry" }, "Aud")]
-  public sealed class AudPlugin : Component, IPluginEx, IPlugin, IConfigurable, IViewOptions, IMeasurementSettings, IGeneralConfiguration, IDeviceInfoEx, IEvaluateMeasurements, IDiDependent
+  public sealed class AudPlugin : Component, IPluginEx, IPlugin, IConfigurable, IViewOptions, BriteMex.Plugin.IMeasurementSettings, IGeneralConfiguration, IDeviceInfoEx, IEvaluateMeasurements, IDiDependent
   {
     internal static System.ComponentModel.Container MyContainer { get; private set; }
 
@@ -143,29 +143,29 @@ namespace BriteMex.Plugin.Aud
     {
       switch (tm)
       {
-        case TM.tmAudiogram:
+        case TM.Tone:
           return typeof(ToneAudiogram);
-        case TM.tmSpeechAudiogram:
+        case TM.Speech:
           return typeof(SpeechAudiogram);
-        case TM.tmABLB:
+        case TM.ABLB:
           return typeof(ABLBTest);
-        case TM.tmSISI:
+        case TM.SISI:
           return typeof(SISITest);
-        case TM.tmMLD:
+        case TM.MLD:
           return typeof(MLDTest);
-        case TM.tmDLI:
+        case TM.DLI:
           return typeof(DLITest);
-        case TM.tmQuickSIN:
+        case TM.QuickSIN:
           return typeof(QuickSINTest);
-        case TM.tmLipRead:
+        case TM.LipRead:
           return typeof(LipReadTest);
-        case TM.tmBekesy:
+        case TM.Bekesy:
           return typeof(BekesyTest);
-        case TM.tmLoudnessScaling:
+        case TM.LoudnessScaling:
           return typeof(LoudnessScalingTest);
-        case TM.tmANL:
+        case TM.ANL:
           return typeof(ANLTest);
-        case TM.tmUndefined:
+        case TM.Undefined:
           return null;
         default:
           return null;
@@ -213,7 +213,7 @@ namespace BriteMex.Plugin.Aud
       {
         if (Service.ActiveTestModality != null)
         {
-          if (Service.ActiveTestModality.TestModality != TM.tmNone)
+          if (Service.ActiveTestModality.TestModality != TM.None)
           {
             OdsTrace.Instance.WriteVerbose("RefreshTM. ActiveTM = " + Service.ActiveTestModality.GetType());
             var notification = new RequestTestmodalityChangeNotification(Service.ActiveTestModality.GetType().ToString());
@@ -358,67 +358,67 @@ namespace BriteMex.Plugin.Aud
       // checked or set.
       switch (Service.ActiveTestModality.TestModality)
       {
-        case TM.tmNone:
-        case TM.tmAudiogram:
-        case TM.tmSpeechAudiogram:
-        case TM.tmSISI:
-        case TM.tmMLD:
-        case TM.tmDLI:
+        case TM.None:
+        case TM.Tone:
+        case TM.Speech:
+        case TM.SISI:
+        case TM.MLD:
+        case TM.DLI:
           return !SameAsOld(newTmType);
-        case TM.tmQuickSIN:
+        case TM.QuickSIN:
           if (measSettingsChanged && IsSpeech(newTmType)) // because we don't care about measSetting changes regarding speech test
           {
             return false;
           }
           return !SameAsOld(newTmType);
-        case TM.tmANL:
+        case TM.ANL:
           if (measSettingsChanged && IsSpeech(newTmType)) // because we don't care about measSetting changes regarding speech test
           {
             return false;
           }
           return !SameAsOld(newTmType);
-        case TM.tmLipRead:
+        case TM.LipRead:
           if (measSettingsChanged && IsSpeech(newTmType)) // because we don't care about measSetting changes regarding speech test
           {
             return false;
           }
           return !SameAsOld(newTmType);
-        case TM.tmBekesy:
+        case TM.Bekesy:
           if (measSettingsChanged && IsTone(newTmType)) // because we don't care about measSetting changes regarding ntone test
           {
             return false;
           }
           return !SameAsOld(newTmType);
 
-        case TM.tmABLB: // because we don't care about measSetting changes regarding ABLB test
+        case TM.ABLB: // because we don't care about measSetting changes regarding ABLB test
           if (measSettingsChanged && IsTone(newTmType))
           {
             return false;
           }
           return !SameAsOld(newTmType);
 
-        case TM.tmNPure1Krampen:
+        case TM.NPure1Krampen:
           if (measSettingsChanged && IsTone(newTmType)) // because we don't care about measSetting changes regarding npure test
           {
             return false;
           }
           return !SameAsOld(newTmType);
 
-        case TM.tmTinnitus:
+        case TM.Tinnitus:
           if (measSettingsChanged && IsTone(newTmType)) // because we don't care about measSetting changes regarding RI test
           {
             return false;
           }
           return !SameAsOld(newTmType);
 
-        case TM.tmLoudnessScaling:
+        case TM.LoudnessScaling:
           if (measSettingsChanged && IsTone(newTmType)) // because we don't care about measSetting changes regarding loudness scaling test
           {
             return false;
           }
           return !SameAsOld(newTmType);
         // An undefined active modality is never switched away from.
-        case TM.tmUndefined:
+        case TM.Undefined:
           return false;
         default:
           return !SameAsOld(newTmType);
@@ -901,11 +901,11 @@ namespace BriteMex.Plugin.Aud
       // new tests must be listed.
       switch (Service.ActiveTestModality.TestModality)
       {
-        case TM.tmSpeechAudiogram:
+        case TM.Speech:
           StopSpeech(GetComponent<UI.SpeechProcess>());
           break;
 
-        case TM.tmSISI:
+        case TM.SISI:
           UI.SISIProcess sp = GetComponent<UI.SISIProcess>();
           if (sp != null)
           {
@@ -913,7 +913,7 @@ namespace BriteMex.Plugin.Aud
           }
           break;
 
-        case TM.tmDLI:
+        case TM.DLI:
           UI.DLIProcess dp = GetComponent<UI.DLIProcess>();
           if (dp != null)
           {
@@ -921,7 +921,7 @@ namespace BriteMex.Plugin.Aud
           }
           break;
 
-        case TM.tmQuickSIN:
+        case TM.QuickSIN:
           UI.QuickSINProcess qs = GetComponent<UI.QuickSINProcess>();
           if (qs != null)
           {
@@ -929,7 +929,7 @@ namespace BriteMex.Plugin.Aud
           }
           break;
 
-        case TM.tmLipRead:
+        case TM.LipRead:
           UI.LipReadProcess lp = GetComponent<UI.LipReadProcess>();
           if (lp != null)
           {
@@ -937,25 +937,25 @@ namespace BriteMex.Plugin.Aud
           }
           break;
 
-        case TM.tmBekesy:
+        case TM.Bekesy:
           if (Service.BekesyTestHandler.IsTestRunning)
           {
             Service.BekesyTestHandler.AbortTest();
           }
           break;
 
-        case TM.tmLoudnessScaling:
+        case TM.LoudnessScaling:
           Logic.LoudnessScalingTestHandler.Instance.StopTest(false);
           break;
 
-        case TM.tmNone:
-        case TM.tmAudiogram:
-        case TM.tmABLB:
-        case TM.tmMLD:
-        case TM.tmTinnitus:
-        case TM.tmANL:
-        case TM.tmNPure1Krampen:
-        case TM.tmUndefined:
+        case TM.None:
+        case TM.Tone:
+        case TM.ABLB:
+        case TM.MLD:
+        case TM.Tinnitus:
+        case TM.ANL:
+        case TM.NPure1Krampen:
+        case TM.Undefined:
           break;
 
         default:

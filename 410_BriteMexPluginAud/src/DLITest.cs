@@ -5,7 +5,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.DLITest),
-                nameof(ResourceStrings.DLITestDescription))]
+                nameof(ResourceStrings.DLITestDescription), null, "")]
     [ToolboxBitmap(typeof(ToneAudiogram), "res.DLI.PNG")]
     [SuppressMessage("Microsoft.Usage", "CA2237:MarkISerializableTypesWithSerializable", Justification = "Serialization is done by the PluginHandler")]
     [CLSCompliant(false)]

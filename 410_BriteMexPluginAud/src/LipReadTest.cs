@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.LipReadTest),
-        nameof(ResourceStrings.LipReadTestDescription))]
+        nameof(ResourceStrings.LipReadTestDescription), null, "")]
     [ToolboxBitmap(typeof(LipReadTest), "res.navigator-lipRead.png")]
     internal class LipReadTest : TestModalityBase {
 

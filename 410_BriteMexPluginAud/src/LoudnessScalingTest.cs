@@ -8,7 +8,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.LoudnessScalingTest),
-                nameof(ResourceStrings.LoudnessScalingTestDescription))]
+                nameof(ResourceStrings.LoudnessScalingTestDescription), null, "")]
     [ToolboxBitmap(typeof(LoudnessScalingTest), "res.LoudnessScaling.png")]
     internal class LoudnessScalingTest : TestModalityBase, IPluginDataHandling {
 

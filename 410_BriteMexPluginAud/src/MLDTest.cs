@@ -5,7 +5,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.MLDTest), 
-        nameof(ResourceStrings.MLDTestDescription))]
+        nameof(ResourceStrings.MLDTestDescription), null, "")]
     [ToolboxBitmap(typeof(ToneAudiogram), "res.MLD.png")]
     [SuppressMessage("Microsoft.Usage", "CA2237:MarkISerializableTypesWithSerializable", Justification = "Serialization is done by the PluginHandler")]
     [CLSCompliant(false)]

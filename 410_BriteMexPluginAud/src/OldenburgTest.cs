@@ -8,7 +8,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.OldenburgTest),
-                nameof(ResourceStrings.OldenburgTestDescription))]
+                nameof(ResourceStrings.OldenburgTestDescription), null, "")]
     [ToolboxBitmap(typeof(OldenburgTest), "res.navigator-oldenburg.png")]
     internal class OldenburgTest : TestModalityBase, IPluginDataHandling {
 

@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.PediatricTest),
-        nameof(ResourceStrings.PediatricTestDescription))]
+        nameof(ResourceStrings.PediatricTestDescription), null, "")]
     [ToolboxBitmap(typeof(PediatricTest), "res.navigator-pediatric.png")]
     internal class PediatricTest : TestModalityBase {
 

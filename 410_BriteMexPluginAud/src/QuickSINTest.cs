@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.QuickSINTest), 
-        nameof(ResourceStrings.QuickSINTestDescription))]
+        nameof(ResourceStrings.QuickSINTestDescription), null, "")]
     [ToolboxBitmap(typeof(SpeechAudiogram), "res.navigator-quickSIN.png")]
     internal class QuickSINTest : TestModalityBase {
         [ExcludeFromCodeCoverage]

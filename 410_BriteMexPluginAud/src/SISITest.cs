@@ -5,7 +5,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.SISITest),
-        nameof(ResourceStrings.SISITestDescription))]
+        nameof(ResourceStrings.SISITestDescription), null, "")]
     [ToolboxBitmap(typeof(SpeechAudiogram), "res.SISI.png")]
     [SuppressMessage("Microsoft.Usage", "CA2237:MarkISerializableTypesWithSerializable", Justification = "Serialization is done by the PluginHandler")]
     [CLSCompliant(false)]

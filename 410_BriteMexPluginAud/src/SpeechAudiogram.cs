@@ -5,7 +5,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.SpeechAudiogram),
-        nameof(ResourceStrings.SpeechAudiogramDescription))]
+        nameof(ResourceStrings.SpeechAudiogramDescription), null, "")]
     [ToolboxBitmap(typeof(SpeechAudiogram), "res.SpeechAudiogram.png")]
     [CLSCompliant(false)]
     public class SpeechAudiogram : TestModalityBase {

@@ -465,7 +465,7 @@ using BriteMex.Plugin.Aud.Data.Configuration;
             this.UpdateState(int.MinValue);
             // && binds tighter than ||, so Psycho always sends masking off on store, while
             // ToneAudiogram does so only when TurnMaskingOffOnStore is set.
-            if (this.Config.ToneMeasurementSettings.TurnMaskingOffOnStore && this.TestModality == TM.ToneAudiogram || this.TestModality == TM.Psycho)
+            if (this.Config.ToneMeasurementSettings.TurnMaskingOffOnStore && this.TestModality == TM.Tone || this.TestModality == TM.Psycho)
             {
               this.Process.ExecuteCommand(new CPCommandDescriptor(CPCommandID.R_Masking, false, VirtualChannel.CarhartLeft));
             }
@@ -605,7 +605,7 @@ using BriteMex.Plugin.Aud.Data.Configuration;
     {
       get
       {
-        return TM.ToneAudiogram;
+        return TM.Tone;
       }
     }
   }

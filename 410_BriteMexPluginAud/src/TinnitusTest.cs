@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.TinnitusTest),
-        nameof(ResourceStrings.TinnitusTestDescription))]
+        nameof(ResourceStrings.TinnitusTestDescription), null, "")]
     [ToolboxBitmap(typeof(TinnitusTest), "res.navigator-tinnitus.png")]
     internal class TinnitusTest : TestModalityBase {
 
