@@ -17,7 +17,6 @@ namespace BriteMex.Plugin.Aud
   using BriteMex.Plugin.Aud.Logic;
   using BriteMex.Plugin.Aud.Ui.Process;
   using BriteMex.Plugin.Aud.UI;
-  using UI.ConfigurationWizard;
   using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Data.Configuration;
   using BriteMex.Plugin.Aud.Logic.Services;
