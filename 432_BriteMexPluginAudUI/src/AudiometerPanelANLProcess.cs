@@ -40,7 +40,7 @@ namespace BriteMex.Plugin.Aud.UI
             // instead of showing a meaningless level.
             if (measurementSettings.SpeechPoint.Intensity2 == -32767)
             {
-                audiometerPanel.SetLabelText(Suite.LowLevelUtility.RightLeft.Right, string.Empty);
+                audiometerPanel.SetLabelText(BriteMex.LowLevelUtility.RightLeft.Right, string.Empty);
             }
         }
 

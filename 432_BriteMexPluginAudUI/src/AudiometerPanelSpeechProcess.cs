@@ -120,7 +120,7 @@ namespace BriteMex.Plugin.Aud.UI
             // 2 has no level.
             if (measurementSettings.SpeechPoint.Intensity2 == -32767)
             {
-                audiometerPanel.SetLabelText(Suite.LowLevelUtility.RightLeft.Right, string.Empty);
+                audiometerPanel.SetLabelText(BriteMex.LowLevelUtility.RightLeft.Right, string.Empty);
             }
         }
 

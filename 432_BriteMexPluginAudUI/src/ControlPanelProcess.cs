@@ -91,7 +91,7 @@ namespace BriteMex.Plugin.Aud.UI
             }
             catch (Exception ex)
             {
-                Suite.Diagnostics.ExceptionHandler.ShowExceptionDialog(ex, true);
+                BriteMex.Diagnostics.ExceptionHandler.ShowExceptionDialog(ex, true);
             }
         }
 

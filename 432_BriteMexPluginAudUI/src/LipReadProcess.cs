@@ -38,7 +38,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// Handles commands raised by the view. A failing command shows an exception dialog instead
         /// of propagating into the view's event source.
         /// </summary>
-        private void ExecuteCommand(object sender, Suite.Plugin.EventArgs<CPCommandDescriptor> e)
+        private void ExecuteCommand(object sender, BriteMex.Plugin.EventArgs<CPCommandDescriptor> e)
         {
             try
             {
@@ -124,14 +124,14 @@ namespace BriteMex.Plugin.Aud.UI
                 return;
             }
             // CP Command
-            Suite.Plugin.EventArgs<CPCommandDescriptor> eventArgs = (Suite.Plugin.EventArgs<CPCommandDescriptor>)e;
+            BriteMex.Plugin.EventArgs<CPCommandDescriptor> eventArgs = (BriteMex.Plugin.EventArgs<CPCommandDescriptor>)e;
             ProcessCpCommand(eventArgs.Value.CommandID);
         }
 
         private bool ShouldWeProcessCommand(EventArgs e)
         {
             var isCommandsEventArgs = e is CommandEventArgs;
-            var isCpCommandEventArgs = e is Suite.Plugin.EventArgs<CPCommandDescriptor>;
+            var isCpCommandEventArgs = e is BriteMex.Plugin.EventArgs<CPCommandDescriptor>;
 
             if (isCommandsEventArgs)
             {
@@ -142,7 +142,7 @@ namespace BriteMex.Plugin.Aud.UI
             if (isCpCommandEventArgs)
             {
                 // This is a control panel command
-                return ((Suite.Plugin.EventArgs<CPCommandDescriptor>)e).Value.CommandID.IsLipReadCommand();
+                return ((BriteMex.Plugin.EventArgs<CPCommandDescriptor>)e).Value.CommandID.IsLipReadCommand();
 
             }
             return false;
@@ -334,7 +334,7 @@ namespace BriteMex.Plugin.Aud.UI
             Process_Command(this, cea);
         }
 
-        private void ChangeMeasurementSettings(object sender, Suite.Plugin.EventArgs<LowLevelUtility.RightLeftUpDown> e)
+        private void ChangeMeasurementSettings(object sender, BriteMex.Plugin.EventArgs<LowLevelUtility.RightLeftUpDown> e)
         {
             // Arrow mapping depends on the configured arrow-key choice and on whether the stimulus
             // is placed to the left.

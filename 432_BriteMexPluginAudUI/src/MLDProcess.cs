@@ -85,7 +85,7 @@ namespace BriteMex.Plugin.Aud.UI
             audiometerPanel.Stimulus(Configuration, e.SoundStatus1, e.SoundStatus2);
         }
 
-	    protected override void Service_ActiveTestModalityChanged(object sender, Suite.Plugin.EventArgs<string> e)
+	    protected override void Service_ActiveTestModalityChanged(object sender, BriteMex.Plugin.EventArgs<string> e)
 		{
 			// Only the exact modality name "MLDTest" activates this process; any other value
 			// deactivates it.

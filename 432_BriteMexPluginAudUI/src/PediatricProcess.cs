@@ -46,7 +46,7 @@ namespace BriteMex.Plugin.Aud.UI
             base.CreateCommands();
         }
 
-        protected override void Service_ActiveTestModalityChanged(object sender, Suite.Plugin.EventArgs<string> e)
+        protected override void Service_ActiveTestModalityChanged(object sender, BriteMex.Plugin.EventArgs<string> e)
         {
             // Only the exact modality name "PediatricTest" activates this process.
             ActivateTM(e.Value == "PediatricTest");

@@ -102,7 +102,7 @@ namespace BriteMex.Plugin.Aud.UI
                 DerivedTestModalityUI.UpdateControl(e.Full, e.Delta);
         }
 
-        protected override void Audiometer_SoundStatusChanged(object sender, SoundStatusEventArgs e)
+        protected override void Audiometer_SoundStatusChanged(object sender, Data.SoundStatusEventArgs e)
         {
             // Uses audiometerPanelProcess without a null check, so it relies on ActivateTM having
             // run first.

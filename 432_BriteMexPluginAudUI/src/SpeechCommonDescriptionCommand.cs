@@ -2,9 +2,13 @@ using BriteMex.Plugin.Aud.Logic;
 
 namespace BriteMex.Plugin.Aud.UI {
     /// <summary>
-    /// Adds no behaviour of its own, so Execute is whatever ServiceCommandEx supplies.
+    /// Stores the description of a speech row that the speech table sends as the Tag.
     /// </summary>
     class SpeechCommonDescriptionCommand : ServiceCommandEx {
         public SpeechCommonDescriptionCommand(AudService service) : base(service) { }
+
+        public override void Execute() {
+            service.ModifyData((ISpeechDescriptionChange) Tag);
+        }
     }
 }

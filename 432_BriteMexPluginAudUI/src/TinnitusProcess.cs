@@ -57,7 +57,7 @@ namespace BriteMex.Plugin.Aud.UI
             audiometerPanelProcess.Stimulus(Configuration, e.SoundStatus1, e.SoundStatus2);
         }
 
-        protected internal override void Audiometer_PatientResponse(object sender, PatientResponseEventArgs e)
+        protected internal override void Audiometer_PatientResponse(object sender, Data.PatientResponseEventArgs e)
         {
             base.Audiometer_PatientResponse(sender, e);
             if (audiometerPanelProcess == null) return;
