@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.UI.ProcessTypes;
-using BriteMex.Plugin.Aud.Types;
 
 namespace BriteMex.Plugin.Aud
 {

@@ -1,7 +1,5 @@
 using System.Drawing;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.UI.ProcessTypes;
-using BriteMex.Plugin.Aud.Types;
 
 namespace BriteMex.Plugin.Aud
 {

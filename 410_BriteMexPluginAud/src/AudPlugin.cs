@@ -1105,7 +1105,7 @@ namespace BriteMex.Plugin.Aud
 
     private const string audDataTypes = "AudDataType.";
 
-    private static void TrackAudData(LowLevelUtility.IPluginMeasurementData measurementData, NoahAction noahAction)
+    private static void TrackAudData(IPluginMeasurementData measurementData, NoahAction noahAction)
     {
       var aud = measurementData as Logic.IAudioMeasurement;
       if (aud != null)

@@ -1,7 +1,6 @@
 using IxbeVel.MeasurementMetaData.Interface;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.Process;
 using NorsaVel.NoahDataTypeCodes;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;

@@ -8,23 +8,12 @@ namespace BriteMex.Plugin.Aud
   using System.Runtime.Remoting;
   using System.Windows.Forms;
   using BriteMex.Data.Audiogram.AudCommon;
-  using BriteMex.Data.DataCommon;
-  using BriteMex.Data.PatientInfo;
-  using BriteMex.Data.Settings.Audiogram;
-  using BriteMex.Drivers.Port;
   using BriteMex.LowLevelUtility;
   using BriteMex.Plugin.Aud.Data;
   using BriteMex.Plugin.Aud.Logic;
-  using BriteMex.Plugin.Aud.Ui.Process;
   using BriteMex.Plugin.Aud.UI;
   using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Data.Configuration;
-  using BriteMex.Plugin.Aud.Logic.Services;
-  using BriteMex.Plugin.Aud.Logic.ServiceTypes;
-  using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
-  using BriteMex.Plugin.Aud.Logic.DeviceManagerTypes;
-  using BriteMex.Plugin.Aud.UI.ProcessTypes;
-  using Jalvetro.LoudnessScaling.DataUtil;
 
   [TypeDescriptionProvider(typeof(AbstractControlDescriptionProvider<TestModalityBase, Component>))]
   public abstract class TestModalityBase : Component,
