@@ -3,7 +3,6 @@ using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.UI.ANL;
-using BriteMex.Plugin.Aud.Logic.ANL;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -1,14 +1,12 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
-using ValdaVan.Modules.Common.EmfSymbols.Interface;
 using BriteMex.Data.Audiogram;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Data.Audiogram.Aud200_5;
 using BriteMex.License;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.Services;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.RequiredMeasurements;
 

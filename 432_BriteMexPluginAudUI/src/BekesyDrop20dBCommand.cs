@@ -1,4 +1,3 @@
-using BriteMex.Drivers.Device.Model.Interfaces;
 using BriteMex.Plugin.Aud.Logic;
 
 namespace BriteMex.Plugin.Aud.UI

@@ -1,7 +1,6 @@
 namespace BriteMex.Plugin.Aud.UI
 {
     using System.Reflection;
-    using Diagnostics;
 
     /// <summary>
     /// Stops whichever of connect or device scan is running; both may be cancelled.

@@ -4,7 +4,6 @@ using BriteMex.Data.Audiogram;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Utility.UiUtils;
 
 namespace BriteMex.Plugin.Aud.UI
 {

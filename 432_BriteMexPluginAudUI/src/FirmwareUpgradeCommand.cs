@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
 
 /* ============================================================================ */
 namespace BriteMex.Plugin.Aud.UI

@@ -3,11 +3,7 @@ using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
-using BriteMex.Plugin.Aud.Types;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Gui;
-using BriteMex.Plugin.Aud.Controller;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -1,9 +1,6 @@
 using System;
-using IxbeVel.ReportBuilder.EMF;
-using ValdaVan.Modules.Common.EmfSymbols.Base;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.RequiredMeasurements.Base;
 using BriteMex.Plugin.Aud.UI.Properties;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.LoundnessScaling;

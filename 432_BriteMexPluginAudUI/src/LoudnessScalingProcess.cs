@@ -1,6 +1,4 @@
 using System;
-using IxbeVel.ReportBuilder.EMF;
-using ValdaVan.Modules.Common.EmfSymbols.Base;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;

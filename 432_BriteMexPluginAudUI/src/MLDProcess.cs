@@ -3,19 +3,12 @@ using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.GuiTools;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.Services;
 using IxbeVel.MeasurementMetaData.Interface;
-using IxbeVel.ReportBuilder.ReportBuilder.Interface.Spi;
-using ValdaVan.Modules.Common.EmfSymbols.Interface;
 using BriteMex.Plugin.Aud.UI.Forms;
 using DeviceCapabilities = BriteMex.Plugin.Aud.Logic.DeviceCaps.DeviceCapabilities;
 using System;
-using BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Spi;
 using TM = BriteMex.Plugin.Aud.TM;
-using BriteMex.Plugin.Aud.Logic.DeviceManagerTypes;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Common;
-using BriteMex.Plugin.Aud.ReportData;
 using BriteMex.Plugin.Aud.UI.Audiogram;
 
 

@@ -1,6 +1,4 @@
-using IxbeVel.ReportBuilder.EMF;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.RequiredMeasurements.Base;
 using BriteMex.Plugin.Aud.UI.WpfControls.Oldenburg;
 
 namespace BriteMex.Plugin.Aud.UI 

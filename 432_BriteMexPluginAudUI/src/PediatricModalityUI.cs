@@ -9,7 +9,6 @@ using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.GuiTools;
 using BriteMex.License;
 using BriteMex.Diagnostics;
-using BriteMex.Plugin.Aud.Logic.DeviceCaps;
 
 namespace BriteMex.Plugin.Aud.UI
 {

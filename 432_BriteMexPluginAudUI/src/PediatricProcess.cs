@@ -11,8 +11,6 @@ using System.Windows;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Pediatric;
-using BriteMex.Plugin.Aud.Logic.DeviceCaps;
-using BriteMex.Plugin.Aud.VRA;
 
 namespace BriteMex.Plugin.Aud.UI
 {

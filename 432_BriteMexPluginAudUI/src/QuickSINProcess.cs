@@ -1,14 +1,10 @@
 using System;
-using BriteMex.Data;
 using BriteMex.Diagnostics;
 using BriteMex.License;
 using BriteMex.LowLevelUtility;
-using BriteMex.Plugin.Aud.ActionClasses;
-using BriteMex.Plugin.Aud.DataClasses;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.Properties;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.QuickSin;
-using BriteMex.Plugin.Aud.UiUtils;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -1,8 +1,5 @@
-using BriteMex.Plugin.Aud.ActionClasses;
 using BriteMex.Plugin.Aud.UI.Audiogram;
 using BriteMex.Plugin.Aud.UI.Properties;
-using BriteMex.Plugin.Aud.UiUtils;
-using BriteMex.Plugin.Aud.WpfControls.ControlPanels;
 using BriteMex.Data.Audiogram;
 
 namespace BriteMex.Plugin.Aud.UI

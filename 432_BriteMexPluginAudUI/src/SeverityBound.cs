@@ -1,4 +1,3 @@
-using BriteMex.Plugin.Aud.DataClasses;
 
 namespace BriteMex.Plugin.Aud.UI
 {

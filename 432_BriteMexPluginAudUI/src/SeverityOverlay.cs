@@ -3,9 +3,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Xml.Serialization;
-using BriteMex.Plugin.Aud.DataClasses;
-using BriteMex.Plugin.Aud.Markers;
-using BriteMex.Plugin.Aud.UiUtils;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using BriteMex.License.MeasurementCenter;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.Logic;
 

@@ -1,14 +1,8 @@
 using System;
-using BriteMex.Data;
 using BriteMex.LowLevelUtility;
-using BriteMex.Plugin.Aud.Calibration.CalibrationService;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Types;
-using BriteMex.Drivers.DeviceTypes;
-using BriteMex.Plugin.UiUtils;
-using BriteMex.Plugin.UiUtils.DeviceManager;
 using BriteMex.SoundUtility;
 
 namespace BriteMex.Plugin.Aud.UI

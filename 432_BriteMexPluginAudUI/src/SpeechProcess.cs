@@ -1,15 +1,11 @@
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Diagnostics;
-using BriteMex.Drivers.DeviceTypes;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.DeviceManagerTypes;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 using BriteMex.Plugin.Aud.UI.Forms;
 using BriteMex.Plugin.Aud.UI.UiUtils;
 using BriteMex.Plugin.Aud.UI.WpfControls;
-using BriteMex.Plugin.EmfSymbols.Interface;
 using BriteMex.SoundUtility;
 using System;
 using System.Linq;

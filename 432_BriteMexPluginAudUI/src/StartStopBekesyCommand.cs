@@ -1,7 +1,4 @@
 using System.Windows.Forms;
-using ValdaVan.Modules.Common.EmfSymbols.Interface;
-using BriteMex.Drivers.Device.Model.Interfaces;
-using BriteMex.License.MeasurementCenter;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.DiContainer;

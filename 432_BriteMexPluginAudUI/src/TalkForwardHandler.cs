@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using BriteMex.Data.Audiogram_100;
 using BriteMex.Diagnostics;
 using BriteMex.GuiTools;
 using BriteMex.Plugin.Aud.Data.Configuration;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Windows.Forms;
-using BriteMex.Data.Audiogram_100;
 using BriteMex.GuiTools;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Data.Audiogram;
@@ -11,7 +10,6 @@ using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud.UI.Audiogram;
-using BriteMex.Plugin.Aud.CalibrationServices;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -1,6 +1,5 @@
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Data.Console;
 using BriteMex.Plugin.Aud.Logic;
 
 namespace BriteMex.Plugin.Aud.UI

@@ -4,17 +4,13 @@ using System.Xml.XPath;
 using System.IO;
 
 using BriteMex.Diagnostics;
-using BriteMex.Plugin.Aud.Data.Audiogram;
-using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.Devices;
 using BriteMex.Utility;
 using BriteMex.Plugin.Aud.UI.Audiogram;
 using BriteMex.Plugin.Aud.UI.UiUtils;
 using BriteMex.Plugin.Aud.UI.WpfControls.InteractionSection;
 using BriteMex.Plugin.Aud.UI.ControlPanel;
-using BriteMex.Plugin.Aud.Data.ServiceSettingsTypes;
 using ReportTemplateSelectionForm = BriteMex.Plugin.Aud.UI.Forms.ReportTemplateSelectionForm;
 using BriteMex.Plugin.Aud.UI.Forms;
 using Aud200_2 = BriteMex.Data.Audiogram.Aud200_2;
