@@ -202,7 +202,7 @@ namespace BriteMex.Plugin.Aud.UI
             base.Dispose(disposing);
         }
 
-        protected internal override void Audiometer_PatientResponse(object sender, PatientResponseEventArgs e)
+        protected internal override void Audiometer_PatientResponse(object sender, Data.PatientResponseEventArgs e)
         {
             base.Audiometer_PatientResponse(sender, e);
             audiometerPanelProcess.PatientResponse(Service.Configuration.RuntimeState.LeftResponseOn,

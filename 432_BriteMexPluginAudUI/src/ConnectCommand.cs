@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Windows.Forms;
 using BriteMex.Diagnostics;
+using BriteMex.Data.License;
 using BriteMex.License;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Utility;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using BriteMex.Diagnostics;
+using BriteMex.Drivers;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Utility;
 using BriteMex.LowLevelUtility;
