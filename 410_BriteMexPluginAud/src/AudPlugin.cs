@@ -114,7 +114,7 @@ namespace BriteMex.Plugin.Aud
       {
         // With no QuickSIN process in the container there is nothing to ask, so the device change
         // goes ahead.
-        localServiceVar.ResponseToDeviceChangeRequest = EndEditingResult.Continue;
+        localServiceVar.ResponseToDeviceChangeRequest = EndEditingResult.Ok;
         return;
       }
       EndEditingResult response = quickSin.HandleDeviceChange();
@@ -232,50 +232,50 @@ namespace BriteMex.Plugin.Aud
       {
         LowLevelUtility.LazySingletonBase<License.FeatureLicenseControl>.Instance.AddEncryptedLicense(
             "QuickSinLicense",
-            License.LicenseType.EverReusable,
+            License.LicenseType.Software,
             0,
             License.FeatureLicenseControl.QuickSinLicense,
-            License.LicenseFeatureGroup.None,
+            License.LicenseFeatureGroup.AudiometerFeatures,
             false);
       }
       if (License.FunctionLicense.HasValidLicense(typeof(License.TENLicenseGuidPlaceholder)))
       {
         LowLevelUtility.LazySingletonBase<License.FeatureLicenseControl>.Instance.AddEncryptedLicense(
             "TenLicense",
-            License.LicenseType.EverReusable,
+            License.LicenseType.Software,
             0,
             License.FeatureLicenseControl.TenLicense,
-            License.LicenseFeatureGroup.None,
+            License.LicenseFeatureGroup.AudiometerFeatures,
             false);
       }
       if (License.FunctionLicense.HasValidLicense(typeof(License.LoudnessScalingLicenseGuidPlaceholder)))
       {
         LowLevelUtility.LazySingletonBase<License.FeatureLicenseControl>.Instance.AddEncryptedLicense(
             "LoudnessScalingLicense",
-            License.LicenseType.EverReusable,
+            License.LicenseType.Software,
             0,
             License.FeatureLicenseControl.LoudnessScalingLicense,
-            License.LicenseFeatureGroup.None,
+            License.LicenseFeatureGroup.AudiometerFeatures,
             false);
       }
       if (License.FunctionLicense.HasValidLicense(typeof(License.LipReadLicenseGuidPlaceholder)))
       {
         LowLevelUtility.LazySingletonBase<License.FeatureLicenseControl>.Instance.AddEncryptedLicense(
            "LipReadLicense",
-           License.LicenseType.EverReusable,
+           License.LicenseType.Software,
            0,
            License.FeatureLicenseControl.LipReadLicense,
-           License.LicenseFeatureGroup.None,
+           License.LicenseFeatureGroup.AudiometerFeatures,
            false);
       }
       if (License.FunctionLicense.HasValidLicense(typeof(License.PediatricLicenseGuidPlaceholder)))
       {
         LowLevelUtility.LazySingletonBase<License.FeatureLicenseControl>.Instance.AddEncryptedLicense(
            "PediatricLicense",
-           License.LicenseType.EverReusable,
+           License.LicenseType.Software,
            0,
            License.FeatureLicenseControl.PediatricLicense,
-           License.LicenseFeatureGroup.None,
+           License.LicenseFeatureGroup.AudiometerFeatures,
            false);
       }
 
@@ -283,15 +283,15 @@ namespace BriteMex.Plugin.Aud
       {
         LowLevelUtility.LazySingletonBase<License.FeatureLicenseControl>.Instance.AddEncryptedLicense(
            "ANLLicense",
-           License.LicenseType.EverReusable,
+           License.LicenseType.Software,
            0,
            License.FeatureLicenseControl.ANLLicense,
-           License.LicenseFeatureGroup.None,
+           License.LicenseFeatureGroup.AudiometerFeatures,
            false);
       }
 
       var specialTestTabs = ((IConfiguration)MyContainer.Components["Configuration"]).PluginConfiguration.SpecialTestTabs;
-      specialTestTabs.ShowANL = Logic.AudService.Instance.FeatureLicenseCntrl.IsFeatureEnabled(License.ControledFeatures.ANLMeas) ?? false;
+      specialTestTabs.ShowANL = Logic.AudService.Instance.FeatureLicenseCntrl.IsFeatureEnabled(License.ControledFeatures.ANLEnabled) ?? false;
     }
 
     private void Audiometer_MeasurementSettings(object sender, MeasurementSettingsEventArgs e)
@@ -712,7 +712,7 @@ namespace BriteMex.Plugin.Aud
       set
       {
         var measurementDevice = Service.Audiometer;
-        var newControlPanelOpen = (value == ConnectionStates.Open);
+        var newControlPanelOpen = (value == ConnectionStates.Connected);
         // True when the audiogram holds tone or speech data and cannot be written.
         var showConnectionWindow = Service.Audiogram != null &&
                                    (!Service.Audiogram.Tone.IsEmpty || !Service.Audiogram.Speech.IsEmpty) &&
@@ -738,7 +738,7 @@ namespace BriteMex.Plugin.Aud
 
       get
       {
-        return Service.Audiometer.Connected == false ? ConnectionStates.Close : ConnectionStates.Open;
+        return Service.Audiometer.Connected == false ? ConnectionStates.Disconnected : ConnectionStates.Connected;
       }
     }
 
@@ -755,19 +755,19 @@ namespace BriteMex.Plugin.Aud
     public EndEditingResult CanEndEditing()
     {
       bool isDataChanged = false;
-      // Stops at the first process that refuses. Otherwise it reports ChangesDone if any process
-      // changed data, and Continue if none did.
+      // Stops at the first process that refuses. Otherwise it reports DataStored if any process
+      // changed data, and Ok if none did.
       for (int i = 0; i < MyContainer.Components.Count; i++)
       {
         var process = MyContainer.Components[i] as UI.IProcess;
         if (process != null)
         {
           EndEditingResult result = process.CanEndEditing();
-          if (result == EndEditingResult.DontContinue)
+          if (result == EndEditingResult.Cancel)
           {
-            return EndEditingResult.DontContinue;
+            return EndEditingResult.Cancel;
           }
-          else if (result == EndEditingResult.ChangesDone)
+          else if (result == EndEditingResult.DataStored)
           {
             isDataChanged = true;
           }
@@ -776,11 +776,11 @@ namespace BriteMex.Plugin.Aud
 
       if (isDataChanged)
       {
-        return EndEditingResult.ChangesDone;
+        return EndEditingResult.DataStored;
       }
       else
       {
-        return EndEditingResult.Continue;
+        return EndEditingResult.Ok;
       }
     }
 
@@ -909,7 +909,7 @@ namespace BriteMex.Plugin.Aud
           UI.SISIProcess sp = GetComponent<UI.SISIProcess>();
           if (sp != null)
           {
-            sp.ExecuteCommand(new CPCommandDescriptor(CPCommandID.Run, MeasurementState.Idle));
+            sp.ExecuteCommand(new CPCommandDescriptor(CPCommandID.SisiFlashColorChange, MeasurementState.Idle));
           }
           break;
 
@@ -917,7 +917,7 @@ namespace BriteMex.Plugin.Aud
           UI.DLIProcess dp = GetComponent<UI.DLIProcess>();
           if (dp != null)
           {
-            dp.ExecuteCommand(new CPCommandDescriptor(CPCommandID.IntroductionStart, MeasurementState.Idle));
+            dp.ExecuteCommand(new CPCommandDescriptor(CPCommandID.DliFlashColorChange, MeasurementState.Idle));
           }
           break;
 
@@ -933,7 +933,7 @@ namespace BriteMex.Plugin.Aud
           UI.LipReadProcess lp = GetComponent<UI.LipReadProcess>();
           if (lp != null)
           {
-            lp.ProcessCpCommand(CPCommandID.Stop);
+            lp.ProcessCpCommand(CPCommandID.StopLipRead);
           }
           break;
 
@@ -1160,7 +1160,7 @@ namespace BriteMex.Plugin.Aud
           Diagnostics.TrackingAnalyst.Instance.TrackFeature(audDataTypes + "WeberAudiogram");
         }
 
-        if (aud.Reliability != BriteMex.Data.Audiogram.Aud200_2.ReliabilityResult.ReliabilityNone)
+        if (aud.Reliability != BriteMex.Data.Audiogram.Aud200_2.ReliabilityResult.Empty)
         {
           Diagnostics.TrackingAnalyst.Instance.TrackFeature(audDataTypes + "Reliability");
         }
@@ -1170,17 +1170,17 @@ namespace BriteMex.Plugin.Aud
           Diagnostics.TrackingAnalyst.Instance.TrackFeature(audDataTypes + "Rinne");
         }
 
-        if (aud.SimpleWeber != BriteMex.Data.Audiogram.Aud200_2.WeberResult.Unknown)
+        if (aud.SimpleWeber != BriteMex.Data.Audiogram.Aud200_2.WeberResult.Empty)
         {
           Diagnostics.TrackingAnalyst.Instance.TrackFeature(audDataTypes + "SimpleWeber");
         }
 
-        if (aud.StengerSpeech != BriteMex.Data.Audiogram.Aud200_2.StengerResult.Unknown)
+        if (aud.StengerSpeech != BriteMex.Data.Audiogram.Aud200_2.StengerResult.Empty)
         {
           Diagnostics.TrackingAnalyst.Instance.TrackFeature(audDataTypes + "StengerSpeech");
         }
 
-        if (aud.StengerTone != BriteMex.Data.Audiogram.Aud200_2.StengerResult.Unknown)
+        if (aud.StengerTone != BriteMex.Data.Audiogram.Aud200_2.StengerResult.Empty)
         {
           Diagnostics.TrackingAnalyst.Instance.TrackFeature(audDataTypes + "StengerTone");
         }

@@ -54,7 +54,7 @@ namespace BriteMex.Plugin.Aud {
                 // failing before a device is known.
                 if(Config != null && Config.RuntimeState.DeviceCapabilities != null && Config.RuntimeState.DeviceCapabilities.CanBeControlled) {
                     // Both ears are offered only when the audiometer can be controlled.
-                    return EarStates.Any;
+                    return EarStates.BothEars | EarStates.RightOnly | EarStates.LeftOnly;
                 } else {
                     return EarStates.None;
                 }

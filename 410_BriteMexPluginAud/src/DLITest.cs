@@ -41,8 +41,8 @@ namespace BriteMex.Plugin.Aud {
             get {
                 if (Config != null && Config.RuntimeState.DeviceCapabilities != null
                     && Config.RuntimeState.DeviceCapabilities.CanBeControlled)
-                    return EarStates.RightEarOnly | EarStates.LeftEarOnly;
-                return EarStates.InvalidEarState;
+                    return EarStates.RightOnly | EarStates.LeftOnly;
+                return EarStates.Undefined;
             }
         }
 

@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Aud {
                 if (Config != null && Config.RuntimeState.DeviceCapabilities != null
                     && Config.RuntimeState.DeviceCapabilities.CanBeControlled)
                     return EarStates.BothEars;
-                return EarStates.InvalidEarState;
+                return EarStates.Undefined;
             }
         }
     }

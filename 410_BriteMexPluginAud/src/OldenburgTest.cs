@@ -51,7 +51,7 @@ namespace BriteMex.Plugin.Aud {
 
         [ExcludeFromCodeCoverage]
         private void ApplyInitialSettings() {
-            if (Service.Configuration.RuntimeState.ConnectionState == ConnectionState.On) {
+            if (Service.Configuration.RuntimeState.ConnectionState == ConnectionState.Connected) {
                 MeasurementSettings settings = new MeasurementSettings(false);
                 settings.Channel1On = false;
                 settings.Channel1Reverse = false;

@@ -38,8 +38,8 @@ namespace BriteMex.Plugin.Aud {
             get {
                 if (Config != null && Config.RuntimeState.DeviceCapabilities != null
                     && Config.RuntimeState.DeviceCapabilities.CanBeControlled)
-                    return EarStates.BothEars | EarStates.RightEarOnly | EarStates.LeftEarOnly;
-                return EarStates.InvalidEarState;
+                    return EarStates.BothEars | EarStates.RightOnly | EarStates.LeftOnly;
+                return EarStates.Undefined;
             }
         }
 

@@ -34,7 +34,7 @@ namespace BriteMex.Plugin.Aud.UI
         {
             // With no view yet there is nothing to finish, but the answer is No rather than a
             // pass.
-            return View == null ? EndEditingResult.No : View.CanEndEditing();
+            return View == null ? EndEditingResult.Cancel : View.CanEndEditing();
         }
 
         protected internal override void CreateCommands()
