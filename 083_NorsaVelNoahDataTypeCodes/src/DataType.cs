@@ -305,6 +305,8 @@ namespace NorsaVel.NoahDataTypeCodes
         // (423 writes and reads its audiogram actions under these names; codes stay below the instance bits)
         AudioGram = Audiogram, AudiometricData = Audiogram, BekesyAndToneCurves = Audiogram, FreeFieldAudiogram = Audiogram, NoahAction = DataCollectorId_SessionComment+1,
         // names the vsm state store (509) uses (area vsm)
-        None = Illegal
+        None = Illegal,
+        // aud-plugin: names 410 uses (other version)
+        App200_ToneTest = Audiogram
     }
 }

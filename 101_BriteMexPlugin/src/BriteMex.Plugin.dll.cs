@@ -1787,7 +1787,9 @@ namespace BriteMex.Plugin
             /// <summary>
             /// Represents an idle state. A device is connected but is not measuring.
             /// </summary>
-            Running
+            Running,
+            // aud-plugin: names 410 uses (other version)
+            REMOnlyMeasuringPANL = 28672
         }
         #endregion
 
@@ -2300,7 +2302,9 @@ namespace BriteMex.Plugin
         /// <summary>
         /// The name the kernel's process uses for Disconnected.
         /// </summary>
-        NotConnected = Disconnected
+        NotConnected = Disconnected,
+        // aud-plugin: names 410 uses (other version)
+        CommunicationLost = 0x40
     }
 
     /// <summary>

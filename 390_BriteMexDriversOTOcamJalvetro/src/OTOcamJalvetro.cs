@@ -40,6 +40,8 @@ namespace BriteMex.Drivers.OTOcamJalvetro
     EnterCradle,
     // 拾い上げ
     ExitCradle,
+    // aud-plugin: names 410 uses (other version)
+    RunningStatusChanged = 28672, CameraStatusChanged = 28673, CameraPluggedIn = 28674, ConnectRequested = 28675
   }
 
   /// <summary>

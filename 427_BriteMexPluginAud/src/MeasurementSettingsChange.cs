@@ -158,5 +158,7 @@ namespace BriteMex.Plugin.Aud
         SweepFreqStepUp = 20502,
         ToneFreqStepDown = 20503,
         ToneFreqStepUp = 20504,
+        // aud-plugin: names 410 uses (other version)
+        EarState = 28672, SwToneOff = 28673, SwWarbleToneOff = 28674, SwNoiseOff = 28675, SwNoiseMaskingOff = 28676
     }
 }

@@ -29,6 +29,8 @@ namespace BriteMex.Plugin.Aud
         // names of the version 424 uses
         One = 12288, Two = 12289,
         // aud-logic: names 423 uses (other version)
-        Both = 12290, Channel1 = 12291, Channel2 = 12292, L = 12293, Npn = 12294, R = 12295, R4 = 12296, Vc1 = 12297, Vc2 = 12298
+        Both = 12290, Channel1 = 12291, Channel2 = 12292, L = 12293, Npn = 12294, R = 12295, R4 = 12296, Vc1 = 12297, Vc2 = 12298,
+        // aud-plugin: names 410 uses (other version)
+        CarhartLeft = 28672
     }
 }

@@ -674,7 +674,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		NoChange = 24576,
 		ShortFilled = 24577,
         // aud-logic: names 423 uses (other version)
-        PresentButAbsent = 20481
+        PresentButAbsent = 20481,
+        // aud-plugin: names 410 uses (other version)
+        EmptyPoint = 28672
     };
 
 	
