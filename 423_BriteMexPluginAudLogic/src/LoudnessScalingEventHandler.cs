@@ -9,7 +9,7 @@ namespace BriteMex.Plugin.Aud.Logic
     /// </summary>
     public sealed class LoudnessScalingEventHandler
     {
-        private static readonly LoudnessScalingEventHandler _instance = new LoudnessScalingEventHandler();
+        private static LoudnessScalingEventHandler _instance;
 
         private LoudnessScalingEventHandler()
         {
@@ -17,7 +17,16 @@ namespace BriteMex.Plugin.Aud.Logic
 
         public static LoudnessScalingEventHandler Instance
         {
-            get { return _instance; }
+            get { return _instance ?? (_instance = new LoudnessScalingEventHandler()); }
+        }
+
+        /// <summary>
+        /// Drops the instance with its subscribers when the plug-in is disposed (AudPlugin); the next
+        /// use builds a new one.
+        /// </summary>
+        public static void NullifyInstance()
+        {
+            _instance = null;
         }
 
         public event EventHandler<System.EventArgs> DataChanged;
@@ -50,6 +59,7 @@ namespace BriteMex.Plugin.Aud.Logic
         public void FirePreviewFrequencyChanged() { Raise(PreviewFrequencyChanged); }
         public void FireNormDataChanged() { Raise(NormDataChanged); }
         public void FireUnusableAreasChanged() { Raise(UnusableAreasChanged); }
+        public void Fire_NewSessionWithoutDataLoading_Event() { Raise(NewSessionWithoutDataLoadingEvent); }
         public void FirePlayEvent() { Raise(PlayEvent); }
         public void FireManualPlayEvent() { Raise(ManualPlayEvent); }
         public void FirePauseEvent(bool paused) { Raise(PauseEvent, new BriteMex.Plugin.EventArgs<bool>(paused)); }
