@@ -566,7 +566,7 @@ namespace BriteMex.Plugin.Aud
         throw new ArgumentNullException("action");
       }
 
-      Service.ActionChanged(action);
+      Service.ActionChanged(new[] { action }, ActionChangeReason.ModifyAction);
 
       foreach (IPluginDataHandling externalTestModality in ExternalTestModalities)
       {
