@@ -47,7 +47,7 @@ namespace BriteMex.Plugin.Aud
     public AudPlugin()
     {
       // (*R7) Connects this instance of the plugin to the plugin kernel.
-      AudKernelAccess.Instance.Connect((sender, e) => Notify(e.Notification));
+      Logic.AudKernelAccess.Instance.Connect((sender, e) => Notify(e.Notification));
 
       // Only the first instance builds the shared container and configuration. Later instances
       // reuse them until Dispose nulls the container.
