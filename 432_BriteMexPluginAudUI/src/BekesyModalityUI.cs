@@ -1,5 +1,4 @@
 using Audiogram = BriteMex.Data.Audiogram;
-using DM = BriteMex.Plugin.Aud.Logic.DeviceManagerTypes;
 using SPA = BriteMex.Plugin.Aud;
 using PAUCB = BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Bekesy;
 

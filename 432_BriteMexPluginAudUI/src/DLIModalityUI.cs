@@ -1,3 +1,4 @@
+using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.DLI;
 using BriteMex.License;

@@ -5,7 +5,6 @@ using BriteMex.GuiTools;
 using BriteMex.Plugin.Aud.Logic;
 using IxbeVel.MeasurementMetaData.Interface;
 using BriteMex.Plugin.Aud.UI.Forms;
-using DeviceCapabilities = BriteMex.Plugin.Aud.Logic.DeviceCaps.DeviceCapabilities;
 using System;
 using TM = BriteMex.Plugin.Aud.TM;
 using BriteMex.Plugin.Aud.Data.Configuration;
