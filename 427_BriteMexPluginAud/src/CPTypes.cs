@@ -178,7 +178,9 @@ namespace BriteMex.Plugin.Aud
         // aud-logic: names 423 uses (other version)
         SwitchMasking = 12360,
         // aud-plugin: names 410 uses (other version)
-        R_Masking = 28672, Featherlight = 28673
+        R_Masking = 28672, Featherlight = 28673,
+        // aud-plugin: names 432 dispatches on (410 sends them): the SISI/DLI state commands and the lip-read start/stop
+        SisiFlashColorChange = SisiState, DliFlashColorChange = DliState, StartLipRead = 28674, StopLipRead = 28675
     }
 
     /// <summary>
