@@ -92,7 +92,9 @@ namespace BriteMex.Plugin.Aud
     {
         Normal,
         Full,
-        ZoomedHigh
+        ZoomedHigh,
+        // aud-plugin: names 432 uses (other version)
+        FULL = Full, NORMAL = Normal, ZOOMED_HIGH = ZoomedHigh, Wide = Full
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -118,7 +120,9 @@ namespace BriteMex.Plugin.Aud
     public enum GraphViewMode
     {
         SplitView,
-        CombinedView
+        CombinedView,
+        // aud-plugin: names 432 uses (other version)
+        CombinedGraph = CombinedView, StackedPanels = SplitView
     }
 
     #endregion

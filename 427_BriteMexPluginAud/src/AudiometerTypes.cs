@@ -19,7 +19,9 @@ namespace BriteMex.Plugin.Aud
         No_NotSupportedAudiometer,
         No_ManualEntryNotSupported,
         // aud-logic: names 423 uses (other version)
-        Aud100And200CanBeControlled = 12288, DeviceCanNotBeControlled = 12289, DeviceNotConnected = 12290, Ok = 12291, OtherTestIsRunning = 12292
+        Aud100And200CanBeControlled = 12288, DeviceCanNotBeControlled = 12289, DeviceNotConnected = 12290, Ok = 12291, OtherTestIsRunning = 12292,
+        // aud-plugin: names 432 uses (other version)
+        Supported = Yes
     }
     /// <summary>
     /// Only Yes enables the panel; the others name why it stays off, and the default 0 is

@@ -13,5 +13,7 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the audio device (421) uses
         NoConnection = Disconnected,
         NotConnected = Disconnected,
+        // aud-plugin: names 432 uses (other version) (ConnectCommand: Busy while connecting, Idle when the connect is given up)
+        CONNECTED = Connected, Online = Connected, Offline = Disconnected, Busy = Connecting, Idle = Disconnected
     }
 }

@@ -14,6 +14,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Provide the NOT recognized score as percent score</summary>
         ShowNotRecognisedScore,
         // names the configuration defaults use
-        Percentage = ShowRecognisedScore
+        Percentage = ShowRecognisedScore,
+        // aud-plugin: names 432 uses (other version)
+        Percent = Percentage
     }
 }

@@ -7,6 +7,8 @@ namespace BriteMex.Plugin.Aud
         Stimulus,
 
         /// <summary>Masking</summary>
-        Masking
+        Masking,
+        // aud-plugin: names 432 uses (other version)
+        Unmasked = Stimulus, Masked = Masking
     }
 }
