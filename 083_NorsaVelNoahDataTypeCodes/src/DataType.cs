@@ -309,6 +309,8 @@ namespace NorsaVel.NoahDataTypeCodes
         // names the vsm state store (509) uses (area vsm)
         None = Illegal,
         // names the vsm data handler (180) uses: its audiogram (format 200) and the speech mapping of each ear
-        ExcincInputAndOutput = Audiogram, FftUncalibrated = SpeechMappingLeft, FftCalibrated = SpeechMappingRight
+        ExcincInputAndOutput = Audiogram, FftUncalibrated = SpeechMappingLeft, FftCalibrated = SpeechMappingRight,
+        // aud-plugin: names 410 uses (other version)
+        App200_ToneTest = Audiogram
     }
 }

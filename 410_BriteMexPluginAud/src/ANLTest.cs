@@ -1,14 +1,12 @@
 using System.Drawing;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.UI.ProcessTypes;
-using BriteMex.Plugin.Aud.Types;
 
 namespace BriteMex.Plugin.Aud
 {
     /// <summary>
     /// Implements ANL modality.
     /// </summary>
-    [PluginMeta(typeof (ResourceStrings), "ANLTest", "ANLTestDescription")]
+    [PluginMeta(typeof (ResourceStrings), "ANLTest", "ANLTestDescription", null, "")]
     [ToolboxBitmap(typeof(ANLTest), "res.navigator-quickSIN.png")]
     internal class ANLTest : TestModalityBase
     {

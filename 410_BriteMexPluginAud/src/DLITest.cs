@@ -5,7 +5,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.DLITest),
-                nameof(ResourceStrings.DLITestDescription))]
+                nameof(ResourceStrings.DLITestDescription), null, "")]
     [ToolboxBitmap(typeof(ToneAudiogram), "res.DLI.PNG")]
     [SuppressMessage("Microsoft.Usage", "CA2237:MarkISerializableTypesWithSerializable", Justification = "Serialization is done by the PluginHandler")]
     [CLSCompliant(false)]
@@ -41,8 +41,8 @@ namespace BriteMex.Plugin.Aud {
             get {
                 if (Config != null && Config.RuntimeState.DeviceCapabilities != null
                     && Config.RuntimeState.DeviceCapabilities.CanBeControlled)
-                    return EarStates.RightEarOnly | EarStates.LeftEarOnly;
-                return EarStates.InvalidEarState;
+                    return EarStates.RightOnly | EarStates.LeftOnly;
+                return EarStates.Undefined;
             }
         }
 

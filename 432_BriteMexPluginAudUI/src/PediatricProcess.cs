@@ -11,8 +11,6 @@ using System.Windows;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Pediatric;
-using BriteMex.Plugin.Aud.Logic.DeviceCaps;
-using BriteMex.Plugin.Aud.VRA;
 
 namespace BriteMex.Plugin.Aud.UI
 {
@@ -46,7 +44,7 @@ namespace BriteMex.Plugin.Aud.UI
             base.CreateCommands();
         }
 
-        protected override void Service_ActiveTestModalityChanged(object sender, Suite.Plugin.EventArgs<string> e)
+        protected override void Service_ActiveTestModalityChanged(object sender, BriteMex.Plugin.EventArgs<string> e)
         {
             // Only the exact modality name "PediatricTest" activates this process.
             ActivateTM(e.Value == "PediatricTest");
