@@ -2254,6 +2254,8 @@ namespace BriteMex.Plugin
         MS21RightEar = 20482,
         // Name the vsm simulator (512 MultiFilterWrapper) uses for both ears.
         Stereo = Both,
+        // aud-ui: names the patient response gradient (059) uses (codes from 22528 up)
+        Empty = None, Bone = 22528,
     }
 
     /// <summary>

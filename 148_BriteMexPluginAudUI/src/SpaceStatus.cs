@@ -18,6 +18,11 @@ namespace BriteMex.Plugin.Aud.UI
         /// <summary>
         /// The space is occupied by an item that is offset vertically
         /// </summary>
-        OccupiedByOffset
+        OccupiedByOffset,
+
+        // aud-ui: names the symbol offset (059) and the SISI view (430) use: one neighbour to the
+        // right, or neighbours on both sides of the spot (codes from 22528 up)
+        Right = 22528,
+        RightLeft = 22529
     }
 }

@@ -128,7 +128,42 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// </summary>
         Unsupported = Aided1 | Aided2 | UCL | MCL | SDT | SRT,
         // name the symbol set uses
-        HashInHashWhiteLeft = 0x1000000 << 4
+        HashInHashWhiteLeft = 0x1000000 << 4,
+
+        // aud-ui: names the tone and speech symbol providers (059) use. Their keys are ORed, so
+        // each condition keeps its own bit: the names join the flags above, the rest take the free
+        // bits; the speech-only conditions carry the Speech bit beside a bit only tone keys use.
+        Empty = None,
+        ToneLeft = Left,
+        ToneRight = Right,
+        ToneHearingBoneConduction = BoneConduction,
+        ToneHearingFreefield = FreeField,
+        ToneMaskingOn = Masked,
+        ToneNoResponse = NoResponse,
+        ToneOnLimit = Arrow,
+        ToneCSM = UCL,
+        SNQBSAPrompt = BSA,
+        ToneManualResponse = 0x0004,
+        ToneNotCalculated = 0x0008,
+        ToneSISI = 0x0040,
+        THIDet = 0x0080,
+        THIS = THIDet,
+        THISpin = 0x10000,
+        BSASNHLPuretoneTest = 0x40000,
+        BSAClosedLoop = 0x80000,
+        SpeechLeft = Speech | Left,
+        SpeechRight = Speech | Right,
+        SpeechBone = Speech | BoneConduction,
+        SpeechFreeField = Speech | FreeField,
+        SpeechOnLimit = Speech | Arrow,
+        SpeechMasking = Speech | Masked,
+        SpeechMaskingOn = Speech | 0x20000000,
+        Speech80 = Speech | SRT,
+        SpeechDoERA2NotClearable = Speech | CouldNotTest,
+        SpeechDoERA2Suspected = Speech | 0x40000000,
+        SpeechWeighted = Speech | ToneSISI,
+        SpeechWeightedMid = Speech | ToneNotCalculated,
+        SpeechMeasurementFollowsText = Speech | ToneManualResponse
     }
 
     /// <summary>

@@ -1990,6 +1990,14 @@ namespace BriteMex.Plugin.Aud
             return true;
         }
 
+        // aud-ui: masking set up by the condition alone (059 speech symbols): the channel opposite
+        // the stimulus carries noise at any set level
+        public static bool IsMaskingOn(this IMeasCond measCond)
+        {
+            Channel maskingChannel = GetOtherChannel(GetStimulusChannel(measCond));
+            return maskingChannel == Channel.Ch1 ? IsChannel1Noise(measCond, 0) : IsChannel2Noise(measCond, 0);
+        }
+
         public static bool IsMaskingOn(this IMeasurementSettings measurementSettings)
         {
             if (!IsMaskingSetup(measurementSettings))

@@ -47,6 +47,8 @@ namespace BriteMex.Plugin.Aud
         ThresholdAudiometry = THR,
         LevelAudiometry = UCL,
         MaskingLevel = MCL,
+        // aud-ui: names the tone symbol provider (059) uses (codes from 22528 up)
+        CSM = 22528, CSMwithUCL = 22529,
 	};
 
 }

@@ -618,7 +618,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// aud-ui: names the audiometer driver (413) uses
 		FreeField = 20480,
         // aud-logic: names 423 uses (other version)
-        CI22 = 20481, CNC = 20482, LDL = 20483, Noisy = 20484, Quiet = 20485
+        CI22 = 20481, CNC = 20482, LDL = 20483, Noisy = 20484, Quiet = 20485,
+        // aud-ui: names the speech symbol provider (059) uses (codes from 22528 up)
+        WeightedSpeechTest = 22528, WeightedMidTone = 22529, SpeechReception80 = 22530, OptionalText = 22531
     }
 
 	public enum TPointStatus
@@ -674,7 +676,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		NoChange = 24576,
 		ShortFilled = 24577,
         // aud-logic: names 423 uses (other version)
-        PresentButAbsent = 20481
+        PresentButAbsent = 20481,
+        // aud-ui: names the symbol providers (059) use (codes from 22528 up)
+        OnLimit = 22528, ManualResponse = 22529, NotCalculated = 22530, bSISI = 22531, NotClearableSpeech = 22532, DoERA2Suspected = 22533
     };
 
 	
@@ -1268,7 +1272,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-logic: names 423 uses (other version)
         AidedHA2 = 16388, AidedHA3 = 16389, BilateralHi100Masked = 16390, BimodalLeftHi100Masked = 16391, BimodalRightHi100Masked = 16392, Binaural_Aided = 16393, Binaural_Unaided = 16394, CONDITIONUNKNOWN = 16395, Monaural_Aided = 16396, Monaural_Unaided = 16397, NotAided = 16398, TestGroup = 16399,
 		// names the vsm state store (509) uses (area vsm)
-		HearingLevel = hc_NoCondition
+		HearingLevel = hc_NoCondition,
+		// aud-ui: names the symbol providers (059) use (codes from 22528 up)
+		USS = 22528, USSSpin = 22529
 	}
 
 	public enum MldPresentationMode
