@@ -3,6 +3,7 @@ using System.Drawing;
 using ValdaVan.Modules.Common.EmfSymbols.Interface;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Plugin.Aud.Data.Configuration;
+using BriteMex.Plugin.Aud.Logic;
 
 namespace BriteMex.Plugin.Aud.UI
 {
