@@ -20,6 +20,19 @@ namespace BriteMex.BaseGraph
             this.text = text ?? string.Empty;
         }
 
+        // aud-ui: the forms the audiogram graphs (428) use: a grid line alone, and a label above
+        // the plot (alternatePosition) or below it
+        public TickMark(float value)
+            : this(value, null)
+        {
+        }
+
+        public TickMark(float value, string text, bool alternatePosition)
+            : this(value, text)
+        {
+            this.alternatePosition = alternatePosition;
+        }
+
         public TickMark(float value, string text, Pen pen)
             : this(value, text)
         {
@@ -165,6 +178,13 @@ namespace BriteMex.BaseGraph
         }
 
         public void AddRange(Shape[] shapes)
+        {
+            foreach (Shape shape in shapes)
+                Add(shape);
+        }
+
+        // aud-ui: the audiogram overlays (428) stack whole layers
+        public void AddRange(ShapeCollection shapes)
         {
             foreach (Shape shape in shapes)
                 Add(shape);

@@ -134,6 +134,9 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         // each condition keeps its own bit: the names join the flags above, the rest take the free
         // bits; the speech-only conditions carry the Speech bit beside a bit only tone keys use.
         Empty = None,
+        // the ABLB test ear symbols (428)
+        TestLeft = Left,
+        TestRight = Right,
         ToneLeft = Left,
         ToneRight = Right,
         ToneHearingBoneConduction = BoneConduction,

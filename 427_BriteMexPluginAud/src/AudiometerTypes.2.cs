@@ -92,7 +92,9 @@ namespace BriteMex.Plugin.Aud
     {
         Normal,
         Full,
-        ZoomedHigh
+        ZoomedHigh,
+        // aud-ui: name the audiogram graph (428) uses
+        HighF = ZoomedHigh
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]

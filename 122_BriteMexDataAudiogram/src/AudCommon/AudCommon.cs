@@ -678,7 +678,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-logic: names 423 uses (other version)
         PresentButAbsent = 20481,
         // aud-ui: names the symbol providers (059) use (codes from 22528 up)
-        OnLimit = 22528, ManualResponse = 22529, NotCalculated = 22530, bSISI = 22531, NotClearableSpeech = 22532, DoERA2Suspected = 22533
+        OnLimit = 22528, ManualResponse = 22529, NotCalculated = 22530, bSISI = 22531, NotClearableSpeech = 22532, DoERA2Suspected = 22533,
+        // aud-ui: names the unusable-area overlay (428) uses
+        NoResponsePoint = ps_NoResponse, UnmeasuredPoint = ps_DidNotTest, UnreachablePoint = ps_NotMeasureable, EquipmentMalfunctionPoint = ps_CouldNotTest, FlaggedPoint = 22534, UndefinedPoint = ps_Unknown
     };
 
 	

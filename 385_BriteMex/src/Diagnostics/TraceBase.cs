@@ -146,6 +146,16 @@ namespace BriteMex.Diagnostics
             Write(TraceLevel.Verbose, "Verbose", caller + message, Assembly.GetCallingAssembly());
         }
 
+        // aud-ui: the form the aud views (428, 432) call, with format arguments (null: none)
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void WriteVerboseWithCallingMethod(string format, params object[] args)
+        {
+            MethodBase method = new StackFrame(1).GetMethod();
+            string caller = method == null ? string.Empty : method.DeclaringType + "." + method.Name + ": ";
+            string message = args == null || args.Length == 0 ? format : string.Format(format, args);
+            Write(TraceLevel.Verbose, "Verbose", caller + message, Assembly.GetCallingAssembly());
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void WriteWithCompleteStack(TraceLevel level, string message)
         {
