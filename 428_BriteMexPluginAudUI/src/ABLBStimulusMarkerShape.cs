@@ -3,12 +3,12 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.IO;
 using BriteMex.BaseGraph;
-using BriteMex.Plugin.Aud.Types;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using Microsoft.WindowsAPICodePack.DirectX.Direct2D1;
 using System.Diagnostics.CodeAnalysis;
 using BriteMex.Diagnostics;
 using BriteMex.Utility;
+using SizeF = System.Drawing.SizeF;
 
 namespace BriteMex.Plugin.Aud.UI
 {

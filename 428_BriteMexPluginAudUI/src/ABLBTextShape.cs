@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using BriteMex.BaseGraph;
-using BriteMex.Plugin.Aud.Types;
 using Microsoft.WindowsAPICodePack.DirectX.Direct2D1;
 using System.Diagnostics.CodeAnalysis;
 using BriteMex.D3DBase;

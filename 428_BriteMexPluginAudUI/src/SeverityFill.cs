@@ -1,5 +1,4 @@
 using System.Drawing;
-using BriteMex.Data.Audiogram.AudSeverity;
 
 namespace BriteMex.Plugin.Aud.UI
 {

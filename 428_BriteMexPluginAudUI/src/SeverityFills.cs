@@ -1,4 +1,3 @@
-using BriteMex.Data.Audiogram.AudSeverity;
 
 namespace BriteMex.Plugin.Aud.UI
 {

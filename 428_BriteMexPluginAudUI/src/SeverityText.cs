@@ -1,4 +1,3 @@
-using BriteMex.Data.Audiogram.AudSeverity;
 using System.Drawing;
 using BriteMex.Data.Audiogram.AudCommon;
 

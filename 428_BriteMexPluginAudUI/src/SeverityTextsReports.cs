@@ -1,4 +1,3 @@
-using BriteMex.Data.Audiogram.AudSeverity;
 using System.Drawing;
 
 namespace BriteMex.Plugin.Aud.UI
