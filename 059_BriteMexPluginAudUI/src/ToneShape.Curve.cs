@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using BriteMex.BaseGraph;
+using BriteMex.D3DBase;
+using BriteMex.Data.Audiogram.AudCommon;
+using D2D = Microsoft.WindowsAPICodePack.DirectX.Direct2D1;
+
+namespace BriteMex.Plugin.Aud.UI
+{
+    /// <summary>
+    /// A tone audiogram curve on an audiogram graph: its points (frequency, level in tenths of a
+    /// dB) joined by the curve's line, each drawn with the symbol of its measurement condition.
+    /// The views give the symbols, pens and offsets through the abstract members.
+    /// </summary>
+    public abstract partial class ToneShape : Shape
+    {
+        private readonly List<ITonePoint> points = new List<ITonePoint>();
+        private IMeasCond measCond;
+        private float symbolHeightInYUnit = SymbolSizeCombined;
+
+        protected ToneShape()
+        {
+        }
+
+        protected ToneShape(IMeasCond measCond)
+        {
+            this.measCond = measCond;
+        }
+
+        /// <summary>
+        /// Symbol height in dB on the combined (both ears on one) graph.
+        /// </summary>
+        public static float SymbolSizeCombined
+        {
+            get { return ShapeSettings.Default.SymbolSizeCombined; }
+        }
+
+        /// <summary>
+        /// Symbol height in dB on the split (one graph per ear) graphs.
+        /// </summary>
+        public static float SymbolSizeSplit
+        {
+            get { return ShapeSettings.Default.SymbolSizeSplit; }
+        }
+
+        /// <summary>
+        /// Pixels per dB of the graph times the height in dB; the level axis counts tenths of a dB.
+        /// </summary>
+        public static float CalcAbsSymbolHeight(float heightInYUnits, BriteMex.BaseGraph.BaseGraph graph)
+        {
+            return (graph.ScreenBounds.Height / ((graph.YAxis.Maximum / 10) - (graph.YAxis.Minimum / 10))) * heightInYUnits;
+        }
+
+        public IMeasCond MeasCond
+        {
+            get { return measCond; }
+            set
+            {
+                measCond = value;
+                OnInvalidate();
+            }
+        }
+
+        /// <summary>
+        /// The symbol height in dB.
+        /// </summary>
+        public float SymbolHeightInYUnit
+        {
+            get { return symbolHeightInYUnit; }
+            set
+            {
+                symbolHeightInYUnit = value;
+                OnInvalidate();
+            }
+        }
+
+        /// <summary>
+        /// Shown on the combined graph (both ears) rather than on a split one.
+        /// </summary>
+        public bool Combined { get; set; }
+
+        /// <summary>
+        /// The curve is the one being measured.
+        /// </summary>
+        public bool PrimaryIsCurrent { get; set; }
+
+        public IList<ITonePoint> Points
+        {
+            get { return points; }
+        }
+
+        public void Add(ITonePoint tonePoint)
+        {
+            points.Add(tonePoint);
+            OnInvalidate();
+        }
+
+        /// <summary>
+        /// At least one point carries a masking warning, so its symbol must be redrawn when the
+        /// warnings are refreshed.
+        /// </summary>
+        public bool AnyMaskingWarningOnPoints
+        {
+            get
+            {
+                foreach (ITonePoint point in points)
+                {
+                    if (point.MaskingWarning)
+                        return true;
+                }
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Redraws the curve without a change of its points (masking warnings refreshed).
+        /// </summary>
+        public void InternalInvalidate()
+        {
+            OnInvalidate();
+        }
+
+        protected abstract Image GetImage(IMeasCond measCond, ITonePoint tonePoint);
+
+        protected abstract int GetSymbolHash(IMeasCond measCond, ITonePoint tonePoint);
+
+        protected abstract Pen GetPen(IMeasCond measCond, ITonePoint tonePoint);
+
+        protected abstract bool SymbolVisibile { get; }
+
+        protected abstract SizeF GetOffset(IMeasCond measCond, EarStates dispSide, ITonePoint tonePoint, short audidx, SizeF imageSize);
+
+        public override void Draw(PaintEventArgs pe, ITransformer transformer)
+        {
+            GenericDraw(pe, transformer);
+        }
+
+        public override void Draw(D2D.BitmapRenderTarget renderTarget, ITransformer transformer)
+        {
+            GenericDraw(renderTarget, transformer);
+        }
+
+        /// <summary>
+        /// The line first, then the symbols over it. No-response points are not joined to the
+        /// curve.
+        /// </summary>
+        private void GenericDraw<T>(T drawObject, ITransformer transformer)
+        {
+            if (drawObject == null)
+                throw new ArgumentNullException("drawObject");
+            if (transformer == null)
+                throw new ArgumentNullException("transformer");
+            if (measCond == null || points.Count == 0)
+                return;
+
+            Point? previous = null;
+            foreach (ITonePoint point in points)
+            {
+                if (point.Status == TPointStatus.NoResponse)
+                {
+                    previous = null;
+                    continue;
+                }
+                Point screenPoint = ToScreen(transformer, point);
+                if (previous.HasValue)
+                {
+                    Point p1 = previous.Value;
+                    Point p2 = screenPoint;
+                    Pen pen = GetPen(measCond, point);
+                    if (pen != null && transformer.ClipScreenLine(ref p1, ref p2))
+                        DrawHelper.DrawLine(drawObject, pen, p1, p2);
+                }
+                previous = screenPoint;
+            }
+
+            if (!SymbolVisibile)
+                return;
+
+            BriteMex.BaseGraph.BaseGraph graph = transformer as BriteMex.BaseGraph.BaseGraph;
+            float symbolHeight = graph != null ? CalcAbsSymbolHeight(symbolHeightInYUnit, graph) : symbolHeightInYUnit;
+            System.Drawing.SizeF imageSize = new System.Drawing.SizeF(symbolHeight, symbolHeight);
+            EarStates dispSide = MeasCondHelper.IsLeft(measCond) ? EarStates.Left : MeasCondHelper.IsRight(measCond) ? EarStates.Right : EarStates.Both;
+
+            foreach (ITonePoint point in points)
+            {
+                Image image = GetImage(measCond, point);
+                if (image == null)
+                    continue;
+                Point screenPoint = ToScreen(transformer, point);
+                if (!transformer.ScreenBounds.Contains(screenPoint))
+                    continue;
+                System.Drawing.SizeF offset = GetOffset(measCond, dispSide, point, 0, imageSize);
+                screenPoint.Offset((int)Math.Round(offset.Width), (int)Math.Round(offset.Height));
+                using (LinePointSymbol symbol = new LinePointSymbol(image))
+                {
+                    symbol.ImageSize = imageSize;
+                    symbol.Draw<T>(drawObject, screenPoint);
+                }
+            }
+        }
+
+        private static Point ToScreen(ITransformer transformer, ITonePoint point)
+        {
+            return transformer.ToScreen(new PointF(point.Freq1, point.Intensity1));
+        }
+
+        /// <summary>
+        /// Near the line or a symbol of the curve.
+        /// </summary>
+        public override bool IsNearby(Point screenPoint, ITransformer transformer)
+        {
+            foreach (ITonePoint point in points)
+            {
+                Point p = ToScreen(transformer, point);
+                if (Math.Abs(p.X - screenPoint.X) <= 5 && Math.Abs(p.Y - screenPoint.Y) <= 5)
+                    return true;
+            }
+            return false;
+        }
+    }
+}
