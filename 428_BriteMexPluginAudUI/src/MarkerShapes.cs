@@ -265,7 +265,8 @@ namespace BriteMex.Plugin.Aud.UI
         color = value;
         if (image != null)
           image.Dispose();
-        image = SymbolAppearance.CreateImageFromFile(fullPathStimFileName, color);
+        // Without the symbol file there is no image, and nothing is drawn.
+        image = File.Exists(fullPathStimFileName) ? SymbolAppearance.CreateImageFromFile(fullPathStimFileName, color) : null;
         OnInvalidate();
       }
     }
