@@ -5,8 +5,6 @@ using BriteMex.MeasureControl;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
-using BriteMex.Plugin.Aud.UI.Audiogram;
-using BriteMex.Plugin.Aud.Methodology;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -4,8 +4,6 @@ using BriteMex.GuiTools;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.WpfControls;
-using BriteMex.Plugin.Aud.Methodology;
-using BriteMex.Plugin.Aud.Logic.Services;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -8,7 +8,6 @@ using System.Windows.Forms.VisualStyles;
 using BriteMex.Diagnostics;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.UI.Forms.Properties;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.Utility;
 

@@ -5,14 +5,11 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using ValdaVan.Modules.Common.EmfSymbols.Interface;
 using BriteMex.D3DBase;
-using BriteMex.Data.Audiogram_100.Data;
-using BriteMex.Data.Audiogram_100.Data.Configuration;
 using BriteMex.Diagnostics;
 using BriteMex.Utility;
 using BriteMex.GuiTools;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 
 namespace BriteMex.Plugin.Aud.UI
 {

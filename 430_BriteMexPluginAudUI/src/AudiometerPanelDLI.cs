@@ -6,7 +6,6 @@ using BriteMex.GuiTools;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.Services;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -3,7 +3,6 @@
 using System;
 using System.Windows.Forms;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Logic.Services;
 using BriteMex.Plugin.Aud.Logic;
 using NorsaVel.BinarySerializer;
 

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.ValueLabels;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.MeasureControl;
 using BriteMex.GuiTools;

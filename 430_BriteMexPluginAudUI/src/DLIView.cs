@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.Audiogram;
 using BriteMex.Utility;
 using EventArgs = BriteMex.Plugin.EventArgs;
 

@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.UI.Properties;
-using BriteMex.Utility.Datatypes;
 
 namespace BriteMex.Plugin.Aud.UI {
     public partial class LegendBox : MeasureControl.MeasureFormControl {

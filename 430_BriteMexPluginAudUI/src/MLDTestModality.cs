@@ -8,7 +8,6 @@ using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.WpfControls;
-using BriteMex.Plugin.Aud.Utility;
 using Symbols = BriteMex.Plugin.Aud.Data.Configuration.Symbols;
 
 namespace BriteMex.Plugin.Aud.UI {

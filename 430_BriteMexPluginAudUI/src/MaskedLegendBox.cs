@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.UI.Properties;
 
 namespace BriteMex.Plugin.Aud.UI {
     using System;

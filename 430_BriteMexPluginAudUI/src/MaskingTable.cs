@@ -7,7 +7,6 @@ namespace BriteMex.Plugin.Aud.UI
   using BriteMex.GuiTools;
   using BriteMex.LowLevelUtility;
   using BriteMex.Plugin.Aud;
-  using BriteMex.Plugin.Aud.Types;
 
   /// <summary>
   /// User control that shows the masking values per frequency for one or both ears, aligned to the x axis of a graph.

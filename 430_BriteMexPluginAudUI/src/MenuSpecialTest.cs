@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.Audiogram;
-using BriteMex.Plugin.Aud.UI.UiUtils;
 using BriteMex.GuiTools;
 
 using BriteMex.BaseGraph;

@@ -4,20 +4,14 @@ using System.Drawing;
 using System.Windows.Forms;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI;
-using BriteMex.Plugin.Aud.UI.WpfControls.MeasMessages;
 using BriteMex.Utility;
 
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Types;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 using BriteMex.BaseGraph;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Diagnostics;
 using BriteMex.GuiTools;
-using BriteMex.Plugin.Aud.Logic.Services;
 using BriteMex.Plugin.Aud.UI.WpfControls;
-using BriteMex.Plugin.Aud.UI.ProcessTypes;
-using BriteMex.Plugin.Aud.UI.UiUtils;
 
 namespace BriteMex.Plugin.Aud.UI
 {

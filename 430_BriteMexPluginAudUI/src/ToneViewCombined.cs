@@ -8,9 +8,7 @@ namespace BriteMex.Plugin.Aud.UI {
     using BriteMex.Data.Audiogram.Aud200_5;
     using BriteMex.Diagnostics;
     using BriteMex.Plugin.Aud.Data.Configuration;
-    using BriteMex.Plugin.Aud.UI.UiUtils;
     using global::System.Runtime.InteropServices;
-    using Logic;
 
     /// <summary>
     /// Shows tone audiogram in a combined dynamic mode. 

@@ -11,10 +11,7 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.Services;
-using BriteMex.Plugin.Aud.UI.ProcessTypes;
 using BriteMex.Utility;
-using Process = BriteMex.Plugin.Aud.UI.ProcessTypes.Process;
 
 namespace BriteMex.Plugin.Aud.UI
 {

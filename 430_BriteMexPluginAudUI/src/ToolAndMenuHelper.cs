@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using BriteMex.Diagnostics;
 using BriteMex.LowLevelUtility;
 using BriteMex.MeasureControl;
-using BriteMex.Plugin.Aud.UI.Properties;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Aud.UI

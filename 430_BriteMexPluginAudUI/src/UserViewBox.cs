@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.GuiTools;
-using BriteMex.Plugin.Aud.Types;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -5,7 +5,6 @@ using BriteMex.GuiTools;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using System.Linq;
-using BriteMex.Plugin.Aud.Types;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -4,7 +4,6 @@ using BriteMex.BaseGraph;
 using BriteMex.GuiTools;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.UI.Mapping;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.Utility;
 

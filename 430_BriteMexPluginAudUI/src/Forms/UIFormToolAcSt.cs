@@ -1,13 +1,7 @@
 using System.Windows.Forms;
 using ValdaVan.Modules.Common.EmfSymbols.Interface;
 using BriteMex.BaseGraph;
-using BriteMex.Data.Audiogram_100;
 using BriteMex.GuiTools;
-using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
-using BriteMex.Plugin.Aud.Logic.Services;
-using BriteMex.Plugin.Aud.Types;
-using BriteMex.Plugin.Aud.UI.Forms.Properties;
-using BriteMex.Plugin.Aud.UI.Mapping;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Aud.UI.Forms {
