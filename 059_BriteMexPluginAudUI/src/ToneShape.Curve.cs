@@ -16,6 +16,11 @@ namespace BriteMex.Plugin.Aud.UI
     /// </summary>
     public abstract partial class ToneShape : Shape
     {
+        /// <summary>
+        /// The symbols drawn so far, by symbol hash and height in pixels, shared by all curves.
+        /// </summary>
+        private static readonly Dictionary<long, LinePointSymbol> symbolCache = new Dictionary<long, LinePointSymbol>();
+
         private readonly List<ITonePoint> points = new List<ITonePoint>();
         private IMeasCond measCond;
         private float symbolHeightInYUnit = SymbolSizeCombined;
@@ -51,6 +56,39 @@ namespace BriteMex.Plugin.Aud.UI
         public static float CalcAbsSymbolHeight(float heightInYUnits, BriteMex.BaseGraph.BaseGraph graph)
         {
             return (graph.ScreenBounds.Height / ((graph.YAxis.Maximum / 10) - (graph.YAxis.Minimum / 10))) * heightInYUnits;
+        }
+
+        /// <summary>
+        /// Drops the cached symbols, so they are made again from the symbol providers (after the
+        /// symbol set or the view options changed).
+        /// </summary>
+        public static void ClearCache()
+        {
+            lock (symbolCache)
+            {
+                foreach (LinePointSymbol symbol in symbolCache.Values)
+                    symbol.Dispose();
+                symbolCache.Clear();
+            }
+        }
+
+        /// <summary>
+        /// The colour state of a point from the ambient noise measured with it: not evaluated,
+        /// OK, uncertain (warning) or too high (error).
+        /// </summary>
+        public static PointStatus ConvertAmbientNoiseStatus(Status status)
+        {
+            switch (status)
+            {
+                case Status.OK:
+                    return PointStatus.OK;
+                case Status.Warning:
+                    return PointStatus.Uncertain;
+                case Status.Error:
+                    return PointStatus.TooHigh;
+                default:
+                    return PointStatus.Default;
+            }
         }
 
         public IMeasCond MeasCond
@@ -185,19 +223,35 @@ namespace BriteMex.Plugin.Aud.UI
 
             foreach (ITonePoint point in points)
             {
-                Image image = GetImage(measCond, point);
-                if (image == null)
-                    continue;
                 Point screenPoint = ToScreen(transformer, point);
                 if (!transformer.ScreenBounds.Contains(screenPoint))
                     continue;
+                LinePointSymbol symbol = GetSymbol(point, symbolHeight);
+                if (symbol == null)
+                    continue;
                 System.Drawing.SizeF offset = GetOffset(measCond, dispSide, point, 0, imageSize);
                 screenPoint.Offset((int)Math.Round(offset.Width), (int)Math.Round(offset.Height));
-                using (LinePointSymbol symbol = new LinePointSymbol(image))
-                {
-                    symbol.ImageSize = imageSize;
-                    symbol.Draw<T>(drawObject, screenPoint);
-                }
+                symbol.Draw<T>(drawObject, screenPoint);
+            }
+        }
+
+        /// <summary>
+        /// The symbol of a point at the given height, from the cache or made from the view's image.
+        /// </summary>
+        private LinePointSymbol GetSymbol(ITonePoint point, float symbolHeight)
+        {
+            long key = ((long)GetSymbolHash(measCond, point) << 32) | (uint)Math.Round(symbolHeight * 10);
+            lock (symbolCache)
+            {
+                LinePointSymbol symbol;
+                if (symbolCache.TryGetValue(key, out symbol))
+                    return symbol;
+                Image image = GetImage(measCond, point);
+                if (image == null)
+                    return null;
+                symbol = new LinePointSymbol(image) { ImageSize = new System.Drawing.SizeF(symbolHeight, symbolHeight) };
+                symbolCache.Add(key, symbol);
+                return symbol;
             }
         }
 
