@@ -94,7 +94,9 @@ namespace BriteMex.Plugin.Aud
         Full,
         ZoomedHigh,
         // aud-plugin: names 432 uses (other version)
-        FULL = Full, NORMAL = Normal, ZOOMED_HIGH = ZoomedHigh, Wide = Full
+        FULL = Full, NORMAL = Normal, ZOOMED_HIGH = ZoomedHigh, Wide = Full,
+        // aud-ui: name the audiogram graph (428) uses
+        HighF = ZoomedHigh
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
