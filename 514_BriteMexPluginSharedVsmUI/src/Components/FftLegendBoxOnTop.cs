@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using BriteMex.MeasureControl;
-using IxbeVel.FftCurve.Interface;
+using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Shared;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 

@@ -18,7 +18,7 @@ using BriteMex.LowLevelUtility;
 using BriteMex.MeasureControl;
 using BriteMex.GuiTools;
 using BriteMex.TaskBar;
-using IxbeVel.FftCurve.Interface;
+using BriteMex.Modules.FftCurve.Interface;
 
 namespace BriteMex.Plugin.Shared.Vsm.UI.Components
 {

@@ -16,7 +16,6 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
     using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
     using BriteMex.Plugin.Shared.Vsm.Types;
     using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
-    using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
     using BriteMex.Diagnostics;
 
     /// <summary>

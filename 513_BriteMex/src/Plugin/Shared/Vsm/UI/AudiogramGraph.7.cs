@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using NUnit.Framework;
+using Category = System.ComponentModel.CategoryAttribute;
+using Description = System.ComponentModel.DescriptionAttribute;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.BaseGraph;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;

@@ -4,12 +4,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using IxbeVel.FftCurve.Interface;
+using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.BaseGraph;
 using BriteMex.Diagnostics;
 using BriteMex.GuiTools;
 using BriteMex.MeasureControl;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
 using BriteMex.Plugin.Shared.Vsm.Types;
 
@@ -117,11 +116,8 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
 		private bool contextMenu1Popup;
 		private bool mouseMoved;
 
-		// Colors
-		private static int dBStartLevel;
-		private static Color colorLeft;
-		private static Color colorRight;
-		private static Color colorInactive;
+		// Colors: dBStartLevel, colorLeft, colorRight and colorInactive are declared with their
+		// start values in AudiogramGraph.7.cs.
 		/// <summary>
 		/// These pens copy the static colors when the instance is built, so assigning colorLeft,
 		/// colorRight or colorInactive later leaves existing pens unchanged.

@@ -1,5 +1,5 @@
 using System;
-using IxbeVel.FftCurve.Interface;
+using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;

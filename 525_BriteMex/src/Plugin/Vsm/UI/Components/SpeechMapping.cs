@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using IxbeVel.FftCurve.Interface;
+using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.GuiTools;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Types;
