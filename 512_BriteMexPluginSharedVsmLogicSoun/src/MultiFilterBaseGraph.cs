@@ -77,6 +77,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
             }
         }
 
+        /// <summary>
+        /// Whether the sound is being calibrated; the sound control sets the offsets for it
+        /// (CalibrationOffset), the graph only keeps the flag.
+        /// </summary>
+        public virtual bool Calibrating { get; set; }
+
         public virtual Volume CalibrationOffset
         {
             get { return calibrationOffset; }

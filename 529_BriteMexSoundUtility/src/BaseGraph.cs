@@ -44,6 +44,21 @@ namespace BriteMex.SoundUtility
 
         IWaveFormat WaveFormat { get; }
 
+        /// <summary>Left and right level in dB (0 is full volume).</summary>
+        Volume CurrentVolume { get; set; }
+
+        /// <summary>How long the graph still plays from where it is.</summary>
+        TimeSpan RemainingTime { get; }
+
+        void Run();
+
+        void Pause();
+
+        void Stop();
+
+        /// <summary>Seeks back to the start.</summary>
+        void PositionToStart();
+
         event EventHandler PlayingStarted;
 
         event EventHandler PlayingStopped;
@@ -240,6 +255,24 @@ namespace BriteMex.SoundUtility
                 long position;
                 seeking.GetCurrentPosition(out position);
                 return (int)(position / 10000);
+            }
+        }
+
+        /// <summary>
+        /// The time from the current position to the end of the source; zero for a source that
+        /// cannot seek.
+        /// </summary>
+        public virtual TimeSpan RemainingTime
+        {
+            get
+            {
+                var seeking = graphBuilder as IMediaSeeking;
+                if (seeking == null)
+                    return TimeSpan.Zero;
+                long duration, position;
+                seeking.GetDuration(out duration);
+                seeking.GetCurrentPosition(out position);
+                return duration > position ? TimeSpan.FromTicks(duration - position) : TimeSpan.Zero;
             }
         }
 

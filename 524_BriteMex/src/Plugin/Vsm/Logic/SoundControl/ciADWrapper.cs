@@ -14,7 +14,7 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
         /// <summary>
         /// Kept so the last audiogram can be sent again when the hearing-loss adaptation changes.
         /// </summary>
-        private AudiogramCurve audCurveSet;
+        private TCDTB_Aud audCurveSet;
 
         /// <summary>
         /// Both arrays hold 161 points; GetNewFft copies exactly this many values into each curve.
@@ -32,7 +32,7 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
         /// </summary>
         public void SetAudiogram(SimulatorAudiogram audiogram, EarStates earSelection)
         {
-            audCurveSet = new AudiogramCurve(audiogram.HtlLeft, audiogram.UclLeft,
+            audCurveSet = new TCDTB_Aud(audiogram.HtlLeft, audiogram.UclLeft,
                                         audiogram.HtlRight, audiogram.UclRight);
             SetAudiogram(audCurveSet);
         }
