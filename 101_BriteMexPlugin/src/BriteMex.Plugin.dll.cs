@@ -2252,6 +2252,9 @@ namespace BriteMex.Plugin
         EarBoth = Both,
         EarNone = None,
         NoEar = None,
+        // the ear of a single speaker (vsm sound control 524)
+        LeftSpeaker = Left,
+        RightSpeaker = Right,
         // aud-logic: names 423 uses (other version)
         All = 12288, Unchanged = 12289, Unknown = Undefined,
         // aud-ui: names the audio device (421) uses
