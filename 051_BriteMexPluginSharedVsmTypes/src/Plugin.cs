@@ -155,13 +155,18 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     {
         Speaker,
         Headphone,
-        HitBox
+        HitBox,
+        // name the vsm sound control (524) uses
+        Speakers = Speaker
     }
 
     public enum RecordMode
     {
         Playback,
-        Recording
+        Recording,
+        // names the vsm sound control (524) uses
+        Play = Playback,
+        Record = Recording
     }
 
     public delegate void StringEventHandler(object sender, StringEventArgs e);
