@@ -30,6 +30,20 @@ namespace MSVidCtlLib
         void QueryDirection(out _PinDirection pPinDir);
 
         void ConnectionMediaType(out _AMMediaType pmt);
+
+        void QueryPinInfo(out _PinInfo pInfo);
+    }
+
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+    public struct _PinInfo
+    {
+        [MarshalAs(UnmanagedType.Interface)]
+        public IBaseFilter pFilter;
+
+        public _PinDirection dir;
+
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128)]
+        public ushort[] achName;
     }
 
     [ComImport, Guid("56A86892-0AD4-11CE-B03A-0020AF0BA770"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
@@ -102,7 +116,7 @@ namespace MSVidCtlLib
 
         void GetCurrentPosition(out long pCurrent);
 
-        void SetPositions(ref long pCurrent, int dwCurrentFlags, ref long pStop, int dwStopFlags);
+        void SetPositions(ref long pCurrent, uint dwCurrentFlags, ref long pStop, uint dwStopFlags);
     }
 
     [StructLayout(LayoutKind.Sequential)]

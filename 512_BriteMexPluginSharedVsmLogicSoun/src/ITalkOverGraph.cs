@@ -6,7 +6,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
 	/// ITalkOverGraph - Interface that defines the behavior necessary to
 	/// add talk over to an audio stream.
 	/// </summary>
-	public interface ITalkOverGraph : IVolumeControl, ICalibration, IDisposable
+	public interface ITalkOverGraph : IVolumeControl, ICalibration, ICaptureGraph, IDisposable
 	{
 		/// <summary>
 		/// Reads back the state last set with SetTalkOver.

@@ -7,6 +7,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
 	{
 		Normal,
 		HearingLoss,
-		HearingInstrument
+		HearingInstrument,
+		// names the vsm sound control (524) uses
+		NoSimulation = Normal,
+		RealtimeImpairmentTransformation = HearingLoss,
+		HearingInstrumentTransformation = HearingInstrument
 	}
 }

@@ -10,6 +10,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		AudioCD,
 		Live,
 		Record,
-		Probe
+		Probe,
+		// names the vsm sound control (524) uses
+		LiveAudio = Live,
+		Recorded = Record
 	}
 }

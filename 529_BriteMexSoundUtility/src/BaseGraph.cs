@@ -108,7 +108,14 @@ namespace BriteMex.SoundUtility
 
         private readonly DSDevice audioRenderer;
         private readonly MixerControl.MixerPreferences mixerPreferences;
-        private MixerControl.MixerOutputReference outputMixer;
+        /// <summary>The render card's output mixer while the graph plays to it.</summary>
+        protected MixerControl.MixerOutputReference outputMixer;
+
+        /// <summary>The graph's run control and its position (both the filter graph manager).</summary>
+        [CLSCompliant(false)]
+        protected IMediaControl mediaControl;
+        [CLSCompliant(false)]
+        protected IMediaSeeking mediaSeeking;
         private PlayState state = PlayState.Init;
         private readonly Volume currentVolume = new Volume();
         private bool mute;
@@ -128,6 +135,8 @@ namespace BriteMex.SoundUtility
             graphBuilder = existingFilterGraph ?? CreateGraphBuilder();
             mediaEventEx = graphBuilder as IMediaEventEx;
             basicAudio = graphBuilder as IBasicAudio;
+            mediaControl = graphBuilder as IMediaControl;
+            mediaSeeking = graphBuilder as IMediaSeeking;
 
             if (rendererID != null)
             {
@@ -306,7 +315,7 @@ namespace BriteMex.SoundUtility
             var seeking = graphBuilder as IMediaSeeking;
             if (seeking != null)
             {
-                const int AbsolutePositioning = 0x1, NoPositioning = 0x0;
+                const uint AbsolutePositioning = 0x1, NoPositioning = 0x0;
                 long start = startPosmSec * 10000L;
                 long stop = durationmSec < 0 ? 0 : (startPosmSec + (long)durationmSec) * 10000L;
                 seeking.SetPositions(ref start, AbsolutePositioning, ref stop, durationmSec < 0 ? NoPositioning : AbsolutePositioning);

@@ -414,6 +414,41 @@ namespace BriteMex.SoundUtility
             set { if (rightVolume != value) { rightVolume = value; OnChanged(); } }
         }
 
+        /// <summary>The level of one ear (Left or Right), or of both ears when set with Both.</summary>
+        public double this[BriteMex.Plugin.EarStates ear]
+        {
+            get
+            {
+                switch (ear)
+                {
+                    case BriteMex.Plugin.EarStates.Left:
+                        return LeftVolume;
+                    case BriteMex.Plugin.EarStates.Right:
+                        return RightVolume;
+                    default:
+                        throw new ArgumentOutOfRangeException("ear");
+                }
+            }
+            set
+            {
+                switch (ear)
+                {
+                    case BriteMex.Plugin.EarStates.Left:
+                        LeftVolume = value;
+                        break;
+                    case BriteMex.Plugin.EarStates.Right:
+                        RightVolume = value;
+                        break;
+                    case BriteMex.Plugin.EarStates.Both:
+                        LeftVolume = value;
+                        RightVolume = value;
+                        break;
+                    default:
+                        throw new ArgumentOutOfRangeException("ear");
+                }
+            }
+        }
+
         /// <summary>Takes the levels of other in place, so the subscribers stay attached.</summary>
         public void Initialize(Volume other)
         {

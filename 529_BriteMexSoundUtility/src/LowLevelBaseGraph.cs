@@ -389,6 +389,59 @@ namespace BriteMex.SoundUtility {
             return input;
         }
 
+        /// <summary>
+        /// The input pin downstream that the filter's first output pin is connected to, or null.
+        /// </summary>
+        [CLSCompliant(false)]
+        protected static IPin GetDownStreamConnectionPin(IBaseFilter filter) {
+            IPin output;
+            Utils.GetPin(filter, _PinDirection.PINDIR_OUTPUT, 0, out output);
+            if( output == null ) {
+                return null;
+            }
+            IPin connectedTo = null;
+            try {
+                output.ConnectedTo(out connectedTo);
+            }
+            catch( COMException ) {
+                // VFW_E_NOT_CONNECTED: nothing downstream.
+                connectedTo = null;
+            }
+            finally {
+                SafeRelease(output);
+            }
+            return connectedTo;
+        }
+
+        /// <summary>
+        /// The filter that the filter's first output pin feeds, or null at the end of the chain.
+        /// </summary>
+        [CLSCompliant(false)]
+        protected static IBaseFilter GetNextDownStreamFilter(IBaseFilter filter) {
+            IPin downStreamPin = GetDownStreamConnectionPin(filter);
+            if( downStreamPin == null ) {
+                return null;
+            }
+            try {
+                _PinInfo info;
+                downStreamPin.QueryPinInfo(out info);
+                return info.pFilter;
+            }
+            finally {
+                SafeRelease(downStreamPin);
+            }
+        }
+
+        /// <summary>
+        /// The filter's first input pin, the one by which it is connected upstream.
+        /// </summary>
+        [CLSCompliant(false)]
+        protected static IPin GetUpStreamConnectionPin(IBaseFilter filter) {
+            IPin input;
+            Utils.GetPin(filter, _PinDirection.PINDIR_INPUT, 0, out input);
+            return input;
+        }
+
         protected static void VolumeWithBalance(Volume dualVolume, out int volume, out int balance) {
             int left = (int)(100 * dualVolume.LeftVolume);
             int right = (int)(100 * dualVolume.RightVolume);

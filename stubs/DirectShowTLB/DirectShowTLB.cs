@@ -14,6 +14,29 @@ namespace DirectShowTLB
         public static readonly Guid NullRenderer = new Guid("C1F400A4-3F08-11D3-9F0B-006008039E37");
         public static readonly Guid WavDest = new Guid("3C78B8E2-6C4D-11D1-ADE2-0000F8754B99");
         public static readonly Guid FileWriter = new Guid("8596E5F0-0DA5-11D0-BD21-00A0C911CE86");
+        // the filters 524's VideoPlayerGraph plays an AVI file through
+        public static readonly Guid AviSplitter = new Guid("1B544C20-FD0B-11CE-8C63-00AA0044B51E");
+        public static readonly Guid VideoMixingRenderer9 = new Guid("51B4ABF3-748F-4E3B-A276-C828330E926A");
+    }
+
+    /// <summary>
+    /// The graph's clock (IMediaFilter): a live capture graph runs without a reference clock.
+    /// Its slots in COM order (IPersist.GetClassID, Stop, Pause, Run, GetState) up to SetSyncSource.
+    /// </summary>
+    [ComImport, Guid("56A86899-0AD4-11CE-B03A-0020AF0BA770"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    public interface IMediaFilter
+    {
+        void GetClassID(out Guid pClassID);
+
+        void Stop();
+
+        void Pause();
+
+        void Run(long tStart);
+
+        void GetState(int dwMilliSecsTimeout, out int filtState);
+
+        void SetSyncSource([MarshalAs(UnmanagedType.Interface)] object pClock);
     }
 
     /// <summary>

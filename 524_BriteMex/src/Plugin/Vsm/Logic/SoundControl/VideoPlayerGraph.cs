@@ -3,6 +3,7 @@ using System.IO;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Diagnostics;
 using BriteMex.SoundUtility;
+using DirectShowTLB;
 using static BriteMex.SoundUtility.MixerControl;
 
 namespace BriteMex.Plugin.Vsm.Logic.SoundControl

@@ -16,6 +16,7 @@ using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Vsm.Data.StateStore;
 using BriteMex.SoundUtility;
 using static BriteMex.SoundUtility.MixerControl;
+using WarningEventArgs = BriteMex.Plugin.Shared.Vsm.Types.WarningEventArgs;
 
 namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 {
