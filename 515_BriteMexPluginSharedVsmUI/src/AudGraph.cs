@@ -7,11 +7,9 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
     using System.Windows.Input;
     using System.Windows.Media;
     using NorsaVel.GraphLibrary;
-    using NorsaVel.GraphLibrary.GraphConfigurations;
     using NorsaVel.GraphLibrary.Layers.Series;
     using NorsaVel.MeasureControls;
     using BriteMex.Modules.FftCurve.Interface;
-    using BriteMex.Plugin.Interfaces.CoreEvents.Fitting;
     using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
     using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
     using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;

@@ -5,12 +5,11 @@ using NorsaVel.MeasureControls;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Types;
 
 namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
 {
-    public partial class GraphViewControl : MeasureControl
+    public partial class GraphViewControl : NorsaVel.MeasureControls.MeasureControl
     {
         private bool _graphAreaVisible;
         private bool _audiogram1Editable;
