@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Media;
 using BriteMex.Drivers.AuricalHit;
+using BriteMex.Drivers.DeviceTypes;
 using BriteMex.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.SoundUtility;

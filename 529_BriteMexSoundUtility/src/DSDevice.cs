@@ -82,6 +82,12 @@ namespace BriteMex.SoundUtility
 
         public string DeviceName { get; private set; }
 
+        /// <summary>The sound card's own name, the part of the friendly name in brackets.</summary>
+        public string DeviceSubName
+        {
+            get { return DeviceName; }
+        }
+
         /// <summary>
         /// As the sound control panel shows it, e.g. "Speakers (USB Audio Device)".
         /// </summary>
