@@ -26,7 +26,14 @@ namespace BriteMex.BaseGraph
             this.pen = pen;
         }
 
-        public float Value { get; private set; }
+        private float value;
+
+        /// <summary>Where the tick stands on its axis; moving it redraws the axis.</summary>
+        public float Value
+        {
+            get { return value; }
+            set { this.value = value; OnInvalidated(); }
+        }
 
         public string Text
         {
@@ -165,6 +172,13 @@ namespace BriteMex.BaseGraph
         }
 
         public void AddRange(Shape[] shapes)
+        {
+            foreach (Shape shape in shapes)
+                Add(shape);
+        }
+
+        /// <summary>Adds the shapes of any list (e.g. a List of TextShape).</summary>
+        public void AddRange(ICollection shapes)
         {
             foreach (Shape shape in shapes)
                 Add(shape);
