@@ -37,6 +37,12 @@ namespace BriteMex.D3DBase
         /// <summary>The control is being printed.</summary>
         public bool PrintInProgress { get; set; }
 
+        /// <summary>
+        /// Whether a flip waits for the screen's vertical blank (set by the graphs' designer code);
+        /// the back buffer here is presented when drawn, so the setting is only kept.
+        /// </summary>
+        public bool WaitForVerticalBlank { get; set; }
+
         /// <summary>The layers, drawn bottom first.</summary>
         public IList<Layer> Layers
         {
