@@ -2255,6 +2255,9 @@ namespace BriteMex.Plugin
         // the ear of a single speaker (vsm sound control 524)
         LeftSpeaker = Left,
         RightSpeaker = Right,
+        // names the vsm audiogram graph (513) uses
+        stLeft = Left,
+        stRight = Right,
         // aud-logic: names 423 uses (other version)
         All = 12288, Unchanged = 12289, Unknown = Undefined,
         // aud-ui: names the audio device (421) uses
