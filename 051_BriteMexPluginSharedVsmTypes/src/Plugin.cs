@@ -9,7 +9,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     public enum Action
     {
         Draw,
-        Remove
+        Remove,
+        // how the vsm audiogram graph (513) draws a curve: as it is, cleared to zero, only painted
+        // again, or built anew
+        Normal = 24576,
+        ZeroOut = 24577,
+        Paint = 24578,
+        Initialize = 24579
     }
 
     public enum AudiogramCurveType
@@ -20,6 +26,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         BcUcl,
         PredictedUcl,
         PredictedAidedHtl,
+        // the threshold the vsm audiogram graph (513) draws with its own unheard area
+        AdaptiveHTL = 24576,
         // names the vsm state store (509) uses
         ConductionLevel = Htl,
         DiscomfortLevel = Ucl,
@@ -30,7 +38,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // names the vsm audiogram data (521) uses
         Hearing = Htl,
         LoudnessDiscomfort = Ucl,
-        PredictedAided = PredictedAidedHtl
+        PredictedAided = PredictedAidedHtl,
+        // names the vsm audiogram graph (513) uses
+        Thresholds = Htl,
+        HTL = Htl,
+        Uncomfortable = Ucl,
+        UCL = Ucl,
+        PredUCL = PredictedUcl
     }
 
     public enum BinauralMode
@@ -65,7 +79,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     public enum FftPresentationMode
     {
         Bars = 0,
-        Pins
+        Pins,
+        // the live curve as a sawtooth line (vsm audiogram graph 513)
+        Sawtooth = 24576
     }
 
     /// <summary>
@@ -75,7 +91,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     public enum FftResolution
     {
         Show3PointsPerOctave = 0,       // NOTE!!! DO NOT alter order of members. MeasurementSoftware settings depends on it!!!
-        Show24PointsPerOctave           // NOTE!!! DO NOT alter order of members. MeasurementSoftware settings depends on it!!!
+        Show24PointsPerOctave,          // NOTE!!! DO NOT alter order of members. MeasurementSoftware settings depends on it!!!
+        // names the vsm audiogram graph (513) uses: third-octave bands and the fine FFT grid
+        _3rd_Octave = Show3PointsPerOctave,
+        _1_48_Octave = Show24PointsPerOctave
     };
 
     public enum GraphType
@@ -88,7 +107,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // names the vsm DSP library (511) uses
         HL = Hl,
         HI = Hl,
-        SPL = Spl
+        SPL = Spl,
+        // names the vsm audiogram graph (513) uses: the hearing threshold view and the measured
+        // (ear) spectrum, which is in SPL
+        Ht = Hl,
+        Em = Spl
     }
 
     /// <summary>
@@ -148,7 +171,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     public enum MeasurementSubType
     {
         Peak = 0,
-        Average
+        Average,
+        // names the vsm audiogram graph (513) uses: its recorded peak and average curves
+        SpeechMapping = Peak,
+        SpeechMappingTask = Average
     }
 
     public enum OutputSelection
