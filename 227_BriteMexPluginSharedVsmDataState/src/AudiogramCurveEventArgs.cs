@@ -19,6 +19,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         // operations the vsm data handler (180) sends once for both ears
         SetLegendText = 24576,
         SetAudiogramLevelOffset = 24577,
+        // a click on the vsm audiogram graph (513) that asks for no change
+        None = 24578,
         Changed = SetPoint,
         Remove = DeletePoint,
         // names the vsm audiogram data (521) uses
@@ -27,7 +29,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         Clear = ClearCurve,
         ClearAll = ClearAllCurves,
         Replace = ModifyCurve,
-        SetTimestamp = ModifyDate
+        SetTimestamp = ModifyDate,
+        // the name the vsm audiogram graph's context menu (513) uses
+        DeleteCurve = ClearCurve
     }
 
     public delegate void AudiogramCurveChangedEventHandler(object sender, AudiogramCurveChangedEventArgs e);
