@@ -11,7 +11,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
     {
         ISO_389_7,
         ISO_389_7WithKemarCorrection,
-        ISO_389_7WithKemarAndMonauralCorrection
+        ISO_389_7WithKemarAndMonauralCorrection,
+        // the name the vsm audiogram graph (513) uses; the reference table here is ISO 389-7
+        ANSI389 = ISO_389_7
     }
 
     public class AudiogramHlSplConversion
