@@ -14,6 +14,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
     using BriteMex.GuiTools;
     using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
     using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
+    using Point = System.Drawing.Point;
     using BriteMex.Plugin.Shared.Vsm.Types;
     using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
     using BriteMex.Diagnostics;
@@ -112,9 +113,9 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
             // Each entry pairs a measurement frequency with the lower bound of its snap range, so
             // 1000 Hz answers from 840 Hz upward. Keys must rise in the same order as in the high
             // table so the two tables stay aligned.
-            this.xHysteresisLowTable.Add(this.frequencyLow, 100);
+            this.xHysteresisLowTable.Add(frequencyLow, 100);
             this.xHysteresisLowTable.Add(250, 160);
-            this.xHysteresisLowTable.Add(this.graphWidthDefault, 320);
+            this.xHysteresisLowTable.Add(500, 320);
             this.xHysteresisLowTable.Add(750, 590);
             this.xHysteresisLowTable.Add(1000, 840);
             this.xHysteresisLowTable.Add(1500, 1200);
@@ -127,9 +128,9 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
             // Upper bound of each snap range. Together with the low table, 1000 Hz covers 840 to
             // 1300 Hz. The ranges of neighbouring tones overlap, for example 750 up to 880 and
             // 1000 down from 840, which gives the hysteresis.
-            this.xHysteresisHighTable.Add(this.frequencyLow, 190);
+            this.xHysteresisHighTable.Add(frequencyLow, 190);
             this.xHysteresisHighTable.Add(250, 390);
-            this.xHysteresisHighTable.Add(this.graphWidthDefault, 650);
+            this.xHysteresisHighTable.Add(500, 650);
             this.xHysteresisHighTable.Add(750, 880);
             this.xHysteresisHighTable.Add(1000, 1300);
             this.xHysteresisHighTable.Add(1500, 1800);

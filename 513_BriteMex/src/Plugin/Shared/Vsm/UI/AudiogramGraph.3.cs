@@ -16,10 +16,11 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
 using System.Windows.Forms;
-using Action = BriteMex.Plugin.Shared.Vsm.Types.Action;
 
 namespace BriteMex.Plugin.Shared.Vsm.UI
 {
+    // Inside the namespace, so that it wins over BriteMex.Plugin.Action of the enclosing namespace.
+    using Action = BriteMex.Plugin.Shared.Vsm.Types.Action;
     public partial class AudiogramGraph : MeasureFormControl, IPrintable
     {
         #region methods

@@ -10,6 +10,7 @@ using BriteMex.BaseGraph;
 using BriteMex.GuiTools;
 using BriteMex.MeasureControl;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
+using Point = System.Drawing.Point;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using Utility = BriteMex.Utility;

@@ -12,10 +12,11 @@ using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Types;
 
 using AudiogramCurveType = BriteMex.Plugin.Shared.Vsm.Types.AudiogramCurveType;
-using Action = BriteMex.Plugin.Shared.Vsm.Types.Action;
 
 namespace BriteMex.Plugin.Shared.Vsm.UI
 {
+    // Inside the namespace, so that it wins over BriteMex.Plugin.Action of the enclosing namespace.
+    using Action = BriteMex.Plugin.Shared.Vsm.Types.Action;
     public partial class AudiogramGraph : MeasureControl.MeasureFormControl, IPrintable
     {
         public void ZeroAudiogramCurve(IToneAudiogramCurve curve, AudiogramCurveType curveType, EarStates side, Action action)

@@ -799,13 +799,14 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
             gr.Height = 1000;
             frm.Refresh();
 
-            gr.EnabledEar = EarStates._1;
+            // Each ear state in turn (named _1, _2, _3 and B in another version of EarStates).
+            gr.EnabledEar = EarStates.Left;
             frm.Refresh();
-            gr.EnabledEar = EarStates._2;
+            gr.EnabledEar = EarStates.Right;
             frm.Refresh();
-            gr.EnabledEar = EarStates._3;
+            gr.EnabledEar = EarStates.Left_and_Right;
             frm.Refresh();
-            gr.EnabledEar = EarStates.B;
+            gr.EnabledEar = EarStates.Both;
             frm.Refresh();
 
             gr.Margin = new Padding(0, 0, 0, 0);
