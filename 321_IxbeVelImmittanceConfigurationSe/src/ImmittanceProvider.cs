@@ -6,6 +6,11 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
     public enum ImmittanceProvider
     {
         OTOFlex,
-        Zodiac
+        Zodiac,
+        // Members of the version the callers use (imm2).
+        Manual,
+        Automatic,
+        // Members of the version the callers use (imm2).
+        OtoFlex = OTOFlex,
     }
 }
