@@ -39,7 +39,14 @@ namespace BriteMex.BaseGraph
             this.pen = pen;
         }
 
-        public float Value { get; private set; }
+        private float value;
+
+        /// <summary>Where the tick stands on its axis; moving it redraws the axis.</summary>
+        public float Value
+        {
+            get { return value; }
+            set { this.value = value; OnInvalidated(); }
+        }
 
         public string Text
         {
@@ -183,8 +190,8 @@ namespace BriteMex.BaseGraph
                 Add(shape);
         }
 
-        // aud-ui: the audiogram overlays (428) stack whole layers
-        public void AddRange(ShapeCollection shapes)
+        /// <summary>Adds the shapes of any list (e.g. a List of TextShape, or another ShapeCollection).</summary>
+        public void AddRange(ICollection shapes)
         {
             foreach (Shape shape in shapes)
                 Add(shape);

@@ -82,6 +82,12 @@ namespace BriteMex.SoundUtility
 
         public string DeviceName { get; private set; }
 
+        /// <summary>The sound card's own name, the part of the friendly name in brackets.</summary>
+        public string DeviceSubName
+        {
+            get { return DeviceName; }
+        }
+
         /// <summary>
         /// As the sound control panel shows it, e.g. "Speakers (USB Audio Device)".
         /// </summary>
@@ -412,6 +418,41 @@ namespace BriteMex.SoundUtility
         {
             get { return rightVolume; }
             set { if (rightVolume != value) { rightVolume = value; OnChanged(); } }
+        }
+
+        /// <summary>The level of one ear (Left or Right), or of both ears when set with Both.</summary>
+        public double this[BriteMex.Plugin.EarStates ear]
+        {
+            get
+            {
+                switch (ear)
+                {
+                    case BriteMex.Plugin.EarStates.Left:
+                        return LeftVolume;
+                    case BriteMex.Plugin.EarStates.Right:
+                        return RightVolume;
+                    default:
+                        throw new ArgumentOutOfRangeException("ear");
+                }
+            }
+            set
+            {
+                switch (ear)
+                {
+                    case BriteMex.Plugin.EarStates.Left:
+                        LeftVolume = value;
+                        break;
+                    case BriteMex.Plugin.EarStates.Right:
+                        RightVolume = value;
+                        break;
+                    case BriteMex.Plugin.EarStates.Both:
+                        LeftVolume = value;
+                        RightVolume = value;
+                        break;
+                    default:
+                        throw new ArgumentOutOfRangeException("ear");
+                }
+            }
         }
 
         /// <summary>Takes the levels of other in place, so the subscribers stay attached.</summary>
