@@ -93,7 +93,14 @@ namespace BriteMex.Utility
         }
 
         public override Type ComponentType { get { return basePropertyDescriptor.ComponentType; } }
-        public override bool IsReadOnly { get { return basePropertyDescriptor.IsReadOnly; } }
+        public override bool IsReadOnly
+        {
+            get
+            {
+                var readOnly = (PropertyIsReadOnlyAttribute)basePropertyDescriptor.Attributes[typeof(PropertyIsReadOnlyAttribute)];
+                return basePropertyDescriptor.IsReadOnly || (readOnly != null && readOnly.IsReadOnly);
+            }
+        }
         public override Type PropertyType { get { return basePropertyDescriptor.PropertyType; } }
         public override bool CanResetValue(object component) { return basePropertyDescriptor.CanResetValue(component); }
         public override object GetValue(object component) { return basePropertyDescriptor.GetValue(component); }
