@@ -106,7 +106,7 @@ namespace BriteMex.SoundCardIO
     {
       IsoR10, IsoR20, IsoR40, IsoR80,
       // name the HIT driver (387, oae-hit) reads
-      R10 = IsoR10
+      R10 = IsoR10, R40 = IsoR40
     }
 
     private static ReadOnlyCollection<double> calculateRSeries(int ppd)
