@@ -245,6 +245,9 @@ namespace NorsaVel.NoahDataTypeCodes
         PMM_Right = REM_R,
         HIT_Left = HIT_L,
         HIT_Right = HIT_R,
+        Hit = HIT_L, // names the HIT logic (442) uses
+        NOAH_DATATYPECODE_HIT_DATA_LEFT_EAR = HIT_L,
+        NOAH_DATATYPECODE_HIT_DATA_RIGHT_EAR = HIT_R,
         TransientSOAELeft = SOAE_L,
         TransientSOAERight = SOAE_R,
         TransientOAELeft = TEOAE_L,
