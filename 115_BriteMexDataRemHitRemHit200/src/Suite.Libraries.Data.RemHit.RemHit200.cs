@@ -1203,6 +1203,9 @@ namespace BriteMex.Data.RemHit.RemHit200
         // names the HIT standard-test and free-style parsers (318, 317) use
         Size_675 = bp_Bat675, Size_13 = bp_Bat13, Size_312 = bp_Bat312, Size_10 = 100, Size_Other = 101,
         HiPiln675 = bp_Bat675, HiPiln13 = bp_Bat13, HiPiln312 = bp_Bat312, HiPiln10 = Size_10, HiPiln5 = 102,
+        // names the HIT logic (442) uses
+        bp10 = Size_10, bp13 = bp_Bat13, bp312 = bp_Bat312, bp675 = bp_Bat675, bpRechargeable = HiPiln5,
+        bp10Zinc = 103, bp13Zinc = 104, bp675Zinc = 105,
     }
     public enum TBattType
     {
@@ -1218,6 +1221,8 @@ namespace BriteMex.Data.RemHit.RemHit200
         // names the HIT standard-test and free-style parsers (318, 317) use
         btUndefined = Bt_NU, btRechargeable = 100, btRechargeableLiIon = 101, btNonRechargeable = 102, btExternal = 103,
         HiBattUndef = Bt_NU, HiBattMain = 110, HiBattExt = 111, HiBit7Pill = 112, HiBattUsb = 113, HiBattExternalPower = 114, HiBattPill = 115, HiBattBoxJack = 116,
+        // names the HIT logic (442) uses
+        btZincAir = bt_ZincAir, btNiMH = btRechargeable, btLithiumFerrousDisulfide = btRechargeableLiIon, btAlkaline = btNonRechargeable,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum TCouplerType
@@ -1238,6 +1243,8 @@ namespace BriteMex.Data.RemHit.RemHit200
         NotDefined = ct_NU,
         IEC711 = ct_711, // names the VSM/REM probe coupler data (506) use
         IEC711MOD = 10,
+        // names the HIT logic (442) uses: the 2cc coupler, an open-fit coupler
+        clModularCoupler = ct_2cc, clOpenFitRITEOpenDomeRechargeable = 11,
         Undefined = ct_NU,
         NIL = ct_None, // names IxbeVel.Pmm.GndRecdDataStore uses, in the order of 039 RecdCouplerType
         Loo_Ben = ct_RealEar,
@@ -1337,6 +1344,9 @@ namespace BriteMex.Data.RemHit.RemHit200
         // names the HIT standard-test parser (318) uses
         hsUndefined = std_Undefined, hsISO_387_7_2003 = 100, hsIEC_60118_7_2005 = 101, hsANSI_S3_22_2009 = 102, hsANSI_S3_22_2014 = 103,
         hsPrescriptionFormulaDuringFitting = 104, hsPrescriptionFormulaDuringProgramming = 105,
+        // names the HIT logic (442) uses
+        hsNoSelection = std_Custom, hsNoH458 = std_ISO1994, hsH458Exception = std_ANSI1987, hsH458PC = std_ANSI1996,
+        hsH458BTE = std_ANSI2009, hsIec60118HA1 = std_ISO2005, hsNotValid = std_Undefined,
     }
     public enum TMeasMode
     {
@@ -1380,6 +1390,10 @@ namespace BriteMex.Data.RemHit.RemHit200
         meas_NU = -32767,
         tmFullOnGain = meas_FOG, // names AuricalHit_0_9 uses
         tmFreqResp = meas_FreqResp,
+        // names the HIT logic (442) uses
+        ATR = meas_AttackRec, Batt = meas_BattCurr, Coil = meas_IndCoil, EIN = meas_EquivNoise, FG = meas_FOG,
+        FR = meas_FreqResp, IO_Mod = meas_InputOutput, SPL90 = meas_SPL90, THD = meas_HarmDist,
+        FtBF = 100,
     }
     public enum TNoahBool
     {

@@ -41,6 +41,9 @@ namespace BriteMex.Data.RemHit.Hit200_2
 		ioWithFreqWithDefaults = FreeStyleInputOutput,
 		// names the HIT free-style parser (317) uses
 		HiTestFrCurve = 100, HiTestIOCurve = 101, GainCurve = 102, HiTestMpo = 103, HiTestNtr = 104, Speech = 105, Tone = 106,
+		// names the HIT logic (442) uses; TimeSignal marks a test type with no stored setup
+		StandardSweep = FreeStyleStdSweep, TeleSweep = FreeStyleTeleSweep, FftAvg = FreeStyleFftAvg,
+		SingleTone = FreeStyleSingleTone, InputOutput = FreeStyleInputOutput, Live = FreeStyleLive, TimeSignal = None,
     }
 
 	public class TFreeStyleMeasSetup : ICloneable
