@@ -19,7 +19,11 @@ namespace BriteMex.Drivers.AuricalHit
         /// </summary>
         PPO1, PPO3, PPO6, PPO12, PPO24,
         // names the HIT plug-in (439-442) uses
-        One = PPO1, Three = PPO3, Six = PPO6, Twelve = PPO12, TwentyFour = PPO24
+        One = PPO1, Three = PPO3, Six = PPO6, Twelve = PPO12, TwentyFour = PPO24,
+        three = PPO3, _12 = PPO12,
+        Octave = PPO1, OctabeThirds = PPO3, OctaveSixth = PPO6, OctaveTwelfth = PPO12, OctaveTwentyFourth = PPO24,
+        // no resolution chosen
+        Unknown = -1
     }
 
     public enum SupportedDevices

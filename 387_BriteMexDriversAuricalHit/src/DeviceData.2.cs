@@ -10,7 +10,10 @@ namespace BriteMex.Drivers.AuricalHit
 	public enum DeviceDataType
 	{
 		DeviceStatus, InputOutputPoint, FrequencyPoint, FrequencyPointCollection, DistortionPoint, 
-		Value, SweepAvgValue, FftData, Values
+		Value, SweepAvgValue, FftData, Values,
+		// names the HIT logic (442) uses
+		HitInputOutputResponse = InputOutputPoint, HarmonicDistortions = DistortionPoint, SingleValue = Value,
+		FrequencyResponse = Values, MeasurementDone = SweepAvgValue, FftSpectrum = FftData, FrequencyCurve = FrequencyPointCollection
 	};
 
 	/// <summary>
@@ -103,6 +106,11 @@ namespace BriteMex.Drivers.AuricalHit
 		public Tuple<double[], double[]> Values2 { get; private set; }
 		public double? Value { get; private set; }
 		public int? DeviIsoR { get; private set; }
+
+		/// <summary>
+		/// The IsoRSeries of an FftData item (name the HIT logic, 442, reads).
+		/// </summary>
+		public int? ValueInt { get { return DeviIsoR; } }
 		public FftData FftData { get; private set; }
 	}
 }

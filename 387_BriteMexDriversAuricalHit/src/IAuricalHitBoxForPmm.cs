@@ -15,7 +15,10 @@ namespace BriteMex.Drivers.AuricalHit
 
 	public enum DeviceStatus
 	{
-		Started, Done, Aborted, Failed
+		Started, Done, Aborted, Failed,
+		// names the HIT logic (442) uses: a started test, a finished one (the next may start), an
+		// aborted one (the sequence stops), a failed one
+		NoTest = Started, RunningATest = Done, TestIsDone = Aborted, TestFailed = Failed
 	};
 
 	public enum CouplerMicrophone

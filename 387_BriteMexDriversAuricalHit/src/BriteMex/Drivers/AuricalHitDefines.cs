@@ -48,7 +48,9 @@ namespace BriteMex.Drivers.AuricalHit
 
 	public enum EqualizationStatus
 	{
-		Success, FailedRefMicBroken, FailedUnstable, FailedUnexpected
+		Success, FailedRefMicBroken, FailedUnstable, FailedUnexpected,
+		// name the HIT logic (442) uses
+		TransducerEqualizationOk = Success
 	};
 
 	public enum HitBoxMicrophone
@@ -56,7 +58,9 @@ namespace BriteMex.Drivers.AuricalHit
 		/// <summary>
 		/// The explicit values fix the numbering against the device.
 		/// </summary>
-		ReferenceMic = 0, CouplerMic = 1
+		ReferenceMic = 0, CouplerMic = 1,
+		// name the HIT logic (442) uses
+		Coupler = CouplerMic
 	};
 
 	public enum HitBoxTransducer
@@ -66,7 +70,9 @@ namespace BriteMex.Drivers.AuricalHit
 		/// </summary>
 		FrontSpeaker = 0, BackSpeaker = 1, TeleCoil = 2,
 		// names the HIT plug-in (439-442) uses: speaker, back speaker, telecoil pick-up
-		S = FrontSpeaker, BsP = BackSpeaker, P = TeleCoil
+		S = FrontSpeaker, BsP = BackSpeaker, P = TeleCoil,
+		// names the HIT logic (442) uses: the front speaker (HR38), the telecoil
+		HR38 = FrontSpeaker, Telecoil = TeleCoil, BtA = TeleCoil
 	};
 
 	/// <summary>
@@ -76,7 +82,15 @@ namespace BriteMex.Drivers.AuricalHit
 	{
 		Undefined, NoPresent, Custom, ZA5, ZA10, ZA13, ZA312, ZA675, Me5, Me10, Me13, Me312, Me675, ShortCircuit,
 		// name the HIT plug-in (439) uses
-		Unknown = Undefined
+		Unknown = Undefined, None = Undefined,
+		// names the HIT logic (442) uses: the device's battery states (N/A, N) and the cells the
+		// stored data knows (zinc-air, mercury; their rechargeable kinds have no device number)
+		UnknownOrDisconnected = Undefined, NotFoundOrOneBattery = NoPresent, BatteryNotDetected = NoPresent,
+		TwoBatteries = 100,
+		Battery = Custom, Cell5 = Me5, Cell312 = Me312, Cell675 = Me675,
+		ZincAir10 = ZA10, ZincAir13 = ZA13, ZincAir675 = ZA675,
+		ZincAir10Rechargeable = 101, ZincAir13Rechargeable = 102, ZincAir675Rechargeable = 103,
+		Cell312Rechargeable = 104, Cell675Rechargeable = 105
 	};
 	#endregion Enums
 }
