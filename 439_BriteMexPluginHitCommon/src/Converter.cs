@@ -352,7 +352,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// </summary>
         /// <param name="htt">Flags enum to convert.</param>
         /// <returns>HitDataType.</returns>
-        public static HitDataTypes ToHitDataTypes(HiTestTypes htt)
+        public static HitDataTypes ToHitDataTypes(this HiTestTypes htt)
         {
             switch (htt)
             {
@@ -499,7 +499,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// </summary>
         /// <param name="hdt">Input.</param>
         /// <returns>Is input of given type.</returns>
-        public static bool IsFrontOrBack(HitDataTypes hdt)
+        public static bool IsFrontOrBack(this HitDataTypes hdt)
         {
             return hdt == HitDataTypes.FrontFreqResp || hdt == HitDataTypes.BackFreqResp;
         }
@@ -554,7 +554,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// </summary>
         /// <param name="hdt">HitDataType.</param>
         /// <returns>True if interesting.</returns>
-        public static bool IsFrequencyMeasurement(HitDataTypes hdt)
+        public static bool IsFrequencyMeasurement(this HitDataTypes hdt)
         {
             // FreeStyleInputOutput and InputOutput are left out, as their x-axis is level, not
             // frequency.
@@ -609,6 +609,9 @@ namespace BriteMex.Plugin.Hit.Common
                 case LevelRange90.dB60To150:
                     return 60;
 
+                case LevelRange90.dB70To160:
+                    return 70;
+
                 default:
                     throw new ArgumentException("Unknown value: " + value.ToString());
             }
@@ -630,6 +633,9 @@ namespace BriteMex.Plugin.Hit.Common
                 case LevelRange90.dB60To150:
                     return 150;
 
+                case LevelRange90.dB70To160:
+                    return 160;
+
                 default:
                     throw new ArgumentException("Unknown value: " + value.ToString());
             }
@@ -643,6 +649,9 @@ namespace BriteMex.Plugin.Hit.Common
         {
             switch (value)
             {
+                case LevelRange60.dB30To90:
+                    return 30;
+
                 case LevelRange60.dB50To110:
                     return 50;
 
@@ -664,6 +673,9 @@ namespace BriteMex.Plugin.Hit.Common
         {
             switch (value)
             {
+                case LevelRange60.dB30To90:
+                    return 90;
+
                 case LevelRange60.dB50To110:
                     return 110;
 

@@ -6,9 +6,16 @@ namespace BriteMex.Plugin.Hit.Common
     /// Each step moves the range by 10 dB. The ordinal is the range index, so keep the declared
     /// order.
     /// </summary>
-    public enum LevelRange60 { dB50To110 = 0, dB60To120, dB70To130, dB80To140 };
-    public enum LevelRange90 { dB30To120 = 0, dB40To130, dB50To140, dB60To150 };
-    public enum LeveldB { dB0 = 0, dB10, dB20, dB30, dB40, dB50, dB60, dB70, dB80, dB90 };
+    public enum LevelRange60 { dB50To110 = 0, dB60To120, dB70To130, dB80To140,
+        // two steps below dB50To110; name the HIT logic (442) uses
+        dB30To90 = -2, L30_90 = dB30To90 };
+    public enum LevelRange90 { dB30To120 = 0, dB40To130, dB50To140, dB60To150, dB70To160,
+        // name the HIT logic (442) uses
+        L70_160 = dB70To160 };
+    public enum LeveldB { dB0 = 0, dB10, dB20, dB30, dB40, dB50, dB60, dB70, dB80, dB90,
+        // names the HIT logic (442) uses
+        Zero = dB0, Ten = dB10, Twenty = dB20, Thirty = dB30, Forty = dB40, Fifty = dB50, Sixty = dB60,
+        Seventy = dB70, Eighty = dB80, Ninety = dB90 };
 
     /// <summary>
     /// The numbers differ from HitStandard (Ansi2009 is 1 here and 4 there), so map between the two
@@ -19,6 +26,10 @@ namespace BriteMex.Plugin.Hit.Common
         Custom = 0,
         Ansi2009 = 1,
         Iec2005 = 2,
+        // names the HIT logic (442) uses; Obsolete is the user's own parameters
+        Ansi = Ansi2009, ANSI = Ansi2009, Iec = Iec2005, IEC = Iec2005, Obsolete = Custom,
+        // no standard chosen
+        Unspecified = -1,
     }
 
     public enum HitStandard
@@ -30,11 +41,16 @@ namespace BriteMex.Plugin.Hit.Common
         Ansi2009 = 4,
         Iec2005 = 5,
         Undefined = 6,
+        // names the HIT logic (442) uses, in the order of the stored THitStandard
+        NoSelection = Custom, NoH458 = Iso1994, H458Exception = Ansi1987, H458PC = Ansi1996, H458BTE = Ansi2009,
+        Iec60118HA1 = Iec2005, Proprietary = Undefined, None = Undefined, Ansi = Ansi2009,
     }
 
     public enum StandardIoFrequency
     {
-        Hz250 = 0, Hz500, Hz1000, Hz2000, Hz4000
+        Hz250 = 0, Hz500, Hz1000, Hz2000, Hz4000,
+        // names the HIT logic (442) uses
+        _250_Hz = Hz250, _500_Hz = Hz500, _1000_Hz = Hz1000, _2000_Hz = Hz2000, _4000_Hz = Hz4000
     }
 
     /// <summary>
@@ -52,7 +68,18 @@ namespace BriteMex.Plugin.Hit.Common
         HiTeleCoilOn = 128,
         HiTeleCoilOff = 256,
         DirectionalityOn = 512,
-        DirectionalityOff = 1024
+        DirectionalityOff = 1024,
+        // names the HIT logic (442) uses: the hearing aid set to RTS output level (or that step
+        // skipped for full-on tests), AGC on or off (full on), telecoil on or off, directional
+        // microphone on for the front/back sweeps or off for the RTS tests
+        HiRtsOutputLevel = HiRtsGain,
+        HiRtsOutputSkipped = HiFullOnGain,
+        AgcPTone = HiAgcOn,
+        FullOnPTone = HiAgcOff,
+        TelefoneOn = HiTeleCoilOn,
+        TelefoneOff = HiTeleCoilOff,
+        FrontAndBackSweepPTone = DirectionalityOn,
+        RtsPTone = DirectionalityOff
     }
 
     [Flags()]
@@ -80,6 +107,41 @@ namespace BriteMex.Plugin.Hit.Common
         FreeStyleSingleTone = 262144,
         FreeStyleInputOutput = 524288,
         FreeStyleLive = 1048576,
+        // names the HIT logic (442) uses
+        SpaFreqMeter = Spa60FreqMeter,
+        TelecoilMaslAvg = TelecoilForMaslAvg,
+        StdSweep = FreeStyleStdSweep,
+        FreeStyleStdSweepTest = FreeStyleStdSweep,
+        FreeStyleTelecoilTest = FreeStyleTeleSweep,
+        FreeStyleFftAvgTest = FreeStyleFftAvg,
+        FreeStyleSingleToneTest = FreeStyleSingleTone,
+        FreeStyleLiveTest = FreeStyleLive,
+        FreeStyleIoSweepTest = FreeStyleInputOutput,
+        FftAvg = FreeStyleFftAvg,
+        Live = FreeStyleLive,
+        SingleTone = FreeStyleSingleTone,
+        TeleSweep = FreeStyleTeleSweep,
+        // the free-style tests measured by FFT
+        FreeStyleSweep = FreeStyleFftAvg,
+        FreeStyleFixed = FreeStyleSingleTone,
+        FreeStyleSpectrum = FreeStyleLive,
+        // the sweeps: OSPL90, RTS, full-on gain, telecoil, front and back, PE maximum output
+        MaximumOutputMatching = FullOnSPLFreqResp,
+        MatchingRTSPowerOn = RtsFreqResp,
+        MaximumOutputComparing = FullOnGainFreqResp,
+        FrequencySweep = TelecoilFreqResp,
+        FrontSweep = FrontFreqResp,
+        RearSweep = BackFreqResp,
+        Directionality = FrontFreqResp | BackFreqResp,
+        parametricMF = PeTestMaximumOutput,
+        PowerEstimation = PeTestMaximumOutput,
+        // the single-value tests
+        Distortion = TotalHarmonicDistortion,
+        Current = BatteryCurrent,
+        EquivalentInputNoise = EquivInputNoise,
+        AttackReleaseTime = AttackRelease,
+        Telecoil = TelecoilForMaslAvg,
+        RetroSpl = SpaOfOspl90ForRts,
     }
 
     public enum Unit
@@ -90,5 +152,14 @@ namespace BriteMex.Plugin.Hit.Common
     /// <summary>
     /// CUnknown is 0, so it is the value of a coupler that is not initialized.
     /// </summary>
-    public enum Coupler { CUnknown = 0, C2cc = 1, CEarSimulator = 2 }
+    public enum Coupler
+    {
+        CUnknown = 0, C2cc = 1, CEarSimulator = 2,
+        // an open-fit coupler
+        Open = 3,
+        // names the HIT plug-in (440-442) uses; the IEC coupler is the ear simulator
+        Unspecified = CUnknown, None = CUnknown, NotANumber = CUnknown,
+        Cc2 = C2cc, Coupler2ccHA1 = C2cc, Normal = C2cc, Closed = C2cc,
+        EarSimulator = CEarSimulator, Iec = CEarSimulator
+    }
 }

@@ -12,6 +12,8 @@ namespace BriteMex.Plugin.Hit.Common
         FullOnSPLFreqResp = 1,
         RtsFreqResp = 2,
         FullOnGainFreqResp = 4,
+        // name the HIT logic (442) uses
+        Gain = FullOnGainFreqResp,
         TelecoilFreqResp = 8,
         TotalHarmonicDistortion = 16,
         InputOutput = 32,
@@ -42,5 +44,34 @@ namespace BriteMex.Plugin.Hit.Common
         FreeStyleSingleTone = 1073741824,
         FreeStyleInputOutput = Int32.MinValue,
         FreeStyleLive = 4294967296,
+        // optimal maximum gain (OSPL90 SPA output minus the RTS gain and level)
+        OptMaxGainMin6 = 8589934592,
+        // names the HIT logic (442) uses: the curves
+        MaximumOutputMatching = FullOnSPLFreqResp, OSPL = FullOnSPLFreqResp, SPL90 = FullOnSPLFreqResp,
+        MatchingRTSPowerOn = RtsFreqResp, FrequencyResponse = RtsFreqResp,
+        FullOnGain = FullOnGainFreqResp,
+        InductionCoil = TelecoilFreqResp, TelecoilGain = TelecoilFreqResp,
+        FrontSweep = FrontFreqResp, FrontToBackFront = FrontFreqResp,
+        RearSweep = BackFreqResp, FrontToBackBack = BackFreqResp,
+        DERIVED_FROM_FRONT_AND_REAR = FrontBackRatioFreqResp, PassiveProtectAttenCurves = FrontBackRatioFreqResp,
+        FrontToBackDistance = FrontBackRatioFreqResp,
+        // the single values
+        CURRENT = BatteryCurrent, EquivalentBatteryCurrent = BatteryCurrent,
+        EQUIVALENT_INPUT_NOISE_OR_OUTPUT_NOISE = EquivInputNoise,
+        ATTACK_TIME = AttackTime, RELEASE_TIME = ReleaseTime, FREQUENCY_FOR_ATTACK_RELEASE_TEST = AttackReleaseFrequency,
+        MASL_FOR_TELE_COIL = TelecoilMasl, TelecoilMaslValue = TelecoilMasl, TelecoilMaslFrequencySweep = TelecoilMasl,
+        TelecoilMaslInputSweep = TelecoilEtls,
+        REAR_TRANSMISSION_SUBSTITUTION = SpaOfOspl90ForRts, HiRtsSpaSettingSpecialResult = SpaOfOspl90ForRts,
+        KNEE_POINT_IN_INPUT_OUTPUT_TEST = KneePoint,
+        // the qualifiers combined with a curve type
+        LOUDEST_FREQUENCY_BAND = MaxCurveValue,
+        TEST_SIGNAL_LEVEL_FOR_LOUDEST_FREQUENCY = SignalLevel,
+        GAIN_FOR_LOUDEST_FREQUENCY = MaxCurveValueGain, GainAtFrequency = MaxCurveValueGain,
+        SPA_OUTPUT = SpaAverage, HFA90 = SpaAverage,
+        SPA_GAIN = SpaAverageGain,
+        AVERAGE_OF_OUTPUT = TotalAverage,
+        ToleranceLine3DBBelowSPALowerBound = MinFrequency, Fog = MinFrequency,
+        ToleranceLine3DBBelowSPAUpperBound = MaxFrequency, Ospl90 = MaxFrequency,
+        OPTMAXGAINMIN6 = OptMaxGainMin6,
     }
 }
