@@ -350,7 +350,7 @@ namespace BriteMex.Plugin.Hit.Logic
         {
             var actionId = new ActionId(ear == EarStates.Left ? DataType.NOAH_DATATYPECODE_HIT_DATA_LEFT_EAR : DataType.NOAH_DATATYPECODE_HIT_DATA_RIGHT_EAR, timeStamp);
             return new ActionData(actionId, timeStamp, CurrentFormat, CurrentFormatExt, moduleId, OurPluginId,
-                                  DateTime.Now, GetFormattedDataDescription(actionId.DataType, string.Empty));
+                                  DateTime.Now, GetFormattedDataDescription(actionId.DataType, string.Empty), null);
         }
 
         /// <summary>

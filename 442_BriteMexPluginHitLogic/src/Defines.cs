@@ -28,6 +28,9 @@ namespace BriteMex.Plugin.Hit.Logic
         /// <summary>
         /// NoAnswer means the user made no choice, which is different from an explicit Cancel.
         /// </summary>
-        NoAnswer
+        NoAnswer,
+        // names the test screen (441) uses
+        Ok = Complete,
+        Abort = Cancel
     }
 }

@@ -93,7 +93,7 @@ namespace BriteMex.Plugin.Hit.Logic
                     noah.Attributes.Add(setup.FftAvg.McfId);
                     break;
 
-                case HiTestTypes.InputOutput:
+                case HiTestTypes.FreeStyleInputOutput:
                     // The standard IO frequency is stored in Hz and mapped back with ToStandardIo
                     // on reading.
                     noah.Parameters.Add(
@@ -160,7 +160,7 @@ namespace BriteMex.Plugin.Hit.Logic
                     return THiTestType.FftAvg;
                 case HiTestTypes.SingleTone:
                     return THiTestType.SingleTone;
-                case HiTestTypes.InputOutput:
+                case HiTestTypes.FreeStyleInputOutput:
                     return THiTestType.InputOutput;
                 case HiTestTypes.Live:
                     return THiTestType.Live;
@@ -181,7 +181,7 @@ namespace BriteMex.Plugin.Hit.Logic
             if (fm.FrequencyCurve != null)
             {
                 x.FrequencyCurve = new List<FrequencyPoint>();
-                foreach (var fp in fm.FrequencyCurve)
+                foreach (BriteMex.Data.RemHit.RemHit200.TFreqMeasPoint fp in fm.FrequencyCurve)
                 {
                     x.FrequencyCurve.Add(FromNoah(fp));
                 }
@@ -190,7 +190,7 @@ namespace BriteMex.Plugin.Hit.Logic
             if (fm.IoCurve != null)
             {
                 x.IoCurve = new List<InputOutputPoint>();
-                foreach (var iopoint in fm.IoCurve)
+                foreach (BriteMex.Data.RemHit.RemHit200.TIOMeasPoint iopoint in fm.IoCurve)
                 {
                     x.IoCurve.Add(FromNoah(iopoint));
                 }
@@ -240,7 +240,7 @@ namespace BriteMex.Plugin.Hit.Logic
                     }
                     break;
 
-                case HiTestTypes.InputOutput:
+                case HiTestTypes.FreeStyleInputOutput:
                     if (ext.Parameters.Count > 3)
                     {
                         setup.InputOutput.Frequency = Common.Converter.ToStandardIo(ext.Parameters[0], true);
@@ -321,7 +321,7 @@ namespace BriteMex.Plugin.Hit.Logic
                 case THiTestType.SingleTone:
                     return HiTestTypes.SingleTone;
                 case THiTestType.InputOutput:
-                    return HiTestTypes.InputOutput;
+                    return HiTestTypes.FreeStyleInputOutput;
                 case THiTestType.Live:
                     return HiTestTypes.Live;
             }

@@ -11,20 +11,20 @@ namespace BriteMex.Plugin.Hit.Logic{
         /// </summary>
         internal TableRowOrderer() {
             theOrder = new Dictionary<HiTestTypes, int>();
-            theOrder.Add(HiTestTypes.Speech, 1);
-            theOrder.Add(HiTestTypes.PeakingSpeech, 2);
-            theOrder.Add(HiTestTypes.ImpulseNoise, 3);
-            theOrder.Add(HiTestTypes.PulsedTone100, 4);
-            theOrder.Add(HiTestTypes.PulsedTone250, 5);
-            theOrder.Add(HiTestTypes.PulsedTone300, 6);
-            theOrder.Add(HiTestTypes.Tone, 7);
-            theOrder.Add(HiTestTypes.ToneGlide, 8);
-            theOrder.Add(HiTestTypes.TonePulsed, 9);
-            theOrder.Add(HiTestTypes.SawTooth, 10);
-            theOrder.Add(HiTestTypes.Trapezoid, 11);
-            theOrder.Add(HiTestTypes.DynamicAdjustment, 12);
-            theOrder.Add(HiTestTypes.FeedbackManagement, 13);
-            theOrder.Add(HiTestTypes.ProgramLevelFitting, 14);
+            theOrder.Add(HiTestTypes.FullOnSPLFreqResp, 1);
+            theOrder.Add(HiTestTypes.SpaOfOspl90ForRts, 2);
+            theOrder.Add(HiTestTypes.FullOnGainFreqResp, 3);
+            theOrder.Add(HiTestTypes.TelecoilForMaslAvg, 4);
+            theOrder.Add(HiTestTypes.Spa60FreqMeter, 5);
+            theOrder.Add(HiTestTypes.RtsFreqResp, 6);
+            theOrder.Add(HiTestTypes.TotalHarmonicDistortion, 7);
+            theOrder.Add(HiTestTypes.EquivInputNoise, 8);
+            theOrder.Add(HiTestTypes.BatteryCurrent, 9);
+            theOrder.Add(HiTestTypes.TelecoilFreqResp, 10);
+            theOrder.Add(HiTestTypes.AttackRelease, 11);
+            theOrder.Add(HiTestTypes.InputOutput, 12);
+            theOrder.Add(HiTestTypes.FrontFreqResp, 13);
+            theOrder.Add(HiTestTypes.BackFreqResp, 14);
         }
 
         private int hiTestType2orderInt(HiTestTypes htt) {

@@ -12,8 +12,7 @@ using BriteMex.Drivers.AuricalHit;
 using BriteMex.Plugin.Hit.Common;
 using BriteMex.Plugin.Hit.Logic.Configuration;
 using BriteMex.Plugin.Hit.Logic.Data;
-using BriteMex.Plugin.Hit.Logic.Graphics;
-using BriteMex.SoundCardIO.DspLib;
+using static BriteMex.SoundCardIO.DspLib;
 using BriteMex.Utility;
 
 #endregion
@@ -898,7 +897,7 @@ namespace BriteMex.Plugin.Hit.Logic
 
         #region Public events
 
-        public event Action DeviceStatusChanged;
+        public event System.Action DeviceStatusChanged;
 
         public event Action<PrecondEventArg> PreconditionRequired;
 

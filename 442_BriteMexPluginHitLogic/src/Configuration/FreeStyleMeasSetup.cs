@@ -4,7 +4,6 @@ using BriteMex.Plugin.Hit.Common;
 using System.Xml.Serialization;
 using BriteMex.Utility;
 using BriteMex.Utility.Properties;
-using SimpleXMappingMetaData = BriteMex.Plugin.Hit.Common.SimpleXMappingMetaData;
 using System.Windows.Media;
 using System.Windows;
 using System.Drawing.Design;
@@ -265,11 +264,11 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
                 // InputOutput curves have their own colour slot. Switching HiTestType therefore
                 // switches which colour is read and written, and the other stored colour is left
                 // as it was.
-                return HiTestType == HiTestTypes.InputOutput ? this.curveColor2 : this.curveColor1; 
+                return HiTestType == HiTestTypes.FreeStyleInputOutput ? this.curveColor2 : this.curveColor1; 
             }
             set
             {
-                if (HiTestType != HiTestTypes.InputOutput)
+                if (HiTestType != HiTestTypes.FreeStyleInputOutput)
                 {
                     this.SetAndNotify(ref this.curveColor1, value);
                 }
@@ -328,7 +327,7 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
                 case HiTestTypes.TeleSweep: return TeleSweep;
                 case HiTestTypes.FftAvg: return FftAvg;
                 case HiTestTypes.SingleTone: return SingleTone;
-                case HiTestTypes.InputOutput: return InputOutput;
+                case HiTestTypes.FreeStyleInputOutput: return InputOutput;
                 case HiTestTypes.Live: return Live;
             }
             return null;
@@ -447,7 +446,7 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
                 case HiTestTypes.TeleSweep: return TeleSweep.Equals(other.TeleSweep);
                 case HiTestTypes.FftAvg: return FftAvg.Equals(other.FftAvg);
                 case HiTestTypes.SingleTone: return SingleTone.Equals(other.SingleTone);
-                case HiTestTypes.InputOutput: return InputOutput.Equals(other.InputOutput);
+                case HiTestTypes.FreeStyleInputOutput: return InputOutput.Equals(other.InputOutput);
                 case HiTestTypes.Live: return Live.Equals(other.Live);
             }
             return false;

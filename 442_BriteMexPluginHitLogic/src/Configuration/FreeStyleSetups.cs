@@ -7,7 +7,7 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
 	/// An observable collection, so adding, removing and moving items raises CollectionChanged,
 	/// which the owner turns into settings notifications.
 	/// </summary>
-	[XmlRoot( Namespace = Namespace )]
+	[XmlRoot( Namespace = HitMeasurementSettingBase.Namespace )]
 	public class FreeStyleSetups: ObservableCollection<FreeStyleMeasSetup>
 	{
 	}

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 using BriteMex.Utility;
 using BriteMex.Utility.Properties;
 using System.ComponentModel;
-using MeasurementSettingsId = BriteMex.Plugin.Hit.Common.MeasurementSettingsId;
+using MeasurementSettingsId = BriteMex.Plugin.Hit.Logic.Configuration.MeasurementSettingsId;
 using BriteMex.Drivers.AuricalHit;
 
 namespace BriteMex.Plugin.Hit.Logic.Configuration

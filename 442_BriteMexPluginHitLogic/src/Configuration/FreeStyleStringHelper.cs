@@ -19,7 +19,7 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
                     return FreeStyleStrings.FreeStyleTeleSweep;
                 case HiTestTypes.SingleTone:
                     return FreeStyleStrings.FreeStyleSingleTone;
-                case HiTestTypes.InputOutput:
+                case HiTestTypes.FreeStyleInputOutput:
                     return FreeStyleStrings.FreeStyleInputOutput;
                 case HiTestTypes.Live:
                     return FreeStyleStrings.FreeStyleLive;

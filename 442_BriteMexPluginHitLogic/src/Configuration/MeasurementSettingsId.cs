@@ -26,6 +26,9 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
         HitStandard = 14,
         FreeStyleSetups = 15,
         FreeStyleSetup = 16,
-        FreeStyleControlPanel = 17
+        FreeStyleControlPanel = 17,
+        CouplerType = 18,
+        // name the standard test screen (441) uses
+        GeneralMeas_CouplerType = CouplerType
     }
 }

@@ -8,6 +8,8 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
     public enum PluginConfigurationId
     {
         Unspecified = 0,
-        DeviceOptions = 1
+        DeviceOptions = 1,
+        RealDeviceSelected = 2,
+        RealDeviceSimulation = 3
     }
 }

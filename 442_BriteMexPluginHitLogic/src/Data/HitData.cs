@@ -641,7 +641,7 @@ namespace BriteMex.Plugin.Hit.Logic.Data
         }
 
         /// <summary>
-        /// Only one curve is created. Battery-current tests use IoCurve, and all other tests use
+        /// Only one curve is created. Input/output tests use IoCurve, and all other tests use
         /// FrequencyCurve.
         /// </summary>
         public FreeStyleMeasurement(FreeStyleMeasStart start)
@@ -649,7 +649,7 @@ namespace BriteMex.Plugin.Hit.Logic.Data
         {
             Setup = ((BaseOptions<Configuration.MeasurementSettingsId>)start.Setup).Clone() as Configuration.FreeStyleMeasSetup;
 
-            if (start.Setup.HiTestType == HiTestType.EquivalentBatteryCurrent)
+            if (start.Setup.HiTestType == HiTestTypes.FreeStyleInputOutput)
             {
                 IoCurve = new List<InputOutputPoint>();
             }
