@@ -27,9 +27,25 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
         {
         }
 
+        /// <summary>
+        /// The signal level starts at the ANSI level of the sweep the id names (OSPL90 90 dB, RTS
+        /// 60 dB, full-on gain 50 dB), the plug-in's default standard.
+        /// </summary>
         public FreqRespParameters(MeasurementSettingsId id)
             : base(id)
         {
+            switch (id)
+            {
+                case MeasurementSettingsId.OsplFreqRespParameters:
+                    signalLevel = AnsiConstants.OSPL_SignalLevel;
+                    break;
+                case MeasurementSettingsId.RtsFreqRespParameters:
+                    signalLevel = AnsiConstants.RTS_SignalLevel;
+                    break;
+                case MeasurementSettingsId.FogFreqRespParameters:
+                    signalLevel = AnsiConstants.FOG_SignalLevel;
+                    break;
+            }
         }
 
         [TypeConverter(typeof(YesNoConverter))]
@@ -53,7 +69,6 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
         [TypeConverter(typeof(int))]
         [GlobalizedProperty("SignalLevel", Table = stringTable)]
         [PropertyIsReadOnly(typeof(IsReadOnlyWithAnsiAndIec))]
-        [DefaultValue(60)]
         public int SignalLevel
         {
             get { return signalLevel; }

@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using BriteMex.Drivers.AuricalHit;
+using BriteMex.Plugin.Hit.Logic;
+using NUnit.Framework;
+
+namespace OaeHit.Tests
+{
+    /// <summary>
+    /// The HIT plug-in's logic (442). Its test and data handlers keep their settings in Config,
+    /// whose free-style setups hold WPF colours (System.Windows.Media), so a standard test run
+    /// through TestHandler needs WPF and cannot run under Mono; the logic's own calculations can.
+    /// </summary>
+    [TestFixture]
+    public class HitLogicTests
+    {
+        /// <summary>
+        /// Job: the THD shown after a free-style single-tone test, from the measured response: the
+        /// power of harmonics 2 to 4 (each with its neighbouring points) against the fundamental's.
+        /// A 1 kHz tone at 100 dB with its 2nd harmonic at 80 dB over a 40 dB floor gives 10 %.
+        /// </summary>
+        [Test]
+        public void SingleToneThdComesFromTheHarmonicsAgainstTheFundamental()
+        {
+            var curve = new List<FrequencyPoint>();
+            for (int f = 5000; f >= 500; f -= 100)
+            {
+                double output = f == 1000 ? 100 : f == 2000 ? 80 : 40;
+                curve.Add(new FrequencyPoint(f, 70, output));
+            }
+
+            Assert.AreEqual(10.0, Algorithms.FindThdPct(curve, 1000), 0.01);
+        }
+    }
+}
