@@ -609,9 +609,6 @@ namespace BriteMex.Plugin.Hit.Common
                 case LevelRange90.dB60To150:
                     return 60;
 
-                case LevelRange90.dB70To160:
-                    return 70;
-
                 default:
                     throw new ArgumentException("Unknown value: " + value.ToString());
             }
@@ -633,9 +630,6 @@ namespace BriteMex.Plugin.Hit.Common
                 case LevelRange90.dB60To150:
                     return 150;
 
-                case LevelRange90.dB70To160:
-                    return 160;
-
                 default:
                     throw new ArgumentException("Unknown value: " + value.ToString());
             }
@@ -649,9 +643,6 @@ namespace BriteMex.Plugin.Hit.Common
         {
             switch (value)
             {
-                case LevelRange60.dB30To90:
-                    return 30;
-
                 case LevelRange60.dB50To110:
                     return 50;
 
@@ -673,9 +664,6 @@ namespace BriteMex.Plugin.Hit.Common
         {
             switch (value)
             {
-                case LevelRange60.dB30To90:
-                    return 90;
-
                 case LevelRange60.dB50To110:
                     return 110;
 

@@ -7,11 +7,11 @@ namespace BriteMex.Plugin.Hit.Common
     /// order.
     /// </summary>
     public enum LevelRange60 { dB50To110 = 0, dB60To120, dB70To130, dB80To140,
-        // two steps below dB50To110; name the HIT logic (442) uses
-        dB30To90 = -2, L30_90 = dB30To90 };
-    public enum LevelRange90 { dB30To120 = 0, dB40To130, dB50To140, dB60To150, dB70To160,
-        // name the HIT logic (442) uses
-        L70_160 = dB70To160 };
+        // names the HIT logic (442) and its report configuration (171) use; L30_90 is the default
+        L30_90 = dB50To110, Range50dB = dB50To110, Range60dB = dB60To120, Range70dB = dB70To130, Range80dB = dB80To140 };
+    public enum LevelRange90 { dB30To120 = 0, dB40To130, dB50To140, dB60To150,
+        // names the HIT logic (442) and its report configuration (171) use; L70_160 is the default
+        L70_160 = dB30To120, Range30dB = dB30To120, Range40dB = dB40To130, Range50dB = dB50To140, Range60dB = dB60To150 };
     public enum LeveldB { dB0 = 0, dB10, dB20, dB30, dB40, dB50, dB60, dB70, dB80, dB90,
         // names the HIT logic (442) uses
         Zero = dB0, Ten = dB10, Twenty = dB20, Thirty = dB30, Forty = dB40, Fifty = dB50, Sixty = dB60,

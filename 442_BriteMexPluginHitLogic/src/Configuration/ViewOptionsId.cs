@@ -8,6 +8,12 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
         Unspecified = 0,
         StdTmFreqRespSplRange = 1,
         StdTmFreqRespGainOffset = 2,
-        StdTmIoOutputSplRange = 3
+        StdTmIoOutputSplRange = 3,
+        // names the report configuration (171) and the standard test screen (441) use; AllOptions
+        // is the default id a whole-object change (Initialize, ReleaseEvents) is notified with
+        AllOptions = Unspecified,
+        FreqRespSplRange = StdTmFreqRespSplRange,
+        FreqRespGainOffset = StdTmFreqRespGainOffset,
+        IoOutSplRange = StdTmIoOutputSplRange
     }
 }
