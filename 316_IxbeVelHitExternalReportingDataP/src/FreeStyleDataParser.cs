@@ -6,6 +6,7 @@ using BriteMex.Drivers.AuricalHit;
 using BriteMex.Plugin.Hit.Common;
 using BriteMex.Plugin.Hit.Logic.Configuration;
 using BriteMex.Plugin.Hit.Logic.Data;
+using HitBoxTransducer = IxbeVel.Hit.Interface.HitBoxTransducer;
 
 namespace IxbeVel.Hit.ExternalReportingDataProvider
 {

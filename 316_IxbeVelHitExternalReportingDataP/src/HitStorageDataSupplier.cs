@@ -19,6 +19,14 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
     {
     }
 
+    /// <summary>
+    /// Supplies the HIT measurements of one ear (TModelId's ear side) to the report data stores.
+    /// </summary>
+    public interface IHitStorageDataSupplier<TModelId> : IStorageDataSupplier<HitDataContainer>
+        where TModelId : ModelIdWithEarSide, new()
+    {
+    }
+
     [RegisterType(typeof(IHitStorageDataSupplier<>))]
     public class HitStorageDataSupplier<TModelId> : ExternalDataConsumerBase<TModelId, HitDataContainer>,
         IHitStorageDataSupplier<TModelId> where TModelId : ModelIdWithEarSide, new()
@@ -26,7 +34,7 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
         public HitStorageDataSupplier(ValdaVan.Modules.Common.EventProcessing.Interface.IMessenger messenger,
             IExternalDataConsumers externalDataConsumers) : base(messenger, externalDataConsumers, new List<DataType>()
                 {
-                   new TModelId().EarSide == Ear.Left? DataType.AuditoryCapabilities : DataType.AuditoryCapabilities2
+                   new TModelId().EarSide == Ear.Left? DataType.HIT_L : DataType.HIT_R
 
                 })
         {
