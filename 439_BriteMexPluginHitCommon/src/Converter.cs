@@ -709,7 +709,7 @@ namespace BriteMex.Plugin.Hit.Common
             throw new ArgumentOutOfRangeException("I can't parse this string!");
         }
 
-        public static double StandardIoFrequencyToHz(StandardIoFrequency ioFreq)
+        public static double StandardIoFrequencyToHz(this StandardIoFrequency ioFreq)
         {
             switch (ioFreq)
             {
@@ -849,7 +849,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// Only the standards the plugin supports map across; the other HitStandard values have no
         /// SupportedHitStandard source.
         /// </summary>
-        public static HitStandard ToHitStandard(SupportedHitStandard value)
+        public static HitStandard ToHitStandard(this SupportedHitStandard value)
         {
             switch (value)
             {
@@ -867,7 +867,7 @@ namespace BriteMex.Plugin.Hit.Common
             }
         }
 
-        public static string ToNiceString(HitStandard value)
+        public static string ToNiceString(this HitStandard value)
         {
             switch (value)
             {

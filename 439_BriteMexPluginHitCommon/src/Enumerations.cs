@@ -43,7 +43,7 @@ namespace BriteMex.Plugin.Hit.Common
         Undefined = 6,
         // names the HIT logic (442) uses, in the order of the stored THitStandard
         NoSelection = Custom, NoH458 = Iso1994, H458Exception = Ansi1987, H458PC = Ansi1996, H458BTE = Ansi2009,
-        Iec60118HA1 = Iec2005, Proprietary = Undefined, None = Undefined, Ansi = Ansi2009,
+        Iec60118HA1 = Iec2005, Proprietary = Undefined, None = Undefined, Unknown = Undefined, Ansi = Ansi2009,
     }
 
     public enum StandardIoFrequency
@@ -142,6 +142,17 @@ namespace BriteMex.Plugin.Hit.Common
         AttackReleaseTime = AttackRelease,
         Telecoil = TelecoilForMaslAvg,
         RetroSpl = SpaOfOspl90ForRts,
+        // names the result table (241) uses for its sections
+        NoTest = None,
+        OutputSoundPressureLevel = FullOnSPLFreqResp,
+        Fog = FullOnGainFreqResp,
+        Rts = RtsFreqResp,
+        Thd = TotalHarmonicDistortion,
+        InputNoiseLevel = EquivInputNoise,
+        BatteryDrain = BatteryCurrent,
+        TelecoilMasl = TelecoilForMaslAvg,
+        FrontBackRatio = FrontFreqResp | BackFreqResp,
+        Directional = FrontFreqResp,
     }
 
     public enum Unit

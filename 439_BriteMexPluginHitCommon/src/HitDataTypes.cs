@@ -73,5 +73,8 @@ namespace BriteMex.Plugin.Hit.Common
         ToleranceLine3DBBelowSPALowerBound = MinFrequency, Fog = MinFrequency,
         ToleranceLine3DBBelowSPAUpperBound = MaxFrequency, Ospl90 = MaxFrequency,
         OPTMAXGAINMIN6 = OptMaxGainMin6,
+        // names the result table (241) uses for its rows
+        Max = MaxCurveValue, Hfa = SpaAverage, HfaFog = SpaAverageGain, MaxFog = MaxCurveValueGain,
+        MinRtsFreq = MinFrequency, MaxRtsFreq = MaxFrequency, IoKneePoint = KneePoint, Etls = TelecoilEtls, Masl = TelecoilMasl,
     }
 }

@@ -1917,6 +1917,8 @@ namespace BriteMex.Plugin.Hit.Logic
             NoDisconnected = 1,
             NoReadOnly = 2,
             NoTesting = 3,
+            // name the result table (241) uses
+            Ok = Yes,
         }
     }
 }

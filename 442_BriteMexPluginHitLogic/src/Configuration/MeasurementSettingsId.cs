@@ -27,8 +27,25 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
         FreeStyleSetups = 15,
         FreeStyleSetup = 16,
         FreeStyleControlPanel = 17,
-        CouplerType = 18,
-        // name the standard test screen (441) uses
-        GeneralMeas_CouplerType = CouplerType
+        // names the free-style and standard test screens (440, 441) and the result table (241) use:
+        // the general settings' coupler, the sections of the standard tests, the ids the result
+        // table ignores, and All for a whole-object change
+        CouplerType = GeneralSettingParameters,
+        GeneralMeas_CouplerType = CouplerType,
+        All = Unspecified,
+        OsplFreqRespSection = OsplFreqRespParameters,
+        RtsFreqRespSection = RtsFreqRespParameters,
+        FogFreqRespSection = FogFreqRespParameters,
+        FrontBackRatioSection = FrontBackRatioParameters,
+        ThdSection = ThdParameters,
+        TelecoilSection = TelecoilParameters,
+        ROMeasurement = TelecoilMaslParameters,
+        EinSection = EinParameters,
+        BatteryDrainSection = BatteryDrainParameters,
+        AttackReleaseSection = AttackParameters,
+        InputOutputSection = InputOutputParameters,
+        Unknown1 = FreeStyleSetups,
+        Unknown2 = FreeStyleSetup,
+        Unknown3 = FreeStyleControlPanel
     }
 }
