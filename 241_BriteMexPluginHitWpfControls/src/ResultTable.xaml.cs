@@ -179,10 +179,10 @@ namespace BriteMex.Plugin.Hit.WpfControls
 
 			TableSections.Add(io);
 
-			TableSection telecoil = new TableSection(HiTestTypes.Telecoil);
+			TableSection telecoil = new TableSection(HiTestTypes.TelecoilFreqResp);
 			telecoil.SequenceChecked = Config.Instance.StdTmMeasSettings.TelecoilParameters.RunTelecoilAsDefault;
 
-			string telecoilDesc = GetDefaultValueFromConfiguration(DescriptionFormatItemType.SignalLevel, HiTestTypes.Telecoil).ToString();
+			string telecoilDesc = GetDefaultValueFromConfiguration(DescriptionFormatItemType.SignalLevel, HiTestTypes.TelecoilFreqResp).ToString();
 			telecoil.TableRowDataCollection.Add(TableRowData.GetTableRowDataForTelecoil(HitDataTypes.Hfa, DescriptionFormatItemType.SignalLevel, StringResource.TelecoilHfa, StringResource.DecibelSPL, telecoilDesc));
 			telecoil.TableRowDataCollection.Add(TableRowData.GetTableRowDataForTelecoil(HitDataTypes.Etls, DescriptionFormatItemType.SignalLevel, StringResource.TelecoilEtls, StringResource.Decibel, telecoilDesc));
 
@@ -732,8 +732,8 @@ namespace BriteMex.Plugin.Hit.WpfControls
 
 			if (setDefaultValues || e.Id == MeasurementSettingsId.TelecoilSection)
 			{
-				SetSequenceCheck(HiTestTypes.Telecoil, Config.Instance.StdTmMeasSettings.TelecoilParameters.RunTelecoilAsDefault);
-				UpdateDescriptionFormatItem0(HiTestTypes.Telecoil, GetDefaultValueFromConfiguration(DescriptionFormatItemType.SignalLevel, HiTestTypes.Telecoil));
+				SetSequenceCheck(HiTestTypes.TelecoilFreqResp, Config.Instance.StdTmMeasSettings.TelecoilParameters.RunTelecoilAsDefault);
+				UpdateDescriptionFormatItem0(HiTestTypes.TelecoilFreqResp, GetDefaultValueFromConfiguration(DescriptionFormatItemType.SignalLevel, HiTestTypes.TelecoilFreqResp));
 
 				// One telecoil settings change updates both the telecoil and the telecoil MASL
 				// sections.
@@ -845,7 +845,7 @@ namespace BriteMex.Plugin.Hit.WpfControls
 								{
 									return Config.Instance.StdTmMeasSettings.RtsFreqRespParameters.SignalLevel;
 								}
-							case HiTestTypes.Telecoil:
+							case HiTestTypes.TelecoilFreqResp:
 								{
 									return Config.Instance.StdTmMeasSettings.TelecoilParameters.MagneticInputLevel;
 								}
@@ -962,7 +962,7 @@ namespace BriteMex.Plugin.Hit.WpfControls
 				case HiTestTypes.Fog:
 					trackingString.Append("FOG");
 					break;
-				case HiTestTypes.Telecoil:
+				case HiTestTypes.TelecoilFreqResp:
 					trackingString.Append("Telecoil");
 					break;
 				case HiTestTypes.TelecoilMasl:
