@@ -223,5 +223,29 @@ namespace BriteMex.Plugin.Hit.WpfControls {
                 return ResourceManager.GetString("Thd800Hz", resourceCulture);
             }
         }
+
+        internal static string HiDetails {
+            get {
+                return ResourceManager.GetString("HiDetails", resourceCulture);
+            }
+        }
+
+        internal static string HiTypeName {
+            get {
+                return ResourceManager.GetString("HiTypeName", resourceCulture);
+            }
+        }
+
+        internal static string HiSerialNo {
+            get {
+                return ResourceManager.GetString("HiSerialNo", resourceCulture);
+            }
+        }
+
+        internal static string Battery {
+            get {
+                return ResourceManager.GetString("Battery", resourceCulture);
+            }
+        }
     }
 }

@@ -12,7 +12,7 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Tools.CustomTool.Interface;
-using StringResources = IxbeVel.Hit.HitPresentation.Resources.StringResources;
+using StringResources = IxbeVel.Hit.HitPresentation.StringResources;
 
 namespace IxbeVel.Hit.HitPresentation.DefinitionProvider.DirectionalityTestGraph
 {

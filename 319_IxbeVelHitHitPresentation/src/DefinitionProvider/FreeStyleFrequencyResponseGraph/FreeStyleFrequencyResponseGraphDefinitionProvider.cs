@@ -13,7 +13,7 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
 using Jalvetro.Tools.CustomTool.Interface;
-using StringResources = IxbeVel.Hit.HitPresentation.Resources.StringResources;
+using StringResources = IxbeVel.Hit.HitPresentation.StringResources;
 
 namespace IxbeVel.Hit.HitPresentation.DefinitionProvider.FreeStyleFrequencyResponseGraph
 {

@@ -11,7 +11,6 @@ using Jalvetro.Tools.CustomTool.Interface;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Media;
-using GraphColors = IxbeVel.Hit.HitPresentation.Utilities.GraphColors;
 
 namespace IxbeVel.Hit.HitPresentation.ViewModel.FreeStyleFrequencyResponseGraph
 {

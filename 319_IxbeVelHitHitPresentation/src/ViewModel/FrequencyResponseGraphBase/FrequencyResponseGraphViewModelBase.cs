@@ -13,7 +13,6 @@ using IxbeVel.Hit.HitPresentation.Interface;
 using IxbeVel.Hit.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
-using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportState;
 
 namespace IxbeVel.Hit.HitPresentation.ViewModel.FrequencyResponseGraphBase
 {

@@ -11,7 +11,7 @@ using NorsaVel.GraphLibrary;
 using NorsaVel.GraphLibrary.Layers.Series;
 using NorsaVel.GraphLibrary.Shape;
 using IxbeVel.Hit.HitPresentation.Interface;
-using IxbeVel.Hit.HitPresentation.Resources.Tools;
+using Jalvetro.Framework.DI.Interface;
 using IxbeVel.Hit.HitPresentation.ViewModel.FrequencyResponseGraph;
 using IxbeVel.Hit.HitPresentation.ViewModel.IOGraph;
 using IxbeVel.Hit.Interface;

@@ -6,7 +6,6 @@ using System.Windows.Media;
 using Jalvetro.Framework.DI.Interface;
 using NorsaVel.GraphLibrary;
 using NorsaVel.WpfMvvm;
-using IxbeVel.Hit.HitPresentation.StringResources;
 using IxbeVel.Hit.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;

@@ -20,6 +20,7 @@ using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using Jalvetro.Tools.CustomTool.Interface;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 namespace IxbeVel.Hit.HitPresentation.ViewModel.StandardResultTable
 {
