@@ -30,6 +30,11 @@ namespace IxbeVel.Hit.StandardTestModel.Interface
         InputOutput = 7,
         // names the HIT standard-test parser (318) uses
         [EnumMember] SPL90, [EnumMember] FullOnGain, [EnumMember] RTS, [EnumMember] TeleCoil,
-        [EnumMember] Directionality0deg, [EnumMember] Directionality180deg, [EnumMember] IOCurves
+        [EnumMember] Directionality0deg, [EnumMember] Directionality180deg, [EnumMember] IOCurves,
+        // names the HIT presentation (319) uses for the sweeps 318 reads
+        OSPL90 = SPL90, ReferenceHigh = SPL90, FOG50 = FullOnGain, ReferenceMid = FullOnGain, RTS60 = RTS, ReferenceLow = RTS,
+        TC = TeleCoil, RealShiftHigh = TeleCoil, DIRFRONT = Directionality0deg, DirectionalityTestFront = Directionality0deg,
+        RealShiftMid = Directionality0deg, DIRREAR = Directionality180deg, DirectionalityTestRear = Directionality180deg,
+        BerkeleyShift = Directionality180deg, IO = IOCurves, SplOut = IOCurves, Ltass = IOCurves
     }
 }

@@ -25,6 +25,8 @@ namespace IxbeVel.Hit.StandardTestModel.Interface
         Ansi1996 = 6,
         // names the HIT standard-test parser (318) uses
         [EnumMember] Undefined, [EnumMember] ISO, [EnumMember] IEC, [EnumMember] ANSIS322009, [EnumMember] ANSIS322014,
-        [EnumMember] PrescriptionDuringFitting, [EnumMember] PrescriptionDuringProgramming
+        [EnumMember] PrescriptionDuringFitting, [EnumMember] PrescriptionDuringProgramming,
+        // names the HIT presentation (319) uses
+        None = Unknown, Other = Undefined
     }
 }

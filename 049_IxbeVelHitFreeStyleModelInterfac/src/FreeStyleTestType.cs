@@ -29,6 +29,8 @@ namespace IxbeVel.Hit.FreeStyleModel.Interface
         [EnumMember]
         Live = 5,
         // names the HIT free-style parser (317) uses
-        [EnumMember] Curve, [EnumMember] Tone, [EnumMember] Speech, [EnumMember] Ntr, [EnumMember] Mpo
+        [EnumMember] Curve, [EnumMember] Tone, [EnumMember] Speech, [EnumMember] Ntr, [EnumMember] Mpo,
+        // names the HIT presentation (319) uses
+        Broadband = FftAverage, IOCurveVsFrequency = InputOutput
     }
 }

@@ -15,6 +15,8 @@ namespace IxbeVel.Hit.Interface
 		[DataMember]
 		TeleCoil,
 		// names the HIT free-style parser (317) uses
-		[DataMember] ComTest, [DataMember] Headphone, [DataMember] Receiver
+		[DataMember] ComTest, [DataMember] Headphone, [DataMember] Receiver,
+		// name the HIT presentation (319) uses
+		TelecoilSweep = TeleCoil
     }
 }

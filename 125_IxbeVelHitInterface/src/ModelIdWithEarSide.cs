@@ -29,6 +29,8 @@ namespace IxbeVel.Hit.Interface
 		[EnumMember]
 		Left,
 		[EnumMember]
-		Right,	
+		Right,
+		// names the HIT presentation (319) uses
+		GL = Left, GR = Right,
 	}
 }
