@@ -63,7 +63,7 @@ namespace IxbeVel.Hit.HitPresentation.DataFields
                     Lang.DisplayName(),
                     ELEMENT_TYPE,
                     GetDefaultSettings(),
-                    FormattingType.DateTimeFields,
+                    FormattingType.Datetime,
                     tags)
             };
         }

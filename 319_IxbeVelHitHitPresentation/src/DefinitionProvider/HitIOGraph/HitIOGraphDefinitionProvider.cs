@@ -108,7 +108,7 @@ namespace IxbeVel.Hit.HitPresentation.DefinitionProvider.HitIOGraph
             };
 
             var editor = _stringAsEnumSettingFactory.CreateInstance();
-            editor.Initialize("Ear", Lang.EarStateDisplayName(), Lang.EarStateDescription(), earSettings.First(), settings: earSettings.ToArray() );
+            editor.Initialize("Ear", Lang.EarStateDisplayName(), Lang.EarStateDescription(), earSettings.First(), validValues: earSettings.ToArray() );
             editorDefinitionRegistrator.RegisterSettingsEditor(editor); 
         }
 
@@ -134,7 +134,7 @@ namespace IxbeVel.Hit.HitPresentation.DefinitionProvider.HitIOGraph
             // The default 70...130 must be one of the listed ranges and must match the bounds
             // written in GetDefaultSettings. Unlike the ear editor, this editor passes true to
             // Initialize.
-            editor.Initialize("SplLevelRange", Lang.SplLevelRangeDisplayName(), Lang.SplLevelRangeDescription(), GetEnumSettingForRange(70, 130), true,  settings: earSettings.ToArray());
+            editor.Initialize("SplLevelRange", Lang.SplLevelRangeDisplayName(), Lang.SplLevelRangeDescription(), GetEnumSettingForRange(70, 130), true,  validValues: earSettings.ToArray());
             editorDefinitionRegistrator.RegisterSettingsEditor(editor);
         }
 

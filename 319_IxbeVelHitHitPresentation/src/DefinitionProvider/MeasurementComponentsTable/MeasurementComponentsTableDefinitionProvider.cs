@@ -125,7 +125,7 @@ namespace IxbeVel.Hit.HitPresentation.DefinitionProvider.MeasurementComponentsTa
 
             // The first entry (GL) is the editor default and matches the "Ear" default in
             // GetDefaultSettings; keep them in step if the list order changes.
-            editor.Initialize("Ear", Lang.EarStateDisplayName(), Lang.EarStateDescription(), earSettings.First(), isFixedChoices: false, settings: earSettings.ToArray());
+            editor.Initialize("Ear", Lang.EarStateDisplayName(), Lang.EarStateDescription(), earSettings.First(), isWysWygSetting: false, validValues: earSettings.ToArray());
             return editor;
         }
 
@@ -143,7 +143,7 @@ namespace IxbeVel.Hit.HitPresentation.DefinitionProvider.MeasurementComponentsTa
                 new EnumSettingValueVO(HitTestTypes.FreeStyle.ToString(), Lang.TestType_FreeStyle()),
             };
 
-            editor.Initialize("HitTestType", Lang.TestTypeDisplayName(), Lang.TestTypeDescription(), earSettings.First(), isFixedChoices: false, settings: earSettings.ToArray());
+            editor.Initialize("HitTestType", Lang.TestTypeDisplayName(), Lang.TestTypeDescription(), earSettings.First(), isWysWygSetting: false, validValues: earSettings.ToArray());
             return editor;
         }
 

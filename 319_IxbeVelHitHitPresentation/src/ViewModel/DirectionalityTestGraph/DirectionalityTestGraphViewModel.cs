@@ -160,7 +160,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.DirectionalityTestGraph
         {
             // The setting key "Ear" must match the key written by the definition provider's
             // defaults and its ear editor.
-            var earState = Extensions.ParseEnumSetting<Ear>("Ear", _settings);
+            var earState = IxbeVel.Hit.Interface.Extensions.ParseEnumSetting<Ear>("Ear", _settings);
             SelectEar(earState);
 
             var header = _settings.GetTranslatableSetting("HeaderText");
@@ -257,7 +257,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.DirectionalityTestGraph
 
                 var lineShape = new LineShape();
                 // Every directionality curve uses the colour assigned to the front sweep type.
-                lineShape.SetFormatting(new SolidColorBrush(_curveColor[StandardSweepTestType.DirectionalityTestFront]), 1.0f, radiusInPixels: 10);
+                lineShape.SetFormatting(new SolidColorBrush(_curveColor[StandardSweepTestType.DirectionalityTestFront]), 1.0f, symbolSize: 10);
                 lineShape.SetLine(hitTestSymbols);
                 Series.Add(lineShape);
             }

@@ -154,7 +154,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.FreeStyleFrequencyResponseGraph
                 var symbols = measurement.Curve.Select(x => GetSymbol(x, measurement.IsGainMeasurement));
                 var line = new NorsaVel.GraphLibrary.Shape.LineShape();
                 var brush = new SolidColorBrush(measurement.MeasurementSetup.PreferredCurveColor);
-                line.SetFormatting(brush, 1);
+                line.SetFormatting(brush, 1, 0);
                 line.SetLine(symbols);
 
                 Series.Add(line);

@@ -131,7 +131,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.FreeStyleIOGraph
             }
 
             var line = new LineShape();
-            line.SetFormatting(new SolidColorBrush(currentMeasurement.MeasurementSetup.PreferredCurveColor), 1);
+            line.SetFormatting(new SolidColorBrush(currentMeasurement.MeasurementSetup.PreferredCurveColor), 1, 0);
             line.SetLine(symbols);
 
             Series.Add(line);
@@ -143,10 +143,10 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.FreeStyleIOGraph
         /// </summary>
         internal override void ParseSettings()
         {
-            EarState = Extensions.ParseEnumSetting<Ear>("Ear", Settings);
+            EarState = IxbeVel.Hit.Interface.Extensions.ParseEnumSetting<Ear>("Ear", Settings);
             var headerText = Settings.GetTranslatableSetting("HeaderText");
             GraphCaption = $"{headerText} - {_earEnumResourceProvider.GetString(EarState)}";
-            ShowIfContent = Extensions.GetBoolSettingValue("ShowOnlyIfContent", Settings);
+            ShowIfContent = IxbeVel.Hit.Interface.Extensions.GetBoolSettingValue("ShowOnlyIfContent", Settings);
             ResolveController();
             _viewModelUpdater.TriggerUpdate<FreeStyleLId>();
             _viewModelUpdater.TriggerUpdate<FreeStyleRId>();

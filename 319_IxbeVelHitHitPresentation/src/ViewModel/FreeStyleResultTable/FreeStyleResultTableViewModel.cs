@@ -201,7 +201,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.FreeStyleResultTable
         /// </summary>
         private void ParseSettings()
         {
-            SelectEar(Extensions.ParseEnumSetting<Ear>("Ear", _settings));
+            SelectEar(IxbeVel.Hit.Interface.Extensions.ParseEnumSetting<Ear>("Ear", _settings));
             var headerTextSetting = _settings.GetTranslatableSetting("HeaderText");
             HeaderText = string.Format("{0}, {1}", headerTextSetting, _earEnumResourceProvider.GetString(EarState));
 

@@ -160,7 +160,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.FrequencyResponseGraphBase
 
         private void ParseSettings()
         {
-            EarState = Extensions.ParseEnumSetting<Ear>("Ear", Settings);
+            EarState = IxbeVel.Hit.Interface.Extensions.ParseEnumSetting<Ear>("Ear", Settings);
             // The ear is selected before TriggerUpdate at the end, so the update reaches the newly
             // subscribed ear. The axes are rebuilt only after the range and offset are read, so
             // labels and curves use the same offset.
@@ -214,7 +214,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.FrequencyResponseGraphBase
             var textShape = new TextShape();
             textShape.XAxisUsePercentageConverter = true;
             textShape.SymbolSize = 8;
-            textShape.SetFormatting(Brushes.Black, 10, TextDirections.Centered);
+            textShape.SetFormatting(Brushes.Black, 10, TextDirections.Center);
 
             var labelSymbols = new List<ISymbol>();
             // One label every 10 from the lower bound. An upper bound off that grid gets no label:

@@ -234,9 +234,9 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.HitIOGraph
         /// </summary>
         internal override void ParseSettings()
         {
-            EarState = Extensions.ParseEnumSetting<Ear>("Ear", Settings);
+            EarState = IxbeVel.Hit.Interface.Extensions.ParseEnumSetting<Ear>("Ear", Settings);
             _headerText = Settings.GetTranslatableSetting("HeaderText");
-            ShowIfContent = Extensions.GetBoolSettingValue("ShowOnlyIfContent", Settings);
+            ShowIfContent = IxbeVel.Hit.Interface.Extensions.GetBoolSettingValue("ShowOnlyIfContent", Settings);
             if (UseWyswygSettings)
             {
                 ReadWysiwygSetting();

@@ -354,8 +354,8 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.StandardResultTable
         {
             // The ear must be selected before the triggers below, so that the update reads the
             // right controller.
-            SelectEar(Extensions.ParseEnumSetting<Ear>("Ear", _settings));
-            ShowIfContent = Extensions.GetBoolSettingValue("ShowOnlyIfContent", _settings);
+            SelectEar(IxbeVel.Hit.Interface.Extensions.ParseEnumSetting<Ear>("Ear", _settings));
+            ShowIfContent = IxbeVel.Hit.Interface.Extensions.GetBoolSettingValue("ShowOnlyIfContent", _settings);
 
             // Both ears are triggered, but only the ear registered in SelectEar has a handler.
             // This refreshes the table right after the settings change.
