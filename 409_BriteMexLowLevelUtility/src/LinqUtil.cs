@@ -13,7 +13,7 @@ namespace BriteMex.LowLevelUtility
         /// <summary>
         /// True when both sequences hold equal elements in the same order; two nulls are equal.
         /// </summary>
-        public static bool AreEqual<T>(this IEnumerable<T> collection1, IEnumerable<T> collection2)
+        public static bool AreEqual<T>(IEnumerable<T> collection1, IEnumerable<T> collection2)
         {
             if (collection1 == null || collection2 == null)
                 return collection1 == null && collection2 == null;
