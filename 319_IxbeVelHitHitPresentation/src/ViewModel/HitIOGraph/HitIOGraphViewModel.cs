@@ -11,7 +11,7 @@ using NorsaVel.GraphLibrary;
 using NorsaVel.GraphLibrary.Layers.Series;
 using NorsaVel.GraphLibrary.Shape;
 using IxbeVel.Hit.HitPresentation.Interface;
-using IxbeVel.Hit.HitPresentation.Resources.Tools;
+using Jalvetro.Framework.DI.Interface;
 using IxbeVel.Hit.HitPresentation.ViewModel.FrequencyResponseGraph;
 using IxbeVel.Hit.HitPresentation.ViewModel.IOGraph;
 using IxbeVel.Hit.Interface;
@@ -234,9 +234,9 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.HitIOGraph
         /// </summary>
         internal override void ParseSettings()
         {
-            EarState = Extensions.ParseEnumSetting<Ear>("Ear", Settings);
+            EarState = IxbeVel.Hit.Interface.Extensions.ParseEnumSetting<Ear>("Ear", Settings);
             _headerText = Settings.GetTranslatableSetting("HeaderText");
-            ShowIfContent = Extensions.GetBoolSettingValue("ShowOnlyIfContent", Settings);
+            ShowIfContent = IxbeVel.Hit.Interface.Extensions.GetBoolSettingValue("ShowOnlyIfContent", Settings);
             if (UseWyswygSettings)
             {
                 ReadWysiwygSetting();
