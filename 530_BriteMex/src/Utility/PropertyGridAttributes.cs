@@ -120,3 +120,39 @@ namespace BriteMex.Utility
         }
     }
 }
+
+namespace BriteMex.Utility
+{
+    /// <summary>
+    /// Marks a property that the property grid shows read-only: always, or while the given type
+    /// (a public parameterless type with a bool IsReadOnly property) says so.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property, AllowMultiple = false)]
+    public class PropertyIsReadOnlyAttribute : Attribute
+    {
+        public PropertyIsReadOnlyAttribute()
+        {
+        }
+
+        public PropertyIsReadOnlyAttribute(Type readOnlyGetter)
+        {
+            ReadOnlyGetter = readOnlyGetter;
+        }
+
+        public Type ReadOnlyGetter { get; private set; }
+
+        public bool IsReadOnly
+        {
+            get
+            {
+                if (ReadOnlyGetter == null)
+                {
+                    return true;
+                }
+
+                object getter = Activator.CreateInstance(ReadOnlyGetter);
+                return (bool)ReadOnlyGetter.GetProperty("IsReadOnly").GetValue(getter, null);
+            }
+        }
+    }
+}
