@@ -61,6 +61,16 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
         }
 
         /// <summary>
+        /// Gets the ConfigurationId from the property attribute (the form the option classes call).
+        /// </summary>
+        /// <param name="methodBase">MethodBase to inspect.</param>
+        /// <returns>The id or null.</returns>
+        public static ConfigurationId? GetId(MethodBase methodBase)
+        {
+            return GetId<ConfigurationId>(methodBase);
+        }
+
+        /// <summary>
         /// Gets the property name from the method base.
         /// </summary>
         /// <param name="methodBase">Method Base that contains the property</param>

@@ -1,6 +1,4 @@
-using BriteMex.Plugin.Enumerations;
 using BriteMex.Plugin.Oae.Common.Types;
-using BriteMex.Plugin.Oae.Common.ValueObjects;
 using System;
 using System.Collections.Generic;
 

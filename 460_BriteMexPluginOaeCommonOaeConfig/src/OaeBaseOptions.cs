@@ -9,7 +9,6 @@ using System.Runtime.Serialization;
 using System.Text;
 using System.Diagnostics;
 using BriteMex.Diagnostics;
-using BriteMex.Utility.Reflection;
 
 namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
 {
@@ -26,7 +25,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
 
         private List<Action<List<ConfigPropertyInfo>>> parentNotificationHandlers = new List<Action<List<ConfigPropertyInfo>>>();
 
-        public OaeBaseOptions(IConfigurationBase configuration, ClientType clientType, Action<List<ConfigPropertyInfo>> parentNotificationHandler, A defaultNotification) :
+        public OaeBaseOptions(IConfigurationBase configuration, ClientType clientType, Action<List<ConfigPropertyInfo>> parentNotificationHandler, A defaultNotification = default(A)) :
             base(defaultNotification, "Oae", "BriteMex.Plugin.Oae.Configuration")
         {
             this.configuration = configuration;
@@ -296,7 +295,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
         /// A null destination simply takes the source reference; otherwise it must implement
         /// IInitializable and copies from the source.
         /// </summary>
-        protected void Initialize<T>(ref T destination, T source, bool ignoreXmlIgnore)
+        protected void Initialize<T>(ref T destination, T source, bool ignoreXmlIgnore = false)
         {
             if (destination == null)
             {

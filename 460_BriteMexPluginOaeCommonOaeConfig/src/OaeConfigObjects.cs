@@ -5,8 +5,6 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Serialization;
-using BriteMex.Plugin.Oae.Common.Extensions;
-using BriteMex.Plugin.Oae.Common.Parsers.Custom;
 using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Utility;
 

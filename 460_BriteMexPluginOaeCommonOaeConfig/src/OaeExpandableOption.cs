@@ -11,7 +11,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
     [DataContract]
     public abstract class OaeExpandableOption<A> : OaeBaseOptions<A>
     {
-        public OaeExpandableOption(IConfigurationBase configuration, ClientType clientType, Action<List<ConfigPropertyInfo>> parentNotificationHandler, A defaultNotification) :
+        public OaeExpandableOption(IConfigurationBase configuration, ClientType clientType, Action<List<ConfigPropertyInfo>> parentNotificationHandler, A defaultNotification = default(A)) :
             base(configuration, clientType, parentNotificationHandler, defaultNotification)
         {
         }

@@ -20,7 +20,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration {
         /// This is called after Blocks or SweepsPerBlock change, because each one's upper bound
         /// depends on the other. It may be null, and the setters check for that before calling it.
         /// </summary>
-        private Action refreshOptionsDialog;
+        private System.Action refreshOptionsDialog;
 
         private const double f2F1RatioDefault = 1.22;
         private const int blocksDefault = 3;
@@ -53,7 +53,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration {
         /// Every argument may be null, as the parameterless constructor shows. A null
         /// refreshOptionsDialog only skips the dialog refresh.
         /// </summary>
-        public OaeMeasurementOptions(IConfigurationBase configuration, ClientType clientType, Action<System.Collections.Generic.List<ConfigPropertyInfo>> notificationHandler, Action refreshOptionsDialog)
+        public OaeMeasurementOptions(IConfigurationBase configuration, ClientType clientType, Action<System.Collections.Generic.List<ConfigPropertyInfo>> notificationHandler, System.Action refreshOptionsDialog)
             : base(configuration, clientType, notificationHandler, ConfigurationId.First) {
             this.refreshOptionsDialog = refreshOptionsDialog;
         }

@@ -38,15 +38,15 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
 
         Visibility IVisibility.GetVisibility(string identifier)
         {
-            // Unknown means no setting is stored, which is distinct from Hidden.
+            // NotSpecified means no setting is stored, which is distinct from Hidden.
             if (TMVisibility == null)
             {
-                return Visibility.Unknown;
+                return Visibility.NotSpecified;
             }
 
             if (TMVisibility.ContainsKey(identifier) == false)
             {
-                return Visibility.Unknown;
+                return Visibility.NotSpecified;
             }
             return TMVisibility[identifier];
         }
@@ -58,7 +58,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
         /// </summary>
         private void SetVisibility(string identifier, bool visible)
         {
-            Visibility visibility = visible ? Visibility.Shown : Visibility.Hidden;
+            Visibility visibility = visible ? Visibility.Visible : Visibility.Hidden;
             TMVisibility currentVisible = TMVisibility;
             if (currentVisible == null)
             {

@@ -117,6 +117,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         StatusSpecific,
         [EnumMember]
         CurveNumberSpecific,
+        /// <summary>
+        /// Graph symbols, the view options' default.
+        /// </summary>
+        GraphSymbol,
     }
 
     #endregion
@@ -218,6 +222,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Fr_10,
         [EnumMember]
         Unknown,
+        /// <summary>
+        /// 24 points per octave, the configuration's default for advanced frequency selection.
+        /// </summary>
+        Oct24,
     }
 
     /// <summary>
@@ -320,6 +328,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         LeftRight,
         [EnumMember]
         RightLeft,
+        /// <summary>
+        /// No dual graph, the view options' default.
+        /// </summary>
+        None,
     }
 
     [DataContract]
@@ -330,6 +342,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Spectrum,
         [EnumMember]
         BarGraph,
+        /// <summary>
+        /// One graph, the TE view options' default.
+        /// </summary>
+        SingleGraph,
     }
 
     #region StimulusType
@@ -370,7 +386,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         [EnumMember]
         Chirp,
         [EnumMember]
-        Unknown
+        Unknown,
+        /// <summary>
+        /// Peak level correction, the DP measurement options' default.
+        /// </summary>
+        Peak,
     }
 
     #endregion
@@ -388,7 +408,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         [EnumMember]
         CavityCorrected,
         [EnumMember]
-        InSituTeSe
+        InSituTeSe,
+        /// <summary>
+        /// Automatic correction, the TE/SE measurement options' default.
+        /// </summary>
+        automatic,
     }
 
     #endregion
@@ -435,6 +459,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         HighToLow,
         [EnumMember]
         Unknown,
+        /// <summary>
+        /// The configuration's names for the two sweep directions.
+        /// </summary>
+        Ascending = LowToHigh,
+        Descending = HighToLow,
     }
 
     #endregion
@@ -452,7 +481,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         AandBBuffers,
         [EnumMember]
         SignalAndNoise,
-        Unknown
+        Unknown,
+        /// <summary>
+        /// Pass/fail view, the TE and SE view options' default.
+        /// </summary>
+        PassFail,
     }
 
     #endregion
@@ -474,6 +507,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Dp4,
         Dp5,
         Dp6,
+        /// <summary>
+        /// The first DP (2F1-F2), the view options' default for the presented DPs.
+        /// </summary>
+        DP1_F1 = Dp1,
     }
 
     #endregion
@@ -490,6 +527,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         F2,
         DP,
         GM,
+        /// <summary>
+        /// The DP-gram view options' default plot position.
+        /// </summary>
+        Left,
     }
 
     #endregion
@@ -653,7 +694,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
     public enum ViewMode
     {
         Monaural,
-        Binaural
+        Binaural,
+        /// <summary>
+        /// The base view, the view options' default.
+        /// </summary>
+        Base,
     }
 
 	#endregion
@@ -712,6 +757,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Linear,
         [EnumMember]
         NonLinear,
+        /// <summary>
+        /// Single measurement, the TE button's default.
+        /// </summary>
+        Single,
     }
 
     #endregion
