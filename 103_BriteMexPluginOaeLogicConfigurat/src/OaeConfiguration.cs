@@ -52,7 +52,7 @@ namespace BriteMex.Plugin.Oae.Logic.Configuration {
 		/// Every option group receives this instance's NotificationHandler, so a change inside any
 		/// group is reported through this configuration to parentNotificationHandler.
 		/// </summary>
-		public OaeConfiguration(IConfigurationBase configuration, Action<System.Collections.Generic.List<ConfigPropertyInfo>> parentNotificationHandler, Action RefreshOptionsDialog)
+		public OaeConfiguration(IConfigurationBase configuration, Action<System.Collections.Generic.List<ConfigPropertyInfo>> parentNotificationHandler, System.Action RefreshOptionsDialog)
 			: base(configuration, ClientType.GnoffkaOptionPlugin, parentNotificationHandler) {
 
 			ClientType clientType = ClientType.GnoffkaOptionPlugin;

@@ -62,7 +62,19 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
         /// <summary>
         /// The client type is a local client reading from file
         /// </summary>
-        ClientReadLocal
+        ClientReadLocal,
+        /// <summary>
+        /// The configurator client (OaeConfiguration built without a configuration); like the server it keeps its own values
+        /// </summary>
+        Configurator,
+        /// <summary>
+        /// The options plug-in of the kernel's configuration dialog; it keeps its own values
+        /// </summary>
+        GnoffkaOptionPlugin,
+        /// <summary>
+        /// The plug-in's test modality adapters; they keep their own values
+        /// </summary>
+        Plugin
     }
 
     /// <summary>
