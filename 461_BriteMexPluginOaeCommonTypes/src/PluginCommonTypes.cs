@@ -684,7 +684,14 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// <summary>
         /// Swap failed - both ears write protected
         /// </summary>
-        BothEarsWriteProtected
+        BothEarsWriteProtected,
+        /// <summary>
+        /// The names the measurement data uses.
+        /// </summary>
+        BothEarsInWriteProtectedMode = BothEarsWriteProtected,
+        LeftEarLocked = LeftEarWriteProtected,
+        RightEarLocked = RightEarWriteProtected,
+        Ok = Succeeded,
     }
 
 	#region ViewMode
@@ -716,6 +723,12 @@ namespace BriteMex.Plugin.Oae.Common.Types
         AllModified,
         AllDeleted,
         Reset,
+        /// <summary>
+        /// The names the measurement data and its clients use.
+        /// </summary>
+        DataChanged = AllModified,
+        Modify = Modified,
+        Delete = Deleted,
     }
 
 	#endregion
@@ -730,7 +743,15 @@ namespace BriteMex.Plugin.Oae.Common.Types
         AllCurvesOneEarOneTypeDeleted,
         AllCurvesOneTypeDeleted,
         CurveCommentModified,                
-        EarDataSwapped,        
+        EarDataSwapped,
+        /// <summary>
+        /// The names the measurement data uses.
+        /// </summary>
+        Modify = CurveAdded,
+        UpdateComment = CurveCommentModified,
+        DeleteAll = AllCurvesOneEarOneTypeDeleted,
+        Delete = CurveDeleted,
+        SwapEar = EarDataSwapped,
     }
 
 	#endregion

@@ -179,13 +179,13 @@ namespace BriteMex.Plugin.Oae.Data.MeasurementData
             // TeSeOaeData. Any other type is logged and yields null.
             switch (dataType)
             { 
-                case OaeDataType.DpOae:
+                case OaeDataType.DPGram:
                     return new CurveContainer<DpCurve>();
-                case OaeDataType.Ipsilateral:
+                case OaeDataType.DPIOOAE:
                     return new CurveContainer<DpCurve>();
-                case OaeDataType.ScreeningOae:
+                case OaeDataType.TEOAE:
                     return new CurveContainer<TeSeOaeData>();
-                case OaeDataType.SpontaneousOae:
+                case OaeDataType.SOAE:
                     return new CurveContainer<TeSeOaeData>();
                 default:
                     OdsTrace.Instance.WriteError("BriteMex.Plugin.Oae.Data.MeasurementData - GetCurve : Unexpected datat type");
@@ -272,10 +272,10 @@ namespace BriteMex.Plugin.Oae.Data.MeasurementData
             allData = new Dictionary<OaeDataType, IMeasurementDataOneDataType>();
             // Every known data type gets an entry here, so SafeGetDataItem returns null only for
             // types not listed.
-            allData[OaeDataType.DpOae] = new MeasurementDataOneDataType<CurveContainer<DpCurve>>(FetchData<CurveContainer<DpCurve>>, OaeDataType.DpOae);
-            allData[OaeDataType.Ipsilateral] = new MeasurementDataOneDataType<CurveContainer<DpCurve>>(FetchData<CurveContainer<DpCurve>>, OaeDataType.Ipsilateral);
-            allData[OaeDataType.ScreeningOae] = new MeasurementDataOneDataType<CurveContainer<TeSeOaeData>>(FetchData<CurveContainer<TeSeOaeData>>, OaeDataType.ScreeningOae);
-            allData[OaeDataType.SpontaneousOae] = new MeasurementDataOneDataType<CurveContainer<TeSeOaeData>>(FetchData<CurveContainer<TeSeOaeData>>, OaeDataType.SpontaneousOae);
+            allData[OaeDataType.DPGram] = new MeasurementDataOneDataType<CurveContainer<DpCurve>>(FetchData<CurveContainer<DpCurve>>, OaeDataType.DPGram);
+            allData[OaeDataType.DPIOOAE] = new MeasurementDataOneDataType<CurveContainer<DpCurve>>(FetchData<CurveContainer<DpCurve>>, OaeDataType.DPIOOAE);
+            allData[OaeDataType.TEOAE] = new MeasurementDataOneDataType<CurveContainer<TeSeOaeData>>(FetchData<CurveContainer<TeSeOaeData>>, OaeDataType.TEOAE);
+            allData[OaeDataType.SOAE] = new MeasurementDataOneDataType<CurveContainer<TeSeOaeData>>(FetchData<CurveContainer<TeSeOaeData>>, OaeDataType.SOAE);
         }
 
         /// <summary>

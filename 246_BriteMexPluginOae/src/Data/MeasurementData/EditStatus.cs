@@ -13,5 +13,12 @@ namespace BriteMex.Plugin.Oae.Data.MeasurementData
         /// requests it.
         /// </summary>
         OpenForEditQuery = 2,
+        /// <summary>
+        /// The names the measurement data uses: open for editing, end editing to save, and ask
+        /// whether the data could be opened.
+        /// </summary>
+        GoForEdit = OpenForEdit,
+        GoForSave = EndEditing,
+        GoForRead = OpenForEditQuery,
     }
 }
