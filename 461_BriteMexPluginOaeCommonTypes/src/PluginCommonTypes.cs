@@ -16,6 +16,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Demo,
         Capella2,
         ZodiacOae,
+        /// <summary>
+        /// The names the USB-Lite device control uses: the Capella device, and the simulated USB device.
+        /// </summary>
+        Capella = Capella2,
+        USB = Demo,
     }
 
     #endregion
@@ -34,6 +39,13 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Measuring,
         Paused,
         Stopping,
+        /// <summary>
+        /// The names the device controls use.
+        /// </summary>
+        NotConnected = Disconnected,
+        Connected = Idle,
+        MeasuringPaused = Paused,
+        NormalMeasurement = Measuring,
     }
 
     #endregion
@@ -87,6 +99,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         None = 0,
         DP = 1,
         TE = 2,
+        /// <summary>
+        /// SE, and a device that measures all OAE types (DP, TE and SE).
+        /// </summary>
+        SE = 4,
+        OAe = DP | TE | SE,
     }
 
     /// <summary>
@@ -226,6 +243,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// 24 points per octave, the configuration's default for advanced frequency selection.
         /// </summary>
         Oct24,
+        /// <summary>
+        /// Two points per octave, which the USB-Lite device control also measures.
+        /// </summary>
+        Two,
     }
 
     /// <summary>
@@ -288,6 +309,17 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Timeout,
         NoLicense,
         StoppedByFaultyData,
+        /// <summary>
+        /// The names the device controls use.
+        /// </summary>
+        Aborted = Cancelled,
+        AcceptanceCriteriaFulfilled = StoppedByStopCriteria,
+        Error = StoppedByDeviceFailure,
+        InvalidLicense = NoLicense,
+        MeatalContaminationError = StoppedByFaultyData,
+        ProbeFitError = ProbeFitNotValidStartMeasurement,
+        ProbeFitErrorAfterMeasurement = ProbeFitNotValidEndMeasurement,
+        UserStopped = StoppedByUser,
     }
 
     #endregion
@@ -304,6 +336,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         ProbeFitOk,
         ProbeOutsideEarCanal,
         ProbeOccluded,
+        /// <summary>
+        /// The names the USB-Lite device control uses; NoAdmittanceResponse is a probe fit that got no response.
+        /// </summary>
+        Ok = ProbeFitOk,
+        NoAdmittanceResponse,
     }
 
     #endregion
@@ -360,6 +397,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Click,
         [EnumMember]
         PureTone,
+        /// <summary>
+        /// The names the USB-Lite device control uses: a tone burst, and a chirp.
+        /// </summary>
+        Tone = PureTone,
+        Chirp,
     }
 
     #endregion
@@ -391,6 +433,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Peak level correction, the DP measurement options' default.
         /// </summary>
         Peak,
+        /// <summary>
+        /// The USB-Lite device control's name for the cavity correction.
+        /// </summary>
+        FullCavity = CavityCorrected,
     }
 
     #endregion
@@ -413,6 +459,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Automatic correction, the TE/SE measurement options' default.
         /// </summary>
         automatic,
+        /// <summary>
+        /// Chirp stimulus, which the USB-Lite device corrects as a chirp.
+        /// </summary>
+        Chirp,
     }
 
     #endregion
@@ -441,6 +491,14 @@ namespace BriteMex.Plugin.Oae.Common.Types
         f4kHz,   //index4
         [EnumMember]
         Overall, //index5
+        /// <summary>
+        /// The bands by their centre frequency.
+        /// </summary>
+        Band1000 = f1kHz,
+        Band1500 = f1_5kHz,
+        Band2000 = f2kHz,
+        Band3000 = f3kHz,
+        Band4000 = f4kHz,
     }
     #endregion
 
@@ -511,6 +569,15 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// The first DP (2F1-F2), the view options' default for the presented DPs.
         /// </summary>
         DP1_F1 = Dp1,
+        /// <summary>
+        /// The distortion products by frequency, in the order the device reports them.
+        /// </summary>
+        Frequency_2F1_F2 = Dp1,
+        Frequency_2F2_F1 = Dp2,
+        Frequency_3F1_2F2 = Dp3,
+        Frequency_3F2_2F1 = Dp4,
+        Frequency_4F1_3F2 = Dp5,
+        Frequency_4F2_3F1 = Dp6,
     }
 
     #endregion
@@ -585,6 +652,13 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Rejected,
         [EnumMember]
         Noisy,
+        /// <summary>
+        /// The names the USB-Lite device control uses; Aborted is a point the measurement stopped before.
+        /// </summary>
+        Passed = Accepted,
+        NotPassed = Rejected,
+        PassedWithNoise = Noisy,
+        Aborted,
     }
 
     #endregion
@@ -603,6 +677,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Ok,
         [EnumMember]
         Noisy,
+        /// <summary>
+        /// The names the USB-Lite device control uses; Rejected is a point without a response.
+        /// </summary>
+        Accepted = Ok,
+        Rejected,
     }
 
     #endregion
@@ -658,6 +737,12 @@ namespace BriteMex.Plugin.Oae.Common.Types
         ProbeFitBad,
         [EnumMember]
         MeatalContamination,
+        /// <summary>
+        /// The names the USB-Lite device control uses; NoResponse is a sweep with no emission at all.
+        /// </summary>
+        Fail = Refer,
+        ProbefitError = ProbeFitBad,
+        NoResponse,
     }
 
 	#endregion	
@@ -806,6 +891,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Async,
         [EnumMember]
         Sync,
+        /// <summary>
+        /// Emissions the ear generates itself (SOAE), as the USB-Lite device measures them.
+        /// </summary>
+        SelfGenerated,
     }
     #endregion
 

@@ -10,6 +10,12 @@ namespace BriteMex.Plugin.Oae.Common.Types
         NoAcceptanceCriteria,
         NotAccepted,
         Accepted,
+        /// <summary>
+        /// The names the USB-Lite device control uses.
+        /// </summary>
+        Passed = Accepted,
+        Failed = NotAccepted,
+        NotEvaluated = NoAcceptanceCriteria,
     }
 
     [DataContract]

@@ -837,17 +837,17 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
         {
             switch (pointsPerOctave)
             {
-                case PointsPerOctave.One:
+                case PointsPerOctave.Fr_1:
                     return 1;
                 case PointsPerOctave.Two:
                     return 2;
-                case PointsPerOctave.Three:
+                case PointsPerOctave.Fr_3:
                     return 3;
-                case PointsPerOctave.Four:
+                case PointsPerOctave.Fr_4:
                     return 4;
-                case PointsPerOctave.Six:
+                case PointsPerOctave.Fr_6:
                     return 6;
-                case PointsPerOctave.Ten:
+                case PointsPerOctave.Fr_10:
                     return 10;
                 default:
                     // An unsupported resolution is treated as one point per octave, so each point
@@ -1523,12 +1523,12 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
             OaeDataType oaeDataType = OaeDataType.Undefined;
             if (this.activeMeasurementType == ActiveMeasurementType.Dp)
             {
-                oaeDataType = this.liveDpCurve.MeasurementSetup is DpGramMeasurementSetup ? OaeDataType.DpGram : OaeDataType.DpIo;
+                oaeDataType = this.liveDpCurve.MeasurementSetup is DpGramMeasurementSetup ? OaeDataType.DPGram : OaeDataType.DPIOOAE;
             }
 
             if (this.activeMeasurementType == ActiveMeasurementType.TeSe)
             {
-                oaeDataType = this.liveTeSeOaeData.MeasurementSetup is TeMeasurementSetup ? OaeDataType.TE : OaeDataType.SE;
+                oaeDataType = this.liveTeSeOaeData.MeasurementSetup is TeMeasurementSetup ? OaeDataType.TEOAE : OaeDataType.SOAE;
             }
 
             return oaeDataType;
@@ -2418,7 +2418,7 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
             dpGramMeasurementSetup.Sweeps = 16;
             dpGramMeasurementSetup.LowerFrequency = overallLowerFrequency;
             dpGramMeasurementSetup.UpperFrequency = 8000.0;
-            dpGramMeasurementSetup.PointsPerOctave = PointsPerOctave.Three;
+            dpGramMeasurementSetup.PointsPerOctave = PointsPerOctave.Fr_3;
             dpGramMeasurementSetup.SweepDirection = SweepDirection.HighToLow;
             dpGramMeasurementSetup.AbsoluteDpAmplitude = 6;
             dpGramMeasurementSetup.SNRatio = -99;
