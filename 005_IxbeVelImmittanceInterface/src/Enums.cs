@@ -38,6 +38,8 @@ namespace IxbeVel.Immittance.Interface
   {
     PositiveTail,
     NegativeTail,
+    // Members of the version the callers use (imm2).
+    FirstPoint,
   };
 
   public enum DataOrigin
@@ -88,6 +90,8 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm).
     RightEar = Right,
     LeftEar = Left,
+    // Members of the version the callers use (imm2).
+    Undefined = Unspecified,
   }
 
   public enum EndEditingStatus
@@ -395,6 +399,17 @@ namespace IxbeVel.Immittance.Interface
     ContraToneStim,
     Ipsi1kHz,
     IpsilateralToneStim,
+    // Members of the version the callers use (imm2).
+    _250Hz = Freq250Hz,
+    _500Hz = Freq500Hz,
+    _1kHz = Freq1kHz,
+    _2kHz = Freq2kHz,
+    _3kHz = Freq3kHz,
+    _4kHz = Freq4kHz,
+    _6kHz = Freq6kHz,
+    WhiteNoise,
+    BroadBandNoiseLowFrequencies = LBN,
+    RecruitmentMeasurement,
   };
 
   public enum ReflexType
@@ -442,6 +457,11 @@ namespace IxbeVel.Immittance.Interface
     Manual,
     // Members of the version the callers use (imm2).
     Monitoring = YMonitoring,
+    // Members of the version the callers use (imm2).
+    AcousticReflexDecay,
+    AcousticReflexGrowth,
+    StapediusMuscleReflex,
+    StapediusMuscleReflexDecay,
   }
 
   public enum SequenceStateEnum
@@ -510,6 +530,10 @@ namespace IxbeVel.Immittance.Interface
     RepeatPositiveResponse,
     // Members of the version the callers use (imm2).
     PulsedFullOnWhenNoReflex,
+    // Members of the version the callers use (imm2).
+    ThresholdVerificationAuto,
+    ThresholdVerificationClick,
+    ThresholdVerificationDialog,
   }
 
   /// <summary>

@@ -68,5 +68,24 @@ namespace IxbeVel.Immittance.DataStorage.Interface
     // Members of the version the callers use (imm2).
     Completed,
     Modified,
+    // Members of the version the callers use (imm2).
+    ColumnBasicTestPressureInRelatedTableTempEvalCurveTest,
+    ColumnEarLeftInParentTableTympTest,
+    ColumnEarRigthInParentTableTympTest,
+    ColumnIncludedInParentTableTympTest,
+    ColumnTympTypeInParentTableTympTest,
+    DeleteRowsInParentTableTympTest,
+    NewTestCreated,
+    SwapEar,
+    TestDeleted,
+    TestUpdated,
+    TympNewTest,
+    UpdateRowsInParentTableTympTest,
+    // Members of the version the callers use (imm2).
+    Delete,
+    Update,
+    UpdateThreshold,
+    UpdateNonThreshold,
+    Insert,
   }
 }

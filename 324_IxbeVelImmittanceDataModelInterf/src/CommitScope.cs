@@ -10,5 +10,12 @@ namespace IxbeVel.Immittance.DataModel.Interface
         EndTransaction,
         // Members of the version the callers use.
         CommitImmediately,
+        // Members of the version the callers use (imm2).
+        Regular,
+        Subtype,
+        AllMeasurementTypes,
+        Total,
+        Model,
+        AllRecodingsForPatient,
     }
 }

@@ -26,6 +26,8 @@ namespace IxbeVel.Immittance.Interface.Tymp
     TypeAd = AD,
     TypeC = C,
     None = Unknown,
+    // Members of the version the callers use (imm2).
+    Normal = A,
   }
   /// <summary>
   /// BandG plots both B and G on orthogonal axes, while the other values plot one quantity.

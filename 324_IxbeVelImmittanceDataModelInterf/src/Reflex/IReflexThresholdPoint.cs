@@ -20,6 +20,11 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         // Members of the version the callers use.
         Ipsilateral,
         Hugh,
+        // Members of the version the callers use (imm2).
+        Tone = PureTone,
+        BroadBandNoise = BBN,
+        LowFrequencyNoise = LBN,
+        WhiteNoise,
     }
 
     public enum ThresholdStatus
@@ -54,5 +59,12 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         None = NoStatus,
         // Members of the version the callers use (imm2).
         Unmeasurable,
+        // Members of the version the callers use (imm2).
+        AbsenceOfReflex = ReflexAbsent,
+        PresenceOfReflex = ReflexPresent,
+        Gone,
+        Observed,
+        Repeated,
+        TheOne,
     }
 }

@@ -4,6 +4,10 @@ namespace IxbeVel.Immittance.DataModel.Interface.Tymp
     {
         MoveUp,
         MoveDown,
-        MoveToTop
+        MoveToTop,
+        // Members of the version the callers use (imm2).
+        Up = MoveUp,
+        Down = MoveDown,
+        Top = MoveToTop,
     }
 }
