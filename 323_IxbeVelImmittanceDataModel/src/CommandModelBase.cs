@@ -49,6 +49,15 @@ namespace IxbeVel.Immittance.DataModel
 
         protected IMessenger Messenger { get { return _messenger; } }
 
+        /// <summary>
+        /// Commands change the model only while it is open for editing and its data is not
+        /// read-only.
+        /// </summary>
+        protected bool GetEditingAllowed()
+        {
+            return DefaultReadModel.IsOpenForEdit && !DefaultReadModel.IsReadOnly;
+        }
+
         protected void CommitToStorage(ImmittanceSubType subtype, DataModificationIndicator dataModificationIndicator, CommitScope scope = default(CommitScope))
         {
             // The double cast through object is needed because the compiler cannot prove that

@@ -3,6 +3,7 @@ using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
 using NorsaVel.DataModel;
 using NorsaVel.DataModel.Interface;
+using IxbeVel.Immittance.DataModel.Interface;
 using IxbeVel.Immittance.DataStorage.Interface;
 using IxbeVel.Immittance.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
@@ -19,7 +20,7 @@ namespace IxbeVel.Immittance.DataModel
     public abstract class ModelRepositoryBase<TModelId, TDataId, TICmdModel, TIReadModel, TIDataItem, TITest, TTest> :
         ModelRepository<TModelId, TDataId, TICmdModel, TIReadModel, TIDataItem>
         where TModelId : AggregateId
-        where TICmdModel : ICommandModelAccess<TModelId, TDataId, TIReadModel, TIDataItem>,
+        where TICmdModel : class, ICommandModelAccess<TModelId, TDataId, TIReadModel, TIDataItem>,
         ICommandModel<TModelId, IDomainCommand<TModelId>>
         where TIReadModel : class, IImmittanceReadModel<TITest, TModelId, TDataId, TIDataItem>
         where TIDataItem : System.Collections.Generic.List<TTest>, new()
@@ -32,7 +33,7 @@ namespace IxbeVel.Immittance.DataModel
         private readonly ILogger _log;
         private readonly IDataStorage<TModelId> _dataStorage;
 
-        protected ModelRepositoryBase(ILazyResolve lazyResolver, IObjectFactory<IEventStream<TModelId>> streamFactory, IDataStorage<TModelId> dataStorage, IMessenger messenger, ILogger log) : base(lazyResolver, streamFactory, typeof(IDataStorage<TModelId>), messenger, log)
+        protected ModelRepositoryBase(Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve lazyResolver, IObjectFactory<IEventStream<TModelId>> streamFactory, IDataStorage<TModelId> dataStorage, IMessenger messenger, ILogger log) : base(lazyResolver, streamFactory, typeof(IDataStorage<TModelId>), messenger, log)
         {
             _streamFactory = streamFactory;
             _messenger = messenger;
@@ -62,7 +63,7 @@ namespace IxbeVel.Immittance.DataModel
         {
             // The event carries the default ID instead of the extended record's ID, so listeners
             // learn only that content changed, not which model.
-            _messenger.Send(new RepositoryContentChangedEvent<TModelId>(default(TModelId)));
+            _messenger.Send(new NorsaVel.DataModel.Interface.RepositoryContentChangedEvent<TModelId>(default(TModelId)));
         }
 
         public string DebugString { get; set; }

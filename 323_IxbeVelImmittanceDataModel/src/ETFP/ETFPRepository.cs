@@ -24,7 +24,7 @@ namespace IxbeVel.Immittance.DataModel.ETFP
             IETFPReadModel, List<ETFPTest>, IETFPTest, ETFPTest>,
         IETFPRepository<ICmdModel<ETFPId, DateTime, IETFPReadModel, List<ETFPTest>, ETFPTest, IETFPTest>>
     {
-        public ETFPRepository(ILazyResolve lazyResolver,
+        public ETFPRepository(Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve lazyResolver,
             IObjectFactory<IEventStream<ETFPId>> streamFactory,
             IDataStorage<ETFPId> dataStorage,
             IMessenger messenger,

@@ -49,11 +49,11 @@ namespace IxbeVel.Immittance.DataModel.Patient
             // though only one is injected.
             this._patientStorages = new[] { patientStorage };
 
-            this._messenger.Register<StorageResetEvent<PatientId>>(this, this.HandleEvent);
+            this._messenger.Register<NorsaVel.DataStorage.Interface.StorageResetEvent<PatientId>>(this, this.HandleEvent);
             this._messenger.Register<StorageUpdatedEvent<PatientId>>(this, this.HandleEvent);
         }
 
-        private void HandleEvent(StorageResetEvent<PatientId> ev)
+        private void HandleEvent(NorsaVel.DataStorage.Interface.StorageResetEvent<PatientId> ev)
         {
             // Cached models may no longer match the reset storage, so all of them are dropped. A
             // null id in the change event signals that no single model is meant.

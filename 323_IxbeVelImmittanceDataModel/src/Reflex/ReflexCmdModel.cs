@@ -1,7 +1,7 @@
 using NorsaVel.DataModel.Interface;
 using NorsaVel.DataStorage.Interface;
 using NorsaVel.Utilities;
-using IxbeVel.Immittance.Calculations;
+using IxbeVel.Immittance.DataStorage.Interface;
 using IxbeVel.Immittance.DataModel.Interface;
 using IxbeVel.Immittance.DataModel.Interface.Reflex;
 using IxbeVel.Immittance.Interface;
@@ -19,6 +19,7 @@ namespace IxbeVel.Immittance.DataModel.Reflex
 
     public sealed class ReflexCmdModel :
           CommandModelBase<ReflexId, DateTime, IReflexReadModel, List<ReflexTest>, ReflexTest, IReflexTest>
+        , ICmdModel<ReflexId, DateTime, IReflexReadModel, List<ReflexTest>, ReflexTest, IReflexTest>
         , ICommandModel<ReflexId, InitializeReflexCurveCommand>
         , ICommandModel<ReflexId, AddReflexPointsCommand>
         , ICommandModel<ReflexId, CompleteReflexCurveCommand>
@@ -92,7 +93,7 @@ namespace IxbeVel.Immittance.DataModel.Reflex
         }
         /// <summary>
         /// Sends buffered points as one ReflexPointsStoredEvent, at most once per
-        /// Constants.minimumUpdateIntervalInMs unless force is true. Callers must have run
+        /// MinimumMillisecondsToNextUpdateEvent unless force is true. Callers must have run
         /// InitializeReflexCurveCommand first, since both the list and the stopwatch are created
         /// there.
         /// </summary>
@@ -101,7 +102,7 @@ namespace IxbeVel.Immittance.DataModel.Reflex
             // The interval is measured from the last batch actually sent, because the stopwatch
             // restarts only after a send. A point arriving inside the interval stays buffered
             // until a later point, completion or abort flushes it.
-            if (!force && _updateEventStopwatch.ElapsedMilliseconds < Constants.minimumUpdateIntervalInMs)
+            if (!force && _updateEventStopwatch.ElapsedMilliseconds < MinimumMillisecondsToNextUpdateEvent)
             {
                 return;
             }

@@ -355,7 +355,7 @@ namespace IxbeVel.Immittance.DataModel.Reflex
             IReflexReadModel, List<ReflexTest>, IReflexTest, ReflexTest>,
         IReflexRepository<ICmdModel<ReflexId, DateTime, IReflexReadModel, List<ReflexTest>, ReflexTest, IReflexTest>>
     {
-        public ReflexRepository(Framework.DI.LazyResolve.Interface.ILazyResolve lazyResolver, Framework.DI.Interface.IObjectFactory<IEventStream<ReflexId>> streamFactory,
+        public ReflexRepository(Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve lazyResolver, Jalvetro.Framework.DI.Interface.IObjectFactory<IEventStream<ReflexId>> streamFactory,
             DataStorage.Interface.IDataStorage<ReflexId> dataStorage,
             IMessenger messenger, ILogger log)
             : base(lazyResolver, streamFactory, dataStorage, messenger, log)

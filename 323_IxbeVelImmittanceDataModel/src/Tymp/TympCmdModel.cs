@@ -9,7 +9,6 @@ using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.Logger.Interface;
 using NorsaVel.DataModel.Interface;
-using IxbeVel.Immittance.Interface.StatusMessages;
 using IxbeVel.Immittance.DataModel.Interface;
 using IxbeVel.Immittance.DataStorage.Interface;
 

@@ -25,7 +25,7 @@ namespace IxbeVel.Immittance.DataModel.Tymp
         ITympRepository<ICmdModel<TympId, System.DateTime, ITympReadModel, System.Collections.Generic.List<TympTest>, TympTest, ITympTest>>,
         IGlobalSingletonDependency
     {
-        public TympRepository(ILazyResolve lazyResolver, IObjectFactory<IEventStream<TympId>> streamFactory, IDataStorage<TympId> dataStorage, IMessenger messenger, ILogger log)
+        public TympRepository(Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve lazyResolver, IObjectFactory<IEventStream<TympId>> streamFactory, IDataStorage<TympId> dataStorage, IMessenger messenger, ILogger log)
             : base(lazyResolver, streamFactory, dataStorage, messenger, log)
         {
             DebugString = "TympRepository";
