@@ -7,11 +7,21 @@ using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Tymp;
 using ValdaVan.Modules.Common.Logger.Interface;
 using NorsaVel.DataModel.Interface;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using IxbeVel.Immittance.TympDerivedCalc;
 
 namespace IxbeVel.Immittance.DataModel.Tymp
 {
-    public class TympReadModel : ReadModelBase<TympId, DateTime, List<TympTest>, TympTest, ITympTest>, ITympReadModel
+    public class TympReadModel : ReadModelBase<TympId, DateTime, List<TympTest>, TympTest, ITympTest>, ITympReadModel,
+        IQueryModel<TympCurveInitializedEvent>,
+        IQueryModel<TympPointsStoredEvent>,
+        IQueryModel<TympCurveIncludedChangedEvent>,
+        IQueryModel<TympCurveCompletedEvent>,
+        IQueryModel<TympCurveAbortedEvent>,
+        IQueryModel<TympCurveDeletedEvent>,
+        IQueryModel<TympCurveChangedEvent>,
+        IQueryModel<TympCurveRearrangedEvent>,
+        IQueryModel<TympCurvesDataReceivedEvent>
     {
         public TympReadModel(TympId tympId, ILogger logger)
             : base(tympId, logger)
