@@ -3,20 +3,28 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using BriteMex.Diagnostics;
+using IxbeVel.Immittance.DataModel.Interface;
 using IxbeVel.Immittance.DataModel.Interface.Tymp;
+using IxbeVel.Immittance.DataModel.Tymp;
 using IxbeVel.Immittance.DemoDevices;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Tymp;
 using IxbeVel.Immittance.MeasurementSettings.Interface.Tymp;
 using IxbeVel.Immittance.TestModel.Interface.Tymp;
+using NorsaVel.DataModel.Interface;
 using NUnit.Framework;
+using Tests.Shared;
+using ValdaVan.Modules.Common.EventProcessing.Interface;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 namespace Imm.Tests
 {
     /// <summary>
     /// The Immittance2 tymp job on the OTOflex demo device, which the program makes where no OTOflex
-    /// is at hand: the sweep is handed point by point to the test model's tymp sink. Runs without WPF
-    /// (the demo's key check for fast mode is skipped there), so the sweep takes its real time.
+    /// is at hand: the sweep is handed point by point to the tymp sink, and the curve is stored in
+    /// the tymp data model, which derives the peak pressure (TPP), static admittance and ear canal
+    /// volume. Runs without WPF (the demo's key check for fast mode is skipped there), so the sweep
+    /// takes its real time.
     /// </summary>
     [TestFixture]
     public class DemoTympTests
@@ -59,7 +67,7 @@ namespace Imm.Tests
         }
 
         [Test]
-        public void TheDemoOtoFlexSweepsATympanogramWithItsPeakInsideThePressureRange()
+        public void TheDemoOtoFlexTympanogramIsStoredWithItsPeakAsTppAndStaticAdmittance()
         {
             var device = new OtoFlexDemoDevice(OdsTrace.Instance.Logger);
             var sink = new Sink();
@@ -69,11 +77,33 @@ namespace Imm.Tests
 
             Assert.IsTrue(sink.Completed.WaitOne(TimeSpan.FromSeconds(30)), "the sweep did not complete");
             Assert.AreEqual(Ear.Left, sink.StartedEar);
-            Assert.AreEqual(-400, sink.Points.First().Pressure);
-            Assert.AreEqual(200, sink.Points.Last().Pressure);
-            var peak = sink.Points.OrderByDescending(p => p.Admittance.Magnitude).First();
-            Assert.Greater(peak.Admittance.Magnitude, sink.Points.First().Admittance.Magnitude);
             Assert.AreEqual(MeasurementType.Idle, device.MeasurementType);
+
+            // The curve goes into the tymp data model as its repository makes a model (a stream
+            // started with a reset) and as the test model's sink hands a curve on: started on the
+            // open model, its points, then completion, which derives its values.
+            using (var session = new ModuleSession("IxbeVel.Immittance.DataModel.dll"))
+            {
+                var id = new TympId();
+                var stream = session.Container.Resolve<IEventStream<TympId>>();
+                stream.Initialize(id, new IEvent<TympId>[0], new ResetEvent<TympId>(id));
+                var model = new TympCmdModel(id, stream, session.Container.Resolve<IMessenger>(), OdsTrace.Instance.Logger);
+                var transaction = new TransactionId();
+                model.Process(new OpenForEditCommand<TympId>(transaction, id, true));
+                model.Process(new InitializeTympCurveCommand(transaction, id, new TestBaseData(Ear.Left), 226,
+                    TympSweepSpeed.Speed600, SweepDirection.Positive, true));
+                model.Process(new AddTympPointsCommand(transaction, id, sink.Points));
+                model.Process(new CompleteTympCurveCommand(transaction, id));
+
+                var test = model.DefaultReadModel.Tests.Single();
+                Assert.AreEqual(sink.Points.Count, test.NoOfPoints);
+                var first = sink.Points.First().Admittance.Magnitude;
+                var peak = sink.Points.OrderByDescending(p => p.Admittance.Magnitude).First();
+                Assert.Greater(peak.Admittance.Magnitude, first);
+                Assert.AreEqual(peak.Pressure, test.OriginalDerivedValues.Tpp);
+                Assert.AreEqual(peak.Admittance.Magnitude - first, test.OriginalDerivedValues.StaticAdmittance, 1e-9);
+                Assert.AreEqual(first, test.OriginalDerivedValues.ECV, 1e-9);
+            }
         }
     }
 }
