@@ -103,6 +103,13 @@ namespace Imm.Tests
                 Assert.AreEqual(peak.Pressure, test.OriginalDerivedValues.Tpp);
                 Assert.AreEqual(peak.Admittance.Magnitude - first, test.OriginalDerivedValues.StaticAdmittance, 1e-9);
                 Assert.AreEqual(first, test.OriginalDerivedValues.ECV, 1e-9);
+
+                // A TPP the user sets anchors the values: the static admittance is read at it.
+                var moved = sink.Points[sink.Points.Count / 4];
+                model.Process(new ChangeTympCurveCommand(transaction, id, test.TestId, moved.Pressure, true));
+                test = model.DefaultReadModel.Tests.Single();
+                Assert.AreEqual(moved.Pressure, test.OriginalDerivedValues.Tpp);
+                Assert.AreEqual(moved.Admittance.Magnitude - first, test.OriginalDerivedValues.StaticAdmittance, 1e-9);
             }
         }
     }
