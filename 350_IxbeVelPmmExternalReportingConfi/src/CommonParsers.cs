@@ -1,7 +1,7 @@
 using IxbeVel.Pmm.PmmConfigurationModel.Interface;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using FittingMode = IxbeVel.Pmm.Interface.FittingMode;
 using ViewRange = BriteMex.Plugin.Rem.Types.ViewRange;

@@ -12,7 +12,7 @@ using BriteMex.DiDependentTypes;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using Convenience = IxbeVel.Pmm.FreeStyleConfigurationModel.Interface.Commands;
 
 namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider

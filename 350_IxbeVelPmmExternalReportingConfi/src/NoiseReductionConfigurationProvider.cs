@@ -10,7 +10,7 @@ using IxbeVel.Pmm.PmmConfigurationModel.Interface;
 using IxbeVel.Pmm.NoiseReductionConfigurationModel.Interface;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using System.Windows.Media;
 using BriteMex.Plugin.Rem.DataTypes;
 using ValdaVan.Modules.Common.EventProcessing.Interface;

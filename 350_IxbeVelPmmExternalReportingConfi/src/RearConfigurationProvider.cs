@@ -10,7 +10,7 @@ using BriteMex.DiDependentTypes;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using System.Collections.Generic;
 using System.Windows.Media;

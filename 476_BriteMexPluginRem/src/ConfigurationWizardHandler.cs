@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.Process;
 
 namespace BriteMex.Plugin.Rem

@@ -8,7 +8,7 @@ using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
 using BriteMex.Plugin.Rem.Logic.ServiceInterface;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI;
 using BriteMex.Plugin.Rem.UI.Process;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;

@@ -5,7 +5,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;
 

@@ -12,7 +12,7 @@ using BriteMex.Data;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Data;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;

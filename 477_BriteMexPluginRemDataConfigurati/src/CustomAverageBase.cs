@@ -4,7 +4,7 @@ using System.ComponentModel;
 
 using BriteMex.Modules.FftCurve.Interface;
 
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Rem.Data.Configuration

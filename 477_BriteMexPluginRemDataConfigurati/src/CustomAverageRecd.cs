@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 using BriteMex.Modules.FftCurve.Interface;
 
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Xml.Serialization;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Rem.DataTypes;
 using IxbeVel.MeasurementMetaData.Interface;

@@ -5,7 +5,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
     using System.Drawing.Design;
     using System.Xml.Serialization;
 
-    using BriteMex.Plugin.Rem.Types;
+    using static BriteMex.Plugin.Rem.Types;
     using BriteMex.Plugin.Rem.DataTypes;
     using BriteMex.Plugin.Shared.Vsm.Logic.SoundControlTypes;
     using NorsaVel.GenericXmlSerializer;

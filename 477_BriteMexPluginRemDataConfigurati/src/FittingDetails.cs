@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using BriteMex.Utility;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Data.RemHit.Rem200_4;
 using BriteMex.Plugin.Rem;
 using BriteMex.Plugin.Rem.DataTypes;

@@ -3,7 +3,7 @@ using BriteMex.Data;
 using BriteMex.Data.RemHit.Rem200_3;
 using BriteMex.Plugin.Rem;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Utility;
 using System;
 using System.ComponentModel;

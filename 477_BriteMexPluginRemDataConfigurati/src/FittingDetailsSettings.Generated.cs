@@ -11,7 +11,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
     using BriteMex.Data.RemHit;
     using BriteMex.Plugin.Rem.Data.FittingDetails_200_5;
     using BriteMex.Plugin.Rem.DataTypes;
-    using BriteMex.Plugin.Rem.Types;
+    using static BriteMex.Plugin.Rem.Types;
     using BriteMex.Utility;
     using System.ComponentModel;
 

@@ -5,7 +5,7 @@ using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_2;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;

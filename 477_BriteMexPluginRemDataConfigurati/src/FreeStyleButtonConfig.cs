@@ -1,5 +1,5 @@
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Utility;
 using System;
 using System.ComponentModel;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 using BriteMex.Utility;
 using BriteMex.Plugin;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;

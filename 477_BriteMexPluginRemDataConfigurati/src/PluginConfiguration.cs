@@ -2,7 +2,7 @@ using System;
 using System.Xml.Serialization;
 using BriteMex.Plugin.Rem.DataTypes;
 using NorsaVel.GenericXmlSerializer;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Rem.Data.Configuration

@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.FittingDetails;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Types;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 using BriteMex.Utility;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.SoundUtility;
 using IxbeVel.MediaConfiguration;
 namespace BriteMex.Plugin.Rem.Data.Configuration

@@ -2,7 +2,7 @@ using System;
 using System.Xml.Serialization;
 using BriteMex.Plugin.Rem.DataTypes;
 using System.ComponentModel;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Utility;
 using NorsaVel.GenericXmlSerializer;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
     using System.ComponentModel;
     using System.Xml.Serialization;
 
-    using BriteMex.Plugin.Rem.Types;
+    using static BriteMex.Plugin.Rem.Types;
     using BriteMex.Plugin.Shared.Vsm.Types;
     using BriteMex.Utility;
     using BriteMex.Plugin;

@@ -1,6 +1,6 @@
 using System;
 using BriteMex.Utility;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 
 namespace BriteMex.Plugin.Rem.Data.Configuration
 {

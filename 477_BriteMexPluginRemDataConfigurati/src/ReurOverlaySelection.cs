@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Rem.Data.Configuration

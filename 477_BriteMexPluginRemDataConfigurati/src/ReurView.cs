@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;
 

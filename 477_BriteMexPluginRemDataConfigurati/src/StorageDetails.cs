@@ -3,7 +3,7 @@ using System.Xml.Serialization;
 
 using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Utility;
 using BriteMex.Utility;
 

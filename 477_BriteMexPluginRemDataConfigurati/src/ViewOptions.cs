@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;
 

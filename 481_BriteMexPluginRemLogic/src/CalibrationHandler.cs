@@ -13,7 +13,7 @@ using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControl;
 using System.Threading;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using System.IO;
 using System.Windows.Forms;

@@ -8,7 +8,7 @@ namespace BriteMex.Plugin.Rem.Logic
 	using BriteMex.Plugin.Rem.DataTypes;
 	using BriteMex.Plugin.Rem.Logic.DspLibrary;
 	using BriteMex.Plugin.Rem.Logic.SoundControl;
-	using BriteMex.Plugin.Rem.Types;
+	using static BriteMex.Plugin.Rem.Types;
 	using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 	using BriteMex.Modules.FftCurve.Interface;
 

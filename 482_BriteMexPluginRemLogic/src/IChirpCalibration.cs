@@ -1,6 +1,6 @@
 using System;
 using BriteMex.Plugin.Rem.Logic.SoundControl;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.Data.Configuration;
 
 namespace BriteMex.Plugin.Rem.Logic

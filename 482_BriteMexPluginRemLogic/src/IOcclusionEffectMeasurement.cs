@@ -1,5 +1,5 @@
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 
 namespace BriteMex.Plugin.Rem.Logic

@@ -1,6 +1,6 @@
 using System;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 
 namespace BriteMex.Plugin.Rem.Logic

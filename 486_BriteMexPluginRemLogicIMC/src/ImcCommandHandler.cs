@@ -18,7 +18,7 @@ using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Modules.FftCurve.Interface.CurveType;
 using IxbeVel.MediaConfiguration;
 using BriteMex.Diagnostics;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Logic;

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Threading;
 
 using BriteMex.Diagnostics;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 
 namespace BriteMex.Plugin.Rem.Logic.IMC
 {

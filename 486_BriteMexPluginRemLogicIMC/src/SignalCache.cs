@@ -4,7 +4,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
 	using System.Collections.Generic;
 	using IxbeVel.MediaConfiguration;
 	using System.Linq;
-	using BriteMex.Plugin.Rem.Types;
+	using static BriteMex.Plugin.Rem.Types;
 
 	/// <summary>
 	/// Maps each signal type to a Sound. The map is filled once in the constructor, and no other

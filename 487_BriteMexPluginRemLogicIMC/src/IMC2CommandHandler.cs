@@ -12,7 +12,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
   using BriteMex.Diagnostics;
   using BriteMex.Plugin.Rem.Data.StateStoreFacade;
   using BriteMex.Plugin.Rem.Logic.Interfaces;
-  using BriteMex.Plugin.Rem.Types;
+  using static BriteMex.Plugin.Rem.Types;
   using BriteMex.Plugin.Shared.Vsm.Logic;
   using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
   using BriteMex.Plugin.Shared.Vsm.Types;

@@ -14,7 +14,7 @@ using BriteMex.Plugin.Rem.Logic.ExternalTargetRule;
 using BriteMex.Plugin.Rem.Logic.Interfaces;
 using BriteMex.Plugin.Rem.Logic.SoundControl;
 using BriteMex.Plugin.Rem.Logic.TargetRules;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;

@@ -8,7 +8,7 @@ using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Shared.Vsm.UI.Components;
 using System.Windows.Forms;
 using System;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin;
 using IxbeVel.MeasurementMetaData.Interface;

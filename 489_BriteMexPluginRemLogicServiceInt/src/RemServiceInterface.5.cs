@@ -13,7 +13,7 @@ using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using BriteMex.Plugin.Rem.Logic.DeviceManager;
 using BriteMex.Plugin.Rem.Logic.IMC;
 using BriteMex.Plugin.Rem.Logic.Interfaces;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Rem.UI.RequiredMeasurements;
 using BriteMex.Plugin.Shared.Vsm.Data;

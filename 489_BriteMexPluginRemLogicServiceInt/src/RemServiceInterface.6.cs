@@ -24,7 +24,7 @@ using BriteMex.Plugin.Rem.Logic.Interfaces;
 using BriteMex.Plugin.Rem.Logic.ParkingSensor;
 using BriteMex.Plugin.Rem.Logic.ServiceInterface.DataFactories;
 using BriteMex.Plugin.Rem.PlaybackDevices;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.RequiredMeasurements;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;

@@ -20,7 +20,7 @@ using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
 using BriteMex.Plugin.Rem.Logic.ExternalTargetRule;
 using BriteMex.Plugin.Rem.Logic.IMC;
 using BriteMex.Plugin.Rem.Utility;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Rem.UI.RequiredMeasurements;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;

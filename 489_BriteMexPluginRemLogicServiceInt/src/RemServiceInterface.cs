@@ -31,7 +31,7 @@ using BriteMex.Plugin.Rem.Logic.IMC;
 using BriteMex.Plugin.Rem.Logic.Interfaces;
 using BriteMex.Plugin.Rem.Logic.ParkingSensor;
 using BriteMex.Plugin.Rem.Logic.TargetRules;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.RequiredMeasurements;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;

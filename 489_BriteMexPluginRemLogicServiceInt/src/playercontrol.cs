@@ -18,7 +18,7 @@ using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using BriteMex.Plugin.Rem.Logic.Interfaces;
 using BriteMex.Plugin.Rem.Logic.SoundControl;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using BriteMex.Plugin.Shared.Vsm.Data.SparcRemDevice;

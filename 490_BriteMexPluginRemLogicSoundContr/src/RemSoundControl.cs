@@ -5,7 +5,7 @@ using System.Threading;
 using System.Collections;
 using BriteMex.Diagnostics;
 using BriteMex.Modules.FftCurve.Interface;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Rem.Data.Configuration;

@@ -16,7 +16,7 @@ using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using BriteMex.Plugin.Shared.Vsm.Types;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using BriteMex.Utility;

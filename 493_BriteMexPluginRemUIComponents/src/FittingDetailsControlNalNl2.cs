@@ -9,7 +9,7 @@ using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_2;
 using FittingDetailsNalNl2 = BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Utility;
 

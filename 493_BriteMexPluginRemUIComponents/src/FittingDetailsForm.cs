@@ -24,7 +24,7 @@ using BriteMex.Plugin.Rem.Logic.ServiceInterface;
 using BriteMex.Utility;
 using BinarySerializer = NorsaVel.BinarySerializer;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 
 namespace BriteMex.Plugin.Rem.UI.Components
 {

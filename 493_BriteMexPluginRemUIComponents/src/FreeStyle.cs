@@ -8,7 +8,7 @@ using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.UI.Components.Graphs;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Shared.Vsm.Types;

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using BriteMex.Utility;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem;
 
 using BriteMex.SoundUtility;

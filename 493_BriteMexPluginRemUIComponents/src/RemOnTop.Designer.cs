@@ -1,5 +1,5 @@
 using System;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 
 namespace BriteMex.Plugin.Rem.UI.Components
 {

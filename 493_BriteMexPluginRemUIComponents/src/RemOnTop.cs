@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using BriteMex.MeasureControl;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using System.Runtime.InteropServices;
 using BriteMex.Plugin;

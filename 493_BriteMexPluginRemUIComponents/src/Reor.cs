@@ -5,7 +5,7 @@ using BriteMex.Utility;
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
 
 using BriteMex.Plugin.Shared.Vsm.Types;

@@ -9,7 +9,7 @@ using BriteMex.Diagnostics;
 using System.ComponentModel;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Logic.GraphicsManagement;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 
 namespace BriteMex.Plugin.Rem.UI.Components

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Collections.Generic;
 using BriteMex.Utility;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Data.RunTimeState;

@@ -11,7 +11,7 @@ using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;
 
 using BriteMex.Data.RemHit.Rem200_4;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.DataTypes;
 

@@ -17,7 +17,7 @@ using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.LowLevelUtility;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Rem.Logic.TargetRules;

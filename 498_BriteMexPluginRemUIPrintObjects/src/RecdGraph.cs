@@ -19,7 +19,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
 	using MinMax = Plugin.Rem.UI.Components.MinMaxClass;
 	using Record = Plugin.Rem.Data.Storage.Record;
 	using BriteMex.Plugin.Rem.Utility;
-	using BriteMex.Plugin.Rem.Types;
+	using static BriteMex.Plugin.Rem.Types;
 
 	/// <summary>
 	/// Print object that stacks a response graph over a RECD graph for the selected ear, built

@@ -12,7 +12,7 @@ using BriteMex.Plugin.EventArgs;
 using BriteMex.Plugin.MediaConfigurarion;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Logic;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.SoundUtility;

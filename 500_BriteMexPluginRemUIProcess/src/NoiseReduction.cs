@@ -10,7 +10,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
     using BriteMex.Plugin.Rem.UI.Components;
     using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
     using BriteMex.Plugin.Rem.UI.ComponentTools;
-    using BriteMex.Plugin.Rem.Types;
+    using static BriteMex.Plugin.Rem.Types;
     using Utility;
     using BriteMex.Plugin.Rem.DataTypes;
     using BriteMex.Plugin.Rem.Data.Configuration;

@@ -3,7 +3,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
     using System;
     using System.Collections.Generic;
     using BriteMex.Plugin.Rem.Data.Configuration;
-    using BriteMex.Plugin.Rem.Types;
+    using static BriteMex.Plugin.Rem.Types;
     using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
     using BriteMex.Plugin.Shared.Vsm.Types;
 

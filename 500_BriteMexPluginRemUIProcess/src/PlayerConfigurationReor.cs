@@ -5,7 +5,7 @@ using BriteMex.Plugin.Rem.UI.ConfigurationSoundcards;
 using BriteMex.GuiTools;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.ConfigurationCalibration;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
 using BriteMex.Plugin.Shared.Vsm.Types;

@@ -13,7 +13,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
     using BriteMex.Plugin.Rem.UI.ConfigurationCalibration;
     using BriteMex.Plugin.Rem.Data.StateStore;
     using BriteMex.Plugin.Rem.DataTypes;
-    using BriteMex.Plugin.Rem.Types;
+    using static BriteMex.Plugin.Rem.Types;
     using BriteMex.Plugin.Rem.UI.ComponentTools;
     using BriteMex.Plugin.Rem.UI.ConfigurationSoundcards;
     using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;

@@ -7,7 +7,7 @@ using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem;
 using BriteMex.Utility;
 using BriteMex.Plugin.Rem.Logic.ServiceInterface;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Diagnostics;

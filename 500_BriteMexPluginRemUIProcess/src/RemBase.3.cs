@@ -17,7 +17,7 @@ using BriteMex.Plugin.Rem.UI.ConfigurationSoundcards;
 using BriteMex.Plugin.Rem.UI.Components;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
 using BriteMex.Plugin.Rem.UI.ParkingSensor;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Diagnostics;
 using BriteMex.Utility;
 using BriteMex.Drivers.AuricalHit.Ui.Environment;

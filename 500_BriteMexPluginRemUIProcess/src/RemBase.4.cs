@@ -24,7 +24,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
   using BriteMex.Plugin.Rem.UI.RequiredMeasurements;
   using BriteMex.Plugin.Rem.UI.Wpf.ConfigurationOpenRem.Hit;
   using BriteMex.Plugin.Rem.Utility;
-  using BriteMex.Plugin.Rem.Types;
+  using static BriteMex.Plugin.Rem.Types;
   using BriteMex.Plugin.Shared.Vsm.Configuration;
   using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
   using BriteMex.Plugin.Shared.Vsm.Data.StateStore;

@@ -31,7 +31,7 @@ using BriteMex.Plugin.Rem.Logic.SoundControl;
 using BriteMex.Plugin.Rem.Logic.TargetRules;
 using BriteMex.Plugin.Rem.RNViewControl;
 using BriteMex.Plugin.Rem.RNViewControl.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.Components;
 using BriteMex.Plugin.Rem.UI.ConfigurationCalibration;
 using BriteMex.Plugin.Rem.UI.ConfigurationSoundcards;

@@ -8,7 +8,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
   using BriteMex.Plugin.Rem.Data.Configuration;
   using BriteMex.Plugin.Rem.Data.StateStore;
   using BriteMex.Plugin.Rem.DataTypes;
-  using BriteMex.Plugin.Rem.Types;
+  using static BriteMex.Plugin.Rem.Types;
   using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
   using BriteMex.Plugin.Shared.Vsm.Types;
 

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Logic.ServiceInterface;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.Components;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager;

@@ -2,7 +2,7 @@ using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Modules.FftCurve.Interface.CurveType;
 using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using BriteMex.Data.Common;
 using BriteMex.Data.RemHit;

@@ -3,7 +3,7 @@ using BriteMex.Modules.FftCurve.Interface.CurveType;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using BriteMex.Data.Common;

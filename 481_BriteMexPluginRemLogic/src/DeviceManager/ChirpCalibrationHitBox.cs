@@ -4,7 +4,7 @@ using BriteMex.Diagnostics;
 using BriteMex.Drivers.AuricalHit;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Logic.SoundControl;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControlTypes;
 using BriteMex.Plugin.Shared.Vsm.Types;

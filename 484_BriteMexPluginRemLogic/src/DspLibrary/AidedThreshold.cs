@@ -8,7 +8,7 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
     using BriteMex.Plugin.Rem.Data.StateStore;
     using BriteMex.Plugin.Rem.Data.Storage;
     using BriteMex.Plugin.Rem.DataTypes;
-    using BriteMex.Plugin.Rem.Types;
+    using static BriteMex.Plugin.Rem.Types;
     using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
     using BriteMex.Plugin.Shared.Vsm.Types;
 

@@ -14,7 +14,7 @@ using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Data.Rem_200;
 using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.GuiTools;

@@ -7,7 +7,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
     using BriteMex.Modules.FftCurve.Interface.CurveType;
     using BriteMex.Plugin.Rem;
     using BriteMex.Plugin.Rem.Data.StateStoreFacade;
-    using BriteMex.Plugin.Rem.Types;
+    using static BriteMex.Plugin.Rem.Types;
     using BriteMex.Plugin.Rem.UI.ComponentTools;
     using BriteMex.Plugin.Rem.Utility;
     using BriteMex.Utility;

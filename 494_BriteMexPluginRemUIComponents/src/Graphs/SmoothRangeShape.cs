@@ -8,7 +8,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
     using BriteMex.Plugin.Rem;
     using BriteMex.Plugin.Rem.Data.Configuration;
     using BriteMex.Plugin.Rem.Data.StateStoreFacade;
-    using BriteMex.Plugin.Rem.Types;
+    using static BriteMex.Plugin.Rem.Types;
     using BriteMex.Plugin.Rem.UI.ComponentTools;
     using BriteMex.Plugin.Rem.Utility;
     using BriteMex.Utility;

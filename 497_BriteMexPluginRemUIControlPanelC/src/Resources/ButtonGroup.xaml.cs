@@ -10,7 +10,7 @@ using System.Windows.Threading;
 using BriteMex.MeasureControl;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using StateStoreFacade.Types;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
