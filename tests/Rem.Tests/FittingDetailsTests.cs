@@ -1,0 +1,84 @@
+using System.IO;
+using System.Xml.Serialization;
+using BriteMex.Data.RemHit.Rem200_2;
+using BriteMex.Data.RemHit.Rem200_4;
+using BriteMex.Modules.FftCurve.Interface;
+using BriteMex.Plugin.Rem.Data;
+using BriteMex.Plugin.Rem.Data.StateStore;
+using BriteMex.Plugin.Rem.DataTypes;
+using BriteMex.Plugin.Rem.Utility;
+using NUnit.Framework;
+using Resolution = BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution;
+using Fd200_2 = BriteMex.Plugin.Rem.Data.FittingDetails_200_2;
+using Fd200_5 = BriteMex.Plugin.Rem.Data.FittingDetails_200_5;
+
+namespace Rem.Tests
+{
+    [TestFixture]
+    public class FittingDetailsTests
+    {
+        [Test]
+        public void SessionOfAnOlderFormatGetsItsFittingDetailsUpgraded()
+        {
+            var old = new Fd200_2.FittingDetailsNalNl2();
+            old.NalNl2BoneConduction = true;
+            var session = new BriteMex.Data.RemHit.Rem200_5.RemSession();
+            session.FittingRuleSettings[0] = new TBlob200 { Object = old };
+
+            Fd200_5.Converter.UpgradeFittingDetailsFromFormat200_X(session);
+
+            var upgraded = session.FittingRuleSettings[0].Object as Fd200_5.FittingDetailsNalNl2;
+            Assert.IsNotNull(upgraded);
+            Assert.IsTrue(upgraded.NalNl2BoneConduction);
+        }
+
+        [Test]
+        public void DslRecdTypeFollowsTheCouplerAdapterAndEarpiece()
+        {
+            var dsl = new Fd200_2.FittingDetailsDsl();
+
+            dsl.SetRecdType(TCouplerAdapter.NAA_CA1_0006, TEarpiece.TDH50_NS50);
+
+            Assert.AreEqual(DslRecdType.TDH50P_OLIVE6_V2, dsl.DslRecdType);
+        }
+
+        [Test]
+        public void FittingDetailsSavedAsXmlReadBackTheSame()
+        {
+            var nal = new Fd200_2.FittingDetailsNalNl1();
+            nal.NalNl1Transducer = NalNl1Transducer.Ar22;
+            var serializer = new XmlSerializer(typeof(Fd200_2.FittingDetailsNalNl1));
+            var text = new StringWriter();
+            serializer.Serialize(text, nal);
+
+            var read = (Fd200_2.FittingDetailsNalNl1)serializer.Deserialize(new StringReader(text.ToString()));
+
+            Assert.IsTrue(nal.Equals(read, false));
+        }
+
+        [Test]
+        public void StoredTargetCurvesGetTheTargetResolution()
+        {
+            var table = new Storage.MeasurementTable(Resolution.R161, Resolution.R145);
+
+            Assert.AreEqual(Resolution.R161, table[StorageCurveType.AidedResponse].Resolution);
+            Assert.AreEqual(Resolution.R145, table[StorageCurveType.Target_SPL].Resolution);
+            Assert.AreEqual(Resolution.R145, table[StorageCurveType.UnaidedStimTarget].Resolution);
+            Assert.AreEqual(Resolution.R161, table[StorageCurveType.MeasMlAP_CP].Resolution);
+        }
+
+        [Test]
+        public void A161PointCurveIsReducedToEveryEighthPoint()
+        {
+            var curve = new Curve(Resolution.R161);
+            for (int i = 0; i < 161; i++)
+                curve.cB[i] = i;
+            var output = new double[19];
+
+            CurveHelpers.Cast161To19(curve, output);
+
+            Assert.AreEqual(8, output[0]);
+            Assert.AreEqual(152, output[18]);
+        }
+    }
+}
