@@ -1237,6 +1237,8 @@ namespace BriteMex.Data.RemHit.RemHit200
         EarSimulator = ct_711, // names the HIT plug-in (439, oae-hit) uses
         Unknown = ct_NU,
         NotDefined = ct_NU,
+        CannotChange = ct_None, // names the REM configuration (477) uses: the coupler type nothing can change
+        ct2ccCouplerBandFilter = ct_2cc,
         IEC711 = ct_711, // names the VSM/REM probe coupler data (506) use
         IEC711MOD = 10,
         Undefined = ct_NU,

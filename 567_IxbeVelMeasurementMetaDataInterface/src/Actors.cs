@@ -14,7 +14,8 @@ namespace IxbeVel.MeasurementMetaData.Interface
         Boy,
         Girl,
         Unspecified,
-        Undefined
+        Undefined,
+        UNKNOWN = Unknown // the name the REM configuration (477) uses
     }
 
     /// <summary>

@@ -41,7 +41,8 @@ namespace BriteMex.Data.RemHit.Rem200_4
         TCouplerAdapter_Ear = 9,
         // and those the REM storage (479) resets to
         Unspecified = Unknown,
-        Off = 10
+        Off = 10,
+        CAccelerating = 11 // the REM configuration's (477) coupler adapter default
     }
 
     /// <summary>
@@ -84,7 +85,8 @@ namespace BriteMex.Data.RemHit.Rem200_4
         TEarpiece_Closed = 11,
         // and those the REM storage (479) resets to
         Unspecified = Unknown,
-        SlimL5 = 12
+        SlimL5 = 12,
+        CRic = 13 // the REM configuration's (477) earpiece default
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter
