@@ -43,7 +43,7 @@ namespace BriteMex.Utility
         protected abstract List<ComboBoxItem<T>> ItemValues { get; }
 
         /// <summary>Rebuild the lists at the next use.</summary>
-        public bool Refresh { get; set; }
+        public virtual bool Refresh { get; set; }
 
         /// <summary>
         /// Fills valuesLocal (text to value) and resStringsLocal (value to text) when they are

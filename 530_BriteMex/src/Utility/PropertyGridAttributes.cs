@@ -120,3 +120,22 @@ namespace BriteMex.Utility
         }
     }
 }
+
+namespace BriteMex.Utility
+{
+    /// <summary>
+    /// Visible when any of five visibilities is.
+    /// </summary>
+    public class PropertyVisible<T1, T2, T3, T4, T5> : IPropertyVisibility
+        where T1 : IPropertyVisibility, new()
+        where T2 : IPropertyVisibility, new()
+        where T3 : IPropertyVisibility, new()
+        where T4 : IPropertyVisibility, new()
+        where T5 : IPropertyVisibility, new()
+    {
+        public bool Visible
+        {
+            get { return new T1().Visible || new T2().Visible || new T3().Visible || new T4().Visible || new T5().Visible; }
+        }
+    }
+}
