@@ -8,7 +8,6 @@ using IxbeVel.MediaConfiguration;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;
 

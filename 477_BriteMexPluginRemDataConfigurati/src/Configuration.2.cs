@@ -1,24 +1,8 @@
 using System;
 using BriteMex.Plugin.Rem.DataTypes;
 using IxbeVel.MediaConfiguration;
-using BriteMex.Plugin.Rem.Data.ManualInputParams_200;
-using BriteMex.Plugin.Rem.Data.RemAcousticMeasurement_110;
 using IxbeVel.MeasurementMetaData;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_2;
-using BriteMex.Plugin.Rem.Data.InRow_110;
-using BriteMex.Plugin.Rem.Data.DeviceInfo_200_x;
-using BriteMex.Plugin.Rem.Data.FittingDetails_200_x;
-using BriteMex.Plugin.Rem.Data.Audiogram_200;
-using BriteMex.Plugin.Rem.Data.Audiometer_200;
-using BriteMex.Plugin.Rem.Data.MatchToTarget_200;
-using BriteMex.Plugin.Rem.Data.DefaultTable_210;
-using BriteMex.Plugin.Rem.Data.Table_200_2;
-using BriteMex.Plugin.Rem.Data.MaxPowerOutputTable_200;
-using BriteMex.Plugin.Rem.Data.PluginProperties_300;
-using BriteMex.Plugin.Rem.Data.Soft_Level_Injection_500;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
-using BriteMex.Plugin.Rem.Data.StateStoreFacade;
-using BriteMex.Plugin.Rem.Data.Text;
 
 namespace BriteMex.Plugin.Rem.Data.Configuration
 {

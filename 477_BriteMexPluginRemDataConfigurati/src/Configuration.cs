@@ -6,6 +6,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
     using MediaConfiguration = IxbeVel.MediaConfiguration;
     using Utility = BriteMex.Utility;
     using XmlSerialization = System.Xml.Serialization;
+    using Vsm = BriteMex.Plugin.Shared.Vsm;
 
     #region Plugin.Rem.Data.Configuration2
 

@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 using BriteMex.Plugin.Rem.DataTypes;
 using static BriteMex.Plugin.Rem.Types;
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;
 

@@ -5,9 +5,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 
-using Jalvetro.ExceptionHandler;
 using NorsaVel.BinarySerializer;
-using IxbeVel.FftCurve.Interface;
 using BriteMex.Data;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin;

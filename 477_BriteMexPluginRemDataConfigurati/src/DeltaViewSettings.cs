@@ -10,7 +10,6 @@ using BriteMex.LoudnessScaling.DataUtil;
 using BriteMex.Plugin;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
-using IxbeVel.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_2;
 
 namespace BriteMex.Plugin.Rem.Data.Configuration

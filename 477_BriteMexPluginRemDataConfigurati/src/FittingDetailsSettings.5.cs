@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 
 using BriteMex.Diagnostics;
 
-using BriteMex.Data.Ag;
 using BriteMex.Plugin.Rem.DataTypes;
 
 using BriteMex.Utility;

@@ -9,6 +9,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
     using NorsaVel.GenericXmlSerializer;
     using IxbeVel.MeasurementMetaData.Interface;
     using BriteMex.Data.RemHit;
+    using RemHit200 = BriteMex.Data.RemHit.RemHit200;
     using BriteMex.Plugin.Rem.Data.FittingDetails_200_5;
     using BriteMex.Plugin.Rem.DataTypes;
     using static BriteMex.Plugin.Rem.Types;

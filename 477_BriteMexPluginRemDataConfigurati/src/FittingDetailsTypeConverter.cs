@@ -5,13 +5,13 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// <summary>
         /// Any value other than Male or Female, including future ones, becomes Unspecified.
         /// </summary>
-        public static Rem.Data.FittingDetails_200_2.Gender ToFittingDetailsGender(this Modules.MeasurementMetaData.Interface.Gender gender)
+        public static Rem.Data.FittingDetails_200_2.Gender ToFittingDetailsGender(this IxbeVel.MeasurementMetaData.Interface.Gender gender)
         {
             switch (gender)
             {
-                case Modules.MeasurementMetaData.Interface.Gender.Male:
+                case IxbeVel.MeasurementMetaData.Interface.Gender.Male:
                     return Data.FittingDetails_200_2.Gender.Male;
-                case Modules.MeasurementMetaData.Interface.Gender.Female:
+                case IxbeVel.MeasurementMetaData.Interface.Gender.Female:
                     return Data.FittingDetails_200_2.Gender.Female;
                 default:
                     return Data.FittingDetails_200_2.Gender.Unspecified;
@@ -21,16 +21,16 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// <summary>
         /// This is the reverse mapping. Unknown values also fall back to Unspecified.
         /// </summary>
-        public static Modules.MeasurementMetaData.Interface.Gender ToPluginGender(this Rem.Data.FittingDetails_200_2.Gender gender)
+        public static IxbeVel.MeasurementMetaData.Interface.Gender ToPluginGender(this Rem.Data.FittingDetails_200_2.Gender gender)
         {
             switch (gender)
             {
                 case Data.FittingDetails_200_2.Gender.Male:
-                    return Modules.MeasurementMetaData.Interface.Gender.Male;
+                    return IxbeVel.MeasurementMetaData.Interface.Gender.Male;
                 case Data.FittingDetails_200_2.Gender.Female:
-                    return Modules.MeasurementMetaData.Interface.Gender.Female;
+                    return IxbeVel.MeasurementMetaData.Interface.Gender.Female;
                 default:
-                    return Modules.MeasurementMetaData.Interface.Gender.Unspecified;
+                    return IxbeVel.MeasurementMetaData.Interface.Gender.Unspecified;
             }
         }
     }

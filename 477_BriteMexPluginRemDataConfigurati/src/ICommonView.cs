@@ -5,6 +5,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
     using BriteMex.Plugin.Rem.DataTypes;
     using BriteMex.Plugin.Rem.Data.StateStore;
     using static BriteMex.Plugin.Rem.Types;
+    using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
     using BriteMex.Plugin.Shared.Vsm.Types;
 
     /// <summary>descriptor of an IViewBase instance that have a tightly knit relationship with the DualGraphView and its mechanism</summary>

@@ -14,6 +14,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 	/// Overlay visibility contract for the REM chart. Each flag maps to one Overlay value, which
 	/// its setter passes to SetAndNotify in the implementing class.
 	/// </summary>
+#if SECOND_COPY // second copy of IRemOverlaySelection, left out: IRemOverlaySelection.cs is built (the one RecdOverlaySelection and OverlaySelectionBase implement)
 	public interface IRemOverlaySelection : IOverlaySelection
 	{
 		/// <summary>
@@ -119,6 +120,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 		bool Tinnitus {get; set;}
 
 	}
+#endif
 
 	#endregion
 	#region OverlaySelectionBase

@@ -350,7 +350,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 		/// Visibility is delegated to the plugin configuration. If PluginConfiguration was set to
 		/// null, this throws.
 		/// </summary>
-		public Visibility GetVisibility(string identifier)
+		public BriteMex.Plugin.Visibility GetVisibility(string identifier)
 		{
 			return pluginConfiguration.GetVisibility(identifier);
 		}

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 using BriteMex.Plugin.Rem.DataTypes;
 using static BriteMex.Plugin.Rem.Types;
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;
 

@@ -1,10 +1,7 @@
 using System;
 using System.Xml.Serialization;
 using BriteMex.Plugin;
-using BriteMex.Plugin.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.FittingDetails;
 using static BriteMex.Plugin.Rem.Types;
-using BriteMex.Plugin.Types;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;
 using BriteMex.Data.RemHit.Rem200_4;

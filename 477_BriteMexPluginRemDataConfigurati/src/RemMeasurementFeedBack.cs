@@ -7,12 +7,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
     using static BriteMex.Plugin.Rem.Types;
     using BriteMex.Plugin.Rem.DataTypes;
-    using BriteMex.Plugin.Shared.Vsm.Logic.SoundControlTypes;
     using NorsaVel.GenericXmlSerializer;
-    using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
     using BriteMex.Plugin.Shared.Vsm.Types;
     using BriteMex.Utility;
-    using BriteMex.Data.Audiogram_100;
     using IxbeVel.MeasurementMetaData.Interface;
     using System.Windows.Forms.Design;
     using System.Windows.Forms;

@@ -5,6 +5,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
     using System.Xml.Serialization;
 
     using static BriteMex.Plugin.Rem.Types;
+    using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
     using BriteMex.Plugin.Shared.Vsm.Types;
     using BriteMex.Utility;
     using BriteMex.Plugin;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using static BriteMex.Plugin.Rem.Types;
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;
 

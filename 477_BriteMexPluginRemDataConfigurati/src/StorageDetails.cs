@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.Plugin.Rem.DataTypes;
 using static BriteMex.Plugin.Rem.Types;
-using BriteMex.Plugin.Utility;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Rem.Data.Configuration

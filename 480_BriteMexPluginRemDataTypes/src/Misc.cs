@@ -25,6 +25,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// Specifies the client is an adult.
 		/// </summary>
 		Adult,
+		// names the REM configuration (477) uses
+		[System.ComponentModel.Browsable(false)] Child = Pediatric,
+		Unspecified = 2,
+		[System.ComponentModel.Browsable(false)] UNKNOWN = Unspecified,
 	}
 
     /// <summary>
@@ -44,7 +48,13 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Binaural,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         [ComponentModel.Browsable(false)] Unilateral = Monaural,
-        Nonlinear, // the custom rule's amplification default (037)
+        Nonlinear = 2, // the custom rule's amplification default (037)
+        // names the REM configuration (477) uses
+        [System.ComponentModel.Browsable(false)] BINAURAL = Binaural,
+        [System.ComponentModel.Browsable(false)] monaural = Monaural,
+        both = 3,
+        Moderate = 4,
+        Diotic = 5,
     }
 
 	/// <summary>
@@ -64,6 +74,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
 		[ComponentModel.Browsable(false)] CompressionType_Standard = NonLinear,
 		[ComponentModel.Browsable(false)] Wdrc = NonLinear,
+		[ComponentModel.Browsable(false)] Nonlinear = NonLinear, // the REM configuration (477)
+		// names the REM configuration (477) uses
+		COMPRESSION_TIKON,
 	}
 
     /// <summary>
@@ -83,6 +96,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Reag,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         NMultiplier,
+        // names the REM configuration (477) uses
+        Realear,
     }
 
     /// <summary>
@@ -102,6 +117,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Reag,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         InSitu,
+        // names the REM configuration (477) uses
+        Prescription,
     }
     
     /// <summary>
@@ -145,6 +162,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		None,
 		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
 		Auto_detect,
+		// names the REM configuration (477) uses
+		Thin,
 	}
 	
 	/// <summary>
@@ -163,6 +182,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		Narrowband,
 		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
 		[ComponentModel.Browsable(false)] Wideband = Broadband,
+		// names the REM configuration (477) uses
+		NormalBandDesign = 2,
 	}
 
 	/// <summary>
@@ -217,6 +238,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		MultiChannel,
 		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
 		Landing_Gain,
+		// names the REM configuration (477) uses
+		High,
 	}
 
     /// <summary>
@@ -266,6 +289,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         BTE,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         Auto_detect,
+        // names the REM configuration (477) uses
+        BTEarHook,
     }
    
 	/// <summary>
@@ -286,6 +311,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		Forehead_NAL,
 		NeutralPosition,
 		HearingProtector,
+		// names the REM configuration (477) uses
+		NonStandard,
 	}
 
 	/// <summary>
@@ -317,6 +344,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		Cc,
 		[ComponentModel.Browsable(false)] HA1_RECD = MeasuredHa1,
 		[ComponentModel.Browsable(false)] HA2_RECD = MeasuredHa2,
+		// names the REM configuration (477) uses
+		User = 8,
 	}
 
 	/// <summary>
@@ -364,6 +393,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Ar22Uf3,
         Bone,
         Dd45,
+        // names the REM configuration (477) uses
+        Ipl28,
     }
     /// <summary>
     /// Specifies the NAL2 signal band width. 
@@ -383,6 +414,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         Yes,
         WidthTwo32,
+        // names the REM configuration (477) uses
+        [System.ComponentModel.Browsable(false)] NarrowBand = Narrowband,
     }
 
     /// <summary>
@@ -402,6 +435,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Pediatric,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         PostLingual,
+        // names the REM configuration (477) uses
+        Female,
     }
 
     /// <summary>
@@ -447,6 +482,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         Coupler,
         Cc,
+        // names the REM configuration (477) uses
+        IHA_2cc,
     }
 
     /// <summary>
@@ -465,6 +502,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Client,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         Yes,
+        // names the REM configuration (477) uses
+        Optimized,
     }
 
     /// <summary>
@@ -489,6 +528,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Open,
         Earpiece,
         tiny,
+        // names the REM configuration (477) uses
+        NoTip,
     }
 
     /// <summary>
@@ -507,6 +548,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         NewHearingAidUser,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         Unknown,
+        // names the REM configuration (477) uses
+        [System.ComponentModel.Browsable(false)] New = NewHearingAidUser,
     }
 
     /// <summary>
@@ -525,6 +568,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Bilateral,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         FullForward,
+        // names the REM configuration (477) uses
+        NAL,
     }
 
     /// <summary>
@@ -632,6 +677,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         MultiChannel,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         ThirdParty,
+        // names the REM configuration (477) uses
+        On,
     }
 
 
@@ -659,6 +706,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Simulator,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         CalTarget,
+        // names the REM configuration (477) uses
+        None,
     }
 
     /// <summary>
@@ -759,6 +808,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         EarLevel,
         NeutralPosition,
         HearingProtector,
+        // names the REM configuration (477) uses
+        Seated,
     }
 
     /// <summary>
@@ -777,6 +828,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Measured,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         [ComponentModel.Browsable(false)] NotMeasured = Predicted,
+        // names the REM configuration (477) uses
+        [System.ComponentModel.Browsable(false)] Nonmeasured = Predicted,
     }
 
     /// <summary>
@@ -795,6 +848,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         HeadSurface,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         Calibration1,
+        // names the REM configuration (477) uses
+        BTE,
     }
 
     /// <summary>
@@ -825,6 +880,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Ar22Uf3,
         Bone,
         Dd45,
+        // names the REM configuration (477) uses
+        NAL_None,
     }
 
     /// <summary>
@@ -863,6 +920,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         RITE = (int)RemHit200.THearingAidType.taitRITE,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         Digital = 100,
+        // names the REM configuration (477) uses
+        HEARING_AID_TYPE_CIC2 = 200,
     }
 
     /// <summary>
@@ -977,6 +1036,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Noise,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         General,
+        // names the REM configuration (477) uses
+        PROGRAMTYPE_OMNI,
     }
 
     /// <summary>
@@ -1002,6 +1063,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         [ComponentModel.Browsable(false)] At45 = SF45,
         [ComponentModel.Browsable(false)] At90 = SF90,
         Orientation_2cc = 100,
+        // names the REM configuration (477) uses
+        ORIENTATION_VERTICAL = 200,
     }
     
     /// <summary>
@@ -1040,6 +1103,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         TDH50P_NS3_V2 = 105,
         TDH50P_OLIVE6 = 106,
         TDH50P_OLIVE6_V2 = 107,
+        // names the REM configuration (477) uses
+        TYPE_REFERENCE_AID = 200,
     }
 
     /// <summary>
@@ -1090,6 +1155,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Dd45Dhh = 106,
         Dd45Neutral = 107,
         DtplusLound = 108,
+        // names the REM configuration (477) uses
+        INSERT_PHONE = 200,
     }
 
     /// <summary>
@@ -1120,6 +1187,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Open = (int)RemHit200.TVentingType.vtoOpen,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         VentingType_DAEX = 100,
+        // names the REM configuration (477) uses
+        VENTINGTYPE_CLOSED = 200,
     }
 
     /// <summary>
@@ -1140,6 +1209,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         Coupler,
         Ear,
+        // names the REM configuration (477) uses
+        ReNCoupGlbblck = 200,
     }
 
     /// <summary>
@@ -1433,6 +1504,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         BTE,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         Digital,
+        // names the REM configuration (477) uses
+        OpenEar,
     }
 
     /// <summary>
@@ -1506,6 +1579,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Dd45Neutral = 104,
         DtplusLound = 105,
         ER2 = 106,
+        // names the REM configuration (477) uses
+        Insert = 200,
 	}
 	
     /// <summary>
@@ -1524,6 +1599,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		cHAXformMeas = (int)RemHit200.THAXformType.cHAXformMeas,
 		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
 		[ComponentModel.Browsable(false)] DEFAULT = cHAXformPred,
+		// names the REM configuration (477) uses
+		HAXformNone = 200,
 	}
 	
     /// <summary>
@@ -1550,6 +1627,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		cXformREDD = (int)RemHit200.TXformType.cXformREDD,
 		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
 		[ComponentModel.Browsable(false)] DEFAULT_NORMAL = cXformPred,
+		// names the REM configuration (477) uses
+		LIN = 200,
 	}
     
     /// <summary>
@@ -1676,6 +1755,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		cSpectLOUD = (int)RemHit200.TLTASSType.cSpectLOUD,
 		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
 		Preferential = 100,
+		// names the REM configuration (477) uses
+		T66 = 200,
 	}
     /// <summary>
     /// Specifies the DSL4 compression type. 
@@ -1772,6 +1853,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         WDRCvar,
 		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
 		DSL_v4,
+		// names the REM configuration (477) uses
+		PowerIn,
 	}
 	/// <summary>
 	/// Specifies the DSL4 RECD type. 
@@ -1793,6 +1876,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
 		Dsl4Default = 100,
 		Dsl4Coupler = 101,
+		// names the REM configuration (477) uses
+		NoReDD = 200,
 	}
     /// <summary>
     /// Specifies the DSL4 compression threshold. 
@@ -1863,6 +1948,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		Undefined,
 		LowFreqOctaveBand,
 		Manual,
+		// names the REM configuration (477) uses
+		[System.ComponentModel.Browsable(false)] None = No,
+		[System.ComponentModel.Browsable(false)] REDD_NONE = No,
+		EnableRedd = 5,
 	}
 
     /// <summary>
@@ -1888,6 +1977,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         Yes,
         [ComponentModel.Browsable(false)] Measured_UCL = Measured,
-        Manual,
+        Manual = 4,
+        // names the REM configuration (477) uses
+        Adult = 5,
+        OpenLoop = 6,
+        UCL_HIHG = 7,
     }
 }

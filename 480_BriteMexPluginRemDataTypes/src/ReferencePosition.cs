@@ -11,5 +11,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         HA_to_Ear,
         MeasurementPoint,
+        // names the REM configuration (477) uses
+        Plus10,
+        TYMP_MEMBRANE,
     }
 }

@@ -905,7 +905,9 @@ namespace BriteMex.Plugin.Rem
       IgnoreAsymmetry,
       Ask,
       Sequential_LR,
-      Stop
+      Stop,
+      // names the REM configuration (477) uses
+      AskIfPreviouslyUsed,
     }
 
     public enum BinauralCheckStatus
@@ -963,7 +965,9 @@ namespace BriteMex.Plugin.Rem
     public enum DualGraphView
     {
       LeftRight,
-      RightLeft
+      RightLeft,
+      // names the REM configuration (477) uses
+      None,
     }
 
     public enum FeedbackActionRequest
@@ -984,7 +988,9 @@ namespace BriteMex.Plugin.Rem
       Off,
       Ask,
       Continue,
-      Stop
+      Stop,
+      // names the REM configuration (477) uses
+      PreferOff,
     }
 
     /// <summary>
@@ -995,7 +1001,11 @@ namespace BriteMex.Plugin.Rem
     {
       RealEar,
       Coupler,
-      [Browsable(false)] Default = RealEar // the fitting mode a record entry gets unless told (479)
+      [Browsable(false)] Default = RealEar, // the fitting mode a record entry gets unless told (479)
+      // names the REM configuration (477) uses
+      Automatic = 2,
+      None = 3,
+      FITTING_MODE_SUMMARY = 4,
     }
 
     public enum FrequencyWeighting
@@ -1057,7 +1067,9 @@ namespace BriteMex.Plugin.Rem
       Ucl,
       UclLess5,
       UclLess10,
-      UclLess15
+      UclLess15,
+      // names the REM configuration (477) uses
+      Accurate,
     }
 
     public enum MeasurementDevice
@@ -1223,7 +1235,12 @@ namespace BriteMex.Plugin.Rem
       Response,
       Gain,
       Reig,
-      Paa
+      Paa,
+      // names the REM configuration (477) uses
+      Default,
+      OverrideDelta,
+      SplSPL,
+      withChessboard,
     }
 
     /// <summary>
@@ -1249,7 +1266,11 @@ namespace BriteMex.Plugin.Rem
       dB_30_120,
       dB_40_130,
       dB_50_140,
-      dB_60_150
+      dB_60_150,
+      // names the REM configuration (477) uses
+      large,
+      medium,
+      zero,
     }
 
     public delegate void ViewEarSelectionChanged(TestModality testModality, EarStates newValue, EarStates oldValue);
