@@ -89,7 +89,12 @@ namespace IxbeVel.MediaConfiguration
         Rear = 0x0_000_004,
         SpeechMapping = 0x0_000_008,
         FreeStyle = 0x0_000_010,
-        NoiseReduction = 0x0_000_020
+        NoiseReduction = 0x0_000_020,
+        // the sound lists the REM required-measurement tab (502) asks for; Unknown matches no
+        // modality
+        AudioMonaural = 0x0_000_040,
+        AcousticNoise = 0x0_000_080,
+        Unknown = 0
     }
 
     /// <summary>
