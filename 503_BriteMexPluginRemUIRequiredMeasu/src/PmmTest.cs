@@ -7,7 +7,12 @@ namespace BriteMex.Plugin.Rem.UI.RequiredMeasurements.Interface
     {
         Unaided,
         Occluded,
-        Aided
+        Aided,
+        // the PMM requirement tests the required-measurement tab (502) offers: stimulus against
+        // noise, and the signal-to-noise ratio with a noise or a speech stimulus
+        StimulusVsNoise,
+        SnrNoise,
+        SnrSpeech
     }
 
     public class PmmTest
