@@ -1,6 +1,7 @@
 using System.Xml.Serialization;
 
 using BriteMex.Modules.FftCurve.Interface;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
