@@ -15,6 +15,7 @@ using Jalvetro.Tools.CustomTool.Interface;
 
 namespace IxbeVel.Pmm.NoiseReductionPresentation.ReportElementDefinition.GainDifference
 {
+    using ReportElementDefinition = global::IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition;
     /// <summary>
     /// Each attribute pairs a resource key with its default text. The keys must equal those read by
     /// the Lang accessors below.

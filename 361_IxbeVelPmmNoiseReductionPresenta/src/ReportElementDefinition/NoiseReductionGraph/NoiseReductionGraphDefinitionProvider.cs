@@ -14,6 +14,7 @@ using Jalvetro.Tools.CustomTool.Interface;
 
 namespace IxbeVel.Pmm.NoiseReductionPresentation.ReportElementDefinition.NoiseReductionGraph
 {
+    using ReportElementDefinition = global::IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition;
     [GenerateLangText("Automatic", "Automatic")]
     [GenerateLangText("SplRange_DisplayName", "SPL Range")]
     [GenerateLangText("SplRange_Description", "Choose from SPL range.")]

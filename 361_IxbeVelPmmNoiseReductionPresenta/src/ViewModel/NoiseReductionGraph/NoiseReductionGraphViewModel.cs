@@ -25,6 +25,7 @@ using IxbeVel.Pmm.CommonPresentation.Overlays;
 using IxbeVel.Pmm.CommonPresentation.Utility;
 using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.NoiseReductionModel.Interface;
+using IxbeVel.Pmm.NoiseReductionConfigurationModel.Interface;
 using IxbeVel.Pmm.NoiseReductionPresentation.Interface;
 using IxbeVel.Pmm.PmmConfigurationModel.Interface;
 using IxbeVel.Pmm.PmmConfigurationModel.Interface.Events;
@@ -35,7 +36,6 @@ using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using Jalvetro.Tools.CustomTool.Interface;
 using Color = System.Windows.Media.Color;
-using Range = NorsaVel.GraphLibrary.WpfHelpers.Range;
 
 namespace IxbeVel.Pmm.NoiseReductionPresentation.ViewModel.NoiseReductionGraph
 {
