@@ -104,7 +104,7 @@ namespace BriteMex.Plugin.Rem.Data
 
         // The data type for the action is picked by ear: the left ear gets the unaided-left code
         // and every other ear gets the aided-left code.
-        DataType dataType = ((Ear)Ear == Ear.LeftEar ? CodedDataType.RealEarUnAidedResponseLeft : CodedDataType.RealEarAidedResponseLeft);
+        DataType dataType = ((Ear)Ear == Ear.Left ? CodedDataType.RealEarUnAidedResponseLeft : CodedDataType.RealEarAidedResponseLeft);
         _remAction = new StateStore.Action (new ActionData (new ActionId (dataType, DateTime.MinValue), DateTime.MinValue, 0, 0, 0, 0, DateTime.MinValue, null, null), _record);
       }
     }
@@ -112,9 +112,9 @@ namespace BriteMex.Plugin.Rem.Data
     public event EventHandler RecordedDataChanged;
     public event EventHandler<BriteMex.Plugin.EventArgs<EarStates>> LiveDataChanged;
 
-    static Ear[] leftEar = new Ear[1] { Ear.LeftEar };
-    static Ear[] rightEar = new Ear[1] { Ear.RightEar };
-    static Ear[] bothEars = new Ear[2] { Ear.LeftEar, Ear.RightEar };
+    static Ear[] leftEar = new Ear[1] { Ear.Left };
+    static Ear[] rightEar = new Ear[1] { Ear.Right };
+    static Ear[] bothEars = new Ear[2] { Ear.Left, Ear.Right };
     static Ear[] noEars = new Ear[0] { };
 
     Dictionary<Ear, EarSideRecord> _side = new Dictionary<Ear, EarSideRecord> ();
@@ -904,11 +904,11 @@ namespace BriteMex.Plugin.Rem.Data
 
       // Both ears are deep-copied into temporary tables before either is overwritten. Writing the
       // right ear straight from the left would leave nothing of the right ear to move to the left.
-      recdRecordOne.InitializeFrom (this[Ear.LeftEar].Record[TestType.RECD]);
-      recdRecordTwo.InitializeFrom (this[Ear.RightEar].Record[TestType.RECD]);
+      recdRecordOne.InitializeFrom (this[Ear.Left].Record[TestType.RECD]);
+      recdRecordTwo.InitializeFrom (this[Ear.Right].Record[TestType.RECD]);
 
-      this[Ear.RightEar].Record[TestType.RECD].InitializeFrom (recdRecordOne);
-      this[Ear.LeftEar].Record[TestType.RECD].InitializeFrom (recdRecordTwo);
+      this[Ear.Right].Record[TestType.RECD].InitializeFrom (recdRecordOne);
+      this[Ear.Left].Record[TestType.RECD].InitializeFrom (recdRecordTwo);
 
     }
 
@@ -955,10 +955,10 @@ namespace BriteMex.Plugin.Rem.Data
       // Only exact values count, so BothEars yields the left ear first and then the right. Any
       // other combination returns an empty list.
       if (flags == EarStates.BothEars || flags == EarStates.LeftEar) {
-        ears.Add (Ear.LeftEar);
+        ears.Add (Ear.Left);
       }
       if (flags == EarStates.BothEars || flags == EarStates.RightEar) {
-        ears.Add (Ear.RightEar);
+        ears.Add (Ear.Right);
       }
 
       return ears;

@@ -1472,12 +1472,6 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		/// Specifies the right ear client.
 		/// </summary>
 		Right,
-		// names the REM storage (479) uses
-		[ComponentModel.Browsable(false)] LeftEar = Left,
-		[ComponentModel.Browsable(false)] RightEar = Right,
-		// and the REM utilities (504)
-		[ComponentModel.Browsable(false)] Ear1 = Left,
-		[ComponentModel.Browsable(false)] Ear2 = Right,
 	}
 
     /// <summary>

@@ -445,7 +445,7 @@ namespace BriteMex.Plugin.Rem.Utility
         /// </summary>
         public static bool CurveIs11PointIn161PointCurve(Dictionary<Ear, Curve> curvePair)
         {
-            if (CurveIs11PointIn161PointCurve(curvePair[Ear.Ear1]) && CurveIs11PointIn161PointCurve(curvePair[Ear.Ear2]))
+            if (CurveIs11PointIn161PointCurve(curvePair[Ear.Left]) && CurveIs11PointIn161PointCurve(curvePair[Ear.Right]))
             {
                 return true;
             }
@@ -516,7 +516,7 @@ namespace BriteMex.Plugin.Rem.Utility
 
         public static bool CurveIs21PointIn161PointCurve(Dictionary<Ear, Curve> curvePair)
         {
-            if (CurveIs21PointIn161PointCurve(curvePair[Ear.Ear1]) && CurveIs21PointIn161PointCurve(curvePair[Ear.Ear2]))
+            if (CurveIs21PointIn161PointCurve(curvePair[Ear.Left]) && CurveIs21PointIn161PointCurve(curvePair[Ear.Right]))
             {
                 return true;
             }
