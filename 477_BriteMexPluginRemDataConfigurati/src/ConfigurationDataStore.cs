@@ -5,7 +5,8 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;
 

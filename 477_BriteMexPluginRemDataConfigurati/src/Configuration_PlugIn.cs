@@ -5,14 +5,12 @@ using System.Linq;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 
-using Jalvetro.ExceptionHandler;
 using NorsaVel.BinarySerializer;
-using IxbeVel.FftCurve.Interface;
 using BriteMex.Data;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Data;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;
