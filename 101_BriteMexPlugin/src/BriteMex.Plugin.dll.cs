@@ -2260,6 +2260,10 @@ namespace BriteMex.Plugin
         MS21RightEar = 20482,
         // Name the vsm simulator (512 MultiFilterWrapper) uses for both ears.
         Stereo = Both,
+        // Short names the video otoscopy data handler (436) uses.
+        L = Left,
+        R = Right,
+        LR = Both,
     }
 
     /// <summary>
