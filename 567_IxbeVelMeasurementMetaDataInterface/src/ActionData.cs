@@ -19,7 +19,7 @@ namespace IxbeVel.MeasurementMetaData.Interface
         }
 
         public ActionData(ActionId actionId, DateTime actionGroup, short format, short formatExt, int moduleId, short deviceType,
-            DateTime lastModifiedDate, string description, Actions referencedActions)
+            DateTime lastModifiedDate, string description, Actions referencedActions = null)
         {
             ActionId = actionId;
             ActionGroup = actionGroup;
@@ -102,6 +102,16 @@ namespace IxbeVel.MeasurementMetaData.Interface
                     copy.ReferencedActions.Add(referenced == null ? null : (ActionData)referenced.Clone());
             }
             return copy;
+        }
+
+        /// <summary>
+        /// The action was made on an earlier day, in an earlier session (the video otoscopy
+        /// plug-in, 436, warns before such data is changed).
+        /// </summary>
+        [XmlIgnore]
+        public bool IsOld
+        {
+            get { return CreateDate.Date < DateTime.Today; }
         }
 
         public override string ToString()
