@@ -309,6 +309,9 @@ namespace NorsaVel.NoahDataTypeCodes
         // names the vsm state store (509) uses (area vsm)
         None = Illegal,
         // names the vsm data handler (180) uses: its audiogram (format 200) and the speech mapping of each ear
-        ExcincInputAndOutput = Audiogram, FftUncalibrated = SpeechMappingLeft, FftCalibrated = SpeechMappingRight
+        ExcincInputAndOutput = Audiogram, FftUncalibrated = SpeechMappingLeft, FftCalibrated = SpeechMappingRight,
+        // names the video otoscopy data handler (436) uses: its left and right data, and the other-measurement
+        // type the old camera software saved its sessions under (OldOTOcamData, othermeasurement_0_0_9609)
+        VideoOTOSkopie_Links = VideoOtoscopy_L, VideoOTOSkopie_Rechts = VideoOtoscopy_R, UniversalFileExtension = OtherMeasurement_L
     }
 }
