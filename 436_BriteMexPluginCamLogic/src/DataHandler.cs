@@ -12,6 +12,8 @@ using BriteMex.LowLevelUtility;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Cam.Common;
 using BriteMex.Utility;
+using VideoOtoscopy_0 = BriteMex.Data.VideoOtoscopy_0;
+using VideoOtoscopy_0_0 = BriteMex.Data.VideoOtoscopy_0_0;
 
 namespace BriteMex.Plugin.Cam.Logic
 {

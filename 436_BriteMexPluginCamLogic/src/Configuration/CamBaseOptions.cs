@@ -1,6 +1,6 @@
 using BriteMex.Utility;
 
-namespace BriteMex.Plugin.Cam.Common
+namespace BriteMex.Plugin.Cam.Logic.Configuration
 {
     /// <summary>
     /// Base of the video otoscopy option classes; changes are notified with an id of A.

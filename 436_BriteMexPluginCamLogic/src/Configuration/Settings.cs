@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace BriteMex.Plugin.Cam.Common
+namespace BriteMex.Plugin.Cam.Logic.Configuration
 {
     /// <summary>
     /// Settings of the live picture: the resolution pictures are captured in. The texts drawn on
