@@ -2270,6 +2270,10 @@ namespace BriteMex.Plugin
         Stereo = Both,
         // aud-ui: names the patient response gradient (059) uses (codes from 22528 up)
         Empty = None, Bone = 22528,
+        // Short names the video otoscopy data handler (436) uses.
+        L = Left,
+        R = Right,
+        LR = Both,
     }
 
     /// <summary>
