@@ -312,7 +312,7 @@ namespace BriteMex.Plugin.Hit.Logic.Data
 				return false;
 			}
 
-			var freqMeasurements = FrequencyMeasurements.AreEqual(hit2.FrequencyMeasurements);
+			var freqMeasurements = LinqUtil.AreEqual(FrequencyMeasurements, hit2.FrequencyMeasurements);
 			var moduleId = ModuleId == hit2.ModuleId;
 			var dateTime = DateTime == hit2.DateTime;
 			var editAllowed = EditAllowed == hit2.EditAllowed;
@@ -421,7 +421,7 @@ namespace BriteMex.Plugin.Hit.Logic.Data
 			var baseEquals = Side == otherMeasurement.Side
 			&& SignalLevel == otherMeasurement.SignalLevel
 			&& HitDataType == otherMeasurement.HitDataType;
-			var curveEquals = Curve.AreEqual(otherMeasurement.Curve);
+			var curveEquals = LinqUtil.AreEqual(Curve, otherMeasurement.Curve);
 			
 			return baseEquals && curveEquals;
 		}
