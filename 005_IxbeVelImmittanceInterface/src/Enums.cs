@@ -38,6 +38,8 @@ namespace IxbeVel.Immittance.Interface
   {
     PositiveTail,
     NegativeTail,
+    // Members of the version the callers use (imm2).
+    FirstPoint,
   };
 
   public enum DataOrigin
@@ -71,6 +73,8 @@ namespace IxbeVel.Immittance.Interface
     NotSet,
     Three,
     ZeroPointFiveDbStepSize,
+    // Members of the version the callers use (imm2).
+    TwoDb = Db2,
   };
 
   /// <summary>
@@ -86,6 +90,8 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm).
     RightEar = Right,
     LeftEar = Left,
+    // Members of the version the callers use (imm2).
+    Undefined = Unspecified,
   }
 
   public enum EndEditingStatus
@@ -110,7 +116,9 @@ namespace IxbeVel.Immittance.Interface
     ReflexDecay,
     YMonitoring,
     ETFP,
-    Latency
+    Latency,
+    // Members of the version the callers use (imm2).
+    Reflex,
   }
 
   /// <summary>
@@ -200,6 +208,16 @@ namespace IxbeVel.Immittance.Interface
     ManualTest,
     AutoTest,
     NoTest,
+    // Members of the version the callers use (imm2).
+    R0 = Idle,
+    T1 = Tymp,
+    ManualT1 = TympManual,
+    E1 = ETFP,
+    None,
+    T0,
+    S2,
+    R1,
+    Immittance,
   }
 
   public enum PlayButtonStateEnum
@@ -265,6 +283,15 @@ namespace IxbeVel.Immittance.Interface
     Probe1000Hz,
     ScreenerProbe = Screener,
     DiagnosticProbe = Diagnostic,
+    // Members of the version the callers use (imm2).
+    Contralateral,
+    E226Hz,
+    ProbeTip,
+    ProbeTone,
+    Tymp,
+    // Members of the version the callers use (imm2).
+    Control,
+    ControlManual,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -360,6 +387,29 @@ namespace IxbeVel.Immittance.Interface
     TwoThousandHz = Freq2kHz,
     FourThousandHz = Freq4kHz,
     BroadbandNoise = BBN,
+    // Members of the version the callers use (imm2).
+    ContraWb,
+    Ipsi1000,
+    Ipsi2000,
+    Ipsi4000,
+    Ipsi500,
+    Sweep2k,
+    // Members of the version the callers use (imm2).
+    Contra,
+    ContraToneStim,
+    Ipsi1kHz,
+    IpsilateralToneStim,
+    // Members of the version the callers use (imm2).
+    _250Hz = Freq250Hz,
+    _500Hz = Freq500Hz,
+    _1kHz = Freq1kHz,
+    _2kHz = Freq2kHz,
+    _3kHz = Freq3kHz,
+    _4kHz = Freq4kHz,
+    _6kHz = Freq6kHz,
+    WhiteNoise,
+    BroadBandNoiseLowFrequencies = LBN,
+    RecruitmentMeasurement,
   };
 
   public enum ReflexType
@@ -397,6 +447,21 @@ namespace IxbeVel.Immittance.Interface
     ContinuousIpsi,
     PureTone,
     Tone6dB,
+    // Members of the version the callers use (imm2).
+    Monitor = YMonitoring,
+    ReflexDecay,
+    ReflexLatency,
+    ReflexMonitoring,
+    TympScreening,
+    // Members of the version the callers use (imm2).
+    Manual,
+    // Members of the version the callers use (imm2).
+    Monitoring = YMonitoring,
+    // Members of the version the callers use (imm2).
+    AcousticReflexDecay,
+    AcousticReflexGrowth,
+    StapediusMuscleReflex,
+    StapediusMuscleReflexDecay,
   }
 
   public enum SequenceStateEnum
@@ -412,6 +477,9 @@ namespace IxbeVel.Immittance.Interface
     Start,
     StepComplete,
     Complete,
+    // Members of the version the callers use (imm2).
+    Paused,
+    Running,
   }
 
   public enum SweepDirection
@@ -426,6 +494,9 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm).
     Descending = Negative,
     Ascending = Positive,
+    // Members of the version the callers use (imm2).
+    PositivePressureFirst = Descending,
+    NegativePressureFirst = Ascending,
   }
 
   public enum ThresholdSearch
@@ -457,6 +528,12 @@ namespace IxbeVel.Immittance.Interface
     AutoThresholdLogic_v1,
     AutoThreshold_Logic_v1_5,
     RepeatPositiveResponse,
+    // Members of the version the callers use (imm2).
+    PulsedFullOnWhenNoReflex,
+    // Members of the version the callers use (imm2).
+    ThresholdVerificationAuto,
+    ThresholdVerificationClick,
+    ThresholdVerificationDialog,
   }
 
   /// <summary>
@@ -480,6 +557,9 @@ namespace IxbeVel.Immittance.Interface
     ProbeCheck = 4,
 
     /// <summary>ZO_ModePowerSaving - for sleep</summary>
-    PowerSave = 5
+    PowerSave = 5,
+    // Members of the version the callers use (imm2).
+    DPgram,
+    OtoAcoustic,
   };
 }

@@ -1787,7 +1787,9 @@ namespace BriteMex.Plugin
             /// <summary>
             /// Represents an idle state. A device is connected but is not measuring.
             /// </summary>
-            Running
+            Running,
+            // aud-plugin: names 410 uses (other version)
+            REMOnlyMeasuringPANL = 28672
         }
         #endregion
 
@@ -2246,6 +2248,18 @@ namespace BriteMex.Plugin
         LeftOnly = Left,
         RightOnly = Right,
         LeftRight = Left_and_Right,
+        // Names the vsm service interface (180 DataHandler) uses.
+        EarLeft = Left,
+        EarRight = Right,
+        EarBoth = Both,
+        EarNone = None,
+        NoEar = None,
+        // the ear of a single speaker (vsm sound control 524)
+        LeftSpeaker = Left,
+        RightSpeaker = Right,
+        // names the vsm audiogram graph (513) uses
+        stLeft = Left,
+        stRight = Right,
         // aud-logic: names 423 uses (other version)
         All = 12288, Unchanged = 12289, Unknown = Undefined,
         // aud-ui: names the audio device (421) uses
@@ -2254,6 +2268,12 @@ namespace BriteMex.Plugin
         MS21RightEar = 20482,
         // Name the vsm simulator (512 MultiFilterWrapper) uses for both ears.
         Stereo = Both,
+        // aud-ui: names the patient response gradient (059) uses (codes from 22528 up)
+        Empty = None, Bone = 22528,
+        // Short names the video otoscopy data handler (436) uses.
+        L = Left,
+        R = Right,
+        LR = Both,
     }
 
     /// <summary>
@@ -2300,7 +2320,9 @@ namespace BriteMex.Plugin
         /// <summary>
         /// The name the kernel's process uses for Disconnected.
         /// </summary>
-        NotConnected = Disconnected
+        NotConnected = Disconnected,
+        // aud-plugin: names 410 uses (other version)
+        CommunicationLost = 0x40
     }
 
     /// <summary>

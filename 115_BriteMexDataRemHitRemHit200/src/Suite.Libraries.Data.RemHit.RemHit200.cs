@@ -1237,10 +1237,13 @@ namespace BriteMex.Data.RemHit.RemHit200
         ct_User2,
         ct_User3,
         ct_NU = -32767,
+        Unspecified = ct_NU, // the REM storage's (479) default
         _2cc = ct_2cc, // names Hit200_1/_2 and Rem200 use
         EarSimulator = ct_711, // names the HIT plug-in (439, oae-hit) uses
         Unknown = ct_NU,
         NotDefined = ct_NU,
+        CannotChange = ct_None, // names the REM configuration (477) uses: the coupler type nothing can change
+        ct2ccCouplerBandFilter = ct_2cc,
         IEC711 = ct_711, // names the VSM/REM probe coupler data (506) use
         IEC711MOD = 10,
         // names the HIT logic (442) uses: the 2cc coupler, an open-fit coupler
@@ -1402,5 +1405,8 @@ namespace BriteMex.Data.RemHit.RemHit200
         Undefined = -32767,
         BtFalse = False, // names IxbeVel.Pmm.IxteFen uses
         BtTrue = True,
+        nbTrue = True, // names the fitting details of data version 200_2 (478) use
+        cTrue = True,
+        NOAH_TRUE = True,
     }
 }

@@ -64,6 +64,28 @@ namespace IxbeVel.Immittance.DataStorage.Interface
     /// <summary>
     /// User set Threshold of Pressure peak manually
     /// </summary>
-    TppManuallySet
+    TppManuallySet,
+    // Members of the version the callers use (imm2).
+    Completed,
+    Modified,
+    // Members of the version the callers use (imm2).
+    ColumnBasicTestPressureInRelatedTableTempEvalCurveTest,
+    ColumnEarLeftInParentTableTympTest,
+    ColumnEarRigthInParentTableTympTest,
+    ColumnIncludedInParentTableTympTest,
+    ColumnTympTypeInParentTableTympTest,
+    DeleteRowsInParentTableTympTest,
+    NewTestCreated,
+    SwapEar,
+    TestDeleted,
+    TestUpdated,
+    TympNewTest,
+    UpdateRowsInParentTableTympTest,
+    // Members of the version the callers use (imm2).
+    Delete,
+    Update,
+    UpdateThreshold,
+    UpdateNonThreshold,
+    Insert,
   }
 }

@@ -30,6 +30,20 @@ namespace MSVidCtlLib
         void QueryDirection(out _PinDirection pPinDir);
 
         void ConnectionMediaType(out _AMMediaType pmt);
+
+        void QueryPinInfo(out _PinInfo pInfo);
+    }
+
+    [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+    public struct _PinInfo
+    {
+        [MarshalAs(UnmanagedType.Interface)]
+        public IBaseFilter pFilter;
+
+        public _PinDirection dir;
+
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128)]
+        public ushort[] achName;
     }
 
     [ComImport, Guid("56A86892-0AD4-11CE-B03A-0020AF0BA770"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
@@ -66,6 +80,8 @@ namespace MSVidCtlLib
 
         void EnumFilters([MarshalAs(UnmanagedType.Interface)] out IEnumFilters ppEnum);
 
+        void Disconnect([MarshalAs(UnmanagedType.Interface)] IPin ppin);
+
         void Connect([MarshalAs(UnmanagedType.Interface)] IPin ppinOut, [MarshalAs(UnmanagedType.Interface)] IPin ppinIn);
 
         void AddSourceFilter([MarshalAs(UnmanagedType.LPWStr)] string lpcwstrFileName, [MarshalAs(UnmanagedType.LPWStr)] string lpcwstrFilterName, [MarshalAs(UnmanagedType.Interface)] out IBaseFilter ppFilter);
@@ -84,13 +100,10 @@ namespace MSVidCtlLib
     [ComImport, Guid("56A868B3-0AD4-11CE-B03A-0020AF0BA770"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
     public interface IBasicAudio
     {
-        void put_Volume(int lVolume);
+        // Each property's accessors in COM order: put, then get.
+        int Volume { set; get; }
 
-        void get_Volume(out int plVolume);
-
-        void put_Balance(int lBalance);
-
-        void get_Balance(out int plBalance);
+        int Balance { set; get; }
     }
 
     /// <summary>
@@ -103,7 +116,7 @@ namespace MSVidCtlLib
 
         void GetCurrentPosition(out long pCurrent);
 
-        void SetPositions(ref long pCurrent, int dwCurrentFlags, ref long pStop, int dwStopFlags);
+        void SetPositions(ref long pCurrent, uint dwCurrentFlags, ref long pStop, uint dwStopFlags);
     }
 
     [StructLayout(LayoutKind.Sequential)]

@@ -20,13 +20,33 @@ namespace BriteMex.BaseGraph
             this.text = text ?? string.Empty;
         }
 
+        // aud-ui: the forms the audiogram graphs (428) use: a grid line alone, and a label above
+        // the plot (alternatePosition) or below it
+        public TickMark(float value)
+            : this(value, null)
+        {
+        }
+
+        public TickMark(float value, string text, bool alternatePosition)
+            : this(value, text)
+        {
+            this.alternatePosition = alternatePosition;
+        }
+
         public TickMark(float value, string text, Pen pen)
             : this(value, text)
         {
             this.pen = pen;
         }
 
-        public float Value { get; private set; }
+        private float value;
+
+        /// <summary>Where the tick stands on its axis; moving it redraws the axis.</summary>
+        public float Value
+        {
+            get { return value; }
+            set { this.value = value; OnInvalidated(); }
+        }
 
         public string Text
         {
@@ -165,6 +185,13 @@ namespace BriteMex.BaseGraph
         }
 
         public void AddRange(Shape[] shapes)
+        {
+            foreach (Shape shape in shapes)
+                Add(shape);
+        }
+
+        /// <summary>Adds the shapes of any list (e.g. a List of TextShape, or another ShapeCollection).</summary>
+        public void AddRange(ICollection shapes)
         {
             foreach (Shape shape in shapes)
                 Add(shape);

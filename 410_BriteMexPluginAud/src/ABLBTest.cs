@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.UI.ProcessTypes;
-using BriteMex.Plugin.Aud.Types;
 
 namespace BriteMex.Plugin.Aud
 {
@@ -11,7 +9,7 @@ namespace BriteMex.Plugin.Aud
     /// </summary>
     [CLSCompliant(false)]
     [ToolboxBitmap(typeof(SpeechAudiogram), "res.ABLB.png")]
-    [PluginMeta(typeof (ResourceStrings), "ABLBTest", "ABLBTestDescription")]
+    [PluginMeta(typeof (ResourceStrings), "ABLBTest", "ABLBTestDescription", null, "")]
     public class ABLBTest : TestModalityBase
     {
         /// <summary>

@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Aud
   [CLSCompliant(false)]
   [ToolboxBitmapAttribute(typeof(AudPlugin), "res.AudPlugin.ico")]
   [PluginMeta(typeof(ResourceStrings), "AudPlugin", "AudPluginDescription", new[] { "Audiometry" }, "Aud")]
-  public sealed class AudPlugin : Component, IPluginEx, IPlugin, IConfigurable, IViewOptions, IMeasurementSettings, IGeneralConfiguration, IDeviceInfoEx, IEvaluateMeasurements, IDiDependent
+  public sealed class AudPlugin : Component, IPluginEx, IPlugin, IConfigurable, IViewOptions, BriteMex.Plugin.IMeasurementSettings, IGeneralConfiguration, IDeviceInfoEx, IEvaluateMeasurements, IDiDependent
   {
     internal static System.ComponentModel.Container MyContainer { get; private set; }
 
@@ -47,7 +47,7 @@ namespace BriteMex.Plugin.Aud
     public AudPlugin()
     {
       // (*R7) Connects this instance of the plugin to the plugin kernel.
-      AudKernelAccess.Instance.Connect((sender, e) => Notify(e.Notification));
+      Logic.AudKernelAccess.Instance.Connect((sender, e) => Notify(e.Notification));
 
       // Only the first instance builds the shared container and configuration. Later instances
       // reuse them until Dispose nulls the container.
@@ -114,7 +114,7 @@ namespace BriteMex.Plugin.Aud
       {
         // With no QuickSIN process in the container there is nothing to ask, so the device change
         // goes ahead.
-        localServiceVar.ResponseToDeviceChangeRequest = EndEditingResult.Continue;
+        localServiceVar.ResponseToDeviceChangeRequest = EndEditingResult.Ok;
         return;
       }
       EndEditingResult response = quickSin.HandleDeviceChange();
@@ -143,29 +143,29 @@ namespace BriteMex.Plugin.Aud
     {
       switch (tm)
       {
-        case TM.tmAudiogram:
+        case TM.Tone:
           return typeof(ToneAudiogram);
-        case TM.tmSpeechAudiogram:
+        case TM.Speech:
           return typeof(SpeechAudiogram);
-        case TM.tmABLB:
+        case TM.ABLB:
           return typeof(ABLBTest);
-        case TM.tmSISI:
+        case TM.SISI:
           return typeof(SISITest);
-        case TM.tmMLD:
+        case TM.MLD:
           return typeof(MLDTest);
-        case TM.tmDLI:
+        case TM.DLI:
           return typeof(DLITest);
-        case TM.tmQuickSIN:
+        case TM.QuickSIN:
           return typeof(QuickSINTest);
-        case TM.tmLipRead:
+        case TM.LipRead:
           return typeof(LipReadTest);
-        case TM.tmBekesy:
+        case TM.Bekesy:
           return typeof(BekesyTest);
-        case TM.tmLoudnessScaling:
+        case TM.LoudnessScaling:
           return typeof(LoudnessScalingTest);
-        case TM.tmANL:
+        case TM.ANL:
           return typeof(ANLTest);
-        case TM.tmUndefined:
+        case TM.Undefined:
           return null;
         default:
           return null;
@@ -213,7 +213,7 @@ namespace BriteMex.Plugin.Aud
       {
         if (Service.ActiveTestModality != null)
         {
-          if (Service.ActiveTestModality.TestModality != TM.tmNone)
+          if (Service.ActiveTestModality.TestModality != TM.None)
           {
             OdsTrace.Instance.WriteVerbose("RefreshTM. ActiveTM = " + Service.ActiveTestModality.GetType());
             var notification = new RequestTestmodalityChangeNotification(Service.ActiveTestModality.GetType().ToString());
@@ -232,50 +232,50 @@ namespace BriteMex.Plugin.Aud
       {
         LowLevelUtility.LazySingletonBase<License.FeatureLicenseControl>.Instance.AddEncryptedLicense(
             "QuickSinLicense",
-            License.LicenseType.EverReusable,
+            License.LicenseType.Software,
             0,
             License.FeatureLicenseControl.QuickSinLicense,
-            License.LicenseFeatureGroup.None,
+            License.LicenseFeatureGroup.AudiometerFeatures,
             false);
       }
       if (License.FunctionLicense.HasValidLicense(typeof(License.TENLicenseGuidPlaceholder)))
       {
         LowLevelUtility.LazySingletonBase<License.FeatureLicenseControl>.Instance.AddEncryptedLicense(
             "TenLicense",
-            License.LicenseType.EverReusable,
+            License.LicenseType.Software,
             0,
             License.FeatureLicenseControl.TenLicense,
-            License.LicenseFeatureGroup.None,
+            License.LicenseFeatureGroup.AudiometerFeatures,
             false);
       }
       if (License.FunctionLicense.HasValidLicense(typeof(License.LoudnessScalingLicenseGuidPlaceholder)))
       {
         LowLevelUtility.LazySingletonBase<License.FeatureLicenseControl>.Instance.AddEncryptedLicense(
             "LoudnessScalingLicense",
-            License.LicenseType.EverReusable,
+            License.LicenseType.Software,
             0,
             License.FeatureLicenseControl.LoudnessScalingLicense,
-            License.LicenseFeatureGroup.None,
+            License.LicenseFeatureGroup.AudiometerFeatures,
             false);
       }
       if (License.FunctionLicense.HasValidLicense(typeof(License.LipReadLicenseGuidPlaceholder)))
       {
         LowLevelUtility.LazySingletonBase<License.FeatureLicenseControl>.Instance.AddEncryptedLicense(
            "LipReadLicense",
-           License.LicenseType.EverReusable,
+           License.LicenseType.Software,
            0,
            License.FeatureLicenseControl.LipReadLicense,
-           License.LicenseFeatureGroup.None,
+           License.LicenseFeatureGroup.AudiometerFeatures,
            false);
       }
       if (License.FunctionLicense.HasValidLicense(typeof(License.PediatricLicenseGuidPlaceholder)))
       {
         LowLevelUtility.LazySingletonBase<License.FeatureLicenseControl>.Instance.AddEncryptedLicense(
            "PediatricLicense",
-           License.LicenseType.EverReusable,
+           License.LicenseType.Software,
            0,
            License.FeatureLicenseControl.PediatricLicense,
-           License.LicenseFeatureGroup.None,
+           License.LicenseFeatureGroup.AudiometerFeatures,
            false);
       }
 
@@ -283,15 +283,15 @@ namespace BriteMex.Plugin.Aud
       {
         LowLevelUtility.LazySingletonBase<License.FeatureLicenseControl>.Instance.AddEncryptedLicense(
            "ANLLicense",
-           License.LicenseType.EverReusable,
+           License.LicenseType.Software,
            0,
            License.FeatureLicenseControl.ANLLicense,
-           License.LicenseFeatureGroup.None,
+           License.LicenseFeatureGroup.AudiometerFeatures,
            false);
       }
 
       var specialTestTabs = ((IConfiguration)MyContainer.Components["Configuration"]).PluginConfiguration.SpecialTestTabs;
-      specialTestTabs.ShowANL = Logic.AudService.Instance.FeatureLicenseCntrl.IsFeatureEnabled(License.ControledFeatures.ANLMeas) ?? false;
+      specialTestTabs.ShowANL = Logic.AudService.Instance.FeatureLicenseCntrl.IsFeatureEnabled(License.ControledFeatures.ANLEnabled) ?? false;
     }
 
     private void Audiometer_MeasurementSettings(object sender, MeasurementSettingsEventArgs e)
@@ -358,67 +358,67 @@ namespace BriteMex.Plugin.Aud
       // checked or set.
       switch (Service.ActiveTestModality.TestModality)
       {
-        case TM.tmNone:
-        case TM.tmAudiogram:
-        case TM.tmSpeechAudiogram:
-        case TM.tmSISI:
-        case TM.tmMLD:
-        case TM.tmDLI:
+        case TM.None:
+        case TM.Tone:
+        case TM.Speech:
+        case TM.SISI:
+        case TM.MLD:
+        case TM.DLI:
           return !SameAsOld(newTmType);
-        case TM.tmQuickSIN:
+        case TM.QuickSIN:
           if (measSettingsChanged && IsSpeech(newTmType)) // because we don't care about measSetting changes regarding speech test
           {
             return false;
           }
           return !SameAsOld(newTmType);
-        case TM.tmANL:
+        case TM.ANL:
           if (measSettingsChanged && IsSpeech(newTmType)) // because we don't care about measSetting changes regarding speech test
           {
             return false;
           }
           return !SameAsOld(newTmType);
-        case TM.tmLipRead:
+        case TM.LipRead:
           if (measSettingsChanged && IsSpeech(newTmType)) // because we don't care about measSetting changes regarding speech test
           {
             return false;
           }
           return !SameAsOld(newTmType);
-        case TM.tmBekesy:
+        case TM.Bekesy:
           if (measSettingsChanged && IsTone(newTmType)) // because we don't care about measSetting changes regarding ntone test
           {
             return false;
           }
           return !SameAsOld(newTmType);
 
-        case TM.tmABLB: // because we don't care about measSetting changes regarding ABLB test
+        case TM.ABLB: // because we don't care about measSetting changes regarding ABLB test
           if (measSettingsChanged && IsTone(newTmType))
           {
             return false;
           }
           return !SameAsOld(newTmType);
 
-        case TM.tmNPure1Krampen:
+        case TM.NPure1Krampen:
           if (measSettingsChanged && IsTone(newTmType)) // because we don't care about measSetting changes regarding npure test
           {
             return false;
           }
           return !SameAsOld(newTmType);
 
-        case TM.tmTinnitus:
+        case TM.Tinnitus:
           if (measSettingsChanged && IsTone(newTmType)) // because we don't care about measSetting changes regarding RI test
           {
             return false;
           }
           return !SameAsOld(newTmType);
 
-        case TM.tmLoudnessScaling:
+        case TM.LoudnessScaling:
           if (measSettingsChanged && IsTone(newTmType)) // because we don't care about measSetting changes regarding loudness scaling test
           {
             return false;
           }
           return !SameAsOld(newTmType);
         // An undefined active modality is never switched away from.
-        case TM.tmUndefined:
+        case TM.Undefined:
           return false;
         default:
           return !SameAsOld(newTmType);
@@ -566,7 +566,7 @@ namespace BriteMex.Plugin.Aud
         throw new ArgumentNullException("action");
       }
 
-      Service.ActionChanged(action);
+      Service.ActionChanged(new[] { action }, ActionChangeReason.ModifyAction);
 
       foreach (IPluginDataHandling externalTestModality in ExternalTestModalities)
       {
@@ -712,7 +712,7 @@ namespace BriteMex.Plugin.Aud
       set
       {
         var measurementDevice = Service.Audiometer;
-        var newControlPanelOpen = (value == ConnectionStates.Open);
+        var newControlPanelOpen = (value == ConnectionStates.Connected);
         // True when the audiogram holds tone or speech data and cannot be written.
         var showConnectionWindow = Service.Audiogram != null &&
                                    (!Service.Audiogram.Tone.IsEmpty || !Service.Audiogram.Speech.IsEmpty) &&
@@ -738,7 +738,7 @@ namespace BriteMex.Plugin.Aud
 
       get
       {
-        return Service.Audiometer.Connected == false ? ConnectionStates.Close : ConnectionStates.Open;
+        return Service.Audiometer.Connected == false ? ConnectionStates.Disconnected : ConnectionStates.Connected;
       }
     }
 
@@ -755,19 +755,19 @@ namespace BriteMex.Plugin.Aud
     public EndEditingResult CanEndEditing()
     {
       bool isDataChanged = false;
-      // Stops at the first process that refuses. Otherwise it reports ChangesDone if any process
-      // changed data, and Continue if none did.
+      // Stops at the first process that refuses. Otherwise it reports DataStored if any process
+      // changed data, and Ok if none did.
       for (int i = 0; i < MyContainer.Components.Count; i++)
       {
         var process = MyContainer.Components[i] as UI.IProcess;
         if (process != null)
         {
           EndEditingResult result = process.CanEndEditing();
-          if (result == EndEditingResult.DontContinue)
+          if (result == EndEditingResult.Cancel)
           {
-            return EndEditingResult.DontContinue;
+            return EndEditingResult.Cancel;
           }
-          else if (result == EndEditingResult.ChangesDone)
+          else if (result == EndEditingResult.DataStored)
           {
             isDataChanged = true;
           }
@@ -776,11 +776,11 @@ namespace BriteMex.Plugin.Aud
 
       if (isDataChanged)
       {
-        return EndEditingResult.ChangesDone;
+        return EndEditingResult.DataStored;
       }
       else
       {
-        return EndEditingResult.Continue;
+        return EndEditingResult.Ok;
       }
     }
 
@@ -901,27 +901,27 @@ namespace BriteMex.Plugin.Aud
       // new tests must be listed.
       switch (Service.ActiveTestModality.TestModality)
       {
-        case TM.tmSpeechAudiogram:
+        case TM.Speech:
           StopSpeech(GetComponent<UI.SpeechProcess>());
           break;
 
-        case TM.tmSISI:
+        case TM.SISI:
           UI.SISIProcess sp = GetComponent<UI.SISIProcess>();
           if (sp != null)
           {
-            sp.ExecuteCommand(new CPCommandDescriptor(CPCommandID.Run, MeasurementState.Idle));
+            sp.ExecuteCommand(new CPCommandDescriptor(CPCommandID.SisiFlashColorChange, MeasurementState.Idle));
           }
           break;
 
-        case TM.tmDLI:
+        case TM.DLI:
           UI.DLIProcess dp = GetComponent<UI.DLIProcess>();
           if (dp != null)
           {
-            dp.ExecuteCommand(new CPCommandDescriptor(CPCommandID.IntroductionStart, MeasurementState.Idle));
+            dp.ExecuteCommand(new CPCommandDescriptor(CPCommandID.DliFlashColorChange, MeasurementState.Idle));
           }
           break;
 
-        case TM.tmQuickSIN:
+        case TM.QuickSIN:
           UI.QuickSINProcess qs = GetComponent<UI.QuickSINProcess>();
           if (qs != null)
           {
@@ -929,33 +929,33 @@ namespace BriteMex.Plugin.Aud
           }
           break;
 
-        case TM.tmLipRead:
+        case TM.LipRead:
           UI.LipReadProcess lp = GetComponent<UI.LipReadProcess>();
           if (lp != null)
           {
-            lp.ProcessCpCommand(CPCommandID.Stop);
+            lp.ProcessCpCommand(CPCommandID.StopLipRead);
           }
           break;
 
-        case TM.tmBekesy:
+        case TM.Bekesy:
           if (Service.BekesyTestHandler.IsTestRunning)
           {
             Service.BekesyTestHandler.AbortTest();
           }
           break;
 
-        case TM.tmLoudnessScaling:
+        case TM.LoudnessScaling:
           Logic.LoudnessScalingTestHandler.Instance.StopTest(false);
           break;
 
-        case TM.tmNone:
-        case TM.tmAudiogram:
-        case TM.tmABLB:
-        case TM.tmMLD:
-        case TM.tmTinnitus:
-        case TM.tmANL:
-        case TM.tmNPure1Krampen:
-        case TM.tmUndefined:
+        case TM.None:
+        case TM.Tone:
+        case TM.ABLB:
+        case TM.MLD:
+        case TM.Tinnitus:
+        case TM.ANL:
+        case TM.NPure1Krampen:
+        case TM.Undefined:
           break;
 
         default:
@@ -1105,7 +1105,7 @@ namespace BriteMex.Plugin.Aud
 
     private const string audDataTypes = "AudDataType.";
 
-    private static void TrackAudData(LowLevelUtility.IPluginMeasurementData measurementData, NoahAction noahAction)
+    private static void TrackAudData(IPluginMeasurementData measurementData, NoahAction noahAction)
     {
       var aud = measurementData as Logic.IAudioMeasurement;
       if (aud != null)
@@ -1160,7 +1160,7 @@ namespace BriteMex.Plugin.Aud
           Diagnostics.TrackingAnalyst.Instance.TrackFeature(audDataTypes + "WeberAudiogram");
         }
 
-        if (aud.Reliability != BriteMex.Data.Audiogram.Aud200_2.ReliabilityResult.ReliabilityNone)
+        if (aud.Reliability != BriteMex.Data.Audiogram.Aud200_2.ReliabilityResult.Empty)
         {
           Diagnostics.TrackingAnalyst.Instance.TrackFeature(audDataTypes + "Reliability");
         }
@@ -1170,17 +1170,17 @@ namespace BriteMex.Plugin.Aud
           Diagnostics.TrackingAnalyst.Instance.TrackFeature(audDataTypes + "Rinne");
         }
 
-        if (aud.SimpleWeber != BriteMex.Data.Audiogram.Aud200_2.WeberResult.Unknown)
+        if (aud.SimpleWeber != BriteMex.Data.Audiogram.Aud200_2.WeberResult.Empty)
         {
           Diagnostics.TrackingAnalyst.Instance.TrackFeature(audDataTypes + "SimpleWeber");
         }
 
-        if (aud.StengerSpeech != BriteMex.Data.Audiogram.Aud200_2.StengerResult.Unknown)
+        if (aud.StengerSpeech != BriteMex.Data.Audiogram.Aud200_2.StengerResult.Empty)
         {
           Diagnostics.TrackingAnalyst.Instance.TrackFeature(audDataTypes + "StengerSpeech");
         }
 
-        if (aud.StengerTone != BriteMex.Data.Audiogram.Aud200_2.StengerResult.Unknown)
+        if (aud.StengerTone != BriteMex.Data.Audiogram.Aud200_2.StengerResult.Empty)
         {
           Diagnostics.TrackingAnalyst.Instance.TrackFeature(audDataTypes + "StengerTone");
         }

@@ -1,14 +1,13 @@
 using IxbeVel.MeasurementMetaData.Interface;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.Process;
 using NorsaVel.NoahDataTypeCodes;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.LoudnessScalingTest),
-                nameof(ResourceStrings.LoudnessScalingTestDescription))]
+                nameof(ResourceStrings.LoudnessScalingTestDescription), null, "")]
     [ToolboxBitmap(typeof(LoudnessScalingTest), "res.LoudnessScaling.png")]
     internal class LoudnessScalingTest : TestModalityBase, IPluginDataHandling {
 
@@ -45,8 +44,8 @@ namespace BriteMex.Plugin.Aud {
             get {
                 if (Config != null && Config.RuntimeState.DeviceCapabilities != null
                     && Config.RuntimeState.DeviceCapabilities.CanBeControlled)
-                    return EarStates.RightEarOnly | EarStates.LeftEarOnly;
-                return EarStates.InvalidEarState;
+                    return EarStates.RightOnly | EarStates.LeftOnly;
+                return EarStates.Undefined;
             }
         }
 

@@ -1,14 +1,13 @@
 using IxbeVel.MeasurementMetaData.Interface;
 using BriteMex.Plugin.Aud.Data.OtherInfoDataHandler;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.Process;
 using NorsaVel.NoahDataTypeCodes;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.OldenburgTest),
-                nameof(ResourceStrings.OldenburgTestDescription))]
+                nameof(ResourceStrings.OldenburgTestDescription), null, "")]
     [ToolboxBitmap(typeof(OldenburgTest), "res.navigator-oldenburg.png")]
     internal class OldenburgTest : TestModalityBase, IPluginDataHandling {
 
@@ -52,7 +51,7 @@ namespace BriteMex.Plugin.Aud {
 
         [ExcludeFromCodeCoverage]
         private void ApplyInitialSettings() {
-            if (Service.Configuration.RuntimeState.ConnectionState == ConnectionState.On) {
+            if (Service.Configuration.RuntimeState.ConnectionState == ConnectionState.Connected) {
                 MeasurementSettings settings = new MeasurementSettings(false);
                 settings.Channel1On = false;
                 settings.Channel1Reverse = false;

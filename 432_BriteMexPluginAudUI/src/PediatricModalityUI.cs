@@ -4,13 +4,11 @@ using System;
 using System.Collections.Generic;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.UI.Forms;
-using BriteMex.Plugin.Aud.MeasCond;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Pediatric;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.GuiTools;
 using BriteMex.License;
 using BriteMex.Diagnostics;
-using BriteMex.Plugin.Aud.Logic.DeviceCaps;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 using BriteMex.Utility;
 using BriteMex.Plugin;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
@@ -350,7 +350,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 		/// Visibility is delegated to the plugin configuration. If PluginConfiguration was set to
 		/// null, this throws.
 		/// </summary>
-		public Visibility GetVisibility(string identifier)
+		public BriteMex.Plugin.Visibility GetVisibility(string identifier)
 		{
 			return pluginConfiguration.GetVisibility(identifier);
 		}

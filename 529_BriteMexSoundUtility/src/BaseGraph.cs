@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using DirectShowTLB;
+using DirectShowWrapper;
 using MSVidCtlLib;
 
 namespace BriteMex.SoundUtility
@@ -43,6 +44,21 @@ namespace BriteMex.SoundUtility
 
         IWaveFormat WaveFormat { get; }
 
+        /// <summary>Left and right level in dB (0 is full volume).</summary>
+        Volume CurrentVolume { get; set; }
+
+        /// <summary>How long the graph still plays from where it is.</summary>
+        TimeSpan RemainingTime { get; }
+
+        void Run();
+
+        void Pause();
+
+        void Stop();
+
+        /// <summary>Seeks back to the start.</summary>
+        void PositionToStart();
+
         event EventHandler PlayingStarted;
 
         event EventHandler PlayingStopped;
@@ -80,9 +96,26 @@ namespace BriteMex.SoundUtility
         [CLSCompliant(false)]
         protected IBaseFilter renderFilter;
 
+        /// <summary>The graph's volume and balance control (the filter graph manager's IBasicAudio).</summary>
+        [CLSCompliant(false)]
+        protected IBasicAudio basicAudio;
+
+        /// <summary>The capture card's input mixer while a capture graph records (see GetInputMixer).</summary>
+        protected MixerControl.MixerInputReference inputMixer;
+
+        private IDirectShowWrap directShowWrap;
+        private bool pausedByMute;
+
         private readonly DSDevice audioRenderer;
         private readonly MixerControl.MixerPreferences mixerPreferences;
-        private MixerControl.MixerOutputReference outputMixer;
+        /// <summary>The render card's output mixer while the graph plays to it.</summary>
+        protected MixerControl.MixerOutputReference outputMixer;
+
+        /// <summary>The graph's run control and its position (both the filter graph manager).</summary>
+        [CLSCompliant(false)]
+        protected IMediaControl mediaControl;
+        [CLSCompliant(false)]
+        protected IMediaSeeking mediaSeeking;
         private PlayState state = PlayState.Init;
         private readonly Volume currentVolume = new Volume();
         private bool mute;
@@ -101,6 +134,9 @@ namespace BriteMex.SoundUtility
             currentVolume.CurrentVolumeChanged += currentVolume_CurrentVolumeChanged;
             graphBuilder = existingFilterGraph ?? CreateGraphBuilder();
             mediaEventEx = graphBuilder as IMediaEventEx;
+            basicAudio = graphBuilder as IBasicAudio;
+            mediaControl = graphBuilder as IMediaControl;
+            mediaSeeking = graphBuilder as IMediaSeeking;
 
             if (rendererID != null)
             {
@@ -128,7 +164,49 @@ namespace BriteMex.SoundUtility
             {
                 mute = value;
                 ApplyVolume();
+                // A graph that pauses on mute stops taking its source while muted and goes on
+                // where it was when unmuted.
+                if (PauseOnMute)
+                {
+                    if (mute && state == PlayState.Running)
+                    {
+                        Pause();
+                        pausedByMute = true;
+                    }
+                    else if (!mute && pausedByMute)
+                    {
+                        pausedByMute = false;
+                        if (state == PlayState.Paused)
+                            Run();
+                    }
+                }
             }
+        }
+
+        /// <summary>
+        /// Whether muting pauses the graph (and unmuting runs it again) besides silencing it.
+        /// </summary>
+        public bool PauseOnMute { get; set; }
+
+        /// <summary>
+        /// The DirectShow wrapper that sets up a capture filter's buffers; created on first use.
+        /// </summary>
+        [CLSCompliant(false)]
+        protected IDirectShowWrap wrapper
+        {
+            get { return directShowWrap ?? (directShowWrap = CreateDirectShowWrapper()); }
+        }
+
+        /// <summary>
+        /// Opens the input mixer of the capture card, keeps its settings to restore them when the
+        /// graph is done, and prepares it to record (SetupInputMixerToCapture selects the input).
+        /// </summary>
+        protected MixerControl.MixerInputReference GetInputMixer(DSDevice captureDevice)
+        {
+            MixerControl.MixerInputReference mixer = MixerControl.OpenInputMixer(captureDevice);
+            MixerControl.SaveInputMixerStatus(mixer);
+            MixerControl.PrepareInputMixerToCapture(mixer);
+            return mixer;
         }
 
         /// <summary>
@@ -189,6 +267,24 @@ namespace BriteMex.SoundUtility
             }
         }
 
+        /// <summary>
+        /// The time from the current position to the end of the source; zero for a source that
+        /// cannot seek.
+        /// </summary>
+        public virtual TimeSpan RemainingTime
+        {
+            get
+            {
+                var seeking = graphBuilder as IMediaSeeking;
+                if (seeking == null)
+                    return TimeSpan.Zero;
+                long duration, position;
+                seeking.GetDuration(out duration);
+                seeking.GetCurrentPosition(out position);
+                return duration > position ? TimeSpan.FromTicks(duration - position) : TimeSpan.Zero;
+            }
+        }
+
         public virtual void Run()
         {
             SoundcardHandler.RegisterGraphToMixer(this, audioRenderer, outputMixer);
@@ -219,7 +315,7 @@ namespace BriteMex.SoundUtility
             var seeking = graphBuilder as IMediaSeeking;
             if (seeking != null)
             {
-                const int AbsolutePositioning = 0x1, NoPositioning = 0x0;
+                const uint AbsolutePositioning = 0x1, NoPositioning = 0x0;
                 long start = startPosmSec * 10000L;
                 long stop = durationmSec < 0 ? 0 : (startPosmSec + (long)durationmSec) * 10000L;
                 seeking.SetPositions(ref start, AbsolutePositioning, ref stop, durationmSec < 0 ? NoPositioning : AbsolutePositioning);
@@ -309,6 +405,12 @@ namespace BriteMex.SoundUtility
                 MixerControl.CloseOutputMixer(outputMixer);
                 outputMixer = null;
             }
+            if (inputMixer != null)
+            {
+                MixerControl.RestoreInputMixerStatus(inputMixer);
+                MixerControl.CloseInputMixer(inputMixer);
+                inputMixer = null;
+            }
             base.Dispose();
             SafeRelease(renderFilter);
             renderFilter = null;
@@ -324,13 +426,12 @@ namespace BriteMex.SoundUtility
 
         private void ApplyVolume()
         {
-            var basicAudio = graphBuilder as IBasicAudio;
             if (basicAudio == null)
                 return;
             int volume, balance;
             VolumeWithBalance(currentVolume, out volume, out balance);
-            basicAudio.put_Volume(mute ? Silence : volume);
-            basicAudio.put_Balance(balance);
+            basicAudio.Volume = mute ? Silence : volume;
+            basicAudio.Balance = balance;
         }
 
         private sealed class GraphWaveFormat : IWaveFormat

@@ -120,3 +120,55 @@ namespace BriteMex.Utility
         }
     }
 }
+
+namespace BriteMex.Utility
+{
+    /// <summary>
+    /// Marks a property that the property grid shows read-only: always, or while the given type
+    /// (a public parameterless type with a bool IsReadOnly property) says so.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property, AllowMultiple = false)]
+    public class PropertyIsReadOnlyAttribute : Attribute
+    {
+        public PropertyIsReadOnlyAttribute()
+        {
+        }
+
+        public PropertyIsReadOnlyAttribute(Type readOnlyGetter)
+        {
+            ReadOnlyGetter = readOnlyGetter;
+        }
+
+        public Type ReadOnlyGetter { get; private set; }
+
+        public bool IsReadOnly
+        {
+            get
+            {
+                if (ReadOnlyGetter == null)
+                {
+                    return true;
+                }
+
+                object getter = Activator.CreateInstance(ReadOnlyGetter);
+                return (bool)ReadOnlyGetter.GetProperty("IsReadOnly").GetValue(getter, null);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Visible when any of five visibilities is.
+    /// </summary>
+    public class PropertyVisible<T1, T2, T3, T4, T5> : IPropertyVisibility
+        where T1 : IPropertyVisibility, new()
+        where T2 : IPropertyVisibility, new()
+        where T3 : IPropertyVisibility, new()
+        where T4 : IPropertyVisibility, new()
+        where T5 : IPropertyVisibility, new()
+    {
+        public bool Visible
+        {
+            get { return new T1().Visible || new T2().Visible || new T3().Visible || new T4().Visible || new T5().Visible; }
+        }
+    }
+}
