@@ -33,7 +33,7 @@ namespace BriteMex.Drivers.AuricalHit
         /// </summary>
         NoDevice, AuricalHitDemo, AuricalHit,
         // names the HIT plug-in (439-442) uses
-        None = NoDevice, AuricalHitHardwareSimulator = AuricalHitDemo, DEMO_DEVICE = AuricalHitDemo, AURICAL_HIT = AuricalHit
+        None = NoDevice, AuricalHitHardwareSimulator = AuricalHitDemo, DEMO_DEVICE = AuricalHitDemo, AURICAL_HIT = AuricalHit, AuricalHitHearingTestSystem = AuricalHit
     }
 
     internal enum SoundCardMode

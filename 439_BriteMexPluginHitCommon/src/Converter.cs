@@ -435,7 +435,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// </summary>
         /// <param name="hdt">Data type.</param>
         /// <returns>Colour the data type should be plotted with.</returns>
-        public static Brush HitDataTypesToColour(HitDataTypes hdt)
+        public static Brush HitDataTypesToColour(this HitDataTypes hdt)
         {
             // Front, back and front/back ratio share DarkOrange. Types with no colour throw, so
             // use TryHitDataTypesToColour when the type is not known in advance.
@@ -593,7 +593,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// Lower bound in dB of the selected 90-level range; the span is 90 dB, so MaxOfRange is
         /// always this plus 90.
         /// </summary>
-        public static int MinOfRange(LevelRange90 value)
+        public static int MinOfRange(this LevelRange90 value)
         {
             switch (value)
             {
@@ -614,7 +614,7 @@ namespace BriteMex.Plugin.Hit.Common
             }
         }
 
-        public static int MaxOfRange(LevelRange90 value)
+        public static int MaxOfRange(this LevelRange90 value)
         {
             switch (value)
             {
@@ -639,7 +639,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// Lower bound in dB of the 60-level range; MaxOfRange is always this plus 60, for example
         /// dB70To130 gives 70 and 130.
         /// </summary>
-        public static int MinOfRange(LevelRange60 value)
+        public static int MinOfRange(this LevelRange60 value)
         {
             switch (value)
             {
@@ -660,7 +660,7 @@ namespace BriteMex.Plugin.Hit.Common
             }
         }
 
-        public static int MaxOfRange(LevelRange60 value)
+        public static int MaxOfRange(this LevelRange60 value)
         {
             switch (value)
             {
@@ -685,7 +685,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// Scales the enum's underlying value by 10 dB per step; an underlying value of 6 gives 60.
         /// This relies on LeveldB's numeric values, not its names.
         /// </summary>
-        public static int Value(LeveldB value)
+        public static int Value(this LeveldB value)
         {
             return (int)value * 10;
         }

@@ -144,6 +144,7 @@ namespace BriteMex.Plugin.Hit.Common
         RetroSpl = SpaOfOspl90ForRts,
         // names the result table (241) uses for its sections
         NoTest = None,
+        Nothing = None,
         OutputSoundPressureLevel = FullOnSPLFreqResp,
         Fog = FullOnGainFreqResp,
         Rts = RtsFreqResp,
