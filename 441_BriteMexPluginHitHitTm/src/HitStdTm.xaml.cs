@@ -21,7 +21,7 @@ namespace BriteMex.Plugin.Hit.HitTm
     /// Interaction logic for HitStdTm.xaml
     /// </summary>
 
-    [ToolboxBitmap(typeof(HitStdTm), "Res.HitStdTm.png"), PluginMeta(typeof(StringResource), "HitStdTm", "HitStdTmDescription")]
+    [ToolboxBitmap(typeof(HitStdTm), "Res.HitStdTm.png"), PluginMeta(typeof(StringResource), "HitStdTm", "HitStdTmDescription", null, "")]
     [CLSCompliant(false)] public partial class HitStdTm
         : HitTmBase
         {
@@ -368,7 +368,7 @@ namespace BriteMex.Plugin.Hit.HitTm
             }
             else
             {
-                Dispatcher.BeginInvoke(new Action(CanTestChangedUnsafe));
+                Dispatcher.BeginInvoke(new System.Action(CanTestChangedUnsafe));
             }
         }
 
@@ -407,7 +407,7 @@ namespace BriteMex.Plugin.Hit.HitTm
             // Always queued, even on the UI thread, because ShowProgressWindow blocks in a modal
             // dialog. Showing it inline would block the code that raised the event until the
             // window closes.
-            Dispatcher.BeginInvoke(new Action(ShowProgressWindow));
+            Dispatcher.BeginInvoke(new System.Action(ShowProgressWindow));
         }
 
         private void ShowProgressWindow()
@@ -430,7 +430,7 @@ namespace BriteMex.Plugin.Hit.HitTm
             }
             else
             {
-                Dispatcher.BeginInvoke(new Action(CloseProgressWindow));
+                Dispatcher.BeginInvoke(new System.Action(CloseProgressWindow));
             }
         }
 
