@@ -22,7 +22,7 @@ namespace BriteMex.Drivers.AuricalHit
     /// <summary>
     /// Firmware upgrade of the box, against the firmware image shipped with the program.
     /// </summary>
-    public interface IAuricalHitFirmware
+    public interface IAuricalHitFirmware : IAuricalHitFirmwareInfo
     {
         void UpgradeFirmware();
         bool FwUpgrNeeded();
