@@ -76,5 +76,8 @@ namespace BriteMex.Plugin.Hit.Common
         // names the result table (241) uses for its rows
         Max = MaxCurveValue, Hfa = SpaAverage, HfaFog = SpaAverageGain, MaxFog = MaxCurveValueGain,
         MinRtsFreq = MinFrequency, MaxRtsFreq = MaxFrequency, IoKneePoint = KneePoint, Etls = TelecoilEtls, Masl = TelecoilMasl,
+        // names the standard test screen (441) uses for the curves of its frequency graph: the OSPL90 curve,
+        // and the RTS and telecoil curves it draws in the second style
+        SplSpr = FullOnSPLFreqResp, SplTHD1 = RtsFreqResp, SplTHD2 = TelecoilFreqResp,
     }
 }

@@ -46,6 +46,8 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
         InputOutputSection = InputOutputParameters,
         Unknown1 = FreeStyleSetups,
         Unknown2 = FreeStyleSetup,
-        Unknown3 = FreeStyleControlPanel
+        Unknown3 = FreeStyleControlPanel,
+        // the input/output settings, whose frequency the standard test screen's I/O graph shows
+        StdTm_InSituType = InputOutputParameters
     }
 }

@@ -14,6 +14,12 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
         AllOptions = Unspecified,
         FreqRespSplRange = StdTmFreqRespSplRange,
         FreqRespGainOffset = StdTmFreqRespGainOffset,
-        IoOutSplRange = StdTmIoOutputSplRange
+        IoOutSplRange = StdTmIoOutputSplRange,
+        // names the standard test screen (441) uses: a whole-object change redraws the frequency
+        // graph as a range change does
+        FrequencyRangeSpl = StdTmFreqRespSplRange,
+        FrequencyRangeThd = Unspecified,
+        FrequenceGainOffset = StdTmFreqRespGainOffset,
+        InSituRangeSpl = StdTmIoOutputSplRange
     }
 }
