@@ -7,7 +7,7 @@ namespace BriteMex.Plugin.Hit.WpfControls {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class StringResource {
+    public class StringResource {
 
         private static global::System.Resources.ResourceManager resourceMan;
 
@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Hit.WpfControls {
         }
 
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
+        public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("BriteMex.Plugin.Hit.WpfControls.StringResource", typeof(StringResource).Assembly);
@@ -29,7 +29,7 @@ namespace BriteMex.Plugin.Hit.WpfControls {
         }
 
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
+        public static global::System.Globalization.CultureInfo Culture {
             get {
                 return resourceCulture;
             }
@@ -38,213 +38,273 @@ namespace BriteMex.Plugin.Hit.WpfControls {
             }
         }
 
-        internal static string AttackTime {
+        public static string AttackTime {
             get {
                 return ResourceManager.GetString("AttackTime", resourceCulture);
             }
         }
 
-        internal static string CouplerType {
+        public static string CouplerType {
             get {
                 return ResourceManager.GetString("CouplerType", resourceCulture);
             }
         }
 
-        internal static string CurrentDrain {
+        public static string CurrentDrain {
             get {
                 return ResourceManager.GetString("CurrentDrain", resourceCulture);
             }
         }
 
-        internal static string Decibel {
+        public static string Decibel {
             get {
                 return ResourceManager.GetString("Decibel", resourceCulture);
             }
         }
 
-        internal static string DecibelGain {
+        public static string DecibelGain {
             get {
                 return ResourceManager.GetString("DecibelGain", resourceCulture);
             }
         }
 
-        internal static string DecibelSPL {
+        public static string DecibelSPL {
             get {
                 return ResourceManager.GetString("DecibelSPL", resourceCulture);
             }
         }
 
-        internal static string Ein {
+        public static string Ein {
             get {
                 return ResourceManager.GetString("Ein", resourceCulture);
             }
         }
 
-        internal static string Fog1600HzGain {
+        public static string Fog1600HzGain {
             get {
                 return ResourceManager.GetString("Fog1600HzGain", resourceCulture);
             }
         }
 
-        internal static string FogHfaGain {
+        public static string FogHfaGain {
             get {
                 return ResourceManager.GetString("FogHfaGain", resourceCulture);
             }
         }
 
-        internal static string FogMaxGain {
+        public static string FogMaxGain {
             get {
                 return ResourceManager.GetString("FogMaxGain", resourceCulture);
             }
         }
 
-        internal static string FrequencyHz {
+        public static string FrequencyHz {
             get {
                 return ResourceManager.GetString("FrequencyHz", resourceCulture);
             }
         }
 
-        internal static string FrontBackRatioAverage {
+        public static string FrontBackRatioAverage {
             get {
                 return ResourceManager.GetString("FrontBackRatioAverage", resourceCulture);
             }
         }
 
-        internal static string IoKneePoint {
+        public static string IoKneePoint {
             get {
                 return ResourceManager.GetString("IoKneePoint", resourceCulture);
             }
         }
 
-        internal static string MilliAmpere {
+        public static string MilliAmpere {
             get {
                 return ResourceManager.GetString("MilliAmpere", resourceCulture);
             }
         }
 
-        internal static string Milliseconds {
+        public static string Milliseconds {
             get {
                 return ResourceManager.GetString("Milliseconds", resourceCulture);
             }
         }
 
-        internal static string Ospl1600Hz {
+        public static string Ospl1600Hz {
             get {
                 return ResourceManager.GetString("Ospl1600Hz", resourceCulture);
             }
         }
 
-        internal static string Ospl500Hz {
+        public static string Ospl500Hz {
             get {
                 return ResourceManager.GetString("Ospl500Hz", resourceCulture);
             }
         }
 
-        internal static string OsplHfa {
+        public static string OsplHfa {
             get {
                 return ResourceManager.GetString("OsplHfa", resourceCulture);
             }
         }
 
-        internal static string OsplMax {
+        public static string OsplMax {
             get {
                 return ResourceManager.GetString("OsplMax", resourceCulture);
             }
         }
 
-        internal static string Percent {
+        public static string Percent {
             get {
                 return ResourceManager.GetString("Percent", resourceCulture);
             }
         }
 
-        internal static string ReleaseTime {
+        public static string ReleaseTime {
             get {
                 return ResourceManager.GetString("ReleaseTime", resourceCulture);
             }
         }
 
-        internal static string ResultTable {
+        public static string ResultTable {
             get {
                 return ResourceManager.GetString("ResultTable", resourceCulture);
             }
         }
 
-        internal static string RtgHfaGain {
+        public static string RtgHfaGain {
             get {
                 return ResourceManager.GetString("RtgHfaGain", resourceCulture);
             }
         }
 
-        internal static string RtsMaxFreq {
+        public static string RtsMaxFreq {
             get {
                 return ResourceManager.GetString("RtsMaxFreq", resourceCulture);
             }
         }
 
-        internal static string RtsMinFreq {
+        public static string RtsMinFreq {
             get {
                 return ResourceManager.GetString("RtsMinFreq", resourceCulture);
             }
         }
 
-        internal static string TelecoilEtls {
+        public static string TelecoilEtls {
             get {
                 return ResourceManager.GetString("TelecoilEtls", resourceCulture);
             }
         }
 
-        internal static string TelecoilHfa {
+        public static string TelecoilHfa {
             get {
                 return ResourceManager.GetString("TelecoilHfa", resourceCulture);
             }
         }
 
-        internal static string TelecoilMasl {
+        public static string TelecoilMasl {
             get {
                 return ResourceManager.GetString("TelecoilMasl", resourceCulture);
             }
         }
 
-        internal static string Thd1600Hz {
+        public static string Thd1600Hz {
             get {
                 return ResourceManager.GetString("Thd1600Hz", resourceCulture);
             }
         }
 
-        internal static string Thd500Hz {
+        public static string Thd500Hz {
             get {
                 return ResourceManager.GetString("Thd500Hz", resourceCulture);
             }
         }
 
-        internal static string Thd800Hz {
+        public static string Thd800Hz {
             get {
                 return ResourceManager.GetString("Thd800Hz", resourceCulture);
             }
         }
 
-        internal static string HiDetails {
+        public static string HiDetails {
             get {
                 return ResourceManager.GetString("HiDetails", resourceCulture);
             }
         }
 
-        internal static string HiTypeName {
+        public static string HiTypeName {
             get {
                 return ResourceManager.GetString("HiTypeName", resourceCulture);
             }
         }
 
-        internal static string HiSerialNo {
+        public static string HiSerialNo {
             get {
                 return ResourceManager.GetString("HiSerialNo", resourceCulture);
             }
         }
 
-        internal static string Battery {
+        public static string Battery {
             get {
                 return ResourceManager.GetString("Battery", resourceCulture);
+            }
+        }
+
+        public static string Information {
+            get {
+                return ResourceManager.GetString("Information", resourceCulture);
+            }
+        }
+
+        public static string Error {
+            get {
+                return ResourceManager.GetString("Error", resourceCulture);
+            }
+        }
+
+        public static string Ok {
+            get {
+                return ResourceManager.GetString("Ok", resourceCulture);
+            }
+        }
+
+        public static string Cancel {
+            get {
+                return ResourceManager.GetString("Cancel", resourceCulture);
+            }
+        }
+
+        public static string SkipAll {
+            get {
+                return ResourceManager.GetString("SkipAll", resourceCulture);
+            }
+        }
+
+        public static string RtsGainTitle {
+            get {
+                return ResourceManager.GetString("RtsGainTitle", resourceCulture);
+            }
+        }
+
+        public static string RtsGainInstruction {
+            get {
+                return ResourceManager.GetString("RtsGainInstruction", resourceCulture);
+            }
+        }
+
+        public static string RtsGainMeasured {
+            get {
+                return ResourceManager.GetString("RtsGainMeasured", resourceCulture);
+            }
+        }
+
+        public static string PreconditionsTitle {
+            get {
+                return ResourceManager.GetString("PreconditionsTitle", resourceCulture);
+            }
+        }
+
+        public static string PreconditionsNextTest {
+            get {
+                return ResourceManager.GetString("PreconditionsNextTest", resourceCulture);
             }
         }
     }
