@@ -178,7 +178,7 @@ namespace BriteMex.Plugin.Hit.HitTm
         {
           if (TestHandler.Instance.DeviceHandler.FirmwareInfo.FwUpgrNeeded())
           {
-            FwUpgradeCommonWizard updateWiz = new FwUpgradeCommonWizard(TestHandler.Instance.DeviceHandler.IDevice, new NewFWAvailableCommonEventArgs(TestHandler.Instance.DeviceHandler.FirmwareInfo.FirmwareVersion, null, TestHandler.Instance.DeviceHandler.FirmwareInfo.FirmwareVersionOnDisk), TestHandler.Instance.DeviceHandler.DeviceInfo.Name, true);
+            FwUpgradeCommonWizard updateWiz = new FwUpgradeCommonWizard((IFwUpgradeServiceInterface)TestHandler.Instance.DeviceHandler.IDevice, new NewFWAvailableCommonEventArgs(TestHandler.Instance.DeviceHandler.FirmwareInfo.FirmwareVersion, null, TestHandler.Instance.DeviceHandler.FirmwareInfo.FirmwareVersionOnDisk), TestHandler.Instance.DeviceHandler.DeviceInfo.Name, true);
             ControlCollection wizPages =  updateWiz.GetWizardPages(false, BriteMex.Utility.HelpNamespaceProvider.HelpNamespace, string.Empty, string.Empty);
             GenericWizard.ShowDialog(new WindowWrapper(Process.GetCurrentProcess().MainWindowHandle), wizPages, "", 0, 0);
             updateWiz.CleanUp();
