@@ -245,6 +245,9 @@ namespace NorsaVel.NoahDataTypeCodes
         PMM_Right = REM_R,
         HIT_Left = HIT_L,
         HIT_Right = HIT_R,
+        Hit = HIT_L, // names the HIT logic (442) uses
+        NOAH_DATATYPECODE_HIT_DATA_LEFT_EAR = HIT_L,
+        NOAH_DATATYPECODE_HIT_DATA_RIGHT_EAR = HIT_R,
         TransientSOAELeft = SOAE_L,
         TransientSOAERight = SOAE_R,
         TransientOAELeft = TEOAE_L,
@@ -269,6 +272,8 @@ namespace NorsaVel.NoahDataTypeCodes
         CR_VideoOtoscopy = VideoOtoscopy_R,
         OtherMeasurementLeft = OtherMeasurement_L,
         OtherMeasurementRight = OtherMeasurement_R,
+        RealEarUnAidedResponseLeft = REM_L, // names the REM storage (479) gives its placeholder action
+        RealEarAidedResponseLeft = REM_L,
         #endregion
 
         #region Kernel data types with no code above: a group of their own below the instance bits
@@ -305,6 +310,13 @@ namespace NorsaVel.NoahDataTypeCodes
         // (423 writes and reads its audiogram actions under these names; codes stay below the instance bits)
         AudioGram = Audiogram, AudiometricData = Audiogram, BekesyAndToneCurves = Audiogram, FreeFieldAudiogram = Audiogram, NoahAction = DataCollectorId_SessionComment+1,
         // names the vsm state store (509) uses (area vsm)
-        None = Illegal
+        None = Illegal,
+        // names the vsm data handler (180) uses: its audiogram (format 200) and the speech mapping of each ear
+        ExcincInputAndOutput = Audiogram, FftUncalibrated = SpeechMappingLeft, FftCalibrated = SpeechMappingRight,
+        // aud-plugin: names 410 uses (other version)
+        App200_ToneTest = Audiogram,
+        // names the video otoscopy data handler (436) uses: its left and right data, and the other-measurement
+        // type the old camera software saved its sessions under (OldOTOcamData, othermeasurement_0_0_9609)
+        VideoOTOSkopie_Links = VideoOtoscopy_L, VideoOTOSkopie_Rechts = VideoOtoscopy_R, UniversalFileExtension = OtherMeasurement_L
     }
 }

@@ -5,7 +5,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.MLDTest), 
-        nameof(ResourceStrings.MLDTestDescription))]
+        nameof(ResourceStrings.MLDTestDescription), null, "")]
     [ToolboxBitmap(typeof(ToneAudiogram), "res.MLD.png")]
     [SuppressMessage("Microsoft.Usage", "CA2237:MarkISerializableTypesWithSerializable", Justification = "Serialization is done by the PluginHandler")]
     [CLSCompliant(false)]
@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Aud {
                 if (Config != null && Config.RuntimeState.DeviceCapabilities != null
                     && Config.RuntimeState.DeviceCapabilities.CanBeControlled)
                     return EarStates.BothEars;
-                return EarStates.InvalidEarState;
+                return EarStates.Undefined;
             }
         }
     }

@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.PediatricTest),
-        nameof(ResourceStrings.PediatricTestDescription))]
+        nameof(ResourceStrings.PediatricTestDescription), null, "")]
     [ToolboxBitmap(typeof(PediatricTest), "res.navigator-pediatric.png")]
     internal class PediatricTest : TestModalityBase {
 
@@ -38,8 +38,8 @@ namespace BriteMex.Plugin.Aud {
             get {
                 if (Config != null && Config.RuntimeState.DeviceCapabilities != null
                     && Config.RuntimeState.DeviceCapabilities.CanBeControlled)
-                    return EarStates.BothEars | EarStates.RightEarOnly | EarStates.LeftEarOnly;
-                return EarStates.InvalidEarState;
+                    return EarStates.BothEars | EarStates.RightOnly | EarStates.LeftOnly;
+                return EarStates.Undefined;
             }
         }
     }

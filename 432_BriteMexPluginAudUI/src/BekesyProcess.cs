@@ -34,7 +34,7 @@ namespace BriteMex.Plugin.Aud.UI
         {
             // With no view yet there is nothing to finish, but the answer is No rather than a
             // pass.
-            return View == null ? EndEditingResult.No : View.CanEndEditing();
+            return View == null ? EndEditingResult.Cancel : View.CanEndEditing();
         }
 
         protected internal override void CreateCommands()
@@ -202,7 +202,7 @@ namespace BriteMex.Plugin.Aud.UI
             base.Dispose(disposing);
         }
 
-        protected internal override void Audiometer_PatientResponse(object sender, PatientResponseEventArgs e)
+        protected internal override void Audiometer_PatientResponse(object sender, Data.PatientResponseEventArgs e)
         {
             base.Audiometer_PatientResponse(sender, e);
             audiometerPanelProcess.PatientResponse(Service.Configuration.RuntimeState.LeftResponseOn,

@@ -1,6 +1,6 @@
 using System;
 using System.Xml.Serialization;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Rem.DataTypes;
 using IxbeVel.MeasurementMetaData.Interface;
@@ -10,7 +10,6 @@ using BriteMex.LoudnessScaling.DataUtil;
 using BriteMex.Plugin;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
-using IxbeVel.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_2;
 
 namespace BriteMex.Plugin.Rem.Data.Configuration

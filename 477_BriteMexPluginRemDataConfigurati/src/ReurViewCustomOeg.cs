@@ -1,8 +1,9 @@
 using System.Xml.Serialization;
 
 using BriteMex.Modules.FftCurve.Interface;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
 
 using BriteMex.Utility;

@@ -3,8 +3,7 @@ using System.Xml.Serialization;
 
 using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
-using BriteMex.Plugin.Utility;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Rem.Data.Configuration

@@ -8,5 +8,11 @@ namespace BriteMex.Plugin.Rem.DataTypes
     {
         UndisturbedField,
         HeadSurface,
+        // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
+        HA_to_Ear,
+        MeasurementPoint,
+        // names the REM configuration (477) uses
+        Plus10,
+        TYMP_MEMBRANE,
     }
 }

@@ -905,7 +905,9 @@ namespace BriteMex.Plugin.Rem
       IgnoreAsymmetry,
       Ask,
       Sequential_LR,
-      Stop
+      Stop,
+      // names the REM configuration (477) uses
+      AskIfPreviouslyUsed,
     }
 
     public enum BinauralCheckStatus
@@ -963,7 +965,9 @@ namespace BriteMex.Plugin.Rem
     public enum DualGraphView
     {
       LeftRight,
-      RightLeft
+      RightLeft,
+      // names the REM configuration (477) uses
+      None,
     }
 
     public enum FeedbackActionRequest
@@ -984,7 +988,9 @@ namespace BriteMex.Plugin.Rem
       Off,
       Ask,
       Continue,
-      Stop
+      Stop,
+      // names the REM configuration (477) uses
+      PreferOff,
     }
 
     /// <summary>
@@ -994,7 +1000,12 @@ namespace BriteMex.Plugin.Rem
     public enum FittingMode
     {
       RealEar,
-      Coupler
+      Coupler,
+      [Browsable(false)] Default = RealEar, // the fitting mode a record entry gets unless told (479)
+      // names the REM configuration (477) uses
+      Automatic = 2,
+      None = 3,
+      FITTING_MODE_SUMMARY = 4,
     }
 
     public enum FrequencyWeighting
@@ -1056,7 +1067,9 @@ namespace BriteMex.Plugin.Rem
       Ucl,
       UclLess5,
       UclLess10,
-      UclLess15
+      UclLess15,
+      // names the REM configuration (477) uses
+      Accurate,
     }
 
     public enum MeasurementDevice
@@ -1169,7 +1182,8 @@ namespace BriteMex.Plugin.Rem
     {
       Not_Applicable,
       HeadSurface,
-      UndisturbedField
+      UndisturbedField,
+      [Browsable(false)] Unspecified = Not_Applicable // the REM storage's (479) default
     }
 
     /// <summary>
@@ -1192,7 +1206,13 @@ namespace BriteMex.Plugin.Rem
       Rear,
       FreeStyle,
       NoiseReduction,
-      Recd
+      Recd,
+      // the names the REM storage (479 Helpers.TM2Test) maps onto its test types
+      [Browsable(false)] Unaided = Reur,
+      [Browsable(false)] Occluded = Reor,
+      [Browsable(false)] Aided = Rear,
+      [Browsable(false)] HIFeatNR = NoiseReduction,
+      [Browsable(false)] RECD = Recd
     }
 
     /// <summary>
@@ -1215,7 +1235,12 @@ namespace BriteMex.Plugin.Rem
       Response,
       Gain,
       Reig,
-      Paa
+      Paa,
+      // names the REM configuration (477) uses
+      Default,
+      OverrideDelta,
+      SplSPL,
+      withChessboard,
     }
 
     /// <summary>
@@ -1241,7 +1266,11 @@ namespace BriteMex.Plugin.Rem
       dB_30_120,
       dB_40_130,
       dB_50_140,
-      dB_60_150
+      dB_60_150,
+      // names the REM configuration (477) uses
+      large,
+      medium,
+      zero,
     }
 
     public delegate void ViewEarSelectionChanged(TestModality testModality, EarStates newValue, EarStates oldValue);
