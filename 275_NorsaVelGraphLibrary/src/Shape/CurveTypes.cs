@@ -19,7 +19,12 @@ namespace NorsaVel.GraphLibrary.Shape
         UsedUgFirstDerivative = Smooth,
         Curve = Smooth,
         Spline = Smooth,
-        Cspline = Smooth
+        Cspline = Smooth,
+        // Members of the version the callers use (imm2).
+        Polyline = Normal,
+        Connect = Normal,
+        Straight = Normal,
+        Flat = Normal,
     }
 
     /// <summary>

@@ -219,7 +219,7 @@ namespace NorsaVel.GraphLibrary.Shape
         /// <param name="lineThickness">The line thickness.</param>
         /// <param name="symbolSize">Size of the symbol.</param>
         /// <param name="lineDashArray">The line dash array.</param>
-        public void SetFormatting(Brush lineColor, double lineThickness, double symbolSize, DoubleCollection lineDashArray = null)
+        public void SetFormatting(Brush lineColor, double lineThickness, double symbolSize = 0, DoubleCollection lineDashArray = null)
         {
             this.SymbolSize = symbolSize;
             this.LineBrush = lineColor;
