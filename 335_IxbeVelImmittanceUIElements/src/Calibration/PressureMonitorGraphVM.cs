@@ -1,4 +1,3 @@
-using IxbeVel.Immittance.Interface.Models.Calibration;
 using NorsaVel.GraphLibrary;
 using NorsaVel.GraphLibrary.GraphALaCarte;
 using NorsaVel.GraphLibrary.Layers.Series;

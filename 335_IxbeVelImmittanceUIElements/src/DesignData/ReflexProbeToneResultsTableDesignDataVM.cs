@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using IxbeVel.Immittance.UIElements.Reflex;
 
 namespace IxbeVel.Immittance.UIElements.DesignData
 {

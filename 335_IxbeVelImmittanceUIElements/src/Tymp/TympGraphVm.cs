@@ -106,7 +106,7 @@ namespace IxbeVel.Immittance.UIElements.Tymp
         }
 
         public void UpdateNormArea( IEnumerable<Point> normAreaPolyline,
-                                   IEnumerable<ISymbol> normMedianLine )
+                                   IEnumerable<ISymbol> normMedianLine = null )
         {
             // Capture visibility before the shapes are replaced, since the new shapes start with
             // default formatting and would otherwise lose the current show or hide state.

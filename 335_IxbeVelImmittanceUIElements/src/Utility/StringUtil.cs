@@ -6,7 +6,7 @@ namespace IxbeVel.Immittance.UIElements.Utility
       /// Returns the text before the first occurrence, e.g. ("12 ms", " ") gives "12". Null or
       /// empty input is returned as is.
       /// </summary>
-      internal static string GetPrefixOrFullString(string s, string weDontWantThis)
+      internal static string GetPrefixOrFullString(this string s, string weDontWantThis)
       {
          if (string.IsNullOrEmpty(s)) return s;
          int bad = s.IndexOf(weDontWantThis);
