@@ -491,14 +491,6 @@ namespace BriteMex.Plugin.Oae.Common.Types
         f4kHz,   //index4
         [EnumMember]
         Overall, //index5
-        /// <summary>
-        /// The bands by their centre frequency.
-        /// </summary>
-        Band1000 = f1kHz,
-        Band1500 = f1_5kHz,
-        Band2000 = f2kHz,
-        Band3000 = f3kHz,
-        Band4000 = f4kHz,
     }
     #endregion
 

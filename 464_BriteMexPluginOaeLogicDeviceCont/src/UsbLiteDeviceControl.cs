@@ -2710,20 +2710,20 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
 
                 if (averaging)
                 {
-                    this.UpdateFixedBandStatistics(liveTeSeOaeData, TeSeBand.Band1000, teResult.TeBand[0]);
-                    this.UpdateFixedBandStatistics(liveTeSeOaeData, TeSeBand.Band1500, teResult.TeBand[1]);
-                    this.UpdateFixedBandStatistics(liveTeSeOaeData, TeSeBand.Band2000, teResult.TeBand[2]);
-                    this.UpdateFixedBandStatistics(liveTeSeOaeData, TeSeBand.Band3000, teResult.TeBand[3]);
-                    this.UpdateFixedBandStatistics(liveTeSeOaeData, TeSeBand.Band4000, teResult.TeBand[4]);
+                    this.UpdateFixedBandStatistics(liveTeSeOaeData, TeSeBand.f1kHz, teResult.TeBand[0]);
+                    this.UpdateFixedBandStatistics(liveTeSeOaeData, TeSeBand.f1_5kHz, teResult.TeBand[1]);
+                    this.UpdateFixedBandStatistics(liveTeSeOaeData, TeSeBand.f2kHz, teResult.TeBand[2]);
+                    this.UpdateFixedBandStatistics(liveTeSeOaeData, TeSeBand.f3kHz, teResult.TeBand[3]);
+                    this.UpdateFixedBandStatistics(liveTeSeOaeData, TeSeBand.f4kHz, teResult.TeBand[4]);
                     UpdateFixedOverallStatistics(liveTeSeOaeData, teResult);
                 }
                 else
                 {
-                    this.UpdateBandStatistics(this.liveTeSeOaeData.Statistics[TeSeBand.Band1000], teResult.TeBand[0]);
-                    this.UpdateBandStatistics(this.liveTeSeOaeData.Statistics[TeSeBand.Band1500], teResult.TeBand[1]);
-                    this.UpdateBandStatistics(this.liveTeSeOaeData.Statistics[TeSeBand.Band2000], teResult.TeBand[2]);
-                    this.UpdateBandStatistics(this.liveTeSeOaeData.Statistics[TeSeBand.Band3000], teResult.TeBand[3]);
-                    this.UpdateBandStatistics(this.liveTeSeOaeData.Statistics[TeSeBand.Band4000], teResult.TeBand[4]);
+                    this.UpdateBandStatistics(this.liveTeSeOaeData.Statistics[TeSeBand.f1kHz], teResult.TeBand[0]);
+                    this.UpdateBandStatistics(this.liveTeSeOaeData.Statistics[TeSeBand.f1_5kHz], teResult.TeBand[1]);
+                    this.UpdateBandStatistics(this.liveTeSeOaeData.Statistics[TeSeBand.f2kHz], teResult.TeBand[2]);
+                    this.UpdateBandStatistics(this.liveTeSeOaeData.Statistics[TeSeBand.f3kHz], teResult.TeBand[3]);
+                    this.UpdateBandStatistics(this.liveTeSeOaeData.Statistics[TeSeBand.f4kHz], teResult.TeBand[4]);
                     this.liveTeSeOaeData.Statistics[TeSeBand.Overall].Correlation = teResult.CrossCorrelation;
                     this.liveTeSeOaeData.Statistics[TeSeBand.Overall].EmissionStrength = teResult.RespEnergy;
                     this.liveTeSeOaeData.Statistics[TeSeBand.Overall].SNRatio = teResult.RespEnergy - teResult.NoiseEnergy;
@@ -3044,19 +3044,19 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
             // Each band result is also stored in its statistics before being folded into the
             // overall result.
             AcceptanceCriteriaResult teAcceptanceCriteriaSpectres = AcceptanceCriteriaResult.NotEvaluated;
-            AcceptanceCriteriaResult singleResult = this.liveTeSeOaeData.Statistics[TeSeBand.Band1000].Accepted = this.EvaluateTeAcceptanceCriteriaBand(teMeasurementSetup.AcceptanceCriteria.Band1000, TeSeBand.Band1000);
+            AcceptanceCriteriaResult singleResult = this.liveTeSeOaeData.Statistics[TeSeBand.f1kHz].Accepted = this.EvaluateTeAcceptanceCriteriaBand(teMeasurementSetup.AcceptanceCriteria.Band1000, TeSeBand.f1kHz);
             teAcceptanceCriteriaSpectres = this.NewOverallResult(singleResult, teAcceptanceCriteriaSpectres);
 
-            singleResult = this.liveTeSeOaeData.Statistics[TeSeBand.Band1500].Accepted = this.EvaluateTeAcceptanceCriteriaBand(teMeasurementSetup.AcceptanceCriteria.Band1500, TeSeBand.Band1500);
+            singleResult = this.liveTeSeOaeData.Statistics[TeSeBand.f1_5kHz].Accepted = this.EvaluateTeAcceptanceCriteriaBand(teMeasurementSetup.AcceptanceCriteria.Band1500, TeSeBand.f1_5kHz);
             teAcceptanceCriteriaSpectres = this.NewOverallResult(singleResult, teAcceptanceCriteriaSpectres);
 
-            singleResult = this.liveTeSeOaeData.Statistics[TeSeBand.Band2000].Accepted = this.EvaluateTeAcceptanceCriteriaBand(teMeasurementSetup.AcceptanceCriteria.Band2000, TeSeBand.Band2000);
+            singleResult = this.liveTeSeOaeData.Statistics[TeSeBand.f2kHz].Accepted = this.EvaluateTeAcceptanceCriteriaBand(teMeasurementSetup.AcceptanceCriteria.Band2000, TeSeBand.f2kHz);
             teAcceptanceCriteriaSpectres = this.NewOverallResult(singleResult, teAcceptanceCriteriaSpectres);
 
-            singleResult = this.liveTeSeOaeData.Statistics[TeSeBand.Band3000].Accepted = this.EvaluateTeAcceptanceCriteriaBand(teMeasurementSetup.AcceptanceCriteria.Band3000, TeSeBand.Band3000);
+            singleResult = this.liveTeSeOaeData.Statistics[TeSeBand.f3kHz].Accepted = this.EvaluateTeAcceptanceCriteriaBand(teMeasurementSetup.AcceptanceCriteria.Band3000, TeSeBand.f3kHz);
             teAcceptanceCriteriaSpectres = this.NewOverallResult(singleResult, teAcceptanceCriteriaSpectres);
 
-            singleResult = this.liveTeSeOaeData.Statistics[TeSeBand.Band4000].Accepted = this.EvaluateTeAcceptanceCriteriaBand(teMeasurementSetup.AcceptanceCriteria.Band4000, TeSeBand.Band4000);
+            singleResult = this.liveTeSeOaeData.Statistics[TeSeBand.f4kHz].Accepted = this.EvaluateTeAcceptanceCriteriaBand(teMeasurementSetup.AcceptanceCriteria.Band4000, TeSeBand.f4kHz);
             teAcceptanceCriteriaSpectres = this.NewOverallResult(singleResult, teAcceptanceCriteriaSpectres);
 
             this.liveTeSeOaeData.Statistics[TeSeBand.Overall].Accepted = teAcceptanceCriteriaSpectres;
@@ -3290,7 +3290,7 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
                 {
                     TeSeBand teSeBand = (TeSeBand)value;
                     // Only the five bands are counted, and the overall entry is left out.
-                    if (teSeBand == TeSeBand.Band1000 || teSeBand == TeSeBand.Band1500 || teSeBand == TeSeBand.Band2000 || teSeBand == TeSeBand.Band3000 || teSeBand == TeSeBand.Band4000)
+                    if (teSeBand == TeSeBand.f1kHz || teSeBand == TeSeBand.f1_5kHz || teSeBand == TeSeBand.f2kHz || teSeBand == TeSeBand.f3kHz || teSeBand == TeSeBand.f4kHz)
                     {
                         var result = this.liveTeSeOaeData.Statistics[teSeBand].Accepted;
                         if (result == AcceptanceCriteriaResult.Passed)

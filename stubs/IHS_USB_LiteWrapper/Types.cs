@@ -218,9 +218,11 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
     /// </summary>
     public class DpResult
     {
-        public DpStatus DpStatus;
-        public int DpPointIndex;
-        public DpPoint[] DpPoints = CreatePoints();
+        public DpStatus DpStatus { get; set; }
+
+        public int DpPointIndex { get; set; }
+
+        public DpPoint[] DpPoints { get; set; } = CreatePoints();
 
         private static DpPoint[] CreatePoints()
         {

@@ -1,0 +1,103 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Xml.Serialization;
+using BriteMex.Plugin.Oae.Common.OaeConfiguration;
+using BriteMex.Plugin.Oae.Common.Types;
+using BriteMex.Plugin.Oae.Logic.Configuration;
+using BriteMex.Plugin.Oae.Logic.DeviceControl;
+using BriteMex.Utility;
+using NUnit.Framework;
+
+namespace OaeHit.Tests
+{
+    /// <summary>
+    /// The OAE plug-in's device control (464) on its simulated USB-Lite device, which runs when
+    /// OaeTestDevice.xml lies in the install folder, and its configuration (460, 103).
+    /// </summary>
+    [TestFixture]
+    public class OaeTests
+    {
+        private string testDeviceFile;
+
+        [SetUp]
+        public void WriteTestDeviceFile()
+        {
+            testDeviceFile = Path.Combine(InstalledInfo.BaseDirectory, "OaeTestDevice.xml");
+            var config = new TestDeviceConfig { DpGramPointMeasureTime = 20, CalibrationDate = new DateTime(2020, 5, 4) };
+            using (var stream = File.Create(testDeviceFile))
+                new XmlSerializer(typeof(TestDeviceConfig)).Serialize(stream, config);
+        }
+
+        [TearDown]
+        public void RemoveTestDeviceFile()
+        {
+            File.Delete(testDeviceFile);
+        }
+
+        /// <summary>
+        /// Job: a DP-gram on the simulated device; it connects, measures one point per third of an
+        /// octave over 1 to 4 kHz, and each point carries the stimulus frequencies and a measured
+        /// 2F1-F2 product.
+        /// </summary>
+        [Test]
+        public void DpGramOnTheTestDeviceMeasuresEachPointAndEnds()
+        {
+            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
+            {
+                var ended = new ManualResetEvent(false);
+                device.MeasurementEnded += (s, e) => ended.Set();
+                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
+                Assert.AreEqual(new DateTime(2020, 5, 4), device.GetDeviceInfo().CalibrationDate);
+
+                var setup = new DpGramMeasurementSetup
+                {
+                    F2F1Ratio = 1.22, Blocks = 1, SweepsPerBlock = 4, Sweeps = 4,
+                    L1 = 65, L2 = 55, LowerFrequency = 1000, UpperFrequency = 4000,
+                    PointsPerOctave = PointsPerOctave.Fr_3, SweepDirection = SweepDirection.LowToHigh,
+                    AbsoluteDpAmplitude = -99, SNRatio = -99, SNRatioStdDev = -99,
+                    PercentPassedAllFrequencies = -99, PercentPassedEachOctave = -99,
+                };
+                Assert.AreEqual(0, device.StartDpGramMeasurement(setup, false));
+                Assert.IsTrue(ended.WaitOne(60000), "measurement did not end");
+
+                DpCurve curve = device.GetDpCurve();
+                Assert.AreEqual(7, curve.DpPoints.Count());
+                foreach (var point in curve.DpPoints)
+                {
+                    Assert.AreEqual(1.22, point.F2 / point.F1, 0.01);
+                    Assert.AreNotEqual(0.0, point[DpType.Dp1].Freq);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Job: the OAE configuration as the options dialog builds it; a new configuration holds the
+        /// six DP-gram buttons with the options' defaults (65/55 dB, 65 % per octave).
+        /// </summary>
+        [Test]
+        public void NewConfigurationHoldsTheDefaultDpGramButtons()
+        {
+            var configuration = new OaeConfiguration(null, null, null);
+            DpOaeButtonCollection buttons = configuration.DpOaeMeasurementOptions.DpOaeButtonCollection;
+            Assert.AreEqual(6, buttons.Count);
+            DpOaeButtonConfig first = buttons[0];
+            Assert.AreEqual(65, first.L1);
+            Assert.AreEqual(55, first.L2);
+            Assert.AreEqual(65, first.AcceptanceCriteriaOverall.PercentPassedEachOctave);
+        }
+
+        private static bool WaitFor(Func<bool> condition, int milliseconds)
+        {
+            var until = DateTime.Now.AddMilliseconds(milliseconds);
+            while (!condition())
+            {
+                if (DateTime.Now > until)
+                    return false;
+                Thread.Sleep(50);
+            }
+            return true;
+        }
+    }
+}
