@@ -5,7 +5,6 @@ using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
-using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors.Extension;
 using Jalvetro.Tools.CustomTool.Interface;
 
 namespace IxbeVel.Oae.SePresentation.ReportElementDefinition

@@ -157,7 +157,7 @@ namespace IxbeVel.Oae.SePresentation.ReportElementDefinition.SeOaeGraph
                               .SetBooleanSetting("Curve4Visibility", true)
                               .SetBooleanSetting("Curve5Visibility", true)
                               .SetBooleanSetting("Curve6Visibility", true)
-                              .SetStringSetting("GraphType", GraphType.Series.ToString())
+                              .SetStringSetting("GraphType", GraphType.SOAE.ToString())
                               .SetTranslatableSetting("TeOaeGraphXAxisCaption", Lang.DefaultXAxisCaption())
                               .SetDoubleSetting("SOaeCriteria", 10d);
 

@@ -9,7 +9,6 @@ using IxbeVel.Oae.SePresentation.ViewModel.SeTable;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
-using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors.Extension;
 using Jalvetro.Tools.CustomTool.Interface;
 
 namespace IxbeVel.Oae.SePresentation.ReportElementDefinition.SeTable

@@ -112,7 +112,7 @@ namespace IxbeVel.Oae.SePresentation.ViewModel.SeTable {
       // Visibility events from the live configuration are ignored while the template settings are
       // in use.
       if (UseWyswygSetting == false) { return; }
-      if (SeTableViewMode == OaeViewMode.OaeLeftView) {
+      if (SeTableViewMode == OaeViewMode.Left) {
         _curveVisibility = _configurationModel.SeConfiguration.CurveVisibilityLeft;
       }
       else {
@@ -194,12 +194,12 @@ namespace IxbeVel.Oae.SePresentation.ViewModel.SeTable {
       ICollection<IMultipageReportElement> seItems = null;
 
       switch (SeTableViewMode) {
-      case OaeViewMode.OaeLeftView:
+      case OaeViewMode.Left:
         if (_currentSeOaeLeftController.CurrentTeSeData != null) {
           seItems = GetSeTableItemsFromTest(_currentSeOaeLeftController.CurrentTeSeData.Tests);
         }
         break;
-      case OaeViewMode.OaeRightView:
+      case OaeViewMode.Right:
         if (_currentSeOaeRightController.CurrentTeSeData != null) {
           seItems = GetSeTableItemsFromTest(_currentSeOaeRightController.CurrentTeSeData.Tests);
         }
@@ -361,7 +361,7 @@ namespace IxbeVel.Oae.SePresentation.ViewModel.SeTable {
     private void ParseSettings() {
       string tableMode = _settings.GetStringSetting("SeTableViewMode");
       // A missing or unparsable "SeTableViewMode" setting falls back to the left-ear view.
-      SeTableViewMode = Enum.TryParse<OaeViewMode>(tableMode, out var mode) ? mode : OaeViewMode.OaeLeftView;
+      SeTableViewMode = Enum.TryParse<OaeViewMode>(tableMode, out var mode) ? mode : OaeViewMode.Left;
       SeTableHeader = GetTableHeader();
 
       // Child pages keep their own header copy, so it is pushed to them here when the view mode
@@ -414,7 +414,7 @@ namespace IxbeVel.Oae.SePresentation.ViewModel.SeTable {
         { SeCurve.Curve5, GetBrushFromWysywygConfiguration(SeCurve.Curve5) },
         { SeCurve.Curve6, GetBrushFromWysywygConfiguration(SeCurve.Curve6) },
       };
-      _curveVisibility = SeTableViewMode == OaeViewMode.OaeLeftView
+      _curveVisibility = SeTableViewMode == OaeViewMode.Left
                            ? _configurationModel.SeConfiguration.CurveVisibilityLeft
                            : _configurationModel.SeConfiguration.CurveVisibilityRight;
       _seOaeCriteria = _configurationModel.SeConfiguration.SeOaeCriteria;
@@ -462,9 +462,9 @@ namespace IxbeVel.Oae.SePresentation.ViewModel.SeTable {
 
     private string GetTableHeader() {
       switch (SeTableViewMode) {
-      case OaeViewMode.OaeLeftView:
+      case OaeViewMode.Left:
         return Lang.SeDataHeaderLeft();
-      case OaeViewMode.OaeRightView:
+      case OaeViewMode.Right:
         return Lang.SeDataHeaderRight();
       }
       return Lang.SeDataHeaderLeft();
