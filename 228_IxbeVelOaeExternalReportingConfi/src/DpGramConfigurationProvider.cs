@@ -17,7 +17,7 @@ using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Utility;
 using ConfigurationId = BriteMex.Plugin.Oae.Common.Types.ConfigurationId;
 using DpCurve = IxbeVel.Oae.DpGramConfigurationModel.Interface.DpCurve;
-using DpCurveVisibility = IxbeVel.Oae.DpGramConfigurationModel.Interface.DpCurveVisibility;
+using DpCurveVisibility = IxbeVel.Oae.ExternalReportingConfigurationProvider.DpCurveVisibility;
 using DpPlotPosition = IxbeVel.Oae.DpGramConfigurationModel.Interface.DpPlotPosition;
 using DpType = BriteMex.Plugin.Oae.Common.Types.DpType;
 using DpSymbolPresentation = BriteMex.Plugin.Oae.Common.Types.DpSymbolPresentation;

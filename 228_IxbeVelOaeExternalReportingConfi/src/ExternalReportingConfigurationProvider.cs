@@ -23,6 +23,11 @@ namespace IxbeVel.Oae.ExternalReportingConfigurationProvider
     using BriteMex.Plugin.Oae.Common.Types;
     using BriteMex.Utility;
     using gPlugin = BriteMex.Plugin;
+    using DpCurve = IxbeVel.Oae.DpGramConfigurationModel.Interface.DpCurve;
+    using DisplayDp = IxbeVel.Oae.DpIoConfigurationModel.Interface.DisplayDp;
+    using NormativeData = BriteMex.Plugin.Oae.Common.Types.NormativeData;
+    using NormArea = BriteMex.Plugin.Oae.Common.Types.NormArea;
+    using FrequencyPoint = BriteMex.Plugin.Oae.Common.Types.FrequencyPoint;
 
     public class DpCurveVisibility : Dictionary<DpCurve, bool>, IDpCurveVisibility
     {

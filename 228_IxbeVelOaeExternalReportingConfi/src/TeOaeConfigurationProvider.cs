@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Media;
 using Jalvetro.Framework.DI.Interface.Register;
-using IxbeVel.Oae.Interface.Command;
 using IxbeVel.Oae.TeConfigurationModel.Interface;
 using IxbeVel.Oae.TeConfigurationModel.Interface.Commands;
 using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
