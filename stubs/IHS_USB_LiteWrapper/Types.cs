@@ -359,7 +359,13 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
     {
         public double StartFreq;
         public double EndFreq;
-        public double CenterFrequency;
+
+        /// <summary>The middle of the band (1000 Hz for 750 to 1250 Hz).</summary>
+        public double CenterFrequency
+        {
+            get { return (StartFreq + EndFreq) / 2; }
+        }
+
         public double RespLevel;
         public double RespSNR;
         public double RespCC;

@@ -73,6 +73,38 @@ namespace OaeHit.Tests
         }
 
         /// <summary>
+        /// Job: a TE (transient-evoked OAE) test on the simulated device, refreshed at the
+        /// configuration's default rate (2 per second); it counts the accepted sweeps up to the
+        /// setup's number, reports the five bands from 1 to 4 kHz and ends Completed.
+        /// </summary>
+        [Test]
+        public void TeOnTheTestDeviceAveragesTheSweepsAndReportsTheBands()
+        {
+            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
+            {
+                var ended = new ManualResetEvent(false);
+                MeasurementStatus? status = null;
+                device.MeasurementEnded += (s, e) => { status = e.Value; ended.Set(); };
+                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
+
+                var setup = new TeMeasurementSetup
+                {
+                    NoOfAcceptedSweeps = 40, StimulusLevel = 80, SweepRate = 20.0, StimulusDuration = 80,
+                    ArtifactRejectLevel = 40.0, NonLinearStimulus = true,
+                    MeasurementRefreshRate = new OaeMeasurementOptions().MeasurementRefreshRate,
+                };
+                Assert.AreEqual(0, device.StartTeMeasurement(setup, false));
+                Assert.IsTrue(ended.WaitOne(30000), "measurement did not end");
+
+                TeSeOaeData data = device.GetTeSeData();
+                Assert.AreEqual(MeasurementStatus.Completed, status);
+                Assert.AreEqual(40, data.AcceptedSweeps);
+                Assert.AreEqual(1000, data.Statistics[TeSeBand.f1kHz].Frequency, 100);
+                Assert.AreEqual(4000, data.Statistics[TeSeBand.f4kHz].Frequency, 400);
+            }
+        }
+
+        /// <summary>
         /// Job: the OAE configuration as the options dialog builds it; a new configuration holds the
         /// six DP-gram buttons with the options' defaults (65/55 dB, 65 % per octave).
         /// </summary>
