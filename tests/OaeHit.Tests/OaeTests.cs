@@ -105,6 +105,36 @@ namespace OaeHit.Tests
         }
 
         /// <summary>
+        /// Job: an SE (spontaneous OAE) test on the simulated device; it ends Completed and is
+        /// reported as SOAE data.
+        /// </summary>
+        [Test]
+        public void SeOnTheTestDeviceEndsAsSoaeData()
+        {
+            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
+            {
+                var ended = new ManualResetEvent(false);
+                MeasurementStatus? status = null;
+                OaeDataType? dataType = null;
+                device.MeasurementEnded += (s, e) => { status = e.Value; dataType = e.Value1; ended.Set(); };
+                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
+
+                var setup = new SeMeasurementSetup
+                {
+                    NoOfAcceptedSweeps = 40, StimulusLevel = 80, SweepRate = 20.0, StimulusDuration = 80,
+                    ArtifactRejectLevel = 40.0, MeasurementMode = SpontaneousMeasurementMode.Async,
+                    MeasurementRefreshRate = new OaeMeasurementOptions().MeasurementRefreshRate,
+                };
+                Assert.AreEqual(0, device.StartSeMeasurement(setup, false));
+                Assert.IsTrue(ended.WaitOne(30000), "measurement did not end");
+
+                Assert.AreEqual(MeasurementStatus.Completed, status);
+                Assert.AreEqual(OaeDataType.SOAE, dataType);
+                Assert.AreEqual(40, device.GetTeSeData().AcceptedSweeps);
+            }
+        }
+
+        /// <summary>
         /// Job: the OAE configuration as the options dialog builds it; a new configuration holds the
         /// six DP-gram buttons with the options' defaults (65/55 dB, 65 % per octave).
         /// </summary>
