@@ -73,6 +73,34 @@ namespace OaeHit.Tests
         }
 
         /// <summary>
+        /// Job: a DP-I/O test on the simulated device; at one F2 it steps the levels upward
+        /// (L1 40..70, L2 30..60 in 10 dB steps), one point per level pair.
+        /// </summary>
+        [Test]
+        public void DpIoOnTheTestDeviceMeasuresOnePointPerLevelPair()
+        {
+            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
+            {
+                var ended = new ManualResetEvent(false);
+                device.MeasurementEnded += (s, e) => ended.Set();
+                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
+
+                var setup = new DpIoMeasurementSetup
+                {
+                    F2F1Ratio = 1.22, Blocks = 1, SweepsPerBlock = 4, Sweeps = 4, TestFrequency = 2000,
+                    L1Minimum = 40, L1Maximum = 70, L1Step = 10, L2Minimum = 30, L2Maximum = 60, L2Step = 10,
+                    SweepDirection = SweepDirection.LowToHigh, AbsoluteDpAmplitude = -99, SNRatio = -99, SNRatioStdDev = -99,
+                };
+                Assert.AreEqual(0, device.StartDpIoMeasurement(setup, false));
+                Assert.IsTrue(ended.WaitOne(60000), "measurement did not end");
+
+                var points = device.GetDpCurve().DpPoints;
+                Assert.AreEqual(4, points.Count);
+                Assert.AreEqual(2000, points[0].F2, 1);
+            }
+        }
+
+        /// <summary>
         /// Job: a TE (transient-evoked OAE) test on the simulated device, refreshed at the
         /// configuration's default rate (2 per second); it counts the accepted sweeps up to the
         /// setup's number, reports the five bands from 1 to 4 kHz and ends Completed.
