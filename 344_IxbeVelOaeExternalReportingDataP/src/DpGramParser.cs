@@ -4,6 +4,7 @@ using IxbeVel.Oae.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using BriteMex.Plugin.Oae.Common.Types;
 using PointsPerOctave = IxbeVel.Oae.DpModel.Interface.PointsPerOctave;
+using DpMeasurementSetup = BriteMex.Plugin.Oae.Common.Types.DpMeasurementSetup;
 
 namespace IxbeVel.Oae.ExternalReportingDataProvider
 {

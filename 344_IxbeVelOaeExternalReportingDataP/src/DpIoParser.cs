@@ -3,6 +3,7 @@ using IxbeVel.Oae.DpModel.Interface.DpIo;
 using IxbeVel.Oae.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using BriteMex.Plugin.Oae.Common.Types;
+using DpMeasurementSetup = BriteMex.Plugin.Oae.Common.Types.DpMeasurementSetup;
 
 namespace IxbeVel.Oae.ExternalReportingDataProvider
 {

@@ -12,6 +12,9 @@ using DpSubPoint = IxbeVel.Oae.DpModel.Interface.DpSubPoint;
 using FrequencySpectrum = IxbeVel.Oae.DpModel.Interface.FrequencySpectrum;
 using MeasurementResult = IxbeVel.Oae.Interface.MeasurementResult;
 using SweepDirection = IxbeVel.Oae.DpModel.Interface.SweepDirection;
+using DpMeasurementSetup = BriteMex.Plugin.Oae.Common.Types.DpMeasurementSetup;
+using MeatalResponse = BriteMex.Plugin.Oae.Common.Types.MeatalResponse;
+using DpType = IxbeVel.Oae.DpModel.Interface.DpType;
 
 namespace IxbeVel.Oae.ExternalReportingDataProvider
 {

@@ -4,6 +4,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using BriteMex.Plugin.Oae.Common.Types;
 using System;
 using System.Collections.Generic;
+using MeatalResponse = BriteMex.Plugin.Oae.Common.Types.MeatalResponse;
 
 namespace IxbeVel.Oae.ExternalReportingDataProvider
 {

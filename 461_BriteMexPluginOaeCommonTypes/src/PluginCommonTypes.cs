@@ -730,10 +730,12 @@ namespace BriteMex.Plugin.Oae.Common.Types
         [EnumMember]
         MeatalContamination,
         /// <summary>
-        /// The names the USB-Lite device control uses; NoResponse is a sweep with no emission at all.
+        /// The names the USB-Lite device control uses: Fail is a sweep that can no longer pass its
+        /// acceptance criteria (the external reporting keeps it apart from Refer), NoResponse a
+        /// sweep with no emission at all.
         /// </summary>
-        Fail = Refer,
         ProbefitError = ProbeFitBad,
+        Fail,
         NoResponse,
     }
 
