@@ -491,14 +491,6 @@ namespace BriteMex.Plugin.Oae.Common.Types
         f4kHz,   //index4
         [EnumMember]
         Overall, //index5
-        /// <summary>
-        /// The bands by their centre frequency.
-        /// </summary>
-        Band1000 = f1kHz,
-        Band1500 = f1_5kHz,
-        Band2000 = f2kHz,
-        Band3000 = f3kHz,
-        Band4000 = f4kHz,
     }
     #endregion
 
@@ -738,10 +730,12 @@ namespace BriteMex.Plugin.Oae.Common.Types
         [EnumMember]
         MeatalContamination,
         /// <summary>
-        /// The names the USB-Lite device control uses; NoResponse is a sweep with no emission at all.
+        /// The names the USB-Lite device control uses: Fail is a sweep that can no longer pass its
+        /// acceptance criteria (the external reporting keeps it apart from Refer), NoResponse a
+        /// sweep with no emission at all.
         /// </summary>
-        Fail = Refer,
         ProbefitError = ProbeFitBad,
+        Fail,
         NoResponse,
     }
 

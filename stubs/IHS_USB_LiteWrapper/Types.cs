@@ -218,9 +218,11 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
     /// </summary>
     public class DpResult
     {
-        public DpStatus DpStatus;
-        public int DpPointIndex;
-        public DpPoint[] DpPoints = CreatePoints();
+        public DpStatus DpStatus { get; set; }
+
+        public int DpPointIndex { get; set; }
+
+        public DpPoint[] DpPoints { get; set; } = CreatePoints();
 
         private static DpPoint[] CreatePoints()
         {
@@ -357,7 +359,13 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
     {
         public double StartFreq;
         public double EndFreq;
-        public double CenterFrequency;
+
+        /// <summary>The middle of the band (1000 Hz for 750 to 1250 Hz).</summary>
+        public double CenterFrequency
+        {
+            get { return (StartFreq + EndFreq) / 2; }
+        }
+
         public double RespLevel;
         public double RespSNR;
         public double RespCC;

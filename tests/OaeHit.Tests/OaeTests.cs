@@ -1,0 +1,193 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Xml.Serialization;
+using BriteMex.Plugin.Oae.Common.OaeConfiguration;
+using BriteMex.Plugin.Oae.Common.Types;
+using BriteMex.Plugin.Oae.Logic.Configuration;
+using BriteMex.Plugin.Oae.Logic.DeviceControl;
+using BriteMex.Utility;
+using NUnit.Framework;
+
+namespace OaeHit.Tests
+{
+    /// <summary>
+    /// The OAE plug-in's device control (464) on its simulated USB-Lite device, which runs when
+    /// OaeTestDevice.xml lies in the install folder, and its configuration (460, 103).
+    /// </summary>
+    [TestFixture]
+    public class OaeTests
+    {
+        private string testDeviceFile;
+
+        [SetUp]
+        public void WriteTestDeviceFile()
+        {
+            testDeviceFile = Path.Combine(InstalledInfo.BaseDirectory, "OaeTestDevice.xml");
+            var config = new TestDeviceConfig { DpGramPointMeasureTime = 20, CalibrationDate = new DateTime(2020, 5, 4) };
+            using (var stream = File.Create(testDeviceFile))
+                new XmlSerializer(typeof(TestDeviceConfig)).Serialize(stream, config);
+        }
+
+        [TearDown]
+        public void RemoveTestDeviceFile()
+        {
+            File.Delete(testDeviceFile);
+        }
+
+        /// <summary>
+        /// Job: a DP-gram on the simulated device; it connects, measures one point per third of an
+        /// octave over 1 to 4 kHz, and each point carries the stimulus frequencies and a measured
+        /// 2F1-F2 product.
+        /// </summary>
+        [Test]
+        public void DpGramOnTheTestDeviceMeasuresEachPointAndEnds()
+        {
+            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
+            {
+                var ended = new ManualResetEvent(false);
+                device.MeasurementEnded += (s, e) => ended.Set();
+                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
+                Assert.AreEqual(new DateTime(2020, 5, 4), device.GetDeviceInfo().CalibrationDate);
+
+                var setup = new DpGramMeasurementSetup
+                {
+                    F2F1Ratio = 1.22, Blocks = 1, SweepsPerBlock = 4, Sweeps = 4,
+                    L1 = 65, L2 = 55, LowerFrequency = 1000, UpperFrequency = 4000,
+                    PointsPerOctave = PointsPerOctave.Fr_3, SweepDirection = SweepDirection.LowToHigh,
+                    AbsoluteDpAmplitude = -99, SNRatio = -99, SNRatioStdDev = -99,
+                    PercentPassedAllFrequencies = -99, PercentPassedEachOctave = -99,
+                };
+                Assert.AreEqual(0, device.StartDpGramMeasurement(setup, false));
+                Assert.IsTrue(ended.WaitOne(60000), "measurement did not end");
+
+                DpCurve curve = device.GetDpCurve();
+                Assert.AreEqual(7, curve.DpPoints.Count());
+                foreach (var point in curve.DpPoints)
+                {
+                    Assert.AreEqual(1.22, point.F2 / point.F1, 0.01);
+                    Assert.AreNotEqual(0.0, point[DpType.Dp1].Freq);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Job: a DP-I/O test on the simulated device; at one F2 it steps the levels upward
+        /// (L1 40..70, L2 30..60 in 10 dB steps), one point per level pair.
+        /// </summary>
+        [Test]
+        public void DpIoOnTheTestDeviceMeasuresOnePointPerLevelPair()
+        {
+            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
+            {
+                var ended = new ManualResetEvent(false);
+                device.MeasurementEnded += (s, e) => ended.Set();
+                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
+
+                var setup = new DpIoMeasurementSetup
+                {
+                    F2F1Ratio = 1.22, Blocks = 1, SweepsPerBlock = 4, Sweeps = 4, TestFrequency = 2000,
+                    L1Minimum = 40, L1Maximum = 70, L1Step = 10, L2Minimum = 30, L2Maximum = 60, L2Step = 10,
+                    SweepDirection = SweepDirection.LowToHigh, AbsoluteDpAmplitude = -99, SNRatio = -99, SNRatioStdDev = -99,
+                };
+                Assert.AreEqual(0, device.StartDpIoMeasurement(setup, false));
+                Assert.IsTrue(ended.WaitOne(60000), "measurement did not end");
+
+                var points = device.GetDpCurve().DpPoints;
+                Assert.AreEqual(4, points.Count);
+                Assert.AreEqual(2000, points[0].F2, 1);
+            }
+        }
+
+        /// <summary>
+        /// Job: a TE (transient-evoked OAE) test on the simulated device, refreshed at the
+        /// configuration's default rate (2 per second); it counts the accepted sweeps up to the
+        /// setup's number, reports the five bands from 1 to 4 kHz and ends Completed.
+        /// </summary>
+        [Test]
+        public void TeOnTheTestDeviceAveragesTheSweepsAndReportsTheBands()
+        {
+            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
+            {
+                var ended = new ManualResetEvent(false);
+                MeasurementStatus? status = null;
+                device.MeasurementEnded += (s, e) => { status = e.Value; ended.Set(); };
+                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
+
+                var setup = new TeMeasurementSetup
+                {
+                    NoOfAcceptedSweeps = 40, StimulusLevel = 80, SweepRate = 20.0, StimulusDuration = 80,
+                    ArtifactRejectLevel = 40.0, NonLinearStimulus = true,
+                    MeasurementRefreshRate = new OaeMeasurementOptions().MeasurementRefreshRate,
+                };
+                Assert.AreEqual(0, device.StartTeMeasurement(setup, false));
+                Assert.IsTrue(ended.WaitOne(30000), "measurement did not end");
+
+                TeSeOaeData data = device.GetTeSeData();
+                Assert.AreEqual(MeasurementStatus.Completed, status);
+                Assert.AreEqual(40, data.AcceptedSweeps);
+                Assert.AreEqual(1000, data.Statistics[TeSeBand.f1kHz].Frequency, 100);
+                Assert.AreEqual(4000, data.Statistics[TeSeBand.f4kHz].Frequency, 400);
+            }
+        }
+
+        /// <summary>
+        /// Job: an SE (spontaneous OAE) test on the simulated device; it ends Completed and is
+        /// reported as SOAE data.
+        /// </summary>
+        [Test]
+        public void SeOnTheTestDeviceEndsAsSoaeData()
+        {
+            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
+            {
+                var ended = new ManualResetEvent(false);
+                MeasurementStatus? status = null;
+                OaeDataType? dataType = null;
+                device.MeasurementEnded += (s, e) => { status = e.Value; dataType = e.Value1; ended.Set(); };
+                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
+
+                var setup = new SeMeasurementSetup
+                {
+                    NoOfAcceptedSweeps = 40, StimulusLevel = 80, SweepRate = 20.0, StimulusDuration = 80,
+                    ArtifactRejectLevel = 40.0, MeasurementMode = SpontaneousMeasurementMode.Async,
+                    MeasurementRefreshRate = new OaeMeasurementOptions().MeasurementRefreshRate,
+                };
+                Assert.AreEqual(0, device.StartSeMeasurement(setup, false));
+                Assert.IsTrue(ended.WaitOne(30000), "measurement did not end");
+
+                Assert.AreEqual(MeasurementStatus.Completed, status);
+                Assert.AreEqual(OaeDataType.SOAE, dataType);
+                Assert.AreEqual(40, device.GetTeSeData().AcceptedSweeps);
+            }
+        }
+
+        /// <summary>
+        /// Job: the OAE configuration as the options dialog builds it; a new configuration holds the
+        /// six DP-gram buttons with the options' defaults (65/55 dB, 65 % per octave).
+        /// </summary>
+        [Test]
+        public void NewConfigurationHoldsTheDefaultDpGramButtons()
+        {
+            var configuration = new OaeConfiguration(null, null, null);
+            DpOaeButtonCollection buttons = configuration.DpOaeMeasurementOptions.DpOaeButtonCollection;
+            Assert.AreEqual(6, buttons.Count);
+            DpOaeButtonConfig first = buttons[0];
+            Assert.AreEqual(65, first.L1);
+            Assert.AreEqual(55, first.L2);
+            Assert.AreEqual(65, first.AcceptanceCriteriaOverall.PercentPassedEachOctave);
+        }
+
+        private static bool WaitFor(Func<bool> condition, int milliseconds)
+        {
+            var until = DateTime.Now.AddMilliseconds(milliseconds);
+            while (!condition())
+            {
+                if (DateTime.Now > until)
+                    return false;
+                Thread.Sleep(50);
+            }
+            return true;
+        }
+    }
+}
