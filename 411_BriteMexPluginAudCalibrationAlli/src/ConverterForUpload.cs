@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal;
-using BriteMex.Plugin.Aud.Types;
-using BriteMex.Plugin.Aud.Types.Services;
 using NorsaVel.NumLib;
+using Interpolation = NorsaVel.NumLib.Interpolation;
 
 namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer
 {
+    // the calibration data's signal, not the plug-in's
+    using Signal = BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal.Signal;
+
     /// <summary>
     /// Converts one transducer's measured sensitivity, in dB re 1 V, into the maximum output level
     /// for a given audiometer model.

@@ -1,10 +1,11 @@
 using System;
 using BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal;
-using BriteMex.Plugin.Aud.Types;
-using BriteMex.Plugin.Aud.Types.Services;
 
 namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer
 {
+    // the calibration data's signal, not the plug-in's
+    using Signal = BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal.Signal;
+
     /// <summary>
     /// The two directions are exact inverses: MaxSPL = SPLre1V - 1 + tableVoltage. For example, 90
     /// with a voltage of 13.12 gives 102.12, and converting 102.12 back gives 90.

@@ -6,6 +6,9 @@ using BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal;
 
 namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer
 {
+    // the calibration data's signal, not the plug-in's
+    using Signal = BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal.Signal;
+
     /// <summary>
     /// Static tables of maximum output voltage in dB re 1 V, per signal and transducer, read by the
     /// upload conversion.

@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using NorsaVel.NumLib;
+using Interpolation = NorsaVel.NumLib.Interpolation;
 using BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal;
 
 namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer
 {
+    // the calibration data's signal, not the plug-in's
+    using Signal = BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal.Signal;
+
     /// <summary>
     /// For Cyrotia Aurical.
     /// </summary>

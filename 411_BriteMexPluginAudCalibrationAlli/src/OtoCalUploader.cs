@@ -10,10 +10,12 @@ using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.Services;
 
 namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer
 {
+    // the calibration data's signal, not the plug-in's
+    using Signal = BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal.Signal;
+
     /// <summary>
     /// Uploads one calibration set to an Alligator device and checks sockets and couplers
     /// beforehand; one instance serves one upload.

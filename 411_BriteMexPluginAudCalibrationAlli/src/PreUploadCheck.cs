@@ -1,4 +1,4 @@
-using BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.GarnotiaCal;
+using BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal;
 
 namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer {
   /// <summary>

@@ -7,6 +7,8 @@ namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer {
     Progress,
     Finished,
     Reinit,
-    Error
+    Error,
+    // names of the other version the uploader reports with: reconnected after the upload, or not
+    Ok = Finished, Fail = Error
   }
 }

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
-using BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.GarnotiaCal;
+using BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal;
 
 namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer {
+  // the calibration data's signal, not the plug-in's
+  using Signal = BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal.Signal;
+
   public static class Utility {
     public static readonly int[] Frequencies = new int[] { 125, 160, 200, 250, 315, 400, 500, 630, 750, 800, 1000, 1125, 1250, 1500, 1600, 1800, 2000, 2250, 2500, 2800, 3000, 3150, 3350, 3600, 4000, 4250, 4500, 4750, 5000, 5300, 5600, 6000, 6300, 6600, 7000, 7200, 7600, 8000, 8500, 9000, 9500, 10000, 10500, 11000, 11200, 11500, 12000, 12500, 13000, 13500, 14000, 14500, 15000, 15500, 16000, 16500, 17000, 17500, 18000, 18500, 19000, 19500, 20000 };
     public static readonly int[] StdFrequencies = new int[] { 125, 250, 500, 750, 1000, 1500, 2000, 3000, 4000, 6000, 8000, 9000, 10000, 11200, 12500, 14000, 16000, 18000, 20000 };

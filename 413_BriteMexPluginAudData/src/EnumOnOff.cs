@@ -7,6 +7,8 @@ namespace BriteMex.Plugin.Aud.Data
         ExitCalibration         = 0,
         EnterCalibration        = 1,
         WriteNewPassword        = 2,
+        // aud-logic: names the Alligator uploader (411) uses
+        AC237CalibModeOn = EnterCalibration, AC237CalibModeOff = ExitCalibration,
     }
    
     public enum ChannelRouteId

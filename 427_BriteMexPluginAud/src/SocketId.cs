@@ -54,5 +54,7 @@ namespace BriteMex.Plugin.Aud
         Undefined = 0,
         eCalibratedLineOutput = 16,
         eFieldCalibratedSpeakerPhones = 17,
+        // aud-logic: socket numbers the Alligator uploader (411) uses
+        P1 = ACHFPhoneLeft, P2 = ACLFPhoneLeft, P3 = ACInsertLeft, P4 = ACHFPhoneRight, P5 = ACLFPhoneRight, P6 = ACInsertRight, P7 = BCMastoid, P8 = BCForehead,
     };
 }

@@ -1161,7 +1161,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		B71BC = tt_B71,
 		B72BC = tt_B72,
 		Custom = tt_User1,
-	}
+        // aud-logic: names the Alligator uploader (411) uses
+        EAR_TDH39 = tt_TDH39, EAR_TDH49 = tt_TDH49, EAR_DT48 = tt_DT48, EAR_HDA200 = tt_HDA200, INSERT_ER3A = tt_EARTONE3A, EAR_ETY_IEC711 = tt_InsertsER2, BONE_B71 = tt_B71,
+        BONE_B81 = 12288, BONE_B70PLUS = 12289, AUD_E123_1034 = 12290, EAR_UNKNOWN = 12291
+    }
 
 
 	public enum TTransCalStand
