@@ -15,5 +15,7 @@ namespace BriteMex.Drivers
 		// aud-ui: names the Sparc/Dragonfly driver (420) uses
 		Sparc = AURICAL_AUD,
 		Dragonfly = A450,
+		// aud-logic: the controller types the Alligator uploader (411) tells apart
+		DG2 = 12288, Noah5 = 12289, X6x5 = 12290, Beagle = 12291, Galaxy = 12292, Helix = 12293,
 	}
 }

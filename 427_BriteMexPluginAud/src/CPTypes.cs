@@ -211,6 +211,8 @@ namespace BriteMex.Plugin.Aud
         AI_12CE = 12292, AI_61B = 12293, AccuScreen = 12294, Aud100 = 12295, Aud100A = 12296, Aud200 = 12297, Aurical = 12298, AuricalOld = 12299, Capella = 12300, Imp = 12301, Infinity = 12302, Jaltatec_MADSystem = 12303, Maestro = 12304, Mobile = 12305, Mobile_Ace = 12306, None = 12307, SystemONE = 12308, Tympanometer = 12309, Tympanometer2 = 12310, Tympanometer3 = 12311, Ultra = 12312, Unknown = 12313,
         // aud-logic: name the logic's test support (095) uses
         Classic1000 = 12314,
+        // aud-logic: names the Alligator uploader (411) uses: Astera2 is the Astera; the other device generations it uploads to
+        ASTERA2 = Astera, Helix = 12315, Galaxy = 12316, Allegro = 12317, CYROTIA_GO_X = 12318, CYROTIA_PI_X = 12319,
         // aud-ui: names the audiometer driver (413) uses
         Dual = 20480,
         Equinox = 20481,
