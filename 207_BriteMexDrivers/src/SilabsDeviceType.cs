@@ -17,5 +17,7 @@ namespace BriteMex.Drivers
 		Dragonfly = A450,
 		// aud-logic: the controller types the Alligator uploader (411) tells apart
 		DG2 = 12288, Noah5 = 12289, X6x5 = 12290, Beagle = 12291, Galaxy = 12292, Helix = 12293,
+		// aud-logic: the controller type the service window (412) asks the bone position for
+		Calculus = 12294,
 	}
 }

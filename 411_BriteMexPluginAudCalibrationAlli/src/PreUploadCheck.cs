@@ -62,7 +62,11 @@ namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer {
       Error_SocketNotCalibrated,
       Error_LRCouplersAreDifferent,
       Error_LRTransducersAreDifferent,
-      Error_CreatedWithEvalCalibSw
+      Error_CreatedWithEvalCalibSw,
+      // names the service window (412) uses
+      OK = Ok, TransducerMismatch = Error_OldNewTransducerMismatch, CouplerMismatch = Error_OldNewCouplerMismatch,
+      SocketNotCalibrated = Error_SocketNotCalibrated, LRCouplerMismatch = Error_LRCouplersAreDifferent,
+      LRTransducerMismatch = Error_LRTransducersAreDifferent, EvalCalibSW = Error_CreatedWithEvalCalibSw
     }
   }
 }

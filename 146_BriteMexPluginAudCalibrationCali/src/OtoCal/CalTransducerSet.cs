@@ -18,7 +18,9 @@ namespace BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal
         Forehead,
         Mastoid,
         // aud-logic: names the Alligator uploader (411) uses: the first transducer socket is the left one, bone 1 the forehead and bone 2 the mastoid socket
-        Transducer1 = Left, Bone1 = Forehead, Bone2 = Mastoid
+        Transducer1 = Left, Bone1 = Forehead, Bone2 = Mastoid,
+        // aud-logic: names the service window (412) uses: bone conductor on the mastoid (BC) or forehead (FH)
+        BC = Mastoid, FH = Forehead
     }
 
     /// <summary>
@@ -54,7 +56,7 @@ namespace BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal
         HDA300,
         BC,
         // aud-logic: names the Alligator uploader (411) uses
-        Bone = BC, SupraAural = TDH39, TC_TDH39 = TDH39, TC_EarTone5A = Insert,
+        Bone = BC, BoneConduction = BC, SupraAural = TDH39, TC_TDH39 = TDH39, TC_EarTone5A = Insert,
         Inherit = 12288, Free_181 = 12289, Free_DDRM = 12290, TC_FurnessFP180 = 12291, TC_FurnessFP581 = 12292, TC_AudiometerEar = 12293, TC_Count = 12294
     }
 
