@@ -10,6 +10,10 @@ using Position = BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal.Pos
 
 namespace BriteMex.Plugin.Aud.Calibration.CalibrationServiceUI
 {
+    // the WPF command and delegate, not the plug-in types of the same names
+    using ICommand = System.Windows.Input.ICommand;
+    using Action = System.Action;
+
     /// <summary>
     /// View model for the dialog that confirms and runs an upload of a calibration set to the
     /// connected device, showing the validity and expiry of each transducer.

@@ -7,6 +7,9 @@ using BriteMex.Plugin.Aud.Data;
 
 namespace BriteMex.Plugin.Aud.Calibration.CalibrationServiceUI
 {
+    // the WPF command and delegate, not the plug-in types of the same names
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Asks whether a bone transducer is placed on the mastoid or the forehead before an upload.
     /// </summary>

@@ -5,6 +5,9 @@ using BriteMex.LowLevelUtility;
 
 namespace BriteMex.Plugin.Aud.Calibration.CalibrationServiceUI
 {
+    // the WPF command and delegate, not the plug-in types of the same names
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Gates access with a password; callers read ValidPassword after the window closes.
     /// </summary>

@@ -5,13 +5,15 @@ using NorsaVel.WpfMvvm;
 using IxbeVel.ReportBuilder.ReportBuilder.Interface;
 using BriteMex.Drivers;
 using BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer;
-using BriteMex.Plugin.Aud.Calibration.AudiometerCertificate;
 using BriteMex.Plugin.Aud.Calibration.CalibratedTransducer;
 using BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal;
 using BriteMex.Plugin.Aud.Data;
 
 namespace BriteMex.Plugin.Aud.Calibration.CalibrationServiceUI
 {
+    // the WPF command and delegate, not the plug-in types of the same names
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Main service view model: opens a calibration file, checks it against the connected device
     /// and starts the accept and upload dialog.

@@ -1,6 +1,5 @@
 using IxbeVel.ReportBuilder.ReportBuilder.Interface;
 using BriteMex.Drivers;
-using BriteMex.Plugin.Aud.Calibration.AudiometerCertificate;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Logic.DeviceManager;
 using NorsaVel.UsbUtility;
