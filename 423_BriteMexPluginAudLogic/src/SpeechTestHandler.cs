@@ -48,6 +48,8 @@ namespace BriteMex.Plugin.Aud.Logic
         public event EventHandler SoundFileChanged;
         public event EventHandler<EventArgs<ScoreInfo>> ScoreEvent;
         public event EventHandler<EventArgs<ISpeechMeasurement>> DisplaySpeechMeasurementEvent;
+        public event EventHandler<EventArgs<int>> LineOfTextChanged;
+        public event EventHandler LastLineOfTextHasEnded;
         public event System.Action UsingWordListsChanged;
         public event System.Action UsingLiveSpeechChanged;
 
@@ -91,6 +93,18 @@ namespace BriteMex.Plugin.Aud.Logic
         public WordDefinition CurrentWord
         {
             get { return CurrentMaterial == null ? null : CurrentMaterial.SelectedWord; }
+        }
+
+        /// <summary>The selected word list of the material, or null.</summary>
+        public Wordlist CurrentWordlist
+        {
+            get { return CurrentMaterial == null ? null : CurrentMaterial.GetSelectedWordlist(); }
+        }
+
+        /// <summary>The index of the selected line of text (word or sentence) in the word list.</summary>
+        public int CurrentLineOfText
+        {
+            get { return CurrentMaterial == null ? 0 : CurrentMaterial.GetSelectedWordIndex(); }
         }
 
         public bool AreItemsIdentified
@@ -186,6 +200,45 @@ namespace BriteMex.Plugin.Aud.Logic
         {
             Stop();
             ResetScore(false);
+        }
+
+        /// <summary>Selects a line of text of the current word list.</summary>
+        public void SelectLineOfText(int lineOfTextIndex)
+        {
+            if (CurrentMaterial == null)
+            {
+                return;
+            }
+            CurrentMaterial.SelectWord(lineOfTextIndex);
+            OnLineOfTextChanged();
+        }
+
+        /// <summary>
+        /// Moves on to the next line of text; after the last one the end of the list is reported
+        /// instead.
+        /// </summary>
+        public void SelectNextLineOfText()
+        {
+            if (CurrentMaterial == null || !CurrentMaterial.IsWordSelected)
+            {
+                return;
+            }
+            if (CurrentMaterial.IsLastWordSelected)
+            {
+                OnEvent(LastLineOfTextHasEnded);
+                return;
+            }
+            CurrentMaterial.SelectNextWord();
+            OnLineOfTextChanged();
+        }
+
+        private void OnLineOfTextChanged()
+        {
+            var handler = LineOfTextChanged;
+            if (handler != null)
+            {
+                handler(this, new EventArgs<int>(CurrentLineOfText));
+            }
         }
 
         #endregion
@@ -384,6 +437,11 @@ namespace BriteMex.Plugin.Aud.Logic
             {
                 string path = SoundControl == null ? null : SpeechMaterialHelper.GetSelectedSpeechPath(measSettings, SoundControl);
                 material = string.IsNullOrEmpty(path) ? null : SpeechMaterialHelper.DeserializeFromFile(path);
+                if (material != null)
+                {
+                    // The configured word list, else the first one, starting at its first line.
+                    material.SelectWordlist(AudService.Instance.Configuration.SpeechMeasurementSettings.WordListName);
+                }
             }
             catch (Exception ex)
             {
