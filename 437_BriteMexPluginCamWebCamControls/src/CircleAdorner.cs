@@ -1,6 +1,7 @@
 using BriteMex.Plugin.Cam.Common;
 using System;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using System.Windows.Shapes;

@@ -9,6 +9,9 @@ using System.Windows.Media;
 
 namespace BriteMex.Plugin.Cam.WebCamControls
 {
+    // WPF's Visibility, not BriteMex.Plugin.Visibility of the enclosing namespace
+    using Visibility = System.Windows.Visibility;
+
     public partial class CommentBox : BriteMex.MeasureControl.MeasureControl
     {
         readonly TextBox textbox;

@@ -23,7 +23,7 @@ namespace BriteMex.Plugin.Cam.WebCamControls
         /// </summary>
         /// <param name="pictureControl">The picture control.</param>
         /// <returns>the image got by the pictureControls picture</returns>
-        public static Image GetImageFromPictureControl(PictureControlSmall pictureControl)
+        public static Image GetImageFromPictureControl(this PictureControlSmall pictureControl)
         {
             if (pictureControl == null)
                 return null;
@@ -35,7 +35,7 @@ namespace BriteMex.Plugin.Cam.WebCamControls
         /// </summary>
         /// <param name="pictureControl">The picture control.</param>
         /// <returns>the image got by the pictureControls picture</returns>
-        public static Image GetImageFromPictureControl(PictureControlBig pictureControl)
+        public static Image GetImageFromPictureControl(this PictureControlBig pictureControl)
         {
             if (pictureControl == null)
                 return null;
@@ -48,7 +48,7 @@ namespace BriteMex.Plugin.Cam.WebCamControls
             // One control is built per stored left-ear image, in the order QueryImages returns
             // them.
             VideoOtoscopyDataImage[] voDataImages = DataHandler.Instance.QueryImages(
-                                                                                image => image.Side == EarStates.Left);
+                                                                                image => image.Side == EarStates.Left).ToArray();
             PictureControlSmall[] pictureControls = voDataImages.Select(voDataImage => PictureFactory.CreatePictureControlFrom(voDataImage)).ToArray();
             return pictureControls;
         }
@@ -56,17 +56,17 @@ namespace BriteMex.Plugin.Cam.WebCamControls
         public static PictureControlSmall[] CreateRightPictureControlsFromDataHandler()
         {
             VideoOtoscopyDataImage[] voDataImages = DataHandler.Instance.QueryImages(
-                                                                                image => image.Side == EarStates.Right);
+                                                                                image => image.Side == EarStates.Right).ToArray();
             PictureControlSmall[] pictureControls = voDataImages.Select(voDataImage => PictureFactory.CreatePictureControlFrom(voDataImage)).ToArray();
             return pictureControls;
         }
         
-        public static PictureState GetPictureStateFrom(PictureControlSmall pictureControl)
+        public static PictureState GetPictureStateFrom(this PictureControlSmall pictureControl)
         {
             return pictureControl != null ? pictureControl.PictureState : null;
         }
 
-        internal static PictureState GetPictureStateFrom(Image image)
+        internal static PictureState GetPictureStateFrom(this Image image)
         {
             // The trace call is meant to fail on a null image; a null image cannot be walked up to
             // a Viewbox.
@@ -90,14 +90,14 @@ namespace BriteMex.Plugin.Cam.WebCamControls
             return GetPictureStateFrom(viewbox).Id;
         }
 
-        public static DateTime GetIdFrom(PictureControlSmall pictureControl)
+        public static DateTime GetIdFrom(this PictureControlSmall pictureControl)
         {
             // A null control gives default(DateTime), the same value used for a picture without a
             // capture date, so callers cannot tell the two apart.
             return pictureControl != null ? GetPictureStateFrom(pictureControl).Id : default(DateTime);
         }
 
-        public static DateTime GetIdFrom(Image image)
+        public static DateTime GetIdFrom(this Image image)
         {
             return image != null ? GetIdFrom(GetViewboxAncestorOf(image)) : default(DateTime);
         }

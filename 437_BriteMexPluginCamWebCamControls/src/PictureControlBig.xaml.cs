@@ -4,13 +4,15 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using BriteMex.Plugin.Cam.Common;
-using BriteMex.Plugin.Cam.Common.Shared;
 using BriteMex.Plugin.Cam.Logic;
 using BriteMex.Utility;
 using BriteMex.MeasureControl;
 
 namespace BriteMex.Plugin.Cam.WebCamControls
 {
+    // WPF's Visibility, not BriteMex.Plugin.Visibility of the enclosing namespace
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     ///   It would be nice to have SRP but Xaml and dependancy properties make SRP difficult.
     /// </summary>

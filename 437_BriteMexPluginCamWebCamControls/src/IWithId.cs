@@ -1,9 +1,9 @@
-namespace BriteMex.Plugin.Cam.Common
+namespace BriteMex.Plugin.Cam.WebCamControls
 {
     /// <summary>
     /// A marker drawn on a picture, known by the id of its marker.
     /// </summary>
-    public interface IWithId
+    internal interface IWithId
     {
         int Id { get; }
     }

@@ -1,11 +1,11 @@
 using System.Windows.Media;
 
-namespace BriteMex.Plugin.Cam.Common
+namespace BriteMex.Plugin.Cam.WebCamControls
 {
     /// <summary>
     /// A marker that draws itself into a picture being copied or exported.
     /// </summary>
-    public interface IWithDrawOn
+    internal interface IWithDrawOn
     {
         void DrawOn(DrawingContext drawingContext);
     }
