@@ -103,5 +103,14 @@ namespace BriteMex.Plugin.Cam.WebCamControls
         {
             get { return ResourceManager.GetString("RemoveAllMarkers"); }
         }
+        internal static string NoCamera
+        {
+            get { return ResourceManager.GetString("NoCamera"); }
+        }
+
+        internal static string FullScreen
+        {
+            get { return ResourceManager.GetString("FullScreen"); }
+        }
     }
 }
