@@ -2064,6 +2064,15 @@ namespace BriteMex.Plugin
         /// <param name="toolTipTextName">Name of the tool tip text.</param>
         /// <param name="alias">The alias.</param>
         /// <param name="pluginTag">The plugin tag.</param>
+        /// <summary>
+        /// Caption and tool tip only, as the video otoscopy test modalities (438) give them: no
+        /// alias, no plug-in tag.
+        /// </summary>
+        public PluginMetaAttribute(Type type, string captionName, string toolTipTextName)
+            : this(type, captionName, toolTipTextName, null, string.Empty)
+        {
+        }
+
         public PluginMetaAttribute(Type type, string captionName, string toolTipTextName, string[] alias, string pluginTag)
         {
             // Captions are looked up through a resource manager for the given type. If a name is
