@@ -66,7 +66,9 @@ namespace BriteMex.GuiTools
         Idle = 0,
         Upgrading,
         Success,
-        Error
+        Error,
+        // the name the video otoscopy live view (438) checks after the wizard
+        Upgraded = Success
     }
 
 }
