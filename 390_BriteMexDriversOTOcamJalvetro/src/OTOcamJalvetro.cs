@@ -40,6 +40,21 @@ namespace BriteMex.Drivers.OTOcamJalvetro
     EnterCradle,
     // 拾い上げ
     ExitCradle,
+    // The camera events the live and edit views (438) handle.
+    MagnifyZoomIn,
+    MagnifyZoomOut,
+    LeftButtonHeldDownOn,
+    LeftButtonHeldDownOff,
+    RightButtonHeldDownOn,
+    RightButtonHeldDownOff,
+    CamLeft,
+    UsbHidDeviceLost,
+    ConnectionLost,
+    SimulationRequestSucceded,
+    SimulationEnded,
+    UsbCamLikelyUsedByAnotherApplication,
+    VentActivated,
+    VentDeactivated,
   }
 
   /// <summary>
@@ -63,6 +78,10 @@ namespace BriteMex.Drivers.OTOcamJalvetro
     Cam300StrangeConnected,
     Cam300M1Connected,
     Cam300M2Connected,
+    // The names the live and edit views (438) show the OTOcam about entry for: the M2 camera,
+    // the one with firmware.
+    Connected = Cam300M2Connected,
+    Available = Cam300M2Connected,
   }
 
   #endregion

@@ -44,12 +44,54 @@ namespace BriteMex.Drivers.OTOcamJalvetro
                 {
                     return;
                 }
+                bool wasConnected = camConnectionState != OTOcamConnectionState.Disconnected;
                 camConnectionState = value;
                 PropertyChangedEventHandler handler = PropertyChanged;
                 if (handler != null)
                 {
                     handler(this, new PropertyChangedEventArgs("CamConnectionState"));
+                    if (wasConnected != IsCamConnected)
+                    {
+                        handler(this, new PropertyChangedEventArgs("IsCamConnected"));
+                    }
                 }
+            }
+        }
+
+        /// <summary>A camera is connected (PropertyChanged "IsCamConnected" when this changes).</summary>
+        public static bool IsCamConnected
+        {
+            get { return instance.CamConnectionState != OTOcamConnectionState.Disconnected; }
+        }
+
+        /// <summary>
+        /// Raised with the M2 camera when it is found with older firmware than the firmware
+        /// delivered with the program.
+        /// </summary>
+        public event Action<object> FirmwareUpgrade;
+
+        /// <summary>
+        /// The live view takes the camera buttons over while it is shown. No other handler of the
+        /// buttons (button hook) runs in this program, so there is nothing to stop or restart.
+        /// </summary>
+        public static void KillButtonHook()
+        {
+            OdsTrace.Instance.WriteVerbose("OTOcamMonitor.KillButtonHook: no button hook runs");
+        }
+
+        public static void PossiblyRestartButtonHook()
+        {
+            OdsTrace.Instance.WriteVerbose("OTOcamMonitor.PossiblyRestartButtonHook: no button hook to restart");
+        }
+
+        /// <summary>
+        /// Sets the camera's light on and heater off again, as the live view starts with them.
+        /// </summary>
+        public void RefreshLHC()
+        {
+            if (IsCamConnected)
+            {
+                DeviceUtil.SetLightAndHeat(true, false);
             }
         }
 
@@ -83,6 +125,14 @@ namespace BriteMex.Drivers.OTOcamJalvetro
             {
                 if (m2.ConnectLocal())
                 {
+                    if (camConnectionState != OTOcamConnectionState.Cam300M2Connected && m2.FwUpgrNeeded())
+                    {
+                        Action<object> firmwareUpgrade = FirmwareUpgrade;
+                        if (firmwareUpgrade != null)
+                        {
+                            firmwareUpgrade(m2);
+                        }
+                    }
                     return OTOcamConnectionState.Cam300M2Connected;
                 }
             }
@@ -150,10 +200,12 @@ namespace BriteMex.Drivers.OTOcamJalvetro
                     return CamEvent.LeftButtonPressed;
                 case OTOcamM2.StatusEvent.RightPressed:
                     return CamEvent.RightButtonPressed;
+                // A press with the light off is a press as well: the live view (438) captures on
+                // LeftButtonPressed/RightButtonPressed and rejects every event it does not list.
                 case OTOcamM2.StatusEvent.LeftPressedWithLightOff:
-                    return CamEvent.LeftButtonPressedWithLightOff;
+                    return CamEvent.LeftButtonPressed;
                 default:
-                    return CamEvent.RightButtonPressedWithLightOff;
+                    return CamEvent.RightButtonPressed;
             }
         }
     }
