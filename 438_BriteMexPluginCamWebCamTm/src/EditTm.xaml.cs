@@ -670,6 +670,9 @@ namespace BriteMex.Plugin.Cam.WebCamTm
                 //Do not want EditTm to close in these cases: 
                 case CamEvent.VentActivated:
                 case CamEvent.VentDeactivated:
+                // the camera buttons, which only the live view uses (the monitor raises them here too)
+                case CamEvent.LeftButtonPressed:
+                case CamEvent.RightButtonPressed:
                     break;
 
                 default:

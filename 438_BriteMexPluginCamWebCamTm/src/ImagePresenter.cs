@@ -1,8 +1,6 @@
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Cam.WebCamControls;
-using BriteMex.Plugin.Diagnostics.Logging;
 using BriteMex.Utility;
-using BriteMex.Utility.UiUtilities;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

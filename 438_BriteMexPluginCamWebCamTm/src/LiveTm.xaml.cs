@@ -101,7 +101,7 @@ namespace BriteMex.Plugin.Cam.WebCamTm
                 
                 // The wizard runs modally, owned by the process main window, so the version check
                 // and CleanUp below run only after it closes.
-                GenericWizard.ShowDialog(new Utility.WindowWrapper(Process.GetCurrentProcess().MainWindowHandle), pages, Resources.UpgradeFwTitle);
+                GenericWizard.ShowDialog(new Utility.WindowWrapper(Process.GetCurrentProcess().MainWindowHandle), pages, WebCamTm.Resources.UpgradeFwTitle);
 
                 // A firmware version that did not parse is treated like one older than 100366, so
                 // the remove-camera warning can still appear after a successful upgrade.
@@ -109,7 +109,7 @@ namespace BriteMex.Plugin.Cam.WebCamTm
                 {
                     if (wizard.Upgraded == UpgradeStatus.Upgraded)
                     {
-                        ExceptionHandler.ShowWarningDialogWpf(Resources.PleaseRemoveOtocam, default(Guid), System.Windows.MessageBoxButton.OK, false);
+                        ExceptionHandler.ShowWarningDialogWpf(WebCamTm.Resources.PleaseRemoveOtocam, default(Guid), System.Windows.MessageBoxButton.OK, false);
                     }
                 }
                 OdsTrace.Instance.WriteVerbose(string.Format("Instance_FirmwareUpgrade: Old version: {0}, New version: {1}, Upgrade status: {2}, Succeded to remove dots: {3}", oldVersion, otocamDevice.FirmwareVersion, wizard.Upgraded, success));
