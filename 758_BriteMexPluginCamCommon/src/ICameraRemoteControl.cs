@@ -1,4 +1,5 @@
 using System;
+using BriteMex.LowLevelUtility;
 
 namespace BriteMex.Plugin.Cam.Common
 {
