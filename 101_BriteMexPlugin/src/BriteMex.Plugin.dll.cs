@@ -2273,6 +2273,8 @@ namespace BriteMex.Plugin
         L = Left,
         R = Right,
         LR = Both,
+        // Both ears counted together (video otoscopy print, 050), beside Both (side by side).
+        Combined = 0x1000,
     }
 
     /// <summary>
