@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using BriteMex.Plugin.Cam.Common;
-using BriteMex.Plugin.Cam.Common.Reporting;
 using BriteMex.Plugin.Cam.Logic;
 using BriteMex.LowLevelUtility;
 using BriteMex.Utility;

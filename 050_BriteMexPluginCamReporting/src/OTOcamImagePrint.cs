@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BriteMex.Plugin.Cam.Common;
-using BriteMex.Plugin.Cam.Common.Reporting;
 using BriteMex.Plugin.Cam.Logic;
 using BriteMex.Plugin.Cam.WebCamControls;
 
