@@ -55,6 +55,8 @@ namespace BriteMex.Drivers.OTOcamJalvetro
     UsbCamLikelyUsedByAnotherApplication,
     VentActivated,
     VentDeactivated,
+    // aud-plugin: names 410 uses (other version)
+    RunningStatusChanged = 28672, CameraStatusChanged = 28673, CameraPluggedIn = 28674, ConnectRequested = 28675
   }
 
   /// <summary>

@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud {
     [PluginMeta(typeof(ResourceStrings), nameof(ResourceStrings.TinnitusTest),
-        nameof(ResourceStrings.TinnitusTestDescription))]
+        nameof(ResourceStrings.TinnitusTestDescription), null, "")]
     [ToolboxBitmap(typeof(TinnitusTest), "res.navigator-tinnitus.png")]
     internal class TinnitusTest : TestModalityBase {
 
@@ -38,8 +38,8 @@ namespace BriteMex.Plugin.Aud {
             get {
                 if (Config != null && Config.RuntimeState.DeviceCapabilities != null
                     && Config.RuntimeState.DeviceCapabilities.CanBeControlled)
-                    return EarStates.BothEars | EarStates.RightEarOnly | EarStates.LeftEarOnly;
-                return EarStates.InvalidEarState;
+                    return EarStates.BothEars | EarStates.RightOnly | EarStates.LeftOnly;
+                return EarStates.Undefined;
             }
         }
 

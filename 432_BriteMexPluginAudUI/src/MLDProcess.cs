@@ -3,19 +3,11 @@ using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.GuiTools;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.Services;
 using IxbeVel.MeasurementMetaData.Interface;
-using IxbeVel.ReportBuilder.ReportBuilder.Interface.Spi;
-using ValdaVan.Modules.Common.EmfSymbols.Interface;
 using BriteMex.Plugin.Aud.UI.Forms;
-using DeviceCapabilities = BriteMex.Plugin.Aud.Logic.DeviceCaps.DeviceCapabilities;
 using System;
-using BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Spi;
 using TM = BriteMex.Plugin.Aud.TM;
-using BriteMex.Plugin.Aud.Logic.DeviceManagerTypes;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Common;
-using BriteMex.Plugin.Aud.ReportData;
 using BriteMex.Plugin.Aud.UI.Audiogram;
 
 
@@ -85,7 +77,7 @@ namespace BriteMex.Plugin.Aud.UI
             audiometerPanel.Stimulus(Configuration, e.SoundStatus1, e.SoundStatus2);
         }
 
-	    protected override void Service_ActiveTestModalityChanged(object sender, Suite.Plugin.EventArgs<string> e)
+	    protected override void Service_ActiveTestModalityChanged(object sender, BriteMex.Plugin.EventArgs<string> e)
 		{
 			// Only the exact modality name "MLDTest" activates this process; any other value
 			// deactivates it.

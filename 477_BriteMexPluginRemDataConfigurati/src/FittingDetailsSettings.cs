@@ -5,10 +5,11 @@ using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_2;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;
+using ToneAudiogramType = BriteMex.Data.Audiogram.AudCommon.ToneAudiogramType;
 
 namespace BriteMex.Plugin.Rem.Data.Configuration
 {
