@@ -1787,7 +1787,9 @@ namespace BriteMex.Plugin
             /// <summary>
             /// Represents an idle state. A device is connected but is not measuring.
             /// </summary>
-            Running
+            Running,
+            // aud-plugin: names 410 uses (other version)
+            REMOnlyMeasuringPANL = 28672
         }
         #endregion
 
@@ -2266,6 +2268,12 @@ namespace BriteMex.Plugin
         MS21RightEar = 20482,
         // Name the vsm simulator (512 MultiFilterWrapper) uses for both ears.
         Stereo = Both,
+        // aud-ui: names the patient response gradient (059) uses (codes from 22528 up)
+        Empty = None, Bone = 22528,
+        // Short names the video otoscopy data handler (436) uses.
+        L = Left,
+        R = Right,
+        LR = Both,
     }
 
     /// <summary>
@@ -2312,7 +2320,9 @@ namespace BriteMex.Plugin
         /// <summary>
         /// The name the kernel's process uses for Disconnected.
         /// </summary>
-        NotConnected = Disconnected
+        NotConnected = Disconnected,
+        // aud-plugin: names 410 uses (other version)
+        CommunicationLost = 0x40
     }
 
     /// <summary>

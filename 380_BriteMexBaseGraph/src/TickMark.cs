@@ -20,6 +20,19 @@ namespace BriteMex.BaseGraph
             this.text = text ?? string.Empty;
         }
 
+        // aud-ui: the forms the audiogram graphs (428) use: a grid line alone, and a label above
+        // the plot (alternatePosition) or below it
+        public TickMark(float value)
+            : this(value, null)
+        {
+        }
+
+        public TickMark(float value, string text, bool alternatePosition)
+            : this(value, text)
+        {
+            this.alternatePosition = alternatePosition;
+        }
+
         public TickMark(float value, string text, Pen pen)
             : this(value, text)
         {
@@ -177,7 +190,7 @@ namespace BriteMex.BaseGraph
                 Add(shape);
         }
 
-        /// <summary>Adds the shapes of any list (e.g. a List of TextShape).</summary>
+        /// <summary>Adds the shapes of any list (e.g. a List of TextShape, or another ShapeCollection).</summary>
         public void AddRange(ICollection shapes)
         {
             foreach (Shape shape in shapes)

@@ -8,24 +8,12 @@ namespace BriteMex.Plugin.Aud
   using System.Runtime.Remoting;
   using System.Windows.Forms;
   using BriteMex.Data.Audiogram.AudCommon;
-  using BriteMex.Data.DataCommon;
-  using BriteMex.Data.PatientInfo;
-  using BriteMex.Data.Settings.Audiogram;
-  using BriteMex.Drivers.Port;
   using BriteMex.LowLevelUtility;
   using BriteMex.Plugin.Aud.Data;
   using BriteMex.Plugin.Aud.Logic;
-  using BriteMex.Plugin.Aud.Ui.Process;
   using BriteMex.Plugin.Aud.UI;
-  using UI.ConfigurationWizard;
   using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Data.Configuration;
-  using BriteMex.Plugin.Aud.Logic.Services;
-  using BriteMex.Plugin.Aud.Logic.ServiceTypes;
-  using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
-  using BriteMex.Plugin.Aud.Logic.DeviceManagerTypes;
-  using BriteMex.Plugin.Aud.UI.ProcessTypes;
-  using Jalvetro.LoudnessScaling.DataUtil;
 
   [TypeDescriptionProvider(typeof(AbstractControlDescriptionProvider<TestModalityBase, Component>))]
   public abstract class TestModalityBase : Component,
@@ -465,7 +453,7 @@ using BriteMex.Plugin.Aud.Data.Configuration;
             this.UpdateState(int.MinValue);
             // && binds tighter than ||, so Psycho always sends masking off on store, while
             // ToneAudiogram does so only when TurnMaskingOffOnStore is set.
-            if (this.Config.ToneMeasurementSettings.TurnMaskingOffOnStore && this.TestModality == TM.ToneAudiogram || this.TestModality == TM.Psycho)
+            if (this.Config.ToneMeasurementSettings.TurnMaskingOffOnStore && this.TestModality == TM.Tone || this.TestModality == TM.Psycho)
             {
               this.Process.ExecuteCommand(new CPCommandDescriptor(CPCommandID.R_Masking, false, VirtualChannel.CarhartLeft));
             }
@@ -605,7 +593,7 @@ using BriteMex.Plugin.Aud.Data.Configuration;
     {
       get
       {
-        return TM.ToneAudiogram;
+        return TM.Tone;
       }
     }
   }

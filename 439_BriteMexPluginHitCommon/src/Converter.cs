@@ -352,7 +352,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// </summary>
         /// <param name="htt">Flags enum to convert.</param>
         /// <returns>HitDataType.</returns>
-        public static HitDataTypes ToHitDataTypes(HiTestTypes htt)
+        public static HitDataTypes ToHitDataTypes(this HiTestTypes htt)
         {
             switch (htt)
             {
@@ -499,7 +499,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// </summary>
         /// <param name="hdt">Input.</param>
         /// <returns>Is input of given type.</returns>
-        public static bool IsFrontOrBack(HitDataTypes hdt)
+        public static bool IsFrontOrBack(this HitDataTypes hdt)
         {
             return hdt == HitDataTypes.FrontFreqResp || hdt == HitDataTypes.BackFreqResp;
         }
@@ -554,7 +554,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// </summary>
         /// <param name="hdt">HitDataType.</param>
         /// <returns>True if interesting.</returns>
-        public static bool IsFrequencyMeasurement(HitDataTypes hdt)
+        public static bool IsFrequencyMeasurement(this HitDataTypes hdt)
         {
             // FreeStyleInputOutput and InputOutput are left out, as their x-axis is level, not
             // frequency.
@@ -709,7 +709,7 @@ namespace BriteMex.Plugin.Hit.Common
             throw new ArgumentOutOfRangeException("I can't parse this string!");
         }
 
-        public static double StandardIoFrequencyToHz(StandardIoFrequency ioFreq)
+        public static double StandardIoFrequencyToHz(this StandardIoFrequency ioFreq)
         {
             switch (ioFreq)
             {
@@ -849,7 +849,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// Only the standards the plugin supports map across; the other HitStandard values have no
         /// SupportedHitStandard source.
         /// </summary>
-        public static HitStandard ToHitStandard(SupportedHitStandard value)
+        public static HitStandard ToHitStandard(this SupportedHitStandard value)
         {
             switch (value)
             {
@@ -867,7 +867,7 @@ namespace BriteMex.Plugin.Hit.Common
             }
         }
 
-        public static string ToNiceString(HitStandard value)
+        public static string ToNiceString(this HitStandard value)
         {
             switch (value)
             {

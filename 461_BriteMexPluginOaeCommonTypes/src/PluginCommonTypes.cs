@@ -16,6 +16,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Demo,
         Capella2,
         ZodiacOae,
+        /// <summary>
+        /// The names the USB-Lite device control uses: the Capella device, and the simulated USB device.
+        /// </summary>
+        Capella = Capella2,
+        USB = Demo,
     }
 
     #endregion
@@ -34,6 +39,13 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Measuring,
         Paused,
         Stopping,
+        /// <summary>
+        /// The names the device controls use.
+        /// </summary>
+        NotConnected = Disconnected,
+        Connected = Idle,
+        MeasuringPaused = Paused,
+        NormalMeasurement = Measuring,
     }
 
     #endregion
@@ -87,6 +99,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         None = 0,
         DP = 1,
         TE = 2,
+        /// <summary>
+        /// SE, and a device that measures all OAE types (DP, TE and SE).
+        /// </summary>
+        SE = 4,
+        OAe = DP | TE | SE,
     }
 
     /// <summary>
@@ -117,6 +134,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         StatusSpecific,
         [EnumMember]
         CurveNumberSpecific,
+        /// <summary>
+        /// Graph symbols, the view options' default.
+        /// </summary>
+        GraphSymbol,
     }
 
     #endregion
@@ -218,6 +239,14 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Fr_10,
         [EnumMember]
         Unknown,
+        /// <summary>
+        /// 24 points per octave, the configuration's default for advanced frequency selection.
+        /// </summary>
+        Oct24,
+        /// <summary>
+        /// Two points per octave, which the USB-Lite device control also measures.
+        /// </summary>
+        Two,
     }
 
     /// <summary>
@@ -280,6 +309,17 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Timeout,
         NoLicense,
         StoppedByFaultyData,
+        /// <summary>
+        /// The names the device controls use.
+        /// </summary>
+        Aborted = Cancelled,
+        AcceptanceCriteriaFulfilled = StoppedByStopCriteria,
+        Error = StoppedByDeviceFailure,
+        InvalidLicense = NoLicense,
+        MeatalContaminationError = StoppedByFaultyData,
+        ProbeFitError = ProbeFitNotValidStartMeasurement,
+        ProbeFitErrorAfterMeasurement = ProbeFitNotValidEndMeasurement,
+        UserStopped = StoppedByUser,
     }
 
     #endregion
@@ -296,6 +336,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         ProbeFitOk,
         ProbeOutsideEarCanal,
         ProbeOccluded,
+        /// <summary>
+        /// The names the USB-Lite device control uses; NoAdmittanceResponse is a probe fit that got no response.
+        /// </summary>
+        Ok = ProbeFitOk,
+        NoAdmittanceResponse,
     }
 
     #endregion
@@ -320,6 +365,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         LeftRight,
         [EnumMember]
         RightLeft,
+        /// <summary>
+        /// No dual graph, the view options' default.
+        /// </summary>
+        None,
     }
 
     [DataContract]
@@ -330,6 +379,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Spectrum,
         [EnumMember]
         BarGraph,
+        /// <summary>
+        /// One graph, the TE view options' default.
+        /// </summary>
+        SingleGraph,
     }
 
     #region StimulusType
@@ -344,6 +397,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Click,
         [EnumMember]
         PureTone,
+        /// <summary>
+        /// The names the USB-Lite device control uses: a tone burst, and a chirp.
+        /// </summary>
+        Tone = PureTone,
+        Chirp,
     }
 
     #endregion
@@ -370,7 +428,15 @@ namespace BriteMex.Plugin.Oae.Common.Types
         [EnumMember]
         Chirp,
         [EnumMember]
-        Unknown
+        Unknown,
+        /// <summary>
+        /// Peak level correction, the DP measurement options' default.
+        /// </summary>
+        Peak,
+        /// <summary>
+        /// The USB-Lite device control's name for the cavity correction.
+        /// </summary>
+        FullCavity = CavityCorrected,
     }
 
     #endregion
@@ -388,7 +454,15 @@ namespace BriteMex.Plugin.Oae.Common.Types
         [EnumMember]
         CavityCorrected,
         [EnumMember]
-        InSituTeSe
+        InSituTeSe,
+        /// <summary>
+        /// Automatic correction, the TE/SE measurement options' default.
+        /// </summary>
+        automatic,
+        /// <summary>
+        /// Chirp stimulus, which the USB-Lite device corrects as a chirp.
+        /// </summary>
+        Chirp,
     }
 
     #endregion
@@ -417,6 +491,14 @@ namespace BriteMex.Plugin.Oae.Common.Types
         f4kHz,   //index4
         [EnumMember]
         Overall, //index5
+        /// <summary>
+        /// The bands by their centre frequency.
+        /// </summary>
+        Band1000 = f1kHz,
+        Band1500 = f1_5kHz,
+        Band2000 = f2kHz,
+        Band3000 = f3kHz,
+        Band4000 = f4kHz,
     }
     #endregion
 
@@ -435,6 +517,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         HighToLow,
         [EnumMember]
         Unknown,
+        /// <summary>
+        /// The configuration's names for the two sweep directions.
+        /// </summary>
+        Ascending = LowToHigh,
+        Descending = HighToLow,
     }
 
     #endregion
@@ -452,7 +539,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         AandBBuffers,
         [EnumMember]
         SignalAndNoise,
-        Unknown
+        Unknown,
+        /// <summary>
+        /// Pass/fail view, the TE and SE view options' default.
+        /// </summary>
+        PassFail,
     }
 
     #endregion
@@ -474,6 +565,19 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Dp4,
         Dp5,
         Dp6,
+        /// <summary>
+        /// The first DP (2F1-F2), the view options' default for the presented DPs.
+        /// </summary>
+        DP1_F1 = Dp1,
+        /// <summary>
+        /// The distortion products by frequency, in the order the device reports them.
+        /// </summary>
+        Frequency_2F1_F2 = Dp1,
+        Frequency_2F2_F1 = Dp2,
+        Frequency_3F1_2F2 = Dp3,
+        Frequency_3F2_2F1 = Dp4,
+        Frequency_4F1_3F2 = Dp5,
+        Frequency_4F2_3F1 = Dp6,
     }
 
     #endregion
@@ -490,6 +594,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         F2,
         DP,
         GM,
+        /// <summary>
+        /// The DP-gram view options' default plot position.
+        /// </summary>
+        Left,
     }
 
     #endregion
@@ -544,6 +652,13 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Rejected,
         [EnumMember]
         Noisy,
+        /// <summary>
+        /// The names the USB-Lite device control uses; Aborted is a point the measurement stopped before.
+        /// </summary>
+        Passed = Accepted,
+        NotPassed = Rejected,
+        PassedWithNoise = Noisy,
+        Aborted,
     }
 
     #endregion
@@ -562,6 +677,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Ok,
         [EnumMember]
         Noisy,
+        /// <summary>
+        /// The names the USB-Lite device control uses; Rejected is a point without a response.
+        /// </summary>
+        Accepted = Ok,
+        Rejected,
     }
 
     #endregion
@@ -617,6 +737,12 @@ namespace BriteMex.Plugin.Oae.Common.Types
         ProbeFitBad,
         [EnumMember]
         MeatalContamination,
+        /// <summary>
+        /// The names the USB-Lite device control uses; NoResponse is a sweep with no emission at all.
+        /// </summary>
+        Fail = Refer,
+        ProbefitError = ProbeFitBad,
+        NoResponse,
     }
 
 	#endregion	
@@ -643,7 +769,14 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// <summary>
         /// Swap failed - both ears write protected
         /// </summary>
-        BothEarsWriteProtected
+        BothEarsWriteProtected,
+        /// <summary>
+        /// The names the measurement data uses.
+        /// </summary>
+        BothEarsInWriteProtectedMode = BothEarsWriteProtected,
+        LeftEarLocked = LeftEarWriteProtected,
+        RightEarLocked = RightEarWriteProtected,
+        Ok = Succeeded,
     }
 
 	#region ViewMode
@@ -653,7 +786,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
     public enum ViewMode
     {
         Monaural,
-        Binaural
+        Binaural,
+        /// <summary>
+        /// The base view, the view options' default.
+        /// </summary>
+        Base,
     }
 
 	#endregion
@@ -671,6 +808,12 @@ namespace BriteMex.Plugin.Oae.Common.Types
         AllModified,
         AllDeleted,
         Reset,
+        /// <summary>
+        /// The names the measurement data and its clients use.
+        /// </summary>
+        DataChanged = AllModified,
+        Modify = Modified,
+        Delete = Deleted,
     }
 
 	#endregion
@@ -685,7 +828,15 @@ namespace BriteMex.Plugin.Oae.Common.Types
         AllCurvesOneEarOneTypeDeleted,
         AllCurvesOneTypeDeleted,
         CurveCommentModified,                
-        EarDataSwapped,        
+        EarDataSwapped,
+        /// <summary>
+        /// The names the measurement data uses.
+        /// </summary>
+        Modify = CurveAdded,
+        UpdateComment = CurveCommentModified,
+        DeleteAll = AllCurvesOneEarOneTypeDeleted,
+        Delete = CurveDeleted,
+        SwapEar = EarDataSwapped,
     }
 
 	#endregion
@@ -712,6 +863,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Linear,
         [EnumMember]
         NonLinear,
+        /// <summary>
+        /// Single measurement, the TE button's default.
+        /// </summary>
+        Single,
     }
 
     #endregion
@@ -736,6 +891,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Async,
         [EnumMember]
         Sync,
+        /// <summary>
+        /// Emissions the ear generates itself (SOAE), as the USB-Lite device measures them.
+        /// </summary>
+        SelfGenerated,
     }
     #endregion
 
