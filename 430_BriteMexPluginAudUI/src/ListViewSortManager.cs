@@ -23,21 +23,11 @@ namespace BriteMex.Plugin.Aud.UI
             listView.ColumnClick += ListView_ColumnClick;
         }
 
-        public int Column
-        {
-            get { return sortColumn; }
-        }
-
-        public bool Ascending
-        {
-            get { return ascending; }
-        }
-
         /// <summary>
         /// Sorts by the column in the direction given; a column without a comparer type is left
         /// unsorted.
         /// </summary>
-        public void Sort(int column, bool sortAscending)
+        private void Sort(int column, bool sortAscending)
         {
             if (column < 0 || column >= comparerTypes.Length || comparerTypes[column] == null)
                 return;
