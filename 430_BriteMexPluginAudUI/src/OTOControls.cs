@@ -10,9 +10,10 @@ namespace BriteMex.Plugin.Aud.UI
     }
 
     /// <summary>
-    /// The date picker of the audiometric properties box (test and calibration dates).
+    /// The date picker of the audiometric properties box (test and calibration dates), on the
+    /// picker whose field can be empty.
     /// </summary>
-    public class OTODateTimePicker : DateTimePicker
+    internal class OTODateTimePicker : DateTimePicker
     {
     }
 }
