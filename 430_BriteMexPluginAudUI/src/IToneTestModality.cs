@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using BriteMex.Data.Audiogram.AudCommon;
+using BriteMex.Plugin.Aud.Logic;
+
+namespace BriteMex.Plugin.Aud.UI
+{
+    /// <summary>
+    /// The tone audiogram view (430 ToneView, combined or split) as the tone process (432) and the
+    /// tone screen drive it: the session's actions and audiograms, the ear and output being
+    /// tested, and the stimulus marker and masking disk.
+    /// </summary>
+    public interface IToneView
+    {
+        EarStates SelectedEar { get; set; }
+
+        TSignalOutput CurrentSignalOutput { get; set; }
+
+        bool BsaMode { get; set; }
+
+        bool UseMaskingThreshold { get; set; }
+
+        bool DualToneMode { get; set; }
+
+        IAction[] AllActions { get; set; }
+
+        IList<IToneAudiogram> ToneAudiograms { get; set; }
+
+        IAudioMeasurement CurrentAudiograms { get; set; }
+
+        void UpdateView();
+
+        void SetNewestActionChecked();
+
+        void SetNewestActionCheckedIfNone();
+
+        void DrawStimMarkerAndMaskingDisk(IMeasCond measCond, ITonePoint tonePoint, bool offline);
+    }
+
+    /// <summary>
+    /// The pure-tone screen (430 ToneTestModality) as its views and the tone process see it: its
+    /// view and audiometer panel, and the view options that raise ViewChanged.
+    /// </summary>
+    public interface IToneTestModality
+    {
+        IToneView ToneView { get; }
+
+        IAudiometerPanelTone AudiometerPanel { get; }
+
+        bool ShowMeasurementStatusPanel { get; set; }
+
+        bool MaskingAssistant { get; set; }
+
+        FrequencyRange FrequencyRange { get; set; }
+
+        BinauralMode BinauralMode { get; set; }
+
+        string Notes { get; set; }
+
+        GraphViewMode SplitView { get; set; }
+
+        bool ShowMaskingLevel { get; set; }
+
+        event EventHandler ViewChanged;
+    }
+}
