@@ -28,7 +28,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         IAudioMeasurement CurrentAudiograms { get; set; }
 
-        void UpdateView();
+        void UpdateView(IMeasCond measCond);
 
         void SetNewestActionChecked();
 
