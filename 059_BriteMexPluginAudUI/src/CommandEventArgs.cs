@@ -3,6 +3,11 @@ using System.Drawing;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    /// <summary>
+    /// The handler of a named command raised by a view or box (430, 433) for its test screen.
+    /// </summary>
+    public delegate void CommandEventHandler(object sender, CommandEventArgs e);
+
     #region "CommandEventArgs"
 
     /// <summary>
