@@ -64,3 +64,30 @@ namespace BriteMex.Plugin.Aud.UI
         event EventHandler ViewChanged;
     }
 }
+
+namespace BriteMex.Plugin.Aud.UI
+{
+    /// <summary>
+    /// The test screens that share the screen handling of the plug-in (tone, SISI, DLI, MLD,
+    /// ABLB); nothing is called through it.
+    /// </summary>
+    public interface ICommonTestModality
+    {
+    }
+
+    /// <summary>
+    /// The SISI screen as its view sees it: the audiometer panel it listens to.
+    /// </summary>
+    public interface ISISITestModality
+    {
+        IAudiometerPanelSISI AudiometerPanel { get; }
+    }
+
+    /// <summary>
+    /// The DLI screen as its view sees it: the audiometer panel it listens to.
+    /// </summary>
+    public interface IDLITestModality
+    {
+        IAudiometerPanelDLI AudiometerPanel { get; }
+    }
+}
