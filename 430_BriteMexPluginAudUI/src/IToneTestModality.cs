@@ -91,3 +91,15 @@ namespace BriteMex.Plugin.Aud.UI
         IAudiometerPanelDLI AudiometerPanel { get; }
     }
 }
+
+namespace BriteMex.Plugin.Aud.UI
+{
+    /// <summary>
+    /// The tone view's audiogram graph of a side (the only graph on the combined view), for
+    /// finding the points near a click.
+    /// </summary>
+    public interface IGraphGetter
+    {
+        AudiogramGraph GetGraph(EarStates side);
+    }
+}
