@@ -189,7 +189,7 @@ namespace BriteMex.Plugin.Aud.UI
         private PointF GetSearchRange(PointF inPoint, bool isUpperLeft)
         {
             // The left-ear graph does the coordinate conversion for every ear.
-            var iGraphUpperLeft = _graphGetter.GetGraph(EarStates.LEFT);
+            var iGraphUpperLeft = _graphGetter.GetGraph(EarStates.Left);
 
             // Both offsets truncate to whole pixels. For example, a symbol height of 13.4 gives 6
             // px in each direction.
