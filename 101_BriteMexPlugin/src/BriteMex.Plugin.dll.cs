@@ -2256,8 +2256,6 @@ namespace BriteMex.Plugin
         Stereo = Both,
         // aud-ui: names the patient response gradient (059) uses (codes from 22528 up)
         Empty = None, Bone = 22528,
-        // aud-ui: the name the nearby-point calculator (430) uses
-        LEFT = Left,
     }
 
     /// <summary>
