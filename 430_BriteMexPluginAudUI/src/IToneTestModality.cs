@@ -81,6 +81,8 @@ namespace BriteMex.Plugin.Aud.UI
     public interface ISISITestModality
     {
         IAudiometerPanelSISI AudiometerPanel { get; }
+
+        ISISIView SISIView { get; }
     }
 
     /// <summary>
@@ -89,6 +91,61 @@ namespace BriteMex.Plugin.Aud.UI
     public interface IDLITestModality
     {
         IAudiometerPanelDLI AudiometerPanel { get; }
+
+        IDLIView IDliView { get; }
+    }
+
+    /// <summary>
+    /// The MLD screen as the MLD process sees it: its view.
+    /// </summary>
+    public interface IMLDTestModality
+    {
+        IMLDView MLDView { get; }
+    }
+
+    /// <summary>
+    /// The SISI view (430 SISIView) as the SISI process (432) drives it: the ear, the tone and
+    /// SISI audiograms shown, the settings, and its graph (frequency range, visibility, context
+    /// menu).
+    /// </summary>
+    public interface ISISIView
+    {
+        EarStates SelectedEar { get; set; }
+
+        IList<IToneAudiogram> ToneAudiograms { get; set; }
+
+        SisiAudiograms SisiAudiograms { get; set; }
+
+        FrequencyRange FrequencyRange { get; set; }
+
+        void UpdateControls(IMeasurementSettings meas, IDeltaMeasurementSettings delta);
+
+        void ToneAudiogramChanged(int index);
+
+        void GraphVisible(bool visible);
+
+        void OpenGraphContextMenu(GraphContextMenuMode menuMode);
+    }
+
+    /// <summary>
+    /// The DLI view (430 DLIView) as the DLI process (432) drives it: the ear and the tone and DLI
+    /// audiograms shown.
+    /// </summary>
+    public interface IDLIView
+    {
+        EarStates SelectedEar { get; set; }
+
+        IList<IToneAudiogram> ToneAudiograms { get; set; }
+
+        DLIAudiograms DliAudiograms { get; set; }
+    }
+
+    /// <summary>
+    /// The MLD view (430 MLDView) as the MLD process (432) drives it: the ear.
+    /// </summary>
+    public interface IMLDView
+    {
+        EarStates SelectedEar { get; set; }
     }
 }
 
