@@ -8,6 +8,7 @@ namespace BriteMex.Plugin.Aud.UI {
     using BriteMex.Data.Audiogram.Aud200_5;
     using BriteMex.Diagnostics;
     using BriteMex.Plugin.Aud.Data.Configuration;
+    using BriteMex.Plugin.Aud.Logic;
     using global::System.Runtime.InteropServices;
 
     /// <summary>
