@@ -1,94 +1,88 @@
 using System;
-using System.Windows.Controls;
+using Control = System.Windows.Forms.Control;
+using Menu = System.Windows.Forms.Menu;
+using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using BriteMex.Plugin;
 
 namespace BriteMex.GuiTools
 {
     /// <summary>
-    /// Base of the test modalities written in WPF: the kernel takes the test screen as a Windows
-    /// Forms control (FormView, an ElementHost around this control) and talks to it through
-    /// ITestModality. A screen overrides what it supports; the rest has the plain answers here
-    /// (no menu, no tool bar, no control panel, no print object, both ears valid).
+    /// Base of the test modalities whose view is WPF. The view (by default the test modality
+    /// itself, a WPF UserControl) and an optional control panel are hosted in Windows Forms hosts,
+    /// which the kernel shows as FormView and ControlPanel; F1 on either host asks for help.
     /// </summary>
-    public abstract class WpfTmBase : UserControl, ITestModality
+    public abstract class WpfTmBase : System.Windows.Controls.UserControl, ITestModality
     {
-        private ElementHost formView;
-        private EarStates earState = EarStates.Left;
+        private ElementHost formViewHost;
+        private ElementHost controlPanelHost;
         private bool active;
+        private EarStates earState;
 
-        /// <summary>
-        /// The test screen as the kernel shows it; F1 on it asks formView_HelpRequested.
-        /// </summary>
-        public virtual System.Windows.Forms.Control FormView
+        /// <summary>The WPF view shown as FormView.</summary>
+        protected virtual System.Windows.Controls.UserControl WpfView
+        {
+            get { return this; }
+        }
+
+        /// <summary>The WPF control panel shown as ControlPanel; none by default.</summary>
+        protected virtual System.Windows.Controls.UserControl WpfControlPanel
+        {
+            get { return null; }
+        }
+
+        public Control FormView
         {
             get
             {
-                if (formView == null)
+                if (formViewHost == null)
                 {
-                    formView = new ElementHost { Child = this, Dock = System.Windows.Forms.DockStyle.Fill };
-                    formView.HelpRequested += formView_HelpRequested;
+                    formViewHost = new ElementHost { Dock = DockStyle.Fill, Child = WpfView };
+                    formViewHost.HelpRequested += formView_HelpRequested;
                 }
-                return formView;
+                return formViewHost;
             }
         }
 
-        public virtual System.Windows.Forms.Menu Menu
+        public Control ControlPanel
+        {
+            get
+            {
+                if (controlPanelHost == null && IsControlPanelSupported && WpfControlPanel != null)
+                {
+                    controlPanelHost = new ElementHost { Dock = DockStyle.Fill, Child = WpfControlPanel };
+                    controlPanelHost.HelpRequested += controlPanel_HelpRequested;
+                }
+                return controlPanelHost;
+            }
+        }
+
+        public virtual Menu Menu
         {
             get { return null; }
         }
 
-        public virtual System.Windows.Forms.ToolStrip ToolBar
+        public virtual ToolStrip ToolBar
         {
             get { return null; }
         }
 
-        /// <summary>
-        /// No control panel unless IsControlPanelSupported; a screen that has one gives it here and
-        /// hooks controlPanel_HelpRequested to it.
-        /// </summary>
-        public virtual System.Windows.Forms.Control ControlPanel
-        {
-            get { return null; }
-        }
-
-        public virtual bool IsControlPanelSupported
-        {
-            get { return false; }
-        }
-
-        public virtual object GetPrintable()
-        {
-            return null;
-        }
-
-        /// <summary>
-        /// Nothing is drawn for printing unless the screen does.
-        /// </summary>
-        public virtual void Draw(System.Windows.Forms.PaintEventArgs pe)
+        protected virtual void formView_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
         }
 
-        public virtual object ViewOptions
+        protected virtual void controlPanel_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            get { return null; }
-            set { }
-        }
-
-        public virtual object MeasurementSettings
-        {
-            get { return null; }
-            set { }
         }
 
         public virtual ConnectionStates ValidConnectionStates
         {
-            get { return ConnectionStates.Connected | ConnectionStates.Disconnected; }
+            get { return ConnectionStates.NotSupported; }
         }
 
         public virtual EarStates ValidEarStates
         {
-            get { return EarStates.Left | EarStates.Right; }
+            get { return EarStates.None; }
         }
 
         public virtual EarStates EarState
@@ -97,15 +91,7 @@ namespace BriteMex.GuiTools
             set { earState = value; }
         }
 
-        /// <summary>
-        /// The kernel sets the screen active when it is shown and inactive when another screen is.
-        /// </summary>
-        public virtual bool Active
-        {
-            get { return active; }
-            set { active = value; }
-        }
-
+        /// <summary>Keys the kernel passes on while this test modality is shown; none handled here.</summary>
         public virtual void KeyDown(ref ExtKeyEventArgs e)
         {
         }
@@ -114,20 +100,34 @@ namespace BriteMex.GuiTools
         {
         }
 
-        /// <summary>
-        /// No question is answered unless the screen does.
-        /// </summary>
+        /// <summary>Set by the kernel when the test modality is shown (true) or left (false).</summary>
+        public virtual bool Active
+        {
+            get { return active; }
+            set { active = value; }
+        }
+
+        public virtual bool IsControlPanelSupported
+        {
+            get { return WpfControlPanel != null; }
+        }
+
         public virtual YesNo AnswerQuestion(Question question)
         {
             return YesNo.No;
         }
 
-        protected virtual void formView_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent)
+        public virtual object GetPrintable()
+        {
+            return null;
+        }
+
+        public virtual void Draw(PaintEventArgs pe)
         {
         }
 
-        protected virtual void controlPanel_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent)
-        {
-        }
+        public abstract object ViewOptions { get; set; }
+
+        public abstract object MeasurementSettings { get; set; }
     }
 }
