@@ -124,39 +124,6 @@ namespace BriteMex.Utility
 namespace BriteMex.Utility
 {
     /// <summary>
-    /// Marks a property that the property grid shows read-only: always, or while the given type
-    /// (a public parameterless type with a bool IsReadOnly property) says so.
-    /// </summary>
-    [AttributeUsage(AttributeTargets.Property, AllowMultiple = false)]
-    public class PropertyIsReadOnlyAttribute : Attribute
-    {
-        public PropertyIsReadOnlyAttribute()
-        {
-        }
-
-        public PropertyIsReadOnlyAttribute(Type readOnlyGetter)
-        {
-            ReadOnlyGetter = readOnlyGetter;
-        }
-
-        public Type ReadOnlyGetter { get; private set; }
-
-        public bool IsReadOnly
-        {
-            get
-            {
-                if (ReadOnlyGetter == null)
-                {
-                    return true;
-                }
-
-                object getter = Activator.CreateInstance(ReadOnlyGetter);
-                return (bool)ReadOnlyGetter.GetProperty("IsReadOnly").GetValue(getter, null);
-            }
-        }
-    }
-
-    /// <summary>
     /// Visible when any of five visibilities is.
     /// </summary>
     public class PropertyVisible<T1, T2, T3, T4, T5> : IPropertyVisibility
