@@ -79,7 +79,12 @@ namespace IxbeVel.Audiometry.Interface
             Insert = Air,
 
             // modules-audiometry: the name the sentence test presentation (302) uses
-            Sound = SoundField
+            Sound = SoundField,
+
+            // modules-audiometry: the pediatric front page (301) tells insert earphones apart
+            // and skips responses without a transducer
+            InsertEarphone = 4,
+            NotApplicable = 5
         }
 
         [DataMember]

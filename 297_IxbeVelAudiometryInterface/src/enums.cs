@@ -21,6 +21,9 @@ namespace IxbeVel.Audiometry.Interface
         Unaided = UnAided,
         AidedLeft = Aided1,
         AidedRight = Aided2,
+
+        // modules-audiometry: the pediatric front page (301) pages responses aided or in the field
+        AidedOrFieldTest = 3,
     }
 
     /// <summary>

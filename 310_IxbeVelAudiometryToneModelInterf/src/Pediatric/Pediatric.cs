@@ -30,7 +30,7 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Pediatric
 	public class SpeechResponse
 	{
 		[DataMember]
-		public Aided Aid { get; private set; }
+		public Aided AidedCondition { get; private set; }
 		[DataMember]
 		public Ears Ear { get; private set; }
 		[DataMember]
@@ -38,17 +38,17 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Pediatric
 		[DataMember]
 		public Intensity Intensity { get; private set; }
 		[DataMember]
-		public Intensity Masking { get; private set; }
+		public Intensity MaskingIntensity { get; private set; }
 		[DataMember]
 		public PediatricResponseType Response { get; private set; }
 
 		public SpeechResponse(Aided aid, Ears ear, Transducer transducer, Intensity intensity, Intensity masking, PediatricResponseType response)
 		{
-			Aid = aid;
+			AidedCondition = aid;
 			Ear = ear;
 			Transducer = transducer;
 			Intensity = intensity;
-			Masking = masking;
+			MaskingIntensity = masking;
 			Response = response;
 		}
 	}

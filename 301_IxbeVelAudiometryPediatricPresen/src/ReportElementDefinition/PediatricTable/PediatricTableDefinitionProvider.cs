@@ -65,14 +65,14 @@ namespace IxbeVel.Audiometry.PediatricPresentation.ReportElementDefinition.Pedia
 		}
 
 		/// <summary>
-		/// The editor stores the ToneGraphViewMode name as a string; only these two modes can be
+		/// The editor stores the Ears name the view model parses as a string; only these two ears can be
 		/// chosen, each shown with a localized ear label.
 		/// </summary>
 		private List<EnumSettingValueVO> GetValidToneGraphViewModeValues()
 		{
 			return new List<EnumSettingValueVO>() {
-					new EnumSettingValueVO( ToneGraphViewMode.LeftMirrored.ToString(), Lang.Left() ),
-					new EnumSettingValueVO( ToneGraphViewMode.RightMirrored.ToString(), Lang.Right() )
+					new EnumSettingValueVO( Ears.Left.ToString(), Lang.Left() ),
+					new EnumSettingValueVO( Ears.Right.ToString(), Lang.Right() )
 				};
 		}
 
@@ -99,10 +99,10 @@ namespace IxbeVel.Audiometry.PediatricPresentation.ReportElementDefinition.Pedia
 			editorDefinitionRegistrator.RegisterSettingsEditor( sdtEditorDefinitionBuilded );
 
 			// The allowed values and the initially selected value are both built from
-			// ToneGraphViewMode names, so the stored string is one of those names.
+			// Ears names, so the stored string is one of those names.
 			var validValues = GetValidToneGraphViewModeValues();
 			var toneEarIdEditorDefinition = _enumSettingDefinitionFactory.CreateInstance();
-			toneEarIdEditorDefinition.Initialize( Keys.First, Lang.TopEar(), Lang.TopEar_Description(), new EnumSettingValueVO( ToneGraphViewMode.LeftMirrored.ToString(), Lang.Left() ), validValues.ToArray() );
+			toneEarIdEditorDefinition.Initialize( Keys.First, Lang.TopEar(), Lang.TopEar_Description(), new EnumSettingValueVO( Ears.Left.ToString(), Lang.Left() ), validValues.ToArray() );
 			editorDefinitionRegistrator.RegisterSettingsEditor( toneEarIdEditorDefinition );
 		}
 

@@ -330,8 +330,9 @@ namespace IxbeVel.Audiometry.PediatricPresentation.ViewModel.PediatricTable
 
             bool hasCurrentItem = false;
             var pageChildren = new ObservableCollection<IMultipageReportElement>();
-            Array transducerTypes = Enum.GetValues(typeof(TransducerType));
-			Array aidTypes = Enum.GetValues(typeof(Aided));
+            // Each value once: the enums also carry alias names, which would repeat pages
+            Array transducerTypes = Enum.GetValues(typeof(TransducerType)).Cast<TransducerType>().Distinct().ToArray();
+			Array aidTypes = Enum.GetValues(typeof(Aided)).Cast<Aided>().Distinct().ToArray();
 
             // NotApplicable is skipped, so responses whose transducer has that type never appear
             // on any page.
