@@ -26,6 +26,12 @@ namespace IxbeVel.Audiometry.LoudnessScalingModel.Interface
 		[EnumMember]
 		NonAdaptiveManual,
 
+		// modules-audiometry: the automatic runs the loudness scaling presentation (298) names
+		[EnumMember]
+		AdaptiveAuto,
+		[EnumMember]
+		NonAdaptiveAuto,
+
 		// The methods of the loudness scaling data
 		MaxLLD = 100,
 		MaxLLD2,

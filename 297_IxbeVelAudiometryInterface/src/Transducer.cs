@@ -84,7 +84,12 @@ namespace IxbeVel.Audiometry.Interface
             // modules-audiometry: the pediatric front page (301) tells insert earphones apart
             // and skips responses without a transducer
             InsertEarphone = 4,
-            NotApplicable = 5
+            NotApplicable = 5,
+
+            // modules-audiometry: the names the loudness scaling presentation (298) uses
+            AcMono = Air,
+            BcBilateral = Bone,
+            Undefined = Unknown
         }
 
         [DataMember]

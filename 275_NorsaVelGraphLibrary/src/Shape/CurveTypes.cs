@@ -19,7 +19,10 @@ namespace NorsaVel.GraphLibrary.Shape
         UsedUgFirstDerivative = Smooth,
         Curve = Smooth,
         Spline = Smooth,
-        Cspline = Smooth
+        Cspline = Smooth,
+
+        // modules-audiometry: the name the loudness scaling presentation (298) uses
+        Straight = Normal
     }
 
     /// <summary>
