@@ -59,11 +59,11 @@ namespace IxbeVel.Audiometry.LoudnessScalingPresentation.ReportElementDefinition
         /// Exposes exactly one element definition, in a single category, carrying the default
         /// settings below.
         /// </summary>
-        public IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition> GetDefinitions()
+        public IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition> GetDefinitions()
         {
             var categories = new List<string> {Lang.CategoryTag()};
             
-            return new List<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition> {new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition(Lang.LSTable(), ElementType, GetDefaultSettings(), categories)};
+            return new List<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition> {new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition(Lang.LSTable(), ElementType, GetDefaultSettings(), categories)};
         }
 
         public IReportElement CreateElement()
@@ -74,7 +74,7 @@ namespace IxbeVel.Audiometry.LoudnessScalingPresentation.ReportElementDefinition
         /// <summary>
         /// No preparation is needed, so creation always goes ahead.
         /// </summary>
-        public bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             return true;
         }
@@ -122,8 +122,8 @@ namespace IxbeVel.Audiometry.LoudnessScalingPresentation.ReportElementDefinition
         private void RegisterAxisCaptionEditor(IReportElementSettingsEditorRegistrator editorDefinitionRegistrator)
         {
             // Both captions default to empty, which the description says removes the caption.
-            var yAxisCaptionSettingEditorDefinition = new SettingEditorItem<string>(nameof(ILSContourGroupViewModel.YAxisCaption), Lang.YAxisCaptionSetting_DisplayName(), string.Empty);
-            var xAxisCaptionSettingEditorDefinition = new SettingEditorItem<string>(nameof(ILSContourGroupViewModel.XAxisCaption), Lang.XAxisCaptionSetting_DisplayName(), string.Empty);
+            var yAxisCaptionSettingEditorDefinition = new SettingEditorItem<string>(LSContourGroupViewModel.YAXIS_CAPTION_SETTING_KEY, Lang.YAxisCaptionSetting_DisplayName(), string.Empty);
+            var xAxisCaptionSettingEditorDefinition = new SettingEditorItem<string>(LSContourGroupViewModel.XAXIS_CAPTION_SETTING_KEY, Lang.XAxisCaptionSetting_DisplayName(), string.Empty);
             
             var translatableTextToolEditor = _translatableEditorDefinitionFactory.CreateInstance();
             // One editor handles both translatable captions, with the X-axis item passed before
@@ -141,8 +141,8 @@ namespace IxbeVel.Audiometry.LoudnessScalingPresentation.ReportElementDefinition
         {
             return new ReportElementSettingsVO(ElementType, ElementVersion)
                 .SetDoubleSetting("MakerSizeSettingKey", 18)
-                .SetStringSetting(nameof(LSContourGroupViewModel.XAxisCaption), string.Empty)
-                .SetStringSetting(nameof(LSContourGroupViewModel.YAxisCaption), string.Empty)
+                .SetStringSetting(LSContourGroupViewModel.XAXIS_CAPTION_SETTING_KEY, string.Empty)
+                .SetStringSetting(LSContourGroupViewModel.YAXIS_CAPTION_SETTING_KEY, string.Empty)
                 .SetStringSetting(nameof(LSContourGroupViewModel.EarState), EarState.Left.ToString());
         }
 

@@ -17,7 +17,6 @@ using NorsaVel.WpfMvvm;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.MultiPage;
-using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Styles;
 using IxbeVel.Audiometry.LoudnessScalingPresentation.ViewModel.LSTable.Symbols;
 using Jalvetro.Tools.CustomTool.Interface;
 

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using NorsaVel.GraphLibrary;
-using NorsaVel.GraphLibrary.Layers.Label;
 using NorsaVel.GraphLibrary.Layers.Series;
 using NorsaVel.GraphLibrary.Shape;
 using IxbeVel.Audiometry.LoudnessScalingPresentation.Interface;
