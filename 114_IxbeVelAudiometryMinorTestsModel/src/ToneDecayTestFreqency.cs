@@ -18,5 +18,10 @@ namespace IxbeVel.Audiometry.MinorTestsModel.Interface
         _0_5_KHZ = Frequency05Khz,
         _1_KHZ = Frequency1Khz,
         _2_KHZ = Frequency2Khz,
+
+        // modules-audiometry: the names the minor tests presentation (299) uses
+        halfK = Frequency05Khz,
+        oneK = Frequency1Khz,
+        twoK = Frequency2Khz,
     }
 }

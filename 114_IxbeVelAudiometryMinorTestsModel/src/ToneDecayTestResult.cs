@@ -26,6 +26,9 @@ namespace IxbeVel.Audiometry.MinorTestsModel.Interface
         // The names the session parser uses: a positive tone decay fails the test
         Fails = Positive,
         PassUnmasked = Negative,
+
+        // modules-audiometry: the name the minor tests presentation (299) uses
+        None = Empty,
         PassMaskingAlways = 100,
         PassMaskingBelow,
         PassMaskingStandard,

@@ -19,5 +19,13 @@ namespace IxbeVel.Audiometry.MinorTestsModel.Interface.Enums
         Positive = Plus,
         Negative = Minus,
         Undefined = Empty,
+
+        // modules-audiometry: the names the minor tests presentation (299) uses for Rinne and Stenger
+        NotTested = Empty,
+        Normal = Plus,
+        NotNormal = Minus,
+        None = Empty,
+        PositiveResult = Plus,
+        NegativeResult = Minus,
     }
 }

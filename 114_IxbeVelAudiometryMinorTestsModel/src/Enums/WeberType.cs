@@ -22,6 +22,13 @@ namespace IxbeVel.Audiometry.MinorTestsModel.Interface.Enums
         // The names the session parser uses
         Symmetrical = Center,
         Undefined = Empty,
+
+        // modules-audiometry: the names the minor tests presentation (299) uses
+        CENTER = Center,
+        LEFT = Left,
+        RIGHT = Right,
+        UNMEASURABLE = Unmeasurable,
+        EMPTY = Empty,
         Inconsistent = 100,
         InconsistentBad,
         InconsistentGood,
