@@ -76,7 +76,7 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ReportElementDefinition.Mult
         /// <summary>
         /// Always allows creation without changing settings.
         /// </summary>
-        public override bool PrepareCreateElement(ReportElementDefinition definition,
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition,
             IReportElementSettings settingsUpdater)
         {
             return true;

@@ -57,7 +57,7 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ReportElementDefinition.Rinn
             return _factory.CreateInstance();
         }
 
-        public override bool PrepareCreateElement(ReportElementDefinition definition,
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition,
             IReportElementSettings settingsUpdater)
         {
             // Nothing to prepare; creation always proceeds.

@@ -62,7 +62,7 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ReportElementDefinition.Sten
         /// <summary>
         /// No preparation is needed, so creation always proceeds.
         /// </summary>
-        public override bool PrepareCreateElement(ReportElementDefinition definition,
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition,
             IReportElementSettings settingsUpdater)
         {
             return true;

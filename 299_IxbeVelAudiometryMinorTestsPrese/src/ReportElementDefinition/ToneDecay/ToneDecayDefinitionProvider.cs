@@ -65,7 +65,7 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ReportElementDefinition.Tone
         /// <summary>
         /// Always accepts creation without touching the definition or settings.
         /// </summary>
-        public override bool PrepareCreateElement(ReportElementDefinition definition,
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition,
             IReportElementSettings settingsUpdater)
         {
             return true;

@@ -5,7 +5,6 @@ using System.Windows;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataModel;
-using NorsaVel.DataModel.ValueObject.UniqueIdentifier;
 using IxbeVel.Audiometry.MinorTestsModel.Interface;
 using IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.WeberTable;
 using IxbeVel.ReportBuilder.ReportBuilderModel;

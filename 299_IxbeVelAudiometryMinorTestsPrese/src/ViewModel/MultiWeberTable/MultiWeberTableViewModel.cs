@@ -8,7 +8,6 @@ using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataModel;
 using NorsaVel.WpfMvvm;
 using IxbeVel.Audiometry.MinorTestsModel.Interface;
-using IxbeVel.Audiometry.MinorTestsModel.Interface.Event;
 using IxbeVel.Audiometry.MinorTestsPresentation.Interface;
 using IxbeVel.Common.GlobalConfigurationModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel;

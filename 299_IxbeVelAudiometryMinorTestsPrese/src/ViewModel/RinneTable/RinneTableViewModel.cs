@@ -7,7 +7,6 @@ using NorsaVel.DataModel;
 using NorsaVel.WpfMvvm;
 using IxbeVel.Audiometry.MinorTestsModel.Interface;
 using IxbeVel.Audiometry.MinorTestsModel.Interface.Enums;
-using IxbeVel.Audiometry.MinorTestsModel.Interface.Event;
 using IxbeVel.Audiometry.MinorTestsPresentation.Interface;
 using IxbeVel.Common.GlobalConfigurationModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel;

@@ -10,6 +10,7 @@ using IxbeVel.Audiometry.MinorTestsModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using Jalvetro.Tools.CustomTool.Interface;
