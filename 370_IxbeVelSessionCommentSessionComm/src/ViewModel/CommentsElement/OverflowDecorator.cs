@@ -5,7 +5,8 @@ namespace IxbeVel.SessionComment.SessionCommentPresentation.ViewModel.CommentsEl
     using System.Windows.Controls;
 
     [ExcludeFromCodeCoverage]
-    public class OverflowDecorator : Decorator
+    // A Border (a Decorator with a background): the comment view sets its Background
+    public class OverflowDecorator : Border
     {
         /// <summary>
         /// Attached flag that the decorator sets on its child when the content is taller than the

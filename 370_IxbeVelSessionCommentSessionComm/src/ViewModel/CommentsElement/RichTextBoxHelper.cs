@@ -10,6 +10,7 @@ using System.Windows.Documents.Serialization;
 using System.Windows.Media;
 using NorsaVel.RtfSplitter;
 using NorsaVel.RtfUtility;
+using Util = NorsaVel.RtfUtility.Util;
 
 namespace IxbeVel.SessionComment.SessionCommentPresentation.ViewModel.CommentsElement
 {
