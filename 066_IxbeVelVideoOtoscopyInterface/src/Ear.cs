@@ -14,5 +14,8 @@ namespace IxbeVel.VideoOtoscopy.Interface
         Right,
         [EnumMember]
         Both,
+
+        // modules-audiometry: the name the camera image table editor (372) gives both ears
+        Default = Both
     }
 }

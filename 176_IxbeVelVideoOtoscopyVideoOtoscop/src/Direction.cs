@@ -18,6 +18,13 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface
     Forwards,
 
     [EnumMember]
-    Backwards
+    Backwards,
+
+    // modules-audiometry: the names the video otoscopy presentation (372) uses; LEFT and
+    // RIGHT are the horizontal wedge directions it draws
+    UP = Up,
+    DOWN = Down,
+    LEFT = 4,
+    RIGHT = 5
   }
 }

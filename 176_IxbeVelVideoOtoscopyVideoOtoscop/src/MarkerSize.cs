@@ -15,6 +15,11 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface
     Medium,
 
     [EnumMember]
-    Small
+    Small,
+
+    // modules-audiometry: the names the video otoscopy presentation (372) uses
+    BIG = Big,
+    MIDDLE = Medium,
+    SMALL = Small
   }
 }

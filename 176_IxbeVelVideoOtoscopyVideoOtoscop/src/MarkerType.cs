@@ -15,6 +15,11 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface
     Circle,
 
     [EnumMember]
-    Wedge
+    Wedge,
+
+    // modules-audiometry: the names the video otoscopy presentation (372) uses
+    CIRCLE = Circle,
+    WEDGE = Wedge,
+    LineMarker = 3
   }
 }

@@ -14,7 +14,10 @@ namespace IxbeVel.ReportBuilder.ReportBuilderModel.Interface.DataField
         Numeric,
 
         // modules-pmm: the names the Pmm presentations (349) use
-        Date = Datetime
+        Date = Datetime,
+
+        // modules-audiometry: the name the video otoscopy presentation (372) uses
+        DateTime = Datetime
     }
 
     /// <summary>
