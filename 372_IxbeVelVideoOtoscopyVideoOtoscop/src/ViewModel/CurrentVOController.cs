@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataModel;
-using NorsaVel.DataModel.Exceptions;
-using IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Events;
 using IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface;
 using NorsaVel.DataModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;

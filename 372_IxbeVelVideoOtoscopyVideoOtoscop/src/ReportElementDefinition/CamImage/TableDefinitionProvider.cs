@@ -206,7 +206,7 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyPresentation.ReportElementDefinitio
         /// Nothing is prepared before an element is created; returning true lets creation go ahead
         /// with the settings unchanged.
         /// </summary>
-        public bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             return true;
         }
@@ -242,12 +242,12 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyPresentation.ReportElementDefinitio
             _stringFormatSettingEditor = stringFormatSettingEditor;
         }
 
-        public IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition> GetDefinitions()
+        public IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition> GetDefinitions()
         {
             // The same category tag is used both for Tag and for the definition's tag list, so the
             // element appears under the Video Otoscopy category.
             var tags = new List<string> { Lang.CategoryTag() };
-            return new List<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition> { new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition(Lang.CamImage(), ElementType, GetDefaultSettings(), tags) };
+            return new List<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition> { new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition(Lang.CamImage(), ElementType, GetDefaultSettings(), tags) };
         }
 
         public IReportElement CreateElement()

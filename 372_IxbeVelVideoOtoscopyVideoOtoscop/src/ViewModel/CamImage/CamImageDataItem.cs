@@ -9,7 +9,6 @@ using IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface;
 using IxbeVel.VideoOtoscopy.VideoOtoscopyPresentation.Interface;
 using IxbeVel.VideoOtoscopy.VideoOtoscopyPresentation.SymbolProvider;
 using IxbeVel.VideoOtoscopy.VideoOtoscopyPresentation.ViewModel.CamImage.Series;
-using NorsaVel.Utilities.Threading.UiThread;
 using NorsaVel.WpfMvvm;
 using System.Diagnostics.CodeAnalysis;
 
@@ -221,7 +220,7 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyPresentation.ViewModel.CamImage
 
                 // When both ears are reported, one comment is returned: the non-empty one, or the
                 // longer, with left winning a tie.
-                case Modules.VideoOtoscopy.Interface.Ear.Both:
+                case IxbeVel.VideoOtoscopy.Interface.Ear.Both:
                     string comment1 = LeftGraphItem?.Comment;
                     string comment2 = RightGraphItem?.Comment;
 
