@@ -14,9 +14,9 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
 
         /// <summary>
         /// The callback turns a file name into saved content or an error text; forceSaveAs asks for
-        /// a new target even when a file name is known.
+        /// a new target even when a file name is known (callers that only save leave it out).
         /// </summary>
-        bool TrySave(Func<string, string> saveReportCallback, bool forceSaveAs);
+        bool TrySave(Func<string, string> saveReportCallback, bool forceSaveAs = false);
 
         void Reset();
 
