@@ -76,7 +76,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ReportElementDefinition.CompactS
         /// <summary>
         /// Creation is never vetoed, and neither the definition nor the settings are changed here.
         /// </summary>
-        public override bool PrepareCreateElement(ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             return true;
         }

@@ -509,13 +509,13 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ReportElementDefinition.SpeechAu
             }
         }
 
-        public override IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition> GetDefinitions()
+        public override IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition> GetDefinitions()
         {
             var definitions = base.GetDefinitions().ToList();
 
             // This display name is a literal, not a Lang resource, so it is not translated. The
             // Tag list puts the variant under the same group as the base entry.
-            var verticalGraphDefinition = new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition("Speech Graph Vertical", ElementType, GetVerticalSpeechGraphSettings(), new List<string>() { Tag });
+            var verticalGraphDefinition = new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition("Speech Graph Vertical", ElementType, GetVerticalSpeechGraphSettings(), new List<string>() { Tag });
             definitions.Add(verticalGraphDefinition);
             return definitions;
 
@@ -541,7 +541,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ReportElementDefinition.SpeechAu
             .SetDoubleSetting(ReportElementSettings.SpeechGraphTestNameSize.ToString(), 8);
         }
 
-        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             return true;
         }

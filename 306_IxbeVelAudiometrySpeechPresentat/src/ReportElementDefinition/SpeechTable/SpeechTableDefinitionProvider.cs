@@ -63,7 +63,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ReportElementDefinition.SpeechTa
         /// <summary>
         /// No preparation is needed, so element creation always proceeds.
         /// </summary>
-        public override bool PrepareCreateElement(ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             return true;
         }

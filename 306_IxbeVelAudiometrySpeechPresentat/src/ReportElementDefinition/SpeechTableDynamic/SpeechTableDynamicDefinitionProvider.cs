@@ -156,7 +156,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ReportElementDefinition.SpeechTa
         }
 
         /// <inheritdoc />
-        public override bool PrepareCreateElement(ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             // Ignore ReportElementDefinition.IsConstrant. This element is always shown.
             return true;

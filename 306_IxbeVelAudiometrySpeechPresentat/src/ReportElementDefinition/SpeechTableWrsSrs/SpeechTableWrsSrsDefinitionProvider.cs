@@ -63,7 +63,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ReportElementDefinition.SpeechTa
             return _speechRecognitionTableFactory.CreateInstance();
         }
 
-        public override bool PrepareCreateElement(ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             return true;
         }

@@ -9,7 +9,6 @@ using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataModel;
 using NorsaVel.DataModel.Interface;
-using NorsaVel.GraphLibrary.Layers.Common;
 using NorsaVel.GraphLibrary.Layers.Series;
 using NorsaVel.WpfMvvm;
 using IxbeVel.Audiometry.Interface;
