@@ -7,7 +7,6 @@ using IxbeVel.Audiometry.TonePresentation.ViewModel.AudMethod;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
-using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Value;
 using Jalvetro.Tools.CustomTool.Interface;
 
 namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.AudMethod

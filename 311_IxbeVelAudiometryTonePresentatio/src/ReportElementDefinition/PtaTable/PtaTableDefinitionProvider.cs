@@ -9,6 +9,7 @@ using IxbeVel.Audiometry.TonePresentation.ViewModel.PtaTable;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
+using Jalvetro.Tools.CustomTool.Interface;
 
 namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.PtaTable
 {
@@ -134,7 +135,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.PtaTable
             editorDefinitionRegistrator.RegisterSettingsEditor(boolEditor);
         }
 
-        public override bool PrepareCreateElement(ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             return true;
         }

@@ -1,3 +1,4 @@
+using Jalvetro.Tools.CustomTool.Interface;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Resources;
@@ -70,7 +71,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.Reliabilit
         /// <summary>
         /// Always allows creation; no settings are adjusted beforehand.
         /// </summary>
-        public override bool PrepareCreateElement(ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             return true;
         }

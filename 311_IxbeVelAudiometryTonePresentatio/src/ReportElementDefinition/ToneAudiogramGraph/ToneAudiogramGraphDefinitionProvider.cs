@@ -263,7 +263,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.ToneAudiog
         }
      
         // Always returns true and does no setup, so element creation never stops here.
-        public override bool PrepareCreateElement(ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             return true;
         }

@@ -1,6 +1,5 @@
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
-using NorsaVel.DataModel.Enumerations;
 using IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramLegend;
 using IxbeVel.Common.SeveritySettingsEditor.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
@@ -64,22 +63,22 @@ namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.ToneAudiog
         {
         }
 
-        public IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition> GetDefinitions()
+        public IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition> GetDefinitions()
         {
             // The tag is translated at each call, so it follows the current UI culture.
             var tags = new List<string> {
                 Lang.ToneAudiogramLegendTableTag_Audiometry()
             };
 
-            return new List<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition> {
-                new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition( Lang.ToneAudiogramLegendTable(), ElementType, GetDefaultSettings(),tags)
+            return new List<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition> {
+                new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition( Lang.ToneAudiogramLegendTable(), ElementType, GetDefaultSettings(),tags)
             };
         }
 
         /// <summary>
         /// Nothing has to be prepared or asked before creation, so creation always goes ahead.
         /// </summary>
-        public bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             return true;
         }

@@ -68,12 +68,12 @@ namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.ToneThresh
 		/// Offers a single catalogue entry tagged under the audiometry tone group, with the default
 		/// settings attached.
 		/// </summary>
-		public IEnumerable<ReportElementDefinition> GetDefinitions()
+		public IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition> GetDefinitions()
         {
             var tags = new List<string> { Lang.ThresholdAudiogramTableTag_Audiometry() };
-            return new List<ReportElementDefinition>
+            return new List<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition>
             {
-                new ReportElementDefinition(Lang.TableName(), ElementType, GetDefaultSettings(), tags)
+                new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition(Lang.TableName(), ElementType, GetDefaultSettings(), tags)
             };
         }
 
@@ -81,7 +81,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.ToneThresh
         /// No preparation is needed before creation. Returning true lets the element be created
         /// without changing the settings.
         /// </summary>
-        public bool PrepareCreateElement(ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             return true;
         }

@@ -67,16 +67,16 @@ namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.ToneThresh
 			editorDefinitionRegistrator.RegisterSettingsEditor(_toneReportElementSettingsProvider.GetTransducerReportElementSetting("SoundConductor"));
 		}
 
-		public IEnumerable<ReportElementDefinition> GetDefinitions()
+		public IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition> GetDefinitions()
         {
             var tags = new List<string> { Lang.MonoauralThresholdTableTag_Audiometry() };
-            return new List<ReportElementDefinition>
+            return new List<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition>
             {
-                new ReportElementDefinition(Lang.TableName(), ElementType, GetDefaultSettings(), tags)
+                new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition(Lang.TableName(), ElementType, GetDefaultSettings(), tags)
             };
         }
 
-        public bool PrepareCreateElement(ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             return true;
         }

@@ -129,7 +129,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneThresholdTable
             _viewModelUpdater.RegisterUpdatesOnSelectedDataModel<ToneId>(CurrentToneDataChanged, audiogramController);
         }
 
-        private void CurrentToneDataChanged(DomainModeling.EventBase<ToneId> obj)
+        private void CurrentToneDataChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<ToneId> obj)
         {
             UpdateData();
         }
