@@ -79,7 +79,17 @@ namespace IxbeVel.Audiometry.Interface
             Insert = Air,
 
             // modules-audiometry: the name the sentence test presentation (302) uses
-            Sound = SoundField
+            Sound = SoundField,
+
+            // modules-audiometry: the pediatric front page (301) tells insert earphones apart
+            // and skips responses without a transducer
+            InsertEarphone = 4,
+            NotApplicable = 5,
+
+            // modules-audiometry: the names the loudness scaling presentation (298) uses
+            AcMono = Air,
+            BcBilateral = Bone,
+            Undefined = Unknown
         }
 
         [DataMember]

@@ -20,7 +20,7 @@ namespace NorsaVel.GraphLibrary.Shape
         Curve = Smooth,
         Spline = Smooth,
         Cspline = Smooth,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use (imm2; Straight also 298).
         Polyline = Normal,
         Connect = Normal,
         Straight = Normal,
