@@ -16,7 +16,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
   [CallbackBehavior(UseSynchronizationContext = false,
                     ConcurrencyMode = ConcurrencyMode.Multiple,
                     IncludeExceptionDetailInFaults = true)]
-  public class ConfigurationClient : ClientBase<IConfigurationServer>, IConfiguration, IConfigurationCallBack, IServerSurveilance
+  public class ConfigurationClient : WcfUtility.ClientBase<IConfigurationServer>, IConfiguration, IConfigurationCallBack, IServerSurveilance
   {
     #region Constructors
     /// <param name="owner"></param>

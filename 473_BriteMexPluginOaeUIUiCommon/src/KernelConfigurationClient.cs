@@ -17,7 +17,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         ConcurrencyMode = ConcurrencyMode.Multiple,
         IncludeExceptionDetailInFaults = true)]
     public class KernelConfigurationClient :
-        WcfUtility.ClientBase<IKernelConfigurationServer>, IKernelConfiguration
+        WcfUtility.ClientBase<IKernelConfigurationServer>, IKernelConfiguration, IKernelConfigurationCallBack, IServerSurveilance
     {
         public KernelConfigurationClient(System.Type owner)
             : base(owner)
@@ -89,6 +89,11 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         }
 
         public event System.EventHandler<EventArgs<List<ConfigPropertyInfo>>> ConfigurationPropertyListChanged;
+
+        public void Reset()
+        {
+            Synchronizer.ExecuteOutgoingAction(Server.Reset);
+        }
         #endregion
 
         #region IkernelConfigurationCallBack Members

@@ -31,7 +31,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
     /// According to the WCF formalism the DataChanged method is a member of the IBusinessLogicCallBack interface.
     /// </remarks>
     [CallbackBehavior(UseSynchronizationContext = false, ConcurrencyMode = ConcurrencyMode.Multiple, IncludeExceptionDetailInFaults = true)]
-    public class LogicClient : ClientBase<IBusinessLogicServer>, IBusinessLogic
+    public class LogicClient : WcfUtility.ClientBase<IBusinessLogicServer>, IBusinessLogic, IBusinessLogicCallBack, IServerSurveilance
     {
         //--------------------------------------------------------------------------------------
         public LogicClient(Type owner)
