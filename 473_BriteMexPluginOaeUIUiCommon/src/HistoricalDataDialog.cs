@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using BriteMex.Plugin.Oae.Common.Types;
-using BriteMex.Plugin.Oae.OaeConfiguration;
 using System.Linq;
 using BriteMex.GuiTools;
 using BriteMex.Plugin.Oae.WcfUtility;

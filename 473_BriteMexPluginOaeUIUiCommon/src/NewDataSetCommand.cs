@@ -1,6 +1,5 @@
 using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Plugin.Oae.Logic.BusinessLogic;
-using BriteMex.Plugin.Oae.Actions;
 using BriteMex.Diagnostics;
 
 

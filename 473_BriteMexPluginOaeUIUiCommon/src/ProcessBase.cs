@@ -8,7 +8,6 @@ using System.Windows.Forms.Integration;
 using System.Windows.Interop;
 using ValdaVan.Modules.Common.GuiSyncContext.Interface;
 using BriteMex.Diagnostics;
-using BriteMex.GuiTools.Wpf;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Plugin.Oae.Common.Types;

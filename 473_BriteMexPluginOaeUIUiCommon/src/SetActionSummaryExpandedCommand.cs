@@ -1,7 +1,6 @@
 using System;
 using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Plugin.Oae.Logic.BusinessLogic;
-using BriteMex.Plugin.Oae.Actions;
 
 namespace BriteMex.Plugin.Oae.UI.UiCommon
 {
