@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Plugin.Oae.Common.Types;
-using BriteMex.Plugin.Oae.Graph.Utils;
 using BriteMex.WpfGraph;
 using BriteMex.Utility;
 
