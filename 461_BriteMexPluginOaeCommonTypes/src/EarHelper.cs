@@ -13,7 +13,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Only Left and Right have an opposite. Any other Ear value throws
         /// ArgumentOutOfRangeException.
         /// </summary>
-        public static Ear GetOppositeEar(Ear ear)
+        public static Ear GetOppositeEar(this Ear ear)
         {
             switch (ear)
             {
@@ -31,7 +31,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Binaural view wins regardless of the ear. Otherwise every ear except Left, including
         /// unexpected values, maps to RightEar.
         /// </summary>
-        public static EarStates GetEarstates(Ear ear, ViewMode viewMode)
+        public static EarStates GetEarstates(this Ear ear, ViewMode viewMode)
         {
             switch (viewMode)
             {

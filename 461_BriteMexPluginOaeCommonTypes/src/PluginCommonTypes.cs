@@ -46,6 +46,13 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Connected = Idle,
         MeasuringPaused = Paused,
         NormalMeasurement = Measuring,
+        /// <summary>
+        /// The names the OAE screens (473) use: Closed while no device is there, HWConnected once
+        /// the hardware is connected and ready; Calibrating while the probe is being checked.
+        /// </summary>
+        Closed = Disconnected,
+        HWConnected = Idle,
+        Calibrating,
     }
 
     #endregion
@@ -104,6 +111,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         SE = 4,
         OAe = DP | TE | SE,
+        /// <summary>
+        /// A device that measures both DP and TE.
+        /// </summary>
+        Both = DP | TE,
     }
 
     /// <summary>
@@ -320,6 +331,13 @@ namespace BriteMex.Plugin.Oae.Common.Types
         ProbeFitError = ProbeFitNotValidStartMeasurement,
         ProbeFitErrorAfterMeasurement = ProbeFitNotValidEndMeasurement,
         UserStopped = StoppedByUser,
+        /// <summary>
+        /// The names the OAE screens use: the device failed (open circuit), the probe fit was not
+        /// valid before (bad calibration) or after the measurement (bad curve).
+        /// </summary>
+        OpenCircuit = StoppedByDeviceFailure,
+        BadCalibration = ProbeFitNotValidStartMeasurement,
+        BadCurveDetected = ProbeFitNotValidEndMeasurement,
     }
 
     #endregion
@@ -771,6 +789,12 @@ namespace BriteMex.Plugin.Oae.Common.Types
         LeftEarLocked = LeftEarWriteProtected,
         RightEarLocked = RightEarWriteProtected,
         Ok = Succeeded,
+        /// <summary>
+        /// The names the OAE screens use: a swap fails for an ear whose data is write protected.
+        /// </summary>
+        Success = Succeeded,
+        LeftFailed = LeftEarWriteProtected,
+        RightFailed = RightEarWriteProtected,
     }
 
 	#region ViewMode
@@ -785,6 +809,12 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// The base view, the view options' default.
         /// </summary>
         Base,
+        /// <summary>
+        /// The names the OAE screens use: one ear shown, or both ears side by side.
+        /// </summary>
+        SingleDataView = Monaural,
+        BinauralView = Binaural,
+        BinauralCombi = Binaural,
     }
 
 	#endregion
@@ -808,6 +838,14 @@ namespace BriteMex.Plugin.Oae.Common.Types
         DataChanged = AllModified,
         Modify = Modified,
         Delete = Deleted,
+        /// <summary>
+        /// The names the OAE screens switch on: all curves of an ear deleted (Clear), or all changed
+        /// (Reorder: a new data set, a swap, a reload; the screens reload the ear); Add, a curve
+        /// added, has no value of its own above.
+        /// </summary>
+        Clear = AllDeleted,
+        Reorder = AllModified,
+        Add,
     }
 
 	#endregion
