@@ -52,7 +52,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Closed = Disconnected,
         HWConnected = Idle,
-        Calibrating,
+        Calibrating = Stopping + 1,
     }
 
     #endregion
@@ -845,7 +845,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Clear = AllDeleted,
         Reorder = AllModified,
-        Add,
+        Add = Reset + 1,
     }
 
 	#endregion

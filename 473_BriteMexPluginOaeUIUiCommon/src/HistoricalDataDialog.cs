@@ -173,7 +173,8 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
                 // Each session gets one placeholder curve with index 0 and an empty title. This
                 // gives the tree node a child, and therefore an expander, before the real curves
                 // are fetched on expand.
-                curveSums.Add(new CurvesSummary(new HistoricalCurveId(OaeDataType.ActionCurve, ear, sum.TimeStamp, 0), string.Empty, string.Empty, false, false));
+                // The placeholder is of no data type (Undefined), as ProcessBase tells real curves from it.
+                curveSums.Add(new CurvesSummary(new HistoricalCurveId(OaeDataType.Undefined, ear, sum.TimeStamp, 0), string.Empty, string.Empty, false, false));
             }
 
             foreach (var item in actionSummaries)

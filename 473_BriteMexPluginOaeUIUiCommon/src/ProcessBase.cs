@@ -1437,7 +1437,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
 
             // An Unknown data type marks an empty historical id; no historical selection is drawn
             // for it.
-            if (pointId.HistoricalCurveId.DataType != OaeDataType.Unknown)
+            if (pointId.HistoricalCurveId.DataType != OaeDataType.Undefined)
             {
                 if (pointId.HistoricalCurveId != SelectedHistoricalCurveId[ear])
                 {
@@ -1713,7 +1713,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
 
             // With no data for that ear the highlight is an empty id of Unknown type and index -1.
             selectedHistoricalCurvesOneEar.HighlightedCurve = highlightedCurve != null ?
-                highlightedCurve.SelectedCurve : new HistoricalCurveId(OaeDataType.Unknown, Ear.Left, new DateTime(), -1);
+                highlightedCurve.SelectedCurve : new HistoricalCurveId(OaeDataType.Undefined, Ear.Left, new DateTime(), -1);
 
 
             // Deferred LINQ query; it is evaluated when enumerated, against historicalData at that
