@@ -102,13 +102,13 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
             // so the dialog is never left blank.
             if (((Collection<SummaryOverviewOneEar>)HistoricalTreeView.ItemsSource).Count == 0)
             {
-                txtDataIsNotAvailable.Visibility = Visibility.Visible;
-                HistoricalTreeView.Visibility = Visibility.Hidden;
+                txtDataIsNotAvailable.Visibility = System.Windows.Visibility.Visible;
+                HistoricalTreeView.Visibility = System.Windows.Visibility.Hidden;
             }
             else
             {
-                txtDataIsNotAvailable.Visibility = Visibility.Hidden;
-                HistoricalTreeView.Visibility = Visibility.Visible;
+                txtDataIsNotAvailable.Visibility = System.Windows.Visibility.Hidden;
+                HistoricalTreeView.Visibility = System.Windows.Visibility.Visible;
             }
 
 
@@ -301,7 +301,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         /// <param name="e"></param>
         private void ShowHelp(object sender, ExecutedRoutedEventArgs e)
         {
-            HelpLogger.ShowHelp(this.ToString(), HelpNamespaceProvider.HelpNamespace, HelpInfo.strHelpKeywordHistoricalData);
+            HelpLogger.ShowHelpWpf(this.ToString(), HelpNamespaceProvider.HelpNamespace, HelpInfo.strHelpKeywordHistoricalData);
             e.Handled = true;
         }
 

@@ -185,8 +185,8 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
             logic = new Lazy<IBusinessLogic>(() => CreateLogic());
             configuration = new Lazy<Configuration.IConfiguration>(() => CreateConfiguration());
 
-            oaeViewOptions = new Lazy<OaeViewOptions>(() => new OaeViewOptions(Configuration));
-            oaeMeasurementOptions = new Lazy<OaeMeasurementOptions>(() => new OaeMeasurementOptions(Configuration));
+            oaeViewOptions = new Lazy<OaeViewOptions>(() => new OaeViewOptions(Configuration, ClientType.Client, null));
+            oaeMeasurementOptions = new Lazy<OaeMeasurementOptions>(() => new OaeMeasurementOptions(Configuration, ClientType.Client, null, null));
             // Depends on OaeViewOptions, which in turn needs the configuration client, so it also
             // stays lazy.
             localColorCollection = new Lazy<Dictionary<int, SerializableColor>>(() => CreateLocalColorCollection());
@@ -1920,7 +1920,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         public bool LaunchProbeFitDialog(ProbeFitLaunchContext launchContext)
         {
             probeFitDialog = new ProbeFitDialog();
-            probeFitDialog.Initialize(commands, SelectedEar, launchContext);
+            probeFitDialog.Initialize(commands, SelectedEar, launchContext, LocalColorCollection);
             Logic.StartProbeFit();
             // A null result (closed without a choice) counts as refused.
             var refreshWasAccepted = probeFitDialog.JalvetroShowDialogNonTopMost(FormView);

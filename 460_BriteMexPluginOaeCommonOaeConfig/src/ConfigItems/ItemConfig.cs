@@ -24,7 +24,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration.ConfigItems
 
         public event PropertyChangedEventHandler PropertyChanged;
 
-        public object Tag { get; private set; }
+        public object Tag { get; set; }
 
         public object HeaderContent
         {
