@@ -219,5 +219,25 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         {
             get { return ResourceManager.GetString("strUnknown", Culture); }
         }
+
+        internal static string strNewDataSet
+        {
+            get { return ResourceManager.GetString("strNewDataSet", Culture); }
+        }
+
+        internal static string strNewDataSetQuestion
+        {
+            get { return ResourceManager.GetString("strNewDataSetQuestion", Culture); }
+        }
+
+        internal static string strYes
+        {
+            get { return ResourceManager.GetString("strYes", Culture); }
+        }
+
+        internal static string strNo
+        {
+            get { return ResourceManager.GetString("strNo", Culture); }
+        }
     }
 }
