@@ -216,15 +216,20 @@ namespace BriteMex.WpfGraph
     }
 
     /// <summary>
-    /// The mark drawn at a data point (an element placed on the canvas).
+    /// The mark drawn at a data point: an element (a UIElement) placed on the canvas, as the OAE
+    /// symbols (SymbolBase controls) are.
     /// </summary>
-    public abstract class ISymbol : FrameworkElement
+    public interface ISymbol
     {
         /// <summary>The fill of the mark.</summary>
-        public System.Windows.Media.Brush Brush { get; set; }
+        System.Windows.Media.Brush Brush { get; set; }
+
+        double Width { get; }
+
+        double Height { get; }
 
         /// <summary>The outline of the mark drawn at center, widened by margin.</summary>
-        public abstract System.Windows.Media.Geometry GetEncirclement(Point center, double margin);
+        System.Windows.Media.Geometry GetEncirclement(Point center, double margin);
     }
 
     public enum HorizontalPlacements

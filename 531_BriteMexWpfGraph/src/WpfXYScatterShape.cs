@@ -62,19 +62,19 @@ namespace BriteMex.WpfGraph
                                 point.Symbol.Brush = serie.SymbolBrush;
                             // A symbol is a UIElement and may have only one parent, so the same
                             // symbol instance must not appear on two canvases at once.
-                            canvas.Children.Add(point.Symbol);
+                            canvas.Children.Add((UIElement)point.Symbol);
 
                             //Horizontal alignment of the symbol
                             switch (this.HorizontalPositionReference)
                             {
                                 case HorizontalPlacements.Left:
-                                    Canvas.SetLeft(point.Symbol, p.X);
+                                    Canvas.SetLeft((UIElement)point.Symbol, p.X);
                                     break;
                                 case HorizontalPlacements.Center:
-                                    Canvas.SetLeft(point.Symbol, p.X - point.Symbol.Width / 2);
+                                    Canvas.SetLeft((UIElement)point.Symbol, p.X - point.Symbol.Width / 2);
                                     break;
                                 case HorizontalPlacements.Right:
-                                    Canvas.SetLeft(point.Symbol, p.X - point.Symbol.Width);
+                                    Canvas.SetLeft((UIElement)point.Symbol, p.X - point.Symbol.Width);
                                     break;
                             }
 
@@ -82,13 +82,13 @@ namespace BriteMex.WpfGraph
                             switch (this.VerticalPositionReference)
                             {
                                 case VerticalPlacements.Center:
-                                    Canvas.SetTop(point.Symbol, p.Y - point.Symbol.Height / 2);
+                                    Canvas.SetTop((UIElement)point.Symbol, p.Y - point.Symbol.Height / 2);
                                     break;
                                 case VerticalPlacements.Top:
-                                    Canvas.SetTop(point.Symbol, p.Y);
+                                    Canvas.SetTop((UIElement)point.Symbol, p.Y);
                                     break;
                                 case VerticalPlacements.Bottom:
-                                    Canvas.SetTop(point.Symbol, p.Y - point.Symbol.Height);
+                                    Canvas.SetTop((UIElement)point.Symbol, p.Y - point.Symbol.Height);
                                     break;
                             }
                         }//end if (point.Symbol != null)
