@@ -265,7 +265,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
         /// </summary>
         /// <param name="graph"></param>
         /// <param name="ear"></param>
-        protected virtual void InitializeDpGraph(WpfGraph graph, Ear ear)
+        protected virtual void InitializeDpGraph(WpfGraph.WpfGraph graph, Ear ear)
         {
             // Initialize fills the per-curve dictionaries that the shapes below read through
             // AddRange and the noise-layer loop. It must run before them.

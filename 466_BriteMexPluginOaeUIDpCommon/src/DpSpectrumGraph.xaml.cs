@@ -126,7 +126,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
 
         #region Graph inititalization & update
 
-        private void InitializeDpSpectrumGraph(WpfGraph graph, Ear ear)
+        private void InitializeDpSpectrumGraph(WpfGraph.WpfGraph graph, Ear ear)
         {
             // Primary transformer
             primaryTransformer = new WpfXYTransformer(400, 10000, -35, 85);           

@@ -17,7 +17,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
     /// ReArrangelayout; the base versions throw NotImplementedException, so any member that touches
     /// them fails on an instance that leaves them unoverridden.
     /// </summary>
-    public class DpViewMonauralBase<TGraph> : Suite.MeasureControl.MeasureControl
+    public class DpViewMonauralBase<TGraph> : BriteMex.MeasureControl.MeasureControl
         where TGraph : DpGraphBase
     {
 
