@@ -224,9 +224,18 @@ namespace BriteMex.WpfGraph
         /// <summary>The fill of the mark.</summary>
         System.Windows.Media.Brush Brush { get; set; }
 
-        double Width { get; }
+        double Width { get; set; }
 
-        double Height { get; }
+        double Height { get; set; }
+
+        /// <summary>The outline width of the mark.</summary>
+        double StrokeThickness { get; set; }
+
+        /// <summary>Marked as a point of the selected curve.</summary>
+        bool Highlighted { get; set; }
+
+        /// <summary>Marked as the selected point.</summary>
+        bool Selected { get; set; }
 
         /// <summary>The outline of the mark drawn at center, widened by margin.</summary>
         System.Windows.Media.Geometry GetEncirclement(Point center, double margin);
