@@ -28,6 +28,13 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
             set { Foreground = value; }
         }
 
+        public double StrokeThickness { get; set; }
+
+        /// <summary> A point of the selected curve: its encirclement is drawn wider. </summary>
+        public bool Highlighted { get; set; }
+
+        public bool Selected { get; set; }
+
         /// <summary>
         /// The outline of the symbol drawn at position (its top left corner on the graph canvas),
         /// widened by spacing pixels: the bounds of the mark scaled to the symbol's size; the
