@@ -1442,6 +1442,11 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
 
         #region Properties
         #region Internal properties
+        // The graph control, its transformer and axis come from the derived graph (DpGramGraph, DpIoGraph).
+        protected virtual WpfGraphZoomable Graph { get { throw new NotImplementedException(); } }
+        protected virtual WpfXYTransformer PrimaryTransformer { get { throw new NotImplementedException(); } }
+        protected virtual WpfXYAxisShape AxisShape { get { throw new NotImplementedException(); } }
+
         public void Refresh(bool onlyVolatile = false)
         {
             // A hidden graph keeps Dirty set, so it repaints on becoming visible through
