@@ -32,34 +32,34 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             // throw.
             DpMeasurementSetup dpMeasurementSetup = curve.MeasurementSetup as DpMeasurementSetup;
 
-            // Every output line starts with WriteLinePreInfo; test info lines pass 1 and data
-            // lines pass 2.
-            WriteLinePreInfo( 1, curveId, clipboard );
+            // Every output line starts with WriteLinePreInfo; test info lines pass TestInfo and data
+            // lines pass Data.
+            WriteLinePreInfo( ClipboardDataType.TestInfo, curveId, clipboard );
             AppendHeaderLine( StringResources.strClipboardMeasurementSetup, "", clipboard );            
             AppendLevel( curveId, clipboard, dpMeasurementSetup );
             AppendFrequency( curveId, clipboard, dpMeasurementSetup );
-            WriteLinePreInfo( 1, curveId, clipboard );
+            WriteLinePreInfo( ClipboardDataType.TestInfo, curveId, clipboard );
             AppendHeaderLine( StringResources.strClipboardF2F1Ratio, CheckAndRoundValue( dpMeasurementSetup.F2F1Ratio, 2 ), clipboard );
-            WriteLinePreInfo( 1, curveId, clipboard );
+            WriteLinePreInfo( ClipboardDataType.TestInfo, curveId, clipboard );
             // NoSweep is written as an empty cell rather than its name.
             AppendHeaderLine( StringResources.strClipboardSweepDirection, ( dpMeasurementSetup.SweepDirection == SweepDirection.NoSweep ) ? string.Empty : EnumTypeConverter.ConvertToString<SweepDirection>( dpMeasurementSetup.SweepDirection ), clipboard );
-            WriteLinePreInfo( 1, curveId, clipboard );
+            WriteLinePreInfo( ClipboardDataType.TestInfo, curveId, clipboard );
             // The value -32767 is written as an empty cell; the same applies to Blocks and
             // SweepsPerBlock.
             AppendHeaderLine( StringResources.strClipBoardSweeps, (dpMeasurementSetup.Sweeps == -32767) ? string.Empty : dpMeasurementSetup.Sweeps.ToString(), clipboard );
-            WriteLinePreInfo( 1, curveId, clipboard );
+            WriteLinePreInfo( ClipboardDataType.TestInfo, curveId, clipboard );
             AppendHeaderLine( StringResources.strClipboardBlocks, (dpMeasurementSetup.Blocks == -32767) ? string.Empty : dpMeasurementSetup.Blocks.ToString(), clipboard );
-            WriteLinePreInfo( 1, curveId, clipboard );
+            WriteLinePreInfo( ClipboardDataType.TestInfo, curveId, clipboard );
             AppendHeaderLine( StringResources.strClipboardSweepsPerBlock, ( dpMeasurementSetup.SweepsPerBlock == -32767) ? string.Empty : dpMeasurementSetup.SweepsPerBlock.ToString(), clipboard );
-            clipboard.Append( EndOfLine );
+            clipboard.Append( newline );
 
-            WriteLinePreInfo( 1, curveId, clipboard );
+            WriteLinePreInfo( ClipboardDataType.TestInfo, curveId, clipboard );
             AppendHeaderLine( StringResources.strClipboardMeasurementData, "", clipboard );
-            WriteLinePreInfo( 1, curveId, clipboard );
+            WriteLinePreInfo( ClipboardDataType.TestInfo, curveId, clipboard );
             // Only the common prefix of the two time spectra is correlated; for lengths 512 and
             // 500 the range is indices 0 to 499.
             AppendHeaderLine( StringResources.strClipboardProbeFitCorrelation, MathUtil.GetCorrelation( curve.MeatalResponse.TimeSpectrum, curve.MeatalResponse.TimeSpectrumEndLive, 0, Math.Min( curve.MeatalResponse.TimeSpectrum.Length, curve.MeatalResponse.TimeSpectrumEndLive.Length ) - 1 ).ToString( @"F2" ), clipboard );
-            clipboard.Append( EndOfLine );
+            clipboard.Append( newline );
         }
 
         protected override void WriteMeasurementData( ICurve curve, CurveId curveId, StringBuilder clipboard )
@@ -78,41 +78,41 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             if ( maxSize < dpCurve.MeatalResponse.TimeSpectrum.Length )
                 maxSize = dpCurve.MeatalResponse.TimeSpectrum.Length;
 
-            WriteLinePreInfo( 2, curveId, clipboard );
+            WriteLinePreInfo( ClipboardDataType.Data, curveId, clipboard );
             // The run of tabs should match the DP cells per row, so the probe-fit title sits over
             // the first probe-fit column.
-            clipboard.Append( StringResources.strClipboardDpOaeData + "\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t" + StringResources.strClipboardProbeFitData + EndOfLine );
-            WriteLinePreInfo( 2, curveId, clipboard );
+            clipboard.Append( StringResources.strClipboardDpOaeData + "\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t\t" + StringResources.strClipboardProbeFitData + newline );
+            WriteLinePreInfo( ClipboardDataType.Data, curveId, clipboard );
             // This header has no line end, so the probe-fit header that follows continues on the
             // same line.
             clipboard.Append(
-                        "F1" + string.Format(" ({0})", StringResources.strHz) + TabPostInfo
-                        + "F2" + string.Format(" ({0})", StringResources.strHz) + TabPostInfo
-                        + "GM" + string.Format(" ({0})", StringResources.strHz) + TabPostInfo
-                        + "Fdp1" + string.Format(" ({0})", StringResources.strHz) + TabPostInfo
-                        + "Fdp2" + string.Format(" ({0})", StringResources.strHz) + TabPostInfo
-                        + "L1" + string.Format(" ({0})", StringResources.strDbSpl) + TabPostInfo
-                        + "L2" + string.Format(" ({0})", StringResources.strDbSpl) + TabPostInfo
-                        + "A1" + string.Format(" ({0})", StringResources.strDbSpl) + TabPostInfo
-                        + "A2" + string.Format(" ({0})", StringResources.strDbSpl) + TabPostInfo
-                        + "DP1" + string.Format(" ({0})", StringResources.strDbSpl) + TabPostInfo
-                        + "DP2" + string.Format(" ({0})", StringResources.strDbSpl) + TabPostInfo
-                        + "NF1" + string.Format(" ({0})", StringResources.strDbSpl) + TabPostInfo
-                        + "NF2" + string.Format(" ({0})", StringResources.strDbSpl) + TabPostInfo
-                        + "SNR1" + string.Format(" ({0})", StringResources.strDbSpl) + TabPostInfo
-                        + "SNR2" + string.Format(" ({0})", StringResources.strDbSpl) + TabPostInfo
-                        + "Accepted Sweeps" + TabPostInfo
-                        + "Result" + TabPostInfo 
-                        + TabPostInfo
+                        "F1" + string.Format(" ({0})", StringResources.strHz) + delimiter
+                        + "F2" + string.Format(" ({0})", StringResources.strHz) + delimiter
+                        + "GM" + string.Format(" ({0})", StringResources.strHz) + delimiter
+                        + "Fdp1" + string.Format(" ({0})", StringResources.strHz) + delimiter
+                        + "Fdp2" + string.Format(" ({0})", StringResources.strHz) + delimiter
+                        + "L1" + string.Format(" ({0})", StringResources.strDbSpl) + delimiter
+                        + "L2" + string.Format(" ({0})", StringResources.strDbSpl) + delimiter
+                        + "A1" + string.Format(" ({0})", StringResources.strDbSpl) + delimiter
+                        + "A2" + string.Format(" ({0})", StringResources.strDbSpl) + delimiter
+                        + "DP1" + string.Format(" ({0})", StringResources.strDbSpl) + delimiter
+                        + "DP2" + string.Format(" ({0})", StringResources.strDbSpl) + delimiter
+                        + "NF1" + string.Format(" ({0})", StringResources.strDbSpl) + delimiter
+                        + "NF2" + string.Format(" ({0})", StringResources.strDbSpl) + delimiter
+                        + "SNR1" + string.Format(" ({0})", StringResources.strDbSpl) + delimiter
+                        + "SNR2" + string.Format(" ({0})", StringResources.strDbSpl) + delimiter
+                        + "Accepted Sweeps" + delimiter
+                        + "Result" + delimiter 
+                        + delimiter
             );
             clipboard.Append( 
-                        StringResources.strClipboardFrequency + string.Format(" ({0})", StringResources.strHz) + TabPostInfo
-                        + StringResources.strClipboardFrequency + StringResources.strClipboardSpectrum + " " + StringResources.strClipboardStart + string.Format(" ({0})", StringResources.strDbSpl) + TabPostInfo
-                        + StringResources.strClipboardFrequency + StringResources.strClipboardSpectrum + " " + StringResources.strClipboardEnd + string.Format(" ({0})", StringResources.strDbSpl) + TabPostInfo
-                        + StringResources.strClipBoardTime + string.Format(" ({0})", StringResources.strMicroSeconds) + TabPostInfo
-                        + StringResources.strClipBoardTime + StringResources.strClipboardSpectrum + " " + StringResources.strClipboardStart + string.Format(" ({0})", StringResources.strMiliPascal) + TabPostInfo
+                        StringResources.strClipboardFrequency + string.Format(" ({0})", StringResources.strHz) + delimiter
+                        + StringResources.strClipboardFrequency + StringResources.strClipboardSpectrum + " " + StringResources.strClipboardStart + string.Format(" ({0})", StringResources.strDbSpl) + delimiter
+                        + StringResources.strClipboardFrequency + StringResources.strClipboardSpectrum + " " + StringResources.strClipboardEnd + string.Format(" ({0})", StringResources.strDbSpl) + delimiter
+                        + StringResources.strClipBoardTime + string.Format(" ({0})", StringResources.strMicroSeconds) + delimiter
+                        + StringResources.strClipBoardTime + StringResources.strClipboardSpectrum + " " + StringResources.strClipboardStart + string.Format(" ({0})", StringResources.strMiliPascal) + delimiter
                         + StringResources.strClipBoardTime + StringResources.strClipboardSpectrum + " " + StringResources.strClipboardEnd + string.Format(" ({0})", StringResources.strMiliPascal) 
-                        + EndOfLine 
+                        + newline 
             );
 
             // One row per index i, holding the DP point, the frequency-spectrum bin and the
@@ -124,29 +124,29 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                 string frequency_x = CheckAndRoundValue( dpCurve.MeatalResponse.StartFrequency + i * dpCurve.MeatalResponse.FrequencyResolution, 1 );
                 string timeSpectrum_x = CheckAndRoundValue( i * dpCurve.MeatalResponse.TimeResolution, 1 );
                 
-                WriteLinePreInfo( 2, curveId, clipboard );
+                WriteLinePreInfo( ClipboardDataType.Data, curveId, clipboard );
 
                 // A point with F1 of 0 or less is treated as absent and gets blank DP cells.
                 if ( dpCurve.DpPoints.Count > i && dpCurve.DpPoints[i].F1 > 0)
                 {
                     clipboard.Append(
-                                CheckAndRoundValue( dpCurve.DpPoints[i].F1, 0) + TabPostInfo
-                                + CheckAndRoundValue( dpCurve.DpPoints[i].F2, 0) + TabPostInfo
-                                + CheckAndRoundValue( Math.Sqrt(dpCurve.DpPoints[i].F1 * dpCurve.DpPoints[i].F2), 0) + TabPostInfo
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus1].Freq, 0 ) + TabPostInfo
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus2].Freq, 0 ) + TabPostInfo
+                                CheckAndRoundValue( dpCurve.DpPoints[i].F1, 0) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i].F2, 0) + delimiter
+                                + CheckAndRoundValue( Math.Sqrt(dpCurve.DpPoints[i].F1 * dpCurve.DpPoints[i].F2), 0) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus1].Freq, 0 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus2].Freq, 0 ) + delimiter
                     );                    
                     AppendMeasuredLevel( dpCurve, curveId, clipboard, i );
                     clipboard.Append(
-                                CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus1].Dp, 1 ) + TabPostInfo
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus2].Dp, 1 ) + TabPostInfo
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus1].Noise, 1 ) + TabPostInfo
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus2].Noise, 1 ) + TabPostInfo
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus1].Snr, 1 ) + TabPostInfo
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus2].Snr, 1 ) + TabPostInfo
-                                + dpCurve.DpPoints[i].AcceptedSweeps.ToString() + TabPostInfo
-                                + ( ( dpCurve.DpPoints[i].DpPointResult == DpPointResult.Ok) ? string.Empty : EnumTypeConverter.ConvertToString<DpPointResult>( dpCurve.DpPoints[i].DpPointResult ) ) + TabPostInfo
-                                + TabPostInfo
+                                CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus1].Dp, 1 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus2].Dp, 1 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus1].Noise, 1 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus2].Noise, 1 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus1].Snr, 1 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus2].Snr, 1 ) + delimiter
+                                + dpCurve.DpPoints[i].AcceptedSweeps.ToString() + delimiter
+                                + ( ( dpCurve.DpPoints[i].DpPointResult == DpPointResult.Ok) ? string.Empty : EnumTypeConverter.ConvertToString<DpPointResult>( dpCurve.DpPoints[i].DpPointResult ) ) + delimiter
+                                + delimiter
                     );
                 }
                 else
@@ -156,16 +156,16 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                     if ( first && curveId.DataType == OaeDataType.DpGram )
                     {
                         clipboard.Append(
-                            StringResources.strClipboardCurveResult + CopyToClipboardCommand.TabPostInfo
+                            StringResources.strClipboardCurveResult + CopyToClipboardCommand.delimiter
                             + ( ( dpCurve.DpResult == MeasurementResult.Ok) ? string.Empty : EnumTypeConverter.ConvertToString<MeasurementResult>( dpCurve.DpResult ) )
                         );
                         first = false;
                         // The label, result and these 17 tabs fill the same 18-cell DP block as a
                         // data row.
-                        clipboard.Append( CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo );
+                        clipboard.Append( CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter );
                     }
                     else
-                        clipboard.Append( CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo );
+                        clipboard.Append( CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter );
 
                 }
 
@@ -174,28 +174,28 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                 if ( dpCurve.MeatalResponse.FrequencySpectrum.Length > i )
                 {
                     clipboard.Append(
-                                frequency_x + TabPostInfo
-                                + CheckAndRoundValue( dpCurve.MeatalResponse.FrequencySpectrum[i],0 ) + TabPostInfo
-                                + CheckAndRoundValue( dpCurve.MeatalResponse.FrequencySpectrumEndLive[i], 0 ) + TabPostInfo
+                                frequency_x + delimiter
+                                + CheckAndRoundValue( dpCurve.MeatalResponse.FrequencySpectrum[i],0 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.MeatalResponse.FrequencySpectrumEndLive[i], 0 ) + delimiter
                     );                    
                 }
                 else
-                    clipboard.Append( CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo );
+                    clipboard.Append( CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter );
 
                 if ( dpCurve.MeatalResponse.TimeSpectrum.Length > i )
                 {
                     clipboard.Append(
-                                timeSpectrum_x + TabPostInfo
-                                + CheckAndRoundValue( dpCurve.MeatalResponse.TimeSpectrum[i], 0 ) + TabPostInfo
-                                + CheckAndRoundValue( dpCurve.MeatalResponse.TimeSpectrumEndLive[i], 0 ) + TabPostInfo
-                                + EndOfLine
+                                timeSpectrum_x + delimiter
+                                + CheckAndRoundValue( dpCurve.MeatalResponse.TimeSpectrum[i], 0 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.MeatalResponse.TimeSpectrumEndLive[i], 0 ) + delimiter
+                                + newline
                     );
                 }
                 else
-                    clipboard.Append( CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.TabPostInfo + CopyToClipboardCommand.EndOfLine );
+                    clipboard.Append( CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.delimiter + CopyToClipboardCommand.newline );
             }
             // A blank line closes this curve's data block.
-            clipboard.Append( EndOfLine );
+            clipboard.Append( newline );
         }
     }
 }
