@@ -90,7 +90,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
         #region Event handlers
         protected void graph_Loaded(object sender, RoutedEventArgs e)
         {
-            WpfGraph wpfGraph = sender as WpfGraph;
+            WpfGraph.WpfGraph wpfGraph = sender as WpfGraph.WpfGraph;
 
             Focusable = true;
             FocusVisualStyle = null;

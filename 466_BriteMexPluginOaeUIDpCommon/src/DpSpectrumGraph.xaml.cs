@@ -11,6 +11,9 @@ using BriteMex.WpfGraph;
 
 namespace BriteMex.Plugin.Oae.UI.DpCommon
 {
+    // Inside the namespace, so it wins over BriteMex.Plugin.Visibility (a member of an enclosing namespace).
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// View to display a DP Grams in graphical manner. This component is designed to be used both
     /// in the Live and Analyze scenario.

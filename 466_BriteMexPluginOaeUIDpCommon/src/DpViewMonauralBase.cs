@@ -12,6 +12,9 @@ using System.Windows.Media;
 
 namespace BriteMex.Plugin.Oae.UI.DpCommon
 {
+    // Inside the namespace, so it wins over BriteMex.Plugin.Visibility (a member of an enclosing namespace).
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Base view for one ear. Subclasses must override the graph and panel properties and
     /// ReArrangelayout; the base versions throw NotImplementedException, so any member that touches
