@@ -90,7 +90,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
         #region Event handlers
         protected void graph_Loaded(object sender, RoutedEventArgs e)
         {
-            WpfGraph wpfGraph = sender as WpfGraph;
+            WpfGraph.WpfGraph wpfGraph = sender as WpfGraph.WpfGraph;
 
             Focusable = true;
             FocusVisualStyle = null;
@@ -265,7 +265,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
         /// </summary>
         /// <param name="graph"></param>
         /// <param name="ear"></param>
-        protected virtual void InitializeDpGraph(WpfGraph graph, Ear ear)
+        protected virtual void InitializeDpGraph(WpfGraph.WpfGraph graph, Ear ear)
         {
             // Initialize fills the per-curve dictionaries that the shapes below read through
             // AddRange and the noise-layer loop. It must run before them.
@@ -1442,6 +1442,11 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
 
         #region Properties
         #region Internal properties
+        // The graph control, its transformer and axis come from the derived graph (DpGramGraph, DpIoGraph).
+        protected virtual WpfGraphZoomable Graph { get { throw new NotImplementedException(); } }
+        protected virtual WpfXYTransformer PrimaryTransformer { get { throw new NotImplementedException(); } }
+        protected virtual WpfXYAxisShape AxisShape { get { throw new NotImplementedException(); } }
+
         public void Refresh(bool onlyVolatile = false)
         {
             // A hidden graph keeps Dirty set, so it repaints on becoming visible through

@@ -11,6 +11,9 @@ using BriteMex.WpfGraph;
 
 namespace BriteMex.Plugin.Oae.UI.DpCommon
 {
+    // Inside the namespace, so it wins over BriteMex.Plugin.Visibility (a member of an enclosing namespace).
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// View to display a DP Grams in graphical manner. This component is designed to be used both
     /// in the Live and Analyze scenario.
@@ -126,7 +129,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
 
         #region Graph inititalization & update
 
-        private void InitializeDpSpectrumGraph(WpfGraph graph, Ear ear)
+        private void InitializeDpSpectrumGraph(WpfGraph.WpfGraph graph, Ear ear)
         {
             // Primary transformer
             primaryTransformer = new WpfXYTransformer(400, 10000, -35, 85);           

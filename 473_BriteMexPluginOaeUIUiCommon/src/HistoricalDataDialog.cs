@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using BriteMex.Plugin.Oae.Common.Types;
-using BriteMex.Plugin.Oae.OaeConfiguration;
 using System.Linq;
 using BriteMex.GuiTools;
 using BriteMex.Plugin.Oae.WcfUtility;
@@ -103,13 +102,13 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
             // so the dialog is never left blank.
             if (((Collection<SummaryOverviewOneEar>)HistoricalTreeView.ItemsSource).Count == 0)
             {
-                txtDataIsNotAvailable.Visibility = Visibility.Visible;
-                HistoricalTreeView.Visibility = Visibility.Hidden;
+                txtDataIsNotAvailable.Visibility = System.Windows.Visibility.Visible;
+                HistoricalTreeView.Visibility = System.Windows.Visibility.Hidden;
             }
             else
             {
-                txtDataIsNotAvailable.Visibility = Visibility.Hidden;
-                HistoricalTreeView.Visibility = Visibility.Visible;
+                txtDataIsNotAvailable.Visibility = System.Windows.Visibility.Hidden;
+                HistoricalTreeView.Visibility = System.Windows.Visibility.Visible;
             }
 
 
@@ -174,7 +173,8 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
                 // Each session gets one placeholder curve with index 0 and an empty title. This
                 // gives the tree node a child, and therefore an expander, before the real curves
                 // are fetched on expand.
-                curveSums.Add(new CurvesSummary(new HistoricalCurveId(OaeDataType.ActionCurve, ear, sum.TimeStamp, 0), string.Empty, string.Empty, false, false));
+                // The placeholder is of no data type (Undefined), as ProcessBase tells real curves from it.
+                curveSums.Add(new CurvesSummary(new HistoricalCurveId(OaeDataType.Undefined, ear, sum.TimeStamp, 0), string.Empty, string.Empty, false, false));
             }
 
             foreach (var item in actionSummaries)
@@ -301,7 +301,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         /// <param name="e"></param>
         private void ShowHelp(object sender, ExecutedRoutedEventArgs e)
         {
-            HelpLogger.ShowHelp(this.ToString(), HelpNamespaceProvider.HelpNamespace, HelpInfo.strHelpKeywordHistoricalData);
+            HelpLogger.ShowHelpWpf(this.ToString(), HelpNamespaceProvider.HelpNamespace, HelpInfo.strHelpKeywordHistoricalData);
             e.Handled = true;
         }
 

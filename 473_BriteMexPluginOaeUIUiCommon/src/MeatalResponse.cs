@@ -4,12 +4,8 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using BriteMex.Plugin.Oae.UI.Graph.ClinicalGraph;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Plugin.Oae.Common.Types;
-using BriteMex.Plugin.Oae.Exam.Test;
-using BriteMex.Plugin.Testlog.Exam.ToIncorporate;
-using BriteMex.Plugin.Oae.Graph.Utils;
 using BriteMex.WpfGraph;
 using BriteMex.Utility;
 

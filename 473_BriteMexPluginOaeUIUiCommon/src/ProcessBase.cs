@@ -8,7 +8,6 @@ using System.Windows.Forms.Integration;
 using System.Windows.Interop;
 using ValdaVan.Modules.Common.GuiSyncContext.Interface;
 using BriteMex.Diagnostics;
-using BriteMex.GuiTools.Wpf;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Plugin.Oae.Common.Types;
@@ -186,8 +185,8 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
             logic = new Lazy<IBusinessLogic>(() => CreateLogic());
             configuration = new Lazy<Configuration.IConfiguration>(() => CreateConfiguration());
 
-            oaeViewOptions = new Lazy<OaeViewOptions>(() => new OaeViewOptions(Configuration));
-            oaeMeasurementOptions = new Lazy<OaeMeasurementOptions>(() => new OaeMeasurementOptions(Configuration));
+            oaeViewOptions = new Lazy<OaeViewOptions>(() => new OaeViewOptions(Configuration, ClientType.Client, null));
+            oaeMeasurementOptions = new Lazy<OaeMeasurementOptions>(() => new OaeMeasurementOptions(Configuration, ClientType.Client, null, null));
             // Depends on OaeViewOptions, which in turn needs the configuration client, so it also
             // stays lazy.
             localColorCollection = new Lazy<Dictionary<int, SerializableColor>>(() => CreateLocalColorCollection());
@@ -1438,7 +1437,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
 
             // An Unknown data type marks an empty historical id; no historical selection is drawn
             // for it.
-            if (pointId.HistoricalCurveId.DataType != OaeDataType.Unknown)
+            if (pointId.HistoricalCurveId.DataType != OaeDataType.Undefined)
             {
                 if (pointId.HistoricalCurveId != SelectedHistoricalCurveId[ear])
                 {
@@ -1714,7 +1713,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
 
             // With no data for that ear the highlight is an empty id of Unknown type and index -1.
             selectedHistoricalCurvesOneEar.HighlightedCurve = highlightedCurve != null ?
-                highlightedCurve.SelectedCurve : new HistoricalCurveId(OaeDataType.Unknown, Ear.Left, new DateTime(), -1);
+                highlightedCurve.SelectedCurve : new HistoricalCurveId(OaeDataType.Undefined, Ear.Left, new DateTime(), -1);
 
 
             // Deferred LINQ query; it is evaluated when enumerated, against historicalData at that
@@ -1921,7 +1920,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         public bool LaunchProbeFitDialog(ProbeFitLaunchContext launchContext)
         {
             probeFitDialog = new ProbeFitDialog();
-            probeFitDialog.Initialize(commands, SelectedEar, launchContext);
+            probeFitDialog.Initialize(commands, SelectedEar, launchContext, LocalColorCollection);
             Logic.StartProbeFit();
             // A null result (closed without a choice) counts as refused.
             var refreshWasAccepted = probeFitDialog.JalvetroShowDialogNonTopMost(FormView);

@@ -216,15 +216,29 @@ namespace BriteMex.WpfGraph
     }
 
     /// <summary>
-    /// The mark drawn at a data point (an element placed on the canvas).
+    /// The mark drawn at a data point: an element (a UIElement) placed on the canvas, as the OAE
+    /// symbols (SymbolBase controls) are.
     /// </summary>
-    public abstract class ISymbol : FrameworkElement
+    public interface ISymbol
     {
         /// <summary>The fill of the mark.</summary>
-        public System.Windows.Media.Brush Brush { get; set; }
+        System.Windows.Media.Brush Brush { get; set; }
+
+        double Width { get; set; }
+
+        double Height { get; set; }
+
+        /// <summary>The outline width of the mark.</summary>
+        double StrokeThickness { get; set; }
+
+        /// <summary>Marked as a point of the selected curve.</summary>
+        bool Highlighted { get; set; }
+
+        /// <summary>Marked as the selected point.</summary>
+        bool Selected { get; set; }
 
         /// <summary>The outline of the mark drawn at center, widened by margin.</summary>
-        public abstract System.Windows.Media.Geometry GetEncirclement(Point center, double margin);
+        System.Windows.Media.Geometry GetEncirclement(Point center, double margin);
     }
 
     public enum HorizontalPlacements
