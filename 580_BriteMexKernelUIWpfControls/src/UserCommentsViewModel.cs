@@ -1,5 +1,6 @@
 using System.Windows.Documents;
 using NorsaVel.RtfSplitter;
+using NorsaVel.RtfUtility;
 
 namespace BriteMex.Kernel.UI.WpfControls
 {
