@@ -17,8 +17,6 @@ namespace IxbeVel.Immittance.Interface.Reflex
     // Members of the version the callers use (imm).
     In,
     HighFrequencyRange,
-    Ipsilateral = Ipsi,
-    Contralateral = Contra,
     // Members of the version the callers use (imm2).
     SO2,
     Tone,
@@ -27,6 +25,9 @@ namespace IxbeVel.Immittance.Interface.Reflex
     // Members of the version the callers use (imm2).
     Prim1,
     Prim2,
+    // Aliases last, so that the members above keep values of their own.
+    Ipsilateral = Ipsi,
+    Contralateral = Contra,
   }
 
   /// <summary>
