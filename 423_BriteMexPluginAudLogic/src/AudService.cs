@@ -2935,6 +2935,26 @@ namespace BriteMex.Plugin.Aud.Logic
             }
         }
 
+        /// <summary>
+        /// Evaluates the current audiogram against the requirements the kernel hands over when a
+        /// session is saved (the plug-in's RequirementInfo node of the required measurements
+        /// configuration). The kernel sets the header text and the comment flag itself.
+        /// </summary>
+        public EvaluationResult EvaluateMeasurements(System.Xml.XmlNode requirements)
+        {
+            AudDataRequirements audDataRequirements = null;
+            if (requirements != null)
+            {
+                // Read as GetAudDataRequirements reads the configured block: the node's XML
+                // deserialized into a new AudDataRequirements.
+                var serializer = new XmlSerializer(typeof(AudDataRequirements));
+                audDataRequirements = serializer.Deserialize(new StringReader(requirements.OuterXml)) as AudDataRequirements;
+            }
+
+            CommonPluginConfiguration commonRequirements = RmeService.GetCommonEvaluationPluginConfiguration() ?? new CommonPluginConfiguration();
+            return RmeService.EvaluateMeasurements(audDataRequirements, Audiogram, commonRequirements, Configuration.PluginConfiguration.MaskingAssistantLevels);
+        }
+
         public string DeviceNameForOldenburg
         {
             get
