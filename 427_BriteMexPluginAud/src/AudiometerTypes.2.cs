@@ -11,8 +11,9 @@ namespace BriteMex.Plugin.Aud
         UpIncrease,
         UpGraphCursor,
         // names the configuration defaults use
-        LevelKnob = UpIncrease, Null = UpIncrease, StimulusLevel = UpIncrease
-
+        LevelKnob = UpIncrease, Null = UpIncrease, StimulusLevel = UpIncrease,
+        // aud-ui: names 432 uses; ChangeLevelOnArrowKey gives their values (Same = 0, Mirror = 1)
+        Same = UpIncrease, Mirror = UpGraphCursor
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -106,7 +107,9 @@ namespace BriteMex.Plugin.Aud
         Wrap,
         Butterfly,
         // names the configuration defaults use
-        Off = None
+        Off = None,
+        // aud-ui: name 432 uses
+        NoShift = None
     }
     [TypeConverter(typeof(LocalEnumTypeConverter))]
     public enum AutoScoreMode

@@ -245,6 +245,8 @@ namespace BriteMex.Plugin.Aud
         StandAlone = 20493,
         T2DemoAudiometer = 20494,
         Undefined = 20495,
+        // aud-ui: name 432 uses
+        ITera = Itera
     }
     public enum BasicAudiometerType
     {
@@ -364,6 +366,8 @@ namespace BriteMex.Plugin.Aud
         DiscreteSweepIn1and3rdA = 20482,
         DiscreteSweepInand4pA = 20483,
         and4pA = 20484,
+        // aud-ui: names 432 uses
+        STANDARD = Standard, _1_OCTAVE_PLUS_6 = Oct6th, _1_OCTAVE_PLUS_12 = Oct12th, _1_OCTAVE_PLUS_24 = Oct24th, _1_OCTAVE_PLUS_48 = Oct48th, _1_HZ = Hertz
     }
 
     public enum FreeFieldOutputSelection

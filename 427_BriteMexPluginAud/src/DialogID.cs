@@ -9,6 +9,8 @@ namespace BriteMex.Plugin.Aud
     {
         TestSelector,
         // aud-logic: names 423 uses (other version)
-        Masker = 12288
+        Masker = 12288,
+        // aud-ui: name 432 uses for "no dialog"
+        Undefined = 28672
     }
 }

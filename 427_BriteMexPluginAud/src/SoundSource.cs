@@ -32,5 +32,7 @@ namespace BriteMex.Plugin.Aud
         Extern = 12289, Signal = 12290,
         // aud-ui: names the audiometer driver (413) uses
         AudioCd = AudioCD,
+        // aud-ui: names 432 uses for members this enum has
+        CD = AudioCD, FILE = File, LINEIN = LineIn
     }
 }

@@ -36,5 +36,7 @@ namespace BriteMex.Plugin.Aud
         Error = 20482,
         SisiIncremented = SoundOnSisiHigh,
         SisiMaxIncrements = 20483,
+        // aud-ui: name 432 uses (no audiometer to give a status)
+        Offline = 28672
     }
 }

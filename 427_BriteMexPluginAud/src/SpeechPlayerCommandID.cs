@@ -16,6 +16,8 @@ namespace BriteMex.Plugin.Aud
         PlayerButton,
 
         /// <summary>Player opened file changed</summary>
-        PlayerOpenFileChange
+        PlayerOpenFileChange,
+        // aud-ui: names 432 dispatches on (the player button and open-file commands)
+        PlayerCommand = PlayerButton, OpenFile = PlayerOpenFileChange
     }
 }

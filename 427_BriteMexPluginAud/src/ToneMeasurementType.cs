@@ -49,6 +49,8 @@ namespace BriteMex.Plugin.Aud
         MaskingLevel = MCL,
         // aud-ui: names the tone symbol provider (059) uses (codes from 22528 up)
         CSM = 22528, CSMwithUCL = 22529,
+        // aud-ui: names 432 uses for threshold, MCL and UCL
+        AtThreshold = THR, MostComfortableLevel = MCL, UncomfortableLevel = UCL
 	};
 
 }

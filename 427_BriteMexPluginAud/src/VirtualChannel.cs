@@ -31,6 +31,8 @@ namespace BriteMex.Plugin.Aud
         // aud-logic: names 423 uses (other version)
         Both = 12290, Channel1 = 12291, Channel2 = 12292, L = 12293, Npn = 12294, R = 12295, R4 = 12296, Vc1 = 12297, Vc2 = 12298,
         // aud-plugin: names 410 uses (other version)
-        CarhartLeft = 28672
+        CarhartLeft = 28672,
+        // aud-ui: names 432 uses: the channel carrying the stimulus and the other one (CPCommandBase resolves them), the Bekesy X95 panel channels
+        ActiveChannel = ChStimulus, AntiActiveChannel = ChMasking, Top = 28673, Bot = 28674
     }
 }
