@@ -1582,7 +1582,9 @@ namespace BriteMex.Plugin
             /// <summary>
             /// Request for closing a window
             /// </summary>
-            CloseWindow
+            CloseWindow,
+            // aud-ui: names 432 uses (a new window is opened, the window is deleted on close)
+            NewWindow = OpenWindow, DeleteWindow = CloseWindow
         }
 
         /// <summary>
@@ -1789,7 +1791,9 @@ namespace BriteMex.Plugin
             /// </summary>
             Running,
             // aud-plugin: names 410 uses (other version)
-            REMOnlyMeasuringPANL = 28672
+            REMOnlyMeasuringPANL = 28672,
+            // aud-ui: name 432 uses for the meter opened again (connected, not yet measuring)
+            DevicesIsOpen = Running
         }
         #endregion
 
@@ -2400,7 +2404,9 @@ namespace BriteMex.Plugin
         /// <summary>
         /// Another name for Ok.
         /// </summary>
-        Yes = Ok
+        Yes = Ok,
+        // aud-ui: name 432 uses when there is nothing to keep editing open
+        AllowEndEditing = Ok
     }
 
     /// <summary>

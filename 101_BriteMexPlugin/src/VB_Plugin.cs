@@ -255,7 +255,9 @@ namespace BriteMex.Plugin
 		// The command line switch /AuditBase starts the ChargeIt tray mode.
 		AuditBase = ChargeIt,
         // aud-logic: names 423 uses (other version)
-        SilentMode = 12288
+        SilentMode = 12288,
+        // aud-ui: name 432 uses (other version)
+        ShowTrayIcon = 28672
     }
 }
 
