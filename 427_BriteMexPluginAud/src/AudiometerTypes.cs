@@ -21,7 +21,9 @@ namespace BriteMex.Plugin.Aud
         // aud-logic: names 423 uses (other version)
         Aud100And200CanBeControlled = 12288, DeviceCanNotBeControlled = 12289, DeviceNotConnected = 12290, Ok = 12291, OtherTestIsRunning = 12292,
         // aud-plugin: names 432 uses (other version)
-        Supported = Yes
+        Supported = Yes,
+        // aud-ui: names 432 uses (other version)
+        DPOAENotSupported = 28672, TestmodeNotSupported = 28673
     }
     /// <summary>
     /// Only Yes enables the panel; the others name why it stays off, and the default 0 is

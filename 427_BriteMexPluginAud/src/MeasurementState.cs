@@ -32,5 +32,7 @@ namespace BriteMex.Plugin.Aud
         NotInitialized = 20482,
         // aud-ui: names the audio device (421) uses
         Start = 20483,
+        // aud-ui: names 432 uses: Playing as the demo devices' PLAYING; the QuickSIN and survey states (other version)
+        Playing = Run, QuickSinMuted = 28672, QuickSinPaused = 28673, Surveying = 28674
     }
 }

@@ -32,5 +32,7 @@ namespace BriteMex.Plugin.Aud
         AIR_HDA = 12300, AIR_SONY = 12301, B71 = 12302, B81 = 12303, C77 = 12304, Ear = 12305, EarReference = 12306, Extended = 12307, Freefield = 12308, HDA3001 = 12309, InsertEarphone = 12310, Ipsilateral = 12311, None = 12312, SPK_Insert = 12313, SPK_Supra_Aural = 12314, SoundFieldLeft = 12315, SoundFieldRight = 12316, T1 = 12317, T2 = 12318, T2C77 = 12319, T3 = 12320, T4 = 12321,
         // aud-logic: name the Alligator uploader (411) uses
         Bone_B71 = BoneConductor,
+        // aud-ui: name 432 uses for the sound-field transducer
+        Loudspeaker = SoundField
     }
 }

@@ -38,5 +38,7 @@ namespace BriteMex.Plugin.Aud.Data
         CurveDelete = 20481,
         MaskingThreshold = 20482,
         SwapData = 20483,
+        // aud-ui: name 432 uses for the SISI/DLI comment change
+        Comments = ChangeComment
     }
 }
