@@ -97,7 +97,9 @@ namespace BriteMex.Plugin.Aud
         // aud-plugin: names 432 uses (other version)
         FULL = Full, NORMAL = Normal, ZOOMED_HIGH = ZoomedHigh, Wide = Full,
         // aud-ui: name the audiogram graph (428) uses
-        HighF = ZoomedHigh
+        HighF = ZoomedHigh,
+        // aud-ui: names 432's tone screen uses: FullRange shows no point above 8000 Hz and NarrowHighRange none below, both widen to ExtendedRange
+        FullRange = Normal, NarrowHighRange = ZoomedHigh, ExtendedRange = Full
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
