@@ -2952,7 +2952,25 @@ namespace BriteMex.Plugin.Aud.Logic
             }
 
             CommonPluginConfiguration commonRequirements = RmeService.GetCommonEvaluationPluginConfiguration() ?? new CommonPluginConfiguration();
-            return RmeService.EvaluateMeasurements(audDataRequirements, Audiogram, commonRequirements, Configuration.PluginConfiguration.MaskingAssistantLevels);
+            EvaluationResult result = RmeService.EvaluateMeasurements(audDataRequirements, Audiogram, commonRequirements, Configuration.PluginConfiguration.MaskingAssistantLevels);
+            if (audDataRequirements != null)
+            {
+                // The evaluation fills the results only; the kernel decides on AllRequirementsMet.
+                // As the tone evaluation rules: met when every category on both ears is accepted
+                // and no usage limit is exceeded.
+                var toneResults = ((BriteMex.Plugin.Aud.RequiredMeasurements.Interface.AudDataRequirementsResult)result.EvaluationData).ToneResults;
+                result.AllRequirementsMet = toneResults.Values.All(r => ToneRequirementsMet(r));
+            }
+            return result;
+        }
+
+        private static bool ToneRequirementsMet(BriteMex.Plugin.Aud.RequiredMeasurements.Interface.IToneDataRequirementsResult r)
+        {
+            const BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums.RequirementStatus accepted = BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums.RequirementStatus.Accepted;
+            return r.AcRequirementsStatus == accepted && !r.AcManualEntryUsageExceeded && !r.AcCntDntNrUsageExceeded &&
+                   r.BcRequirementsStatus == accepted && !r.BcManualEntryUsageExceeded && !r.BcCntDntNrUsageExceeded &&
+                   r.MclRequirementsStatus == accepted && !r.MclManualEntryUsageExceeded && !r.MclCntDntNrUsageExceeded &&
+                   r.UclRequirementsStatus == accepted && !r.UclManualEntryUsageExceeded && !r.UclCntDntNrUsageExceeded;
         }
 
         public string DeviceNameForOldenburg
