@@ -30,6 +30,8 @@ namespace BriteMex.Plugin.Aud.Logic
         /// </summary>
         RunningMulti,
         // aud-logic: names 423 uses (other version)
-        Idle = 12288, Paused = 12289, TestRunning = 12290, TestRunningSingleFrequency = 12291
+        Idle = 12288, Paused = 12289, TestRunning = 12290, TestRunningSingleFrequency = 12291,
+        // aud-ui: name 432 uses (other version): the test level got too loud, the user is asked to restart or abort
+        TooLoud = 28672
     }
 }
