@@ -2935,6 +2935,44 @@ namespace BriteMex.Plugin.Aud.Logic
             }
         }
 
+        /// <summary>
+        /// Evaluates the current audiogram against the requirements the kernel hands over when a
+        /// session is saved (the plug-in's RequirementInfo node of the required measurements
+        /// configuration). The kernel sets the header text and the comment flag itself.
+        /// </summary>
+        public EvaluationResult EvaluateMeasurements(System.Xml.XmlNode requirements)
+        {
+            AudDataRequirements audDataRequirements = null;
+            if (requirements != null)
+            {
+                // Read as GetAudDataRequirements reads the configured block: the node's XML
+                // deserialized into a new AudDataRequirements.
+                var serializer = new XmlSerializer(typeof(AudDataRequirements));
+                audDataRequirements = serializer.Deserialize(new StringReader(requirements.OuterXml)) as AudDataRequirements;
+            }
+
+            CommonPluginConfiguration commonRequirements = RmeService.GetCommonEvaluationPluginConfiguration() ?? new CommonPluginConfiguration();
+            EvaluationResult result = RmeService.EvaluateMeasurements(audDataRequirements, Audiogram, commonRequirements, Configuration.PluginConfiguration.MaskingAssistantLevels);
+            if (audDataRequirements != null)
+            {
+                // The evaluation fills the results only; the kernel decides on AllRequirementsMet.
+                // As the tone evaluation rules: met when every category on both ears is accepted
+                // and no usage limit is exceeded.
+                var toneResults = ((BriteMex.Plugin.Aud.RequiredMeasurements.Interface.AudDataRequirementsResult)result.EvaluationData).ToneResults;
+                result.AllRequirementsMet = toneResults.Values.All(r => ToneRequirementsMet(r));
+            }
+            return result;
+        }
+
+        private static bool ToneRequirementsMet(BriteMex.Plugin.Aud.RequiredMeasurements.Interface.IToneDataRequirementsResult r)
+        {
+            const BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums.RequirementStatus accepted = BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums.RequirementStatus.Accepted;
+            return r.AcRequirementsStatus == accepted && !r.AcManualEntryUsageExceeded && !r.AcCntDntNrUsageExceeded &&
+                   r.BcRequirementsStatus == accepted && !r.BcManualEntryUsageExceeded && !r.BcCntDntNrUsageExceeded &&
+                   r.MclRequirementsStatus == accepted && !r.MclManualEntryUsageExceeded && !r.MclCntDntNrUsageExceeded &&
+                   r.UclRequirementsStatus == accepted && !r.UclManualEntryUsageExceeded && !r.UclCntDntNrUsageExceeded;
+        }
+
         public string DeviceNameForOldenburg
         {
             get

@@ -10,7 +10,9 @@ namespace BriteMex.Plugin.Aud
         First = Ch1, One = Ch1, Channel1 = Ch1, Left = Ch1,
         Second = Ch2, Two = Ch2, Channel2 = Ch2, Right = Ch2,
         // aud-logic: names 423 uses (other version)
-        Left_Right_Binaural = 12288, Speech = 12289, Tone = 12290
+        Left_Right_Binaural = 12288, Speech = 12289, Tone = 12290,
+        // aud-ui: names 432 uses for channel 1 and 2
+        CHAN_LEFT = Ch1, CHAN_RIGHT = Ch2, Chan1 = Ch1, Chan2 = Ch2, TV1 = Ch1, TV2 = Ch2
     }
 
     /// <summary>
@@ -61,5 +63,9 @@ namespace BriteMex.Plugin.Aud
         Hfa = 20488,
         HfaCalibration = 20489,
         Masking = 20490,
+        // aud-ui: names 432 uses for members this enum has (its TestString switch lists them in the enum's order)
+        SiSi = Sisi, Mha_His = MhaHis, Ucl = ToneUcl, Mcl = ToneMcl, Uncomfortable = ToneUcl, Manual = ManualThreshold, Off = None,
+        // aud-ui: device test modes 432 tells apart that have no member here
+        ABR = 28672, ASP = 28673, AbsoluteThresholdMode = 28674, Audiogram = 28675, BekesyAudiogram = 28676, Broadband = 28677, CPT = 28678, DPOAE = 28679, DPOAECalibration = 28680, DPOAECalibrationPlatform = 28681, DPOAECalibrationVT = 28682, DPOAEInputDetection = 28683, DPOAEOTPMeasurement = 28684, Discrimination = 28685, ECochleography = 28686, HFA = 28687, NotSupported = 28688, OAE = 28689, Reverse = 28690, Spch = 28691, TDT = 28692, TalkIn = 28693, Troubleshooting = 28694, UCL_and_Mono = 28695, UnknownWhileConnected = 28696
     }
 }

@@ -11,8 +11,9 @@ namespace BriteMex.Plugin.Aud
         UpIncrease,
         UpGraphCursor,
         // names the configuration defaults use
-        LevelKnob = UpIncrease, Null = UpIncrease, StimulusLevel = UpIncrease
-
+        LevelKnob = UpIncrease, Null = UpIncrease, StimulusLevel = UpIncrease,
+        // aud-ui: names 432 uses; ChangeLevelOnArrowKey gives their values (Same = 0, Mirror = 1)
+        Same = UpIncrease, Mirror = UpGraphCursor
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -96,7 +97,9 @@ namespace BriteMex.Plugin.Aud
         // aud-plugin: names 432 uses (other version)
         FULL = Full, NORMAL = Normal, ZOOMED_HIGH = ZoomedHigh, Wide = Full,
         // aud-ui: name the audiogram graph (428) uses
-        HighF = ZoomedHigh
+        HighF = ZoomedHigh,
+        // aud-ui: names 432's tone screen uses: FullRange shows no point above 8000 Hz and NarrowHighRange none below, both widen to ExtendedRange
+        FullRange = Normal, NarrowHighRange = ZoomedHigh, ExtendedRange = Full
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -106,7 +109,9 @@ namespace BriteMex.Plugin.Aud
         Wrap,
         Butterfly,
         // names the configuration defaults use
-        Off = None
+        Off = None,
+        // aud-ui: name 432 uses
+        NoShift = None
     }
     [TypeConverter(typeof(LocalEnumTypeConverter))]
     public enum AutoScoreMode

@@ -180,7 +180,11 @@ namespace BriteMex.Plugin.Aud
         // aud-plugin: names 410 uses (other version)
         R_Masking = 28672, Featherlight = 28673,
         // aud-plugin: names 432 dispatches on (410 sends them): the SISI/DLI state commands and the lip-read start/stop
-        SisiFlashColorChange = SisiState, DliFlashColorChange = DliState, StartLipRead = 28674, StopLipRead = 28675
+        SisiFlashColorChange = SisiState, DliFlashColorChange = DliState, StartLipRead = 28674, StopLipRead = 28675,
+        // aud-ui: names 432 dispatches on and sends for members this enum has (the command class each one builds names the member)
+        TransducerSelection = Transducer, SpecifyFrequencyChange = ToneFrequencyChange, ACTransducerSelection = ACTransducer, SelectedERATransducer = ERATypeCommand, ERATransducerChange = ERATransducerSelectionCommand, ERAConversionSelectionChange = ERAConversionSelectionCommand, InputConditionChange = InputConditionSelection, FieldChanged = SpeechFieldChanged, SnrInDBChange = SpeechMeasurementSNRinDB, SNRModeSelection = SpeechMeasurementSnrMode, Stepsize_Special = dBStepSpecialTest, ModulationSizeDLI = DLIModSize, IntensityChange = Intensity, MicrophoneChange = MicrophoneSelectionChange, MonitorChannelOn = MonitorOnChange, MonitoringChange = MonitorLevelChange, TalkbackChange = TalkbackOnChange, ToggleTalkback = ToggleTalkBack, HeadsetMicvolumeChange = HeadsetMicLevelChange, DesktopMicVolumeChange = DesktopMicLevelChange, SourceAChange = SourceALevelChange, SourceBChange = SourceBLevelChange, SetTalkForwardLevel = TalkForwardSetOutputLevel, SetTalkbackLevel = TalkbackLevelChange, ToggleAllowToneStimulation = AllowToneStim, UseMultiSpeakerToggle = UseMultiSpeakerChange, MultiSpeakerSaveAs = MultiSpeakerSaveAsChange, SpeakerConfigSelection = SpeakerConfigurationChange, SFExpertChoice = SoundFileSelection, SFSoundSource = SoundSourceSelection, SFCDDrive = CdDrive, SFCDTrackIndex = CdTrackIndex, SiSiScore = SisiScoreCounterChange, ArrowKeyFunction = ChangeLevelOnArrowKey, ToolbarScore = TotalWordCount, PlayFlashColorChange = PlayState, StoreToneTrackPrimary = StoreToneData, StoreToneTrackSecondary = StoreToneData2, StoreABR = StoreABRData, StoreSisi = StoreSisiData, StoreDLI = StoreDLIData, StoreMLD = StoreMLDData, MldPointSelectionChange = MLDDataChange, MldPresentationModeChange = MLDPresentationModeChange, DeleteCurve = DeleteData, DeleteBothCurves = DeleteData2, DeleteMLDCurve = DeleteMldCurve, AidStatus = ToggleAided, PulseToggle = TogglePulse, StimulusOnOffChange = StimulusOnOff, CalibrationValuesChange = CalibrationValues, ToneQuickSelectCheckChange = ToneQuickSelectChange, QuickSinTestTypeSelectionChange = QuickSinTestTypeSelection, PlayCalibration = PlayCalibrationTone, CalibrationLevelChange = SetCalibrationLevel, StoreMeasurementSettings = MeasurementSettingsStore, SetupAudioForPortableSpeech = SetupAudiometerForPortableSpeech, ChangeSrtDesignation = SrtDesignation, WordSettings = WordSettingsChange,
+        // aud-ui: commands 432's processes send or handle themselves that have no member here
+        AbsoluteThresdholdMode = 28676, InitAndBrodcast = 28677, ActivateSoundFieldMode = 28678, HearingLossSimulation = 28679, NewSession = 28680, Play = 28681, StopAndRewindSentence = 28682, DisplayPlayState = 28683, ClearAndRestart = 28684, Store = 28685, SetPlayStateLipRead = 28686, OpenMediaFile = 28687, SetMeasurementDial_BothEars = 28688, ButtonList = 28689, SetMicLevel = 28690
     }
 
     /// <summary>
@@ -241,6 +245,8 @@ namespace BriteMex.Plugin.Aud
         StandAlone = 20493,
         T2DemoAudiometer = 20494,
         Undefined = 20495,
+        // aud-ui: name 432 uses
+        ITera = Itera
     }
     public enum BasicAudiometerType
     {
@@ -360,6 +366,8 @@ namespace BriteMex.Plugin.Aud
         DiscreteSweepIn1and3rdA = 20482,
         DiscreteSweepInand4pA = 20483,
         and4pA = 20484,
+        // aud-ui: names 432 uses
+        STANDARD = Standard, _1_OCTAVE_PLUS_6 = Oct6th, _1_OCTAVE_PLUS_12 = Oct12th, _1_OCTAVE_PLUS_24 = Oct24th, _1_OCTAVE_PLUS_48 = Oct48th, _1_HZ = Hertz
     }
 
     public enum FreeFieldOutputSelection
