@@ -96,6 +96,24 @@ namespace BriteMex.Plugin.Aud.UI
     }
 
     /// <summary>
+    /// The ABLB (loudness balance) test screen as its process (432) uses it.
+    /// </summary>
+    public interface IABLBTestModality
+    {
+        IAudiometerPanelABLB AudiometerPanel { get; }
+
+        IView ABLBView { get; }
+
+        FrequencyRange FrequencyRange { get; set; }
+
+        bool ShowMeasurementStatusPanel { get; set; }
+
+        void GraphVisible(bool visible);
+
+        void RefreshView();
+    }
+
+    /// <summary>
     /// The MLD screen as the MLD process sees it: its view.
     /// </summary>
     public interface IMLDTestModality
