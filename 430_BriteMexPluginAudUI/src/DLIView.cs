@@ -9,7 +9,6 @@ using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Utility;
-using EventArgs = BriteMex.Plugin.EventArgs;
 
 namespace BriteMex.Plugin.Aud.UI
 {
