@@ -255,7 +255,13 @@ namespace BriteMex.Plugin.Aud
     public enum BinauralMode
     {
         LeftRight,
-        RightLeft
+        RightLeft,
+        // aud-ui2: names the tone views and panels (430) use. BothEars is the right ear drawn on
+        // the left (as EnumUtil.Bool2BinauralMode gives for looking the patient in the eye),
+        // LookAtTheLeftPatientsEye the left ear on the left; Independent is the panels' own mode.
+        BothEars = RightLeft,
+        LookAtTheLeftPatientsEye = LeftRight,
+        Independent = 22528
     }
     [TypeConverter(typeof(LocalEnumTypeConverter))]
     public enum BoneConductorSelection
