@@ -84,7 +84,17 @@ namespace BriteMex.Plugin.Aud
     public enum BoxPlacement
     {
         Horizontal,
-        Vertical
+        Vertical,
+        // aud-ui2: names the tone views and their box container (430) use. The vertical panel of
+        // boxes stands at the right (east) of the graphs, the horizontal one at the bottom (south).
+        Right = Vertical,
+        East = Vertical,
+        NorthEast = Vertical,
+        VerticalPanel = Vertical,
+        Bottom = Horizontal,
+        South = Horizontal,
+        SouthEast = Horizontal,
+        HorizontalPanel = Horizontal
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
