@@ -3225,6 +3225,37 @@ namespace BriteMex.Plugin.Aud.UI
         {
         }
 
+        /// <summary>
+        /// The height the graphs get with the boxes at the given placement; the split and combined
+        /// views compute it from their graph panels.
+        /// </summary>
+        protected virtual int GetAvailableHeight(BoxPlacement boxPlacement, Size clientSize, Size maxBoxSize, float aspectRatio)
+        {
+            return 0;
+        }
+
+        /// <summary>
+        /// The width the graphs get with the boxes at the given placement.
+        /// </summary>
+        protected virtual int GetAvailableWidthPanels(BoxPlacement boxPlacement, Size clientSize, Size maxBoxSize)
+        {
+            return 0;
+        }
+
+        /// <summary>
+        /// Lays out the graphs and the box panels of the split and combined views.
+        /// </summary>
+        protected virtual void LayoutView()
+        {
+        }
+
+        /// <summary>
+        /// Enables the multi-Weber controls of the split and combined views with the connection.
+        /// </summary>
+        public virtual void UpdateMultiWeberControl_Enabled()
+        {
+        }
+
         internal virtual void UpdateShape(ToneShape shape, EarStates? ear = null)
         {
         }
