@@ -216,7 +216,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// the contents of this method with the code editor.
         private void InitializeComponent()
         {
-            this.containsAudiometerPanel = new BriteMex.Plugin.Aud.UI.WpfControls.WpfHost<BriteMex.Plugin.Aud.UI.WpfControls.AudiometerPanelWpf>();
+            this.containsAudiometerPanel = new WpfHost<AudiometerPanelWpf>();
             this.ablbViewPanel = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             // 
@@ -249,7 +249,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         }
 
-        private BriteMex.Plugin.Aud.UI.WpfControls.WpfHost<BriteMex.Plugin.Aud.UI.WpfControls.AudiometerPanelWpf> containsAudiometerPanel;
+        private WpfHost<AudiometerPanelWpf> containsAudiometerPanel;
         private System.Windows.Forms.Panel ablbViewPanel;
         #endregion
 
