@@ -111,7 +111,15 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // names the vsm audiogram graph (513) uses: the hearing threshold view and the measured
         // (ear) spectrum, which is in SPL
         Ht = Hl,
-        Em = Spl
+        Em = Spl,
+        // names the REM configuration (477) and graphs (494) use: the HL audiogram scale, the SPL
+        // scale, and three REM scales of their own (the output level scale of the REOR and I/O
+        // graphs, the plain dB scale of the REAR view, the simple gain scale)
+        Audiogram = Hl,
+        spl = Spl,
+        Level = 32768,
+        DB = 32769,
+        Simple = 32770
     }
 
     /// <summary>
