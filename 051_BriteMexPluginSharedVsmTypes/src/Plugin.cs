@@ -41,6 +41,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         PredictedAided = PredictedAidedHtl,
         // names the vsm audiogram graph (513) uses
         Thresholds = Htl,
+        // name the REM configuration (477) uses for the air-conduction threshold
+        AirConduction = Htl,
         HTL = Htl,
         Uncomfortable = Ucl,
         UCL = Ucl,
