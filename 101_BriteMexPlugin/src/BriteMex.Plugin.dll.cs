@@ -2285,6 +2285,11 @@ namespace BriteMex.Plugin
         LR = Both,
         // Both ears counted together (video otoscopy print, 050), beside Both (side by side).
         Combined = 0x1000,
+        // names the REM configuration (477) uses: the masked curve of each ear, and the ear
+        // selection that shows both ears
+        LeftMasked = 0x10000,
+        RightMasked = 0x20000,
+        setting = 0x40000,
     }
 
     /// <summary>

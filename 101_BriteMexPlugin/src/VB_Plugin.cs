@@ -261,7 +261,9 @@ namespace BriteMex.Plugin
 
 namespace BriteMex.Plugin
 {
-	public enum Visibility { NotSpecified, Visible, Hidden, Hide = Hidden, Show = Visible, AsInitial = NotSpecified }
+	public enum Visibility { NotSpecified, Visible, Hidden, Hide = Hidden, Show = Visible, AsInitial = NotSpecified,
+		// names the REM test tabs (477) use
+		Shown = Visible, NotDefined = NotSpecified }
 }
 
 namespace BriteMex.Plugin
