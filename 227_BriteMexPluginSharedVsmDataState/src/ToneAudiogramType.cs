@@ -29,6 +29,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         TBT = Standard,
         Fit = ABR,
         Manual = 3,
-        Unknown = 4
+        Unknown = 4,
+        // names the REM configuration (477) uses: speech, three-tone and six-tone audiograms
+        SixTone = 32768,
+        Speech = 32769,
+        ThreeTone = 32770
     }
 }

@@ -33,6 +33,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         // EARTone 3A insert earphone
         Receiver = Phone,
         Sign15 = Insert,
-        EarPhone = 4
+        EarPhone = 4,
+        // name the REM configuration (477) uses: the standard (non-phone) transducer category
+        Standard = 32768
     }
 }
