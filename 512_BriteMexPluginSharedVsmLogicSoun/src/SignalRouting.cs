@@ -19,6 +19,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
 		/// apart.
 		/// </summary>
 		LR2Left,    // 	left -> left + left -> right	right -> left + right -> right
-		LR2Right    //	left -> left + left -> right    right -> left + right -> right
+		LR2Right,   //	left -> left + left -> right    right -> left + right -> right
+
+		// name the REM configuration (477) uses: each ear gets its own channel
+		BINAURAL = Normal
 	};
 }

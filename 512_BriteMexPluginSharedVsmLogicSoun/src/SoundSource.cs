@@ -13,6 +13,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		Probe,
 		// names the vsm sound control (524) uses
 		LiveAudio = Live,
-		Recorded = Record
+		Recorded = Record,
+		// names the REM configuration (477) uses: the audio CD, the live device input, the
+		// RECD and REOR/RECD sources and no source
+		CD = AudioCD,
+		Device = Live,
+		Recd = 32768,
+		ReorRecd = 32769,
+		None = 32770
 	}
 }
