@@ -9,7 +9,7 @@ using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;
-using ToneAudiogramType = BriteMex.Data.Audiogram.AudCommon.ToneAudiogramType;
+using ToneAudiogramType = BriteMex.Plugin.Shared.Vsm.Data.StateStore.ToneAudiogramType;
 
 namespace BriteMex.Plugin.Rem.Data.Configuration
 {

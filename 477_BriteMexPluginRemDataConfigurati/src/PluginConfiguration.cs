@@ -91,7 +91,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// <summary>
         /// Get visibility for the provided identifier
         /// </summary>
-        public Visibility GetVisibility(string identifier)
+        public BriteMex.Plugin.Visibility GetVisibility(string identifier)
         {
             return remTestTabs.GetVisibility(identifier);
         }

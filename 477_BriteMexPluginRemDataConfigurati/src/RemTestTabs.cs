@@ -51,7 +51,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         {
             // Anything other than Hidden, including NotDefined, counts as shown, so a tab missing
             // from the dictionary is visible.
-            get { return GetVisibility(TestModality.Reur.ToString()) != Visibility.Hidden; }
+            get { return GetVisibility(TestModality.Reur.ToString()) != BriteMex.Plugin.Visibility.Hidden; }
             set
             {
                 // Stores and notifies only on a real change; assigning the current value raises no
@@ -70,7 +70,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [System.ComponentModel.DefaultValue(showReorDefault)]
         public bool ShowReor
         {
-            get { return GetVisibility(TestModality.Reor.ToString()) != Visibility.Hidden; }
+            get { return GetVisibility(TestModality.Reor.ToString()) != BriteMex.Plugin.Visibility.Hidden; }
             set
             {
                 if (value != ShowReor)
@@ -87,7 +87,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [System.ComponentModel.DefaultValue(showRearDefault)]
         public bool ShowRear
         {
-            get { return GetVisibility(TestModality.Rear.ToString()) != Visibility.Hidden; }
+            get { return GetVisibility(TestModality.Rear.ToString()) != BriteMex.Plugin.Visibility.Hidden; }
             set
             {
                 if (value != ShowRear)
@@ -104,7 +104,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [System.ComponentModel.DefaultValue(showNoiseReductionDefault)]
         public bool ShowNoiseReduction
         {
-            get { return GetVisibility(TestModality.NoiseReduction.ToString()) != Visibility.Hidden; }
+            get { return GetVisibility(TestModality.NoiseReduction.ToString()) != BriteMex.Plugin.Visibility.Hidden; }
             set
             {
                 if (value != ShowNoiseReduction)
@@ -121,7 +121,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [System.ComponentModel.DefaultValue(showFreeStyleDefault)]
         public bool ShowFreeStyle
         {
-            get { return GetVisibility(TestModality.FreeStyle.ToString()) != Visibility.Hidden; }
+            get { return GetVisibility(TestModality.FreeStyle.ToString()) != BriteMex.Plugin.Visibility.Hidden; }
             set
             {
                 if (value != ShowFreeStyle)
@@ -138,7 +138,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [System.ComponentModel.DefaultValue(showRecdDefault)]
         public bool ShowRecd
         {
-            get { return GetVisibility(TestModality.Recd.ToString()) != Visibility.Hidden; }
+            get { return GetVisibility(TestModality.Recd.ToString()) != BriteMex.Plugin.Visibility.Hidden; }
             set
             {
                 if (value != ShowRecd)
@@ -156,20 +156,20 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// <summary>
         /// Created lazily on the first set, and keyed by TestModality names.
         /// </summary>
-        private Dictionary<string, Visibility> visibility;
+        private Dictionary<string, BriteMex.Plugin.Visibility> visibility;
 
         /// <summary>
         /// Get visibility for the provided identifier
         /// </summary>
         /// <param name="identifier"></param>
         /// <returns></returns>
-        public Visibility GetVisibility(string identifier)
+        public BriteMex.Plugin.Visibility GetVisibility(string identifier)
         {
             // Returns NotDefined when the dictionary is null or the key is absent; callers treat
             // NotDefined as shown.
             if ((visibility != null) && visibility.ContainsKey(identifier))
                 return visibility[identifier];
-            return Visibility.NotDefined;
+            return BriteMex.Plugin.Visibility.NotDefined;
         }
 
         /// <summary>
@@ -183,7 +183,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             int count = 0;
             foreach (string tm in Enum.GetNames(typeof(TestModality)))
             {
-                if (GetVisibility(tm.ToString()) != Visibility.Hidden && 
+                if (GetVisibility(tm.ToString()) != BriteMex.Plugin.Visibility.Hidden && 
                     tm != Enum.GetName(typeof(TestModality), TestModality.Unknown))
                     count++;
             }
@@ -196,10 +196,10 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         private void SetVisibility(string identifier, bool visible)
         {
             // Only Shown or Hidden is ever stored; NotDefined means "never set".
-            Visibility val = visible ? Visibility.Shown : Visibility.Hidden;
+            BriteMex.Plugin.Visibility val = visible ? BriteMex.Plugin.Visibility.Shown : BriteMex.Plugin.Visibility.Hidden;
             if (visibility == null)
             {
-                visibility = new Dictionary<string, Visibility>();
+                visibility = new Dictionary<string, BriteMex.Plugin.Visibility>();
             }
             // Overwrites an existing key, because Add would throw on a duplicate.
             if (visibility.ContainsKey(identifier))
