@@ -30,7 +30,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         Fit = ABR,
         Manual = 3,
         Unknown = 4,
-        // names the REM configuration (477) uses: speech, three-tone and six-tone audiograms
+        // names the REM configuration (477) uses: no type, speech, three-tone and six-tone audiograms
+        None = Unknown,
         SixTone = 32768,
         Speech = 32769,
         ThreeTone = 32770
