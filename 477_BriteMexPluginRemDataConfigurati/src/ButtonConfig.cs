@@ -483,8 +483,8 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             get { return Math.Round(MPOCouplerSoundLevel / 10d, 1); }
             set
             {
-                if (!Configuration.CheckRange(value, mpoCouplerSoundLeveldB[0], mpoCouplerSoundLeveldB[mpoCouplerSoundLeveldB.Length - 1]))
-                    Configuration.ThrowRangeException(value.ToString(),
+                if (!CheckRange(value, mpoCouplerSoundLeveldB[0], mpoCouplerSoundLeveldB[mpoCouplerSoundLeveldB.Length - 1]))
+                    ThrowRangeException(value.ToString(),
                                                       value,
                                                       mpoCouplerSoundLeveldB[0],
                                                       mpoCouplerSoundLeveldB[mpoCouplerSoundLeveldB.Length - 1]);
@@ -518,8 +518,8 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             get { return Math.Round(MPORealEarSoundLevel / 10d, 1); }
             set
             {
-                if (!Configuration.CheckRange(value, mpoRealEarSoundLeveldB[0], mpoRealEarSoundLeveldB[mpoRealEarSoundLeveldB.Length - 1]))
-                    Configuration.ThrowRangeException(value.ToString(),
+                if (!CheckRange(value, mpoRealEarSoundLeveldB[0], mpoRealEarSoundLeveldB[mpoRealEarSoundLeveldB.Length - 1]))
+                    ThrowRangeException(value.ToString(),
                                                       value,
                                                       mpoRealEarSoundLeveldB[0],
                                                       mpoRealEarSoundLeveldB[mpoRealEarSoundLeveldB.Length - 1]);
@@ -544,8 +544,8 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                     MediaConfigurationCache.GetSound(McfId);
                 }
 
-                if (!Configuration.CheckRange(value, minSoundleveldB, maxtoset))
-                    Configuration.ThrowRangeException(value.ToString(), value, minSoundleveldB, maxtoset);
+                if (!CheckRange(value, minSoundleveldB, maxtoset))
+                    ThrowRangeException(value.ToString(), value, minSoundleveldB, maxtoset);
                 SoundLevel = (int)(value * 10);
             }
         }

@@ -196,8 +196,8 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                 // Only standard measurement, MPO and snapshot are valid for a free-style button;
                 // any other type throws before the base value is changed.
                 if (value != ButtonFunctionType.StandardMeasurement && value != ButtonFunctionType.MPO && value != ButtonFunctionType.SnapShot)
-                    ThrowRangeException("ButtonFunction", value, ButtonFunctionType.StandardMeasurement, 
-                        ButtonFunctionType.MPO, ButtonFunctionType.SnapShot);
+                    ThrowRangeException("ButtonFunction", value, new[] { ButtonFunctionType.StandardMeasurement, 
+                        ButtonFunctionType.MPO, ButtonFunctionType.SnapShot });
                 base.ButtonFunctionType = value;
             }
         }

@@ -82,9 +82,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 				// Only SnapShot is rejected; every other function is passed to the base.
 				if (value == ButtonFunction.SnapShot)
 				{
-					ThrowRangeException("ButtonFunction", value, 
+					ThrowRangeException("ButtonFunction", value, new[] {
 						ButtonFunction.File, ButtonFunction.AudioCD,
-						ButtonFunction.Live, ButtonFunction.Record, ButtonFunction.MPO);
+						ButtonFunction.Live, ButtonFunction.Record, ButtonFunction.MPO });
 				}
 
 				base.ButtonFunction = value;

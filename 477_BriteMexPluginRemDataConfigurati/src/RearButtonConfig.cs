@@ -82,7 +82,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 					case ButtonFunction.Live:
 						break;
 					default:
-						ThrowRangeException("ButtonFunction", value, ButtonFunction.File, ButtonFunction.MPO, ButtonFunction.Live);
+						ThrowRangeException("ButtonFunction", value, new[] { ButtonFunction.File, ButtonFunction.MPO, ButtonFunction.Live });
 						break;
 				}
 

@@ -183,7 +183,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             {
                 // Values outside 0.0 to 1.0 are handed to CheckRange before anything is stored.
                 // Accepted values are rounded to two decimals. Example: 0.456 is stored as 0.46.
-                CheckRange("BriteMex.Plugin.Rem.Data.Configuration.MeasurementOptions",
+                Configuration.CheckRange("BriteMex.Plugin.Rem.Data.Configuration.MeasurementOptions",
                     "MicrophoneSensitivity", value, 0.0, 1.0);
 
                 value = Math.Round(value, 2);
@@ -344,7 +344,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             {
                 // Valid range is -100 to 0. The value is then rounded to whole units. Example:
                 // -30.6 is stored as -31.
-                CheckRange("BriteMex.Plugin.Vsm.Data.Configuration.MeasurementOptions",
+                Configuration.CheckRange("BriteMex.Plugin.Vsm.Data.Configuration.MeasurementOptions",
                     "SoundAttenuationCd", value, -100.0, 0.0);
                 value = Math.Round(value);
                 SetAndNotify(ref soundAttenuationCd, value, MeasurementSettingsNotificationID.SoundAttenuationCd);
