@@ -1,3 +1,5 @@
+using Rem200_1 = BriteMex.Data.RemHit.Rem200_1;
+using Rem200_3 = BriteMex.Data.RemHit.Rem200_3;
 namespace BriteMex.Plugin.Rem.Data.Configuration
 {
     #region Using Directives

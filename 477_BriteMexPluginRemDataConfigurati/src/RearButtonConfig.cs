@@ -160,7 +160,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 			{
 				// In MPO mode the interface reads the MPO settings; this needs a non-null
 				// mpoConfig, which the parameterless constructor does not set.
-				if (this.ButtonFunctionType == Suite.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
+				if (this.ButtonFunctionType == BriteMex.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
 				{
 					return this.mpoConfig.McfId;
 				}
@@ -186,7 +186,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 			// This is a read only option.
 			get
 			{
-				if (this.ButtonFunctionType == Suite.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
+				if (this.ButtonFunctionType == BriteMex.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
 				{
 					return this.mpoConfig.Sound;
 				}
@@ -235,7 +235,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 		{
 			get
 			{
-				if (this.ButtonFunctionType == Suite.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
+				if (this.ButtonFunctionType == BriteMex.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
 				{
 					return this.mpoConfig.ApplyVocalEffort;
 				}
@@ -284,10 +284,10 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 			get
 			{
 				// Check buttonFunctionType is MPO.
-				if (this.ButtonFunctionType == Suite.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
+				if (this.ButtonFunctionType == BriteMex.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
 				{
 					// Return a MPO-type value.
-					if (RemMeasurement.FittingSetMode.FittingMode == Suite.Plugin.Rem.Types.FittingMode.None)
+					if (RemMeasurement.FittingSetMode.FittingMode == BriteMex.Plugin.Rem.Types.FittingMode.None)
 					{
 						// Return a MPO Real ear value.
 						return this.MPORealEarSoundLevel;
@@ -319,10 +319,10 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 			get
 			{
 				// Check buttonFunctionType is MPO.
-				if (this.ButtonFunctionType == Suite.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
+				if (this.ButtonFunctionType == BriteMex.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
 				{
 					// Return a MPO-type value.
-					if (RemMeasurement.FittingSetMode.FittingMode == Suite.Plugin.Rem.Types.FittingMode.None)
+					if (RemMeasurement.FittingSetMode.FittingMode == BriteMex.Plugin.Rem.Types.FittingMode.None)
 					{
 						// Return a MPO Real ear value.
 						return this.MPORealEarSoundLeveldB;
@@ -355,7 +355,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 			get
 			{
 				// Check buttonFunctionType is MPO.
-				if (this.ButtonFunctionType == Suite.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
+				if (this.ButtonFunctionType == BriteMex.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
 				{
 					// In MPO mode the spectrum comes from the MPO configuration, which is always
 					// Fft.
@@ -382,7 +382,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 			get
 			{
 				// Check buttonFunctionType is MPO.
-				if (this.ButtonFunctionType == Suite.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
+				if (this.ButtonFunctionType == BriteMex.Plugin.Rem.Data.Configuration.ButtonFunctionType.MPO)
 				{
 					// In MPO mode the duration comes from the MPO configuration, where 0 means it
 					// runs until pressed again.
