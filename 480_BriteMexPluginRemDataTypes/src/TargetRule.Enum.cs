@@ -13,6 +13,13 @@ namespace BriteMex.Plugin.Rem.DataTypes
         FIG6,
         Manual,
         DSL4,
-        Custom
+        Custom,
+        // further rule names the REM configuration (477) uses
+        SsplDsl50 = 32768,
+        Target5 = 32769,
+        PUPIL = 32770,
+        BoysTown = 32771,
+        GN = 32772,
+        Vsl = 32773
     }
 }
