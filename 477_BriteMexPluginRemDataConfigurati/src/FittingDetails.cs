@@ -69,7 +69,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                             ((DslTransducer == DslTransducer.Ls45) ? CommonTransducer.Ls45 :
                             ((DslTransducer == DslTransducer.Ls90) ? CommonTransducer.Ls90 :
                                 CommonTransducer.Tdh)));
-                    case TargetRuleKind.NalNl1:
+                    case TargetRuleKind.NAL1:
                         if (NalNl1Transducer == NalNl1Transducer.InsertHa1 ||
                             NalNl1Transducer == NalNl1Transducer.InsertHa2)
                         {
@@ -93,7 +93,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                         }
 
                         return CommonTransducer.Tdh;
-                    case TargetRuleKind.NalNl2:
+                    case TargetRuleKind.NAL2:
                         // Unlike NalNl1, both NalNl2 insert choices give InsertHa1 whatever the
                         // coupler.
                         if (NalNl2Transducer == NalNl2Transducer.InsertHa1 ||
@@ -148,7 +148,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
                         break;
 
-                    case TargetRuleKind.NalNl1:
+                    case TargetRuleKind.NAL1:
                         {
                             if (nalNl1InputParams.NalNl1RECDType == NalNl1RECDType.IEC318_2cc)
                                 return TCouplerAdapter.IEC318_2cc;
@@ -160,7 +160,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
                         break;
 
-                    case TargetRuleKind.NalNl2:
+                    case TargetRuleKind.NAL2:
 
                         // For NalNl2 the IEC318_2cc coupler choice maps to OEM12, not to
                         // IEC318_2cc.
@@ -224,11 +224,11 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                         break;
 
                     // NalNl1, PUPIL and Target5 offer no earpiece choice and always report None.
-                    case TargetRuleKind.NalNl1:
+                    case TargetRuleKind.NAL1:
                         return TEarpiece.None;
 
 
-                    case TargetRuleKind.NalNl2:
+                    case TargetRuleKind.NAL2:
 
                         if (nalNl2InputParams.NalNl2Earpiece == NalNl2Earpiece.SoundTube)
                             return TEarpiece.SoundTube;
@@ -307,7 +307,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                         else
                             return DslTransducer.Tdh;
 
-                    case TargetRuleKind.NalNl1:
+                    case TargetRuleKind.NAL1:
                         if (NalNl1Transducer == NalNl1Transducer.InsertHa1)
                             return DslTransducer.InsertHa1;
                         else if (NalNl1Transducer == NalNl1Transducer.InsertHa2)
@@ -324,7 +324,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                         else
                             return DslTransducer.Tdh;
 
-                    case TargetRuleKind.NalNl2:
+                    case TargetRuleKind.NAL2:
 
                         if (NalNl2Transducer == NalNl2Transducer.InsertHa1)
                             return DslTransducer.InsertHa1;
@@ -387,11 +387,11 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                     if (dslInputParams.DslHearingAidType == DslHearingAidType.BTE)
                         return true;
                     break;
-                case TargetRuleKind.NalNl1:
+                case TargetRuleKind.NAL1:
                     if (nalNl1InputParams.NalNl1HearingAidType == NalNl1HearingAidType.BTE)
                         return true;
                     break;
-                case TargetRuleKind.NalNl2:
+                case TargetRuleKind.NAL2:
                     if (nalNl2InputParams.NalNl2HearingAidType == NalNl2HearingAidType.BTE)
                         return true;
                     break;
@@ -481,7 +481,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             {
                 // Reads the shared static rule, so visibility follows the last rule stored there,
                 // not the instance being displayed.
-                return (FittingDetailsSettings.staticRule.Rule == TargetRule.NalNl1);
+                return (FittingDetailsSettings.staticRule.Rule == TargetRule.NAL1);
             }
         }
     }
@@ -515,7 +515,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         {
             get
             {
-                return FittingDetailsSettings.staticRule.Rule == TargetRule.NalNl2;
+                return FittingDetailsSettings.staticRule.Rule == TargetRule.NAL2;
             }
         }
     }

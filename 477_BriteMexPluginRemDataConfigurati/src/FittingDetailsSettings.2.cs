@@ -28,9 +28,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                 {
                     case TargetRuleKind.SsplDsl50:
                         return appliedRecdDSL4Default; 
-                    case TargetRuleKind.NalNl1:
+                    case TargetRuleKind.NAL1:
                         return appliedRecdNL1Default;
-                    case TargetRuleKind.NalNl2:
+                    case TargetRuleKind.NAL2:
                         return appliedRecdNL2Default;
                     case TargetRuleKind.Custom:
                         return appliedRecdCustomDefault;
@@ -95,9 +95,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             {
                 case TargetRuleKind.DSL5:
                     return !appliedRecd.Equals(appliedRecdDSL5Default);
-                case TargetRuleKind.NalNl1:
+                case TargetRuleKind.NAL1:
                     return !appliedRecd.Equals(appliedRecdNL1Default);
-                case TargetRuleKind.NalNl2:
+                case TargetRuleKind.NAL2:
                     return !appliedRecd.Equals(appliedRecdNL2Default);
                 case TargetRuleKind.SsplDsl50:
                     return !appliedRecd.Equals(appliedRecdDSL4Default);
@@ -123,10 +123,10 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                 case TargetRuleKind.BoysTown:
                     appliedRecd = appliedRecdDSL5Default;
                     break;
-                case TargetRuleKind.NalNl1:
+                case TargetRuleKind.NAL1:
                     appliedRecd = appliedRecdNL1Default;
                     break;
-                case TargetRuleKind.NalNl2:
+                case TargetRuleKind.NAL2:
                     appliedRecd = appliedRecdNL2Default;
                     break;
                 case TargetRuleKind.SsplDsl50:

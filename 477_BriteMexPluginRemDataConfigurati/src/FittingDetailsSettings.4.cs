@@ -103,15 +103,15 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 				// rules keep their client type.
 				switch (TargetRule.Rule)
 				{
-					case BriteMex.Plugin.Rem.DataTypes.TargetRule.DSL:
+					case BriteMex.Plugin.Rem.DataTypes.TargetRule.DSL5:
 						dslInputParams.DslClientType = ClientType.Child;
 						break;
 
-					case BriteMex.Plugin.Rem.DataTypes.TargetRule.NAL_NL2:
+					case BriteMex.Plugin.Rem.DataTypes.TargetRule.NAL2:
 						nalNl2InputParams.NalNl2ClientType = NalNl2ClientType.Adult;
 						break;
 
-					case BriteMex.Plugin.Rem.DataTypes.TargetRule.CUSTOM:
+					case BriteMex.Plugin.Rem.DataTypes.TargetRule.Custom:
 						CustomInputParams.CustomClientType = ClientType.Child;
 						break;
 				}

@@ -52,7 +52,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// <summary>
         /// A new instance starts on DSL, the same rule the setter falls back to.
         /// </summary>
-        private TargetRuleType targetRule = new TargetRuleType(DataTypes.TargetRule.DSL);
+        private TargetRuleType targetRule = new TargetRuleType(DataTypes.TargetRule.DSL5);
         private AppliedReurType appliedReur = new AppliedReurType(Rem200_1.TAppliedReur.CannotChange);
         /// <summary>
         /// Per-rule default REUR choices. The active one starts at CannotChange until a
@@ -169,7 +169,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                     case DataTypes.TargetRule.DSL4:
                         staticRule = new TargetRuleType(DataTypes.TargetRule.DSL4);
                         break;
-                    case DataTypes.TargetRule.DSL:
+                    case DataTypes.TargetRule.DSL5:
                         // For DSL and NAL-NL2, clientTypeChanged ends up true only when that
                         // rule's birth date is still Constants.DefaultBirthDate.
                         clientTypeChanged = false;
@@ -177,18 +177,18 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                         {
                             clientTypeChanged = true;
                         }
-                        staticRule = new TargetRuleType(DataTypes.TargetRule.DSL);
+                        staticRule = new TargetRuleType(DataTypes.TargetRule.DSL5);
                         break;
-                    case DataTypes.TargetRule.NALNL1:
-                        staticRule = new TargetRuleType(DataTypes.TargetRule.NALNL1);
+                    case DataTypes.TargetRule.NAL1:
+                        staticRule = new TargetRuleType(DataTypes.TargetRule.NAL1);
                         break;
-                    case DataTypes.TargetRule.NALNL2:
+                    case DataTypes.TargetRule.NAL2:
                         clientTypeChanged = false;
                         if (!clientTypeChanged && this.NalNl2BirthDate == Constants.DefaultBirthDate)
                         {
                             clientTypeChanged = true;
                         }
-                        staticRule = new TargetRuleType(DataTypes.TargetRule.NALNL2);
+                        staticRule = new TargetRuleType(DataTypes.TargetRule.NAL2);
                         break;
                     case DataTypes.TargetRule.Manual:
                         staticRule = new TargetRuleType(DataTypes.TargetRule.Manual);
@@ -198,7 +198,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                         this.CustomRuleId = value.Name;
                         break;
                     default:
-                        staticRule = new TargetRuleType(DataTypes.TargetRule.DSL);
+                        staticRule = new TargetRuleType(DataTypes.TargetRule.DSL5);
                         BriteMex.Diagnostics.OdsTrace.Instance.WriteError(
                             string.Format("TargetRule: No measured TargetRule! Target rule '{0}' not supported. Return DSL", value.ToString()));
                         break;
@@ -281,19 +281,19 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                 if (recordEntry.FittingDetails is FittingDetailsDsl)
                 {
                     FittingDetails.DslInputParams = (FittingDetailsDsl)recordEntry.FittingDetails;
-                    FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.DSL);
+                    FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.DSL5);
                 }
 
                 if (recordEntry.FittingDetails is FittingDetailsNalNl1)
                 {
                     FittingDetails.NalNl1InputParams = (FittingDetailsNalNl1)recordEntry.FittingDetails;
-                    FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.NALNL1);
+                    FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.NAL1);
                 }
 
                 if (recordEntry.FittingDetails is FittingDetailsNalNl2)
                 {
                     FittingDetails.NalNl2InputParams = (FittingDetailsNalNl2)recordEntry.FittingDetails;
-                    FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.NALNL2);
+                    FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.NAL2);
                 }
 
                 if (recordEntry.FittingDetails is FittingDetailsManual)

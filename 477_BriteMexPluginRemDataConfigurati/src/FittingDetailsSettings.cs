@@ -501,17 +501,17 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 						return new AppliedReurType (
 							BriteMex.Data.RemHit.Rem200_1.TAppliedReur.arVSL, TargetRule.Name);
 
-					case DataTypes.TargetRule.Dsl4:
+					case DataTypes.TargetRule.DSL4:
 						return appliedReurDSL4Default;
 
-					case DataTypes.TargetRule.Nl1:
+					case DataTypes.TargetRule.NAL1:
 						return appliedReurNL1Default;
 
-					case DataTypes.TargetRule.Nl2:
+					case DataTypes.TargetRule.NAL2:
 						return appliedReurNL2Default;
 
 					default:
-					case DataTypes.TargetRule.Dsl5:
+					case DataTypes.TargetRule.DSL5:
 						return appliedReurDSL5Default;
 				}
 			}
@@ -527,17 +527,17 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 			// same default must be derivable from the same rule.
 			switch (staticRule.Rule)
 			{
-				case DataTypes.TargetRule.Dsl5:
+				case DataTypes.TargetRule.DSL5:
 				default:
 					return !appliedReur.Equals (appliedReurDSL5Default);
 
-				case DataTypes.TargetRule.Nl1:
+				case DataTypes.TargetRule.NAL1:
 					return !appliedReur.Equals (appliedReurNL1Default);
 
-				case DataTypes.TargetRule.Nl2:
+				case DataTypes.TargetRule.NAL2:
 					return !appliedReur.Equals (appliedReurNL2Default);
 
-				case DataTypes.TargetRule.Dsl4:
+				case DataTypes.TargetRule.DSL4:
 					return !appliedReur.Equals (appliedReurDSL4Default);
 
 				case DataTypes.TargetRule.Vsl:
@@ -563,21 +563,21 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 			// resets to the DSL5 default.
 			switch (staticRule.Rule)
 			{
-				case DataTypes.TargetRule.Dsl5:
+				case DataTypes.TargetRule.DSL5:
 				case DataTypes.TargetRule.GN:
 				default:
 					appliedReur = appliedReurDSL5Default;
 					return;
 
-				case DataTypes.TargetRule.Nl1:
+				case DataTypes.TargetRule.NAL1:
 					appliedReur = appliedReurNL1Default;
 					return;
 
-				case DataTypes.TargetRule.Nl2:
+				case DataTypes.TargetRule.NAL2:
 					appliedReur = appliedReurNL2Default;
 					return;
 
-				case DataTypes.TargetRule.Dsl4:
+				case DataTypes.TargetRule.DSL4:
 					appliedReur = appliedReurDSL4Default;
 					return;
 
