@@ -313,6 +313,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		HearingProtector,
 		// names the REM configuration (477) uses
 		NonStandard,
+		// names the REM configuration (477) uses
+		SideAngle45 = _45,
+		FreeField = 32768,
 	}
 
 	/// <summary>
@@ -346,6 +349,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		[ComponentModel.Browsable(false)] HA2_RECD = MeasuredHa2,
 		// names the REM configuration (477) uses
 		User = 8,
+		// names the REM configuration (477) uses
+		IEC318_2cc = 32768,
+		IEC711 = 32769,
+		SpeechMap_2cc = 32770,
 	}
 
 	/// <summary>
@@ -395,6 +402,16 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Dd45,
         // names the REM configuration (477) uses
         Ipl28,
+        // names the REM configuration (477) uses
+        Headphone = SupraAuralHeadphone,
+        InsertFoam = InsertEarphone,
+        InsertMold = InsertEarphonePlusMold,
+        SoundField = Loudspeaker,
+        Tdh = 32768,
+        InsertHa1 = 32769,
+        InsertHa2 = 32770,
+        LsCcIec = 32771,
+        VEM3A = 32772,
     }
     /// <summary>
     /// Specifies the NAL2 signal band width. 
@@ -437,6 +454,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         PostLingual,
         // names the REM configuration (477) uses
         Female,
+        // names the REM configuration (477) uses
+        Elderly = 32768,
+        Young = 32769,
     }
 
     /// <summary>
@@ -484,6 +504,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Cc,
         // names the REM configuration (477) uses
         IHA_2cc,
+        // names the REM configuration (477) uses
+        IEC318_2cc = 32768,
+        IEC711 = 32769,
     }
 
     /// <summary>
@@ -530,6 +553,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         tiny,
         // names the REM configuration (477) uses
         NoTip,
+        // names the REM configuration (477) uses
+        InsertEarLarge = 32768,
+        SoundTube = 32769,
     }
 
     /// <summary>
@@ -810,6 +836,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         HearingProtector,
         // names the REM configuration (477) uses
         Seated,
+        // names the REM configuration (477) uses
+        SideAngle45 = _45,
+        FreeField = 32768,
+        Invalid = 32769,
     }
 
     /// <summary>
@@ -882,6 +912,16 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Dd45,
         // names the REM configuration (477) uses
         NAL_None,
+        // names the REM configuration (477) uses
+        Headphone = SupraAuralHeadphone,
+        InsertFoam = InsertEarphone,
+        InsertMold = InsertEarphonePlusMold,
+        Tdh = 32768,
+        InsertHa1 = 32769,
+        InsertHa2 = 32770,
+        LsCcIec = 32771,
+        VEM3A = 32772,
+        NAL_Insert_AmphenolSidePorts = 32773,
     }
 
     /// <summary>
@@ -1065,6 +1105,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Orientation_2cc = 100,
         // names the REM configuration (477) uses
         ORIENTATION_VERTICAL = 200,
+        // names the REM configuration (477) uses
+        FreeField = 32768,
     }
     
     /// <summary>
@@ -1105,6 +1147,11 @@ namespace BriteMex.Plugin.Rem.DataTypes
         TDH50P_OLIVE6_V2 = 107,
         // names the REM configuration (477) uses
         TYPE_REFERENCE_AID = 200,
+        // names the REM configuration (477) uses
+        First20_RECD = 32768,
+        IEC711RECD = 32769,
+        IEC711RIS1 = 32770,
+        IEC711SLM1 = 32771,
     }
 
     /// <summary>
@@ -1157,6 +1204,19 @@ namespace BriteMex.Plugin.Rem.DataTypes
         DtplusLound = 108,
         // names the REM configuration (477) uses
         INSERT_PHONE = 200,
+        // names the REM configuration (477) uses
+        FoamTip = InsertTip,
+        EarMold = InsertMold,
+        Bc50Bc100 = 32768,
+        Domo802EarMoldPhone = 32769,
+        Ear5 = 32770,
+        EarMoldCustom = 32771,
+        EarMoldPhone = 32772,
+        FoamTipCustom = 32773,
+        InsertHa1 = 32774,
+        InsertHa2 = 32775,
+        PhysicianPhone = 32776,
+        Tdh49Headphone = 32777,
     }
 
     /// <summary>
@@ -1211,6 +1271,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Ear,
         // names the REM configuration (477) uses
         ReNCoupGlbblck = 200,
+        // names the REM configuration (477) uses
+        IEC318_2cc = 32768,
+        Oem12 = 32769,
     }
 
     /// <summary>
@@ -1231,6 +1294,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         Closed,
         Standard,
+        // names the REM configuration (477) uses
+        SoundChord = 32768,
+        SoundTube = 32769,
     }
 
     /// <summary>
@@ -1429,6 +1495,11 @@ namespace BriteMex.Plugin.Rem.DataTypes
         NormalOnsetSpeaker,
         PhonakSpeaker,
         USASpeaker,
+        // names the REM configuration (477) uses
+        InsertHa1 = 32768,
+        InsertHa2 = 32769,
+        Ear5 = 32770,
+        Bc50Bc100 = 32771,
     }
 
     /// <summary>
@@ -1575,6 +1646,19 @@ namespace BriteMex.Plugin.Rem.DataTypes
         ER2 = 106,
         // names the REM configuration (477) uses
         Insert = 200,
+        // names the REM configuration (477) uses
+        Ls0 = xdLS0,
+        Ls45 = xdLS45,
+        Ls90 = xdLS90,
+        Domo802EarMoldPhone = 32768,
+        EarMold = 32769,
+        EarMoldPhone = 32770,
+        FoamTip = 32771,
+        InsertHa1 = 32772,
+        InsertHa2 = 32773,
+        ResonancePhone = 32774,
+        Tdh39HeadphoneFlat = 32775,
+        Tdh41TDH50 = 32776,
 	}
 	
     /// <summary>
@@ -1825,6 +1909,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		[ComponentModel.Browsable(false)] FourtyFive = cAz45,
 		[ComponentModel.Browsable(false)] Ninety = cAz90,
 		Orientation_2cc = 100,
+		// names the REM configuration (477) uses
+		FreeField = 32768,
 	}
     
     /// <summary>
@@ -1872,6 +1958,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		Dsl4Coupler = 101,
 		// names the REM configuration (477) uses
 		NoReDD = 200,
+		// names the REM configuration (477) uses
+		First20_RECD = 32768,
+		SpeechMap_2cc = 32769,
 	}
     /// <summary>
     /// Specifies the DSL4 compression threshold. 
