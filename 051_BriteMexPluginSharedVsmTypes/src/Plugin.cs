@@ -121,7 +121,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         spl = Spl,
         Level = 32768,
         DB = 32769,
-        Simple = 32770
+        Simple = 32770,
+        // name the REM delta and RECD views (477) use: a linear scale
+        Linear = 32771,
     }
 
     /// <summary>
