@@ -42,7 +42,10 @@ namespace BriteMex.Data.RemHit.Rem200_1
         arecustomNAL2 = PredictedNalNl2,
         arecustomNAL = PredictedDsl4,
         areCustom = PredictedCustom,
-        Unaided = MeasuredReur // the REM storage's (479) default: the measured unaided response
+        Unaided = MeasuredReur, // the REM storage's (479) default: the measured unaided response
+        // names the REM configuration (477) uses
+        CannotChange = 32768,
+        arVSL = 32769,
     }
 
     #endregion

@@ -48,7 +48,11 @@ namespace BriteMex.Data.RemHit.Rem200_3
         arecdCustomNAL2 = PredictedNalNl2,
         arecdCustomNAL = PredictedDsl4,
         arecdCustom = PredictedCustom,
-        Unspecified = Undefined // the REM storage's (479) default
+        Unspecified = Undefined, // the REM storage's (479) default
+        // names the REM configuration (477) uses
+        CannotChange = 32768,
+        DSL4_0_MAX = 32769,
+        CUSTOM_MAX = 32770,
     }
 
     public class TAppliedRecdConverter : EnumTypeConverter

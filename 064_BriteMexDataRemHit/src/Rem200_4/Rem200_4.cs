@@ -42,7 +42,12 @@ namespace BriteMex.Data.RemHit.Rem200_4
         // and those the REM storage (479) resets to
         Unspecified = Unknown,
         Off = 10,
-        CAccelerating = 11 // the REM configuration's (477) coupler adapter default
+        CAccelerating = 11, // the REM configuration's (477) coupler adapter default
+        // names the REM configuration (477) uses
+        CUndefined = Unknown,
+        IEC318_2cc = 32768,
+        IEC711RECD = 32769,
+        OEM12 = 32770,
     }
 
     /// <summary>
@@ -86,7 +91,12 @@ namespace BriteMex.Data.RemHit.Rem200_4
         // and those the REM storage (479) resets to
         Unspecified = Unknown,
         SlimL5 = 12,
-        CRic = 13 // the REM configuration's (477) earpiece default
+        CRic = 13, // the REM configuration's (477) earpiece default
+        // names the REM configuration (477) uses
+        UNDEFINED = Unknown,
+        None = 32768,
+        InsertEarLarge = 32769,
+        SoundTube = 32770,
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter
