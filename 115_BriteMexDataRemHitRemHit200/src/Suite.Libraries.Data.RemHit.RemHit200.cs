@@ -1270,6 +1270,8 @@ namespace BriteMex.Data.RemHit.RemHit200
         // names the HIT standard-test and free-style parsers (318, 317) use
         ctUndefined = ct_NU, ctHA1 = 100, ctHA2 = 101, ctHA4 = 102, ctHA6 = 103, ctRister = 104, ctHA1_Insitu = 105, ctHA3_Insitu = 106,
         HiCouplerTypeUnknown = ct_NU, HcoupA5 = 110, FreedomLenze = 111, GenericCoupler = 112, Plexmold = 113, Cobra6Hc = 114, Cobra6Cc = 115, Cobra42Cc = 116,
+        // name the REM configuration (477) uses: the 2cc coupler without band filter
+        ct2ccCouplerNoFilter = 32768,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum TFittingRule
