@@ -75,7 +75,12 @@ namespace IxbeVel.MediaConfiguration
         /// <summary>
         /// Speech noise from file
         /// </summary>
-        SpeechLike
+        SpeechLike,
+        // names the REM configuration (477) uses
+        ConnectedSpeechNoise = 32768,
+        ModulatedNoise = 32769,
+        Instructions = 32770,
+        Practice = 32771,
     };
 
     /// <summary>
@@ -94,7 +99,18 @@ namespace IxbeVel.MediaConfiguration
         // modality
         AudioMonaural = 0x0_000_040,
         AcousticNoise = 0x0_000_080,
-        Unknown = 0
+        Unknown = 0,
+        // names the REM configuration (477) uses: the three REM modalities under their older
+        // spelling, and the sound lists of the REM plug-in, the activatable (free-style) sounds,
+        // the recordings, the REER and the sliding-speech sounds
+        ReUR = Reur,
+        ReOR = Reor,
+        ReAR = Rear,
+        REM = 0x0_000_100,
+        Activatable = 0x0_000_200,
+        Recording1 = 0x0_000_400,
+        Reer2 = 0x0_000_800,
+        RemSlidingSpeech = 0x0_001_000
     }
 
     /// <summary>
@@ -108,7 +124,10 @@ namespace IxbeVel.MediaConfiguration
         UnAided = 0x0_001,
         Aided = 0x0_002,
         Counseling = 0x0_004,
-        MPO = 0x0_008
+        MPO = 0x0_008,
+        // names the REM configuration (477) uses
+        Unknown = Undefined,
+        Mposweep = MPO,
     }
 
     public interface IMediaConfiguration : ISingletonInScopeDependency
