@@ -21,6 +21,8 @@ namespace BriteMex.Plugin.Rem.Data.FittingDetails_200_2
         /// <summary>
         /// Female gender.
         /// </summary>
-        Female
+        Female,
+        // name the REM configuration (477) uses
+        Unspecified = Unknown,
     }
 }
