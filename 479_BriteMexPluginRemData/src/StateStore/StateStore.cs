@@ -80,7 +80,10 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 	/// </summary>
 	public enum SpectrumType
 	{
-		LTASS, STASS, Peak
+		LTASS, STASS, Peak,
+		// names the REM configuration (477) uses
+		Fft = 32768,
+		Tob = 32769,
 	};
 
 	/// <summary>
