@@ -1134,7 +1134,13 @@ namespace BriteMex.Plugin.Rem
       CouplerResponse,
       CouplerResponseFromMs,
       CompressionRatio,
-      Tinnitus
+      Tinnitus,
+      // names the REM configuration (477) uses
+      Recorded = 32768,
+      AverageRecd = 32769,
+      EnteredRecd = 32770,
+      PersonalSpeechBanana = 32771,
+      UnheardArea = 32772,
     }
 
     public delegate void PlatformUpdateMeasurementEar();
@@ -1183,7 +1189,9 @@ namespace BriteMex.Plugin.Rem
       Not_Applicable,
       HeadSurface,
       UndisturbedField,
-      [Browsable(false)] Unspecified = Not_Applicable // the REM storage's (479) default
+      [Browsable(false)] Unspecified = Not_Applicable, // the REM storage's (479) default
+      // names the REM configuration (477) uses
+      Ear = 32768,
     }
 
     /// <summary>
@@ -1241,6 +1249,9 @@ namespace BriteMex.Plugin.Rem
       OverrideDelta,
       SplSPL,
       withChessboard,
+      // names the REM configuration (477) uses
+      Lines = 32768,
+      Curves = 32769,
     }
 
     /// <summary>
@@ -1271,6 +1282,8 @@ namespace BriteMex.Plugin.Rem
       large,
       medium,
       zero,
+      // names the REM configuration (477) uses
+      SPLRange0to120 = 32768,
     }
 
     public delegate void ViewEarSelectionChanged(TestModality testModality, EarStates newValue, EarStates oldValue);
