@@ -48,7 +48,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         {
             get
             {
-                return new AppliedRecdType(TAppliedRecd.NAL_NL1_DEFAULT);
+                return new AppliedRecdType(TAppliedRecd.PredictedNalNl1);
             }
         }
 
@@ -56,7 +56,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         {
             get
             {
-                return new AppliedRecdType(TAppliedRecd.NAL_NL2_DEFAULT);
+                return new AppliedRecdType(TAppliedRecd.PredictedNalNl2);
             }
         }
 
@@ -72,7 +72,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         {
             get
             {
-                return new AppliedRecdType(TAppliedRecd.DSL5_DEFAULT);
+                return new AppliedRecdType(TAppliedRecd.PredictedDsl);
             }
         }
 

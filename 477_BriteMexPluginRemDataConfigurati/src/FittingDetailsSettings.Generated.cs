@@ -58,10 +58,10 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// Per-rule default REUR choices. The active one starts at CannotChange until a
         /// rule-specific value is applied.
         /// </summary>
-        private AppliedReurType appliedReurNL1Default = new AppliedReurType(Rem200_1.TAppliedReur.NL1);
-        private AppliedReurType appliedReurNL2Default = new AppliedReurType(Rem200_1.TAppliedReur.NL2);
-        private AppliedReurType appliedReurDSL4Default = new AppliedReurType(Rem200_1.TAppliedReur.DSL4_0);
-        private AppliedReurType appliedReurDSL5Default = new AppliedReurType(Rem200_1.TAppliedReur.DSL5_0);
+        private AppliedReurType appliedReurNL1Default = new AppliedReurType(Rem200_1.TAppliedReur.PredictedNalNl1);
+        private AppliedReurType appliedReurNL2Default = new AppliedReurType(Rem200_1.TAppliedReur.PredictedNalNl2);
+        private AppliedReurType appliedReurDSL4Default = new AppliedReurType(Rem200_1.TAppliedReur.PredictedDsl4);
+        private AppliedReurType appliedReurDSL5Default = new AppliedReurType(Rem200_1.TAppliedReur.PredictedDsl);
         private RemHit200.TCouplerType couplerType = RemHit200.TCouplerType.CannotChange;
 
         private AppliedRecdType appliedRecd = new AppliedRecdType(Rem200_3.TAppliedRecd.CannotChange);

@@ -451,7 +451,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 			{
 				// An undefined value is replaced by the default for the current TargetRule before
 				// comparing. So assigning arUndefined can still change the setting.
-				if (value.AppliedReur == BriteMex.Data.RemHit.Rem200_1.TAppliedReur.arUndefined)
+				if (value.AppliedReur == BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Undefined)
 				{
 					value = AppliedReurDefault;
 				}
@@ -648,7 +648,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 			{
 				// An undefined value is replaced by AppliedRecdDefault before comparing, and an
 				// equal value raises no notifications.
-				if (value.AppliedRecd == BriteMex.Data.RemHit.Rem200_1.TAppliedRecd.arUndefined)
+				if (value.AppliedRecd == BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Undefined)
 				{
 					value = AppliedRecdDefault;
 				}

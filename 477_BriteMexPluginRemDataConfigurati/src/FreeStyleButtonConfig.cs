@@ -211,7 +211,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                 {
                     // In MPO mode the level depends on the fitting mode: with no fitting mode the
                     // real-ear MPO level is used, otherwise the coupler MPO level.
-                    return RemMeasurement.FittingSetMode.FittingMode == FittingMode.NONE ?
+                    return RemMeasurement.FittingSetMode.FittingMode == FittingMode.None ?
                         MPORealEarSoundLevel : MPOCouplerSoundLevel;
                 }
                 else
@@ -231,7 +231,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             {
                 if (ButtonFunctionType == ButtonFunctionType.MPO)
                 {
-                    return RemMeasurement.FittingSetMode.FittingMode == FittingMode.NONE ?
+                    return RemMeasurement.FittingSetMode.FittingMode == FittingMode.None ?
                         MPORealEarSoundLeveldB : MPOCouplerSoundLeveldB;
                 }
                 else

@@ -184,7 +184,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             foreach (string tm in Enum.GetNames(typeof(TestModality)))
             {
                 if (GetVisibility(tm.ToString()) != BriteMex.Plugin.Visibility.Hidden && 
-                    tm != Enum.GetName(typeof(TestModality), TestModality.Unknown))
+                    tm != Enum.GetName(typeof(TestModality), TestModality.NotRem))
                     count++;
             }
             // The count is sent as part of the feature name, so each count is tracked as a

@@ -13,6 +13,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         FrontFront,
 
         /// <summary>Rear on both channels.</summary>
-        RearRear
+        RearRear,
+
+        /// <summary>Routing chosen automatically (counts as front routing).</summary>
+        Auto
     }
 }

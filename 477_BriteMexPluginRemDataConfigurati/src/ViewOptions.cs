@@ -428,9 +428,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             {
                 // SerializableColor is returned where a Color is expected, so it must convert
                 // implicitly to Color.
-                case TestType.Reur: return ReurColor;
-                case TestType.Reor: return ReorColor;
-                case TestType.Recd: return RecdColor;
+                case TestType.Unaided: return ReurColor;
+                case TestType.Occluded: return ReorColor;
+                case TestType.RECD: return RecdColor;
                 default:
                     // Valid indices are 0 to 5; index 0 maps to Curve1Color.
                     switch (curveIndex)
