@@ -91,6 +91,29 @@ namespace BriteMex.SoundUtility
             return read != null;
         }
 
+        /// <summary>
+        /// The audio tracks of the disc (data tracks left out), read afresh; null when the drive
+        /// holds no disc or no audio track. The REM CD handler (477) calls this.
+        /// </summary>
+        public ICdContent GetCDContent()
+        {
+            CdContent content = null;
+            if (RefreshContent())
+            {
+                int numTracks = GetNumTracks();
+                for (int track = 1; track <= numTracks; ++track)
+                {
+                    if (IsAudioTrack(track))
+                    {
+                        if (content == null)
+                            content = new CdContent();
+                        content.Add(new CdTrack(null, GetLength(TrackSize(track)), track));
+                    }
+                }
+            }
+            return content;
+        }
+
         /// <summary>The tracks of the disc, data tracks included.</summary>
         public int GetNumTracks()
         {
