@@ -759,7 +759,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                     else
                     {
                         for (int i = 0; i < currentCD.TrackCount; i++)
-                            items.Add(new ComboBoxItem<int>(i, currentCD[i].Title));
+                            items.Add(new ComboBoxItem<int>(i, currentCD[i].Name));
                     }
                     return items;
                 }

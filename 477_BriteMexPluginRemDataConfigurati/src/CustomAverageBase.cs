@@ -283,11 +283,14 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 		}
 
 		/// <summary>
-		/// Overridden only to forward to the base clone.
+		/// Copies this object the way the base Clone helper does, for the concrete class (the base
+		/// Clone is abstract here, and the helper needs a class it can create).
 		/// </summary>
 		public  override object Clone()
 		{
-			return base.Clone ();
+			IBaseOptions clone = (IBaseOptions)Activator.CreateInstance (GetType ());
+			clone.Initialize (this, true);
+			return clone;
 		}
 
 		#region Equals stuff

@@ -34,7 +34,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             
             /* Set the Delta view options */
             this.DeltaView = true;
-            this.ViewMode = ViewMode.Lines;
+            this.ViewMode = BriteMex.Plugin.Rem.Types.ViewMode.Lines;
             this.ViewModeScale = GraphType.Linear;
         }
 

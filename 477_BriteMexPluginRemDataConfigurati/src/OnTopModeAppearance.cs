@@ -25,7 +25,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             // Fresh Size and Point values are built so the live object shares no instance with the
             // default used for comparison.
             mainWindowAppearance.Size = new Size(mainWindowAppearanceDefault.Size.Width, mainWindowAppearanceDefault.Size.Height);
-            mainWindowAppearance.UpperLeftCorner = new Point(mainWindowAppearanceDefault.UpperLeftCorner.X, mainWindowAppearanceDefault.UpperLeftCorner.Y);
+            mainWindowAppearance.UpperLeftCorner = new System.Drawing.Point(mainWindowAppearanceDefault.UpperLeftCorner.X, mainWindowAppearanceDefault.UpperLeftCorner.Y);
             mainWindowAppearance.Visible = mainWindowAppearanceDefault.Visible;
         }
 
