@@ -28,9 +28,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                 {
                     case TargetRuleKind.SsplDsl50:
                         return appliedRecdDSL4Default; 
-                    case TargetRuleKind.NalNl1:
+                    case TargetRuleKind.NAL1:
                         return appliedRecdNL1Default;
-                    case TargetRuleKind.NalNl2:
+                    case TargetRuleKind.NAL2:
                         return appliedRecdNL2Default;
                     case TargetRuleKind.Custom:
                         return appliedRecdCustomDefault;
@@ -48,7 +48,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         {
             get
             {
-                return new AppliedRecdType(TAppliedRecd.NAL_NL1_DEFAULT);
+                return new AppliedRecdType(TAppliedRecd.PredictedNalNl1);
             }
         }
 
@@ -56,7 +56,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         {
             get
             {
-                return new AppliedRecdType(TAppliedRecd.NAL_NL2_DEFAULT);
+                return new AppliedRecdType(TAppliedRecd.PredictedNalNl2);
             }
         }
 
@@ -72,7 +72,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         {
             get
             {
-                return new AppliedRecdType(TAppliedRecd.DSL5_DEFAULT);
+                return new AppliedRecdType(TAppliedRecd.PredictedDsl);
             }
         }
 
@@ -95,9 +95,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             {
                 case TargetRuleKind.DSL5:
                     return !appliedRecd.Equals(appliedRecdDSL5Default);
-                case TargetRuleKind.NalNl1:
+                case TargetRuleKind.NAL1:
                     return !appliedRecd.Equals(appliedRecdNL1Default);
-                case TargetRuleKind.NalNl2:
+                case TargetRuleKind.NAL2:
                     return !appliedRecd.Equals(appliedRecdNL2Default);
                 case TargetRuleKind.SsplDsl50:
                     return !appliedRecd.Equals(appliedRecdDSL4Default);
@@ -123,10 +123,10 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                 case TargetRuleKind.BoysTown:
                     appliedRecd = appliedRecdDSL5Default;
                     break;
-                case TargetRuleKind.NalNl1:
+                case TargetRuleKind.NAL1:
                     appliedRecd = appliedRecdNL1Default;
                     break;
-                case TargetRuleKind.NalNl2:
+                case TargetRuleKind.NAL2:
                     appliedRecd = appliedRecdNL2Default;
                     break;
                 case TargetRuleKind.SsplDsl50:

@@ -1,3 +1,5 @@
+using Rem200_1 = BriteMex.Data.RemHit.Rem200_1;
+using Rem200_3 = BriteMex.Data.RemHit.Rem200_3;
 namespace BriteMex.Plugin.Rem.Data.Configuration
 {
     #region Using Directives
@@ -50,16 +52,16 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// <summary>
         /// A new instance starts on DSL, the same rule the setter falls back to.
         /// </summary>
-        private TargetRuleType targetRule = new TargetRuleType(DataTypes.TargetRule.DSL);
+        private TargetRuleType targetRule = new TargetRuleType(DataTypes.TargetRule.DSL5);
         private AppliedReurType appliedReur = new AppliedReurType(Rem200_1.TAppliedReur.CannotChange);
         /// <summary>
         /// Per-rule default REUR choices. The active one starts at CannotChange until a
         /// rule-specific value is applied.
         /// </summary>
-        private AppliedReurType appliedReurNL1Default = new AppliedReurType(Rem200_1.TAppliedReur.NL1);
-        private AppliedReurType appliedReurNL2Default = new AppliedReurType(Rem200_1.TAppliedReur.NL2);
-        private AppliedReurType appliedReurDSL4Default = new AppliedReurType(Rem200_1.TAppliedReur.DSL4_0);
-        private AppliedReurType appliedReurDSL5Default = new AppliedReurType(Rem200_1.TAppliedReur.DSL5_0);
+        private AppliedReurType appliedReurNL1Default = new AppliedReurType(Rem200_1.TAppliedReur.PredictedNalNl1);
+        private AppliedReurType appliedReurNL2Default = new AppliedReurType(Rem200_1.TAppliedReur.PredictedNalNl2);
+        private AppliedReurType appliedReurDSL4Default = new AppliedReurType(Rem200_1.TAppliedReur.PredictedDsl4);
+        private AppliedReurType appliedReurDSL5Default = new AppliedReurType(Rem200_1.TAppliedReur.PredictedDsl);
         private RemHit200.TCouplerType couplerType = RemHit200.TCouplerType.CannotChange;
 
         private AppliedRecdType appliedRecd = new AppliedRecdType(Rem200_3.TAppliedRecd.CannotChange);
@@ -167,7 +169,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                     case DataTypes.TargetRule.DSL4:
                         staticRule = new TargetRuleType(DataTypes.TargetRule.DSL4);
                         break;
-                    case DataTypes.TargetRule.DSL:
+                    case DataTypes.TargetRule.DSL5:
                         // For DSL and NAL-NL2, clientTypeChanged ends up true only when that
                         // rule's birth date is still Constants.DefaultBirthDate.
                         clientTypeChanged = false;
@@ -175,18 +177,18 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                         {
                             clientTypeChanged = true;
                         }
-                        staticRule = new TargetRuleType(DataTypes.TargetRule.DSL);
+                        staticRule = new TargetRuleType(DataTypes.TargetRule.DSL5);
                         break;
-                    case DataTypes.TargetRule.NALNL1:
-                        staticRule = new TargetRuleType(DataTypes.TargetRule.NALNL1);
+                    case DataTypes.TargetRule.NAL1:
+                        staticRule = new TargetRuleType(DataTypes.TargetRule.NAL1);
                         break;
-                    case DataTypes.TargetRule.NALNL2:
+                    case DataTypes.TargetRule.NAL2:
                         clientTypeChanged = false;
                         if (!clientTypeChanged && this.NalNl2BirthDate == Constants.DefaultBirthDate)
                         {
                             clientTypeChanged = true;
                         }
-                        staticRule = new TargetRuleType(DataTypes.TargetRule.NALNL2);
+                        staticRule = new TargetRuleType(DataTypes.TargetRule.NAL2);
                         break;
                     case DataTypes.TargetRule.Manual:
                         staticRule = new TargetRuleType(DataTypes.TargetRule.Manual);
@@ -196,7 +198,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                         this.CustomRuleId = value.Name;
                         break;
                     default:
-                        staticRule = new TargetRuleType(DataTypes.TargetRule.DSL);
+                        staticRule = new TargetRuleType(DataTypes.TargetRule.DSL5);
                         BriteMex.Diagnostics.OdsTrace.Instance.WriteError(
                             string.Format("TargetRule: No measured TargetRule! Target rule '{0}' not supported. Return DSL", value.ToString()));
                         break;
@@ -279,19 +281,19 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                 if (recordEntry.FittingDetails is FittingDetailsDsl)
                 {
                     FittingDetails.DslInputParams = (FittingDetailsDsl)recordEntry.FittingDetails;
-                    FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.DSL);
+                    FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.DSL5);
                 }
 
                 if (recordEntry.FittingDetails is FittingDetailsNalNl1)
                 {
                     FittingDetails.NalNl1InputParams = (FittingDetailsNalNl1)recordEntry.FittingDetails;
-                    FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.NALNL1);
+                    FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.NAL1);
                 }
 
                 if (recordEntry.FittingDetails is FittingDetailsNalNl2)
                 {
                     FittingDetails.NalNl2InputParams = (FittingDetailsNalNl2)recordEntry.FittingDetails;
-                    FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.NALNL2);
+                    FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.NAL2);
                 }
 
                 if (recordEntry.FittingDetails is FittingDetailsManual)

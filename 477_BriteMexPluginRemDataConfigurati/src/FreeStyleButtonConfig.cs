@@ -196,8 +196,8 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                 // Only standard measurement, MPO and snapshot are valid for a free-style button;
                 // any other type throws before the base value is changed.
                 if (value != ButtonFunctionType.StandardMeasurement && value != ButtonFunctionType.MPO && value != ButtonFunctionType.SnapShot)
-                    ThrowRangeException("ButtonFunction", value, ButtonFunctionType.StandardMeasurement, 
-                        ButtonFunctionType.MPO, ButtonFunctionType.SnapShot);
+                    ThrowRangeException("ButtonFunction", value, new[] { ButtonFunctionType.StandardMeasurement, 
+                        ButtonFunctionType.MPO, ButtonFunctionType.SnapShot });
                 base.ButtonFunctionType = value;
             }
         }
@@ -211,7 +211,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                 {
                     // In MPO mode the level depends on the fitting mode: with no fitting mode the
                     // real-ear MPO level is used, otherwise the coupler MPO level.
-                    return RemMeasurement.FittingSetMode.FittingMode == FittingMode.NONE ?
+                    return RemMeasurement.FittingSetMode.FittingMode == FittingMode.None ?
                         MPORealEarSoundLevel : MPOCouplerSoundLevel;
                 }
                 else
@@ -231,7 +231,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             {
                 if (ButtonFunctionType == ButtonFunctionType.MPO)
                 {
-                    return RemMeasurement.FittingSetMode.FittingMode == FittingMode.NONE ?
+                    return RemMeasurement.FittingSetMode.FittingMode == FittingMode.None ?
                         MPORealEarSoundLeveldB : MPOCouplerSoundLeveldB;
                 }
                 else
