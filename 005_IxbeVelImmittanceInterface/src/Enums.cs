@@ -9,6 +9,8 @@ namespace IxbeVel.Immittance.Interface
     mmho0_03,
     mmho0_04,
     mmho0_05,
+    // Members of the version the callers use (imm455).
+    Admittance,
   }
 
   public enum AdmittanceError
@@ -31,7 +33,9 @@ namespace IxbeVel.Immittance.Interface
   {
     Standard,
     NoCompensation,
-    ComponentBased
+    ComponentBased,
+    // Members of the version the callers use (imm455).
+    DynamicAndStatic,
   };
 
   public enum BaselineReference
@@ -40,6 +44,8 @@ namespace IxbeVel.Immittance.Interface
     NegativeTail,
     // Members of the version the callers use (imm2).
     FirstPoint,
+    // Members of the version the callers use (imm455).
+    BaselineAttenuation,
   };
 
   public enum DataOrigin
@@ -75,6 +81,8 @@ namespace IxbeVel.Immittance.Interface
     ZeroPointFiveDbStepSize,
     // Members of the version the callers use (imm2).
     TwoDb = Db2,
+    // Members of the version the callers use (imm455).
+    Step2 = Db2,
   };
 
   /// <summary>
@@ -258,6 +266,8 @@ namespace IxbeVel.Immittance.Interface
     Plus45,
     Plus50,
     // Members of the version the callers use.
+    // Members of the version the callers use (imm455).
+    PressureOffset10 = Plus10,
   }
 
   public enum ProbeType
@@ -497,6 +507,10 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm2).
     PositivePressureFirst = Descending,
     NegativePressureFirst = Ascending,
+    // Members of the version the callers use (imm455).
+    None = UpDows + 1,
+    PositiveToNegative = Descending,
+    UpwardDown = UpDows,
   }
 
   public enum ThresholdSearch
@@ -507,6 +521,8 @@ namespace IxbeVel.Immittance.Interface
     Regular,
     ThresholdSearchBracket,
     Two_Of_Three_Average,
+    // Members of the version the callers use (imm455).
+    SearchDown,
   }
 
   public enum ThresholdVerification
@@ -534,6 +550,8 @@ namespace IxbeVel.Immittance.Interface
     ThresholdVerificationAuto,
     ThresholdVerificationClick,
     ThresholdVerificationDialog,
+    // Members of the version the callers use (imm455).
+    Bracket34,
   }
 
   /// <summary>

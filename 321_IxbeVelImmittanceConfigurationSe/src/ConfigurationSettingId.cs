@@ -30,6 +30,9 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
         SetUseOnlyOtoAir,
         // Members of the version the callers use (imm2).
         UseOnlyOtoAirEnabled,
+        // Members of the version the callers use (imm455).
+        UseOnlyOtoAir = UseOnlyOTOair,
+        ProbeToneFrequencyToggleFrequenciesAvailable = AvailableProbeToneFrequenciesForToggle,
     }
 
 }

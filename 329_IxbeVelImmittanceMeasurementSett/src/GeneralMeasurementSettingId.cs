@@ -15,5 +15,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         // Members of the version the callers use.
         NoSetting,
         ProbeTone_Frequency,
+        // Members of the version the callers use (imm455).
+        SequenceOptions = AutoSequence,
     }
 }

@@ -50,5 +50,11 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         // Members of the version the callers use (imm2).
         DecayStimulusOutput,
         StimulusLevel,
+        // Members of the version the callers use (imm455).
+        SignalType = ManualSignalType,
+        DecayStimulusOrder = DecayStimulusOrderInAutoSequence,
+        StimulusLevelRoof = DecayLevelRoof,
+        HardwareSettings = ReflexDecayAutoStimulus,
+        InterStimulusInterval = PauseTime,
     }
 }

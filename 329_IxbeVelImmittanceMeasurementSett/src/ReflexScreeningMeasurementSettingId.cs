@@ -36,5 +36,16 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         UseScreeningOfIpsilateral,
         UseScreeningOfPistol,
         UseScreeningOfPosterior,
+        // Members of the version the callers use (imm455).
+        TympScreeningMsStartLevel500Hz = ScreeningStartLevel500Hz,
+        TympScreeningMsStartLevel1000Hz = ScreeningStartLevel1000Hz,
+        TympScreeningMsStartLevel2000Hz = ScreeningStartLevel2000Hz,
+        TympScreeningMsStartLevel4000Hz = ScreeningStartLevel4000Hz,
+        TympScreeningMsStartLevelNoise = ScreeningStartLevelNoise,
+        TympScreeningMsUse500Hz = ScreeningUse500Hz,
+        TympScreeningMsUse1000Hz = ScreeningUse1000Hz,
+        TympScreeningMsUse2000Hz = ScreeningUse2000Hz,
+        TympScreeningMsUse4000Hz = ScreeningUse4000Hz,
+        TympScreeningMsUseNoise = ScreeningUseBBN,
     }
 }

@@ -46,5 +46,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         StimulusOutputMultisignal,
         // Members of the version the callers use (imm2).
         ThrStimulusOutput,
+        // Members of the version the callers use (imm455).
+        ReflexAutoStimulus = ReflexThresholdAutoStimulus,
+        StimulusLevel = ManualStimulusLevel,
     }
 }

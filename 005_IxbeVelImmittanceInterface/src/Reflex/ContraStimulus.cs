@@ -10,5 +10,7 @@ namespace IxbeVel.Immittance.Interface.Reflex
     Disabled,
     // Members of the version the callers use (imm2).
     ContraOn,
+    // Members of the version the callers use (imm455).
+    PhoneOff,
   };
 }

@@ -27,6 +27,9 @@ namespace IxbeVel.Immittance.Interface.Reflex
     // Members of the version the callers use (imm2).
     Prim1,
     Prim2,
+    // Members of the version the callers use (imm455).
+    AD226_AD229 = HighFrequencyRange + 1,
+    Manual500Hz,
   }
 
   /// <summary>

@@ -37,7 +37,10 @@ namespace IxbeVel.Immittance.Interface.Tymp
     Y,      // Admittance Y
     BandG,  // Bidirectional orthogonal axis Y = B + JG
     B,      // Susceptance B
-    G       // Conductance G
+    G,       // Conductance G
+    // Members of the version the callers use (imm455).
+    CurveWithErrors,
+    Sso,
   }
   public enum TympSweepSpeed
   {
@@ -53,6 +56,9 @@ namespace IxbeVel.Immittance.Interface.Tymp
     // Members of the version the callers use (imm).
     Slow,
     Fastest,
+    // Members of the version the callers use (imm455).
+    Fast200 = Speed200,
+    V032 = Fastest + 1,
   };
   public enum TympQuantity
   { 

@@ -9,5 +9,8 @@ namespace IxbeVel.Immittance.Interface.Tymp
     D3 = 1,
     D6 = 2,
     D9 = 3,
+    // Members of the version the callers use (imm455).
+    ClosedCavity = 4,
+    NotBaselinedDeltaVolume = 5,
   }
 }

@@ -22,6 +22,9 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         StopsAtFirstReflexPeak,
         // Members of the version the callers use (imm2).
         ComplianceDropBelowThreshold,
+        // Members of the version the callers use (imm455).
+        AimOrTipOut,
+        AutoStop,
     }
 
 

@@ -49,5 +49,16 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         SwitchOffTympTypeCalculation,
         TympTypeCalculationDiagnostic,
         TympTypeCalculationTymp,
+        // Members of the version the callers use (imm455).
+        SweepDir = SweepDirectionScreener,
+        Plus = MaximumPressureScreener,
+        Minus = MinimumPressureScreener,
+        TympStopCriterion = StopCriteriumScreener,
+        DisableTympTypeCalculation = TympTypeCalculationEnabledScreener,
+        SweepDirection = SweepDirectionDiagnostic,
+        MaximumPressure = MaximumPressureDiagnostic,
+        MinimumPressure = MinimumPressureDiagnostic,
+        TympMeasurementStopCriterium = StopCriteriumDiagnostic,
+        TympTypeCalculationEnabled = TympTypeCalculationEnabledDiagnostic,
     }
 }

@@ -8,5 +8,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Decay
         Unknown,
         DeflectionScale,
         AlwaysShowDecayFrequency,
+        // Members of the version the callers use (imm455).
+        AlwaysShowFrequencies = AlwaysShowDecayFrequency,
     }
 }

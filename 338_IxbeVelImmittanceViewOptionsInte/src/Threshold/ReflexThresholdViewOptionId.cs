@@ -7,6 +7,8 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Threshold
         /// </summary>
         Unknown = 0,
         DeflectionScale,
-        AlwaysShowThresholdFrequency            // Always display the boundaries for each threshold frequency
+        AlwaysShowThresholdFrequency,            // Always display the boundaries for each threshold frequency
+        // Members of the version the callers use (imm455).
+        AlwaysShowFrequencies = AlwaysShowThresholdFrequency,
     }
 }

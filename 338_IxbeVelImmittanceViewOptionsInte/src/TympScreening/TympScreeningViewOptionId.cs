@@ -28,6 +28,13 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.TympScreening
         /// <summary>
         /// Marks the end of initialization rather than a user-visible option.
         /// </summary>
-        InitializedCompleted
+        InitializedCompleted,
+        // Members of the version the callers use (imm455).
+        AlwaysShowFrequencies = AlwaysShowScreeningFrequency,
+        TympScreeningVoBaselineCompensation = BaselineCompensation,
+        TympScreeningVoBaselineReference = BaselineReference,
+        UseAutoScale = AutoScale,
+        UseDefaultPressureScale = PressureScale,
+        UseTympanicWidthGradient = Gradient,
     }
 }
