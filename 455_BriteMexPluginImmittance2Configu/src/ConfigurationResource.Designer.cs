@@ -13,7 +13,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class ConfigurationResource {
+    internal partial class ConfigurationResource {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

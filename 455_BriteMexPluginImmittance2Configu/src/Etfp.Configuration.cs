@@ -1,4 +1,3 @@
-using BriteMex.Plugin.Immittance2.Resources;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Immittance2.Configuration

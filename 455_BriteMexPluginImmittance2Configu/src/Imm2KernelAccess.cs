@@ -39,8 +39,8 @@ namespace BriteMex.Plugin.Immittance2.Configuration
   /// One reference-data file name per probe-tone frequency, at indexes 0 to 3 for 226, 678, 800 and
   /// 1000.
   /// </summary>
-  [TypeConverter(typeof(Imm2ExpandableObjectConverter<NormAreas, Modules.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId>))]
-  public sealed class NormAreas : Imm2ExpandableOption<Modules.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId>
+  [TypeConverter(typeof(Imm2ExpandableObjectConverter<NormAreas, IxbeVel.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId>))]
+  public sealed class NormAreas : Imm2ExpandableOption<IxbeVel.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId>
   {
     internal const int NormMaxCount = 4;
     private static string _normDataDirectory;
@@ -51,11 +51,11 @@ namespace BriteMex.Plugin.Immittance2.Configuration
     {
     }
 
-    public NormAreas() : base(null, null, default(Modules.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId))
+    public NormAreas() : base(null, null, default(IxbeVel.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId))
     {
       SetDefaultValues();
     }
-    public NormAreas(IConfigurationBase configuration) : base(configuration, null, default(Modules.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId))
+    public NormAreas(IConfigurationBase configuration) : base(configuration, null, default(IxbeVel.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId))
     {
       SetDefaultValues();
     }
@@ -167,7 +167,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         // The local slot is updated first, then the parsed reference data is sent to the store
         // under the matching id.
         SetNormArea(0, value);
-        SetNormArea(value, Modules.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId.Norm226);
+        SetNormArea(value, IxbeVel.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId.Norm226);
       }
     }
 
@@ -183,7 +183,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
       set
       {
         SetNormArea(1, value);
-        SetNormArea(value, Modules.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId.Norm678);
+        SetNormArea(value, IxbeVel.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId.Norm678);
       }
     }
 
@@ -199,7 +199,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
       set
       {
         SetNormArea(2, value);
-        SetNormArea(value, Modules.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId.Norm800);
+        SetNormArea(value, IxbeVel.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId.Norm800);
       }
     }
 
@@ -215,17 +215,17 @@ namespace BriteMex.Plugin.Immittance2.Configuration
       set
       {
         SetNormArea(3, value);
-        SetNormArea(value, Modules.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId.Norm1000);
+        SetNormArea(value, IxbeVel.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId.Norm1000);
       }
     }
 
-    private void SetNormArea(string value, Modules.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId id)
+    private void SetNormArea(string value, IxbeVel.Immittance.ViewOptions.Interface.TympScreening.TympScreeningViewOptionId id)
     {
       var overlay = ValidateNorm(GetPath(value));
       SetPropertyValue(overlay, id);
     }
 
-    private Modules.Immittance.Interface.Tymp.TympNormDataOverlay ValidateNorm(string filePath)
+    private IxbeVel.Immittance.Interface.Tymp.TympNormDataOverlay ValidateNorm(string filePath)
     {
       return DeserializeFile(filePath);
     }
@@ -234,7 +234,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
     /// Null gives null, while an empty name or a missing file gives an empty overlay, so the store
     /// can tell "no value" apart from "no file".
     /// </summary>
-    private static Modules.Immittance.Interface.Tymp.TympNormDataOverlay DeserializeFile(string filePath)
+    private static IxbeVel.Immittance.Interface.Tymp.TympNormDataOverlay DeserializeFile(string filePath)
     {
       if (filePath == null)
       {
@@ -242,22 +242,22 @@ namespace BriteMex.Plugin.Immittance2.Configuration
       }
       if (string.IsNullOrEmpty(filePath))
       {
-        return new Modules.Immittance.Interface.Tymp.TympNormDataOverlay(null, null, null);
+        return new IxbeVel.Immittance.Interface.Tymp.TympNormDataOverlay(null, null, null);
       }
 
       if (System.IO.File.Exists(filePath) == false)
       {
-        return new Modules.Immittance.Interface.Tymp.TympNormDataOverlay(null, null, null);
+        return new IxbeVel.Immittance.Interface.Tymp.TympNormDataOverlay(null, null, null);
       }
       // Read errors from the file system are not caught and reach the setter's caller.
       return DeserializeString(System.IO.File.ReadAllText(filePath));
     }
 
-    private static Modules.Immittance.Interface.Tymp.TympNormDataOverlay DeserializeString(string xml)
+    private static IxbeVel.Immittance.Interface.Tymp.TympNormDataOverlay DeserializeString(string xml)
     {
       // Create an instance of the XmlSerializer class;
       // specify the type of object to be deserialized.
-      System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(Modules.Immittance.Interface.Tymp.TympNormDataOverlay));
+      System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(IxbeVel.Immittance.Interface.Tymp.TympNormDataOverlay));
       var settings = new System.Xml.XmlReaderSettings();
       // No settings need modifying here.
       using (var textReader = new System.IO.StringReader(xml))
@@ -266,11 +266,11 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         {
           try
           {
-            return (Modules.Immittance.Interface.Tymp.TympNormDataOverlay)serializer.Deserialize(xmlReader);
+            return (IxbeVel.Immittance.Interface.Tymp.TympNormDataOverlay)serializer.Deserialize(xmlReader);
           }
           catch (InvalidOperationException)
           {
-            return new Modules.Immittance.Interface.Tymp.TympNormDataOverlay(null, null, null);
+            return new IxbeVel.Immittance.Interface.Tymp.TympNormDataOverlay(null, null, null);
           }
         }
       }

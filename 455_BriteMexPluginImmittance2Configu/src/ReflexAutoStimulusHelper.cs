@@ -155,51 +155,51 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         /// <summary>
         /// Gets a list of reflex stimuli.
         /// </summary>
-        ReflexSignalType[] IReflexAutoStimulus.SignalTypes
+        IxbeVel.Immittance.Interface.ReflexSignalType[] IReflexAutoStimulus.SignalTypes
         {
             // A new array is built on every read, so changing it does not alter these flags.
             get
             {
                 // Each enabled flag adds exactly one entry, so the list holds 0 to 7 items with no
                 // duplicates; with nothing enabled it is empty.
-                var signalTypes = new List<ReflexSignalType>();
+                var signalTypes = new List<IxbeVel.Immittance.Interface.ReflexSignalType>();
 
                 // Order of reflex stimulus does not matter at this point
                 if (AutoStimulus500Hz)
                 {
-                    signalTypes.Add(ReflexSignalType.Freq500Hz);
+                    signalTypes.Add(IxbeVel.Immittance.Interface.ReflexSignalType.Freq500Hz);
                 }
 
                 // Entries follow this fixed check order: tones rising from 500 Hz, then BBN, HBN
                 // and LBN, whatever order the flags were set in.
                 if (AutoStimulus1000Hz)
                 {
-                    signalTypes.Add(ReflexSignalType.Freq1kHz);
+                    signalTypes.Add(IxbeVel.Immittance.Interface.ReflexSignalType.Freq1kHz);
                 }
 
                 if (AutoStimulus2000Hz)
                 {
-                    signalTypes.Add(ReflexSignalType.Freq2kHz);
+                    signalTypes.Add(IxbeVel.Immittance.Interface.ReflexSignalType.Freq2kHz);
                 }
 
                 if (AutoStimulus4000Hz)
                 {
-                    signalTypes.Add(ReflexSignalType.Freq4kHz);
+                    signalTypes.Add(IxbeVel.Immittance.Interface.ReflexSignalType.Freq4kHz);
                 }
 
                 if (AutoStimulusBbn)
                 {
-                    signalTypes.Add(ReflexSignalType.BBN);
+                    signalTypes.Add(IxbeVel.Immittance.Interface.ReflexSignalType.BBN);
                 }
 
                 if (AutoStimulusHpn)
                 {
-                    signalTypes.Add(ReflexSignalType.HBN);
+                    signalTypes.Add(IxbeVel.Immittance.Interface.ReflexSignalType.HBN);
                 }
 
                 if (AutoStimulusLpn)
                 {
-                    signalTypes.Add(ReflexSignalType.LBN);
+                    signalTypes.Add(IxbeVel.Immittance.Interface.ReflexSignalType.LBN);
                 }
 
                 return signalTypes.ToArray();

@@ -1,7 +1,5 @@
 using System.Xml.Serialization;
 using Jalvetro.Framework.DI.Interface.Register;
-using BriteMex.Plugin.Immittance2.DiContainer;
-using BriteMex.Plugin.Immittance2.Resources;
 
 namespace BriteMex.Plugin.Immittance2.Configuration
 {

@@ -5,8 +5,6 @@ using NorsaVel.BinarySerializer;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Reflex;
 using IxbeVel.Immittance.Interface.Tymp;
-using BriteMex.Plugin.Immittance2.DiContainer;
-using BriteMex.Plugin.Immittance2.Resources;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Immittance2.Configuration.Converters

@@ -3,11 +3,8 @@
 using System.ComponentModel;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.MeasurementSettings.Interface;
-using BriteMex.Plugin.Attribute;
 using BriteMex.Plugin.Immittance2.Configuration.Converters;
 using BriteMex.Utility;
-using BriteMex.Utility.Attribute;
-using BriteMex.Utility.Interface;
 using System.Reflection;
 using System.Xml.Serialization;
 

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Xml.Serialization;
 using BriteMex.Plugin.Immittance2.Configuration.Converters;
-using BriteMex.Plugin.Immittance2.Resources;
 using BriteMex.Utility;
 using ViewOptions = IxbeVel.Immittance.ViewOptions;
 

@@ -3,12 +3,9 @@
 using IxbeVel.Immittance.ViewOptions.Interface.ManualTymp;
 using System.ComponentModel;
 using IxbeVel.Immittance.Interface.Tymp;
-using BriteMex.Plugin.Attribute;
 using BriteMex.Plugin.Immittance2.Configuration.Converters;
 using BriteMex.Plugin.Immittance2.Configuration;
 using BriteMex.Utility;
-using BriteMex.Utility.Attribute;
-using BriteMex.Utility.Interface;
 using System.Reflection;
 using Jalvetro.Framework.DI.Interface;
 using System.Xml.Serialization;

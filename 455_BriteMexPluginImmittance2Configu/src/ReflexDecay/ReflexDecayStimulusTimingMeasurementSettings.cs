@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using IxbeVel.Immittance.MeasurementSettings.Interface;
-using BriteMex.Plugin.Immittance2.Configuration.Converters.UnitTypeConverters;
+using static BriteMex.Plugin.Immittance2.Configuration.Converters.UnitTypeConverters;
 using BriteMex.Utility;
 using System.Reflection;
 

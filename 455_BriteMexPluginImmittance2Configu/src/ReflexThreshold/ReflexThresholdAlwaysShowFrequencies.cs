@@ -2,8 +2,6 @@ using System.ComponentModel;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.ViewOptions.Interface.Threshold;
 using GlobalizedPropertyAttribute = BriteMex.Utility.GlobalizedPropertyAttribute;
-using GlobalizedTypeConverter = BriteMex.Utility.GlobalizedTypeConverter;
-using PropertyTabAttribute = BriteMex.Utility.PropertyTabAttribute;
 using BriteMex.LowLevelUtility;
 using BriteMex.Utility;
 

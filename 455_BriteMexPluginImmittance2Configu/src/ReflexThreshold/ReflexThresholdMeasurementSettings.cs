@@ -3,7 +3,7 @@ using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Reflex;
 using IxbeVel.Immittance.MeasurementSettings.Interface;
 using BriteMex.Plugin.Immittance2.Configuration.Converters;
-using BriteMex.Plugin.Immittance2.Configuration.Converters.UnitTypeConverters;
+using static BriteMex.Plugin.Immittance2.Configuration.Converters.UnitTypeConverters;
 using BriteMex.Utility;
 using System.ComponentModel;
 using System.Reflection;

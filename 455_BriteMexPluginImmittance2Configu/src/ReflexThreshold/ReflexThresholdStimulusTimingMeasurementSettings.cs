@@ -1,10 +1,9 @@
 using System.ComponentModel;
 using System.Reflection;
 using IxbeVel.Immittance.MeasurementSettings.Interface;
-using BriteMex.Plugin.Immittance2.Configuration.Converters.UnitTypeConverters;
+using static BriteMex.Plugin.Immittance2.Configuration.Converters.UnitTypeConverters;
 using BriteMex.Utility;
 using GlobalizedPropertyAttribute = BriteMex.Utility.GlobalizedPropertyAttribute;
-using PropertyTabAttribute = BriteMex.Utility.PropertyTabAttribute;
 
 namespace BriteMex.Plugin.Immittance2.Configuration.ReflexThreshold
 {

@@ -4,7 +4,6 @@ using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.MeasurementSettings.Interface;
 using BriteMex.Utility;
 using GlobalizedPropertyAttribute = BriteMex.Utility.GlobalizedPropertyAttribute;
-using PropertyTabAttribute = BriteMex.Utility.PropertyTabAttribute;
 
 namespace BriteMex.Plugin.Immittance2.Configuration.ReflexThreshold
 {

@@ -4,7 +4,6 @@ using BriteMex.Plugin.Immittance2.Configuration.Converters;
 using System.ComponentModel;
 using System.Reflection;
 using BriteMex.LowLevelUtility;
-using BriteMex.Plugin.Immittance2.Configuration.Tab;
 using IxbeVel.Immittance.ViewOptions.Interface.TympScreening;
 using BriteMex.Utility;
 

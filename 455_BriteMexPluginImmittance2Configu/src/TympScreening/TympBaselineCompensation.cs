@@ -5,7 +5,6 @@ using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.ViewOptions.Interface.TympScreening;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Immittance2.Configuration.Converters;
-using BriteMex.Plugin.Immittance2.Configuration.Tab;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening

@@ -73,7 +73,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening
         /// </value>
         [DefaultValue(PumpSpeedDefault)]
         [GlobalizedProperty("PumpSpeed", Table = ConfigurationResource.BaseName, Category = "TympSettings")]
-        [TympMsPropertyId(TympMeasurementSettingId.PumpSpeed)]
+        [TympMsPropertyId(TympMeasurementSettingId.PumpSpeedDiagnostic)]
         [TypeConverter(typeof(TympSweepSpeedConverter))]
         [PropertyOrder(4)]
         public TympSweepSpeed PumpSpeed

@@ -60,7 +60,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening
         /// </summary>
         [DefaultValue(PumpSpeedDefault)]
         [GlobalizedProperty("PumpSpeed", Table = TableName.ConfigurationResource, Category = "TympSettings")]
-        [TympMsPropertyId(TympMeasurementSettingId.PumpSpeed)]
+        [TympMsPropertyId(TympMeasurementSettingId.PumpSpeedScreener)]
         [TypeConverter(typeof(TympSweepSpeedConverter))]
         [PropertyOrder(4)]
         public TympSweepSpeed PumpSpeed

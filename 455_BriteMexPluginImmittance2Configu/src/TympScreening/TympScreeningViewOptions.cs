@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using IxbeVel.Immittance.Interface.Tymp;
 using IxbeVel.Immittance.ViewOptions.Interface.TympScreening;
 using BriteMex.Plugin.Immittance2.Configuration.Converters;
-using BriteMex.Plugin.Immittance2.DiContainer;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening
