@@ -83,6 +83,7 @@ namespace IxbeVel.Immittance.Interface
     TwoDb = Db2,
     // Members of the version the callers use (imm455).
     Step2 = Db2,
+    UseCustomSizes = ZeroPointFiveDbStepSize + 1,
   };
 
   /// <summary>

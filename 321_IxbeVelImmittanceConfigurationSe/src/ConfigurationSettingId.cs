@@ -33,6 +33,7 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
         // Members of the version the callers use (imm455).
         UseOnlyOtoAir = UseOnlyOTOair,
         ProbeToneFrequencyToggleFrequenciesAvailable = AvailableProbeToneFrequenciesForToggle,
+        ProbeToneFrequencyToggleAvailable = AvailableProbeToneFrequenciesForToggle,
     }
 
 }

@@ -17,5 +17,6 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         ProbeTone_Frequency,
         // Members of the version the callers use (imm455).
         SequenceOptions = AutoSequence,
+        PresentationOrder = StimulusPresentationOrder,
     }
 }

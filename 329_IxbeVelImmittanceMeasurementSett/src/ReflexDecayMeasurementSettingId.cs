@@ -56,5 +56,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         StimulusLevelRoof = DecayLevelRoof,
         HardwareSettings = ReflexDecayAutoStimulus,
         InterStimulusInterval = PauseTime,
+        NULL = Unknown,
+        StimulusOrder = DecayPresentationOrder,
+        Count = InitializedCompleted,
     }
 }

@@ -49,5 +49,6 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         // Members of the version the callers use (imm455).
         ReflexAutoStimulus = ReflexThresholdAutoStimulus,
         StimulusLevel = ManualStimulusLevel,
+        ContraThresholdInAutoSequenceInitialized = ThrStimulusOutput + 1,
     }
 }

@@ -59,6 +59,8 @@ namespace IxbeVel.Immittance.Interface.Tymp
     // Members of the version the callers use (imm455).
     Fast200 = Speed200,
     V032 = Fastest + 1,
+    Speed50daPaPerSecond = Speed50,
+    Speed20daPaPerSecond = V032 + 1,
   };
   public enum TympQuantity
   { 

@@ -14,5 +14,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.ManualTymp
         DesiredPressure,
         MeasurementSequence,
         None,
+        // Members of the version the callers use (imm455).
+        NULL = Unknown,
     }
 }

@@ -60,5 +60,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         MinimumPressure = MinimumPressureDiagnostic,
         TympMeasurementStopCriterium = StopCriteriumDiagnostic,
         TympTypeCalculationEnabled = TympTypeCalculationEnabledDiagnostic,
+        TympUsed = UseTymp,
+        TsUsed = UseScreening,
+        Connected = InitializedCompleted,
     }
 }

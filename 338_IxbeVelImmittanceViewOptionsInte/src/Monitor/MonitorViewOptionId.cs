@@ -7,5 +7,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Monitor
     {
         Unknown,
         DeflectionScale,
+        // Members of the version the callers use (imm455).
+        NULL = Unknown,
     }
 }

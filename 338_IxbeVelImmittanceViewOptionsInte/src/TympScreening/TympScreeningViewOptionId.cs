@@ -36,5 +36,11 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.TympScreening
         UseAutoScale = AutoScale,
         UseDefaultPressureScale = PressureScale,
         UseTympanicWidthGradient = Gradient,
+        None = Unknown,
+        TympScreeningVoAlwaysShowFrequencies = AlwaysShowScreeningFrequency,
+        Norm226 = NormArea226,
+        Norm678 = NormArea678,
+        Norm800 = NormArea800,
+        Norm1000 = NormArea1000,
     }
 }
