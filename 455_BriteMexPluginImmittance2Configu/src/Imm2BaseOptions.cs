@@ -24,8 +24,8 @@ namespace BriteMex.Plugin.Immittance2.Configuration
 
     private bool _collectPropertyChanges;
 
-    protected Imm2BaseOptions(IConfigurationBase configuration,
-      Action<Dictionary<object, object>> parentNotificationHandler, PID defaultNotification) : base(defaultNotification,
+    protected Imm2BaseOptions(IConfigurationBase configuration = null,
+      Action<Dictionary<object, object>> parentNotificationHandler = null, PID defaultNotification = default(PID)) : base(defaultNotification,
       "Immittance", "BriteMex.Plugin.Immittance2.Configuration")
     {
       _configuration = configuration;

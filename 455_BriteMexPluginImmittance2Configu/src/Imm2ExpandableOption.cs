@@ -6,9 +6,9 @@ namespace BriteMex.Plugin.Immittance2.Configuration
 {
   public abstract class Imm2ExpandableOption<PID> : Imm2BaseOptions<PID> where PID : struct
   {
-    protected Imm2ExpandableOption(IConfigurationBase configuration,
-      Action<Dictionary<object, object>> parentNotificationHandler,
-      PID defaultNotification) : base(configuration, parentNotificationHandler, defaultNotification)
+    protected Imm2ExpandableOption(IConfigurationBase configuration = null,
+      Action<Dictionary<object, object>> parentNotificationHandler = null,
+      PID defaultNotification = default(PID)) : base(configuration, parentNotificationHandler, defaultNotification)
     {
     }
 

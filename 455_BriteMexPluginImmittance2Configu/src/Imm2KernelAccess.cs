@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using BriteMex.LowLevelUtility;
 using BriteMex.Utility;
+using IxbeVel.Immittance.Utility;
 
 namespace BriteMex.Plugin.Immittance2.Configuration
 {

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using IxbeVel.Immittance.ConfigurationSettings.Interface;
 using BriteMex.LowLevelUtility;
 using BriteMex.Utility;
+using IxbeVel.Immittance.Utility;
 
 namespace BriteMex.Plugin.Immittance2.Configuration
 {

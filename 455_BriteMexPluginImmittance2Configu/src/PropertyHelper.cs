@@ -20,7 +20,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
     /// <summary>
     /// Helper class that defines methods for determining and fetching IDs and names of class properties.
     /// </summary>
-    public class PropertyHelper
+    public static class PropertyHelper
     {
         /// <summary>
         /// Maps a <see cref="PropertyId"/> to an <see cref="Attribute"/>.
@@ -59,7 +59,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         /// <typeparam name="T"><see cref="PropertyId"/> to get.</typeparam>
         /// <param name="methodBase">Property accessor to retrieve the <see cref="PropertyId"/> from.</param>
         /// <returns>The <see cref="PropertyId"/> of the given property.</returns>
-        public static T GetId<T>(MethodBase methodBase) where T : struct
+        public static T GetId<T>(this MethodBase methodBase) where T : struct
         {
             // Drops the four-character accessor prefix, so "get_Foo" or "set_Foo" becomes "Foo";
             // this only works when called from a property accessor.

@@ -6,6 +6,7 @@ using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Reflex;
 using IxbeVel.Immittance.Interface.Tymp;
 using BriteMex.Utility;
+using BriteMex.Plugin.Immittance2.DiContainer;
 
 namespace BriteMex.Plugin.Immittance2.Configuration.Converters
 {

@@ -4,6 +4,7 @@ using IxbeVel.Immittance.ViewOptions.Interface.Threshold;
 using GlobalizedPropertyAttribute = BriteMex.Utility.GlobalizedPropertyAttribute;
 using BriteMex.LowLevelUtility;
 using BriteMex.Utility;
+using IxbeVel.Immittance.Utility;
 
 namespace BriteMex.Plugin.Immittance2.Configuration.ReflexThreshold
 {

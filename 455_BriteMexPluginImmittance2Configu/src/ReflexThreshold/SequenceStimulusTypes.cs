@@ -19,8 +19,8 @@ namespace BriteMex.Plugin.Immittance2.Configuration.ReflexThreshold
         /// Local starting value used before a configuration value is read; each getter passes it to
         /// GetPropertyValue together with the setting id.
         /// </summary>
-        private IReflexAutoStimulus _stimulusTypes = new ReflexAutoStimulusHelper(use500Hz: true, use1000Hz: true,
-            use2000Hz: false, use4000Hz: true, useBbn: false, useLpn: false, useHpn: false);
+        private IReflexAutoStimulus _stimulusTypes = new ReflexAutoStimulusHelper(autoStimulus500Hz: true, autoStimulus1000Hz: true,
+            autoStimulus2000Hz: false, autoStimulus4000Hz: true, autoStimulusBbn: false, autoStimulusLpn: false, autoStimulusHpn: false);
 
         public SequenceStimulusTypes()
         {

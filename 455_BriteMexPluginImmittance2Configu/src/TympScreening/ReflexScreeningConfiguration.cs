@@ -6,6 +6,7 @@ using System.Reflection;
 using BriteMex.LowLevelUtility;
 using IxbeVel.Immittance.ViewOptions.Interface.TympScreening;
 using BriteMex.Utility;
+using IxbeVel.Immittance.Utility;
 
 namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening
 {
