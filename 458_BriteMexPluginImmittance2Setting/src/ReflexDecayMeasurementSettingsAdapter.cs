@@ -88,7 +88,7 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
         /// Keeps the order of the sequence. For example, [Frequency1000, Frequency500] maps to the
         /// local [Frequency1000, Frequency500].
         /// </summary>
-        private Configuration.ReflexSignalType[] ConvertToLocalFormat(Modules.Immittance.Interface.ReflexSignalType[] decayOrderInAutoSequence)
+        private Configuration.ReflexSignalType[] ConvertToLocalFormat(IxbeVel.Immittance.Interface.ReflexSignalType[] decayOrderInAutoSequence)
         {
             return decayOrderInAutoSequence.Select(x => ConvertToLocalFormat(x)).ToArray();
         }
@@ -97,13 +97,13 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
         /// Only 500 Hz and 1000 Hz are translated on the read path. Any other signal type in the
         /// stored decay settings throws here.
         /// </summary>
-        private Configuration.ReflexSignalType ConvertToLocalFormat(Modules.Immittance.Interface.ReflexSignalType destinationReflexType)
+        private Configuration.ReflexSignalType ConvertToLocalFormat(IxbeVel.Immittance.Interface.ReflexSignalType destinationReflexType)
         {
             switch (destinationReflexType)
             {
-                case Modules.Immittance.Interface.ReflexSignalType.Frequency500:
+                case IxbeVel.Immittance.Interface.ReflexSignalType.Frequency500:
                     return Configuration.ReflexSignalType.Frequency500;
-                case Modules.Immittance.Interface.ReflexSignalType.Frequency1000:
+                case IxbeVel.Immittance.Interface.ReflexSignalType.Frequency1000:
                     return Configuration.ReflexSignalType.Frequency1000;
                 default:
                     throw new System.InvalidOperationException("Unexpected value");
@@ -115,10 +115,10 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
         /// are set to false. For example, [Frequency500] gives include500 = true and include1000 =
         /// false.
         /// </summary>
-        private IReflexAutoStimulus ConvertToLocalReflexAutoStimulus(Modules.Immittance.Interface.ReflexSignalType[] reflexSignalType)
+        private IReflexAutoStimulus ConvertToLocalReflexAutoStimulus(IxbeVel.Immittance.Interface.ReflexSignalType[] reflexSignalType)
         {
-            var include500 = reflexSignalType.Contains(Modules.Immittance.Interface.ReflexSignalType.Frequency500);
-            var include1000 = reflexSignalType.Contains(Modules.Immittance.Interface.ReflexSignalType.Frequency1000);
+            var include500 = reflexSignalType.Contains(IxbeVel.Immittance.Interface.ReflexSignalType.Frequency500);
+            var include1000 = reflexSignalType.Contains(IxbeVel.Immittance.Interface.ReflexSignalType.Frequency1000);
             // The order of the constructor arguments matters: include1000 goes first and
             // include500 goes fourth.
             return new ReflexAutoStimulusHelper(include1000, false, false, include500, false, false, false);
@@ -175,30 +175,30 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
         /// Covers more signal types than the read converter. This means a type such as
         /// Frequency2000 can be written here but cannot be read back through ConvertToLocalFormat.
         /// </summary>
-        private Modules.Immittance.Interface.ReflexSignalType ConvertToDestinationFormat(Configuration.ReflexSignalType value)
+        private IxbeVel.Immittance.Interface.ReflexSignalType ConvertToDestinationFormat(Configuration.ReflexSignalType value)
         {
             switch (value)
             {
                 case Configuration.ReflexSignalType.Frequency500:
-                    return Modules.Immittance.Interface.ReflexSignalType.Frequency500;
+                    return IxbeVel.Immittance.Interface.ReflexSignalType.Frequency500;
                 case Configuration.ReflexSignalType.Frequency1000:
-                    return Modules.Immittance.Interface.ReflexSignalType.Frequency1000;
+                    return IxbeVel.Immittance.Interface.ReflexSignalType.Frequency1000;
                 case Configuration.ReflexSignalType.Frequency2000:
-                    return Modules.Immittance.Interface.ReflexSignalType.Frequency2000;
+                    return IxbeVel.Immittance.Interface.ReflexSignalType.Frequency2000;
                 case Configuration.ReflexSignalType.Frequency4000:
-                    return Modules.Immittance.Interface.ReflexSignalType.Frequency4000;
+                    return IxbeVel.Immittance.Interface.ReflexSignalType.Frequency4000;
                 case Configuration.ReflexSignalType.SweptTone500To1500:
-                    return Modules.Immittance.Interface.ReflexSignalType.SweptTone500To1500;
+                    return IxbeVel.Immittance.Interface.ReflexSignalType.SweptTone500To1500;
                 case Configuration.ReflexSignalType.SweptTone1250To2500:
-                    return Modules.Immittance.Interface.ReflexSignalType.SweptTone1250To2500;
+                    return IxbeVel.Immittance.Interface.ReflexSignalType.SweptTone1250To2500;
                 case Configuration.ReflexSignalType.HighPassNoise:
-                    return Modules.Immittance.Interface.ReflexSignalType.HighPassNoise;
+                    return IxbeVel.Immittance.Interface.ReflexSignalType.HighPassNoise;
                 case Configuration.ReflexSignalType.NarrowBandNoise:
-                    return Modules.Immittance.Interface.ReflexSignalType.NarrowBandNoise;
+                    return IxbeVel.Immittance.Interface.ReflexSignalType.NarrowBandNoise;
                 case Configuration.ReflexSignalType.Broadband:
-                    return Modules.Immittance.Interface.ReflexSignalType.Broadband;
+                    return IxbeVel.Immittance.Interface.ReflexSignalType.Broadband;
                 case Configuration.ReflexSignalType.Patterned:
-                    return Modules.Immittance.Interface.ReflexSignalType.Patterned;
+                    return IxbeVel.Immittance.Interface.ReflexSignalType.Patterned;
                 default:
                     throw new System.InvalidOperationException("unexpected value");
             }

@@ -52,15 +52,15 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
             }
         }
 
-        private bool[] GetAlwaysShowFrequencies(System.Collections.Generic.SortedList<Modules.Immittance.Interface.ReflexSignalType, bool> alwaysShowFrequencies)
+        private bool[] GetAlwaysShowFrequencies(System.Collections.Generic.SortedList<IxbeVel.Immittance.Interface.ReflexSignalType, bool> alwaysShowFrequencies)
         {
             // The array is sized from the list count, but only indexes 0 and 1 are filled. The
             // list therefore needs at least two entries and must contain both the 500 Hz and 1000
             // Hz keys, or the indexer throws.
             var retVal = new bool[alwaysShowFrequencies.Count];
 
-            retVal[0] = alwaysShowFrequencies[Modules.Immittance.Interface.ReflexSignalType.Frequency500];
-            retVal[1] = alwaysShowFrequencies[Modules.Immittance.Interface.ReflexSignalType.Frequency1000];
+            retVal[0] = alwaysShowFrequencies[IxbeVel.Immittance.Interface.ReflexSignalType.Frequency500];
+            retVal[1] = alwaysShowFrequencies[IxbeVel.Immittance.Interface.ReflexSignalType.Frequency1000];
             return retVal;
         }
 
