@@ -176,6 +176,13 @@ namespace NorsaVel.BinarySerializer
 				var enumValue = enumValues.GetValue(j);
 				var enumName = enumValue.ToString();
 
+				// A second name of a value already listed (an alias) is not listed again.
+				if (Array.IndexOf(enumValues, enumValue) < j)
+				{
+					_values.RemoveAt(i);
+					continue;
+				}
+
 				if (_hiddenValues != null && _hiddenValues.Contains(enumValue))
 				{
 					Browsable = false;

@@ -61,6 +61,12 @@ namespace IxbeVel.Immittance.Interface.Tymp
     V032 = Fastest + 1,
     Speed50daPaPerSecond = Speed50,
     Speed20daPaPerSecond = V032 + 1,
+    FiftyDaPS = Speed50,
+    HundredDaPS = Speed100,
+    TwoHundredDaPS = Speed200,
+    FourHundredDaPS = Speed400,
+    SixHundredDaPS = Speed600,
+    AutomaticSetting = Speed20daPaPerSecond + 1,
   };
   public enum TympQuantity
   { 
