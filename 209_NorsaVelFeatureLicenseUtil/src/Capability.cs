@@ -162,15 +162,5 @@ namespace NorsaVel.FeatureLicense.Util
         Tymp_Tymp226,
         // Members of the version the callers use (imm2).
         DirectionalMeasurements,
-        // Members of the version the callers use (imm455).
-        Tymp226 = ImmProbeTone226,
-        Tymp678 = ImmProbeTone678,
-        Tymp800 = ImmProbeTone800,
-        Tymp1000f = ImmProbeTone1000,
-        TympSweepSpeed = ImmEnableSlowSpeedTymp,
-        ToneDecayScreen = ImmReflexIpsiScreening,
-        ToneDecayTh = ImmReflexIpsiThreshold,
-        ToneDecayDiag = ImmReflexDecay,
-        Etfp = ImmEtfPerforated,
     }
 }

@@ -47,7 +47,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration.Converters
                     return true;
                 var count = 0;
 
-                var flags = new[] { Capability.Tymp226, Capability.Tymp678, Capability.Tymp800, Capability.Tymp1000f }.ToList();
+                var flags = new[] { Capability.ImmProbeTone226, Capability.ImmProbeTone678, Capability.ImmProbeTone800, Capability.ImmProbeTone1000 }.ToList();
 
                 foreach ( var flag in flags )
                 {
@@ -89,13 +89,13 @@ namespace BriteMex.Plugin.Immittance2.Configuration.Converters
         public ProbeToneFrequencyConverter()
         {
             // hide indicated tone freq if it's license doesn't included
-            if ( !DevShortcuts.Capabilities.IsCapabilityEnabled( Capability.Tymp226 ) )
+            if ( !DevShortcuts.Capabilities.IsCapabilityEnabled( Capability.ImmProbeTone226 ) )
                 Hide( ProbeToneFrequency.Freq226 );
-            if ( !DevShortcuts.Capabilities.IsCapabilityEnabled( Capability.Tymp678 ) )
+            if ( !DevShortcuts.Capabilities.IsCapabilityEnabled( Capability.ImmProbeTone678 ) )
                 Hide( ProbeToneFrequency.Freq678 );
-            if ( !DevShortcuts.Capabilities.IsCapabilityEnabled( Capability.Tymp800 ) )
+            if ( !DevShortcuts.Capabilities.IsCapabilityEnabled( Capability.ImmProbeTone800 ) )
                 Hide( ProbeToneFrequency.Freq800 );
-            if ( !DevShortcuts.Capabilities.IsCapabilityEnabled( Capability.Tymp1000f ) )
+            if ( !DevShortcuts.Capabilities.IsCapabilityEnabled( Capability.ImmProbeTone1000 ) )
                 Hide( ProbeToneFrequency.Freq1000 );
         }
     }
@@ -119,7 +119,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration.Converters
             // Manual is never offered; the 20 and 50 daPa/s speeds need the TympSweepSpeed
             // capability.
             Hide( TympSweepSpeed.Manual );
-            if ( !DevShortcuts.Capabilities.IsCapabilityEnabled( Capability.TympSweepSpeed ) )
+            if ( !DevShortcuts.Capabilities.IsCapabilityEnabled( Capability.ImmEnableSlowSpeedTymp ) )
             {
                 Hide( TympSweepSpeed.Speed20daPaPerSecond );
                 Hide( TympSweepSpeed.Speed50daPaPerSecond );
@@ -365,7 +365,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration.Converters
         /// Needs a connection and either of the two tone decay capabilities.
         /// </summary>
         public bool Visible => DevShortcuts.Connected
-            && DevShortcuts.Capabilities.AreAnyCapabilitiesEnabled(Capability.ToneDecayScreen, Capability.ToneDecayTh);
+            && DevShortcuts.Capabilities.AreAnyCapabilitiesEnabled(Capability.ImmReflexIpsiScreening, Capability.ImmReflexIpsiThreshold);
     }
 
     public sealed class VisibleWithDecayConnection : IPropertyVisibility
@@ -373,7 +373,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration.Converters
         /// <summary>
         /// Requires the diagnostic tone decay capability.
         /// </summary>
-        public bool Visible => DevShortcuts.Connected && DevShortcuts.Capabilities.IsCapabilityEnabled(Capability.ToneDecayDiag);
+        public bool Visible => DevShortcuts.Connected && DevShortcuts.Capabilities.IsCapabilityEnabled(Capability.ImmReflexDecay);
     }
 
     public sealed class VisibleWithEtfpConnection : IPropertyVisibility
@@ -381,7 +381,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration.Converters
         /// <summary>
         /// ETFP settings appear only when connected with the Etfp capability.
         /// </summary>
-        public bool Visible => DevShortcuts.Connected && DevShortcuts.Capabilities.IsCapabilityEnabled(Capability.Etfp);
+        public bool Visible => DevShortcuts.Connected && DevShortcuts.Capabilities.IsCapabilityEnabled(Capability.ImmEtfPerforated);
     }
 
     public sealed class VisibleWithContraPhoneAvailable : IPropertyVisibility
