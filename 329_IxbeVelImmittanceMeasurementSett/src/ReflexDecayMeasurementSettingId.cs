@@ -59,5 +59,9 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         NULL = Unknown,
         StimulusOrder = DecayPresentationOrder,
         Count = InitializedCompleted,
+        ReflexAutoStimulus = ReflexDecayAutoStimulus,
+        ReflexSignalType = ManualSignalType,
+        DecayOrderInAutoSequence = DecayStimulusOrderInAutoSequence,
+        ManualStimulusIncrement = StimulusIncrementLevel,
     }
 }

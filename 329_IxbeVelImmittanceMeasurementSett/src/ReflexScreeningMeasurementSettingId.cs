@@ -47,5 +47,15 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         TympScreeningMsUse2000Hz = ScreeningUse2000Hz,
         TympScreeningMsUse4000Hz = ScreeningUse4000Hz,
         TympScreeningMsUseNoise = ScreeningUseBBN,
+        StartScreeningLevel500 = ScreeningStartLevel500Hz,
+        StartScreeningLevel1000 = ScreeningStartLevel1000Hz,
+        StartScreeningLevel2000 = ScreeningStartLevel2000Hz,
+        StartScreeningLevel4000 = ScreeningStartLevel4000Hz,
+        StartScreeningLevelHighPass = ScreeningStartLevelNoise,
+        UseScreeningFor500 = ScreeningUse500Hz,
+        UseScreeningFor1000 = ScreeningUse1000Hz,
+        UseScreeningFor2000 = ScreeningUse2000Hz,
+        UseScreeningFor4000 = ScreeningUse4000Hz,
+        UseScreeningForHighpass = ScreeningUseBBN,
     }
 }

@@ -50,5 +50,12 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         ReflexAutoStimulus = ReflexThresholdAutoStimulus,
         StimulusLevel = ManualStimulusLevel,
         ContraThresholdInAutoSequenceInitialized = ThrStimulusOutput + 1,
+        IncludeContraThresholdInAutoSequenceValue = IncludeContraThresholdInAutoSequence,
+        IncludeIpsiThresholdInAutoSequenceValue = IncludeIpsiThresholdInAutoSequence,
+        ReflexThresholdAutoStimulusValue = ReflexThresholdAutoStimulus,
+        SignalTypeValue = ManualSignalType,
+        ThresholdCriterionValue = ThresholdCriterion,
+        ThresholdSearchValue = ThresholdSearch,
+        TheContraStimulus = ContraStimulus,
     }
 }

@@ -63,5 +63,15 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         TympUsed = UseTymp,
         TsUsed = UseScreening,
         Connected = InitializedCompleted,
+        SweepSpeedSf = PumpSpeedScreener,
+        SweepSpeedDf = PumpSpeedDiagnostic,
+        SweepDirectionSf = SweepDirectionScreener,
+        SweepDirectionDf = SweepDirectionDiagnostic,
+        MaximumPressureSf = MaximumPressureScreener,
+        MaximumPressureDf = MaximumPressureDiagnostic,
+        MinimumPressureSf = MinimumPressureScreener,
+        MinimumPressureDf = MinimumPressureDiagnostic,
+        StopCriteriaSf = StopCriteriumScreener,
+        StopCriteriaDf = StopCriteriumDiagnostic,
     }
 }

@@ -10,5 +10,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Decay
         AlwaysShowDecayFrequency,
         // Members of the version the callers use (imm455).
         AlwaysShowFrequencies = AlwaysShowDecayFrequency,
+        AlwaysShowDecayFrequencies = AlwaysShowDecayFrequency,
+        DisplayScale = DeflectionScale,
     }
 }

@@ -10,5 +10,6 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Threshold
         AlwaysShowThresholdFrequency,            // Always display the boundaries for each threshold frequency
         // Members of the version the callers use (imm455).
         AlwaysShowFrequencies = AlwaysShowThresholdFrequency,
+        AlwaysShowThresholdFrequenciesValue = AlwaysShowThresholdFrequency,
     }
 }
