@@ -14,7 +14,16 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Plus300,
         Plus350,
         Plus400,
-        Plus450
+        Plus450,
+        // Members of the version the callers use (imm455).
+        p100 = Plus100,
+        p150 = Plus150,
+        p200 = Plus200,
+        p250 = Plus250,
+        p300 = Plus300,
+        p350 = Plus350,
+        p400 = Plus400,
+        p450 = Plus450,
     }
 
     /// <summary>
@@ -29,7 +38,16 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Minus250,
         Minus200,
         Minus150,
-        Minus100
+        Minus100,
+        // Members of the version the callers use (imm455).
+        n450 = Minus450,
+        n400 = Minus400,
+        n350 = Minus350,
+        n300 = Minus300,
+        n250 = Minus250,
+        n200 = Minus200,
+        n150 = Minus150,
+        n100 = Minus100,
     }
 
     public enum EtfpSweepSpeed
@@ -38,7 +56,13 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Speed100,
         Speed200,
         Speed400,
-        Speed600
+        Speed600,
+        // Members of the version the callers use (imm455).
+        fiftyDaPS = Speed50,
+        HundredDaPS = Speed100,
+        TwoHundredDaPS = Speed200,
+        FourHundredDaPS = Speed400,
+        SixHundredDaPS = Speed600,
     }
 }
 

@@ -13,7 +13,12 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Freq226,
         Freq678,
         Freq800,
-        Freq1000
+        Freq1000,
+        // Members of the version the callers use (imm455).
+        Hz226 = Freq226,
+        Hz678 = Freq678,
+        Hz800 = Freq800,
+        Hz1000 = Freq1000,
     }
 
 
@@ -50,7 +55,19 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Minus250,
         Minus200,
         Minus150,
-        Minus100
+        Minus100,
+        // Members of the version the callers use (imm455).
+        n600 = Minus600,
+        n550 = Minus550,
+        n500 = Minus500,
+        n450 = Minus450,
+        n400 = Minus400,
+        n350 = Minus350,
+        n300 = Minus300,
+        n250 = Minus250,
+        n200 = Minus200,
+        n150 = Minus150,
+        n100 = Minus100,
     }
 
     /// <summary>
@@ -65,6 +82,14 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Plus250,
         Plus300,
         Plus350,
-        Plus400
+        Plus400,
+        // Members of the version the callers use (imm455).
+        p100 = Plus100,
+        p150 = Plus150,
+        p200 = Plus200,
+        p250 = Plus250,
+        p300 = Plus300,
+        p350 = Plus350,
+        p400 = Plus400,
     }
 }
