@@ -54,7 +54,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         IncludeIpsiThresholdInAutoSequenceValue = IncludeIpsiThresholdInAutoSequence,
         ReflexThresholdAutoStimulusValue = ReflexThresholdAutoStimulus,
         SignalTypeValue = ManualSignalType,
-        ThresholdCriterionValue = ThresholdCriterion,
+        ThresholdCriterionValue = ContraThresholdInAutoSequenceInitialized + 1,
         ThresholdSearchValue = ThresholdSearch,
         TheContraStimulus = ContraStimulus,
     }
