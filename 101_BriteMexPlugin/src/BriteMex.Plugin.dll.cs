@@ -2285,6 +2285,10 @@ namespace BriteMex.Plugin
         LR = Both,
         // Both ears counted together (video otoscopy print, 050), beside Both (side by side).
         Combined = 0x1000,
+        // Names the Immittance2 settings adapters (458) use.
+        EI_EM_UNKNOWN = Undefined,
+        EI_EM_LEFTEAR = Left,
+        EI_EM_RIGHTEAR = Right,
     }
 
     /// <summary>
