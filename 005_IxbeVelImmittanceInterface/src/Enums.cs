@@ -27,6 +27,8 @@ namespace IxbeVel.Immittance.Interface
     Cc,
     Ml,
     Cm3,
+    // Members of the version the callers use (imm455).
+    Mmhos = Mmho,
   }
 
   public enum BaselineCompensation
@@ -101,6 +103,8 @@ namespace IxbeVel.Immittance.Interface
     LeftEar = Left,
     // Members of the version the callers use (imm2).
     Undefined = Unspecified,
+    // Members of the version the callers use (imm455).
+    UnknownEar = Unspecified,
   }
 
   public enum EndEditingStatus
