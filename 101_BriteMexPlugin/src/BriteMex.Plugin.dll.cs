@@ -2294,6 +2294,10 @@ namespace BriteMex.Plugin
         LeftMasked = 0x10000,
         RightMasked = 0x20000,
         setting = 0x40000,
+        // Names the Immittance2 settings adapters (458) use.
+        EI_EM_UNKNOWN = Undefined,
+        EI_EM_LEFTEAR = Left,
+        EI_EM_RIGHTEAR = Right,
     }
 
     /// <summary>

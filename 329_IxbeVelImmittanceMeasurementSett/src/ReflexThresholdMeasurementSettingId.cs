@@ -46,5 +46,16 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         StimulusOutputMultisignal,
         // Members of the version the callers use (imm2).
         ThrStimulusOutput,
+        // Members of the version the callers use (imm455).
+        ReflexAutoStimulus = ReflexThresholdAutoStimulus,
+        StimulusLevel = ManualStimulusLevel,
+        ContraThresholdInAutoSequenceInitialized = ThrStimulusOutput + 1,
+        IncludeContraThresholdInAutoSequenceValue = IncludeContraThresholdInAutoSequence,
+        IncludeIpsiThresholdInAutoSequenceValue = IncludeIpsiThresholdInAutoSequence,
+        ReflexThresholdAutoStimulusValue = ReflexThresholdAutoStimulus,
+        SignalTypeValue = ManualSignalType,
+        ThresholdCriterionValue = ContraThresholdInAutoSequenceInitialized + 1,
+        ThresholdSearchValue = ThresholdSearch,
+        TheContraStimulus = ContraStimulus,
     }
 }

@@ -25,6 +25,9 @@ namespace IxbeVel.Immittance.Interface.Reflex
     // Members of the version the callers use (imm2).
     Prim1,
     Prim2,
+    // Members of the version the callers use (imm455).
+    AD226_AD229,
+    Manual500Hz,
     // Aliases last, so that the members above keep values of their own.
     Ipsilateral = Ipsi,
     Contralateral = Contra,

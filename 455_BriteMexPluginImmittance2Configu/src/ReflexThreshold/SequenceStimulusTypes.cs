@@ -4,7 +4,6 @@ using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.MeasurementSettings.Interface;
 using BriteMex.Utility;
 using GlobalizedPropertyAttribute = BriteMex.Utility.GlobalizedPropertyAttribute;
-using PropertyTabAttribute = BriteMex.Utility.PropertyTabAttribute;
 
 namespace BriteMex.Plugin.Immittance2.Configuration.ReflexThreshold
 {
@@ -20,8 +19,8 @@ namespace BriteMex.Plugin.Immittance2.Configuration.ReflexThreshold
         /// Local starting value used before a configuration value is read; each getter passes it to
         /// GetPropertyValue together with the setting id.
         /// </summary>
-        private IReflexAutoStimulus _stimulusTypes = new ReflexAutoStimulusHelper(use500Hz: true, use1000Hz: true,
-            use2000Hz: false, use4000Hz: true, useBbn: false, useLpn: false, useHpn: false);
+        private IReflexAutoStimulus _stimulusTypes = new ReflexAutoStimulusHelper(autoStimulus500Hz: true, autoStimulus1000Hz: true,
+            autoStimulus2000Hz: false, autoStimulus4000Hz: true, autoStimulusBbn: false, autoStimulusLpn: false, autoStimulusHpn: false);
 
         public SequenceStimulusTypes()
         {

@@ -4,9 +4,9 @@ using BriteMex.Plugin.Immittance2.Configuration.Converters;
 using System.ComponentModel;
 using System.Reflection;
 using BriteMex.LowLevelUtility;
-using BriteMex.Plugin.Immittance2.Configuration.Tab;
 using IxbeVel.Immittance.ViewOptions.Interface.TympScreening;
 using BriteMex.Utility;
+using IxbeVel.Immittance.Utility;
 
 namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening
 {
