@@ -41,8 +41,8 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             WriteLinePreInfo( ClipboardDataType.TestInfo, curveId, clipboard );
             AppendHeaderLine( StringResources.strClipboardF2F1Ratio, CheckAndRoundValue( dpMeasurementSetup.F2F1Ratio, 2 ), clipboard );
             WriteLinePreInfo( ClipboardDataType.TestInfo, curveId, clipboard );
-            // NoSweep is written as an empty cell rather than its name.
-            AppendHeaderLine( StringResources.strClipboardSweepDirection, ( dpMeasurementSetup.SweepDirection == SweepDirection.NoSweep ) ? string.Empty : EnumTypeConverter.ConvertToString<SweepDirection>( dpMeasurementSetup.SweepDirection ), clipboard );
+            // Unknown (no sweep) is written as an empty cell rather than its name.
+            AppendHeaderLine( StringResources.strClipboardSweepDirection, ( dpMeasurementSetup.SweepDirection == SweepDirection.Unknown ) ? string.Empty : EnumTypeConverter.ConvertToString<SweepDirection>( dpMeasurementSetup.SweepDirection ), clipboard );
             WriteLinePreInfo( ClipboardDataType.TestInfo, curveId, clipboard );
             // The value -32767 is written as an empty cell; the same applies to Blocks and
             // SweepsPerBlock.
@@ -133,19 +133,20 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                                 CheckAndRoundValue( dpCurve.DpPoints[i].F1, 0) + delimiter
                                 + CheckAndRoundValue( dpCurve.DpPoints[i].F2, 0) + delimiter
                                 + CheckAndRoundValue( Math.Sqrt(dpCurve.DpPoints[i].F1 * dpCurve.DpPoints[i].F2), 0) + delimiter
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus1].Freq, 0 ) + delimiter
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus2].Freq, 0 ) + delimiter
+                                // Fdp1/Fdp2, DP1/DP2, NF1/NF2, SNR1/SNR2: the first two distortion products (Dp1, Dp2).
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Dp1].Freq, 0 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Dp2].Freq, 0 ) + delimiter
                     );                    
                     AppendMeasuredLevel( dpCurve, curveId, clipboard, i );
                     clipboard.Append(
-                                CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus1].Dp, 1 ) + delimiter
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus2].Dp, 1 ) + delimiter
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus1].Noise, 1 ) + delimiter
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus2].Noise, 1 ) + delimiter
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus1].Snr, 1 ) + delimiter
-                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Stimulus2].Snr, 1 ) + delimiter
+                                CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Dp1].Dp, 1 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Dp2].Dp, 1 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Dp1].Noise, 1 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Dp2].Noise, 1 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Dp1].Snr, 1 ) + delimiter
+                                + CheckAndRoundValue( dpCurve.DpPoints[i][DpType.Dp2].Snr, 1 ) + delimiter
                                 + dpCurve.DpPoints[i].AcceptedSweeps.ToString() + delimiter
-                                + ( ( dpCurve.DpPoints[i].DpPointResult == DpPointResult.Ok) ? string.Empty : EnumTypeConverter.ConvertToString<DpPointResult>( dpCurve.DpPoints[i].DpPointResult ) ) + delimiter
+                                + ( ( dpCurve.DpPoints[i].DpPointResult == DpPointResult.Accepted) ? string.Empty : EnumTypeConverter.ConvertToString<DpPointResult>( dpCurve.DpPoints[i].DpPointResult ) ) + delimiter
                                 + delimiter
                     );
                 }
@@ -153,11 +154,11 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                 {
                     // For DpGram only, the curve result takes the first DP slot without a point;
                     // if every row has a valid point, the curve result is never written.
-                    if ( first && curveId.DataType == OaeDataType.DpGram )
+                    if ( first && curveId.DataType == OaeDataType.DPGram )
                     {
                         clipboard.Append(
                             StringResources.strClipboardCurveResult + CopyToClipboardCommand.delimiter
-                            + ( ( dpCurve.DpResult == MeasurementResult.Ok) ? string.Empty : EnumTypeConverter.ConvertToString<MeasurementResult>( dpCurve.DpResult ) )
+                            + ( ( dpCurve.DpResult == MeasurementResult.Pass) ? string.Empty : EnumTypeConverter.ConvertToString<MeasurementResult>( dpCurve.DpResult ) )
                         );
                         first = false;
                         // The label, result and these 17 tabs fill the same 18-cell DP block as a

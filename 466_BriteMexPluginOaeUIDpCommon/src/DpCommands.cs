@@ -69,7 +69,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             // command's outcome.
             try
             {
-                TrackingAnalyst.Instance.TrackFeature( String.Format( "OaeRemeasureDpGramPointCommand.{0}", OaeDataType.DpGram ) ); 
+                TrackingAnalyst.Instance.TrackFeature( String.Format( "OaeRemeasureDpGramPointCommand.{0}", OaeDataType.DPGram ) ); 
             }
             catch { };
 

@@ -468,6 +468,16 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
 
         #region Graphical objects
         /// <summary>
+        /// The graph points of a DP curve; the DP-gram and DP-I/O graphs override it with their own
+        /// x axis (frequency or stimulus level). The base graph has no points of its own.
+        /// </summary>
+        /// <param name="dpCurve"></param>
+        protected virtual List<DpGraphPoint> CreateCurve(DpCurve dpCurve)
+        {
+            return new List<DpGraphPoint>();
+        }
+
+        /// <summary>
         /// Sets the gathered DP curve to the wpf environment
         /// </summary>
         /// <param name="curveIx"></param>
@@ -525,7 +535,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             {
                 // LeftRight and the default case choose the symbol by ear only. Curves are then
                 // told apart by stroke colour.
-                case DpSymbolPresentation.LeftRight: //To restore original symbols - left or right symbols by curve color
+                case DpSymbolPresentation.EarSpecific: //To restore original symbols - left or right symbols by curve color
                     if (ear == Ear.Left)
                     {
                         return new SymbolDpLeft();
@@ -535,10 +545,10 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                         return new SymbolDpRight();
                     }
 
-                case DpSymbolPresentation.TestResult: //Testresult symbols
+                case DpSymbolPresentation.StatusSpecific: //Testresult symbols
                     switch (result)
                     {
-                        case DpPointResult.Unkown:
+                        case DpPointResult.Unknown:
                             return new SymbolResultUnknown();
 
                         case DpPointResult.Accepted:
@@ -556,7 +566,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
 
                 // Only curve ids 0 to 5 get distinct shapes. Any other id falls back to the ear
                 // symbol.
-                case DpSymbolPresentation.MapIndex: //Map index, same shape for each curveId, different color. SymbolPresentation set to
+                case DpSymbolPresentation.CurveNumberSpecific: //Map index, same shape for each curveId, different color. SymbolPresentation set to
                     switch (curveId)
                     {
                         case 0:

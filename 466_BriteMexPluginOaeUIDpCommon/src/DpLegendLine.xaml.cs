@@ -324,10 +324,10 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             {
                 switch ((SweepDirection)value)
                 {
-                    case SweepDirection.Rising:
-                        return EnumTypeConverter.ConvertToString(SweepDirection.Rising);
-                    case SweepDirection.Falling:
-                        return EnumTypeConverter.ConvertToString(SweepDirection.Falling);
+                    case SweepDirection.LowToHigh:
+                        return EnumTypeConverter.ConvertToString(SweepDirection.LowToHigh);
+                    case SweepDirection.HighToLow:
+                        return EnumTypeConverter.ConvertToString(SweepDirection.HighToLow);
                 }
                 return string.Empty;
             }
@@ -388,20 +388,17 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
 
                     else//Auto
                     {
+                        // Other densities (4, 10, 2 per octave) show no text, as before.
                         switch (((DpGramMeasurementSetup)dp.MeasurementSetup).PointsPerOctave)
                         {
-                            case PointsPerOctave.one:
-                                return EnumTypeConverter.ConvertToString(PointsPerOctave.one);
-                            case PointsPerOctave.three:
-                                return EnumTypeConverter.ConvertToString(PointsPerOctave.three);
-                            case PointsPerOctave.six:
-                                return EnumTypeConverter.ConvertToString(PointsPerOctave.six);
-                            case PointsPerOctave.twelve:
-                                return EnumTypeConverter.ConvertToString(PointsPerOctave.twelve);
-                            case PointsPerOctave.twentyfour:
-                                return EnumTypeConverter.ConvertToString(PointsPerOctave.twentyfour);
-                            case PointsPerOctave.nine:
-                                return EnumTypeConverter.ConvertToString(PointsPerOctave.nine);
+                            case PointsPerOctave.Fr_1:
+                                return EnumTypeConverter.ConvertToString(PointsPerOctave.Fr_1);
+                            case PointsPerOctave.Fr_3:
+                                return EnumTypeConverter.ConvertToString(PointsPerOctave.Fr_3);
+                            case PointsPerOctave.Fr_6:
+                                return EnumTypeConverter.ConvertToString(PointsPerOctave.Fr_6);
+                            case PointsPerOctave.Oct24:
+                                return EnumTypeConverter.ConvertToString(PointsPerOctave.Oct24);
                         }
                     }
                 }
@@ -469,15 +466,16 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                             }
                             break;
                         case "DP":
+                            // values[2] is the presented DP, one of the two the options offer (Dp1, Dp2).
                             switch ((DpType)values[2])
                             {
-                                case DpType.dp:
+                                case DpType.Dp1:
                                     // NaN levels show as empty text rather than "NaN"; the same
                                     // rule holds for noise, SNR and time below.
-                                    tmpString = double.IsNaN(dpCurrve.DpPoints[pointIdx][DpType.dp].Dp) ? string.Empty : string.Format("{0:0.0}", dpCurrve.DpPoints[pointIdx][DpType.dp].Dp);
+                                    tmpString = double.IsNaN(dpCurrve.DpPoints[pointIdx][DpType.Dp1].Dp) ? string.Empty : string.Format("{0:0.0}", dpCurrve.DpPoints[pointIdx][DpType.Dp1].Dp);
                                     break;
-                                case DpType.dpRelative:
-                                    tmpString = double.IsNaN(dpCurrve.DpPoints[pointIdx][DpType.dpRelative].Dp) ? string.Empty : string.Format("{0:0.0}", dpCurrve.DpPoints[pointIdx][DpType.dpRelative].Dp);
+                                case DpType.Dp2:
+                                    tmpString = double.IsNaN(dpCurrve.DpPoints[pointIdx][DpType.Dp2].Dp) ? string.Empty : string.Format("{0:0.0}", dpCurrve.DpPoints[pointIdx][DpType.Dp2].Dp);
                                     break;
 
                             }
@@ -487,24 +485,24 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                             // The DP type is compared by name, so an unset or unknown type leaves
                             // the text empty.
                             string dpType = values[2] != DependencyProperty.UnsetValue ? values[2].ToString() : String.Empty;
-                            if (dpType == DpType.dpRelative.ToString())
+                            if (dpType == DpType.Dp2.ToString())
                             {
-                                tmpString = double.IsNaN(dpCurrve.DpPoints[pointIdx][DpType.dpRelative].Noise) ? string.Empty : string.Format("{0:0.0}", dpCurrve.DpPoints[pointIdx][DpType.dpRelative].Noise);
+                                tmpString = double.IsNaN(dpCurrve.DpPoints[pointIdx][DpType.Dp2].Noise) ? string.Empty : string.Format("{0:0.0}", dpCurrve.DpPoints[pointIdx][DpType.Dp2].Noise);
                             }
-                            if (dpType == DpType.dp.ToString())
+                            if (dpType == DpType.Dp1.ToString())
                             {
-                                tmpString = double.IsNaN(dpCurrve.DpPoints[pointIdx][DpType.dp].Noise) ? string.Empty : string.Format("{0:0.0}", dpCurrve.DpPoints[pointIdx][DpType.dp].Noise);
+                                tmpString = double.IsNaN(dpCurrve.DpPoints[pointIdx][DpType.Dp1].Noise) ? string.Empty : string.Format("{0:0.0}", dpCurrve.DpPoints[pointIdx][DpType.Dp1].Noise);
                             }
                             break;
                         case "SNR":
                             string dpTypeSNR = values[2] != DependencyProperty.UnsetValue ? values[2].ToString() : String.Empty;
-                            if (dpTypeSNR == DpType.dpRelative.ToString())
+                            if (dpTypeSNR == DpType.Dp2.ToString())
                             {
-                                tmpString = double.IsNaN(dpCurrve.DpPoints[pointIdx][DpType.dpRelative].Snr) ? string.Empty : string.Format("{0:0.0}", dpCurrve.DpPoints[pointIdx][DpType.dpRelative].Snr);
+                                tmpString = double.IsNaN(dpCurrve.DpPoints[pointIdx][DpType.Dp2].Snr) ? string.Empty : string.Format("{0:0.0}", dpCurrve.DpPoints[pointIdx][DpType.Dp2].Snr);
                             }
-                            if (dpTypeSNR == DpType.dp.ToString())
+                            if (dpTypeSNR == DpType.Dp1.ToString())
                             {
-                                tmpString = double.IsNaN(dpCurrve.DpPoints[pointIdx][DpType.dp].Snr) ? string.Empty : string.Format("{0:0.0}", dpCurrve.DpPoints[pointIdx][DpType.dp].Snr);
+                                tmpString = double.IsNaN(dpCurrve.DpPoints[pointIdx][DpType.Dp1].Snr) ? string.Empty : string.Format("{0:0.0}", dpCurrve.DpPoints[pointIdx][DpType.Dp1].Snr);
                             }
                             break;
 
@@ -539,7 +537,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                                     path = @"pack://application:,,,/BriteMex.Plugin.Oae.UI.UiCommon;component/Resources/rejected_16x16.png";
                                     break;
 
-                                case DpPointResult.Noise:
+                                case DpPointResult.Noisy:
                                     path = @"pack://application:,,,/BriteMex.Plugin.Oae.UI.UiCommon;component/Resources/noise_16x16.png";
                                     break;
                             }

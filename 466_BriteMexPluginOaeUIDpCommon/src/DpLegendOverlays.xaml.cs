@@ -36,10 +36,10 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             "NormativeDataChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(null));
 
         /// <summary>
-        /// Defaults to Dpoae. DpLegendPanel overwrites it whenever its own Id is set.
+        /// Defaults to DPGram. DpLegendPanel overwrites it whenever its own Id is set.
         /// </summary>
         public static readonly DependencyProperty IdProperty = DependencyProperty.Register(
-            "Id", typeof(OaeDataType), typeof(DpLegendOverlays), new UIPropertyMetadata(OaeDataType.Dpoae));
+            "Id", typeof(OaeDataType), typeof(DpLegendOverlays), new UIPropertyMetadata(OaeDataType.DPGram));
 
         /// <summary>
         /// A reference to the Commands system

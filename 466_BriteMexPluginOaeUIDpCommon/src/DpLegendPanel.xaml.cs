@@ -118,21 +118,21 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                 this.dpPlotPosition = value;
 
                 // Only the two F1F2 positions are shown as they are. Every other value displays as
-                // F1F2HigherThanL1L2, while the stored field keeps the real value.
+                // F1, while the stored field keeps the real value.
                 switch (this.dpPlotPosition)
                 {
-                    case DpPlotPosition.F1F2HigherThanL1L2:
-                    case DpPlotPosition.F1F2LowerThanL1L2:
+                    case DpPlotPosition.F1:
+                    case DpPlotPosition.F2:
                         {
                             this.dpData.LabelDpPlotPositionF1F2.Content = EnumTypeConverter.ConvertToString(value);
                             break;
                         }
 
-                    case DpPlotPosition.F2BetweenF1F2:
-                    case DpPlotPosition.F2BetweenL1L2:
+                    case DpPlotPosition.DP:
+                    case DpPlotPosition.GM:
                     default:
                         {
-                            this.dpData.LabelDpPlotPositionF1F2.Content = EnumTypeConverter.ConvertToString(DpPlotPosition.F1F2HigherThanL1L2);
+                            this.dpData.LabelDpPlotPositionF1F2.Content = EnumTypeConverter.ConvertToString(DpPlotPosition.F1);
                             break;
                         }
                 }

@@ -36,7 +36,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             this.boLegendColor.Background = this.LegendLineColor;
             // Picks black or white text for contrast against the header colour. The cast throws
             // unless legendLineColor is a SolidColorBrush.
-            this.headerTxtBlock.Foreground = new SolidColorBrush(((SolidColorBrush)this.boLegendColor.Background).Color.GetBlackOrWhite());
+            this.headerTxtBlock.Foreground = ColorUtility.GetBlackOrWhite(this.boLegendColor.Background);
         }
 
         private string CurveId { get; set; }

@@ -43,7 +43,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                 {
                     if (GetCurve(SelectedEarForOngoingMeasurement, SelectedCurveIdForOngoingMeasurement) != null)
                     {
-                        View.UpdateViewOneCurve(SelectedEarForOngoingMeasurement, GetCurve(SelectedEarForOngoingMeasurement, SelectedCurveIdForOngoingMeasurement), SelectedCurveIdForOngoingMeasurement);
+                        View.UpdateViewOneCurve(SelectedEarForOngoingMeasurement, GetCurve(SelectedEarForOngoingMeasurement, SelectedCurveIdForOngoingMeasurement), SelectedCurveIdForOngoingMeasurement, -1);
                     }
                     else
                     {

@@ -219,10 +219,11 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             dp2Shape = new WpfGenericShape(primaryTransformer, dp2TextBlock, new Point());
             l1Shape = new WpfGenericShape(primaryTransformer, l1TextBlock, new Point());
             l2Shape = new WpfGenericShape(primaryTransformer, l2TextBlock, new Point());
-            dp1Shape.VerticalPositionReference = VerticalPlacements.UpperOutside;
-            dp2Shape.VerticalPositionReference = VerticalPlacements.UpperOutside;
-            l1Shape.VerticalPositionReference = VerticalPlacements.UpperOutside;
-            l2Shape.VerticalPositionReference = VerticalPlacements.UpperOutside;
+            // Bottom: the label's lower edge at its point, so the text stands above the point.
+            dp1Shape.VerticalPositionReference = VerticalPlacements.Bottom;
+            dp2Shape.VerticalPositionReference = VerticalPlacements.Bottom;
+            l1Shape.VerticalPositionReference = VerticalPlacements.Bottom;
+            l2Shape.VerticalPositionReference = VerticalPlacements.Bottom;
 
             graphLayer.Shapes.Add(dp1Shape);
             graphLayer.Shapes.Add(dp2Shape);
@@ -422,7 +423,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                 cachedCurveArgs = new DrawCurveArgs();
                 cachedCurveArgs.FrequencySpectrum = frequencySpectrum;
                 cachedCurveArgs.dpPoint = dpPoint;
-                cachedCurveArgs.curveId = new CurveId(OaeDataType.DpGram, ear, curveIx);
+                cachedCurveArgs.curveId = new CurveId(OaeDataType.DPGram, ear, curveIx);
                 cachedCurveArgs.curveData = curveData;
                 cachedCurveArgs.presentedDp = presentedDp;
             }

@@ -684,8 +684,8 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
 
             this[selectedEar].UpdateBorderStroke(GraphCommon.Instance.FrameBrush[selectedEar]);
             this[EarHelper.GetOppositeEar(selectedEar)].UpdateBorderStroke(Brushes.LightGray);
-            var leftColumn = (dualGraphView == DualGraphView.LeftToRight) ? 0 : 1;
-            var rightColumn = (dualGraphView == DualGraphView.LeftToRight) ? 1 : 0;
+            var leftColumn = (dualGraphView == DualGraphView.LeftRight) ? 0 : 1;
+            var rightColumn = (dualGraphView == DualGraphView.LeftRight) ? 1 : 0;
             Grid.SetColumn(this[Ear.Left], leftColumn);
             Grid.SetColumn(this[Ear.Right], rightColumn);
             // The unselected ear's column becomes Auto in Monaural mode, so the collapsed view

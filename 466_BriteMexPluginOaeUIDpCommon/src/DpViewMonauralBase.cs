@@ -107,9 +107,10 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             this.dpLegendLines = new ObservableCollection<DpLegendLineProperties>();
             for (int i = 0; i < 6; i++)
             {
+                // The presented DP starts at the options' default until UpdatePresentedDp sets it.
                 // The line width is the graph width minus 150. If DpGraph.Width is unset (NaN),
                 // the result is NaN as well.
-                this.dpLegendLines.Add(new DpLegendLineProperties(i, 0, (i + 1).ToString(), false, string.Empty, string.Empty, new DpCurve(), ear, false, FontWeights.Normal, this.GetCurveColor(i), GraphCommon.Instance.FrameBrush[ear], string.Empty, this.DpGraph.Width - 150, DpType.No, this.commands));
+                this.dpLegendLines.Add(new DpLegendLineProperties(i, 0, (i + 1).ToString(), false, string.Empty, string.Empty, new DpCurve(), ear, false, FontWeights.Normal, this.GetCurveColor(i), GraphCommon.Instance.FrameBrush[ear], string.Empty, this.DpGraph.Width - 150, DpType.DP1_F1, this.commands));
             }
 
             // The view's DataContext is the legend collection itself, which is what the legend
@@ -529,7 +530,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
         private bool historicalDataPanelVisible;
 
         /// <summary>
-        /// In Simple mode with a compact view the panel stays collapsed whatever the value. The
+        /// In Base mode with a compact view the panel stays collapsed whatever the value. The
         /// stored value is still kept, but the setter is the only place that applies it, so a later
         /// change to ViewMode or CompactView has no effect until the setter runs again.
         /// </summary>
@@ -539,7 +540,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             set
             {
                 historicalDataPanelVisible = value;
-                if (historicalDataPanelVisible && !(this.ViewMode == ViewMode.Simple && this.CompactView))
+                if (historicalDataPanelVisible && !(this.ViewMode == ViewMode.Base && this.CompactView))
                 {
                     this.HistoricalDataPanel.Visibility = Visibility.Visible;
                 }
@@ -636,7 +637,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             this.dpLegendLines[index].DpCurve = dpCurve;
             this.dpLegendLines[index].PointIdx = pointIndex;
             // NotSet shows as empty text, not as the enum's converted name.
-            this.dpLegendLines[index].CurveResult = dpCurve == null ? string.Empty : dpCurve.DpResult == MeasurementResult.NotSet ? string.Empty : EnumTypeConverter.ConvertToString<MeasurementResult>(dpCurve.DpResult);
+            this.dpLegendLines[index].CurveResult = dpCurve == null ? string.Empty : dpCurve.DpResult == MeasurementResult.Unknown ? string.Empty : EnumTypeConverter.ConvertToString<MeasurementResult>(dpCurve.DpResult);
             this.dpLegendLines[index].CurveMeasurementName = dpCurve == null ? string.Empty : dpCurve.MeasurementSetup == null ? string.Empty : dpCurve.MeasurementSetup.Title.ToString();
             this.dpLegendLines[index].ShowCurveId = (curveId + 1).ToString();
             this.dpLegendLines[index].ChangedFont = dpCurve == null ? FontWeights.Normal : FontWeights.Bold;
@@ -1075,8 +1076,8 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                         case DpPlotPosition.F2:
                             property.DpPlotPositionF1F2 = this.dpPlotPosition;
                             break;
-                        case DpPlotPosition.F1_2F1_F2:
-                        case DpPlotPosition.F2_F1:
+                        case DpPlotPosition.DP:
+                        case DpPlotPosition.GM:
                             break;
                         default:
                             break;

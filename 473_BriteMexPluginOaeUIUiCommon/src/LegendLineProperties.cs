@@ -65,6 +65,12 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         public static readonly DependencyProperty PresentedDpProperty =
             DependencyProperty.Register("PresentedDp", typeof(DpType), typeof(LegendLineProperties), new UIPropertyMetadata(default(DpType)));
 
+        /// <summary>
+        /// Whether the line holds a curve; the DP legend line sets it as its curve is set, the SE view reads it.
+        /// </summary>
+        public static readonly DependencyProperty ContainsDataProperty =
+            DependencyProperty.Register("ContainsData", typeof(bool), typeof(LegendLineProperties), new UIPropertyMetadata(false));
+
         public LegendLineProperties()
         {
         }
@@ -185,6 +191,12 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         {
             get { return (double)GetValue(LegendDataWidthProperty); }
             set { SetValue(LegendDataWidthProperty, value); }
+        }
+
+        public bool ContainsData
+        {
+            get { return (bool)GetValue(ContainsDataProperty); }
+            set { SetValue(ContainsDataProperty, value); }
         }
 
         public DpType PresentedDp
