@@ -8,7 +8,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
-using BriteMex.Plugin.Oae.Common.Configuration;
+
 using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Plugin.Oae.UI.UiCommon;
 using BriteMex.MeasureControl;
@@ -237,7 +237,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         /// Initialize() must run first. It builds axisShape and the series objects, and the code
         /// below wires those same objects into shapes.
         /// </summary>
-        protected virtual void InitializeGraph(WpfGraph graph, Ear ear)
+        protected virtual void InitializeGraph(WpfGraph.WpfGraph graph, Ear ear)
         {
             this.Initialize();
             graph.Transformers.Add(this.PrimTransformer);
@@ -1195,7 +1195,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         /// Subclasses must supply the graph. Refresh, PrepareForPrinting and InitializeGraph all
         /// use it.
         /// </summary>
-        protected virtual WpfGraph Graph
+        protected virtual WpfGraph.WpfGraph Graph
         {
             get { return null; }
         }

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Plugin.Oae.Common.Types;
-using BriteMex.Plugin.Oae.TierInterfaces;
+
 using BriteMex.Plugin.Oae.UI.UiCommon;
 using BriteMex.Utility;
 using BriteMex.WpfGraph;

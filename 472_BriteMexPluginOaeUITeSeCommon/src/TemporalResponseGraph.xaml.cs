@@ -217,7 +217,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         /// <summary>
         /// Initialize the graph with the axis and curve for the selected ear label
         /// </summary>
-        private void InitializeGraph(WpfGraph graph, Ear ear, YScale InitialYScale)
+        private void InitializeGraph(WpfGraph.WpfGraph graph, Ear ear, YScale InitialYScale)
         {
             #region Set up Visible Graph
             // The YScale enum is used as an index into scaleValues, so its members must stay in
