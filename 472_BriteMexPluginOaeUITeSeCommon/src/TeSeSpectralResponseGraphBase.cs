@@ -143,16 +143,16 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                     if (this.GraphCoordinatesFrequency != null)
                     {
                         this.GraphCoordinatesFrequency.Text = string.Format("{0:0} Hz", freqency);
-                        this.GraphCoordinatesFrequency.Visibility = Visibility.Visible;
+                        this.GraphCoordinatesFrequency.Visibility = System.Windows.Visibility.Visible;
                     }
                     if (this.GraphCoordinatesLevel != null)
                     {
                         this.GraphCoordinatesLevel.Text = string.Format("{0:0} dB", level);
-                        this.GraphCoordinatesLevel.Visibility = Visibility.Visible;
+                        this.GraphCoordinatesLevel.Visibility = System.Windows.Visibility.Visible;
                     }
                     if (this.GraphCoordinatesLevel != null)
                     {
-                        this.GraphCoordinates.Visibility = Visibility.Visible;
+                        this.GraphCoordinates.Visibility = System.Windows.Visibility.Visible;
                     }
                     this.Cursor = Cursors.Cross;
                 }
@@ -161,16 +161,16 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                     if (this.GraphCoordinatesFrequency != null)
                     {
                         this.GraphCoordinatesFrequency.Text = string.Empty;
-                        this.GraphCoordinatesFrequency.Visibility = Visibility.Hidden;
+                        this.GraphCoordinatesFrequency.Visibility = System.Windows.Visibility.Hidden;
                     }
                     if(this.GraphCoordinatesLevel != null)
                     {
                         this.GraphCoordinatesLevel.Text = string.Empty;
-                        this.GraphCoordinatesLevel.Visibility = Visibility.Hidden;
+                        this.GraphCoordinatesLevel.Visibility = System.Windows.Visibility.Hidden;
                     }
                     if (this.GraphCoordinatesLevel != null)
                     {
-                        this.GraphCoordinates.Visibility = Visibility.Hidden;
+                        this.GraphCoordinates.Visibility = System.Windows.Visibility.Hidden;
                     }
                     this.Cursor = defaultCursor;
                 }
@@ -184,15 +184,15 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
             this.Cursor = defaultCursor;
             if (this.GraphCoordinatesFrequency != null)
             {
-                this.GraphCoordinatesFrequency.Visibility = Visibility.Hidden;
+                this.GraphCoordinatesFrequency.Visibility = System.Windows.Visibility.Hidden;
             }
             if (this.GraphCoordinatesLevel != null)
             {
-                this.GraphCoordinatesLevel.Visibility = Visibility.Hidden;
+                this.GraphCoordinatesLevel.Visibility = System.Windows.Visibility.Hidden;
             }
             if (this.GraphCoordinates != null)
             {
-                this.GraphCoordinates.Visibility = Visibility.Hidden;
+                this.GraphCoordinates.Visibility = System.Windows.Visibility.Hidden;
             }
             Dirty = true;
             // Redraws only volatile layers, which is enough to remove the readout without

@@ -33,6 +33,20 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         }
 
         /// <summary>
+        /// The monaural view of one ear; the TE and SE views override it (as DpViewBase's). The base has none.
+        /// </summary>
+        protected virtual TView this[Ear ear] {
+            get { return default(TView); }
+        }
+
+        /// <summary>
+        /// The two-column grid holding the ear views; the TE and SE views override it. The base has none.
+        /// </summary>
+        protected virtual Grid BinauralGrid {
+            get { return null; }
+        }
+
+        /// <summary>
         /// Configuration ids TeSeColor1 to TeSeColor6 map to curve indices 0 to 5. For example,
         /// TeSeColor3 recolours curve 2. Ids that are not listed are ignored. Each ear whose view
         /// exists is refreshed once, after every change in the list has been applied.
@@ -178,10 +192,10 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                 return;
             }
 
-            this[selectedEar].Visibility = Visibility.Visible;
+            this[selectedEar].Visibility = System.Windows.Visibility.Visible;
             this[EarHelper.GetOppositeEar(selectedEar)].Visibility = viewMode == ViewMode.Monaural
-                                                               ? Visibility.Collapsed
-                                                               : Visibility.Visible;
+                                                               ? System.Windows.Visibility.Collapsed
+                                                               : System.Windows.Visibility.Visible;
 
             // Update the border stroke to indicate which ear is currently selected.
             this[selectedEar].UpdateBorderStroke(GraphCommon.Instance.FrameBrush[selectedEar]);

@@ -167,18 +167,18 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                     // readout is rounded to whole units.
                     graphCoordinatesLevel.Text = String.Format("{0:0} {1}", y, StringResources.strMicroPascal);
                     Cursor = Cursors.Cross;
-                    graphCoordinatesTime.Visibility = Visibility.Visible;
-                    graphCoordinatesLevel.Visibility = Visibility.Visible;
-                    graphCoordinates.Visibility = Visibility.Visible;
+                    graphCoordinatesTime.Visibility = System.Windows.Visibility.Visible;
+                    graphCoordinatesLevel.Visibility = System.Windows.Visibility.Visible;
+                    graphCoordinates.Visibility = System.Windows.Visibility.Visible;
                 }
                 else
                 {
                     graphCoordinatesTime.Text = string.Empty;
                     graphCoordinatesLevel.Text = string.Empty;
                     Cursor = defaultCursor;
-                    graphCoordinatesTime.Visibility = Visibility.Hidden; ;
-                    graphCoordinatesLevel.Visibility = Visibility.Hidden;
-                    graphCoordinates.Visibility = Visibility.Hidden;
+                    graphCoordinatesTime.Visibility = System.Windows.Visibility.Hidden; ;
+                    graphCoordinatesLevel.Visibility = System.Windows.Visibility.Hidden;
+                    graphCoordinates.Visibility = System.Windows.Visibility.Hidden;
                 }
                 Dirty = true;
                 oldMousePosition = mousePos;
@@ -188,9 +188,9 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         protected void graph_MouseLeave(object sender, MouseEventArgs e)
         {
             Cursor = defaultCursor;
-            graphCoordinatesTime.Visibility = Visibility.Hidden;
-            graphCoordinatesLevel.Visibility = Visibility.Hidden;
-            graphCoordinates.Visibility = Visibility.Hidden;
+            graphCoordinatesTime.Visibility = System.Windows.Visibility.Hidden;
+            graphCoordinatesLevel.Visibility = System.Windows.Visibility.Hidden;
+            graphCoordinates.Visibility = System.Windows.Visibility.Hidden;
 
             Dirty = true;
             e.Handled = true;
