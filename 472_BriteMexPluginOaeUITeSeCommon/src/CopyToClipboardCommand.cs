@@ -31,27 +31,27 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         {
             var teSeMeasurementSetup = curve.MeasurementSetup as TeSeMeasurementSetupCommon;
 
-            WritePreInfo(curveId, clipboard);
-            AppendHeader(StringResources.strClipboardMeasurementSetup, "", clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
+            AppendHeaderLine(StringResources.strClipboardMeasurementSetup, "", clipboard);
 
-            WritePreInfo(curveId, clipboard);
-            AppendHeader(StringResources.strClipboardLevel, CheckAndRoundValue(teSeMeasurementSetup.StimulusLevel), clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
+            AppendHeaderLine(StringResources.strClipboardLevel, CheckAndRoundValue(teSeMeasurementSetup.StimulusLevel), clipboard);
 
-            WritePreInfo(curveId, clipboard);
-            AppendHeader(StringResources.strClipboardSampleRate, CheckAndRoundValue(teSeMeasurementSetup.SweepRate), clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
+            AppendHeaderLine(StringResources.strClipboardSampleRate, CheckAndRoundValue(teSeMeasurementSetup.SweepRate), clipboard);
 
             AppendLinearMode(teSeMeasurementSetup, curveId, clipboard);
 
-            WritePreInfo(curveId, clipboard);
-            AppendHeader(StringResources.strClipboardArtifactRejectionLevel, CheckAndRoundValue(teSeMeasurementSetup.ArtifactRejectLevel, 0), clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
+            AppendHeaderLine(StringResources.strClipboardArtifactRejectionLevel, CheckAndRoundValue(teSeMeasurementSetup.ArtifactRejectLevel, 0), clipboard);
 
             // The blank line separates the setup block from the measurement data block in the
             // pasted text.
             clipboard.Append("\r\n");
 
-            WritePreInfo(curveId, clipboard);
-            AppendHeader(StringResources.strClipboardMeasurementData, "", clipboard);
-            WritePreInfo(curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
+            AppendHeaderLine(StringResources.strClipboardMeasurementData, "", clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
 
             // Correlates the start and end time spectra over the index range both arrays share,
             // from 0 to the shorter length minus 1. With 256 and 250 samples the range is 0..249,
@@ -59,7 +59,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
             var correlation = MathUtil.GetCorrelation(curve.MeatalResponse.TimeSpectrum, curve.MeatalResponse.TimeSpectrumEndLive,
                0, Math.Min(curve.MeatalResponse.TimeSpectrum.Length, curve.MeatalResponse.TimeSpectrumEndLive.Length) - 1);
 
-            AppendHeader(StringResources.strClipboardProbeFitCorrelation, correlation.ToString("F2"), clipboard);
+            AppendHeaderLine(StringResources.strClipboardProbeFitCorrelation, correlation.ToString("F2"), clipboard);
 
             clipboard.Append("\r\n");
         }
@@ -94,12 +94,12 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                 max = teSeOaeData.MeatalResponse.TimeSpectrum.Length;
             }
 
-            WritePreInfo(curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.Data, curveId, clipboard);
             // The tab runs here match the widths of the column groups below: five cells for
             // spectral, four for temporal, then probe fit.
             clipboard.Append(StringResources.strClipboardSpectralResponseData + "\t\t\t\t\t" + StringResources.strClipboardTemporalResponseData + "\t\t\t\t" + StringResources.strClipboardProbeFitData + "\r\n");
 
-            WritePreInfo(curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.Data, curveId, clipboard);
             clipboard.Append(StringResources.strClipboardFrequency + String.Format(" ({0})", StringResources.strHz) + "\t" + StringResources.strClipboardSignal + String.Format(" ({0})", StringResources.strDbSpl) + "\t" + StringResources.strClipboardNoise + String.Format(" ({0})", StringResources.strDbSpl) + "\t" + StringResources.strClipboardResponse + String.Format(" ({0})", StringResources.strDbSpl) + "\t\t");
             clipboard.Append(StringResources.strClipBoardTime + String.Format(" ({0})", StringResources.strMicroSeconds) + "\t" + StringResources.strClipboardBufferA + String.Format(" ({0})", StringResources.strMicroPascal) + "\t" + StringResources.strClipboardBufferB + String.Format(" ({0})", StringResources.strMicroPascal) + "\t\t");
             clipboard.Append(
@@ -125,7 +125,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                 var probeFitFrequency = CheckAndRoundValue(teSeOaeData.MeatalResponse.StartFrequency + i * teSeOaeData.MeatalResponse.FrequencyResolution);
                 var probeFitTime = CheckAndRoundValue(i * teSeOaeData.MeatalResponse.TimeResolution); ;
 
-                WritePreInfo(curveId, clipboard);
+                WriteLinePreInfo(ClipboardDataType.Data, curveId, clipboard);
                 // Each branch must emit exactly five cells, counting the trailing empty separator.
                 // Otherwise the temporal and probe-fit columns after it shift across the
                 // spreadsheet.

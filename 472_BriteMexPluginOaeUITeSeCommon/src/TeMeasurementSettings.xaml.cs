@@ -50,7 +50,7 @@ public partial class TeMeasurementSettings : MeasureControl.MeasureWindow {
         boLegendColor.Background = LegendLineColor;
         // The cast assumes LegendLineColor is a SolidColorBrush; a null or gradient brush throws
         // here. The header text is drawn in black or white, chosen from that colour.
-        headerTxtBlock.Foreground = new SolidColorBrush(ColorUtility.GetBlackOrWhite(((SolidColorBrush)boLegendColor.Background).Color));
+        headerTxtBlock.Foreground = ColorUtility.GetBlackOrWhite(boLegendColor.Background);
     }
 
     /// <summary>

@@ -36,6 +36,9 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         public static readonly DependencyProperty TimeProperty =
             DependencyProperty.Register("Time", typeof(int), typeof(TeSeLegendLineProperties), new UIPropertyMetadata(0));
 
+        public static readonly DependencyProperty CurveResultProperty =
+            DependencyProperty.Register("CurveResult", typeof(string), typeof(TeSeLegendLineProperties), new UIPropertyMetadata(string.Empty));
+
         public static readonly DependencyProperty TeSeOaeDataProperty =
             DependencyProperty.Register("TeSeOaeData", typeof(TeSeOaeData), typeof(TeSeLegendLineProperties), new UIPropertyMetadata(null));
 
@@ -53,6 +56,15 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         {
             get { return (int)GetValue(RejectedProperty); }
             set { SetValue(RejectedProperty, value); }
+        }
+
+        /// <summary>
+        /// The curve's result as shown in the legend; empty while there is none.
+        /// </summary>
+        public string CurveResult
+        {
+            get { return (string)GetValue(CurveResultProperty); }
+            set { SetValue(CurveResultProperty, value); }
         }
 
         public int Time

@@ -95,13 +95,13 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                 // If we get data, the curve my be hidden (by the user or by the app)
                 // Always make the curve visible.
                 if (!CurveVisibility[SelectedEarForOngoingMeasurement][SelectedCurveIdForOngoingMeasurement])
-                    SetVisibilityOption(SelectedEarForOngoingMeasurement, SelectedCurveIdForOngoingMeasurement, visible: true);
+                    SetVisibilityOption(SelectedEarForOngoingMeasurement, SelectedCurveIdForOngoingMeasurement, value: true);
 
                 // The meatal response is pushed to the view only for the first nonlinear
                 // TesoaeLive update of a curve, while its stored entry is still null. The store on
                 // the next line stops later updates from repeating it.
-                if (e.Value1 == OaeDataType.TesoaeLive
-                    && ((TeMeasurementSetup)e.Value.MeasurementSetup).StimulusType == StimulusType.NONLINEAR
+                if (e.Value1 == OaeDataType.TEOAE
+                    && ((TeMeasurementSetup)e.Value.MeasurementSetup).StimulusType == StimulusType.Click
                     && currentCurves[SelectedEarForOngoingMeasurement][SelectedCurveIdForOngoingMeasurement] == null)
                 {
                     View.UpdateMeatalResponse(SelectedEarForOngoingMeasurement, data.MeatalResponse, SelectedCurveIdForOngoingMeasurement, false);
@@ -111,7 +111,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                 // this ordering.
                 currentCurves[SelectedEarForOngoingMeasurement][SelectedCurveIdForOngoingMeasurement] = data;
 
-                View.UpdateLiveTeSeCurves(SelectedEarForOngoingMeasurement, data, SelectedCurveIdForOngoingMeasurement);
+                View.UpdateLiveTeSeCurves(SelectedEarForOngoingMeasurement, data, SelectedCurveIdForOngoingMeasurement, -1);
             }
             finally
             {

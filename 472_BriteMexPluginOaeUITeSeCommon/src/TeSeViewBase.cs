@@ -202,10 +202,10 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
             this[EarHelper.GetOppositeEar(selectedEar)].UpdateBorderStroke(Brushes.LightGray);
 
             // Column placement depends only on DualGraphView, not on which ear is selected.
-            // Stacked puts the left ear in column 0 and the right ear in column 1; any other value
+            // LeftRight puts the left ear in column 0 and the right ear in column 1; any other value
             // swaps them. BinauralGrid must have at least two column definitions.
-            var selectedColumnIndex = dualGraphView == DualGraphView.Stacked ? 0 : 1;
-            var oppositeColumnIndex = dualGraphView == DualGraphView.Stacked ? 1 : 0;
+            var selectedColumnIndex = dualGraphView == DualGraphView.LeftRight ? 0 : 1;
+            var oppositeColumnIndex = dualGraphView == DualGraphView.LeftRight ? 1 : 0;
             Grid.SetColumn(this[Ear.Left], selectedColumnIndex);
             Grid.SetColumn(this[Ear.Right], oppositeColumnIndex);
 

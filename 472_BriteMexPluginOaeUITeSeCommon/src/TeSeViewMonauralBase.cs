@@ -536,7 +536,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
             // state unless forcedCheckCurve is set.
             this.teSeLegendLines[idx].Checked = (teSeOaeData != null) && (forcedCheckCurve || this.teSeLegendLines[idx].Checked);
             this.teSeLegendLines[idx].TeSeOaeData = teSeOaeData;
-            this.teSeLegendLines[idx].CurveResult = teSeOaeData == null? string.Empty : teSeOaeData.TeSeResult == MeasurementResult.NotMeasured ? string.Empty : EnumTypeConverter.ConvertToString(teSeOaeData.TeSeResult);
+            this.teSeLegendLines[idx].CurveResult = teSeOaeData == null? string.Empty : teSeOaeData.TeSeResult == MeasurementResult.Unknown ? string.Empty : EnumTypeConverter.ConvertToString(teSeOaeData.TeSeResult);
             this.teSeLegendLines[idx].CurveMeasurementName = teSeOaeData == null ? string.Empty : teSeOaeData.MeasurementSetup == null ? string.Empty : teSeOaeData.MeasurementSetup.Title.ToString();
             this.teSeLegendLines[idx].ShowCurveId = (curveId + 1).ToString();
             this.teSeLegendLines[idx].ChangedFont = teSeOaeData == null ? FontWeights.Normal : FontWeights.Bold;

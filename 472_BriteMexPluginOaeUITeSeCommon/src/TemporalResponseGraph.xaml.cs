@@ -229,7 +229,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
             graph.Transformers.Add(primaryTransformer);
 
             graphUnitY.Text = StringResources.strMicroPascal;
-            graphLabel.Text = this.TemporalViewMode == Common.Types.TemporalViewMode.SN ?
+            graphLabel.Text = this.TemporalViewMode == Common.Types.TemporalViewMode.SignalAndNoise ?
                 StringResources.strTemporalResponseSN : StringResources.strTemporalResponseAB;
             graphUnitX.Text = StringResources.strMilliSeconds; 
 
@@ -489,7 +489,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
             cachedCurveArgs = new DrawCurveArgs()
             {
                 Data = teSeOaeData,
-                CurveId = new CurveId(OaeDataType.TeSeSNAB, ear, curveIx),
+                CurveId = new CurveId(OaeDataType.TEOAE, ear, curveIx),
                 Curve1Data = curve1Data,
                 Curve2Data = curve2Data
             };
@@ -582,7 +582,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                 // collection and draws the second trace black.
                 if (curveIx != -1)
                 {
-                    curve1Data.Stroke = ColorUtility.GetBrushFromCurveColors(curveIx, localColorCollection);
+                    curve1Data.Stroke = ColorUtility.GetBrushFromCurveColors(curveIx, localColorCollection, 1.0);
                     curve2Data.Stroke = Brushes.Black;
                 }
                 else
@@ -598,7 +598,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                 for (int i = 0; i < teSeOaeData.Data.BufferA.Length; i++)
                 {
                     Point point1, point2;
-                    if (TemporalViewMode == TemporalViewMode.AB)
+                    if (TemporalViewMode == TemporalViewMode.AandBBuffers)
                     {
                         point1 = new Point(timePositionMs, teSeOaeData.Data.BufferA[i]);
                         point2 = new Point(timePositionMs, teSeOaeData.Data.BufferB[i]);
@@ -750,7 +750,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
             set
             {
                 temporalViewMode = value;
-                graphLabel.Text = value == TemporalViewMode.SN ? StringResources.strTemporalResponseSN : StringResources.strTemporalResponseAB;
+                graphLabel.Text = value == TemporalViewMode.SignalAndNoise ? StringResources.strTemporalResponseSN : StringResources.strTemporalResponseAB;
                 // Redraws from the cache only while the stored traces are visible, so that the new
                 // A/B or S/N view takes effect. Historical data is redrawn whenever it is still
                 // cached.

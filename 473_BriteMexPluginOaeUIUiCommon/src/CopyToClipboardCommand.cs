@@ -211,9 +211,10 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         /// <summary>
         /// Rounds to the given number of decimals, for example 2.345 with 2 gives "2.35" in the
         /// current culture, or "2.34" when the binary value lies just below. NaN gives an empty
-        /// cell. Counts above 5 build their format string each time.
+        /// cell. Counts above 5 build their format string each time. The TE/SE copy calls it without
+        /// a count: one decimal.
         /// </summary>
-        protected static string CheckAndRoundValue(double value, int numberOfDecimals)
+        protected static string CheckAndRoundValue(double value, int numberOfDecimals = 1)
         {
             string format = (numberOfDecimals < formatstrings.Length) ? formatstrings[numberOfDecimals] : string.Format("F{0}", numberOfDecimals);
             return !double.IsNaN(value) ? Math.Round(value, numberOfDecimals).ToString(format) : string.Empty;
