@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using BriteMex.Plugin.Oae.Common.Types;
+using SweepDirection = BriteMex.Plugin.Oae.Common.Types.SweepDirection;
 using BriteMex.Plugin.Oae.UI.UiCommon;
 using BriteMex.Utility;
 using System.Globalization;
