@@ -80,7 +80,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             }
         }
 
-        protected override void InitializeDpGraph(WpfGraph graph, Ear ear)
+        protected override void InitializeDpGraph(WpfGraph.WpfGraph graph, Ear ear)
         {
             // The transformer must be registered before base.InitializeDpGraph, which builds the
             // curve shapes on it.

@@ -12,7 +12,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
     /// </summary>
     public partial class FrequencyMenuDialog : System.Windows.Controls.MenuItem
     {
-        public event System.EventHandler<BriteMex.Plugin.Oae.UI.UiCommon.EventArgs<bool>> UseAdvancedFrequencySettingChanged;
+        public event System.EventHandler<BriteMex.Plugin.EventArgs<bool>> UseAdvancedFrequencySettingChanged;
 
         public FrequencyMenuDialog()
         {
@@ -34,7 +34,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             // Always raises false: choosing the radio button in the header reports that advanced
             // frequency selection is off.
             if (UseAdvancedFrequencySettingChanged != null)
-            { UseAdvancedFrequencySettingChanged(this, new UiCommon.EventArgs<bool>(false)); }
+            { UseAdvancedFrequencySettingChanged(this, new BriteMex.Plugin.EventArgs<bool>(false)); }
         }
     }
 }

@@ -12,7 +12,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
     {
         OaeDataType DataType { get; }
 
-        DeviceState DeviceState { get; }
+        DeviceState DeviceState { get; set; }
 
         ViewMode ViewMode { get; set; }
 
