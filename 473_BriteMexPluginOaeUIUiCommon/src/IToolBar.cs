@@ -8,7 +8,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
     /// </summary>
     public interface IToolBar
     {
-        EarStates SelectedEar { get; set; }
+        EarStates SelectedEar { set; }
 
         void UpdateToggleEarViewButtons(DualGraphView dualGraphView);
     }
