@@ -7,7 +7,7 @@ using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Plugin.Oae.Logic.BusinessLogic;
 using BriteMex.Plugin.Oae.UI.DpCommon;
 using BriteMex.Plugin.Oae.UI.UiCommon;
-using BriteMex.Plugin.Oae.Common.Result;
+
 
 
 namespace BriteMex.Plugin.Oae.UI.DpOae
