@@ -95,7 +95,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         /// running button's settings.
         /// </summary>
         public static readonly DependencyProperty DpInformationPanelPointsPerOctaveProperty = DependencyProperty.Register("DpInformationPanelPointsPerOctave", typeof(PointsPerOctave), typeof(DpOaeControlPanel), new UIPropertyMetadata(PointsPerOctave.PtsPerOct4));
-        public static readonly DependencyProperty DpInformationPanelTextVisibilityProperty = DependencyProperty.Register("DpInformationPanelTextVisibility", typeof(Visibility), typeof(DpOaeControlPanel), new UIPropertyMetadata(Visibility.Hidden));
+        public static readonly DependencyProperty DpInformationPanelTextVisibilityProperty = DependencyProperty.Register("DpInformationPanelTextVisibility", typeof(Visibility), typeof(DpOaeControlPanel), new UIPropertyMetadata(System.Windows.Visibility.Hidden));
         public int DpInformationPanelL1
         {
             get { return (int)GetValue(DpInformationPanelL1Property); }
@@ -249,9 +249,9 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                 // The panel stays visible while this button's context menu is open, because the
                 // menu is showing this button's settings.
                 if (((ButtonGroup)sender).CustomContextMenu.IsOpen)
-                    DpInformationPanelTextVisibility = Visibility.Visible;
+                    DpInformationPanelTextVisibility = System.Windows.Visibility.Visible;
                 else
-                    DpInformationPanelTextVisibility = Visibility.Hidden;
+                    DpInformationPanelTextVisibility = System.Windows.Visibility.Hidden;
             }
         }
         /// <summary>
@@ -321,7 +321,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                 }
                 // Any successful update makes the panel visible. The Set*Level and Set*Frequency
                 // methods check this visibility before they mirror changes into the panel.
-                DpInformationPanelTextVisibility = Visibility.Visible;
+                DpInformationPanelTextVisibility = System.Windows.Visibility.Visible;
             }
         }
         /// <summary>
@@ -492,13 +492,13 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             ((DpOaeContextMenu)this.measureButtons[measureButtonIndex].CustomContextMenu).UpdateSelectedL1Level(level);
             // When the panel is visible, it is updated with the changed value even if the change
             // belongs to a button other than the one being shown.
-            if (DpInformationPanelTextVisibility == Visibility.Visible)
+            if (DpInformationPanelTextVisibility == System.Windows.Visibility.Visible)
                 DpInformationPanelL1 = level;
         }
         private void SetButtonL2Level(int measureButtonIndex, int level)
         {
             ((DpOaeContextMenu)this.measureButtons[measureButtonIndex].CustomContextMenu).UpdateSelectedL2Level(level);
-            if (DpInformationPanelTextVisibility == Visibility.Visible)
+            if (DpInformationPanelTextVisibility == System.Windows.Visibility.Visible)
                 DpInformationPanelL2 = level;
         }
         private void SetButtonAbsoluteDpAmplitude(int measureButtonIndex, double absoluteDpAmplitude)
@@ -558,13 +558,13 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         private void SetButtonStartFrequency(int measureButtonIndex, double startFrequency)
         {
             ((DpOaeContextMenu)this.measureButtons[measureButtonIndex].CustomContextMenu).UpdateSelectedStartFrequency(startFrequency);
-            if (DpInformationPanelTextVisibility == Visibility.Visible)
+            if (DpInformationPanelTextVisibility == System.Windows.Visibility.Visible)
                 DpInformationPanelLowerFrequency = startFrequency;
         }
         private void SetButtonEndFrequency(int measureButtonIndex, double endFrequency)
         {
             ((DpOaeContextMenu)this.measureButtons[measureButtonIndex].CustomContextMenu).UpdateSelectedEndFrequency(endFrequency);
-            if (DpInformationPanelTextVisibility == Visibility.Visible)
+            if (DpInformationPanelTextVisibility == System.Windows.Visibility.Visible)
                 DpInformationPanelUpperFrequency = endFrequency;
         }
 
@@ -579,7 +579,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         private void SetButtonPointPerOctave(int measureButtonIndex, PointsPerOctave pointPerOctave)
         {
             ((DpOaeContextMenu)this.measureButtons[measureButtonIndex].CustomContextMenu).UpdateSelectedPointPerOctave(pointPerOctave);
-            if (DpInformationPanelTextVisibility == Visibility.Visible)
+            if (DpInformationPanelTextVisibility == System.Windows.Visibility.Visible)
                 DpInformationPanelPointsPerOctave = pointPerOctave;
         }
         private void SetButtonSweepDirection(int measureButtonIndex, SweepDirection sweepDirection)
@@ -591,7 +591,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         {
             ((DpOaeContextMenu)this.measureButtons[measureButtonIndex].CustomContextMenu).UpdateUseAdvancedFrequencySetting(useAdvancedFrequencySettings);
             // If the InformationPanelText is visible update the text
-            if (DpInformationPanelTextVisibility == Visibility.Visible)
+            if (DpInformationPanelTextVisibility == System.Windows.Visibility.Visible)
                 UpdateInformationPanel(measureButtonIndex);
         }
         #endregion UI state methods
@@ -741,13 +741,13 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             // Closing and Closed both run this check, because IsOpen can still be true during
             // Closing.
             if (HideInformationPanel())
-                DpInformationPanelTextVisibility = Visibility.Hidden;
+                DpInformationPanelTextVisibility = System.Windows.Visibility.Hidden;
         }
         private void button_ContextMenuClosed(object sender, RoutedEventArgs e)
         {
             DpOaeContextMenu contextMenu = (DpOaeContextMenu)sender;
             if (HideInformationPanel())
-                DpInformationPanelTextVisibility = Visibility.Hidden;
+                DpInformationPanelTextVisibility = System.Windows.Visibility.Hidden;
         }
 
         private void contextMenu_SweepDirectionChanged(object sender, SweepDirectionChangedEventArgs e)
@@ -920,7 +920,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             // Returns true, meaning the panel may be hidden, when the panel is already hidden or
             // when no context menu is open.
             bool informationPanelVisible = true;
-            if (DpInformationPanelTextVisibility == Visibility.Visible)
+            if (DpInformationPanelTextVisibility == System.Windows.Visibility.Visible)
             {
                 for (int i = 0; i < measureButtons.Count; i++)
                 {
@@ -1013,7 +1013,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                         measureButtons[curveIdForOngoingMeasurement].Progress = 0;
                     }
 
-                    DpInformationPanelTextVisibility = Visibility.Hidden;
+                    DpInformationPanelTextVisibility = System.Windows.Visibility.Hidden;
                     break;
                 case DeviceState.Measure:
                 case DeviceState.MeasurementPaused:
@@ -1044,7 +1044,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                         this.measureButtons[i].MainButtonEnabled = false;
                     }
 
-                    DpInformationPanelTextVisibility = Visibility.Hidden;
+                    DpInformationPanelTextVisibility = System.Windows.Visibility.Hidden;
                     break;
                 default:
                     break;

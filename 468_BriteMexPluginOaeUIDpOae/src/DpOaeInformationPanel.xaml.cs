@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         /// Starts Hidden, so the panel's text is not shown until a caller sets this to Visible.
         /// </summary>
         public static readonly DependencyProperty TextVisibilityProperty = DependencyProperty.Register(
-            "TextVisibility", typeof(Visibility), typeof(DpOaeInformationPanel), new UIPropertyMetadata(Visibility.Hidden));
+            "TextVisibility", typeof(Visibility), typeof(DpOaeInformationPanel), new UIPropertyMetadata(System.Windows.Visibility.Hidden));
 
         public DpOaeInformationPanel()
         {

@@ -86,10 +86,10 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                 if ((oldGridWidth > 900 || !resizing) && Grid1.ActualWidth <= 900)// set vertical layout 
                 {
                     //hide multi graph specific views
-                    meatalResponseFrequencyGraph.Visibility = Visibility.Collapsed;
-                    meatalResponseTimeGraph.Visibility = Visibility.Collapsed;
-                    ProbefitHeader.Visibility = Visibility.Collapsed;
-                    historicalDataPanel.Visibility = Visibility.Collapsed;
+                    meatalResponseFrequencyGraph.Visibility = System.Windows.Visibility.Collapsed;
+                    meatalResponseTimeGraph.Visibility = System.Windows.Visibility.Collapsed;
+                    ProbefitHeader.Visibility = System.Windows.Visibility.Collapsed;
+                    historicalDataPanel.Visibility = System.Windows.Visibility.Collapsed;
                     
                     Grid.SetColumn(dpSpectrumGraph, 0);
                     Grid.SetRow(dpSpectrumGraph, 5);
@@ -110,7 +110,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                 RestoreControlProperties(Grid1);
                 // Hidden rather than Collapsed keeps the panel's space in the grid when it is
                 // switched off.
-                HistoricalDataPanel.Visibility = (HistoricalDataPanelVisible) ? Visibility.Visible : Visibility.Hidden;
+                HistoricalDataPanel.Visibility = (HistoricalDataPanelVisible) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
 
                 oldGridWidth = Grid1.ActualWidth;
                 CompactView = false;
