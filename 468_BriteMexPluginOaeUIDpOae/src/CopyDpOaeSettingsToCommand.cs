@@ -35,7 +35,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                 dpOaeMeasurementOptions.DpOaeButtonCollection.SetButtonConfig(buttonConfig, this.copySettings.Item2[i]);
             }
             // Tracking runs even when Item2 is empty, and the command always reports success.
-            TrackingAnalyst.Instance.TrackFeature(string.Format("OaeCopySettings.{0}", OaeDataType.DpOae));
+            TrackingAnalyst.Instance.TrackFeature(string.Format("OaeCopySettings.{0}", OaeDataType.DPGram));
             return new CommandResponse(true);
         }
 

@@ -113,7 +113,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             // track the measurement 
             try
             {
-                TrackingAnalyst.Instance.TrackFeature(String.Format("OaeStartMeasurement.{0}", OaeDataType.DpGram));
+                TrackingAnalyst.Instance.TrackFeature(String.Format("OaeStartMeasurement.{0}", OaeDataType.DPGram));
                 TrackingAnalyst.Instance.TrackFeature(String.Format("OaeDPGramMeasurementPointsPerOctave.{0}", measurementSetup.UseAdvandedFrequencySelection ? "AdvandedFrequencySelection": measurementSetup.PointsPerOctave.ToString()));
             }
             catch { }
@@ -257,7 +257,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         public CommandResponse Execute()
         {
             // track this 
-            TrackingAnalyst.Instance.TrackFeature(String.Format("OaeStartMeasurementSequence.{0}", OaeDataType.DpGram));
+            TrackingAnalyst.Instance.TrackFeature(String.Format("OaeStartMeasurementSequence.{0}", OaeDataType.DPGram));
 
             // Scans only the first five buttons, so the collection must hold at least five. Only
             // the first button that is active in the sequence is started, with probe fit set; any

@@ -57,7 +57,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                 // Capable is recomputed each time device info is assigned. UpdateWithDeviceState
                 // reads it right after the assignment to decide whether the device is treated as
                 // Idle.
-                Capable = DeviceCapabilityHelper.CapabilitiesContainsFeatures(deviceInfo.DeviceCapability, DeviceCapability.DpOae);
+                Capable = DeviceCapabilityHelper.CapabilitiesContainsFeatures(deviceInfo.DeviceCapability, DeviceCapability.DP);
                 // Any serial number shorter than three characters switches the panel to demo mode.
                 // Setting DeviceInfo to null throws here, because both Capable and Demo read
                 // deviceInfo.

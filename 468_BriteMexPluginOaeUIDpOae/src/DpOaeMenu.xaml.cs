@@ -297,7 +297,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
 
 		private DeviceInfo DeviceInfo
 		{
-			set { this.capable = DeviceCapabilityHelper.CapabilitiesContainsFeatures(value.DeviceCapability, DeviceCapability.Dp); }
+			set { this.capable = DeviceCapabilityHelper.CapabilitiesContainsFeatures(value.DeviceCapability, DeviceCapability.DP); }
 		}
 
 		private bool[] ButtonActiveInSequence

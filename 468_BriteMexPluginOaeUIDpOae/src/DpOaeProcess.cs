@@ -122,7 +122,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 
 		public override OaeDataType DataType {
 			get {
-				return OaeDataType.DP;
+				return OaeDataType.DPGram;
 			}
 		}
 

@@ -130,11 +130,11 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         {
             switch (DualGraphView)
             {
-                case DualGraphView.LeftAndRight:
+                case DualGraphView.LeftRight:
                     ViewButton1.DataContext = toolbarEarViewButtonProperties.Find(a => a.Ear.Equals(Ear.Left));
                     ViewButton2.DataContext = toolbarEarViewButtonProperties.Find(a => a.Ear.Equals(Ear.Right));
                     break;
-                case DualGraphView.RightAndLeft:
+                case DualGraphView.RightLeft:
                     ViewButton1.DataContext = toolbarEarViewButtonProperties.Find(a => a.Ear.Equals(Ear.Right));
                     ViewButton2.DataContext = toolbarEarViewButtonProperties.Find(a => a.Ear.Equals(Ear.Left));
                     break;
