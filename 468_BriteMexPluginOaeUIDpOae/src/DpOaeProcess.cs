@@ -490,22 +490,22 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 
 		/// <summary>
 		/// Frequency of the chosen distortion product from F2 and the F2/F1 ratio; unknown types
-		/// fall back to 2f1-f2.
+		/// fall back to 2f1-f2. Each case is named by the frequency it returns (461's DpType names).
 		/// </summary>
 		private double dpFrequency(double f2, double f2F1Ration, DpType presentedDp) {
 			double f1 = f2 / f2F1Ration;
 			switch (presentedDp) {
-				case DpType.CombinationTone_1f1Mf2:
+				case DpType.Frequency_2F1_F2:
 					return 2.0 * f1 - f2;
-				case DpType.DistortionTone_2f1Mf2:
+				case DpType.Frequency_2F2_F1:
 					return 2.0 * f2 - f1;
-				case DpType.DistortionTone_3f1M2f2:
+				case DpType.Frequency_3F1_2F2:
 					return 3.0 * f1 - 2.0 * f2;
-				case DpType.DistortionTone_3f2M2f1:
+				case DpType.Frequency_3F2_2F1:
 					return 3.0 * f2 - 2.0 * f1;
-				case DpType.DistortionTone_4f1M3f2:
+				case DpType.Frequency_4F1_3F2:
 					return 4.0 * f1 - 3.0 * f2;
-				case DpType.DistortionTone_4f2M3f1:
+				case DpType.Frequency_4F2_3F1:
 					return 4.0 * f2 - 3.0 * f1;
 				default:
 					return 2.0 * f1 - f2;
@@ -693,7 +693,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 		protected override Point[] GetNormArea(Ear ear, Dictionary<int, DpCurve> dpGrams, double L1 = double.NaN, double L2 = double.NaN) {
 			// Normative data is only drawn when 2f1-f2 is presented; for other DP types no area is
 			// returned.
-			if (PresentedDPs != DpType.CombinationTone_1f1Mf2) { return null; }
+			if (PresentedDPs != DpType.Frequency_2F1_F2) { return null; }
 			var curveVisibilityArray = ear == Ear.Left ? CurveVisibilityLeft : CurveVisibilityRight;
 			Point[] f2BasedArea = NormativeHelper.GetNormArea(ear, dpGrams, curveVisibilityArray, NormData, L1, L2);
 			// NormativeHelper returns the area on an F2 axis, so its X values are moved to the
