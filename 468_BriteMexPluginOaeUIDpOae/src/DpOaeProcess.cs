@@ -472,7 +472,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 					minDpValue = l1L2Enabled ? Math.Min(dpFreq500, minXPosition) : dpFreq500;
 					maxDpValue = l1L2Enabled ? Math.Max(dpFreq1k, maxF2Position) : dpFreq1k;
 					break;
-				case DpPlotPosition.GeometricMean:
+				case DpPlotPosition.GM:
 					// Geometric mean of the F1 and F2 limits; ratio 1.2 gives sqrt(416.7 * 500) =
 					// 456.4 Hz at the low end.
 					minDpValue = l1L2Enabled ? minXPosition : Math.Sqrt(minXPosition * minF2Position);
@@ -723,7 +723,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 					return f2;
 				case DpPlotPosition.DP:
 					return 2.0 * f1 - f2;
-				case DpPlotPosition.GeometricMean:
+				case DpPlotPosition.GM:
 					return Math.Sqrt(f1 * f2);
 				default:
 					return f2;
