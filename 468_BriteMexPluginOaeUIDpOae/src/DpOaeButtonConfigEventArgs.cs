@@ -28,7 +28,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         {
             this.StartFrequency = startFrequency;
             this.EndFrequency = endFrequency;
-            this.PointsPerOctave = pointsPerOctave;
+            this.PointPerOctave = pointsPerOctave;
             this.Validated = validated;
         }
 
@@ -36,7 +36,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
 
         public double EndFrequency { get; private set; }
 
-        public PointsPerOctave PointsPerOctave { get; private set; }
+        public PointsPerOctave PointPerOctave { get; private set; }
 
         public bool Validated { get; private set; }
     }

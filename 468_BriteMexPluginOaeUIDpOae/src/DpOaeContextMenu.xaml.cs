@@ -8,6 +8,7 @@ using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Diagnostics;
 using System.Windows.Markup;
 using System.Windows.Media;
+using BriteMex.Plugin.Oae.Common.OaeConfiguration.ConfigItems;
 
 namespace BriteMex.Plugin.Oae.UI.DpOae
 {
