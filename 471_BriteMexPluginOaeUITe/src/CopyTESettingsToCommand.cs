@@ -11,7 +11,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
     /// Copies the settings of one source button to a list of target buttons. Item1 is the source
     /// index and Item2 holds the target indices.
     /// </summary>
-    class CopyTESettingsToCommand : Suite.Plugin.Oae.UI.UiCommon.ICommand
+    class CopyTESettingsToCommand : BriteMex.Plugin.Oae.UI.ICommand
     {
         private readonly TeMeasurementOptions teMeasurementOptions;
         private readonly Tuple<int, int[]> copySettings;
@@ -26,7 +26,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
         #endregion
         #region Public methods
 
-        public Suite.Plugin.Oae.UI.UiCommon.CommandResponse Execute()
+        public BriteMex.Plugin.Oae.UI.UiCommon.CommandResponse Execute()
         {
             // Change the settings in the intermediate copies of settings
 
@@ -42,7 +42,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
             }
 
             TrackingAnalyst.Instance.TrackFeature(string.Format("OaeCopySettings.{0}", OaeDataType.Te));
-            return new Suite.Plugin.Oae.UI.UiCommon.CommandResponse(true);
+            return new BriteMex.Plugin.Oae.UI.UiCommon.CommandResponse(true);
         }
         #endregion
 

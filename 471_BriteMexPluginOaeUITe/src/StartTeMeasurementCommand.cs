@@ -12,7 +12,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
     /// Starts one TE measurement for the button identified by measureCurveId, using that button's
     /// settings plus the general OAE measurement options.
     /// </summary>
-    class StartTeMeasurementCommand : Suite.Plugin.Oae.UI.UiCommon.ICommand
+    class StartTeMeasurementCommand : BriteMex.Plugin.Oae.UI.ICommand
     {
         private readonly Logic.BusinessLogic.IBusinessLogic logic;
         private readonly ITeSeProcessProperties processProperties;
@@ -36,7 +36,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
         #endregion
 
         #region Public methods
-        public Suite.Plugin.Oae.UI.UiCommon.CommandResponse Execute()
+        public BriteMex.Plugin.Oae.UI.UiCommon.CommandResponse Execute()
         {
             // The ear and curve are fixed for the ongoing measurement before anything else, so
             // later changes to the selected ear do not affect which record is opened or measured.
@@ -60,7 +60,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
                 {
                     // The response is still true when the user declines, so the caller sees the
                     // command as handled and no measurement is started.
-                    return new Suite.Plugin.Oae.UI.UiCommon.CommandResponse(true);
+                    return new BriteMex.Plugin.Oae.UI.UiCommon.CommandResponse(true);
                 }
             }
 
@@ -80,7 +80,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
                 TrackingAnalyst.Instance.TrackFeature(string.Format("OaeStartMeasurement.{0}", OaeDataType.Te));
             }
             catch { }
-            return new Suite.Plugin.Oae.UI.UiCommon.CommandResponse(true);
+            return new BriteMex.Plugin.Oae.UI.UiCommon.CommandResponse(true);
         }
         #endregion
 

@@ -11,7 +11,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
     /// Starts a measurement sequence by running the first of the five buttons that is marked active
     /// in the sequence.
     /// </summary>
-    class StartTeSeSequenceMeasurementCommand : Suite.Plugin.Oae.UI.UiCommon.ICommand
+    class StartTeSeSequenceMeasurementCommand : BriteMex.Plugin.Oae.UI.ICommand
     {
         private readonly Logic.BusinessLogic.IBusinessLogic logic;
         private readonly ITeSeProcessProperties processProperties;
@@ -30,7 +30,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
 
         #region Public methods
 
-        public Suite.Plugin.Oae.UI.UiCommon.CommandResponse Execute()
+        public BriteMex.Plugin.Oae.UI.UiCommon.CommandResponse Execute()
         {
             TrackingAnalyst.Instance.TrackFeature(string.Format("OaeStartMeasurementSequence.{0}", OaeDataType.Te));
             int idx;
@@ -48,7 +48,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
                     break;
                 }
             }
-            return new Suite.Plugin.Oae.UI.UiCommon.CommandResponse(true);
+            return new BriteMex.Plugin.Oae.UI.UiCommon.CommandResponse(true);
         }
         #endregion
     }

@@ -63,6 +63,23 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
     }
 
     /// <summary>
+    /// A whole-number setting of a measure button (the TE stimulus level) and whether it is used.
+    /// </summary>
+    public class CustomIntValueChangedEventArgs : ButtonConfigChangedEventArgs
+    {
+        public CustomIntValueChangedEventArgs(int measureButtonIndex, int customValue, bool enable)
+            : base(measureButtonIndex)
+        {
+            this.CustomValue = customValue;
+            this.Enable = enable;
+        }
+
+        public int CustomValue { get; private set; }
+
+        public bool Enable { get; private set; }
+    }
+
+    /// <summary>
     /// A measure button's sweep direction was changed.
     /// </summary>
     public class SweepDirectionChangedEventArgs : ButtonConfigChangedEventArgs
