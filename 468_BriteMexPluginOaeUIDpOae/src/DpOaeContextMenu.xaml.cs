@@ -3,10 +3,12 @@ using System.Windows;
 using System.Windows.Controls;
 using BriteMex.Plugin.Oae.UI.UiCommon;
 using BriteMex.Plugin.Oae.Common.Types;
+using SweepDirection = BriteMex.Plugin.Oae.Common.Types.SweepDirection;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Diagnostics;
 using System.Windows.Markup;
 using System.Windows.Media;
+using BriteMex.Plugin.Oae.Common.OaeConfiguration.ConfigItems;
 
 namespace BriteMex.Plugin.Oae.UI.DpOae
 {

@@ -8,7 +8,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
-using BriteMex.Plugin.Oae.Common.Configuration;
+
 using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Plugin.Oae.UI.UiCommon;
 using BriteMex.MeasureControl;
@@ -143,16 +143,16 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                     if (this.GraphCoordinatesFrequency != null)
                     {
                         this.GraphCoordinatesFrequency.Text = string.Format("{0:0} Hz", freqency);
-                        this.GraphCoordinatesFrequency.Visibility = Visibility.Visible;
+                        this.GraphCoordinatesFrequency.Visibility = System.Windows.Visibility.Visible;
                     }
                     if (this.GraphCoordinatesLevel != null)
                     {
                         this.GraphCoordinatesLevel.Text = string.Format("{0:0} dB", level);
-                        this.GraphCoordinatesLevel.Visibility = Visibility.Visible;
+                        this.GraphCoordinatesLevel.Visibility = System.Windows.Visibility.Visible;
                     }
                     if (this.GraphCoordinatesLevel != null)
                     {
-                        this.GraphCoordinates.Visibility = Visibility.Visible;
+                        this.GraphCoordinates.Visibility = System.Windows.Visibility.Visible;
                     }
                     this.Cursor = Cursors.Cross;
                 }
@@ -161,16 +161,16 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                     if (this.GraphCoordinatesFrequency != null)
                     {
                         this.GraphCoordinatesFrequency.Text = string.Empty;
-                        this.GraphCoordinatesFrequency.Visibility = Visibility.Hidden;
+                        this.GraphCoordinatesFrequency.Visibility = System.Windows.Visibility.Hidden;
                     }
                     if(this.GraphCoordinatesLevel != null)
                     {
                         this.GraphCoordinatesLevel.Text = string.Empty;
-                        this.GraphCoordinatesLevel.Visibility = Visibility.Hidden;
+                        this.GraphCoordinatesLevel.Visibility = System.Windows.Visibility.Hidden;
                     }
                     if (this.GraphCoordinatesLevel != null)
                     {
-                        this.GraphCoordinates.Visibility = Visibility.Hidden;
+                        this.GraphCoordinates.Visibility = System.Windows.Visibility.Hidden;
                     }
                     this.Cursor = defaultCursor;
                 }
@@ -184,15 +184,15 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
             this.Cursor = defaultCursor;
             if (this.GraphCoordinatesFrequency != null)
             {
-                this.GraphCoordinatesFrequency.Visibility = Visibility.Hidden;
+                this.GraphCoordinatesFrequency.Visibility = System.Windows.Visibility.Hidden;
             }
             if (this.GraphCoordinatesLevel != null)
             {
-                this.GraphCoordinatesLevel.Visibility = Visibility.Hidden;
+                this.GraphCoordinatesLevel.Visibility = System.Windows.Visibility.Hidden;
             }
             if (this.GraphCoordinates != null)
             {
-                this.GraphCoordinates.Visibility = Visibility.Hidden;
+                this.GraphCoordinates.Visibility = System.Windows.Visibility.Hidden;
             }
             Dirty = true;
             // Redraws only volatile layers, which is enough to remove the readout without
@@ -237,7 +237,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         /// Initialize() must run first. It builds axisShape and the series objects, and the code
         /// below wires those same objects into shapes.
         /// </summary>
-        protected virtual void InitializeGraph(WpfGraph graph, Ear ear)
+        protected virtual void InitializeGraph(WpfGraph.WpfGraph graph, Ear ear)
         {
             this.Initialize();
             graph.Transformers.Add(this.PrimTransformer);
@@ -1195,7 +1195,7 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         /// Subclasses must supply the graph. Refresh, PrepareForPrinting and InitializeGraph all
         /// use it.
         /// </summary>
-        protected virtual WpfGraph Graph
+        protected virtual WpfGraph.WpfGraph Graph
         {
             get { return null; }
         }

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Plugin.Oae.Common.Types;
-using BriteMex.Plugin.Oae.TierInterfaces;
+
 using BriteMex.Plugin.Oae.UI.UiCommon;
 using BriteMex.Utility;
 using BriteMex.WpfGraph;
@@ -30,6 +30,20 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         }
 
         public TeSeViewBase() {
+        }
+
+        /// <summary>
+        /// The monaural view of one ear; the TE and SE views override it (as DpViewBase's). The base has none.
+        /// </summary>
+        protected virtual TView this[Ear ear] {
+            get { return default(TView); }
+        }
+
+        /// <summary>
+        /// The two-column grid holding the ear views; the TE and SE views override it. The base has none.
+        /// </summary>
+        protected virtual Grid BinauralGrid {
+            get { return null; }
         }
 
         /// <summary>
@@ -178,20 +192,20 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                 return;
             }
 
-            this[selectedEar].Visibility = Visibility.Visible;
+            this[selectedEar].Visibility = System.Windows.Visibility.Visible;
             this[EarHelper.GetOppositeEar(selectedEar)].Visibility = viewMode == ViewMode.Monaural
-                                                               ? Visibility.Collapsed
-                                                               : Visibility.Visible;
+                                                               ? System.Windows.Visibility.Collapsed
+                                                               : System.Windows.Visibility.Visible;
 
             // Update the border stroke to indicate which ear is currently selected.
             this[selectedEar].UpdateBorderStroke(GraphCommon.Instance.FrameBrush[selectedEar]);
             this[EarHelper.GetOppositeEar(selectedEar)].UpdateBorderStroke(Brushes.LightGray);
 
             // Column placement depends only on DualGraphView, not on which ear is selected.
-            // Stacked puts the left ear in column 0 and the right ear in column 1; any other value
+            // LeftRight puts the left ear in column 0 and the right ear in column 1; any other value
             // swaps them. BinauralGrid must have at least two column definitions.
-            var selectedColumnIndex = dualGraphView == DualGraphView.Stacked ? 0 : 1;
-            var oppositeColumnIndex = dualGraphView == DualGraphView.Stacked ? 1 : 0;
+            var selectedColumnIndex = dualGraphView == DualGraphView.LeftRight ? 0 : 1;
+            var oppositeColumnIndex = dualGraphView == DualGraphView.LeftRight ? 1 : 0;
             Grid.SetColumn(this[Ear.Left], selectedColumnIndex);
             Grid.SetColumn(this[Ear.Right], oppositeColumnIndex);
 
