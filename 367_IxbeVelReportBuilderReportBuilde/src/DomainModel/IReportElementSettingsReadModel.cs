@@ -1,0 +1,11 @@
+using Jalvetro.Framework.DI.Interface.Register;
+using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
+
+namespace IxbeVel.ReportBuilder.ReportBuilder.DomainModel
+{
+    public interface IReportElementSettingsReadModel
+    {
+        ReportElementSettingsVO GetReportElementSettings(ReportElementId elementId);
+        bool TryGetReportElementSettings(ReportElementId elementId, out ReportElementSettingsVO reportElementSettings);
+    }
+}

@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows;
+using IxbeVel.ReportBuilder.ReportBuilder.DomainModel;
+using IxbeVel.ReportBuilder.ReportBuilder.ViewModel;
+
+namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.FlowAreaElement
+{
+    public interface IOverflowPageVM : INumberedPage
+    {
+        double PageHeight { get; }
+        double PageWidth { get; }
+        Thickness DefaultFlowElementMargin { get; }
+        double FlowAreaHeight { get; }
+        double FlowAreaWidth { get; }
+        void SetElements(IEnumerable<IContainerElementViewModel> elements);
+        void SwitchToDesignMode();
+        void SwitchToPrintMode();
+        IEnumerable<ReportElementId> Elements { get; }
+        ReadOnlyObservableCollection<IContainerElementViewModel> FlowElements { get; }
+        double GetAvailablePageHeight();
+    }
+}

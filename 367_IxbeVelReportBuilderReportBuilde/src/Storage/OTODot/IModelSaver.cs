@@ -1,0 +1,10 @@
+using IxbeVel.ReportBuilder.ReportBuilder.DomainModel;
+
+namespace IxbeVel.ReportBuilder.ReportBuilder.Storage.OTODot
+{
+    public interface IModelSaver
+    {
+        Document Save(IReportDocumentModel model, string reportTitle, string reportDescription);
+        Element SaveElement(IReportElementModel element, IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementSettingsVO settings);
+    }
+}

@@ -1,0 +1,10 @@
+using Jalvetro.Framework.DialogService.Interface;
+
+namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
+{
+    public interface ICustomElementSaveDialogVM : IDialogViewModel
+    {
+        JalvetroMessageBoxResult DialogResult { get; }
+        string ElementName { get; }
+    }
+}

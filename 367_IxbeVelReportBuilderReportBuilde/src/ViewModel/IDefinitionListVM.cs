@@ -1,0 +1,9 @@
+using System.Collections.ObjectModel;
+
+namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
+{
+    public interface IDefinitionListVM
+    {
+        ReadOnlyObservableCollection<ReportElementDefinitionViewModel> AllDefinitions { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows.Input;
+using Jalvetro.Framework.DI.Interface.Register;
+
+namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
+{
+    public interface IGroupingHandler
+    {
+        ICommand GroupCommand { get; }
+        ICommand UngroupCommand { get; }
+    }
+}

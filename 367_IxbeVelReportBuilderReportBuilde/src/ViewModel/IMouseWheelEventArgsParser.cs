@@ -1,0 +1,10 @@
+using System.Windows.Input;
+using Jalvetro.Framework.DI.Interface.Register;
+
+namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
+{
+    public interface IMouseWheelEventArgsParser
+    {
+        IMouseWheelEventResult ParseWheelEvent(MouseWheelEventArgs eventArgs);
+    }
+}

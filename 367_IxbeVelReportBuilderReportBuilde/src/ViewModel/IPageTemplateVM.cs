@@ -1,0 +1,15 @@
+using System.Collections.ObjectModel;
+using IxbeVel.ReportBuilder.ReportBuilder.DomainModel;
+using IxbeVel.ReportBuilder.ReportBuilder.Interface;
+
+namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
+{
+    public interface IPageTemplateVM
+    {
+        ReportPageId PageId { get; }
+        void Initialize(IReportPageTemplateModel model, ReportDocumentModelId reportDocumentModelId);
+        ReadOnlyObservableCollection<IContainerElementViewModel> PageElements { get; }
+        double PageHeight { get; }
+        double PageWidth { get; }
+    }
+}
