@@ -11,7 +11,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {
-    public interface IContainerElementViewModel : IContainerElement
+    public interface IContainerElementViewModel : IDependency, IContainerElement
     {
         void Initialize(IReportElement reportElement, IReportElementModel elementModel);
         void Resize(TransactionId transactionId, double x, double y, double width, double height, HorizontalResize hResize, VerticalResize vResize);

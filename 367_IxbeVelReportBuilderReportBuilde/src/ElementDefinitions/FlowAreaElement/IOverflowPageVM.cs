@@ -1,3 +1,4 @@
+using Jalvetro.Framework.DI.Interface.Register;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -6,7 +7,7 @@ using IxbeVel.ReportBuilder.ReportBuilder.ViewModel;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.FlowAreaElement
 {
-    public interface IOverflowPageVM : INumberedPage
+    public interface IOverflowPageVM : IDependency, INumberedPage
     {
         double PageHeight { get; }
         double PageWidth { get; }

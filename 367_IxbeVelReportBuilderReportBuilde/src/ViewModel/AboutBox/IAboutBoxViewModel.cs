@@ -7,7 +7,7 @@ using Jalvetro.Framework.DialogService.Interface;
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel.AboutBox
 {
     [ContractClass(typeof(IAboutBoxViewModelContract))]
-    public interface IAboutBoxViewModel : IDialogViewModel
+    public interface IAboutBoxViewModel : IDialogViewModel, IDependency
     {
 
     }
