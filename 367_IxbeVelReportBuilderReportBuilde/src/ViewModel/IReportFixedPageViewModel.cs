@@ -4,7 +4,7 @@ using IxbeVel.ReportBuilder.ReportBuilder.DomainModel;
 using IxbeVel.ReportBuilder.ReportBuilder.Interface;
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {
-  internal interface IReportFixedPageViewModel : IDependency, INumberedPage
+  public interface IReportFixedPageViewModel : IDependency, INumberedPage
   {
     ReadOnlyObservableCollection<IContainerElementViewModel> PageElements { get; }
 

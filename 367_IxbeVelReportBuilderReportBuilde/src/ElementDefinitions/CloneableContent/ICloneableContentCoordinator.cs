@@ -8,7 +8,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.CloneableConten
 {
     public interface ICloneableContentCoordinator
     {
-        ReadOnlyObservableCollection<IOverflowPageVM> TailOverflowPages { get; set; }
+        ReadOnlyObservableCollection<IOverflowPageVM> TailOverflowPages { get; }
         bool IsTailElement(IReportElement content);
         void RegisterCloneableContainer(IContainerElementViewModel content);
         void UnRegisterCloneableContainer(IContainerElementViewModel content);

@@ -17,7 +17,6 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.FlowAreaElement
         void SetElements(IEnumerable<IContainerElementViewModel> elements);
         void SwitchToDesignMode();
         void SwitchToPrintMode();
-        IEnumerable<ReportElementId> Elements { get; }
         ReadOnlyObservableCollection<IContainerElementViewModel> FlowElements { get; }
         double GetAvailablePageHeight();
     }

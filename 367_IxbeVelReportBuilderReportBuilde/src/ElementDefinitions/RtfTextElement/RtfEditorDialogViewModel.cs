@@ -20,7 +20,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
     /// Contract for the rich-text editor dialog. A caller sets the text, the file path and the
     /// status sink, then listens for TextUpdated to store the result.
     /// </summary>
-    interface IRtfEditorDialogViewModel : IDialogViewModel, IRtfDocumentViewModel, IDependency
+    public interface IRtfEditorDialogViewModel : IDialogViewModel, IRtfDocumentViewModel, IDependency
     {
         /// <summary>
         /// Initializes the dialog with the rtf text.
