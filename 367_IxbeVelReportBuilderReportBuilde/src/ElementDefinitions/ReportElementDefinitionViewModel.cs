@@ -1,10 +1,11 @@
+using IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions;
 using NorsaVel.WpfMvvm;
 using IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.ContextMenu;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element.ContextMenu;
 using System.Collections.Generic;
 
-namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions
+namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {
   /// <summary>
   /// Wraps an element definition together with a preview element, and uses the preview to show its

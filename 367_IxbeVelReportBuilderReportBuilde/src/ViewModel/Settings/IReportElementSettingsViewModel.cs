@@ -9,7 +9,6 @@ using NorsaVel.WpfMvvm;
 using IxbeVel.ReportBuilder.ReportBuilder.DomainModel;
 using IxbeVel.ReportBuilder.ReportBuilder.DomainModel.Messages;
 using IxbeVel.ReportBuilder.ReportBuilder.Interface;
-using IxbeVel.ReportBuilder.ReportBuilder.Messages;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
