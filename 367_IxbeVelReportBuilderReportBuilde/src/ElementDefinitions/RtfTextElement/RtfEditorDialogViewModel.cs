@@ -46,8 +46,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
     /// The Lang texts below are the warnings CommitRtfText picks from, matched to the type of
     /// exception a TextUpdated handler throws.
     /// </summary>
-    [Register.RegisterResource("ElementDefinitions/RtfTextElement/Resources.xaml")]
-    [Register.RegisterType(typeof(IRtfEditorDialogViewModel))]
+    [RegisterResource("ElementDefinitions/RtfTextElement/Resources.xaml")]
+    [RegisterType(typeof(IRtfEditorDialogViewModel))]
     [GenerateLangText("DialogTitle", "Text editor")]
     [GenerateLangText("InvalidFilepathTitle", "Invalid filename for storing text.")]
     [GenerateLangText("InvalidFilepathMessage","The path to the file is empty or contains illegal characters.\r\nCurrent filepath: {0}")]

@@ -19,8 +19,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
     /// Registered under both interfaces, so one instance supplies both the element definitions and
     /// the settings editors.
     /// </summary>
-    [Register.RegisterType(typeof(IReportElementDefinitionProvider))]
-    [Register.RegisterType(typeof(IReportElementSettingsProvider))]
+    [RegisterType(typeof(IReportElementDefinitionProvider))]
+    [RegisterType(typeof(IReportElementSettingsProvider))]
     [GenerateLangText("Name", "Writable Text Element")]
     [GenerateLangText("RtfTextElementTag_Basic", "Basic")]
     [GenerateLangText("ShowTail_Display", "Show Tail Element")]

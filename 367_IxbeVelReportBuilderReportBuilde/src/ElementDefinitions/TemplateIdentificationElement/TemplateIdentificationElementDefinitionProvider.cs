@@ -14,8 +14,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.TemplateIdentif
     /// Publishes the template-title element to the designer: its type key, settings version,
     /// default settings and a factory for its view model.
     /// </summary>
-    [Register.RegisterType(typeof(IReportElementDefinitionProvider))]
-    [Register.RegisterType(typeof(IReportElementSettingsProvider))]
+    [RegisterType(typeof(IReportElementDefinitionProvider))]
+    [RegisterType(typeof(IReportElementSettingsProvider))]
     [GenerateLangText("TemplateIdentificationElementTag_Basic", "Basic")]
     [GenerateLangText("ShapeName", "Template Title")]
     public class TemplateIdentificationElementDefinitionProvider : IReportElementDefinitionProvider, IReportElementSettingsProvider

@@ -19,8 +19,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.TemplateIdentif
     /// View model for the template-title element: it shows the report title when one is set and
     /// otherwise stays in design mode.
     /// </summary>
-    [Register.RegisterResource("ElementDefinitions/TemplateIdentificationElement/Resources.xaml")]
-    [Register.RegisterType(typeof(ITemplateIdentificationElementViewModel))]
+    [RegisterResource("ElementDefinitions/TemplateIdentificationElement/Resources.xaml")]
+    [RegisterType(typeof(ITemplateIdentificationElementViewModel))]
     [GenerateLangText("Name", "Template Title")]
     [GenerateLangText("NoDataCaption", "No Data")]
     public class TemplateIdentificationElementViewModel : ViewModelBase, ITemplateIdentificationElementViewModel

@@ -14,8 +14,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.TextElement
     /// View model for a text or box element; the "TYPE" setting picks which, and the text can be
     /// edited in place and then committed or cancelled.
     /// </summary>
-    [Register.RegisterResource("ElementDefinitions/TextElement/Resources.xaml")]
-    [Register.RegisterType(typeof(ITextElementViewModel))] 
+    [RegisterResource("ElementDefinitions/TextElement/Resources.xaml")]
+    [RegisterType(typeof(ITextElementViewModel))] 
     [GenerateLangText("Name_Text", "Text Box")]
     [GenerateLangText("Name_Box", "Box")]
     public class TextElementViewModel : ViewModelBase, ITextElementViewModel

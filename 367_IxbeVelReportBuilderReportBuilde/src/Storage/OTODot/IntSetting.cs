@@ -1,0 +1,35 @@
+namespace IxbeVel.ReportBuilder.ReportBuilder.Storage.OTODot {
+    using System.Xml.Serialization;
+
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-jaldera-com:otoreport")]
+    public class IntSetting
+    {
+        
+        private string propertyField;
+        
+        private int valueField;
+        
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public string Property {
+            get {
+                return this.propertyField;
+            }
+            set {
+                this.propertyField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlTextAttribute()]
+        public int Value {
+            get {
+                return this.valueField;
+            }
+            set {
+                this.valueField = value;
+            }
+        }
+    }
+}
