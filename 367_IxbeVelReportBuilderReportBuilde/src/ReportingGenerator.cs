@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.IO;
 using System;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
-using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.MainElement;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder

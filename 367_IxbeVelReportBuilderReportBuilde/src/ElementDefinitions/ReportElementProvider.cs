@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using IxbeVel.ReportBuilder.ReportBuilder.Report;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;

@@ -3,7 +3,6 @@ using System.Linq;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
 using Jalvetro.Framework.DI.Interface.Register;
-using IxbeVel.ReportBuilder.ReportBuilder.Report;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions
 {

@@ -15,7 +15,6 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using Jalvetro.Tools.CustomTool.Interface;
-using Jalvetro.Tools.CustomTool.Interface.Ignore;
 using IxbeVel.ReportBuilder.ReportBuilder.Messages.CustomElement;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.Storage

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Input;
-using Jalvetro.Framework.DI.Interface.CodeContract;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.WpfMvvm;
 using IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.FlowAreaElement;

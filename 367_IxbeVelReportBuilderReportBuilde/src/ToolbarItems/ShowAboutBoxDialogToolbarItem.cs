@@ -10,7 +10,6 @@ using NorsaVel.WpfMvvm;
 using IxbeVel.ReportBuilder.ReportBuilder.Interface;
 using IxbeVel.ReportBuilder.ReportBuilder.ViewModel.AboutBox;
 using Jalvetro.Tools.CustomTool.Interface;
-using Jalvetro.Tools.CustomTool.Interface.Ignore;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ToolbarItems
 {

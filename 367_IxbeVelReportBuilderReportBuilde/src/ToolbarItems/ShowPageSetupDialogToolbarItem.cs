@@ -11,7 +11,6 @@ using IxbeVel.ReportBuilder.ReportBuilder.Interface;
 using IxbeVel.ReportBuilder.ReportBuilder.ViewModel.PageSetup;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using Jalvetro.Tools.CustomTool.Interface;
-using Jalvetro.Tools.CustomTool.Interface.Ignore;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using IxbeVel.ReportBuilder.ReportBuilder.Messages;
 

@@ -7,7 +7,6 @@ using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.ReportBuilder.ReportBuilder.Interface;
 using IxbeVel.ReportBuilder.ReportBuilder.ViewModel;
 using Jalvetro.Tools.CustomTool.Interface;
-using Jalvetro.Tools.CustomTool.Interface.Ignore;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ToolbarItems
 {

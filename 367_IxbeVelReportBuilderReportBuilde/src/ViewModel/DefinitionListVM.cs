@@ -18,7 +18,6 @@ using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using ValdaVan.Modules.Common.Tracking.Interface;
-using ValdaVan.Modules.Common.Tracking.Interface.VO;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {

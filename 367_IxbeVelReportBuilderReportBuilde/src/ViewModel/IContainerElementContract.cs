@@ -1,7 +1,6 @@
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.WpfMvvm;
 using IxbeVel.ReportBuilder.ReportBuilder.DomainModel;
-using IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.Base;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {

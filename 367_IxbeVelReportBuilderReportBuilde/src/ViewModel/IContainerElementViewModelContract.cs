@@ -3,10 +3,8 @@ using NorsaVel.WpfMvvm;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.ReportBuilder.ReportBuilder.Controls.Resizing;
 using IxbeVel.ReportBuilder.ReportBuilder.DomainModel;
-using IxbeVel.ReportBuilder.ReportBuilder.Properties;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
-using ValdaVan.Modules.Common.EventProcessing.Interface.Commands;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel

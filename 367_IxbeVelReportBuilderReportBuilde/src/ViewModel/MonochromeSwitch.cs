@@ -3,7 +3,6 @@ using Jalvetro.Framework.ClientShell.Interface.Ribbon;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.ReportBuilder.ReportBuilder.Messages;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
-using IxbeVel.ReportBuilder.ReportBuilder.Properties;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {

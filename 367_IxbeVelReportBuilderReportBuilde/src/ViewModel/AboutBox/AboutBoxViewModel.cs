@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Resources;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using Jalvetro.Framework.DI.Interface.CodeContract;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DialogService.Interface;
 using NorsaVel.WpfMvvm;

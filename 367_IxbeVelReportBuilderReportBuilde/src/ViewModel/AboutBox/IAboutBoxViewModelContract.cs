@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Jalvetro.Framework.DI.Interface.CodeContract;
+using System.Diagnostics.Contracts;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DialogService.Interface;
 
