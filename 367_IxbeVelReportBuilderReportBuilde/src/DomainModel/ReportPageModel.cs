@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using ReportBuilder.Lib.DomainModel;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.DomainModel
 {

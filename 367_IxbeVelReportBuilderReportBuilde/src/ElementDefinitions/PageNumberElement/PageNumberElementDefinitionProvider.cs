@@ -52,9 +52,9 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.PageNumberEleme
 
         private readonly ITextFormatSettings _textFormatSettings;
         private readonly IBoxFormatSettings _boxFormatSettings;
-        private readonly Framework.DI.Interface.IObjectFactory<IPageNumberElementVM> _elementFactory;
+        private readonly Jalvetro.Framework.DI.Interface.IObjectFactory<IPageNumberElementVM> _elementFactory;
 
-        public PageNumberElementDefinitionProvider(ITextFormatSettings textFormatSettings, IBoxFormatSettings boxFormatSettings, Framework.DI.Interface.IObjectFactory<IPageNumberElementVM> elementFactory)
+        public PageNumberElementDefinitionProvider(ITextFormatSettings textFormatSettings, IBoxFormatSettings boxFormatSettings, Jalvetro.Framework.DI.Interface.IObjectFactory<IPageNumberElementVM> elementFactory)
         {
             _textFormatSettings = textFormatSettings;
             _boxFormatSettings = boxFormatSettings;
