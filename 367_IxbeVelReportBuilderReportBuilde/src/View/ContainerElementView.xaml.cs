@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.FlowAreaElement;
 using IxbeVel.ReportBuilder.ReportBuilder.ViewModel;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.MultiPage;
-using Microsoft.Expression.Interactions.Animation;
 using IContainerElement = IxbeVel.ReportBuilder.ReportBuilder.ViewModel.IContainerElement;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.View
