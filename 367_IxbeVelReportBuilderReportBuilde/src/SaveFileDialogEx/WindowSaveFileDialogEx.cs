@@ -6,6 +6,7 @@ using System.Windows;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.ReportBuilder.ReportBuilder.DomainModel.Messages;
 using IxbeVel.ReportBuilder.ReportBuilder.Interface;
+using IxbeVel.ReportBuilder.ReportBuilder.SaveFileDialogEx.CustomFileDialog;
 using IxbeVel.ReportBuilder.ReportBuilder.ViewModel;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 
