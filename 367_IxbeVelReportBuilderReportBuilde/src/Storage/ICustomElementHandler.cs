@@ -9,7 +9,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Storage
 {
     public interface ICustomElementHandler
     {
-        bool TryLoadElement(string e, TransactionId transactionId, ReportPageId pageId, double x, double y, bool addToFlow);
+        bool TryLoadElement(string e, TransactionId transactionId, ReportPageId pageId, double x, double y, bool addToFlow = false);
         bool SaveElement(IEnumerable<ReportElementId> elements);
         Element TryGetElement(string elementId);
         ReportElementSettingsVO MigrateSubElementSettings(Element e);

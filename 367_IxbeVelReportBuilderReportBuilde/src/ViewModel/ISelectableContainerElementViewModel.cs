@@ -5,6 +5,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
     /// </summary>
     public interface ISelectableContainerElementViewModel : IContainerElementViewModel
     {
+        bool IsSelected { get; }
         void Select();
         void Deselect();
     }

@@ -29,6 +29,11 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
         void SetRtfText(string rtfText);
 
         /// <summary>
+        /// Raised with the edited rtf text when the user applies it.
+        /// </summary>
+        event EventHandler<string> TextUpdated;
+
+        /// <summary>
         /// Sets filepath, used for error message dialogs.
         /// </summary>
         /// <param name="path"></param>

@@ -5,6 +5,6 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Storage.OTODot
     public interface IModelSaver
     {
         Document Save(IReportDocumentModel model, string reportTitle, string reportDescription);
-        Element SaveElement(IReportElementModel element, IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementSettingsVO settings);
+        Element SaveElement(IReportElementModel element, IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementSettingsVO settings = null);
     }
 }
