@@ -81,7 +81,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ToolbarItems
                 double left = _selectionHandler.SelectedElement.Left;
                 // One transaction covers every move, so a single undo restores all the elements
                 // together.
-                var transactionId = new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId();
+                var transactionId = new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId();
                 foreach (var selectedElement in _selectionHandler.GetSelectedElements())
                 {
                     // Elements laid out by a flow are skipped because their position comes from

@@ -79,7 +79,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ToolbarItems
                 double right = _selectionHandler.SelectedElement.Right;
                 // All moves share this transaction id so one undo step reverts the whole
                 // alignment.
-                var transactionId = new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId();
+                var transactionId = new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId();
                 foreach (var selectedElement in _selectionHandler.GetSelectedElements())
                 {
                     // The main element is skipped, as are elements whose position is controlled by

@@ -77,7 +77,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ToolbarItems
             {
                 double top = _selectionHandler.SelectedElement.Top;
                 // Shared by every move so the alignment undoes as one step.
-                var transactionId = new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId();
+                var transactionId = new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId();
                 foreach (var selectedElement in _selectionHandler.GetSelectedElements())
                 {
                     // The main element is skipped, as are elements placed by a flow.

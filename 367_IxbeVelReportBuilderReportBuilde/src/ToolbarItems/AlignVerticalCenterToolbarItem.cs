@@ -78,7 +78,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ToolbarItems
                 // height 40 gives centre 120.
                 double center = _selectionHandler.SelectedElement.Y + _selectionHandler.SelectedElement.ActualHeight / 2;
                 // One transaction for all moves, giving a single undo step.
-                var transactionId = new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId();
+                var transactionId = new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId();
                 foreach (var selectedElement in _selectionHandler.GetSelectedElements())
                 {
                     // The main element is skipped, as are elements whose position is controlled by

@@ -71,7 +71,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ToolbarItems
 			// ToArray takes a snapshot so the selection is read only once, before the document
 			// changes.
 			var elementIds = _selectionHandler.GetSelectedElements().Select(x => x.ElementId).ToArray();
-			var transactionId = new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId();
+			var transactionId = new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId();
 			// With an empty selection nothing reaches the document, the undo stack or tracking.
 			if (elementIds.Length > 0)
 			{

@@ -140,7 +140,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel.PageSetup
 
         private void SaveToApplicationConfiguration()
         {
-            var pageSetup = new Modules.Common.ApplicationConfiguration.Interface.PageSetup
+            var pageSetup = new IxbeVel.Common.ApplicationConfiguration.Interface.PageSetup
             {
                 TopMargin = this.TopMargin,
                 BottomMargin = this.BottomMargin,
