@@ -1192,7 +1192,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.DomainModel
 
         public void BringElementsToFront(TransactionId transactionId, IEnumerable<ReportElementId> elementIds)
         {
-            foreach (var page in _state.Pages)
+            foreach (ReportPageModelBase page in _state.Pages)
             {
                 BringElementsOnPageToFront(transactionId, elementIds, page);
             }
@@ -1214,7 +1214,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.DomainModel
 
         public void BringElementsToBack(TransactionId transactionId, IEnumerable<ReportElementId> elementIds)
         {
-            foreach (var page in _state.Pages)
+            foreach (ReportPageModelBase page in _state.Pages)
             {
                 BringElementsOnPageToBack(transactionId, elementIds, page);
             }
@@ -1237,7 +1237,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.DomainModel
 
         public void BringElementsBackward(TransactionId transactionId, IEnumerable<ReportElementId> elementIds)
         {
-            foreach (var page in _state.Pages)
+            foreach (ReportPageModelBase page in _state.Pages)
             {
                 BringElementsOnPageBackward(transactionId, elementIds, page);
             }
@@ -1261,7 +1261,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.DomainModel
 
         public void BringElementsForward(TransactionId transactionId, IEnumerable<ReportElementId> elementIds)
         {
-            foreach (var page in _state.Pages)
+            foreach (ReportPageModelBase page in _state.Pages)
             {
                 BringElementsOnPageForward(transactionId, elementIds, page);
             }

@@ -395,7 +395,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
             pageNumberCoordinator.Initialize(Pages, OverflowPages, TailOverflowPages, (total) => { TotalPages = total; });
             // Throttled to the GUI background, so rapid multipage resize requests collapse into
             // one pass after layout.
-            _resizeMultipageOnLoad = preProcessorFactory.ThrottleToGUIBackground(x =>
+            _resizeMultipageOnLoad = preProcessorFactory.ThrottleToGUIBackground<object>(x =>
             {
                 ResizeMultiPageElementInternal();
             });
@@ -408,7 +408,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
         // null-conditional skips it if the factory returns no processor.
         private void ExapndByDefault(IMessagePreProcessorFactory preProcessorFactory)
         {
-            preProcessorFactory.ThrottleToGUIBackground(x =>
+            preProcessorFactory.ThrottleToGUIBackground<object>(x =>
             {
                 IsExpanded = true;
                 GridMinWidth = 250;
@@ -421,7 +421,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
         // up.
         private void VerifyPageSetupConfiguration(IMessagePreProcessorFactory preProcessorFactory)
         {
-            preProcessorFactory.ThrottleToGUIBackground(x =>
+            preProcessorFactory.ThrottleToGUIBackground<object>(x =>
             {
                 if (_configuration.UserDefinedPageSetup == null)
                 {
