@@ -61,7 +61,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
             var range = new TextRange(doc.ContentStart, doc.ContentEnd);
             // A transparent background over the whole range lets the element's own background show
             // through.
-            range.ApplyPropertyValue(TextElement.BackgroundProperty, new SolidColorBrush(Colors.Transparent));
+            range.ApplyPropertyValue(System.Windows.Documents.TextElement.BackgroundProperty, new SolidColorBrush(Colors.Transparent));
             if (!addEventHandler)
                 return;
 
