@@ -17,7 +17,12 @@ namespace IxbeVel.ReportBuilder.ReportBuilderModel.Interface.DataField
         Date = Datetime,
 
         // modules-audiometry: the name the video otoscopy presentation (372) uses
-        DateTime = Datetime
+        DateTime = Datetime,
+
+        // modules-audiometry: the names the report builder's format editor (367) uses; a data field
+        // with no formatting is plain text, and numeric fields are formatted as doubles
+        Text = None,
+        Double = Numeric
     }
 
     /// <summary>
