@@ -22,5 +22,13 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.DomainModel
             : base(internalId)
         {
         }
+
+        /// <summary>
+        /// The id as text; the copy and paste code compares page ids by it.
+        /// </summary>
+        public string StringId
+        {
+            get { return Id.ToString(); }
+        }
     }
 }
