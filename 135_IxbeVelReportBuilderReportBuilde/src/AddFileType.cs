@@ -7,6 +7,15 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
     {
         Insert = 0,
         InsertAndLink = 1,
-        Link = 2
+        Link = 2,
+
+        // modules-audiometry: the names the report builder's image element (367) uses. Store keeps the
+        // bytes only, DynamicStore the bytes and the path, Reference the path only.
+        Store = Insert,
+        EmbedWithoutSavedFileReference = Insert,
+        DynamicStore = InsertAndLink,
+        EmbedAndSaveFileReference = InsertAndLink,
+        Reference = Link,
+        FileReference = Link
     }
 }

@@ -34,6 +34,22 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
         /// </summary>
         Misc,
         // names 315 GndFileStorage.ToolbarItem uses
-        ReportBuilder
+        ReportBuilder,
+        // names the report builder (367) tracks; the name is the logged feature text
+        Arrange,
+        CONTENT,
+        ContextMenu,
+        Custom,
+        DefinitionList,
+        Design,
+        Help,
+        MENU,
+        MenuRibbon,
+        Print,
+        ReportBasics,
+        ReportElementPrinted,
+        Settings,
+        Toolbox,
+        Use
     }
 }

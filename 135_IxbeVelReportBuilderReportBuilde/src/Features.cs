@@ -42,6 +42,33 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
         TimeOpenToSaveAs,
         TimeSaveAsToSaveAs,
         // names 315 GndFileStorage.ToolbarItem uses
-        ReportBuilderFileLoadData
+        ReportBuilderFileLoadData,
+        // names the report builder (367) tracks; the name is the logged feature text
+        AlignBottom,
+        AlignLeft,
+        AnonymousReportPrinted,
+        BringElementBackward,
+        BringToFront,
+        CollapseAll,
+        CreateNewTemplate,
+        CreateTemplate,
+        Expander,
+        GROUPING,
+        NewReport,
+        OpenHelpHomeMenuMenu,
+        OpenReport,
+        ReportBuilderPlaceReportElementApp,
+        ReportElementGrouping,
+        ReportPrinted,
+        SaveAs,
+        SaveCustomElement,
+        SaveReport,
+        SaveReportAs,
+        TemplateAuthoring,
+        Undo,
+        WysiwygReportPrintedCustomized,
+        WysiwygReportPrintedDesignerSetting,
+        Zoom,
+        PdfFileType
     }
 }

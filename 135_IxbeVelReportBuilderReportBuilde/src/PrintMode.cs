@@ -35,5 +35,13 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
         /// Print to Xps.
         /// </summary>
         PrintToXps = 5,
+
+        // modules-audiometry: the names the report builder (367) uses for the same modes
+        Preview = PrintPreview,
+        PreviewDialog = PrintPreviewDialog,
+        DirectPrint = PrintToDefaultPrinter,
+        PrintSelectionDialog = PrintWithPrinterSelection,
+        Pdf = PrintToPdf,
+        Xps = PrintToXps,
     }
 }
