@@ -20,13 +20,18 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
     /// Contract for the rich-text editor dialog. A caller sets the text, the file path and the
     /// status sink, then listens for TextUpdated to store the result.
     /// </summary>
-    interface IRtfEditorDialogViewModel : IDialogViewModel, IRtfDocumentViewModel
+    public interface IRtfEditorDialogViewModel : IDialogViewModel, IRtfDocumentViewModel, IDependency
     {
         /// <summary>
         /// Initializes the dialog with the rtf text.
         /// </summary>
         /// <param name="rtfText">rtf text to be visible in rtf Dialog window.</param>
         void SetRtfText(string rtfText);
+
+        /// <summary>
+        /// Raised with the edited rtf text when the user applies it.
+        /// </summary>
+        event EventHandler<string> TextUpdated;
 
         /// <summary>
         /// Sets filepath, used for error message dialogs.
@@ -46,8 +51,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
     /// The Lang texts below are the warnings CommitRtfText picks from, matched to the type of
     /// exception a TextUpdated handler throws.
     /// </summary>
-    [Register.RegisterResource("ElementDefinitions/RtfTextElement/Resources.xaml")]
-    [Register.RegisterType(typeof(IRtfEditorDialogViewModel))]
+    [RegisterResource("ElementDefinitions/RtfTextElement/Resources.xaml")]
+    [RegisterType(typeof(IRtfEditorDialogViewModel))]
     [GenerateLangText("DialogTitle", "Text editor")]
     [GenerateLangText("InvalidFilepathTitle", "Invalid filename for storing text.")]
     [GenerateLangText("InvalidFilepathMessage","The path to the file is empty or contains illegal characters.\r\nCurrent filepath: {0}")]
