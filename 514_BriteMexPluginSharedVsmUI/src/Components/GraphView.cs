@@ -15,6 +15,7 @@ using BriteMex.Diagnostics;
 using BriteMex.Utility;
 
 using BriteMex.Modules.FftCurve.Interface;
+using Point = System.Drawing.Point;
 
 namespace BriteMex.Plugin.Shared.Vsm.UI.Components {
 	/// <summary>Summary description for GraphView.</summary>

@@ -10,6 +10,10 @@ using System.Windows.Forms;
 
 namespace BriteMex.Plugin.Shared.Vsm.UI.Components;
 
+// Inside the namespace, so that the draw action is not taken for BriteMex.Plugin.Action.
+using Action = BriteMex.Plugin.Shared.Vsm.Types.Action;
+using Point = System.Drawing.Point;
+
 public interface IGraphView
 {
     #region Graph Controls

@@ -1,6 +1,7 @@
 #region Using Directives
 using System;
 using System.Data;
+using ConnectionState = BriteMex.Plugin.Shared.Vsm.Types.ConnectionState;
 using System.IO;
 using System.Drawing;
 using System.ComponentModel;
@@ -17,7 +18,6 @@ using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
-using BriteMex.Plugin.Shared.Vsm.UI.AudiogramGraph;
 using System.Drawing.Drawing2D;
 #endregion
 

@@ -15,6 +15,9 @@ using PaintEventHandler = System.Windows.Forms.PaintEventHandler;
 
 namespace BriteMex.Plugin.Shared.Vsm.UI.Components
 {
+    // Inside the namespace, so that the draw action is not taken for BriteMex.Plugin.Action.
+    using Action = BriteMex.Plugin.Shared.Vsm.Types.Action;
+
 	/// <summary>
 	/// Summary description for GraphView.
 	/// </summary>

@@ -5,15 +5,12 @@ using System.ComponentModel;
 using System.Resources;
 using System.Windows.Forms;
 
-using BriteMex.Plugin.Shared.Vsm.UI.AudiogramGraph;
 using BriteMex.Plugin.Shared.Vsm.UI.Components;
 using BriteMex.MeasureControl;
 using BriteMex.Utility;
 using BriteMex.LowLevelUtility;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
-using BriteMex.Plugin.Shared.Vsm.Info;
-using BriteMex.Plugin.Shared.Vsm.Enum;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Shared.Vsm.Types;
 

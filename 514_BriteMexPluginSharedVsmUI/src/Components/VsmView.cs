@@ -7,8 +7,6 @@ using BriteMex.Diagnostics;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
-using BriteMex.Plugin.Shared.Vsm.UI.AudiogramGraph;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using BriteMex.Plugin.Shared.Vsm.UI.Components;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;

@@ -9,6 +9,9 @@ using BriteMex.Plugin.Shared.Vsm.Types;
 
 namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
 {
+    // Inside the namespace, so that the draw action is not taken for BriteMex.Plugin.Action.
+    using Action = BriteMex.Plugin.Shared.Vsm.Types.Action;
+
     public partial class GraphViewControl : NorsaVel.MeasureControls.MeasureControl
     {
         private bool _graphAreaVisible;
