@@ -10,7 +10,7 @@ namespace BriteMex.Plugin.Hit.HitTm
     /// in (2cc coupler or ear simulator), which may be changed only while a test could be started,
     /// and whether testing is possible now.
     /// </summary>
-    internal class MenuCommon
+    public class MenuCommon
     {
         private readonly Func<EarStates> getEarState;
         private readonly ToolStripButton coupler2cc;
