@@ -222,15 +222,16 @@ namespace IxbeVel.Immittance.Interface
     AutoTest,
     NoTest,
     // Members of the version the callers use (imm2).
-    R0 = Idle,
-    T1 = Tymp,
-    ManualT1 = TympManual,
-    E1 = ETFP,
     None,
     T0,
     S2,
     R1,
     Immittance,
+    // Aliases last, so that the members above keep values of their own.
+    R0 = Idle,
+    T1 = Tymp,
+    ManualT1 = TympManual,
+    E1 = ETFP,
   }
 
   public enum PlayButtonStateEnum
@@ -296,8 +297,6 @@ namespace IxbeVel.Immittance.Interface
     Probe226Hz,
     Probe678Hz,
     Probe1000Hz,
-    ScreenerProbe = Screener,
-    DiagnosticProbe = Diagnostic,
     // Members of the version the callers use (imm2).
     Contralateral,
     E226Hz,
@@ -307,6 +306,9 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm2).
     Control,
     ControlManual,
+    // Aliases last, so that the members above keep values of their own.
+    ScreenerProbe = Screener,
+    DiagnosticProbe = Diagnostic,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -397,11 +399,6 @@ namespace IxbeVel.Immittance.Interface
     Wideband200Hz4000Hz,
     Wideband500Hz3000Hz,
     Wideband1000Hz4000Hz,
-    FivehundredHz = Freq500Hz,
-    OneThousandHz = Freq1kHz,
-    TwoThousandHz = Freq2kHz,
-    FourThousandHz = Freq4kHz,
-    BroadbandNoise = BBN,
     // Members of the version the callers use (imm2).
     ContraWb,
     Ipsi1000,
@@ -415,6 +412,14 @@ namespace IxbeVel.Immittance.Interface
     Ipsi1kHz,
     IpsilateralToneStim,
     // Members of the version the callers use (imm2).
+    WhiteNoise,
+    RecruitmentMeasurement,
+    // Aliases last, so that the members above keep values of their own.
+    FivehundredHz = Freq500Hz,
+    OneThousandHz = Freq1kHz,
+    TwoThousandHz = Freq2kHz,
+    FourThousandHz = Freq4kHz,
+    BroadbandNoise = BBN,
     _250Hz = Freq250Hz,
     _500Hz = Freq500Hz,
     _1kHz = Freq1kHz,
@@ -422,9 +427,7 @@ namespace IxbeVel.Immittance.Interface
     _3kHz = Freq3kHz,
     _4kHz = Freq4kHz,
     _6kHz = Freq6kHz,
-    WhiteNoise,
     BroadBandNoiseLowFrequencies = LBN,
-    RecruitmentMeasurement,
   };
 
   public enum ReflexType
@@ -463,7 +466,6 @@ namespace IxbeVel.Immittance.Interface
     PureTone,
     Tone6dB,
     // Members of the version the callers use (imm2).
-    Monitor = YMonitoring,
     ReflexDecay,
     ReflexLatency,
     ReflexMonitoring,
@@ -471,12 +473,14 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm2).
     Manual,
     // Members of the version the callers use (imm2).
-    Monitoring = YMonitoring,
     // Members of the version the callers use (imm2).
     AcousticReflexDecay,
     AcousticReflexGrowth,
     StapediusMuscleReflex,
     StapediusMuscleReflexDecay,
+    // Aliases last, so that the members above keep values of their own.
+    Monitor = YMonitoring,
+    Monitoring = YMonitoring,
   }
 
   public enum SequenceStateEnum
@@ -507,13 +511,14 @@ namespace IxbeVel.Immittance.Interface
     SweepBackward,
     UpDows,
     // Members of the version the callers use (imm).
-    Descending = Negative,
-    Ascending = Positive,
     // Members of the version the callers use (imm2).
-    PositivePressureFirst = Descending,
-    NegativePressureFirst = Ascending,
     // Members of the version the callers use (imm455).
     None = UpDows + 1,
+    // Aliases last, so that the members above keep values of their own.
+    Descending = Negative,
+    Ascending = Positive,
+    PositivePressureFirst = Descending,
+    NegativePressureFirst = Ascending,
     PositiveToNegative = Descending,
     UpwardDown = UpDows,
   }

@@ -57,16 +57,17 @@ namespace IxbeVel.Pmm.Interface
         [EnumMember]
         NotUsed,
 
-        REUR = RealEar,
 
-        Binaural = RealEar,
 
         // modules-pmm: the names the Pmm presentations (349) use
+        NAL,
+        // Aliases last, so that the members above keep values of their own.
+        REUR = RealEar,
+        Binaural = RealEar,
         RealEarAidedResponse = RealEar,
         CouplerResponse = Coupler,
         CCoupler2cc = Coupler,
         Direct = RealEar,
-        NAL
     }
 
     /// <summary>

@@ -18,13 +18,6 @@ namespace IxbeVel.Immittance.ExternalPort.Interface
         ImmittanceDeactivated,
         ImmittanceActivated,
         // Members of the version the callers use (imm2).
-        TympScreening = TympScreeningActivated,
-        ReflexThreshold = ReflexThresholdActivated,
-        ReflexDecay = ReflexDecayActivated,
-        ReflexMonitoring = YMonitoringActivated,
-        Acoustic = ReflexLatencyActivated,
-        EtfpScreening = ETFPActivated,
-        ManualTymp = ManualTympActivated,
         AuralComfortRegistrationActivated,
         ProbeCheckActivated,
         SoftwareScreenActivated,
@@ -35,5 +28,13 @@ namespace IxbeVel.Immittance.ExternalPort.Interface
         ZodiakDPgramActivated,
         ZodiakReflexDecayActivated,
         ZodiakTeoaeActivated,
+        // Aliases last, so that the members above keep values of their own.
+        TympScreening = TympScreeningActivated,
+        ReflexThreshold = ReflexThresholdActivated,
+        ReflexDecay = ReflexDecayActivated,
+        ReflexMonitoring = YMonitoringActivated,
+        Acoustic = ReflexLatencyActivated,
+        EtfpScreening = ETFPActivated,
+        ManualTymp = ManualTympActivated,
     }
 }

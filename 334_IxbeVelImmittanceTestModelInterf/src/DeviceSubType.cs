@@ -17,8 +17,9 @@ namespace IxbeVel.Immittance.TestModel.Interface
         AURICALHIT,
         Screener,
         // Members of the version the callers use (imm2).
+        Zodiac,
+        // Aliases last, so that the members above keep values of their own.
         OtoFlex = OTOflex,
         Otoflex = OTOflex,
-        Zodiac,
     }
 }

@@ -18,7 +18,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Ready = 10,
         Unknown = -1,
         // Members of the version the callers use.
-        OK,
+        OK = Ready + 1,
         Active,
         Ignore,
         NotUsed,

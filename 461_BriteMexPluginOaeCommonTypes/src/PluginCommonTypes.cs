@@ -357,8 +357,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// <summary>
         /// The names the USB-Lite device control uses; NoAdmittanceResponse is a probe fit that got no response.
         /// </summary>
-        Ok = ProbeFitOk,
         NoAdmittanceResponse,
+        // Aliases last, so that the members above keep values of their own.
+        Ok = ProbeFitOk,
     }
 
     #endregion
@@ -690,8 +691,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// <summary>
         /// The names the USB-Lite device control uses; Rejected is a point without a response.
         /// </summary>
-        Accepted = Ok,
         Rejected,
+        // Aliases last, so that the members above keep values of their own.
+        Accepted = Ok,
     }
 
     #endregion
@@ -752,9 +754,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// acceptance criteria (the external reporting keeps it apart from Refer), NoResponse a
         /// sweep with no emission at all.
         /// </summary>
-        ProbefitError = ProbeFitBad,
         Fail,
         NoResponse,
+        // Aliases last, so that the members above keep values of their own.
+        ProbefitError = ProbeFitBad,
     }
 
 	#endregion	

@@ -6,13 +6,14 @@ namespace IxbeVel.Pmm.CommonPresentation.Interface
     public enum TestType
     {
         Rear,
-        AidedResponse = Rear,
         Freestyle,
-        FreeStyle = Freestyle,
         NoiseReduction,
 
         // the names the measurement date/time data field uses
+        Recd,
+        // Aliases last, so that the members above keep values of their own.
+        AidedResponse = Rear,
+        FreeStyle = Freestyle,
         Measurement = Rear,
-        Recd
     }
 }

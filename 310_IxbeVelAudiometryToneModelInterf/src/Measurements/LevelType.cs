@@ -14,7 +14,10 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         UCL,
         [EnumMember]
         MCL,
+        // modules-pmm: the name the Pmm presentations (349) use
+        Ptf,
 
+        // Aliases last, so that the members above keep values of their own.
         // The names of the audiometer data
         THR = Threshold,
 
@@ -25,7 +28,6 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         UncomfortableLevel = UCL,
         Ucl = UCL,
         Ul = UCL,
-        Ptf,
 
         // modules-audiometry: the name the Bekesy presentation (284) uses
         Hearing = Threshold

@@ -21,10 +21,11 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         Ipsilateral,
         Hugh,
         // Members of the version the callers use (imm2).
+        WhiteNoise,
+        // Aliases last, so that the members above keep values of their own.
         Tone = PureTone,
         BroadBandNoise = BBN,
         LowFrequencyNoise = LBN,
-        WhiteNoise,
     }
 
     public enum ThresholdStatus
@@ -56,15 +57,16 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         Reverse_Singular,
         Reverse_Slope,
         Unreliable,
-        None = NoStatus,
         // Members of the version the callers use (imm2).
         Unmeasurable,
         // Members of the version the callers use (imm2).
-        AbsenceOfReflex = ReflexAbsent,
-        PresenceOfReflex = ReflexPresent,
         Gone,
         Observed,
         Repeated,
         TheOne,
+        // Aliases last, so that the members above keep values of their own.
+        None = NoStatus,
+        AbsenceOfReflex = ReflexAbsent,
+        PresenceOfReflex = ReflexPresent,
     }
 }
