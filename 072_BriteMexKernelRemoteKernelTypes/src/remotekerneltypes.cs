@@ -116,5 +116,10 @@ namespace BriteMex.Kernel.RemoteKernelTypes
         /// look everywhere (in order default, shared, personal)
         /// </summary>
         All,
+
+        /// <summary>
+        /// The name the remote kernel (403) uses for All.
+        /// </summary>
+        AllLocations = All,
     }
 }

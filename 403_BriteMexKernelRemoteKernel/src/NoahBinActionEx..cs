@@ -65,7 +65,7 @@ namespace BriteMex.Kernel.RemoteKernel
         public static implicit operator RemoteActionData(ActionDataEx aD)
         {
             RemoteActionId aid = new RemoteActionId();
-            aid.DataType = aD.ActionId.DataType;
+            aid.DataType = (RemoteDataType)((short)aD.ActionId.DataType);
             aid.DateTime = aD.ActionId.DateTime;
             RemoteActions reactions = new RemoteActions();
             // Converts referenced records recursively. A null list on the source yields an empty

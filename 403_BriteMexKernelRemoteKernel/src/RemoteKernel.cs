@@ -1543,7 +1543,7 @@ namespace BriteMex.Kernel.RemoteKernel
                     // When editing is not allowed, a fresh entry not based on existing data is
                     // created first. The first set therefore creates the entry, as the remarks
                     // describe.
-                    if (!service.JournalEntry.EditingAllowed)
+                    if (!service.JournalEntry.EditingPossible)
                     {
                         service.JournalEntry.NewAction(false);
                     }

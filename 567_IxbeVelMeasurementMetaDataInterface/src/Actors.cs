@@ -164,6 +164,7 @@ namespace IxbeVel.MeasurementMetaData.Interface
         public string CreatedBy { get; set; }
         public string Other1 { get; set; }
         public string Other2 { get; set; }
+        public string Comment { get; set; }
         public bool IsActive { get; set; }
 
         /// <summary>
