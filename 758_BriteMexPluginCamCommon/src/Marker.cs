@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Windows;
+using System.Xml;
+using System.Xml.Serialization;
+using IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface;
 
 namespace BriteMex.Plugin.Cam.Common
 {
@@ -20,14 +24,14 @@ namespace BriteMex.Plugin.Cam.Common
 
     /// <summary>
     /// A marker placed on a picture: a circle around Center, labelled with Letter. A picture keeps
-    /// its markers as text in VideoOtoscopyDataImage.Drawings, one marker per line
-    /// "id;x;y;size;letter" in invariant culture.
+    /// its markers in VideoOtoscopyDataImage.Drawings as XmlSerializer's form of MarkerState[]
+    /// (root ArrayOfMarkerState), the form the video-otoscopy report reader (371
+    /// VideoOtoscopyParser) reads back.
     /// </summary>
     [Serializable]
     public sealed class Marker
     {
-        private const char FieldSeparator = ';';
-        private static readonly char[] LineSeparators = {'\r', '\n'};
+        private static readonly XmlSerializer DrawingsSerializer = new XmlSerializer(typeof(MarkerState[]));
 
         public Marker(int id, Point center, MarkerSize size, char letter)
         {
@@ -43,8 +47,8 @@ namespace BriteMex.Plugin.Cam.Common
         public char Letter { get; private set; }
 
         /// <summary>
-        /// The markers stored in drawings; an empty or missing text gives none. A line that is not
-        /// a marker is skipped.
+        /// The markers stored in drawings; an empty or missing text gives none, and so does a text
+        /// that is not a marker list. A marker without a click point or letter is skipped.
         /// </summary>
         public static List<Marker> GetMarkersFrom(string drawings)
         {
@@ -52,19 +56,21 @@ namespace BriteMex.Plugin.Cam.Common
             if (string.IsNullOrEmpty(drawings))
                 return markers;
 
-            foreach (string line in drawings.Split(LineSeparators, StringSplitOptions.RemoveEmptyEntries))
+            MarkerState[] states;
+            try
             {
-                string[] fields = line.Split(FieldSeparator);
-                int id;
-                double x, y;
-                MarkerSize size;
-                if (fields.Length != 5 || fields[4].Length != 1 ||
-                    !int.TryParse(fields[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out id) ||
-                    !double.TryParse(fields[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x) ||
-                    !double.TryParse(fields[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y) ||
-                    !Enum.TryParse(fields[3], out size))
+                using (var reader = new StringReader(drawings))
+                    states = (MarkerState[])DrawingsSerializer.Deserialize(reader);
+            }
+            catch (InvalidOperationException)
+            {
+                return markers;
+            }
+            foreach (MarkerState state in states)
+            {
+                if (state.ClickPoint == null || !state.Letter.HasValue)
                     continue;
-                markers.Add(new Marker(id, new Point(x, y), size, fields[4][0]));
+                markers.Add(new Marker(state.Id, new Point(state.ClickPoint.X, state.ClickPoint.Y), (MarkerSize)state.MarkerSize, state.Letter.Value));
             }
             return markers;
         }
@@ -74,17 +80,48 @@ namespace BriteMex.Plugin.Cam.Common
         /// </summary>
         public static string GetDrawingsFrom(IEnumerable<Marker> markers)
         {
-            return string.Join("\n", markers.Select(marker => marker.ToString()));
+            MarkerState[] states = markers.Select(marker => new MarkerState
+            {
+                Id = marker.Id,
+                Letter = marker.Letter,
+                ClickPoint = new MarkerPoint { X = marker.Center.X, Y = marker.Center.Y },
+                MarkerSize = (IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface.MarkerSize)marker.Size,
+                MarkerType = MarkerType.Circle,
+            }).ToArray();
+            if (states.Length == 0)
+                return string.Empty;
+            // No XML declaration: a StringWriter's would name UTF-16, while the report reader
+            // reads the text as UTF-8 bytes.
+            using (var writer = new StringWriter(CultureInfo.InvariantCulture))
+            {
+                using (var xmlWriter = XmlWriter.Create(writer, new XmlWriterSettings {OmitXmlDeclaration = true}))
+                    DrawingsSerializer.Serialize(xmlWriter, states);
+                return writer.ToString();
+            }
         }
+    }
 
-        public override string ToString()
-        {
-            return string.Join(FieldSeparator.ToString(),
-                               Id.ToString(CultureInfo.InvariantCulture),
-                               Center.X.ToString("R", CultureInfo.InvariantCulture),
-                               Center.Y.ToString("R", CultureInfo.InvariantCulture),
-                               Size.ToString(),
-                               Letter.ToString());
-        }
+    /// <summary>
+    /// One marker of a picture's drawings, as the drawings XML holds it, with the report model's
+    /// enums (176). The markers placed here are circles, so their wedge direction is left at its
+    /// default.
+    /// </summary>
+    public class MarkerState
+    {
+        public int Id { get; set; }
+        public Direction WedgeDirection { get; set; }
+        public char? Letter { get; set; }
+        public MarkerPoint ClickPoint { get; set; }
+        public IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface.MarkerSize MarkerSize { get; set; }
+        public MarkerType MarkerType { get; set; }
+    }
+
+    /// <summary>
+    /// A marker's click point in picture pixels.
+    /// </summary>
+    public class MarkerPoint
+    {
+        public double X { get; set; }
+        public double Y { get; set; }
     }
 }

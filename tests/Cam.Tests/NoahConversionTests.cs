@@ -8,6 +8,7 @@ using NorsaVel.NoahDataTypeCodes;
 using NUnit.Framework;
 using Action = BriteMex.Plugin.Action;
 using NoahVideoOtoscopy = BriteMex.Data.VideoOtoscopy_0_0.VideoOtoscopy;
+using NoahVideoOtoscopyXml = BriteMex.Data.VideoOtoscopy_0_0XML.VideoOtoscopy;
 
 namespace Cam.Tests
 {
@@ -18,7 +19,7 @@ namespace Cam.Tests
     public class NoahConversionTests
     {
         [Test]
-        public void APictureWithCommentAndMarkersGoesToNoahAndBack()
+        public void APictureWithCommentAndMarkersGoesToNoahAndBackAndToTheReportReader()
         {
             var plugin = new CamPlugin();
             var actionTime = new DateTime(2020, 5, 4, 10, 30, 0);
@@ -51,6 +52,15 @@ namespace Cam.Tests
             var marker = Marker.GetMarkersFrom(image.Drawings).Single();
             Assert.AreEqual(new System.Windows.Point(320.5, 200), marker.Center);
             Assert.AreEqual('A', marker.Letter);
+
+            // The video-otoscopy report reader (371) reads the same Noah record's markers.
+            var reportImage = new IxbeVel.VideoOtoscopy.PrineDex.VideoOtoscopyParser((NoahVideoOtoscopyXml) (NoahVideoOtoscopy) noahAction.PublicData)
+                .ParseVideoOtoscopyTest().Images.Single();
+            var reportMarker = reportImage.Markers.Single();
+            Assert.AreEqual(1, reportMarker.Id);
+            Assert.AreEqual('A', reportMarker.Letter);
+            Assert.AreEqual(320.5, reportMarker.ClickPoint.X);
+            Assert.AreEqual(IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface.MarkerSize.Medium, reportMarker.MarkerSize);
         }
 
         [Test]
