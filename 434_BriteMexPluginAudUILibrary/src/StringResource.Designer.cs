@@ -47,5 +47,30 @@ namespace BriteMex.Plugin.Aud.UILibrary
         {
             get { return ResourceManager.GetString("SDT", resourceCulture); }
         }
+
+        internal static string LsDeleteEar
+        {
+            get { return ResourceManager.GetString("LsDeleteEar", resourceCulture); }
+        }
+
+        internal static string LsDeleteFrequency
+        {
+            get { return ResourceManager.GetString("LsDeleteFrequency", resourceCulture); }
+        }
+
+        internal static string LsDeletePoint
+        {
+            get { return ResourceManager.GetString("LsDeletePoint", resourceCulture); }
+        }
+
+        internal static string LsExcludePoint
+        {
+            get { return ResourceManager.GetString("LsExcludePoint", resourceCulture); }
+        }
+
+        internal static string LsIncludePoint
+        {
+            get { return ResourceManager.GetString("LsIncludePoint", resourceCulture); }
+        }
     }
 }

@@ -9,6 +9,13 @@ namespace BriteMex.Plugin.Aud.UILibrary.Graph
         DeleteFrequency,
         DeletePoint,
         ExcludePoint,
-        IncludePoint
+        IncludePoint,
+
+        // aud-433: the names the loudness-scaling screen (433 LoudnessScalingGraphController) uses.
+        DeleteAction = DeleteEar,
+        DeleteFunction = DeleteFrequency,
+        DeleteSelectedData = DeletePoint,
+        ExcludeDot = ExcludePoint,
+        IncludeDot = IncludePoint
     }
 }
