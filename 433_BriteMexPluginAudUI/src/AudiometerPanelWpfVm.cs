@@ -1,3 +1,4 @@
+using Suite = BriteMex; // the old root name of these namespaces
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;

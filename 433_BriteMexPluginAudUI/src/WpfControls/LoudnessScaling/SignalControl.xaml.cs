@@ -1,3 +1,4 @@
+using Suite = BriteMex; // the old root name of these namespaces
 using System.Windows.Controls;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.LoudnessScaling {

@@ -1,3 +1,4 @@
+using Suite = BriteMex; // the old root name of these namespaces
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone {

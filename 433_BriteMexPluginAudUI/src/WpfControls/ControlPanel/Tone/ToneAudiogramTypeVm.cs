@@ -1,3 +1,4 @@
+using Suite = BriteMex; // the old root name of these namespaces
 using BriteMex.Data.Audiogram.Aud200_5;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 
