@@ -31,7 +31,7 @@ namespace BriteMex.Plugin.Aud.UI
     /// <summary>
     /// BekesySweepFrequency.xaml の相互作用ロジック
     /// </summary>
-    public partial class BekesySweepFrequency : MeasureControl, IBekesyContentView
+    public partial class BekesySweepFrequency : MeasureControl.MeasureControl, IBekesyContentView
     {
         #region Fields
 
