@@ -9,6 +9,9 @@ using System.Windows.Input;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// View model for the speech calibration screen. Bindable values are dependency properties;
     /// PropertyChanged is raised only for State.
