@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using BriteMex.Plugin.Aud.UI.AudiometerPanel;
+using BriteMex.Plugin.Aud.UI.Speech.ViewModel;
 using NorsaVel.WpfMvvm;
 using System.Diagnostics;
 
