@@ -78,7 +78,9 @@ namespace BriteMex.Plugin.Aud
         All,
         Unaided,
         Aided1,
-        Aided2
+        Aided2,
+        // aud-433: the spelling the ANL result table (433) uses
+        UnAided = Unaided
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
