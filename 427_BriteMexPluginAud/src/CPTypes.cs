@@ -184,7 +184,34 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names 432 dispatches on and sends for members this enum has (the command class each one builds names the member)
         TransducerSelection = Transducer, SpecifyFrequencyChange = ToneFrequencyChange, ACTransducerSelection = ACTransducer, SelectedERATransducer = ERATypeCommand, ERATransducerChange = ERATransducerSelectionCommand, ERAConversionSelectionChange = ERAConversionSelectionCommand, InputConditionChange = InputConditionSelection, FieldChanged = SpeechFieldChanged, SnrInDBChange = SpeechMeasurementSNRinDB, SNRModeSelection = SpeechMeasurementSnrMode, Stepsize_Special = dBStepSpecialTest, ModulationSizeDLI = DLIModSize, IntensityChange = Intensity, MicrophoneChange = MicrophoneSelectionChange, MonitorChannelOn = MonitorOnChange, MonitoringChange = MonitorLevelChange, TalkbackChange = TalkbackOnChange, ToggleTalkback = ToggleTalkBack, HeadsetMicvolumeChange = HeadsetMicLevelChange, DesktopMicVolumeChange = DesktopMicLevelChange, SourceAChange = SourceALevelChange, SourceBChange = SourceBLevelChange, SetTalkForwardLevel = TalkForwardSetOutputLevel, SetTalkbackLevel = TalkbackLevelChange, ToggleAllowToneStimulation = AllowToneStim, UseMultiSpeakerToggle = UseMultiSpeakerChange, MultiSpeakerSaveAs = MultiSpeakerSaveAsChange, SpeakerConfigSelection = SpeakerConfigurationChange, SFExpertChoice = SoundFileSelection, SFSoundSource = SoundSourceSelection, SFCDDrive = CdDrive, SFCDTrackIndex = CdTrackIndex, SiSiScore = SisiScoreCounterChange, ArrowKeyFunction = ChangeLevelOnArrowKey, ToolbarScore = TotalWordCount, PlayFlashColorChange = PlayState, StoreToneTrackPrimary = StoreToneData, StoreToneTrackSecondary = StoreToneData2, StoreABR = StoreABRData, StoreSisi = StoreSisiData, StoreDLI = StoreDLIData, StoreMLD = StoreMLDData, MldPointSelectionChange = MLDDataChange, MldPresentationModeChange = MLDPresentationModeChange, DeleteCurve = DeleteData, DeleteBothCurves = DeleteData2, DeleteMLDCurve = DeleteMldCurve, AidStatus = ToggleAided, PulseToggle = TogglePulse, StimulusOnOffChange = StimulusOnOff, CalibrationValuesChange = CalibrationValues, ToneQuickSelectCheckChange = ToneQuickSelectChange, QuickSinTestTypeSelectionChange = QuickSinTestTypeSelection, PlayCalibration = PlayCalibrationTone, CalibrationLevelChange = SetCalibrationLevel, StoreMeasurementSettings = MeasurementSettingsStore, SetupAudioForPortableSpeech = SetupAudiometerForPortableSpeech, ChangeSrtDesignation = SrtDesignation, WordSettings = WordSettingsChange,
         // aud-ui: commands 432's processes send or handle themselves that have no member here
-        AbsoluteThresdholdMode = 28676, InitAndBrodcast = 28677, ActivateSoundFieldMode = 28678, HearingLossSimulation = 28679, NewSession = 28680, Play = 28681, StopAndRewindSentence = 28682, DisplayPlayState = 28683, ClearAndRestart = 28684, Store = 28685, SetPlayStateLipRead = 28686, OpenMediaFile = 28687, SetMeasurementDial_BothEars = 28688, ButtonList = 28689, SetMicLevel = 28690
+        AbsoluteThresdholdMode = 28676, InitAndBrodcast = 28677, ActivateSoundFieldMode = 28678, HearingLossSimulation = 28679, NewSession = 28680, Play = 28681, StopAndRewindSentence = 28682, DisplayPlayState = 28683, ClearAndRestart = 28684, Store = 28685, SetPlayStateLipRead = 28686, OpenMediaFile = 28687, SetMeasurementDial_BothEars = 28688, ButtonList = 28689, SetMicLevel = 28690,
+        // aud-433: names 433's panels and views send. Aliases go to the member whose command 432's
+        // dispatcher builds for the same argument: signal -> Stimulus, routing -> Routing, transducer ->
+        // Transducer, channel on/off (masking on) -> ChannelOnOff, pulsed bool -> Pulse, ...
+        AIDED_CONDITION = AidedCondition, SetRecorderAidedCondition = AidedCondition, SetAidedCondition_MeasCond = AidedCondition, ChangeCondition = AidedCondition,
+        AudioTransducer = Transducer, ChangeTransducer = Transducer, ChangeTransducerStimulus = Transducer, TransducerID = Transducer, TransducerChanged = Transducer, ChangeOutput = Transducer,
+        CHANGE_SIGNAL = Stimulus, ChangeSignal = Stimulus, SignalType = Stimulus, SetSignalType = Stimulus, StimulusSignal = Stimulus, SignalChange = Stimulus,
+        ChangeRouting = Routing, RoutingStimulator = Routing, Ears = Routing,
+        ChannelOn = ChannelOnOff, Masking = ChannelOnOff, MaskingOnOff = ChannelOnOff, SetMaskingOn = ChannelOnOff,
+        ChangeTest = ToneMeasurementType, SetTestType = ToneMeasurementType, SetCurveSelectionTone = ToneMeasurementType,
+        SetSpeechMeasurementType = SpeechMeasurementType, SetTestTypeSpeech = SpeechMeasurementType, SetCurveSelectionSpeech = SpeechMeasurementType,
+        DesktopMic = DesktopMicLevelChange, HeadsetMic = HeadsetMicLevelChange, SourceALevel = SourceALevelChange, SourceBLevel = SourceBLevelChange,
+        TalkbackLevel = TalkbackLevelChange, TalkbackOn = TalkbackOnChange, MonitorOn = MonitorOnChange, MonitorLevel = MonitorLevelChange,
+        PulsedSelectionChanged = Pulse, StimPresentation = Pulse, SignalTypeChanged = Pulse, SetPresentType = Pulse,
+        STIMLOCK = StimLock, StimulusLockChanged = StimLock, SetStimLock = ToggleStimLock,
+        SPEECH_TRACKING = Tracking, TrackingChanged = Tracking, TrackingMode = ToggleTracking,
+        SetStepSize = StepSize, SetLevelStep = StepSize,
+        SetSnrMode = SpeechMeasurementSnrMode, SetSnrInDB = SpeechMeasurementSNRinDB, SpeechMeasurementSnr = SpeechMeasurementSNRinDB,
+        ChangeSoundSource = SoundSourceSelection, SetSoundSourceSelection = SoundSourceSelection, SOUND_SELECTION_CHANGED = SoundSourceSelection,
+        SparcSpeechSelected = SparcSignalSelection,
+        SetMultiSpeaker = UseMultiSpeakerChange, SetUseMultiSpeaker = UseMultiSpeakerChange, UseMultiSpeaker = UseMultiSpeakerChange, SetMultiSpeakerStatus = UseMultiSpeakerChange,
+        SetMultiSpeakerSaveAs = MultiSpeakerSaveAsChange, SetSpeakerConfiguration = SpeakerConfigurationChange, SetSpeakerSelection = SpeakerConfigurationChange,
+        SetupContinuousPlaybackState = ContPlayback, MeasurementContinuous = Continuous,
+        SetTalkForward = TalkForwardChange, TalkForwardOnOff = TalkForwardChange, ChangeTalkForward = TalkForwardChange,
+        Configuration_Set = StorePortableSpeechConfiguration, In_Free_Field_SetCalibrationMode = PlayCalibrationTone, Playing_AdjustVolume = SetCalibrationLevel,
+        // aud-433: commands of 433 with no counterpart here (432 builds no command for them yet)
+        SetEar = 22602, SetEarState = 22603, ChangeMultiSpeakerMode = 22604, ChangeNarrowBandOnoff = 22605, DeletePatOfCh1 = 22606, DeletePatOfCh2 = 22607,
+        GenericMeasurementSettingsChange = 22608, SetAudiogramMode = 22609, SetLevelLock = 22610, TalkForwardDialog = 22611, ToneDecrement = 22612
     }
 
     /// <summary>
