@@ -81,7 +81,7 @@ namespace BriteMex.Plugin.Aud.UI
             MessageBox.Show("DataHandler_UserTryingToEditOldData");
         }
 
-        private static Modules.MeasurementMetaData.Interface.Actors GetActors()
+        private static IxbeVel.MeasurementMetaData.Interface.Actors GetActors()
         {
             return QuestionnaireDataHandler.Instance.GetActorsFromKernel();
         }
