@@ -18,6 +18,9 @@ using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// View model for the audiometer control panel, shared by the tone, speech, QuickSIN,
     /// lip-reading, tinnitus, SISI, ABLB, DLI, MLD and wheel-over panel interfaces. Which parts act

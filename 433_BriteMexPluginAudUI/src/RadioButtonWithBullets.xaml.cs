@@ -3,6 +3,9 @@ using System.Windows.Input;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     public partial class RadioButtonWithBullets
     {
         /// <summary>

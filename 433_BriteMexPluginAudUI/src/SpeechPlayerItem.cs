@@ -136,9 +136,12 @@ namespace BriteMex.Plugin.Aud.UI
         /// <summary>The word-list selector's entries for a material: one per word list, by name.</summary>
         public static List<SpeechPlayerItem> GetListFrom(SpeechMaterial material)
         {
-            return material.Wordlists
-                .Select(wordlist => new SpeechPlayerItem(wordlist.Name, material.FolderPath, SpeechPlayerItemType.SoundFile))
-                .ToList();
+            var items = new List<SpeechPlayerItem>();
+            foreach (Wordlist wordlist in material.Wordlists)
+            {
+                items.Add(new SpeechPlayerItem(wordlist.Name, material.FolderPath, SpeechPlayerItemType.SoundFile));
+            }
+            return items;
         }
 
         /// <summary>The word-list selector's entries for sound files outside any material: one per file, by file name.</summary>

@@ -8,6 +8,9 @@ using NorsaVel.WpfMvvm;
 
 namespace BriteMex.Plugin.Aud.UI.ANL
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// The view model does not change PlayState itself; commands only raise RequestPlayStateChange
     /// and the listener is expected to set PlayState.

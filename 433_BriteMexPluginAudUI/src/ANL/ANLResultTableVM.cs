@@ -9,6 +9,9 @@ using System.Diagnostics;
 
 namespace BriteMex.Plugin.Aud.UI.ANL
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Deleting a row only raises DeleteMeasurementEvent; the subscriber decides whether ResultList
     /// changes.

@@ -6,6 +6,9 @@ using System.Windows.Input;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Interaction logic for PortableSpeechCalibration.xaml
     /// </summary>

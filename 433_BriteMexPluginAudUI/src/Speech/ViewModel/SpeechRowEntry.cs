@@ -16,6 +16,9 @@ using System.Windows.Input;
 
 namespace BriteMex.Plugin.Aud.UI.Speech.ViewModel
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
 
 	using BriteMex.Plugin.Aud.UI.ProcessTypes;
 	using BriteMex.Plugin.Aud.UiUtils;

@@ -10,6 +10,9 @@ using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Bekesy
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Channel settings for the tracking test: groups continuous, transducer and routing settings
     /// and the play and 20 dB drop buttons.

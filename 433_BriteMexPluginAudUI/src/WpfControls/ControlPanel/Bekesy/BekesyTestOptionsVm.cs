@@ -12,6 +12,9 @@ using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Bekesy
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Test options for the tracking test. Most clicks write directly to the shared service
     /// configuration instead of raising a command; only the signal type goes through Command.

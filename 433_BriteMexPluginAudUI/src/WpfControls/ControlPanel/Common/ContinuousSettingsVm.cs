@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using NorsaVel.WpfMvvm;
 using BriteMex.Plugin.Aud.Logic;
 
@@ -29,16 +28,16 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common
             set { SetValue<bool>("Channel2Continuous", value); }
         }
 
-        public ICommand Channel1ContinuousClickedCommand
+        public System.Windows.Input.ICommand Channel1ContinuousClickedCommand
         {
-            get { return GetValue<ICommand>("Channel1ContinuousClickedCommand"); }
-            set { SetValue<ICommand>("Channel1ContinuousClickedCommand", value); }
+            get { return GetValue<System.Windows.Input.ICommand>("Channel1ContinuousClickedCommand"); }
+            set { SetValue<System.Windows.Input.ICommand>("Channel1ContinuousClickedCommand", value); }
         }
 
-        public ICommand Channel2ContinuousClickedCommand
+        public System.Windows.Input.ICommand Channel2ContinuousClickedCommand
         {
-            get { return GetValue<ICommand>("Channel2ContinuousClickedCommand"); }
-            set { SetValue<ICommand>("Channel2ContinuousClickedCommand", value); }
+            get { return GetValue<System.Windows.Input.ICommand>("Channel2ContinuousClickedCommand"); }
+            set { SetValue<System.Windows.Input.ICommand>("Channel2ContinuousClickedCommand", value); }
         }
 
         public override void UpdateControl(IMeasurementSettings measSettings, IDeltaMeasurementSettings deltaMeasSettings)

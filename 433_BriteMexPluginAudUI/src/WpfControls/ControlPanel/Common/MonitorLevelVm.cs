@@ -16,6 +16,9 @@ using Jalvetro.Tools.CustomTool.Interface;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Each attribute pairs a resource key with its default text. The keys must match those that
     /// Lang looks up.

@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using NorsaVel.WpfMvvm;
 using BriteMex.Plugin.Aud.Logic;
 
@@ -32,16 +31,16 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common
             set { SetValue<RoutingSelection>("Channel2Routing", value); }
         }
 
-        public ICommand Channel1RoutingClickedCommand
+        public System.Windows.Input.ICommand Channel1RoutingClickedCommand
         {
-            get { return GetValue<ICommand>("Channel1RoutingClickedCommand"); }
-            set { SetValue<ICommand>("Channel1RoutingClickedCommand", value); }
+            get { return GetValue<System.Windows.Input.ICommand>("Channel1RoutingClickedCommand"); }
+            set { SetValue<System.Windows.Input.ICommand>("Channel1RoutingClickedCommand", value); }
         }
 
-        public ICommand Channel2RoutingClickedCommand
+        public System.Windows.Input.ICommand Channel2RoutingClickedCommand
         {
-            get { return GetValue<ICommand>("Channel2RoutingClickedCommand"); }
-            set { SetValue<ICommand>("Channel2RoutingClickedCommand", value); }
+            get { return GetValue<System.Windows.Input.ICommand>("Channel2RoutingClickedCommand"); }
+            set { SetValue<System.Windows.Input.ICommand>("Channel2RoutingClickedCommand", value); }
         }
 
         public override void UpdateControl(IMeasurementSettings measSettings, IDeltaMeasurementSettings deltaMeasSettings)

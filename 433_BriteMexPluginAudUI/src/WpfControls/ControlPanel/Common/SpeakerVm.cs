@@ -8,6 +8,9 @@ using BriteMex.Plugin.Aud.Logic;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Speaker selection for one virtual channel. The channel is fixed at construction and is also
     /// sent with each speaker command.

@@ -10,6 +10,9 @@ using BriteMex.Plugin.Aud.Logic;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Control-panel view model for multi-speaker mode, the ear results are saved to, and the three
     /// per-channel speaker selectors. It sends device commands and never writes its own state

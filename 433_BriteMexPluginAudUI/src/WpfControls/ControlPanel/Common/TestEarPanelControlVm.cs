@@ -10,6 +10,9 @@ using BriteMex.Plugin.Aud.Logic;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// View model for the test-ear panel; it mirrors the routing of the right channel and raises
     /// ear choices as control-panel commands.

@@ -13,6 +13,9 @@ using BriteMex.Plugin.Aud.UI.WpfUtils;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
 	/// <summary>
 	/// Abstract class for viewmodel containing transducer selection and test options.
 	/// </summary>

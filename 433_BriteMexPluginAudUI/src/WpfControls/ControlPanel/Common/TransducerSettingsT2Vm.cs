@@ -5,6 +5,9 @@ using BriteMex.Plugin.Aud.Data.Configuration;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// View model of the transducer settings t2 control.
     /// </summary>

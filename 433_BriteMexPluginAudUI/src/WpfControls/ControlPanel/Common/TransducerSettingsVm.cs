@@ -9,6 +9,9 @@ using BriteMex.Plugin.Aud.Logic.Services;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// View model for the transducer and multi-speaker part of a control panel; it only reflects
     /// state and reports clicks through Command, it never changes settings itself.

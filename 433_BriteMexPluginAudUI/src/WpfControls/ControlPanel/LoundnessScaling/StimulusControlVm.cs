@@ -12,6 +12,9 @@ using BriteMex.Plugin.Aud;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.LoundnessScaling
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Loudness-scaling stimulus options: frequency-order shuffling, the upper loudness limit
     /// offset and the aided condition. The commands write straight into the global configuration

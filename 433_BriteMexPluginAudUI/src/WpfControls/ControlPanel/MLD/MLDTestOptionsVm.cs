@@ -14,6 +14,9 @@ using BriteMex.Plugin;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.MLD
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Options panel for the masking-level test; it bundles three child view models and relays
     /// every command they raise through its own Command event.

@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using NorsaVel.WpfMvvm;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Plugin.Aud.Logic;
@@ -17,10 +16,10 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.MLD
             PresentationModeClickedCommand = new DelegateCommand<MldPresentationMode>(PresentationModeClickedCommandExecuted);
         }
 
-        public ICommand PresentationModeClickedCommand
+        public System.Windows.Input.ICommand PresentationModeClickedCommand
         {
-            get { return GetValue<ICommand>("PresentationModeClickedCommand"); }
-            set { SetValue<ICommand>("PresentationModeClickedCommand", value); }
+            get { return GetValue<System.Windows.Input.ICommand>("PresentationModeClickedCommand"); }
+            set { SetValue<System.Windows.Input.ICommand>("PresentationModeClickedCommand", value); }
         }
 
         public MldPresentationMode SelectedPresentationMode

@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using NorsaVel.WpfMvvm;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
@@ -16,10 +15,10 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.SpecialTest
             StepSizeClickedCommand = new DelegateCommand<StepSize>(StepSizeClickedCommandExecuted);
         }
 
-        public ICommand StepSizeClickedCommand
+        public System.Windows.Input.ICommand StepSizeClickedCommand
         {
-            get { return GetValue<ICommand>("StepSizeClickedCommand"); }
-            set { SetValue<ICommand>("StepSizeClickedCommand", value); }
+            get { return GetValue<System.Windows.Input.ICommand>("StepSizeClickedCommand"); }
+            set { SetValue<System.Windows.Input.ICommand>("StepSizeClickedCommand", value); }
         }
 
         public StepSize SelectedStepSize

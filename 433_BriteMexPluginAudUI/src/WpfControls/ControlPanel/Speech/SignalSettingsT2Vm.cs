@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using NorsaVel.WpfMvvm;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
@@ -30,16 +29,16 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech
             set { SetValue<Signal>("SelectedSignalChannel2", value); }
         }
 
-        public ICommand Channel1SignalClickedCommand
+        public System.Windows.Input.ICommand Channel1SignalClickedCommand
         {
-            get { return GetValue<ICommand>("Channel1SignalClickedCommand"); }
-            set { SetValue<ICommand>("Channel1SignalClickedCommand", value); }
+            get { return GetValue<System.Windows.Input.ICommand>("Channel1SignalClickedCommand"); }
+            set { SetValue<System.Windows.Input.ICommand>("Channel1SignalClickedCommand", value); }
         }
 
-        public ICommand Channel2SignalClickedCommand
+        public System.Windows.Input.ICommand Channel2SignalClickedCommand
         {
-            get { return GetValue<ICommand>("Channel2SignalClickedCommand"); }
-            set { SetValue<ICommand>("Channel2SignalClickedCommand", value); }
+            get { return GetValue<System.Windows.Input.ICommand>("Channel2SignalClickedCommand"); }
+            set { SetValue<System.Windows.Input.ICommand>("Channel2SignalClickedCommand", value); }
         }
 
         public override void UpdateControl(IMeasurementSettings measSettings, IDeltaMeasurementSettings deltaMeasSettings)

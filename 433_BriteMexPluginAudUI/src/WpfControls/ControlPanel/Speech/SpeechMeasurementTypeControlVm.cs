@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using NorsaVel.WpfMvvm;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Plugin.Aud.Logic;
@@ -25,10 +24,10 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech
             set { SetValue<bool>("IsVisible", value); }
         }
 
-        public ICommand SpeechMeasurementTypeClickedCommand
+        public System.Windows.Input.ICommand SpeechMeasurementTypeClickedCommand
         {
-            get { return GetValue<ICommand>("SpeechMeasurementTypeClickedCommand"); }
-            set { SetValue<ICommand>("SpeechMeasurementTypeClickedCommand", value); }
+            get { return GetValue<System.Windows.Input.ICommand>("SpeechMeasurementTypeClickedCommand"); }
+            set { SetValue<System.Windows.Input.ICommand>("SpeechMeasurementTypeClickedCommand", value); }
         }
 
         public SpeechMeasurementType SelectedSpeechMeasurementType

@@ -10,6 +10,9 @@ using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// View model for the speech stimulus channel panel: offers the sound sources, reports signal
     /// and source picks as control-panel commands, and mirrors the configured masking noise and the

@@ -12,6 +12,9 @@ using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// View model for the speech test options: stim lock, tracking, aided condition, plus the
     /// step-size and measurement-type child view models whose commands it passes on.

@@ -24,6 +24,9 @@ using BriteMex.Plugin.Aud.Utility;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// View model for the tone measurement-type picker: a click is sent out as a panel command, and
     /// the shown selection only follows incoming settings.

@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using NorsaVel.WpfMvvm;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
@@ -52,9 +51,9 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone
             private set { SetValue("IsPulsedEnabled", value); }
         }
 
-        public ICommand PulsedClickCommand
+        public System.Windows.Input.ICommand PulsedClickCommand
         {
-            get { return GetValue<ICommand>("PulsedClickCommand"); }
+            get { return GetValue<System.Windows.Input.ICommand>("PulsedClickCommand"); }
             set { SetValue("PulsedClickCommand", value); }
         }
 
