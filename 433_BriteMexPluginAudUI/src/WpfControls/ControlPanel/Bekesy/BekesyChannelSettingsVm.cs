@@ -4,11 +4,15 @@ using NorsaVel.WpfMvvm;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Logic;
+using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Wpf;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Bekesy
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Channel settings for the tracking test: groups continuous, transducer and routing settings
     /// and the play and 20 dB drop buttons.
