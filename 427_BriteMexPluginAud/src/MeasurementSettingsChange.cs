@@ -161,6 +161,8 @@ namespace BriteMex.Plugin.Aud
         // aud-plugin: names 410 uses (other version)
         EarState = 28672, SwToneOff = 28673, SwWarbleToneOff = 28674, SwNoiseOff = 28675, SwNoiseMaskingOff = 28676,
         // aud-ui: names 432 sends (1 dB level steps per channel, the DLI arrow keys, the word-list presenter)
-        Increase1dBChannel1Intensity = 28677, Decrease1dBChannel1Intensity = 28678, Increase1dBChannel2Intensity = 28679, Decrease1dBChannel2Intensity = 28680, StimulusRightUp = 28681, StimulusLeftDown = 28682, WordListPresenter = 28683
+        Increase1dBChannel1Intensity = 28677, Decrease1dBChannel1Intensity = 28678, Increase1dBChannel2Intensity = 28679, Decrease1dBChannel2Intensity = 28680, StimulusRightUp = 28681, StimulusLeftDown = 28682, WordListPresenter = 28683,
+        // aud-432: the interrupter keys' switch-on counterparts of SwToneOff/SwWarbleToneOff/SwNoiseOff/SwNoiseMaskingOff (410 KeyDownHandler)
+        SwToneOn = 28684, SwWarbleToneOn = 28685, SwNoiseOn = 28686, SwNoiseMaskingOn = 28687
     }
 }
