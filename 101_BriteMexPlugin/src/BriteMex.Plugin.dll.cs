@@ -2298,6 +2298,12 @@ namespace BriteMex.Plugin
         EI_EM_UNKNOWN = Undefined,
         EI_EM_LEFTEAR = Left,
         EI_EM_RIGHTEAR = Right,
+        // aud-432: names 432 uses. LeftAndRight is Left_and_Right (as LeftAndRigth); the speech word
+        // settings' relative ears and the talk forward's first ear have no counterpart.
+        LeftAndRight = Left_and_Right,
+        Contralateral = 28672,
+        Ipsilateral = 28673,
+        RecordA = 28674,
     }
 
     /// <summary>
