@@ -262,7 +262,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Points that are passed in are used as given, without copying.
         /// </summary>
-        public MeasurementSettings(MeasCond measCond, TonePoint tonePoint, SpeechPoint speechPoint, SisiPoint sisiPoint, DLIPoint dliPoint, MldPoint mldPoint, bool initialize = false)
+        public MeasurementSettings(MeasCond measCond, TonePoint tonePoint, SpeechPoint speechPoint = null, SisiPoint sisiPoint = null, DLIPoint dliPoint = null, MldPoint mldPoint = null, bool initialize = false)
         {
             _measCond = measCond ?? new MeasCond(initialize);
             _tonePoint = tonePoint ?? new TonePoint(initialize);
