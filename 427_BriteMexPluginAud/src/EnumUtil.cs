@@ -37,7 +37,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static bool IsSpeechTest(TM testModality)
+        public static bool IsSpeechTest(this TM testModality)
         {
             switch (testModality)
             {

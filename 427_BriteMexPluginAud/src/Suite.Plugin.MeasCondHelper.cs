@@ -1011,7 +1011,7 @@ namespace BriteMex.Plugin.Aud
         /// Left becomes right and right becomes left. A binaural output maps to Both and stays
         /// binaural; others give None and come back as the family's binaural variant or unchanged.
         /// </summary>
-        public static TSignalOutput ChangeSide(TSignalOutput signalOutput)
+        public static TSignalOutput ChangeSide(this TSignalOutput signalOutput)
         {
             return ChangeToSide(signalOutput, GetOtherSide(signalOutput));
         }
@@ -1297,7 +1297,7 @@ namespace BriteMex.Plugin.Aud
         /// In multi-speaker mode the save-as ear decides: a single ear counts as contralateral.
         /// Otherwise the two outputs must be on opposite single sides.
         /// </summary>
-        public static bool IsContralateralRouting(IMeasCond measCond)
+        public static bool IsContralateralRouting(this IMeasCond measCond)
         {
             if (measCond.UseMultiSpeaker)
             {
