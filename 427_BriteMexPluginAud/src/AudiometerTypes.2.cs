@@ -27,7 +27,11 @@ namespace BriteMex.Plugin.Aud
         // names of the version 424 uses
         Steady = 12288,
         // aud-logic: names 423 uses (other version)
-        FixedFreqMeas = 12289, ManualMHz = 12290
+        FixedFreqMeas = 12289, ManualMHz = 12290,
+        // aud-432: names 432's Bekesy screen uses. BekesyTone is the fixed-frequency test (it is set
+        // with ShowFixedTest, which a Fixed start sets); Semi (tracking), UserControl (the choice
+        // after leaving the fixed test) and OFF have no counterpart.
+        BekesyTone = Fixed, Semi = 28672, UserControl = 28673, OFF = 28674
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
