@@ -1217,12 +1217,12 @@ namespace BriteMex.Plugin.Aud.Logic
 			return (short)hertz;
 		}
 
-		public static short THertz10(int hertz)
+		public static short THertz10(this int hertz)
 		{
 			return (short)(hertz * 10);
 		}
 
-		public static short TPct100(int percent)
+		public static short TPct100(this int percent)
 		{
 			return (short)(percent * 100);
 		}
@@ -1799,7 +1799,7 @@ namespace BriteMex.Plugin.Aud.Logic
 			measSettings.InterCom.TalkForwardOn = enable;
 		}
 
-		public static void SetDeviceTalkToAssistant(MeasurementSettings measSettings, bool enable)
+		public static void SetDeviceTalkToAssistant(this MeasurementSettings measSettings, bool enable)
 		{
 			measSettings.InterCom.TalkToAssistantOn = enable;
 		}
@@ -2375,7 +2375,7 @@ namespace BriteMex.Plugin.Aud.Logic
 			}
 		}
 
-		public static void SetDeviceTotalWordCount(MeasurementSettings measSettings, int totalWordCount, IConfiguration config)
+		public static void SetDeviceTotalWordCount(this MeasurementSettings measSettings, int totalWordCount, IConfiguration config)
 		{
 			measSettings.TotalWordCount = (short)totalWordCount;
 		}
@@ -2418,7 +2418,7 @@ namespace BriteMex.Plugin.Aud.Logic
 		/// one for the on/off test but SignalOutput2 for the output. Nothing happens unless both
 		/// outputs have values.
 		/// </summary>
-		public static void SetDeviceRoutingForStore(MeasurementSettings measurementSettings, IConfiguration config, bool useChannel2AsStimulus)
+		public static void SetDeviceRoutingForStore(this MeasurementSettings measurementSettings, IConfiguration config, bool useChannel2AsStimulus)
 		{
 			Channel stimulusChannel = useChannel2AsStimulus ? Channel.One : Channel.Two;
 			if (!measurementSettings.MeasCond.SignalOutput1.HasValue || !measurementSettings.MeasCond.SignalOutput2.HasValue) return;
