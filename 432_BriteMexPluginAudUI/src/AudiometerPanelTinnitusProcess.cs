@@ -29,9 +29,9 @@ namespace BriteMex.Plugin.Aud.UI
                 throw new ArgumentNullException("measurementSettings.TonePoint");
             }
 
-            // A noise signal on the current channel shows a noise label in place of a frequency
+            // A noise signal on the stimulus channel shows a noise label in place of a frequency
             // and hides the up and down buttons, since there is no tone frequency to step.
-            if (MeasurementSettingsHelper.GetValueSignal(measurementSettings, CurrentChannel) == Plugin.Aud.Signal.Noise)
+            if (MeasurementSettingsHelper.GetValueSignal(measurementSettings, MeasCondHelper.GetStimulusChannel(measurementSettings.MeasCond)) == Plugin.Aud.Signal.Noise)
             {
                 _audiometerPanel.Frequency(StringResource.WN, false);
                 _audiometerPanel.SetButtonVisibility(ButtonId.UpButton, false);

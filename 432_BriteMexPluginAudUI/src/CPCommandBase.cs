@@ -17,7 +17,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         protected abstract MeasurementSettings GetMeasurementSettings();
 
-        internal CPCommandBase(IAudioDevice audiometer, T theNewValue, VirtualChannel? channel, IConfiguration config)
+        internal CPCommandBase(IAudioDevice audiometer, T theNewValue, VirtualChannel? channel = null, IConfiguration config = null)
         {
             if (audiometer == null)
             {

@@ -1,6 +1,7 @@
 namespace BriteMex.Plugin.Aud.UI
 {
     using System.Reflection;
+    using BriteMex.Diagnostics;
 
     /// <summary>
     /// Stops whichever of connect or device scan is running; both may be cancelled.

@@ -14,7 +14,7 @@ namespace BriteMex.Plugin.Aud.UI {
 
                 // Only the frequency selects the curve; the zeros and the Hits mode just fill the
                 // point.
-                var newMeasSettings = new MeasurementSettings(currentSettings.MeasCond, currentSettings.TonePoint, null, null, null, new MldPoint(TheNewValue, 0, 0, BriteMex.Data.Audiogram.AudCommon.MldPresentationMode.Hits));
+                var newMeasSettings = new MeasurementSettings((MeasCond)currentSettings.MeasCond, (TonePoint)currentSettings.TonePoint, null, null, null, new MldPoint(TheNewValue, 0, 0, BriteMex.Data.Audiogram.AudCommon.MldPresentationMode.Hits));
                 Audiometer.DeleteCurve(newMeasSettings);
             }
         }

@@ -11,7 +11,7 @@ namespace BriteMex.Plugin.Aud.UI {
 
                 // Only the MLD point is given; the speech, SISI and DLI points are null, so only
                 // MLD data is aimed at.
-                var newMeasSettings = new MeasurementSettings(currentSettings.MeasCond, currentSettings.TonePoint, null, null, null, TheNewValue);
+                var newMeasSettings = new MeasurementSettings((MeasCond)currentSettings.MeasCond, (TonePoint)currentSettings.TonePoint, null, null, null, TheNewValue);
                 Audiometer.DeleteData(newMeasSettings);
             }
         }

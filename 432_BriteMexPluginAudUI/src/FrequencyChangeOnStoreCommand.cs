@@ -27,7 +27,7 @@ namespace BriteMex.Plugin.Aud.UI
             var stimSource = MeasCondHelper.GetStimulusOutput(measCond);
             var measType = measCond.ToneMeasurementType;
                 
-            foreach (var tmp in service.Audiogram.Tone.Audiograms)
+            foreach (var tmp in service.Audiogram.Tone.Audiograms.Values)
             {
                 var graph = (ToneAudiogramData)tmp;
                 if (graph.MeasCond.ToneMeasurementType == measType && 
@@ -244,7 +244,7 @@ namespace BriteMex.Plugin.Aud.UI
             var point = GetDataPointStored(measCond, newPoint.Freq1.Value);
 
             //Do not set level if not noise measurement.
-            if(!MeasCondHelper.IsChannel1Noise(measSettings.MeasCond) && !MeasCondHelper.IsChannel2Noise(measSettings.MeasCond))
+            if(!MeasCondHelper.IsChannel1Noise(measSettings.MeasCond, measSettings.TonePoint.Intensity1) && !MeasCondHelper.IsChannel2Noise(measSettings.MeasCond, measSettings.TonePoint.Intensity2))
                 return;
 
             MeasurementSettings newSettings = new MeasurementSettings();

@@ -38,7 +38,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// <summary>
         /// Where the talk forward dialog opens.
         /// </summary>
-        Point TalkForwardStartPoint { get; set; }
+        System.Drawing.Point TalkForwardStartPoint { get; set; }
 
         /// <summary>
         /// Shows the given audiogram in the views of the screen.

@@ -765,7 +765,7 @@ namespace BriteMex.Plugin.Aud.UI
                 // (1080-648)/2) = (636, 216) from the working-area origin.
                 int size = (int)(Math.Min(screen.Bounds.Height,screen.Bounds.Width) * 0.6);
                 this.osdView.Size = new Size(size, size);
-                this.osdView.Location = new Point(screen.WorkingArea.X + (screen.Bounds.Width - this.osdView.Size.Width) / 2,
+                this.osdView.Location = new System.Drawing.Point(screen.WorkingArea.X + (screen.Bounds.Width - this.osdView.Size.Width) / 2,
                                                   screen.WorkingArea.Y + (screen.Bounds.Height - this.osdView.Size.Height) / 2);
                 this.osdView.Show();
 

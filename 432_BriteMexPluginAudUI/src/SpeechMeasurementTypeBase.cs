@@ -11,7 +11,7 @@ namespace BriteMex.Plugin.Aud.UI
     /// </summary>
     internal abstract class SpeechMeasurementTypeBase<T> : CPCommandBase<T>
     {
-        protected internal SpeechMeasurementTypeBase(IAudioDevice audiometer, T theNewValue, VirtualChannel? channel, IConfiguration config)
+        protected internal SpeechMeasurementTypeBase(IAudioDevice audiometer, T theNewValue, VirtualChannel? channel = null, IConfiguration config = null)
             : base(audiometer, theNewValue, channel, config)
         {
         }

@@ -20,8 +20,8 @@ namespace BriteMex.Plugin.Aud.UI
     /// </summary>
     public class TalkForwardHandler : Component
     {
-        private Point talkForwardStartpoint;
-        private Point defaultStartPoint;
+        private System.Drawing.Point talkForwardStartpoint;
+        private System.Drawing.Point defaultStartPoint;
 
         /// <summary>
         /// While false, closing the window does not raise the ButtonList command, so a close made
@@ -130,7 +130,7 @@ namespace BriteMex.Plugin.Aud.UI
             }
         }
 
-        public Point TalkForwardStartPoint
+        public System.Drawing.Point TalkForwardStartPoint
         {
             // An empty point counts as unset, so the getter never returns (0, 0) and reports the
             // default instead.
@@ -616,7 +616,7 @@ namespace BriteMex.Plugin.Aud.UI
             }
         }
 
-        protected void OnCommand(string commandName, string tag, Point p)
+        protected void OnCommand(string commandName, string tag, System.Drawing.Point p)
         {
             CommandEventHandler handler = this.Command;
             if (handler != null)

@@ -9,7 +9,7 @@ namespace BriteMex.Plugin.Aud.UI {
     class TalkForwardSetPosition : Command<IGeneralViewOptions> {
         public TalkForwardSetPosition(IGeneralViewOptions options) : base(options) { }
 
-        public Point TalkForwardStartPosition { get; set; }
+        public System.Drawing.Point TalkForwardStartPosition { get; set; }
 
         public override void Execute() {
             cmdObject.TalkForwardDialogPosition = TalkForwardStartPosition;

@@ -189,7 +189,7 @@ namespace BriteMex.Plugin.Aud.UI
             }
         }
 
-        public Point TalkForwardStartPoint
+        public System.Drawing.Point TalkForwardStartPoint
         {
             get 
             {
@@ -197,7 +197,7 @@ namespace BriteMex.Plugin.Aud.UI
                 {
                     // Falls back to (100, 100), which differs from the handler's own default start
                     // point.
-                    return new Point(100, 100);
+                    return new System.Drawing.Point(100, 100);
                 }
                 else
                 {

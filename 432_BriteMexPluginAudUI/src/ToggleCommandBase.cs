@@ -14,7 +14,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// Toggles carry no new value and no configuration, so they pass 0 and null; a subclass
         /// sets Config itself if it needs one.
         /// </summary>
-        internal ToggleCommandBase(IAudioDevice audiometer, VirtualChannel? channel) : base(audiometer, 0, channel, null) { }
+        internal ToggleCommandBase(IAudioDevice audiometer, VirtualChannel? channel = null) : base(audiometer, 0, channel, null) { }
 
         /// <summary>
         /// Sealed so every toggle reads the device's current settings first and works out the new
