@@ -102,7 +102,7 @@ namespace BriteMex.Plugin.Aud.UI
             {
                 Cursor = Cursors.WaitCursor;
 
-                OnBtnEnableChanged(this, null);
+                OnBtnEnableChanged();
 
                 // Posting defers the start until the messages already queued, including the first
                 // layout and paint, are handled.
@@ -167,7 +167,7 @@ namespace BriteMex.Plugin.Aud.UI
                 label2.Text = string.Empty;
 
                 // Makes the wizard read the button states again after _finishEnabled changed.
-                OnBtnEnableChanged(this, null);
+                OnBtnEnableChanged();
 
                 Cursor = Cursors.Default;
             }
