@@ -2304,6 +2304,10 @@ namespace BriteMex.Plugin
         Contralateral = 28672,
         Ipsilateral = 28673,
         RecordA = 28674,
+        // aud-432: routings 430's audiometer panel colours (432 passes Left, Right or Both)
+        MonauralLeftEarPhone = Left,
+        MonauralRightEarPhone = Right,
+        BinauralEarPhone = Both,
     }
 
     /// <summary>
