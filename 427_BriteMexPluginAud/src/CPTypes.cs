@@ -290,7 +290,13 @@ namespace BriteMex.Plugin.Aud
     {
         A,
         B,
-        C
+        C,
+        // aud-432: names 430's view boxes use. BoxA/BoxB/BoxC are the three layout sizes the tone
+        // box container counts; the other box kinds have no counterpart (UserViewBox.CompareTo sorts
+        // boxes by this value, so these come after the layout sizes, in this order).
+        BoxA = A, BoxB = B, BoxC = C,
+        AudMethodBox = 28672, AudUIControl = 28673, CPT_AMA = 28674, Common = 28675, Control = 28676, GENERAL_PURPOSE = 28677,
+        IndependentLayoutControl = 28678, Info = 28679, Left = 28680, Pause = 28681, Stenger = 28682, Text = 28683
     }
     public enum CalibrationType
     {

@@ -16,7 +16,9 @@ namespace BriteMex.Plugin.Aud
         /// both patient response switch inputs using the same physical input connection.</summary>
         Dual,
         // names the configuration defaults use
-        ResponderPushButton = Single
+        ResponderPushButton = Single,
+        // aud-432: name 430's tone panel uses
+        PushButton = Single
     };
 
 }

@@ -37,6 +37,11 @@ namespace BriteMex.Plugin.Aud
         SisiIncremented = SoundOnSisiHigh,
         SisiMaxIncrements = 20483,
         // aud-ui: name 432 uses (no audiometer to give a status)
-        Offline = 28672
+        Offline = 28672,
+        // aud-432: names 430's audiometer panel uses: Silent (no stimulus), presenting stimulus or
+        // masking, the SISI increment (StimulusImpulse); the patient response and the level warning
+        // have no counterpart
+        Silent = SoundOff, PresentingStimulus = SoundOn, PresentingMasking = MaskerOn, StimulusImpulse = SoundOnSisiHigh,
+        PatientResponse = 28673, SoundWarning = 28674
     }
 }
