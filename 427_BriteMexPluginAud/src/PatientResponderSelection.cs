@@ -18,7 +18,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         ResponderPushButton = Single,
         // aud-432: name 430's tone panel uses
-        PushButton = Single
+        PushButton = Single,
+        // aud-432: no responder (one gradient for any response) and the DLI panel's dynamic response; no counterpart
+        Off = 28672, DynamicResponse = 28673
     };
 
 }
