@@ -20,9 +20,7 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         Both,
         // aud-logic: names 423 uses (other version)
-        Binaural = 12288,
-        // aud-432: name 430's tinnitus symbol uses for both ears
-        Bilateral = Both
+        Binaural = 12288
     }
 
 }
