@@ -33,7 +33,7 @@ namespace BriteMex.Plugin.Aud.UI
                 case TinnitusEar.Right:
                     return Brushes.Red;
 
-                case TinnitusEar.Bilateral:
+                case TinnitusEar.Both:
                     return Brushes.Black;
 
                 default:
