@@ -425,6 +425,32 @@ namespace IxbeVel.Immittance.Interface
     WhiteNoise,
     BroadBandNoiseLowFrequencies = LBN,
     RecruitmentMeasurement,
+    // Members of the version the callers use (imm458): the settings adapters' names; the four
+    // tone frequencies as aliases, the device signal codes and the other stimuli with codes of their own.
+    Frequency500 = Freq500Hz,
+    Frequency1000 = Freq1kHz,
+    Frequency2000 = Freq2kHz,
+    Frequency4000 = Freq4kHz,
+    INS = 36864,
+    PUL = 36865,
+    NW1 = 36866,
+    NW2 = 36867,
+    SW1 = 36868,
+    SW2 = 36869,
+    PW1 = 36870,
+    PW2 = 36871,
+    SN = 36872,
+    SINXSINX = 36873,
+    SweptTone500To1500 = 36874,
+    SweptTone1250To2500 = 36875,
+    NarrowBandNoise = 36876,
+    Patterned = 36877,
+    OlivoCochlear = 36878,
+    Vibration = 36879,
+    MiddleLatency = 36880,
+    Inherent = 36881,
+    LongLatency = 36882,
+    Omega = 36883,
   };
 
   public enum ReflexType

@@ -12,5 +12,7 @@ namespace IxbeVel.Immittance.Interface.Tymp
     // Members of the version the callers use (imm455).
     ClosedCavity = 4,
     NotBaselinedDeltaVolume = 5,
+    // Members of the version the callers use (imm458).
+    Scale70To34 = 36864,
   }
 }
