@@ -18,5 +18,9 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         // Members of the version the callers use (imm455).
         SequenceOptions = AutoSequence,
         PresentationOrder = StimulusPresentationOrder,
+        // Members of the version the callers use (imm458).
+        StimulusSequences = StimulusPresentationOrder,
+        AllowPlacementOnShoulderBox = StartSequenceFromShoulderBox,
+        ReflexHoldingTime = 36864,
     }
 }

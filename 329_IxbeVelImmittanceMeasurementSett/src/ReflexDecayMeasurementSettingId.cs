@@ -63,5 +63,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         ReflexSignalType = ManualSignalType,
         DecayOrderInAutoSequence = DecayStimulusOrderInAutoSequence,
         ManualStimulusIncrement = StimulusIncrementLevel,
+        // Members of the version the callers use (imm458).
+        RepTimeDecay = PauseTime,
     }
 }

@@ -57,5 +57,11 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         ThresholdCriterionValue = ContraThresholdInAutoSequenceInitialized + 1,
         ThresholdSearchValue = ThresholdSearch,
         TheContraStimulus = ContraStimulus,
+        // Members of the version the callers use (imm458): the adapter reads them through
+        // GetStimulusStartLevel(manualMeasurement, isReflexSignalTypeNoise) and GetStimulusMaxLevel(manualMeasurement).
+        IpsiStartLevel = StimulusStartLevel,
+        IpsiLowerStartLevel = StimulusStartLevelNoise,
+        IpsiMaxLevel = StimulusMaxLevel,
+        ContraStartLevel = ManualStimulusLevel,
     }
 }

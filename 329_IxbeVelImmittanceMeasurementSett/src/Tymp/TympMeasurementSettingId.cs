@@ -73,5 +73,11 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         MinimumPressureDf = MinimumPressureDiagnostic,
         StopCriteriaSf = StopCriteriumScreener,
         StopCriteriaDf = StopCriteriumDiagnostic,
+        // Members of the version the callers use (imm458): the adapter reads RecordVentilation(Df)
+        // from the probes' TympTypeCalculationEnabled; IsReflex/IsNotReflex come from the measurement type.
+        RecordVentilation = TympTypeCalculationEnabledScreener,
+        RecordVentilationDf = TympTypeCalculationEnabledDiagnostic,
+        IsReflex = 36864,
+        IsNotReflex = 36865,
     }
 }

@@ -9,5 +9,10 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.ETFP
         Negative,
         PositiveAndNegativeScale,
         ExtendedScale,
+        // Members of the version the callers use (imm458).
+        Automatic = 36864,
+        Manual300Dapa = 36865,
+        Manual500Dapa = 36866,
+        Manual800Dapa = 36867,
     }
 }

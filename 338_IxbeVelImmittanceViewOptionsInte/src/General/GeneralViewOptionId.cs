@@ -7,5 +7,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.General
     {
         Unknown,
         Unit,
+        // Members of the version the callers use (imm458).
+        ViewLayout = 36864,
     }
 }

@@ -8,5 +8,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.ManualTymp
         Unknown,
         UseBinauralView,
         TympCurvePresentation,
+        // Members of the version the callers use (imm458).
+        ManualTympCurvePresentation = TympCurvePresentation,
     }
 }

@@ -9,5 +9,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Monitor
         DeflectionScale,
         // Members of the version the callers use (imm455).
         NULL = Unknown,
+        // Members of the version the callers use (imm458).
+        ShowPlotRange = 36864,
     }
 }

@@ -11,5 +11,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Threshold
         // Members of the version the callers use (imm455).
         AlwaysShowFrequencies = AlwaysShowThresholdFrequency,
         AlwaysShowThresholdFrequenciesValue = AlwaysShowThresholdFrequency,
+        // Members of the version the callers use (imm458).
+        TraceSelection = 36864,
     }
 }

@@ -42,5 +42,10 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.TympScreening
         Norm678 = NormArea678,
         Norm800 = NormArea800,
         Norm1000 = NormArea1000,
+        // Members of the version the callers use (imm458): the adapter reads them from
+        // AlwaysShowScreeningFrequencies, UseTympanicWidth and UseDefaultPressureScale.
+        AffectScreeningFrequencies = AlwaysShowScreeningFrequency,
+        Was70MmH2O = Gradient,
+        Was200DaPa = PressureScale,
     }
 }
