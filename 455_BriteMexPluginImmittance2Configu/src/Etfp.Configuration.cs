@@ -76,6 +76,11 @@ namespace BriteMex.Plugin.Immittance2.Configuration.ETFP
         ETFPPositive,
         ETFPNegative,
         ETFPPositiveAndNegativeScale,
-        ETFPExtendedScale
+        ETFPExtendedScale,
+        // Members of the version the callers use (imm458).
+        Automatic = 36864,
+        Manual300Dapa = 36865,
+        Manual500Dapa = 36866,
+        Manual800Dapa = 36867,
     }
 }

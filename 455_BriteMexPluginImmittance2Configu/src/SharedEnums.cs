@@ -36,7 +36,36 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Freq6kHz,
         BBN,
         LBN,
-        HBN
+        HBN,
+        // Members of the version the callers use (imm458): the settings adapters' names; tones and
+        // noises they name as aliases, the device signal codes and the other stimuli with codes of their own.
+        Frequency500 = Freq500Hz,
+        Frequency1000 = Freq1kHz,
+        Frequency2000 = Freq2kHz,
+        Frequency4000 = Freq4kHz,
+        Broadband = BBN,
+        HighPassNoise = HBN,
+        EI_RST_INS = 36864,
+        EI_RST_PUL = 36865,
+        EI_RST_NW1 = 36866,
+        EI_RST_NW2 = 36867,
+        EI_RST_SW1 = 36868,
+        EI_RST_SW2 = 36869,
+        EI_RST_PW1 = 36870,
+        EI_RST_PW2 = 36871,
+        EI_RST_SN = 36872,
+        EI_RST_SINXSINX = 36873,
+        SweptTone500To1500 = 36874,
+        SweptTone1250To2500 = 36875,
+        NarrowBandNoise = 36876,
+        Patterned = 36877,
+        OlivoCochlear = 36878,
+        Vibration = 36879,
+        Middle_Latency = 36880,
+        Inherent = 36881,
+        Long_Latency = 36882,
+        LowReflex = 36883,
+        Stapes = 36884,
     }
 
     /// <summary>
