@@ -72,8 +72,8 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
                 case ReflexThresholdMeasurementSettingId.ThresholdSearchValue:
                     return _reflexThresholdMeasurementSettings.ThresholdSearch;
                 case ReflexThresholdMeasurementSettingId.IpsiStartLevel:
-                    // The first flag selects contra (true) or ipsi (false). The second flag
-                    // selects the lower start level.
+                    // The first flag selects the manual level (true) or the automatic one (false).
+                    // The second flag selects the noise start level, the lower one.
                     return _reflexThresholdMeasurementSettings.GetStimulusStartLevel(false,false);
                 case ReflexThresholdMeasurementSettingId.IpsiLowerStartLevel:
                     return _reflexThresholdMeasurementSettings.GetStimulusStartLevel(false,true);
