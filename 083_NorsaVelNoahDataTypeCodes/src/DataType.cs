@@ -317,6 +317,8 @@ namespace NorsaVel.NoahDataTypeCodes
         App200_ToneTest = Audiogram,
         // names the video otoscopy data handler (436) uses: its left and right data, and the other-measurement
         // type the old camera software saved its sessions under (OldOTOcamData, othermeasurement_0_0_9609)
-        VideoOTOSkopie_Links = VideoOtoscopy_L, VideoOTOSkopie_Rechts = VideoOtoscopy_R, UniversalFileExtension = OtherMeasurement_L
+        VideoOTOSkopie_Links = VideoOtoscopy_L, VideoOTOSkopie_Rechts = VideoOtoscopy_R, UniversalFileExtension = OtherMeasurement_L,
+        // names the Immittance2 plug-in (459) uses for its left and right ear immittance actions (imm458)
+        DataTypeImmOtoflexLeft = ImmittanceLeft, DataTypeImmOtoflexRight = ImmittanceRight, ImpedanceSessionRightEar = ImmittanceRight
     }
 }
