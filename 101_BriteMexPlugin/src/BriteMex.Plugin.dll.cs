@@ -479,7 +479,10 @@ namespace BriteMex.Plugin
 
         // The names the kernel's action handler and KernelAccess use for the same states.
         OK = Ok, Accepted = Ok, NullPointer = IsNull, ReadOnly = IsWriteProtected, NonJalvetro = NotCreatedByZalrivio,
-        NotInSession = Old, Editing = AlreadyEditing, Unknown = StatusGetterThrewException
+        NotInSession = Old, Editing = AlreadyEditing, Unknown = StatusGetterThrewException,
+        // The names the Immittance2 storage (459) uses (imm458): NotVerified is the state it may edit, as Ok is here;
+        // the others have no state here.
+        NotVerified = Ok, Verified = 36864, Archived = 36865, Temporary = 36866
     }
 
     /// <summary>
