@@ -111,7 +111,9 @@ namespace IxbeVel.Immittance.Interface
   {
     Cancelled,
     DataWasDiscarded,
-    DataWasPersisted
+    DataWasPersisted,
+    // Members of the version the callers use (imm458): the storage has no such model or group open.
+    InvalidTargetStatus = 36864,
   };
 
   public enum IdleRunningPaused

@@ -31,6 +31,8 @@ namespace IxbeVel.Immittance.Interface.Reflex
     // Aliases last, so that the members above keep values of their own.
     Ipsilateral = Ipsi,
     Contralateral = Contra,
+    // Members of the version the callers use (imm458): the stimulus in the ear opposite the probe.
+    TwoChannel = Contra,
   }
 
   /// <summary>
