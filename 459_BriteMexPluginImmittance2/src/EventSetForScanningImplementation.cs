@@ -43,7 +43,7 @@ namespace BriteMex.Plugin.Immittance2
             var localErrorEvent = OnDeviceScanError;
             if (localErrorEvent != null && e != null)
             {
-                localErrorEvent(e.Value);
+                localErrorEvent(ScanErrorCodes.ToPlatform(e.Value));
             }
         }
 

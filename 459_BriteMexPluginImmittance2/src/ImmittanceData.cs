@@ -26,8 +26,8 @@ namespace BriteMex.Plugin.Immittance2
         /// A default DateTime serves as both the id and the measurement date, so the date comes out
         /// as DateTime.MinValue.
         /// </summary>
-        public ImmittanceData(DateTime timeStamp = new DateTime())
-            : this(new List<ITympTest>(), new List<IReflexTest>(), new List<IETFPTest>(), DataOrigin.FromBTDevice, timeStamp, timeStamp)
+        public ImmittanceData(DateTime current = new DateTime())
+            : this(new List<ITympTest>(), new List<IReflexTest>(), new List<IETFPTest>(), DataOrigin.FromBTDevice, current, current)
         { }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace BriteMex.Plugin.Immittance2
         {
            // In two-channel mode the stimulus is on the ear opposite the probe ear; otherwise both
            // are the same.
-           return  test.StimulusOutput != Modules.Immittance.Interface.Reflex.StimulusOutput.TwoChannel ? test.Ear : EnumUtil.GetOtherEar(test.Ear);
+           return  test.StimulusOutput != IxbeVel.Immittance.Interface.Reflex.StimulusOutput.TwoChannel ? test.Ear : EnumUtil.GetOtherEar(test.Ear);
         }
 
         #endregion Creation and Destruction

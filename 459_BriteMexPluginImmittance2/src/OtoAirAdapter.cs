@@ -30,7 +30,7 @@ namespace BriteMex.Plugin.Immittance2
 
         public ScanErrorCode Authenticate(string deviceAddress, ref string newComPort)
         {
-            return _btSerial.Authenticate(deviceAddress, ref newComPort);
+            return ScanErrorCodes.ToPlatform(_btSerial.Authenticate(deviceAddress, ref newComPort));
         }
 
         public void DeviceScan(string friendlyNamePrefix, bool withRepair, int[] codArray)
@@ -62,12 +62,12 @@ namespace BriteMex.Plugin.Immittance2
 
         public ScanErrorCode RemoveDevice(string deviceAddress)
         {
-            return _btSerial.RemoveDevice(deviceAddress);
+            return ScanErrorCodes.ToPlatform(_btSerial.RemoveDevice(deviceAddress));
         }
 
         public ScanErrorCode RepairConnection(string deviceAddress, ref string comPort)
         {
-            return _btSerial.RepairConnection(deviceAddress, ref comPort);
+            return ScanErrorCodes.ToPlatform(_btSerial.RepairConnection(deviceAddress, ref comPort));
         }
 
         public void Send(byte tosend)

@@ -139,7 +139,7 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
         void ICoordinatedDataStorage.DataAreUpdated()
         {
             // A copy of the list is sent because the list is cleared straight after.
-            _messenger.Send(new StorageUpdatedEvent<TId>(_updatedModels.ToList()));
+            _messenger.Send(new NorsaVel.DataStorage.Interface.StorageUpdatedEvent<TId>(_updatedModels.ToList()));
             _updatedModels.Clear();
         }
 
@@ -225,7 +225,7 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
         /// <summary>
         /// Returns the live dictionary, not a copy, so callers see later changes.
         /// </summary>
-        IDictionary<DateTime, TId> IDataStorage<TId, DateTime>.GetDescriptors()
+        IDictionary<DateTime, TId> NorsaVel.DataStorage.Interface.IDataStorage<TId, DateTime>.GetDescriptors()
         {
             // make sure all data are updated, before returning data:
             _dataStorageCoordinator.EnsureUpdatedData();
@@ -235,7 +235,7 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
         /// <summary>
         /// It is used from conversion procedures to get a ModelId for a certain group of action (left or right ear).
         /// </summary>
-        TId IDataStorage<TId, DateTime>.GetModelId(DateTime actionGroup)
+        TId NorsaVel.DataStorage.Interface.IDataStorage<TId, DateTime>.GetModelId(DateTime actionGroup)
         {
             if (_descriptors.ContainsKey(actionGroup))
             {
@@ -248,7 +248,7 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
         /// This method establish whether an aggregate root with XXXId modelId exists in the Read Model domain.
         /// It is used in the process of conversion between TAction and ReadModels of any type XXX.
         /// </summary>
-        bool IDataStorage<TId, DateTime>.ContainsModel(TId modelId)
+        bool NorsaVel.DataStorage.Interface.IDataStorage<TId, DateTime>.ContainsModel(TId modelId)
         {
             var actiongroup = GetGroupId(modelId);
             return actiongroup.IsValid();
@@ -261,7 +261,7 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
         /// </summary>
         /// <param name="dataSignificance">Start datetime for data group for which a new action group is to be initiated.</param>
         /// <returns>Command for this action confirmed.</returns>
-        bool IDataStorage<TId, DateTime>.CreateNew(DateTime dataSignificance)
+        bool NorsaVel.DataStorage.Interface.IDataStorage<TId, DateTime>.CreateNew(DateTime dataSignificance)
         {
             _dataStorageCoordinator.CreateNewLocalActionGroup(dataSignificance);
             return true;
@@ -272,7 +272,7 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
         /// is done in data container too.
         /// </summary>
         /// <param name="modelId">The ActionGroup id to restore</param>
-        void IDataStorage<TId, DateTime>.Restore(TId modelId)
+        void NorsaVel.DataStorage.Interface.IDataStorage<TId, DateTime>.Restore(TId modelId)
         {
             CreateContent(modelId);
             var modelDataContainer = _dataContent[modelId];
@@ -441,6 +441,16 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
             return EndEditingStatus.InvalidTargetStatus;
         }
         
+        /// <summary>
+        /// Ends editing as CloseImmittance does; true when the editing ended (data stored or
+        /// discarded), false when there is no such model or the user cancelled.
+        /// </summary>
+        public bool Close(TId modelId)
+        {
+            var status = CloseImmittance(modelId);
+            return status == EndEditingStatus.DataWasPersisted || status == EndEditingStatus.DataWasDiscarded;
+        }
+
         public string DebugString { get; set; }
 
         #endregion

@@ -3,6 +3,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Immittance.DataModel.Interface.ETFP;
 using IxbeVel.Immittance.DataStorage.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
+using BriteMex.Plugin.Immittance2.Interface;
 
 namespace BriteMex.Plugin.Immittance2.DataStorage
 {

@@ -9,6 +9,8 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
     using IxbeVel.Immittance.DataModel.Interface.ETFP;
     using IxbeVel.Immittance.DataModel.Interface.Reflex;
     using IxbeVel.Immittance.DataModel.Interface.Tymp;
+    using IxbeVel.Immittance.DataStorage.Interface;
+    using IxbeVel.Immittance.Interface;
     using IxbeVel.MeasurementMetaData.Interface;
     using ValdaVan.Modules.Common.Logger.Interface;
     using BriteMex.DiDependentTypes;
@@ -173,6 +175,46 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
             }
         }
 
+        /// <summary>
+        /// Ends the editing of the group open for editing: the kernel is asked to end the editing of
+        /// both ears (it may ask the user whether to save), and the storages are told the group is no
+        /// longer open. A group that is not open for editing gives InvalidTargetStatus.
+        /// </summary>
+        EndEditingStatus IDataStorageCoordinator.EndEditing(DateTime actionGroup)
+        {
+            if (!DateTimeHelper.IsValid(this._actionDataCache.GroupId) || !actionGroup.Equals(this._actionDataCache.GroupId))
+            {
+                return EndEditingStatus.InvalidTargetStatus;
+            }
+
+            if (!Imm2KernelAccess.Instance.EndEditing(new[] { DataType.DataTypeImmOtoflexLeft, DataType.DataTypeImmOtoflexRight }, false))
+            {
+                return EndEditingStatus.Cancelled;
+            }
+
+            this.SetEditingEndedStatus(actionGroup);
+            return EndEditingStatus.DataWasPersisted;
+        }
+
+        /// <summary>
+        /// Sends the group's tests of all storages to the kernel, the left and right ear in one
+        /// change; the kernel copies them into its measurements through UpdateMeasurementHelper.
+        /// </summary>
+        bool IDataStorageCoordinator.CommitToStorage(DateTime actionGroup, ImmittanceSubType subType, DataModificationIndicator dataModificationIndicator)
+        {
+            var data = new ImmittanceData(actionGroup);
+            foreach (var childStorage in this._childStorages)
+            {
+                this.UpdateTheData(data, childStorage.GetData(actionGroup));
+            }
+
+            this._logger.WriteVerbose(string.Format("CommitToStorage: {0}, {1}, {2}", actionGroup, subType, dataModificationIndicator));
+            return Imm2KernelAccess.Instance.ChangeData(
+                new[] { DataType.DataTypeImmOtoflexLeft, DataType.DataTypeImmOtoflexRight },
+                new ICloneable[] { data.GetDataFor(IxbeVel.Immittance.Interface.Ear.Left), data.GetDataFor(IxbeVel.Immittance.Interface.Ear.Right) },
+                UpdateMeasurementHelper.UpdateMeasurements);
+        }
+
         private void SetEditingEndedStatus(DateTime actionGroup)
         {
             // The cache is cleared before the storages are told, so none of them sees the old
@@ -247,8 +289,8 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
               var actionDataL = actionL != null ? actionL.ActionData : DataUtil.CreateActionData(DataType.DataTypeImmOtoflexLeft, actionGroup);
               var actionDataR = actionR != null ? actionR.ActionData : DataUtil.CreateActionData(DataType.DataTypeImmOtoflexRight, actionGroup);
 
-              bool leftBeginEditingStatus = Imm2KernelAccess.Instance.BeginEditing(data.GetDataFor(Modules.Immittance.Interface.Ear.Left), actionDataL, false);
-              bool rightBeginEditingStatus = Imm2KernelAccess.Instance.BeginEditing(data.GetDataFor(Modules.Immittance.Interface.Ear.Right), actionDataR, false);
+              bool leftBeginEditingStatus = Imm2KernelAccess.Instance.BeginEditing(data.GetDataFor(IxbeVel.Immittance.Interface.Ear.Left), actionDataL, false);
+              bool rightBeginEditingStatus = Imm2KernelAccess.Instance.BeginEditing(data.GetDataFor(IxbeVel.Immittance.Interface.Ear.Right), actionDataR, false);
 
               // An ear whose edit was refused is cached as null, while the other ear keeps its
               // data.
@@ -512,20 +554,20 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
     {
         public ActionData ActionData { get; private set; }
 
-        public Suite.LowLevelUtility.IPluginMeasurementData MeasurementData { get; private set; }
+        public IPluginMeasurementData MeasurementData { get; private set; }
 
-        internal ActionHelper(ActionData actionData, Suite.LowLevelUtility.IPluginMeasurementData pluginMeasurementData)
+        internal ActionHelper(ActionData actionData, IPluginMeasurementData pluginMeasurementData)
         {
             this.ActionData = actionData;
             this.MeasurementData = pluginMeasurementData;
         }
     }
 
-    public class ModelDataContainer<TITest> where TITest : class, Modules.Immittance.DataModel.Interface.ITest
+    public class ModelDataContainer<TITest> where TITest : class, IxbeVel.Immittance.DataModel.Interface.ITest
     {
         private List<TITest> _data = new List<TITest>();
 
-        public ModelDataContainer(List<TITest> data, DateTime measurementId, DateTime dateOfMeasurement, Modules.Immittance.Interface.DataOrigin dataOrigin, bool writeProtected)
+        public ModelDataContainer(List<TITest> data, DateTime measurementId, DateTime dateOfMeasurement, IxbeVel.Immittance.Interface.DataOrigin dataOrigin = IxbeVel.Immittance.Interface.DataOrigin.FreshDataForRecording, bool writeProtected = false)
         {
             this.UpdateContent(data, dateOfMeasurement);
             this.MeasurementId = measurementId;
@@ -545,7 +587,7 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
             }
         }
 
-        public Modules.Immittance.Interface.DataOrigin DataOrigin { get; private set; }
+        public IxbeVel.Immittance.Interface.DataOrigin DataOrigin { get; private set; }
 
         public DateTime DateOfMeasurement { get; private set; }
 

@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
     public sealed class PatientStorageAdapter : IDataStorage<int, PatientId>, IGlobalSingletonDependency, Interface.IPatientStorageAdapter
     {
         private IMessenger _messenger;
-        private Modules.Immittance.Interface.PatientInfo _patientInfo;
+        private IxbeVel.Immittance.Interface.PatientInfo _patientInfo;
 
         private readonly Dictionary<int, PatientId> _currentDescriptors = new Dictionary<int, PatientId>();
 
@@ -103,7 +103,7 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
             // The info is replaced before the reset event is sent, so a Restore triggered by that
             // event sends the new patient details.
             this._patientInfo = this.ParsePatientInfo(actors);
-            this._messenger.Send(new StorageResetEvent<PatientId>());
+            this._messenger.Send(new NorsaVel.DataStorage.Interface.StorageResetEvent<PatientId>());
         }
 
         /// <summary>
@@ -117,11 +117,11 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
             this._currentDescriptors.Add(0, new PatientId());
         }
 
-        private Modules.Immittance.Interface.PatientInfo ParsePatientInfo(Actors actors)
+        private IxbeVel.Immittance.Interface.PatientInfo ParsePatientInfo(Actors actors)
         {
             // A null Client in the actors would throw here.
             Client patientInfo = actors.Client;
-            return new Modules.Immittance.Interface.PatientInfo(patientInfo.Id, patientInfo.LastName, patientInfo.FirstName, patientInfo.BirthDate, actors.UserInitials);
+            return new IxbeVel.Immittance.Interface.PatientInfo(patientInfo.Id, patientInfo.LastName, patientInfo.FirstName, patientInfo.BirthDate, actors.UserInitials);
         }
 
         bool IDataStorage<int, PatientId>.Open(PatientId modelId)
@@ -129,7 +129,7 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
             throw new NotImplementedException();
         }
 
-        Modules.Immittance.Interface.EndEditingStatus IDataStorage<int, PatientId>.Close(PatientId modelId)
+        IxbeVel.Immittance.Interface.EndEditingStatus IDataStorage<int, PatientId>.Close(PatientId modelId)
         {
             throw new NotImplementedException();
         }

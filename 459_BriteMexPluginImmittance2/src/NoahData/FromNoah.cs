@@ -4,6 +4,7 @@ using IxbeVel.Immittance.Interface;
 using BriteMex.Data.Impedance100_3;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Immittance2.Libraries.ToFromNoah;
+using Ear = IxbeVel.Immittance.Interface.Ear;
 
 namespace BriteMex.Plugin.Immittance2.NoahData
 {
@@ -19,7 +20,7 @@ namespace BriteMex.Plugin.Immittance2.NoahData
             {
                 // Any data type other than the right-ear session is treated as the left ear.
                 var ear = noahAction.ActionData.ActionId.DataType == DataType.ImpedanceSessionRightEar ? Ear.Right : Ear.Left;
-                var impedanceSession = noahAction.PublicData.ToImpedanceSession();
+                var impedanceSession = ConvertFrom.ToImpedanceSession(noahAction.PublicData);
                 var currentOrigin = DataUtil.GetOrigin(noahAction);
 
                 // On any failure the exception is traced and an empty model is returned instead,
