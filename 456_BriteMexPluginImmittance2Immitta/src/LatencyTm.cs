@@ -12,7 +12,6 @@ using BriteMex.Plugin.Immittance2.SettingsAdapters;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using PluginProperties = BriteMex.Plugin.Immittance2.Global;
 
 namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
 {
@@ -20,7 +19,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
     /// Test modality for reflex latency. It has no settings or view options of its own, so those
     /// properties return null and ignore writes.
     /// </summary>
-    [PluginMeta(typeof(Global.StringResource),
+    [PluginMeta(typeof(StringResource),
                 "LatencyTm",
                 "LatencyTmDescription")]
     public sealed class LatencyTm : WpfTmBase, ITestModality, ITestModalityUI, IPrintable, IConfigurable, IViewOptions, IMeasurementSettings

@@ -30,7 +30,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
     /// </summary>
     [ToolboxBitmap(typeof(ManualTympTm),
                    "res.Immittance2.ManualTymp.bmp")]
-    [PluginMeta(typeof(Global.StringResource),
+    [PluginMeta(typeof(StringResource),
                 "ManualTympTm",
                 "ManualTympTmDescription")]
     public class ManualTympTm : WpfTmBase, ITestModality, ITestModalityUI, IPrintable, IConfigurable, IViewOptions, IMeasurementSettings

@@ -23,7 +23,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
     /// </summary>
     [ToolboxBitmap(typeof(TympCompareTm),
                   "res.Immittance2.TympHistory.png")]
-    [PluginMeta(typeof(Global.StringResource),
+    [PluginMeta(typeof(StringResource),
                 "TympCompareTm",
                 "TympCompareTmDescription")]
     public sealed class TympCompareTm : WpfTmBase, ITestModality, ITestModalityUI, IPrintable, IConfigurable, IViewOptions, IMeasurementSettings
