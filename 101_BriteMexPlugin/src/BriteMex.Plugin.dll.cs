@@ -2301,6 +2301,8 @@ namespace BriteMex.Plugin
         EI_EM_UNKNOWN = Undefined,
         EI_EM_LEFTEAR = Left,
         EI_EM_RIGHTEAR = Right,
+        // The ear states the Immittance2 test modalities (456) accept: either ear, as Left | Right (imm458).
+        RightAndLeftEars = Left | Right,
     }
 
     /// <summary>
