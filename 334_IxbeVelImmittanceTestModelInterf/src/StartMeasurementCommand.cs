@@ -11,7 +11,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
     {
         private readonly bool _isSequence;
 
-        public StartMeasurementCommand(TransactionId transactionId, MeasurementHandlerId aggregateId, bool isSequence)
+        public StartMeasurementCommand(TransactionId transactionId, MeasurementHandlerId aggregateId, bool isSequence = false)
             : base(transactionId, aggregateId)
         {
             _isSequence = isSequence;
