@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
         /// Maps the plugin's ear side to the module's ear state; only the three named sides are
         /// accepted and any other value throws rather than falling back to a default side.
         /// </summary>
-        public static EarStates GetKernelEar(Ear immittanceEar)
+        public static EarStates GetKernelEar(this Ear immittanceEar)
         {
             switch (immittanceEar)
             {
@@ -39,7 +39,7 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
         /// <param name="kernelEar">The EarStates value to convert.</param>
         /// <returns>Return an Ear.</returns>
         /// <exception cref="ArgumentOutOfRangeException">Thrown when an unknown EarStates is passed.</exception>
-        public static Ear GetImmittanceEar(EarStates kernelEar)
+        public static Ear GetImmittanceEar(this EarStates kernelEar)
         {
             // Inverse of GetKernelEar, so a round trip keeps the ear unchanged for all three
             // sides, including the unknown one.
