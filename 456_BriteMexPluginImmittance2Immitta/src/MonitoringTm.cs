@@ -57,7 +57,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
 
             // Registers this instance with the plugin as its last constructor step, after every
             // readonly dependency has been assigned.
-            Immittance2Plugin.Immittance2Plugin.RegisterTestModality(this);
+            Immittance2Plugin.RegisterTestModality(this);
         }
 
         public override bool Active
@@ -72,7 +72,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                     // not a monitoring one. That is the model the device runs against while this
                     // screen is shown.
                     SetActiveMeasurementSettingsCommand cmd = new SetActiveMeasurementSettingsCommand(
-                        new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
+                        new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
                         ReflexDecayMeasurementSettingsModelId.UniqueId);
                     _messenger.Send(cmd);
 
@@ -158,7 +158,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 // The ear is not stored locally. It is sent as a settings command, so the getter
                 // reflects the change only once the settings have been updated.
                 var cmd = new SetGeneralMeasurementSettingsCommand(
-                    new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
+                    new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
                     new Dictionary<GeneralMeasurementSettingId, object>
                     {{GeneralMeasurementSettingId.Ear, EnumConverter.GetImmittanceEar(value)}}
                     );

@@ -59,7 +59,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                         .GetSettings(GeneralMeasurementSettingModelId.UniqueId);
             // Unlike MonitoringTm, device details are not read here. LaunchHelp always resolves
             // them on first use.
-            Immittance2Plugin.Immittance2Plugin.RegisterTestModality(this);
+            Immittance2Plugin.RegisterTestModality(this);
         }
 
         public override bool Active
@@ -73,7 +73,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                     // Switches the active settings to the reflex threshold model before the
                     // platform is told to start the threshold test.
                     SetActiveMeasurementSettingsCommand cmd = new SetActiveMeasurementSettingsCommand(
-                        new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
+                        new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
                         ReflexThresholdMeasurementSettingsModelId.UniqueId);
                     _messenger.Send(cmd);
 
@@ -157,7 +157,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 // Changes the ear only by sending a command. The getter shows the new value after
                 // the settings repository has applied it.
                 var cmd = new SetGeneralMeasurementSettingsCommand(
-                    new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
+                    new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
                     new Dictionary<GeneralMeasurementSettingId, object>
                     {{GeneralMeasurementSettingId.Ear, EnumConverter.GetImmittanceEar(value)}}
                     );
@@ -195,7 +195,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 case Keys.F5:
                     // start
                     var startCmd = new StartMeasurementCommand(
-                        new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
+                        new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
                         UniqueAggregateId<MeasurementHandlerId>.UniqueId,
                         false
                         );
