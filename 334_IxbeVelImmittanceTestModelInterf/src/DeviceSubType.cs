@@ -20,5 +20,15 @@ namespace IxbeVel.Immittance.TestModel.Interface
         OtoFlex = OTOflex,
         Otoflex = OTOflex,
         Zodiac,
+        // Members of the version the callers use (imm458): the subtypes 456 picks the stand-alone (SA)
+        // help topic for are the stand-alone device; the others fall to the PC topic.
+        ArielStandAlone = ZodiacStandalone,
+        Surgical = ZodiacStandalone,
+        DirectConnect = ZodiacStandalone,
+        AURICAL_OTO_STAR = ZodiacStandalone,
+        NONE = None,
+        AMPLAID_MKIV = 36864,
+        MADSEN_ZODIAC = 36865,
+        MADSEN_ZODIAC_REFLEX = 36866,
     }
 }
