@@ -35,5 +35,14 @@ namespace IxbeVel.Immittance.ExternalPort.Interface
         ZodiakDPgramActivated,
         ZodiakReflexDecayActivated,
         ZodiakTeoaeActivated,
+        // Members of the version the callers use (imm458): the event each of 456's test modalities
+        // raises when it becomes active.
+        Wakeup = TympScreeningActivated,
+        START_THRESHOLD = ReflexThresholdActivated,
+        CheckDevice = ReflexDecayActivated,
+        SETUP_CHANGED = YMonitoringActivated,
+        Reflex = ReflexLatencyActivated,
+        CheckProbeTones = ETFPActivated,
+        TympCompare = TympCompareActivated,
     }
 }
