@@ -21,6 +21,19 @@ namespace IxbeVel.Immittance.Presentation.Interface
 
     public interface IWidebandControlPanelVM { }
 
+    // The view models of the other test modalities of 456 (imm458).
+    public interface ILatencyVm { }
+
+    public interface ILatencyControlPanelVm { }
+
+    public interface IManualTympVm { }
+
+    public interface IManualTympControlPanelVm { }
+
+    public interface IReflexDecayControlPanelVm { }
+
+    public interface ITympCompareVm { }
+
     /// <summary>The immittance menu; its implementation is a WPF Menu.</summary>
     public interface IImmittanceMenu { }
 }
