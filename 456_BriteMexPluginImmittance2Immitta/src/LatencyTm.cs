@@ -102,7 +102,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 // Tymp is turned off on every read, before conversion. This matters because the
                 // resolved toolbar may be shared with other screens that change the flag.
                 _toolBar.SetUseTymp(false);
-                return ToolbarConverter.CreateToolBar(_toolBar);
+                return ToolbarConverter.CreateToolBar((System.Windows.Controls.ToolBar)_toolBar);
             }
         }
 
@@ -114,7 +114,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 {
                     _menu = DiContainerClass.Instance.Resolve<IImmittanceMenu>();
                 }
-                return MenuConverter.CreateFormsMenu(_menu);
+                return MenuConverter.CreateFormsMenu((System.Windows.Controls.Menu)_menu);
 
             }
         }

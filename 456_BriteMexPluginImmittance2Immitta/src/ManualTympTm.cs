@@ -123,7 +123,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 }
                 // A new Forms menu is converted on every read, even though the resolved menu
                 // source is cached.
-                return MenuConverter.CreateFormsMenu(_menu);
+                return MenuConverter.CreateFormsMenu((System.Windows.Controls.Menu)_menu);
 
             }
         }

@@ -97,7 +97,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 _toolBar.ShowTympBinauralView(false);
                 _toolBar.SetUseTymp(false);
 
-                return ToolbarConverter.CreateToolBar(_toolBar);
+                return ToolbarConverter.CreateToolBar((System.Windows.Controls.ToolBar)_toolBar);
             }
         }
 
@@ -109,7 +109,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 {
                     _menu = DiContainerClass.Instance.Resolve<IImmittanceMenu>();
                 }
-                return MenuConverter.CreateFormsMenu(_menu);
+                return MenuConverter.CreateFormsMenu((System.Windows.Controls.Menu)_menu);
             }
         }
 
