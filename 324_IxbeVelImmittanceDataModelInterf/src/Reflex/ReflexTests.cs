@@ -124,8 +124,9 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
             get
             {
                 // Gives at most one test per ReflexSignalType value, and signal types with no
-                // screening are skipped.
-                return (from ReflexSignalType signalType in Enum.GetValues(typeof(ReflexSignalType)) 
+                // screening are skipped. Enum.GetValues lists a value once per name, and the enum
+                // has several names for one value, so the values are taken once each.
+                return (from ReflexSignalType signalType in Enum.GetValues(typeof(ReflexSignalType)).Cast<ReflexSignalType>().Distinct() 
                         select GetLoudestScreeningTest(this, signalType) into loudestTest
                         where loudestTest != null
                         select loudestTest).ToList();
