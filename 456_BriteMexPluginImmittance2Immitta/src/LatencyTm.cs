@@ -12,7 +12,6 @@ using BriteMex.Plugin.Immittance2.SettingsAdapters;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using PluginProperties = BriteMex.Plugin.Immittance2.Global;
 
 namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
 {
@@ -20,7 +19,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
     /// Test modality for reflex latency. It has no settings or view options of its own, so those
     /// properties return null and ignore writes.
     /// </summary>
-    [PluginMeta(typeof(Global.StringResource),
+    [PluginMeta(typeof(StringResource),
                 "LatencyTm",
                 "LatencyTmDescription")]
     public sealed class LatencyTm : WpfTmBase, ITestModality, ITestModalityUI, IPrintable, IConfigurable, IViewOptions, IMeasurementSettings
@@ -103,7 +102,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 // Tymp is turned off on every read, before conversion. This matters because the
                 // resolved toolbar may be shared with other screens that change the flag.
                 _toolBar.SetUseTymp(false);
-                return ToolbarConverter.CreateToolBar(_toolBar);
+                return ToolbarConverter.CreateToolBar((System.Windows.Controls.ToolBar)_toolBar);
             }
         }
 
@@ -115,7 +114,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 {
                     _menu = DiContainerClass.Instance.Resolve<IImmittanceMenu>();
                 }
-                return MenuConverter.CreateFormsMenu(_menu);
+                return MenuConverter.CreateFormsMenu((System.Windows.Controls.Menu)_menu);
 
             }
         }
