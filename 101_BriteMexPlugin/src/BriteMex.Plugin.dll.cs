@@ -2298,6 +2298,9 @@ namespace BriteMex.Plugin
         EI_EM_UNKNOWN = Undefined,
         EI_EM_LEFTEAR = Left,
         EI_EM_RIGHTEAR = Right,
+        // rem-476: names the REM DSP library (484) reads an ear's audiogram (with its timestamp) by
+        LeftTimestamped = Left,
+        RightTimestamped = Right,
     }
 
     /// <summary>
