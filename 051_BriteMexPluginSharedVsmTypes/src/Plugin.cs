@@ -46,7 +46,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         HTL = Htl,
         Uncomfortable = Ucl,
         UCL = Ucl,
-        PredUCL = PredictedUcl
+        PredUCL = PredictedUcl,
+        // rem-476: name the REM DSP library (484) uses for the air-conduction threshold
+        ToneAudiogram = Htl
     }
 
     public enum BinauralMode
@@ -123,7 +125,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         DB = 32769,
         Simple = 32770,
         // name the REM delta and RECD views (477) use: a linear scale
-        Linear = 32771,
+        Linear = 32771,        // rem-476: name the REM DSP library (484) uses for the SPL view of the audiogram
+        IL = Spl,
     }
 
     /// <summary>
