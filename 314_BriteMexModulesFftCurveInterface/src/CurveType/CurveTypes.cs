@@ -37,7 +37,10 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             // points, and the 161-point curves the FFT data and the probe tube calibration are kept in
             NoahCurveResolution_145 = R145,
             FFT = R161,
-            DataResolution_PT2 = R161
+            DataResolution_PT2 = R161,
+            // rem-476: names the REM DSP library (484) uses
+            Res21 = R21,
+            Res161 = R161
         }
 
         /// <summary>
