@@ -1272,6 +1272,10 @@ namespace BriteMex.Data.RemHit.RemHit200
         HiCouplerTypeUnknown = ct_NU, HcoupA5 = 110, FreedomLenze = 111, GenericCoupler = 112, Plexmold = 113, Cobra6Hc = 114, Cobra6Cc = 115, Cobra42Cc = 116,
         // name the REM configuration (477) uses: the 2cc coupler without band filter
         ct2ccCouplerNoFilter = 32768,
+        // rem-476: names the REM TCC/ear-simulator conversion (484) uses: the TCC coupler (no
+        // counterpart), and the IEC 60711 ear simulator
+        TCHATCCHP = 32769,
+        StandardIEC60711HP = ct_711,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum TFittingRule
