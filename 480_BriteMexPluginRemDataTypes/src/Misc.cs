@@ -316,6 +316,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		// names the REM configuration (477) uses
 		SideAngle45 = _45,
 		FreeField = 32768,
+		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+		US = 32769,
+		UK = 32770,
 	}
 
 	/// <summary>
@@ -353,6 +356,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		IEC318_2cc = 32768,
 		IEC711 = 32769,
 		SpeechMap_2cc = 32770,
+		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+		Auto = 32771,
+		NBS9 = 32772,
+		NBS9A = 32773,
 	}
 
 	/// <summary>
@@ -412,6 +419,11 @@ namespace BriteMex.Plugin.Rem.DataTypes
         InsertHa2 = 32770,
         LsCcIec = 32771,
         VEM3A = 32772,
+        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        HA4 = 32773,
+        ER3A = InsertEarphone,
+        HA1 = InsertHa1,
+        HA2 = InsertHa2,
     }
     /// <summary>
     /// Specifies the NAL2 signal band width. 
@@ -507,6 +519,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the REM configuration (477) uses
         IEC318_2cc = 32768,
         IEC711 = 32769,
+        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        NBS9 = 32770,
+        NBS9A = 32771,
     }
 
     /// <summary>
@@ -556,6 +571,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the REM configuration (477) uses
         InsertEarLarge = 32768,
         SoundTube = 32769,
+        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        SlimTip = 32770,
+        Hearing_Aid = 32771,
     }
 
     /// <summary>
@@ -840,6 +858,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         SideAngle45 = _45,
         FreeField = 32768,
         Invalid = 32769,
+        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        US = 32770,
+        UK = 32771,
     }
 
     /// <summary>
@@ -1107,6 +1128,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         ORIENTATION_VERTICAL = 200,
         // names the REM configuration (477) uses
         FreeField = 32768,
+        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        UK = 32769,
+        US = 32770,
+        Zero = SF0,
     }
     
     /// <summary>
@@ -1152,6 +1177,11 @@ namespace BriteMex.Plugin.Rem.DataTypes
         IEC711RECD = 32769,
         IEC711RIS1 = 32770,
         IEC711SLM1 = 32771,
+        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        DomeClosed = 32772,
+        DomeOpen = 32773,
+        ShellAdaptive = 32774,
+        ShellFixed = 32775,
     }
 
     /// <summary>
@@ -1217,6 +1247,15 @@ namespace BriteMex.Plugin.Rem.DataTypes
         InsertHa2 = 32775,
         PhysicianPhone = 32776,
         Tdh49Headphone = 32777,
+        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        CCP1 = 32778,
+        IER3A = 32779,
+        EarmoldClosed = 32780,
+        CosmeaClosed = 32781,
+        ER3A = InsertTip,
+        ER5 = Ear5,
+        HA1 = InsertHa1,
+        HA2 = InsertHa2,
     }
 
     /// <summary>
@@ -1274,6 +1313,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the REM configuration (477) uses
         IEC318_2cc = 32768,
         Oem12 = 32769,
+        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        NBS9 = 32770,
+        NBS9A = 32771,
     }
 
     /// <summary>
@@ -1297,6 +1339,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the REM configuration (477) uses
         SoundChord = 32768,
         SoundTube = 32769,
+        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        ER3A = 32770,
+        ER13A = 32771,
     }
 
     /// <summary>
@@ -1446,6 +1491,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Ear,
         MinPft90,
         [ComponentModel.Browsable(false)] Zero = SF0,
+        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        US = 32768,
+        UK = 32769,
     }
 
     /// <summary>
@@ -1659,6 +1707,13 @@ namespace BriteMex.Plugin.Rem.DataTypes
         ResonancePhone = 32774,
         Tdh39HeadphoneFlat = 32775,
         Tdh41TDH50 = 32776,
+		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+		IER3A = 32777,
+		ER5 = 32778,
+		CCP = 32779,
+		Cosmea = 32780,
+		EarmoldClosed = 32781,
+		ER3A = xdER3,
 	}
 	
     /// <summary>
@@ -1911,6 +1966,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		Orientation_2cc = 100,
 		// names the REM configuration (477) uses
 		FreeField = 32768,
+		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+		UK = 32769,
+		US = 32770,
 	}
     
     /// <summary>
@@ -1961,6 +2019,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		// names the REM configuration (477) uses
 		First20_RECD = 32768,
 		SpeechMap_2cc = 32769,
+		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+		NBS9 = 32770,
+		NBS9A = 32771,
 	}
     /// <summary>
     /// Specifies the DSL4 compression threshold. 

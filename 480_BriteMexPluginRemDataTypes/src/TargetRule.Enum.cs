@@ -20,6 +20,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         PUPIL = 32770,
         BoysTown = 32771,
         GN = 32772,
-        Vsl = 32773
+        Vsl = 32773,
+        // rem-476: rule names HlSplConversion (484) lists beside DSL5/NAL1/NAL2 (no counterpart)
+        DSL80 = 32774,
+        INTUITIVE = 32775
     }
 }

@@ -1006,6 +1006,9 @@ namespace BriteMex.Plugin.Rem
       Automatic = 2,
       None = 3,
       FITTING_MODE_SUMMARY = 4,
+      // rem-476: the hearing-aid fitting modes HlSplConversion (484) hands to the HL/SPL converter
+      Linear = 32768,
+      Nonlinear = 32769,
     }
 
     public enum FrequencyWeighting

@@ -84,6 +84,10 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		// names the REM configuration (477) uses
 		Fft = 32768,
 		Tob = 32769,
+		// rem-476: names the REM DSP library (484) and device manager (481) use: an averaged
+		// spectrum, and the linear FFT spectrum
+		Average = 32770,
+		Lin = Fft,
 	};
 
 	/// <summary>
