@@ -4,9 +4,10 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
     using System.Linq;
     using ValdaVan.Modules.Common.Hl2Spl.HlSplConverter;
     using BriteMex.Modules.FftCurve.Interface;
+    using Curve = BriteMex.Modules.FftCurve.Interface.Curve;
     using BriteMex.Plugin.Rem.Data.Configuration;
     using BriteMex.Plugin.Rem.Data.StateStore;
-    using BriteMex.Plugin.Rem.Data.Storage;
+    using static BriteMex.Plugin.Rem.Data.Storage;
     using BriteMex.Plugin.Rem.DataTypes;
     using static BriteMex.Plugin.Rem.Types;
     using BriteMex.Plugin.Shared.Vsm.Data.StateStore;

@@ -147,11 +147,11 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
     {
       switch (fittingDetails.TargetRule.Rule)
       {
-        case TargetRule.DSL50:
+        case TargetRule.DSL5:
           return fittingDetails.DslBirthDate;
-        case TargetRule.NAL_NL1:
+        case TargetRule.NAL1:
           return fittingDetails.NalNl1BirthDate;
-        case TargetRule.NAL_NL2:
+        case TargetRule.NAL2:
           return fittingDetails.NalNl2BirthDate;
         case TargetRule.DSL80:
           return fittingDetails.BirthDate;
@@ -189,7 +189,7 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
     {
       switch (fittingDetails.TargetRule.Rule)
       {
-        case TargetRule.DSL50:
+        case TargetRule.DSL5:
           switch (fittingDetails.DslReugOrientation)
           {
             case DslReugOrientation.UK:
@@ -200,7 +200,7 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
               return JalvetroFtr.ReugOrientation.Zero;
           }
           break;
-        case TargetRule.NAL_NL1:
+        case TargetRule.NAL1:
           switch (fittingDetails.NalNl1Orientation)
           {
             case NalNl1Orientation.US:
@@ -209,7 +209,7 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
               return JalvetroFtr.ReugOrientation.UK;
           }
           break;
-        case TargetRule.NAL_NL2:
+        case TargetRule.NAL2:
           switch (fittingDetails.NalNl2Orientation)
           {
             case NalNl2Orientation.US:
@@ -255,7 +255,7 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
     {
       switch (fittingDetails.TargetRule.Rule)
       {
-        case TargetRule.DSL50:
+        case TargetRule.DSL5:
           switch (fittingDetails.DslRecdType)
           {
             case DslRecdType.DomeClosed:
@@ -268,7 +268,7 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
               return JalvetroFtr.Earpiece.Earmould;
           }
           break;
-        case TargetRule.NAL_NL1:
+        case TargetRule.NAL1:
           switch (fittingDetails.NalNl1Transducer)
           {
             case NalNl1Transducer.ER3A:
@@ -281,7 +281,7 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
               return JalvetroFtr.Earpiece.ER3A;
           }
           break;
-        case TargetRule.NAL_NL2:
+        case TargetRule.NAL2:
           switch (fittingDetails.NalNl2Earpiece)
           {
             case NalNl2Earpiece.SlimTip:
@@ -331,7 +331,7 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
     {
       switch (fittingDetails.TargetRule.Rule)
       {
-        case TargetRule.DSL50:
+        case TargetRule.DSL5:
           switch (fittingDetails.DslRecdType)
           {
             case DslRecdType.DomeClosed:
@@ -344,7 +344,7 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
               return JalvetroFtr.Coupler.NBS9A;
           }
           break;
-        case TargetRule.NAL_NL1:
+        case TargetRule.NAL1:
           switch (fittingDetails.NalNl1RECDType)
           {
             case NalNl1RECDType.Auto:
@@ -366,7 +366,7 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
               return JalvetroFtr.Coupler.NBS9A;
           }
           break;
-        case TargetRule.NAL_NL2:
+        case TargetRule.NAL2:
           switch (fittingDetails.NalNl2Coupler)
           {
             case NalNl2Coupler.NBS9:

@@ -1,6 +1,7 @@
 using System;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Data.StateStore;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
 namespace BriteMex.Plugin.Rem.Logic.DspLibrary
 {

@@ -103,12 +103,12 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
 			return modCurve;
 		}
 
-		public static Suite.Modules.FftCurve.Interface.CBCurve ConvertBetweenCouplerTypes(Suite.Modules.FftCurve.Interface.CBCurve coupleCurve, TCouplerType sourceType, TCouplerType targetType)
+		public static BriteMex.Modules.FftCurve.Interface.CBCurve ConvertBetweenCouplerTypes(BriteMex.Modules.FftCurve.Interface.CBCurve coupleCurve, TCouplerType sourceType, TCouplerType targetType)
 		{
 			int[] tempModCurve;
 			int length = coupleCurve.FftPoints.Length;
 			tempModCurve = ConvertBetweenCouplerTypes(coupleCurve.FftPoints, sourceType, targetType);
-			return new Suite.Modules.FftCurve.Interface.CBCurve(tempModCurve);
+			return new BriteMex.Modules.FftCurve.Interface.CBCurve(tempModCurve);
 		}
 
 		/// <summary>
@@ -122,7 +122,7 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
 			{
 				for (int j = 0; j < TccEarSimulatorConversion.ESCD21.Length; j++)
 				{
-					if (Suite.Modules.FftCurve.Interface.CurveType.CurveTypes.R21toFrequency((Suite.Modules.FftCurve.Interface.CurveType.CurveTypes.R21)j) == Suite.Modules.FftCurve.Interface.CurveType.CurveTypes.R161toFrequency((Suite.Modules.FftCurve.Interface.CurveType.CurveTypes.R161)i))
+					if (BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.R21toFrequency((BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.R21)j) == BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.R161toFrequency((BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.R161)i))
 					{
 						TccEarSimulatorConversion.ESCD161[i] = TccEarSimulatorConversion.ESCD21[j];
 						break;
