@@ -2301,6 +2301,11 @@ namespace BriteMex.Plugin
         // rem-476: names the REM DSP library (484) reads an ear's audiogram (with its timestamp) by
         LeftTimestamped = Left,
         RightTimestamped = Right,
+        // rem-476: the three room-calibration sides of the REM equalizer (490): the ear opposite
+        // the probe, the probe's ear and the linear phone (new bits)
+        Contra = 0x80000,
+        Ipsi = 0x100000,
+        LinearPhone = 0x200000,
     }
 
     /// <summary>
