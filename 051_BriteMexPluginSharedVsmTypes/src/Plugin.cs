@@ -198,7 +198,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Headphone,
         HitBox,
         // name the vsm sound control (524) uses
-        Speakers = Speaker
+        Speakers = Speaker,
+        // rem-476: name the REM sound control (490) uses
+        Hitbox = HitBox
     }
 
     public enum RecordMode
