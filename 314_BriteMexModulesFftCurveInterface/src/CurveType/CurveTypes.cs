@@ -40,7 +40,11 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             DataResolution_PT2 = R161,
             // rem-476: names the REM DSP library (484) uses
             Res21 = R21,
-            Res161 = R161
+            Res161 = R161,
+            // rem-476: names the REM equalizer (490) uses: the 161-point curve its third-octave
+            // levels are spread on, and the one its volume arrays are sized by
+            ThirdOctave = R161,
+            r2_5 = R161
         }
 
         /// <summary>
