@@ -64,7 +64,9 @@ namespace BriteMex.SoundCardIO
       Welch0, Kaiser09,
       // names the HIT driver (387, oae-hit) passes for its spectra
       Hanning, Kaiser, BlackmanHarris74,
-      Flattop_3 = FlatTop
+      Flattop_3 = FlatTop,
+      // rem-476: window the REM equalizer (490) passes (no counterpart)
+      Hamming11 = 32768
     }
 
     public interface ITimeWindow
