@@ -42,7 +42,12 @@ namespace BriteMex.SoundUtility
         SideRight = SPEAKER_SIDE_RIGHT,
         // Names 387 AuricalHit uses (oae-hit).
         Left = SPEAKER_FRONT_LEFT,
-        Right = SPEAKER_FRONT_RIGHT
+        Right = SPEAKER_FRONT_RIGHT,
+        // rem-476: names the REM sound control (490) uses: the front pair, the side (surround)
+        // pair, and every channel (SPEAKER_ALL of the Windows speaker masks)
+        Stereo = SPEAKER_FRONT_LEFT | SPEAKER_FRONT_RIGHT,
+        Ls_Rs = SPEAKER_SIDE_LEFT | SPEAKER_SIDE_RIGHT,
+        All = unchecked((int)0x80000000)
     }
 
     /// <summary>
