@@ -22,6 +22,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
 		LR2Right,   //	left -> left + left -> right    right -> left + right -> right
 
 		// name the REM configuration (477) uses: each ear gets its own channel
-		BINAURAL = Normal
+		BINAURAL = Normal,
+
+		// rem-476: name the REM sound control (490) gives its fixed routing: the mono signal on
+		// both speakers (no counterpart)
+		BothSpeakersDoubleMono = 32768
 	};
 }

@@ -20,6 +20,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		Device = Live,
 		Recd = 32768,
 		ReorRecd = 32769,
-		None = 32770
+		None = 32770,
+		// rem-476: names the REM sound control (490) uses
+		Recording = Record,
+		SoundFile = File
 	}
 }
