@@ -92,6 +92,13 @@ namespace BriteMex.Plugin.Rem
         AuricalSoundCardIsNotLicensed = 56,
 
         Other,
+
+        // rem-476: names the REM sound control (490) warns with: the CD drive and track ones
+        // are the warnings above; a missing disc and a buffering problem have none
+        NoAudioCDSelected = NoCdDriveSelected,
+        TrackNotExist = AudiotrackNotPresent,
+        NoAudioCDInDrive = 32768,
+        BufferingProblem = 32769,
         
         /// <summary>
         /// This second block starts at 6500, well apart from the first block.

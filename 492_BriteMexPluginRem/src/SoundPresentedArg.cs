@@ -24,6 +24,10 @@ namespace BriteMex.Plugin.Rem
             Failed_TooLow,
             Failed_TooHigh,
             Failed_Unstable,
+            // rem-476: names the probe player (490) reports its level check by
+            Saturated = Failed_TooHigh,
+            TooLow = Failed_TooLow,
+            Unstable = Failed_Unstable,
         }
 
         public Dictionary<Ear, Result> Analysis;
