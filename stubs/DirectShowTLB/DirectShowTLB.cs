@@ -14,6 +14,8 @@ namespace DirectShowTLB
         public static readonly Guid NullRenderer = new Guid("C1F400A4-3F08-11D3-9F0B-006008039E37");
         public static readonly Guid WavDest = new Guid("3C78B8E2-6C4D-11D1-ADE2-0000F8754B99");
         public static readonly Guid FileWriter = new Guid("8596E5F0-0DA5-11D0-BD21-00A0C911CE86");
+        // the Infinite Pin Tee filter the REM hit-box listening graph (490) splits the capture with
+        public static readonly Guid InfTee = new Guid("F8388A40-D5BB-11D0-BE5A-0080C706568E");
         // the filters 524's VideoPlayerGraph plays an AVI file through
         public static readonly Guid AviSplitter = new Guid("1B544C20-FD0B-11CE-8C63-00AA0044B51E");
         public static readonly Guid VideoMixingRenderer9 = new Guid("51B4ABF3-748F-4E3B-A276-C828330E926A");
