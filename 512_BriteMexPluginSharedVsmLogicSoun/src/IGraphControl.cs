@@ -14,5 +14,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
 		/// Raised with a text warning rather than throwing.
 		/// </summary>
 		event EventHandler<EventArgs<string>> Warning;
+
+		// rem-476: the REM sound control (490) starts its graphs at a position for a duration;
+		// every graph it holds has this Run
+		void Run(int startPosmSec, int durationmSec);
 	}
 }
