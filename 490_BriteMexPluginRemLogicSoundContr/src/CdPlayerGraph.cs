@@ -3,9 +3,8 @@
 using System;
 using System.IO;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
-using BriteMex.SoundCardIO.Enums;
 using BriteMex.SoundUtility;
-using BriteMex.SoundUtility.MixerControl;
+using static BriteMex.SoundUtility.MixerControl;
 using DirectShowTLB;
 using MSVidCtlLib;
 

@@ -3,7 +3,7 @@ using DirectShowTLB;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.SoundCardIO;
 using BriteMex.SoundUtility;
-using BriteMex.SoundUtility.MixerControl;
+using static BriteMex.SoundUtility.MixerControl;
 using MSVidCtlLib;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin;
@@ -50,6 +50,11 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
         internal protected EqualizerWrapper equalizerWrapper= null;
 
         #endregion Private variables
+
+        // The wave format this graph declares is the one its base graph reads from the renderer pin.
+        int IWaveFormat.NoOfChannels { get { return WaveFormat.NoOfChannels; } }
+        int IWaveFormat.SamplesPerSecond { get { return WaveFormat.SamplesPerSecond; } }
+        int IWaveFormat.BitsPerSample { get { return WaveFormat.BitsPerSample; } }
 
         #region Constructors
         /// <summary>

@@ -5,6 +5,8 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
     /// </summary>
     public enum EqualizerParameterSet {
         FreeFit, 
-        HitBox
+        HitBox,
+        // the speaker output's set, as RemSoundControl names it (every output but the HIT box)
+        PowerLab = FreeFit
     }
 }

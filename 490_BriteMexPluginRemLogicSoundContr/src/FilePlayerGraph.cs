@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using DirectShowTLB;
 using BriteMex.SoundCardIO;
 using BriteMex.SoundUtility;
-using BriteMex.SoundUtility.MixerControl;
+using static BriteMex.SoundUtility.MixerControl;
 using MSVidCtlLib;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin;

@@ -131,7 +131,7 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
             newValues[ix++] = src_cB_[9];
             newValues[ix++] = src_cB_[10];
             newValues[ix++] = src_cB_[11];
-            ix = FillR161(newValues, ix, CurveTypes.R161.r88, CurveTypes.R161.r96, tmpCurve, 4); // interpolate 
+            ix = FillR161(newValues, ix, (CurveTypes.R161)88, (CurveTypes.R161)96, tmpCurve, 4); // interpolate 
 
             for (int i = 12; i < 20; i++)
                 ix = FillR161(newValues, ix, CurveTypes.FrequencytoR161(CurveTypes.R21toFrequency((CurveTypes.R21)i)), CurveTypes.FrequencytoR161(CurveTypes.R21toFrequency((CurveTypes.R21)(i + 1))), tmpCurve);

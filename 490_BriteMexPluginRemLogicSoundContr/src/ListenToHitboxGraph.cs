@@ -4,12 +4,10 @@ using System;
 using System.IO;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
-using BriteMex.SoundCardIO.Enums;
 using BriteMex.SoundUtility;
-using BriteMex.SoundUtility.MixerControl;
+using static BriteMex.SoundUtility.MixerControl;
 using DirectShowTLB;
 using MSVidCtlLib;
-using QuartzTypeLib;
 
 #endregion Main Imports
 
@@ -74,9 +72,9 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
             SetupChannelMixer(multiChannelMixer2, Mask2Channel(captureChannelMask), SpeakerChannels.Stereo);
             base.ConnectFilters(infTee, 1, multiChannelMixerFilter2, 0);
             IBaseFilter wavDest = CreateAndAddFilter(graphBuilder, Clsid.WavDest, "Recorder");
-            base.ConnectFilters(multiChannelMixerFilter2, 0, wavDest);
+            base.ConnectFilters(multiChannelMixerFilter2, 0, wavDest, 0);
             IBaseFilter fileWriter = CreateAndAddFileSinkFilter(graphBuilder, Clsid.FileWriter, "File Writer", destinationFile);
-            base.ConnectFilters(wavDest, 0, fileWriter);
+            base.ConnectFilters(wavDest, 0, fileWriter, 0);
             // A short run and stop primes the graph before the first real Run.
             base.Run();
             System.Threading.Thread.Sleep(100);

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 
-using QuartzTypeLib;
 
 using MSVidCtlLib;
 
 using BriteMex.Diagnostics;
 using BriteMex.SoundUtility;
-using BriteMex.SoundUtility.MixerControl;
+using static BriteMex.SoundUtility.MixerControl;
 using BriteMex.Plugin.Shared.Vsm;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 

@@ -13,11 +13,13 @@ using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.SoundUtility;
-using BriteMex.SoundUtility.MixerControl;
+using static BriteMex.SoundUtility.MixerControl;
 using BriteMex.Utility;
 using Volume=BriteMex.SoundUtility.Volume ;
 using InformativeException = BriteMex.Plugin.Shared.Vsm.Types.InformativeException;
 using IxbeVel.MediaConfiguration;
+using WarningEventHandler = BriteMex.Plugin.Rem.Types.WarningEventHandler;
+using WarningEventArgs = BriteMex.Plugin.Rem.Types.WarningEventArgs;
 
 namespace BriteMex.Plugin.Rem.Logic.SoundControl
 {	
