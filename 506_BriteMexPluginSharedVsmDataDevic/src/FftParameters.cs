@@ -1,0 +1,72 @@
+namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
+{
+    /// <summary>
+    /// The microphones of a probe whose signals an FFT measurement takes: the reference
+    /// microphone outside the ear, the probe-tube microphone, both, or the calibration input.
+    /// </summary>
+    public enum Microphones
+    {
+        None,
+        Reference,
+        Probe,
+        Both,
+        Calib,
+        // short name the REM calibration (481) uses
+        Ref = Reference
+    }
+
+    /// <summary>
+    /// The layout of the measurement packets the device sends back.
+    /// </summary>
+    public enum MeasurementPacketStyle
+    {
+        Default,
+        Probe
+    }
+
+    /// <summary>
+    /// The set-up of one FFT measurement of the device: the ear side, the FFT rate and averaging,
+    /// the microphones for the reference and for the spectra, the peak hold/fall of the peak
+    /// curves (ms, ms and tenths of a dB per step) and the packet style.
+    /// </summary>
+    public class FftParameters
+    {
+        public FftParameters()
+        {
+        }
+
+        public FftParameters(Plugin.EarStates side, FftRate rate, AveragingLevel averaging,
+            Microphones referenceMicrophones, Microphones spectraMicrophones,
+            int peakHoldTimeMS, int peakFallTimeMS, int peakFallStepdB10, MeasurementPacketStyle packetStyle)
+        {
+            Side = side;
+            Rate = rate;
+            Averaging = averaging;
+            ReferenceMicrophones = referenceMicrophones;
+            SpectraMicrophones = spectraMicrophones;
+            PeakHoldTimeMS = peakHoldTimeMS;
+            PeakFallTimeMS = peakFallTimeMS;
+            PeakFallStepdB10 = peakFallStepdB10;
+            PacketStyle = packetStyle;
+        }
+
+        /// <summary>The ear(s) measured; routing may narrow Both to the ear of a mono probe.</summary>
+        public Plugin.EarStates Side { get; set; }
+
+        public FftRate Rate { get; set; }
+
+        public AveragingLevel Averaging { get; set; }
+
+        public Microphones ReferenceMicrophones { get; set; }
+
+        public Microphones SpectraMicrophones { get; set; }
+
+        public int PeakHoldTimeMS { get; set; }
+
+        public int PeakFallTimeMS { get; set; }
+
+        public int PeakFallStepdB10 { get; set; }
+
+        public MeasurementPacketStyle PacketStyle { get; set; }
+    }
+}
