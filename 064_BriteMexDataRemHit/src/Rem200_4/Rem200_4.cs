@@ -48,6 +48,9 @@ namespace BriteMex.Data.RemHit.Rem200_4
         IEC318_2cc = 32768,
         IEC711RECD = 32769,
         OEM12 = 32770,
+        // rem-476: the two RECD coupler adapters the REM RECD logic (482) knows (no counterpart)
+        caHouseBuilt = 32771,
+        caGRASFColoured = 32772,
     }
 
     /// <summary>
@@ -97,6 +100,8 @@ namespace BriteMex.Data.RemHit.Rem200_4
         None = 32768,
         InsertEarLarge = 32769,
         SoundTube = 32770,
+        // rem-476: the earpiece of the house-built coupler the REM RECD logic (482) names (no counterpart)
+        epA10MS77 = 32771,
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter
