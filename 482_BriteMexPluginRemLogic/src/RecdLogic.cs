@@ -1,7 +1,7 @@
 using System;
 using BriteMex.Data.RemHit.Rem200_4;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 
 // Don't make this a nested namespace, it's public service code
