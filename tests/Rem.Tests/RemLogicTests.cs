@@ -1,0 +1,47 @@
+using BriteMex.Data.RemHit.Rem200_4;
+using BriteMex.Modules.FftCurve.Interface;
+using BriteMex.Modules.FftCurve.Interface.CurveType;
+using BriteMex.Plugin.Rem.Data.StateStore;
+using BriteMex.Plugin.Rem.Logic;
+using BriteMex.Plugin.Rem.Logic.DspLibrary;
+using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
+using NUnit.Framework;
+
+namespace Rem.Tests
+{
+    [TestFixture]
+    public class RemLogicTests
+    {
+        // RECD (482): a coupler curve stored on the probe is reused only for the same adapter, and
+        // on the house-built coupler only with the earpiece it was measured with.
+        [Test]
+        public void StoredCouplerCurveIsReusedOnlyForTheSameAdapterAndAMatchingEarpiece()
+        {
+            var couplerInfo = new CouplerInfo
+            {
+                CouplerAdapter = TCouplerAdapter.caHouseBuilt,
+                Earpiece = TEarpiece.epA10MS77
+            };
+
+            Assert.IsTrue(RecdLogic.CanCouplerInfoBeUsed(couplerInfo, TCouplerAdapter.caHouseBuilt, TEarpiece.epA10MS77));
+            Assert.IsFalse(RecdLogic.CanCouplerInfoBeUsed(couplerInfo, TCouplerAdapter.caHouseBuilt, TEarpiece.Tip));
+            Assert.IsFalse(RecdLogic.CanCouplerInfoBeUsed(couplerInfo, TCouplerAdapter.caGRASFColoured, TEarpiece.epA10MS77));
+        }
+
+        // Overall level of a measured spectrum (484): equal powers add up to 3 dB more, the peak
+        // spectrum type takes the highest point; points with no content are left out.
+        [Test]
+        public void SpectrumLevelIsThePowerSumAndPeakTakesTheHighestPoint()
+        {
+            var curve = new Curve(CurveTypes.Resolution.R21, -32767);
+            curve.cB[CurveTypes.R21.f1000_Hz] = 600;
+            curve.cB[CurveTypes.R21.f2000_Hz] = 600;
+            var rms = new RMS();
+
+            Assert.AreEqual(630, rms.GetValue(curve, SpectrumType.LTASS));
+
+            curve.cB[CurveTypes.R21.f2000_Hz] = 500;
+            Assert.AreEqual(600, rms.GetValue(curve, SpectrumType.Peak));
+        }
+    }
+}
