@@ -591,22 +591,22 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
         {
             if (appliedRecd == null)
                 return null;
-            Curve appliedRecdR161 = new Curve(Suite.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution.Resolution_DB);
+            Curve appliedRecdR161 = new Curve(BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution.Resolution_DB);
             // Only the three FourPoints resolutions are converted, and Resolution_DB is passed
             // through as the same instance. Any other resolution falls through and returns the
             // new, unfilled Resolution_DB curve.
             switch (appliedRecd.Resolution)
             {
-                case Suite.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution.Resolution_FourPoints_1025_z_34dB:
+                case BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution.Resolution_FourPoints_1025_z_34dB:
                     CurveHelpers.CastR9CurveToR161(appliedRecd.cB.FftPoints, appliedRecdR161.cB.FftPoints);
                     break;
-                case Suite.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution.Resolution_FourPoints_2050_z_13dB:
+                case BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution.Resolution_FourPoints_2050_z_13dB:
                     CurveHelpers.CastR11CurveToR161(appliedRecd.cB.FftPoints, appliedRecdR161.cB.FftPoints);
                     break;
-                case Suite.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution.Resolution_FourPoints_4097_z_8dB:
+                case BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution.Resolution_FourPoints_4097_z_8dB:
                     CurveHelpers.CastR21CurveToR161Curve(appliedRecd.cB.FftPoints, appliedRecdR161.cB.FftPoints);
                     break;
-                case Suite.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution.Resolution_DB:
+                case BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution.Resolution_DB:
                     appliedRecdR161 = appliedRecd;
                     break;
             }

@@ -435,7 +435,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
         {
             get
             {
-                Suite.Plugin.Shared.Vsm.Logic.ServiceInterface.GetAudiogramActionListNotification notification = new Suite.Plugin.Shared.Vsm.Logic.ServiceInterface.GetAudiogramActionListNotification();
+                BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface.GetAudiogramActionListNotification notification = new BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface.GetAudiogramActionListNotification();
                 // The request includes all of today's audiogram actions. The result is whatever
                 // the listener filled in, and it stays as initialised if nobody is listening.
                 notification.IncludeAllTodaysActions = true;
@@ -609,7 +609,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 SaveAppliedRecd(ear == EarStates.Left ? DataTypes.Ear.Left : DataTypes.Ear.Right, appliedRecd);
         }
 
-        internal void UpdateExistingMeasurementWithRecdType(BriteMex.Plugin.Rem.DataTypes.Ear ear, Suite.Data.RemHit.Rem200_4.TCouplerAdapter couplerAdapter, Suite.Data.RemHit.Rem200_4.TEarpiece earPiece)
+        internal void UpdateExistingMeasurementWithRecdType(BriteMex.Plugin.Rem.DataTypes.Ear ear, BriteMex.Data.RemHit.Rem200_4.TCouplerAdapter couplerAdapter, BriteMex.Data.RemHit.Rem200_4.TEarpiece earPiece)
         {
             Storage.RecordEntry entry;
             // Entry indices run from 0 to MaxEntries(Reig) - 1. Missing slots and entries without

@@ -568,13 +568,13 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 					DataHandler.SaveMeasurement(earStates, currentModality.TM2Test(), playStateInfo);
 					break;
 				case TestModality.Recd:
-					Dictionary<EarStates, Suite.Plugin.Shared.Vsm.Data.DeviceHandling.CouplerInfo> couplerInfo;
+					Dictionary<EarStates, BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.CouplerInfo> couplerInfo;
 					// With a mono probe, both ears get the coupler info stored under the probe's
 					// ear, so this.couplerInfo must hold an entry for that ear. Otherwise the
 					// ear-keyed dictionary is passed on as it stands.
 					if (RuntimeState.MonoProbe != default(EarStates))
 					{
-						couplerInfo = new Dictionary<EarStates, Suite.Plugin.Shared.Vsm.Data.DeviceHandling.CouplerInfo>();
+						couplerInfo = new Dictionary<EarStates, BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.CouplerInfo>();
 						couplerInfo[EarStates.Right] = this.couplerInfo[RuntimeState.MonoProbe];
 						couplerInfo[EarStates.Left] = this.couplerInfo[RuntimeState.MonoProbe];
 					}

@@ -1319,7 +1319,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 }
                 catch (Exception e)
                 {
-                    if (!(e is Suite.Plugin.Shared.Vsm.Types.InformativeException) && !(e is MissingComponentException))
+                    if (!(e is BriteMex.Plugin.Shared.Vsm.Types.InformativeException) && !(e is MissingComponentException))
                     {
                         ExceptionHandler.ShowExceptionDialog(ErrorCode.LocalPlay, e, true);
                     }

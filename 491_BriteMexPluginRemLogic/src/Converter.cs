@@ -225,7 +225,7 @@ namespace BriteMex.Plugin.Rem.Logic
 		/// Unlisted conditions default to A_C_B.
 		/// </summary>
 		internal static ExternalTargetRule.AidedCondition Convert(
-			this Suite.Data.Audiogram.AudCommon.THICondition aided)
+			this BriteMex.Data.Audiogram.AudCommon.THICondition aided)
 		{
 			switch (aided)
 			{

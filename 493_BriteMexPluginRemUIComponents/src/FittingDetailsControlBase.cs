@@ -13,39 +13,39 @@ namespace BriteMex.Plugin.Rem.UI.Components
         private Data.FittingDetails_200_2.FittingDetailsBase localFittingDetails;
         private IFittingDetailsCommon fittingDetailsCommon;
         private Data.Configuration.RemMeasurement remMeasurementSettings;
-        private Suite.Utility.ComboBoxHelper<DataTypes.TargetRuleType> comboHelperTargetRuleType;
-        private Suite.Utility.ComboBoxHelper<DataTypes.AppliedReurType> comboHelperAppliedReurType;
-        private Suite.Utility.ComboBoxHelper<DataTypes.AppliedRecdType> comboHelperAppliedRecdType;
-        private Suite.Utility.ComboBoxHelper<Rem.Types.FittingMode> comboHelperFittingMode;
-        private Suite.Utility.ComboBoxHelper<Suite.Data.RemHit.RemHit200.TCouplerType> comboHelperCouplerType;
-        private Suite.Utility.ComboBoxHelper<Gender> comboHelperGender;
+        private BriteMex.Utility.ComboBoxHelper<DataTypes.TargetRuleType> comboHelperTargetRuleType;
+        private BriteMex.Utility.ComboBoxHelper<DataTypes.AppliedReurType> comboHelperAppliedReurType;
+        private BriteMex.Utility.ComboBoxHelper<DataTypes.AppliedRecdType> comboHelperAppliedRecdType;
+        private BriteMex.Utility.ComboBoxHelper<Rem.Types.FittingMode> comboHelperFittingMode;
+        private BriteMex.Utility.ComboBoxHelper<BriteMex.Data.RemHit.RemHit200.TCouplerType> comboHelperCouplerType;
+        private BriteMex.Utility.ComboBoxHelper<Gender> comboHelperGender;
 
         #region EventHandlers
 
         /// <summary>
         /// Event fired when target rule combo box value changed
         /// </summary>
-        public event EventHandler<Suite.Plugin.EventArgs<object>> TargetRuleChanged;
+        public event EventHandler<BriteMex.Plugin.EventArgs<object>> TargetRuleChanged;
         /// <summary>
         /// Event fired when applied REUR combo box value changed
         /// </summary>
-        public event EventHandler<Suite.Plugin.EventArgs<object>> AppliedReurChanged;
+        public event EventHandler<BriteMex.Plugin.EventArgs<object>> AppliedReurChanged;
         /// <summary>
         /// Event fired when applied RECD combo box value changed
         /// </summary>
-        public event EventHandler<Suite.Plugin.EventArgs<object>> AppliedRecdChanged;
+        public event EventHandler<BriteMex.Plugin.EventArgs<object>> AppliedRecdChanged;
         /// <summary>
         /// Event fired when fitting mode combo box value changed
         /// </summary>
-        public event EventHandler<Suite.Plugin.EventArgs<object>> FittingModeChanged;
+        public event EventHandler<BriteMex.Plugin.EventArgs<object>> FittingModeChanged;
         /// <summary>
         /// Event fired when coupler type combo box value changed
         /// </summary>
-        public event EventHandler<Suite.Plugin.EventArgs<object>> CouplerTypeChanged;
+        public event EventHandler<BriteMex.Plugin.EventArgs<object>> CouplerTypeChanged;
         /// <summary>
         /// Event fired when gender combo box value changed
         /// </summary>
-        public event EventHandler<Suite.Plugin.EventArgs<object>> GenderChanged;
+        public event EventHandler<BriteMex.Plugin.EventArgs<object>> GenderChanged;
 
         #endregion
 
@@ -64,7 +64,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         /// <param name="ignoreAvailability">Indicates if target rules and availability should be ignored during combo box population
         /// Should be true for controls used in measurement session side. Fault could be raised otherwise.</param>
         public FittingDetailsControlBase(Data.FittingDetails_200_2.FittingDetailsBase fittingDetailsPrivate, DataTypes.TargetRuleType selectedTargetRule,
-            IFittingDetailsCommon fittingDetailsCommon, Suite.Data.RemHit.Rem200_4.TCouplerAdapter recdCouplerAdapter, Suite.Data.RemHit.Rem200_4.TEarpiece recdEarpiece,
+            IFittingDetailsCommon fittingDetailsCommon, BriteMex.Data.RemHit.Rem200_4.TCouplerAdapter recdCouplerAdapter, BriteMex.Data.RemHit.Rem200_4.TEarpiece recdEarpiece,
             Data.Configuration.RemMeasurement remMeasurementSettings, Dictionary<DataTypes.TargetRuleType, DataTypes.TargetRulesCapability> targetRulesCapabilities, bool ignoreAvailability)
         {
             InitializeComponent();
@@ -110,7 +110,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
             // Assigned after unavailable rules were removed from the list.
             comboBoxTargetRule.SelectedItem = selectedTargetRule;
-            comboHelperTargetRuleType.Checked += new EventHandler<Suite.Plugin.EventArgs<object>>(comboHelperTargetRule_Checked);
+            comboHelperTargetRuleType.Checked += new EventHandler<BriteMex.Plugin.EventArgs<object>>(comboHelperTargetRule_Checked);
             labelTargetRule.Visible = comboBoxTargetRule.Visible = true;
 
             #endregion
@@ -120,22 +120,22 @@ namespace BriteMex.Plugin.Rem.UI.Components
             items = new List<object>();
             // Only the listed REUR values become plain entries. Apr_Extended is handled
             // separately, and any other value is left out.
-            foreach (Suite.Data.RemHit.Rem200_1.TAppliedReur appliedReur in Enum.GetValues(typeof(Suite.Data.RemHit.Rem200_1.TAppliedReur)))
+            foreach (BriteMex.Data.RemHit.Rem200_1.TAppliedReur appliedReur in Enum.GetValues(typeof(BriteMex.Data.RemHit.Rem200_1.TAppliedReur)))
             {
                 switch (appliedReur)
                 {
-                    case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_Camelot:
-                    case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_None:
-                    case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_Undefined:
-                    case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_Car2x0:
-                    case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_REUR:
-                    case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_REUG:
-                    case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_User:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Camelot:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_None:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Undefined:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Car2x0:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_REUR:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_REUG:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_User:
                         items.Add(new DataTypes.AppliedReurType(appliedReur));
                         break;
-                    case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended:
                         if (ignoreAvailability
-                            && fittingDetailsCommon.AppliedReur.AppliedReur.Equals(Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended)
+                            && fittingDetailsCommon.AppliedReur.AppliedReur.Equals(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended)
                             && string.IsNullOrEmpty(fittingDetailsCommon.AppliedReur.Name))
                         {
                             items.Add(new DataTypes.AppliedReurType(appliedReur));
@@ -156,25 +156,25 @@ namespace BriteMex.Plugin.Rem.UI.Components
                         // Each available Measured rule that can predict REUG adds its own
                         // Apr_Extended entry, told apart by the rule name. For example, two such
                         // rules give two Apr_Extended entries with different names.
-                        items.Add(new DataTypes.AppliedReurType(Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended, targetRuleType.Name));
+                        items.Add(new DataTypes.AppliedReurType(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended, targetRuleType.Name));
                     }
                 }
             }
 
             CreateComboHelperEx(ref comboHelperAppliedReurType, ref comboBoxAppliedReug, items);
 
-            if(fittingDetailsCommon.AppliedReur.AppliedReur.Equals(Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended)
+            if(fittingDetailsCommon.AppliedReur.AppliedReur.Equals(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended)
                 && string.IsNullOrEmpty(fittingDetailsCommon.AppliedReur.Name)
                 && ignoreAvailability)
             {
-                comboHelperAppliedReurType.UpdateControl(new DataTypes.AppliedReurType(Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended));
+                comboHelperAppliedReurType.UpdateControl(new DataTypes.AppliedReurType(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended));
             }
             else
             {
                 comboHelperAppliedReurType.UpdateControl(fittingDetailsCommon.AppliedReur);
             }
 
-            comboHelperAppliedReurType.Checked += new EventHandler<Suite.Plugin.EventArgs<object>>(comboHelperAppliedReur_Checked);
+            comboHelperAppliedReurType.Checked += new EventHandler<BriteMex.Plugin.EventArgs<object>>(comboHelperAppliedReur_Checked);
 
             labelAppliedReug.Visible = comboBoxAppliedReug.Visible = true;
 
@@ -185,26 +185,26 @@ namespace BriteMex.Plugin.Rem.UI.Components
             items = new List<object>();
             // Only the listed RECD values become plain entries. Apr_Undefined is handled
             // separately, and any other value is left out.
-            foreach (Suite.Data.RemHit.Rem200_3.TAppliedRecd appliedRecd in Enum.GetValues(typeof(Suite.Data.RemHit.Rem200_3.TAppliedRecd)))
+            foreach (BriteMex.Data.RemHit.Rem200_3.TAppliedRecd appliedRecd in Enum.GetValues(typeof(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd)))
             {
                 switch (appliedRecd)
                 {
-                    case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Camelot:
-                    case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Car2x0:
-                    case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_No:
-                    case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Yes:
-                    case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Extended:
-                    case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_User:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Camelot:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Car2x0:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_No:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Yes:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Extended:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_User:
                         items.Add(new DataTypes.AppliedRecdType(appliedRecd));
                         break;
-                    case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined:
                         // A nameless Apr_Undefined entry is offered only in the
                         // measurement-session case, when the stored RECD value is itself nameless
                         // Apr_Undefined. Otherwise Apr_Undefined appears only as named extended
                         // entries.
                         if (ignoreAvailability)
                         {
-                            if(fittingDetailsCommon.AppliedRecd.AppliedRecd.Equals(Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined))
+                            if(fittingDetailsCommon.AppliedRecd.AppliedRecd.Equals(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined))
                             {
                                 if (string.IsNullOrEmpty(fittingDetailsCommon.AppliedRecd.Name))
                                 {
@@ -228,34 +228,34 @@ namespace BriteMex.Plugin.Rem.UI.Components
                         // entry tagged with that rule's name. Apr_Extended here is an ordinary
                         // fixed choice. FromTAppliedRecd maps Apr_Undefined back to Measured to
                         // match this.
-                        items.Add(new DataTypes.AppliedRecdType(Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined, targetRuleType.Name));
+                        items.Add(new DataTypes.AppliedRecdType(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined, targetRuleType.Name));
                     }
                 }
             }
 
             CreateComboHelperEx(ref comboHelperAppliedRecdType, ref comboBoxAppliedRecd, items);
 
-            if(fittingDetailsCommon.AppliedRecd.AppliedRecd.Equals(Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined)
+            if(fittingDetailsCommon.AppliedRecd.AppliedRecd.Equals(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined)
                 && string.IsNullOrEmpty(fittingDetailsCommon.AppliedRecd.Name) && ignoreAvailability)
             {
-                comboHelperAppliedRecdType.UpdateControl(new DataTypes.AppliedRecdType(Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined));
+                comboHelperAppliedRecdType.UpdateControl(new DataTypes.AppliedRecdType(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined));
             }
             else
             {
                 comboHelperAppliedRecdType.UpdateControl(fittingDetailsCommon.AppliedRecd);
             }
 
-            comboHelperAppliedRecdType.Checked += new EventHandler<Suite.Plugin.EventArgs<object>>(comboHelperAppliedRecd_Checked);
+            comboHelperAppliedRecdType.Checked += new EventHandler<BriteMex.Plugin.EventArgs<object>>(comboHelperAppliedRecd_Checked);
 
             labelAppliedRecd.Visible = comboBoxAppliedRecd.Visible = true;
             #endregion
 
             #region fitting mode
             // Fitting Mode combo box
-            comboHelperFittingMode = new Suite.Utility.ComboBoxHelper<Rem.Types.FittingMode>(comboBoxFittingMode, true);
+            comboHelperFittingMode = new BriteMex.Utility.ComboBoxHelper<Rem.Types.FittingMode>(comboBoxFittingMode, true);
 
             comboHelperFittingMode.UpdateControl(fittingDetailsCommon.FittingMode);
-            comboHelperFittingMode.Checked += new EventHandler<Suite.Plugin.EventArgs<object>>(comboHelperFittingMode_Checked);
+            comboHelperFittingMode.Checked += new EventHandler<BriteMex.Plugin.EventArgs<object>>(comboHelperFittingMode_Checked);
             labelFittingMode.Visible = comboBoxFittingMode.Visible = true;
             labelFittingMode.Visible = comboBoxFittingMode.Visible = true;
             #endregion
@@ -264,10 +264,10 @@ namespace BriteMex.Plugin.Rem.UI.Components
             Libraries.BinarySerializer.EnumTypeConverter couplerTypeConverter = new DataTypes.CouplerTypeEnumConverter();
             // The converter is passed to the helper for the coupler type values. The full enum is
             // offered, not a filtered list.
-            comboHelperCouplerType = new Suite.Utility.ComboBoxHelper<Suite.Data.RemHit.RemHit200.TCouplerType>(comboBoxCouplerType, true, couplerTypeConverter);
+            comboHelperCouplerType = new BriteMex.Utility.ComboBoxHelper<BriteMex.Data.RemHit.RemHit200.TCouplerType>(comboBoxCouplerType, true, couplerTypeConverter);
 
             comboHelperCouplerType.UpdateControl(fittingDetailsCommon.CouplerType);
-            comboHelperCouplerType.Checked += new EventHandler<Suite.Plugin.EventArgs<object>>(comboHelperCouplerType_Checked);
+            comboHelperCouplerType.Checked += new EventHandler<BriteMex.Plugin.EventArgs<object>>(comboHelperCouplerType_Checked);
 
             labelCouplerType.Visible = comboBoxCouplerType.Visible = true;
             #endregion
@@ -290,7 +290,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             #endregion
 
             #region Gender Combobox
-            comboHelperGender = new Suite.Utility.ComboBoxHelper<Gender>(comboBoxGender, true);
+            comboHelperGender = new BriteMex.Utility.ComboBoxHelper<Gender>(comboBoxGender, true);
             // With null settings, the gender box keeps its designer Enabled state. With settings,
             // it is locked whenever the settings already hold a defined client gender.
             if (remMeasurementSettings != null)
@@ -308,7 +308,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             // The selection comes from fittingDetailsCommon, not from the settings checked above,
             // so a locked box can show a different gender than the settings.
             comboHelperGender.UpdateControl(GenderConverter.Convert(fittingDetailsCommon.ClientGender));
-            comboHelperGender.Checked += new EventHandler<Suite.Plugin.EventArgs<object>>(comboHelperGender_Checked);
+            comboHelperGender.Checked += new EventHandler<BriteMex.Plugin.EventArgs<object>>(comboHelperGender_Checked);
 
             // The gender row is hidden unless a derived control overrides GenderVisible.
             labelGender.Visible = comboBoxGender.Visible = GenderVisible;
@@ -329,24 +329,24 @@ namespace BriteMex.Plugin.Rem.UI.Components
         /// </summary>
         /// <param name="appliedRecd">Applied RECD</param>
         /// <returns>Target rule mapped value based on the applied RECD</returns>
-        private DataTypes.TargetRule FromTAppliedRecd(Suite.Data.RemHit.Rem200_3.TAppliedRecd appliedRecd)
+        private DataTypes.TargetRule FromTAppliedRecd(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd appliedRecd)
         {
             // Maps an applied RECD to the target rule it stands for. Apr_Undefined maps to
             // Measured because extended RECD entries use it. Any value not listed maps to
             // Undefined.
             switch (appliedRecd)
             {
-                case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Factory_51683: return DataTypes.TargetRule.Undefined;
-                case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Car2x0: return DataTypes.TargetRule.Undefined;
-                case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Camelot: return DataTypes.TargetRule.AMCT;
+                case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Factory_51683: return DataTypes.TargetRule.Undefined;
+                case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Car2x0: return DataTypes.TargetRule.Undefined;
+                case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Camelot: return DataTypes.TargetRule.AMCT;
                 default:
                     switch (appliedRecd)
                     {
-                        case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_No: return DataTypes.TargetRule.Undefined;
-                        case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Yes: return DataTypes.TargetRule.REUR;
-                        case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Extended: return DataTypes.TargetRule.REUG;
-                        case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined: return DataTypes.TargetRule.Measured;
-                        case Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_User: return DataTypes.TargetRule.Clinical;
+                        case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_No: return DataTypes.TargetRule.Undefined;
+                        case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Yes: return DataTypes.TargetRule.REUR;
+                        case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Extended: return DataTypes.TargetRule.REUG;
+                        case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined: return DataTypes.TargetRule.Measured;
+                        case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_User: return DataTypes.TargetRule.Clinical;
                     }
                     break;
             }
@@ -359,21 +359,21 @@ namespace BriteMex.Plugin.Rem.UI.Components
         /// </summary>
         /// <param name="appliedReur">Applied REUR</param>
         /// <returns>Target rule mapped value based on the applied REUR</returns>
-        private DataTypes.TargetRule FromTappliedReur(Suite.Data.RemHit.Rem200_1.TAppliedReur appliedReur)
+        private DataTypes.TargetRule FromTappliedReur(BriteMex.Data.RemHit.Rem200_1.TAppliedReur appliedReur)
         {
             // Maps an applied REUR to its target rule. Apr_Extended maps to Measured, matching the
             // extended entries added from Measured rules. Unlisted values map to Undefined.
             switch (appliedReur)
             {
-                case Suite.Data.RemHit.Rem200_1.TAppliedReur.Factory_51683: return DataTypes.TargetRule.Undefined;
-                case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_Car2x0: return DataTypes.TargetRule.Undefined;
-                case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_Camelot: return DataTypes.TargetRule.AMCT;
-                case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_None: return DataTypes.TargetRule.Undefined;
-                case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_Undefined: return DataTypes.TargetRule.Undefined;
-                case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended: return DataTypes.TargetRule.Measured;
-                case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_REUR: return DataTypes.TargetRule.REUR;
-                case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_REUG: return DataTypes.TargetRule.REUG;
-                case Suite.Data.RemHit.Rem200_1.TAppliedReur.Apr_User: return DataTypes.TargetRule.Clinical;
+                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Factory_51683: return DataTypes.TargetRule.Undefined;
+                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Car2x0: return DataTypes.TargetRule.Undefined;
+                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Camelot: return DataTypes.TargetRule.AMCT;
+                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_None: return DataTypes.TargetRule.Undefined;
+                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Undefined: return DataTypes.TargetRule.Undefined;
+                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended: return DataTypes.TargetRule.Measured;
+                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_REUR: return DataTypes.TargetRule.REUR;
+                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_REUG: return DataTypes.TargetRule.REUG;
+                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_User: return DataTypes.TargetRule.Clinical;
             }
 
             return DataTypes.TargetRule.Undefined;
@@ -384,26 +384,26 @@ namespace BriteMex.Plugin.Rem.UI.Components
             // This needs fittingDetailsCommon, so call it only on a control built with the
             // parameterized constructor. The parameterless one leaves the field null. RECD-related
             // selections are shown for every applied RECD except Apr_No.
-            ShowRecdTypeSelections(fittingDetailsCommon.AppliedRecd.AppliedRecd != Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_No);
+            ShowRecdTypeSelections(fittingDetailsCommon.AppliedRecd.AppliedRecd != BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_No);
         }
 
         /// <summary>
         /// Builds a helper over the whole value set of T, optionally rendered through
         /// typeConverter, and routes its changes to comboHelper_Checked.
         /// </summary>
-        internal void CreateComboHelper<T>(ref Suite.Utility.ComboBoxHelper<T> comboBoxHelper, ref System.Windows.Forms.ComboBox comboBox, Libraries.BinarySerializer.EnumTypeConverter typeConverter = null)
+        internal void CreateComboHelper<T>(ref BriteMex.Utility.ComboBoxHelper<T> comboBoxHelper, ref System.Windows.Forms.ComboBox comboBox, Libraries.BinarySerializer.EnumTypeConverter typeConverter = null)
         {
-            comboBoxHelper = new Suite.Utility.ComboBoxHelper<T>(comboBox, true, typeConverter);
-            comboBoxHelper.Checked += new EventHandler<Suite.Plugin.EventArgs<object>>(comboHelper_Checked);
+            comboBoxHelper = new BriteMex.Utility.ComboBoxHelper<T>(comboBox, true, typeConverter);
+            comboBoxHelper.Checked += new EventHandler<BriteMex.Plugin.EventArgs<object>>(comboHelper_Checked);
         }
 
         /// <summary>
         /// Like CreateComboHelper, but the box offers only the given items, in list order.
         /// </summary>
-        internal void CreateComboHelperEx<T>(ref Suite.Utility.ComboBoxHelper<T> comboBoxHelper, ref System.Windows.Forms.ComboBox comboBox, List<object> items)
+        internal void CreateComboHelperEx<T>(ref BriteMex.Utility.ComboBoxHelper<T> comboBoxHelper, ref System.Windows.Forms.ComboBox comboBox, List<object> items)
         {
-            comboBoxHelper = new Suite.Utility.ComboBoxHelper<T>(comboBox, true, items);
-            comboBoxHelper.Checked += new EventHandler<Suite.Plugin.EventArgs<object>>(comboHelper_Checked);
+            comboBoxHelper = new BriteMex.Utility.ComboBoxHelper<T>(comboBox, true, items);
+            comboBoxHelper.Checked += new EventHandler<BriteMex.Plugin.EventArgs<object>>(comboHelper_Checked);
         }
 
         /// <summary>
@@ -418,7 +418,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
         #region combobox handlers
 
-        private void comboHelperTargetRule_Checked(object sender, Suite.Plugin.EventArgs<object> e)
+        private void comboHelperTargetRule_Checked(object sender, BriteMex.Plugin.EventArgs<object> e)
         {
             if (TargetRuleChanged != null)
             {
@@ -441,7 +441,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
                 AppliedRecdChanged(sender, e);
                 // The visibility update runs only when AppliedRecdChanged has a handler. e.Value
                 // must be an AppliedRecdType, or the cast throws.
-                ShowRecdTypeSelections(((DataTypes.AppliedRecdType)e.Value).AppliedRecd != Suite.Data.RemHit.Rem200_3.TAppliedRecd.Apr_No);
+                ShowRecdTypeSelections(((DataTypes.AppliedRecdType)e.Value).AppliedRecd != BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_No);
             }
         }
 
@@ -462,7 +462,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             }
         }
 
-        void comboHelperCouplerType_Checked(object sender, Suite.Plugin.EventArgs<object> e)
+        void comboHelperCouplerType_Checked(object sender, BriteMex.Plugin.EventArgs<object> e)
         {
             if (CouplerTypeChanged != null)
             {
@@ -470,7 +470,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             }
         }
 
-        void comboHelperGender_Checked(object sender, Suite.Plugin.EventArgs<object> e)
+        void comboHelperGender_Checked(object sender, BriteMex.Plugin.EventArgs<object> e)
         {
             if (GenderChanged != null)
             {
@@ -568,7 +568,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         /// <summary>
         /// Gets or sets the coupler type
         /// </summary>
-        public Suite.Data.RemHit.RemHit200.TCouplerType CouplerType
+        public BriteMex.Data.RemHit.RemHit200.TCouplerType CouplerType
         {
             get
             {
@@ -583,7 +583,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
                 }
             }
         }
-        Suite.Data.RemHit.RemHit200.TCouplerType couplerType;
+        BriteMex.Data.RemHit.RemHit200.TCouplerType couplerType;
 
         /// <summary>
         /// Gets or sets the client gender

@@ -167,10 +167,10 @@ namespace BriteMex.Plugin.Rem.UI.Process
             eventContainer.Add(PlayerControl, "RemainingTimeChangedSync", new EventHandler<BriteMex.Plugin.EventArgs<TimeSpan>>(playerControl_RemainingTimeChangedSync));
             return true;
         }
-        protected internal virtual void MeasurementSettings_OptionsChangedId(object sender, Suite.Plugin.EventArgsId<Rem.Data.Configuration.MeasurementSettingsNotificationID> e)
+        protected internal virtual void MeasurementSettings_OptionsChangedId(object sender, BriteMex.Plugin.EventArgsId<Rem.Data.Configuration.MeasurementSettingsNotificationID> e)
         {
         }
-        protected internal virtual void RemMeasurementSettings_OptionsChangedId(object sender, Suite.Plugin.EventArgsId<Rem.Data.Configuration.MeasurementSettingsNotificationID> e)
+        protected internal virtual void RemMeasurementSettings_OptionsChangedId(object sender, BriteMex.Plugin.EventArgsId<Rem.Data.Configuration.MeasurementSettingsNotificationID> e)
         {
             MeasurementExpando.SetFittingMode(Configuration.RemMeasurementSettings.FittingDetails.FittingMode);
             MeasurementExpando.SetCouplerType(Configuration.RemMeasurementSettings.FittingDetails.CouplerType);

@@ -32,29 +32,29 @@ namespace BriteMex.Plugin.Rem.UI.Process
             base.AddEventListeners();
             // RECD settings and REM settings raise the same notification type but go to different
             // handlers, since coupler adapter and earpiece live in the REM settings.
-            eventContainer.Add(Configuration.RecdMeasurementSettings, "OptionsChangedId", new EventHandler<Suite.Plugin.EventArgsId<MeasurementSettingsNotificationID>>(MeasurementSettings_OptionsChangedId));
-            eventContainer.Add(Configuration.RemMeasurementSettings, "OptionsChangedId", new EventHandler<Suite.Plugin.EventArgsId<MeasurementSettingsNotificationID>>(RemMeasurementSettings_OptionsChangedId));
-            eventContainer.Add(Configuration.RecdMeasurementSettings.RecdButtonConfig.RecdButton1, "OptionsChangedId", new EventHandler<Suite.Plugin.EventArgsId<MeasurementSettingsNotificationID>>(RecdButton1_OptionsChangedId));
-            eventContainer.Add(Configuration.RemViewSettings, "OptionsChangedId", new EventHandler<Suite.Plugin.EventArgsId<ViewOptionsNotificationID>>(RemViewSettings_OptionsChangedId));
+            eventContainer.Add(Configuration.RecdMeasurementSettings, "OptionsChangedId", new EventHandler<BriteMex.Plugin.EventArgsId<MeasurementSettingsNotificationID>>(MeasurementSettings_OptionsChangedId));
+            eventContainer.Add(Configuration.RemMeasurementSettings, "OptionsChangedId", new EventHandler<BriteMex.Plugin.EventArgsId<MeasurementSettingsNotificationID>>(RemMeasurementSettings_OptionsChangedId));
+            eventContainer.Add(Configuration.RecdMeasurementSettings.RecdButtonConfig.RecdButton1, "OptionsChangedId", new EventHandler<BriteMex.Plugin.EventArgsId<MeasurementSettingsNotificationID>>(RecdButton1_OptionsChangedId));
+            eventContainer.Add(Configuration.RemViewSettings, "OptionsChangedId", new EventHandler<BriteMex.Plugin.EventArgsId<ViewOptionsNotificationID>>(RemViewSettings_OptionsChangedId));
             eventContainer.Add(MeasurementExpando, "ButtonFunctionChanged", new EventHandler<ButtonFunctionChangedEventArgs>(MeasurementExpando_ButtonFunctionChanged));
-            eventContainer.Add(MeasurementExpando, "ApplyRecdBothEarsChanged", new EventHandler<Suite.Plugin.EventArgs<bool>>(MeasurementExpando_ApplyRecdBothEarsChanged));
-            eventContainer.Add(MeasurementExpando, "RecdCouplerAdapterChanged", new EventHandler<Suite.Plugin.EventArgs<TCouplerAdapter>>(MeasurementExpando_RecdCouplerAdapterChanged));
-            eventContainer.Add(MeasurementExpando, "RecdEarpieceTypeChanged", new EventHandler<Suite.Plugin.EventArgs<TEarpiece>>(MeasurementExpando_RecdEarpieceTypeChanged));
+            eventContainer.Add(MeasurementExpando, "ApplyRecdBothEarsChanged", new EventHandler<BriteMex.Plugin.EventArgs<bool>>(MeasurementExpando_ApplyRecdBothEarsChanged));
+            eventContainer.Add(MeasurementExpando, "RecdCouplerAdapterChanged", new EventHandler<BriteMex.Plugin.EventArgs<TCouplerAdapter>>(MeasurementExpando_RecdCouplerAdapterChanged));
+            eventContainer.Add(MeasurementExpando, "RecdEarpieceTypeChanged", new EventHandler<BriteMex.Plugin.EventArgs<TEarpiece>>(MeasurementExpando_RecdEarpieceTypeChanged));
 
             return true;
         }
 
-        void MeasurementExpando_ApplyRecdBothEarsChanged(object sender, Suite.Plugin.EventArgs<bool> e)
+        void MeasurementExpando_ApplyRecdBothEarsChanged(object sender, BriteMex.Plugin.EventArgs<bool> e)
         {
             Configuration.RecdMeasurementSettings.ApplyRecdToBothEars = e.Value;
         }
 
-        void MeasurementExpando_RecdCouplerAdapterChanged(object sender, Suite.Plugin.EventArgs<TCouplerAdapter> e)
+        void MeasurementExpando_RecdCouplerAdapterChanged(object sender, BriteMex.Plugin.EventArgs<TCouplerAdapter> e)
         {
             Configuration.RemMeasurementSettings.CouplerAdapter = e.Value;
         }
 
-        void MeasurementExpando_RecdEarpieceTypeChanged(object sender, Suite.Plugin.EventArgs<TEarpiece> e)
+        void MeasurementExpando_RecdEarpieceTypeChanged(object sender, BriteMex.Plugin.EventArgs<TEarpiece> e)
         {
             Configuration.RemMeasurementSettings.Earpiece = e.Value;
         }
@@ -71,7 +71,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         /// <summary>
         /// Not registered in AddEventListeners, so nothing here subscribes it.
         /// </summary>
-        private void MeasurementExpando_ShowSignalSpectrumChanged(object sender, Suite.Plugin.EventArgs<bool> e)
+        private void MeasurementExpando_ShowSignalSpectrumChanged(object sender, BriteMex.Plugin.EventArgs<bool> e)
         {
             Configuration.RecdViewSettings.ShowSignalSpectrum = e.Value;
 
@@ -92,7 +92,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             UpdateMergeMenuPlayButtonNames(buttonConfigurations); //Update button names in case of changes in button functions.
         }
 
-        protected internal override void MeasurementSettings_OptionsChangedId(object sender, Suite.Plugin.EventArgsId<MeasurementSettingsNotificationID> e)
+        protected internal override void MeasurementSettings_OptionsChangedId(object sender, BriteMex.Plugin.EventArgsId<MeasurementSettingsNotificationID> e)
         {
             switch (e.Id)
             {
@@ -119,7 +119,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         /// The base handler is not called here, so only the three ids below have any effect for REM
         /// settings.
         /// </summary>
-        protected internal override void RemMeasurementSettings_OptionsChangedId(object sender, Suite.Plugin.EventArgsId<MeasurementSettingsNotificationID> e)
+        protected internal override void RemMeasurementSettings_OptionsChangedId(object sender, BriteMex.Plugin.EventArgsId<MeasurementSettingsNotificationID> e)
         {
             switch (e.Id)
             {   

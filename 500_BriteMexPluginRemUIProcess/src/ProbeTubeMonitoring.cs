@@ -242,7 +242,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             tcOn = StringResource.tcOn;
             tcOff = StringResource.tcOff;
 
-            soundFileDirectory = Path.Combine(Suite.Utility.InstalledInfo.BaseDirectory,
+            soundFileDirectory = Path.Combine(BriteMex.Utility.InstalledInfo.BaseDirectory,
                 Data.Configuration.ReadOnly.Instance.LanguageSpecific.DefaultSoundPath);
             fileExtensions = new string[] { ".mcf" };
 
@@ -431,7 +431,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
         private delegate void TimeSpanDelegate(TimeSpan ts);
 
-        void soundControl_RemainingTimeChanged(object sender, Suite.Plugin.EventArgs<TimeSpan> e)
+        void soundControl_RemainingTimeChanged(object sender, BriteMex.Plugin.EventArgs<TimeSpan> e)
         {
             try
             {

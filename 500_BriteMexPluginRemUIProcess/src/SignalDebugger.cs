@@ -206,7 +206,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 // with an exception.
                 if (eqw == null || sll == null) throw new Exception("Can't open");
 
-                soundFileDirectory = System.IO.Path.Combine(Suite.Utility.InstalledInfo.BaseDirectory,
+                soundFileDirectory = System.IO.Path.Combine(BriteMex.Utility.InstalledInfo.BaseDirectory,
                     BriteMex.Plugin.Rem.Data.Configuration.ReadOnly.Instance.LanguageSpecific.DefaultSoundPath);
                 // fileExtensions is searched with Array.BinarySearch in UpdateFileListBox.
                 fileExtensions = new string[] { ".mcf" }; // always keep sorted for CaseInsensitiveComparer!

@@ -388,7 +388,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         /// Handles hit box spectra. It expects exactly 161 reference points in Item1 and 161 probe
         /// points in Item2. Other lengths are traced and the packet is dropped.
         /// </summary>
-        private void deviceControlHitBox_OnFWEvent(object sender, Suite.Plugin.EventArgs<Tuple<int[], int[]>> e)
+        private void deviceControlHitBox_OnFWEvent(object sender, BriteMex.Plugin.EventArgs<Tuple<int[], int[]>> e)
         {
             if (dummyHitBoxMeasurementRunning)
                 return;
@@ -756,15 +756,15 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         /// For a fast routing from one ear to both, a measurement on the source side is judged on
         /// the opposite ear.
         /// </summary>
-        private Suite.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates GetFwTargetEar(Suite.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates measureProbe)
+        private BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates GetFwTargetEar(BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates measureProbe)
         {
             switch (measurementRouting)
             {
                 case (Data.StateStore.MeasurementRouting.FastLeftToBoth):
                     {
-                        if (measureProbe == Suite.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates.Left)
+                        if (measureProbe == BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates.Left)
                         {
-                            return Suite.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates.Right;
+                            return BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates.Right;
                         }
                         else
                         {
@@ -773,9 +773,9 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
                     }
                 case (Data.StateStore.MeasurementRouting.FastRightToBoth):
                     {
-                        if (measureProbe == Suite.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates.Right)
+                        if (measureProbe == BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates.Right)
                         {
-                            return Suite.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates.Left;
+                            return BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates.Left;
                         }
                         else
                         {

@@ -34,8 +34,8 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         /// is shared across all four, so the packet must hold the selected curves back to back in
         /// slot order.
         /// </summary>
-        private void FetchCurveData(Suite.Plugin.Shared.Vsm.Data.DeviceHandling.DevicePacket packet, ref int index, Suite.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates Ear,
-            Suite.Plugin.Shared.Vsm.Data.DeviceHandling.Microphones Mic, BriteMex.Modules.FftCurve.Interface.FftCurve probeLeft, BriteMex.Modules.FftCurve.Interface.FftCurve refLeft, BriteMex.Modules.FftCurve.Interface.FftCurve probeRight, BriteMex.Modules.FftCurve.Interface.FftCurve refRight)
+        private void FetchCurveData(BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.DevicePacket packet, ref int index, BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates Ear,
+            BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.Microphones Mic, BriteMex.Modules.FftCurve.Interface.FftCurve probeLeft, BriteMex.Modules.FftCurve.Interface.FftCurve refLeft, BriteMex.Modules.FftCurve.Interface.FftCurve probeRight, BriteMex.Modules.FftCurve.Interface.FftCurve refRight)
         {
             // Every curve starts out invalid. Nothing in this method sets Valid back to true, so
             // marking curves valid is left to the caller after decoding.
@@ -276,7 +276,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         /// <param name="parameters">
         /// The parameters describing the used routing and the stimulus shape to use for the measurement
         /// </param>     
-        private void RoutingSetup(Suite.Plugin.Shared.Vsm.Data.DeviceHandling.FftParameters parameters, bool routeMeasurementToBothEars, EarStates monoProbe)
+        private void RoutingSetup(BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.FftParameters parameters, bool routeMeasurementToBothEars, EarStates monoProbe)
         {
             // Without a mono probe or a both-ears request, routing stays Free and parameters.Side
             // is left unchanged.
@@ -376,7 +376,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         /// </summary>
         /// <param name="probe">The probe with the requested measurement</param>
         /// <returns>Ear to be used, or EarStates.None if none of the earstates should show data</returns>
-        private EarStates RouteMeasurement(Suite.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates probe)
+        private EarStates RouteMeasurement(BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.FWEarStates probe)
         {
             Ear curveEar = Ear.Left;
             Ear invertedEar = Ear.Right;
@@ -452,7 +452,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         /// Start the tube calibration
         /// </summary>
         /// <returns>Returns ProbeStatus.Normal if a probe is attached.</returns>
-        public Suite.Plugin.Shared.Vsm.Data.DeviceHandling.ProbeStatus StartMeasurementTC(Suite.Plugin.Shared.Vsm.Data.DeviceHandling.FftParameters Parameters, int refLeveldB10)
+        public BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.ProbeStatus StartMeasurementTC(BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.FftParameters Parameters, int refLeveldB10)
         {
             // The per-ear limit and compensation maps are created on first use. outsideLimit is
             // reset on each start, while existing 1 kHz compensation values are kept.
@@ -483,7 +483,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 
             // This check comes after the peak reset. A wrong microphone setting therefore still
             // clears the peaks before the exception.
-            if (Parameters.SpectraMicrophones != Suite.Plugin.Shared.Vsm.Data.DeviceHandling.Microphones.TwoMic)
+            if (Parameters.SpectraMicrophones != BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.Microphones.TwoMic)
             {
                 throw new Exception(ResourceStrings.TubeCalibrationMustBeInGain);
             }
@@ -515,12 +515,12 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
                 BriteMex.Plugin.Rem.Data.StateStore.MeasurementMode.MainMeasurementMode, //tc is the main measurement. used to deactivate autocalibration in tc
                 false, //routeMeasurementToBothEars
                 MeasurementFrequencies.All,
-                EarStates.None, Suite.Plugin.Shared.Vsm.Data.DeviceHandling.DeviceGainSetting.Normal
+                EarStates.None, BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.DeviceGainSetting.Normal
             );
 
             // With a missing probe, the started measurement is stopped before throwing, so the
             // device isn't left running.
-            if (LastTcProbeStatus == Suite.Plugin.Shared.Vsm.Data.DeviceHandling.ProbeStatus.Missing)
+            if (LastTcProbeStatus == BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.ProbeStatus.Missing)
             {
                 StopMeasurement(false);
 
@@ -542,7 +542,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
             if (dcHitBox != null)
             {
                 dummyHitBoxMeasurementRunning = true;
-                this.dcHitBox.StartMeasurementFFT(new BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.FftParameters(), Suite.Plugin.Shared.Vsm.Data.DeviceHandling.DeviceGainSetting.Normal);
+                this.dcHitBox.StartMeasurementFFT(new BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.FftParameters(), BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.DeviceGainSetting.Normal);
             }
         }
 

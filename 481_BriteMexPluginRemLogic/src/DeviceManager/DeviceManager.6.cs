@@ -11,9 +11,9 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
     using Plugin.Rem.Data;
     using Plugin.Rem.Data.Configuration;
     using Plugin.Rem.Data.StateStore;
-    using Suite.Diagnostics;
-    using Suite.Modules.FftCurve.Interface;
-    using Suite.Modules.FftCurve.Interface.CurveType;
+    using BriteMex.Diagnostics;
+    using BriteMex.Modules.FftCurve.Interface;
+    using BriteMex.Modules.FftCurve.Interface.CurveType;
     using Plugin.Shared.Vsm.Data.DeviceHandling;
     using Plugin.Shared.Vsm.Data.StateStore;
 
