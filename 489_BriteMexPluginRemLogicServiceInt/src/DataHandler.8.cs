@@ -14,7 +14,7 @@ using BriteMex.Plugin.Rem.Data.FittingDetails_200_2;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_5;
 using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.Interfaces;
 using static BriteMex.Plugin.Rem.Types;

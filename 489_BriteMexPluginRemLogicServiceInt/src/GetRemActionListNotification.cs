@@ -1,6 +1,6 @@
 using NorsaVel.NoahDataTypeCodes;
 using IxbeVel.MeasurementMetaData.Interface;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {

@@ -1,5 +1,5 @@
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;

@@ -6,7 +6,7 @@ using Jalvetro;
 using IxbeVel.MeasurementMetaData.Interface;
 using BriteMex.Plugin.Rem;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 
 namespace BriteMex.Plugin.Rem.UI.Components
 {

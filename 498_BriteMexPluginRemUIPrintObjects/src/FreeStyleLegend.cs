@@ -9,7 +9,7 @@ using BriteMex.Plugin.Rem.Utility;
 using BriteMex.GuiTools;
 using BriteMex.Plugin.Rem.UI.Components;
 using BriteMex.Plugin.Shared.Vsm.Types;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 
 namespace BriteMex.Plugin.Rem.UI.PrintObjects
 {

@@ -17,7 +17,7 @@ using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using CurveTypes = BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes;
 using TCouplerType = BriteMex.Data.RemHit.RemHit200.TCouplerType;
 using TFittingRule = BriteMex.Data.RemHit.RemHit200.TFittingRule;

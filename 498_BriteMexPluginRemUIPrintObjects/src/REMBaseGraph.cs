@@ -8,7 +8,7 @@ using BriteMex.Plugin.Rem.UI.Components;
 using BriteMex.Plugin.Rem.UI.Components.Graphs;
 using System.Windows.Forms;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Data.RemHit.Rem200_4;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;

@@ -5,7 +5,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
 
 	using BriteMex.Plugin;
 	using BriteMex.Plugin.Rem.Data.Configuration;
-	using BriteMex.Plugin.Rem.Data.Storage;
+	using static BriteMex.Plugin.Rem.Data.Storage;
 	using BriteMex.Plugin.Rem.Data.StateStore;
 	using BriteMex.Plugin.Rem.DataTypes;
 

@@ -7,7 +7,7 @@ using NorsaVel.NoahDataTypeCodes;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.DataTypes;
 
 namespace BriteMex.Plugin.Rem.UI.PrintObjects

@@ -8,7 +8,7 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_5;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Logic;
 using BriteMex.Plugin.Rem.Logic.Interfaces;

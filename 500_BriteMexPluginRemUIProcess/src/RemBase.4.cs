@@ -12,7 +12,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
   using BriteMex.MeasureControl;
   using BriteMex.Plugin.Rem.Data.Configuration;
   using BriteMex.Plugin.Rem.Data.StateStore;
-  using BriteMex.Plugin.Rem.Data.Storage;
+  using static BriteMex.Plugin.Rem.Data.Storage;
   using BriteMex.Plugin.Rem.DataTypes;
   using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
   using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade.Remote;

@@ -12,7 +12,7 @@ using BriteMex.Plugin.Shared.Vsm.Utility;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.DataTypes;
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Data.Rem_200;

@@ -9,7 +9,7 @@ using BriteMex.MeasureControl;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Data.StateStoreFacade;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using BriteMex.Plugin.Rem.UI.ComponentTools;

@@ -9,7 +9,7 @@ using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.Data.StateStoreFacade;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using static BriteMex.Plugin.Rem.Types;

@@ -25,7 +25,7 @@ using BriteMex.Utility;
 using SuiteRemoteData = BriteMex.Data.Rem_200;
 using SuiteRemoteHitData = BriteMex.Data.RemHit_200;
 using DSP = BriteMex.Modules.FftCurve.Interface;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
 #region  Foundation for specific graphs

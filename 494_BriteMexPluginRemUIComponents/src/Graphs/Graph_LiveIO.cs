@@ -5,7 +5,7 @@ using BriteMex.MeasureControl;
 using BriteMex.Plugin.Rem.CompactRAData;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.RunTime.Live;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Logic.Curves;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
