@@ -1,7 +1,7 @@
 using System;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin;
-using BriteMex.Plugin.Rem.UI.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Utility;
 using System.Windows.Forms;
 

@@ -9,7 +9,7 @@ using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
-using BriteMex.Plugin.Rem.UI.Types;
+using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.Utility;
 using Storage=BriteMex.Plugin.Rem.Data.Storage;
 
