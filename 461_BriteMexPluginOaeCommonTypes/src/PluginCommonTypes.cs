@@ -53,6 +53,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Closed = Disconnected,
         HWConnected = Idle,
         Calibrating = Stopping + 1,
+        // oae-ui: states with no counterpart above, used by the TE control panel (471)
+        RunningAwaitFixture = 40961,
+        IndicateAsyncError = 40962,
     }
 
     #endregion
@@ -338,6 +341,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         OpenCircuit = StoppedByDeviceFailure,
         BadCalibration = ProbeFitNotValidStartMeasurement,
         BadCurveDetected = ProbeFitNotValidEndMeasurement,
+        // oae-ui: names with no counterpart above, used by the TE screen (471)
+        Measuring = 40960,
     }
 
     #endregion
