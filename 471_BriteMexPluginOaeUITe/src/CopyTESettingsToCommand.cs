@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
                 teMeasurementOptions.TeButtonCollection.SetButtonConfig(teButtonConfig, copySettings.Item2[i]);
             }
 
-            TrackingAnalyst.Instance.TrackFeature(string.Format("OaeCopySettings.{0}", OaeDataType.Te));
+            TrackingAnalyst.Instance.TrackFeature(string.Format("OaeCopySettings.{0}", OaeDataType.TEOAE));
             return new BriteMex.Plugin.Oae.UI.UiCommon.CommandResponse(true);
         }
         #endregion

@@ -25,11 +25,11 @@ namespace BriteMex.Plugin.Oae.UI.Te
             // The setup is assumed to be a TeMeasurementSetup; any other type makes the cast yield
             // null and the mode line then throws.
             var teMeasurementSetup = teSeMeasurementSetup as TeMeasurementSetup;
-            WriteLinePreInfo(CopyToClipboard.TestTeSe, curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             AppendHeaderLine(StringResources.strClipboardMode,
                 teMeasurementSetup.NonLinearStimulus
-                    ? EnumTypeConverter.ConvertToString(MeasurementMode.NonlinearContralateral)
-                    : EnumTypeConverter.ConvertToString(MeasurementMode.NonlinearBimodal), clipboard);
+                    ? EnumTypeConverter.ConvertToString(MeasurementMode.NonLinear)
+                    : EnumTypeConverter.ConvertToString(MeasurementMode.Linear), clipboard);
         }
 
     }

@@ -77,7 +77,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
             // measurement that has already been started.
             try
             {
-                TrackingAnalyst.Instance.TrackFeature(string.Format("OaeStartMeasurement.{0}", OaeDataType.Te));
+                TrackingAnalyst.Instance.TrackFeature(string.Format("OaeStartMeasurement.{0}", OaeDataType.TEOAE));
             }
             catch { }
             return new BriteMex.Plugin.Oae.UI.UiCommon.CommandResponse(true);
@@ -109,7 +109,8 @@ namespace BriteMex.Plugin.Oae.UI.Te
                 // The nonlinear stimulus is used for contralateral mode at any level, but for
                 // plain nonlinear mode only from level 65 upward. For example, nonlinear at 60
                 // gives a linear stimulus.
-                if ((buttonConfig.MeasurementMode == MeasurementMode.Nonlinear && buttonConfig.Level >= 65) || buttonConfig.MeasurementMode == MeasurementMode.NonlinearContralateral)
+                // (Automatic: nonlinear from 65 upward, NonLinear: at any level.)
+                if ((buttonConfig.MeasurementMode == MeasurementMode.Automatic && buttonConfig.Level >= 65) || buttonConfig.MeasurementMode == MeasurementMode.NonLinear)
                 {
                     teMeasurementSetup.NonLinearStimulus = true;
                 }

@@ -32,7 +32,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
 
         public BriteMex.Plugin.Oae.UI.UiCommon.CommandResponse Execute()
         {
-            TrackingAnalyst.Instance.TrackFeature(string.Format("OaeStartMeasurementSequence.{0}", OaeDataType.Te));
+            TrackingAnalyst.Instance.TrackFeature(string.Format("OaeStartMeasurementSequence.{0}", OaeDataType.TEOAE));
             int idx;
             // Only the first active button is started here. The fixed bound of 5 assumes the
             // button collection holds at least five entries.

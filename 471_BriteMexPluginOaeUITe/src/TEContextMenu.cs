@@ -1,4 +1,5 @@
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
+using BriteMex.Plugin.Oae.Common.OaeConfiguration.ConfigItems;
 using BriteMex.Plugin.Oae.UI.TeSeCommon;
 using BriteMex.Plugin.Oae.UI.UiCommon;
 using System;

@@ -18,6 +18,9 @@ using BriteMex.Plugin.Oae.UI.TeSeCommon;
 
 namespace BriteMex.Plugin.Oae.UI.Te
 {
+    // BriteMex.Plugin.Visibility would hide the WPF one inside this namespace.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Interaction logic for TeControlPanel.xaml
     /// </summary>
@@ -85,7 +88,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
             {
                 deviceInfo = value;
                 // deviceInfo must not be null here; its capability flags decide Capable.
-                Capable = BriteMex.Plugin.Oae.Common.Types.DeviceCapabilityHelper.CapabilitiesContainsFeatures(deviceInfo.DeviceCapability, DeviceCapability.TeOaeMeasurement);
+                Capable = BriteMex.Plugin.Oae.Common.Types.DeviceCapabilityHelper.CapabilitiesContainsFeatures(deviceInfo.DeviceCapability, DeviceCapability.TE);
                 // Any serial number shorter than three characters is treated as a demo device,
                 // which shows the demo banner.
                 Demo = deviceInfo.SerialNo.Length < 3; // Not perfect, but you just don't want to know...
@@ -240,7 +243,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
                     break;
                 
                 case DeviceState.RunningAwaitFixture:
-                case DeviceState.Running:
+                case DeviceState.Measuring:
                     // While running, only the button of the ongoing measurement stays enabled, and
                     // it shows the stop symbol so a second click aborts it.
                     for (int i = 0; i < measureButtons.Count; i++)
@@ -481,14 +484,15 @@ namespace BriteMex.Plugin.Oae.UI.Te
         }
 
         /// <summary>
-        /// Only LS is converted: a level of 65 or more maps to InSitu, lower to Insert. Example: LS
-        /// at 70 gives InSitu, LS at 60 gives Insert; other modes pass through unchanged.
+        /// Only Automatic is converted: a level of 65 or more maps to NonLinear, lower to Linear.
+        /// Example: Automatic at 70 gives NonLinear, at 60 Linear; other modes pass through unchanged.
         /// </summary>
         private MeasurementMode GetMeasurementMode(MeasurementMode mode, int level)
         {
             MeasurementMode convertedMode = mode;
-            if (mode == MeasurementMode.LS)
-                convertedMode = level >= 65 ? MeasurementMode.InSitu : MeasurementMode.Insert;
+            // Automatic is shown as the mode it resolves to (nonlinear from 65 upward).
+            if (mode == MeasurementMode.Automatic)
+                convertedMode = level >= 65 ? MeasurementMode.NonLinear : MeasurementMode.Linear;
             return convertedMode;
         }
 
@@ -684,7 +688,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
 
         private void ProbeFit_Click(object sender, RoutedEventArgs e)
         {
-            var cmd = new CommandDescriptor(CommandId.StartProbeFit, ProbeFitLaunchContext.ProbeFitMainPanelButton);
+            var cmd = new CommandDescriptor(CommandId.StartProbeFit, ProbeFitLaunchContext.StandAlone);
             commands.Execute(cmd);
         }
 
@@ -696,7 +700,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
                 var cmd = new CommandDescriptor(CommandId.ResultWindowShowNotice);
                 commands.Execute(cmd);
             }
-            else if (this.DeviceState == DeviceState.Running)
+            else if (this.DeviceState == DeviceState.Measuring)
             {
                 // -1 is passed as the argument of the pause command.
                 var cmd = new CommandDescriptor(CommandId.PauseCurrentMeasurement, -1);

@@ -51,7 +51,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
         {
             set
             {
-                this.capable = DeviceCapabilityHelper.CapabilitiesContainsFeatures(value.DeviceCapability, DeviceCapability.Teoae);
+                this.capable = DeviceCapabilityHelper.CapabilitiesContainsFeatures(value.DeviceCapability, DeviceCapability.TE);
             }
         }
 
@@ -204,7 +204,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
         private void StartMeasurement(object sender, ExecutedRoutedEventArgs e)
         {
             Int32 buttonId = (Int32)((MenuItem)e.Source).Tag;
-            if (this.deviceState == DeviceState.Ready)
+            if (this.deviceState == DeviceState.Idle)
             {
                 this.commands.Execute(new CommandDescriptor(
                                           CommandId.MeasureStart,
@@ -221,7 +221,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
 
         private void StartSequence(object sender, ExecutedRoutedEventArgs e)
         {
-            if (this.deviceState == DeviceState.Ready)
+            if (this.deviceState == DeviceState.Idle)
             {
                 OdsTrace.Instance.WriteVerbose(string.Format("StartSequenceMeasurement begin: DeviceState: {0} ", this.deviceState.ToString()));
                 this.commands.Execute(new CommandDescriptor(CommandId.MeasureSequenceStart));
@@ -266,15 +266,15 @@ namespace BriteMex.Plugin.Oae.UI.Te
         /// </summary>
         private void SetMenuState(Int32 measuringCurveId = InvalidDataInfo.CurveIx)
         {
-            DeviceState state = this.capable ? this.deviceState : DeviceState.NoDevice;
+            DeviceState state = this.capable ? this.deviceState : DeviceState.Disconnected;
             switch (state)
             {
-                case DeviceState.NoDevice:
+                case DeviceState.Disconnected:
                     this.EnableMeasureMenuItems(false);
                     this.helpAboutDevice.IsEnabled = false;
                     break;
 
-                case DeviceState.Ready:
+                case DeviceState.Idle:
                     this.EnableMeasureMenuItems(true);
                     this.helpAboutDevice.IsEnabled = true;
                     break;
@@ -290,7 +290,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
                     this.helpAboutDevice.IsEnabled = false;
                     break;
 
-                case DeviceState.DeviceNotDetected:
+                case DeviceState.Connecting:
                     this.helpAboutDevice.IsEnabled = false;
                     break;
             }
@@ -342,7 +342,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
         private void UpdateStatusMeasureSequenceMenuItem()
         {
             // Enable measurement Sequence button only if in Ready- State and at least one button is activated in Sequence
-            if (this.deviceState == DeviceState.Ready)
+            if (this.deviceState == DeviceState.Idle)
             {
                 // This returns at the first active button. If no button is active, it falls
                 // through and disables the item.

@@ -45,14 +45,11 @@ namespace BriteMex.Plugin.Oae.UI.Te
 			teViewOptions =
 				new Lazy<TeViewOptions>(
 					() =>
-					new TeViewOptions(Configuration, ClientType.Localway,
-					                  OnNonRemotedConfigurationPropertyListChanged));
+					new TeViewOptions(Configuration, ClientType.Client, null));
 			teMeasurementOptions =
 				new Lazy<TeMeasurementOptions>(
 					() =>
-					new TeMeasurementOptions(Configuration, ClientType.Localway,
-					                         OnNonRemotedConfigurationPropertyListChanged,
-					                         valueEditor));
+					new TeMeasurementOptions(Configuration, ClientType.Client, null, null));
 
             // Built eagerly, unlike the UI parts, because the view, menu, toolbar and control
             // panel all receive it when they are created.
@@ -134,7 +131,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
 			// Only the Curves overlay is handled; Item2 must hold a value for that overlay, other
 			// overlays are ignored.
 			var overlay = (TeSeOverlays)selectedOverlay.Item1;
-			if (overlay == TeSeOverlays.Curves)
+			if (overlay == TeSeOverlays.ShadedSpectralResponseCurves)
 			{
 				TeViewOptions.TeOverlaySelection.ShadedSpectralResponseCurves = selectedOverlay.Item2.Value;
 			}
@@ -142,7 +139,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
 
 		public override OaeDataType DataType
 		{
-			get { return OaeDataType.TeMonaural; }
+			get { return OaeDataType.TEOAE; }
 		}
 
 		#endregion IKernelUi implementation
@@ -167,7 +164,8 @@ namespace BriteMex.Plugin.Oae.UI.Te
 			var view = new TeView(currentCurves);
 			// The graph spans 0.0 to 5200.0 on its axis and starts with the temporal view mode
 			// stored in the view options.
-			view.Initialize(SelectedEar, ViewMode, DualGraphView, localColorCollection, commands, 0.0, 5200.0, TeViewOptions.TemporalViewMode, TemporalResponseGraph.YScale.NonLinear);
+			// The nonlinear TE response starts on the ±150 µPa scale.
+			view.Initialize(SelectedEar, ViewMode, DualGraphView, LocalColorCollection, commands, 0.0, 5200.0, TeViewOptions.TemporalViewMode, TemporalResponseGraph.YScale._150);
 			view.Id = DataType;
 			view.GraphType = TeViewOptions.GraphType;
 			AddViewEventListeners(view);
@@ -265,7 +263,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
 		internal TeControlPanel CreateControlPanel()
 		{
             TeControlPanel controlPanel = new TeControlPanel();
-			controlPanel.Initialize(commands, TeMeasurementOptions, localColorCollection, OaeMeasurementOptions, DeviceState, SelectedEar);
+			controlPanel.Initialize(commands, TeMeasurementOptions, LocalColorCollection, OaeMeasurementOptions, DeviceState, SelectedEar);
             AddControlPanelEventListeners(controlPanel);
 			return controlPanel;
 		}
@@ -281,6 +279,18 @@ namespace BriteMex.Plugin.Oae.UI.Te
 			RemoveControlPanelEventListeners(controlPanel);
 		}
 
+        private void AddControlPanelEventListeners(TeControlPanel controlPanel)
+        {
+            controlPanel.CurrentMeasurementEar_Changed += controlPanel_CurrentMeasurementEar_Changed;
+            controlPanel.ArtifactRejectLevelChanged += controlPanel_ArtifactRejectLevelChanged;
+        }
+
+        private void RemoveControlPanelEventListeners(TeControlPanel controlPanel)
+        {
+            controlPanel.CurrentMeasurementEar_Changed -= controlPanel_CurrentMeasurementEar_Changed;
+            controlPanel.ArtifactRejectLevelChanged -= controlPanel_ArtifactRejectLevelChanged;
+        }
+
         private void controlPanel_ArtifactRejectLevelChanged(object sender, EventArgs<double> e)
         {
             OaeMeasurementOptions.ArtifactRejectLevel = e.Value;
@@ -294,7 +304,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
 
 		protected override void Logic_MeasurementEnded(object sender, EventArgs<MeasurementStatus, OaeDataType> e)
 		{
-			if (e.Value == MeasurementStatus.MeasuringPressureSequenceTooThin)
+			if (e.Value == MeasurementStatus.MeatalContaminationError)
 			{
 				string msg = StringResources.strMeatalContaminationWarning;
 				msg += "\n";
@@ -308,9 +318,9 @@ namespace BriteMex.Plugin.Oae.UI.Te
 				TrackingAnalyst.Instance.TrackFeature(string.Format("OaeMeatalContamination.{0} - Level = {1} , Linear mode = {2}", DataType, level, mode));
 
 				// don't do continued pressure based measurement for low levels
-				if (mode == MeasurementMode.Skl)
+				if (mode == MeasurementMode.Automatic)
 				{
-					// For Skl mode, 65.0 is the cut-off between the two advice texts: a level of
+					// For Automatic mode, 65.0 is the cut-off between the two advice texts: a level of
 					// 65.0 or more gets the automatic advice, anything below gets the non-linear
 					// advice.
 					if (level >= 65.0)
@@ -322,7 +332,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
 						msg += StringResources.strMeatalContaminationAdviseNonLinear;
 					}
 				}
-				else if (mode == MeasurementMode.QuadraticDp && level < 65.0)
+				else if (mode == MeasurementMode.Linear && level < 65.0)
 				{
 					msg += StringResources.strMeatalContaminationAdviseNonLinear;
 				}
@@ -477,14 +487,15 @@ namespace BriteMex.Plugin.Oae.UI.Te
 		}
 
 		/// <summary>
-		/// Switches between the View and Distortion modes; any other stored mode becomes View.
+		/// Switches between the signal-and-noise and A/B-buffer views; any other stored mode becomes signal and noise.
 		/// </summary>
 		public void ToggleViewMode()
 		{
-			if (teViewOptions.Value.TemporalViewMode == TemporalViewMode.View)
-				teViewOptions.Value.TemporalViewMode = TemporalViewMode.Distortion;
+			// View is the signal-and-noise view, Distortion the A and B buffers view.
+			if (teViewOptions.Value.TemporalViewMode == TemporalViewMode.SignalAndNoise)
+				teViewOptions.Value.TemporalViewMode = TemporalViewMode.AandBBuffers;
 			else
-				teViewOptions.Value.TemporalViewMode = TemporalViewMode.View;
+				teViewOptions.Value.TemporalViewMode = TemporalViewMode.SignalAndNoise;
 		}
 
 		/// <summary>

@@ -66,9 +66,9 @@ namespace BriteMex.Plugin.Oae.UI.Te
                 {
                     switch (band)
                     {
-                        case TeSeBand.None:
+                        case TeSeBand.Unknown:
                             break;
-                        case TeSeBand.All:
+                        case TeSeBand.Overall:
                             break;
                         default:
                             var tempPoint = new Point(teSeOaeData.Statistics[band].Frequency,
@@ -99,9 +99,9 @@ namespace BriteMex.Plugin.Oae.UI.Te
             {
                 switch (band)
                 {
-                    case TeSeBand.None:
+                    case TeSeBand.Unknown:
                         break;
-                    case TeSeBand.All:
+                    case TeSeBand.Overall:
                         break;
                     default:
                         var tempPoint = new Point(teSeOaeData.Statistics[band].Frequency,

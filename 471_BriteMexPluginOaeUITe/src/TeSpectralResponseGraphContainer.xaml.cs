@@ -8,6 +8,9 @@ using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Oae.UI.Te
 {
+    // BriteMex.Plugin.Visibility would hide the WPF one inside this namespace.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Interaction logic for TeSpectralResponseGraphContainer.xaml
     /// </summary>
@@ -51,7 +54,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
                 // The Bar value makes the line graph visible and hides the bar graph, and any
                 // other value does the opposite. GetNextSelectedCurve, however, asks the bar graph
                 // when the value is Bar.
-                if (graphType == GraphType.Bar)
+                if (graphType == GraphType.BarGraph)
                 {
                     spectralResponseLineGraph.Visibility = Visibility.Visible;
                     spectralResponseBarGraph.Visibility = Visibility.Hidden;
@@ -96,7 +99,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
         /// </summary>
         public int GetNextSelectedCurve(bool byZOrder, bool reverse)
         {
-            if (graphType == GraphType.Bar)
+            if (graphType == GraphType.BarGraph)
             {
                 return spectralResponseBarGraph.GetNextSelectedCurve(byZOrder, reverse);
             }

@@ -29,8 +29,8 @@ namespace BriteMex.Plugin.Oae.UI.Te
         /// </summary>
         private List<ToolbarEarViewButtonProperties> toolbarEarViewButtonProperties = new List<ToolbarEarViewButtonProperties>
             {
-                new ToolbarEarViewButtonProperties(Ear.LEFT), 
-                new ToolbarEarViewButtonProperties(Ear.RIGHT)
+                new ToolbarEarViewButtonProperties(Ear.Left), 
+                new ToolbarEarViewButtonProperties(Ear.Right)
             };
 
 		public TeToolBar()
@@ -55,10 +55,10 @@ namespace BriteMex.Plugin.Oae.UI.Te
 
             switch (ear)
             {
-                case EarStates.LEFT:
+                case EarStates.Left:
                     SetCheckedEarbutton(false, true);
                     break;
-                case EarStates.RIGHT:
+                case EarStates.Right:
                     SetCheckedEarbutton(true, false);
                     break;
                 default:
@@ -76,19 +76,19 @@ namespace BriteMex.Plugin.Oae.UI.Te
             // BINAURAL unchecks both ears, and any other state unchecks all three.
             set
             {
-                if (value == EarStates.RIGHT)
+                if (value == EarStates.Right)
                 {
                     SetCheckedEarbutton(true, false);
                     BinauralViewButton.IsChecked = false;
                     return;
                 }
-                if (value == EarStates.LEFT)
+                if (value == EarStates.Left)
                 {
                     SetCheckedEarbutton(false, true);
                     BinauralViewButton.IsChecked = false;
                     return;
                 }
-                if (value == EarStates.BINAURAL)
+                if (value == EarStates.Binaural)
                 {
                     SetCheckedEarbutton(false, false);
                     BinauralViewButton.IsChecked = true;
@@ -108,8 +108,8 @@ namespace BriteMex.Plugin.Oae.UI.Te
         {
             if (toolbarEarViewButtonProperties.Count > 0)
             {
-                toolbarEarViewButtonProperties.Find(p => p.Ear.Equals(Ear.RIGHT)).IsChecked = rightState;
-                toolbarEarViewButtonProperties.Find(p => p.Ear.Equals(Ear.LEFT)).IsChecked = leftState;
+                toolbarEarViewButtonProperties.Find(p => p.Ear.Equals(Ear.Right)).IsChecked = rightState;
+                toolbarEarViewButtonProperties.Find(p => p.Ear.Equals(Ear.Left)).IsChecked = leftState;
             }
         }
 
@@ -121,13 +121,13 @@ namespace BriteMex.Plugin.Oae.UI.Te
         {
             switch (DualGraphView)
             {
-                case DualGraphView.LeftToTop:
-                    this.ViewButton1.DataContext = toolbarEarViewButtonProperties.Find(p => p.Ear.Equals(Ear.LEFT));
-                    this.ViewButton2.DataContext = toolbarEarViewButtonProperties.Find(p => p.Ear.Equals(Ear.RIGHT));
+                case DualGraphView.LeftRight:
+                    this.ViewButton1.DataContext = toolbarEarViewButtonProperties.Find(p => p.Ear.Equals(Ear.Left));
+                    this.ViewButton2.DataContext = toolbarEarViewButtonProperties.Find(p => p.Ear.Equals(Ear.Right));
                     break;
-                case DualGraphView.RightToTop:
-                    this.ViewButton1.DataContext = toolbarEarViewButtonProperties.Find(p => p.Ear.Equals(Ear.RIGHT));
-                    this.ViewButton2.DataContext = toolbarEarViewButtonProperties.Find(p => p.Ear.Equals(Ear.LEFT));
+                case DualGraphView.RightLeft:
+                    this.ViewButton1.DataContext = toolbarEarViewButtonProperties.Find(p => p.Ear.Equals(Ear.Right));
+                    this.ViewButton2.DataContext = toolbarEarViewButtonProperties.Find(p => p.Ear.Equals(Ear.Left));
                     break;
             }
 
@@ -147,10 +147,10 @@ namespace BriteMex.Plugin.Oae.UI.Te
         {
             set
             {
-                // NormalScaled shows the unchecked image, and every other mode shows the checked
+                // SignalAndNoise (the normal view) shows the unchecked image, and every other mode shows the checked
                 // one.
                 ImageButton.SetImage(ViewModeButton, 
-                    value == TemporalViewMode.NormalScaled ? ImageButton.GetUncheckedImage(ViewModeButton) :
+                    value == TemporalViewMode.SignalAndNoise ? ImageButton.GetUncheckedImage(ViewModeButton) :
                     ImageButton.GetCheckedImage(ViewModeButton) );
             }
         }

@@ -19,8 +19,8 @@ namespace BriteMex.Plugin.Oae.UI.Te
         {
             InitializeComponent();
             this.teSeMonauralViews = new Dictionary<Ear, TeViewMonaural>();
-            this.teSeMonauralViews[Ear.LEFT] = teViewMonauralLeft;
-            this.teSeMonauralViews[Ear.RIGHT] = teViewMonauralRight;
+            this.teSeMonauralViews[Ear.Left] = teViewMonauralLeft;
+            this.teSeMonauralViews[Ear.Right] = teViewMonauralRight;
         }
 
         public override void ConfigurationPropertyListChanged(List<ConfigPropertyInfo> configurationChangedList)
@@ -60,8 +60,8 @@ namespace BriteMex.Plugin.Oae.UI.Te
             set
             {
                 // Both ears always share one graph type.
-                this[Ear.LEFT].GraphType = value;
-                this[Ear.RIGHT].GraphType = value;
+                this[Ear.Left].GraphType = value;
+                this[Ear.Right].GraphType = value;
             }
 
         }

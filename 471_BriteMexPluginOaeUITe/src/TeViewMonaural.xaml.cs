@@ -100,7 +100,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
         /// </summary>
         protected override void ReArrangelayout(bool resizing)
         {
-            if (this.ViewMode == ViewMode.SINGLE_EAR_VIEW_MODE)
+            if (this.ViewMode == ViewMode.Monaural)
             {
                 // When not resizing, as on a mode change, the switch is forced whatever the
                 // previous width.
@@ -130,7 +130,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
                     }
                 }
             }
-            if (this.ViewMode == ViewMode.BINAURAL_VIEW_MODE ||
+            if (this.ViewMode == ViewMode.Binaural ||
                 ((oldGridWidth <= 900 || !resizing) &&
                   Grid1.ActualWidth > 900))
             {
