@@ -25,7 +25,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
             this.seMeasurementOptions = seMeasurementOptions;
         }
 
-        protected override UiCommon.ICommand ProvideCommand(CommandDescriptor command)
+        protected override ICommand ProvideCommand(CommandDescriptor command)
         {
             switch (command.CommandID)
             {

@@ -16,6 +16,7 @@ using BriteMex.Plugin.Oae.UI.TeSeCommon;
 using BriteMex.Plugin.Oae.UI.UiCommon;
 using BriteMex.Utility;
 using Button=System.Windows.Controls.Button;
+using TeStopCriteriaChangedEventArgs = BriteMex.Plugin.Oae.UI.Te.TeStopCriteriaChangedEventArgs;
 
 #endregion
 
@@ -24,7 +25,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
     /// <summary>
     /// Interaction logic for SeControlPanel.xaml
     /// </summary>
-    public partial class SeControlPanel : MeasureControl
+    public partial class SeControlPanel : MeasureControl.MeasureControl
     {
         #region Fields
 
