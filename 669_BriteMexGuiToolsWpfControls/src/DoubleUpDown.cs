@@ -90,6 +90,11 @@ namespace BriteMex.GuiTools.WpfControls
             set { SetValue(FormatStringProperty, value); }
         }
 
+        /// <summary>
+        /// When set, typed text is taken only if it matches this pattern (e.g. one decimal digit).
+        /// </summary>
+        public string RegularExpression { get; set; }
+
         private void Step(double delta)
         {
             Value = (Value ?? Math.Max(Minimum, Math.Min(Maximum, 0d))) + delta;
@@ -98,7 +103,8 @@ namespace BriteMex.GuiTools.WpfControls
         private void TakeText()
         {
             double typed;
-            if (double.TryParse(textBox.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out typed))
+            if ((string.IsNullOrEmpty(RegularExpression) || System.Text.RegularExpressions.Regex.IsMatch(textBox.Text, RegularExpression))
+                && double.TryParse(textBox.Text, NumberStyles.Float, CultureInfo.CurrentCulture, out typed))
                 Value = typed;
             ShowValue();
         }
