@@ -129,7 +129,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
                 // Any failure in usage tracking is swallowed so it cannot affect a started
                 // measurement.
                 TrackingAnalyst.Instance.TrackFeature(String.Format("OaeStartMeasurement.{0}",
-                    OaeDataType.Se));
+                    OaeDataType.SOAE));
             }
             catch
             {
@@ -201,7 +201,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
         public CommandResponse Execute()
         {
             TrackingAnalyst.Instance.TrackFeature(String.Format("OaeStartMeasurementSequence.{0}",
-                OaeDataType.Se));
+                OaeDataType.SOAE));
             for (int i = 0; i < 5; i++)
             {
                 if (seMeasurementOptions.SeButtonCollection[i].ActiveInSequence)
@@ -251,7 +251,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
                 seMeasurementOptions.SeButtonCollection.SetButtonConfig(orgButtonConfig, copySettings.Item2[i]);
             }
             TrackingAnalyst.Instance.TrackFeature(String.Format("OaeCopySettings.{0}",
-                OaeDataType.Se));
+                OaeDataType.SOAE));
             return new CommandResponse(true);
         }
 

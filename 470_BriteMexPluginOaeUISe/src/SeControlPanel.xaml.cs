@@ -22,6 +22,9 @@ using TeStopCriteriaChangedEventArgs = BriteMex.Plugin.Oae.UI.Te.TeStopCriteriaC
 
 namespace BriteMex.Plugin.Oae.UI.Se
 {
+    // BriteMex.Plugin.Visibility would hide the WPF one inside this namespace.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Interaction logic for SeControlPanel.xaml
     /// </summary>
@@ -236,7 +239,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
                 // While measuring or pausing, only the running curve's button stays enabled so it
                 // can act as a stop button; all the others are disabled.
                 case DeviceState.Measuring:
-                case DeviceState.Pausing:
+                case DeviceState.Paused:
                     for(Int32 index = 0; index < measureButtons.Count; index++)
                     {
                         if (curveIdForOngoingMeasurement == index)
@@ -587,7 +590,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
 
         private void ProbeFit_Click(object sender, RoutedEventArgs e)
         {
-            commands.Execute(new CommandDescriptor(CommandId.StartProbeFit, ProbeFitLaunchContext.StopSweepTimer));
+            commands.Execute(new CommandDescriptor(CommandId.StartProbeFit, ProbeFitLaunchContext.StandAlone));
         }
 
         private void PauseButton_Click(object sender, RoutedEventArgs e)
@@ -596,7 +599,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
             {
                 commands.Execute(new CommandDescriptor(CommandId.PauseCurveMeasurement));
             }
-            else if (DeviceState == DeviceState.Pausing)
+            else if (DeviceState == DeviceState.Paused)
             {
                 // -1 is passed as the curve id when resuming.
                 commands.Execute(new CommandDescriptor(CommandId.ResumeCurveMeasurement, -1));

@@ -39,8 +39,8 @@ namespace BriteMex.Plugin.Oae.UI.Se
 
             // The options objects are created on first use, which lets the constructor run before
             // Configuration is read.
-            this.seViewOptions = new Lazy<SeViewOptions>(() => new SeViewOptions(this.Configuration, ClientType.Manufacturing));
-            this.seMeasurementOptions = new Lazy<SeMeasurementOptions>(() => new SeMeasurementOptions(this.Configuration, ClientType.Manufacturing));
+            this.seViewOptions = new Lazy<SeViewOptions>(() => new SeViewOptions(this.Configuration, ClientType.Client, null));
+            this.seMeasurementOptions = new Lazy<SeMeasurementOptions>(() => new SeMeasurementOptions(this.Configuration, ClientType.Client, null, null));
 
             // The commands are built eagerly, while the lazy factories below read this.commands,
             // so this assignment must stay ahead of any access to the view, menu, toolbar or
@@ -143,12 +143,12 @@ namespace BriteMex.Plugin.Oae.UI.Se
         public void SetOverlaySelection(Tuple<object, bool?> selectedOverlay)
         {
             // Item1 must be a TeSeOverlays value or the cast throws. Item2 must be non-null for
-            // SpontaneousOtoacoustic, or the bool cast throws. Other overlay types are ignored.
+            // ShadedSpectralResponseCurves, or the bool cast throws. Other overlay types are ignored.
             TeSeOverlays selectedOverlayType = (TeSeOverlays)selectedOverlay.Item1;
 
             switch (selectedOverlayType)
             {
-                case TeSeOverlays.SpontaneousOtoacoustic:
+                case TeSeOverlays.ShadedSpectralResponseCurves:
                     this.SeViewOptions.SeOverlaySelection.ShadedSpectralResponseCurves = (bool)selectedOverlay.Item2;
                     break;
             }
@@ -158,7 +158,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
         {
             get
             {
-                return OaeDataType.Se;
+                return OaeDataType.SOAE;
             }
         }
 
@@ -194,7 +194,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
             TrackingAnalyst.Instance.TrackFeature(string.Format("OaeBinauralMonauralView.{0}.{1}", this.DataType, this.ViewMode));
             SeView view = new SeView(this.currentCurves);
             // The graph is set up with an x-axis range of 0 to 5200 and a 10 dB y-scale.
-            view.Initialize(this.SelectedEar, this.ViewMode, this.DualGraphView, this.LocalColorCollection, this.commands, 0d, 5200d, this.SeViewOptions.TemporalViewMode, TemporalResponseGraph.YScale.TenDbScale);
+            view.Initialize(this.SelectedEar, this.ViewMode, this.DualGraphView, this.LocalColorCollection, this.commands, 0d, 5200d, this.SeViewOptions.TemporalViewMode, TemporalResponseGraph.YScale._50); // the spontaneous response starts on the smallest (±50 µPa) scale
             view.Id = this.DataType;
             this.AddViewEventListeners(view);
             // The stored criterion is applied silently so that initial setup does not raise
@@ -395,6 +395,18 @@ namespace BriteMex.Plugin.Oae.UI.Se
         #endregion
 
         #region EventListeners - ControlPanel Implementation
+        private void AddControlPanelEventListeners(SeControlPanel panel)
+        {
+            panel.CurrentMeasurementEar_Changed += this.controlPanel_CurrentMeasurementEar_Changed;
+            panel.ArtifactRejectLevelChanged += this.controlPanel_ArtifactRejectLevelChanged;
+        }
+
+        private void RemoveControlPanelEventListeners(SeControlPanel panel)
+        {
+            panel.CurrentMeasurementEar_Changed -= this.controlPanel_CurrentMeasurementEar_Changed;
+            panel.ArtifactRejectLevelChanged -= this.controlPanel_ArtifactRejectLevelChanged;
+        }
+
         private void controlPanel_ArtifactRejectLevelChanged(object sender, EventArgs<double> e)
         {
             this.OaeMeasurementOptions.ArtifactRejectLevel = e.Value;
@@ -405,7 +417,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
         {
             // Only a metal-contamination end asks the user; every other status passes through to
             // the base handler untouched.
-            if ((MeasurementStatus)e.Value == MeasurementStatus.MetalContamination)
+            if ((MeasurementStatus)e.Value == MeasurementStatus.MeatalContaminationError)
             {
                 TrackingAnalyst.Instance.TrackFeature(string.Format("OaeMeatalContamination.{0}", this.DataType));
                 MessageBoxResult result = ExceptionHandler.ShowWarningDialogWpf(
@@ -419,7 +431,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
                 // instance is not modified.
                 if (result == MessageBoxResult.No)
                 {
-                    e = new EventArgs<MeasurementStatus, OaeDataType>(MeasurementStatus.Finished, e.Value1);
+                    e = new EventArgs<MeasurementStatus, OaeDataType>(MeasurementStatus.Completed, e.Value1);
                 }
             }
 
@@ -588,13 +600,14 @@ namespace BriteMex.Plugin.Oae.UI.Se
         {
             // Any mode other than VirtualProbeTube switches to VirtualProbeTube, so the toggle
             // only alternates cleanly between the two named modes.
-            if (this.seViewOptions.Value.TemporalViewMode == TemporalViewMode.VirtualProbeTube)
+            // VirtualProbeTube is the signal-and-noise view, SealedEar the A and B buffers view.
+            if (this.seViewOptions.Value.TemporalViewMode == TemporalViewMode.SignalAndNoise)
             {
-                this.seViewOptions.Value.TemporalViewMode = TemporalViewMode.SealedEar;
+                this.seViewOptions.Value.TemporalViewMode = TemporalViewMode.AandBBuffers;
             }
             else
             {
-                this.seViewOptions.Value.TemporalViewMode = TemporalViewMode.VirtualProbeTube;
+                this.seViewOptions.Value.TemporalViewMode = TemporalViewMode.SignalAndNoise;
             }
         }
 

@@ -13,6 +13,9 @@ using System.Windows.Controls;
 
 namespace BriteMex.Plugin.Oae.UI.Se
 {
+    // BriteMex.Plugin.Visibility would hide the WPF one inside this namespace.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Interaction logic for SEView
     /// 
@@ -217,7 +220,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
         /// </summary>
         protected override void ReArrangelayout(bool resizing)
         {
-            if (ViewMode == ViewMode.Compact)
+            if (ViewMode == ViewMode.Monaural)
             {
                 if (oldGridWidth > 900.0 || !resizing)
                 {
@@ -242,8 +245,8 @@ namespace BriteMex.Plugin.Oae.UI.Se
                     }
                 }
             }
-            // FullScreen always restores the cached layout, whatever the width.
-            if (ViewMode == ViewMode.FullScreen ||
+            // The binaural view (FullScreen) always restores the cached layout, whatever the width.
+            if (ViewMode == ViewMode.Binaural ||
                 (oldGridWidth <= 900.0 || !resizing) &&
                 Grid1.ActualWidth > 900.0)
             {
