@@ -4,7 +4,6 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
 	using System.Windows;
 	using System.Windows.Controls;
 	using System.Windows.Input;
-	using BriteMex.GuiTools.WpfUtility;
 
 	/// <summary>
 	/// Represents the context menu within the distortion product graph.  This context menu is shown when the context menu

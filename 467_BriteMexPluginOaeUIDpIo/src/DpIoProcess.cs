@@ -5,24 +5,13 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
     using System.Linq;
     using System.Windows;
     using BriteMex.Diagnostics;
-    using BriteMex.Diagnostics.WindowsEvents;
     using BriteMex.GuiTools;
     using BriteMex.Plugin.Oae.Common.OaeConfiguration;
     using BriteMex.Plugin.Oae.Common.Types;
     using BriteMex.Plugin.Oae.Logic.BusinessLogic;
-    using BriteMex.Plugin.Oae.Logic.DeviceDriver;
-    using BriteMex.Plugin.Oae.Logic.DeviceDriver.CalibrationData;
     using BriteMex.Plugin.Oae.UI.DpCommon;
     using BriteMex.Plugin.Oae.UI.UiCommon;
-    using BriteMex.Plugin.Oae.Logic.Report;
-    using BriteMex.Plugin.Oae.Logic.Analysis;
-    using BriteMex.Plugin.Oae.UI.DpCommon.Mru;
     using System.Windows.Input;
-    using BriteMex.Plugin.Oae.Common.OaeConfiguration.OaePermissions;
-    using BriteMex.GuiTools.WpfControls.Commands;
-    using BriteMex.Settings;
-    using BriteMex.Plugin.Oae.UI.DpCommon.DpNormativeDataMenu;
-    using BriteMex.Plugin.Oae.Common.OaeConfiguration.Resource;
     using System.Windows.Threading;
 
     public class DpIoProcess : DpProcessBase<DpIoView, DpIoViewMonaural, DpIoGraph>, IKernelUi, IDisposable, IProcessProperties

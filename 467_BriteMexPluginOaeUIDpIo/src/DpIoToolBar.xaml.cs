@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using BriteMex.MeasureControl.ViewBase.Datastore;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Plugin.Oae.UI.UiCommon;

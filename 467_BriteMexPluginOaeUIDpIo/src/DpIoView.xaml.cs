@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
-using BriteMex.MeasureControl.ViewBase.Datastore;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Plugin.Oae.UI.UiCommon;
