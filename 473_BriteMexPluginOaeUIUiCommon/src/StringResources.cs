@@ -239,5 +239,15 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         {
             get { return ResourceManager.GetString("strNo", Culture); }
         }
+
+        internal static string strOn
+        {
+            get { return ResourceManager.GetString("strOn", Culture); }
+        }
+
+        internal static string strOff
+        {
+            get { return ResourceManager.GetString("strOff", Culture); }
+        }
     }
 }
