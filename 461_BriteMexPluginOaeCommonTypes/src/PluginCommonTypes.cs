@@ -56,6 +56,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         // oae-ui: states with no counterpart above, used by the TE control panel (471)
         RunningAwaitFixture = 40961,
         IndicateAsyncError = 40962,
+        // oae-ui: used by the DP-I/O control panel (467)
+        Outdated = 40963,
     }
 
     #endregion
@@ -374,6 +376,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// The datapoint is marked for remeasurement
         /// </summary>
         Remeasure,
+        // oae-ui: show the point's data (the DP-I/O and DP-gram point menus, 467/468)
+        Display = 40964,
     }
 
     /// <summary>
