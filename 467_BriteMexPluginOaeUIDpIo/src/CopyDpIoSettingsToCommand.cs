@@ -44,7 +44,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                 dpIoMeasurementOptions.DpIoButtonCollection.SetButtonConfig(dpIoButtonConfig, copySettings.Item2[i]);
             }
             
-            TrackingAnalyst.Instance.TrackFeature(String.Format("OaeCopySettings.{0}", OaeDataType.DpIo));
+            TrackingAnalyst.Instance.TrackFeature(String.Format("OaeCopySettings.{0}", OaeDataType.DPIOOAE));
 
             return new CommandResponse(true);
         }

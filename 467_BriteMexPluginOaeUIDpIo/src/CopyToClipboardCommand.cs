@@ -22,19 +22,19 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
             DpIoMeasurementSetup dpIoMeasurementSetup = dpMeasurementSetup as DpIoMeasurementSetup;
             // Each header line is preceded by the per-line prefix for the curve, so the exported
             // rows stay aligned with the other lines.
-            WriteLinePreInfo(1, curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             AppendHeaderLine(StringResources.strClipboardL1Minimum, CheckAndRoundValue(dpIoMeasurementSetup.L1Minimum, 0), clipboard);
-            WriteLinePreInfo(1, curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             AppendHeaderLine(StringResources.strClipboardL1Maximum, CheckAndRoundValue(dpIoMeasurementSetup.L1Maximum, 0), clipboard);
-            WriteLinePreInfo(1, curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             AppendHeaderLine(StringResources.strClipboardL1Interval, CheckAndRoundValue(dpIoMeasurementSetup.L1Step, 0), clipboard);
-            WriteLinePreInfo(1, curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             AppendHeaderLine(StringResources.strClipboardL2Minimum, CheckAndRoundValue(dpIoMeasurementSetup.L2Minimum, 0), clipboard);
-            WriteLinePreInfo(1, curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             AppendHeaderLine(StringResources.strClipboardL2Maximum, CheckAndRoundValue(dpIoMeasurementSetup.L2Maximum, 0), clipboard);
-            WriteLinePreInfo(1, curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             AppendHeaderLine(StringResources.strClipboardL2Interval, CheckAndRoundValue(dpIoMeasurementSetup.L2Step, 0), clipboard);
-            WriteLinePreInfo(1, curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             // The test frequency is written as part of the level block as well as by
             // AppendFrequency.
             AppendHeaderLine(StringResources.strClipboardFrequencySelection, CheckAndRoundValue(dpIoMeasurementSetup.TestFrequency, 0), clipboard);
@@ -43,7 +43,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
         protected override void AppendFrequency(CurveId curveId, System.Text.StringBuilder clipboard, DpMeasurementSetup dpMeasurementSetup)
         {
             DpIoMeasurementSetup dpIoMeasurementSetup = dpMeasurementSetup as DpIoMeasurementSetup;
-            WriteLinePreInfo(1, curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             AppendHeaderLine(StringResources.strClipboardFrequencySelection, CheckAndRoundValue(dpIoMeasurementSetup.TestFrequency, 0), clipboard);
         }
 

@@ -5,6 +5,7 @@ using System.Windows.Media;
 using BriteMex.Plugin.Oae.Common.Types;
 using SweepDirection = BriteMex.Plugin.Oae.Common.Types.SweepDirection;
 using BriteMex.Plugin.Oae.UI.UiCommon;
+using BriteMex.Plugin.Oae.Common.OaeConfiguration.ConfigItems;
 using BriteMex.Utility;
 using System.Globalization;
 

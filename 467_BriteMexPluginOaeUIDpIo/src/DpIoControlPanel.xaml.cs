@@ -1,5 +1,8 @@
 namespace BriteMex.Plugin.Oae.UI.DpIo
 {
+    // BriteMex.Plugin.Visibility would hide the WPF one inside this namespace.
+    using Visibility = System.Windows.Visibility;
+
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -822,7 +825,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
         {
             // Pause is sent only while recording and Continue only while paused. The click is
             // ignored in every other state.
-            if (this.DeviceState == DeviceState.Recording)
+            if (this.DeviceState == DeviceState.Measuring)
             {
                 this.commands.Execute(new CommandDescriptor(CommandId.Pause));
             }
@@ -835,7 +838,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
 
         private void ProbeFit_Click(object sender, RoutedEventArgs e)
         {
-            this.commands.Execute(new CommandDescriptor(CommandId.ProbeFit, ProbeFitLaunchContext.ProbeFit));
+            this.commands.Execute(new CommandDescriptor(CommandId.ProbeFit, ProbeFitLaunchContext.StandAlone));
         }
      
         private void buttonSequence1_Click(object sender, EventArgs e)
@@ -902,7 +905,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
             {
                 this.deviceInfo = value;
                 this.Capable = DeviceCapabilityHelper.CapabilitiesContainsFeatures(
-                    this.deviceInfo.DeviceCapability, DeviceCapability.OpenEarAcousticsDpIo);
+                    this.deviceInfo.DeviceCapability, DeviceCapability.DP);
                 // A serial number shorter than three characters is what marks the device as a demo
                 // device.
                 this.Demo = this.deviceInfo.SerialNo.Length < 3;
@@ -1094,7 +1097,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                     this.DpInformationPanelTextVisibility = Visibility.Hidden;
                     break;
                 case DeviceState.Paused:
-                case DeviceState.Recording:
+                case DeviceState.Measuring:
                     // While recording or paused, only the running button stays enabled, so it can
                     // act as a stop. All the other buttons are disabled.
                     for (int i = 0; i < this.measureButtons.Count; i++)

@@ -145,9 +145,9 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                     if ((dpPoint.F1 > 0) && (dpPoint.F2 > 0))
                     {
                         double x = dpPoint.F2Level;
-                        // The noise floor always comes from the Hardware DP type, whatever type is
-                        // being presented.
-                        double y = dpPoint[DpType.Hardware].Noise;
+                        // The noise floor always comes from the Hardware DP type (the first DP,
+                        // Dp1), whatever type is being presented.
+                        double y = dpPoint[DpType.Dp1].Noise;
 
                         Point point = new System.Windows.Point(x, y);
 
@@ -178,7 +178,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                         double x = dpPoint.F2Level;
                         // The band lies numberOfStandardDeviations above the hardware noise. For
                         // example, noise -10 with deviation 3 and 2 deviations gives -4.
-                        double y = dpPoint[DpType.Hardware].Noise + (numberOfStandardDeviations * dpPoint[DpType.Hardware].NoiseStdDeviation);
+                        double y = dpPoint[DpType.Dp1].Noise + (numberOfStandardDeviations * dpPoint[DpType.Dp1].NoiseStdDeviation);
 
                         Point point = new System.Windows.Point(x, y);
 
@@ -236,16 +236,16 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                 80,
                 90
             },
-                XTickStroke = DpIoGraph.lightGrayBrush,
+                XTickStroke = this.lightGrayBrush,
                 XTickStrokeThickness = 1,
 
-                XMinorTickStroke = DpIoGraph.lightGrayBrush,
+                XMinorTickStroke = this.lightGrayBrush,
                 XMinorTickStrokeThickness = 1,
 
-                YTickStroke = DpIoGraph.lightGrayBrush,
+                YTickStroke = this.lightGrayBrush,
                 YTickStrokeThickness = 1,
 
-                YSpecialTickStroke = DpIoGraph.lightGrayBrush,
+                YSpecialTickStroke = this.lightGrayBrush,
                 YSpecialTickStrokeThickness = 1,
 
                 BorderStroke = this.axisShapeEarBrush,

@@ -4,6 +4,9 @@ using System.Windows.Controls;
 
 namespace BriteMex.Plugin.Oae.UI.DpIo
 {
+    // BriteMex.Plugin.Visibility would hide the WPF one inside this namespace.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Interaction logic for DpIoInformationPanel.xaml
     /// </summary>

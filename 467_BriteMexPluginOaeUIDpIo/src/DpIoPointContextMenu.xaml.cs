@@ -22,7 +22,11 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
 			/// Zero is the only menu item; the value travels in the ContextMenuClick event
 			/// arguments.
 			/// </summary>
-			RemeasurePoint = 0
+			RemeasurePoint = 0,
+			/// <summary>
+			/// Shows the point's data; the DP-I/O graph handles it (no menu entry raises it here).
+			/// </summary>
+			Properties = 1
 		}
 
 		#endregion  // Data Members

@@ -39,8 +39,8 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
             // Create the lazy GUI intializers
             view = new Lazy<DpIoView>(() => { return CreateView(); });
             controlPanel = new Lazy<DpIoControlPanel>(() => { return CreateControlPanel(); });
-            dpIoViewOptions = new Lazy<DpIoViewOptions>(() => { return new DpIoViewOptions(Configuration, ClientType.OaeClient); });
-            dpIoMeasurementOptions = new Lazy<DpIoMeasurementOptions>(() => { return new DpIoMeasurementOptions(Configuration, ClientType.OaeClient); });
+            dpIoViewOptions = new Lazy<DpIoViewOptions>(() => { return new DpIoViewOptions(Configuration, ClientType.Client, null); });
+            dpIoMeasurementOptions = new Lazy<DpIoMeasurementOptions>(() => { return new DpIoMeasurementOptions(Configuration, ClientType.Client, null); });
             commands = new DpIoCommands(Logic, this, DpIoMeasurementOptions, OaeMeasurementOptions);
             menu = new Lazy<DpIoMenu>(() => { return CreateMenu(); });
             toolBar = new Lazy<DpIoToolBar>(() => { return CreateToolBar(); });
@@ -110,7 +110,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                     DpIoViewOptions.DpIoOverlaySelection.NormativeData = (bool)selectedOverlay.Item2;
                     break;
 
-                case DpOverlays.TwoStandardDeviation:
+                case DpOverlays.TwoStandardDeviations:
                     DpIoViewOptions.DpIoOverlaySelection.TwoStandardDeviation = (bool)selectedOverlay.Item2;
                     break;
 
@@ -130,7 +130,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
 
         public override OaeDataType DataType
         {
-            get { return OaeDataType.DpIOView; }
+            get { return OaeDataType.DPIOOAE; }
         }
 
         /// <summary>
@@ -187,7 +187,8 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
 
             // Initialize from options
             view.UpdatePresentedDp(this.OaeViewOptions.PresentedDPs);
-            view.UpdateDpPlotPosition(DpPlotPosition.DpAndLevels3Piece);
+            // The I/O graph plots the DP against the levels: DP position.
+            view.UpdateDpPlotPosition(DpPlotPosition.DP);
             view.UpdateSymbolPresentation(this.OaeViewOptions.DpSymbolPresentation);
 
             view.Id = this.DataType;
@@ -310,6 +311,16 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
             return controlPanel;
         }
 
+        private void AddControlPanelEventListeners(DpIoControlPanel controlPanel)
+        {
+            controlPanel.CurrentMeasurementEar_Changed += controlPanel_CurrentMeasurementEar_Changed;
+        }
+
+        private void RemoveControlPanelEventListeners(DpIoControlPanel controlPanel)
+        {
+            controlPanel.CurrentMeasurementEar_Changed -= controlPanel_CurrentMeasurementEar_Changed;
+        }
+
         private void DestroyControlPanel(Lazy<DpIoControlPanel> lazyControlPanel)
         {
             if (!lazyControlPanel.IsValueCreated)
@@ -408,7 +419,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                         if (DpIoMeasurementOptions.DpIoButtonCollection[curve].ActiveInSequence)
                         {
                             commands.Execute(new CommandDescriptor(CommandId.StartStopMeasurement, curve, false));
-                            View.UpdateMeatalResponse(SelectedEarForOngoingMeasurement, Logic.GetMeatalResponse(), curve);
+                            View.UpdateMeatalResponse(SelectedEarForOngoingMeasurement, Logic.GetMeatalResponse(), curve, false);
                             return;
                         }
                     }
@@ -426,7 +437,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                     View.ToggleMeasurementCurveOnLegendLine(SelectedEarForOngoingMeasurement, SelectedCurveIdForOngoingMeasurement, true);
                 }
                 View.UpdateNormArea(SelectedEar, GetNormArea(SelectedEar, currentCurves[SelectedEar]),true);
-                View.UpdateMeatalResponse(SelectedEarForOngoingMeasurement, Logic.GetMeatalResponse(), SelectedCurveIdForOngoingMeasurement);
+                View.UpdateMeatalResponse(SelectedEarForOngoingMeasurement, Logic.GetMeatalResponse(), SelectedCurveIdForOngoingMeasurement, false);
             }
         }
 

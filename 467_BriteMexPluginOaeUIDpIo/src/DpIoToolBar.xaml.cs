@@ -97,11 +97,11 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
             switch (DualGraphView)
             {
 
-                case DualGraphView.LeftOverRight:
+                case DualGraphView.LeftRight:
                     ViewButton1.DataContext = toolbarEarViewButtonProperties.Find(a => a.Ear.Equals(Ear.Left));
                     ViewButton2.DataContext = toolbarEarViewButtonProperties.Find(a => a.Ear.Equals(Ear.Right));
                     break;
-                case DualGraphView.RightOverLeft:
+                case DualGraphView.RightLeft:
                     ViewButton1.DataContext = toolbarEarViewButtonProperties.Find(a => a.Ear.Equals(Ear.Right));
                     ViewButton2.DataContext = toolbarEarViewButtonProperties.Find(a => a.Ear.Equals(Ear.Left));
 

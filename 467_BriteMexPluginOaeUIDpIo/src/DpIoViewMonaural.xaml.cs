@@ -9,6 +9,9 @@ using BriteMex.Plugin.Oae.UI.DpCommon;
 
 namespace BriteMex.Plugin.Oae.UI.DpIo
 {
+    // BriteMex.Plugin.Visibility would hide the WPF one inside this namespace.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// IoNormAreaCache - Contains cached normative area points for one frequency.
     /// </summary>
@@ -108,7 +111,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
         /// </param>
         protected override void ReArrangelayout(bool resizing)
         {
-            if (ViewMode == ViewMode.SplitSideBySide)
+            if (ViewMode == ViewMode.Monaural)
             {
                 // When resizing, compact mode is entered only if the last recorded width was above
                 // 900; a forced call (resizing false) always re-checks.

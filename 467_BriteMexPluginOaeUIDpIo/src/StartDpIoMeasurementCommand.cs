@@ -90,7 +90,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
             // exception from it is swallowed.
             try
             {
-                TrackingAnalyst.Instance.TrackFeature(String.Format("OaeStartMeasurement.{0}", OaeDataType.DpIo));
+                TrackingAnalyst.Instance.TrackFeature(String.Format("OaeStartMeasurement.{0}", OaeDataType.DPIOOAE));
                 TrackingAnalyst.Instance.TrackFeature(String.Format("OaeDPIoMeasurementL1L2StepDiffers.{0}", !(dpIoMeasurementSetup.L1Step == dpIoMeasurementSetup.L2Step)));
                 TrackingAnalyst.Instance.TrackFeature(String.Format("OaeDPIoMeasurementL1Step.{0}", dpIoMeasurementSetup.L1Step));
                 // Reports the smaller of the two level-step counts, truncated. Example: L1 from 30

@@ -39,7 +39,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
         /// <returns>A command response object. Always true.</returns>
         public CommandResponse Execute()
         {
-            TrackingAnalyst.Instance.TrackFeature(String.Format("OaeStartMeasurementSequence.{0}", OaeDataType.DpIo));
+            TrackingAnalyst.Instance.TrackFeature(String.Format("OaeStartMeasurementSequence.{0}", OaeDataType.DPIOOAE));
             // Only the first five buttons are scanned, and only the first one marked active in the
             // sequence is started; this command starts one step, and the following parts are
             // started by later calls.
