@@ -58,6 +58,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         IndicateAsyncError = 40962,
         // oae-ui: used by the DP-I/O control panel (467)
         Outdated = 40963,
+        // oae-ui: used by the DP-gram control panel and menu (468)
+        MeasureComplete = 40965,
+        ErrorNoWarning = 40966,
+        Update = 40967,
     }
 
     #endregion
