@@ -17,11 +17,11 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             // Assumes a DpGramMeasurementSetup; any other setup type makes the cast null and the
             // property reads throw.
             var dpGramMeasurementSetup = dpMeasurementSetup as DpGramMeasurementSetup;
-            // Each header line is preceded by its fixed Nbr position and the curve identity.
-            WriteLinePreInfo((int) DpCommon.CopyToClipboardCommand.Nbr.Level1, curveId, clipboard);
+            // Each header line is preceded by the test-info prefix and the curve identity.
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             AppendHeaderLine(StringResources.strClipboardL1Intensity, CheckAndRoundValue(
                 dpGramMeasurementSetup.L1, 0), clipboard);
-            WriteLinePreInfo((int) DpCommon.CopyToClipboardCommand.Nbr.Level2, curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             AppendHeaderLine(StringResources.strClipboardL2Intensity, CheckAndRoundValue(
                 dpGramMeasurementSetup.L2, 0), clipboard);
         }
@@ -30,15 +30,15 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             DpMeasurementSetup dpMeasurementSetup)
         {
             var dpGramMeasurementSetup = dpMeasurementSetup as DpGramMeasurementSetup;
-            WriteLinePreInfo((int)DpCommon.CopyToClipboardCommand.Nbr.Freq1, curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             AppendHeaderLine(StringResources.strClipboardFrequencySelection, GetFrequency(dpGramMeasurementSetup), clipboard);
-            WriteLinePreInfo((int)DpCommon.CopyToClipboardCommand.Nbr.Freq2, curveId, clipboard);
+            WriteLinePreInfo(ClipboardDataType.TestInfo, curveId, clipboard);
             // The column shows "-" for advanced selection, an empty string for PointPer06Oct, and
             // otherwise the converted enum name.
             AppendHeaderLine(StringResources.strClipboardPointsPerOctave,
                 dpGramMeasurementSetup.UseAdvandedFrequencySelection
                     ? "-"
-                    : (dpGramMeasurementSetup.PointsPerOctave == PointsPerOctave.PointPer06Oct
+                    : (dpGramMeasurementSetup.PointsPerOctave == PointsPerOctave.Fr_6
                         ? string.Empty
                         : EnumTypeConverter.ConvertToString(dpGramMeasurementSetup.PointsPerOctave)), clipboard);
         }

@@ -72,7 +72,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                         // measurement raise the event.
                         if (!(pointId is HistoricalPointId))
                         {
-                            this.OnDpPointSelected(new PointActionId(pointId, PointAction.Show));
+                            this.OnDpPointSelected(new PointActionId(pointId, PointAction.Display));
                         }
 
                         break;
@@ -188,7 +188,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                     if ((dpPoint.F1 > 0) && (dpPoint.F2 > 0))
                     {
                         double f = GraphCommon.GetPresentationFrequency(dpPoint, this.DpPlotPosition, this.PresentedDp);
-                        double noise = dpPoint[DpType.DpOae].Noise;
+                        double noise = dpPoint[DpType.Dp1].Noise;
                         Point point = new Point(f, noise);
 
                         points.Add(point);
@@ -220,7 +220,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                         double f = GraphCommon.GetPresentationFrequency(dpPoint, this.DpPlotPosition, this.PresentedDp);
                         // The upper bound is noise plus n standard deviations. Noise -10,
                         // deviation 2 and n 2 gives -6 dB.
-                        double noise = dpPoint[DpType.DpOae].Noise + numberOfStandardDeviations * dpPoint[DpType.DpOae].NoiseStdDeviation;
+                        double noise = dpPoint[DpType.Dp1].Noise + numberOfStandardDeviations * dpPoint[DpType.Dp1].NoiseStdDeviation;
                         Point point = new Point(f, noise);
 
                         points.Add(point);

@@ -16,6 +16,9 @@ using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Oae.UI.DpOae
 {
+    // BriteMex.Plugin.Visibility would hide the WPF one inside this namespace.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Interaction logic for DpOaeControlPanel.xaml
     /// </summary>
@@ -94,7 +97,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         /// The information panel properties drive the shared text panel that shows the hovered or
         /// running button's settings.
         /// </summary>
-        public static readonly DependencyProperty DpInformationPanelPointsPerOctaveProperty = DependencyProperty.Register("DpInformationPanelPointsPerOctave", typeof(PointsPerOctave), typeof(DpOaeControlPanel), new UIPropertyMetadata(PointsPerOctave.PtsPerOct4));
+        public static readonly DependencyProperty DpInformationPanelPointsPerOctaveProperty = DependencyProperty.Register("DpInformationPanelPointsPerOctave", typeof(PointsPerOctave), typeof(DpOaeControlPanel), new UIPropertyMetadata(PointsPerOctave.Fr_4));
         public static readonly DependencyProperty DpInformationPanelTextVisibilityProperty = DependencyProperty.Register("DpInformationPanelTextVisibility", typeof(Visibility), typeof(DpOaeControlPanel), new UIPropertyMetadata(System.Windows.Visibility.Hidden));
         public int DpInformationPanelL1
         {
@@ -285,7 +288,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                 int numberOfAdvancedFreq = 0;
                 if (buttonConfig.UseAdvandedFrequencySelection)
                 {
-                    DpInformationPanelPointsPerOctave = PointsPerOctave.PtsPerOctCustom;
+                    DpInformationPanelPointsPerOctave = PointsPerOctave.Oct24;
                     // An advanced selection is a fixed-length array in which NaN marks unused
                     // slots. The first value is the lower frequency, and the value just before the
                     // first NaN is the upper frequency.
@@ -956,11 +959,11 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         private void PauseButton_Click(object sender, RoutedEventArgs e)
         {
             // if paused, and resume should be made ...
-            if (DeviceState == DeviceState.MeasurementPaused)
+            if (DeviceState == DeviceState.Paused)
             {
                 commands.Execute(new CommandDescriptor(CommandId.PauseResumeMeasurement));
             }
-            else if (DeviceState == DeviceState.Measure)
+            else if (DeviceState == DeviceState.Measuring)
             {
                 //stop measurement
                 commands.Execute(new CommandDescriptor(CommandId.StopMeasurement, -1));
@@ -968,7 +971,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         }
         private void ProbeFit_Click(object sender, RoutedEventArgs e)
         {
-            commands.Execute(new CommandDescriptor(CommandId.LaunchProbeFitDialog, ProbeFitLaunchContext.MeasureMode));
+            commands.Execute(new CommandDescriptor(CommandId.LaunchProbeFitDialog, ProbeFitLaunchContext.StandAlone));
         }
         private void buttonSequence1_Click(object sender, EventArgs e)
         {
@@ -983,11 +986,11 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             DeviceInfo = deviceInfo;
             DeviceState deviceStateLocal = deviceState;
 
-            // A device without the DpOae capability is handled as Idle, so all measure buttons are
+            // A device without the DpOae capability is handled as Disconnected (Idle here), so all measure buttons are
             // disabled and the information panel is hidden. This happens whatever state the device
             // reports. DeviceState itself still holds the reported value.
             if (!Capable)
-                deviceStateLocal = DeviceState.Idle;
+                deviceStateLocal = DeviceState.Disconnected;
 
             switch (deviceStateLocal)
             {
@@ -1015,8 +1018,8 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
 
                     DpInformationPanelTextVisibility = System.Windows.Visibility.Hidden;
                     break;
-                case DeviceState.Measure:
-                case DeviceState.MeasurementPaused:
+                case DeviceState.Measuring:
+                case DeviceState.Paused:
                     for (int i = 0; i < measureButtons.Count; i++)
                     {
                         // During Measure or MeasurementPaused only the button of the running curve
@@ -1037,7 +1040,8 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                     // GetButtonConfig receives -1.
                     UpdateInformationPanel(curveIdForOngoingMeasurement, true);
                     break;
-                case DeviceState.Idle:
+                // (This generation's Idle, no usable device, is 461's Disconnected: 461's Idle is Connected.)
+                case DeviceState.Disconnected:
                 case DeviceState.MeasureComplete:
                     for (int i = 0; i < measureButtons.Count; i++)
                     {

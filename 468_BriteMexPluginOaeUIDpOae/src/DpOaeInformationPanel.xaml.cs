@@ -8,6 +8,9 @@ using BriteMex.Plugin.Oae.Common.Types;
 
 namespace BriteMex.Plugin.Oae.UI.DpOae
 {
+    // BriteMex.Plugin.Visibility would hide the WPF one inside this namespace.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Interaction logic for DpOaeInformationPanel.xaml
     /// </summary>
@@ -29,7 +32,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         /// </summary>
         public static readonly DependencyProperty PointPerOctaveProperty = DependencyProperty.Register(
             "PointPerOctave", typeof(PointsPerOctave), typeof(DpOaeInformationPanel),
-            new UIPropertyMetadata(PointsPerOctave.HalfOctave));
+            new UIPropertyMetadata(PointsPerOctave.Fr_1));
 
         public static readonly DependencyProperty L1Property = DependencyProperty.Register(
             "L1", typeof(int), typeof(DpOaeInformationPanel), new UIPropertyMetadata(0));
@@ -103,30 +106,30 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             {
                 switch ((PointsPerOctave)value)
                 {
-                    case PointsPerOctave.HalfOctave:
+                    case PointsPerOctave.Fr_1:
                         return string.Format(StringResources.strPointPerOctaveDecription, 
-                            EnumTypeConverter.ConvertToString<PointsPerOctave>(PointsPerOctave.HalfOctave));
+                            EnumTypeConverter.ConvertToString<PointsPerOctave>(PointsPerOctave.Fr_1));
 
-                    case PointsPerOctave.ThreeOctaves:
+                    case PointsPerOctave.Fr_3:
                         return string.Format(StringResources.strPointsPerOctaveDecription,
-                            EnumTypeConverter.ConvertToString<PointsPerOctave>(PointsPerOctave.ThreeOctaves));
+                            EnumTypeConverter.ConvertToString<PointsPerOctave>(PointsPerOctave.Fr_3));
 
-                    case PointsPerOctave.FourOctaves:
+                    case PointsPerOctave.Fr_4:
                         return string.Format(StringResources.strPointsPerOctaveDecription,
-                            EnumTypeConverter.ConvertToString<PointsPerOctave>(PointsPerOctave.FourOctaves));
+                            EnumTypeConverter.ConvertToString<PointsPerOctave>(PointsPerOctave.Fr_4));
 
-                    case PointsPerOctave.SixOctaves:
+                    case PointsPerOctave.Fr_6:
                         return string.Format(StringResources.strPointsPerOctaveDecription,
-                            EnumTypeConverter.ConvertToString<PointsPerOctave>(PointsPerOctave.SixOctaves));
+                            EnumTypeConverter.ConvertToString<PointsPerOctave>(PointsPerOctave.Fr_6));
 
-                    case PointsPerOctave.TwelveOctaves:
+                    case PointsPerOctave.Fr_10:
                         return string.Format(StringResources.strPointsPerOctaveDecription,
-                            EnumTypeConverter.ConvertToString<PointsPerOctave>(PointsPerOctave.TwelveOctaves));
+                            EnumTypeConverter.ConvertToString<PointsPerOctave>(PointsPerOctave.Fr_10));
 
-                    case PointsPerOctave.OctaveBands:
-                        return EnumTypeConverter.ConvertToString<PointsPerOctave>(PointsPerOctave.OctaveBands);
+                    case PointsPerOctave.Fr_AudiometricFrequencies:
+                        return EnumTypeConverter.ConvertToString<PointsPerOctave>(PointsPerOctave.Fr_AudiometricFrequencies);
 
-                    case PointsPerOctave.CustomPoints:
+                    case PointsPerOctave.Oct24:
                         return StringResources.strCustomPPO;
 
                     // Any enum value with no case here shows as an empty string rather than

@@ -214,7 +214,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
 			// The same command either starts or stops. In any state other than Ready it sends
 			// StopMeasure, which is why the item of the running curve is left enabled during a
 			// measurement.
-			if (this.deviceState == DeviceState.Ready)
+			if (this.deviceState == DeviceState.Idle)
 			{
 				this.commands.Execute(
 					new CommandDescriptor(CommandId.Measure, buttonIndex, true));
@@ -230,7 +230,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
 		{
 			// Unlike a single curve, a sequence request outside Ready is ignored rather than
 			// turned into a stop.
-			if (this.deviceState == DeviceState.Ready)
+			if (this.deviceState == DeviceState.Idle)
 			{
 				OdsTrace.Instance.WriteVerbose(String.Format("StartSequenceMeasurement begin: DeviceState: {0} ", deviceState.ToString()));
 				this.commands.Execute(
@@ -266,14 +266,14 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
 		{
 			// A device without the Dp capability is treated as not available, whatever state it
 			// reports.
-			var stateToUse = this.capable ? this.deviceState : DeviceState.NotAvailable;
+			var stateToUse = this.capable ? this.deviceState : DeviceState.Disconnected;
 			switch (stateToUse)
 			{
-				case DeviceState.NotAvailable:
+				case DeviceState.Disconnected:
 					this.EnableMeasurementMenuItems(false);
 					this.helpAboutDevice.IsEnabled = false;
 					break;
-				case DeviceState.Ready:
+				case DeviceState.Idle:
 					this.EnableMeasurementMenuItems(true);
 					this.helpAboutDevice.IsEnabled = true;
 					break;
@@ -283,7 +283,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
 					break;
 				// Error states only change the about item. The measurement items keep whatever
 				// enable state they had before.
-				case DeviceState.ErrorWithWarning:
+				case DeviceState.IndicateAsyncError:
 					this.helpAboutDevice.IsEnabled = false;
 					break;
 				case DeviceState.ErrorNoWarning:
@@ -338,7 +338,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
 			// The sequence item is enabled only when the device is Ready and at least one button
 			// is marked active in the sequence. For example, with flags {false, true, false,
 			// false, false, false} it is enabled; with all false it is not.
-			if (this.deviceState == DeviceState.Ready)
+			if (this.deviceState == DeviceState.Idle)
 			{
 				for (int i = 0; i < this.dpOaeMeasurementOptions.DpOaeButtonCollection.Count; i++)
 				{

@@ -28,7 +28,9 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         /// </summary>
         public enum MenuItemId
         {
-            RemeasurePoint = 0
+            RemeasurePoint = 0,
+            // Shows the point's data; the DP-gram graph handles it (no menu entry raises it here).
+            ShowDataPoint = 1
         }
 
         public event EventHandler<EventArgs<MenuItemId, Point>> ContextMenuClick;

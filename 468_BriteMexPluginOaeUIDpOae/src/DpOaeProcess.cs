@@ -24,8 +24,8 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 			currentFrequency = new System.Collections.Generic.Dictionary<Ear, double>();
 			this.view = new Lazy<DpOaeView>(() => CreateView());
 			this.controlPanel = new Lazy<DpOaeControlPanel>(() => CreateControlPanel());
-			this.dpOaeViewOptions = new Lazy<DpOaeViewOptions>(() => new DpOaeViewOptions((IConfigurationBase)base.Configuration, ClientType.OaeClientType, null));
-			this.dpOaeMeasurementOptions = new Lazy<DpOaeMeasurementOptions>(() => { return new DpOaeMeasurementOptions((IConfigurationBase)base.Configuration, ClientType.OaeClientType, null, null); });
+			this.dpOaeViewOptions = new Lazy<DpOaeViewOptions>(() => new DpOaeViewOptions((IConfigurationBase)base.Configuration, ClientType.Client, null));
+			this.dpOaeMeasurementOptions = new Lazy<DpOaeMeasurementOptions>(() => { return new DpOaeMeasurementOptions((IConfigurationBase)base.Configuration, ClientType.Client, null, null); });
 			// Reading DpOaeMeasurementOptions here creates that lazy value during construction, so
 			// the options lazies must be assigned before this line.
 			commands = new DpOaeCommands(base.Logic, this, this.DpOaeMeasurementOptions, base.OaeMeasurementOptions);
@@ -149,7 +149,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 					// Item2 must be non-null; unknown overlays are ignored.
 					this.DpOaeViewOptions.DpOaeOverlaySelection.NormativeData = selectedOverlay.Item2.Value;
 					break;
-				case DpOverlays.NL2OL2:
+				case DpOverlays.L1L2:
 					this.DpOaeViewOptions.DpOaeOverlaySelection.L1L2 = selectedOverlay.Item2.Value;
 					break;
 				case DpOverlays.TwoStandardDeviations:
@@ -161,7 +161,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 				case DpOverlays.NoiseFloor:
 					this.DpOaeViewOptions.DpOaeOverlaySelection.NoiseFloor = selectedOverlay.Item2.Value;
 					break;
-				case DpOverlays.InternalNoiseLevel:
+				case DpOverlays.InternalNoise:
 					this.DpOaeViewOptions.DpOaeOverlaySelection.InternalNoiseLevel = selectedOverlay.Item2.Value;
 					break;
 				default:
@@ -271,6 +271,14 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 			retval.Initialize(commands, DpOaeMeasurementOptions, LocalColorCollection, OaeMeasurementOptions, DeviceState, SelectedEar);
 			AddControlPanelEventListeners(retval);
 			return retval;
+		}
+
+		private void AddControlPanelEventListeners(DpOaeControlPanel controlPanel) {
+			controlPanel.CurrentMeasurementEar_Changed += controlPanel_CurrentMeasurementEar_Changed;
+		}
+
+		private void RemoveControlPanelEventListeners(DpOaeControlPanel controlPanel) {
+			controlPanel.CurrentMeasurementEar_Changed -= controlPanel_CurrentMeasurementEar_Changed;
 		}
 
 		private void DestroyControlPanel(Lazy<DpOaeControlPanel> lazyControlPanel) {

@@ -93,7 +93,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                     SetCheckedEarbutton(false, true);
                     BinauralViewButton.IsChecked = false;
                 }
-                else if (value == EarStates.Dual)
+                else if (value == EarStates.Binaural)
                 {
                     SetCheckedEarbutton(false, false);
                     BinauralViewButton.IsChecked = true;

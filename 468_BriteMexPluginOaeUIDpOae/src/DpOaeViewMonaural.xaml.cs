@@ -79,7 +79,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         /// </summary>
         protected override void ReArrangelayout(bool resizing)
         {
-            if (ViewMode == ViewMode.MultiGraph) //both view
+            if (ViewMode == ViewMode.Binaural) //both view
             {
                 // Compact layout: the secondary graphs are hidden and every child spans all
                 // columns so the DP-gram and spectrum stack in one column.
@@ -105,7 +105,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             }
             // SingleGraph always gets the full layout whatever the width; oldGridWidth is updated
             // on each switch so the next resize compares against the last layout applied.
-            if (ViewMode == ViewMode.SingleGraph || ((oldGridWidth <= 900 || !resizing) && Grid1.ActualWidth > 900))//reset layout
+            if (ViewMode == ViewMode.Monaural || ((oldGridWidth <= 900 || !resizing) && Grid1.ActualWidth > 900))//reset layout
             {
                 RestoreControlProperties(Grid1);
                 // Hidden rather than Collapsed keeps the panel's space in the grid when it is

@@ -43,7 +43,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             new UIPropertyMetadata(false));
 
         public static readonly DependencyProperty PointPerOctaveProperty = DependencyProperty.Register("PointPerOctave", typeof(PointsPerOctave), typeof(FrequencyUserControl),
-            new UIPropertyMetadata(PointsPerOctave.OnePointPerThirdOctave));
+            new UIPropertyMetadata(PointsPerOctave.Fr_3));
 
         public static readonly DependencyProperty F2F1RatioProperty = DependencyProperty.Register("F2F1Ratio", typeof(Double), typeof(FrequencyUserControl),
             new UIPropertyMetadata(0.0));
