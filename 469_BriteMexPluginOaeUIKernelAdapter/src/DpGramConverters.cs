@@ -223,14 +223,14 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
 
             DpGramSession dpGramSession = null;
             // Formats 200_1 and 200_2 are treated as written by this suite.
-            if (noahAction.PublicData is Data.Oae.DpGram200_1.DpGramSession || noahAction.PublicData is DpGramSession)
+            if (noahAction.PublicData is BriteMex.Data.Oae.DpGram200_1.DpGramSession || noahAction.PublicData is DpGramSession)
             {
-                dpGramSession = DpGramSession.FromFormat200_X((Data.Oae.DpGram200.DpGramSession)noahAction.PublicData);
+                dpGramSession = DpGramSession.FromFormat200_X((BriteMex.Data.Oae.DpGram200.DpGramSession)noahAction.PublicData);
                 creator = Creator.ZalriVio;
             }
-            else if (noahAction.PublicData is Data.Oae.DpGram200.DpGramSession)
+            else if (noahAction.PublicData is BriteMex.Data.Oae.DpGram200.DpGramSession)
             {
-                dpGramSession = DpGramSession.FromFormat200_X((Data.Oae.DpGram200.DpGramSession)noahAction.PublicData);
+                dpGramSession = DpGramSession.FromFormat200_X((BriteMex.Data.Oae.DpGram200.DpGramSession)noahAction.PublicData);
 
                 // The upper 16 bits of ModuleId are the main id and the lower 16 bits are the sub
                 // id.
@@ -424,26 +424,26 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             return setup;
         }
 
-        private static Common.Types.PointsPerOctave FromNoahPointsPerOctave(Data.Oae.DpGram200_1.PointsPerOctave pointsPerOctave)
+        private static Common.Types.PointsPerOctave FromNoahPointsPerOctave(BriteMex.Data.Oae.DpGram200_1.PointsPerOctave pointsPerOctave)
         {
             switch (pointsPerOctave)
             {
-                case Data.Oae.DpGram200_1.PointsPerOctave.Ppo4:
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Ppo4:
                     return Common.Types.PointsPerOctave.Ppo4;
 
-                case Data.Oae.DpGram200_1.PointsPerOctave.Ppo2:
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Ppo2:
                     return Common.Types.PointsPerOctave.Ppo2;
 
-                case Data.Oae.DpGram200_1.PointsPerOctave.Ppo3:
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Ppo3:
                     return Common.Types.PointsPerOctave.Ppo3;
 
-                case Data.Oae.DpGram200_1.PointsPerOctave.Ppo4Plus:
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Ppo4Plus:
                     return Common.Types.PointsPerOctave.Ppo4Plus;
 
-                case Data.Oae.DpGram200_1.PointsPerOctave.Ppo8:
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Ppo8:
                     return Common.Types.PointsPerOctave.Ppo8;
 
-                case Data.Oae.DpGram200_1.PointsPerOctave.Ppo16:
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Ppo16:
                     return Common.Types.PointsPerOctave.Ppo16;
 
                 // An unknown value falls back to Ppo6, which has no export mapping.
@@ -452,14 +452,14 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             }
         }
 
-        private static Common.Types.SweepDirection FromNoahSweepDirection(Data.Oae.DpGram200_1.SweepDirection sweepDirection)
+        private static Common.Types.SweepDirection FromNoahSweepDirection(BriteMex.Data.Oae.DpGram200_1.SweepDirection sweepDirection)
         {
             switch (sweepDirection)
             {
-                case Data.Oae.DpGram200_1.SweepDirection.UpFromLowToHigh:
+                case BriteMex.Data.Oae.DpGram200_1.SweepDirection.UpFromLowToHigh:
                     return Common.Types.SweepDirection.UpFromLowToHigh;
 
-                case Data.Oae.DpGram200_1.SweepDirection.DownFromHighToLow:
+                case BriteMex.Data.Oae.DpGram200_1.SweepDirection.DownFromHighToLow:
                     return Common.Types.SweepDirection.DownFromHighToLow;
 
                 // An unknown value becomes Undefined, which the export rejects.

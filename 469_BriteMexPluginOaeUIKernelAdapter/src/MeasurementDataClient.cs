@@ -13,7 +13,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
     /// routed through Synchronizer instead, so subscribers must not assume a particular thread.
     /// </summary>
     [CallbackBehavior(UseSynchronizationContext = false, ConcurrencyMode = ConcurrencyMode.Multiple, IncludeExceptionDetailInFaults = true)]
-    public class MeasurementDataClient : ClientBase<IKernelDataServer>, IKernelData, IKernelDataServerCallback, IServerSurveilance
+    public class MeasurementDataClient : WcfUtility.ClientBase<IKernelDataServer>, IKernelData, IKernelDataServerCallback, IServerSurveilance
     {
         /// <summary>
         /// The owner type is passed to the base client unchanged.

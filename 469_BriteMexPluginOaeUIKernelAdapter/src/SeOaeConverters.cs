@@ -24,7 +24,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
       }
       return noahSeSession;
     }
-    private static void ToNoahSeCurveSet(TeSeOaeData seCurveSet, Data.Oae.SOae200.TSOAECurve noahSeCurveSet, Data.Oae.SOae200_1.TSOAECurveExt noahSeCurveSetExt)
+    private static void ToNoahSeCurveSet(TeSeOaeData seCurveSet, BriteMex.Data.Oae.SOae200.TSOAECurve noahSeCurveSet, BriteMex.Data.Oae.SOae200_1.TSOAECurveExt noahSeCurveSetExt)
     {
       // Leaves the storage slots untouched when no curve was recorded at this index.
       if (seCurveSet == null)
@@ -44,7 +44,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
       TeSeCommonConverters.ToNoahTeSeCommonCurveExtSet(seCurveSet, noahSeCurveSetExt);
       ToNoahBuffer(noahSeCurveSet.Sample, seCurveSet.SignalSpectrum);
     }
-    private static void ToNoahBuffer(Data.Oae.TeSeCommon.Int1024 noahBuffer, double[] teBuffer)
+    private static void ToNoahBuffer(BriteMex.Data.Oae.TeSeCommon.Int1024 noahBuffer, double[] teBuffer)
     {
       // Copies only as many values as both buffers hold. Extra spectrum values are dropped, and
       // any remaining storage slots keep their previous contents.
@@ -55,7 +55,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         noahBuffer[i] = (short) teBuffer[i];
       }
     }
-    private static void ToNoahSeMeasurementSetup(SeMeasurementSetup seMeasurementSetup, Data.Oae.SOae200.TSOAECurve noahSeCurveSet, Data.Oae.SOae200_1.TSOAECurveExt noahSeCurveSetExt)
+    private static void ToNoahSeMeasurementSetup(SeMeasurementSetup seMeasurementSetup, BriteMex.Data.Oae.SOae200.TSOAECurve noahSeCurveSet, BriteMex.Data.Oae.SOae200_1.TSOAECurveExt noahSeCurveSetExt)
     {
       noahSeCurveSetExt.MeasurementSetup.MeasurementMode = ToNoahSpontaneousMeasurementMode(seMeasurementSetup.MeasurementMode);
       TeSeCommonConverters.ToNoahTeSeCommonMeasurementSetup(seMeasurementSetup, noahSeCurveSetExt.MeasurementSetup);
@@ -108,12 +108,12 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
       // Both branches pass the data through FromFormat200_X as the base format.
       if (noahAction.PublicData is SOaeSession)
       {
-        noahSeSession = SOaeSession.FromFormat200_X((Data.Oae.SOae200.SOaeSession)noahAction.PublicData);
+        noahSeSession = SOaeSession.FromFormat200_X((BriteMex.Data.Oae.SOae200.SOaeSession)noahAction.PublicData);
         creator = Creator.ZalriVio;
       }
-      else if (noahAction.PublicData is Data.Oae.SOae200.SOaeSession)
+      else if (noahAction.PublicData is BriteMex.Data.Oae.SOae200.SOaeSession)
       {
-        noahSeSession = SOaeSession.FromFormat200_X((Data.Oae.SOae200.SOaeSession)noahAction.PublicData);
+        noahSeSession = SOaeSession.FromFormat200_X((BriteMex.Data.Oae.SOae200.SOaeSession)noahAction.PublicData);
         // The upper 16 bits of ModuleId hold the vendor id and the lower 16 bits hold the module
         // number. For example, 0x00140834 gives vendor 20 and module 2100.
         var moduleVendorId = ((noahAction.ActionData.ModuleId & unchecked((int)0xFFFF0000)) >> 16);
@@ -146,7 +146,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
       }
       return curveContainer;
     }
-    private static TeSeOaeData FromNoahSeCurve(Data.Oae.SOae200.TSOAECurve noahSeCurve, Data.Oae.SOae200_1.TSOAECurveExt noahSeCurveExt, Creator creator)
+    private static TeSeOaeData FromNoahSeCurve(BriteMex.Data.Oae.SOae200.TSOAECurve noahSeCurve, BriteMex.Data.Oae.SOae200_1.TSOAECurveExt noahSeCurveExt, Creator creator)
     {
       // Data from the known device is accepted whenever it has any valid samples. All other
       // sources must pass the curve's own IsValid check.
@@ -206,7 +206,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
       
       return seCurveSet;
     }
-    private static void FromNoahSeSignalSpectrum(Data.Oae.TeSeCommon.Int1024 noahSpectrum, double[] seSpectrum)
+    private static void FromNoahSeSignalSpectrum(BriteMex.Data.Oae.TeSeCommon.Int1024 noahSpectrum, double[] seSpectrum)
     {
       var lengthToConvert = Math.Min(seSpectrum.Length, noahSpectrum.Count);
       for (var i = 0; i < lengthToConvert; i++)
@@ -214,9 +214,9 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         seSpectrum[i] = NoahConvert.FromDb10((short)noahSpectrum[i]);
       }
     }
-    private static void FromNoahSePeaks(Data.Oae.SOae200.TSOAECurve noahSeCurve, SePeak[] sePeak)
+    private static void FromNoahSePeaks(BriteMex.Data.Oae.SOae200.TSOAECurve noahSeCurve, SePeak[] sePeak)
     {
-      Data.Oae.SOae200.MarkIdx10 noahSePeakList = noahSeCurve.MarkIdx;
+      BriteMex.Data.Oae.SOae200.MarkIdx10 noahSePeakList = noahSeCurve.MarkIdx;
       for (int i = 0; i < noahSePeakList.Count; i++)
       {
         // Zero and negative marker indices mean that no peak was marked, so those array entries
@@ -232,7 +232,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
       }
     }
 
-    private static SeMeasurementSetup FromNoahSeMeasurementSetup(Data.Oae.SOae200.TSOAECurve noahSeCurve, Data.Oae.SOae200_1.TSOAECurveExt noahSeCurveExt)
+    private static SeMeasurementSetup FromNoahSeMeasurementSetup(BriteMex.Data.Oae.SOae200.TSOAECurve noahSeCurve, BriteMex.Data.Oae.SOae200_1.TSOAECurveExt noahSeCurveExt)
     {
       var setup = new SeMeasurementSetup();
       TeSeCommonConverters.FromNoahTeSeCommonMeasurementSetup(setup, noahSeCurveExt.MeasurementSetup);

@@ -2,14 +2,14 @@ using System;
 using System.Linq;
 using NorsaVel.NoahDataTypeCodes;
 using BriteMex.Data.Common;
-using BriteMex.Data.Oae.SOae_200;
 using BriteMex.Data.Oae.TeOae200;
 using BriteMex.Data.Oae.TeOae200_1;
 using BriteMex.Data.Oae.TeOae200_2;
 using BriteMex.Data.Oae.TeSeCommon;
 using BriteMex.Data.Oae.TeSeCommon200_1;
 using BriteMex.Plugin.Oae.Common.Types;
-using NoahAction = BriteMex.Data.Oae.SOae_200.Action;
+// The band statistics of the curve extension (TTeSeCommonCurveExt, which TTEOAECurveExt extends).
+using TBandStatistics8 = BriteMex.Data.Oae.TeSeCommon200_1.TBandStatistics8;
 using TeOaeSession = BriteMex.Data.Oae.TeOae200_2.TeOaeSession;
 using TeOaeSession200_1 = BriteMex.Data.Oae.TeOae200_1.TeOaeSession;
 using TeOaeSession200 = BriteMex.Data.Oae.TeOae200.TeOaeSession;

@@ -5,6 +5,9 @@ using BriteMex.Data.Oae.TeSeCommon200_1;
 using BriteMex.Data.Common;
 using BriteMex.Plugin.Oae.Common.Types;
 
+// The sample buffers of the curve extension (TTeSeCommonCurveExt).
+using Samples1024 = BriteMex.Data.Oae.TeSeCommon200_1.Samples1024;
+
 namespace BriteMex.Plugin.Oae.UI.KernelAdapter
 {
   /// <summary>

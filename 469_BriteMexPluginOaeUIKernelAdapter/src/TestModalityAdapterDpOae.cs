@@ -5,7 +5,6 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
     using System.Drawing;
 
     using BriteMex.Data.Oae.DpCommon;
-    using BriteMex.Data.Oae.DpIo_200;
     using BriteMex.Plugin.Oae.Common.Types;
     using BriteMex.Plugin.Oae.Common.OaeConfiguration;
     using BriteMex.Plugin.Oae.UI.DpOae;
