@@ -307,7 +307,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                 }
             }
 
-            return data == null ? null : new Action(noahMeasurementData.ActionData, data);
+            return data == null ? null : new BriteMex.Plugin.Action(noahMeasurementData.ActionData, data);
         }
 
         public IAction[] GetActionsForExport()
