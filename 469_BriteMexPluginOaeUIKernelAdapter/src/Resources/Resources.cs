@@ -65,5 +65,25 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter.Resources
         {
             get { return ResourceManager.GetString("strImportedThirdPartyData", Culture); }
         }
+
+        public static string teoae
+        {
+            get { return ResourceManager.GetString("teoae", Culture); }
+        }
+
+        public static string teoaett
+        {
+            get { return ResourceManager.GetString("teoaett", Culture); }
+        }
+
+        public static string oae
+        {
+            get { return ResourceManager.GetString("oae", Culture); }
+        }
+
+        public static string oaett
+        {
+            get { return ResourceManager.GetString("oaett", Culture); }
+        }
     }
 }
