@@ -90,10 +90,10 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                 TDpPoint noahDpPoint, DpMeasurementSetup dpMeasurementSetup)
         {
             noahDpPoint.AccMeas = (short)(dpPoint.AcceptedSweeps);
-            noahDpPoint.DP1Level = dpPoint[DpType.Dp].Dp.ToDb10();
-            noahDpPoint.DP1Noise = dpPoint[DpType.Dp].Noise.ToDb10();
-            noahDpPoint.DP2Level = dpPoint[DpType.ImpedanceCompensation].Dp.ToDb10();
-            noahDpPoint.DP2Noise = dpPoint[DpType.ImpedanceCompensation].Noise.ToDb10();
+            noahDpPoint.DP1Level = dpPoint[DpType.Dp1].Dp.ToDb10();
+            noahDpPoint.DP1Noise = dpPoint[DpType.Dp1].Noise.ToDb10();
+            noahDpPoint.DP2Level = dpPoint[DpType.Dp2].Dp.ToDb10();
+            noahDpPoint.DP2Noise = dpPoint[DpType.Dp2].Noise.ToDb10();
             noahDpPoint.F1 = (short)dpPoint.F1;
             noahDpPoint.F1Level = dpPoint.F1Level.ToDb10();
             noahDpPoint.F2 = (short)dpPoint.F2;
@@ -255,20 +255,20 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             }
             // The level and noise from the main record overwrite the values just copied from the
             // extension sub-points.
-            dpPoint[DpType.Dp].Dp = noahDpPoint.DP1Level.FromDb10();
-            dpPoint[DpType.Dp].Noise = noahDpPoint.DP1Noise.FromDb10();
-            dpPoint[DpType.ImpedanceCompensation].Dp = noahDpPoint.DP2Level.FromDb10();
-            dpPoint[DpType.ImpedanceCompensation].Noise = noahDpPoint.DP2Noise.FromDb10();
+            dpPoint[DpType.Dp1].Dp = noahDpPoint.DP1Level.FromDb10();
+            dpPoint[DpType.Dp1].Noise = noahDpPoint.DP1Noise.FromDb10();
+            dpPoint[DpType.Dp2].Dp = noahDpPoint.DP2Level.FromDb10();
+            dpPoint[DpType.Dp2].Noise = noahDpPoint.DP2Noise.FromDb10();
             // When no frequency was stored, it is computed from the primaries. The Dp slot uses
             // 2·F1−F2, so F1=1000 and F2=1220 give 780.
-            if (double.IsNaN(dpPoint.DpSubPoints[(int)DpType.Dp].Freq))
+            if (double.IsNaN(dpPoint.DpSubPoints[(int)DpType.Dp1].Freq))
             {
-                dpPoint.DpSubPoints[(int)DpType.Dp].Freq = 2*noahDpPoint.F1.ToDouble() - noahDpPoint.F2.ToDouble();
+                dpPoint.DpSubPoints[(int)DpType.Dp1].Freq = 2*noahDpPoint.F1.ToDouble() - noahDpPoint.F2.ToDouble();
             }
             // The ImpedanceCompensation slot uses 2·F2−F1, so F1=1000 and F2=1220 give 1440.
-            if (double.IsNaN(dpPoint.DpSubPoints[(int)DpType.ImpedanceCompensation].Freq))
+            if (double.IsNaN(dpPoint.DpSubPoints[(int)DpType.Dp2].Freq))
             {
-                dpPoint.DpSubPoints[(int)DpType.ImpedanceCompensation].Freq = 2*noahDpPoint.F2.ToDouble() - noahDpPoint.F1.ToDouble();
+                dpPoint.DpSubPoints[(int)DpType.Dp2].Freq = 2*noahDpPoint.F2.ToDouble() - noahDpPoint.F1.ToDouble();
             }
         }
 

@@ -131,11 +131,11 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             switch (sweepDirection)
             {
-                case Common.Types.SweepDirection.UpFromLowToHigh:
-                    return SweepDirection.UpFromLowToHigh;
+                case Common.Types.SweepDirection.LowToHigh:
+                    return SweepDirection.LowToHigh;
 
-                case Common.Types.SweepDirection.DownFromHighToLow:
-                    return SweepDirection.DownFromHighToLow;
+                case Common.Types.SweepDirection.HighToLow:
+                    return SweepDirection.HighToLow;
             }
             // Any other value, including Undefined, which import can produce, throws here, so an
             // imported curve with an unknown sweep direction cannot be exported again.
@@ -456,15 +456,15 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             switch (sweepDirection)
             {
-                case BriteMex.Data.Oae.DpGram200_1.SweepDirection.UpFromLowToHigh:
-                    return Common.Types.SweepDirection.UpFromLowToHigh;
+                case BriteMex.Data.Oae.DpGram200_1.SweepDirection.LowToHigh:
+                    return Common.Types.SweepDirection.LowToHigh;
 
-                case BriteMex.Data.Oae.DpGram200_1.SweepDirection.DownFromHighToLow:
-                    return Common.Types.SweepDirection.DownFromHighToLow;
+                case BriteMex.Data.Oae.DpGram200_1.SweepDirection.HighToLow:
+                    return Common.Types.SweepDirection.HighToLow;
 
                 // An unknown value becomes Undefined, which the export rejects.
                 default:
-                    return Common.Types.SweepDirection.Undefined;
+                    return Common.Types.SweepDirection.Unknown;
             }
         }
     }

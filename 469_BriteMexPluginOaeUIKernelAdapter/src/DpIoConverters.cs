@@ -262,9 +262,9 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
     {
       switch (sweepDirection)
       {
-        case BriteMex.Data.Oae.DpGram200_1.SweepDirection.Ascending:
+        case BriteMex.Data.Oae.DpGram200_1.SweepDirection.LowToHigh:
           return SweepDirection.Ascending;
-        case BriteMex.Data.Oae.DpGram200_1.SweepDirection.Descending:
+        case BriteMex.Data.Oae.DpGram200_1.SweepDirection.HighToLow:
           return SweepDirection.Descending;
         default:
           throw new ArgumentOutOfRangeException();

@@ -1,59 +1,29 @@
 namespace BriteMex.Plugin.Oae.UI.KernelAdapter
 {
     using BriteMex.Data.Common;
-    using BriteMex.Plugin.Oae.Common.Types;
 
     /// <summary>
-    /// The scaled whole numbers of the Noah OAE sessions: levels in tenths of a dB (Db10), volumes
-    /// in hundredths of a cm³ (Cc100), plain values (frequencies) as shorts, TBool flags. A missing
-    /// value is Noah's undefined number (-32767) on the session side and NaN on the OAE side.
+    /// The converters call the Noah value conversions as extension methods (dB.ToDb10(),
+    /// dB10.FromDb10(), …); these forward to NoahConvert (384), which holds the conversions and
+    /// their undefined-value rule.
     /// </summary>
     internal static class NoahValueExtensions
     {
-        /// <summary>65.3 dB is stored as 653 (the fraction below a tenth is cut off).</summary>
-        internal static short ToDb10(this double dB)
-        {
-            return double.IsNaN(dB) ? (short)Defines.UndefInt : (short)(dB * 10.0);
-        }
+        internal static short ToDb10(this double dB) { return NoahConvert.ToDb10(dB); }
 
-        /// <summary>653 reads as 65.3 dB.</summary>
-        internal static double FromDb10(this short dB10)
-        {
-            return dB10 == Defines.UndefInt ? double.NaN : dB10 * 0.1;
-        }
+        internal static double FromDb10(this short dB10) { return NoahConvert.FromDb10(dB10); }
 
-        /// <summary>1.25 cm³ is stored as 125.</summary>
-        internal static short ToCc100(this double cc)
-        {
-            return double.IsNaN(cc) ? (short)Defines.UndefInt : (short)(cc * 100.0);
-        }
+        /// <summary>Ear canal volume in hundredths of a cm³.</summary>
+        internal static short ToCc100(this double cc) { return NoahConvert.ToHundredths(cc); }
 
-        /// <summary>125 reads as 1.25 cm³.</summary>
-        internal static double FromCc100(this short cc100)
-        {
-            return cc100 == Defines.UndefInt ? double.NaN : cc100 * 0.01;
-        }
+        internal static double FromCc100(this short cc100) { return NoahConvert.FromHundredths(cc100); }
 
-        /// <summary>A plain value (e.g. a frequency in Hz) as stored.</summary>
-        internal static short FromDouble(this double value)
-        {
-            return double.IsNaN(value) ? (short)Defines.UndefInt : (short)value;
-        }
+        internal static short FromDouble(this double value) { return NoahConvert.FromDouble(value); }
 
-        /// <summary>A stored plain value; undefined reads as NaN.</summary>
-        internal static double ToDouble(this short value)
-        {
-            return value == Defines.UndefInt ? double.NaN : value;
-        }
+        internal static double ToDouble(this short value) { return NoahConvert.ToDouble(value); }
 
-        internal static TBool ToTBool(this bool value)
-        {
-            return value ? TBool.BOOL_TRUE : TBool.BOOL_FALSE;
-        }
+        internal static TBool ToTBool(this bool value) { return NoahConvert.ToTBool(value); }
 
-        internal static bool FromTBool(this TBool value)
-        {
-            return value == TBool.BOOL_TRUE;
-        }
+        internal static bool FromTBool(this TBool value) { return NoahConvert.FromTBool(value); }
     }
 }

@@ -146,11 +146,11 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
 
         private static void ToNoahStatistics(TBandStatistics8 noahStatistics, TeSeStatistics teStatistics)
         {
-            ToNoahBandStatistics(noahStatistics[0], teStatistics[TeSeBand.Band_1000], 1000);
-            ToNoahBandStatistics(noahStatistics[1], teStatistics[TeSeBand.Band_1500], 1500);
-            ToNoahBandStatistics(noahStatistics[2], teStatistics[TeSeBand.Band_2000], 2000);
-            ToNoahBandStatistics(noahStatistics[3], teStatistics[TeSeBand.Band_3000], 3000);
-            ToNoahBandStatistics(noahStatistics[4], teStatistics[TeSeBand.Band_4000], 4000);
+            ToNoahBandStatistics(noahStatistics[0], teStatistics[TeSeBand.f1kHz], 1000);
+            ToNoahBandStatistics(noahStatistics[1], teStatistics[TeSeBand.f1_5kHz], 1500);
+            ToNoahBandStatistics(noahStatistics[2], teStatistics[TeSeBand.f2kHz], 2000);
+            ToNoahBandStatistics(noahStatistics[3], teStatistics[TeSeBand.f3kHz], 3000);
+            ToNoahBandStatistics(noahStatistics[4], teStatistics[TeSeBand.f4kHz], 4000);
         }
 
         private static void ToNoahBandStatistics(TBandStatistics noahBandStatistics,
@@ -341,47 +341,47 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                             case CapellaMeasurementType.FastScreen:
                                 // Each TeSe band is mapped to a fixed result index. Changing the
                                 // band arrays above means this mapping must change with them.
-                                curve.Statistics[TeSeBand.Band_1000].Correlation = correlations[0];
-                                curve.Statistics[TeSeBand.Band_1500].Correlation = correlations[1];
-                                curve.Statistics[TeSeBand.Band_2000].Correlation = correlations[2];
-                                curve.Statistics[TeSeBand.Band_3000].Correlation = correlations[3];
-                                curve.Statistics[TeSeBand.Band_4000].Correlation = correlations[4];
+                                curve.Statistics[TeSeBand.f1kHz].Correlation = correlations[0];
+                                curve.Statistics[TeSeBand.f1_5kHz].Correlation = correlations[1];
+                                curve.Statistics[TeSeBand.f2kHz].Correlation = correlations[2];
+                                curve.Statistics[TeSeBand.f3kHz].Correlation = correlations[3];
+                                curve.Statistics[TeSeBand.f4kHz].Correlation = correlations[4];
                                 curve.Statistics[TeSeBand.Overall].Correlation = correlations[5];
-                                curve.Statistics[TeSeBand.Band_1000].EmissionStrength = emissionStrengths1[0];
-                                curve.Statistics[TeSeBand.Band_1500].EmissionStrength = emissionStrengths1[1];
-                                curve.Statistics[TeSeBand.Band_2000].EmissionStrength = emissionStrengths1[2];
-                                curve.Statistics[TeSeBand.Band_3000].EmissionStrength = emissionStrengths1[3];
-                                curve.Statistics[TeSeBand.Band_4000].EmissionStrength = emissionStrengths1[4];
+                                curve.Statistics[TeSeBand.f1kHz].EmissionStrength = emissionStrengths1[0];
+                                curve.Statistics[TeSeBand.f1_5kHz].EmissionStrength = emissionStrengths1[1];
+                                curve.Statistics[TeSeBand.f2kHz].EmissionStrength = emissionStrengths1[2];
+                                curve.Statistics[TeSeBand.f3kHz].EmissionStrength = emissionStrengths1[3];
+                                curve.Statistics[TeSeBand.f4kHz].EmissionStrength = emissionStrengths1[4];
                                 curve.Statistics[TeSeBand.Overall].EmissionStrength = emissionStrengths1[5];
-                                curve.Statistics[TeSeBand.Band_1000].SNRatio = snRatios1[0];
-                                curve.Statistics[TeSeBand.Band_1500].SNRatio = snRatios1[1];
-                                curve.Statistics[TeSeBand.Band_2000].SNRatio = snRatios1[2];
-                                curve.Statistics[TeSeBand.Band_3000].SNRatio = snRatios1[3];
-                                curve.Statistics[TeSeBand.Band_4000].SNRatio = snRatios1[4];
+                                curve.Statistics[TeSeBand.f1kHz].SNRatio = snRatios1[0];
+                                curve.Statistics[TeSeBand.f1_5kHz].SNRatio = snRatios1[1];
+                                curve.Statistics[TeSeBand.f2kHz].SNRatio = snRatios1[2];
+                                curve.Statistics[TeSeBand.f3kHz].SNRatio = snRatios1[3];
+                                curve.Statistics[TeSeBand.f4kHz].SNRatio = snRatios1[4];
                                 curve.Statistics[TeSeBand.Overall].SNRatio = snRatios1[5];
                                 break;
                             case CapellaMeasurementType.NonLinear:
                             case CapellaMeasurementType.Linear:
-                                curve.Statistics[TeSeBand.Band_1000].Correlation = correlations[0];
+                                curve.Statistics[TeSeBand.f1kHz].Correlation = correlations[0];
                                 // The 1500 band is left as NaN because the 1 kHz-wide Capella
                                 // bands have no band at 1500. Index 4 of the results, the 4500 to
                                 // 5500 band, is dropped.
-                                curve.Statistics[TeSeBand.Band_1500].Correlation = Double.NaN;
-                                curve.Statistics[TeSeBand.Band_2000].Correlation = correlations[1];
-                                curve.Statistics[TeSeBand.Band_3000].Correlation = correlations[2];
-                                curve.Statistics[TeSeBand.Band_4000].Correlation = correlations[3];
+                                curve.Statistics[TeSeBand.f1_5kHz].Correlation = Double.NaN;
+                                curve.Statistics[TeSeBand.f2kHz].Correlation = correlations[1];
+                                curve.Statistics[TeSeBand.f3kHz].Correlation = correlations[2];
+                                curve.Statistics[TeSeBand.f4kHz].Correlation = correlations[3];
                                 curve.Statistics[TeSeBand.Overall].Correlation = correlations[5];
-                                curve.Statistics[TeSeBand.Band_1000].EmissionStrength = emissionStrengths1[0];
-                                curve.Statistics[TeSeBand.Band_1500].EmissionStrength = Double.NaN;
-                                curve.Statistics[TeSeBand.Band_2000].EmissionStrength = emissionStrengths1[1];
-                                curve.Statistics[TeSeBand.Band_3000].EmissionStrength = emissionStrengths1[2];
-                                curve.Statistics[TeSeBand.Band_4000].EmissionStrength = emissionStrengths1[3];
+                                curve.Statistics[TeSeBand.f1kHz].EmissionStrength = emissionStrengths1[0];
+                                curve.Statistics[TeSeBand.f1_5kHz].EmissionStrength = Double.NaN;
+                                curve.Statistics[TeSeBand.f2kHz].EmissionStrength = emissionStrengths1[1];
+                                curve.Statistics[TeSeBand.f3kHz].EmissionStrength = emissionStrengths1[2];
+                                curve.Statistics[TeSeBand.f4kHz].EmissionStrength = emissionStrengths1[3];
                                 curve.Statistics[TeSeBand.Overall].EmissionStrength = emissionStrengths1[5];
-                                curve.Statistics[TeSeBand.Band_1000].SNRatio = snRatios1[0];
-                                curve.Statistics[TeSeBand.Band_1500].SNRatio = Double.NaN;
-                                curve.Statistics[TeSeBand.Band_2000].SNRatio = snRatios1[1];
-                                curve.Statistics[TeSeBand.Band_3000].SNRatio = snRatios1[2];
-                                curve.Statistics[TeSeBand.Band_4000].SNRatio = snRatios1[3];
+                                curve.Statistics[TeSeBand.f1kHz].SNRatio = snRatios1[0];
+                                curve.Statistics[TeSeBand.f1_5kHz].SNRatio = Double.NaN;
+                                curve.Statistics[TeSeBand.f2kHz].SNRatio = snRatios1[1];
+                                curve.Statistics[TeSeBand.f3kHz].SNRatio = snRatios1[2];
+                                curve.Statistics[TeSeBand.f4kHz].SNRatio = snRatios1[3];
                                 curve.Statistics[TeSeBand.Overall].SNRatio = snRatios1[5];
                                 break;
                         }
@@ -567,21 +567,21 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         private static TeSeBand FromNoahBand(short frequency)
         {
             if (frequency == 1000)
-                return TeSeBand.Band_1000;
+                return TeSeBand.f1kHz;
 
             if (frequency == 1500)
-                return TeSeBand.Band_1500;
+                return TeSeBand.f1_5kHz;
 
             if (frequency == 2000)
-                return TeSeBand.Band_2000;
+                return TeSeBand.f2kHz;
 
             if (frequency == 3000)
-                return TeSeBand.Band_3000;
+                return TeSeBand.f3kHz;
 
             if (frequency == 4000)
-                return TeSeBand.Band_4000;
+                return TeSeBand.f4kHz;
 
-            return TeSeBand.None;
+            return TeSeBand.Unknown;
         }
 
         private static void FromNoahBandStatistics(TBandStatistics noahBandStatistics, TeSeBandStatistics teSeBandStatistics)

@@ -40,13 +40,13 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
 
                 {
                     // Client specific filtering of the View Options page:
-                    const ClientType clientType = ClientType.OaeBasicMeasurementUi;
+                    const ClientType clientType = ClientType.Plugin;
                     // Both option objects use the same client type, so the View Options and
                     // Measurement Setup pages are filtered for the same client.
-                    dpIoViewOptions = new DpIoViewOptions(KernelConfiguration, clientType);
+                    dpIoViewOptions = new DpIoViewOptions(KernelConfiguration, clientType, null);
 
                     // Client specific filtering of the Measurement Setup page:
-                    dpIoMeasurementOptions = new DpIoMeasurementOptions(KernelConfiguration, clientType);
+                    dpIoMeasurementOptions = new DpIoMeasurementOptions(KernelConfiguration, clientType, null);
                 }
             }
             catch (Exception ex)
@@ -54,7 +54,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                 // The exception is shown, not rethrown, so the adapter still gets built; fields
                 // assigned after the failing step stay null and the option properties will then
                 // fail on access.
-                Suite.Diagnostics.ExceptionHandler.ShowExceptionDialog(ex);
+                BriteMex.Diagnostics.ExceptionHandler.ShowExceptionDialog(ex);
             }
         }
 

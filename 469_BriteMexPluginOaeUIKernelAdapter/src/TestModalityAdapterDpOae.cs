@@ -38,7 +38,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                     return CreateDpOaeProcess();
                 });
 
-                dpOaeViewOptions = new DpOaeViewOptions(KernelConfiguration, ClientType.Plugin);
+                dpOaeViewOptions = new DpOaeViewOptions(KernelConfiguration, ClientType.Plugin, null);
                 dpOaeMeasurementOptions = new DpOaeMeasurementOptions(KernelConfiguration, ClientType.Plugin, null, new ValueEditorDispatcher());
             }
             catch (Exception ex)
@@ -105,7 +105,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             {
                 // Current values are pulled from the remote configuration before the options
                 // object is returned.
-                RefreshOption(dpOaeViewOptions.GetRemoteProperty<DpOaeViewOptions>(ConfigurationId.DpOaeView), dpOaeViewOptions);
+                RefreshOption(dpOaeViewOptions.GetRemoteProperty<DpOaeViewOptions>(ConfigurationId.DpOaeView, 0), dpOaeViewOptions);
                 return dpOaeViewOptions;
             }
             set
@@ -122,7 +122,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             get
             {
-                RefreshOption(dpOaeMeasurementOptions.GetRemoteProperty<DpOaeMeasurementOptions>(ConfigurationId.DpOaeMeasurement), dpOaeMeasurementOptions);
+                RefreshOption(dpOaeMeasurementOptions.GetRemoteProperty<DpOaeMeasurementOptions>(ConfigurationId.DpOaeMeasurement, 0), dpOaeMeasurementOptions);
                 return dpOaeMeasurementOptions;
             }
             set

@@ -30,8 +30,8 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             try
             {
                 seProcess = new Lazy<SeProcess>(() => CreateSeProcess());
-                this.seViewOptions = new SeViewOptions(this.KernelConfiguration, ClientType.Plugin);
-                this.seMeasurementOptions = new SeMeasurementOptions(this.KernelConfiguration, ClientType.Plugin, valueEditor: new ValueEditorDispatcher());
+                this.seViewOptions = new SeViewOptions(this.KernelConfiguration, ClientType.Plugin, null);
+                this.seMeasurementOptions = new SeMeasurementOptions(this.KernelConfiguration, ClientType.Plugin, null, new ValueEditorDispatcher());
             }
             catch (Exception exception)
             {
