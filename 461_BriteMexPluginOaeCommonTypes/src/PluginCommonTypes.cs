@@ -53,6 +53,15 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Closed = Disconnected,
         HWConnected = Idle,
         Calibrating = Stopping + 1,
+        // oae-ui: states with no counterpart above, used by the TE control panel (471)
+        RunningAwaitFixture = 40961,
+        IndicateAsyncError = 40962,
+        // oae-ui: used by the DP-I/O control panel (467)
+        Outdated = 40963,
+        // oae-ui: used by the DP-gram control panel and menu (468)
+        MeasureComplete = 40965,
+        ErrorNoWarning = 40966,
+        Update = 40967,
     }
 
     #endregion
@@ -338,6 +347,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         OpenCircuit = StoppedByDeviceFailure,
         BadCalibration = ProbeFitNotValidStartMeasurement,
         BadCurveDetected = ProbeFitNotValidEndMeasurement,
+        // oae-ui: names with no counterpart above, used by the TE screen (471)
+        Measuring = 40960,
     }
 
     #endregion
@@ -370,6 +381,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// The datapoint is marked for remeasurement
         /// </summary>
         Remeasure,
+        // oae-ui: show the point's data (the DP-I/O and DP-gram point menus, 467/468)
+        Display = 40964,
     }
 
     /// <summary>

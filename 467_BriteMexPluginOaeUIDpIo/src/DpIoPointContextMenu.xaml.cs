@@ -4,7 +4,6 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
 	using System.Windows;
 	using System.Windows.Controls;
 	using System.Windows.Input;
-	using BriteMex.GuiTools.WpfUtility;
 
 	/// <summary>
 	/// Represents the context menu within the distortion product graph.  This context menu is shown when the context menu
@@ -23,7 +22,11 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
 			/// Zero is the only menu item; the value travels in the ContextMenuClick event
 			/// arguments.
 			/// </summary>
-			RemeasurePoint = 0
+			RemeasurePoint = 0,
+			/// <summary>
+			/// Shows the point's data; the DP-I/O graph handles it (no menu entry raises it here).
+			/// </summary>
+			Properties = 1
 		}
 
 		#endregion  // Data Members

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using BriteMex.MeasureControl.ViewBase.Datastore;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Plugin.Oae.UI.UiCommon;
@@ -98,11 +97,11 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
             switch (DualGraphView)
             {
 
-                case DualGraphView.LeftOverRight:
+                case DualGraphView.LeftRight:
                     ViewButton1.DataContext = toolbarEarViewButtonProperties.Find(a => a.Ear.Equals(Ear.Left));
                     ViewButton2.DataContext = toolbarEarViewButtonProperties.Find(a => a.Ear.Equals(Ear.Right));
                     break;
-                case DualGraphView.RightOverLeft:
+                case DualGraphView.RightLeft:
                     ViewButton1.DataContext = toolbarEarViewButtonProperties.Find(a => a.Ear.Equals(Ear.Right));
                     ViewButton2.DataContext = toolbarEarViewButtonProperties.Find(a => a.Ear.Equals(Ear.Left));
 
