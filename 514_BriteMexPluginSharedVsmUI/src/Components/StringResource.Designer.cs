@@ -200,5 +200,107 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.Components {
                 return ResourceManager.GetString("strVolume", resourceCulture);
             }
         }
+        
+        internal static string strTrack {
+            get {
+                return ResourceManager.GetString("strTrack", resourceCulture);
+            }
+        }
+        
+        internal static string strRepeat {
+            get {
+                return ResourceManager.GetString("strRepeat", resourceCulture);
+            }
+        }
+        
+        internal static string strSnapshotMode {
+            get {
+                return ResourceManager.GetString("strSnapshotMode", resourceCulture);
+            }
+        }
+        
+        internal static string strSnapshot {
+            get {
+                return ResourceManager.GetString("strSnapshot", resourceCulture);
+            }
+        }
+        
+        internal static string strTalkOver {
+            get {
+                return ResourceManager.GetString("strTalkOver", resourceCulture);
+            }
+        }
+        
+        internal static string strSourceFile {
+            get {
+                return ResourceManager.GetString("strSourceFile", resourceCulture);
+            }
+        }
+        
+        internal static string strSourceCd {
+            get {
+                return ResourceManager.GetString("strSourceCd", resourceCulture);
+            }
+        }
+        
+        internal static string strSourceLive {
+            get {
+                return ResourceManager.GetString("strSourceLive", resourceCulture);
+            }
+        }
+        
+        internal static string strSourceRecording {
+            get {
+                return ResourceManager.GetString("strSourceRecording", resourceCulture);
+            }
+        }
+        
+        internal static string strPause {
+            get {
+                return ResourceManager.GetString("strPause", resourceCulture);
+            }
+        }
+        
+        internal static string strPlay {
+            get {
+                return ResourceManager.GetString("strPlay", resourceCulture);
+            }
+        }
+        
+        internal static string strStop {
+            get {
+                return ResourceManager.GetString("strStop", resourceCulture);
+            }
+        }
+        
+        internal static string strRecord {
+            get {
+                return ResourceManager.GetString("strRecord", resourceCulture);
+            }
+        }
+        
+        internal static string strLinkEars {
+            get {
+                return ResourceManager.GetString("strLinkEars", resourceCulture);
+            }
+        }
+        
+        internal static string strMicrophone {
+            get {
+                return ResourceManager.GetString("strMicrophone", resourceCulture);
+            }
+        }
+        
+        internal static string strResetPeakHold {
+            get {
+                return ResourceManager.GetString("strResetPeakHold", resourceCulture);
+            }
+        }
+        
+        internal static string strClearAllCurves {
+            get {
+                return ResourceManager.GetString("strClearAllCurves", resourceCulture);
+            }
+        }
     }
 }
