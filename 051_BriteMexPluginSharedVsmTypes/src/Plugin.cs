@@ -15,7 +15,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Normal = 24576,
         ZeroOut = 24577,
         Paint = 24578,
-        Initialize = 24579
+        Initialize = 24579,
+        // vsm-514: names the vsm views (514/515) use: a curve added, cleared, or drawn again as it is
+        Add = Draw,
+        Clear = Remove,
+        Redraw = Normal
     }
 
     public enum AudiogramCurveType
@@ -46,13 +50,27 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         HTL = Htl,
         Uncomfortable = Ucl,
         UCL = Ucl,
-        PredUCL = PredictedUcl
+        PredUCL = PredictedUcl,
+        // vsm-514: names the vsm views (514/515) use: the air-conduction threshold, the thresholds
+        // of the left and right ear (drawn with the unheard area at the top), a type the views pass
+        // where none applies, and the hearing instrument's maximum output (drawn without symbols)
+        Air = Htl,
+        Left = Htl,
+        Right = Htl,
+        Other = 24577,
+        MaxOutput = 24578
     }
 
     public enum BinauralMode
     {
         LeftRight,
-        RightLeft
+        RightLeft,
+        // vsm-514: names the vsm views (514/515) use: the left ear in the left graph (no mirroring,
+        // the left legend button first), and the right ear first
+        NormalMode = LeftRight,
+        Phase1 = LeftRight,
+        Diotic = LeftRight,
+        Dichotic = RightLeft
     }
 
     public delegate void BoolEventHandler(object sender, BoolEventArgs e);
@@ -61,7 +79,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
 
     public enum ConnectionState
     {
-        Disconnected, Connected, Connecting
+        Disconnected, Connected, Connecting,
+        // vsm-514: name the vsm control panel (514) uses
+        NotConnected = Disconnected
     }
 
     public delegate void ConnectionStateEventHandler(object sender, ConnectionStateEventArgs e);
@@ -83,7 +103,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Bars = 0,
         Pins,
         // the live curve as a sawtooth line (vsm audiogram graph 513)
-        Sawtooth = 24576
+        Sawtooth = 24576,
+        // vsm-514: names the vsm WPF graph (515) uses: the live sawtooth curve and the stair (bar) curve
+        Live = Sawtooth,
+        Stairs = Bars
     }
 
     /// <summary>
@@ -96,7 +119,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Show24PointsPerOctave,          // NOTE!!! DO NOT alter order of members. MeasurementSoftware settings depends on it!!!
         // names the vsm audiogram graph (513) uses: third-octave bands and the fine FFT grid
         _3rd_Octave = Show3PointsPerOctave,
-        _1_48_Octave = Show24PointsPerOctave
+        _1_48_Octave = Show24PointsPerOctave,
+        // vsm-514: names the vsm views (514/515) use: the fine FFT grid (also drawn linearly), the
+        // third-octave bands, and the WPF view's initial value, which the view settings replace
+        FreqResHigh = Show24PointsPerOctave,
+        Linear = Show24PointsPerOctave,
+        ThirdOctave = Show3PointsPerOctave,
+        Normal = 24576
     };
 
     public enum GraphType
@@ -124,6 +153,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Simple = 32770,
         // name the REM delta and RECD views (477) use: a linear scale
         Linear = 32771,
+        // vsm-514: name the vsm WPF graph view (515) uses for its HL audiogram
+        Normal = Hl
     }
 
     /// <summary>
@@ -186,7 +217,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Average,
         // names the vsm audiogram graph (513) uses: its recorded peak and average curves
         SpeechMapping = Peak,
-        SpeechMappingTask = Average
+        SpeechMappingTask = Average,
+        // vsm-514: names the vsm WPF graph (515) uses: the recorded peak-hold and short-term average curves
+        FftPeakHold = Peak,
+        ShortTermAveraging = Average
     }
 
     public enum OutputSelection
@@ -212,7 +246,17 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     public enum ViewMode
     {
         Monaural = 0,
-        Binaural
+        Binaural,
+        // vsm-514: names the vsm views (514/515) use: both graphs side by side (the default of each
+        // view, the narrower legend) or the measured ear's graph alone (the wider legend)
+        Full = Binaural,
+        SideBySide = Binaural,
+        Standard = Binaural,
+        Small = Binaural,
+        Half = Monaural,
+        Single = Monaural,
+        Compact = Monaural,
+        Medium = Monaural
     }
 
     public delegate void WarningEventHandler(object sender, WarningEventArgs e);
