@@ -2298,6 +2298,8 @@ namespace BriteMex.Plugin
         EI_EM_UNKNOWN = Undefined,
         EI_EM_LEFTEAR = Left,
         EI_EM_RIGHTEAR = Right,
+        // vsm-514: name the vsm graph view (514) uses for a graph that shows no ear
+        NoEars = None,
     }
 
     /// <summary>
@@ -2346,7 +2348,9 @@ namespace BriteMex.Plugin
         /// </summary>
         NotConnected = Disconnected,
         // aud-plugin: names 410 uses (other version)
-        CommunicationLost = 0x40
+        CommunicationLost = 0x40,
+        // vsm-514: the vsm control panel's (514) state before any device state is known
+        NotAvailable = None
     }
 
     /// <summary>
