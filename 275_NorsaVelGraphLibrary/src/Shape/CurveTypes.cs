@@ -25,6 +25,10 @@ namespace NorsaVel.GraphLibrary.Shape
         Connect = Normal,
         Straight = Normal,
         Flat = Normal,
+        // vsm-514: the stair curves of the vsm WPF graph (515); the step here is centred on each
+        // point, so both directions draw the same
+        Stairs = Step,
+        StairsReverse = Step,
     }
 
     /// <summary>

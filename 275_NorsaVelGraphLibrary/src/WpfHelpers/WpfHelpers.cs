@@ -18,6 +18,8 @@ namespace NorsaVel.GraphLibrary.WpfHelpers
     {
         Right,
         Left,
-        Center
+        Center,
+        // vsm-514: name the vsm WPF graph (515) gives its frequency labels
+        BestFitAlongX = 24576
     }
 }
