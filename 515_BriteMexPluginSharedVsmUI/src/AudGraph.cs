@@ -16,6 +16,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
     using BriteMex.Plugin.Shared.Vsm.Types;
     using BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf;
     using Action = BriteMex.Plugin.Shared.Vsm.Types.Action;
+    using Point = System.Windows.Point;
 
     /// <summary>
     /// Interaction logic for AudGraph.xaml.

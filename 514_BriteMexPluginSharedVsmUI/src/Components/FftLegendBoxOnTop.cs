@@ -6,6 +6,7 @@ using BriteMex.MeasureControl;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Shared;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
+using Point = System.Drawing.Point;
 
 namespace BriteMex.Plugin.Shared.Vsm.UI.Components
 {

@@ -16,6 +16,7 @@ using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
+using Point = System.Drawing.Point;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using System.Drawing.Drawing2D;

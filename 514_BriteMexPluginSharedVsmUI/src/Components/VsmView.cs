@@ -6,6 +6,7 @@ using BriteMex.Utility;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
+using Point = System.Drawing.Point;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using BriteMex.Plugin.Shared.Vsm.UI.Components;

@@ -856,7 +856,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
         {
             if (!_graphLayersLookup.TryGetValue(LayerType.LiveBarCurve, out var layer))
             {
-                layer = new BarCurveShape();
+                layer = new BarCurveShape(false);
                 ((BarCurveShape)layer).SetFormatting(new SolidColorBrush(barCurveColor), 1, new SolidColorBrush(barCurveFillColor));
                 Layers.Add(layer);
                 _graphLayersLookup.Add(LayerType.LiveBarCurve, layer);
