@@ -70,7 +70,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         NormalMode = LeftRight,
         Phase1 = LeftRight,
         Diotic = LeftRight,
-        Dichotic = RightLeft
+        Dichotic = RightLeft,
+        // vsm-514: names the vsm configuration (520) uses: only the left channel in the second
+        // graph, and the on-top view's graphs one above the other
+        LeftOnly = 24576,
+        TopBottom = 24577
     }
 
     public delegate void BoolEventHandler(object sender, BoolEventArgs e);
@@ -125,7 +129,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         FreqResHigh = Show24PointsPerOctave,
         Linear = Show24PointsPerOctave,
         ThirdOctave = Show3PointsPerOctave,
-        Normal = 24576
+        Normal = 24576,
+        // vsm-514: the vsm configuration's (520) default resolution of the curve views
+        _f16 = 24577
     };
 
     public enum GraphType
@@ -154,7 +160,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // name the REM delta and RECD views (477) use: a linear scale
         Linear = 32771,
         // vsm-514: name the vsm WPF graph view (515) uses for its HL audiogram
-        Normal = Hl
+        Normal = Hl,
+        // vsm-514: the vsm speech-mapping and on-top views' (520) graph type
+        Vertical = 32772
     }
 
     /// <summary>
@@ -229,7 +237,16 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Headphone,
         HitBox,
         // name the vsm sound control (524) uses
-        Speakers = Speaker
+        Speakers = Speaker,
+        // vsm-514: names the vsm configuration (520) uses: the speaker, the receiver (ear phone),
+        // both at once, no output, output to a file, and the local output it starts with
+        ThroughSpeaker = Speaker,
+        ThroughReceiver = Headphone,
+        EarPhone = Headphone,
+        Both = 24576,
+        None = 24577,
+        File = 24578,
+        Local = 24579
     }
 
     public enum RecordMode
@@ -238,7 +255,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Recording,
         // names the vsm sound control (524) uses
         Play = Playback,
-        Record = Recording
+        Record = Recording,
+        // vsm-514: where the vsm runtime state (520) records the microphone: through the ear phone
+        // or the device
+        EarPhone = 24576,
+        Device = 24577
     }
 
     public delegate void StringEventHandler(object sender, StringEventArgs e);
@@ -256,7 +277,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Half = Monaural,
         Single = Monaural,
         Compact = Monaural,
-        Medium = Monaural
+        Medium = Monaural,
+        // vsm-514: names the vsm configuration (520) uses: the views' default (both graphs), the
+        // hearing loss simulator's hearing and unheard views, and the occlusion view's raw curves
+        View = Binaural,
+        Hearing = 24576,
+        Unhearing = 24577,
+        Raw = 24578
     }
 
     public delegate void WarningEventHandler(object sender, WarningEventArgs e);
