@@ -20,6 +20,15 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		Device = Live,
 		Recd = 32768,
 		ReorRecd = 32769,
-		None = 32770
+		None = 32770,
+		// vsm-514: names the vsm configuration (520) uses: music (a sound file), the microphone (the
+		// live input), the line input, the PC's own sound, noise, the test signal and the ccggss signal
+		Music = File,
+		Microphone = Live,
+		LineIn = 32771,
+		PC = 32772,
+		Noise = 32773,
+		TestSignal = 32774,
+		Ccggss = 32775
 	}
 }
