@@ -2300,6 +2300,10 @@ namespace BriteMex.Plugin
         EI_EM_RIGHTEAR = Right,
         // vsm-514: name the vsm graph view (514) uses for a graph that shows no ear
         NoEars = None,
+        // vsm-514: names the vsm runtime state (520) uses in its valid-ear sets: no ear (the
+        // simulators' off state, tried last) and both ears (tried first)
+        RightDelayed = None,
+        MappingTarget = Both,
     }
 
     /// <summary>
@@ -2350,7 +2354,9 @@ namespace BriteMex.Plugin
         // aud-plugin: names 410 uses (other version)
         CommunicationLost = 0x40,
         // vsm-514: the vsm control panel's (514) state before any device state is known
-        NotAvailable = None
+        NotAvailable = None,
+        // vsm-514: the vsm runtime state's (520) initial device state
+        FullySupported = 24576
     }
 
     /// <summary>
