@@ -19,6 +19,10 @@ namespace BriteMex.Plugin.Vsm.VsmTypes
         Init = NotCS,
         Main = Audiogram,
         HLS = HearingLossSimulator,
-        HIS = HearingInstrumentSimulator
+        HIS = HearingInstrumentSimulator,
+        // vsm-514: names the vsm runtime state (520) uses for the modalities without measurement
+        // settings, for which talk-over, live input and microphone sensitivity are off
+        PiToEar = Occlusion,
+        P_Engine = Audiogram
     }
 }
