@@ -4,13 +4,10 @@ using System.Xml.Serialization;
 
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Types;
-using BriteMex.Plugin.Shared.Vsm.Logic.TestSignal;
-using BriteMex.Plugin.Shared.Vsm.Logic.DeviceControl;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 
 using BriteMex.Utility;
 using BriteMex.SoundUtility;
-using BriteMex.Plugin.Communication;
 using BriteMex.Diagnostics;
 
 namespace BriteMex.Plugin.Vsm.Data.Configuration {

@@ -3,7 +3,6 @@ using System;
 using NUnit.Framework;
 
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
-using BriteMex.Plugin.Vsm.Types;
 
 namespace BriteMex.Plugin.Vsm.Data.Configuration {
 	/// <summary>

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using BriteMex.Plugin.Shared.Vsm.Data;
 using BriteMex.Plugin.Shared.Vsm.Logic;
 using BriteMex.Plugin.Shared.Vsm.Types;
-using BriteMex.Plugin.Shared.Vsm.Logic.DeviceControl;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 

@@ -3,9 +3,9 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
+using SoundControl = BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;
-using BriteMex.Plugin.Shared.Vsm.Logic.SoundControlTypes;
 
 namespace BriteMex.Plugin.Vsm.Data.Configuration
 {

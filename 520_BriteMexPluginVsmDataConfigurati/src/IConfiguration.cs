@@ -1,7 +1,6 @@
 using System;
 using BriteMex.Plugin.Shared.Vsm.Logic;
 using BriteMex.Plugin.Vsm.VsmTypes;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 
 namespace BriteMex.Plugin.Vsm.Data.Configuration

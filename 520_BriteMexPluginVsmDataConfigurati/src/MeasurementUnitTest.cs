@@ -1,6 +1,7 @@
 using System;
 
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
+using SoundControl = BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;
-using BriteMex.Plugin.Shared.Vsm.Logic.SoundControlTypes;
 
 namespace BriteMex.Plugin.Vsm.Data.Configuration
 {

@@ -6,7 +6,6 @@ using BriteMex.Utility;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.SoundUtility;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
-using BriteMex.Plugin.Shared.Vsm.Data.FileUtility;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 

@@ -451,12 +451,15 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration
         internal CurrentEarStateHelper(BriteMex.Plugin.Vsm.VsmTypes.IEarStates validEarStates)
         {
             // Seeded with one entry for every TestModality value, so every modality key is always
-            // present for the indexer.
+            // present for the indexer. GetValues repeats a value once per alias name, so a value
+            // already seeded is skipped (SortedList.Add throws on a second equal key).
             this.currentEarSelection = new SortedList();
             Array testModalities = Enum.GetValues(typeof(TestModality));
             int u32Length = testModalities.Length;
             for (int u32Index = 0; u32Index < u32Length; u32Index++)
             {
+                if (this.currentEarSelection.ContainsKey(testModalities.GetValue(u32Index)))
+                    continue;
                 EarStates tmp = validEarStates[(TestModality)testModalities.GetValue(u32Index)];
                 // A modality with no valid states starts at RightDelayed, so every entry begins
                 // with a concrete ear.

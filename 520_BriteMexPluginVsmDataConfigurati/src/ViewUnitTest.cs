@@ -51,7 +51,7 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration
             XTestDefaults(defaultSelection, currentSelection);
 
             //ViewMode
-            c.HlsViewSettings.ViewModeChanged += new BriteMex.Plugin.Vsm.VsmTypes.ViewModeChangedEventHandler(HlsViewSettings_ViewModeChanged);
+            c.HlsViewSettings.ViewModeChanged += new ViewModeChangedEventHandler(HlsViewSettings_ViewModeChanged);
             // The mode is set to two different values in turn, so a handler that only fired on the
             // first change would fail the second assert.
             c.HlsViewSettings.ViewMode = ViewMode.Hearing;
