@@ -246,7 +246,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Both = 24576,
         None = 24577,
         File = 24578,
-        Local = 24579
+        Local = 24579,
+        // vsm-514: name the vsm simulator views (525) use for the speaker output (no voice through
+        // the ear phone; the single-speaker setting then decides the ears offered)
+        NoVoice = Speaker
     }
 
     public enum RecordMode
@@ -283,7 +286,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         View = Binaural,
         Hearing = 24576,
         Unhearing = 24577,
-        Raw = 24578
+        Raw = 24578,
+        // vsm-514: spellings the vsm simulator views (525) use
+        Monural = Monaural,
+        binaural = Binaural
     }
 
     public delegate void WarningEventHandler(object sender, WarningEventArgs e);

@@ -31,7 +31,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         Replace = ModifyCurve,
         SetTimestamp = ModifyDate,
         // the name the vsm audiogram graph's context menu (513) uses
-        DeleteCurve = ClearCurve
+        DeleteCurve = ClearCurve,
+        // vsm-514: names the vsm simulators (525) use for deleting one or all curves
+        DeleteSingleCurve = ClearCurve,
+        DeleteAllCurves = ClearAllCurves
     }
 
     public delegate void AudiogramCurveChangedEventHandler(object sender, AudiogramCurveChangedEventArgs e);

@@ -7,9 +7,7 @@ using System.Resources;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Types;
-using BriteMex.Plugin.Shared.Vsm.UI.AudiogramGraph;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
 using BriteMex.Plugin.Vsm.Data.Configuration;
 

@@ -13,6 +13,7 @@ using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.UI;
 using BriteMex.Plugin.Vsm.Data.Configuration;
 using BriteMex.Plugin.Vsm.Data.StateStore;
+using AudiogramData = BriteMex.Plugin.Vsm.Data.StateStore.AudiogramData;
 
 namespace BriteMex.Plugin.Vsm.UI.PrintObjects
 {

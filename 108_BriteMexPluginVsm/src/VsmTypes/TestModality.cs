@@ -23,6 +23,9 @@ namespace BriteMex.Plugin.Vsm.VsmTypes
         // vsm-514: names the vsm runtime state (520) uses for the modalities without measurement
         // settings, for which talk-over, live input and microphone sensitivity are off
         PiToEar = Occlusion,
-        P_Engine = Audiogram
+        P_Engine = Audiogram,
+        // vsm-514: names the vsm simulator views (525) use
+        HearingInstruments = HearingInstrumentSimulator,
+        HearingLoss = HearingLossSimulator
     }
 }

@@ -9,22 +9,22 @@ using BriteMex.GuiTools;
 
 using BriteMex.Plugin;
 using BriteMex.Plugin.Shared.Vsm;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Vsm.VsmTypes;
 using BriteMex.Plugin.Shared.Vsm.UI;
 using BriteMex.Plugin.Shared.Vsm.UI.Components;
-using BriteMex.Plugin.Shared.Vsm.UI.AudiogramGraph;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Utility;
 
-using Action = BriteMex.Plugin.Shared.Vsm.Types.Action;
 
 namespace BriteMex.Plugin.Vsm.UI.Components
 {
+	// Inside the namespace: BriteMex.Plugin.Action (101) would otherwise win over a file-level alias.
+	using Action = BriteMex.Plugin.Shared.Vsm.Types.Action;
+
 	/// <summary>
 	/// Base user control for the simulators.
 	/// It contains a VsmView with the audiogram graphs, a toolbar, a control panel and a menu.
@@ -1273,7 +1273,7 @@ namespace BriteMex.Plugin.Vsm.UI.Components
 			if (currentDualGraphView == BinauralMode.LeftRight)
 			{
 				this.viewLeftToolBarButton.ImageIndex = 0;
-				this.viewLeftToolBarButton.ToolTipText = Suite.OdsResourceManager.Instance.GetString("strShowAudiogramForLeftEar");
+				this.viewLeftToolBarButton.ToolTipText = OdsResourceManager.Instance.GetString("strShowAudiogramForLeftEar");
 				// In LeftRight mode each view button keeps its own ear: the left-hand button shows
 				// the left-ear image (index 0) and carries the left tag. The click handler and
 				// UpdateViewToolbarButtons both go by Tag, not by button, so the tag decides which
@@ -1281,7 +1281,7 @@ namespace BriteMex.Plugin.Vsm.UI.Components
 				this.viewLeftToolBarButton.Tag = "viewLeftToolBarButton"; // There are two buttons with the same tag - to be able to toggle in between the two!
 				this.viewBothToolBarButton.ImageIndex = 2;
 				this.viewRightToolBarButton.ImageIndex = 1;
-				this.viewRightToolBarButton.ToolTipText = Suite.OdsResourceManager.Instance.GetString("strShowAudiogramForRightEar");
+				this.viewRightToolBarButton.ToolTipText = OdsResourceManager.Instance.GetString("strShowAudiogramForRightEar");
 				this.viewRightToolBarButton.Tag = "viewRightToolBarButton"; // There are two buttons with the same tag - to be able to toggle in between the two!
 			}
 			else
@@ -1291,13 +1291,13 @@ namespace BriteMex.Plugin.Vsm.UI.Components
 				// button the left ear, so the toolbar order matches the order of the graphs on
 				// screen.
 				this.viewLeftToolBarButton.ImageIndex = 1;
-				this.viewLeftToolBarButton.ToolTipText = Suite.OdsResourceManager.Instance.GetString("strShowAudiogramForRightEar");
+				this.viewLeftToolBarButton.ToolTipText = OdsResourceManager.Instance.GetString("strShowAudiogramForRightEar");
 				// From here on, viewLeftToolBarButton carries the right-ear tag. Code that picks a
 				// button by field name rather than by Tag gets the opposite ear in this mode.
 				this.viewLeftToolBarButton.Tag = "viewRightToolBarButton"; // There are two buttons with the same tag - to be able to toggle in between the two!
 				this.viewBothToolBarButton.ImageIndex = 2;
 				this.viewRightToolBarButton.ImageIndex = 0;
-				this.viewRightToolBarButton.ToolTipText = Suite.OdsResourceManager.Instance.GetString("strShowAudiogramForLeftEar");
+				this.viewRightToolBarButton.ToolTipText = OdsResourceManager.Instance.GetString("strShowAudiogramForLeftEar");
 				this.viewRightToolBarButton.Tag = "viewLeftToolBarButton";
 			}
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.GuiTools;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Vsm.UI.ConfigurationRouter;
 using BriteMex.Utility;
