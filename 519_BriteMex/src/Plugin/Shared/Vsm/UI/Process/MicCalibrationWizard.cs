@@ -39,7 +39,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.Process
 			{
 				wizardForm.Pages = grpPages;
 				wizardForm.Text = OdsResourceManager.Instance.GetString("strMicCalibrationWizardHeadLine");
-				wizardForm.Icon = ScaleBitmap(new  Bitmap(typeof(MicCalibrationWizard),"res.refmic.bmp"), 32);
+				wizardForm.Icon = Icon.FromHandle(ScaleBitmap(new  Bitmap(typeof(MicCalibrationWizard),"res.refmic.bmp"), 32).GetHicon());
 				result = wizardForm.ShowDialog (owner);
 				// Runs only after the modal dialog returns, so calibration is stopped and cleaned
 				// up however the dialog was closed, before the form is disposed.
