@@ -2321,6 +2321,12 @@ namespace BriteMex.Plugin
         Contra = 0x80000,
         Ipsi = 0x100000,
         LinearPhone = 0x200000,
+        // vsm-514: name the vsm graph view (514) uses for a graph that shows no ear
+        NoEars = None,
+        // vsm-514: names the vsm runtime state (520) uses in its valid-ear sets: no ear (the
+        // simulators' off state, tried last) and both ears (tried first)
+        RightDelayed = None,
+        MappingTarget = Both,
     }
 
     /// <summary>
@@ -2369,7 +2375,11 @@ namespace BriteMex.Plugin
         /// </summary>
         NotConnected = Disconnected,
         // aud-plugin: names 410 uses (other version)
-        CommunicationLost = 0x40
+        CommunicationLost = 0x40,
+        // vsm-514: the vsm control panel's (514) state before any device state is known
+        NotAvailable = None,
+        // vsm-514: the vsm runtime state's (520) initial device state
+        FullySupported = 24576
     }
 
     /// <summary>

@@ -23,6 +23,15 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		None = 32770,
 		// rem-476: names the REM sound control (490) uses
 		Recording = Record,
-		SoundFile = File
+		SoundFile = File,
+		// vsm-514: names the vsm configuration (520) uses: music (a sound file), the microphone (the
+		// live input), the line input, the PC's own sound, noise, the test signal and the ccggss signal
+		Music = File,
+		Microphone = Live,
+		LineIn = 32771,
+		PC = 32772,
+		Noise = 32773,
+		TestSignal = 32774,
+		Ccggss = 32775
 	}
 }
