@@ -1,7 +1,7 @@
 using System.IO;
 using NorsaVel.PdfSharp.Xps.PdfSharp.Xps;
 using NorsaVel.PdfSharp.Xps.PdfSharp.Xps.XpsModel;
-using NorsaVel.PdfSharp.PdfSharp.Pdf;
+using PdfSharp.Pdf;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.Storage
 {

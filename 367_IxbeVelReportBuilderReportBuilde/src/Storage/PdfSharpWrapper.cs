@@ -5,7 +5,7 @@ using System.Text;
 using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.PdfSharp.Xps.PdfSharp.Xps;
 using NorsaVel.PdfSharp.Xps.PdfSharp.Xps.XpsModel;
-using NorsaVel.PdfSharp.PdfSharp.Pdf;
+using PdfSharp.Pdf;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.Storage
 {
