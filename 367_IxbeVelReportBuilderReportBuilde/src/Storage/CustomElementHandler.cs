@@ -160,7 +160,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Storage
                 if(_currentReportDocument.ReportDocument.TryGetPositionForGroup(elements, out x, out y))
                 {
                     IReportElementModelInternal groupElement =
-                        new ReportElementModel(new ReportElementId(), "JalvetroReportBuilder.ElementDefinitions.GroupElement", x, y);
+                        new ReportElementModel(new ReportElementId(), "JalvetroReportBuilder.ElementDefinitions.GroupElement", x, y, true);
                     foreach (var id in elements)
                     {
                         var elementModel = (IReportElementModelInternal)_currentReportDocument.ReportDocument.GetElementById(id);

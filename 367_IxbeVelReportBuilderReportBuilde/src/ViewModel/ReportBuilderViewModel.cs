@@ -1576,7 +1576,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
                 // One transaction is shared by all elements loaded for a custom definition.
                 if (elementDefinition.ElementType == "JalvetroReportBuilder.ElementDefinitions.Custom")
                 {
-                    if (_customElementHandler.TryLoadElement(elementDefinition.DefaultSettings.GetStringSetting("CUSTOMELEMENTID"), transactionId, targetPageId))
+                    // Loaded at the page origin, where a saved custom element's position was reset to.
+                    if (_customElementHandler.TryLoadElement(elementDefinition.DefaultSettings.GetStringSetting("CUSTOMELEMENTID"), transactionId, targetPageId, 0, 0))
                     {
                         _undoRedoMediator.ActionComplete(transactionId);
                     }

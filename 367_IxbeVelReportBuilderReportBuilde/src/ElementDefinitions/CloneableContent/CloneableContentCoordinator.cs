@@ -481,7 +481,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.CloneableConten
             var cloneableModel = _currentReportDocument.ReportDocument.GetElementById(mainElementId);
 
             // create a new elmeent model and adjust it position based on the flowlayout's default margin
-            var reportElementModel = new ReportElementModel(tailElementId, cloneableModel.ElementType, margin.Left, margin.Top);
+            var reportElementModel = new ReportElementModel(tailElementId, cloneableModel.ElementType, margin.Left, margin.Top, cloneableModel.IsLayoutElement);
 
             // Resize the model so that it is centered and resized based on the cloneable dimension and flowarea dimension.
             reportElementModel.Resize(margin.Left, margin.Top, flowAreaWidth - _defaultMargin.Left - _defaultMargin.Right, reportElement.OriginalHeight);
