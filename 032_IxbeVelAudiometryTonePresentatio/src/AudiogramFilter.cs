@@ -6,6 +6,12 @@ namespace IxbeVel.Audiometry.TonePresentation.Interface
     public enum AudiogramFilter
     {
         All,
-        Bekesy
+        Bekesy,
+
+        // report-367b: the names the tone audiogram graph (311) uses; the Bekesy graph's default
+        // filter shows only the audiograms of its own method.
+        ShowAllAudiograms = All,
+        ShowOnlySelectedAudiogram = Bekesy,
+        Selected = Bekesy
     }
 }

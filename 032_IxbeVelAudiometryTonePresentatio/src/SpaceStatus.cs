@@ -7,6 +7,14 @@ namespace IxbeVel.Audiometry.TonePresentation.Interface
     {
         Empty,
         OccupiedByNotOffset,
-        OccupiedByOffset
+        OccupiedByOffset,
+
+        // report-367b: the names the tone audiogram graph (311) gives the same states (a point
+        // over one with an offset is relocated, over one without it stays); the legend's NoSpace
+        // has no counterpart.
+        Normal = Empty,
+        OccupiedButOk = OccupiedByNotOffset,
+        RelocatedAdjacentSpace = OccupiedByOffset,
+        NoSpace = 49152
     }
 }

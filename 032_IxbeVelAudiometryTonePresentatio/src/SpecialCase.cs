@@ -9,6 +9,9 @@ namespace IxbeVel.Audiometry.TonePresentation.Interface
         Bc,
 
         // modules-audiometry: the name the Bekesy presentation (284) uses
-        None = Normal
+        None = Normal,
+
+        // report-367b: the name the tone audiogram graph (311) gives a bone conduction point
+        BoneVibrator = Bc
     }
 }
