@@ -46,5 +46,9 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Enums
         ULInt,
         LFF,
         EHF,
+
+        // report-367b: the tone audiogram graph (311) filters the Bekesy graph's audiograms by
+        // this name
+        Self = Bekesy,
     }
 }
