@@ -48,6 +48,8 @@ using Jalvetro.Framework.DI.Interface;
 using System.Diagnostics.CodeAnalysis;
 using ValdaVan.Modules.Common.Logger.Interface;
 using Jalvetro.Tools.CustomTool.Interface;
+using Ear = IxbeVel.Immittance.Interface.Ear;
+using MeasurementConditions = IxbeVel.Audiometry.ToneModel.Interface.Measurements.MeasurementConditions;
 
 namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
 {
@@ -202,8 +204,8 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
         private Thickness _axisThickness = new Thickness(20, 20, 5, 5);
         [SuppressMessage("Microsoft.Maintainability", "*")]
         private readonly List<OffSetPoint> _offSetPoints = new List<OffSetPoint>();
-        private readonly EnumResourceProvider<AudiogramAidedCondition> audConditionResourceProvider = new EnumResourceProvider<AudiogramAidedCondition>(typeof(ToneStringResource));
-        private readonly EnumResourceProvider<AudiogramTransducerType> audTransducerResourceProvider = new EnumResourceProvider<AudiogramTransducerType>(typeof(ToneStringResource));
+        private readonly NorsaVel.Utilities.EnumResourceProvider<AudiogramAidedCondition> audConditionResourceProvider = new NorsaVel.Utilities.EnumResourceProvider<AudiogramAidedCondition>(typeof(ToneStringResource));
+        private readonly NorsaVel.Utilities.EnumResourceProvider<AudiogramTransducerType> audTransducerResourceProvider = new NorsaVel.Utilities.EnumResourceProvider<AudiogramTransducerType>(typeof(ToneStringResource));
 
         private IToneCfgModelRepository<ViewSettingsCategory> _tonecfgRepository;
         private List<PresentationPoint> _graphPoints = new List<PresentationPoint>();
@@ -306,17 +308,17 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
             _messenger.Register<ToneSymbolsUpdatedEvent>(this, ToneSymbolsUpdated);
         }
 
-        private void CurrentDataChanged(EventBase<ToneId> obj)
+        private void CurrentDataChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<ToneId> obj)
         {
             UpdateData();
         }
 
-        private void CurrentDataChanged(EventBase<SpeechId> obj)
+        private void CurrentDataChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<SpeechId> obj)
         {
             UpdateData();
         }
 
-        public void CurrentTinnitusChanged(EventBase<TinnitusId> ev)
+        public void CurrentTinnitusChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<TinnitusId> ev)
         {
             UpdateData();
         }
