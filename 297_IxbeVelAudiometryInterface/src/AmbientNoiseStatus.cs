@@ -23,7 +23,12 @@ namespace IxbeVel.Audiometry.Interface
         Caution = Warning,
         Loud = Warning,
         TooLoud = Error,
-        Fail = Error
+        Fail = Error,
+
+        // report-367b: the four states the tone audiogram graph (311) colours
+        NoData = Unknown,
+        NotOk = Warning,
+        NotOkOver = Error
     }
     
     /// <summary>

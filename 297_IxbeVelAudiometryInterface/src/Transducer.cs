@@ -89,7 +89,19 @@ namespace IxbeVel.Audiometry.Interface
             // modules-audiometry: the names the loudness scaling presentation (298) uses
             AcMono = Air,
             BcBilateral = Bone,
-            Undefined = Unknown
+            Undefined = Unknown,
+
+            // report-367b: the names the tone presentation (311) uses; its settings migrators
+            // rewrite the stored AirConductor/BoneConductor to Air/Bone
+            AC = Air,
+            BC = Bone,
+            AirConduction = Air,
+            BoneConduction = Bone,
+            AirConductor = Air,
+            BoneConductor = Bone,
+            AirConductorTransducer = Air,
+            BoneConductorTransducer = Bone,
+            OpenFieldTransducer = SoundField
         }
 
         [DataMember]
