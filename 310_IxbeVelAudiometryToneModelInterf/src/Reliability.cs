@@ -20,6 +20,9 @@ namespace IxbeVel.Audiometry.ToneModel.Interface
         // The names of the audiometer data
         Valid = Good,
         Invalid = Poor,
-        Unreliable = Undetermined
+        Unreliable = Undetermined,
+
+        // report-367b: the tone presentation's (311) reliability table treats NONE as no data
+        NONE = Undetermined
     }
 }

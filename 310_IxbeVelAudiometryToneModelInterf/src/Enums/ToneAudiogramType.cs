@@ -50,5 +50,20 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Enums
         // report-367b: the tone audiogram graph (311) filters the Bekesy graph's audiograms by
         // this name
         Self = Bekesy,
+
+        // report-367b: the eleven names the tone presentation's method element (311) switches
+        // over, one per method. Each of its cases returns the text of its own value (the
+        // resources are named after the members above), so every method reads as itself.
+        Air = Undefined,
+        Bone = Standard,
+        FreeField = Screening,
+        NotMasked = PlayAudiometry,
+        AidedHearingThreshold = Vra,
+        AidedSoundFieldAudiogram = Amtas,
+        AidedMaskingConditionAudiogram = AbrEhl,
+        UnknownTransducer = AssrEhl,
+        Ampli20Selection = Bekesy,
+        Ampli30Selection = AutoHw,
+        AidedSoundFieldLoudSpeakerPlacementInteraural = AutoScreening,
     }
 }

@@ -28,6 +28,16 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         Ptf,
 
         // modules-audiometry: the name the Bekesy presentation (284) uses
-        Hearing = Threshold
+        Hearing = Threshold,
+
+        // report-367b: the names the tone presentation (311) uses for the same levels (its level
+        // editor labels ThresholdAdjusted "Threshold", MostComfortable "MCL", UncomfortableLoudness
+        // "UCL"; the tables and the legend select thresholds by the others)
+        ClinicalThreshold = Threshold,
+        ThresholdLevel = Threshold,
+        HTL = Threshold,
+        ThresholdAdjusted = Threshold,
+        MostComfortable = MCL,
+        UncomfortableLoudness = UCL
     }
 }

@@ -57,6 +57,15 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         // modules-audiometry: the names the Bekesy presentation (284) uses
         Present = Normal,
         ResponsePressed = Normal,
-        NoResponsePressed = NoResponse
+        NoResponsePressed = NoResponse,
+
+        // report-367b: the names the tone presentation (311) uses. Its tables label NoStatus
+        // "No Status" beside "Always Response" and "No Response", and the SII counts a
+        // SatisfactoryResponse level; FalseResponse and OutsideScale have no counterpart.
+        NoStatus = Normal,
+        SatisfactoryResponse = Normal,
+        Always = AlwaysResponse,
+        FalseResponse = 49152,
+        OutsideScale = 49153
     }
 }
