@@ -55,6 +55,11 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface
       Aided1,
     [EnumMember]
       Aided2,
+
+    // report-367b: the names the tone presentation (311) uses: Unaided for UnAided, and the
+    // Bekesy graph's default AidedAndUnaided where the audiogram's default is All
+    Unaided = UnAided,
+    AidedAndUnaided = All,
   }
 
   [DataContract]
@@ -67,11 +72,26 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface
     [EnumMember]
     BC,
     [EnumMember]
-    SF
+    SF,
+
+    // report-367b: the Bekesy graph's (311) default transducer, where the audiogram's default is All
+    Unspecified = All
   }
 
   /// <summary>
   /// Not a data contract, unlike the enums above.
   /// </summary>
-  public enum MaskingEarPlacement { MaskingEar, TestEar };
+  public enum MaskingEarPlacement
+  {
+    MaskingEar, TestEar,
+
+    // report-367b: the names the tone presentation (311) uses for the same placements; the
+    // migrated placement Audiogram and the Bekesy graph's Both have no counterpart
+    MaskingSide = MaskingEar,
+    MaskingEarGraph = MaskingEar,
+    TestSide = TestEar,
+    TestEarGraph = TestEar,
+    Audiogram = 49152,
+    Both = 49153
+  };
 }
