@@ -25,6 +25,12 @@ namespace IxbeVel.Audiometry.TinnitusPresentation.Interface
         LoudnessMatching,
         LoudnessMatching_ToLoudFound,
         LoudnessMatching_OkFound,
-        Hearing
+        Hearing,
+
+        // report-367b: the names the tone audiogram graph (311) uses: the selected measurement's
+        // pitch/loudness symbol and hearing threshold dot, and a historic one's symbol
+        PitchLoudness = SelectedTinnitusSymbol,
+        HistoricPitchLoudness = UnselectedTinnitusSymbol,
+        HearingThreshold = ThresholdSymbol
     }
 }
