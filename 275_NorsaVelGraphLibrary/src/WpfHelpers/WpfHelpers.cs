@@ -18,6 +18,10 @@ namespace NorsaVel.GraphLibrary.WpfHelpers
     {
         Right,
         Left,
-        Center
+        Center,
+
+        // report-367b: the direction the tone audiogram graph (311) writes its caption in; no
+        // counterpart
+        Horizontal = 49152
     }
 }
