@@ -17,7 +17,10 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		SRT = SpeechRecognisionThreshold,
 		MCL = MostComfortableLevel,
 		UCL = UncomfortableLevel,
-		DL = WordRecognitionScore
+		DL = WordRecognitionScore,
+
+		// report-367b: the speech tests the tone audiogram graph (311) draws; no counterpart
+		ThresholdTest = 49152
 	}
 
 	[DataContract]
