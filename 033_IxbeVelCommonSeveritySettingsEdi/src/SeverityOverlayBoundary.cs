@@ -57,10 +57,11 @@ namespace IxbeVel.Common.SeveritySettingsEditor.Interface
 
         /// <summary>
         /// minLowerBoundry is optional and defaults to null, so callers that leave it out get a
-        /// band with no MinLowerBoundary value.
+        /// band with no MinLowerBoundary value. isupperBoundryEditable defaults to false: the
+        /// callers that leave it out (311, 364) leave it out for the bands others pass false for.
         /// </summary>
         public SeverityOverlayBoundary(string headline, int lowerBoundary, int upperBoundry, int sequenceNumber, 
-            bool isupperBoundryEditable, int? minLowerBoundry = null)
+            bool isupperBoundryEditable = false, int? minLowerBoundry = null)
         {
             // Each assignment goes through the property setter rather than a backing field.
             Headline = headline;
