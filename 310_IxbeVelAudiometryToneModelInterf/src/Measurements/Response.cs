@@ -59,10 +59,12 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         ResponsePressed = Normal,
         NoResponsePressed = NoResponse,
 
-        // report-367b: the names the tone presentation (311) uses. Its tables label NoStatus
+        // report-367b: the names the tone presentation (311) uses (Ok: the heard response its
+        // audiogram gives speech threshold points). Its tables label NoStatus
         // "No Status" beside "Always Response" and "No Response", and the SII counts a
         // SatisfactoryResponse level; FalseResponse and OutsideScale have no counterpart.
         NoStatus = Normal,
+        Ok = Normal,
         SatisfactoryResponse = Normal,
         Always = AlwaysResponse,
         FalseResponse = 49152,
