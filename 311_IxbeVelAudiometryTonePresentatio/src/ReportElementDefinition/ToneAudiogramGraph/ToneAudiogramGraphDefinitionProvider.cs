@@ -161,9 +161,9 @@ namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.ToneAudiog
             // The key strings and the default of 10 must match the SetDoubleSetting entries in
             // GetDefaultSettings. The editor limits each size to 5 through 50, so the default of
             // 10 lies inside that range.
-            var symbolSetting = new SettingEditorItem<double>("ToneGraphSymbolsSize", Lang.SizeSettingDisplayName(), 10, minimumValue: 5, maximumValue: 50);
-            var pictureSetting = new SettingEditorItem<double>("ToneGraphPicturesSize", Lang.PictureSizeSettingDisplayName(), 10, minimumValue: 5, maximumValue: 50);
-            var lettersSetting = new SettingEditorItem<double>("ToneGraphLettersSize", Lang.LetterSizeSettingDisplayName(), 10, minimumValue: 5, maximumValue: 50);
+            var symbolSetting = new SettingEditorItem<double>("ToneGraphSymbolsSize", Lang.SizeSettingDisplayName(), 10, 5, 50);
+            var pictureSetting = new SettingEditorItem<double>("ToneGraphPicturesSize", Lang.PictureSizeSettingDisplayName(), 10, 5, 50);
+            var lettersSetting = new SettingEditorItem<double>("ToneGraphLettersSize", Lang.LetterSizeSettingDisplayName(), 10, 5, 50);
             var sizeDefinition = _doubleEditorDefinitionFactory.CreateInstance();
             sizeDefinition.Initialize(Lang.DefineSize(), Lang.DefineSizeDescription(), symbolSetting, pictureSetting, lettersSetting);
             editorDefinitionRegistrator.RegisterSettingsEditor(sizeDefinition, (int)SettingOrder.Size);
@@ -181,11 +181,11 @@ namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.ToneAudiog
             var tinnitusSymbolSetting = new SettingEditorItem<bool>("ToneGraphShowTinnitusSymbol", Lang.Tinnitus_DisplayName(), false);
             var symbolSpeechBanana = new SettingEditorItem<bool>("ToneGraphShowSpeechBanana", Lang.SpeechBanana_DisplayName(), false, true);
             var pictureSetting1 = new SettingEditorItem<bool>("ToneGraphShowPicture", Lang.Picture_DisplayName(), false, true);
-            var historicData = new SettingEditorItem<bool>("ToneGraphShowHistoricData", Lang.HistoricData_DisplayName(), defaultValue: false, dependsOnVisibility: false);
+            var historicData = new SettingEditorItem<bool>("ToneGraphShowHistoricData", Lang.HistoricData_DisplayName(), false, false);
             var speechLetter = new SettingEditorItem<bool>("ToneGraphShowSpeechLetters", Lang.SpeechLetters_DisplayName(), false, true);
             // This key string must stay letter for letter the same as the one in
             // GetDefaultSettings, or the editor and the default will refer to different settings.
-            var reflexThreshold = new SettingEditorItem<bool>("ToneGraphShowReflexThreshould", Lang.ReflexThreshold_DisplayName(), defaultValue: false, dependsOnVisibility: false);
+            var reflexThreshold = new SettingEditorItem<bool>("ToneGraphShowReflexThreshould", Lang.ReflexThreshold_DisplayName(), false, false);
             var overlaysVisibility = _boolSettingEditorDefinitionFactory.CreateInstance();
             // The order of the items here is the order passed to the editor, which differs from
             // the order in which they are declared above.

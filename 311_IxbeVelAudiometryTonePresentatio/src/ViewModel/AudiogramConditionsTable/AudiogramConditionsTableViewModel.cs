@@ -331,7 +331,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.AudiogramConditionsTable
                         continue;
                     }
 
-                    var calibrationDate = audiogram.AudiometricDevice.CalibrationDate;
+                    var calibrationDate = audiogram.DeviceInfo.CalibrationDate;
                     // An audiogram with no calibration date prints an empty cell.
                     var calDateStr = calibrationDate.HasValue ? calibrationDate.Value.ToShortDateString() : string.Empty;
 
@@ -340,7 +340,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.AudiogramConditionsTable
                     AudiogramsConditions.Add(new AudiogramConditions
                     {
                         CalibrationDate = calDateStr,
-                        SerialNumber = audiogram.AudiometricDevice.SerialNumber,
+                        SerialNumber = audiogram.DeviceInfo.SerialNumber,
                         AudiogramDate = descriptorPair.Key.ToShortDateString(),
                         LegendBrush = isFirst ? new SolidColorBrush(Colors.Transparent) : colorData.LayerColor,
                         LegendDashArray = isFirst ? null : colorData.LayerDashStyle.Dashes,

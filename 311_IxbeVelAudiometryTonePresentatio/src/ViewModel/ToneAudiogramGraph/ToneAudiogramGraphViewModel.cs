@@ -50,6 +50,7 @@ using ValdaVan.Modules.Common.Logger.Interface;
 using Jalvetro.Tools.CustomTool.Interface;
 using Ear = IxbeVel.Immittance.Interface.Ear;
 using MeasurementConditions = IxbeVel.Audiometry.ToneModel.Interface.Measurements.MeasurementConditions;
+using Response = IxbeVel.Audiometry.ToneModel.Interface.Measurements.Response;
 
 namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
 {
@@ -1067,7 +1068,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
                     var circleSymbol = GetAmbientNoiseSymbol(x);
                     // Once any point is not Ok, the flag stays false for later tests of this ear
                     // as well. From then on every later test's circle layer is also added.
-                    isAmbientNoiseLevelOk = isAmbientNoiseLevelOk && (x.AmbientNoiseStatus.Evaluation == AmbientNoiseEvaluation.Ok);
+                    isAmbientNoiseLevelOk = isAmbientNoiseLevelOk && (x.AmbientNoise.Evaluation == AmbientNoiseEvaluation.Ok);
                     return circleSymbol;
                 }));
                 // Circles are drawn only when the ambient noise was not Ok. When every point is
@@ -1090,7 +1091,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
             //if there is any point with ambient noise data for the given ear, we return true
             foreach (var audiogramTest in toneAudiogram.Tests.Where(a => a.Conditions.TargetEar == ear))
             {
-                var result = audiogramTest.Points.Any(tonePoint => tonePoint.AmbientNoiseStatus != null && tonePoint.AmbientNoiseStatus.Evaluation != AmbientNoiseEvaluation.NoData);
+                var result = audiogramTest.Points.Any(tonePoint => tonePoint.AmbientNoise != null && tonePoint.AmbientNoise.Evaluation != AmbientNoiseEvaluation.NoData);
                 if (result)
                 {
                     return true;
@@ -1340,11 +1341,11 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
 
         private ICircle GetAmbientNoiseSymbol(TonePoint tonePoint)
         {
-            var value = _toneConfiguration.AmbientNoise.GetAmbientNoiseStatusColor(tonePoint.AmbientNoiseStatus.Evaluation);
+            var value = _toneConfiguration.AmbientNoise.GetAmbientNoiseStatusColor(tonePoint.AmbientNoise.Evaluation);
             // Falls back to the colour cached from configuration when the status has no colour of
             // its own. The cache is rebuilt in ParseSettings, so ParseSettings must run before
             // this is used.
-            var colorBrush = value == null ? AmbientNoiseSettingColorList[tonePoint.AmbientNoiseStatus.Evaluation] : new SolidColorBrush((Color)value);
+            var colorBrush = value == null ? AmbientNoiseSettingColorList[tonePoint.AmbientNoise.Evaluation] : new SolidColorBrush((Color)value);
             colorBrush.Opacity = 0.5;
             return new AmbientNoiseSymbol(tonePoint.Frequency, tonePoint.Intensity.Level, _symbolSize + MASKING_INTENSITY_COMBINED, colorBrush);
         }
@@ -1370,14 +1371,14 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
                 _toneConfiguration.BsaConfiguration.PresentInBsaMode.Value && 
                 _toneConfiguration.BsaConfiguration.PresentBsaMaskingThresholds.Value)
             {
-                if (arg.SecondaryMaskingIntensity != null && !double.IsNaN(arg.SecondaryMaskingIntensity.Level))
+                if (arg.MaskingThreshold != null && !double.IsNaN(arg.MaskingThreshold.Level))
                 {
                     // Rounds halves away from zero, so 42.5 shows as 43 and -2.5 shows as -3.
-                    return ((int)Math.Round(arg.SecondaryMaskingIntensity.Level, MidpointRounding.AwayFromZero)).ToString();
+                    return ((int)Math.Round(arg.MaskingThreshold.Level, MidpointRounding.AwayFromZero)).ToString();
                 }
                 return string.Empty;
             }
-            return double.IsNaN(arg.MaskingIntensity.Level) ? string.Empty : ((int)Math.Round(arg.MaskingIntensity.Level, MidpointRounding.AwayFromZero)).ToString();
+            return double.IsNaN(arg.Masking.Level) ? string.Empty : ((int)Math.Round(arg.Masking.Level, MidpointRounding.AwayFromZero)).ToString();
         }
 
         private double GetMaskingIntensity(Ears targetEar)

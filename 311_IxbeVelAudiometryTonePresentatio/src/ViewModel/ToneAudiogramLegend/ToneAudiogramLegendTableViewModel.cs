@@ -269,10 +269,10 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramLegend
 				// Only a NoResponse point is passed as over range, which gives the symbol its
 				// no-response form.
 				bool overRangeResponse = ( response == Response.NoResponse );
-				symbol = _toneAudiogramSymbolProvider.GetSymbol( PresentationPoint.Create( measurmentCondition, point ), overRangeResponse, SYMBOL_SIZE,
+				symbol = _toneAudiogramSymbolProvider.GetSymbol( PresentationPoint.Create( measurmentCondition, point, false, SpecialCase.Normal, false ), overRangeResponse, SYMBOL_SIZE,
 																 SYMBOL_SIZE, SpaceStatus.NoSpace, UseWyswygSetting);
 
-				SymbolAppearance appearance = GetSymbolAppearance( PresentationPoint.Create( measurmentCondition, point ) );
+				SymbolAppearance appearance = GetSymbolAppearance( PresentationPoint.Create( measurmentCondition, point, false, SpecialCase.Normal, false ) );
 				color = new SolidColorBrush( appearance != null ? appearance.SymbolColor : Colors.Black );
 			}
 
@@ -298,7 +298,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramLegend
 		/// </summary>
 		private TonePoint GetTonePoint( Response response, bool isMasked )
 		{
-			Intensity emptyIntensity = new Intensity( Double.NaN );
+			Intensity emptyIntensity = new Intensity( Double.NaN, Intensity.IntensityUnit.HL );
 			if( isMasked )
 			{
 				return new TonePoint( response, Double.NaN, emptyIntensity, Double.NaN, emptyIntensity, default(Response), emptyIntensity, emptyIntensity, null ); // Masking test

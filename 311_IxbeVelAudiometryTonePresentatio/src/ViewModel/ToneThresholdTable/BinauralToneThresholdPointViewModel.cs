@@ -98,7 +98,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneThresholdTable
                 MaskLeft = null;
                 if (leftValue.MaskingApplied)
                 {
-                    MaskLeft = leftValue.MaskingIntensity.Level;
+                    MaskLeft = leftValue.Masking.Level;
                 }
                 // Responses not listed here leave StateLeft unchanged from the previous value.
                 switch (leftValue.Response)
@@ -135,7 +135,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneThresholdTable
                 MaskRight = null;
                 if (rightValue.MaskingApplied)
                 {
-                    MaskRight = rightValue.MaskingIntensity.Level;
+                    MaskRight = rightValue.Masking.Level;
                 }
 
                 // Responses not listed here leave StateRight unchanged from the previous value.

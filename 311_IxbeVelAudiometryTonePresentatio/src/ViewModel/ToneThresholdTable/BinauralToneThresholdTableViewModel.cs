@@ -4,6 +4,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneThresholdTable
     using NorsaVel.DataModel;
     using NorsaVel.Utilities;
     using NorsaVel.WpfMvvm;
+    using IxbeVel.Audiometry.Interface;
     using static IxbeVel.Audiometry.Interface.Transducer;
     using IxbeVel.Audiometry.TonePresentation.Interface;
     using IxbeVel.Audiometry.ToneModel.Interface;

@@ -54,7 +54,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneThresholdTable
 
             if (value.MaskingApplied)
             {
-                Mask = value.MaskingIntensity.Level;
+                Mask = value.Masking.Level;
             }
 
             // The NoResponse value is shown with the "Normal" text ("No Status"), while None is
