@@ -51,6 +51,7 @@ using Jalvetro.Tools.CustomTool.Interface;
 using Ear = IxbeVel.Immittance.Interface.Ear;
 using MeasurementConditions = IxbeVel.Audiometry.ToneModel.Interface.Measurements.MeasurementConditions;
 using Response = IxbeVel.Audiometry.ToneModel.Interface.Measurements.Response;
+using SeverityOverlayPoints = IxbeVel.Pmm.CommonPresentation.SeverityOverlayPoints;
 
 namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
 {
