@@ -7,9 +7,10 @@ namespace IxbeVel.ReportBuilder.ReportBuilderModel.Interface
 {
     /// <summary>
     /// Base for element providers that share one boolean "show if content present" editor, keyed by
-    /// SettingKey, registered once per provider.
+    /// SettingKey, registered once per provider. It is also each provider's settings provider
+    /// (element type, version, editors): the providers register themselves as both.
     /// </summary>
-    public abstract class ElementDefinitionProviderBase : IReportElementDefinitionProvider
+    public abstract class ElementDefinitionProviderBase : IReportElementDefinitionProvider, IReportElementSettingsProvider
     {
         protected readonly string ElementDisplayName;
         private readonly string _settingDisplayName;
