@@ -58,3 +58,39 @@ namespace ModulesAudiometry.Tests
         }
     }
 }
+
+namespace ModulesAudiometry.Tests
+{
+    using IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.ToneAudiogramGraph;
+
+    /// <summary>
+    /// The tone presentation (311) registers its audiogram element with the report builder (367):
+    /// an audiogram saved in a version 1 template opens with the settings later versions added.
+    /// </summary>
+    [TestFixture]
+    public class ToneAudiogramReportTests
+    {
+        /// <summary>The container's factory for the provider's editor; migration makes no editor.</summary>
+        class NoEditors : Jalvetro.Framework.DI.Interface.IObjectFactory<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors.IBoolSettingEditorDefinition>
+        {
+            public IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors.IBoolSettingEditorDefinition CreateInstance() { return null; }
+        }
+
+        [Test]
+        public void AVersion1AudiogramOfAnOpenedTemplateGetsTheSettingsOfVersion4()
+        {
+            var provider = new ToneAudiogramGraphDefinitionProvider(null, null, null, null, null, new NoEditors(), null);
+            var engine = new SettingsMigrationEngine(new IReportElementSettingsProvider[] { provider }, new IDataFieldDefinitionProvider[0],
+                new ISettingsMigrator[] { new ToneAudiogramGraphSettingsMigrate1_2(), new ToneAudiogramGraphSettingsMigrate2_3(), new ToneAudiogramGraphSettingsMigrate3_4() });
+            var saved = new ReportElementSettingsVO(ToneAudiogramGraphDefinitionProvider.ELEMENT_TYPE, 1).SetStringSetting("ToneGraphViewMode", "Left");
+
+            var migrated = engine.MigrateSettingsToLatest(saved);
+
+            Assert.AreEqual(provider.ElementVersion, migrated.Version);
+            Assert.AreEqual("Left", migrated.GetStringSetting("ToneGraphViewMode"));
+            Assert.AreEqual(10, migrated.GetDoubleSetting("ToneGraphSymbolsSize"));
+            Assert.AreEqual("Standard", migrated.GetStringSetting("ToneGraphFrequencyRange"));
+            Assert.AreEqual("Audiogram", migrated.GetStringSetting("ToneGraphMaskingTablePlacementKey"));
+        }
+    }
+}
