@@ -1919,6 +1919,12 @@ namespace BriteMex.Plugin.Hit.Logic
             NoTesting = 3,
             // name the result table (241) uses
             Ok = Yes,
+            // hit-reporting: names the free-style screen (440) uses; a wrong device, testing
+            // without a session and a device in use by another have no result here
+            CorrectDevice = Yes, CAN_TEST = Yes,
+            NoDeviceConnected = NoDisconnected, NO_DEVICE = NoDisconnected,
+            TestRunning = NoTesting,
+            WrongDevice = 45056, CAN_TEST_NO_SESSION = 45057, DEVICE_IN_USE = 45058,
         }
     }
 }
