@@ -937,7 +937,7 @@ namespace BriteMex.Plugin.Hit.Common
             }
         }
 
-        public static string ToNiceString(Battery battery)
+        public static string ToNiceString(this Battery battery)
         {
             switch (battery)
             {

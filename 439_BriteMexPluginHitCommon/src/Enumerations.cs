@@ -154,6 +154,15 @@ namespace BriteMex.Plugin.Hit.Common
         TelecoilMasl = TelecoilForMaslAvg,
         FrontBackRatio = FrontFreqResp | BackFreqResp,
         Directional = FrontFreqResp,
+        // hit-reporting: names the free-style screen (440) uses. FreestyleIO is the I/O sweep; the
+        // five it draws on the frequency graph are, as a set, the other free-style tests, here
+        // paired in the order they are declared above. SUPPRESSION and PROC_T (no gain view) name
+        // no free-style test: codes from this task's range (45056 up) on bits no member uses, so
+        // the HasFlag loops of Converter never match them.
+        FreestyleIO = FreeStyleInputOutput,
+        Hearing = FreeStyleStdSweep, Tympanometry = FreeStyleTeleSweep, Noise = FreeStyleFftAvg,
+        Dpoae = FreeStyleSingleTone, HighFrequency = FreeStyleLive,
+        SUPPRESSION = 1 << 21, PROC_T = 1 << 22,
     }
 
     public enum Unit
