@@ -90,7 +90,9 @@ namespace BriteMex.Drivers.AuricalHit
 		Battery = Custom, Cell5 = Me5, Cell312 = Me312, Cell675 = Me675,
 		ZincAir10 = ZA10, ZincAir13 = ZA13, ZincAir675 = ZA675,
 		ZincAir10Rechargeable = 101, ZincAir13Rechargeable = 102, ZincAir675Rechargeable = 103,
-		Cell312Rechargeable = 104, Cell675Rechargeable = 105
+		Cell312Rechargeable = 104, Cell675Rechargeable = 105,
+		// hit-reporting: name the free-style screen (440) passes when the device's battery is not read
+		Device = Undefined
 	};
 	#endregion Enums
 }
