@@ -74,6 +74,14 @@ namespace BriteMex.Plugin.Hit.HitTm
         }
 
         /// <summary>
+        /// Marks the coupler of the given configuration's general measurement settings.
+        /// </summary>
+        public void SetConfig(BriteMex.Plugin.Hit.Logic.Configuration.Config config)
+        {
+            UpdateCouplerType(config.GeneralMeasurementSettings.CouplerType);
+        }
+
+        /// <summary>
         /// The chosen coupler becomes the general setting, and the coupler of the ear's data while
         /// that holds no measurement yet.
         /// </summary>
