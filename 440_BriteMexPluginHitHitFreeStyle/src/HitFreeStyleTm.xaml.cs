@@ -25,8 +25,8 @@ namespace BriteMex.Plugin.Hit.HitFreeStyle
     {
         private FreestyleModel freestyleModel;
         private bool disableHiDataUpdate;
-        private BriteMex.Plugin.Hit.HitFreeStyle.View.ControlPanelForm controlPanelForm;
-        private ControlPanelModel controlPanelModel;
+        // Mend: the control-panel form and model fields (another version's, never created here:
+        // this module offers no control panel) are left out with their two null-guarded uses.
 
         #region private methods
         // convinient method for logging traces from in this test module
@@ -210,10 +210,6 @@ namespace BriteMex.Plugin.Hit.HitFreeStyle
                 earState = value;
                 this.CanTestChangedUnsafe();
                 this.freestyleModel.EarState = this.earState;
-            if (null != this.controlPanelModel)
-            {
-                this.controlPanelModel.EarState = this.earState;
-            }
                 this.DataHandler_FreeStyleListChangedUnsafe();
                 // Repeats the check after the list refresh; off the UI thread it is queued.
                 this.CanTestChanged();
@@ -327,17 +323,13 @@ namespace BriteMex.Plugin.Hit.HitFreeStyle
                     && canTest != TestHandler.CanTestResult.NoDeviceConnected;
                 this.freestyleModel.IsTestRunning = canTest == TestHandler.CanTestResult.TestRunning;
 
-                if (null != this.controlPanelModel)
-                {
-                    this.controlPanelModel.CanRunTestUpdate();
-                }
                 this.UpdateEnableDetails(canTest);
 
                 this.InitializeMenuCommon();
                 this.menuCommon.CanTestChanged(canTest);
 
                 // Update the toolbar button images
-                this.menuCommon.UpdateToolbarButtonImages(Logic.TestHandler.Instance.GetGeneralMeasCouplerType());
+                this.menuCommon.UpdateCouplerType(Logic.TestHandler.Instance.GetGeneralMeasCouplerType());
 
                 // Force re-evaluate the menus.
                 System.Windows.Input.CommandManager.InvalidateRequerySuggested();

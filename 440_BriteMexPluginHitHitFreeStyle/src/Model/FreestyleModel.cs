@@ -12,6 +12,9 @@ using BriteMex.Plugin.Hit.Common;
 using System.Collections.ObjectModel;
 using BriteMex.Plugin.Hit.WpfControls;
 using System.Windows.Media;
+using GalaSoft.MvvmLight.CommandWpf;
+using BriteMex.Diagnostics;
+using TestType = BriteMex.Plugin.Hit.Common.HiTestTypes;
 
 namespace BriteMex.Plugin.Hit.HitFreeStyle.Model
 {
