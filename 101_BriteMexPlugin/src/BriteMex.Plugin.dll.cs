@@ -2298,6 +2298,9 @@ namespace BriteMex.Plugin
         EI_EM_UNKNOWN = Undefined,
         EI_EM_LEFTEAR = Left,
         EI_EM_RIGHTEAR = Right,
+        // hit-reporting: the HIT printouts' (252) default ear when no EarStates attribute is
+        // given; no ear of the data has it (a code from 45056 up on an unused bit)
+        S1 = 0x80000,
     }
 
     /// <summary>
