@@ -897,7 +897,7 @@ namespace BriteMex.Plugin.Hit.Common
             }
         }
 
-        public static string ToNiceString(Coupler coupler)
+        public static string ToNiceString(this Coupler coupler)
         {
             switch (coupler)
             {
@@ -992,7 +992,7 @@ namespace BriteMex.Plugin.Hit.Common
         /// Null shows as the localised "not available" text. Other values use the current culture's
         /// integer formatting.
         /// </summary>
-        public static string ToNiceString(int? value)
+        public static string ToNiceString(this int? value)
         {
             if (value == null)
             {

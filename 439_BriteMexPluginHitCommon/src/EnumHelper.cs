@@ -32,6 +32,14 @@ namespace BriteMex.Plugin.Hit.Common
         }
 
         /// <summary>
+        /// The member of T with the numeric value of value (an enum of any type or a number).
+        /// </summary>
+        public static T GetValueFrom<T>(object value) where T : struct
+        {
+            return (T)Enum.ToObject(typeof(T), Convert.ToInt64(value));
+        }
+
+        /// <summary>
         /// The number of bits set in value.
         /// </summary>
         public static int GetNumberOf1s(this long value)

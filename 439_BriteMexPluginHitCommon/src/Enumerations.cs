@@ -44,6 +44,8 @@ namespace BriteMex.Plugin.Hit.Common
         // names the HIT logic (442) uses, in the order of the stored THitStandard
         NoSelection = Custom, NoH458 = Iso1994, H458Exception = Ansi1987, H458PC = Ansi1996, H458BTE = Ansi2009,
         Iec60118HA1 = Iec2005, Proprietary = Undefined, None = Undefined, Unknown = Undefined, Ansi = Ansi2009,
+        // hit-reporting: name the HIT report (252) uses
+        NONE = Undefined,
     }
 
     public enum StandardIoFrequency
@@ -163,6 +165,10 @@ namespace BriteMex.Plugin.Hit.Common
         Hearing = FreeStyleStdSweep, Tympanometry = FreeStyleTeleSweep, Noise = FreeStyleFftAvg,
         Dpoae = FreeStyleSingleTone, HighFrequency = FreeStyleLive,
         SUPPRESSION = 1 << 21, PROC_T = 1 << 22,
+        // hit-reporting: names the free-style printouts (252) use, paired as the screen's above
+        HFSL_TYPE_SPL_MAIN_AUX = FreeStyleInputOutput,
+        HFSL_TYPE_GAIN_LIN = FreeStyleStdSweep, HFSL_TYPE_GAIN_MAX = FreeStyleTeleSweep, HFSL_TYPE_OSPL90 = FreeStyleFftAvg,
+        HFSL_TYPE_MPO = FreeStyleSingleTone, HFSL_TYPE_OES_GAIN_MAX = FreeStyleLive,
     }
 
     public enum Unit

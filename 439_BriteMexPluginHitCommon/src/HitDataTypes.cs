@@ -79,5 +79,10 @@ namespace BriteMex.Plugin.Hit.Common
         // names the standard test screen (441) uses for the curves of its frequency graph: the OSPL90 curve,
         // and the RTS and telecoil curves it draws in the second style
         SplSpr = FullOnSPLFreqResp, SplTHD1 = RtsFreqResp, SplTHD2 = TelecoilFreqResp,
+        // hit-reporting: names the HIT report (252) uses: the OSPL90 (acoustic output) curve, the
+        // front response, the RTS (reference test setting) curve; no front-mic reference curve is
+        // measured (a code from 45056 up, on a bit no member uses)
+        FullOnSplFreqResp = FullOnSPLFreqResp, AcousticOutput = FullOnSPLFreqResp, FrontMicAcousticOutput = FrontFreqResp,
+        InputReference = RtsFreqResp, FrontMicInputReference = 1L << 40,
     }
 }
