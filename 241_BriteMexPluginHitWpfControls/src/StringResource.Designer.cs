@@ -104,6 +104,12 @@ namespace BriteMex.Plugin.Hit.WpfControls {
             }
         }
 
+        public static string FrontBackRatio {
+            get {
+                return ResourceManager.GetString("FrontBackRatio", resourceCulture);
+            }
+        }
+
         public static string FrontBackRatioAverage {
             get {
                 return ResourceManager.GetString("FrontBackRatioAverage", resourceCulture);
