@@ -5,6 +5,7 @@ using BriteMex.Plugin.Hit.HitFreeStyle;
 using BriteMex.Plugin.Hit.HitTm;
 using BriteMex.Plugin.Hit.Logic;
 using BriteMex.Plugin.Hit.Logic.Data;
+using HiTestType = BriteMex.Plugin.Hit.Common.HiTestTypes;
 using Color = System.Drawing.Color;
 
 namespace BriteMex.Plugin.Hit.Reporting

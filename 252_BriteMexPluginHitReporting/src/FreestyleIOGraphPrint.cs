@@ -6,6 +6,7 @@ using BriteMex.GuiTools.WpfGraphs;
 using BriteMex.Plugin.Hit.HitFreeStyle;
 using BriteMex.Plugin.Hit.Logic;
 using BriteMex.Plugin.Hit.Logic.Data;
+using HiTestType = BriteMex.Plugin.Hit.Common.HiTestTypes;
 using Color = System.Drawing.Color;
 
 namespace BriteMex.Plugin.Hit.Reporting

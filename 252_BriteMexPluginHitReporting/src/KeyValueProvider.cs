@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BriteMex.Drivers.AuricalHit;
-using BriteMex.Plugin.Common;
+// (no BriteMex.Plugin.Common namespace in the suite: its using is dropped)
 using BriteMex.Plugin.Hit.Common;
 using BriteMex.Plugin.Hit.HitFreeStyle;
 using BriteMex.Plugin.Hit.Logic;
