@@ -2,6 +2,7 @@ namespace BriteMex.Plugin.Hit.Common
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Text;
     using System.Windows.Media;
     using Drivers.AuricalHit;
@@ -81,6 +82,12 @@ namespace BriteMex.Plugin.Hit.Common
             }
         }
 
+        // Mend: HiTestTypes now also holds other names of the same tests and combined members, and
+        // Enum.GetValues returns each of them, so one test counted several times (StartSingleTest
+        // threw on a single test) and ran several times. The loops below take each single test once.
+        private static readonly HiTestTypes[] SingleTestTypes = ((HiTestTypes[])Enum.GetValues(typeof(HiTestTypes)))
+            .Where(t => t == HiTestTypes.None || ((int)t & ((int)t - 1)) == 0).Distinct().ToArray();
+
         /// <summary>
         /// Converts a HiTestTypes flag to readable string.
         /// </summary>
@@ -94,7 +101,7 @@ namespace BriteMex.Plugin.Hit.Common
 
             var first = true;
 
-            foreach (HiTestTypes element in Enum.GetValues(typeof(HiTestTypes)))
+            foreach (HiTestTypes element in SingleTestTypes)
             {
                 // None is excluded because HasFlag(None) is true for every input. If HiTestTypes
                 // declares combined members, HasFlag also matches them, and they appear alongside
@@ -155,7 +162,7 @@ namespace BriteMex.Plugin.Hit.Common
 
             int count = 0;
 
-            foreach (HiTestTypes element in Enum.GetValues(typeof(HiTestTypes)))
+            foreach (HiTestTypes element in SingleTestTypes)
             {
                 // Counts declared enum members contained in htts, not raw bits. Bits with no named
                 // member are not counted, and a named combined member would be counted in addition
@@ -178,7 +185,7 @@ namespace BriteMex.Plugin.Hit.Common
         {
             var list = new List<HiTestTypes>();
 
-            foreach (HiTestTypes element in Enum.GetValues(typeof(HiTestTypes)))
+            foreach (HiTestTypes element in SingleTestTypes)
             {
                 // Same filter as CountHiTestTypes, so list.Count always equals
                 // CountHiTestTypes(htts) for the same input. The order is ascending by underlying
