@@ -46,11 +46,16 @@ namespace BriteMex.Plugin.Hit.Common
         Iec60118HA1 = Iec2005, Proprietary = Undefined, None = Undefined, Unknown = Undefined, Ansi = Ansi2009,
         // hit-reporting: name the HIT report (252) uses
         NONE = Undefined,
+        // hit-reporting: names the external reporting data provider (316) uses; Free is the
+        // custom (user-defined) standard, the others name no standard here (codes from 45056 up)
+        Free = Custom, EN45032 = 45056, ASA3214 = 45057, IEC60118_0 = 45058, IEC60118_7 = 45059, ANSI = 45060,
     }
 
     public enum StandardIoFrequency
     {
         Hz250 = 0, Hz500, Hz1000, Hz2000, Hz4000,
+        // hit-reporting: names the external reporting data provider (316) uses
+        F250Hz = Hz250, F500Hz = Hz500, F1000Hz = Hz1000, F2000Hz = Hz2000, F4000Hz = Hz4000,
         // names the HIT logic (442) uses
         _250_Hz = Hz250, _500_Hz = Hz500, _1000_Hz = Hz1000, _2000_Hz = Hz2000, _4000_Hz = Hz4000
     }
@@ -169,6 +174,14 @@ namespace BriteMex.Plugin.Hit.Common
         HFSL_TYPE_SPL_MAIN_AUX = FreeStyleInputOutput,
         HFSL_TYPE_GAIN_LIN = FreeStyleStdSweep, HFSL_TYPE_GAIN_MAX = FreeStyleTeleSweep, HFSL_TYPE_OSPL90 = FreeStyleFftAvg,
         HFSL_TYPE_MPO = FreeStyleSingleTone, HFSL_TYPE_OES_GAIN_MAX = FreeStyleLive,
+        // hit-reporting: names the external reporting data provider (316) uses: the free-style
+        // sweep it reads StdSweep for and the telecoil sweep it reads TeleSweep for; the other
+        // names have no HIT test (codes from 45056 up, each holding bit 23 that no test uses)
+        FreeResponse = FreeStyleStdSweep, Tcm = FreeStyleTeleSweep,
+        Real = 0x800000, RealEyeA = 0x800001, RealEyeB = 0x800002, RealFmm = 0x800003, RealGain = 0x800004,
+        RealGainFmm = 0x800005, RealGainLoaded = 0x800006, RealPhase = 0x800007, RealVc = 0x800008,
+        Imag = 0x800009, ImagEyeA = 0x80000A, ImagEyeB = 0x80000B, Zs = 0x80000C, ZsEyeA = 0x80000D,
+        ZsEyeB = 0x80000E, PredictGain = 0x80000F,
     }
 
     public enum Unit
@@ -187,6 +200,9 @@ namespace BriteMex.Plugin.Hit.Common
         // names the HIT plug-in (440-442) uses; the IEC coupler is the ear simulator
         Unspecified = CUnknown, None = CUnknown, NotANumber = CUnknown,
         Cc2 = C2cc, Coupler2ccHA1 = C2cc, Normal = C2cc, Closed = C2cc,
-        EarSimulator = CEarSimulator, Iec = CEarSimulator
+        EarSimulator = CEarSimulator, Iec = CEarSimulator,
+        // hit-reporting: names the external reporting data provider (316) uses: the hearing-aid
+        // (2cc) coupler, the occluded-ear simulator; no CIC coupler is measured (a code from 45056 up)
+        Hac = C2cc, Occ = CEarSimulator, Cic = 45056
     }
 }

@@ -84,5 +84,8 @@ namespace BriteMex.Plugin.Hit.Common
         // measured (a code from 45056 up, on a bit no member uses)
         FullOnSplFreqResp = FullOnSPLFreqResp, AcousticOutput = FullOnSPLFreqResp, FrontMicAcousticOutput = FrontFreqResp,
         InputReference = RtsFreqResp, FrontMicInputReference = 1L << 40,
+        // hit-reporting: names the external reporting data provider (316) uses: the telecoil
+        // response; the others name no HIT curve (codes from 45056 up on bits no member uses)
+        Telecoil = TelecoilFreqResp, GainFar = 1L << 41, Tmf = 1L << 42, VcTmf = 1L << 43, FarRear = 1L << 44, AcCurve = 1L << 45,
     }
 }
