@@ -72,7 +72,10 @@ namespace BriteMex.Drivers.AuricalHit
 		// names the HIT plug-in (439-442) uses: speaker, back speaker, telecoil pick-up
 		S = FrontSpeaker, BsP = BackSpeaker, P = TeleCoil,
 		// names the HIT logic (442) uses: the front speaker (HR38), the telecoil
-		HR38 = FrontSpeaker, Telecoil = TeleCoil, BtA = TeleCoil
+		HR38 = FrontSpeaker, Telecoil = TeleCoil, BtA = TeleCoil,
+		// hit-reporting: names the external reporting data provider (316) uses: the speaker; the
+		// box has no receiver output (a code from 45056 up)
+		Speaker = FrontSpeaker, Receiver = 45056
 	};
 
 	/// <summary>
@@ -92,7 +95,10 @@ namespace BriteMex.Drivers.AuricalHit
 		ZincAir10Rechargeable = 101, ZincAir13Rechargeable = 102, ZincAir675Rechargeable = 103,
 		Cell312Rechargeable = 104, Cell675Rechargeable = 105,
 		// hit-reporting: name the free-style screen (440) passes when the device's battery is not read
-		Device = Undefined
+		Device = Undefined,
+		// hit-reporting: names the external reporting data provider (316) maps, cells the HIT box
+		// does not report (codes from 45056 up)
+		NiMHAAA = 45056, NiMHAAExtended = 45057, NiMHAA = 45058, AAAlkaline = 45059, AAAlkalineExtended = 45060, AAAabc80H = 45061, AAabc80H = 45062, SonyExcellent = 45063, Rechargable = 45064, HearingInstrumentBattery = 45065, NiMHAAAx = 45066, NiMHAAx = 45067, AAAlkalineaaabc80h = 45068
 	};
 	#endregion Enums
 }
