@@ -35,6 +35,12 @@ namespace IxbeVel.Hit.StandardTestModel.Interface
         OSPL90 = SPL90, ReferenceHigh = SPL90, FOG50 = FullOnGain, ReferenceMid = FullOnGain, RTS60 = RTS, ReferenceLow = RTS,
         TC = TeleCoil, RealShiftHigh = TeleCoil, DIRFRONT = Directionality0deg, DirectionalityTestFront = Directionality0deg,
         RealShiftMid = Directionality0deg, DIRREAR = Directionality180deg, DirectionalityTestRear = Directionality180deg,
-        BerkeleyShift = Directionality180deg, IO = IOCurves, SplOut = IOCurves, Ltass = IOCurves
+        BerkeleyShift = Directionality180deg, IO = IOCurves, SplOut = IOCurves, Ltass = IOCurves,
+        // hit-reporting: names the HIT external reporting data provider (316) uses: the telecoil
+        // response, the input/output curve; the others have no member (codes from 45056 up)
+        TelecoilFrequencyResponse = TelecoilFreqResp, InputOutputCurve = InputOutput,
+        [EnumMember] SwitchPointTest = 45056, [EnumMember] MultiPurpositTestSystemFrequencyResponse = 45057,
+        [EnumMember] FrontMicrophoneFrequencyResponse = 45058, [EnumMember] BackMicrophoneFrequencyResponse = 45059,
+        [EnumMember] AVCurve = 45060
     }
 }

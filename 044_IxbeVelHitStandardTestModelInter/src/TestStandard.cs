@@ -27,6 +27,10 @@ namespace IxbeVel.Hit.StandardTestModel.Interface
         [EnumMember] Undefined, [EnumMember] ISO, [EnumMember] IEC, [EnumMember] ANSIS322009, [EnumMember] ANSIS322014,
         [EnumMember] PrescriptionDuringFitting, [EnumMember] PrescriptionDuringProgramming,
         // names the HIT presentation (319) uses
-        None = Unknown, Other = Undefined
+        None = Unknown, Other = Undefined,
+        // hit-reporting: names the HIT external reporting data provider (316) uses; Free is the
+        // custom standard, the others have no member (codes from 45056 up)
+        Free = Custom, [EnumMember] EN45032 = 45056, [EnumMember] ASA3214 = 45057, [EnumMember] Proprietary = 45058,
+        [EnumMember] IEC60118_0 = 45059, [EnumMember] IEC60118_7 = 45060, [EnumMember] ANSI = 45061
     }
 }

@@ -31,6 +31,8 @@ namespace IxbeVel.Hit.FreeStyleModel.Interface
         // names the HIT free-style parser (317) uses
         [EnumMember] Curve, [EnumMember] Tone, [EnumMember] Speech, [EnumMember] Ntr, [EnumMember] Mpo,
         // names the HIT presentation (319) uses
-        Broadband = FftAverage, IOCurveVsFrequency = InputOutput
+        Broadband = FftAverage, IOCurveVsFrequency = InputOutput,
+        // hit-reporting: names the HIT external reporting data provider (316) uses
+        None = Unknown, PureTone = SingleTone
     }
 }

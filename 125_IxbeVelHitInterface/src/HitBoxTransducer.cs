@@ -17,6 +17,9 @@ namespace IxbeVel.Hit.Interface
 		// names the HIT free-style parser (317) uses
 		[DataMember] ComTest, [DataMember] Headphone, [DataMember] Receiver,
 		// name the HIT presentation (319) uses
-		TelecoilSweep = TeleCoil
+		TelecoilSweep = TeleCoil,
+		// hit-reporting: names the HIT external reporting data provider (316) uses: the speaker;
+		// an external transducer has no member (a code from 45056 up)
+		Speaker = FrontSpeaker, [DataMember] External = 45056
     }
 }
