@@ -16,6 +16,8 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
     /// </summary>
     public static class FreeStyleDataParser
     {
+        // Mend: a free-style I/O setup holds HiTestTypes.FreeStyleInputOutput (442), not the
+        // standard test's InputOutput that these switches named, so its curve was never read.
         public static FreeStyleTestSet ParseFreeStyleData(HitData source,Ear ear, IDebug debug)
         {
             // Assumes source, FreeStyleData and its Measurements are non-null; a null Measurements
@@ -66,7 +68,7 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
                     return setup.FftAvg.LevelRms_dB;
                 case HiTestTypes.SingleTone:
                     return setup.SingleTone.LevelRms_dB;
-                case HiTestTypes.InputOutput:
+                case HiTestTypes.FreeStyleInputOutput:
                     // An input/output test sweeps the level, so no single signal level applies.
                     return double.NaN;
                 case HiTestTypes.Live:
@@ -86,7 +88,7 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
         {
             if (setup.HiTestType == HiTestTypes.SingleTone)
                 return setup.SingleTone.Frequency;
-            if (setup.HiTestType == HiTestTypes.InputOutput)
+            if (setup.HiTestType == HiTestTypes.FreeStyleInputOutput)
                 return ParseIoFrequency(setup.InputOutput.Frequency, debug);
             return double.NaN;
         }
@@ -126,7 +128,7 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
                 case HiTestTypes.FftAvg:
                 case HiTestTypes.SingleTone:
                     return CommonParser.ParceFrequencyMeasurementCurve(freeStyleMeasurement.FrequencyCurve);
-                case HiTestTypes.InputOutput:
+                case HiTestTypes.FreeStyleInputOutput:
                     return
                         CommonParser.ParceIoMeasurementCurve(freeStyleMeasurement.IoCurve,
                             (int)
@@ -185,7 +187,7 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
                     return FreeStyleTestType.Tone;
                 case HiTestTypes.SingleTone:
                     return FreeStyleTestType.PureTone;
-                case HiTestTypes.InputOutput:
+                case HiTestTypes.FreeStyleInputOutput:
                     return FreeStyleTestType.InputOutput;
                 case HiTestTypes.Live:
                     return FreeStyleTestType.Speech;
@@ -261,7 +263,7 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
                 case HiTestTypes.ZsEyeB:
                 case HiTestTypes.FreeResponse:
                 case HiTestTypes.Tcm:
-                case HiTestTypes.InputOutput:
+                case HiTestTypes.FreeStyleInputOutput:
                 case HiTestTypes.PredictGain:
                     return double.NaN;
                 case HiTestTypes.FftAvg:

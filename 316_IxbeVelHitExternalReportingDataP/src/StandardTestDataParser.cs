@@ -32,14 +32,14 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
                 battery: HitDataParser.ParseBattery(source.Battery, debug),
                 couplerType: HitDataParser.ParseCouplerType(source.Coupler, debug),
                 testStandard: ParseTestStandard(source.HitStandard, debug),
-                curves: ParseMeasurementCurves(source, debug),
+                measurementCurves: ParseMeasurementCurves(source, debug),
                 distortionMeasurement: ParseDistortionMeasurement(source.HarmonicDistortionMeasurements, CommonParser.ConvertToEarStates(ear, debug)),
                 attackReleaseMeasurement: ParseAttackReleaseMeasurement(source),
                 currentComptionMeasurement: ParseCurrentConsumption(source, debug),
                 equivalentInputNoise: source.EquivalentInputNoise >= 0 ? source.EquivalentInputNoise : double.NaN,
                 referenceTestGain: source.ReferenceTestGain != -32767 ? source.ReferenceTestGain : double.NaN,
                 teleCoilMasl: ParseTeleCoilMasl(source.TelecoilMasl),
-                directivity: source.DirectionalityAdaptation
+                directionalityAdaptationTime: source.DirectionalityAdaptation
                 );
         }
 
