@@ -258,6 +258,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Two points per octave, which the USB-Lite device control also measures.
         /// </summary>
         Two,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        One = Fr_1, Four = Fr_4, Zero = 45056, Quarter = 45057, Half = 45058, Eight = 45059,
     }
 
     /// <summary>
@@ -360,6 +362,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         NoAdmittanceResponse,
         // Aliases last, so that the members above keep values of their own.
         Ok = ProbeFitOk,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Unknown = Undefined, Successful = ProbeFitOk, Failed = 45056, NotAttempted = 45057,
     }
 
     #endregion
@@ -421,6 +425,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Tone = PureTone,
         Chirp,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        ClickWave = Click, Tonal = PureTone, LinearSwept = Chirp,
     }
 
     #endregion
@@ -456,6 +462,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// The USB-Lite device control's name for the cavity correction.
         /// </summary>
         FullCavity = CavityCorrected,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, ClosedCorrection = 45056, OpenCorrection = 45057,
+        BothCorrection = 45058, NoCorrection = 45059,
     }
 
     #endregion
@@ -482,6 +491,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Chirp stimulus, which the USB-Lite device corrects as a chirp.
         /// </summary>
         Chirp,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        None = Unknown, Calculated = 45056, Calibration = 45057, DS = 45058, ECE = 45059,
+        Etymotic = 45060, SL = 45061,
     }
 
     #endregion
@@ -510,6 +522,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         f4kHz,   //index4
         [EnumMember]
         Overall, //index5
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        None = Unknown, B1000 = f1kHz, B1500 = f1_5kHz, B2000 = f2kHz, B3000 = f3kHz,
+        B4000 = f4kHz, Total = Overall,
     }
     #endregion
 
@@ -533,6 +548,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Ascending = LowToHigh,
         Descending = HighToLow,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        UpSweep = LowToHigh, DownSweep = HighToLow, Alternating = 45056,
     }
 
     #endregion
@@ -670,6 +687,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         NotPassed = Rejected,
         PassedWithNoise = Noisy,
         Aborted,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, Pass = Accepted, Refer = Rejected, Fail = 45056,
     }
 
     #endregion
@@ -694,6 +713,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Rejected,
         // Aliases last, so that the members above keep values of their own.
         Accepted = Ok,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, Valid = Ok, Invalid = Rejected,
     }
 
     #endregion
@@ -758,6 +779,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         NoResponse,
         // Aliases last, so that the members above keep values of their own.
         ProbefitError = ProbeFitBad,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, Incomplete = 45056, ManuallyAccepted = 45057, PassNotRef = 45058,
+        Stopped = 45059,
     }
 
 	#endregion	
@@ -930,6 +954,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Emissions the ear generates itself (SOAE), as the USB-Lite device measures them.
         /// </summary>
         SelfGenerated,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Analog = 45056, Digital = 45057,
     }
     #endregion
 
