@@ -14,6 +14,9 @@ namespace IxbeVel.Oae.DpModel.Interface
         InSitu = 2,
         Chirp = 3,
         Unknown = 4,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, ClosedCorrection = 45056, OpenCorrection = 45057,
+        BothCorrection = 45058, NoCorrection = 45059,
     }
 
     [DataContract]
@@ -22,7 +25,8 @@ namespace IxbeVel.Oae.DpModel.Interface
         LowToHigh = 0,
         HighToLow = 1,
         Unknown = 2,
-
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        UpSweep = LowToHigh, DownSweep = HighToLow, Alternating = 45056,
     }
 
     [DataContract]
@@ -32,6 +36,8 @@ namespace IxbeVel.Oae.DpModel.Interface
         Accepted = 1,
         Rejected = 2,
         Noisy = 3,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, Pass = Accepted, Refer = Rejected, Fail = 45056,
     }
 
     /// <summary>
@@ -47,6 +53,8 @@ namespace IxbeVel.Oae.DpModel.Interface
         Dp4 = 3,
         Dp5 = 4,
         Dp6 = 5,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        DP1 = Dp1, DP2 = Dp2, DP3 = Dp3, DP4 = Dp4, DP5 = Dp5, DP6 = Dp6,
     }
 
     [DataContract]
@@ -54,7 +62,9 @@ namespace IxbeVel.Oae.DpModel.Interface
     {
         Unknown =0,
         Ok = 1,
-        Noisy = 2
+        Noisy = 2,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, Valid = Ok, Invalid = 45056,
     }
 
     /// <summary>
@@ -70,5 +80,8 @@ namespace IxbeVel.Oae.DpModel.Interface
         Fr_6 = 4,
         Fr_10 = 5,
         Unknown = 6,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        One = Fr_1, Four = Fr_4, Zero = 45056, Quarter = 45057, Half = 45058, Two = 45059,
+        Eight = 45060,
     }
 }

@@ -12,6 +12,9 @@ namespace IxbeVel.Oae.Interface
 		Pass,
 		Refer,
 		ProbeFitBad,
-		MeatalContamination
+		MeatalContamination,
+		// hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+		Undefined = Unknown, Fail = 45056, Incomplete = 45057, ManuallyAccepted = 45058,
+		PassNotRef = 45059, Stopped = 45060,
 	}
 }

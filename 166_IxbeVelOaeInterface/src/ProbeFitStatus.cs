@@ -11,6 +11,8 @@ namespace IxbeVel.Oae.Interface
 		Undefined = -1,
 		ProbeFitOk = 0,
 		ProbeOutsideEarCanal = 1,
-		ProbeOccluded = 2
+		ProbeOccluded = 2,
+		// hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+		Unknown = Undefined, Successful = ProbeFitOk, Failed = 45056, NotAttempted = 45057,
 	}
 }

@@ -50,6 +50,8 @@ namespace IxbeVel.Oae.TeSeModel.Interface
     {
         Unknown = 0,
         Async = 1,
-        Sync = 2
+        Sync = 2,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Analog = 45056, Digital = 45057,
     }
 }

@@ -107,7 +107,9 @@ namespace IxbeVel.Oae.TeSeModel.Interface
         Accepted = 2,
         // names the TE presentation (348) reads
         Undefined = NoAcceptanceCriteria,
-        Passed = Accepted
+        Passed = Accepted,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Pass = Accepted, Fail = NotAccepted, None = NoAcceptanceCriteria,
     }
 
     [DataContract]

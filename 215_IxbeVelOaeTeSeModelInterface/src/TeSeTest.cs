@@ -88,7 +88,10 @@ namespace IxbeVel.Oae.TeSeModel.Interface
         Unknown = 0,
         CouplerCorrected = 1,
         CavityCorrected = 2,
-        InSituTeSe = 3
+        InSituTeSe = 3,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        None = Unknown, Calculated = 45056, Calibration = 45057, DS = 45058, ECE = 45059,
+        Etymotic = 45060, SL = 45061,
     }
 
     [DataContract]
@@ -107,7 +110,10 @@ namespace IxbeVel.Oae.TeSeModel.Interface
         Overall = 6,
         // names the TE presentation (348) uses; Wideband has no statistics of its own
         Band1000 = f1kHz, Band1500 = f1_5kHz, Band2000 = f2kHz, Band3000 = f3kHz, Band4000 = f4kHz, All = Overall,
-        Wideband = 7
+        Wideband = 7,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        None = Unknown, B1000 = f1kHz, B1500 = f1_5kHz, B2000 = f2kHz, B3000 = f3kHz,
+        B4000 = f4kHz, Total = Overall,
     }
 
     [DataContract]
@@ -115,6 +121,8 @@ namespace IxbeVel.Oae.TeSeModel.Interface
     {
         Unknown = 0,
         Click = 1,
-        PureTone = 2,      
+        PureTone = 2,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        ClickWave = Click, Tonal = PureTone, LinearSwept = 45056,
     }
 }
