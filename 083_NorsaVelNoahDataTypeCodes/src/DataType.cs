@@ -317,6 +317,11 @@ namespace NorsaVel.NoahDataTypeCodes
         App200_ToneTest = Audiogram,
         // names the video otoscopy data handler (436) uses: its left and right data, and the other-measurement
         // type the old camera software saved its sessions under (OldOTOcamData, othermeasurement_0_0_9609)
-        VideoOTOSkopie_Links = VideoOtoscopy_L, VideoOTOSkopie_Rechts = VideoOtoscopy_R, UniversalFileExtension = OtherMeasurement_L
+        VideoOTOSkopie_Links = VideoOtoscopy_L, VideoOTOSkopie_Rechts = VideoOtoscopy_R, UniversalFileExtension = OtherMeasurement_L,
+        // hit-reporting: names the OAE external reporting data provider (344) consumes: DP-gram and DP I/O of the left (In) and right (Out) ear, TE/SE OAE results, and the probe fit (meatal) paired with each
+        DpGramLevelIn = DPGram_L, DpGramLevelOut = DPGram_R, DpIoLevelIn = DPIOOAE_L,
+        DpIoLevelOut = DPIOOAE_R, ResultTeoaeLeft = TEOAE_L, ResultTeoaeRight = TEOAE_R,
+        ResultSeoaeLeft = SOAE_L, ResultSeoaeRight = SOAE_R, ResultMeatalLeft = ProbeFitOAE_L,
+        ResultMeatalRight = ProbeFitOAE_R,
     }
 }
