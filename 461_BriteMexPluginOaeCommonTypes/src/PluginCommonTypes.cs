@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
@@ -258,8 +258,6 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Two points per octave, which the USB-Lite device control also measures.
         /// </summary>
         Two,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
-        One = Fr_1, Four = Fr_4, Zero = 45056, Quarter = 45057, Half = 45058, Eight = 45059,
     }
 
     /// <summary>
@@ -522,9 +520,6 @@ namespace BriteMex.Plugin.Oae.Common.Types
         f4kHz,   //index4
         [EnumMember]
         Overall, //index5
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
-        None = Unknown, B1000 = f1kHz, B1500 = f1_5kHz, B2000 = f2kHz, B3000 = f3kHz,
-        B4000 = f4kHz, Total = Overall,
     }
     #endregion
 
