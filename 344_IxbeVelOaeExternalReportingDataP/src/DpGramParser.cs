@@ -1,4 +1,4 @@
-using IxbeVel.Oae.DpModel.Interface;
+﻿using IxbeVel.Oae.DpModel.Interface;
 using IxbeVel.Oae.DpModel.Interface.DpGram;
 using IxbeVel.Oae.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
@@ -77,13 +77,12 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         {
             switch (pointsPerOctave)
             {
-                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Zero: return PointsPerOctave.Zero;
-                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Quarter: return PointsPerOctave.Quarter;
-                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Half: return PointsPerOctave.Half;
-                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.One: return PointsPerOctave.One;
+                // Mend: the plug-in's PointsPerOctave (461) names one, two and four points Fr_1, Two
+                // and Fr_4 and has no zero, quarter, half or eight; its members are listed in the
+                // DP setup's combo box, so no other names are added to it.
+                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Fr_1: return PointsPerOctave.One;
                 case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Two: return PointsPerOctave.Two;
-                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Four: return PointsPerOctave.Four;
-                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Eight: return PointsPerOctave.Eight;
+                case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Fr_4: return PointsPerOctave.Four;
                 // Any value outside the known set falls back to Eight, the densest setting, so an
                 // unexpected input never throws.
                 default: return PointsPerOctave.Eight;

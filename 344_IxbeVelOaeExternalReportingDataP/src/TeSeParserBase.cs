@@ -1,4 +1,4 @@
-using IxbeVel.Oae.Interface;
+﻿using IxbeVel.Oae.Interface;
 using IxbeVel.Oae.TeSeModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using BriteMex.Plugin.Oae.Common.Types;
@@ -148,21 +148,23 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         /// </summary>
         private static TeSeBand ParseBand(TeBand band)
         {
+            // Mend: the plug-in's bands (461) are named f1kHz ... Overall and Unknown; other names are
+            // not added to them, as their members are iterated as the list of bands.
             switch (band)
             {
-                case TeBand.B1000:
+                case TeBand.f1kHz:
                     return TeSeBand.B1000;
-                case TeBand.B1500:
+                case TeBand.f1_5kHz:
                     return TeSeBand.B1500;
-                case TeBand.B2000:
+                case TeBand.f2kHz:
                     return TeSeBand.B2000;
-                case TeBand.B3000:
+                case TeBand.f3kHz:
                     return TeSeBand.B3000;
-                case TeBand.B4000:
+                case TeBand.f4kHz:
                     return TeSeBand.B4000;
-                case TeBand.Total:
+                case TeBand.Overall:
                     return TeSeBand.Total;
-                case TeBand.None:
+                case TeBand.Unknown:
                 default:
                     return TeSeBand.None;
             }
