@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
@@ -371,6 +371,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         NoAdmittanceResponse,
         // Aliases last, so that the members above keep values of their own.
         Ok = ProbeFitOk,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Unknown = Undefined, Successful = ProbeFitOk, Failed = 45056, NotAttempted = 45057,
     }
 
     #endregion
@@ -434,6 +436,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Tone = PureTone,
         Chirp,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        ClickWave = Click, Tonal = PureTone, LinearSwept = Chirp,
     }
 
     #endregion
@@ -469,6 +473,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// The USB-Lite device control's name for the cavity correction.
         /// </summary>
         FullCavity = CavityCorrected,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, ClosedCorrection = 45056, OpenCorrection = 45057,
+        BothCorrection = 45058, NoCorrection = 45059,
     }
 
     #endregion
@@ -495,6 +502,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Chirp stimulus, which the USB-Lite device corrects as a chirp.
         /// </summary>
         Chirp,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        None = Unknown, Calculated = 45056, Calibration = 45057, DS = 45058, ECE = 45059,
+        Etymotic = 45060, SL = 45061,
     }
 
     #endregion
@@ -546,6 +556,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Ascending = LowToHigh,
         Descending = HighToLow,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        UpSweep = LowToHigh, DownSweep = HighToLow, Alternating = 45056,
     }
 
     #endregion
@@ -683,6 +695,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         NotPassed = Rejected,
         PassedWithNoise = Noisy,
         Aborted,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, Pass = Accepted, Refer = Rejected, Fail = 45056,
     }
 
     #endregion
@@ -707,6 +721,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Rejected,
         // Aliases last, so that the members above keep values of their own.
         Accepted = Ok,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, Valid = Ok, Invalid = Rejected,
     }
 
     #endregion
@@ -771,6 +787,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         NoResponse,
         // Aliases last, so that the members above keep values of their own.
         ProbefitError = ProbeFitBad,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, Incomplete = 45056, ManuallyAccepted = 45057, PassNotRef = 45058,
+        Stopped = 45059,
     }
 
 	#endregion	
@@ -943,6 +962,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Emissions the ear generates itself (SOAE), as the USB-Lite device measures them.
         /// </summary>
         SelfGenerated,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Analog = 45056, Digital = 45057,
     }
     #endregion
 
