@@ -360,7 +360,9 @@ namespace BriteMex.SoundUtility
             int next = 0;
             foreach (SpeakerChannels speaker in Enum.GetValues(typeof(SpeakerChannels)))
             {
-                if (speaker != SpeakerChannels.None && (device.AvailableSpeakerChannels & speaker) == speaker && !index.ContainsKey(speaker))
+                // Only single speakers (one mask bit) get a channel; pairs such as Stereo do not.
+                uint bits = (uint)speaker;
+                if (speaker != SpeakerChannels.None && (bits & (bits - 1)) == 0 && (device.AvailableSpeakerChannels & speaker) == speaker && !index.ContainsKey(speaker))
                     index[speaker] = next++;
             }
             return index;
