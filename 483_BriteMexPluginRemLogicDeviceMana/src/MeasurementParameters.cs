@@ -1,6 +1,7 @@
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.Configuration;
+using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore;
 
 namespace BriteMex.Plugin.Rem.Logic.DeviceManager
