@@ -1,0 +1,220 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+using BriteMex.Plugin.Rem.Data.Configuration;
+using BriteMex.Plugin.Rem.UI.Process;
+using static BriteMex.Plugin.Rem.Types;
+
+namespace BriteMex.Plugin.Rem
+{
+    /// <summary>
+    /// The REM plug-in the kernel loads from plugins.config (sub-module 9654). It creates the REM
+    /// service interface through the logic singleton, which the test modalities of this assembly
+    /// share, and hands the kernel's calls on to it: the data exchange to its data handler, the
+    /// configuration to its configuration, the control panel state to its runtime state. The
+    /// service's notifications go up to the kernel; a change of the measurement device's
+    /// connection or of the measurement ear is told to the kernel so that it reads them again.
+    /// </summary>
+    public sealed class RemPlugin : IPlugin
+    {
+        private ITestModality activeTestModality;
+
+        public RemPlugin()
+        {
+            Trace.WriteLine("> Plugin.Rem.RemPlugin construction");
+            LogicSingleton.CreateServiceInterface(service_PostNotification,
+                service_SendNotification,
+                LogicSingleton_RequestConnectionStateChange,
+                null,
+                service_ConnectionStateChanged,
+                service_PlatformUpdateMeasurementEar);
+            Trace.WriteLine("< Plugin.Rem.RemPlugin constructed");
+        }
+
+        #region Service events
+
+        private void service_PostNotification(object sender, NotificationEventArgs e)
+        {
+            if (PostNotification != null)
+                PostNotification(this, e);
+        }
+
+        private void service_SendNotification(object sender, NotificationEventArgs e)
+        {
+            if (SendNotification != null)
+                SendNotification(this, e);
+        }
+
+        /// <summary>
+        /// A process asks for the control panel to be opened or closed: the kernel owns it.
+        /// </summary>
+        private void LogicSingleton_RequestConnectionStateChange(object sender, BriteMex.Plugin.Shared.Vsm.Types.ConnectionStatesEventArgs e)
+        {
+            service_SendNotification(this, new NotificationEventArgs(new RequestControlPanelChangeNotification()));
+        }
+
+        private void service_ConnectionStateChanged(MeasurementDevice measurementDevice, BriteMex.Plugin.Shared.Vsm.Types.ConnectionState connectionState)
+        {
+            service_SendNotification(this, new NotificationEventArgs(new ConnectionStateChangedNotification()));
+        }
+
+        private void service_PlatformUpdateMeasurementEar()
+        {
+            service_SendNotification(this, new NotificationEventArgs(new EarStateChangedNotification()));
+        }
+
+        #endregion
+
+        #region IPlugin
+
+        public void MakeNewSession(bool loadingData)
+        {
+            LogicSingleton.ServiceInterface.NewSession();
+        }
+
+        /// <summary>
+        /// The state of the kernel's control panel, kept in the runtime state.
+        /// </summary>
+        public ConnectionStates ConnectionState
+        {
+            get { return LogicSingleton.ControlPanelConnectionState; }
+            set { LogicSingleton.SetControlPanelConnectionState(value); }
+        }
+
+        /// <summary>
+        /// The REM devices are shown by the REM views themselves.
+        /// </summary>
+        public Device MeasurementDevice
+        {
+            get { return null; }
+        }
+
+        public Control[] GetWizardPages()
+        {
+            return new ConfigurationWizardHandler().GetWizardPages();
+        }
+
+        public void WizardOpen(bool open)
+        {
+        }
+
+        public ITestModality ActiveTestModality
+        {
+            get { return this.activeTestModality; }
+            set { this.activeTestModality = value; }
+        }
+
+        public void Stop()
+        {
+        }
+
+        public void Notify(INotification notification)
+        {
+        }
+
+        public event NotificationEventHandler PostNotification;
+
+        public event NotificationEventHandler SendNotification;
+
+        public NoahAction ToNoah(IAction action)
+        {
+            return LogicSingleton.ServiceInterface.DataHandler.ToNoah(action);
+        }
+
+        public IAction FromNoah(NoahAction noahMeasurementData)
+        {
+            return LogicSingleton.ServiceInterface.DataHandler.FromNoah(noahMeasurementData);
+        }
+
+        public IAction[] GetActionsForExport()
+        {
+            return LogicSingleton.ServiceInterface.DataHandler.GetActionsForExport();
+        }
+
+        public IAction[] GetActionsForPrinting()
+        {
+            return LogicSingleton.ServiceInterface.DataHandler.GetActionsForPrinting();
+        }
+
+        public void PrepareForSaving(IAction action)
+        {
+            LogicSingleton.ServiceInterface.DataHandler.PrepareForSaving(action);
+        }
+
+        [Obsolete("Implement IMultipleActionsChanged in stead")]
+        public void ActionChanged(IAction action)
+        {
+            LogicSingleton.ServiceInterface.DataHandler.ActionChanged(action);
+        }
+
+        public void ActorsChanged(Actors actors)
+        {
+        }
+
+        public void EditingEnded(DataType[] dataTypes)
+        {
+            LogicSingleton.ServiceInterface.DataHandler.EditingEnded(dataTypes);
+        }
+
+        public EndEditingResult CanEndEditing()
+        {
+            return EndEditingResult.Ok;
+        }
+
+        #endregion
+
+        #region IViewOptions, IMeasurementSettings, IGeneralConfiguration
+
+        public object ViewOptions
+        {
+            get { return LogicSingleton.ServiceInterface.Configuration.RemViewSettings; }
+            set
+            {
+                if (!(value is RemView))
+                {
+                    throw new ArgumentException();
+                }
+                LogicSingleton.ServiceInterface.Configuration.RemViewSettings = (RemView)value;
+            }
+        }
+
+        public object MeasurementSettings
+        {
+            get { return LogicSingleton.ServiceInterface.Configuration.RemMeasurementSettings; }
+            set
+            {
+                if (!(value is RemMeasurement))
+                {
+                    throw new ArgumentException();
+                }
+                LogicSingleton.ServiceInterface.Configuration.RemMeasurementSettings = (RemMeasurement)value;
+            }
+        }
+
+        public object Configuration
+        {
+            get { return LogicSingleton.ServiceInterface.Configuration.PersistedConfiguration; }
+            set
+            {
+                if (!(value is PersistedConfiguration))
+                {
+                    throw new ArgumentException();
+                }
+                LogicSingleton.ServiceInterface.Configuration.PersistedConfiguration = (PersistedConfiguration)value;
+            }
+        }
+
+        public object PersonalSettings
+        {
+            get { return null; }
+            set { }
+        }
+
+        #endregion
+
+        public void Dispose()
+        {
+            LogicSingleton.Dispose();
+        }
+    }
+}
