@@ -1,7 +1,6 @@
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore;
 
 namespace BriteMex.Plugin.Rem.Logic.DeviceManager

@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
-using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using static BriteMex.Plugin.Rem.Types;
 using EarStates = BriteMex.Plugin.EarStates;
 using ConnectionStates = BriteMex.Plugin.ConnectionStates;
 
-namespace BriteMex.Plugin.Rem.Data.RunTimeState
+namespace BriteMex.Plugin.Rem.Data.Configuration
 {
-  using Configuration = BriteMex.Plugin.Rem.Data.Configuration.Configuration;
-
   /// <summary>
   /// State of the REM plugin that is not saved between runs: the current test modality, the
   /// measurement ear, the measurement device and the connection states of the two devices
@@ -22,6 +19,7 @@ namespace BriteMex.Plugin.Rem.Data.RunTimeState
 
     private TestModality currentTestModality;
     private EarStates measurementEarSelection;
+    private Dictionary<TestModality, EarStates> viewEarSelection = new Dictionary<TestModality, EarStates>();
     private EarStates monoProbe;
     private MeasurementDevice currentMeasurementDevice;
     private List<EarStates> validEarStates;
@@ -68,6 +66,22 @@ namespace BriteMex.Plugin.Rem.Data.RunTimeState
     public event RemConnectionStateEventHandler DeviceConnectionStateChanged;
 
     /// <summary>
+    /// Raised when the measurement ear changes, with the new and the old ear.
+    /// </summary>
+    public event MeasurementEarSelectionChanged measurementEarSelectionChanged;
+
+    /// <summary>
+    /// Raised when the viewed ear of a test modality changes, with the modality, the new and the
+    /// old ear.
+    /// </summary>
+    public event ViewEarSelectionChanged viewEarSelectionChanged;
+
+    /// <summary>
+    /// Raised when the host's control panel connection state changes.
+    /// </summary>
+    public event ConnectionStatesEventHandler ControlPanelConnectionStateChanged;
+
+    /// <summary>
     /// Raised when the set of valid measurement ears changes.
     /// </summary>
     public event EventHandler ValidEarSelectionChanged;
@@ -102,6 +116,29 @@ namespace BriteMex.Plugin.Rem.Data.RunTimeState
     public EarStates MeasurementEarSelection
     {
       get { return this.measurementEarSelection; }
+    }
+
+    /// <summary>
+    /// The ear (or ears) the view of the current test modality shows. Each modality keeps its own;
+    /// one never set reads Undefined.
+    /// </summary>
+    public EarStates ViewEarSelection
+    {
+      get
+      {
+        EarStates ear;
+        this.viewEarSelection.TryGetValue(this.currentTestModality, out ear);
+        return ear;
+      }
+      set
+      {
+        EarStates oldValue = this.ViewEarSelection;
+        this.viewEarSelection[this.currentTestModality] = value;
+        if (oldValue != value && this.viewEarSelectionChanged != null)
+        {
+          this.viewEarSelectionChanged(this.currentTestModality, value, oldValue);
+        }
+      }
     }
 
     /// <summary>
@@ -174,7 +211,15 @@ namespace BriteMex.Plugin.Rem.Data.RunTimeState
     public ConnectionStates ControlPanelConnectionState
     {
       get { return this.controlPanelConnectionState; }
-      set { this.controlPanelConnectionState = value; }
+      set
+      {
+        bool changed = (this.controlPanelConnectionState != value);
+        this.controlPanelConnectionState = value;
+        if (changed && this.ControlPanelConnectionStateChanged != null)
+        {
+          this.ControlPanelConnectionStateChanged(this, new ConnectionStatesEventArgs(value));
+        }
+      }
     }
 
     public RecordMode RecordMode
@@ -201,13 +246,19 @@ namespace BriteMex.Plugin.Rem.Data.RunTimeState
 
     /// <summary>
     /// Selects the measurement ear. An ear the current device does not offer falls back to the
-    /// first valid ear. The platform is told of the ear on every call.
+    /// first valid ear. A change is told to the views; the platform is told of the ear on every
+    /// call.
     /// </summary>
     public void SelectMeasurementEar(EarStates ear)
     {
       if (!this.validEarStates.Contains(ear))
         ear = this.validEarStates[0];
+      EarStates oldValue = this.measurementEarSelection;
       this.measurementEarSelection = ear;
+      if (oldValue != ear && this.measurementEarSelectionChanged != null)
+      {
+        this.measurementEarSelectionChanged(ear, oldValue);
+      }
       if (this.platformUpdateMeasurementEar != null)
       {
         this.platformUpdateMeasurementEar();

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using NUnit.Framework;
 using FittingMode = BriteMex.Plugin.Rem.Types.FittingMode;
 using MeasurementDevice = BriteMex.Plugin.Rem.Types.MeasurementDevice;
@@ -26,6 +25,8 @@ namespace Rem.Tests
             var devices = new List<MeasurementDevice>();
             var runtimeState = new RuntimeState(configuration, null, null, null, () => platformUpdates++);
             runtimeState.CurrentMeasurementDeviceChanged += (s, e) => devices.Add(e.Value);
+            var earChanges = new List<EarStates>();
+            runtimeState.measurementEarSelectionChanged += (newEar, oldEar) => earChanges.Add(newEar);
             try
             {
                 Assert.AreEqual(MeasurementDevice.FreeFit, runtimeState.CurrentMeasurementDevice);
@@ -38,6 +39,7 @@ namespace Rem.Tests
                 CollectionAssert.AreEqual(new[] { EarStates.Left, EarStates.Right }, runtimeState.ValidEarStates.ToArray());
                 Assert.AreEqual(EarStates.Left, runtimeState.MeasurementEarSelection);
                 Assert.AreEqual(2, platformUpdates);
+                CollectionAssert.AreEqual(new[] { EarStates.Binaural, EarStates.Left }, earChanges);
             }
             finally
             {
