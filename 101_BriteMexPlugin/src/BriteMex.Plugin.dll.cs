@@ -2330,6 +2330,8 @@ namespace BriteMex.Plugin
         // hit-reporting: the HIT printouts' (252) default ear when no EarStates attribute is
         // given; no ear of the data has it (a bit of its own)
         S1 = 0x10000000,
+        // rem-runtime: the probe-tube legend's (495) binaural view (both ear panels)
+        BinauralEarRight = Both,
     }
 
     /// <summary>

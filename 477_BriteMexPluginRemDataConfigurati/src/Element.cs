@@ -128,5 +128,8 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// <summary>Counts the numbers of elements</summary>
         [XmlIgnore]
         Count,
+
+        /// <summary>rem-runtime: colour of the normative area of the probe-tube calibration graph (495)</summary>
+        TubeCalibrationGraph = 32768,
     }
 }

@@ -63,5 +63,10 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         /// <summary>Whether to show the 24 point REUG or Reug graph on parking sensor dialog.</summary>
         ShowReugGraphOnParkingSensorDialog = 23,
+
+        // rem-runtime: names the probe-tube legend (495) uses: the whole REM view settings
+        // replaced (value: the RemView), and the dual graph view changed (value: the DualGraphView)
+        RemView = 32768,
+        DualGraph = DualGraphView,
     }
 }

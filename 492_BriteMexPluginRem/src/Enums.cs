@@ -99,6 +99,8 @@ namespace BriteMex.Plugin.Rem
         TrackNotExist = AudiotrackNotPresent,
         NoAudioCDInDrive = 32768,
         BufferingProblem = 32769,
+        // rem-runtime: the probe-tube calibration legend's (495) failure
+        LegendPanelProbeTubeCalibrationException = 32770,
         
         /// <summary>
         /// This second block starts at 6500, well apart from the first block.

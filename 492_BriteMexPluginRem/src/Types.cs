@@ -968,6 +968,8 @@ namespace BriteMex.Plugin.Rem
       RightLeft,
       // names the REM configuration (477) uses
       None,
+      // rem-runtime: the name the probe-tube legend (495) uses for the right ear first
+      [Browsable(false)] Parallel = RightLeft,
     }
 
     public enum FeedbackActionRequest
@@ -1009,6 +1011,8 @@ namespace BriteMex.Plugin.Rem
       // rem-476: the hearing-aid fitting modes HlSplConversion (484) hands to the HL/SPL converter
       Linear = 32768,
       Nonlinear = 32769,
+      // rem-runtime: the REM legend lines' (495) fitting mode of a curve measured without one
+      [Browsable(false)] NoFittingApplied = None,
     }
 
     public enum FrequencyWeighting
