@@ -364,8 +364,9 @@ namespace BriteMex.Plugin.Rem.UI.ComponentTools
                 updatingSize = true;
                 foreach (Control child in this.Controls)
                 {
-                    // Exact type match, so classes derived from these line types are not resized.
-                    if (child.GetType() == typeof(LegendLine) || child.GetType() == typeof(LegendLineDelta) || child.GetType() == typeof(LegendLineRecd))
+                    // Exact type match, so classes derived from the line type are not resized. (The
+                    // delta and RECD line types this also named are in no folder and nothing builds them.)
+                    if (child.GetType() == typeof(LegendLine))
                     {
                         // For example, a 300 px panel gives 290 px lines next to the 10 px side
                         // bar.

@@ -12,6 +12,7 @@ using BriteMex.Plugin.Rem.UI.ComponentTools;
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.Utility;
 using Storage=BriteMex.Plugin.Rem.Data.Storage;
+using Point = System.Drawing.Point;
 
 namespace BriteMex.Plugin.Rem.UI.ComponentTools
 {
