@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
+using IxbeVel.MeasurementMetaData.Interface;
+using NorsaVel.NoahDataTypeCodes;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.UI.Process;
 using static BriteMex.Plugin.Rem.Types;
