@@ -21,7 +21,6 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
     using BriteMex.Modules.FftCurve.Interface;
     using BriteMex.Plugin.Rem.Data;
     using BriteMex.Plugin.Rem.Data.Configuration;
-    using BriteMex.Plugin.Rem.Data.RunTimeState;
     using BriteMex.Plugin.Rem.Data.StateStore;
     using BriteMex.Plugin.Rem.Data.StateStoreFacade;
     using BriteMex.Plugin.Rem.DataTypes;

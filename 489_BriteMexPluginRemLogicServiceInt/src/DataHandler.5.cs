@@ -6,7 +6,6 @@ using BriteMex.Diagnostics;
 using IxbeVel.MeasurementMetaData.Interface;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Data.StateStoreFacade;
 using BriteMex.Plugin.Rem.DataTypes;

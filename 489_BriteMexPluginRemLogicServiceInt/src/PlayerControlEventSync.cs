@@ -22,7 +22,6 @@ using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControlTypes;
 using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
 using BriteMex.Plugin.Rem.Logic.SoundControl;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using BriteMex.Plugin.Shared.Vsm.Data.SparcRemDevice;
 using BriteMex.Plugin.Rem.Data.StateStore;

@@ -8,7 +8,6 @@ using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using BriteMex.Plugin.Shared.Vsm.Data.SparcRemDevice;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Logic.SoundControl;
 using BriteMex.Plugin.Rem.Utility;
 using System.Xml.Serialization;

@@ -38,7 +38,6 @@ using BriteMex.Diagnostics;
 using BriteMex.Drivers.Interfaces;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Data.SparcRemDevice;

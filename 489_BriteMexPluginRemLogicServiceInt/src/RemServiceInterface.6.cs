@@ -15,7 +15,6 @@ using BriteMex.Plugin.Rem;
 using BriteMex.Plugin.Rem.Calculations;
 using BriteMex.Plugin.Rem.Constants;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.DeviceManager;

@@ -13,7 +13,6 @@ using BriteMex.Modules.LowLevelUtility.Interface.Exceptions;
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Logic.DeviceManager;
 using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;

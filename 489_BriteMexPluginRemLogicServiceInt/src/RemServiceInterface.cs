@@ -20,7 +20,6 @@ using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_2;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_x;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Data.StateStoreFacade;
 using BriteMex.Plugin.Rem.DataTypes;

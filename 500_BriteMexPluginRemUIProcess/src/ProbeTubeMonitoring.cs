@@ -6,7 +6,6 @@ using System.Threading;
 using System.Windows.Forms;
 using BriteMex.MeasureControl;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;

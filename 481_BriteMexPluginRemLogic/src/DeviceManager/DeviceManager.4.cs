@@ -6,7 +6,6 @@ using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Diagnostics;
 using BriteMex.License;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Logic.DeviceManagerTypes;

@@ -7,7 +7,6 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
     using BriteMex.Drivers.DeviceTypes;
     using BriteMex.Drivers.Interfaces;
     using BriteMex.Plugin.Rem.Data.Configuration;
-    using BriteMex.Plugin.Rem.Data.RunTimeState;
     using BriteMex.Plugin.Rem.Data.StateStoreFacade;
     using BriteMex.Plugin.Rem.Data.StateStoreFacade.DataTypes;
     using BriteMex.Plugin.Rem.DataTypes;

@@ -10,7 +10,6 @@ using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.Utility;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.DataTypes;

@@ -9,7 +9,6 @@ using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.MeasureControl;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;

@@ -19,7 +19,6 @@ using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Logic;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore.Tools;
 using BriteMex.Utility;
 using SuiteRemoteData = BriteMex.Data.Rem_200;

@@ -7,7 +7,6 @@ using BriteMex.MeasureControl;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.RunTimeState;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
