@@ -30,6 +30,7 @@ using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
 using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
 using RecordEntry = BriteMex.Plugin.Rem.Data.Storage.RecordEntry;
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 
 namespace BriteMex.Plugin.Rem.Logic.IMC
 {
