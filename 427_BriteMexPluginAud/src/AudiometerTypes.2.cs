@@ -143,7 +143,9 @@ namespace BriteMex.Plugin.Aud
         SplitView,
         CombinedView,
         // aud-plugin: names 432 uses (other version)
-        CombinedGraph = CombinedView, StackedPanels = SplitView
+        CombinedGraph = CombinedView, StackedPanels = SplitView,
+        // aud-432: names 430's tone menu uses
+        SPLIT = SplitView, COMBINED = CombinedView
     }
 
     #endregion

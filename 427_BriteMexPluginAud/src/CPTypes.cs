@@ -379,7 +379,12 @@ namespace BriteMex.Plugin.Aud
         DiscreteSweepInand4pA = 20483,
         and4pA = 20484,
         // aud-ui: names 432 uses
-        STANDARD = Standard, _1_OCTAVE_PLUS_6 = Oct6th, _1_OCTAVE_PLUS_12 = Oct12th, _1_OCTAVE_PLUS_24 = Oct24th, _1_OCTAVE_PLUS_48 = Oct48th, _1_HZ = Hertz
+        STANDARD = Standard, _1_OCTAVE_PLUS_6 = Oct6th, _1_OCTAVE_PLUS_12 = Oct12th, _1_OCTAVE_PLUS_24 = Oct24th, _1_OCTAVE_PLUS_48 = Oct48th, _1_HZ = Hertz,
+        // aud-432: names 430's tone and special-test menus use for the resolution items (standard, 1/6 ... 1/48
+        // octave, 1 Hz); the two standard variants that check the standard item have no counterpart
+        StandardFrequencies = Standard, Octave6Frequencies = Oct6th, Octave12Frequencies = Oct12th, Octave24Frequencies = Oct24th, Octave48Frequencies = Oct48th, OneHzFrequencies = Hertz,
+        Octave6 = Oct6th, Octave12 = Oct12th, Octave24 = Oct24th, Octave48 = Oct48th, SdlResolution1Hz = Hertz,
+        StandardFrequenciesWithMelody = 28672, StandardExtra = 28673
     }
 
     public enum FreeFieldOutputSelection

@@ -11,6 +11,8 @@ namespace BriteMex.Plugin.Aud
         // aud-logic: names 423 uses (other version)
         Masker = 12288,
         // aud-ui: name 432 uses for "no dialog"
-        Undefined = 28672
+        Undefined = 28672,
+        // aud-432: the warm-up dialog 430's menus open (no counterpart)
+        WarmUp = 28673
     }
 }
