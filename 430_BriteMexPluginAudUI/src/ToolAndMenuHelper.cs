@@ -7,6 +7,7 @@ using BriteMex.Diagnostics;
 using BriteMex.LowLevelUtility;
 using BriteMex.MeasureControl;
 using BriteMex.Utility;
+using Suite = BriteMex; // the old root name of these namespaces
 
 namespace BriteMex.Plugin.Aud.UI
 {
@@ -249,7 +250,7 @@ namespace BriteMex.Plugin.Aud.UI
         {
             // Width and height are passed as 0, so only position and window state come from
             // settings.
-            WindowPositionAndState windowParams = new WindowPositionAndState(Settings.Default.FlipDialogLeft, Settings.Default.FlipDialogTop, 0, 0, (WindowState)Settings.Default.FlipDialogWindowState);
+            WindowPositionAndState windowParams = new WindowPositionAndState(Properties.Settings.Default.FlipDialogLeft, Properties.Settings.Default.FlipDialogTop, 0, 0, (WindowState)Properties.Settings.Default.FlipDialogWindowState);
 
             FlippingOfControlsDialog flippingOfControlsDialog = new FlippingOfControlsDialog(Suite.Plugin.Aud.EnumUtil.IsAstera(MenuCommon.CurrentAudiometer), MenuCommon.CurrentLookPatientInTheEye, MenuCommon.CurrentStimulusPosition, windowParams);
             bool? result = flippingOfControlsDialog.JalvetroShowDialog(null);
