@@ -246,7 +246,13 @@ namespace BriteMex.Plugin.Aud
         T2DemoAudiometer = 20494,
         Undefined = 20495,
         // aud-ui: name 432 uses
-        ITera = Itera
+        ITera = Itera,
+        // aud-432: device models 430's menus and 432's panels and talk forward tell apart that this product
+        // does not drive (no counterpart; no device reports them)
+        MUSTANG_EXTERN = 28672, MUSTANG_INTERN = 28673, OFFLINE = 28674, STEET = 28675, Hat500 = 28676, NoSpeech = 28677,
+        MildAudio_V20_Speech = 28678, MildAudio_V20_Lite_Speech = 28679, Aurical2 = 28680, Madsen3033 = 28681, Maico2810 = 28682,
+        A1 = 28683, AudioScan = 28684, AudioScanIPlus2S2 = 28685, AudioScanRA = 28686, AudioScanVerifierSystem = 28687,
+        Diva = 28688, DivaX = 28689, Fox = 28690
     }
     public enum BasicAudiometerType
     {
