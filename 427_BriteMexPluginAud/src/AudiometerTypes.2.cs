@@ -145,7 +145,11 @@ namespace BriteMex.Plugin.Aud
         // aud-plugin: names 432 uses (other version)
         CombinedGraph = CombinedView, StackedPanels = SplitView,
         // aud-432: names 430's tone menu uses
-        SPLIT = SplitView, COMBINED = CombinedView
+        SPLIT = SplitView, COMBINED = CombinedView,
+        // aud-432: names 430's masking tables use: the two-row table (both ears) of the combined graph, the
+        // one-row table of each split graph; the combined tone view makes its masking, threshold and ABR
+        // conversion tables with Threshold/Conversion, the split view with Split
+        Bilateral = CombinedView, Monaural = SplitView, Split = SplitView, Threshold = CombinedView, Conversion = CombinedView
     }
 
     #endregion
