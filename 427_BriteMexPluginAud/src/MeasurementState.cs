@@ -35,6 +35,8 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names 432 uses: Playing as the demo devices' PLAYING; the QuickSIN and survey states (other version)
         Playing = Run, QuickSinMuted = 28672, QuickSinPaused = 28673, Surveying = 28674,
         // aud-432: names 432's control panel, DLI and lip-read processes use (Inactive clears TestRunning, as Stop)
-        Inactive = Stop, Paused = Pause, Running = Run
+        Inactive = Stop, Paused = Pause, Running = Run,
+        // aud-432: the state 430's SISI player starts a measurement with (its stop sends Idle)
+        Measure = Run
     }
 }
