@@ -37,7 +37,7 @@ namespace BriteMex.Plugin.Aud
         // names the configuration uses
         AbsoluteLoudnessBalance = ABLB, DigitalIntensityDiscrimination = DLI,
         // names of the version 424 uses
-        AudioScan = 12288, AudioStep = 12289, BEAR = 12290, BSA = 12291, DichoticDigits = 12292, FreeField = 12293, HRT = 12294, Invalid = 12295, LongText = 12296, MinimumMasking = 12297, NotInTM = 12298, NotInUse = 12299, Other = 12300, PTB = 12301, STG = 12302, SpeechMapping = 12303, TAT = 12304, TM1 = 12305, TM2 = 12306, Threshold = 12307, TinnitusTest = 12308, UCL = 12309, Unspecified = 12310, WRS = 12311,
+        AudioScan = 12288, AudioStep = 12289, BEAR = 12290, BSA = 12291, DichoticDigits = 12292, FreeField = 12293, HRT = 12294, Invalid = 12295, LongText = 12296, MinimumMasking = 12297, NotInTM = 12298, NotInUse = 12299, Other = 12300, PTB = 12301, STG = 12302, SpeechMapping = 12303, TAT = 12304, Threshold = 12307, TinnitusTest = 12308, UCL = 12309, Unspecified = 12310, WRS = 12311,
         // aud-logic: names 423 uses (other version)
         ABL = 12312, ABLTest = 12313, AC = 12314, AC_A0 = 12315, AllTests = 12316, Audiometer = 12317, AudiometricUR = 12318, Aurical = 12319, BC = 12320, BEK = 12321, BIR = 12322, BKB_SIN = 12323, BST = 12324, Bek = 12325, BekesySpeech = 12326, BekesyTest = 12327, BekesyTone = 12328, BekesyTracking = 12329, Bone = 12330, Calibration = 12331, CalibrationWarbleTone = 12332, CustomMeasurement = 12333, DFLTest = 12334, DL = 12335, DPOAE = 12336, Dli = DLI, EarReferenceAccepted = 12338, FreeFieldAudiogram = 12339, FreeFieldDualSpeech = 12340, FreeFieldSpeech = 12341, FreeSpeech = 12342, HFA_PTA = 12343, HINT_HSM = 12344, HighFreqTest = 12345, HughsonWestlake = 12346, HughsonWestlakeTest = 12347, ImmittanceMeasurement = 12348, Ispeech = 12349, LAST = 12350, LDL = 12351, LOUD = 12352, LRT = 12353, LRT_Lip_Tracking = 12354, MCL = 12355, MLB = 12356, MLDTest = 12357, MPANL = 12358, MPLL = 12359, Manual = 12360, ManualSelOutput = 12361, Measure299 = 12362, MultitoneMLD = 12363, NONE = 12364, NarrowBandNoise = 12365, Native_Extension_TM_Code = 12366, None = 12367, Nothing = 12368, OAETest = 12369, OBE = 12370, Others = 12371, PAED = 12372, PTA = 12373, Ped = 12374, PresentationLevelTest = 12375, PureToneTest = 12376, QUIK = 12377, QuickSin = QuickSIN, RBLD = 12379, RWSL = 12380, Remote = 12381, SDT = 12382, SOAE = 12383, SPEECH_LOUDNESS_SCALING = 12384, SetHearingTesterLevel = 12385, SiTone = 12386, Sisi = SISI, SmallCalibration = 12388, SpeechLevelAccepted = 12389, SpeechTone = 12390, TDTest = 12391, TIN = 12392, TMOff = 12393, TT = 12394, Tinnitus2 = 12395, ULDTest = 12396, UNDEFINED = 12397, UNKNOWN = 12398, Undefined = 12399, Unknown = 12400, UserDefinedLevelTest = 12401, VRA2D2 = 12402, when_not_in_tm = 12403,
         // aud-plugin: names 410 uses (its Oldenburg test is the Generic one, as EnumUtil treats it)
@@ -48,6 +48,11 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the 430 test modalities give their help provider (Generic is the Oldenburg test, as GetTmHelpKeyword says)
         BEKESY = Bekesy, LIPREAD = LipRead, LOUDNESS_SCALING = LoudnessScaling, Modality_MLD = MLD, PEDIATRIC = Pediatric, OLDENBURG = Generic,
         // aud-432: names 430's audiometric properties use
-        TONE = Tone, SPEECH = Speech
+        TONE = Tone, SPEECH = Speech,
+        // aud-432: TM1/TM2 are the tone and speech test modalities as 424's AudioMeasurementHelper and
+        // MaskingSignalOutputCalculator read them (tone audiograms / speech measurements; "free-field speech
+        // (Sound in TM2)"); they had new codes 12305/12306, so CurrentTM never matched them. TMring and
+        // SpeechScreening are the tone and speech cases of 430's AC transducer box.
+        TM1 = Tone, TM2 = Speech, TMring = Tone, SpeechScreening = Speech
     }
 }
