@@ -186,6 +186,11 @@ namespace BriteMex.Plugin.Aud
         // aud-432: the SISI player panel (430) sends its start/stop state and its counter buttons as the SISI
         // state and score commands 432 dispatches
         SetMeasurementState = SisiState, SetCounter = SiSiScore,
+        // aud-432: commands 430's tone and MLD views send, under the member whose command 432 builds for the same
+        // argument: store (point status; channel 2 as stimulus), store ABR (ABRCommand), masking on/off of a channel
+        // (bool), delete the MLD curve of a frequency (short), make the clicked MLD point the current one (MldPoint)
+        StoreData = StoreToneData, StoreDataChannel2 = StoreToneData2, StoreAbrData = StoreABRData, EnableMasking = ChannelOnOff,
+        DeleteAllMldPointsAtFreq = DeleteMldCurve, MoveMldPoint = MLDDataChange,
         // aud-ui: commands 432's processes send or handle themselves that have no member here
         AbsoluteThresdholdMode = 28676, InitAndBrodcast = 28677, ActivateSoundFieldMode = 28678, HearingLossSimulation = 28679, NewSession = 28680, Play = 28681, StopAndRewindSentence = 28682, DisplayPlayState = 28683, ClearAndRestart = 28684, Store = 28685, SetPlayStateLipRead = 28686, OpenMediaFile = 28687, SetMeasurementDial_BothEars = 28688, ButtonList = 28689, SetMicLevel = 28690
     }
