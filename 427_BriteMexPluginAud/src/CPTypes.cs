@@ -191,6 +191,8 @@ namespace BriteMex.Plugin.Aud
         // (bool), delete the MLD curve of a frequency (short), make the clicked MLD point the current one (MldPoint)
         StoreData = StoreToneData, StoreDataChannel2 = StoreToneData2, StoreAbrData = StoreABRData, EnableMasking = ChannelOnOff,
         DeleteAllMldPointsAtFreq = DeleteMldCurve, MoveMldPoint = MLDDataChange,
+        // aud-432: the tone view's frequency step (a MeasurementSettingsChange argument), 432's FrequencyChange
+        MeasStepFreq = FrequencyChange,
         // aud-ui: commands 432's processes send or handle themselves that have no member here
         AbsoluteThresdholdMode = 28676, InitAndBrodcast = 28677, ActivateSoundFieldMode = 28678, HearingLossSimulation = 28679, NewSession = 28680, Play = 28681, StopAndRewindSentence = 28682, DisplayPlayState = 28683, ClearAndRestart = 28684, Store = 28685, SetPlayStateLipRead = 28686, OpenMediaFile = 28687, SetMeasurementDial_BothEars = 28688, ButtonList = 28689, SetMicLevel = 28690
     }

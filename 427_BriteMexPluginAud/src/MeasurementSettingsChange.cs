@@ -163,6 +163,13 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names 432 sends (1 dB level steps per channel, the DLI arrow keys, the word-list presenter)
         Increase1dBChannel1Intensity = 28677, Decrease1dBChannel1Intensity = 28678, Increase1dBChannel2Intensity = 28679, Decrease1dBChannel2Intensity = 28680, StimulusRightUp = 28681, StimulusLeftDown = 28682, WordListPresenter = 28683,
         // aud-432: the interrupter keys' switch-on counterparts of SwToneOff/SwWarbleToneOff/SwNoiseOff/SwNoiseMaskingOff (410 KeyDownHandler)
-        SwToneOn = 28684, SwWarbleToneOn = 28685, SwNoiseOn = 28686, SwNoiseMaskingOn = 28687
+        SwToneOn = 28684, SwWarbleToneOn = 28685, SwNoiseOn = 28686, SwNoiseMaskingOn = 28687,
+        // aud-432: 430's tone view buttons and spinners, under the changes the audio device (421) carries out: "1"
+        // is the stimulus channel and "2" the other one (as in LevelUp1/StimulusOnCh1), the single stimulate
+        // button is the stimulus channel; the frequency spinner's small step is the tone frequency step
+        StimulationOn = StimulusOnCh1, StimulationOff = StimulusOffCh1, StimulationOn1 = StimulusOnCh1, StimulationOff1 = StimulusOffCh1,
+        StimulationOn2 = StimulusOnCh2, StimulationOff2 = StimulusOffCh2,
+        StimulationIncreaseLevel1 = LevelUp1, StimulationDecreaseLevel1 = LevelDown1, StimulationIncreaseLevel2 = LevelUp2, StimulationDecreaseLevel2 = LevelDown2,
+        FrequencyIncreaseStepSize = ToneFreqStepUp, FrequencyDecreaseStepSize = ToneFreqStepDown
     }
 }
