@@ -298,7 +298,7 @@ namespace BriteMex.Plugin.Aud.UI
                 this.frm = new ClientDetailsForm();
 
                 Actors actors;
-                actors = default(Actors);
+                actors = new Actors();
                 // editClient keeps the original ID and Tested flag. They are used for the
                 // duplicate check and to carry Tested over after the edit.
                 this.editClient.Client = actors.Client =
