@@ -12,7 +12,9 @@ namespace BriteMex.Plugin.Aud
         // aud-logic: names 423 uses (other version)
         Left_Right_Binaural = 12288, Speech = 12289, Tone = 12290,
         // aud-ui: names 432 uses for channel 1 and 2
-        CHAN_LEFT = Ch1, CHAN_RIGHT = Ch2, Chan1 = Ch1, Chan2 = Ch2, TV1 = Ch1, TV2 = Ch2
+        CHAN_LEFT = Ch1, CHAN_RIGHT = Ch2, Chan1 = Ch1, Chan2 = Ch2, TV1 = Ch1, TV2 = Ch2,
+        // aud-433: name 433's test ear panel uses for channel 2 (the right ear)
+        RightChannel = Ch2
     }
 
     /// <summary>

@@ -23,7 +23,9 @@ namespace BriteMex.Plugin.Aud
         // aud-plugin: names 432 uses (other version)
         Supported = Yes,
         // aud-ui: names 432 uses (other version)
-        DPOAENotSupported = 28672, TestmodeNotSupported = 28673
+        DPOAENotSupported = 28672, TestmodeNotSupported = 28673,
+        // aud-433: the name 433's control panel accepts
+        Full = Yes
     }
     /// <summary>
     /// Only Yes enables the panel; the others name why it stays off, and the default 0 is

@@ -273,7 +273,9 @@ namespace BriteMex.Plugin.Aud
         T2DemoAudiometer = 20494,
         Undefined = 20495,
         // aud-ui: name 432 uses
-        ITera = Itera
+        ITera = Itera,
+        // aud-433: the second-generation Itera and Astera (USB or not) that 433's monitor levels name
+        Cyrotia_Itera_II = Itera, Cyrotia_Itera_II_USB = Itera, Cyrotia_Astera_II = Astera, Cyrotia_Astera_II_USB = Astera
     }
     public enum BasicAudiometerType
     {

@@ -17,6 +17,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration uses
         White = WN,
         // names the tone settings use
-        Narrowband = NBN, Speechspectrum = SN, WhiteNoise = WN
+        Narrowband = NBN, Speechspectrum = SN, WhiteNoise = WN,
+        // aud-433: names 433's tone stimulus settings use
+        NbmOctave = NBN, Wn = WN, Ten = TEN
     }
 }

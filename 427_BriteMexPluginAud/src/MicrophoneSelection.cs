@@ -16,6 +16,8 @@ namespace BriteMex.Plugin.Aud
         // names of the version 424 uses
         Desktop = 12288,
         // aud-logic: names 423 uses (other version)
-        Faster = 12289, Slower = 12290
+        Faster = 12289, Slower = 12290,
+        // aud-433: names 433's monitor levels use
+        HeadsetMicrophone = Headset, DesktopMicrophone = Desktop
     };
 }

@@ -46,6 +46,9 @@ namespace BriteMex.Plugin.Aud
         Ablb = ABLB, Anl = ANL, SISI_Measurement = SISI, SpeechAudiometry = Speech, Aud200Tone = Tone, Aud200Speech = Speech, SIV = Pediatric,
         AMTF = 28676, AZBio = 28677, AppSpecific = 28678, BCHL = 28679, BCL = 28680, BekesyNoise = 28681, BekesyX95 = 28682, DDSI = 28683, DisF = 28684, DisI1 = 28685, DisI2 = 28686, DisIMulti = 28687, Fitting = 28688, HL = 28689, Loudness = 28690, NotDefined = 28691, PPM = 28692, SpeechInQuiet = 28693, SpeechTest = 28694, TalkIn = 28695, ULL = 28696,
         // aud-ui: names the 430 test modalities give their help provider (Generic is the Oldenburg test, as GetTmHelpKeyword says)
-        BEKESY = Bekesy, LIPREAD = LipRead, LOUDNESS_SCALING = LoudnessScaling, Modality_MLD = MLD, PEDIATRIC = Pediatric, OLDENBURG = Generic
+        BEKESY = Bekesy, LIPREAD = LipRead, LOUDNESS_SCALING = LoudnessScaling, Modality_MLD = MLD, PEDIATRIC = Pediatric, OLDENBURG = Generic,
+        // aud-433: names 433 uses with no counterpart here (SDA mode of the monitor levels, the TM5000
+        // multi-speaker exception, the owner TM the T2 tone panel gives its monitor levels)
+        SDA = 22613, TM5000 = 22614, Left = 22615
     }
 }

@@ -33,6 +33,8 @@ namespace BriteMex.Plugin.Aud
         // aud-logic: name the Alligator uploader (411) uses
         Bone_B71 = BoneConductor,
         // aud-ui: name 432 uses for the sound-field transducer
-        Loudspeaker = SoundField
+        Loudspeaker = SoundField,
+        // aud-433: names 433's transducer settings use (the upper phone slot holds the insert phones)
+        TransducerPhone = Phone, TransducerUpperPhone = InsertPhone, TransducerHighFrequencyPhone = HF_Phone, TransducerBoneConductor = BoneConductor, TransducerSoundField = SoundField
     }
 }

@@ -84,5 +84,7 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the audio device (421) uses
         CalibratedLineOutput = (int)SocketId.eCalibratedLineOutput,
         FieldCalibratedSpeakerPhones = (int)SocketId.eFieldCalibratedSpeakerPhones,
+        // aud-433: the extended speaker options 433's transducer settings ask for; no socket here
+        EXTENDED_SPEAKER_ARRAY = 22616, EXTENDED_CLOSE_FAR_SPEAKERS = 22617, EXTENDED_CLOSE_SPEAKER_ARRAY = 22618, EXTENDED_CLOSE_SPEAKER_OPTION = 22619, EXTENDED_SPEAKER_OPTION = 22620
     }
 }
