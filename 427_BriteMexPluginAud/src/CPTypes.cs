@@ -275,7 +275,9 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: name 432 uses
         ITera = Itera,
         // aud-433: the second-generation Itera and Astera (USB or not) that 433's monitor levels name
-        Cyrotia_Itera_II = Itera, Cyrotia_Itera_II_USB = Itera, Cyrotia_Astera_II = Astera, Cyrotia_Astera_II_USB = Astera
+        Cyrotia_Itera_II = Itera, Cyrotia_Itera_II_USB = Itera, Cyrotia_Astera_II = Astera, Cyrotia_Astera_II_USB = Astera,
+        // aud-433: names 433's audiometer panel compares with
+        unknown = Unknown, bioaural = 22637
     }
     public enum BasicAudiometerType
     {
@@ -296,7 +298,9 @@ namespace BriteMex.Plugin.Aud
         // LookAtTheLeftPatientsEye the left ear on the left; Independent is the panels' own mode.
         BothEars = RightLeft,
         LookAtTheLeftPatientsEye = LeftRight,
-        Independent = 22528
+        Independent = 22528,
+        // aud-433: the mode 433's audiometer panel reports (different signals in each ear); no counterpart
+        DichoticBinaural = 22621
     }
     [TypeConverter(typeof(LocalEnumTypeConverter))]
     public enum BoneConductorSelection

@@ -16,7 +16,9 @@ namespace BriteMex.Plugin.Aud
         /// both patient response switch inputs using the same physical input connection.</summary>
         Dual,
         // names the configuration defaults use
-        ResponderPushButton = Single
+        ResponderPushButton = Single,
+        // aud-433: no responder in use (433's patient-response gradient); no counterpart
+        Disabled = 22622
     };
 
 }

@@ -51,6 +51,8 @@ namespace BriteMex.Plugin.Aud
         // names of the version 424 uses
         File = 12288, FreshNoise = 12289, Left = 12290, Line = 12291, LineIn = 12292, Microphone = 12293, Noise = 12294, Right = 12295, Sweep = 12296, Unknown = 12297,
         // aud-logic: names 423 uses (other version)
-        ActiveNoise = 12298, Babble = 12299, CalibrationFile = 12300, ContSinus = 12301, Contralateral = 12302, HwMlb = 12303, Ipsilateral = 12304, NBN_1000 = 12305, NBN_Variable = 12306, Notch_Pink = 12307, SpeechBabble = 12308, StarkeyVowels = 12309, Tone2 = 12310, WeberLeft = 12311, WeberRight = 12312
+        ActiveNoise = 12298, Babble = 12299, CalibrationFile = 12300, ContSinus = 12301, Contralateral = 12302, HwMlb = 12303, Ipsilateral = 12304, NBN_1000 = 12305, NBN_Variable = 12306, Notch_Pink = 12307, SpeechBabble = 12308, StarkeyVowels = 12309, Tone2 = 12310, WeberLeft = 12311, WeberRight = 12312,
+        // aud-433: the bone-conduction signals 433's audiometer panel reads as masking on channel 2; no counterpart
+        BoneConduction = 22623, NoNoiseBoneConduction = 22624, SpeechBC = 22625, SpeechBCFW = 22626
     };
 }
