@@ -18,8 +18,9 @@ using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
 namespace BriteMex.Plugin.Aud.UI
 {
-    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    // The WPF command and visibility: BriteMex.Plugin.ICommand and .Visibility (an outer namespace) would be found first.
     using ICommand = System.Windows.Input.ICommand;
+    using Visibility = System.Windows.Visibility;
 
     /// <summary>
     /// View model for the audiometer control panel, shared by the tone, speech, QuickSIN,

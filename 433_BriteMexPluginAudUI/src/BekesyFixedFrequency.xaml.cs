@@ -24,6 +24,9 @@ using BriteMex.Plugin.Aud.UILibrary;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Interaction logic for BekesyFixedFrequency.xaml
     /// </summary>

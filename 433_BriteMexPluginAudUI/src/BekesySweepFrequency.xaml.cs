@@ -28,6 +28,9 @@ using ScrollViewer = System.Windows.Controls.ScrollViewer;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// BekesySweepFrequency.xaml の相互作用ロジック
     /// </summary>

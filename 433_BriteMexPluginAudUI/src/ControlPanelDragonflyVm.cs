@@ -11,6 +11,9 @@ using BriteMex.Plugin.Aud.Logic;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// View model for the audiometer control panel, for either tone or speech testing as fixed by
     /// the constructor. It never changes its own state in answer to a button press. Each command

@@ -8,6 +8,9 @@ using BriteMex.Plugin.Aud.Logic;
 using Point = System.Windows.Point;
 
 namespace BriteMex.Plugin.Aud.UI {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Shared base for the simplified control panel: cycles routing, transducers, signal types and
     /// tests through fixed orders, skipping entries not allowed by the panel setup, and dims the

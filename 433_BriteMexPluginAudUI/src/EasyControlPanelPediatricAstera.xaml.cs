@@ -13,6 +13,9 @@ using BriteMex.Plugin.Aud.UI.Audiogram;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
 	/// <summary>
 	/// Interaction logic for EasyControlPanelPediatricAstera.xaml
 	/// </summary>

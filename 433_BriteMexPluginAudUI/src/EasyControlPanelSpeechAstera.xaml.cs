@@ -8,6 +8,9 @@ using BriteMex.Plugin.Aud.Logic;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Interaction logic for EasyControlPanelSpeechAstera.xaml
     /// </summary>

@@ -14,6 +14,9 @@ using BriteMex.Plugin.Aud.UI.UiUtils;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     using Logic.DeviceManagerTypes;
     using Config = Plugin.Aud.Data.Configuration;
     

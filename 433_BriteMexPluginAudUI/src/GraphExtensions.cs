@@ -10,6 +10,9 @@ using System.Windows.Input;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     public static class GraphExtensions
     {
         private static readonly EMF2Xaml emf2Xaml = new EMF2Xaml();

@@ -10,6 +10,9 @@ using BriteMex.License;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Keeps the loudness-scaling panel in step with the test run, the connected device and the
     /// licence. It is created with its panel and subscribes to the shared event handler for as long

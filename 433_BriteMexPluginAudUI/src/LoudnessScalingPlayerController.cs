@@ -4,6 +4,9 @@ using BriteMex.Plugin.Aud.Logic;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Keeps the loudness-scaling player in step with the configuration and the test run: the
     /// test-frequency boxes of each ear show the configured frequencies (a click only toggles the

@@ -5,6 +5,9 @@ using BriteMex.Plugin.Aud;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
   public partial class MaskingSelectionPanel : BriteMex.MeasureControl.MeasureControl
   {
     /// <summary>

@@ -22,6 +22,9 @@ using BriteMex.License;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
 	public partial class PediatricPlayerPanel : BriteMex.MeasureControl.MeasureControl
 	{
 		public PediatricPlayerPanel()

@@ -5,6 +5,9 @@ using BriteMex.Plugin.Aud.Logic;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Shows the seven-button set only in scoring states with the Seven9x1 layout.
     /// </summary>

@@ -4,6 +4,9 @@ using BriteMex.Plugin.Aud.Types;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     using MeasureControl;
     using System.Windows;
     using System.Windows.Controls;

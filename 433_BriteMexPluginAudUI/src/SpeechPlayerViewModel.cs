@@ -1,5 +1,8 @@
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -7,6 +7,9 @@ using BriteMex.MeasureControl;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Interaction logic for StimulusTransducerPanel.xaml
     /// </summary>

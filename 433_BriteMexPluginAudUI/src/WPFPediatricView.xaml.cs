@@ -20,6 +20,9 @@ using BriteMex.Diagnostics;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     public partial class WPFPediatricView : WPFCommonView, IWPFView, IUpdateControl
     {
         readonly PediatricAudiogramGraphUpdater audGraphUpdater;

@@ -17,6 +17,9 @@ using SoundPlayState = BriteMex.SoundUtility.PlayState;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
 	/// <summary>
 	///     Interaction logic for WPFQuickSINView.xaml
 	/// </summary>

@@ -11,6 +11,9 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
 	/// <summary>
 	/// Interaction logic for earpanel.xaml
 	/// </summary>

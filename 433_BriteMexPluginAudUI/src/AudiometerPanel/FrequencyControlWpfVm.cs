@@ -3,6 +3,9 @@ using NorsaVel.WpfMvvm;
 
 namespace BriteMex.Plugin.Aud.UI.AudiometerPanel
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// View model of the frequency display between the two intensity displays: the frequency
     /// text and the patient-response gradient behind it (set by PatientResponseGradientUpdater).

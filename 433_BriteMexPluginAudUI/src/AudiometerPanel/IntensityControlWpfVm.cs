@@ -3,6 +3,9 @@ using NorsaVel.WpfMvvm;
 
 namespace BriteMex.Plugin.Aud.UI.AudiometerPanel
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// View model of the intensity display of one channel of the audiometer panel: the level text,
     /// whether the channel masks, and the stimulus it is presenting. A locked display (the masking

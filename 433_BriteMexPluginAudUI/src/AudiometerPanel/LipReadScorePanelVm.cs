@@ -4,9 +4,13 @@ using NorsaVel.WpfMvvm;
 
 namespace BriteMex.Plugin.Aud.UI.AudiometerPanel
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
-    /// View model of the lip-reading word counter of the audiometer panel: words scored so far of
-    /// the words that can be scored, and whether the counter is shown.
+    /// View model of the lip-reading counter of the audiometer panel: the list being played, the
+    /// words scored so far of the words that can be scored, the score in percent, and whether the
+    /// counter is shown.
     /// </summary>
     public sealed class LipReadScorePanelVm : ViewModelBase
     {
@@ -20,6 +24,24 @@ namespace BriteMex.Plugin.Aud.UI.AudiometerPanel
         {
             get { return GetValue<string>("WordCounterText"); }
             private set { SetValue<string>("WordCounterText", value); }
+        }
+
+        public string ListText
+        {
+            get { return GetValue<string>("ListText"); }
+            set { SetValue<string>("ListText", value); }
+        }
+
+        public string ScorePercentageText
+        {
+            get { return GetValue<string>("ScorePercentageText"); }
+            private set { SetValue<string>("ScorePercentageText", value); }
+        }
+
+        /// <summary>For example 80 gives "80 %".</summary>
+        public void SetScorePercentageText(int percentage)
+        {
+            ScorePercentageText = percentage.ToString(CultureInfo.CurrentCulture) + " %";
         }
 
         /// <summary>For example 3 of 10 words gives "3/10".</summary>

@@ -4,6 +4,9 @@ using System.Windows;
 
 namespace BriteMex.Plugin.Aud.UI.AudiometerPanel
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     /// <summary>
     /// Holds the speech test score texts and whether the score panel is shown; values are stored
     /// through the base class by property name.

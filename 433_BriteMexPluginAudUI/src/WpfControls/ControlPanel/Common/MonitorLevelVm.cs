@@ -16,8 +16,9 @@ using Jalvetro.Tools.CustomTool.Interface;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common
 {
-    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    // The WPF command and visibility: BriteMex.Plugin.ICommand and .Visibility (an outer namespace) would be found first.
     using ICommand = System.Windows.Input.ICommand;
+    using Visibility = System.Windows.Visibility;
 
     /// <summary>
     /// Each attribute pairs a resource key with its default text. The keys must match those that

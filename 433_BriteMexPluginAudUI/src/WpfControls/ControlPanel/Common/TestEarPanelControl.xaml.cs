@@ -4,6 +4,9 @@ using System.Windows.Controls;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common
 {
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    using Visibility = System.Windows.Visibility;
+
     public partial class TestEarPanelControl : MeasureControl.MeasureControl
     {
         /// <summary>
