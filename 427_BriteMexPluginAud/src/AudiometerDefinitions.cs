@@ -14,7 +14,8 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names 432 uses for channel 1 and 2
         CHAN_LEFT = Ch1, CHAN_RIGHT = Ch2, Chan1 = Ch1, Chan2 = Ch2, TV1 = Ch1, TV2 = Ch2,
         // aud-433: name 433's test ear panel uses for channel 2 (the right ear)
-        RightChannel = Ch2
+        RightChannel = Ch2,
+        CHANNEL1 = Ch1, CHANNEL2 = Ch2
     }
 
     /// <summary>

@@ -371,7 +371,9 @@ namespace BriteMex.Plugin.Aud
         FixedFrequencySteady,
         FixedFrequencyPulsed,
         // names the configuration defaults use
-        Pulsed = FixedFrequencyPulsed
+        Pulsed = FixedFrequencyPulsed,
+        // aud-433: name 433's Bekesy test options use
+        Steady = FixedFrequencySteady
     };
 
     /// <summary>

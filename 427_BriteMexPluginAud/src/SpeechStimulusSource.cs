@@ -19,6 +19,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         Internal = SourceA,
         // aud-logic: names 423 uses (other version)
-        Lou1 = 12288
+        Lou1 = 12288,
+        // aud-433: names 433's speech test input uses
+        A = SourceA, B = SourceB
     };
 }

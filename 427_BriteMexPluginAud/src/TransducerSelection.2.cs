@@ -35,6 +35,10 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: name 432 uses for the sound-field transducer
         Loudspeaker = SoundField,
         // aud-433: names 433's transducer settings use (the upper phone slot holds the insert phones)
-        TransducerPhone = Phone, TransducerUpperPhone = InsertPhone, TransducerHighFrequencyPhone = HF_Phone, TransducerBoneConductor = BoneConductor, TransducerSoundField = SoundField
+        TransducerPhone = Phone, TransducerUpperPhone = InsertPhone, TransducerHighFrequencyPhone = HF_Phone, TransducerBoneConductor = BoneConductor, TransducerSoundField = SoundField,
+        // aud-433: receivers and phone models 433's transducer settings name (their labels are InsertPhone, Phone, HF_Phone;
+        // the DD45/DD450 models are the air-conduction phone); the first sound-field speaker
+        ReceiverInCanal = InsertPhone, Receiver = Phone, ReceiverHighFrequency = HF_Phone,
+        DD45HDA582 = Phone, DD450TDH39 = Phone, DD450 = Phone, SoundField1 = SoundField
     }
 }

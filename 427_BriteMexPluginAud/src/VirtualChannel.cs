@@ -33,6 +33,8 @@ namespace BriteMex.Plugin.Aud
         // aud-plugin: names 410 uses (other version)
         CarhartLeft = 28672,
         // aud-ui: names 432 uses: the channel carrying the stimulus and the other one (CPCommandBase resolves them), the Bekesy X95 panel channels
-        ActiveChannel = ChStimulus, AntiActiveChannel = ChMasking, Top = 28673, Bot = 28674
+        ActiveChannel = ChStimulus, AntiActiveChannel = ChMasking, Top = 28673, Bot = 28674,
+        // aud-433: the left ear is channel 1 (as Channel.Left), the name 433's manual entry uses
+        Left = Ch1
     }
 }
