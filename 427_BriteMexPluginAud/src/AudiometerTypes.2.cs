@@ -132,7 +132,11 @@ namespace BriteMex.Plugin.Aud
         CorrectsOnly,
         IncorrectsOnly,
         // names the configuration defaults use
-        Transparent = Ignore
+        Transparent = Ignore,
+        // aud-433: names 433's score controls use. The members say what the user marks: with CorrectsOnly
+        // the rest is scored wrong (LetAllBeWrong: the phoneme count starts at 0), with IncorrectsOnly the
+        // rest is scored correct (RightExceptAFewWrongOnes, AutoScoreCorrect: it starts at all phonemes)
+        None = Ignore, NoAutoScoring = Ignore, LetAllBeWrong = CorrectsOnly, RightExceptAFewWrongOnes = IncorrectsOnly, AutoScoreCorrect = IncorrectsOnly
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]

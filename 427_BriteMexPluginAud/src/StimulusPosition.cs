@@ -24,6 +24,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration uses
         Audiometer = FollowGraphsAndTables, Configuration = FixToLeft, Reverse = FixToRight,
         // aud-logic: names 423 uses (other version)
-        Normal = 12288, Tonotopical = 12289
+        Normal = 12288, Tonotopical = 12289,
+        // aud-433: names 433's flipping-of-controls dialog uses
+        Follow = FollowGraphsAndTables, FixedToLeft = FixToLeft, FixedToRight = FixToRight
     }
 }
