@@ -408,7 +408,9 @@ namespace BriteMex.Plugin.Aud
         DiscreteSweepInand4pA = 20483,
         and4pA = 20484,
         // aud-ui: names 432 uses
-        STANDARD = Standard, _1_OCTAVE_PLUS_6 = Oct6th, _1_OCTAVE_PLUS_12 = Oct12th, _1_OCTAVE_PLUS_24 = Oct24th, _1_OCTAVE_PLUS_48 = Oct48th, _1_HZ = Hertz
+        STANDARD = Standard, _1_OCTAVE_PLUS_6 = Oct6th, _1_OCTAVE_PLUS_12 = Oct12th, _1_OCTAVE_PLUS_24 = Oct24th, _1_OCTAVE_PLUS_48 = Oct48th, _1_HZ = Hertz,
+        // aud-433: the resolution 433's Bekesy sweep sets to place a clicked frequency freely (1 Hz steps)
+        Free = Hertz
     }
 
     public enum FreeFieldOutputSelection
