@@ -24,8 +24,9 @@ using BriteMex.Plugin.Aud.UILibrary;
 
 namespace BriteMex.Plugin.Aud.UI
 {
-    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first. So would BriteMex.Plugin.Action (101) for the delegate Action.
     using Visibility = System.Windows.Visibility;
+    using Action = System.Action;
 
     /// <summary>
     /// Interaction logic for BekesyFixedFrequency.xaml

@@ -28,8 +28,9 @@ using ScrollViewer = System.Windows.Controls.ScrollViewer;
 
 namespace BriteMex.Plugin.Aud.UI
 {
-    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first. So would BriteMex.Plugin.Action (101) for the delegate Action.
     using Visibility = System.Windows.Visibility;
+    using Action = System.Action;
 
     /// <summary>
     /// BekesySweepFrequency.xaml の相互作用ロジック

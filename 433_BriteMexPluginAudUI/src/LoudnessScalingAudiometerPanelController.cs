@@ -10,8 +10,9 @@ using BriteMex.License;
 
 namespace BriteMex.Plugin.Aud.UI
 {
-    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
+    // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first. So would BriteMex.Plugin.Action (101) for the delegate Action.
     using Visibility = System.Windows.Visibility;
+    using Action = System.Action;
 
     /// <summary>
     /// Keeps the loudness-scaling panel in step with the test run, the connected device and the

@@ -24,6 +24,9 @@ using FunctionGraph = BriteMex.Plugin.Aud.UILibrary.Graph.LsFunctionGraph;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The delegate: BriteMex.Plugin.Action (101, an outer namespace) would be found first.
+    using Action = System.Action;
+
     /// <summary>
     /// Drives the two contour graphs and two function graphs of a loudness-scaling screen. Blue is
     /// always the left ear and red the right ear. The controller listens both to the graphs' menu

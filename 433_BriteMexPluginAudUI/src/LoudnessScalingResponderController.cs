@@ -6,6 +6,9 @@ using System.Windows.Controls;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The delegate: BriteMex.Plugin.Action (101, an outer namespace) would be found first.
+    using Action = System.Action;
+
   /// <summary>
   /// This class is responsible for showing/hiding the responder screen and
   /// switching between states based on events in the view domain.

@@ -6,6 +6,9 @@ using System;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The delegate: BriteMex.Plugin.Action (101, an outer namespace) would be found first.
+    using Action = System.Action;
+
   internal class LoudnessScalingTabController
   {
     private readonly LsTabSelectionView myTabView;

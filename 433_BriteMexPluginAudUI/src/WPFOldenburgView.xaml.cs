@@ -17,6 +17,9 @@ using BriteMex.Plugin.Aud.UILibrary;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // The delegate: BriteMex.Plugin.Action (101, an outer namespace) would be found first.
+    using Action = System.Action;
+
 	/// <summary>
 	/// Interaction logic for WPFOldenburgView.xaml
 	/// </summary>
