@@ -2302,10 +2302,10 @@ namespace BriteMex.Plugin
         EI_EM_LEFTEAR = Left,
         EI_EM_RIGHTEAR = Right,
         // aud-432: names 432 uses. LeftAndRight is Left_and_Right (as LeftAndRigth); the speech word
-        // settings' relative ears and the talk forward's first ear have no counterpart.
+        // settings' relative ears are the REM sides Contra and Ipsi; the talk forward's first ear has no counterpart.
         LeftAndRight = Left_and_Right,
-        Contralateral = 0x2000000,
-        Ipsilateral = 0x4000000,
+        Contralateral = Contra,
+        Ipsilateral = Ipsi,
         RecordA = 0x8000000,
         // aud-432: routings 430's audiometer panel colours (432 passes Left, Right or Both)
         MonauralLeftEarPhone = Left,

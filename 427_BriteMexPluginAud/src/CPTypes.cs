@@ -289,7 +289,11 @@ namespace BriteMex.Plugin.Aud
         MUSTANG_EXTERN = 28672, MUSTANG_INTERN = 28673, OFFLINE = 28674, STEET = 28675, Hat500 = 28676, NoSpeech = 28677,
         MildAudio_V20_Speech = 28678, MildAudio_V20_Lite_Speech = 28679, Aurical2 = 28680, Madsen3033 = 28681, Maico2810 = 28682,
         A1 = 28683, AudioScan = 28684, AudioScanIPlus2S2 = 28685, AudioScanRA = 28686, AudioScanVerifierSystem = 28687,
-        Diva = 28688, DivaX = 28689, Fox = 28690
+        Diva = 28688, DivaX = 28689, Fox = 28690,
+        // aud-433: the second-generation Itera and Astera (USB or not) that 433's monitor levels name
+        Cyrotia_Itera_II = Itera, Cyrotia_Itera_II_USB = Itera, Cyrotia_Astera_II = Astera, Cyrotia_Astera_II_USB = Astera,
+        // aud-433: names 433's audiometer panel compares with
+        unknown = Unknown, bioaural = 22637
     }
     public enum BasicAudiometerType
     {
@@ -310,7 +314,9 @@ namespace BriteMex.Plugin.Aud
         // LookAtTheLeftPatientsEye the left ear on the left; Independent is the panels' own mode.
         BothEars = RightLeft,
         LookAtTheLeftPatientsEye = LeftRight,
-        Independent = 22528
+        Independent = 22528,
+        // aud-433: the mode 433's audiometer panel reports (different signals in each ear); no counterpart
+        DichoticBinaural = 22621
     }
     [TypeConverter(typeof(LocalEnumTypeConverter))]
     public enum BoneConductorSelection
@@ -387,7 +393,9 @@ namespace BriteMex.Plugin.Aud
         FixedFrequencySteady,
         FixedFrequencyPulsed,
         // names the configuration defaults use
-        Pulsed = FixedFrequencyPulsed
+        Pulsed = FixedFrequencyPulsed,
+        // aud-433: name 433's Bekesy test options use
+        Steady = FixedFrequencySteady
     };
 
     /// <summary>
@@ -427,7 +435,9 @@ namespace BriteMex.Plugin.Aud
         // octave, 1 Hz); the two standard variants that check the standard item have no counterpart
         StandardFrequencies = Standard, Octave6Frequencies = Oct6th, Octave12Frequencies = Oct12th, Octave24Frequencies = Oct24th, Octave48Frequencies = Oct48th, OneHzFrequencies = Hertz,
         Octave6 = Oct6th, Octave12 = Oct12th, Octave24 = Oct24th, Octave48 = Oct48th, SdlResolution1Hz = Hertz,
-        StandardFrequenciesWithMelody = 28672, StandardExtra = 28673
+        StandardFrequenciesWithMelody = 28672, StandardExtra = 28673,
+        // aud-433: the resolution 433's Bekesy sweep sets to place a clicked frequency freely (1 Hz steps)
+        Free = Hertz
     }
 
     public enum FreeFieldOutputSelection
