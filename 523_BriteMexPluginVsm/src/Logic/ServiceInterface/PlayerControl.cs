@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.ComponentModel;
 using System.Windows.Forms;
-using BriteMex.Drivers.OtoAir;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
@@ -29,6 +28,8 @@ using IInstrumentSimulatorSetup = BriteMex.Plugin.Shared.Vsm.Data.Configuration.
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using NorsaVel.NoahDataTypeCodes;
 using System.Threading;
+using WarningEventArgs = BriteMex.Plugin.Shared.Vsm.Types.WarningEventArgs;
+using BoolEventArgs = BriteMex.Plugin.Shared.Vsm.Types.BoolEventArgs;
 
 namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
 {

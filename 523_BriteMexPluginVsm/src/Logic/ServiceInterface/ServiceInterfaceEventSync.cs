@@ -6,6 +6,10 @@ using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Vsm.Data.StateStore;
 using ConnectedEventHandler = BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.ConnectedEventHandler;
+using WarningEventArgs = BriteMex.Plugin.Shared.Vsm.Types.WarningEventArgs;
+using BoolEventHandler = BriteMex.Plugin.Shared.Vsm.Types.BoolEventHandler;
+using BoolEventArgs = BriteMex.Plugin.Shared.Vsm.Types.BoolEventArgs;
+using DeviceScanProgressEventHandler = BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager.DeviceScanProgressEventHandler;
 
 namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
 {

@@ -24,6 +24,8 @@ using BriteMex.Plugin.Vsm.Logic.DSPLibrary;
 using BriteMex.Plugin.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Vsm.VsmTypes;
 using BriteMex.SoundUtility;
+using WarningEventArgs = BriteMex.Plugin.Shared.Vsm.Types.WarningEventArgs;
+using BoolEventArgs = BriteMex.Plugin.Shared.Vsm.Types.BoolEventArgs;
 
 namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
 {
