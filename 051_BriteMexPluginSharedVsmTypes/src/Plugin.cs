@@ -19,7 +19,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: names the vsm views (514/515) use: a curve added, cleared, or drawn again as it is
         Add = Draw,
         Clear = Remove,
-        Redraw = Normal
+        Redraw = Normal,
+        // vsm-514: the vsm print objects (538) draw a curve as it is
+        Default = Normal
     }
 
     public enum AudiogramCurveType
@@ -58,7 +60,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Left = Htl,
         Right = Htl,
         Other = 24577,
-        MaxOutput = 24578
+        MaxOutput = 24578,
+        // vsm-514: names the vsm print objects (538) use: the threshold, the measured UCL, and the
+        // predicted UCL drawn when no UCL was measured
+        UnmaskedManual_Edited = Htl,
+        Masked = Ucl,
+        SelectiveUnmasked = PredictedUcl
     }
 
     public enum BinauralMode
@@ -110,7 +117,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Sawtooth = 24576,
         // vsm-514: names the vsm WPF graph (515) uses: the live sawtooth curve and the stair (bar) curve
         Live = Sawtooth,
-        Stairs = Bars
+        Stairs = Bars,
+        // vsm-514: the vsm print objects' (538) band levels, drawn as bars
+        BandPressureLevel = Bars
     }
 
     /// <summary>
@@ -131,7 +140,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         ThirdOctave = Show3PointsPerOctave,
         Normal = 24576,
         // vsm-514: the vsm configuration's (520) default resolution of the curve views
-        _f16 = 24577
+        _f16 = 24577,
+        // vsm-514: name the vsm print objects (538) use
+        OneThirdOctave = Show3PointsPerOctave
     };
 
     public enum GraphType
@@ -162,7 +173,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: name the vsm WPF graph view (515) uses for its HL audiogram
         Normal = Hl,
         // vsm-514: the vsm speech-mapping and on-top views' (520) graph type
-        Vertical = 32772
+        Vertical = 32772,
+        // vsm-514: the vsm printed speech map (538), in SPL
+        SpeechMap = Spl
     }
 
     /// <summary>
@@ -228,7 +241,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         SpeechMappingTask = Average,
         // vsm-514: names the vsm WPF graph (515) uses: the recorded peak-hold and short-term average curves
         FftPeakHold = Peak,
-        ShortTermAveraging = Average
+        ShortTermAveraging = Average,
+        // vsm-514: the vsm printed speech map's (538) recorded curves, the speech-mapping peaks
+        Unmasked = Peak
     }
 
     public enum OutputSelection

@@ -317,6 +317,9 @@ namespace NorsaVel.NoahDataTypeCodes
         App200_ToneTest = Audiogram,
         // names the video otoscopy data handler (436) uses: its left and right data, and the other-measurement
         // type the old camera software saved its sessions under (OldOTOcamData, othermeasurement_0_0_9609)
-        VideoOTOSkopie_Links = VideoOtoscopy_L, VideoOTOSkopie_Rechts = VideoOtoscopy_R, UniversalFileExtension = OtherMeasurement_L
+        VideoOTOSkopie_Links = VideoOtoscopy_L, VideoOTOSkopie_Rechts = VideoOtoscopy_R, UniversalFileExtension = OtherMeasurement_L,
+        // vsm-514: names the vsm print objects (538) use: the audiogram and the speech mapping of each ear
+        MeasurementResult = Audiogram, MeasurementData1ForDisplay = SpeechMappingLeft, MeasurementData2ForDisplay = SpeechMappingRight,
+        FftSpeechMappingRecordingLeft = SpeechMappingLeft, FftSpeechMappingRecordingRight = SpeechMappingRight
     }
 }

@@ -2304,6 +2304,9 @@ namespace BriteMex.Plugin
         // simulators' off state, tried last) and both ears (tried first)
         RightDelayed = None,
         MappingTarget = Both,
+        // vsm-514: names the vsm print objects (538) use
+        Left_Enabled = Left,
+        Right_Enabled = Right,
     }
 
     /// <summary>

@@ -100,7 +100,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         SpeechMapping,
         Occlusion,
         // the name the vsm data handler (180) uses for speech mapping, a long-time average spectrum
-        LongTimeAverage = SpeechMapping
+        LongTimeAverage = SpeechMapping,
+        // vsm-514: names the vsm print objects (538) use for the speech-mapping recordings
+        Binaural = SpeechMapping,
+        Unmasked = SpeechMapping
     }
 
     public interface ICurveLegend

@@ -40,5 +40,15 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.Configuration
         /// size of the colour table.
         /// </summary>
         NumberOfElements,
+
+        // vsm-514: names the vsm print objects (538) use; after NumberOfElements, which counts the
+        // colours, and each the same colour as the element it names
+        AudiogramWidget_Background = GraphBackground,
+        AudiogramWidget_DemoText = DemoLabel,
+        AudiogramWidget_DemoPeriodText = DemoPeriodLabel,
+        CurveNormalAudiogram = NormalAudiogramCurve,
+        CurveLevel_SelectedCurve = SpeechBanana,
+        CurveLevel_UnselectedCurve = SpeechBananaFill,
+        CurveSelected = UnheardArea,
     }
 }

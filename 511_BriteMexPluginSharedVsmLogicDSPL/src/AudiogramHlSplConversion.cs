@@ -13,7 +13,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
         ISO_389_7WithKemarCorrection,
         ISO_389_7WithKemarAndMonauralCorrection,
         // the name the vsm audiogram graph (513) uses; the reference table here is ISO 389-7
-        ANSI389 = ISO_389_7
+        ANSI389 = ISO_389_7,
+        // vsm-514: the vsm print objects' (538) conversion: the one with all corrections
+        Maximum = ISO_389_7WithKemarAndMonauralCorrection
     }
 
     public class AudiogramHlSplConversion
