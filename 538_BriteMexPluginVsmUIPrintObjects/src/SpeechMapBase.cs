@@ -108,7 +108,7 @@ namespace BriteMex.Plugin.Vsm.UI.PrintObjects
                         object clone;
                         switch (item.ActionData.ActionId.DataType)
                         {
-                            case Libraries.NoahDataTypeCodes.DataType.MeasurementResult:
+                            case NorsaVel.NoahDataTypeCodes.DataType.MeasurementResult:
                                 // Converters work on a clone, so the item's own measurement data
                                 // is not handed to them.
                                 clone = ((ICloneable)item.MeasurementData).Clone();
@@ -154,7 +154,7 @@ namespace BriteMex.Plugin.Vsm.UI.PrintObjects
                                 }
 
                                 break;
-                            case Libraries.NoahDataTypeCodes.DataType.FftSpeechMappingRecordingLeft:
+                            case NorsaVel.NoahDataTypeCodes.DataType.FftSpeechMappingRecordingLeft:
                                 {
                                     // Only the recording for the ear this chart shows is used. If
                                     // several items match, each one adds its curves and the field
@@ -175,7 +175,7 @@ namespace BriteMex.Plugin.Vsm.UI.PrintObjects
 
                                     break;
                                 }
-                            case Libraries.NoahDataTypeCodes.DataType.FftSpeechMappingRecordingRight:
+                            case NorsaVel.NoahDataTypeCodes.DataType.FftSpeechMappingRecordingRight:
                                 {
                                     if (selectedEar == EarStates.Right_Enabled)
                                     {
