@@ -320,6 +320,9 @@ namespace NorsaVel.NoahDataTypeCodes
         VideoOTOSkopie_Links = VideoOtoscopy_L, VideoOTOSkopie_Rechts = VideoOtoscopy_R, UniversalFileExtension = OtherMeasurement_L,
         // vsm-514: names the vsm print objects (538) use: the audiogram and the speech mapping of each ear
         MeasurementResult = Audiogram, MeasurementData1ForDisplay = SpeechMappingLeft, MeasurementData2ForDisplay = SpeechMappingRight,
-        FftSpeechMappingRecordingLeft = SpeechMappingLeft, FftSpeechMappingRecordingRight = SpeechMappingRight
+        FftSpeechMappingRecordingLeft = SpeechMappingLeft, FftSpeechMappingRecordingRight = SpeechMappingRight,
+        // vsm-514: names the vsm report data provider (373) uses: the speech mapping of the left and the
+        // right ear, and the audiogram it refers to
+        CdthrMeas = SpeechMappingLeft, CdsMeas = SpeechMappingRight, ActhOldMeasDataHl = Audiogram
     }
 }

@@ -103,7 +103,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         LongTimeAverage = SpeechMapping,
         // vsm-514: names the vsm print objects (538) use for the speech-mapping recordings
         Binaural = SpeechMapping,
-        Unmasked = SpeechMapping
+        Unmasked = SpeechMapping,
+        // vsm-514: the name the vsm report data provider (373) uses for the speech-mapping recordings
+        Pretest = SpeechMapping
     }
 
     public interface ICurveLegend
