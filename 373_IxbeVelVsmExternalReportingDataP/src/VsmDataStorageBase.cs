@@ -26,5 +26,17 @@ namespace IxbeVel.Vsm.ExternalReportingDataProvider
             // Always true, whatever data is supplied.
             return true;
         }
+
+        // The data is read-only (see ExtractReadOnly), so it is never opened or closed for
+        // editing; the other report data stores (HIT, PMM speech mapping) answer the same way.
+        public override bool Open(TModelId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
+
+        public override bool Close(TModelId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
     }
 }
