@@ -65,7 +65,15 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // predicted UCL drawn when no UCL was measured
         UnmaskedManual_Edited = Htl,
         Masked = Ucl,
-        SelectiveUnmasked = PredictedUcl
+        SelectiveUnmasked = PredictedUcl,
+        // vsm-514: names the vsm service (523) and process (526) use: the threshold, the measured and the
+        // predicted UCL, the predicted aided threshold
+        AirCond = Htl,
+        HearingThreshold = Htl,
+        UclMeasured = Ucl,
+        Ucl1 = Ucl,
+        UclPredicted = PredictedUcl,
+        PredictedMeasuredPredAid = PredictedAidedHtl
     }
 
     public enum BinauralMode
@@ -174,6 +182,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Normal = Hl,
         // vsm-514: the vsm speech-mapping and on-top views' (520) graph type
         Vertical = 32772,
+        // vsm-514: names the vsm service (523) and process (526) use for the HL and SPL scales
+        DbHl = Hl,
+        HearingLevelDb = Hl,
+        DbSpl = Spl,
+        SPLdB = Spl,
         // vsm-514: the vsm printed speech map (538), in SPL
         SpeechMap = Spl
     }
@@ -264,7 +277,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Local = 24579,
         // vsm-514: name the vsm simulator views (525) use for the speaker output (no voice through
         // the ear phone; the single-speaker setting then decides the ears offered)
-        NoVoice = Speaker
+        NoVoice = Speaker,
+        // vsm-514: names the vsm service (523) and process (526) use for the head phones
+        Headset = Headphone,
+        Phones = Headphone
     }
 
     public enum RecordMode
@@ -277,7 +293,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: where the vsm runtime state (520) records the microphone: through the ear phone
         // or the device
         EarPhone = 24576,
-        Device = 24577
+        Device = 24577,
+        // vsm-514: name the vsm service (523) uses
+        Playing = Playback
     }
 
     public delegate void StringEventHandler(object sender, StringEventArgs e);
@@ -304,7 +322,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Raw = 24578,
         // vsm-514: spellings the vsm simulator views (525) use
         Monural = Monaural,
-        binaural = Binaural
+        binaural = Binaural,
+        // vsm-514: names the vsm speech-mapping process (526) uses
+        Mono = Monaural,
+        Bin = Binaural
     }
 
     public delegate void WarningEventHandler(object sender, WarningEventArgs e);

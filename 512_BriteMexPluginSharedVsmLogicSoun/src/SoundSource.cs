@@ -29,6 +29,17 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		PC = 32772,
 		Noise = 32773,
 		TestSignal = 32774,
-		Ccggss = 32775
+		Ccggss = 32775,
+		// vsm-514: names the vsm service (523) and process (526) use: the live input, the recording
+		// (played back only once one exists), the audio CD and the selected file
+		LiveSource = Live,
+		LiveSound = Live,
+		Mic = Live,
+		Bus = Record,
+		Recording = Record,
+		Cd = AudioCD,
+		CdPlayer = AudioCD,
+		AudioCd = AudioCD,
+		SelectedFile = File
 	}
 }
