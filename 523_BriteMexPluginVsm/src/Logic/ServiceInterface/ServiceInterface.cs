@@ -2,11 +2,9 @@
 
 using System;
 using System.Windows.Forms;
-using BriteMex.Plugin.Shared.Vsm.Data.Calibration;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using BriteMex.Plugin.Shared.Vsm.Data.SparcRemDevice;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
-using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManagerBase;
 using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
 using BriteMex.Plugin.Shared.Vsm.Types;
 

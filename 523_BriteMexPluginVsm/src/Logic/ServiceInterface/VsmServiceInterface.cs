@@ -19,7 +19,6 @@ using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Vsm.Data.Configuration;
 using BriteMex.Plugin.Vsm.Data.StateStore;
-using BriteMex.Plugin.Vsm.Logic.DeviceManager;
 using BriteMex.Plugin.Vsm.Logic.DSPLibrary;
 using BriteMex.Plugin.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Vsm.VsmTypes;
