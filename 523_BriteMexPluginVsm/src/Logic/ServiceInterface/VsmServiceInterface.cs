@@ -532,7 +532,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
         /// Any other answer gives up. Each action is retried on its own in a recursive call, and
         /// the method returns false even when the retry succeeds.
         /// </summary>
-        public bool TryConnectAction(IWin32Window ownerWindow, ConnectAction connectAtion,bool anyFlag, Action action = null,
+        public bool TryConnectAction(IWin32Window ownerWindow, ConnectAction connectAtion,bool anyFlag, System.Action action = null,
             Action<IWin32Window> action1 = null, Action<ConnectAction, IWin32Window> action2 = null, Action<bool> action3 = null)
         {
             if (RuntimeState.ConnectionState == ConnectionState.Disconnected)
