@@ -2307,6 +2307,9 @@ namespace BriteMex.Plugin
         // vsm-514: names the vsm print objects (538) use
         Left_Enabled = Left,
         Right_Enabled = Right,
+        // vsm-514: names the vsm service (523) uses
+        esLeft = Left,
+        esRight = Right,
     }
 
     /// <summary>

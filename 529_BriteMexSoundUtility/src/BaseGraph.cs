@@ -19,6 +19,14 @@ namespace BriteMex.SoundUtility
         Stoped = Stopped,
         // aud-ui: names the audiometer driver (413) uses
         Idle = Init,
+        // vsm-514: names the vsm player control (523) and process (526) use (their recording state,
+        // PlayState.Record/Recording, is a state of its own: not given here)
+        Play = Running,
+        PlayingState = Running,
+        Stop = Stopped,
+        StoppedState = Stopped,
+        Pause = Paused,
+        PausedState = Paused,
     }
 
     /// <summary>

@@ -26,6 +26,9 @@ namespace BriteMex.Plugin.Vsm.VsmTypes
         P_Engine = Audiogram,
         // vsm-514: names the vsm simulator views (525) use
         HearingInstruments = HearingInstrumentSimulator,
-        HearingLoss = HearingLossSimulator
+        HearingLoss = HearingLossSimulator,
+        // vsm-514: spellings the vsm service (523) and process (526) use
+        His = HearingInstrumentSimulator,
+        Hls = HearingLossSimulator
     }
 }
