@@ -19,7 +19,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: names the vsm views (514/515) use: a curve added, cleared, or drawn again as it is
         Add = Draw,
         Clear = Remove,
-        Redraw = Normal
+        Redraw = Normal,
+        // vsm-514: the vsm print objects (538) draw a curve as it is
+        Default = Normal
     }
 
     public enum AudiogramCurveType
@@ -60,7 +62,20 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Left = Htl,
         Right = Htl,
         Other = 24577,
-        MaxOutput = 24578
+        MaxOutput = 24578,
+        // vsm-514: names the vsm print objects (538) use: the threshold, the measured UCL, and the
+        // predicted UCL drawn when no UCL was measured
+        UnmaskedManual_Edited = Htl,
+        Masked = Ucl,
+        SelectiveUnmasked = PredictedUcl,
+        // vsm-514: names the vsm service (523) and process (526) use: the threshold, the measured and the
+        // predicted UCL, the predicted aided threshold
+        AirCond = Htl,
+        HearingThreshold = Htl,
+        UclMeasured = Ucl,
+        Ucl1 = Ucl,
+        UclPredicted = PredictedUcl,
+        PredictedMeasuredPredAid = PredictedAidedHtl
     }
 
     public enum BinauralMode
@@ -112,7 +127,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Sawtooth = 24576,
         // vsm-514: names the vsm WPF graph (515) uses: the live sawtooth curve and the stair (bar) curve
         Live = Sawtooth,
-        Stairs = Bars
+        Stairs = Bars,
+        // vsm-514: the vsm print objects' (538) band levels, drawn as bars
+        BandPressureLevel = Bars
     }
 
     /// <summary>
@@ -133,7 +150,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         ThirdOctave = Show3PointsPerOctave,
         Normal = 24576,
         // vsm-514: the vsm configuration's (520) default resolution of the curve views
-        _f16 = 24577
+        _f16 = 24577,
+        // vsm-514: name the vsm print objects (538) use
+        OneThirdOctave = Show3PointsPerOctave
     };
 
     public enum GraphType
@@ -166,7 +185,14 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: name the vsm WPF graph view (515) uses for its HL audiogram
         Normal = Hl,
         // vsm-514: the vsm speech-mapping and on-top views' (520) graph type
-        Vertical = 32772
+        Vertical = 32772,
+        // vsm-514: names the vsm service (523) and process (526) use for the HL and SPL scales
+        DbHl = Hl,
+        HearingLevelDb = Hl,
+        DbSpl = Spl,
+        SPLdB = Spl,
+        // vsm-514: the vsm printed speech map (538), in SPL
+        SpeechMap = Spl
     }
 
     /// <summary>
@@ -232,7 +258,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         SpeechMappingTask = Average,
         // vsm-514: names the vsm WPF graph (515) uses: the recorded peak-hold and short-term average curves
         FftPeakHold = Peak,
-        ShortTermAveraging = Average
+        ShortTermAveraging = Average,
+        // vsm-514: the vsm printed speech map's (538) recorded curves, the speech-mapping peaks
+        Unmasked = Peak
     }
 
     public enum OutputSelection
@@ -255,7 +283,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Local = 24579,
         // vsm-514: name the vsm simulator views (525) use for the speaker output (no voice through
         // the ear phone; the single-speaker setting then decides the ears offered)
-        NoVoice = Speaker
+        NoVoice = Speaker,
+        // vsm-514: names the vsm service (523) and process (526) use for the head phones
+        Headset = Headphone,
+        Phones = Headphone
     }
 
     public enum RecordMode
@@ -268,7 +299,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: where the vsm runtime state (520) records the microphone: through the ear phone
         // or the device
         EarPhone = 24576,
-        Device = 24577
+        Device = 24577,
+        // vsm-514: name the vsm service (523) uses
+        Playing = Playback
     }
 
     public delegate void StringEventHandler(object sender, StringEventArgs e);
@@ -295,7 +328,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Raw = 24578,
         // vsm-514: spellings the vsm simulator views (525) use
         Monural = Monaural,
-        binaural = Binaural
+        binaural = Binaural,
+        // vsm-514: names the vsm speech-mapping process (526) uses
+        Mono = Monaural,
+        Bin = Binaural
     }
 
     public delegate void WarningEventHandler(object sender, WarningEventArgs e);

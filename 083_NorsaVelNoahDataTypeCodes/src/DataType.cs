@@ -325,5 +325,11 @@ namespace NorsaVel.NoahDataTypeCodes
         DpIoLevelOut = DPIOOAE_R, ResultTeoaeLeft = TEOAE_L, ResultTeoaeRight = TEOAE_R,
         ResultSeoaeLeft = SOAE_L, ResultSeoaeRight = SOAE_R, ResultMeatalLeft = ProbeFitOAE_L,
         ResultMeatalRight = ProbeFitOAE_R,
+        // vsm-514: names the vsm print objects (538) use: the audiogram and the speech mapping of each ear
+        MeasurementResult = Audiogram, MeasurementData1ForDisplay = SpeechMappingLeft, MeasurementData2ForDisplay = SpeechMappingRight,
+        FftSpeechMappingRecordingLeft = SpeechMappingLeft, FftSpeechMappingRecordingRight = SpeechMappingRight,
+        // vsm-514: names the vsm report data provider (373) uses: the speech mapping of the left and the
+        // right ear, and the audiogram it refers to
+        CdthrMeas = SpeechMappingLeft, CdsMeas = SpeechMappingRight, ActhOldMeasDataHl = Audiogram
     }
 }

@@ -2332,6 +2332,12 @@ namespace BriteMex.Plugin
         S1 = 0x10000000,
         // rem-runtime: the probe-tube legend's (495) binaural view (both ear panels)
         BinauralEarRight = Both,
+        // vsm-514: names the vsm print objects (538) use
+        Left_Enabled = Left,
+        Right_Enabled = Right,
+        // vsm-514: names the vsm service (523) uses
+        esLeft = Left,
+        esRight = Right,
     }
 
     /// <summary>
