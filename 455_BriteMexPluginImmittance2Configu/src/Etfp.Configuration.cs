@@ -77,10 +77,10 @@ namespace BriteMex.Plugin.Immittance2.Configuration.ETFP
         ETFPNegative,
         ETFPPositiveAndNegativeScale,
         ETFPExtendedScale,
-        // Members of the version the callers use (imm458).
-        Automatic = 36864,
-        Manual300Dapa = 36865,
-        Manual500Dapa = 36866,
-        Manual800Dapa = 36867,
+        // Members of the version the callers use (imm458), not offered in the option grid.
+        [System.ComponentModel.Browsable(false)] Automatic = 36864,
+        [System.ComponentModel.Browsable(false)] Manual300Dapa = 36865,
+        [System.ComponentModel.Browsable(false)] Manual500Dapa = 36866,
+        [System.ComponentModel.Browsable(false)] Manual800Dapa = 36867,
     }
 }
