@@ -20,6 +20,11 @@ namespace BriteMex.Plugin.Immittance2
     /// when made. Its data is the left and right ear immittance actions, kept by the
     /// DataStorageCoordinator; Noah conversion goes through NoahData.ToNoah/FromNoah.
     /// </summary>
+    /// <remarks>
+    /// Its plug-in tag is the older immittance plug-in's (443): the kernel keeps one plug-in per tag
+    /// (405 CommonCommands), the two being alternatives for the same measurements.
+    /// </remarks>
+    [PluginMeta(typeof(ResourceStrings), "Immittance2Plugin", "Immittance2PluginDescription", new[] { "Immittance" }, "Imm")]
     [CLSCompliant(false)]
     public sealed class Immittance2Plugin : IPlugin, IDiDependent
     {
