@@ -2277,15 +2277,15 @@ namespace BriteMex.Plugin
         stLeft = Left,
         stRight = Right,
         // aud-logic: names 423 uses (other version)
-        All = 12288, Unchanged = 12289, Unknown = Undefined,
+        All = 0x2000, Unchanged = 0x4000, Unknown = Undefined,
         // aud-ui: names the audio device (421) uses
-        MS21Binaural = 20480,
-        MS21LeftEar = 20481,
-        MS21RightEar = 20482,
+        MS21Binaural = 0x8000,
+        MS21LeftEar = 0x400000,
+        MS21RightEar = 0x800000,
         // Name the vsm simulator (512 MultiFilterWrapper) uses for both ears.
         Stereo = Both,
-        // aud-ui: names the patient response gradient (059) uses (codes from 22528 up)
-        Empty = None, Bone = 22528,
+        // aud-ui: names the patient response gradient (059) uses
+        Empty = None, Bone = 0x1000000,
         // Short names the video otoscopy data handler (436) uses.
         L = Left,
         R = Right,
@@ -2304,9 +2304,9 @@ namespace BriteMex.Plugin
         // aud-432: names 432 uses. LeftAndRight is Left_and_Right (as LeftAndRigth); the speech word
         // settings' relative ears and the talk forward's first ear have no counterpart.
         LeftAndRight = Left_and_Right,
-        Contralateral = 28672,
-        Ipsilateral = 28673,
-        RecordA = 28674,
+        Contralateral = 0x2000000,
+        Ipsilateral = 0x4000000,
+        RecordA = 0x8000000,
         // aud-432: routings 430's audiometer panel colours (432 passes Left, Right or Both)
         MonauralLeftEarPhone = Left,
         MonauralRightEarPhone = Right,
@@ -2321,6 +2321,15 @@ namespace BriteMex.Plugin
         Contra = 0x80000,
         Ipsi = 0x100000,
         LinearPhone = 0x200000,
+        // vsm-514: name the vsm graph view (514) uses for a graph that shows no ear
+        NoEars = None,
+        // vsm-514: names the vsm runtime state (520) uses in its valid-ear sets: no ear (the
+        // simulators' off state, tried last) and both ears (tried first)
+        RightDelayed = None,
+        MappingTarget = Both,
+        // hit-reporting: the HIT printouts' (252) default ear when no EarStates attribute is
+        // given; no ear of the data has it (a bit of its own)
+        S1 = 0x10000000,
     }
 
     /// <summary>
@@ -2369,7 +2378,11 @@ namespace BriteMex.Plugin
         /// </summary>
         NotConnected = Disconnected,
         // aud-plugin: names 410 uses (other version)
-        CommunicationLost = 0x40
+        CommunicationLost = 0x40,
+        // vsm-514: the vsm control panel's (514) state before any device state is known
+        NotAvailable = None,
+        // vsm-514: the vsm runtime state's (520) initial device state
+        FullySupported = 24576
     }
 
     /// <summary>
