@@ -2302,10 +2302,10 @@ namespace BriteMex.Plugin
         EI_EM_LEFTEAR = Left,
         EI_EM_RIGHTEAR = Right,
         // aud-432: names 432 uses. LeftAndRight is Left_and_Right (as LeftAndRigth); the speech word
-        // settings' relative ears and the talk forward's first ear have no counterpart.
+        // settings' relative ears are the REM sides Contra and Ipsi; the talk forward's first ear has no counterpart.
         LeftAndRight = Left_and_Right,
-        Contralateral = 0x2000000,
-        Ipsilateral = 0x4000000,
+        Contralateral = Contra,
+        Ipsilateral = Ipsi,
         RecordA = 0x8000000,
         // aud-432: routings 430's audiometer panel colours (432 passes Left, Right or Both)
         MonauralLeftEarPhone = Left,
@@ -2330,6 +2330,14 @@ namespace BriteMex.Plugin
         // hit-reporting: the HIT printouts' (252) default ear when no EarStates attribute is
         // given; no ear of the data has it (a bit of its own)
         S1 = 0x10000000,
+        // rem-runtime: the probe-tube legend's (495) binaural view (both ear panels)
+        BinauralEarRight = Both,
+        // vsm-514: names the vsm print objects (538) use
+        Left_Enabled = Left,
+        Right_Enabled = Right,
+        // vsm-514: names the vsm service (523) uses
+        esLeft = Left,
+        esRight = Right,
     }
 
     /// <summary>

@@ -136,7 +136,11 @@ namespace BriteMex.Plugin.Aud
         CorrectsOnly,
         IncorrectsOnly,
         // names the configuration defaults use
-        Transparent = Ignore
+        Transparent = Ignore,
+        // aud-433: names 433's score controls use. The members say what the user marks: with CorrectsOnly
+        // the rest is scored wrong (LetAllBeWrong: the phoneme count starts at 0), with IncorrectsOnly the
+        // rest is scored correct (RightExceptAFewWrongOnes, AutoScoreCorrect: it starts at all phonemes)
+        None = Ignore, NoAutoScoring = Ignore, LetAllBeWrong = CorrectsOnly, RightExceptAFewWrongOnes = IncorrectsOnly, AutoScoreCorrect = IncorrectsOnly
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -145,7 +149,13 @@ namespace BriteMex.Plugin.Aud
         SplitView,
         CombinedView,
         // aud-plugin: names 432 uses (other version)
-        CombinedGraph = CombinedView, StackedPanels = SplitView
+        CombinedGraph = CombinedView, StackedPanels = SplitView,
+        // aud-432: names 430's tone menu uses
+        SPLIT = SplitView, COMBINED = CombinedView,
+        // aud-432: names 430's masking tables use: the two-row table (both ears) of the combined graph, the
+        // one-row table of each split graph; the combined tone view makes its masking, threshold and ABR
+        // conversion tables with Threshold/Conversion, the split view with Split
+        Bilateral = CombinedView, Monaural = SplitView, Split = SplitView, Threshold = CombinedView, Conversion = CombinedView
     }
 
     #endregion

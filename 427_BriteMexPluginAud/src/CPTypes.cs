@@ -183,6 +183,16 @@ namespace BriteMex.Plugin.Aud
         SisiFlashColorChange = SisiState, DliFlashColorChange = DliState, StartLipRead = 28674, StopLipRead = 28675,
         // aud-ui: names 432 dispatches on and sends for members this enum has (the command class each one builds names the member)
         TransducerSelection = Transducer, SpecifyFrequencyChange = ToneFrequencyChange, ACTransducerSelection = ACTransducer, SelectedERATransducer = ERATypeCommand, ERATransducerChange = ERATransducerSelectionCommand, ERAConversionSelectionChange = ERAConversionSelectionCommand, InputConditionChange = InputConditionSelection, FieldChanged = SpeechFieldChanged, SnrInDBChange = SpeechMeasurementSNRinDB, SNRModeSelection = SpeechMeasurementSnrMode, Stepsize_Special = dBStepSpecialTest, ModulationSizeDLI = DLIModSize, IntensityChange = Intensity, MicrophoneChange = MicrophoneSelectionChange, MonitorChannelOn = MonitorOnChange, MonitoringChange = MonitorLevelChange, TalkbackChange = TalkbackOnChange, ToggleTalkback = ToggleTalkBack, HeadsetMicvolumeChange = HeadsetMicLevelChange, DesktopMicVolumeChange = DesktopMicLevelChange, SourceAChange = SourceALevelChange, SourceBChange = SourceBLevelChange, SetTalkForwardLevel = TalkForwardSetOutputLevel, SetTalkbackLevel = TalkbackLevelChange, ToggleAllowToneStimulation = AllowToneStim, UseMultiSpeakerToggle = UseMultiSpeakerChange, MultiSpeakerSaveAs = MultiSpeakerSaveAsChange, SpeakerConfigSelection = SpeakerConfigurationChange, SFExpertChoice = SoundFileSelection, SFSoundSource = SoundSourceSelection, SFCDDrive = CdDrive, SFCDTrackIndex = CdTrackIndex, SiSiScore = SisiScoreCounterChange, ArrowKeyFunction = ChangeLevelOnArrowKey, ToolbarScore = TotalWordCount, PlayFlashColorChange = PlayState, StoreToneTrackPrimary = StoreToneData, StoreToneTrackSecondary = StoreToneData2, StoreABR = StoreABRData, StoreSisi = StoreSisiData, StoreDLI = StoreDLIData, StoreMLD = StoreMLDData, MldPointSelectionChange = MLDDataChange, MldPresentationModeChange = MLDPresentationModeChange, DeleteCurve = DeleteData, DeleteBothCurves = DeleteData2, DeleteMLDCurve = DeleteMldCurve, AidStatus = ToggleAided, PulseToggle = TogglePulse, StimulusOnOffChange = StimulusOnOff, CalibrationValuesChange = CalibrationValues, ToneQuickSelectCheckChange = ToneQuickSelectChange, QuickSinTestTypeSelectionChange = QuickSinTestTypeSelection, PlayCalibration = PlayCalibrationTone, CalibrationLevelChange = SetCalibrationLevel, StoreMeasurementSettings = MeasurementSettingsStore, SetupAudioForPortableSpeech = SetupAudiometerForPortableSpeech, ChangeSrtDesignation = SrtDesignation, WordSettings = WordSettingsChange,
+        // aud-432: the SISI player panel (430) sends its start/stop state and its counter buttons as the SISI
+        // state and score commands 432 dispatches
+        SetMeasurementState = SisiState, SetCounter = SiSiScore,
+        // aud-432: commands 430's tone and MLD views send, under the member whose command 432 builds for the same
+        // argument: store (point status; channel 2 as stimulus), store ABR (ABRCommand), masking on/off of a channel
+        // (bool), delete the MLD curve of a frequency (short), make the clicked MLD point the current one (MldPoint)
+        StoreData = StoreToneData, StoreDataChannel2 = StoreToneData2, StoreAbrData = StoreABRData, EnableMasking = ChannelOnOff,
+        DeleteAllMldPointsAtFreq = DeleteMldCurve, MoveMldPoint = MLDDataChange,
+        // aud-432: the tone view's frequency step (a MeasurementSettingsChange argument), 432's FrequencyChange
+        MeasStepFreq = FrequencyChange,
         // aud-ui: commands 432's processes send or handle themselves that have no member here
         AbsoluteThresdholdMode = 28676, InitAndBrodcast = 28677, ActivateSoundFieldMode = 28678, HearingLossSimulation = 28679, NewSession = 28680, Play = 28681, StopAndRewindSentence = 28682, DisplayPlayState = 28683, ClearAndRestart = 28684, Store = 28685, SetPlayStateLipRead = 28686, OpenMediaFile = 28687, SetMeasurementDial_BothEars = 28688, ButtonList = 28689, SetMicLevel = 28690,
         // aud-433: names 433's panels and views send. Aliases go to the member whose command 432's
@@ -273,7 +283,17 @@ namespace BriteMex.Plugin.Aud
         T2DemoAudiometer = 20494,
         Undefined = 20495,
         // aud-ui: name 432 uses
-        ITera = Itera
+        ITera = Itera,
+        // aud-432: device models 430's menus and 432's panels and talk forward tell apart that this product
+        // does not drive (no counterpart; no device reports them)
+        MUSTANG_EXTERN = 28672, MUSTANG_INTERN = 28673, OFFLINE = 28674, STEET = 28675, Hat500 = 28676, NoSpeech = 28677,
+        MildAudio_V20_Speech = 28678, MildAudio_V20_Lite_Speech = 28679, Aurical2 = 28680, Madsen3033 = 28681, Maico2810 = 28682,
+        A1 = 28683, AudioScan = 28684, AudioScanIPlus2S2 = 28685, AudioScanRA = 28686, AudioScanVerifierSystem = 28687,
+        Diva = 28688, DivaX = 28689, Fox = 28690,
+        // aud-433: the second-generation Itera and Astera (USB or not) that 433's monitor levels name
+        Cyrotia_Itera_II = Itera, Cyrotia_Itera_II_USB = Itera, Cyrotia_Astera_II = Astera, Cyrotia_Astera_II_USB = Astera,
+        // aud-433: names 433's audiometer panel compares with
+        unknown = Unknown, bioaural = 22637
     }
     public enum BasicAudiometerType
     {
@@ -294,7 +314,9 @@ namespace BriteMex.Plugin.Aud
         // LookAtTheLeftPatientsEye the left ear on the left; Independent is the panels' own mode.
         BothEars = RightLeft,
         LookAtTheLeftPatientsEye = LeftRight,
-        Independent = 22528
+        Independent = 22528,
+        // aud-433: the mode 433's audiometer panel reports (different signals in each ear); no counterpart
+        DichoticBinaural = 22621
     }
     [TypeConverter(typeof(LocalEnumTypeConverter))]
     public enum BoneConductorSelection
@@ -371,7 +393,9 @@ namespace BriteMex.Plugin.Aud
         FixedFrequencySteady,
         FixedFrequencyPulsed,
         // names the configuration defaults use
-        Pulsed = FixedFrequencyPulsed
+        Pulsed = FixedFrequencyPulsed,
+        // aud-433: name 433's Bekesy test options use
+        Steady = FixedFrequencySteady
     };
 
     /// <summary>
@@ -406,7 +430,14 @@ namespace BriteMex.Plugin.Aud
         DiscreteSweepInand4pA = 20483,
         and4pA = 20484,
         // aud-ui: names 432 uses
-        STANDARD = Standard, _1_OCTAVE_PLUS_6 = Oct6th, _1_OCTAVE_PLUS_12 = Oct12th, _1_OCTAVE_PLUS_24 = Oct24th, _1_OCTAVE_PLUS_48 = Oct48th, _1_HZ = Hertz
+        STANDARD = Standard, _1_OCTAVE_PLUS_6 = Oct6th, _1_OCTAVE_PLUS_12 = Oct12th, _1_OCTAVE_PLUS_24 = Oct24th, _1_OCTAVE_PLUS_48 = Oct48th, _1_HZ = Hertz,
+        // aud-432: names 430's tone and special-test menus use for the resolution items (standard, 1/6 ... 1/48
+        // octave, 1 Hz); the two standard variants that check the standard item have no counterpart
+        StandardFrequencies = Standard, Octave6Frequencies = Oct6th, Octave12Frequencies = Oct12th, Octave24Frequencies = Oct24th, Octave48Frequencies = Oct48th, OneHzFrequencies = Hertz,
+        Octave6 = Oct6th, Octave12 = Oct12th, Octave24 = Oct24th, Octave48 = Oct48th, SdlResolution1Hz = Hertz,
+        StandardFrequenciesWithMelody = 28672, StandardExtra = 28673,
+        // aud-433: the resolution 433's Bekesy sweep sets to place a clicked frequency freely (1 Hz steps)
+        Free = Hertz
     }
 
     public enum FreeFieldOutputSelection

@@ -19,11 +19,12 @@ using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Vsm.Data.Configuration;
 using BriteMex.Plugin.Vsm.Data.StateStore;
-using BriteMex.Plugin.Vsm.Logic.DeviceManager;
 using BriteMex.Plugin.Vsm.Logic.DSPLibrary;
 using BriteMex.Plugin.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Vsm.VsmTypes;
 using BriteMex.SoundUtility;
+using WarningEventArgs = BriteMex.Plugin.Shared.Vsm.Types.WarningEventArgs;
+using BoolEventArgs = BriteMex.Plugin.Shared.Vsm.Types.BoolEventArgs;
 
 namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
 {
@@ -531,7 +532,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
         /// Any other answer gives up. Each action is retried on its own in a recursive call, and
         /// the method returns false even when the retry succeeds.
         /// </summary>
-        public bool TryConnectAction(IWin32Window ownerWindow, ConnectAction connectAtion,bool anyFlag, Action action = null,
+        public bool TryConnectAction(IWin32Window ownerWindow, ConnectAction connectAtion,bool anyFlag, System.Action action = null,
             Action<IWin32Window> action1 = null, Action<ConnectAction, IWin32Window> action2 = null, Action<bool> action3 = null)
         {
             if (RuntimeState.ConnectionState == ConnectionState.Disconnected)
