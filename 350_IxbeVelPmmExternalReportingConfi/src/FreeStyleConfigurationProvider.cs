@@ -12,8 +12,14 @@ using BriteMex.DiDependentTypes;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.DataTypes;
+using BriteMex.Utility;
 using static BriteMex.Plugin.Rem.Types;
 using Convenience = IxbeVel.Pmm.FreeStyleConfigurationModel.Interface.Commands;
+using Range = BriteMex.Plugin.Rem.Data.Configuration.Range;
+using CompressionRatioResolution = BriteMex.Plugin.Rem.Data.Configuration.CompressionRatioResolution;
+using CurveStyle = BriteMex.Plugin.Rem.Data.Configuration.CurveStyle;
+using Visibility = BriteMex.Plugin.Rem.Data.Configuration.Visibility;
+using ICurveColors = IxbeVel.Pmm.PmmConfigurationModel.Interface.ICurveColors;
 
 namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 {

@@ -15,6 +15,10 @@ using System.Windows.Media;
 using BriteMex.Plugin.Rem.DataTypes;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
+using Range = BriteMex.Plugin.Rem.Data.Configuration.Range;
+using CurveStyle = BriteMex.Plugin.Rem.Data.Configuration.CurveStyle;
+using Visibility = BriteMex.Plugin.Rem.Data.Configuration.Visibility;
+using ICurveColors = IxbeVel.Pmm.PmmConfigurationModel.Interface.ICurveColors;
 
 namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 {

@@ -14,6 +14,11 @@ using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using System.Collections.Generic;
 using System.Windows.Media;
+using Range = BriteMex.Plugin.Rem.Data.Configuration.Range;
+using CompressionRatioResolution = BriteMex.Plugin.Rem.Data.Configuration.CompressionRatioResolution;
+using CurveStyle = BriteMex.Plugin.Rem.Data.Configuration.CurveStyle;
+using Visibility = BriteMex.Plugin.Rem.Data.Configuration.Visibility;
+using ICurveColors = IxbeVel.Pmm.PmmConfigurationModel.Interface.ICurveColors;
 
 namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 {

@@ -12,6 +12,8 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Utility;
 using BriteMex.DiDependentTypes;
+using CurveStyle = BriteMex.Plugin.Rem.Data.Configuration.CurveStyle;
+using ICurveColors = IxbeVel.Pmm.PmmConfigurationModel.Interface.ICurveColors;
 
 namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 {

@@ -12,6 +12,8 @@ using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.DataTypes;
 using System.Windows.Media;
 using System.Collections.Generic;
+using CurveStyle = BriteMex.Plugin.Rem.Data.Configuration.CurveStyle;
+using ICurveColors = IxbeVel.Pmm.PmmConfigurationModel.Interface.ICurveColors;
 
 namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 {

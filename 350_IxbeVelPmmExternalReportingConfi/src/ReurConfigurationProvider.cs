@@ -13,6 +13,8 @@ using BriteMex.Plugin.Rem.DataTypes;
 using System;
 using System.Collections.Generic;
 using System.Windows.Media;
+using CurveStyle = BriteMex.Plugin.Rem.Data.Configuration.CurveStyle;
+using ICurveColors = IxbeVel.Pmm.PmmConfigurationModel.Interface.ICurveColors;
 
 namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 {
