@@ -69,6 +69,12 @@ namespace NorsaVel.Utilities
 
                 foreach(T value in values)
                 {
+                    // A value with several names (an alias) comes once per name; its first entry
+                    // stands.
+                    if (_resourceStrings.ContainsKey(value))
+                    {
+                        continue;
+                    }
                     try
                     {
                         // Key is prefix, enum type name and value name joined with no separator,
