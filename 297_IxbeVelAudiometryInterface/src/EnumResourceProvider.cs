@@ -49,6 +49,12 @@ namespace IxbeVel.Audiometry.Interface
                 string enumName = enumType.Name;
                 foreach (T type in allValues)
                 {
+                    // A value with several names (an alias) comes once per name; its first entry
+                    // stands.
+                    if (_resourceStrings.ContainsKey(type))
+                    {
+                        continue;
+                    }
                     try
                     {
                         // ReSharper disable once ExceptionNotDocumented
