@@ -6,6 +6,7 @@ using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface.NormativeData;
 using IxbeVel.Audiometry.SpeechPresentation.Interface;
+using IxbeVel.Audiometry.SpeechPresentation.ViewModel;
 using IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechAudiogramGraph;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
