@@ -111,7 +111,9 @@ namespace IxbeVel.Immittance.Interface
   {
     Cancelled,
     DataWasDiscarded,
-    DataWasPersisted
+    DataWasPersisted,
+    // Members of the version the callers use (imm458): the storage has no such model or group open.
+    InvalidTargetStatus = 36864,
   };
 
   public enum IdleRunningPaused
@@ -222,15 +224,16 @@ namespace IxbeVel.Immittance.Interface
     AutoTest,
     NoTest,
     // Members of the version the callers use (imm2).
-    R0 = Idle,
-    T1 = Tymp,
-    ManualT1 = TympManual,
-    E1 = ETFP,
     None,
     T0,
     S2,
     R1,
     Immittance,
+    // Aliases last, so that the members above keep values of their own.
+    R0 = Idle,
+    T1 = Tymp,
+    ManualT1 = TympManual,
+    E1 = ETFP,
   }
 
   public enum PlayButtonStateEnum
@@ -296,8 +299,6 @@ namespace IxbeVel.Immittance.Interface
     Probe226Hz,
     Probe678Hz,
     Probe1000Hz,
-    ScreenerProbe = Screener,
-    DiagnosticProbe = Diagnostic,
     // Members of the version the callers use (imm2).
     Contralateral,
     E226Hz,
@@ -307,6 +308,9 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm2).
     Control,
     ControlManual,
+    // Aliases last, so that the members above keep values of their own.
+    ScreenerProbe = Screener,
+    DiagnosticProbe = Diagnostic,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -397,11 +401,6 @@ namespace IxbeVel.Immittance.Interface
     Wideband200Hz4000Hz,
     Wideband500Hz3000Hz,
     Wideband1000Hz4000Hz,
-    FivehundredHz = Freq500Hz,
-    OneThousandHz = Freq1kHz,
-    TwoThousandHz = Freq2kHz,
-    FourThousandHz = Freq4kHz,
-    BroadbandNoise = BBN,
     // Members of the version the callers use (imm2).
     ContraWb,
     Ipsi1000,
@@ -415,6 +414,14 @@ namespace IxbeVel.Immittance.Interface
     Ipsi1kHz,
     IpsilateralToneStim,
     // Members of the version the callers use (imm2).
+    WhiteNoise,
+    RecruitmentMeasurement,
+    // Aliases last, so that the members above keep values of their own.
+    FivehundredHz = Freq500Hz,
+    OneThousandHz = Freq1kHz,
+    TwoThousandHz = Freq2kHz,
+    FourThousandHz = Freq4kHz,
+    BroadbandNoise = BBN,
     _250Hz = Freq250Hz,
     _500Hz = Freq500Hz,
     _1kHz = Freq1kHz,
@@ -422,9 +429,33 @@ namespace IxbeVel.Immittance.Interface
     _3kHz = Freq3kHz,
     _4kHz = Freq4kHz,
     _6kHz = Freq6kHz,
-    WhiteNoise,
     BroadBandNoiseLowFrequencies = LBN,
-    RecruitmentMeasurement,
+    // Members of the version the callers use (imm458): the settings adapters' names; the four
+    // tone frequencies as aliases, the device signal codes and the other stimuli with codes of their own.
+    Frequency500 = Freq500Hz,
+    Frequency1000 = Freq1kHz,
+    Frequency2000 = Freq2kHz,
+    Frequency4000 = Freq4kHz,
+    INS = 36864,
+    PUL = 36865,
+    NW1 = 36866,
+    NW2 = 36867,
+    SW1 = 36868,
+    SW2 = 36869,
+    PW1 = 36870,
+    PW2 = 36871,
+    SN = 36872,
+    SINXSINX = 36873,
+    SweptTone500To1500 = 36874,
+    SweptTone1250To2500 = 36875,
+    NarrowBandNoise = 36876,
+    Patterned = 36877,
+    OlivoCochlear = 36878,
+    Vibration = 36879,
+    MiddleLatency = 36880,
+    Inherent = 36881,
+    LongLatency = 36882,
+    Omega = 36883,
   };
 
   public enum ReflexType
@@ -463,7 +494,6 @@ namespace IxbeVel.Immittance.Interface
     PureTone,
     Tone6dB,
     // Members of the version the callers use (imm2).
-    Monitor = YMonitoring,
     ReflexDecay,
     ReflexLatency,
     ReflexMonitoring,
@@ -471,12 +501,14 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm2).
     Manual,
     // Members of the version the callers use (imm2).
-    Monitoring = YMonitoring,
     // Members of the version the callers use (imm2).
     AcousticReflexDecay,
     AcousticReflexGrowth,
     StapediusMuscleReflex,
     StapediusMuscleReflexDecay,
+    // Aliases last, so that the members above keep values of their own.
+    Monitor = YMonitoring,
+    Monitoring = YMonitoring,
   }
 
   public enum SequenceStateEnum
@@ -507,13 +539,14 @@ namespace IxbeVel.Immittance.Interface
     SweepBackward,
     UpDows,
     // Members of the version the callers use (imm).
-    Descending = Negative,
-    Ascending = Positive,
     // Members of the version the callers use (imm2).
-    PositivePressureFirst = Descending,
-    NegativePressureFirst = Ascending,
     // Members of the version the callers use (imm455).
     None = UpDows + 1,
+    // Aliases last, so that the members above keep values of their own.
+    Descending = Negative,
+    Ascending = Positive,
+    PositivePressureFirst = Descending,
+    NegativePressureFirst = Ascending,
     PositiveToNegative = Descending,
     UpwardDown = UpDows,
   }

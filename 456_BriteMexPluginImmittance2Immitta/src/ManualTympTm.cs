@@ -30,7 +30,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
     /// </summary>
     [ToolboxBitmap(typeof(ManualTympTm),
                    "res.Immittance2.ManualTymp.bmp")]
-    [PluginMeta(typeof(Global.StringResource),
+    [PluginMeta(typeof(StringResource),
                 "ManualTympTm",
                 "ManualTympTmDescription")]
     public class ManualTympTm : WpfTmBase, ITestModality, ITestModalityUI, IPrintable, IConfigurable, IViewOptions, IMeasurementSettings
@@ -123,7 +123,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 }
                 // A new Forms menu is converted on every read, even though the resolved menu
                 // source is cached.
-                return MenuConverter.CreateFormsMenu(_menu);
+                return MenuConverter.CreateFormsMenu((System.Windows.Controls.Menu)_menu);
 
             }
         }

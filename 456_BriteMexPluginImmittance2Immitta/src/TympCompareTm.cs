@@ -23,7 +23,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
     /// </summary>
     [ToolboxBitmap(typeof(TympCompareTm),
                   "res.Immittance2.TympHistory.png")]
-    [PluginMeta(typeof(Global.StringResource),
+    [PluginMeta(typeof(StringResource),
                 "TympCompareTm",
                 "TympCompareTmDescription")]
     public sealed class TympCompareTm : WpfTmBase, ITestModality, ITestModalityUI, IPrintable, IConfigurable, IViewOptions, IMeasurementSettings
@@ -97,7 +97,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 _toolBar.ShowTympBinauralView(false);
                 _toolBar.SetUseTymp(false);
 
-                return ToolbarConverter.CreateToolBar(_toolBar);
+                return ToolbarConverter.CreateToolBar((System.Windows.Controls.ToolBar)_toolBar);
             }
         }
 
@@ -109,7 +109,7 @@ namespace BriteMex.Plugin.Immittance2.ImmittanceTestModalities
                 {
                     _menu = DiContainerClass.Instance.Resolve<IImmittanceMenu>();
                 }
-                return MenuConverter.CreateFormsMenu(_menu);
+                return MenuConverter.CreateFormsMenu((System.Windows.Controls.Menu)_menu);
             }
         }
 

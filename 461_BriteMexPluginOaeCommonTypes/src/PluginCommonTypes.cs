@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
@@ -53,6 +53,15 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Closed = Disconnected,
         HWConnected = Idle,
         Calibrating = Stopping + 1,
+        // oae-ui: states with no counterpart above, used by the TE control panel (471)
+        RunningAwaitFixture = 40961,
+        IndicateAsyncError = 40962,
+        // oae-ui: used by the DP-I/O control panel (467)
+        Outdated = 40963,
+        // oae-ui: used by the DP-gram control panel and menu (468)
+        MeasureComplete = 40965,
+        ErrorNoWarning = 40966,
+        Update = 40967,
     }
 
     #endregion
@@ -338,6 +347,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         OpenCircuit = StoppedByDeviceFailure,
         BadCalibration = ProbeFitNotValidStartMeasurement,
         BadCurveDetected = ProbeFitNotValidEndMeasurement,
+        // oae-ui: names with no counterpart above, used by the TE screen (471)
+        Measuring = 40960,
     }
 
     #endregion
@@ -357,8 +368,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// <summary>
         /// The names the USB-Lite device control uses; NoAdmittanceResponse is a probe fit that got no response.
         /// </summary>
-        Ok = ProbeFitOk,
         NoAdmittanceResponse,
+        // Aliases last, so that the members above keep values of their own.
+        Ok = ProbeFitOk,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Unknown = Undefined, Successful = ProbeFitOk, Failed = 45056, NotAttempted = 45057,
     }
 
     #endregion
@@ -369,6 +383,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// The datapoint is marked for remeasurement
         /// </summary>
         Remeasure,
+        // oae-ui: show the point's data (the DP-I/O and DP-gram point menus, 467/468)
+        Display = 40964,
     }
 
     /// <summary>
@@ -420,6 +436,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Tone = PureTone,
         Chirp,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        ClickWave = Click, Tonal = PureTone, LinearSwept = Chirp,
     }
 
     #endregion
@@ -455,6 +473,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// The USB-Lite device control's name for the cavity correction.
         /// </summary>
         FullCavity = CavityCorrected,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, ClosedCorrection = 45056, OpenCorrection = 45057,
+        BothCorrection = 45058, NoCorrection = 45059,
     }
 
     #endregion
@@ -481,6 +502,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Chirp stimulus, which the USB-Lite device corrects as a chirp.
         /// </summary>
         Chirp,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        None = Unknown, Calculated = 45056, Calibration = 45057, DS = 45058, ECE = 45059,
+        Etymotic = 45060, SL = 45061,
     }
 
     #endregion
@@ -532,6 +556,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Ascending = LowToHigh,
         Descending = HighToLow,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        UpSweep = LowToHigh, DownSweep = HighToLow, Alternating = 45056,
     }
 
     #endregion
@@ -669,6 +695,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         NotPassed = Rejected,
         PassedWithNoise = Noisy,
         Aborted,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, Pass = Accepted, Refer = Rejected, Fail = 45056,
     }
 
     #endregion
@@ -690,8 +718,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// <summary>
         /// The names the USB-Lite device control uses; Rejected is a point without a response.
         /// </summary>
-        Accepted = Ok,
         Rejected,
+        // Aliases last, so that the members above keep values of their own.
+        Accepted = Ok,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, Valid = Ok, Invalid = Rejected,
     }
 
     #endregion
@@ -752,9 +783,13 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// acceptance criteria (the external reporting keeps it apart from Refer), NoResponse a
         /// sweep with no emission at all.
         /// </summary>
-        ProbefitError = ProbeFitBad,
         Fail,
         NoResponse,
+        // Aliases last, so that the members above keep values of their own.
+        ProbefitError = ProbeFitBad,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Undefined = Unknown, Incomplete = 45056, ManuallyAccepted = 45057, PassNotRef = 45058,
+        Stopped = 45059,
     }
 
 	#endregion	
@@ -927,6 +962,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Emissions the ear generates itself (SOAE), as the USB-Lite device measures them.
         /// </summary>
         SelfGenerated,
+        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Analog = 45056, Digital = 45057,
     }
     #endregion
 

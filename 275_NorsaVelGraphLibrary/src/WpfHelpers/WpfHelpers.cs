@@ -19,6 +19,8 @@ namespace NorsaVel.GraphLibrary.WpfHelpers
         Right,
         Left,
         Center,
+        // vsm-514: name the vsm WPF graph (515) gives its frequency labels
+        BestFitAlongX = 24576,
 
         // report-367b: the direction the tone audiogram graph (311) writes its caption in; no
         // counterpart
