@@ -15,5 +15,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         /// <summary>Each input level point is rounded to nearest octave</summary>
         OneOctave,
+
+        // report-367b: the resolutions the Pmm reporting configuration (350) parses; no counterpart
+        Integer = 49152,
+        HalfDecimal = 49153,
     }
 }

@@ -63,5 +63,15 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         /// <summary>Whether to show the 24 point REUG or Reug graph on parking sensor dialog.</summary>
         ShowReugGraphOnParkingSensorDialog = 23,
+
+        // report-367b: the names the Pmm reporting configuration providers (350) switch on: each
+        // provider's overlay selection and the curve colours; the FreeStyle front-to-back view
+        // switch has no counterpart
+        CurveColors = CurveColor,
+        FreeStyleOverlaySelection = OverlaySelection,
+        NoiseReductionOverlaySelection = OverlaySelection,
+        RearOverlaySelection = OverlaySelection,
+        RecdOverlaySelection = OverlaySelection,
+        F2BViewMode_01 = 49152,
     }
 }
