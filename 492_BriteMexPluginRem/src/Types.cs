@@ -1009,12 +1009,20 @@ namespace BriteMex.Plugin.Rem
       // rem-476: the hearing-aid fitting modes HlSplConversion (484) hands to the HL/SPL converter
       Linear = 32768,
       Nonlinear = 32769,
+      // report-367b: the Pmm reporting configuration (350) maps these to the Pmm modes of the same
+      // names; no counterpart here
+      Spl = 49152,
+      HearingLossHl = 49153,
     }
 
     public enum FrequencyWeighting
     {
       None,
-      A_Weighting
+      A_Weighting,
+      // report-367b: the names the Pmm reporting configuration (350) parses: Linear, the
+      // unweighted level; Octave has no counterpart
+      Linear = None,
+      Octave = 49152
     }
 
 
@@ -1287,6 +1295,23 @@ namespace BriteMex.Plugin.Rem
       zero,
       // names the REM configuration (477) uses
       SPLRange0to120 = 32768,
+
+      // report-367b: the names the Pmm reporting configuration (350) parses, each to the dB
+      // limits of the range of the same limits here (Real: the automatic range)
+      Real = Automatic,
+      NminusFiveToSixtyDb = dB_m30_60,
+      NminusTwentyToSeventyDb = dB_m20_70,
+      NminusTenToEightyDb = dB_m10_80,
+      NminusTenToHundredTwentyDb = dB_m10_120,
+      ZeroToNinetyDb = dB_0_90,
+      ZeroToHundredFortyDb = dB_0_140,
+      TenToHundredDb = dB_10_100,
+      TwentyToHundredTenDb = dB_20_110,
+      ThirtyToNinetyDb = dB_30_90,
+      ThirtyToHundredTwentyDb = dB_30_120,
+      FortyToHundredThirtyDb = dB_40_130,
+      FiftyToHundredFortyDb = dB_50_140,
+      SixtyToHundredFiftyDb = dB_60_150,
     }
 
     public delegate void ViewEarSelectionChanged(TestModality testModality, EarStates newValue, EarStates oldValue);
