@@ -68,6 +68,10 @@ namespace IxbeVel.Pmm.Interface
         CouplerResponse = Coupler,
         CCoupler2cc = Coupler,
         Direct = RealEar,
+
+        // report-367b: the modes the Pmm reporting configuration (350) gives; no counterpart
+        Spl = 49152,
+        HearingLoss = 49153,
     }
 
     /// <summary>
