@@ -16,6 +16,11 @@ namespace IxbeVel.Pmm.FreeStyleConfigurationModel.Interface
         On = AWeighting,
         Weighted = AWeighting,
         AFilter = AWeighting,
-        FrequencyWeighting = AWeighting
+        FrequencyWeighting = AWeighting,
+
+        // report-367b: the names the Pmm reporting configuration (350) sends: Linear, the
+        // unweighted level; Octave has no counterpart
+        Linear = None,
+        Octave = 49152
 	}
 }
