@@ -95,7 +95,17 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         // modules-pmm: the names the Pmm presentations (349) use
         ReferenceCurveRetm = ReferenceCurve,
         PercentileRetmFull = Percentile,
-        PercentilePercOnly = Percentile
+        PercentilePercOnly = Percentile,
+
+        // report-367b: the names the Pmm reporting configuration (350) and the REAR presentation
+        // (364) give the same overlays
+        PersonalSpeechBanana = SpeechBanana,
+        ReferencedAudiogram = ReferenceAudiogram,
+        UnheardArea = UnusableArea,
+        MeasuredReorReog = MeasuredOROG,
+        MeasuredReurReug = MeasuredURUG,
+        UsedReug = UsedUG,
+        TargetSymbols = TargetCurveSymbols
     }
 
     public enum CurveStyle
@@ -134,8 +144,11 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
 
         // modules-pmm: the names the Pmm presentations (349) use
         One = OneOctave,
-        OneThird = ThreeBandsPerOctave
+        OneThird = ThreeBandsPerOctave,
 
+        // report-367b: the resolutions the Pmm reporting configuration (350) sets; no counterpart
+        Integer = 49152,
+        HalfDecimal = 49153
     }
 
     public enum Scale
@@ -151,7 +164,11 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         Intensity = HL,
         Spl = SPL,
         DbSpl = SPL,
-        dBSpl = SPL
+        dBSpl = SPL,
+
+        // report-367b: the scales the Pmm reporting configuration (350) sets; no counterpart
+        RefineHearingLossAp = 49152,
+        ChangeInHearingLossVsNalNl2 = 49153
     }
 
     public class PmmConfigurationId : ConfigurationModelId
