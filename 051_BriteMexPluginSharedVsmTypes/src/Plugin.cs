@@ -166,7 +166,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: name the vsm WPF graph view (515) uses for its HL audiogram
         Normal = Hl,
         // vsm-514: the vsm speech-mapping and on-top views' (520) graph type
-        Vertical = 32772
+        Vertical = 32772,
+        // report-367b: the view mode scales the Pmm reporting configuration (350) receives; no
+        // counterpart
+        Absolute = 49152,
+        RelativeToNalNl2 = 49153
     }
 
     /// <summary>
