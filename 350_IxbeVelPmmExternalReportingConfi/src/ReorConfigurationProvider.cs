@@ -104,7 +104,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 		{
 			var command = new CurveColorCommand<ReorConfigurationId>(
 				transactionId: new TransactionId(),
-				configurationId: ReorConfigurationId.UniqueId,
+				aggregateId: ReorConfigurationId.UniqueId,
 				curveColors: new CurveColorParser(curveColors));
 			_messenger.Send(command);
 		}
@@ -113,7 +113,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 		{
 			var command = new CurveStyleCommand<ReorConfigurationId>(
 				transactionId: new TransactionId(),
-				configurationId: ReorConfigurationId.UniqueId,
+				aggregateId: ReorConfigurationId.UniqueId,
 				curveStyle: CommonParsers.ParseCurveStyle(curveStyle, _debug));
 			_messenger.Send(command);
 		}

@@ -106,7 +106,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 		{
 			var command = new CurveColorCommand< ReurConfigurationId >(
 				transactionId: new TransactionId(),
-				configurationId: ReurConfigurationId.UniqueId,
+				aggregateId: ReurConfigurationId.UniqueId,
 				curveColors: new CurveColorParser(curveColors));
 			_messenger.Send(command);
 		}
@@ -115,7 +115,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 		{
 			var command = new CurveStyleCommand<ReurConfigurationId>(
 				transactionId: new TransactionId(),
-				configurationId: ReurConfigurationId.UniqueId,
+				aggregateId: ReurConfigurationId.UniqueId,
 				curveStyle: CommonParsers.ParseCurveStyle(curveStyle, _debug));
 			_messenger.Send(command);
 		}
