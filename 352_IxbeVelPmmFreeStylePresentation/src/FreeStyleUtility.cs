@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using IxbeVel.Pmm.CommonPresentation.Interface;
 using IxbeVel.Pmm.CommonPresentation.ViewModel;
-using IxbeVel.Pmm.CommonPresentation.ViewModel.Legend.Items;
-using IxbeVel.Pmm.CommonPresentation.ViewModel.Legend.PmmLegend;
 using IxbeVel.Pmm.FreeStylePresentation.ViewModel;
 using IxbeVel.Pmm.FreeStylePresentation.ViewModel.FreeStyleLegend;
 using IxbeVel.Pmm.Interface;

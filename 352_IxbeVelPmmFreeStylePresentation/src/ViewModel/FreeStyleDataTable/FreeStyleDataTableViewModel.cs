@@ -10,8 +10,6 @@ using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.PmmConfigurationModel.Interface;
 using IxbeVel.Pmm.PmmConfigurationModel.Interface.Events;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
-using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportDataStore;
-using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDataStore;
 using ValdaVan.Modules.Common.ConfigurationRepository.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;

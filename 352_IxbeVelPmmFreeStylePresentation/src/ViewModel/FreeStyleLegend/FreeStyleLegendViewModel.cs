@@ -9,7 +9,6 @@ using NorsaVel.DataModel.Interface;
 using NorsaVel.WpfMvvm;
 using IxbeVel.Common.GlobalConfigurationModel.Interface;
 using IxbeVel.Pmm.CommonPresentation;
-using IxbeVel.Pmm.CommonPresentation.IconProvider;
 using IxbeVel.Pmm.CommonPresentation.Interface;
 using IxbeVel.Pmm.CommonPresentation.SymbolProvider;
 using IxbeVel.Pmm.CommonPresentation.Utility;
