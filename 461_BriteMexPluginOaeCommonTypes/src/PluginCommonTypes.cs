@@ -149,6 +149,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Graph symbols, the view options' default.
         /// </summary>
         GraphSymbol,
+        // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+        Diamond = 45056, Square = 45057, Circle = 45058, Arrow = 45059, Default = 45060,
     }
 
     #endregion
@@ -601,6 +603,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Frequency_3F2_2F1 = Dp4,
         Frequency_4F1_3F2 = Dp5,
         Frequency_4F2_3F1 = Dp6,
+        // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+        CdpAdp = 45056, F1 = 45057, Ip1Ip2 = 45058, L1 = 45059, L2 = 45060, ModuleDefault = 45061,
+        Ratio = 45062,
     }
 
     #endregion
@@ -621,6 +626,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// The DP-gram view options' default plot position.
         /// </summary>
         Left,
+        // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+        TopLeft = 45056, BottomLeft = 45057, TopRight = 45058, BottomRight = 45059,
     }
 
     #endregion
