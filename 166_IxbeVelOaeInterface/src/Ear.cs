@@ -6,6 +6,8 @@ namespace IxbeVel.Oae.Interface
 	public enum Ear
 	{
 		Left,
-		Right
+		Right,
+		// hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+		LeftEar = Left, RightEar = Right,
 	}
 }

@@ -24,7 +24,9 @@ namespace IxbeVel.Oae.DpGramConfigurationModel.Interface
     public enum DisplayDp
     {
         Dp1,
-        Dp2
+        Dp2,
+        // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+        AdpCdp = 45056, F1 = 45057, Ip1Ip2 = 45058, ModuleDefault = 45059,
     }
 
     /// <summary>
@@ -35,7 +37,9 @@ namespace IxbeVel.Oae.DpGramConfigurationModel.Interface
         F1,
         F2,
         DP,
-        GM
+        GM,
+        // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+        TopLeft = 45056, BottomLeft = 45057, TopRight = 45058, BottomRight = 45059,
     }
 
     /// <summary>
