@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+﻿using System.Collections.Generic;
 using System.Linq;
 using IxbeVel.Oae.DpGramConfigurationModel.Interface;
 using IxbeVel.Oae.Interface;
@@ -20,8 +20,10 @@ namespace IxbeVel.Oae.ExternalReportingConfigurationProvider
         {
             // Only the first entry per ear is used. An ear with no entry is stored as null, and
             // both queries then return false for that ear.
-            _selectedHistoricalCurves[Interface.Ear.LeftEar] = selectedHistoricalCurves.FirstOrDefault(x => x.Ear == Ear.LeftEar);
-            _selectedHistoricalCurves[Interface.Ear.RightEar] = selectedHistoricalCurves.FirstOrDefault(x => x.Ear == Ear.RightEar);
+            // Mend: the plug-in's Ear (461) names its ears Left and Right (its members are
+            // iterated as the list of ears, so no other names are added to it).
+            _selectedHistoricalCurves[Interface.Ear.LeftEar] = selectedHistoricalCurves.FirstOrDefault(x => x.Ear == Ear.Left);
+            _selectedHistoricalCurves[Interface.Ear.RightEar] = selectedHistoricalCurves.FirstOrDefault(x => x.Ear == Ear.Right);
         }
 
         /// <summary>
