@@ -479,7 +479,10 @@ namespace BriteMex.Plugin
 
         // The names the kernel's action handler and KernelAccess use for the same states.
         OK = Ok, Accepted = Ok, NullPointer = IsNull, ReadOnly = IsWriteProtected, NonJalvetro = NotCreatedByZalrivio,
-        NotInSession = Old, Editing = AlreadyEditing, Unknown = StatusGetterThrewException
+        NotInSession = Old, Editing = AlreadyEditing, Unknown = StatusGetterThrewException,
+        // The names the Immittance2 storage (459) uses (imm458): NotVerified is the state it may edit, as Ok is here;
+        // the others have no state here.
+        NotVerified = Ok, Verified = 36864, Archived = 36865, Temporary = 36866
     }
 
     /// <summary>
@@ -2274,15 +2277,15 @@ namespace BriteMex.Plugin
         stLeft = Left,
         stRight = Right,
         // aud-logic: names 423 uses (other version)
-        All = 12288, Unchanged = 12289, Unknown = Undefined,
+        All = 0x2000, Unchanged = 0x4000, Unknown = Undefined,
         // aud-ui: names the audio device (421) uses
-        MS21Binaural = 20480,
-        MS21LeftEar = 20481,
-        MS21RightEar = 20482,
+        MS21Binaural = 0x8000,
+        MS21LeftEar = 0x400000,
+        MS21RightEar = 0x800000,
         // Name the vsm simulator (512 MultiFilterWrapper) uses for both ears.
         Stereo = Both,
-        // aud-ui: names the patient response gradient (059) uses (codes from 22528 up)
-        Empty = None, Bone = 22528,
+        // aud-ui: names the patient response gradient (059) uses
+        Empty = None, Bone = 0x1000000,
         // Short names the video otoscopy data handler (436) uses.
         L = Left,
         R = Right,
@@ -2298,9 +2301,35 @@ namespace BriteMex.Plugin
         EI_EM_UNKNOWN = Undefined,
         EI_EM_LEFTEAR = Left,
         EI_EM_RIGHTEAR = Right,
+        // aud-432: names 432 uses. LeftAndRight is Left_and_Right (as LeftAndRigth); the speech word
+        // settings' relative ears and the talk forward's first ear have no counterpart.
+        LeftAndRight = Left_and_Right,
+        Contralateral = 0x2000000,
+        Ipsilateral = 0x4000000,
+        RecordA = 0x8000000,
+        // aud-432: routings 430's audiometer panel colours (432 passes Left, Right or Both)
+        MonauralLeftEarPhone = Left,
+        MonauralRightEarPhone = Right,
+        BinauralEarPhone = Both,
+        // The ear states the Immittance2 test modalities (456) accept: either ear, as Left | Right (imm458).
+        RightAndLeftEars = Left | Right,
+        // rem-476: names the REM DSP library (484) reads an ear's audiogram (with its timestamp) by
+        LeftTimestamped = Left,
+        RightTimestamped = Right,
+        // rem-476: the three room-calibration sides of the REM equalizer (490): the ear opposite
+        // the probe, the probe's ear and the linear phone (new bits)
+        Contra = 0x80000,
+        Ipsi = 0x100000,
+        LinearPhone = 0x200000,
+        // vsm-514: name the vsm graph view (514) uses for a graph that shows no ear
+        NoEars = None,
+        // vsm-514: names the vsm runtime state (520) uses in its valid-ear sets: no ear (the
+        // simulators' off state, tried last) and both ears (tried first)
+        RightDelayed = None,
+        MappingTarget = Both,
         // hit-reporting: the HIT printouts' (252) default ear when no EarStates attribute is
-        // given; no ear of the data has it (a code from 45056 up on an unused bit)
-        S1 = 0x80000,
+        // given; no ear of the data has it (a bit of its own)
+        S1 = 0x10000000,
     }
 
     /// <summary>
@@ -2349,7 +2378,11 @@ namespace BriteMex.Plugin
         /// </summary>
         NotConnected = Disconnected,
         // aud-plugin: names 410 uses (other version)
-        CommunicationLost = 0x40
+        CommunicationLost = 0x40,
+        // vsm-514: the vsm control panel's (514) state before any device state is known
+        NotAvailable = None,
+        // vsm-514: the vsm runtime state's (520) initial device state
+        FullySupported = 24576
     }
 
     /// <summary>

@@ -3,11 +3,15 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using BriteMex.Plugin.Aud.UI.AudiometerPanel;
+using BriteMex.Plugin.Aud.UI.Speech.ViewModel;
 using NorsaVel.WpfMvvm;
 using System.Diagnostics;
 
 namespace BriteMex.Plugin.Aud.UI.ANL
 {
+    // The WPF command: BriteMex.Plugin.ICommand (an outer namespace) would be found first.
+    using ICommand = System.Windows.Input.ICommand;
+
     /// <summary>
     /// Deleting a row only raises DeleteMeasurementEvent; the subscriber decides whether ResultList
     /// changes.
