@@ -1,4 +1,4 @@
-﻿using System.Collections.Generic;
+using System.Collections.Generic;
 using System.Linq;
 using IxbeVel.Oae.DpGramConfigurationModel.Interface;
 using IxbeVel.Oae.Interface;

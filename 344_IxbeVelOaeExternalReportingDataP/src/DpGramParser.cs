@@ -1,4 +1,4 @@
-﻿using IxbeVel.Oae.DpModel.Interface;
+using IxbeVel.Oae.DpModel.Interface;
 using IxbeVel.Oae.DpModel.Interface.DpGram;
 using IxbeVel.Oae.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;

@@ -1,4 +1,4 @@
-﻿using IxbeVel.Oae.Interface;
+using IxbeVel.Oae.Interface;
 using IxbeVel.Oae.TeSeModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using BriteMex.Plugin.Oae.Common.Types;
