@@ -105,7 +105,7 @@ namespace IxbeVel.Oae.DpPresentation.ReportElementDefinition.DpIoGraph
             get { return "ShowIfContentKey"; }
         }
 
-        public override bool PrepareCreateElement(ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             // Always allows creation, and neither the definition nor the settings are touched.
             return true;

@@ -85,14 +85,14 @@ namespace IxbeVel.Oae.DpPresentation.ReportElementDefinition.DpIoTable
             return _dpIoTableFactory.CreateInstance();
         }
 
-        public IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition> GetDefinitions()
+        public IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition> GetDefinitions()
         {
             // The definition's tag list holds the same localized text as the Tag property, looked
             // up again on each call.
             var defaultTags = new List<string>() { Lang.DpTableTag_Oae() };
-            return new List<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition>()
+            return new List<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition>()
             {
-                new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition(Lang.Display_Name(),
+                new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition(Lang.Display_Name(),
                     ElementType, GetDefaultSettings(), defaultTags)
             };
         }
@@ -101,7 +101,7 @@ namespace IxbeVel.Oae.DpPresentation.ReportElementDefinition.DpIoTable
         /// Always reports success and leaves the settings untouched, so elements are created with
         /// their default settings only.
         /// </summary>
-        public bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             /* do nothing here */
             return true;

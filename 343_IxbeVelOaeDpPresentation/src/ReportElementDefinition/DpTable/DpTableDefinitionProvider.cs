@@ -79,19 +79,19 @@ namespace IxbeVel.Oae.DpPresentation.ReportElementDefinition.DpTable
         /// Returns a single definition with the localized display name, the element type, the
         /// default settings and one localized tag.
         /// </summary>
-        public IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition> GetDefinitions()
+        public IEnumerable<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition> GetDefinitions()
         {
             var tags = new List<string>();
             tags.Add(Lang.DpTableTag_Oae());
             
-            return new List<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition>{new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition(Lang.Display_Name(), ElementType, GetDefaultSettings(), tags)};
+            return new List<IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition>{new IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition(Lang.Display_Name(), ElementType, GetDefaultSettings(), tags)};
         }
 
         /// <summary>
         /// Always returns true without changing the settings, so element creation never stops at
         /// this step.
         /// </summary>
-        public bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition.ReportElementDefinition definition,IReportElementSettings settingsUpdater)
+        public bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition,IReportElementSettings settingsUpdater)
         {
             return true;
         }

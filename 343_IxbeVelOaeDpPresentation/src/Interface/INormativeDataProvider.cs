@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using NorsaVel.GraphLibrary.Layers.Series;
+using IxbeVel.Oae.DpGramConfigurationModel.Interface;
+using IxbeVel.Oae.DpModel.Interface;
+
+namespace IxbeVel.Oae.DpPresentation.Interface
+{
+    /// <summary>
+    /// The DP-gram norm data sets and their overlays (DpOaeNormativeProvider).
+    /// </summary>
+    public interface INormativeDataProvider
+    {
+        List<NormativeData> GetNormDataOptions();
+
+        NormativeData GetNormativeDataByName(string name);
+
+        bool IsNormativeOverlayValidForMeasurement(NormativeData normative, DpGramMeasurementSetup dpGramMeasurementSetup);
+
+        IEnumerable<ISymbol> GetNormativeDataOverlay(NormativeData normative, DpGramMeasurementSetup dpGramMeasurementSetup, DpPlotPosition? plotPosition);
+    }
+}

@@ -1,0 +1,12 @@
+using Jalvetro.Framework.DI.Interface.Register;
+using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.MultiPage;
+
+namespace IxbeVel.Oae.DpPresentation.ViewModel.DpTable
+{
+    /// <summary>
+    /// The DpTable as a report element; its definition provider creates a new one from its factory each time.
+    /// </summary>
+    public interface IDpTableViewModel : IMultipageReportElement, IDependency
+    {
+    }
+}
