@@ -9,6 +9,8 @@ namespace IxbeVel.Oae.Interface
 		Right,
 		// the TE graph's and table's default report modes (348)
 		Rtf,
-		BodyPlotMode
+		BodyPlotMode,
+		// hit-reporting: names the OAE DP presentation (343) uses (aliases where the meaning is shown, else codes from 45056 up)
+		LeftEar = Left, RightEar = Right, GeneralView = 45056, Print = 45057,
 	}
 }
