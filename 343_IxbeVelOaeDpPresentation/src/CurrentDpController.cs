@@ -6,7 +6,6 @@ namespace IxbeVel.Oae.DpPresentation
     using NorsaVel.DataModel;
     using IxbeVel.Oae.DpModel.Interface;
     using IxbeVel.Oae.DpModel.Interface.Common;
-    using IxbeVel.Oae.DpModel.Interface.Common.Commands;
     using IxbeVel.Oae.DpPresentation.Interface;
     using ValdaVan.Modules.Common.EventProcessing.Interface;
     using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;

@@ -22,7 +22,7 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel
         /// <param name="frequency">The frequency</param>
         /// <param name="intensity">The intensity</param>
         /// <param name="symbolVm">The XAML or EmfSymbolViewModel</param>
-        public DpSymbol(double frequency, double intensity, object symbolVm)
+        public DpSymbol(double frequency, double intensity, object symbolVm = null)
         {
             // The chart reads X as frequency and Y as intensity; swapping the arguments would plot
             // points on the wrong axes.

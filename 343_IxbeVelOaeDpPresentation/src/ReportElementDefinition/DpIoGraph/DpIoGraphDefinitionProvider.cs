@@ -5,7 +5,6 @@ using System.Linq;
 
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
-using IxbeVel.Common.GlobalConfigurationModel.Interface.Global;
 using IxbeVel.Oae.DpIoConfigurationModel.Interface;
 using IxbeVel.Oae.DpIoConfigurationModel.Interface.NormData;
 using IxbeVel.Oae.DpPresentation.ViewModel.DpIoGraph;

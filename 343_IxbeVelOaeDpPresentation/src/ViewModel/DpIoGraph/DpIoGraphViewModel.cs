@@ -18,7 +18,6 @@ using IxbeVel.Oae.DpIoConfigurationModel.Interface.Events;
 using IxbeVel.Oae.DpIoConfigurationModel.Interface.NormData;
 using IxbeVel.Oae.DpModel.Interface;
 using IxbeVel.Oae.DpModel.Interface.Common;
-using IxbeVel.Oae.DpModel.Interface.Common.Commands;
 using IxbeVel.Oae.DpModel.Interface.DpIo;
 using IxbeVel.Oae.DpPresentation.Interface;
 using IxbeVel.Oae.Interface;

@@ -8,7 +8,6 @@ using IxbeVel.Oae.DpGramConfigurationModel.Interface;
 using IxbeVel.Oae.DpGramConfigurationModel.Interface.Events;
 using IxbeVel.Oae.DpModel.Interface;
 using IxbeVel.Oae.DpModel.Interface.Common;
-using IxbeVel.Oae.DpModel.Interface.Common.Commands;
 using IxbeVel.Oae.DpModel.Interface.DpGram;
 using IxbeVel.Oae.DpPresentation.Interface;
 using IxbeVel.Oae.DpPresentation.ViewModel.DpOaeGraph.DpOaeOverlays;
