@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using BriteMex.Drivers.AuricalHit.Ui.MicCalibration;
 using BriteMex.Plugin.Hit.Common;
+using BriteMex.Plugin.Hit.HitTm;
+using BriteMex.Plugin.Hit.Logic;
 using NUnit.Framework;
 
 namespace OaeHit.Tests
@@ -36,6 +38,23 @@ namespace OaeHit.Tests
         public void RefMicOffsetMakesTheRefMicReadTheCouplerMicLevel()
         {
             Assert.AreEqual(141.5, RefCalibrationWizard.NewRefMicOffset(140.0, 95.5, 94.0), 1e-9);
+        }
+
+        /// <summary>
+        /// Job: the standard test screen's tool bar (441 MenuCommon). The coupler may be changed
+        /// only while a test could be started, and the state text comes from the screen's texts.
+        /// </summary>
+        [Test]
+        public void CouplerChoiceIsOfferedOnlyWhileATestCanStart()
+        {
+            var menu = new MenuCommon(() => BriteMex.Plugin.EarStates.Left);
+
+            menu.CanTestChanged(TestHandler.CanTestResult.NoTesting);
+            Assert.IsFalse(menu.ToolBar.Items[0].Enabled);
+            Assert.AreEqual("NO Testing !!", menu.ToolBar.Items[3].Text);
+
+            menu.CanTestChanged(TestHandler.CanTestResult.Yes);
+            Assert.IsTrue(menu.ToolBar.Items[0].Enabled);
         }
     }
 }
