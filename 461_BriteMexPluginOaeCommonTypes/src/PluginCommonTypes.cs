@@ -159,7 +159,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         GraphSymbol,
         // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
-        Diamond = 45056, Square = 45057, Circle = 45058, Arrow = 45059, Default = 45060,
+        [System.ComponentModel.Browsable(false)] Diamond = 45056, [System.ComponentModel.Browsable(false)] Square = 45057, [System.ComponentModel.Browsable(false)] Circle = 45058, [System.ComponentModel.Browsable(false)] Arrow = 45059, [System.ComponentModel.Browsable(false)] Default = 45060,
     }
 
     #endregion
@@ -374,7 +374,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         // Aliases last, so that the members above keep values of their own.
         Ok = ProbeFitOk,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
-        Unknown = Undefined, Successful = ProbeFitOk, Failed = 45056, NotAttempted = 45057,
+        Unknown = Undefined, Successful = ProbeFitOk, [System.ComponentModel.Browsable(false)] Failed = 45056, [System.ComponentModel.Browsable(false)] NotAttempted = 45057,
     }
 
     #endregion
@@ -476,8 +476,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         FullCavity = CavityCorrected,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
-        Undefined = Unknown, ClosedCorrection = 45056, OpenCorrection = 45057,
-        BothCorrection = 45058, NoCorrection = 45059,
+        Undefined = Unknown, [System.ComponentModel.Browsable(false)] ClosedCorrection = 45056, [System.ComponentModel.Browsable(false)] OpenCorrection = 45057,
+        [System.ComponentModel.Browsable(false)] BothCorrection = 45058, [System.ComponentModel.Browsable(false)] NoCorrection = 45059,
     }
 
     #endregion
@@ -505,8 +505,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Chirp,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
-        None = Unknown, Calculated = 45056, Calibration = 45057, DS = 45058, ECE = 45059,
-        Etymotic = 45060, SL = 45061,
+        None = Unknown, [System.ComponentModel.Browsable(false)] Calculated = 45056, [System.ComponentModel.Browsable(false)] Calibration = 45057, [System.ComponentModel.Browsable(false)] DS = 45058, [System.ComponentModel.Browsable(false)] ECE = 45059,
+        [System.ComponentModel.Browsable(false)] Etymotic = 45060, [System.ComponentModel.Browsable(false)] SL = 45061,
     }
 
     #endregion
@@ -559,7 +559,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Ascending = LowToHigh,
         Descending = HighToLow,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
-        UpSweep = LowToHigh, DownSweep = HighToLow, Alternating = 45056,
+        UpSweep = LowToHigh, DownSweep = HighToLow, [System.ComponentModel.Browsable(false)] Alternating = 45056,
     }
 
     #endregion
@@ -617,8 +617,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Frequency_4F1_3F2 = Dp5,
         Frequency_4F2_3F1 = Dp6,
         // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
-        CdpAdp = 45056, F1 = 45057, Ip1Ip2 = 45058, L1 = 45059, L2 = 45060, ModuleDefault = 45061,
-        Ratio = 45062,
+        [System.ComponentModel.Browsable(false)] CdpAdp = 45056, [System.ComponentModel.Browsable(false)] F1 = 45057, [System.ComponentModel.Browsable(false)] Ip1Ip2 = 45058, [System.ComponentModel.Browsable(false)] L1 = 45059, [System.ComponentModel.Browsable(false)] L2 = 45060, [System.ComponentModel.Browsable(false)] ModuleDefault = 45061,
+        [System.ComponentModel.Browsable(false)] Ratio = 45062,
     }
 
     #endregion
@@ -640,7 +640,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Left,
         // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
-        TopLeft = 45056, BottomLeft = 45057, TopRight = 45058, BottomRight = 45059,
+        [System.ComponentModel.Browsable(false)] TopLeft = 45056, [System.ComponentModel.Browsable(false)] BottomLeft = 45057, [System.ComponentModel.Browsable(false)] TopRight = 45058, [System.ComponentModel.Browsable(false)] BottomRight = 45059,
     }
 
     #endregion
@@ -703,7 +703,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         PassedWithNoise = Noisy,
         Aborted,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
-        Undefined = Unknown, Pass = Accepted, Refer = Rejected, Fail = 45056,
+        Undefined = Unknown, Pass = Accepted, Refer = Rejected, [System.ComponentModel.Browsable(false)] Fail = 45056,
     }
 
     #endregion
@@ -795,8 +795,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         // Aliases last, so that the members above keep values of their own.
         ProbefitError = ProbeFitBad,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
-        Undefined = Unknown, Incomplete = 45056, ManuallyAccepted = 45057, PassNotRef = 45058,
-        Stopped = 45059,
+        Undefined = Unknown, [System.ComponentModel.Browsable(false)] Incomplete = 45056, [System.ComponentModel.Browsable(false)] ManuallyAccepted = 45057, [System.ComponentModel.Browsable(false)] PassNotRef = 45058,
+        [System.ComponentModel.Browsable(false)] Stopped = 45059,
     }
 
 	#endregion	
@@ -970,7 +970,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         SelfGenerated,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
-        Analog = 45056, Digital = 45057,
+        [System.ComponentModel.Browsable(false)] Analog = 45056, [System.ComponentModel.Browsable(false)] Digital = 45057,
     }
     #endregion
 
