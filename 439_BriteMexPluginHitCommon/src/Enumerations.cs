@@ -48,7 +48,7 @@ namespace BriteMex.Plugin.Hit.Common
         NONE = Undefined,
         // hit-reporting: names the external reporting data provider (316) uses; Free is the
         // custom (user-defined) standard, the others name no standard here (codes from 45056 up)
-        Free = Custom, EN45032 = 45056, ASA3214 = 45057, IEC60118_0 = 45058, IEC60118_7 = 45059, ANSI = 45060,
+        Free = Custom, [System.ComponentModel.Browsable(false)] EN45032 = 45056, [System.ComponentModel.Browsable(false)] ASA3214 = 45057, [System.ComponentModel.Browsable(false)] IEC60118_0 = 45058, [System.ComponentModel.Browsable(false)] IEC60118_7 = 45059, [System.ComponentModel.Browsable(false)] ANSI = 45060,
     }
 
     public enum StandardIoFrequency
@@ -169,7 +169,7 @@ namespace BriteMex.Plugin.Hit.Common
         FreestyleIO = FreeStyleInputOutput,
         Hearing = FreeStyleStdSweep, Tympanometry = FreeStyleTeleSweep, Noise = FreeStyleFftAvg,
         Dpoae = FreeStyleSingleTone, HighFrequency = FreeStyleLive,
-        SUPPRESSION = 1 << 21, PROC_T = 1 << 22,
+        [System.ComponentModel.Browsable(false)] SUPPRESSION = 1 << 21, [System.ComponentModel.Browsable(false)] PROC_T = 1 << 22,
         // hit-reporting: names the free-style printouts (252) use, paired as the screen's above
         HFSL_TYPE_SPL_MAIN_AUX = FreeStyleInputOutput,
         HFSL_TYPE_GAIN_LIN = FreeStyleStdSweep, HFSL_TYPE_GAIN_MAX = FreeStyleTeleSweep, HFSL_TYPE_OSPL90 = FreeStyleFftAvg,
@@ -178,10 +178,10 @@ namespace BriteMex.Plugin.Hit.Common
         // sweep it reads StdSweep for and the telecoil sweep it reads TeleSweep for; the other
         // names have no HIT test (codes from 45056 up, each holding bit 23 that no test uses)
         FreeResponse = FreeStyleStdSweep, Tcm = FreeStyleTeleSweep,
-        Real = 0x800000, RealEyeA = 0x800001, RealEyeB = 0x800002, RealFmm = 0x800003, RealGain = 0x800004,
-        RealGainFmm = 0x800005, RealGainLoaded = 0x800006, RealPhase = 0x800007, RealVc = 0x800008,
-        Imag = 0x800009, ImagEyeA = 0x80000A, ImagEyeB = 0x80000B, Zs = 0x80000C, ZsEyeA = 0x80000D,
-        ZsEyeB = 0x80000E, PredictGain = 0x80000F,
+        [System.ComponentModel.Browsable(false)] Real = 0x800000, [System.ComponentModel.Browsable(false)] RealEyeA = 0x800001, [System.ComponentModel.Browsable(false)] RealEyeB = 0x800002, [System.ComponentModel.Browsable(false)] RealFmm = 0x800003, [System.ComponentModel.Browsable(false)] RealGain = 0x800004,
+        [System.ComponentModel.Browsable(false)] RealGainFmm = 0x800005, [System.ComponentModel.Browsable(false)] RealGainLoaded = 0x800006, [System.ComponentModel.Browsable(false)] RealPhase = 0x800007, [System.ComponentModel.Browsable(false)] RealVc = 0x800008,
+        [System.ComponentModel.Browsable(false)] Imag = 0x800009, [System.ComponentModel.Browsable(false)] ImagEyeA = 0x80000A, [System.ComponentModel.Browsable(false)] ImagEyeB = 0x80000B, [System.ComponentModel.Browsable(false)] Zs = 0x80000C, [System.ComponentModel.Browsable(false)] ZsEyeA = 0x80000D,
+        [System.ComponentModel.Browsable(false)] ZsEyeB = 0x80000E, [System.ComponentModel.Browsable(false)] PredictGain = 0x80000F,
     }
 
     public enum Unit
@@ -203,6 +203,6 @@ namespace BriteMex.Plugin.Hit.Common
         EarSimulator = CEarSimulator, Iec = CEarSimulator,
         // hit-reporting: names the external reporting data provider (316) uses: the hearing-aid
         // (2cc) coupler, the occluded-ear simulator; no CIC coupler is measured (a code from 45056 up)
-        Hac = C2cc, Occ = CEarSimulator, Cic = 45056
+        Hac = C2cc, Occ = CEarSimulator, [System.ComponentModel.Browsable(false)] Cic = 45056
     }
 }

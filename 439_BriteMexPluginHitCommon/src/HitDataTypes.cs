@@ -83,9 +83,9 @@ namespace BriteMex.Plugin.Hit.Common
         // front response, the RTS (reference test setting) curve; no front-mic reference curve is
         // measured (a code from 45056 up, on a bit no member uses)
         FullOnSplFreqResp = FullOnSPLFreqResp, AcousticOutput = FullOnSPLFreqResp, FrontMicAcousticOutput = FrontFreqResp,
-        InputReference = RtsFreqResp, FrontMicInputReference = 1L << 40,
+        InputReference = RtsFreqResp, [System.ComponentModel.Browsable(false)] FrontMicInputReference = 1L << 40,
         // hit-reporting: names the external reporting data provider (316) uses: the telecoil
         // response; the others name no HIT curve (codes from 45056 up on bits no member uses)
-        Telecoil = TelecoilFreqResp, GainFar = 1L << 41, Tmf = 1L << 42, VcTmf = 1L << 43, FarRear = 1L << 44, AcCurve = 1L << 45,
+        Telecoil = TelecoilFreqResp, [System.ComponentModel.Browsable(false)] GainFar = 1L << 41, [System.ComponentModel.Browsable(false)] Tmf = 1L << 42, [System.ComponentModel.Browsable(false)] VcTmf = 1L << 43, [System.ComponentModel.Browsable(false)] FarRear = 1L << 44, [System.ComponentModel.Browsable(false)] AcCurve = 1L << 45,
     }
 }
