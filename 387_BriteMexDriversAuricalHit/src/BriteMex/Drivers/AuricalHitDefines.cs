@@ -75,7 +75,7 @@ namespace BriteMex.Drivers.AuricalHit
 		HR38 = FrontSpeaker, Telecoil = TeleCoil, BtA = TeleCoil,
 		// hit-reporting: names the external reporting data provider (316) uses: the speaker; the
 		// box has no receiver output (a code from 45056 up)
-		Speaker = FrontSpeaker, Receiver = 45056
+		Speaker = FrontSpeaker, [System.ComponentModel.Browsable(false)] Receiver = 45056
 	};
 
 	/// <summary>
@@ -98,7 +98,7 @@ namespace BriteMex.Drivers.AuricalHit
 		Device = Undefined,
 		// hit-reporting: names the external reporting data provider (316) maps, cells the HIT box
 		// does not report (codes from 45056 up)
-		NiMHAAA = 45056, NiMHAAExtended = 45057, NiMHAA = 45058, AAAlkaline = 45059, AAAlkalineExtended = 45060, AAAabc80H = 45061, AAabc80H = 45062, SonyExcellent = 45063, Rechargable = 45064, HearingInstrumentBattery = 45065, NiMHAAAx = 45066, NiMHAAx = 45067, AAAlkalineaaabc80h = 45068
+		[System.ComponentModel.Browsable(false)] NiMHAAA = 45056, [System.ComponentModel.Browsable(false)] NiMHAAExtended = 45057, [System.ComponentModel.Browsable(false)] NiMHAA = 45058, [System.ComponentModel.Browsable(false)] AAAlkaline = 45059, [System.ComponentModel.Browsable(false)] AAAlkalineExtended = 45060, [System.ComponentModel.Browsable(false)] AAAabc80H = 45061, [System.ComponentModel.Browsable(false)] AAabc80H = 45062, [System.ComponentModel.Browsable(false)] SonyExcellent = 45063, [System.ComponentModel.Browsable(false)] Rechargable = 45064, [System.ComponentModel.Browsable(false)] HearingInstrumentBattery = 45065, [System.ComponentModel.Browsable(false)] NiMHAAAx = 45066, [System.ComponentModel.Browsable(false)] NiMHAAx = 45067, [System.ComponentModel.Browsable(false)] AAAlkalineaaabc80h = 45068
 	};
 	#endregion Enums
 }
