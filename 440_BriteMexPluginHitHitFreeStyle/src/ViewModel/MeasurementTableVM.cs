@@ -25,7 +25,8 @@ namespace BriteMex.Plugin.Hit.HitFreeStyle.ViewModel
         }
 
         /// <summary>
-        /// Reported as "selectedItem", the name FreestyleModel listens for.
+        /// Reported as "selectedItem", the name FreestyleModel listens for, and as "SelectedItem" for the
+        /// table's binding.
         /// </summary>
         public MeasurementEntry SelectedItem
         {
@@ -36,6 +37,8 @@ namespace BriteMex.Plugin.Hit.HitFreeStyle.ViewModel
                     return;
                 selectedItem = value;
                 OnPropertyChanged("selectedItem");
+                // the table view (MeasurementTableView) binds by the property's own name
+                OnPropertyChanged("SelectedItem");
             }
         }
 
