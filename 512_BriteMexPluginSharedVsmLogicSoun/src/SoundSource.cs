@@ -39,7 +39,6 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		LiveSound = Live,
 		Mic = Live,
 		Bus = Record,
-		Recording = Record,
 		Cd = AudioCD,
 		CdPlayer = AudioCD,
 		AudioCd = AudioCD,
