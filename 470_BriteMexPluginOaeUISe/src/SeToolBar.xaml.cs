@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using BriteMex.GuiTools;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Plugin.Oae.Common.Types;
@@ -92,18 +93,26 @@ namespace BriteMex.Plugin.Oae.UI.Se
             }
         }
 
-        private void ToolBarButton_Click(object sender, RoutedEventArgs e)
-        {
-            commands.Execute(new CommandDescriptor((CommandId)((FrameworkElement)sender).Tag));
-        }
-
         /// <summary>
-        /// An ear view button shows the ear it is bound to.
+        /// Every button sends the CommandId in its CommandParameter (the ear buttons that of the ear
+        /// they show), as the other OAE tool bars do; the kernel's tool strip runs the same command.
         /// </summary>
-        private void EarViewButton_Click(object sender, RoutedEventArgs e)
+        private void ExcecuteToolbarCommands(object sender, ExecutedRoutedEventArgs e)
         {
-            var properties = (ToolbarEarViewButtonProperties)((FrameworkElement)sender).DataContext;
-            commands.Execute(new CommandDescriptor(properties.Ear == Ear.Left ? CommandId.ViewLeftEar : CommandId.ViewRightEar));
+            commands.Execute(new CommandDescriptor((CommandId)e.Parameter));
+        }
+    }
+
+    /// <summary>
+    /// The routed command of the SE tool bar's buttons (the tool bar binds it to ExcecuteToolbarCommands).
+    /// </summary>
+    public static class ToolBarCommands
+    {
+        public static RoutedUICommand ActivateViewContent { get; private set; }
+
+        static ToolBarCommands()
+        {
+            ToolBarCommands.ActivateViewContent = new RoutedUICommand(string.Empty, "ActivateViewContent", typeof(ToolBarCommands));
         }
     }
 }
