@@ -9,6 +9,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
     using BriteMex.Plugin.Oae.Common.OaeConfiguration;
     using BriteMex.Plugin.Oae.Common.Types;
     using BriteMex.Plugin.Oae.Data.MeasurementData;
+    using BriteMex.Plugin.Oae.Logic.Configuration;
     using BriteMex.Plugin.Oae.UI.UiCommon;
     using IxbeVel.MeasurementMetaData.Interface;
     using NorsaVel.NoahDataTypeCodes;
@@ -365,22 +366,61 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
 
         #region Options
 
+        // The plug-in's option groups live in the OAE configuration service; each is read from it
+        // and written back to it whole (the ids OaeConfiguration tags them with, 103's PropertyId).
+        private PluginConfiguration pluginConfiguration;
+        private OaeViewOptions oaeViewOptions;
+        private OaeMeasurementOptions oaeMeasurementOptions;
+
+        private PluginConfiguration PluginConfigurationOptions
+        {
+            get { return pluginConfiguration ?? (pluginConfiguration = new PluginConfiguration(kernelConfiguration.Value, ClientType.Plugin, null)); }
+        }
+
+        private OaeViewOptions OaeViewOptions
+        {
+            get { return oaeViewOptions ?? (oaeViewOptions = new OaeViewOptions(kernelConfiguration.Value, ClientType.Plugin, null)); }
+        }
+
+        private OaeMeasurementOptions OaeMeasurementOptions
+        {
+            get { return oaeMeasurementOptions ?? (oaeMeasurementOptions = new OaeMeasurementOptions(kernelConfiguration.Value, ClientType.Plugin, null, kernelAccess.RefreshOptionsDialog)); }
+        }
+
         public object Configuration
         {
-            get { return new PluginConfiguration(kernelConfiguration.Value, ClientType.Plugin, null); }
-            set { }
+            get { return PluginConfigurationOptions.GetRemoteProperty<PluginConfiguration>(PropertyId.pluginConfiguration, 0); }
+            set
+            {
+                if (value is PluginConfiguration)
+                {
+                    PluginConfigurationOptions.SetRemoteProperty(value, PropertyId.pluginConfiguration);
+                }
+            }
         }
 
         public object ViewOptions
         {
-            get { return new OaeViewOptions(kernelConfiguration.Value, ClientType.Plugin, null); }
-            set { }
+            get { return OaeViewOptions.GetRemoteProperty<OaeViewOptions>(PropertyId.oaeViewOptions, 0); }
+            set
+            {
+                if (value is OaeViewOptions)
+                {
+                    OaeViewOptions.SetRemoteProperty(value, PropertyId.oaeViewOptions);
+                }
+            }
         }
 
         public object MeasurementSettings
         {
-            get { return new OaeMeasurementOptions(kernelConfiguration.Value, ClientType.Plugin, null, kernelAccess.RefreshOptionsDialog); }
-            set { }
+            get { return OaeMeasurementOptions.GetRemoteProperty<OaeMeasurementOptions>(PropertyId.oaeMeasurementOptions, 0); }
+            set
+            {
+                if (value is OaeMeasurementOptions)
+                {
+                    OaeMeasurementOptions.SetRemoteProperty(value, PropertyId.oaeMeasurementOptions);
+                }
+            }
         }
 
         public object PersonalSettings
