@@ -296,7 +296,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                 // The Noah dpgram really should be 1-element array, but we don't
                 // know how to determine this in Noah... so we just use the
                 // normal ways of determining the index value.
-                if (!noahDpGram.IsValid())
+                if (!((IBaseElement)noahDpGram).IsValid())
                     return null;
             }
 
@@ -414,8 +414,8 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                 setup.AdvancedFrequencySelection[i] = NoahConvert.FromDouble(noahDpGramMeasurementSetup.AdvancedFrequencySelection[i]);
             }
 
-            setup.PercentPassedAllFrequencies = NoahConvert.FromPct100(noahDpGramMeasurementSetup.PercentagePassedAllFrequencies);
-            setup.PercentPassedEachOctave = NoahConvert.FromPct100(noahDpGramMeasurementSetup.PercentagePassedEachOctave);
+            setup.PercentPassedAllFrequencies = (int)Math.Round(NoahConvert.FromPct100(noahDpGramMeasurementSetup.PercentagePassedAllFrequencies));
+            setup.PercentPassedEachOctave = (int)Math.Round(NoahConvert.FromPct100(noahDpGramMeasurementSetup.PercentagePassedEachOctave));
             setup.StopWhenNoChanceToPass = NoahConvert.FromTBool(noahDpGramMeasurementSetup.StopWhenNoChanceToPass);
             setup.StopWhenPassed = NoahConvert.FromTBool(noahDpGramMeasurementSetup.StopWhenPassed);
 

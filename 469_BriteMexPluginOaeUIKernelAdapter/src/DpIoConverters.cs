@@ -157,7 +157,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         if (noahDpIo.Point[0].F1 == 0)
           return null;
       }
-      else if (!noahDpIo.IsValid())
+      else if (!((IBaseElement)noahDpIo).IsValid())
       {
         return null;
       }

@@ -159,7 +159,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
       }
       else
       {
-        if (!noahSeCurve.IsValid())
+        if (!((IBaseElement)noahSeCurve).IsValid())
         {
           return null;
         }

@@ -229,7 +229,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             }
             else
             {
-                if (!noahTeCurve.IsValid())
+                if (!((IBaseElement)noahTeCurve).IsValid())
                     return null;
             }
 
