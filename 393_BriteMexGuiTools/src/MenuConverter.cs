@@ -1,96 +1,89 @@
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
-using FormsMenu = System.Windows.Forms.Menu;
 using FormsMainMenu = System.Windows.Forms.MainMenu;
+using FormsMenu = System.Windows.Forms.Menu;
 using FormsMenuItem = System.Windows.Forms.MenuItem;
 using WpfMenu = System.Windows.Controls.Menu;
 using WpfMenuItem = System.Windows.Controls.MenuItem;
-using WpfSeparator = System.Windows.Controls.Separator;
 
 namespace BriteMex.GuiTools
 {
     /// <summary>
-    /// Mirrors a WPF menu as a Windows Forms menu (the kernel window's menu): same headers and
-    /// nesting, separators, check marks and enabled state following the WPF items; a click does
-    /// what a click on the WPF item does (its Click handlers, then its command).
+    /// Mirrors a WPF menu as a Windows Forms menu (the kernel shows a test modality's menu as a
+    /// Forms menu): each item keeps its header, enabled and checked state and sub-items, and a
+    /// click runs the WPF item (its command, else its Click), as ToolbarConverter does for
+    /// toolbars.
     /// </summary>
     public static class MenuConverter
     {
         public static FormsMenu CreateFormsMenu(WpfMenu wpfMenu)
         {
             var formsMenu = new FormsMainMenu();
-            if (wpfMenu == null)
-                return formsMenu;
-
-            foreach (var item in wpfMenu.Items)
+            if (wpfMenu != null)
             {
-                var formsItem = CreateFormsMenuItem(item);
-                if (formsItem != null)
-                    formsMenu.MenuItems.Add(formsItem);
+                AddItems(wpfMenu, formsMenu);
             }
             return formsMenu;
         }
 
-        static FormsMenuItem CreateFormsMenuItem(object item)
+        private static void AddItems(ItemsControl wpfItems, FormsMenu formsMenu)
         {
-            if (item is WpfSeparator)
-                return new FormsMenuItem("-");
-
-            var wpfItem = item as WpfMenuItem;
-            // Only menu items and separators are mirrored; other content has no Forms counterpart.
-            if (wpfItem == null)
-                return null;
-
-            var formsItem = new FormsMenuItem(HeaderText(wpfItem))
+            foreach (var item in wpfItems.Items)
             {
-                Enabled = wpfItem.IsEnabled,
-                Visible = wpfItem.Visibility == Visibility.Visible,
-                Checked = wpfItem.IsChecked
-            };
-            wpfItem.IsEnabledChanged += (sender, e) => formsItem.Enabled = (bool)e.NewValue;
-            wpfItem.Checked += (sender, e) => formsItem.Checked = true;
-            wpfItem.Unchecked += (sender, e) => formsItem.Checked = false;
-            // The header may change later (e.g. a measure button's title).
-            var headerDescriptor = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(WpfMenuItem.HeaderProperty, typeof(WpfMenuItem));
-            if (headerDescriptor != null)
-                headerDescriptor.AddValueChanged(wpfItem, (sender, e) => formsItem.Text = HeaderText(wpfItem));
-
-            if (wpfItem.Items.Count > 0)
-            {
-                foreach (var child in wpfItem.Items)
+                if (item is Separator)
                 {
-                    var formsChild = CreateFormsMenuItem(child);
-                    if (formsChild != null)
-                        formsItem.MenuItems.Add(formsChild);
+                    formsMenu.MenuItems.Add(new FormsMenuItem("-"));
+                    continue;
                 }
+
+                // Items that are not menu items (e.g. data items without a container) are left out.
+                var wpfItem = item as WpfMenuItem;
+                if (wpfItem == null || wpfItem.Visibility != Visibility.Visible)
+                {
+                    continue;
+                }
+
+                var formsItem = new FormsMenuItem(HeaderText(wpfItem))
+                {
+                    Enabled = wpfItem.IsEnabled,
+                    Checked = wpfItem.IsChecked
+                };
+
+                if (wpfItem.HasItems)
+                {
+                    AddItems(wpfItem, formsItem);
+                }
+                else
+                {
+                    formsItem.Click += (sender, e) => Execute(wpfItem);
+                }
+
+                formsMenu.MenuItems.Add(formsItem);
             }
-            else
-            {
-                formsItem.Click += (sender, e) => Click(wpfItem);
-            }
-            return formsItem;
         }
 
-        /// <summary>
-        /// As a click on the WPF item: its Click event, then its command (a routed command starts
-        /// routing at the item).
-        /// </summary>
-        static void Click(WpfMenuItem wpfItem)
+        private static string HeaderText(WpfMenuItem wpfItem)
         {
-            wpfItem.RaiseEvent(new RoutedEventArgs(WpfMenuItem.ClickEvent, wpfItem));
+            // A WPF access key is marked with '_', a Forms one with '&'.
+            var header = wpfItem.Header as string ?? (wpfItem.Header != null ? wpfItem.Header.ToString() : string.Empty);
+            return header.Replace("&", "&&").Replace('_', '&');
+        }
+
+        private static void Execute(WpfMenuItem wpfItem)
+        {
             if (wpfItem.Command == null)
+            {
+                wpfItem.RaiseEvent(new RoutedEventArgs(WpfMenuItem.ClickEvent, wpfItem));
                 return;
+            }
+
+            // A RoutedCommand is given the WPF item as its target so routing starts from that item.
             var routedCommand = wpfItem.Command as RoutedCommand;
             if (routedCommand != null)
                 routedCommand.Execute(wpfItem.CommandParameter, wpfItem.CommandTarget ?? wpfItem);
             else
                 wpfItem.Command.Execute(wpfItem.CommandParameter);
-        }
-
-        static string HeaderText(WpfMenuItem wpfItem)
-        {
-            // Headers are text in the OAE menus; other header content shows as its text form.
-            return wpfItem.Header == null ? string.Empty : wpfItem.Header.ToString();
         }
     }
 }

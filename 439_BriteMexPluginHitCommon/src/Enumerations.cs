@@ -44,11 +44,18 @@ namespace BriteMex.Plugin.Hit.Common
         // names the HIT logic (442) uses, in the order of the stored THitStandard
         NoSelection = Custom, NoH458 = Iso1994, H458Exception = Ansi1987, H458PC = Ansi1996, H458BTE = Ansi2009,
         Iec60118HA1 = Iec2005, Proprietary = Undefined, None = Undefined, Unknown = Undefined, Ansi = Ansi2009,
+        // hit-reporting: name the HIT report (252) uses
+        NONE = Undefined,
+        // hit-reporting: names the external reporting data provider (316) uses; Free is the
+        // custom (user-defined) standard, the others name no standard here (codes from 45056 up)
+        Free = Custom, EN45032 = 45056, ASA3214 = 45057, IEC60118_0 = 45058, IEC60118_7 = 45059, ANSI = 45060,
     }
 
     public enum StandardIoFrequency
     {
         Hz250 = 0, Hz500, Hz1000, Hz2000, Hz4000,
+        // hit-reporting: names the external reporting data provider (316) uses
+        F250Hz = Hz250, F500Hz = Hz500, F1000Hz = Hz1000, F2000Hz = Hz2000, F4000Hz = Hz4000,
         // names the HIT logic (442) uses
         _250_Hz = Hz250, _500_Hz = Hz500, _1000_Hz = Hz1000, _2000_Hz = Hz2000, _4000_Hz = Hz4000
     }
@@ -154,6 +161,27 @@ namespace BriteMex.Plugin.Hit.Common
         TelecoilMasl = TelecoilForMaslAvg,
         FrontBackRatio = FrontFreqResp | BackFreqResp,
         Directional = FrontFreqResp,
+        // hit-reporting: names the free-style screen (440) uses. FreestyleIO is the I/O sweep; the
+        // five it draws on the frequency graph are, as a set, the other free-style tests, here
+        // paired in the order they are declared above. SUPPRESSION and PROC_T (no gain view) name
+        // no free-style test: codes from this task's range (45056 up) on bits no member uses, so
+        // the HasFlag loops of Converter never match them.
+        FreestyleIO = FreeStyleInputOutput,
+        Hearing = FreeStyleStdSweep, Tympanometry = FreeStyleTeleSweep, Noise = FreeStyleFftAvg,
+        Dpoae = FreeStyleSingleTone, HighFrequency = FreeStyleLive,
+        SUPPRESSION = 1 << 21, PROC_T = 1 << 22,
+        // hit-reporting: names the free-style printouts (252) use, paired as the screen's above
+        HFSL_TYPE_SPL_MAIN_AUX = FreeStyleInputOutput,
+        HFSL_TYPE_GAIN_LIN = FreeStyleStdSweep, HFSL_TYPE_GAIN_MAX = FreeStyleTeleSweep, HFSL_TYPE_OSPL90 = FreeStyleFftAvg,
+        HFSL_TYPE_MPO = FreeStyleSingleTone, HFSL_TYPE_OES_GAIN_MAX = FreeStyleLive,
+        // hit-reporting: names the external reporting data provider (316) uses: the free-style
+        // sweep it reads StdSweep for and the telecoil sweep it reads TeleSweep for; the other
+        // names have no HIT test (codes from 45056 up, each holding bit 23 that no test uses)
+        FreeResponse = FreeStyleStdSweep, Tcm = FreeStyleTeleSweep,
+        Real = 0x800000, RealEyeA = 0x800001, RealEyeB = 0x800002, RealFmm = 0x800003, RealGain = 0x800004,
+        RealGainFmm = 0x800005, RealGainLoaded = 0x800006, RealPhase = 0x800007, RealVc = 0x800008,
+        Imag = 0x800009, ImagEyeA = 0x80000A, ImagEyeB = 0x80000B, Zs = 0x80000C, ZsEyeA = 0x80000D,
+        ZsEyeB = 0x80000E, PredictGain = 0x80000F,
     }
 
     public enum Unit
@@ -172,6 +200,9 @@ namespace BriteMex.Plugin.Hit.Common
         // names the HIT plug-in (440-442) uses; the IEC coupler is the ear simulator
         Unspecified = CUnknown, None = CUnknown, NotANumber = CUnknown,
         Cc2 = C2cc, Coupler2ccHA1 = C2cc, Normal = C2cc, Closed = C2cc,
-        EarSimulator = CEarSimulator, Iec = CEarSimulator
+        EarSimulator = CEarSimulator, Iec = CEarSimulator,
+        // hit-reporting: names the external reporting data provider (316) uses: the hearing-aid
+        // (2cc) coupler, the occluded-ear simulator; no CIC coupler is measured (a code from 45056 up)
+        Hac = C2cc, Occ = CEarSimulator, Cic = 45056
     }
 }

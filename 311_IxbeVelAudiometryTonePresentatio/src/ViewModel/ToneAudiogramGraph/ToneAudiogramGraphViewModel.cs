@@ -48,6 +48,10 @@ using Jalvetro.Framework.DI.Interface;
 using System.Diagnostics.CodeAnalysis;
 using ValdaVan.Modules.Common.Logger.Interface;
 using Jalvetro.Tools.CustomTool.Interface;
+using Ear = IxbeVel.Immittance.Interface.Ear;
+using MeasurementConditions = IxbeVel.Audiometry.ToneModel.Interface.Measurements.MeasurementConditions;
+using Response = IxbeVel.Audiometry.ToneModel.Interface.Measurements.Response;
+using SeverityOverlayPoints = IxbeVel.Pmm.CommonPresentation.SeverityOverlayPoints;
 
 namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
 {
@@ -202,8 +206,8 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
         private Thickness _axisThickness = new Thickness(20, 20, 5, 5);
         [SuppressMessage("Microsoft.Maintainability", "*")]
         private readonly List<OffSetPoint> _offSetPoints = new List<OffSetPoint>();
-        private readonly EnumResourceProvider<AudiogramAidedCondition> audConditionResourceProvider = new EnumResourceProvider<AudiogramAidedCondition>(typeof(ToneStringResource));
-        private readonly EnumResourceProvider<AudiogramTransducerType> audTransducerResourceProvider = new EnumResourceProvider<AudiogramTransducerType>(typeof(ToneStringResource));
+        private readonly NorsaVel.Utilities.EnumResourceProvider<AudiogramAidedCondition> audConditionResourceProvider = new NorsaVel.Utilities.EnumResourceProvider<AudiogramAidedCondition>(typeof(ToneStringResource));
+        private readonly NorsaVel.Utilities.EnumResourceProvider<AudiogramTransducerType> audTransducerResourceProvider = new NorsaVel.Utilities.EnumResourceProvider<AudiogramTransducerType>(typeof(ToneStringResource));
 
         private IToneCfgModelRepository<ViewSettingsCategory> _tonecfgRepository;
         private List<PresentationPoint> _graphPoints = new List<PresentationPoint>();
@@ -306,17 +310,17 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
             _messenger.Register<ToneSymbolsUpdatedEvent>(this, ToneSymbolsUpdated);
         }
 
-        private void CurrentDataChanged(EventBase<ToneId> obj)
+        private void CurrentDataChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<ToneId> obj)
         {
             UpdateData();
         }
 
-        private void CurrentDataChanged(EventBase<SpeechId> obj)
+        private void CurrentDataChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<SpeechId> obj)
         {
             UpdateData();
         }
 
-        public void CurrentTinnitusChanged(EventBase<TinnitusId> ev)
+        public void CurrentTinnitusChanged(ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.EventBase<TinnitusId> ev)
         {
             UpdateData();
         }
@@ -1065,7 +1069,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
                     var circleSymbol = GetAmbientNoiseSymbol(x);
                     // Once any point is not Ok, the flag stays false for later tests of this ear
                     // as well. From then on every later test's circle layer is also added.
-                    isAmbientNoiseLevelOk = isAmbientNoiseLevelOk && (x.AmbientNoiseStatus.Evaluation == AmbientNoiseEvaluation.Ok);
+                    isAmbientNoiseLevelOk = isAmbientNoiseLevelOk && (x.AmbientNoise.Evaluation == AmbientNoiseEvaluation.Ok);
                     return circleSymbol;
                 }));
                 // Circles are drawn only when the ambient noise was not Ok. When every point is
@@ -1088,7 +1092,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
             //if there is any point with ambient noise data for the given ear, we return true
             foreach (var audiogramTest in toneAudiogram.Tests.Where(a => a.Conditions.TargetEar == ear))
             {
-                var result = audiogramTest.Points.Any(tonePoint => tonePoint.AmbientNoiseStatus != null && tonePoint.AmbientNoiseStatus.Evaluation != AmbientNoiseEvaluation.NoData);
+                var result = audiogramTest.Points.Any(tonePoint => tonePoint.AmbientNoise != null && tonePoint.AmbientNoise.Evaluation != AmbientNoiseEvaluation.NoData);
                 if (result)
                 {
                     return true;
@@ -1338,11 +1342,11 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
 
         private ICircle GetAmbientNoiseSymbol(TonePoint tonePoint)
         {
-            var value = _toneConfiguration.AmbientNoise.GetAmbientNoiseStatusColor(tonePoint.AmbientNoiseStatus.Evaluation);
+            var value = _toneConfiguration.AmbientNoise.GetAmbientNoiseStatusColor(tonePoint.AmbientNoise.Evaluation);
             // Falls back to the colour cached from configuration when the status has no colour of
             // its own. The cache is rebuilt in ParseSettings, so ParseSettings must run before
             // this is used.
-            var colorBrush = value == null ? AmbientNoiseSettingColorList[tonePoint.AmbientNoiseStatus.Evaluation] : new SolidColorBrush((Color)value);
+            var colorBrush = value == null ? AmbientNoiseSettingColorList[tonePoint.AmbientNoise.Evaluation] : new SolidColorBrush((Color)value);
             colorBrush.Opacity = 0.5;
             return new AmbientNoiseSymbol(tonePoint.Frequency, tonePoint.Intensity.Level, _symbolSize + MASKING_INTENSITY_COMBINED, colorBrush);
         }
@@ -1368,14 +1372,14 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
                 _toneConfiguration.BsaConfiguration.PresentInBsaMode.Value && 
                 _toneConfiguration.BsaConfiguration.PresentBsaMaskingThresholds.Value)
             {
-                if (arg.SecondaryMaskingIntensity != null && !double.IsNaN(arg.SecondaryMaskingIntensity.Level))
+                if (arg.MaskingThreshold != null && !double.IsNaN(arg.MaskingThreshold.Level))
                 {
                     // Rounds halves away from zero, so 42.5 shows as 43 and -2.5 shows as -3.
-                    return ((int)Math.Round(arg.SecondaryMaskingIntensity.Level, MidpointRounding.AwayFromZero)).ToString();
+                    return ((int)Math.Round(arg.MaskingThreshold.Level, MidpointRounding.AwayFromZero)).ToString();
                 }
                 return string.Empty;
             }
-            return double.IsNaN(arg.MaskingIntensity.Level) ? string.Empty : ((int)Math.Round(arg.MaskingIntensity.Level, MidpointRounding.AwayFromZero)).ToString();
+            return double.IsNaN(arg.Masking.Level) ? string.Empty : ((int)Math.Round(arg.Masking.Level, MidpointRounding.AwayFromZero)).ToString();
         }
 
         private double GetMaskingIntensity(Ears targetEar)
