@@ -20,7 +20,9 @@ namespace BriteMex.Plugin.Aud
         // aud-432: name 430's tone panel uses
         PushButton = Single,
         // aud-432: no responder (one gradient for any response) and the DLI panel's dynamic response; no counterpart
-        Off = 28672, DynamicResponse = 28673
+        Off = 28672, DynamicResponse = 28673,
+        // aud-433: no responder in use (433's patient-response gradient), as Off
+        Disabled = Off
     };
 
 }
