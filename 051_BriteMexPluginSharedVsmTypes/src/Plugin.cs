@@ -192,7 +192,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         DbSpl = Spl,
         SPLdB = Spl,
         // vsm-514: the vsm printed speech map (538), in SPL
-        SpeechMap = Spl
+        SpeechMap = Spl,
+        // report-367b: the view mode scales the Pmm reporting configuration (350) receives; no
+        // counterpart
+        Absolute = 49152,
+        RelativeToNalNl2 = 49153
     }
 
     /// <summary>

@@ -12,6 +12,8 @@ using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.DataTypes;
 using System.Windows.Media;
 using System.Collections.Generic;
+using CurveStyle = BriteMex.Plugin.Rem.Data.Configuration.CurveStyle;
+using ICurveColors = IxbeVel.Pmm.PmmConfigurationModel.Interface.ICurveColors;
 
 namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 {
@@ -102,7 +104,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 		{
 			var command = new CurveColorCommand<ReorConfigurationId>(
 				transactionId: new TransactionId(),
-				configurationId: ReorConfigurationId.UniqueId,
+				aggregateId: ReorConfigurationId.UniqueId,
 				curveColors: new CurveColorParser(curveColors));
 			_messenger.Send(command);
 		}
@@ -111,7 +113,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 		{
 			var command = new CurveStyleCommand<ReorConfigurationId>(
 				transactionId: new TransactionId(),
-				configurationId: ReorConfigurationId.UniqueId,
+				aggregateId: ReorConfigurationId.UniqueId,
 				curveStyle: CommonParsers.ParseCurveStyle(curveStyle, _debug));
 			_messenger.Send(command);
 		}

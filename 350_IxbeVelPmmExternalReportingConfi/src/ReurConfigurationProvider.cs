@@ -13,6 +13,8 @@ using BriteMex.Plugin.Rem.DataTypes;
 using System;
 using System.Collections.Generic;
 using System.Windows.Media;
+using CurveStyle = BriteMex.Plugin.Rem.Data.Configuration.CurveStyle;
+using ICurveColors = IxbeVel.Pmm.PmmConfigurationModel.Interface.ICurveColors;
 
 namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 {
@@ -104,7 +106,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 		{
 			var command = new CurveColorCommand< ReurConfigurationId >(
 				transactionId: new TransactionId(),
-				configurationId: ReurConfigurationId.UniqueId,
+				aggregateId: ReurConfigurationId.UniqueId,
 				curveColors: new CurveColorParser(curveColors));
 			_messenger.Send(command);
 		}
@@ -113,7 +115,7 @@ namespace IxbeVel.Pmm.ExternalReportingConfigurationProvider
 		{
 			var command = new CurveStyleCommand<ReurConfigurationId>(
 				transactionId: new TransactionId(),
-				configurationId: ReurConfigurationId.UniqueId,
+				aggregateId: ReurConfigurationId.UniqueId,
 				curveStyle: CommonParsers.ParseCurveStyle(curveStyle, _debug));
 			_messenger.Send(command);
 		}

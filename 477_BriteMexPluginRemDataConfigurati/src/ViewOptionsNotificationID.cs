@@ -68,5 +68,14 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         // replaced (value: the RemView), and the dual graph view changed (value: the DualGraphView)
         RemView = 32768,
         DualGraph = DualGraphView,
+        // report-367b: the names the Pmm reporting configuration providers (350) switch on: each
+        // provider's overlay selection and the curve colours; the FreeStyle front-to-back view
+        // switch has no counterpart
+        CurveColors = CurveColor,
+        FreeStyleOverlaySelection = OverlaySelection,
+        NoiseReductionOverlaySelection = OverlaySelection,
+        RearOverlaySelection = OverlaySelection,
+        RecdOverlaySelection = OverlaySelection,
+        F2BViewMode_01 = 49152,
     }
 }

@@ -5,7 +5,6 @@ using System.Linq;
 
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
-using IxbeVel.Common.GlobalConfigurationModel.Interface.Global;
 using IxbeVel.Oae.DpIoConfigurationModel.Interface;
 using IxbeVel.Oae.DpIoConfigurationModel.Interface.NormData;
 using IxbeVel.Oae.DpPresentation.ViewModel.DpIoGraph;
@@ -105,7 +104,7 @@ namespace IxbeVel.Oae.DpPresentation.ReportElementDefinition.DpIoGraph
             get { return "ShowIfContentKey"; }
         }
 
-        public override bool PrepareCreateElement(ReportElementDefinition definition, IReportElementSettings settingsUpdater)
+        public override bool PrepareCreateElement(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementDefinition definition, IReportElementSettings settingsUpdater)
         {
             // Always allows creation, and neither the definition nor the settings are touched.
             return true;
