@@ -2338,6 +2338,9 @@ namespace BriteMex.Plugin
         // vsm-514: names the vsm service (523) uses
         esLeft = Left,
         esRight = Right,
+        // aud-433b: names the audiometer panel (433) uses for an ear under masking (the REM masked curves' bits)
+        LeftEarMasked = LeftMasked,
+        RightEarMasked = RightMasked,
     }
 
     /// <summary>
