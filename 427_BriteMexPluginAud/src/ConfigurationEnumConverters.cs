@@ -52,7 +52,7 @@ namespace BriteMex.Plugin.Aud
     /// </summary>
     public class ToneNoiseTypeEnumTypeConverter : EnumTypeConverter
     {
-        private ToneNoiseTypeEnumTypeConverter()
+        public ToneNoiseTypeEnumTypeConverter()
             : base(typeof(Enumx))
         {
             if (LazySingletonBase<FeatureLicenseControl>.Instance.IsFeatureEnabled(ControledFeatures.ENDBOSModule) != true)
@@ -67,7 +67,7 @@ namespace BriteMex.Plugin.Aud
     /// </summary>
     public class SpeechNoiseTypeEnumTypeConverter : EnumTypeConverter
     {
-        private SpeechNoiseTypeEnumTypeConverter()
+        public SpeechNoiseTypeEnumTypeConverter()
             : base(typeof(Enumx))
         {
             this.Hide(MaskingNoiseType.NBN);
