@@ -2462,7 +2462,11 @@ namespace BriteMex.Plugin
         /// </summary>
         Yes = Ok,
         // aud-ui: name 432 uses when there is nothing to keep editing open
-        AllowEndEditing = Ok
+        AllowEndEditing = Ok,
+        // aud-433b: names the Bekesy and QuickSIN views (433) use: editing may end, with nothing
+        // stored / after the edits were stored
+        Success = Ok,
+        Success_Edits_Saved = DataStored
     }
 
     /// <summary>
