@@ -6,7 +6,6 @@ using BriteMex.Utility;
 
 using Diag = System.Diagnostics;
 using GuiTools = BriteMex.GuiTools;
-using Plugin = BriteMex.Plugin.Aud;
 using WpfCtrlLib = BriteMex.MeasureControl;
 using Wpf = System.Windows;
 using WpfCtrl = System.Windows.Controls;
@@ -14,6 +13,9 @@ using WpfInput = System.Windows.Input;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // Inside the namespace: the outer namespace BriteMex.Plugin would be found before a file-level alias.
+    using Plugin = BriteMex.Plugin.Aud;
+
     /// <summary>   Interaction logic for TinnitusEvaluation.xaml </summary>
     public partial class TinnitusEvaluation : WpfCtrlLib.MeasureControl
     {

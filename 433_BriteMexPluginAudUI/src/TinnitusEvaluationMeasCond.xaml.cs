@@ -4,11 +4,13 @@ using System.Windows.Input;
 using BriteMex.Plugin.Aud.Logic;
 using NorsaVel.BinarySerializer;
 
-using Plugin = BriteMex.Plugin.Aud;
 using WpfCtrlLib = BriteMex.MeasureControl;
 
 namespace BriteMex.Plugin.Aud.UI
 {
+    // Inside the namespace: the outer namespace BriteMex.Plugin would be found before a file-level alias.
+    using Plugin = BriteMex.Plugin.Aud;
+
     public partial class TinnitusEvaluationMeasCond : WpfCtrlLib.MeasureControl
     {
 
