@@ -21,6 +21,10 @@ namespace IxbeVel.Pmm.FreeStyleConfigurationModel.Interface
         // report-367b: the names the Pmm reporting configuration (350) sends: Linear, the
         // unweighted level; Octave has no counterpart
         Linear = None,
-        Octave = 49152
+        Octave = 49152,
+        // modules-352: the names the free-style presentation (352) gives; Enhanced has no counterpart
+        A = AWeighting,
+        AWeighted = AWeighting,
+        Enhanced = 49200
 	}
 }

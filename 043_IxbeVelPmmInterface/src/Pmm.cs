@@ -23,7 +23,9 @@ namespace IxbeVel.Pmm.Interface
 
         L = Left,
 
-        R = Right
+        R = Right,
+        // modules-352: both ears, as the free-style graph (352) defaults to; no counterpart
+        LeftAndRight = 49200
     }
 
     /// <summary>
@@ -72,6 +74,15 @@ namespace IxbeVel.Pmm.Interface
         // report-367b: the modes the Pmm reporting configuration (350) gives; no counterpart
         Spl = 49152,
         HearingLoss = 49153,
+        // modules-352: the modes the free-style presentation (352) names; Ear (real ear), Ear2cc
+        // (2cc coupler) and NAL_NL2 are modes above, the rest have no counterpart
+        Ear = RealEar,
+        Ear2cc = Coupler,
+        NAL_NL2 = NAL,
+        Aided = 49200,
+        FreeField = 49201,
+        Wdrc = 49202,
+        FreeFitting = 49203,
     }
 
     /// <summary>
@@ -109,7 +120,11 @@ namespace IxbeVel.Pmm.Interface
         New = AidedResponse,
         Response = AidedResponse,
         StaticFitting = AidedResponse,
-        Gain = AidedGain
+        Gain = AidedGain,
+        // modules-352: the views the free-style presentation (352) offers; no counterpart
+        Audiogram = 49200,
+        Rtr = 49201,
+        Hearing = 49202
     }
 
     /// <summary>

@@ -105,7 +105,10 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         MeasuredReorReog = MeasuredOROG,
         MeasuredReurReug = MeasuredURUG,
         UsedReug = UsedUG,
-        TargetSymbols = TargetCurveSymbols
+        TargetSymbols = TargetCurveSymbols,
+        // modules-352: the names the free-style presentation (352) gives
+        CustomisedOverlay = Customized,
+        Picture = Pictures
     }
 
     public enum CurveStyle
@@ -133,7 +136,10 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         GAIN = Gain,
         PostDampingCorrections = HL,
         UclScaleDisplay = SPL,
-        Correction = Gain
+        Correction = Gain,
+        // modules-352: the names the free-style presentation (352) gives
+        Hl = HL,
+        Spl = SPL
     }
 
     public enum CompressionRatioResolution
@@ -148,7 +154,9 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
 
         // report-367b: the resolutions the Pmm reporting configuration (350) sets; no counterpart
         Integer = 49152,
-        HalfDecimal = 49153
+        HalfDecimal = 49153,
+        // modules-352: the name the free-style presentation (352) gives
+        OneThirdOctave = ThreeBandsPerOctave
     }
 
     public enum Scale
@@ -168,7 +176,10 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
 
         // report-367b: the scales the Pmm reporting configuration (350) sets; no counterpart
         RefineHearingLossAp = 49152,
-        ChangeInHearingLossVsNalNl2 = 49153
+        ChangeInHearingLossVsNalNl2 = 49153,
+        // modules-352: the scales the free-style presentation (352) defaults to; no counterpart
+        Scale_30dB = 49200,
+        Rearfield = 49201
     }
 
     public class PmmConfigurationId : ConfigurationModelId

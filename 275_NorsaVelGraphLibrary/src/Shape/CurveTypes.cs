@@ -29,6 +29,8 @@ namespace NorsaVel.GraphLibrary.Shape
         // point, so both directions draw the same
         Stairs = Step,
         StairsReverse = Step,
+        // modules-352: the free-style graph (352) joins its points with straight lines
+        PointConnector = Normal,
     }
 
     /// <summary>

@@ -24,6 +24,9 @@ namespace NorsaVel.GraphLibrary.WpfHelpers
 
         // report-367b: the direction the tone audiogram graph (311) writes its caption in; no
         // counterpart
-        Horizontal = 49152
+        Horizontal = 49152,
+
+        // modules-352: the direction the free-style graph (352) writes its labels in
+        HorizontalL2R = Horizontal
     }
 }
