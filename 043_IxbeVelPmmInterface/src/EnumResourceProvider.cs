@@ -60,13 +60,18 @@ namespace IxbeVel.Pmm.Interface
                 var type = typeof(T);
                 var enumResourceManager = new ResourceManager(_resourceType);
                 // Enum.GetValues yields one entry per defined member, so aliases that share a
-                // numeric value would reach Add twice with an equal key.
+                // numeric value come once per name; the loop keeps the first entry.
                 IEnumerable<T> availableStates = Enum.GetValues(type).Cast<T>();
                 _resourceStrings = new Dictionary<T, string>();
 
                 var typeName = type.Name;
                 foreach (var state in availableStates)
                 {
+                    if (_resourceStrings.ContainsKey(state))
+                    {
+                        continue;
+                    }
+
                     try
                     {
                         // A resource key is "Enum" + type name + member name, for example
@@ -85,9 +90,7 @@ namespace IxbeVel.Pmm.Interface
                     }
                     catch
                     {
-                        // Any exception from the lookup, including a duplicate key from an alias,
-                        // lands here; adding the same key again in this handler would throw out of
-                        // EnsureResources.
+                        // Any exception from the lookup lands here.
                         _resourceStrings.Add(state, "No resource available " + typeName + "." + state.ToString());
                     }
                 }
