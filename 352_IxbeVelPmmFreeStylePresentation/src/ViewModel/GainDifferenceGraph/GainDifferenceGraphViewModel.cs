@@ -287,7 +287,7 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ViewModel.GainDifferenceGraph
 
             // GetPreferredValue chooses between the configured difference colours and the
             // report-setting colours based on UseWyswygSettings.
-            _curveColors = Pmm.Interface.PmmConfiguration.GetPreferredValue<ICurveColors>(FreeStyleConfiguration.CurveColors.GetDifferenceCurveColors(), settingCurveColors, UseWyswygSettings);
+            _curveColors = Pmm.Interface.PmmConfiguration.GetPreferredValue<ICurveColors>(GainDifferenceCalculator.GetDifferenceCurveColors(FreeStyleConfiguration.CurveColors), settingCurveColors, UseWyswygSettings);
         }
 
         private void ParseFittingMode(FittingMode? fittingMode)
@@ -319,9 +319,9 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ViewModel.GainDifferenceGraph
 
             // The live visibility source depends on the ear, so EarState must already be parsed.
             _curveVisibility = Pmm.Interface.PmmConfiguration.GetPreferredValue<ICurveVisibility>(
-                (EarState == Ear.Left
+                GainDifferenceCalculator.GetDifferenceCurveVisibility(EarState == Ear.Left
                     ? FreeStyleConfiguration?.CurveVisibilityLeft
-                    : FreeStyleConfiguration?.CurveVisibilityRight).GetDifferenceCurveVisibility(), settingCurveVisibility, UseWyswygSettings);
+                    : FreeStyleConfiguration?.CurveVisibilityRight), settingCurveVisibility, UseWyswygSettings);
         }
 
         #endregion Setting Parsing
