@@ -47,5 +47,16 @@ namespace ModulesPmm.Tests
                 Assert.AreEqual(1, measurement.RefMicDynamicCurve.Count());
             }
         }
+
+        [Test]
+        public void ViewModeLabelsOfTheFreeStyleEditorsAreReadForAnAliasedEnum()
+        {
+            // ViewModes holds aliases (Response = AidedResponse, ...): the provider gives each value once.
+            var provider = new IxbeVel.Pmm.Interface.EnumResourceProvider<IxbeVel.Pmm.Interface.ViewModes>(
+                typeof(IxbeVel.Pmm.CommonPresentation.Interface.ViewModeResources));
+
+            Assert.AreEqual("Aided Response", provider.GetString(IxbeVel.Pmm.Interface.ViewModes.Response));
+            Assert.AreEqual("Audiogram", provider.GetString(IxbeVel.Pmm.Interface.ViewModes.Audiogram));
+        }
     }
 }
