@@ -25,7 +25,10 @@ namespace IxbeVel.Pmm.Interface
 
         R = Right,
         // modules-352: both ears, as the free-style graph (352) defaults to; no counterpart
-        LeftAndRight = 49200
+        LeftAndRight = 49200,
+        // modules-352: the names the REAR presentation (364) gives
+        LEFT = Left,
+        RIGHT = Right
     }
 
     /// <summary>
@@ -124,7 +127,16 @@ namespace IxbeVel.Pmm.Interface
         // modules-352: the views the free-style presentation (352) offers; no counterpart
         Audiogram = 49200,
         Rtr = 49201,
-        Hearing = 49202
+        Hearing = 49202,
+        // modules-352: the names the REAR presentation (364) gives the response, gain and insertion
+        // gain views
+        ResponseType = AidedResponse,
+        GainType = AidedGain,
+        RealEarResponse = AidedResponse,
+        AR = AidedResponse,
+        AG = AidedGain,
+        IG = InsertionGain,
+        InserionGain = InsertionGain
     }
 
     /// <summary>

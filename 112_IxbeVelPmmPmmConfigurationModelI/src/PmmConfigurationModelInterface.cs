@@ -108,7 +108,11 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         TargetSymbols = TargetCurveSymbols,
         // modules-352: the names the free-style presentation (352) gives
         CustomisedOverlay = Customized,
-        Picture = Pictures
+        Picture = Pictures,
+        // modules-352: the names the REAR presentation (364) gives
+        ReferenceCurves = ReferenceCurve,
+        Percentiles = Percentile,
+        PeakCurves = PeakCurve
     }
 
     public enum CurveStyle
