@@ -564,7 +564,7 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
         /// <param name="frequency">Frequency to interpolate at</param>
         /// <param name="points">Set of points to interpolate between</param>
         /// <returns>Level interpolated at that frequency</returns>
-        public static double Interpolate(double frequency,
+        public static double Interpolate(this double frequency,
             IEnumerable<CurvePoint> points)
         {
             // The lower neighbour is the last point strictly below the frequency and the upper one
@@ -593,7 +593,7 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
         /// </summary>
         /// <param name="color">Color to determine brightness</param>
         /// <returns>Gets perceived Brightness</returns>
-        public static int GetPerceivedBrightness(System.Windows.Media.Color color)
+        public static int GetPerceivedBrightness(this System.Windows.Media.Color color)
         {
             // Rec. 709 luma weights applied to squared channels, then the square root, giving 0
             // for black and about 255 for white.
