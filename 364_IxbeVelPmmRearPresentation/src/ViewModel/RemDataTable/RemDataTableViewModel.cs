@@ -618,7 +618,7 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.RemDataTable
             // Maps the element's Ear to the audiometry Ears type. Anything that is not Left is
             // read as Right.
             var currentEar = EarState == Ear.Left ? Ears.Left : Ears.Right;
-            var htl = currentAudiogramData.GetHtlFromAudiogram(currentEar);
+            var htl = AudiogramUtility.GetHtlFromAudiogram(currentAudiogramData, currentEar);
             if (htl == null) return;
             var points = ToCurvePoints(htl.Points);
             // Audiogram data is in HL, so it is converted only for an SPL table.
@@ -653,7 +653,7 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.RemDataTable
         private void AddUCLData(Tone currentAudiogramData)
         {
             var currentEar = EarState == Ear.Left ? Ears.Left : Ears.Right;
-            var ucl = currentAudiogramData.GetUclFromAudiogram(currentEar);
+            var ucl = AudiogramUtility.GetUclFromAudiogram(currentAudiogramData, currentEar);
             if (ucl == null) return;
             var points = ToCurvePoints(ucl.Points);
             if (ScaleValue == Scale.SPL)
