@@ -4,11 +4,11 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.RearGraph
 
     /// <summary>
     /// Graph point for one frequency, where the bound symbol view model replaces a plain marker.
-    /// All values are fixed once the constructor has run.
+    /// All values are fixed once the constructor has run. Line points are built without a symbol.
     /// </summary>
     public class RearSymbol : ISymbol
     {
-        public RearSymbol(double frequency, double intensity, object symbolVm)
+        public RearSymbol(double frequency, double intensity, object symbolVm = null)
         {
             this.X = frequency;
             this.Y = intensity;
