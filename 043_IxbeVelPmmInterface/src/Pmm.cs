@@ -28,7 +28,9 @@ namespace IxbeVel.Pmm.Interface
         LeftAndRight = 49200,
         // modules-352: the names the REAR presentation (364) gives
         LEFT = Left,
-        RIGHT = Right
+        RIGHT = Right,
+        // modules-352: no ear, as the REAR presentation (364) names it; no counterpart
+        None = 49201
     }
 
     /// <summary>
@@ -86,6 +88,15 @@ namespace IxbeVel.Pmm.Interface
         FreeField = 49201,
         Wdrc = 49202,
         FreeFitting = 49203,
+        // modules-352: the names the REAR presentation (364) gives (REARSignalRouting is labelled
+        // real ear); Maximum has no counterpart
+        Rear = RealEar,
+        RedEarDefault = RealEar,
+        REARSignalRouting = RealEar,
+        Coupler2CC = Coupler,
+        Fm2Cc = Coupler,
+        FitWith2Ccoupler = Coupler,
+        Maximum = 49204,
     }
 
     /// <summary>

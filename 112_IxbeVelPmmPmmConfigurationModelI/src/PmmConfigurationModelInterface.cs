@@ -112,7 +112,14 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         // modules-352: the names the REAR presentation (364) gives
         ReferenceCurves = ReferenceCurve,
         Percentiles = Percentile,
-        PeakCurves = PeakCurve
+        PeakCurves = PeakCurve,
+        // (364: the overlays its setting keys name: measured UR/UG, measured OR/OG, symbols on target
+        // curves, customized, used UG)
+        REUR = MeasuredURUG,
+        REOR = MeasuredOROG,
+        CurveSymbols = TargetCurveSymbols,
+        Individual = Customized,
+        REUG = UsedUG
     }
 
     public enum CurveStyle

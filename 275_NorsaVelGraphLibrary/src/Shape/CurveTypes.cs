@@ -31,6 +31,9 @@ namespace NorsaVel.GraphLibrary.Shape
         StairsReverse = Step,
         // modules-352: the free-style graph (352) joins its points with straight lines
         PointConnector = Normal,
+        // modules-352: the smooth curves of the REAR graph (364)
+        Cubic = Smooth,
+        MonotoneSpline = Smooth,
     }
 
     /// <summary>

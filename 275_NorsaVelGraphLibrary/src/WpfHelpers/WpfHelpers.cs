@@ -27,6 +27,7 @@ namespace NorsaVel.GraphLibrary.WpfHelpers
         Horizontal = 49152,
 
         // modules-352: the direction the free-style graph (352) writes its labels in
-        HorizontalL2R = Horizontal
+        HorizontalL2R = Horizontal,
+        LeftToRight = Horizontal
     }
 }
