@@ -147,7 +147,20 @@ namespace IxbeVel.Pmm.Interface
         AR = AidedResponse,
         AG = AidedGain,
         IG = InsertionGain,
-        InserionGain = InsertionGain
+        InserionGain = InsertionGain,
+        // (364: the on-target graph draws REAW against the AR target, IGw against the AG target and
+        // REIR against the IG target; ByStateRealEar is labelled real ear response)
+        REAW = AidedResponse,
+        IGw = AidedGain,
+        REIR = InsertionGain,
+        ByStateRealEar = AidedResponse,
+        // (364: the ear views and the target types of the REM data table; no counterpart)
+        Right = 49203,
+        Left = 49204,
+        Both = 49205,
+        FTG = 49206,
+        ICP = 49207,
+        ICTS = 49208
     }
 
     /// <summary>

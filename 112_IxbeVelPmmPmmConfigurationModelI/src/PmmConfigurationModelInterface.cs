@@ -134,7 +134,9 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         Curve = Smooth,
         Catalog = Smooth,
         StraightLine = Step,
-        Spline = Smooth
+        Spline = Smooth,
+        // modules-352: the on-target graph's default style (364); no counterpart
+        Solid = 49200
     }
 
     public enum RangeType
@@ -167,7 +169,9 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         Integer = 49152,
         HalfDecimal = 49153,
         // modules-352: the name the free-style presentation (352) gives
-        OneThirdOctave = ThreeBandsPerOctave
+        OneThirdOctave = ThreeBandsPerOctave,
+        // modules-352: the REAR graph's default (364); no counterpart
+        Measured = 49200
     }
 
     public enum Scale
@@ -190,7 +194,11 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         ChangeInHearingLossVsNalNl2 = 49153,
         // modules-352: the scales the free-style presentation (352) defaults to; no counterpart
         Scale_30dB = 49200,
-        Rearfield = 49201
+        Rearfield = 49201,
+        // modules-352: the scales the REAR presentation (364) offers; no counterpart
+        Auto = 49202,
+        Equal = 49203,
+        Ait = 49204
     }
 
     public class PmmConfigurationId : ConfigurationModelId
