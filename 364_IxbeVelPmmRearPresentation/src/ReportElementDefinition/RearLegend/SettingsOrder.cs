@@ -10,6 +10,11 @@ namespace IxbeVel.Pmm.RearPresentation.ReportElementDefinition.RearLegend
 		FittingMode,
 		CurveColor,
 		CurveVisibility,
-		HeaderText
+		HeaderText,
+		// The names the legend's provider registers its editors under
+		EarState = Ear,
+		FittingColors = CurveColor,
+		FittingVisible = CurveVisibility,
+		LegendHeaderText = HeaderText
 	}
 }
