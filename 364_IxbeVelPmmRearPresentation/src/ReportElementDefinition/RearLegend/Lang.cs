@@ -5,6 +5,9 @@ namespace IxbeVel.Pmm.RearPresentation.ReportElementDefinition.RearLegend
 {
     using System.Diagnostics.CodeAnalysis;
 
+    // Nested in the provider, as the other providers' Lang, so that it hides the base class's Lang.
+    public partial class RearLegendDefinitionProvider
+    {
     /// <summary>
     /// Each accessor throws InvalidOperationException when its key is missing, rather than
     /// returning null.
@@ -95,5 +98,6 @@ namespace IxbeVel.Pmm.RearPresentation.ReportElementDefinition.RearLegend
         /// does not, every accessor throws.
         /// </summary>
         static System.Resources.ResourceManager _rm = new System.Resources.ResourceManager("IxbeVel.Pmm.RearPresentation.ReportElementDefinition.RearLegend.RearLegendDefinitionProvider", typeof(RearLegendDefinitionProvider).Assembly);
+    }
     }
 }

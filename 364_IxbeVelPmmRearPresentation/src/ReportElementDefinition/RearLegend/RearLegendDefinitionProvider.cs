@@ -21,7 +21,7 @@ namespace IxbeVel.Pmm.RearPresentation.ReportElementDefinition.RearLegend
     #endregion
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementSettingsProvider))]
-    public class RearLegendDefinitionProvider : RearElementDefinitionProviderBase
+    public partial class RearLegendDefinitionProvider : RearElementDefinitionProviderBase
     {
         private const int ELEMENT_VERSION = 1;
         /// <summary>

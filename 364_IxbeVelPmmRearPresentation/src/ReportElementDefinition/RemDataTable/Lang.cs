@@ -5,6 +5,9 @@ namespace IxbeVel.Pmm.RearPresentation.ReportElementDefinition.RemDataTable
 {
     using System.Diagnostics.CodeAnalysis;
 
+    // Nested in the provider, as the other providers' Lang, so that it hides the base class's Lang.
+    public partial class RemDataTableDefinitionProvider
+    {
     /// <summary>
     /// Each accessor throws instead of returning null when a key is missing from the resources. A
     /// missing entry therefore shows up as soon as the text is requested.
@@ -157,5 +160,6 @@ namespace IxbeVel.Pmm.RearPresentation.ReportElementDefinition.RemDataTable
         /// static initializer runs before the first accessor call.
         /// </summary>
         static System.Resources.ResourceManager _rm = new System.Resources.ResourceManager("IxbeVel.Pmm.RearPresentation.ReportElementDefinition.RemDataTable.RemDataTableDefinitionProvider", typeof(RemDataTableDefinitionProvider).Assembly);
+    }
     }
 }

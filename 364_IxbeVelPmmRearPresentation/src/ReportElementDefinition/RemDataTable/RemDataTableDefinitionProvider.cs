@@ -32,7 +32,7 @@ namespace IxbeVel.Pmm.RearPresentation.ReportElementDefinition.RemDataTable
 
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementSettingsProvider))]
-    public class RemDataTableDefinitionProvider : RearElementDefinitionProviderBase
+    public partial class RemDataTableDefinitionProvider : RearElementDefinitionProviderBase
     {
         #region Fields
         private IObjectFactory<IRemDataTableViewModel> _factory;
