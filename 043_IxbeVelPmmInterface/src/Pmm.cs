@@ -23,7 +23,14 @@ namespace IxbeVel.Pmm.Interface
 
         L = Left,
 
-        R = Right
+        R = Right,
+        // modules-352: both ears, as the free-style graph (352) defaults to; no counterpart
+        LeftAndRight = 49200,
+        // modules-352: the names the REAR presentation (364) gives
+        LEFT = Left,
+        RIGHT = Right,
+        // modules-352: no ear, as the REAR presentation (364) names it; no counterpart
+        None = 49201
     }
 
     /// <summary>
@@ -72,6 +79,24 @@ namespace IxbeVel.Pmm.Interface
         // report-367b: the modes the Pmm reporting configuration (350) gives; no counterpart
         Spl = 49152,
         HearingLoss = 49153,
+        // modules-352: the modes the free-style presentation (352) names; Ear (real ear), Ear2cc
+        // (2cc coupler) and NAL_NL2 are modes above, the rest have no counterpart
+        Ear = RealEar,
+        Ear2cc = Coupler,
+        NAL_NL2 = NAL,
+        Aided = 49200,
+        FreeField = 49201,
+        Wdrc = 49202,
+        FreeFitting = 49203,
+        // modules-352: the names the REAR presentation (364) gives (REARSignalRouting is labelled
+        // real ear); Maximum has no counterpart
+        Rear = RealEar,
+        RedEarDefault = RealEar,
+        REARSignalRouting = RealEar,
+        Coupler2CC = Coupler,
+        Fm2Cc = Coupler,
+        FitWith2Ccoupler = Coupler,
+        Maximum = 49204,
     }
 
     /// <summary>
@@ -109,7 +134,33 @@ namespace IxbeVel.Pmm.Interface
         New = AidedResponse,
         Response = AidedResponse,
         StaticFitting = AidedResponse,
-        Gain = AidedGain
+        Gain = AidedGain,
+        // modules-352: the views the free-style presentation (352) offers; no counterpart
+        Audiogram = 49200,
+        Rtr = 49201,
+        Hearing = 49202,
+        // modules-352: the names the REAR presentation (364) gives the response, gain and insertion
+        // gain views
+        ResponseType = AidedResponse,
+        GainType = AidedGain,
+        RealEarResponse = AidedResponse,
+        AR = AidedResponse,
+        AG = AidedGain,
+        IG = InsertionGain,
+        InserionGain = InsertionGain,
+        // (364: the on-target graph draws REAW against the AR target, IGw against the AG target and
+        // REIR against the IG target; ByStateRealEar is labelled real ear response)
+        REAW = AidedResponse,
+        IGw = AidedGain,
+        REIR = InsertionGain,
+        ByStateRealEar = AidedResponse,
+        // (364: the ear views and the target types of the REM data table; no counterpart)
+        Right = 49203,
+        Left = 49204,
+        Both = 49205,
+        FTG = 49206,
+        ICP = 49207,
+        ICTS = 49208
     }
 
     /// <summary>

@@ -105,7 +105,21 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         MeasuredReorReog = MeasuredOROG,
         MeasuredReurReug = MeasuredURUG,
         UsedReug = UsedUG,
-        TargetSymbols = TargetCurveSymbols
+        TargetSymbols = TargetCurveSymbols,
+        // modules-352: the names the free-style presentation (352) gives
+        CustomisedOverlay = Customized,
+        Picture = Pictures,
+        // modules-352: the names the REAR presentation (364) gives
+        ReferenceCurves = ReferenceCurve,
+        Percentiles = Percentile,
+        PeakCurves = PeakCurve,
+        // (364: the overlays its setting keys name: measured UR/UG, measured OR/OG, symbols on target
+        // curves, customized, used UG)
+        REUR = MeasuredURUG,
+        REOR = MeasuredOROG,
+        CurveSymbols = TargetCurveSymbols,
+        Individual = Customized,
+        REUG = UsedUG
     }
 
     public enum CurveStyle
@@ -120,7 +134,9 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         Curve = Smooth,
         Catalog = Smooth,
         StraightLine = Step,
-        Spline = Smooth
+        Spline = Smooth,
+        // modules-352: the on-target graph's default style (364); no counterpart
+        Solid = 49200
     }
 
     public enum RangeType
@@ -133,7 +149,10 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         GAIN = Gain,
         PostDampingCorrections = HL,
         UclScaleDisplay = SPL,
-        Correction = Gain
+        Correction = Gain,
+        // modules-352: the names the free-style presentation (352) gives
+        Hl = HL,
+        Spl = SPL
     }
 
     public enum CompressionRatioResolution
@@ -148,7 +167,11 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
 
         // report-367b: the resolutions the Pmm reporting configuration (350) sets; no counterpart
         Integer = 49152,
-        HalfDecimal = 49153
+        HalfDecimal = 49153,
+        // modules-352: the name the free-style presentation (352) gives
+        OneThirdOctave = ThreeBandsPerOctave,
+        // modules-352: the REAR graph's default (364); no counterpart
+        Measured = 49200
     }
 
     public enum Scale
@@ -168,7 +191,14 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
 
         // report-367b: the scales the Pmm reporting configuration (350) sets; no counterpart
         RefineHearingLossAp = 49152,
-        ChangeInHearingLossVsNalNl2 = 49153
+        ChangeInHearingLossVsNalNl2 = 49153,
+        // modules-352: the scales the free-style presentation (352) defaults to; no counterpart
+        Scale_30dB = 49200,
+        Rearfield = 49201,
+        // modules-352: the scales the REAR presentation (364) offers; no counterpart
+        Auto = 49202,
+        Equal = 49203,
+        Ait = 49204
     }
 
     public class PmmConfigurationId : ConfigurationModelId

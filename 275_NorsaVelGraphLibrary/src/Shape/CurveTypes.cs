@@ -29,6 +29,11 @@ namespace NorsaVel.GraphLibrary.Shape
         // point, so both directions draw the same
         Stairs = Step,
         StairsReverse = Step,
+        // modules-352: the free-style graph (352) joins its points with straight lines
+        PointConnector = Normal,
+        // modules-352: the smooth curves of the REAR graph (364)
+        Cubic = Smooth,
+        MonotoneSpline = Smooth,
     }
 
     /// <summary>
