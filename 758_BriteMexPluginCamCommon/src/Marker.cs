@@ -70,7 +70,7 @@ namespace BriteMex.Plugin.Cam.Common
             {
                 if (state.ClickPoint == null || !state.Letter.HasValue)
                     continue;
-                markers.Add(new Marker(state.Id, new Point(state.ClickPoint.X, state.ClickPoint.Y), (MarkerSize)state.MarkerSize, state.Letter.Value));
+                markers.Add(new Marker(state.Id, state.ClickPoint.Value, (MarkerSize)state.MarkerSize, state.Letter.Value));
             }
             return markers;
         }
@@ -84,7 +84,7 @@ namespace BriteMex.Plugin.Cam.Common
             {
                 Id = marker.Id,
                 Letter = marker.Letter,
-                ClickPoint = new MarkerPoint { X = marker.Center.X, Y = marker.Center.Y },
+                ClickPoint = marker.Center,
                 MarkerSize = (IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface.MarkerSize)marker.Size,
                 MarkerType = MarkerType.Circle,
             }).ToArray();
@@ -111,17 +111,8 @@ namespace BriteMex.Plugin.Cam.Common
         public int Id { get; set; }
         public Direction WedgeDirection { get; set; }
         public char? Letter { get; set; }
-        public MarkerPoint ClickPoint { get; set; }
+        public Point? ClickPoint { get; set; }
         public IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface.MarkerSize MarkerSize { get; set; }
         public MarkerType MarkerType { get; set; }
-    }
-
-    /// <summary>
-    /// A marker's click point in picture pixels.
-    /// </summary>
-    public class MarkerPoint
-    {
-        public double X { get; set; }
-        public double Y { get; set; }
     }
 }
