@@ -50,37 +50,37 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             switch (stimulusCorrection)
             {
-                case StimulusCorrection.OverAll:
-                    return TStimulusCorrection.OverAll;
-                case StimulusCorrection.Filter:
-                    return TStimulusCorrection.Filter;
-                case StimulusCorrection.FilterAndLocal:
-                    return TStimulusCorrection.FilterAndLocal;
-                case StimulusCorrection.None:
-                    return TStimulusCorrection.None;
+                case StimulusCorrection.CouplerCorrected:
+                    return TStimulusCorrection.NotCorrected;
+                case StimulusCorrection.CavityCorrected:
+                    return TStimulusCorrection.CavityCorrected;
+                case StimulusCorrection.InSitu:
+                    return TStimulusCorrection.InSitu;
+                case StimulusCorrection.Chirp:
+                    return TStimulusCorrection.Chirp;
                 default:
-                    // Any value not listed, NotYetMeasured included, throws here, while reading
-                    // back maps unknown values to NotYetMeasured.
+                    // Any value not listed, Unknown included, throws here, while reading
+                    // back maps unknown values to Unknown.
                     throw new ArgumentOutOfRangeException();
             }
         }
         /// <summary>
-        /// This mapping is not one-to-one: OverAll is stored as Filter, and both Filter and
-        /// FilterAndLocal become FilterAndLocal, so the stimulus correction cannot be recovered
-        /// from this field.
+        /// This mapping is not one-to-one: the stim-adjust field has no chirp, so Chirp is stored
+        /// as sa_Unknown, and the stimulus correction cannot be recovered from this field.
         /// </summary>
         private static TStimAdjust ToNoahStimAdj(StimulusCorrection stimulusCorrection)
         {
             switch (stimulusCorrection)
             {
-                case StimulusCorrection.OverAll:
-                    return TStimAdjust.Filter;
-                case StimulusCorrection.Filter:
-                    return TStimAdjust.FilterAndLocal;
-                case StimulusCorrection.FilterAndLocal:
-                    return TStimAdjust.FilterAndLocal;
-                case StimulusCorrection.None:
-                    return TStimAdjust.Unknown;
+                case StimulusCorrection.CouplerCorrected:
+                    return TStimAdjust.sa_Coupler;
+                case StimulusCorrection.CavityCorrected:
+                    return TStimAdjust.sa_VolumeCorrected;
+                case StimulusCorrection.InSitu:
+                    return TStimAdjust.sa_Insitu;
+                case StimulusCorrection.Chirp:
+                case StimulusCorrection.Unknown:
+                    return TStimAdjust.sa_Unknown;
                 default:
                     throw new ArgumentOutOfRangeException();
             }
@@ -110,9 +110,9 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                 noahDpPoint.Samples[i] = dpPoint.FrequencySpectrum.Amplitudes[i].ToDb10();
             }
             // These fields are written as fixed values and do not come from the point.
-            noahDpPoint.SelectDP = TSelectDp.MaxScoreQF;
+            noahDpPoint.SelectDP = TSelectDp.sd_Frequency_2F1_F2;
             noahDpPoint.StimAdj = ToNoahStimAdj(dpMeasurementSetup.StimulusCorrection);
-            noahDpPoint.TimeWindow = TTimeWindow.Invalid;
+            noahDpPoint.TimeWindow = TTimeWindow.tw_UndefInt;
             noahDpPoint.ValidSamples = (short)dpPoint.FrequencySpectrum.NoOfBins;
         }
         internal static void ToNoahDpPointExtension(DpPoint dpPoint, TDpPointEx noahDpPointExtension)
@@ -131,14 +131,14 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             switch (dpPointResult)
             {
-                case DpPointResult.Passed:
-                    return NoahDpPointResult.Passed;
-                case DpPointResult.Failed:
-                    return NoahDpPointResult.Failed;
+                case DpPointResult.Accepted:
+                    return NoahDpPointResult.Accepted;
+                case DpPointResult.Rejected:
+                    return NoahDpPointResult.Rejected;
                 case DpPointResult.Undefined:
                     return NoahDpPointResult.Undefined;
-                case DpPointResult.NeedsRetesting:
-                    return NoahDpPointResult.NeedsRetesting;
+                case DpPointResult.Noisy:
+                    return NoahDpPointResult.Noisy;
                 default:
                     return NoahDpPointResult.Undefined;
             }
@@ -236,12 +236,12 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                 case NoahDpPointResult.Unknown:
                 case NoahDpPointResult.Undefined:
                     return DpPointResult.Undefined;
-                case NoahDpPointResult.Passed:
-                    return DpPointResult.Passed;
-                case NoahDpPointResult.Failed:
-                    return DpPointResult.Failed;
-                case NoahDpPointResult.NeedsRetesting:
-                    return DpPointResult.NeedsRetesting;
+                case NoahDpPointResult.Accepted:
+                    return DpPointResult.Accepted;
+                case NoahDpPointResult.Rejected:
+                    return DpPointResult.Rejected;
+                case NoahDpPointResult.Noisy:
+                    return DpPointResult.Noisy;
                 default:
                     return DpPointResult.Undefined;  
             }
@@ -318,18 +318,18 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             switch (stimulusCorrection)
             {
-                case TStimulusCorrection.OverAll:
-                    return StimulusCorrection.OverAll;
-                case TStimulusCorrection.Filter:
-                    return StimulusCorrection.Filter;
-                case TStimulusCorrection.FilterAndLocal:
-                    return StimulusCorrection.FilterAndLocal;
-                case TStimulusCorrection.None:
-                    return StimulusCorrection.None;
+                case TStimulusCorrection.NotCorrected:
+                    return StimulusCorrection.CouplerCorrected;
+                case TStimulusCorrection.CavityCorrected:
+                    return StimulusCorrection.CavityCorrected;
+                case TStimulusCorrection.InSitu:
+                    return StimulusCorrection.InSitu;
+                case TStimulusCorrection.Chirp:
+                    return StimulusCorrection.Chirp;
                 default:
-                    // Unrecognised stored values become NotYetMeasured, and writing that value
+                    // Unrecognised stored values become Unknown, and writing that value
                     // back throws.
-                    return StimulusCorrection.NotYetMeasured;
+                    return StimulusCorrection.Unknown;
             }
         }
 

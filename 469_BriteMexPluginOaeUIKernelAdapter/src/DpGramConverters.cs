@@ -82,8 +82,8 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             switch (dpGramResult)
             {
-                case MeasurementResult.Undetermined:
-                    return DpGramResult.Undetermined;
+                case MeasurementResult.Unknown:
+                    return DpGramResult.Unknown;
 
                 case MeasurementResult.Pass:
                     return DpGramResult.Pass;
@@ -91,12 +91,12 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                 case MeasurementResult.Refer:
                     return DpGramResult.Refer;
 
-                case MeasurementResult.ModifyingCriteria:
-                    return DpGramResult.ModifyingCriteria;
+                case MeasurementResult.ProbeFitBad:
+                    return DpGramResult.ProbeFitBad;
 
-                // Any unlisted kernel result is exported as Undetermined, not rejected.
+                // Any unlisted kernel result is exported as Unknown, not rejected.
                 default:
-                    return DpGramResult.Undetermined;
+                    return DpGramResult.Unknown;
             }
         }
 
@@ -146,26 +146,26 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             switch (pointsPerOctave)
             {
-                case Common.Types.PointsPerOctave.Ppo4:
-                    return PointsPerOctave.Ppo4;
+                case Common.Types.PointsPerOctave.Fr_1:
+                    return PointsPerOctave.Fr_1;
 
-                case Common.Types.PointsPerOctave.Ppo2:
-                    return PointsPerOctave.Ppo2;
+                case Common.Types.PointsPerOctave.Fr_AudiometricFrequencies:
+                    return PointsPerOctave.Fr_AudiometricFrequencies;
 
-                case Common.Types.PointsPerOctave.Ppo3:
-                    return PointsPerOctave.Ppo3;
+                case Common.Types.PointsPerOctave.Fr_3:
+                    return PointsPerOctave.Fr_3;
 
-                case Common.Types.PointsPerOctave.Ppo4Plus:
-                    return PointsPerOctave.Ppo4Plus;
+                case Common.Types.PointsPerOctave.Fr_4:
+                    return PointsPerOctave.Fr_4;
 
-                case Common.Types.PointsPerOctave.Ppo8:
-                    return PointsPerOctave.Ppo8;
+                case Common.Types.PointsPerOctave.Fr_6:
+                    return PointsPerOctave.Fr_6;
 
-                case Common.Types.PointsPerOctave.Ppo16:
-                    return PointsPerOctave.Ppo16;
+                case Common.Types.PointsPerOctave.Fr_10:
+                    return PointsPerOctave.Fr_10;
             }
 
-            // Ppo6, the import fallback, is not mapped here and throws.
+            // Unknown, the import fallback, is not mapped here and throws (as Oct24 and Two, which Noah has not).
             throw new ArgumentOutOfRangeException();
         }
 
@@ -347,8 +347,8 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             switch (dpGramResult)
             {
-                case DpGramResult.Undetermined:
-                    return MeasurementResult.Undetermined;
+                case DpGramResult.Unknown:
+                    return MeasurementResult.Unknown;
 
                 case DpGramResult.Pass:
                     return MeasurementResult.Pass;
@@ -356,11 +356,11 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                 case DpGramResult.Refer:
                     return MeasurementResult.Refer;
 
-                case DpGramResult.ModifyingCriteria:
-                    return MeasurementResult.ModifyingCriteria;
+                case DpGramResult.ProbeFitBad:
+                    return MeasurementResult.ProbeFitBad;
 
                 default:
-                    return MeasurementResult.Undetermined;
+                    return MeasurementResult.Unknown;
             }
         }
 
@@ -428,27 +428,28 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             switch (pointsPerOctave)
             {
-                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Ppo4:
-                    return Common.Types.PointsPerOctave.Ppo4;
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_1:
+                    return Common.Types.PointsPerOctave.Fr_1;
 
-                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Ppo2:
-                    return Common.Types.PointsPerOctave.Ppo2;
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_AudiometricFrequencies:
+                    return Common.Types.PointsPerOctave.Fr_AudiometricFrequencies;
 
-                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Ppo3:
-                    return Common.Types.PointsPerOctave.Ppo3;
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_3:
+                    return Common.Types.PointsPerOctave.Fr_3;
 
-                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Ppo4Plus:
-                    return Common.Types.PointsPerOctave.Ppo4Plus;
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_4:
+                    return Common.Types.PointsPerOctave.Fr_4;
 
-                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Ppo8:
-                    return Common.Types.PointsPerOctave.Ppo8;
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_6:
+                    return Common.Types.PointsPerOctave.Fr_6;
 
-                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Ppo16:
-                    return Common.Types.PointsPerOctave.Ppo16;
+                case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_10:
+                    return Common.Types.PointsPerOctave.Fr_10;
 
-                // An unknown value falls back to Ppo6, which has no export mapping.
+                // An unknown value falls back to Unknown, which has no export mapping.
                 default:
-                    return Common.Types.PointsPerOctave.Ppo6;
+                    return Common.Types.PointsPerOctave.Unknown;
+
             }
         }
 

@@ -241,18 +241,19 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
     {
       switch (pointsPerOctave)
       {
-        case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Half:
-          return PointsPerOctave.Half;
-        case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fourth:
-          return PointsPerOctave.Fourth;
-        case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Eighth:
-          return PointsPerOctave.Eighth;
-        case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Sixteenth:
-          return PointsPerOctave.Sixteenth;
-        case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Thirtysecondth:
-          return PointsPerOctave.Thirtysecondth;
-        case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Third:
-          return PointsPerOctave.Third;
+        case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_1:
+          return PointsPerOctave.Fr_1;
+        case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_AudiometricFrequencies:
+          return PointsPerOctave.Fr_AudiometricFrequencies;
+        case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_3:
+          return PointsPerOctave.Fr_3;
+        case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_4:
+          return PointsPerOctave.Fr_4;
+        case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_6:
+          return PointsPerOctave.Fr_6;
+        case BriteMex.Data.Oae.DpGram200_1.PointsPerOctave.Fr_10:
+          return PointsPerOctave.Fr_10;
+
         default:
           throw new ArgumentOutOfRangeException();
       }

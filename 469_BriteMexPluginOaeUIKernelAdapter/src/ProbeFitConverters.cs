@@ -131,22 +131,22 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         }
 
         /// <summary>
-        /// Any status without an explicit mapping is reported as NotMeasured.
+        /// Any status without an explicit mapping is reported as Undefined.
         /// </summary>
         internal static TProbeFitStatus ToNoahProbeFitStatus(ProbeFitStatus probeFitStatus)
         {
             switch (probeFitStatus)
             {
-                case ProbeFitStatus.NotMeasured:
-                    return TProbeFitStatus.NotMeasured;
-                case ProbeFitStatus.OeaIntact:
-                    return TProbeFitStatus.Intact;
-                case ProbeFitStatus.OeaReduced:
-                    return TProbeFitStatus.Reduced;
-                case ProbeFitStatus.OeaAbsent:
-                    return TProbeFitStatus.Absent;
+                case ProbeFitStatus.Undefined:
+                    return TProbeFitStatus.Undefined;
+                case ProbeFitStatus.ProbeFitOk:
+                    return TProbeFitStatus.ProbeFitOk;
+                case ProbeFitStatus.ProbeOutsideEarCanal:
+                    return TProbeFitStatus.ProbeOutsideEarCanal;
+                case ProbeFitStatus.ProbeOccluded:
+                    return TProbeFitStatus.ProbeOccluded;
                 default:
-                    return TProbeFitStatus.NotMeasured;
+                    return TProbeFitStatus.Undefined;
             }
         }
 
@@ -290,22 +290,23 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         }
 
         /// <summary>
-        /// Unmapped statuses fall back to NotMeasured, matching ToNoahProbeFitStatus.
+        /// Unmapped statuses fall back to Undefined, matching ToNoahProbeFitStatus.
         /// </summary>
         internal static ProbeFitStatus FromNoahProbeFitStatus(NoahProbeFitStatus tProbeFitStatus)
         {
             switch (tProbeFitStatus)
             {
-                case NoahProbeFitStatus.NotMeasured:
-                    return ProbeFitStatus.NotMeasured;
-                case NoahProbeFitStatus.Intact:
-                    return ProbeFitStatus.OeaIntact;
-                case NoahProbeFitStatus.Reduced:
-                    return ProbeFitStatus.OeaReduced;
-                case NoahProbeFitStatus.Absent:
-                    return ProbeFitStatus.OeaAbsent;
+                case NoahProbeFitStatus.Undefined:
+                    return ProbeFitStatus.Undefined;
+                case NoahProbeFitStatus.ProbeFitOk:
+                    return ProbeFitStatus.ProbeFitOk;
+                case NoahProbeFitStatus.ProbeOutsideEarCanal:
+                    return ProbeFitStatus.ProbeOutsideEarCanal;
+                case NoahProbeFitStatus.ProbeOccluded:
+                    return ProbeFitStatus.ProbeOccluded;
                 default:
-                    return ProbeFitStatus.NotMeasured;
+                    return ProbeFitStatus.Undefined;
+
             }
         }
     }

@@ -68,26 +68,32 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
     {
       switch (spontaneousMeasurementMode)
       {
-        case SpontaneousMeasurementMode.Short:
-          return TSpontaneousMeasurementMode.Short;
-        case SpontaneousMeasurementMode.Long:
-          return TSpontaneousMeasurementMode.Long;
-        case SpontaneousMeasurementMode.LongAccept:
-          return TSpontaneousMeasurementMode.LongAccept;
-        // Any mode with no mapping is stored as Short, so it does not round-trip.
+        case SpontaneousMeasurementMode.Unknown:
+          return TSpontaneousMeasurementMode.Unknown;
+        case SpontaneousMeasurementMode.Async:
+          return TSpontaneousMeasurementMode.Async;
+        case SpontaneousMeasurementMode.Sync:
+          return TSpontaneousMeasurementMode.Sync;
+        // Any mode with no mapping is stored as Unknown, so it does not round-trip.
         default:
-          return TSpontaneousMeasurementMode.Short;
+          return TSpontaneousMeasurementMode.Unknown;
       }
     }
     private static TStimulusCorrection ToNoahStimulusCorrection(TeSeStimulusCorrection stimulusCorrection)
     {
       switch (stimulusCorrection)
       {
-        case TeSeStimulusCorrection.None:
-          return TStimulusCorrection.None;
-        case TeSeStimulusCorrection.PressureWarning:
-          return TStimulusCorrection.PressureWarning;
-        // Throws for any correction other than None or PressureWarning, and this aborts the whole
+        case TeSeStimulusCorrection.Unknown:
+          return TStimulusCorrection.Undefined;
+        case TeSeStimulusCorrection.CouplerCorrected:
+          return TStimulusCorrection.CouplerCorrected;
+        case TeSeStimulusCorrection.CavityCorrected:
+          return TStimulusCorrection.CavityCorrected;
+        case TeSeStimulusCorrection.InSituTeSe:
+          return TStimulusCorrection.InSitu;
+        case TeSeStimulusCorrection.Chirp:
+          return TStimulusCorrection.Chirp;
+        // Throws for any correction Noah has no name for (automatic), and this aborts the whole
         // session export.
         default:
           throw new ArgumentOutOfRangeException();
@@ -246,24 +252,27 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
     {
       switch (spontaneousMeasurementMode)
       {
-        case TSpontaneousMeasurementMode.Short:
-          return SpontaneousMeasurementMode.Short;
-        case TSpontaneousMeasurementMode.Long:
-          return SpontaneousMeasurementMode.Long;
-        case TSpontaneousMeasurementMode.LongAccept:
-          return SpontaneousMeasurementMode.LongAccept;
+        case TSpontaneousMeasurementMode.Async:
+          return SpontaneousMeasurementMode.Async;
+        case TSpontaneousMeasurementMode.Sync:
+          return SpontaneousMeasurementMode.Sync;
         default:
-          return SpontaneousMeasurementMode.Short;
+          return SpontaneousMeasurementMode.Unknown;
       }
     }
     private static TeSeStimulusCorrection FromNoahStimulusCorrection(TStimulusCorrection stimulusCorrection)
     {
       switch (stimulusCorrection)
       {
-        case TStimulusCorrection.None:
-          return TeSeStimulusCorrection.None;
-        case TStimulusCorrection.PressureWarning:
-          return TeSeStimulusCorrection.PressureWarning;
+        case TStimulusCorrection.CouplerCorrected:
+          return TeSeStimulusCorrection.CouplerCorrected;
+        case TStimulusCorrection.CavityCorrected:
+          return TeSeStimulusCorrection.CavityCorrected;
+        case TStimulusCorrection.InSitu:
+          return TeSeStimulusCorrection.InSituTeSe;
+        case TStimulusCorrection.Chirp:
+          return TeSeStimulusCorrection.Chirp;
+
         default:
           // Unknown stored values fall back to the default correction rather than throwing as
           // export does.

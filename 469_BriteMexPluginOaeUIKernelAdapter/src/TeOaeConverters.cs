@@ -79,12 +79,13 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             noahTeCurveSet.StimPar = new TTEOAEStimPar();
             if (teMeasurementSetup.StimulusType == StimulusType.Click)
             {
-                noahTeCurveSet.StimPar.StimType = TTEOAEStimType.Click;
-                noahTeCurveSet.StimPar.Click = new TClick { ClkType = ClickType.Rectangular, Polarity = Polarity.Negative, Duration = (short)teMeasurementSetup.StimulusDuration, StimDelay = 0};
+                noahTeCurveSet.StimPar.StimType = TTEOAEStimType.oaest_Click;
+                // The format names no rectangular click type (Unknown); the negative-going click is the rarefaction phase.
+                noahTeCurveSet.StimPar.Click = new TClick { ClkType = ClickType.Unknown, Polarity = Polarity.Rarefaction, Duration = (short)teMeasurementSetup.StimulusDuration, StimDelay = 0};
             }
-            else if (teMeasurementSetup.StimulusType == StimulusType.ToneBurst)
+            else if (teMeasurementSetup.StimulusType == StimulusType.PureTone)
             {
-                noahTeCurveSet.StimPar.StimType = TTEOAEStimType.ToneBurst;
+                noahTeCurveSet.StimPar.StimType = TTEOAEStimType.oaest_ToneBurst;
                 var clk = new TToneBurst { Duration= (short)teMeasurementSetup.StimulusDuration, DecayTime = 0, RiseTime = 0, StimDelay = 0 };
                 // The tone-burst parameters are stored in the Click slot through a cast. The
                 // reader takes Duration from Click whatever the stimulus type is.
@@ -163,9 +164,9 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             noahBandStatistics.EmissionStrength = NoahConvert.ToDb10(teSeBandStatistics.EmissionStrength);
             noahBandStatistics.SNRatio = NoahConvert.ToDb10(teSeBandStatistics.SNRatio);
             noahBandStatistics.Accepted = teSeBandStatistics.Accepted == AcceptanceCriteriaResult.Accepted
-                ? TAcceptanceCriteriaResult.Passed
+                ? TAcceptanceCriteriaResult.Accepted
                 : teSeBandStatistics.Accepted == AcceptanceCriteriaResult.Failed
-                    ? TAcceptanceCriteriaResult.Failed
+                    ? TAcceptanceCriteriaResult.NotAccepted
                     : TAcceptanceCriteriaResult.Undefined;
         }
 
@@ -431,7 +432,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                             f1,
                             out signalSpectrum,
                             out noiseSpectrum,
-                            out frequencyResolution, MathUtil.FrequencyResolutionExtension.None, true);
+                            out frequencyResolution, MathUtil.FrequencyResolutionExtension.NoExtension, true);
                     }
                     else
                     {
@@ -446,7 +447,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                             out signalSpectrum,
                             out noiseSpectrum,
                             out frequencyResolution,
-                            MathUtil.FrequencyResolutionExtension.PaddedWith3Times, true);
+                            MathUtil.FrequencyResolutionExtension.ExtendPreserveLevel, true);
                     }
 
                     curve.SignalSpectrum = signalSpectrum;
@@ -480,15 +481,15 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
 
         private static StimulusType FromNoahTTEOAEStimType(TTEOAEStimType stimType)
         {
-            if (stimType == TTEOAEStimType.None)
-                return StimulusType.None;
+            if (stimType == TTEOAEStimType.Illegal)
+                return StimulusType.Unknown;
 
-            if (stimType == TTEOAEStimType.Click)
+            if (stimType == TTEOAEStimType.oaest_Click)
                 return StimulusType.Click;
 
-            if (stimType == TTEOAEStimType.ToneBurst)
-                return StimulusType.ToneBurst;
-            return StimulusType.None;
+            if (stimType == TTEOAEStimType.oaest_ToneBurst)
+                return StimulusType.PureTone;
+            return StimulusType.Unknown;
         }
 
         private static TeMeasurementSetup FromNoahTeMeasurementSetup(TTeOAECurve noahTeCurve, TTEOAECurveExt noahTeCurveExt)
@@ -594,11 +595,11 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
 
             teSeBandStatistics.EmissionStrength = NoahConvert.FromDb10(noahBandStatistics.EmissionStrength);
             teSeBandStatistics.SNRatio = NoahConvert.FromDb10(noahBandStatistics.SNRatio);
-            teSeBandStatistics.Accepted = noahBandStatistics.Accepted == TAcceptanceCriteriaResult.Passed
+            teSeBandStatistics.Accepted = noahBandStatistics.Accepted == TAcceptanceCriteriaResult.Accepted
                 ? AcceptanceCriteriaResult.Accepted
-                : noahBandStatistics.Accepted == TAcceptanceCriteriaResult.Failed
+                : noahBandStatistics.Accepted == TAcceptanceCriteriaResult.NotAccepted
                     ? AcceptanceCriteriaResult.Failed
-                    : AcceptanceCriteriaResult.Undefined;
+                    : AcceptanceCriteriaResult.NoAcceptanceCriteria;
         }
 
 
@@ -608,14 +609,14 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             switch (stimulusCorrection)
             {
-                case TeSeStimulusCorrection.Undefined:
-                    return TStimAdjust.Undefined; //0
-                case TeSeStimulusCorrection.LeftEar:
-                    return TStimAdjust.LeftEar; //1;
-                case TeSeStimulusCorrection.RightEar:
-                    return TStimAdjust.RightEar; //2;
-                case TeSeStimulusCorrection.Standard:
-                    return TStimAdjust.Standard; //3;
+                case TeSeStimulusCorrection.Unknown:
+                    return TStimAdjust.sa_Unknown; //0
+                case TeSeStimulusCorrection.CouplerCorrected:
+                    return TStimAdjust.sa_Coupler; //1;
+                case TeSeStimulusCorrection.CavityCorrected:
+                    return TStimAdjust.sa_VolumeCorrected; //2;
+                case TeSeStimulusCorrection.InSituTeSe:
+                    return TStimAdjust.sa_Insitu; //3;
                 default:
                     throw new ArgumentOutOfRangeException();
             }
@@ -623,21 +624,22 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
 
         private static TeSeStimulusCorrection FromNoahStimulusCorrection(TStimAdjust tStimAdjust)
         {
-            // The -32767 sentinel is read as Undefined. Any other value outside the enum throws.
+            // The -32767 sentinel is read as Unknown. Any other value outside the enum throws.
             if ((int)tStimAdjust == -32767)
-                return TeSeStimulusCorrection.Undefined;
+                return TeSeStimulusCorrection.Unknown;
 
-            if (tStimAdjust == TStimAdjust.Undefined)
-                return TeSeStimulusCorrection.Undefined;
+            if (tStimAdjust == TStimAdjust.sa_Unknown)
+                return TeSeStimulusCorrection.Unknown;
 
-            if (tStimAdjust == TStimAdjust.LeftEar)
-                return TeSeStimulusCorrection.LeftEar;
+            if (tStimAdjust == TStimAdjust.sa_Coupler)
+                return TeSeStimulusCorrection.CouplerCorrected;
 
-            if (tStimAdjust == TStimAdjust.RightEar)
-                return TeSeStimulusCorrection.RightEar;
+            if (tStimAdjust == TStimAdjust.sa_VolumeCorrected)
+                return TeSeStimulusCorrection.CavityCorrected;
 
-            if (tStimAdjust == TStimAdjust.Standard)
-                return TeSeStimulusCorrection.Standard;
+            if (tStimAdjust == TStimAdjust.sa_Insitu)
+                return TeSeStimulusCorrection.InSituTeSe;
+
 
             throw new ArgumentOutOfRangeException();
         }

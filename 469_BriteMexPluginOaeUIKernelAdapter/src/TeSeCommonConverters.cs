@@ -95,10 +95,8 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
       {
         case StimulusType.Click:
           return TStimulusType.Click;
-        case StimulusType.Tone:
-          return TStimulusType.Tone;
-        case StimulusType.ToneBurst:
-          return TStimulusType.ToneBurst;
+        case StimulusType.PureTone:
+          return TStimulusType.PureTone;
         default:
           throw new ArgumentOutOfRangeException();
       }
@@ -108,15 +106,18 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
     {
       switch (result)
       {
-        // The default result is written as SN83, which import reads back as Pass.
-        case default(MeasurementResult):
-          return TTeSeCurveResult.SN83;
         case MeasurementResult.Pass:
-          return TTeSeCurveResult.PassLK0;
+          return TTeSeCurveResult.Pass;
+        case MeasurementResult.Refer:
+          return TTeSeCurveResult.Refer;
+        // The format has no fail or no-response result: both are stored as Refer.
         case MeasurementResult.Fail:
-          return TTeSeCurveResult.Fail;
-        case MeasurementResult.NoOAE:
-          return TTeSeCurveResult.NoOAE;
+        case MeasurementResult.NoResponse:
+          return TTeSeCurveResult.Refer;
+        case MeasurementResult.ProbeFitBad:
+          return TTeSeCurveResult.ProbeFitBad;
+        case MeasurementResult.MeatalContamination:
+          return TTeSeCurveResult.MeatalContamination;
         case MeasurementResult.Unknown:
           return TTeSeCurveResult.Unknown;
         default:
@@ -194,10 +195,8 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
       {
         case TStimulusType.Click:
           return StimulusType.Click;
-        case TStimulusType.Tone:
-          return StimulusType.Tone;
-        case TStimulusType.ToneBurst:
-          return StimulusType.ToneBurst;
+        case TStimulusType.PureTone:
+          return StimulusType.PureTone;
         default:
           // Unknown stimulus types import as Click.
           return StimulusType.Click;
@@ -207,13 +206,15 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
     {
       switch (result)
       {
-        case TTeSeCurveResult.SN83:
-        case TTeSeCurveResult.PassLK0:
+        case TTeSeCurveResult.Pass:
           return MeasurementResult.Pass;
-        case TTeSeCurveResult.Fail:
-          return MeasurementResult.Fail;
-        case TTeSeCurveResult.NoOAE:
-          return MeasurementResult.NoOAE;
+        case TTeSeCurveResult.Refer:
+          return MeasurementResult.Refer;
+        case TTeSeCurveResult.ProbeFitBad:
+          return MeasurementResult.ProbeFitBad;
+        case TTeSeCurveResult.MeatalContamination:
+          return MeasurementResult.MeatalContamination;
+
         case TTeSeCurveResult.Unknown:
           return MeasurementResult.Unknown;
         default:
