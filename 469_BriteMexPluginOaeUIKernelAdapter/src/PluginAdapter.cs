@@ -37,7 +37,8 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         private const short CurrentFormatExt = 2;
 
         private static readonly KernelAccess kernelAccess = new KernelAccess();
-        private static readonly List<TestModalityAdapter> testModalities = new List<TestModalityAdapter>();
+        // Held by the interface Stop uses, so the plug-in entry loads without the WPF base of the adapters.
+        private static readonly List<ITestModalityEx> testModalities = new List<ITestModalityEx>();
 
         private readonly Lazy<IKernelData> kernelData;
         private readonly Lazy<KernelConfigurationClient> kernelConfiguration;
