@@ -6,7 +6,11 @@ using System.Xml.Serialization;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Plugin.Oae.Logic.Configuration;
+using BriteMex.Plugin;
 using BriteMex.Plugin.Oae.Logic.DeviceControl;
+using BriteMex.Plugin.Oae.UI.KernelAdapter;
+using IxbeVel.MeasurementMetaData.Interface;
+using NorsaVel.NoahDataTypeCodes;
 using BriteMex.Utility;
 using NUnit.Framework;
 
@@ -70,6 +74,46 @@ namespace OaeHit.Tests
                     Assert.AreNotEqual(0.0, point[DpType.Dp1].Freq);
                 }
             }
+        }
+
+        /// <summary>
+        /// Job: the OAE plug-in (469) writes a DP-gram measured on the simulated device to its Noah
+        /// session and reads it back, as the kernel saves and opens an OAE action.
+        /// </summary>
+        [Test]
+        public void DpGramOnTheTestDeviceGoesToNoahAndBackThroughThePlugin()
+        {
+            DpCurve measured;
+            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
+            {
+                var ended = new ManualResetEvent(false);
+                device.MeasurementEnded += (s, e) => ended.Set();
+                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
+                var setup = new DpGramMeasurementSetup
+                {
+                    F2F1Ratio = 1.22, Blocks = 1, SweepsPerBlock = 4, Sweeps = 4,
+                    L1 = 65, L2 = 55, LowerFrequency = 1000, UpperFrequency = 4000,
+                    PointsPerOctave = PointsPerOctave.Fr_3, SweepDirection = SweepDirection.LowToHigh,
+                    AbsoluteDpAmplitude = -99, SNRatio = -99, SNRatioStdDev = -99,
+                    PercentPassedAllFrequencies = -99, PercentPassedEachOctave = -99,
+                };
+                Assert.AreEqual(0, device.StartDpGramMeasurement(setup, false));
+                Assert.IsTrue(ended.WaitOne(60000), "measurement did not end");
+                measured = device.GetDpCurve();
+            }
+
+            var container = new CurveContainer<DpCurve>();
+            container[0] = measured;
+            var actionData = new ActionData(new ActionId(DataType.DPGram_L), DateTime.Now, 200, 2, 9658, 0, DateTime.Now, "");
+            var plugin = new PluginAdapter();
+            NoahAction noah = plugin.ToNoah(new BriteMex.Plugin.Action(actionData, container));
+            IAction back = plugin.FromNoah(noah);
+
+            DpCurve read = ((CurveContainer<DpCurve>)back.MeasurementData)[0];
+            Assert.AreEqual(measured.DpPoints.Count, read.DpPoints.Count);
+            Assert.AreEqual(PointsPerOctave.Fr_3, ((DpGramMeasurementSetup)read.MeasurementSetup).PointsPerOctave);
+            Assert.AreEqual(measured.DpPoints[2].F2, read.DpPoints[2].F2, 1);
+            Assert.AreEqual(measured.DpPoints[2][DpType.Dp1].Dp, read.DpPoints[2][DpType.Dp1].Dp, 0.1);
         }
 
         /// <summary>
