@@ -7,9 +7,9 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
     using System.Windows.Media;
     using System.Windows.Shapes;
 
-    using Libraries.BinarySerializer;
-    using Suite.MeasureControl;
-    using Suite.Utility;
+    using NorsaVel.BinarySerializer;
+    using BriteMex.MeasureControl;
+    using BriteMex.Utility;
     using Common.OaeConfiguration;
     using Common.Types;
     using UI.UiCommon;
@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
     /// Print element that fills its whole area with the colour of one test curve, chosen by the
     /// CurveIndex print attribute.
     /// </summary>
-    public class CurveColor : MeasureControl, IGraphWpf
+    public class CurveColor : MeasureControl, IGraphWpf, IViewOptionEx
     {
         /// <summary>
         /// Local variable for the number of used curves in the OAE part of the plugin.

@@ -24,7 +24,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
         private Dictionary<int, DpCurve> dpIoData;
         private  BriteMex.Plugin.Oae.Common.Types.Ear graphLocation;
         private bool binaural;
-        private Suite.Plugin.Oae.UI.DpIo.DpIoGraph graph;
+        private BriteMex.Plugin.Oae.UI.DpIo.DpIoGraph graph;
         private Size graphSize;
         /// <summary>
         /// The graph needs one colour for each of six curves, so OaeViewOptions.CurveColors must
@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
         /// Shared across instances. SetupGraph replaces it with the selected norm set, and
         /// GetNormArea always reads this value instead of its own parameter.
         /// </summary>
-        private static Suite.Plugin.Oae.Common.Types.NormativeData normData = new Common.Types.NormativeData();
+        private static BriteMex.Plugin.Oae.Common.Types.NormativeData normData = new Common.Types.NormativeData();
         private string[] optionTypes = new string[1] { "BriteMex.Plugin.Oae.UI.KernelAdapter.PluginAdapter" };
 
         public static bool[] CurveVisibility
@@ -62,7 +62,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                 var id = measurementData.ActionData.ActionId;
                 switch (id.DataType)
                 {
-                    case Libraries.NoahDataTypeCodes.DataType.GramMeasured:
+                    case NorsaVel.NoahDataTypeCodes.DataType.GramMeasured:
                         if (ear == Ear.Le)
                         {
                             // The wrapped cloneable is preferred when present. The cast below
@@ -70,7 +70,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                             ICloneable data = (measurementData.MeasurementData as PluginMeasurementData)?.Cloneable ?? measurementData.MeasurementData;
                             if (data != null)
                             {
-                                return ((Suite.Plugin.Oae.Common.Types.CurveContainer<DpCurve>)data).AllData;
+                                return ((BriteMex.Plugin.Oae.Common.Types.CurveContainer<DpCurve>)data).AllData;
                             }
                             else
                             {
@@ -78,12 +78,12 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                             }
                         }
                         break;
-                    case Libraries.NoahDataTypeCodes.DataType.GramMeasuredRight:
+                    case NorsaVel.NoahDataTypeCodes.DataType.GramMeasuredRight:
                         if (ear == Ear.Re)
                         {
                             ICloneable data = (measurementData.MeasurementData as PluginMeasurementData)?.Cloneable ?? measurementData.MeasurementData;
                             if (data != null)
-                                return ((Suite.Plugin.Oae.Common.Types.CurveContainer<DpCurve>)data).AllData;
+                                return ((BriteMex.Plugin.Oae.Common.Types.CurveContainer<DpCurve>)data).AllData;
                             else
                                 return null;
                         }
@@ -117,14 +117,14 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             else
                 finalEarPlacement = graphLocation;
             dpIoData = GetMeasurementData(finalEarPlacement);
-            Dictionary<int, Suite.Utility.SerializableColor> curveColors = new Dictionary<int, SerializableColor>();
+            Dictionary<int, BriteMex.Utility.SerializableColor> curveColors = new Dictionary<int, SerializableColor>();
             for (int i = 0; i < numberOfCurves; i++)
             {
                 curveColors.Add(i, OaeViewOptions.CurveColors[i]);
             }
             // This order matters: Initialize comes before any property is set, and the curve data
             // is loaded before visibility and the norm area are applied.
-            graph = new Suite.Plugin.Oae.UI.DpIo.DpIoGraph();
+            graph = new BriteMex.Plugin.Oae.UI.DpIo.DpIoGraph();
             graph.Initialize(finalEarPlacement, curveColors);
             graph.PrepareForPrinting();
             graph.PresentedDp = OaeViewOptions.PresentedDPs;
@@ -179,7 +179,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             graph.RefreshForPrinting();
         }
 
-        public static Suite.Plugin.Oae.Common.Types.NormativeData NormData
+        public static BriteMex.Plugin.Oae.Common.Types.NormativeData NormData
         {
             get => normData;
             set => normData = value;
@@ -374,7 +374,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                         break;
                     case "GraphLocation":
                         KeyValueProviderUtility.GetAttribute("GraphLocation", attributes);
-                        graphLocation = KeyValueProviderUtility.GetEnum<Suite.Plugin.Oae.Common.Types.Ear>(value);
+                        graphLocation = KeyValueProviderUtility.GetEnum<BriteMex.Plugin.Oae.Common.Types.Ear>(value);
                         break;
                     default:
                         break;
@@ -407,7 +407,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
         }
 
         /// <summary>
-        /// see Suite.Plugin.Oae.UI.PrintObjects.IGraphWpf.OptionsType
+        /// see BriteMex.Plugin.Oae.UI.PrintObjects.IGraphWpf.OptionsType
         /// </summary>
         public string OptionsType
         {

@@ -6,10 +6,10 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
     using System.Windows;
     using System.Windows.Controls;
 
-    using Libraries.BinarySerializer;
-    using Libraries.NoahDataTypeCodes;
-    using Suite.LowLevelUtility;
-    using Suite.Utility;
+    using NorsaVel.BinarySerializer;
+    using NorsaVel.NoahDataTypeCodes;
+    using BriteMex.LowLevelUtility;
+    using BriteMex.Utility;
     using Common.OaeConfiguration;
     using Common.Types;
     using UI.DpOae;

@@ -29,7 +29,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
     /// given to InitializeControl. T must be a UiCommon.MeatalResponseBaseGraph with a
     /// parameterless constructor so SetupGraph can create it.
     /// </summary>
-    public class MeatalResponseBaseGraph<T> : Control, IGraphWpf
+    public class MeatalResponseBaseGraph<T> : Control, IGraphWpf, IViewOptionEx
         where T : BriteMex.Plugin.Oae.UI.UiCommon.MeatalResponseBaseGraph, new()
     {
         #region class attributes

@@ -28,7 +28,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
     /// Print wrapper for the SE spectral-response graph. Data comes straight from the SE system
     /// record, with no container lookup.
     /// </summary>
-    public class SOaeGraph : Control, IGraphWpf
+    public class SOaeGraph : Control, IGraphWpf, IViewOptionEx
     {
         #region class attributes
         /// <summary>

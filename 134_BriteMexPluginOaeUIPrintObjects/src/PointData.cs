@@ -4,8 +4,8 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
     using System.Collections.Generic;
     using System.Xml.Serialization;
 
-    using Libraries.BinarySerializer;
-    using Suite.Utility;
+    using NorsaVel.BinarySerializer;
+    using BriteMex.Utility;
     using Common.OaeConfiguration;
     using Common.Types;
     using UI.DpOae;

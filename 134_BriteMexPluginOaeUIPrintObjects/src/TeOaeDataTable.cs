@@ -227,7 +227,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             switch (band)
             {
                 case TeSeBand.Full:
-                    return Suite.Plugin.Oae.UI.DpIo.StringResources.strAll;
+                    return BriteMex.Plugin.Oae.UI.DpIo.StringResources.strAll;
                 case TeSeBand.Off:
                     return string.Empty;
                 default:
@@ -251,11 +251,11 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             // Every ear value other than Le is labelled as right.
             if (ear == Ear.Le)
             {
-                MeasurementEar = Suite.Plugin.Oae.UI.DpIo.StringResources.strLeft;
+                MeasurementEar = BriteMex.Plugin.Oae.UI.DpIo.StringResources.strLeft;
             }
             else
             {
-                MeasurementEar = Suite.Plugin.Oae.UI.DpIo.StringResources.strRight;
+                MeasurementEar = BriteMex.Plugin.Oae.UI.DpIo.StringResources.strRight;
             }
             Level = setup.StimulusLevel;
             NonLinearStimulus = setup.NonLinearStimulus;
@@ -339,8 +339,8 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                 }
                 else
                 {
-                    MinimumCorrelation.Add(Suite.Plugin.Oae.UI.DpIo.StringResources.strOff);
-                    MinimumSNR.Add(Suite.Plugin.Oae.UI.DpIo.StringResources.strOff);
+                    MinimumCorrelation.Add(BriteMex.Plugin.Oae.UI.DpIo.StringResources.strOff);
+                    MinimumSNR.Add(BriteMex.Plugin.Oae.UI.DpIo.StringResources.strOff);
                 }
             }
         }

@@ -35,9 +35,9 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             foreach (IAction action in Data)
             {
                 ActionId actionId = action.ActionData.ActionId;
-                switch ((Libraries.NoahDataTypeCodes.DataType)actionId.DataType)
+                switch ((NorsaVel.NoahDataTypeCodes.DataType)actionId.DataType)
                 {
-                    case Libraries.NoahDataTypeCodes.DataType.Te500_Result:
+                    case NorsaVel.NoahDataTypeCodes.DataType.Te500_Result:
                         if (ear == Ear.Left)
                         {
                             PluginMeasurementData pluginMeasurementDataLeft = action.MeasurementData as PluginMeasurementData;
@@ -51,7 +51,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                         }
 
                         break;
-                    case Libraries.NoahDataTypeCodes.DataType.Te500_Result_Right:
+                    case NorsaVel.NoahDataTypeCodes.DataType.Te500_Result_Right:
                         if (ear == Ear.Right)
                         {
                             PluginMeasurementData pluginMeasurementDataRight = action.MeasurementData as PluginMeasurementData;
