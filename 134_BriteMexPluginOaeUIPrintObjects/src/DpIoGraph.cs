@@ -52,7 +52,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
 
         /// <summary>
         /// Returns the curve map of the first action with the measured data type that matches the
-        /// ear: GramMeasured for left and GramMeasuredRight for right. It returns null when no such
+        /// ear: DPIOOAE_L for left and DPIOOAE_R for right. It returns null when no such
         /// action exists or when that action holds no data.
         /// </summary>
         private Dictionary<int, DpCurve> GetMeasurementData(BriteMex.Plugin.Oae.Common.Types.Ear ear)
@@ -62,8 +62,8 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                 var id = measurementData.ActionData.ActionId;
                 switch (id.DataType)
                 {
-                    case NorsaVel.NoahDataTypeCodes.DataType.GramMeasured:
-                        if (ear == Ear.Le)
+                    case NorsaVel.NoahDataTypeCodes.DataType.DPIOOAE_L:
+                        if (ear == Ear.Left)
                         {
                             // The wrapped cloneable is preferred when present. The cast below
                             // throws if the data is not a DpCurve container.
@@ -78,8 +78,8 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                             }
                         }
                         break;
-                    case NorsaVel.NoahDataTypeCodes.DataType.GramMeasuredRight:
-                        if (ear == Ear.Re)
+                    case NorsaVel.NoahDataTypeCodes.DataType.DPIOOAE_R:
+                        if (ear == Ear.Right)
                         {
                             ICloneable data = (measurementData.MeasurementData as PluginMeasurementData)?.Cloneable ?? measurementData.MeasurementData;
                             if (data != null)
@@ -100,19 +100,19 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             // In a binaural layout with the right ear on top, each position shows the opposite
             // ear, so the left slot draws the right ear and the right slot draws the left ear.
             // Otherwise the requested ear is used unchanged.
-            if (graphLocation == Ear.Le && binaural)
+            if (graphLocation == Ear.Left && binaural)
             {
-                if (OaeViewOptions.DualGraphView == DualGraphView.ReOnTop)
-                    finalEarPlacement = Ear.Re;
+                if (OaeViewOptions.DualGraphView == DualGraphView.RightLeft)
+                    finalEarPlacement = Ear.Right;
                 else
-                    finalEarPlacement = Ear.Le;
+                    finalEarPlacement = Ear.Left;
             }
-            else if (graphLocation == Ear.Re && binaural)
+            else if (graphLocation == Ear.Right && binaural)
             {
-                if (OaeViewOptions.DualGraphView == DualGraphView.ReOnTop)
-                    finalEarPlacement = Ear.Le;
+                if (OaeViewOptions.DualGraphView == DualGraphView.RightLeft)
+                    finalEarPlacement = Ear.Left;
                 else
-                    finalEarPlacement = Ear.Re;
+                    finalEarPlacement = Ear.Right;
             }
             else
                 finalEarPlacement = graphLocation;
@@ -135,7 +135,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                 graph.UpdateGraph(dpIoData);
             }
             // Every ear other than Le takes the right-ear visibility flags.
-            if (finalEarPlacement == Ear.Le)
+            if (finalEarPlacement == Ear.Left)
             {
                 curveVisibility = DpIoViewOptions.CurveVisibilityLeft;
             }

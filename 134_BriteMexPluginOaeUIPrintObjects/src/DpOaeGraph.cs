@@ -79,7 +79,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
 
         /// <summary>
         /// Returns the curves of the first action that matches the requested ear, or null.
-        /// DpOaeSecond is read as the left ear and DpOaeFirst as the right ear. Data must not be
+        /// DPGram_L is read as the left ear and DPGram_R as the right ear. Data must not be
         /// null here.
         /// </summary>
         private Dictionary<int, DpCurve> GetMeasurementData(Ear ear) 
@@ -88,7 +88,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             {
                 switch (action.ActionData.ActionId.DataType) 
                 {
-                    case DataType.DpOaeSecond:
+                    case DataType.DPGram_L:
                         if (ear == Ear.Left) 
                         {
                             var data = action.MeasurementData as PluginMeasurementData;
@@ -109,7 +109,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
 
                         break; // From switch... added because FxCOP.
 
-                    case DataType.DpOaeFirst:
+                    case DataType.DPGram_R:
                         if (ear == Ear.Right) 
                         {
                             var dataFirst = action.MeasurementData as PluginMeasurementData;

@@ -190,7 +190,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             bool binaural;
             if (bool.TryParse(KeyValueProviderUtility.GetAttribute("Binaural", valueKeys), out binaural))
             {
-                if (binaural && oaeViewOptions.DualGraphView == DualGraphView.Split)
+                if (binaural && oaeViewOptions.DualGraphView == DualGraphView.RightLeft)
                 {
                     switch (key)
                     {
@@ -249,7 +249,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             {
                 switch (md.ActionData.ActionId.DataType)
                 {
-                    case DataType.STA_DP_OAE_DATA:
+                    case DataType.DPGram_L:
                         if ((ear == Ear.Left) && (key == ValueKeys.DpOaeBinauralTable))
                         {
                             // Plugin-wrapped data is unwrapped through Cloneable; any other
@@ -274,7 +274,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                             }
                         }
                         break;
-                    case DataType.STA_DP_OAE_DATA2:
+                    case DataType.DPGram_R:
                         if ((ear == Ear.Right) && (key == ValueKeys.DpOaeBinauralTable))
                         {
                             PluginMeasurementData data = md.MeasurementData as PluginMeasurementData;
@@ -297,7 +297,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                             }
                         }
                         break;
-                    case DataType.STA_DP_IO_OAE_DATA:
+                    case DataType.DPIOOAE_L:
                         if ((ear == Ear.Left) && (key == ValueKeys.DpIoBinauralTable))
                         {
                             PluginMeasurementData data = md.MeasurementData as PluginMeasurementData;
@@ -320,7 +320,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                             }
                         }
                         break;
-                    case DataType.STA_DP_IO_OAE_DATA2:
+                    case DataType.DPIOOAE_R:
                         if ((ear == Ear.Right) && (key == ValueKeys.DpIoBinauralTable))
                         {
                             PluginMeasurementData data = md.MeasurementData as PluginMeasurementData;
@@ -358,7 +358,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             {
                 switch (md.ActionData.ActionId.DataType)
                 {
-                    case DataType.STA_TE_OAE_DATA:
+                    case DataType.TEOAE_L:
                         if ((ear == Ear.Left) && (key == ValueKeys.TeBinauralTable))
                         {
                             PluginMeasurementData data = md.MeasurementData as PluginMeasurementData;
@@ -381,7 +381,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                             }
                         }
                         break;
-                    case DataType.STA_TE_OAE_DATA2:
+                    case DataType.TEOAE_R:
                         if ((ear == Ear.Right) && (key == ValueKeys.TeBinauralTable))
                         {
                             PluginMeasurementData data = md.MeasurementData as PluginMeasurementData;
@@ -404,7 +404,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                             }
                         }
                         break;
-                    case DataType.STA_SE_OAE_DATA:
+                    case DataType.SOAE_L:
                         if ((ear == Ear.Left) && (key == ValueKeys.SOaeBinauralTable))
                         {
                             PluginMeasurementData data = md.MeasurementData as PluginMeasurementData;
@@ -427,7 +427,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                             }
                         }
                         break;
-                    case DataType.STA_SE_OAE_DATA2:
+                    case DataType.SOAE_R:
                         if ((ear == Ear.Right) && (key == ValueKeys.SOaeBinauralTable))
                         {
                             PluginMeasurementData data = md.MeasurementData as PluginMeasurementData;

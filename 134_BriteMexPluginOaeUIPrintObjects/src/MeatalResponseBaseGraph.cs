@@ -90,54 +90,54 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                 var actionId = action.ActionData.ActionId;
                 switch (actionId.DataType)
                 {
-                    case NorsaVel.NoahDataTypeCodes.DataType.SYSTEM_RECORD_DP_OAE:
+                    case NorsaVel.NoahDataTypeCodes.DataType.DPGram_L:
                         // Left-ear records read container 1 and right-ear records read container
                         // 2; every test type follows this pattern.
-                        if (ear == Ear.Left && tmType == TmTypes.Dpoae)
+                        if (ear == Ear.Left && tmType == TmTypes.DpOae)
                         {
-                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.CURVE_CONTAINER_DP_OAE_1);
+                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.ProbeFitOAE_L);
                         }
                         break;
-                    case NorsaVel.NoahDataTypeCodes.DataType.SYSTEM_RECORD_DP_OAE_R:
-                        if (ear == Ear.Right && tmType == TmTypes.Dpoae)
+                    case NorsaVel.NoahDataTypeCodes.DataType.DPGram_R:
+                        if (ear == Ear.Right && tmType == TmTypes.DpOae)
                         {
-                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.CURVE_CONTAINER_DP_OAE_2);
+                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.ProbeFitOAE_R);
                         }
                         break;
-                    case NorsaVel.NoahDataTypeCodes.DataType.SYSTEM_RECORD_DP_IO:
+                    case NorsaVel.NoahDataTypeCodes.DataType.DPIOOAE_L:
                         if (ear == Ear.Left && tmType == TmTypes.DpIo)
                         {
-                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.CURVE_CONTAINER_DP_OAE_1);
+                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.ProbeFitOAE_L);
                         }
                         break;
-                    case NorsaVel.NoahDataTypeCodes.DataType.SYSTEM_RECORD_DP_IO_R:
+                    case NorsaVel.NoahDataTypeCodes.DataType.DPIOOAE_R:
                         if (ear == Ear.Right && tmType == TmTypes.DpIo)
                         {
-                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.CURVE_CONTAINER_DP_OAE_2);
+                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.ProbeFitOAE_R);
                         }
                         break;
-                    case NorsaVel.NoahDataTypeCodes.DataType.SYSTEM_RECORD_TE_OAE:
+                    case NorsaVel.NoahDataTypeCodes.DataType.TEOAE_L:
                         if (ear == Ear.Left && tmType == TmTypes.TeOae)
                         {
-                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.CURVE_CONTAINER_DP_OAE_1);
+                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.ProbeFitOAE_L);
                         }
                         break;
-                    case NorsaVel.NoahDataTypeCodes.DataType.SYSTEM_RECORD_TE_OAE_R:
+                    case NorsaVel.NoahDataTypeCodes.DataType.TEOAE_R:
                         if (ear == Ear.Right && tmType == TmTypes.TeOae)
                         {
-                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.CURVE_CONTAINER_DP_OAE_2);
+                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.ProbeFitOAE_R);
                         }
                         break;
-                    case NorsaVel.NoahDataTypeCodes.DataType.SYSTEM_RECORD_SCREEN_OAE:
+                    case NorsaVel.NoahDataTypeCodes.DataType.SOAE_L:
                         if (ear == Ear.Left && tmType == TmTypes.SOae)
                         {
-                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.CURVE_CONTAINER_DP_OAE_1);
+                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.ProbeFitOAE_L);
                         }
                         break;
-                    case NorsaVel.NoahDataTypeCodes.DataType.SYSTEM_RECORD_SCREEN_OAE_R:
+                    case NorsaVel.NoahDataTypeCodes.DataType.SOAE_R:
                         if (ear == Ear.Right && tmType == TmTypes.SOae)
                         {
-                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.CURVE_CONTAINER_DP_OAE_2);
+                            return GetData(ear, action, NorsaVel.NoahDataTypeCodes.DataType.ProbeFitOAE_R);
                         }
                         break;
                 }
@@ -160,10 +160,10 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                 {
                     switch (measurementData.ActionData.ActionId.DataType)
                     {
-                        case NorsaVel.NoahDataTypeCodes.DataType.CURVE_CONTAINER_DP_OAE_1:
+                        case NorsaVel.NoahDataTypeCodes.DataType.ProbeFitOAE_L:
                             if (measurementData.ActionData.ActionGroup == actionGroup && ear == Ear.Left)
                             {
-                                var pl = measurementData.MeasurementData as BriteMex.LowLevelUtility.PluginMeasurementData;
+                                var pl = measurementData.MeasurementData as BriteMex.Plugin.PluginMeasurementData;
                                 // Plugin-wrapped measurements keep their payload in Cloneable;
                                 // other measurements are used directly.
                                 var cloneable = pl == null ? measurementData.MeasurementData : pl.Cloneable;
@@ -174,10 +174,10 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                                 return null;
                             }
                             break;
-                        case NorsaVel.NoahDataTypeCodes.DataType.CURVE_CONTAINER_DP_OAE_2:
+                        case NorsaVel.NoahDataTypeCodes.DataType.ProbeFitOAE_R:
                             if (measurementData.ActionData.ActionGroup == actionGroup && ear == Ear.Right)
                             {
-                                var pl = measurementData.MeasurementData as BriteMex.LowLevelUtility.PluginMeasurementData;
+                                var pl = measurementData.MeasurementData as BriteMex.Plugin.PluginMeasurementData;
                                 var cloneable = pl == null ? measurementData.MeasurementData : pl.Cloneable;
                                 if (cloneable != null)
                                 {
@@ -201,11 +201,11 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
         private void SetupGraph()
         {
             Ear earType;
-            // In binaural mode with the CalculatedDp dual view, each side of the page shows the
+            // In binaural mode with the RightLeft dual view, each side of the page shows the
             // opposite ear's data. For example, GraphLocation Left shows Right.
             if (graphLocation == Ear.Left && binaural)
             {
-                if (OaeViewOptions.DualGraphView == DualGraphView.CalculatedDp)
+                if (OaeViewOptions.DualGraphView == DualGraphView.RightLeft)
                 {
                     earType = Ear.Right;
                 }
@@ -216,7 +216,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             }
             else if (graphLocation == Ear.Right && binaural)
             {
-                if (OaeViewOptions.DualGraphView == DualGraphView.CalculatedDp)
+                if (OaeViewOptions.DualGraphView == DualGraphView.RightLeft)
                 {
                     earType = Ear.Left;
                 }
@@ -253,7 +253,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                     {
                         // DP types plot points through UpdateGraph. TE and SE types draw curves
                         // with a time spectrum scaled to the reference level.
-                        if (tmType == TmTypes.DpIo || tmType == TmTypes.Dpoae)
+                        if (tmType == TmTypes.DpIo || tmType == TmTypes.DpOae)
                         {
                             graph.UpdateGraph(kv.Key, kv.Value);
                         }
@@ -269,11 +269,11 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
 
             // Only the options for the active test type and displayed ear are applied. A tmType
             // not listed here gets no visibility call.
-            if (earType == Ear.Left && tmType == TmTypes.Dpoae)
+            if (earType == Ear.Left && tmType == TmTypes.DpOae)
             {
                 graph.SetCurveVisibility(DpOaeViewOptions.CurveVisibilityLeft);
             }
-            if (earType == Ear.Right && tmType == TmTypes.Dpoae)
+            if (earType == Ear.Right && tmType == TmTypes.DpOae)
             {
                 graph.SetCurveVisibility(DpOaeViewOptions.CurveVisibilityRight);
             }

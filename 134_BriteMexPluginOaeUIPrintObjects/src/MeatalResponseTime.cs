@@ -77,10 +77,10 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                 switch (actionId.DataType)
                 {
                     
-                    case NorsaVel.NoahDataTypeCodes.DataType.SYSTEM_RECORD_SCREEN_OAE:
+                    case NorsaVel.NoahDataTypeCodes.DataType.SOAE_L:
                         if (ear == Ear.Left)
                         {
-                            var pl = action.MeasurementData as BriteMex.LowLevelUtility.PluginMeasurementData;
+                            var pl = action.MeasurementData as BriteMex.Plugin.PluginMeasurementData;
                             var cloneable = pl == null ? action.MeasurementData : pl.Cloneable;
                             if (cloneable != null)
                             {
@@ -89,10 +89,10 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                             return null;
                         }
                         break;
-                    case NorsaVel.NoahDataTypeCodes.DataType.SYSTEM_RECORD_SCREEN_OAE_R:
+                    case NorsaVel.NoahDataTypeCodes.DataType.SOAE_R:
                         if (ear == Ear.Right)
                         {
-                            var pl = action.MeasurementData as BriteMex.LowLevelUtility.PluginMeasurementData;
+                            var pl = action.MeasurementData as BriteMex.Plugin.PluginMeasurementData;
                             var cloneable = pl == null ? action.MeasurementData : pl.Cloneable;
                             if (cloneable != null)
                             {
@@ -117,7 +117,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             Ear earType;
             if (graphLocation == Ear.Left && binaural)
             {
-                if (oaeViewOptions.DualGraphView == DualGraphView.CalculatedDp)
+                if (oaeViewOptions.DualGraphView == DualGraphView.RightLeft)
                 {
                     earType = Ear.Right;
                 }
@@ -128,7 +128,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             }
             else if (graphLocation == Ear.Right && binaural)
             {
-                if (oaeViewOptions.DualGraphView == DualGraphView.CalculatedDp)
+                if (oaeViewOptions.DualGraphView == DualGraphView.RightLeft)
                 {
                     earType = Ear.Left;
                 }

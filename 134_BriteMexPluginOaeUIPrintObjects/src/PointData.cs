@@ -317,7 +317,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             this.ButtonTitle = dpcurve.MeasurementSetup.Title;
             this.TimeStamp = dpcurve.Timestamp;
             this.MeasurementEar = (ear == Ear.Left) ? StringResources.strLeft : StringResources.strRight;
-            this.OverallPass = (dpcurve.DpResult != MeasurementResult.Undecided) ? EnumTypeConverter.ConvertToString(dpcurve.DpResult) : string.Empty;
+            this.OverallPass = (dpcurve.DpResult != MeasurementResult.Unknown) ? EnumTypeConverter.ConvertToString(dpcurve.DpResult) : string.Empty;
             // Rounded before assignment, so the -99 check in the setter sees whole numbers.
             this.AbsoluteDp = Math.Round(dpcurve.MeasurementSetup.AbsoluteDpAmplitude, 0);
             this.SNR = Math.Round(dpcurve.MeasurementSetup.SNRatio, 0);
@@ -347,7 +347,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                         NoiseFloor = Math.Round(dppoint.DpSubPoints[0].Noise),
                         SNR = Math.Round(dppoint.DpSubPoints[0].Snr, 0),
                         Result = dppoint.DpPointResult,
-                        ResultString = dppoint.DpPointResult != DpPointResult.Undecided ? EnumTypeConverter.ConvertToString(dppoint.DpPointResult) : string.Empty
+                        ResultString = dppoint.DpPointResult != DpPointResult.Unknown ? EnumTypeConverter.ConvertToString(dppoint.DpPointResult) : string.Empty
                     };
                     this.FrequencyData.Add(obj);
                 }

@@ -50,9 +50,9 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             if (seOaeDataRight != null && seOaeDataRight.Count > 0)
             {
                 Ear earToPrint;
-                // In the OffsetBinaural view the right-ear curves are labelled as the left ear,
+                // In the RightLeft view the right-ear curves are labelled as the left ear,
                 // and the left-ear curves below as the right ear.
-                if (dualGraphView == DualGraphView.OffsetBinaural)
+                if (dualGraphView == DualGraphView.RightLeft)
                     earToPrint = Ear.Left;
                 else earToPrint = Ear.Right;
                 // Keys must run 0..Count-1, and curveVisibilityRight must hold at least Count
@@ -75,7 +75,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             if (seOaeDataLeft != null && seOaeDataLeft.Count > 0)
             {
                 Ear earToPrint;
-                if (dualGraphView == DualGraphView.OffsetBinaural)
+                if (dualGraphView == DualGraphView.RightLeft)
                     earToPrint = Ear.Right;
                 else earToPrint = Ear.Left;
                 for (int index = 0; index < seOaeDataLeft.Count; index++)

@@ -26,12 +26,12 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             int leftCount = 0;
             List<TeOaeDataTable> rightOaeDataTables = new List<TeOaeDataTable>();
             List<TeOaeDataTable> leftOaeDataTables = new List<TeOaeDataTable>();
-            // In the OffsetBinaural view the right-ear data is labelled as the left ear, and the
+            // In the RightLeft view the right-ear data is labelled as the left ear, and the
             // left-ear data below as the right ear.
             if (teOaeDataRight != null && teOaeDataRight.Count > 0)
             {
                 Ear earToPrint;
-                if (dualGraphView == DualGraphView.OffsetBinaural)
+                if (dualGraphView == DualGraphView.RightLeft)
                     earToPrint = Ear.Left;
                 else earToPrint = Ear.Right;
                 // Keys must be 0..Count-1, and the visibility array must cover Count; only
@@ -52,7 +52,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             if (teOaeDataLeft != null && teOaeDataLeft.Count > 0)
             {
                 Ear earToPrint;
-                if (dualGraphView == DualGraphView.OffsetBinaural)
+                if (dualGraphView == DualGraphView.RightLeft)
                     earToPrint = Ear.Right;
                 else earToPrint = Ear.Left;
                 for (int index = 0; index < teOaeDataLeft.Count; index++)

@@ -94,11 +94,11 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                 nonLinearStimulus = value;
                 if (nonLinearStimulus)
                 {
-                    NonLinearStimulusString = BriteMex.Plugin.Oae.UI.DpIo.StringResources.strNonLinear;
+                    NonLinearStimulusString = StringResources.strNonLinear;
                 }
                 else
                 {
-                    NonLinearStimulusString = BriteMex.Plugin.Oae.UI.DpIo.StringResources.strLinear;
+                    NonLinearStimulusString = StringResources.strLinear;
                 }
             }
         }
@@ -219,16 +219,16 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
 
 
         /// <summary>
-        /// Full becomes the localized "all" label and Off becomes empty, which makes Initialize
+        /// Overall becomes the localized "all" label and Unknown becomes empty, which makes Initialize
         /// drop that band. Every other band uses its enum text.
         /// </summary>
         private string ConvertFreqToTeSeBand(TeSeBand band)
         {
             switch (band)
             {
-                case TeSeBand.Full:
-                    return BriteMex.Plugin.Oae.UI.DpIo.StringResources.strAll;
-                case TeSeBand.Off:
+                case TeSeBand.Overall:
+                    return StringResources.strAll;
+                case TeSeBand.Unknown:
                     return string.Empty;
                 default:
                     return NorsaVel.BinarySerializer.EnumTypeConverter.ConvertToString(band);
@@ -248,14 +248,14 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             ButtonTitle = setup.Title;
             TimeStamp = teData.Timestamp;
 
-            // Every ear value other than Le is labelled as right.
-            if (ear == Ear.Le)
+            // Every ear value other than Left is labelled as right.
+            if (ear == Ear.Left)
             {
-                MeasurementEar = BriteMex.Plugin.Oae.UI.DpIo.StringResources.strLeft;
+                MeasurementEar = StringResources.strLeft;
             }
             else
             {
-                MeasurementEar = BriteMex.Plugin.Oae.UI.DpIo.StringResources.strRight;
+                MeasurementEar = StringResources.strRight;
             }
             Level = setup.StimulusLevel;
             NonLinearStimulus = setup.NonLinearStimulus;
@@ -263,7 +263,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             CalibrationDate = teData.MeasurementSetup.CalibrationDate;
             // Correlation of the two meatal time spectra over the index range 0 to 255.
             MeatalCorrelation = MathUtil.GetCorrelation(teData.MeatalResponse.TimeSpectrum, teData.MeatalResponse.TimeSpectrumEndLive, 0, 255);
-            if (teData.TeSeResult == MeasurementResult.None)
+            if (teData.TeSeResult == MeasurementResult.Unknown)
             {
                 Result = string.Empty;
             }
@@ -313,7 +313,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                     }
                     // The full-band row shows a fixed "Overall" label in place of a per-band
                     // acceptance result.
-                    if (keyAndValue.Key == TeSeBand.Full)
+                    if (keyAndValue.Key == TeSeBand.Overall)
                     {
                         Accepted.Add("Overall");
                         AcceptedStrings.Add("Overall");
@@ -328,7 +328,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
 
             // One threshold pair is added per acceptance criterion, in setup order. This count
             // does not depend on how many band rows were added.
-            foreach(var aac in setup.AcceptanceCriteria)
+            foreach(TeAcceptanceCriteriaPerBand aac in setup.AcceptanceCriteria)
             {
                 // A criterion that is not selected prints the localized "off" text in both
                 // threshold columns.
@@ -339,8 +339,8 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                 }
                 else
                 {
-                    MinimumCorrelation.Add(BriteMex.Plugin.Oae.UI.DpIo.StringResources.strOff);
-                    MinimumSNR.Add(BriteMex.Plugin.Oae.UI.DpIo.StringResources.strOff);
+                    MinimumCorrelation.Add(StringResources.strOff);
+                    MinimumSNR.Add(StringResources.strOff);
                 }
             }
         }

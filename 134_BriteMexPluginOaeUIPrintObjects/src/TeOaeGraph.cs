@@ -37,7 +37,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                 ActionId actionId = action.ActionData.ActionId;
                 switch ((NorsaVel.NoahDataTypeCodes.DataType)actionId.DataType)
                 {
-                    case NorsaVel.NoahDataTypeCodes.DataType.Te500_Result:
+                    case NorsaVel.NoahDataTypeCodes.DataType.TEOAE_L:
                         if (ear == Ear.Left)
                         {
                             PluginMeasurementData pluginMeasurementDataLeft = action.MeasurementData as PluginMeasurementData;
@@ -51,7 +51,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                         }
 
                         break;
-                    case NorsaVel.NoahDataTypeCodes.DataType.Te500_Result_Right:
+                    case NorsaVel.NoahDataTypeCodes.DataType.TEOAE_R:
                         if (ear == Ear.Right)
                         {
                             PluginMeasurementData pluginMeasurementDataRight = action.MeasurementData as PluginMeasurementData;
@@ -70,17 +70,17 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
         private void SetupGraph()
         {
             Ear earToPrint;
-            // For binaural prints in the OffsetBinaural view, each graph slot shows the opposite
+            // For binaural prints in the RightLeft view, each graph slot shows the opposite
             // ear, matching the ear swap in TeData and SOaeData.
             if (graphLocation == Ear.Right && binaural)
             {
-                if (oaeViewOptions.DualGraphView == DualGraphView.OffsetBinaural)
+                if (oaeViewOptions.DualGraphView == DualGraphView.RightLeft)
                     earToPrint = Ear.Left;
                 else earToPrint = Ear.Right;
             }
             else if (graphLocation == Ear.Left && binaural)
             {
-                if (oaeViewOptions.DualGraphView == DualGraphView.OffsetBinaural)
+                if (oaeViewOptions.DualGraphView == DualGraphView.RightLeft)
                     earToPrint = Ear.Right;
                 else earToPrint = Ear.Left;
             }
