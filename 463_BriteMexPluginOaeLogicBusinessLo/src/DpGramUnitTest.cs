@@ -8,6 +8,8 @@ using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Plugin.Oae.Data.MeasurementData;
 using BriteMex.Plugin.Oae.Logic.DeviceControl;
 using NUnit.Framework;
+using DpPoint = BriteMex.Plugin.Oae.Common.Types.DpPoint;
+using DpSubPoint = BriteMex.Plugin.Oae.Common.Types.DpSubPoint;
 
 namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
 {
@@ -34,13 +36,13 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
                 F2F1Ratio = 1.22,
                 L1 = 65,
                 L2 = 55,
-                PointsPerOctave = PointsPerOctave.One,
+                PointsPerOctave = PointsPerOctave.Fr_1,
                 Blocks = 2,
                 SweepsPerBlock = 4,
                 Retry = 3,
                 SNRatio = 30,
-                StimulusCorrection = StimulusCorrection.Player3CalibrationMicrophone,
-                SweepDirection = SweepDirection.Up
+                StimulusCorrection = StimulusCorrection.CouplerCorrected,
+                SweepDirection = SweepDirection.LowToHigh
             },
             new DpGramMeasurementSetup
             {
@@ -48,7 +50,7 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
                 F2F1Ratio = 1,
                 L2 = 70,
                 LowerFrequency = 700,
-                PointsPerOctave = PointsPerOctave.Four,
+                PointsPerOctave = PointsPerOctave.Fr_4,
             },
             new DpGramMeasurementSetup
             {
@@ -77,7 +79,7 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
                 // NormName must not be null, because DpGramToString calls ToString on it.
                 NormName = "Dpgram - 1",
                 MeasurementSetup = _dpGramMeasurementSetup.ElementAt(0),
-                DpResult = MeasurementResult.Normal,
+                DpResult = MeasurementResult.Pass,
                 DpPoints = new List<DpPoint>
                 {
                     new DpPoint
@@ -165,7 +167,7 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
             {
                 NormName = "Dpgram - 2",
                 MeasurementSetup = _dpGramMeasurementSetup.ElementAt(1),
-                DpResult = MeasurementResult.Normal,
+                DpResult = MeasurementResult.Pass,
                 DpPoints = new List<DpPoint>
                 {
                     new DpPoint
@@ -248,7 +250,7 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
             {
                 NormName = "Dpgram - 3",                
                 MeasurementSetup = _dpGramMeasurementSetup.ElementAt(2),
-                DpResult = MeasurementResult.None,
+                DpResult = MeasurementResult.Unknown,
                 DpPoints = new List<DpPoint>
                 {
                     new DpPoint
@@ -458,7 +460,7 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
                     // the same ear, so curve id N reads back what dpGrams[N] stored. Because dps
                     // grows by one each pass, dps[dpGramIndex] is always the element just added.
                     // The cast assumes the stored content comes back as a DpCurve.
-                    dps.Add((DpCurve)this.Logic.GetCurve(new CurveId(OaeDataType.DpGram, ear, dpGramIndex)).Content);
+                    dps.Add((DpCurve)this.Logic.GetCurve(new CurveId(OaeDataType.DPGram, ear, dpGramIndex)).Content);
                     // DpGramToString builds each curve's text, and the pieces are joined in
                     // curve-id order, so the logged summary lists curve 0 first.
                     DpTest = DpTest + DpGramToString(dps[dpGramIndex]);
@@ -487,7 +489,7 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
             {
                 // The curve and index are wrapped with a null second argument. Each call uses the
                 // same index the read loop later asks for.
-                this.Logic.SetCurve(new CurveId(OaeDataType.DpGram, ear, dpIndex), new OaeDataContainer(dpGrams[dpIndex], null));
+                this.Logic.SetCurve(new CurveId(OaeDataType.DPGram, ear, dpIndex), new OaeDataContainer(dpGrams[dpIndex], null));
             }
         }
 
