@@ -109,7 +109,8 @@ namespace BriteMex.Kernel.UI.WpfControls
 
             LockUserTests = new LockUserTestsCtrl
             {
-                UserTestLock = !options.LockUserTests ? OnTemporarilyOff.No : options.AreUserTestsForcedOpen ? OnTemporarilyOff.TurnedOn : OnTemporarilyOff.Yes,
+                // The page's values: No shows the lock on, Yes the lock off, TurnedOn the lock on but kept open for now.
+                UserTestLock = !options.LockUserTests ? OnTemporarilyOff.Yes : options.AreUserTestsForcedOpen ? OnTemporarilyOff.TurnedOn : OnTemporarilyOff.No,
             };
             pages.Add(LockUserTests);
 
@@ -227,7 +228,7 @@ namespace BriteMex.Kernel.UI.WpfControls
 
             options.SlaveMode = ClientSync.SlaveMode;
 
-            options.LockUserTests = LockUserTests.UserTestLock != OnTemporarilyOff.No;
+            options.LockUserTests = LockUserTests.UserTestLock != OnTemporarilyOff.Yes;
             options.AreUserTestsForcedOpen = LockUserTests.IsLockForcedOpen();
 
             options.ConnectToNoahDataBaseStandAlone = PatientDatabase.ConnectToDatabase && PatientDatabase.ConnectNoah4Standalone;
