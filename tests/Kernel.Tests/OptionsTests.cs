@@ -20,6 +20,12 @@ namespace Kernel.Tests
         /// <summary>Opens Tools &gt; Configuration wizard; <paramref name="use"/> works its preferences page and names the button to press.</summary>
         static void Wizard(KernelForm kernelForm, Func<OptionsCtrl, string> use)
         {
+            Wizard(kernelForm, (WizardFormEx wizard) => use(StartTests.Find<OptionsCtrl>(wizard)));
+        }
+
+        /// <summary>Opens Tools &gt; Configuration wizard; <paramref name="use"/> works the wizard and names the button to press.</summary>
+        internal static void Wizard(KernelForm kernelForm, Func<WizardFormEx, string> use)
+        {
             var tools = kernelForm.MainMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text.Replace("&", "") == "Tools");
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
@@ -28,7 +34,7 @@ namespace Kernel.Tests
                 if (wizard == null)
                     return;
                 timer.Stop();
-                var button = use(StartTests.Find<OptionsCtrl>(wizard));
+                var button = use(wizard);
                 wizard.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).OfType<Button>().Single(b => b.Text == button).PerformClick();
             };
             timer.Start();
