@@ -44,5 +44,22 @@ namespace BriteMex.LowLevelUtility
             else
                 dispatcher.Invoke(action, argument);
         }
+
+        /// <summary>
+        /// The last item of the list, or the default value (null) when the list is empty.
+        /// </summary>
+        public static T GetLast<T>(this List<T> list)
+        {
+            return list.Count > 0 ? list[list.Count - 1] : default(T);
+        }
+
+        /// <summary>
+        /// Removes the last item of the list; an empty list is left as it is.
+        /// </summary>
+        public static void RemoveLast<T>(this List<T> list)
+        {
+            if (list.Count > 0)
+                list.RemoveAt(list.Count - 1);
+        }
     }
 }

@@ -622,7 +622,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-logic: names 423 uses (other version)
         CI22 = 20481, CNC = 20482, LDL = 20483, Noisy = 20484, Quiet = 20485,
         // aud-ui: names the speech symbol provider (059) uses (codes from 22528 up)
-        WeightedSpeechTest = 22528, WeightedMidTone = 22529, SpeechReception80 = 22530, OptionalText = 22531
+        WeightedSpeechTest = 22528, WeightedMidTone = 22529, SpeechReception80 = 22530, OptionalText = 22531,
+        // aud-432b: name 433's score list uses (its list header also shows the score percentage)
+        AutoMock = 28672
     }
 
 	public enum TPointStatus

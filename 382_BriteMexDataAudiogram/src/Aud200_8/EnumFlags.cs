@@ -19,7 +19,11 @@ namespace BriteMex.Data.Audiogram.Aud200_8
 		Discrete = 4,
 		Logarithmic = 5,
         // aud-logic: names 423 uses (other version)
-        NewPointEveryFrequencyChange = 12288, FrequencySmoothing = 12289, FrequencyInOctaves = 12290, FrequencyInFixedIntervals = 12291
+        NewPointEveryFrequencyChange = 12288, FrequencySmoothing = 12289, FrequencyInOctaves = 12290, FrequencyInFixedIntervals = 12291,
+        // aud-432b: names 433's Bekesy views use (other version). The fixed-frequency view shows the curves of the
+        // fixed-interval test; the sweep view pairs InvertedLogarithmic (sweep down, as 423's octave mode steps down) with
+        // Logarithmic; Manual curves (no sweep) are left out of the sweep view's menu.
+        Manual = 28672, OpenFix = FrequencyInFixedIntervals, InvertedLogarithmic = FrequencyInOctaves
     }
 
 	/// <summary>
