@@ -193,6 +193,8 @@ namespace BriteMex.Plugin.Aud.UI
             if (measCond == null || points.Count == 0)
                 return;
 
+            DrawCompareCurves(drawObject, transformer);
+
             Point? previous = null;
             foreach (ITonePoint point in points)
             {
@@ -206,9 +208,12 @@ namespace BriteMex.Plugin.Aud.UI
                 {
                     Point p1 = previous.Value;
                     Point p2 = screenPoint;
-                    Pen pen = GetPen(measCond, point);
+                    Pen symbolPen = GetPen(measCond, point);
+                    Pen pen = GetLinePen(measCond, point);
                     if (pen != null && transformer.ClipScreenLine(ref p1, ref p2))
                         DrawHelper.DrawLine(drawObject, pen, p1, p2);
+                    if (pen != null && !ReferenceEquals(pen, symbolPen))
+                        pen.Dispose();
                 }
                 previous = screenPoint;
             }
@@ -226,12 +231,15 @@ namespace BriteMex.Plugin.Aud.UI
                 Point screenPoint = ToScreen(transformer, point);
                 if (!transformer.ScreenBounds.Contains(screenPoint))
                     continue;
-                LinePointSymbol symbol = GetSymbol(point, symbolHeight);
+                LinePointSymbol statusSymbol = ShowPointStatus ? GetStatusSymbol(point, symbolHeight) : null;
+                LinePointSymbol symbol = statusSymbol ?? GetSymbol(point, symbolHeight);
                 if (symbol == null)
                     continue;
                 System.Drawing.SizeF offset = GetOffset(measCond, dispSide, point, 0, imageSize);
                 screenPoint.Offset((int)Math.Round(offset.Width), (int)Math.Round(offset.Height));
                 symbol.Draw<T>(drawObject, screenPoint);
+                if (statusSymbol != null)
+                    statusSymbol.Dispose();
             }
         }
 
@@ -253,6 +261,37 @@ namespace BriteMex.Plugin.Aud.UI
                 symbolCache.Add(key, symbol);
                 return symbol;
             }
+        }
+
+        /// <summary>
+        /// The symbols are coloured by the ambient noise status of their points (OK green,
+        /// uncertain gold, too high red), as the tone view asks when ambient noise was measured.
+        /// </summary>
+        public bool ShowPointStatus { get; set; }
+
+        /// <summary>
+        /// The symbol of the point in the colour of its ambient noise status (not cached: the
+        /// cache key has no colour); null when the point has no status colour or the view gives
+        /// no coloured image.
+        /// </summary>
+        private LinePointSymbol GetStatusSymbol(ITonePoint point, float symbolHeight)
+        {
+            PointStatus status = ConvertAmbientNoiseStatus(point.AmbientNoiseStatus.Status);
+            if (status == PointStatus.Default)
+                return null;
+            System.Windows.Media.Color c = GetMediaColorFromStatus(status, false, true);
+            Image image = GetImage(measCond, point, Color.FromArgb(c.A, c.R, c.G, c.B));
+            if (image == null)
+                return null;
+            return new LinePointSymbol(image) { ImageSize = new System.Drawing.SizeF(symbolHeight, symbolHeight) };
+        }
+
+        /// <summary>
+        /// The point's symbol in the given colour; views that cannot colour their symbols give null.
+        /// </summary>
+        protected virtual Image GetImage(IMeasCond measCond, ITonePoint tonePoint, Color color)
+        {
+            return null;
         }
 
         private static Point ToScreen(ITransformer transformer, ITonePoint point)
