@@ -51,6 +51,12 @@ namespace BriteMex.Plugin.Aud.UI
         void SetSymbols(RightLeft placement, Image symbol1, Image symbol2, IEmfSymbolVM emfSymbol1, IEmfSymbolVM emfSymbol2);
 
         void HideSymbols();
+
+        /// <summary>
+        /// The warning line of the panel (430 AudiometerPanelBase, 433 AudiometerPanelWpfVm); empty
+        /// hides it. Set by TestModalityUtil.
+        /// </summary>
+        string WarningText { set; }
     }
 
     /// <summary>
