@@ -477,7 +477,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// aud-ui: names the audio device (421) uses
 		DemoMultiToneSweep = 20489,
         // names the vsm state store (509) uses (area vsm): the masking noise
-        Masking = st_NBN
+        Masking = st_NBN,
+        // aud-432b: names 432's panel signal texts and calibration use (other version): microphone input, the noises, the user signals, the NBN stimulus, ISTS, TEN, the wave file and speech-shaped noise as stored; the modulated and low-pass signals have no counterpart
+        InputCalibration = st_MIC, Nbn = st_NBN, Pn = st_PN, Spn = st_SN, User1 = st_User1, User2 = st_User2, User3 = st_User3, Wn = st_WN, NbStim = st_NBN_Stimulus, IsTs = st_ISTS, Ten = st_TEN, WaveForm = st_FileStream_Stimulus, NoiseSpeechShape = st_SN, FreqModPea = 28672, AmRemote = 28673, AmFile = 28674, FreqModFile = 28675, LowPassNoise = 28676
     }
 
 	public enum TSpeechThresholdType
@@ -967,7 +969,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         CenterBone = so_BCBin,
         LeftInsert3A = 24576,
         RightInsert3A = 24577,
-        LeftRightInsert3A = 24578
+        LeftRightInsert3A = 24578,
+        // aud-432b: names 432 uses (other version), no counterpart: the symbol routing of a lone free-field stimulus, the multi-speaker insert, the ABR phone, the calibration outputs of channel 1 and 2
+        Phone1 = 28672, InsertMultiSpkr = 28673, APC20 = 28674, Channel1 = 28675, Channel2 = 28676
     } ;
 
 	public enum TPresentType
@@ -1006,6 +1010,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		PULS = pt_Pulse,
 		WARB = WarbleTone,
 		Mix = 20480,
+        // aud-432b: names 432's panel texts and calibration use (other version): the continuous and alternating presentations as stored; the others have no counterpart
+        Continous = pt_Continuos, Alternating = pres_Alternating, ContinousWidebandMasking = 28672, Pst70 = 28673, Speech = 28674, Weber = 28675, Interrupted = 28676, PedestalCheck = 28677, Sweep = 28678, Modulated = 28679, Both = 28680
     } ;
 
 	// Inline Transducer types
@@ -1192,7 +1198,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Custom = tt_User1,
         // aud-logic: names the Alligator uploader (411) uses
         EAR_TDH39 = tt_TDH39, EAR_TDH49 = tt_TDH49, EAR_DT48 = tt_DT48, EAR_HDA200 = tt_HDA200, INSERT_ER3A = tt_EARTONE3A, EAR_ETY_IEC711 = tt_InsertsER2, BONE_B71 = tt_B71,
-        BONE_B81 = 12288, BONE_B70PLUS = 12289, AUD_E123_1034 = 12290, EAR_UNKNOWN = 12291
+        BONE_B81 = 12288, BONE_B70PLUS = 12289, AUD_E123_1034 = 12290, EAR_UNKNOWN = 12291,
+        // aud-432b: names 432 uses (other version): no transducer text, the headphones; the IP20 insert has no counterpart
+        TransOff = tt_NoTransType, HEAD_PHONES = Headphones, IP20 = 28672
     }
 
 
@@ -1304,8 +1312,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the vsm state store (509) uses (area vsm)
 		HearingLevel = hc_NoCondition,
 		// aud-ui: names the symbol providers (059) use (codes from 22528 up)
-		USS = 22528, USSSpin = 22529
-	}
+		USS = 22528, USSSpin = 22529,
+        // aud-432b: names 432 uses (other version): the unaided ear; the manual condition of stored ABR points has no counterpart
+        UnaidedEar = hc_UnAided, Manual = 28672
+    }
 
 	public enum MldPresentationMode
 	{
@@ -1325,7 +1335,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         A12M = 12291, A1M = 12292, A2M = 12293,
 		// aud-ui: names the audiometer driver (413) uses
 		Ipsi = 20480,
-	}
+        // aud-432b: names 432 cycles through (other version): first signal, second signal, both at once, as 423's A1M/A2M/A12M; Hits (only fills a point to delete) has no counterpart
+        PresentationOrder_FixedSPCondition_FirstSignal = A1M, PresentationOrder_FixedSPCondition_SecondSignal = A2M, Simultaneously_FixedSPCondition = A12M, Hits = 28672
+    }
 	public enum LipReadDisplayMode
 	{
 		VideoWithStandardMessage			= 0,
