@@ -171,12 +171,26 @@ namespace BriteMex.Plugin.Aud.UI
         }
 
         /// <summary>
-        /// The centre of the mode's sub-column of the frequency's column (S0N0, SpiN0, S0Npi from
-        /// the left; other modes in the first).
+        /// The centre of the mode's sub-column of the frequency's column: from the left S0N0 or the
+        /// first signal, SpiN0 or the second signal, S0Npi or both at once; other modes in the first.
         /// </summary>
         private float GetXPos(int freq, MldPresentationMode mode)
         {
-            int subCol = (int)mode >= 0 && (int)mode < ModeCount ? (int)mode : 0;
+            int subCol;
+            switch (mode)
+            {
+                case MldPresentationMode.SpiN0:
+                case MldPresentationMode.A2M:
+                    subCol = 1;
+                    break;
+                case MldPresentationMode.S0Npi:
+                case MldPresentationMode.A12M:
+                    subCol = 2;
+                    break;
+                default:
+                    subCol = 0;
+                    break;
+            }
             return columns.IndexOf(freq) * ColumnWidth + (subCol + 0.5f) * SubColumnWidth;
         }
 
