@@ -51,7 +51,9 @@ namespace BriteMex.Plugin.Aud
     public enum ERATransducer
     {
         InsertFoamTip,
-        InsertEarMould
+        InsertEarMould,
+        // aud-432b: names 432 uses (other version), no counterpart
+        IP20 = 28672
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -127,7 +129,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         Off = None,
         // aud-ui: name 432 uses
-        NoShift = None
+        NoShift = None,
+        // aud-432b: names 432 uses (other version), no counterpart
+        MoveHighestFrContinue = 28672
     }
     [TypeConverter(typeof(LocalEnumTypeConverter))]
     public enum AutoScoreMode

@@ -350,7 +350,9 @@ namespace BriteMex.Plugin.Aud
     public enum CalibrationType
     {
         Speech,
-        SpeechWeightedNoise
+        SpeechWeightedNoise,
+        // aud-432b: names 432's portable speech calibration uses (other version): its two free-field calibrations, the file signal and the speech-shaped noise
+        NrsCal = Speech, SsnCal = SpeechWeightedNoise
     }
     /// <summary>
     /// Names encode dB steps: db02 is 0.2 dB and db1 is 1 dB, up to db5 at 5 dB; order is

@@ -42,6 +42,8 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the Itera/Xeta driver (418) uses
         RandomSelect = 20481,
         Rehabilitation = 20482,
+        // aud-432b: names 432 uses (other version), no counterpart
+        FixedSpeech = 28672
     }
 
     /// <summary>Defines options for scoring a word list.</summary>

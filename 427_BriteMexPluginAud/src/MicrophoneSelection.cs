@@ -18,6 +18,8 @@ namespace BriteMex.Plugin.Aud
         // aud-logic: names 423 uses (other version)
         Faster = 12289, Slower = 12290,
         // aud-433: names 433's monitor levels use
-        HeadsetMicrophone = Headset, DesktopMicrophone = Desktop
+        HeadsetMicrophone = Headset, DesktopMicrophone = Desktop,
+        // aud-432b: names 432 uses (other version): the headset microphone switched on, as its caller says
+        MicrophoneOn = Headset
     };
 }

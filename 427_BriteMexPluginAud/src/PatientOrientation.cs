@@ -9,6 +9,8 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         Degree_0,
         Degree_45,
-        Degree_90
+        Degree_90,
+        // aud-432b: names 432 uses (other version) for the portable speech RETSPL table (keys of one dictionary, so distinct), no counterpart
+        Adult = 28672, Child = 28673, Infant = 28674
     }
 }

@@ -28,6 +28,8 @@ namespace BriteMex.Plugin.Aud
         // names of the version 424 uses
         SNRInQuietBabble = 12288, SNRInQuietWN = 12289,
         // aud-logic: names 423 uses (other version)
-        QuickSIN = 12290, SplitListQuickSINLowPredictability = 12291
+        QuickSIN = 12290, SplitListQuickSINLowPredictability = 12291,
+        // aud-432b: names 432 uses (other version) (AZBio), no counterpart
+        MultiTalkerLeft = 28672, MultiTalkerRight = 28673
     }
 }

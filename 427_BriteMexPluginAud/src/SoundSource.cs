@@ -33,6 +33,8 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the audiometer driver (413) uses
         AudioCd = AudioCD,
         // aud-ui: names 432 uses for members this enum has
-        CD = AudioCD, FILE = File, LINEIN = LineIn
+        CD = AudioCD, FILE = File, LINEIN = LineIn,
+        // aud-432b: names 432 uses (other version), no counterpart
+        Internal = 28672
     }
 }

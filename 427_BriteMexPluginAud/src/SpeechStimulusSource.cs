@@ -21,6 +21,8 @@ namespace BriteMex.Plugin.Aud
         // aud-logic: names 423 uses (other version)
         Lou1 = 12288,
         // aud-433: names 433's speech test input uses
-        A = SourceA, B = SourceB
+        A = SourceA, B = SourceB,
+        // aud-432b: names 432 uses (other version): the word list channels of a speech file, no counterpart
+        WordListChannel1 = 28672, WordListChannel2 = 28673
     };
 }

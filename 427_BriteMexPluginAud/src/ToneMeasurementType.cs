@@ -50,7 +50,9 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the tone symbol provider (059) uses (codes from 22528 up)
         CSM = 22528, CSMwithUCL = 22529,
         // aud-ui: names 432 uses for threshold, MCL and UCL
-        AtThreshold = THR, MostComfortableLevel = MCL, UncomfortableLevel = UCL
-	};
+        AtThreshold = THR, MostComfortableLevel = MCL, UncomfortableLevel = UCL,
+        // aud-432b: names 432 uses (other version): the amplitude of stored ABR points, no counterpart
+        Amplitude = 28672
+    };
 
 }
