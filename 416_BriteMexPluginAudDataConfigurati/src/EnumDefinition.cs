@@ -192,6 +192,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         On = Active, NotInService = Inactive,
         // aud-ui: names the audio device (421) uses
         Off = 20480,
+        // aud-432b: names 432 uses (other version): calibration known, and not known and not to be stored; no counterpart
+        Known = 28672, Unknown_Will_Not_Be_Stored = 28673
     }
 
     /// <summary>
