@@ -23,7 +23,11 @@ namespace BriteMex.Data.Audiogram.Aud200_8
         // aud-432b: names 433's Bekesy views use (other version). The fixed-frequency view shows the curves of the
         // fixed-interval test; the sweep view pairs InvertedLogarithmic (sweep down, as 423's octave mode steps down) with
         // Logarithmic; Manual curves (no sweep) are left out of the sweep view's menu.
-        Manual = 28672, OpenFix = FrequencyInFixedIntervals, InvertedLogarithmic = FrequencyInOctaves
+        Manual = 28672, OpenFix = FrequencyInFixedIntervals, InvertedLogarithmic = FrequencyInOctaves,
+        // aud-432b: names 432's Bekesy start uses (other version): the fixed mode tests each selected frequency in
+        // turn (423's fixed-interval mode); the sweep runs from the lowest to the highest frequency (423's smoothing
+        // sweep, which steps up from the first frequency); the semi-automatic tracking has no counterpart in 423
+        TransferToNextFreq = FrequencyInFixedIntervals, Sweeping = FrequencySmoothing, Tracking = 28673
     }
 
 	/// <summary>
