@@ -2341,6 +2341,8 @@ namespace BriteMex.Plugin
         // aud-433b: names the audiometer panel (433) uses for an ear under masking (the REM masked curves' bits)
         LeftEarMasked = LeftMasked,
         RightEarMasked = RightMasked,
+        // aud-432b: 430's tone view marks no stimulus/masking ear with Nowhere (= None, no ear)
+        Nowhere = None
     }
 
     /// <summary>
