@@ -107,7 +107,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		LFF = 16391,
 		EHF = 16392,
         // aud-logic: names 423 uses (other version)
-        ERA_ABR = 16393, Prothetic = 16394, Unknown = 16395
+        ERA_ABR = 16393, Prothetic = 16394, Unknown = 16395,
+        // aud-432b: names 430's method box uses (other version), by its items vra/abrEhl/assrEhl/autoHw/autoScreening
+        VisualReinforcementAudiometry = Vra, ABR = AbrEhl, ASSR = AssrEhl, HohnerHwTest = AutoHw, AutomaticScreening = AutoScreening
     }
 
 	/// <summary>
@@ -688,7 +690,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-ui: names the symbol providers (059) use (codes from 22528 up)
         OnLimit = 22528, ManualResponse = 22529, NotCalculated = 22530, bSISI = 22531, NotClearableSpeech = 22532, DoERA2Suspected = 22533,
         // aud-ui: names the unusable-area overlay (428) uses
-        NoResponsePoint = ps_NoResponse, UnmeasuredPoint = ps_DidNotTest, UnreachablePoint = ps_NotMeasureable, EquipmentMalfunctionPoint = ps_CouldNotTest, FlaggedPoint = 22534, UndefinedPoint = ps_Unknown
+        NoResponsePoint = ps_NoResponse, UnmeasuredPoint = ps_DidNotTest, UnreachablePoint = ps_NotMeasureable, EquipmentMalfunctionPoint = ps_CouldNotTest, FlaggedPoint = 22534, UndefinedPoint = ps_Unknown,
+        // aud-432b: names 430's tone and MLD views use (other version): did not / could not test and the response at the limit as stored; the secondary-copy mark and the MLD active point have no counterpart
+        DidNotTest = ps_DidNotTest, CouldNotTest = ps_CouldNotTest, ResponseAtLimit = OnLimit, SpecOrient2 = 28673, active_point = 28674
     };
 
 	
@@ -971,7 +975,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         RightInsert3A = 24577,
         LeftRightInsert3A = 24578,
         // aud-432b: names 432 uses (other version), no counterpart: the symbol routing of a lone free-field stimulus, the multi-speaker insert, the ABR phone, the calibration outputs of channel 1 and 2
-        Phone1 = 28672, InsertMultiSpkr = 28673, APC20 = 28674, Channel1 = 28675, Channel2 = 28676
+        Phone1 = 28672, InsertMultiSpkr = 28673, APC20 = 28674, Channel1 = 28675, Channel2 = 28676,
+        // aud-432b: names 430's tone views use (other version): the headphone, insert, external and free-field sides as stored; the masking-noise, ABR and speech outputs and the LRA1 external phones have no counterpart
+        HeadPhoneLeft = so_ACL, HeadPhoneRight = so_ACR, TDHLeft = so_ACL, TDHRight = so_ACR, InsertLeftLRA1 = so_IPL, InsertRightLRA1 = so_IPR, ExtTDHLeft = ExtLeft, ExtTDHRight = ExtRight, FreeFieldLeft = so_FFL, FreeFieldRight = so_FFR, FreeFieldFront = so_FF, LeftMaskingNoise = 28677, RightMaskingNoise = 28678, ABRLeft = 28679, ABRRight = 28680, ABRLeftMaskingNoise = 28681, ABRRightMaskingNoise = 28682, SpeechMcLeft = 28683, SpeechMcRight = 28684, ExtTDHLeftLRA1 = 28685, ExtTDHRightLRA1 = 28686
     } ;
 
 	public enum TPresentType
