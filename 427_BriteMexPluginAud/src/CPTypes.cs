@@ -221,7 +221,9 @@ namespace BriteMex.Plugin.Aud
         Configuration_Set = StorePortableSpeechConfiguration, In_Free_Field_SetCalibrationMode = PlayCalibrationTone, Playing_AdjustVolume = SetCalibrationLevel,
         // aud-433: commands of 433 with no counterpart here (432 builds no command for them yet)
         SetEar = 22602, SetEarState = 22603, ChangeMultiSpeakerMode = 22604, ChangeNarrowBandOnoff = 22605, DeletePatOfCh1 = 22606, DeletePatOfCh2 = 22607,
-        GenericMeasurementSettingsChange = 22608, SetAudiogramMode = 22609, SetLevelLock = 22610, TalkForwardDialog = 22611, ToneDecrement = 22612
+        GenericMeasurementSettingsChange = 22608, SetAudiogramMode = 22609, SetLevelLock = 22610, TalkForwardDialog = 22611, ToneDecrement = 22612,
+        // aud-432b: names 430's tone and MLD views send (other version): undoing the store is deleting the point at the current settings (432 builds DeleteData for both, channel 2 as stimulus for the second); the MLD graph's double click has no counterpart
+        UndoStoreData = DeleteData, UndoStoreDataChannel2 = DeleteData2, MldGraphDoubleClick = 28691
     }
 
     /// <summary>
