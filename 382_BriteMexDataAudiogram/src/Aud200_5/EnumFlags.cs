@@ -50,7 +50,9 @@ namespace BriteMex.Data.Audiogram.Aud200_5
         // aud-logic: names 423 uses (other version)
         Level = 12289, dBERA = 12290,
 		// names the vsm state store (509) uses (area vsm; codes from 24576 up)
-		Manual = 24576
+		Manual = 24576,
+		// aud-432b: names 430's tone view uses (other version): the tone (standard) audiogram and the ABR (electric response) entry; Ahsogram has no counterpart
+		Tone = Standard, Abr = ElectricResponse, Ahsogram = 28672
 	}
 	#endregion [ Enumerations ]
 }
