@@ -30,8 +30,6 @@ namespace BriteMex.Plugin.Aud
         // names of the version 424 uses
         Contralateral = 12288, Diotic = 12289, Front = 12290, Monaural = 12291,
         // aud-logic: names 423 uses (other version)
-        Invalid = 12292, Lateral = 12293, Route1 = 12294, Route2 = 12295, RouteCombined = 12296, SpeakerCh1 = 12297, SpeakerCh2 = 12298, SpeakerIT = 12299,
-        // aud-432b: name 430's tone view uses (other version) for both ears (EarStates.Both)
-        Both = Left_and_Right
+        Invalid = 12292, Lateral = 12293, Route1 = 12294, Route2 = 12295, RouteCombined = 12296, SpeakerCh1 = 12297, SpeakerCh2 = 12298, SpeakerIT = 12299
     }
 }
