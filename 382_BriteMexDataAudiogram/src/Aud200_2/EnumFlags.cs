@@ -37,7 +37,9 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		PositiveWithoutReverberation = 4096,
 		NegativeWithoutReverberation = Minus,
         // aud-logic: names 423 uses (other version)
-        RinneTypeA = 12288, RinneTypeB = 12289
+        RinneTypeA = 12288, RinneTypeB = 12289,
+        // aud-432b: names 430's Rinne box, 432's Rinne toggle and 431's print use (other version): the box shows '+', '-' or nothing for what the toggle cycles through (not tested, positive, negative)
+        PLUS = Plus, MINUS = Minus, NOTREADY = Empty, Positiv = Plus, Negativ = Minus, NotTested = Empty, Positive = Plus, Negative = Minus, NoResponseSet = Empty
     }
 	public enum StengerResult : Int16
 	{
@@ -49,7 +51,9 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		PositiveResult = Plus,
 		NegativeResult = Minus,
         // aud-logic: names 423 uses (other version)
-        Pass = 12288
+        Pass = 12288,
+        // aud-432b: names 430's Stenger box, 432's Stenger toggle and 431's print use (other version): no result, '+', '-', passed as 423's Pass; not passed has no counterpart
+        NotAvailable = Empty, NotTested = Empty, Positive = Plus, Negative = Minus, NoResponseSet = Empty, Passed = Pass, NotPassed = 28672
     }
 	public enum ToneDecayResult : Int16
 	{
