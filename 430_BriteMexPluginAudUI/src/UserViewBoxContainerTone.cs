@@ -666,7 +666,7 @@ namespace BriteMex.Plugin.Aud.UI
       int numBoxB = 0;
       int numBoxC = 0;
       // Check all boxes to add
-      foreach (var uvb in this.UserViewList)
+      foreach (UserViewBox uvb in this.UserViewList)
       {
         // Boxes that went to the side panel are skipped, so the counts here cover the bottom panel
         // only.
@@ -763,7 +763,7 @@ namespace BriteMex.Plugin.Aud.UI
       int numPanelsFull = 0;
 
       // Check all boxes to add
-      foreach (var uvb in this.UserViewList)
+      foreach (UserViewBox uvb in this.UserViewList)
       {
         if (boxPlacement.Equals(BoxPlacement.HorizontalPanel))
         // Start in the lower left corner and add items to the right,
