@@ -76,7 +76,10 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		PassUnmaskedUnilateralSuperior = 4101,
 		PassUnmasked = 4102,
         // aud-logic: names 423 uses (other version)
-        ToneDecaysLikely = 12288, ToneDecaysPossible = 12289, ToneDecaysSignificant = 12290, ToneDecaysTreatable = 12291, ToneDecaysUnLikely = 12292, ToneDecaysUnTreatable = 12293
+        ToneDecaysLikely = 12288, ToneDecaysPossible = 12289, ToneDecaysSignificant = 12290, ToneDecaysTreatable = 12291, ToneDecaysUnLikely = 12292, ToneDecaysUnTreatable = 12293,
+        // aud-432b: the steps 432's ToneDecayCommand cycles through and 430's ToneDecayBox shows (other version): no result
+        // as stored (also 431's UnDef); not tested, no decay, steady and the decay amounts have no counterpart
+        Undefined = Empty, UnDef = Empty, NotTested = 28672, No = 28673, Steady = 28674, One5dB = 28675, Five10dB = 28676, Greater10dB = 28677
     }
 	public enum WeberResult : Int16
 	{
