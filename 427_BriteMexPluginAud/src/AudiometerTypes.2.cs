@@ -13,7 +13,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         LevelKnob = UpIncrease, Null = UpIncrease, StimulusLevel = UpIncrease,
         // aud-ui: names 432 uses; ChangeLevelOnArrowKey gives their values (Same = 0, Mirror = 1)
-        Same = UpIncrease, Mirror = UpGraphCursor
+        Same = UpIncrease, Mirror = UpGraphCursor,
+        // aud-432b: names 430's tone view uses (other version): normal and reversed arrow keys, as Same/Mirror
+        Normal = UpIncrease, Reverse = UpGraphCursor
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -86,7 +88,9 @@ namespace BriteMex.Plugin.Aud
         Aided1,
         Aided2,
         // aud-433: the spelling the ANL result table (433) uses
-        UnAided = Unaided
+        UnAided = Unaided,
+        // aud-432b: names 430's tone view filters the compared curves with (other version): all and unaided as the compare box's list; any aided and assistive listening device have no counterpart
+        UnAidedAndAided = All, UnAidedOnly = Unaided, AidedOnly = 28672, AssistiveListeningDeviceOnly = 28673
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -117,7 +121,9 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: name the audiogram graph (428) uses
         HighF = ZoomedHigh,
         // aud-ui: names 432's tone screen uses: FullRange shows no point above 8000 Hz and NarrowHighRange none below, both widen to ExtendedRange
-        FullRange = Normal, NarrowHighRange = ZoomedHigh, ExtendedRange = Full
+        FullRange = Normal, NarrowHighRange = ZoomedHigh, ExtendedRange = Full,
+        // aud-432b: names 430's tone view uses (other version): its Extended range clamps points below 8000 Hz and takes the zoomed-high masking table, its Standard range the full table
+        Extended = ZoomedHigh, Standard = Full
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]

@@ -15,5 +15,7 @@ namespace BriteMex.Plugin.Aud
         MCL,
         /// <summary> UCL</summary>
         UCL,
+        // aud-432b: names 430's tone view filters the compared curves with (other version), one to one with the compare box's list (All, AC, BC, SF) and MCL/UCL
+        Both = All, AirOnly = AC, BoneOnly = BC, FreeField = SF, MclOnly = MCL, UclOnly = UCL
     }
 }

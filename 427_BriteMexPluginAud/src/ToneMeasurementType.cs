@@ -52,7 +52,9 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names 432 uses for threshold, MCL and UCL
         AtThreshold = THR, MostComfortableLevel = MCL, UncomfortableLevel = UCL,
         // aud-432b: names 432 uses (other version): the amplitude of stored ABR points, no counterpart
-        Amplitude = 28672
+        Amplitude = 28672,
+        // aud-432b: name 430's tone view uses (other version) for the UCL curves (shown with the UCL-only filter, taken as the UCL of the unusable area)
+        Loudness = UCL
     };
 
 }
