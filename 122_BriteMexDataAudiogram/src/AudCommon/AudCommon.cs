@@ -1320,7 +1320,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// aud-ui: names the symbol providers (059) use (codes from 22528 up)
 		USS = 22528, USSSpin = 22529,
         // aud-432b: names 432 uses (other version): the unaided ear; the manual condition of stored ABR points has no counterpart
-        UnaidedEar = hc_UnAided, Manual = 28672
+        UnaidedEar = hc_UnAided, Manual = 28672,
+		// aud-432b: names 430's tone view compares (other version): aided right/left/both and the assistive listening device condition have no counterpart
+		Right = 28673, Left = 28674, Both = 28675, AssistiveListeningDevice = 28676
     }
 
 	public enum MldPresentationMode
