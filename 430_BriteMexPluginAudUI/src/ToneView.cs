@@ -360,7 +360,7 @@ namespace BriteMex.Plugin.Aud.UI
             {
                 if ((intensity1 > 1200 || intensity1 < -100) | levelSteg00_isDeactivated)
                 {
-                    BaseOptions<object>.ThrowRangeException("MinMax", intensity1, 120, -10);
+                    BriteMex.Plugin.Aud.Data.Configuration.BaseOptions<object>.ThrowRangeException("MinMax", intensity1, 120, -10);
                 }
             }
 
@@ -368,7 +368,7 @@ namespace BriteMex.Plugin.Aud.UI
             {
                 if ((intensity1 > 1100 || intensity1 < -200) | levelSteg00_isDeactivated)
                 {
-                    BaseOptions<object>.ThrowRangeException("MinMax", intensity1, 110, -20);
+                    BriteMex.Plugin.Aud.Data.Configuration.BaseOptions<object>.ThrowRangeException("MinMax", intensity1, 110, -20);
                 }
             }
         }
@@ -1231,7 +1231,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// <summary>
         /// Searches for the background text shape, which carries tag 5.
         /// </summary>
-        protected bool ExistsInGraph(AudiogramGraphOverlays graph)
+        protected static bool ExistsInGraph(AudiogramGraphOverlays graph)
         {
             for (int i = graph.Shapes.Count - 1; i >= 0; i--)
             {
@@ -3900,11 +3900,11 @@ namespace BriteMex.Plugin.Aud.UI
             PointF pointInTheGraphUnits;
             if (channel == Channel.Left)
             {
-                pointInTheGraphUnits = new PointF(ms.TonePoint.Freq1.Value, ms.TonePoint.Intensity1.Value);
+                pointInTheGraphUnits = new PointF(ms.TonePoint.Freq1, ms.TonePoint.Intensity1);
             }
             else
             {
-                pointInTheGraphUnits = new PointF(ms.TonePoint.Freq2.Value, ms.TonePoint.Intensity2.Value);
+                pointInTheGraphUnits = new PointF(ms.TonePoint.Freq2, ms.TonePoint.Intensity2);
             }
 
             Point pointOnCurrentScreen = chosenGraph.ToScreen(pointInTheGraphUnits);
