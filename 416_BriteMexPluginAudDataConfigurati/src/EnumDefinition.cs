@@ -166,7 +166,9 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         SpeechDoERA2Suspected = Speech | 0x40000000,
         SpeechWeighted = Speech | ToneSISI,
         SpeechWeightedMid = Speech | ToneNotCalculated,
-        SpeechMeasurementFollowsText = Speech | ToneManualResponse
+        SpeechMeasurementFollowsText = Speech | ToneManualResponse,
+        // aud-432b: names 430's masked legend uses (other version): no extra flag, and the unmasked (secondary) threshold of each ear
+        Nothing = None, UnmaskedLeft = Left | Secondary, UnmaskedRight = Right | Secondary
     }
 
     /// <summary>
