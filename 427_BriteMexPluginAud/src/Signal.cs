@@ -55,6 +55,8 @@ namespace BriteMex.Plugin.Aud
         // aud-433: the bone-conduction signals 433's audiometer panel reads as masking on channel 2; no counterpart
         BoneConduction = 22623, NoNoiseBoneConduction = 22624, SpeechBC = 22625, SpeechBCFW = 22626,
         // aud-432b: names 432 uses (other version): the word-list talk signals of channel 1/2, noise on/off, multi-talker babble; no counterpart
-        Talk2SignalWordsChannel1 = 28672, Talk2SignalWordsChannel2 = 28673, NoiseOn = 28674, NoiseOff = 28675, MultiTalker = 28676
+        Talk2SignalWordsChannel1 = 28672, Talk2SignalWordsChannel2 = 28673, NoiseOn = 28674, NoiseOff = 28675, MultiTalker = 28676,
+        // aud-432b: names 430's speech panel tests channel 2 for (other version): an amplified source, analog or not, makes its button a masking control; no counterpart
+        AmplifiedSource = 28677, AnalogAmplifiedSource = 28678
     };
 }
