@@ -37,7 +37,9 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		PositiveWithoutReverberation = 4096,
 		NegativeWithoutReverberation = Minus,
         // aud-logic: names 423 uses (other version)
-        RinneTypeA = 12288, RinneTypeB = 12289
+        RinneTypeA = 12288, RinneTypeB = 12289,
+        // aud-432b: names 430's Rinne box, 432's Rinne toggle and 431's print use (other version): the box shows '+', '-' or nothing for what the toggle cycles through (not tested, positive, negative)
+        PLUS = Plus, MINUS = Minus, NOTREADY = Empty, Positiv = Plus, Negativ = Minus, NotTested = Empty, Positive = Plus, Negative = Minus, NoResponseSet = Empty
     }
 	public enum StengerResult : Int16
 	{
@@ -49,7 +51,9 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		PositiveResult = Plus,
 		NegativeResult = Minus,
         // aud-logic: names 423 uses (other version)
-        Pass = 12288
+        Pass = 12288,
+        // aud-432b: names 430's Stenger box, 432's Stenger toggle and 431's print use (other version): no result, '+', '-', passed as 423's Pass; not passed has no counterpart
+        NotAvailable = Empty, NotTested = Empty, Positive = Plus, Negative = Minus, NoResponseSet = Empty, Passed = Pass, NotPassed = 28672
     }
 	public enum ToneDecayResult : Int16
 	{
@@ -72,7 +76,10 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		PassUnmaskedUnilateralSuperior = 4101,
 		PassUnmasked = 4102,
         // aud-logic: names 423 uses (other version)
-        ToneDecaysLikely = 12288, ToneDecaysPossible = 12289, ToneDecaysSignificant = 12290, ToneDecaysTreatable = 12291, ToneDecaysUnLikely = 12292, ToneDecaysUnTreatable = 12293
+        ToneDecaysLikely = 12288, ToneDecaysPossible = 12289, ToneDecaysSignificant = 12290, ToneDecaysTreatable = 12291, ToneDecaysUnLikely = 12292, ToneDecaysUnTreatable = 12293,
+        // aud-432b: the steps 432's ToneDecayCommand cycles through and 430's ToneDecayBox shows (other version): no result
+        // as stored (also 431's UnDef); not tested, no decay, steady and the decay amounts have no counterpart
+        Undefined = Empty, UnDef = Empty, NotTested = 28672, No = 28673, Steady = 28674, One5dB = 28675, Five10dB = 28676, Greater10dB = 28677
     }
 	public enum WeberResult : Int16
 	{
