@@ -9,6 +9,7 @@ using BriteMex.Data.Audiogram.Aud200_7;
 using BriteMex.Diagnostics;
 using BriteMex.LowLevelUtility;
 using BriteMex.MeasureControl;
+using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.QuickSin;
 using BriteMex.Utility;
 using WpfInput = System.Windows.Input;

@@ -123,7 +123,7 @@ namespace BriteMex.Plugin.Aud.UI
 			var aud200SentenceList = new SentenceList
 				{
 					ListId = SignedListId,
-					RawSentenceList = Items.Select(sentence => sentence.ToInternalFormat()).ToArray()
+					RawSentenceList = (NorsaVel.BinarySerializer.VarList<SentenceData>)Items.Select(sentence => sentence.ToInternalFormat()).ToArray()
 				};
 			
 			return aud200SentenceList;
