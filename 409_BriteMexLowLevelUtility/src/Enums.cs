@@ -65,6 +65,9 @@ namespace BriteMex.LowLevelUtility
         Pause,
         Stop,
         Play,
+        // aud-433q: the QuickSIN score control's sentence play states (433 QuickSINScoreControl.DisplayPause/DisplayPlay):
+        // paused after the rewind to the sentence start (the view's Stop button) is Stop, paused mid-sentence is Pause
+        PauseRewind = Stop, PausePlay = Pause, PlayPlay = Play,
     }
 
     public enum RightLeft
