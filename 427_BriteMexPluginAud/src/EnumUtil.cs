@@ -1560,7 +1560,7 @@ namespace BriteMex.Plugin.Aud
                    method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepDown; 
         }
 
-        public static string GetTextForGui(QuickSinTestType testType)
+        public static string GetTextForGui(this QuickSinTestType testType)
         {
             switch (testType)
             {

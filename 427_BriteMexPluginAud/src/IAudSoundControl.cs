@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Aud
         /// <param name="cdDrive">CD Drive,  OK default Space</param>
         /// <param name="cdTrackIndex">If soundSource is CdPlayer: Track index</param>
         /// <param name="stopPlayback">If playback is currently on, stop it. ONLY checked if soundSource, fileSelection, cdDrive, or cdTrackIndex have changed </param>
-        void ChangeSetup(SoundSource soundSource, string fileSelection, char cdDrive, int cdTrackIndex, bool stopPlayback);
+        void ChangeSetup(SoundSource soundSource, string fileSelection, char cdDrive = ' ', int cdTrackIndex = 0, bool stopPlayback = true);
         /// <summary>
         /// Picks the source without touching the file, drive or track that ChangeSetup would set at
         /// the same time.

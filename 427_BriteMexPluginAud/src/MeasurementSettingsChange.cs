@@ -170,6 +170,9 @@ namespace BriteMex.Plugin.Aud
         StimulationOn = StimulusOnCh1, StimulationOff = StimulusOffCh1, StimulationOn1 = StimulusOnCh1, StimulationOff1 = StimulusOffCh1,
         StimulationOn2 = StimulusOnCh2, StimulationOff2 = StimulusOffCh2,
         StimulationIncreaseLevel1 = LevelUp1, StimulationDecreaseLevel1 = LevelDown1, StimulationIncreaseLevel2 = LevelUp2, StimulationDecreaseLevel2 = LevelDown2,
-        FrequencyIncreaseStepSize = ToneFreqStepUp, FrequencyDecreaseStepSize = ToneFreqStepDown
+        FrequencyIncreaseStepSize = ToneFreqStepUp, FrequencyDecreaseStepSize = ToneFreqStepDown,
+        // aud-433q: 433's QuickSIN view switches the audiometer to QuickSIN playing at a test's start (no counterpart;
+        // like WordListPresenter, the audio device (421) passes it by)
+        QuickSin = 22800
     }
 }
