@@ -44,6 +44,68 @@ namespace BriteMex.GuiTools
             return dialog;
         }
 
+        /// <summary>
+        /// The button that closed the dialog (None until one does).
+        /// </summary>
+        public MessageBoxResult MessageBoxResult { get; private set; }
+
+        /// <summary>
+        /// A heading and a text, and an OK button.
+        /// </summary>
+        public static ButtonDialog GetOkDialog(string firstLine, string secondLine, object owner)
+        {
+            var dialog = new ButtonDialog(firstLine, owner);
+            dialog.secondLine.Text = secondLine;
+            dialog.AddResultButton("OK", MessageBoxResult.OK, true, true);
+            return dialog;
+        }
+
+        /// <summary>
+        /// A heading and two lines of warning, and Yes (dialog result true) and No (false).
+        /// </summary>
+        public static ButtonDialog GetYesNoDialog_TwoLines_Warning(string heading, string firstLine, string secondLine, object owner)
+        {
+            var dialog = new ButtonDialog(heading, owner);
+            dialog.secondLine.Text = firstLine + Environment.NewLine + secondLine;
+            dialog.AddResultButton("Yes", MessageBoxResult.Yes, true, false);
+            dialog.AddResultButton("No", MessageBoxResult.No, false, true);
+            return dialog;
+        }
+
+        /// <summary>
+        /// A heading and a warning, and Yes, No and Cancel; MessageBoxResult tells which closed it.
+        /// </summary>
+        public static ButtonDialog GetYesNoCancelDialog_Warning(string firstLine, string secondLine, object owner)
+        {
+            var dialog = new ButtonDialog(firstLine, owner);
+            dialog.secondLine.Text = secondLine;
+            dialog.AddResultButton("Yes", MessageBoxResult.Yes, true, false);
+            dialog.AddResultButton("No", MessageBoxResult.No, false, false);
+            dialog.AddResultButton("Cancel", MessageBoxResult.Cancel, false, true);
+            return dialog;
+        }
+
+        /// <summary>
+        /// OK and Yes close the dialog with the result true, No and Cancel with false.
+        /// </summary>
+        private void AddResultButton(string text, MessageBoxResult result, bool isDefault, bool isCancel)
+        {
+            var button = new Button { Content = text, IsDefault = isDefault, IsCancel = isCancel, MinWidth = 75, Margin = new Thickness(6, 10, 0, 0) };
+            button.Click += (sender, e) =>
+            {
+                MessageBoxResult = result;
+                DialogResult = result == MessageBoxResult.OK || result == MessageBoxResult.Yes;
+            };
+            var panel = (StackPanel)Content;
+            var buttonRow = panel.Children[panel.Children.Count - 1] as StackPanel;
+            if (buttonRow == null)
+            {
+                buttonRow = new StackPanel { Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
+                panel.Children.Add(buttonRow);
+            }
+            buttonRow.Children.Add(button);
+        }
+
         private void AddButton(string text, bool isCancel)
         {
             var button = new Button { Content = text, IsCancel = isCancel, MinWidth = 75, Margin = new Thickness(0, 10, 0, 0), HorizontalAlignment = HorizontalAlignment.Right };
