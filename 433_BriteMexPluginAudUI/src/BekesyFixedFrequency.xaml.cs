@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
-using NorsaVel.SymbolUtilities;
 using BriteMex.Data.Audiogram.Aud200_8;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.MeasureControl;

@@ -12,7 +12,6 @@ using BriteMex.WpfGraph;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Data.Audiogram.Aud200_8;
-using BriteMex.Plugin.Aud.Types;
 using BriteMex.Plugin.Aud.UI.Graph;
 using Canvas = System.Windows.Controls.Canvas;
 using MeasureControl = BriteMex.MeasureControl.MeasureControl;

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Logic.Services;
-using BriteMex.Plugin.Aud.Types;
 
 namespace BriteMex.Plugin.Aud.UI
 {

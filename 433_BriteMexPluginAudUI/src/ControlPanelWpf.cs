@@ -7,7 +7,6 @@ using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Data.OtherInfoDataHandler;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 using BriteMex.Utility;
 using System;
 using System.Windows;

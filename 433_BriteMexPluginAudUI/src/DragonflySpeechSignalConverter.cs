@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Data;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 using System.Windows;
 
 namespace BriteMex.Plugin.Aud.UI

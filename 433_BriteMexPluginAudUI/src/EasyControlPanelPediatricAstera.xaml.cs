@@ -7,9 +7,7 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.Audiogram;
 
 namespace BriteMex.Plugin.Aud.UI
 {

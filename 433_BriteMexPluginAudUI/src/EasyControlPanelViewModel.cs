@@ -6,18 +6,12 @@ using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.GuiTools.WpfControls;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.Services;
-using BriteMex.Plugin.Aud.UI.Audiogram.Graph;
-using BriteMex.Plugin.Aud.UI.Audiogram.Settings;
-using BriteMex.Plugin.Aud.UI.ProcessTypes;
-using BriteMex.Plugin.Aud.UI.UiUtils;
 
 namespace BriteMex.Plugin.Aud.UI
 {
     // The WPF visibility: BriteMex.Plugin.Visibility (an outer namespace) would be found first.
     using Visibility = System.Windows.Visibility;
 
-    using Logic.DeviceManagerTypes;
     using Config = Plugin.Aud.Data.Configuration;
     
     /// <summary>

@@ -1,4 +1,3 @@
-using IxbeVel.Graph.Interfaces.WpfGraph;
 using BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1;
 using BriteMex.Diagnostics;
 using BriteMex.LoudnessScaling.DataUtil;
@@ -8,7 +7,6 @@ using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.Graph;
 using BriteMex.Plugin.Aud.UILibrary;
 using BriteMex.Plugin.Aud.UILibrary.Graph;
-using BriteMex.Plugin.Aud.UILibrary.WpfControls;
 using BriteMex.Utility;
 using System;
 using System.Collections.Generic;

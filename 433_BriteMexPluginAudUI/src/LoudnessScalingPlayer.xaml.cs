@@ -1,7 +1,6 @@
 using BriteMex.Diagnostics;
 using BriteMex.LowLevelUtility;
 using BriteMex.MeasureControl;
-using BriteMex.MeasureControl.Utils;
 using BriteMex.Plugin.Aud.Logic;
 using System;
 using System.Windows;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Data;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 
 namespace BriteMex.Plugin.Aud.UI
 {

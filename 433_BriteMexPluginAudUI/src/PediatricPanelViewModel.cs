@@ -5,7 +5,6 @@ using System.Windows.Media;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UILibrary;
 

@@ -9,9 +9,6 @@ using BriteMex.Plugin.Aud.UILibrary;
 
 using BriteMex.MeasureControl;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
-using BriteMex.Plugin.Aud.Logic.DeviceManagerTypes;
-using BriteMex.Plugin.Aud.Logic.Services;
 
 using Label = System.Windows.Controls.Label;
 using Button = System.Windows.Controls.Primitives.ButtonBase;

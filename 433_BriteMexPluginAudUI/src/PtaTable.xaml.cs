@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Media;
 using BriteMex.Data.Common;
 using BriteMex.MeasureControl;
-using BriteMex.UI.Audiogram.Logic;
 
 namespace BriteMex.Plugin.Aud.UI
 {

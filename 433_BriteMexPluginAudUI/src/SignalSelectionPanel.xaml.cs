@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using BriteMex.Plugin.Aud.Types;
 
 namespace BriteMex.Plugin.Aud.UI
 {
@@ -12,7 +11,6 @@ namespace BriteMex.Plugin.Aud.UI
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
     using BriteMex.Plugin.Aud;
-    using BriteMex.Plugin.Aud.UI.UiUtils;
 
     public partial class SignalSelectionPanel : MeasureControl
     {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.UiSettings;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -1,8 +1,6 @@
 using System;
 
 using BriteMex.Plugin;
-using BriteMex.Plugin.Aud.UI.UiUtils.GlobalResourceViewModels;
-using BriteMex.Plugin.Aud.UI.UiUtils.Target;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Data.Configuration;
 

@@ -1,7 +1,5 @@
 using System;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.UiUtils.GlobalResourceViewModels;
-using BriteMex.Plugin.Aud.UI.UiUtils.Target;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Data.Configuration;

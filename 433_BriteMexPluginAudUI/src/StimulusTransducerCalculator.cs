@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud;
-using BriteMex.Plugin.Aud.Types;
 
 namespace BriteMex.Plugin.Aud.UI
 {

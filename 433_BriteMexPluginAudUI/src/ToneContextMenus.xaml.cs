@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 
 namespace BriteMex.Plugin.Aud.UI
 {

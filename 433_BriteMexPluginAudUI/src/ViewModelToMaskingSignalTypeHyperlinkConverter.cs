@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Windows.Data;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 using System.Windows;
 
 namespace BriteMex.Plugin.Aud.UI

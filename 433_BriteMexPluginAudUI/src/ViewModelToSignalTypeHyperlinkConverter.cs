@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Data;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 using System.Windows;
 
 namespace BriteMex.Plugin.Aud.UI

@@ -12,10 +12,7 @@ using BriteMex.Plugin.Aud.UI;
 using BriteMex.Plugin.Aud.UI.Graph;
 using BriteMex.Plugin.Aud.UI.Pediatric;
 using BriteMex.Plugin.Aud.UILibrary;
-using BriteMex.Plugin.Aud.UI.ProcessTypes;
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Plugin.ProcessTypes;
-using BriteMex.Plugin.Aud.ProcessProtocol;
 using BriteMex.Diagnostics;
 
 namespace BriteMex.Plugin.Aud.UI

@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Logic.DeviceManagerTypes;
-using BriteMex.Plugin.Aud.UI.Audiogram;
 using BriteMex.Plugin.Aud.UI.Graph;
 using BriteMex.Plugin.Aud.UILibrary;
 

@@ -1,7 +1,6 @@
 using BriteMex.MeasureControl;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Resources.Uiutils.Logic;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using BriteMex.Diagnostics;
 using BriteMex.MeasureControl;
-using BriteMex.Plugin.Aud.UI.Processing.Lip;
 
 namespace BriteMex.Plugin.Aud.UI.LipRead
 {

@@ -4,7 +4,6 @@ using System.Windows.Markup;
 using BriteMex.LoudnessScaling.DataUtil;
 using BriteMex.MeasureControl;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.UiUtils;
 
 namespace BriteMex.Plugin.Aud.UI.LoudnessScaling
 {

@@ -7,7 +7,6 @@ using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.Speech.View;
 using BriteMex.Plugin.Aud.UI.Speech.ViewModel;
 using System.Windows;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 
 
 namespace BriteMex.Plugin.Aud.UI.Speech

@@ -20,8 +20,6 @@ namespace BriteMex.Plugin.Aud.UI.Speech.ViewModel
     using ICommand = System.Windows.Input.ICommand;
 
 
-	using BriteMex.Plugin.Aud.UI.ProcessTypes;
-	using BriteMex.Plugin.Aud.UiUtils;
 	[DebuggerDisplay ("Index = {Index}. IdPredefined_fk = {IdPredefined_fk}. IsMeasurement = {IsMeasurement}. _uniqueId = {_uniqueId}."), SuppressMessage ("Microsoft.Design", "CA1020:AvoidNamespacesWithFewTypes", Justification = "Use different files for classes, that's better")]
 	public sealed class SpeechRowEntry : ViewModelBase, IKeyboardTarget
 	{

@@ -5,7 +5,6 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Wpf;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Bekesy

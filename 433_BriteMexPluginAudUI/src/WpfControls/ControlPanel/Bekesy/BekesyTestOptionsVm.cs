@@ -6,8 +6,6 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Logic.Utilities;
-using BriteMex.Plugin.Aud.RtApp.Wpf;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Bekesy

@@ -9,9 +9,7 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.Services;
 using BriteMex.Plugin.Aud.UILibrary;
-using BriteMex.Plugin.Aud.UI.UiUtils;
 using Jalvetro.Tools.CustomTool.Interface;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common

@@ -2,7 +2,6 @@ using System.Windows.Input;
 using NorsaVel.WpfMvvm;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
-using BriteMex.Plugin.Aud.Types;
 using BriteMex.Plugin.Aud.Logic;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common

@@ -7,7 +7,6 @@ using NorsaVel.WpfMvvm;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.WpfControls.Controls;
-using BriteMex.Plugin.Aud.UI.WpfUtils;
 
 #endregion
 

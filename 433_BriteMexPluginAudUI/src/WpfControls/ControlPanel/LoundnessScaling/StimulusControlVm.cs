@@ -7,7 +7,6 @@ using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 using BriteMex.Plugin.Aud.UI.WpfControls.Controls;
-using BriteMex.Plugin.Aud.UI.WpfControls.Properties;
 using BriteMex.Plugin.Aud;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.LoundnessScaling

@@ -8,7 +8,6 @@ using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.SpecialTest;
 using BriteMex.Plugin.Aud.UI.WpfControls.Controls;
-using BriteMex.Plugin.Aud.UI.WpfControls.Properties;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin;
 

@@ -1,14 +1,10 @@
 using System;
 using System.Windows.Data;
 
-using NorsaVel.CommonControls.ValidatedControl;
 using NorsaVel.WpfMvvm;
-using BriteMex.GuiToolUtils;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Types;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
-using BriteMex.Types;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech
 {

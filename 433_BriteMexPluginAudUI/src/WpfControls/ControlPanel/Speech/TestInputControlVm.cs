@@ -8,7 +8,6 @@ using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.WpfControls.Controls;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
-using BriteMex.Plugin.Aud.UI.WpfControls.Manager;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech
 {

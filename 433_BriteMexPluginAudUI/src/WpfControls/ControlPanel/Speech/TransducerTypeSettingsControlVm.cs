@@ -3,9 +3,7 @@ using System;
 using NorsaVel.WpfMvvm;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.ServiceTypes;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
-using BriteMex.Plugin.Aud.UI.WpfControls.Manager;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech
 {

@@ -7,16 +7,8 @@ using System.Windows;
 using NorsaVel.WpfMvvm;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Proc;
-using NorsaVel.CommonControls.WpfMvvm;
-using BriteMex.Plugin.Aud.Logic.ConfigDataSupport;
-using BriteMex.GuiTools.Plc;
-using BriteMex.GuiTools.WpfControls.PsyClickManagement;
 using BriteMex.Plugin.Aud.UILibrary;
-using BriteMex.Patient;
-using BriteMex.Control;
 using BriteMex.GuiTools;
-using BriteMex.Plugin.Aud.Utility;
 
 #endregion
 

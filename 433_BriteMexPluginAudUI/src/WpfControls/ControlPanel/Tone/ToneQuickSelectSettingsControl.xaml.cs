@@ -2,14 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Control;
-using BriteMex.Plugin.Aud.Logic.Resource;
-using BriteMex.Plugin.Aud.Logic.ConfigDataSupport;
-using BriteMex.Plugin.Aud.Proc;
-using BriteMex.Plugin.Aud.Utility;
-using BriteMex.Plugin.Aud.Logic.HardwareInterface;
 using BriteMex.Plugin.Aud.UILibrary;
-using BriteMex.GuiTools.Plc;
 using NorsaVel.WpfMvvm;
 
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone
