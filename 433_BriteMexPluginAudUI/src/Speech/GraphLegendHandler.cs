@@ -55,11 +55,11 @@ namespace BriteMex.Plugin.Aud.UI.Speech
         {
             switch (notification)
             {
-                case Plugin.NotificationId.Locked:
+                case Plugin.NotificationId.UserTestsAreLocked:
                     _legend.MyViewModel.CanPredefinedRowsBeEdited = false;
                     break;
 
-                case Plugin.NotificationId.Unlocked:
+                case Plugin.NotificationId.UserTestsAreUnlocked:
                     _legend.MyViewModel.CanPredefinedRowsBeEdited = true;
                     break;
             }

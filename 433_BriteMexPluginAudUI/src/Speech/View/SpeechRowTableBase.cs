@@ -88,7 +88,7 @@ namespace BriteMex.Plugin.Aud.UI.Speech.View
         /// <summary>The context menu of a row: the actions this table offers for it.</summary>
         protected abstract void FillContextMenu(ItemCollection items, SpeechRowEntry row);
 
-        protected MenuItem CreateMenuItem(string header, bool isEnabled, Action onClick)
+        protected MenuItem CreateMenuItem(string header, bool isEnabled, System.Action onClick)
         {
             var item = new MenuItem { Header = header, IsEnabled = isEnabled };
             item.Click += (sender, e) => onClick();
