@@ -143,3 +143,19 @@ namespace BriteMex.Plugin.Aud.Logic
         public System.DateTime Date { get; set; }
     }
 }
+
+namespace BriteMex.Plugin.Aud.Logic
+{
+    /// <summary>A new description of the speech measurement with the given Id (the speech result table's info).</summary>
+    public class SpeechDescriptionChange : ISpeechDescriptionChange
+    {
+        public SpeechDescriptionChange(int id, string description)
+        {
+            Id = id;
+            Description = description;
+        }
+
+        public int Id { get; private set; }
+        public string Description { get; private set; }
+    }
+}
