@@ -623,7 +623,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static TransducerSelection GetTransducerViaStimulusOutput(IMeasCond measCond)
+        public static TransducerSelection GetTransducerViaStimulusOutput(this IMeasCond measCond)
         {
             return GetTransducer(GetStimulusOutput(measCond));
         }
