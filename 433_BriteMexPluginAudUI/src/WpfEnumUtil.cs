@@ -15,7 +15,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// Each stored kind maps to exactly one screen kind, and None becomes UNDEF. Any kind not
         /// listed throws instead of mapping silently.
         /// </summary>
-        internal static SpeechTestType Convert(SpeechMeasurementType smType)
+        internal static SpeechTestType Convert(this SpeechMeasurementType smType)
         {
             switch (smType)
             {
@@ -38,7 +38,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         // To make the code look not as reversed. The sole purpose is to make SpeechRowData.TestMeasurementEquality symmetric,
         // since I don't always know which order the compared values are in.
-        internal static bool SpeechTestTypeEquality(SpeechTestType uiType, SpeechMeasurementType smType)
+        internal static bool SpeechTestTypeEquality(this SpeechTestType uiType, SpeechMeasurementType smType)
         {
             switch (uiType)
             {
@@ -72,7 +72,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// Goes through the shared bit sum, so combined flags such as Left | Right carry over as
         /// combined Side flags.
         /// </summary>
-        internal static Side Convert(EarStates ear)
+        internal static Side Convert(this EarStates ear)
         {
             return GetSideFromInt(ToInt(ear));
         }
@@ -178,7 +178,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// Throws on an unlisted screen mode, not returning false, so a newly added mode cannot
         /// quietly compare as unequal.
         /// </summary>
-        internal static bool AidedEquality(AidedMode uiAided, AidedCondition dataAided)
+        internal static bool AidedEquality(this AidedMode uiAided, AidedCondition dataAided)
         {
             switch (uiAided)
             {
@@ -193,7 +193,7 @@ namespace BriteMex.Plugin.Aud.UI
             }
         }
 
-        internal static AidedMode Convert(AidedCondition dataAided)
+        internal static AidedMode Convert(this AidedCondition dataAided)
         {
             switch (dataAided)
             {
