@@ -11,6 +11,10 @@ using BriteMex.Plugin.Aud.UI.Speech.ViewModel;
 
 namespace BriteMex.Plugin.Aud.UI.Speech
 {
+    // The data format namespace the code names as AudCommon (a using directive does not bring in
+    // the namespaces under BriteMex.Data.Audiogram).
+    using AudCommon = BriteMex.Data.Audiogram.AudCommon;
+
     public static class SpeechResultExtensions
     {
         /// <summary>
