@@ -15,7 +15,9 @@ namespace BriteMex.Plugin.Aud
         CHAN_LEFT = Ch1, CHAN_RIGHT = Ch2, Chan1 = Ch1, Chan2 = Ch2, TV1 = Ch1, TV2 = Ch2,
         // aud-433: name 433's test ear panel uses for channel 2 (the right ear)
         RightChannel = Ch2,
-        CHANNEL1 = Ch1, CHANNEL2 = Ch2
+        CHANNEL1 = Ch1, CHANNEL2 = Ch2,
+        // aud-433s: other spellings of channel 1 and 2 in 433 (the left ear is channel 1, as Left = Ch1)
+        C1 = Ch1, ch1 = Ch1, ch2 = Ch2, LeftEar = Ch1, RightEar = Ch2
     }
 
     /// <summary>

@@ -53,6 +53,9 @@ namespace BriteMex.Plugin.Aud
         // aud-logic: names 423 uses (other version)
         ActiveNoise = 12298, Babble = 12299, CalibrationFile = 12300, ContSinus = 12301, Contralateral = 12302, HwMlb = 12303, Ipsilateral = 12304, NBN_1000 = 12305, NBN_Variable = 12306, Notch_Pink = 12307, SpeechBabble = 12308, StarkeyVowels = 12309, Tone2 = 12310, WeberLeft = 12311, WeberRight = 12312,
         // aud-433: the bone-conduction signals 433's audiometer panel reads as masking on channel 2; no counterpart
-        BoneConduction = 22623, NoNoiseBoneConduction = 22624, SpeechBC = 22625, SpeechBCFW = 22626
+        BoneConduction = 22623, NoNoiseBoneConduction = 22624, SpeechBC = 22625, SpeechBCFW = 22626,
+        // aud-433s: other spellings of the signals 433's signal panels use (the speech-weighted noise is SpeechNoise)
+        PureTone = Tone, tone = Tone, warble = Warble, mic = Mic, sourceA = SourceA, sourceB = SourceB, SrcA = SourceA, SrcB = SourceB,
+        Ten = TEN, ten = TEN, wn = WhiteNoise, Wn = WhiteNoise, WidebandNoise = WhiteNoise, swn = SpeechNoise, Swn = SpeechNoise, fresh = FreshNoise
     };
 }

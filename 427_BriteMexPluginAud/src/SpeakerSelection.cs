@@ -28,6 +28,8 @@ namespace BriteMex.Plugin.Aud
         Spkr3 = Socket3,
         Spkr4 = Socket4,
         Spkr5 = Socket5,
+        // aud-433s: the speaker numbers 433's multi-speaker panel uses
+        Sp1 = FrontLeft, Sp2 = FrontRight, Sp3 = Socket3, Sp4 = Socket4, Sp5 = Socket5
     };
 
     /// <summary>

@@ -50,7 +50,9 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the tone symbol provider (059) uses (codes from 22528 up)
         CSM = 22528, CSMwithUCL = 22529,
         // aud-ui: names 432 uses for threshold, MCL and UCL
-        AtThreshold = THR, MostComfortableLevel = MCL, UncomfortableLevel = UCL
-	};
+        AtThreshold = THR, MostComfortableLevel = MCL, UncomfortableLevel = UCL,
+        // aud-433s: lower-case names 433's tone panels use
+        threshold = THR, mcl = MCL, ucl = UCL
+    };
 
 }

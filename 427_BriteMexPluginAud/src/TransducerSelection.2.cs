@@ -39,6 +39,11 @@ namespace BriteMex.Plugin.Aud
         // aud-433: receivers and phone models 433's transducer settings name (their labels are InsertPhone, Phone, HF_Phone;
         // the DD45/DD450 models are the air-conduction phone); the first sound-field speaker
         ReceiverInCanal = InsertPhone, Receiver = Phone, ReceiverHighFrequency = HF_Phone,
-        DD45HDA582 = Phone, DD450TDH39 = Phone, DD450 = Phone, SoundField1 = SoundField
+        DD45HDA582 = Phone, DD450TDH39 = Phone, DD450 = Phone, SoundField1 = SoundField,
+        // aud-433s: other spellings of the transducers 433's panels and calculators use (the loudspeaker is
+        // the sound field, as Loudspeaker = SoundField)
+        Insert = InsertPhone, insert = InsertPhone, InsertPhones = InsertPhone, phone = Phone, EarPhone = Phone,
+        hfPhone = HF_Phone, HfPhone = HF_Phone, HFPhone = HF_Phone, HighFrequencyPhone = HF_Phone, EarPhoneHigh = HF_Phone, PhoneHigh = HF_Phone,
+        bone = BoneConductor, freeField = SoundField, FreeField = SoundField, Soundfield = SoundField, Speaker = SoundField
     }
 }

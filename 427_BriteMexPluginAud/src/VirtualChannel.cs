@@ -35,6 +35,8 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names 432 uses: the channel carrying the stimulus and the other one (CPCommandBase resolves them), the Bekesy X95 panel channels
         ActiveChannel = ChStimulus, AntiActiveChannel = ChMasking, Top = 28673, Bot = 28674,
         // aud-433: the left ear is channel 1 (as Channel.Left), the name 433's manual entry uses
-        Left = Ch1
+        Left = Ch1,
+        // aud-433s: other spellings 433 uses; talking over to the patient is the talk forward channel
+        ch1 = Ch1, ch2 = Ch2, talkOver = TalkForward
     }
 }
