@@ -1,0 +1,26 @@
+using BriteMex.Plugin.Aud;
+using BriteMex.Plugin.Aud.Logic;
+using NUnit.Framework;
+
+namespace Aud.Tests
+{
+    /// <summary>
+    /// The tinnitus evaluation grid's texts (423 TinnitusHelper over 427's TinnitusEvalData): the
+    /// inhibition characteristic of an ear is shown, and an evaluation can be copied.
+    /// </summary>
+    [TestFixture]
+    public class TinnitusEvaluationTests
+    {
+        [Test]
+        public void TheInhibitionCharacteristicOfAnEvaluationIsShownAndCopied()
+        {
+            var eval = new TinnitusEvalData();
+            eval[TinnitusEar.Left].InhibChar = TinnitusInhibChar.Complete;
+
+            var text = TinnitusHelper.NiceString(eval, TinnitusEar.Left, TinnitusEvalField.InhibitionCharacteristic);
+
+            Assert.AreEqual(TinnitusDataHelper.ToString(TinnitusInhibChar.Complete), text);
+            Assert.AreEqual(TinnitusInhibChar.Complete, eval.CloneTyped()[TinnitusEar.Left].InhibChar);
+        }
+    }
+}
