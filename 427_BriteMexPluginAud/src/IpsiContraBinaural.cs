@@ -16,6 +16,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Masking/speech masking is applied binaurally, that is, ipsilaterally AND contralaterally
         /// </summary>
-        Binaural
+        Binaural,
+        // aud-433s: names 433's pediatric view uses
+        Ipsilateral = Ipsi, ContraLateral = Contra
     }
 }

@@ -37,6 +37,8 @@ namespace BriteMex.Plugin.Aud
         // aud-432: names 432's control panel, DLI and lip-read processes use (Inactive clears TestRunning, as Stop)
         Inactive = Stop, Paused = Pause, Running = Run,
         // aud-432: the state 430's SISI player starts a measurement with (its stop sends Idle)
-        Measure = Run
+        Measure = Run,
+        // aud-433s: name 433's views use for the stopped state
+        Stopped = Stop
     }
 }

@@ -9,6 +9,8 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         Degree_0,
         Degree_45,
-        Degree_90
+        Degree_90,
+        // aud-433s: names 433's multi-speaker panel uses
+        Degree0 = Degree_0, Degree45 = Degree_45, Degree90 = Degree_90
     }
 }
