@@ -71,6 +71,8 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names 432 uses for members this enum has (its TestString switch lists them in the enum's order)
         SiSi = Sisi, Mha_His = MhaHis, Ucl = ToneUcl, Mcl = ToneMcl, Uncomfortable = ToneUcl, Manual = ManualThreshold, Off = None,
         // aud-ui: device test modes 432 tells apart that have no member here
-        ABR = 28672, ASP = 28673, AbsoluteThresholdMode = 28674, Audiogram = 28675, BekesyAudiogram = 28676, Broadband = 28677, CPT = 28678, DPOAE = 28679, DPOAECalibration = 28680, DPOAECalibrationPlatform = 28681, DPOAECalibrationVT = 28682, DPOAEInputDetection = 28683, DPOAEOTPMeasurement = 28684, Discrimination = 28685, ECochleography = 28686, HFA = 28687, NotSupported = 28688, OAE = 28689, Reverse = 28690, Spch = 28691, TDT = 28692, TalkIn = 28693, Troubleshooting = 28694, UCL_and_Mono = 28695, UnknownWhileConnected = 28696
+        ABR = 28672, ASP = 28673, AbsoluteThresholdMode = 28674, Audiogram = 28675, BekesyAudiogram = 28676, Broadband = 28677, CPT = 28678, DPOAE = 28679, DPOAECalibration = 28680, DPOAECalibrationPlatform = 28681, DPOAECalibrationVT = 28682, DPOAEInputDetection = 28683, DPOAEOTPMeasurement = 28684, Discrimination = 28685, ECochleography = 28686, HFA = 28687, NotSupported = 28688, OAE = 28689, Reverse = 28690, Spch = 28691, TDT = 28692, TalkIn = 28693, Troubleshooting = 28694, UCL_and_Mono = 28695, UnknownWhileConnected = 28696,
+        // aud-433s: name 433's signal type links use for the speech test mode
+        SpeechTesting = Speech
     }
 }

@@ -83,6 +83,8 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the Itera/Xeta driver (418) uses
         Ascending = 20481,
         OnlyWord = 20482,
+        // aud-433s: names 433's score counting uses: what the user marks (the wrong words, the correct words) or a number
+        Wrong = IncorrectsOnly, Correct = CorrectsOnly, Number = Points
     }
 
     /// <summary>Allows the user to choose between 1 word at a time to playback or consecutively playback.</summary>

@@ -23,6 +23,8 @@ namespace BriteMex.Plugin.Aud
         // aud-433s: the responder buttons 433 tags, by their place on the 0-50 CU scale in steps of the
         // eleven categories (Button0/5/10/15/.../50 and the seven-button panel's B0/B5/B15/.../B50)
         _0p = NotHeard, _5p = VerySoft, _10p = VerySoftSoft, _20p = Soft, _30p = SoftMedium, _40p = Medium,
-        _50p = MediumLoud, _60p = Loud, _70p = LoudVeryLoud, _80p = VeryLoud, _90p = ExtremelyLoud
+        _50p = MediumLoud, _60p = Loud, _70p = LoudVeryLoud, _80p = VeryLoud, _90p = ExtremelyLoud,
+        // aud-433s: no score given yet; the eleventh (top) category, as 433's responder layout names it
+        None = Undefined, Eleven = ExtremelyLoud
     }
 }

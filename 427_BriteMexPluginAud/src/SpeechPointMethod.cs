@@ -15,6 +15,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         SPIQ = Spiq,
         // aud-logic: names 423 uses (other version)
-        Madison = 12288, RightESideOnly = 12289, TenPercentGuide = 12290
+        Madison = 12288, RightESideOnly = 12289, TenPercentGuide = 12290,
+        // aud-433s: names 433's speech views use: the score by presentation level (the audiogram), by SNR
+        // (SPIN, in noise) and with no noise (SPIQ, in quiet)
+        presented = Standard, snr = Spin, none = Spiq
     }
 }
