@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Aud.UI.Graph
 			// Marker indexes at or past this column count cannot be drawn, so they become -1 when
 			// passed to the series builder.
 			var numOfPoints = (int)updatedGraph.PrimaryTransformer.X2ColCnt;
-			foreach (var curve in bekesyTestData.Curves)
+			foreach (BekesyCurve curve in bekesyTestData.Curves)
 			{
 				// The index carries over from curve to curve, so a curve that does not match the
 				// stimulus keeps the last matched index.

@@ -30,7 +30,7 @@ namespace BriteMex.Plugin.Aud.UI.Graph
 
 			updatedGraph.BekesyShape.GraphDataSeries.Clear();
 
-			foreach (var curve in bekesyTestData.Curves)
+			foreach (BekesyCurve curve in bekesyTestData.Curves)
 			{
 				var dataSeries = WpfUtil.GetDataSeries(curve, updatedGraph.PrimaryTransformer.XMin,
 					updatedGraph.PrimaryTransformer.XMax);
