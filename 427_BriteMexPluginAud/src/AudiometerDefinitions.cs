@@ -15,7 +15,9 @@ namespace BriteMex.Plugin.Aud
         CHAN_LEFT = Ch1, CHAN_RIGHT = Ch2, Chan1 = Ch1, Chan2 = Ch2, TV1 = Ch1, TV2 = Ch2,
         // aud-433: name 433's test ear panel uses for channel 2 (the right ear)
         RightChannel = Ch2,
-        CHANNEL1 = Ch1, CHANNEL2 = Ch2
+        CHANNEL1 = Ch1, CHANNEL2 = Ch2,
+        // aud-433s: other spellings of channel 1 and 2 in 433 (the left ear is channel 1, as Left = Ch1)
+        C1 = Ch1, ch1 = Ch1, ch2 = Ch2, LeftEar = Ch1, RightEar = Ch2
     }
 
     /// <summary>
@@ -71,6 +73,8 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: device test modes 432 tells apart that have no member here
         ABR = 28672, ASP = 28673, AbsoluteThresholdMode = 28674, Audiogram = 28675, BekesyAudiogram = 28676, Broadband = 28677, CPT = 28678, DPOAE = 28679, DPOAECalibration = 28680, DPOAECalibrationPlatform = 28681, DPOAECalibrationVT = 28682, DPOAEInputDetection = 28683, DPOAEOTPMeasurement = 28684, Discrimination = 28685, ECochleography = 28686, HFA = 28687, NotSupported = 28688, OAE = 28689, Reverse = 28690, Spch = 28691, TDT = 28692, TalkIn = 28693, Troubleshooting = 28694, UCL_and_Mono = 28695, UnknownWhileConnected = 28696,
         // aud-432b: names 432 uses (other version): air conduction, as 423's Air
-        AC = Air
+        AC = Air,
+        // aud-433s: name 433's signal type links use for the speech test mode
+        SpeechTesting = Speech
     }
 }

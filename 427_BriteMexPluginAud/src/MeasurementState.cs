@@ -38,7 +38,7 @@ namespace BriteMex.Plugin.Aud
         Inactive = Stop, Paused = Pause, Running = Run,
         // aud-432: the state 430's SISI player starts a measurement with (its stop sends Idle)
         Measure = Run,
-        // aud-433q: the state 433's QuickSIN view resets to (as Paused/Running above)
+        // aud-433s, aud-433q: name 433's views use for the stopped state
         Stopped = Stop
     }
 }

@@ -55,6 +55,9 @@ namespace BriteMex.Plugin.Aud
         // aud-433: the bone-conduction signals 433's audiometer panel reads as masking on channel 2; no counterpart
         BoneConduction = 22623, NoNoiseBoneConduction = 22624, SpeechBC = 22625, SpeechBCFW = 22626,
         // aud-432b: names 432 uses (other version): the word-list talk signals of channel 1/2, noise on/off, multi-talker babble; no counterpart
-        Talk2SignalWordsChannel1 = 28672, Talk2SignalWordsChannel2 = 28673, NoiseOn = 28674, NoiseOff = 28675, MultiTalker = 28676
+        Talk2SignalWordsChannel1 = 28672, Talk2SignalWordsChannel2 = 28673, NoiseOn = 28674, NoiseOff = 28675, MultiTalker = 28676,
+        // aud-433s: other spellings of the signals 433's signal panels use (the speech-weighted noise is SpeechNoise)
+        PureTone = Tone, tone = Tone, warble = Warble, mic = Mic, sourceA = SourceA, sourceB = SourceB, SrcA = SourceA, SrcB = SourceB,
+        Ten = TEN, ten = TEN, wn = WhiteNoise, Wn = WhiteNoise, WidebandNoise = WhiteNoise, swn = SpeechNoise, Swn = SpeechNoise, fresh = FreshNoise
     };
 }
