@@ -1585,7 +1585,7 @@ namespace BriteMex.Plugin.Aud
         /// PlayFile and StopPlay count as commands for both QuickSIN and lip reading. ContPlayback
         /// counts only for QuickSIN.
         /// </summary>
-        public static bool IsQuickSinCommand(CPCommandID commandId)
+        public static bool IsQuickSinCommand(this CPCommandID commandId)
         {
             return
                 commandId == CPCommandID.StoreQuickSinData ||
