@@ -4,17 +4,17 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.QuickSin
 {
     /// <summary>
     /// The T1 QuickSIN control panel (Astera, Alligator, T1 Demo), the QuickSIN counterpart of
-    /// ControlPanelSpeechT1: its sections are bound to a ControlPanelQuickSinVm, whose commands the panel
+    /// ControlPanelSpeechT1: its sections are bound to a ControlPanelQuickSinT1Vm, whose commands the panel
     /// raises as its own. QuickSINModalityUI creates it.
     /// </summary>
     public partial class ControlPanelQuickSinT1
     {
-        private readonly ControlPanelQuickSinVm _viewModel;
+        private readonly ControlPanelQuickSinT1Vm _viewModel;
 
         public ControlPanelQuickSinT1()
         {
             InitializeComponent();
-            DataContext = _viewModel = new ControlPanelQuickSinVm(this);
+            DataContext = _viewModel = new ControlPanelQuickSinT1Vm(this);
             _viewModel.Command += ExecuteCommand;
         }
 

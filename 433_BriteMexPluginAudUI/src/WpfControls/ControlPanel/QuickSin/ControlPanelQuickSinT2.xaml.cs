@@ -4,17 +4,17 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.QuickSin
 {
     /// <summary>
     /// The T2 QuickSIN control panel (the AURICAL family), the QuickSIN counterpart of
-    /// ControlPanelSpeechT2: its sections are bound to a ControlPanelQuickSinVm, whose commands the panel
+    /// ControlPanelSpeechT2: its sections are bound to a ControlPanelQuickSinT2Vm, whose commands the panel
     /// raises as its own. QuickSINModalityUI creates it.
     /// </summary>
     public partial class ControlPanelQuickSinT2
     {
-        private readonly ControlPanelQuickSinVm _viewModel;
+        private readonly ControlPanelQuickSinT2Vm _viewModel;
 
         public ControlPanelQuickSinT2()
         {
             InitializeComponent();
-            DataContext = _viewModel = new ControlPanelQuickSinVm(this);
+            DataContext = _viewModel = new ControlPanelQuickSinT2Vm(this);
             _viewModel.Command += ExecuteCommand;
         }
 

@@ -5,14 +5,15 @@ using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech;
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.QuickSin
 {
     /// <summary>
-    /// View model of the QuickSIN control panels (T1 and T2 show the same sections), the QuickSIN
-    /// counterpart of ControlPanelSpeechT1Vm: the transducer of each channel (air or sound field,
-    /// no bone: QuickSIN's transducer group has none), the QuickSIN test options and the monitor
-    /// levels; every command of its sections is relayed through RaiseCommand.
+    /// View model of the T1 QuickSIN panel, the QuickSIN counterpart of ControlPanelSpeechT1Vm (and
+    /// the sections of the WinForms ControlPanelQuickSINAstera in 155): the transducer of each
+    /// channel (air or sound field, no bone: QuickSIN's transducer group has none), the QuickSIN
+    /// test options and the monitor levels; every command of its sections is relayed through
+    /// RaiseCommand.
     /// </summary>
-    public class ControlPanelQuickSinVm : ConnectionStateViewModel
+    public class ControlPanelQuickSinT1Vm : ConnectionStateViewModel
     {
-        public ControlPanelQuickSinVm(IEventRaiser eventRaiser) : base(eventRaiser)
+        public ControlPanelQuickSinT1Vm(IEventRaiser eventRaiser) : base(eventRaiser)
         {
             TransducerChannel1ViewModel = new TransducerTypeSettingsControlVm(Channel.Ch1, false);
             TransducerChannel1ViewModel.Command += ExecuteCommand;
