@@ -444,7 +444,7 @@ namespace BriteMex.Plugin.Aud
         /// keyword for that view and swaps in the prefix of the given device. Devices not listed
         /// below get null.
         /// </summary>
-        public static string GetTmHelpKeyword(Audiometers audiometer, TM tm)
+        public static string GetTmHelpKeyword(this Audiometers audiometer, TM tm)
         {
             // NoDevice is checked before the switch on tm, so NoDevice returns its placeholder
             // text even for a tm value the switch would reject.
