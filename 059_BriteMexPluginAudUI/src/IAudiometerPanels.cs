@@ -185,6 +185,12 @@ namespace BriteMex.Plugin.Aud.UI
         int TotalNumberOfQuickSinLists { get; set; }
 
         void VuMeter(float dBLeft, float dBRight);
+
+        /// <summary>
+        /// Lays the panel out for QuickSIN and shows its counter (430 QuickSINTestModality calls it
+        /// once; both panels have it).
+        /// </summary>
+        void SetIsQuickSinToTrue();
     }
 
     /// <summary>
