@@ -12,7 +12,8 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.QuickSin
     /// View model of the QuickSIN test options: the test type. A click stores the type in the
     /// QuickSIN settings (which the QuickSIN view shows through QuickSINModalityUI.UpdateControl)
     /// and sends QuickSinTestTypeSelectionChange, whose command sets the device's speech and noise
-    /// separation for that type. The shown type follows the configuration only.
+    /// separation for that type. No change while a QuickSIN test is underway. The shown type
+    /// follows the configuration only.
     /// </summary>
     public class QuickSinTestOptionsVm : UpdateControlViewModelBase
     {
@@ -43,6 +44,11 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.QuickSin
 
         private void ExecuteTestTypeClickedCommand(QuickSinTestType testType)
         {
+            // The type stays as it is while a test runs (the QuickSIN view publishes that state in
+            // the runtime state and disables its type selection meanwhile): the file selector
+            // reads the type for every next sentence list.
+            if (_config != null && _config.RuntimeState.IsAQuickSINTestUnderway)
+                return;
             if (_config != null)
             {
                 _config.QuickSINMeasurementSettings.SelectedTestType = testType;
