@@ -444,7 +444,7 @@ namespace BriteMex.Plugin.Aud
         /// keyword for that view and swaps in the prefix of the given device. Devices not listed
         /// below get null.
         /// </summary>
-        public static string GetTmHelpKeyword(Audiometers audiometer, TM tm)
+        public static string GetTmHelpKeyword(this Audiometers audiometer, TM tm)
         {
             // NoDevice is checked before the switch on tm, so NoDevice returns its placeholder
             // text even for a tm value the switch would reject.
@@ -1560,7 +1560,7 @@ namespace BriteMex.Plugin.Aud
                    method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepDown; 
         }
 
-        public static string GetTextForGui(QuickSinTestType testType)
+        public static string GetTextForGui(this QuickSinTestType testType)
         {
             switch (testType)
             {
@@ -1585,7 +1585,7 @@ namespace BriteMex.Plugin.Aud
         /// PlayFile and StopPlay count as commands for both QuickSIN and lip reading. ContPlayback
         /// counts only for QuickSIN.
         /// </summary>
-        public static bool IsQuickSinCommand(CPCommandID commandId)
+        public static bool IsQuickSinCommand(this CPCommandID commandId)
         {
             return
                 commandId == CPCommandID.StoreQuickSinData ||
