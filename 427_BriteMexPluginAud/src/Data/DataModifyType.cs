@@ -39,6 +39,9 @@ namespace BriteMex.Plugin.Aud.Data
         MaskingThreshold = 20482,
         SwapData = 20483,
         // aud-ui: name 432 uses for the SISI/DLI comment change
-        Comments = ChangeComment
+        Comments = ChangeComment,
+        // aud-433s: names 433's speech views store with: a new speech point, and one that replaces the
+        // point of the measurement with the same index (as 423's SpeechDataHandler stores with StorePoint/ModifyPoint)
+        Create = StorePoint, Overwrite = ModifyPoint
     }
 }
