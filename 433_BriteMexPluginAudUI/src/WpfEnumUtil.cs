@@ -63,7 +63,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// Equal only when both values carry exactly the same set of sides, since the bit sums must
         /// match.
         /// </summary>
-        internal static bool EarEquality(Side uiEar, EarStates dataEar)
+        internal static bool EarEquality(this Side uiEar, EarStates dataEar)
         {
             return ToInt(uiEar) == ToInt(dataEar);
         }

@@ -103,6 +103,11 @@ namespace BriteMex.Plugin.Aud.UI
             return ToBrush(EnumUtil.GetRouting(ear));
         }
 
+        public static Color ToColor(this EarStates ear)
+        {
+            return ToColor(EnumUtil.GetRouting(ear));
+        }
+
         #endregion
 
         #region Bekesy curves

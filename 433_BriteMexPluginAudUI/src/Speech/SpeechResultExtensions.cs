@@ -25,7 +25,7 @@ namespace BriteMex.Plugin.Aud.UI.Speech
             sRE.ApplyInitalValues();
         }
 
-        public static void ApplyMeascondToResult(this SpeechRowEntry sRE, IMeasCond mc, bool useWordListNameIfPresent, string description = "")
+        public static void ApplyMeascondToResult(this SpeechRowEntry sRE, IMeasCond mc, bool useWordListNameIfPresent = true, string description = "")
         {
             sRE.MySpeechTestType = SpeechTypeConverters.CnvTestTypes.Convert(mc.SpeechMeasurementType);
             sRE.Ear = SpeechTypeConverters.CnvSide.Convert(SpeechTableHandlerBase.GetEarstates(mc));
