@@ -444,8 +444,11 @@ namespace BriteMex.Plugin.Aud
     {
         SpeakerOutput,
         Lineout,
-        // aud-ui: names the audio device (421) uses
-        LineOut = 20480,
-        Speaker = 20481,
+        // aud-ui: names the audio device (421) uses. They were new codes (20480/20481), so the configured
+        // output (Lineout or SpeakerOutput) never matched them and 421 routed to neither; now aliases.
+        LineOut = Lineout,
+        Speaker = SpeakerOutput,
+        // aud-433s: names 433's portable speech calibration uses (speaker 1 is the speaker output)
+        LineOutput = Lineout, Speaker_Nr_1 = SpeakerOutput
     }
 }
