@@ -53,7 +53,11 @@ namespace BriteMex.Plugin.Aud.Logic
         /// <summary>A control panel command a loudness scaling view asks the process to run (args: EventArgs of CPCommandDescriptor).</summary>
         public event EventHandler<System.EventArgs> CommandRequest;
 
+        /// <summary>The responder window was clicked or got the focus (433's LoudnessScalingResponder raises it).</summary>
+        public event EventHandler<System.EventArgs> ResponderActivated;
+
         public void FireDataChanged() { Raise(DataChanged); }
+        public void Fire_ResponderActivated() { Raise(ResponderActivated); }
         public void FireDataCleared(RightLeft side) { Raise(DataCleared, new BriteMex.Plugin.EventArgs<RightLeft>(side)); }
         public void FireFrequencyChanged() { Raise(FrequencyChanged); }
         public void FirePreviewFrequencyChanged() { Raise(PreviewFrequencyChanged); }

@@ -134,6 +134,29 @@ namespace BriteMex.Plugin.Aud.Logic
             UpdateEnableDeletion();
         }
 
+        /// <summary>Takes the measurement of one ear off the tab (433's tab model unlinks an ear whose record is gone).</summary>
+        public void ClearActionId(RightLeft side)
+        {
+            if (IsLeft(side))
+            {
+                _blueActionId = null;
+                _blueYoung = false;
+            }
+            else
+            {
+                _redActionId = null;
+                _redYoung = false;
+            }
+            UpdateEnableDeletion();
+        }
+
+        /// <summary>Takes the measurements of both ears off the tab.</summary>
+        public void ClearActionIds()
+        {
+            ClearActionId(RightLeft.Left);
+            ClearActionId(RightLeft.Right);
+        }
+
         /// <summary>With more than one tab a tab that holds data is no longer the fresh one.</summary>
         public void PossiblyMakeUnfresh(int tabCount)
         {
