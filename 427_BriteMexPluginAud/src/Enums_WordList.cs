@@ -57,7 +57,9 @@ namespace BriteMex.Plugin.Aud
         // names the speech views use
         Points = 2,
         // names of the version 424 uses
-        Items = WordScoring, Phonemes = PhonemeScoring
+        Items = WordScoring, Phonemes = PhonemeScoring,
+        // aud-433s: names 433's speech player and score controls use for the two counting modes
+        ModeScores = WordScoring, ModePhonemes = PhonemeScoring, Word = WordScoring, Phoneme = PhonemeScoring
     }
 
     /// <summary>Allows the user to select score options on the WordListSpirit2</summary>
