@@ -52,6 +52,23 @@ namespace BriteMex.Plugin.Aud.UI
 
         public SpeechPlayerItemType Type { get; private set; }
 
+        /// <summary>
+        /// The folder the entry stands for (the material selector shows it as tool tip): the path
+        /// itself when it is a folder, else the folder of the file; null without a path.
+        /// </summary>
+        public string PathAsDirectory
+        {
+            get
+            {
+                if (string.IsNullOrEmpty(Path))
+                {
+                    return null;
+                }
+
+                return System.IO.Directory.Exists(Path) ? Path : System.IO.Path.GetDirectoryName(Path);
+            }
+        }
+
         public override string ToString()
         {
             return Text;
