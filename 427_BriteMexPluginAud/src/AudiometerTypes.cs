@@ -38,6 +38,11 @@ namespace BriteMex.Plugin.Aud
         No_ManualEntry,
         No_NoLicense,
         No_NoConnection,
-        No_NotSupported
+        No_NotSupported,
+        // aud-433s: names 433's loudness scaling panel uses: connected (enabled) or not; the LS licence missing
+        // (the controller passes ConnectedBelongsToAnotherVendorDisabled when the licence does not allow LS);
+        // manual entry; a device that cannot run the test (pure tone or routing only: MODE, "not supported")
+        Connected = Yes, Disconnected = No_NoConnection, LICENSE = No_NoLicense, ConnectedBelongsToAnotherVendorDisabled = No_NoLicense,
+        MANUAL_ENTRY = No_ManualEntry, MODE = No_NotSupported, ConnectedCapabilityOnlyPuretone = No_NotSupported, ConnectedCapabilityOnlyRouting = No_NotSupported
     }
 }
