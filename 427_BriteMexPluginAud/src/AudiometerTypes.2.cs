@@ -13,7 +13,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         LevelKnob = UpIncrease, Null = UpIncrease, StimulusLevel = UpIncrease,
         // aud-ui: names 432 uses; ChangeLevelOnArrowKey gives their values (Same = 0, Mirror = 1)
-        Same = UpIncrease, Mirror = UpGraphCursor
+        Same = UpIncrease, Mirror = UpGraphCursor,
+        // aud-433s: name 433's loudness scaling panel uses
+        UP_INCREASES = UpIncrease
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]

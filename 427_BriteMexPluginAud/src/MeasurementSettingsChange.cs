@@ -170,6 +170,11 @@ namespace BriteMex.Plugin.Aud
         StimulationOn = StimulusOnCh1, StimulationOff = StimulusOffCh1, StimulationOn1 = StimulusOnCh1, StimulationOff1 = StimulusOffCh1,
         StimulationOn2 = StimulusOnCh2, StimulationOff2 = StimulusOffCh2,
         StimulationIncreaseLevel1 = LevelUp1, StimulationDecreaseLevel1 = LevelDown1, StimulationIncreaseLevel2 = LevelUp2, StimulationDecreaseLevel2 = LevelDown2,
-        FrequencyIncreaseStepSize = ToneFreqStepUp, FrequencyDecreaseStepSize = ToneFreqStepDown
+        FrequencyIncreaseStepSize = ToneFreqStepUp, FrequencyDecreaseStepSize = ToneFreqStepDown,
+        // aud-433s: 433's loudness scaling panel and pediatric view, under the same changes: the present button
+        // pressed/released is the stimulus on/off, the level buttons the stimulus level, the frequency buttons the
+        // tone frequency step
+        PresentDown = StimulusOnCh1, PresentUp = StimulusOffCh1, StimLevelUp = LevelUp1, StimLevelDown = LevelDown1,
+        Freq1Increment = ToneFreqStepUp, Freq1Decrement = ToneFreqStepDown
     }
 }
