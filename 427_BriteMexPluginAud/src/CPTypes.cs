@@ -293,7 +293,11 @@ namespace BriteMex.Plugin.Aud
         // aud-433: the second-generation Itera and Astera (USB or not) that 433's monitor levels name
         Cyrotia_Itera_II = Itera, Cyrotia_Itera_II_USB = Itera, Cyrotia_Astera_II = Astera, Cyrotia_Astera_II_USB = Astera,
         // aud-433: names 433's audiometer panel compares with
-        unknown = Unknown, bioaural = 22637
+        unknown = Unknown, bioaural = 22637,
+        // aud-433s: audiometer models 433's speech, pediatric and loudness scaling views compare with, which no
+        // device here reports (no counterpart)
+        DC750 = 22639, Telema = 22640, Diagnostic = 22641, BioMonP = 22642, BaseErsBcb = 22643,
+        InteracousticsPureToneAudiometer = 22644, Generisk = 22645
     }
     public enum BasicAudiometerType
     {

@@ -1665,7 +1665,7 @@ namespace BriteMex.Plugin.Aud
         /// Loudness scaling is available only on these devices. All others, including the Dragonfly
         /// types, give false.
         /// </summary>
-        public static bool IsSupportedByLs(Audiometers audiometer)
+        public static bool IsSupportedByLs(this Audiometers audiometer)
         {
             switch (audiometer)
             {
