@@ -354,7 +354,9 @@ namespace BriteMex.Plugin.Aud
     public enum CalibrationType
     {
         Speech,
-        SpeechWeightedNoise
+        SpeechWeightedNoise,
+        // aud-433s: names 433's portable speech calibration uses (the speech signal, the speech weighted noise)
+        Signal = Speech, Weightned_Noise = SpeechWeightedNoise
     }
     /// <summary>
     /// Names encode dB steps: db02 is 0.2 dB and db1 is 1 dB, up to db5 at 5 dB; order is

@@ -42,6 +42,8 @@ namespace BriteMex.Plugin.Aud
         // masking, the SISI increment (StimulusImpulse); the patient response and the level warning
         // have no counterpart
         Silent = SoundOff, PresentingStimulus = SoundOn, PresentingMasking = MaskerOn, StimulusImpulse = SoundOnSisiHigh,
-        PatientResponse = 28673, SoundWarning = 28674
+        PatientResponse = 28673, SoundWarning = 28674,
+        // aud-433s: name 433's loudness scaling panel uses for a sounding stimulus
+        Sounding = SoundOn
     }
 }

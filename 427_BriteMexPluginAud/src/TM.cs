@@ -58,6 +58,8 @@ namespace BriteMex.Plugin.Aud
         // multi-speaker exception, the owner TM the T2 tone panel gives its monitor levels)
         SDA = 22613, TM5000 = 22614, Left = 22615,
         // aud-433: test modes 433's audiometer panel sets its buttons for; no counterpart
-        HealthCheck = 22627, Rap = 22628, Play = 22629, Frp = 22630, RecordView = 22631, Ciuntz = 22632, Hint = 22633, Mads = 22634, Sal = 22635, FrequencyRecue = 22636
+        HealthCheck = 22627, Rap = 22628, Play = 22629, Frp = 22630, RecordView = 22631, Ciuntz = 22632, Hint = 22633, Mads = 22634, Sal = 22635, FrequencyRecue = 22636,
+        // aud-433s: name 433's signal and transducer panels use for the tone test
+        PureTone = Tone
     }
 }
