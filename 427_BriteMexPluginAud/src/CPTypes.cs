@@ -337,7 +337,9 @@ namespace BriteMex.Plugin.Aud
     {
         And,
         Or,
-        ExclusiveOr
+        ExclusiveOr,
+        // aud-433s: name 433's boolean input converter uses
+        Xor = ExclusiveOr
     }
     public enum BoxType
     {

@@ -1002,7 +1002,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Throws if the selected channel's output has no value.
         /// </summary>
-        public static TSignalOutput GetSignalOutput(MeasCond measCond, Channel ch)
+        public static TSignalOutput GetSignalOutput(this MeasCond measCond, Channel ch)
         {
             return ch == Channel.Ch1 ? measCond.SignalOutput1.Value : measCond.SignalOutput2.Value;
         }
@@ -2182,7 +2182,7 @@ namespace BriteMex.Plugin.Aud
         /// GetTransducer(TTransType), Insert_ER3C and InsertFoamTip map to InsertPhone here;
         /// unmatched types fall back to Phone.
         /// </summary>
-        public static TransducerSelection GetTransducer(IMeasCond meascond, Channel? channel = null)
+        public static TransducerSelection GetTransducer(this IMeasCond meascond, Channel? channel = null)
         {
             if (channel == null)
             {
