@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager
 
         #region Private fields
 
-        private readonly DeviceList deviceList = new DeviceList();
+        private readonly DeviceList ownDeviceList = new DeviceList();
         private DeviceInfo selectedDevice;
         private string friendlyName;
         private volatile bool scanning;
@@ -115,6 +115,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager
 
         #endregion
 
+        /// <summary>The devices found so far (a manager keeps them where its configuration does).</summary>
+        protected virtual DeviceList KnownDevices
+        {
+            get { return ownDeviceList; }
+        }
+
         #region IDeviceManagerBase
 
         public DeviceInfo SelectedDevice
@@ -167,7 +173,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager
                 }
                 if (abortScan)
                     return;
-                deviceList.Merge(found, FriendlyNameUsedForScanning.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
+                KnownDevices.Merge(found, FriendlyNameUsedForScanning.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
                 if (found.Count == 0)
                     OdsTrace.Instance.WriteInfo(StringResource.noDevicesFoundDuringPortScan);
                 foreach (DeviceInfo device in found)
@@ -195,7 +201,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager
         {
             if (deviceInfo == null)
                 return;
-            deviceList.Remove(deviceInfo.BluetoothAddress);
+            KnownDevices.Remove(deviceInfo.BluetoothAddress);
             if (selectedDevice != null && selectedDevice.BluetoothAddress == deviceInfo.BluetoothAddress)
                 selectedDevice = null;
         }
