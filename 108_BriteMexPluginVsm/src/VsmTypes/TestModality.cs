@@ -29,6 +29,14 @@ namespace BriteMex.Plugin.Vsm.VsmTypes
         HearingLoss = HearingLossSimulator,
         // vsm-514: spellings the vsm service (523) and process (526) use
         His = HearingInstrumentSimulator,
-        Hls = HearingLossSimulator
+        Hls = HearingLossSimulator,
+        // vsm-523: names the vsm service (523) uses: the hearing-level scan (HLS) and the
+        // hearing-in-noise scan (HIS), speech (the speech mapping's measurement settings), no
+        // modality, and the silent environment calibration (no counterpart)
+        HearingLevelScan = HearingLossSimulator,
+        HearingInNoiseScan = HearingInstrumentSimulator,
+        Speech = SpeechMapping,
+        None = NotCS,
+        EnvironmentCalibration = 24576
     }
 }

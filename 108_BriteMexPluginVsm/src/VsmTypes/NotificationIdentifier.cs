@@ -1,0 +1,11 @@
+namespace BriteMex.Plugin.Vsm.VsmTypes
+{
+    /// <summary>
+    /// Identifiers of the object-changed notifications the VSM service sends (vsm-523).
+    /// </summary>
+    public enum NotificationIdentifier
+    {
+        /// <summary>The selected device or the list of known devices changed.</summary>
+        SelectedDevice = 24576
+    }
+}
