@@ -75,7 +75,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         UclMeasured = Ucl,
         Ucl1 = Ucl,
         UclPredicted = PredictedUcl,
-        PredictedMeasuredPredAid = PredictedAidedHtl
+        PredictedMeasuredPredAid = PredictedAidedHtl,
+        // vsm-523: the vsm player control (523) takes PredictedMcl1 where no UCL was measured (the
+        // predicted UCL); External curves (no counterpart) cannot be edited
+        PredictedMcl1 = PredictedUcl,
+        External = 24579
     }
 
     public enum BinauralMode

@@ -1412,7 +1412,11 @@ namespace BriteMex.Plugin
             /// <summary>
             /// The delete.
             /// </summary>
-            Delete
+            Delete,
+
+            // vsm-523: the names the vsm service (523) uses
+            Changed = Modify,
+            Removed = Delete
         }
 
         #endregion

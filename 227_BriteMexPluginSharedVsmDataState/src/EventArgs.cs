@@ -6,7 +6,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
     {
         Connect,
         Disconnect,
-        AbortConnecting
+        AbortConnecting,
+        // vsm-523: the name the vsm service (523) uses
+        AbortConnect = AbortConnecting
     }
 
     public delegate void ConnectActionEventHandler(object sender, ConnectActionEventArgs e);

@@ -105,7 +105,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         Binaural = SpeechMapping,
         Unmasked = SpeechMapping,
         // vsm-514: the name the vsm report data provider (373) uses for the speech-mapping recordings
-        Pretest = SpeechMapping
+        Pretest = SpeechMapping,
+        // vsm-523: the vsm service (523) saves the speech map's live FFT under this name
+        LiveFft = SpeechMapping
     }
 
     public interface ICurveLegend

@@ -15,7 +15,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
         // the name the vsm audiogram graph (513) uses; the reference table here is ISO 389-7
         ANSI389 = ISO_389_7,
         // vsm-514: the vsm print objects' (538) conversion: the one with all corrections
-        Maximum = ISO_389_7WithKemarAndMonauralCorrection
+        Maximum = ISO_389_7WithKemarAndMonauralCorrection,
+        // vsm-523: the vsm headphone calibration's (523) plain conversion, without Kemar corrections
+        Nor = ISO_389_7
     }
 
     public class AudiogramHlSplConversion

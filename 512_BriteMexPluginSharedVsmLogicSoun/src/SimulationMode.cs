@@ -11,6 +11,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
 		// names the vsm sound control (524) uses
 		NoSimulation = Normal,
 		RealtimeImpairmentTransformation = HearingLoss,
-		HearingInstrumentTransformation = HearingInstrument
+		HearingInstrumentTransformation = HearingInstrument,
+		// vsm-523: names the vsm player control (523) uses: none, the HLS's automatic and the
+		// HIS's manual simulation
+		None = Normal,
+		AutomaticSimulation = HearingLoss,
+		ManualSimulation = HearingInstrument
 	}
 }

@@ -42,6 +42,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		Cd = AudioCD,
 		CdPlayer = AudioCD,
 		AudioCd = AudioCD,
-		SelectedFile = File
+		SelectedFile = File,
+		// vsm-523: sources the vsm service (523) names with no counterpart: a tone, and the
+		// calibration speech (plays nothing)
+		Tone = 24576,
+		CalibrationSpeech = 24577
 	}
 }

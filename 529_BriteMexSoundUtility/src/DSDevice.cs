@@ -143,9 +143,10 @@ namespace BriteMex.SoundUtility
         public SpeakerChannels SelectedSpeakerChannels { get; set; }
 
         /// <summary>
-        /// The object that handles the hardware this sound card belongs to, if any.
+        /// The object that handles the hardware this sound card belongs to, if any (the sound
+        /// control sets it as an IDSDeviceBaseHandler, and the services connect through it).
         /// </summary>
-        public object DeviceHandler { get; set; }
+        public IDSDeviceBaseHandler DeviceHandler { get; set; }
 
         /// <summary>
         /// The position of each available speaker in the card's interleaved output: channels are
