@@ -16,6 +16,16 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface
         LevelTooLow,
         FaultyMicrophone,
         RoomCalibrationVuLevelsTooDifferent,
+        // vsm-523: the names the vsm speaker calibration (523) reports: success, limited
+        // amplification, no probe signal, faulty microphone, no stable level in time (noisy), the
+        // opposite probe out of range (asymmetric), and clipping (no counterpart)
+        Success = Complete,
+        Limited = CompleteWithLimitedAmplification,
+        Disconnected = LevelTooLow,
+        Faulty = FaultyMicrophone,
+        Noisy = LevelUnstable,
+        Asymmetric = RoomCalibrationVuLevelsTooDifferent,
+        Clipping = 24576
     }
 
     /// <summary>
