@@ -12,7 +12,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         Both,
         Calib,
         // short name the REM calibration (481) uses
-        Ref = Reference
+        Ref = Reference,
+        // vsm-523: the device's microphone channels by number, as the vsm service (523) names them
+        // (no counterpart)
+        Zero = 24576,
+        One = 24577,
+        Two = 24578,
+        Three = 24579
     }
 
     /// <summary>
@@ -21,7 +27,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
     public enum MeasurementPacketStyle
     {
         Default,
-        Probe
+        Probe,
+        // vsm-523: packets with the peak curve (vsm service 523; no counterpart)
+        WithPeakCurve = 24576
     }
 
     /// <summary>
