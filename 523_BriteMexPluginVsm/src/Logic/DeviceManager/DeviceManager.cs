@@ -19,15 +19,15 @@ namespace BriteMex.Plugin.Vsm.Logic.DeviceManager
     /// </summary>
     public class DeviceManager : DeviceManagerBase
     {
-        private readonly ISetLiveFftData liveFftData;
-        private readonly ISetVuData vuData;
+        private readonly IVsmData liveFftData;
+        private readonly IVsmData vuData;
         private readonly FftPointCollection tubeCalibrationLeft;
         private readonly FftPointCollection tubeCalibrationRight;
         private readonly PersistedConfiguration persistedConfiguration;
         private readonly Dictionary<DeviceObjectId, object> deviceObjects = new Dictionary<DeviceObjectId, object>();
         private FftParameters runningParameters;
 
-        public DeviceManager(ISetLiveFftData liveFftData, ISetVuData vuData, FftPointCollection tubeCalibrationLeft,
+        public DeviceManager(IVsmData liveFftData, IVsmData vuData, FftPointCollection tubeCalibrationLeft,
             FftPointCollection tubeCalibrationRight, PersistedConfiguration persistedConfiguration)
             : base(DeviceType.SpeechLink100, persistedConfiguration)
         {
@@ -171,11 +171,8 @@ namespace BriteMex.Plugin.Vsm.Logic.DeviceManager
         /// <summary>Clears the peak-hold curves of the live data of both ears.</summary>
         public void ResetFftPeakCurves()
         {
-            var live = liveFftData as IVsmData;
-            if (live == null)
-                return;
-            live.LiveFftData[EarStates.Left].ResetPeakHold();
-            live.LiveFftData[EarStates.Right].ResetPeakHold();
+            liveFftData.LiveFftData[EarStates.Left].ResetPeakHold();
+            liveFftData.LiveFftData[EarStates.Right].ResetPeakHold();
         }
 
         #endregion

@@ -413,7 +413,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
             if (DeviceManager.RepairConnection(configuration.PersistedConfiguration.UseOnlyOTOairVolatile))
             {
                 var device = Configuration.PersistedConfiguration.SelectedDevice;
-                SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((uint)NotificationIdentifier.SelectedDevice, device, ObjectChangedNotification.NotificationAction.Changed)));
+                SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((int)NotificationIdentifier.SelectedDevice, device, ObjectChangedNotification.NotificationAction.Changed)));
             }
         }
 
@@ -679,7 +679,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
 
             DeviceManager.RemoveDevice(deviceInfo);
 
-            SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((uint)NotificationIdentifier.SelectedDevice, Configuration.PersistedConfiguration.KnownDevices,
+            SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((int)NotificationIdentifier.SelectedDevice, Configuration.PersistedConfiguration.KnownDevices,
                 ObjectChangedNotification.NotificationAction.Removed, ba)));
         }
 
@@ -710,7 +710,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
             { 
                 DeviceManager.FriendlyName = value;
                 var device = Configuration.PersistedConfiguration.SelectedDevice;
-                SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((uint)NotificationIdentifier.SelectedDevice, device, ObjectChangedNotification.NotificationAction.Changed)));
+                SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((int)NotificationIdentifier.SelectedDevice, device, ObjectChangedNotification.NotificationAction.Changed)));
             }
         }
 
@@ -2170,7 +2170,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
 
             if (e.Value.PortsScanned == e.Value.PortsTotal)
             {
-                SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((uint)NotificationIdentifier.SelectedDevice, Configuration.PersistedConfiguration.KnownDevices,
+                SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((int)NotificationIdentifier.SelectedDevice, Configuration.PersistedConfiguration.KnownDevices,
                     ObjectChangedNotification.NotificationAction.Changed)));
             }
         }
@@ -2223,7 +2223,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
                     return localFftHelper;
                 }
 
-                localFftHelper = new FftHelper(DataHandler.VsmData);
+                localFftHelper = new FftHelper((ISetLiveFftData)DataHandler.VsmData);
                 return localFftHelper;
             }
         }
@@ -2237,7 +2237,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
                     return localOutputVuHelper;
                 }
 
-                localOutputVuHelper = new VuHelper(DataHandler.VsmData);
+                localOutputVuHelper = new VuHelper((ISetVuData)DataHandler.VsmData);
                 return localOutputVuHelper;
             }
         }
