@@ -21,7 +21,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Clear = Remove,
         Redraw = Normal,
         // vsm-514: the vsm print objects (538) draw a curve as it is
-        Default = Normal
+        Default = Normal,
+        // vsm-523: names the vsm process (526) uses: live curves drawn while running (Draw), and the
+        // zero audiogram's detect and lock steps (no counterpart)
+        Running = Draw,
+        Detect = 24580,
+        Lock = 24581
     }
 
     public enum AudiogramCurveType
@@ -79,7 +84,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-523: the vsm player control (523) takes PredictedMcl1 where no UCL was measured (the
         // predicted UCL); External curves (no counterpart) cannot be edited
         PredictedMcl1 = PredictedUcl,
-        External = 24579
+        External = 24579,
+        // vsm-523: the simulators' (526) normal curve, the hearing threshold
+        Normal = Htl
     }
 
     public enum BinauralMode
@@ -95,7 +102,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: names the vsm configuration (520) uses: only the left channel in the second
         // graph, and the on-top view's graphs one above the other
         LeftOnly = 24576,
-        TopBottom = 24577
+        TopBottom = 24577,
+        // vsm-523: the vsm process (526): a single graph instead of two (no counterpart), and off (the same)
+        Single = 24578,
+        Off = Single
     }
 
     public delegate void BoolEventHandler(object sender, BoolEventArgs e);
@@ -106,7 +116,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     {
         Disconnected, Connected, Connecting,
         // vsm-514: name the vsm control panel (514) uses
-        NotConnected = Disconnected
+        NotConnected = Disconnected,
+        // vsm-523: a connect asked for, not started yet (vsm process 526; no counterpart)
+        ConnectRequest = 24576
     }
 
     public delegate void ConnectionStateEventHandler(object sender, ConnectionStateEventArgs e);
@@ -156,7 +168,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: the vsm configuration's (520) default resolution of the curve views
         _f16 = 24577,
         // vsm-514: name the vsm print objects (538) use
-        OneThirdOctave = Show3PointsPerOctave
+        OneThirdOctave = Show3PointsPerOctave,
+        // vsm-523: resolutions the vsm process (526) names with no counterpart: one octave, half an octave
+        Octave1 = 24578,
+        FftResolution0_5 = 24579
     };
 
     public enum GraphType
@@ -294,7 +309,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         NoVoice = Speaker,
         // vsm-514: names the vsm service (523) and process (526) use for the head phones
         Headset = Headphone,
-        Phones = Headphone
+        Phones = Headphone,
+        // vsm-523: the single speaker's left output (vsm process 526; no counterpart)
+        OutLeft = 24580
     }
 
     public enum RecordMode
@@ -309,7 +326,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         EarPhone = 24576,
         Device = 24577,
         // vsm-514: name the vsm service (523) uses
-        Playing = Playback
+        Playing = Playback,
+        // vsm-523: the static speech mapping's recording (vsm process 526; no counterpart)
+        StaticSpeechMapping = 24578
     }
 
     public delegate void StringEventHandler(object sender, StringEventArgs e);
@@ -339,7 +358,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         binaural = Binaural,
         // vsm-514: names the vsm speech-mapping process (526) uses
         Mono = Monaural,
-        Bin = Binaural
+        Bin = Binaural,
+        // vsm-523: the simulators' (526) separate graphs (side by side) and their comparison view (no counterpart)
+        Separate = Binaural,
+        Comparison = 24579
     }
 
     public delegate void WarningEventHandler(object sender, WarningEventArgs e);

@@ -332,6 +332,8 @@ namespace NorsaVel.NoahDataTypeCodes
         // right ear, and the audiogram it refers to
         CdthrMeas = SpeechMappingLeft, CdsMeas = SpeechMappingRight, ActhOldMeasDataHl = Audiogram,
         // vsm-523: the vsm service's (523) reference audiogram
-        AudiogramData = Audiogram
+        AudiogramData = Audiogram,
+        // vsm-523: the speech maps of the left and the right ear (vsm process 526)
+        SpeechMap_L = SpeechMappingLeft, SpeechMap_R = SpeechMappingRight
     }
 }

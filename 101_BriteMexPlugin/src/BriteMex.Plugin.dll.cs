@@ -2345,6 +2345,8 @@ namespace BriteMex.Plugin
         // aud-433b: names the audiometer panel (433) uses for an ear under masking (the REM masked curves' bits)
         LeftEarMasked = LeftMasked,
         RightEarMasked = RightMasked,
+        // vsm-523: the speech map's (526) binaural measurement of both ears
+        BinauralLR = Both,
     }
 
     /// <summary>
@@ -2397,7 +2399,10 @@ namespace BriteMex.Plugin
         // vsm-514: the vsm control panel's (514) state before any device state is known
         NotAvailable = None,
         // vsm-514: the vsm runtime state's (520) initial device state
-        FullySupported = 24576
+        FullySupported = 24576,
+        // vsm-523: the vsm process (526) asks for a connection on (connected) or off
+        On = Connected,
+        Off = Disconnected
     }
 
     /// <summary>

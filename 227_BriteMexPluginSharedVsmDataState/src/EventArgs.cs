@@ -8,7 +8,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         Disconnect,
         AbortConnecting,
         // vsm-523: the name the vsm service (523) uses
-        AbortConnect = AbortConnecting
+        AbortConnect = AbortConnecting,
+        // vsm-523: the vsm process (526): closing the view disconnects; connecting the sound devices
+        // for the audiometer (no counterpart)
+        Close = Disconnect,
+        ConnectToAudiometer = 24576
     }
 
     public delegate void ConnectActionEventHandler(object sender, ConnectActionEventArgs e);

@@ -107,7 +107,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         // vsm-514: the name the vsm report data provider (373) uses for the speech-mapping recordings
         Pretest = SpeechMapping,
         // vsm-523: the vsm service (523) saves the speech map's live FFT under this name
-        LiveFft = SpeechMapping
+        LiveFft = SpeechMapping,
+        // vsm-523: the vsm process (526) reads the speech-mapping recordings under these names
+        Speechmapping = SpeechMapping,
+        Single = SpeechMapping
     }
 
     public interface ICurveLegend

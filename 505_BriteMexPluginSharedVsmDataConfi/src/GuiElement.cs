@@ -50,5 +50,22 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.Configuration
         CurveLevel_SelectedCurve = SpeechBanana,
         CurveLevel_UnselectedCurve = SpeechBananaFill,
         CurveSelected = UnheardArea,
+        // vsm-523: names the vsm process (526) uses, each the element it names
+        PeakCurve = LivePeakCurve,
+        FallingPeakCurve = LiveFallingPeakCurve,
+        AverageCurve = LiveAverageCurve,
+        AverageCurveFill = LiveAverageCurveFill,
+        NormalAudiogram = NormalAudiogramCurve,
+        DemoText = DemoLabel,
+        DemoPeriodText = DemoPeriodLabel,
+        CurveUnheardArea = UnheardArea,
+        CurveSpeechLetters = SpeechLetters,
+        CurveSpeechBanana = SpeechBanana,
+        CurveSpeechBananaFill = SpeechBananaFill,
+        CurvePeakFalling = LiveFallingPeakCurve,
+        CurvePeak = LivePeakCurve,
+        CurveBar = BarCurve,
+        CurveAverage = LiveAverageCurve,
+        CurveAverageFill = LiveAverageCurveFill
     }
 }

@@ -46,6 +46,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		// vsm-523: sources the vsm service (523) names with no counterpart: a tone, and the
 		// calibration speech (plays nothing)
 		Tone = 24576,
-		CalibrationSpeech = 24577
-	}
+		CalibrationSpeech = 24577,
+		// vsm-523: the static speech mapping's source (vsm process 526; no counterpart)
+		Static = 24578
+}
 }

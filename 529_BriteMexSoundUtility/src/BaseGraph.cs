@@ -27,6 +27,10 @@ namespace BriteMex.SoundUtility
         StoppedState = Stopped,
         Pause = Paused,
         PausedState = Paused,
+        // vsm-523: the vsm player's (523/526) recording state (a state of its own), and start (running)
+        Recording = 24576,
+        Record = Recording,
+        Start = Running
     }
 
     /// <summary>

@@ -37,6 +37,11 @@ namespace BriteMex.Plugin.Vsm.VsmTypes
         HearingInNoiseScan = HearingInstrumentSimulator,
         Speech = SpeechMapping,
         None = NotCS,
-        EnvironmentCalibration = 24576
+        EnvironmentCalibration = 24576,
+        // vsm-523: names the vsm process (526) uses: the instrument simulator, and audiometry run in
+        // the HIS or by play (no counterpart)
+        Instrument = HearingInstrumentSimulator,
+        AudiometryHis = 24577,
+        AudiometryPlay = 24578
     }
 }
