@@ -101,7 +101,10 @@ namespace BriteMex.License
         // aud-logic: names 423 uses (other version)
         MPANLTestSupport = 12288, TestModalityABLB = 12289, TestModalityBekesyTracking = 12290, TestModalityDLI = 12291, TestModalityFreeFieldAudiogram = 12292, TestModalityFreeFieldDualSpeech = 12293, TestModalityFreeFieldSpeech = 12294, TestModalityMLB = 12295, TestModalityMLD = 12296, TestModalityModifiedSISI = 12297, TestModalityNBN = 12298,
         // aud-plugin: names 432 uses (other version): the measurement features under their other names
-        Ablb = AblbMeasure, AblbMeas = AblbMeasure, Bekesy = BekesyMeasure, LoudnessScaling = LoudnessScalingMeasure, QuickSIN = QuickSINMeasure, Dli = DliMeasure, Mld = MLDMeasure, SISI = SisiMeasure, SISI_ENABLED = SisiMeasure, LipRead = LipReadMeasure, Tinnitus = TinnitusMeasure, TestModalityQsin = QuickSINMeasure, BekesyTone = BekesyMeasure, GENERIC_PEDIATRIC = PediatricMeasure
+        Ablb = AblbMeasure, AblbMeas = AblbMeasure, Bekesy = BekesyMeasure, LoudnessScaling = LoudnessScalingMeasure, QuickSIN = QuickSINMeasure, Dli = DliMeasure, Mld = MLDMeasure, SISI = SisiMeasure, SISI_ENABLED = SisiMeasure, LipRead = LipReadMeasure, Tinnitus = TinnitusMeasure, TestModalityQsin = QuickSINMeasure, BekesyTone = BekesyMeasure, GENERIC_PEDIATRIC = PediatricMeasure,
+        // vsm-523: the licence feature the vsm process (526) checks for the Aurical sound card (no
+        // counterpart: a new bit, off unless a licence sets it)
+        NoahVocalisQuadroplex = 24576
     }
 
 }
