@@ -48,7 +48,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
                 switch (ear)
                 {
                     case EarStates.Left:
-                        return this[0];
+                        // base[0]: a literal 0 converts to EarStates (Undefined), so this[0] would
+                        // call this indexer again and throw instead of reading the left slot.
+                        return base[0];
 
                     case EarStates.Right:
                         return this[1];
@@ -64,9 +66,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
                     case EarStates.Left:
                         // Equal values raise no event. Storing a null into a reference-typed slot
                         // makes the next Equals call throw NullReferenceException.
-                        if (!this[0].Equals(value))
+                        if (!base[0].Equals(value))
                         {
-                            this[0] = value;
+                            base[0] = value;
                             if (Changed != null) Changed(this, new EventArgs<Argument<T>>(new Argument<T>( ear, value )));
                         }
                         return;
