@@ -123,7 +123,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager
 
         #region IDeviceManagerBase
 
-        public DeviceInfo SelectedDevice
+        /// <summary>The device to connect to (a manager keeps it where its configuration does).</summary>
+        public virtual DeviceInfo SelectedDevice
         {
             get { return selectedDevice; }
             set { selectedDevice = value; }
@@ -131,16 +132,16 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager
 
         public bool RepairConnection(bool useOnlyOTOair)
         {
-            if (selectedDevice == null)
+            if (SelectedDevice == null)
             {
                 RaiseDeviceError(new InvalidOperationException(StringResource.noDeviceIsSelected));
                 return false;
             }
             foreach (DeviceInfo found in dc.Scan(FriendlyNameUsedForScanning))
             {
-                if (found.BluetoothAddress == selectedDevice.BluetoothAddress)
+                if (found.BluetoothAddress == SelectedDevice.BluetoothAddress)
                 {
-                    selectedDevice.ComPort = found.ComPort;
+                    SelectedDevice.ComPort = found.ComPort;
                     return true;
                 }
             }
@@ -202,8 +203,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager
             if (deviceInfo == null)
                 return;
             KnownDevices.Remove(deviceInfo.BluetoothAddress);
-            if (selectedDevice != null && selectedDevice.BluetoothAddress == deviceInfo.BluetoothAddress)
-                selectedDevice = null;
+            if (SelectedDevice != null && SelectedDevice.BluetoothAddress == deviceInfo.BluetoothAddress)
+                SelectedDevice = null;
         }
 
         /// <summary>
@@ -229,14 +230,14 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager
         /// </summary>
         public virtual void Connect(bool useOnlyOTOair)
         {
-            if (selectedDevice == null)
+            if (SelectedDevice == null)
             {
                 RaiseDeviceError(new InvalidOperationException(StringResource.noDeviceIsSelected));
                 RaiseConnected(false);
                 return;
             }
             abortConnect = false;
-            DeviceInfo device = selectedDevice;
+            DeviceInfo device = SelectedDevice;
             ThreadPool.QueueUserWorkItem(delegate
             {
                 try
@@ -287,13 +288,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager
             {
                 if (friendlyName != null)
                     return friendlyName;
-                return selectedDevice != null ? selectedDevice.BluetoothFriendlyName : string.Empty;
+                return SelectedDevice != null ? SelectedDevice.BluetoothFriendlyName : string.Empty;
             }
             set
             {
                 friendlyName = value;
-                if (selectedDevice != null)
-                    selectedDevice.BluetoothFriendlyName = value;
+                if (SelectedDevice != null)
+                    SelectedDevice.BluetoothFriendlyName = value;
             }
         }
 

@@ -113,13 +113,14 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
             runningMeasurement = null;
         }
 
-        /// <summary>The probe calibration held in the unit for one ear (uncalibrated until one is set).</summary>
+        /// <summary>The probe calibration held in the unit for one ear.</summary>
         public ProbeCalibrationData GetProbeCalibration(Plugin.EarStates ear)
         {
             ProbeCalibrationData data;
             if (!probeCalibration.TryGetValue(ear, out data))
             {
-                data = new ProbeCalibrationData { ProbeStatusExt = ProbeStatusExt.Uncalibrated, CalibrationDate = DateTime.MinValue };
+                // The probes come calibrated from the factory (a miniature probe's calibration does not expire).
+                data = new ProbeCalibrationData { ProbeStatusExt = ProbeStatusExt.Miniature_UACP, CalibrationDate = DateTime.Today };
                 probeCalibration[ear] = data;
             }
             return data;

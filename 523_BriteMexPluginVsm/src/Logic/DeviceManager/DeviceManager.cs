@@ -36,7 +36,6 @@ namespace BriteMex.Plugin.Vsm.Logic.DeviceManager
             this.tubeCalibrationLeft = tubeCalibrationLeft;
             this.tubeCalibrationRight = tubeCalibrationRight;
             this.persistedConfiguration = persistedConfiguration;
-            SelectedDevice = persistedConfiguration.SelectedDevice;
         }
 
         protected override string FriendlyNameUsedForScanning
@@ -57,6 +56,12 @@ namespace BriteMex.Plugin.Vsm.Logic.DeviceManager
         protected override string MaxRequiredFirmwareVersion
         {
             get { return "1.99"; }
+        }
+
+        public override DeviceInfo SelectedDevice
+        {
+            get { return persistedConfiguration.SelectedDevice; }
+            set { persistedConfiguration.SelectedDevice = value; }
         }
 
         protected override DeviceList KnownDevices
