@@ -25,7 +25,17 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface
         Faulty = FaultyMicrophone,
         Noisy = LevelUnstable,
         Asymmetric = RoomCalibrationVuLevelsTooDifferent,
-        Clipping = 24576
+        Clipping = 24576,
+        // vsm-523: the names the vsm speaker calibration wizard (119) switches on: complete,
+        // complete with very limited (level not stable) or limited (level too low) amplification,
+        // clipping, the signal too low, a faulty microphone, the two probes' levels too different
+        Ok = Complete,
+        VuNotStable = CompleteWithVeryLimitedAmplification,
+        VuTooLow = CompleteWithLimitedAmplification,
+        ClippingDetected = Clipping,
+        SignalTooLow = LevelTooLow,
+        FaultyMicroPhone = FaultyMicrophone,
+        VULevelsTooDifferent = RoomCalibrationVuLevelsTooDifferent
     }
 
     /// <summary>
