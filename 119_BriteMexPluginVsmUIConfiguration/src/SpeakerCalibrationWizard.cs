@@ -421,7 +421,7 @@ namespace BriteMex.Plugin.Vsm.UI.ConfigurationCalibration
 			try
 			{
 				if(speakerCalibration == null)
-					speakerCalibration = service.SpeakerCalibration;
+					speakerCalibration = ((IService)service).SpeakerCalibration;
 
 				if (automatic)
 				{
@@ -477,7 +477,7 @@ namespace BriteMex.Plugin.Vsm.UI.ConfigurationCalibration
 			{
 				spldB10=value;
 				if(speakerCalibration == null)
-					speakerCalibration = service.SpeakerCalibration;
+					speakerCalibration = ((IService)service).SpeakerCalibration;
 				speakerCalibration.SetSpl(EarStates.Right, value);
 				speakerCalibration.SetSpl(EarStates.Left, value);
 			}
