@@ -334,6 +334,8 @@ namespace NorsaVel.NoahDataTypeCodes
         // vsm-523: the vsm service's (523) reference audiogram
         AudiogramData = Audiogram,
         // vsm-523: the speech maps of the left and the right ear (vsm process 526)
-        SpeechMap_L = SpeechMappingLeft, SpeechMap_R = SpeechMappingRight
+        SpeechMap_L = SpeechMappingLeft, SpeechMap_R = SpeechMappingRight,
+        // vsm-523: the new (normal) audiogram the vsm simulators (526) create for the reference
+        AudiogramNormal = Audiogram
     }
 }

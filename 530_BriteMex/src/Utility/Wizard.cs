@@ -11,6 +11,15 @@ namespace BriteMex.Utility
     /// </summary>
     public class ControlCollection : List<Control>
     {
+        /// <summary>
+        /// Scales every page by factor (the display's DPI against the 96 DPI the pages are laid
+        /// out for; vsm-523: what the vsm process 526 calls before showing calibration wizards).
+        /// </summary>
+        public void ScaleControls(SizeF factor)
+        {
+            foreach (Control control in this)
+                control.Scale(factor);
+        }
     }
 
     /// <summary>
