@@ -23,5 +23,19 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents
 		bool TalkOver { get; set; }
 
 		bool TalkoverEnabled { get; set; }
+
+		// vsm-523: what the vsm process (526 PlayerConfiguration*) sets: the ear buttons each
+		// enabled as the valid ears allow, all ear buttons at once, and binaural playing
+		bool Binaural { get; set; }
+
+		bool LeftRightBothEnabled { get; set; }
+
+		bool SimulationHisLeftButtonEnabled { get; set; }
+		bool SimulationHisBothButtonEnabled { get; set; }
+		bool SimulationHisRightButtonEnabled { get; set; }
+
+		bool SimulationHlsLeftButtonEnabled { get; set; }
+		bool SimulationHlsBothButtonEnabled { get; set; }
+		bool SimulationHlsRightButtonEnabled { get; set; }
 	}
 }

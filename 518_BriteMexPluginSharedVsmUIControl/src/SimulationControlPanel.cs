@@ -145,6 +145,27 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents
 			}
 		}
 
+		/// <summary>All ear buttons (HIS row and HLS buttons) enabled or not.</summary>
+		public bool LeftRightBothEnabled
+		{
+			get { return radioButtonBoth.Enabled || HlsBothRadioButton.Enabled; }
+			set
+			{
+				foreach (RadioButton rb in LeftRightList)
+					rb.Enabled = value;
+				foreach (RadioButton rb in HLSLeftRightList)
+					rb.Enabled = value;
+			}
+		}
+
+		public bool SimulationHisLeftButtonEnabled { get { return radioButtonLeft.Enabled; } set { radioButtonLeft.Enabled = value; } }
+		public bool SimulationHisBothButtonEnabled { get { return radioButtonBoth.Enabled; } set { radioButtonBoth.Enabled = value; } }
+		public bool SimulationHisRightButtonEnabled { get { return radioButtonRight.Enabled; } set { radioButtonRight.Enabled = value; } }
+
+		public bool SimulationHlsLeftButtonEnabled { get { return HlsLeftRadioButton.Enabled; } set { HlsLeftRadioButton.Enabled = value; } }
+		public bool SimulationHlsBothButtonEnabled { get { return HlsBothRadioButton.Enabled; } set { HlsBothRadioButton.Enabled = value; } }
+		public bool SimulationHlsRightButtonEnabled { get { return HlsRightRadioButton.Enabled; } set { HlsRightRadioButton.Enabled = value; } }
+
 		public bool TalkOver
 		{
 			get { return chkTalkOver.Checked; }
