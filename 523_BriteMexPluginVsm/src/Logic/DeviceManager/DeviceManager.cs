@@ -88,8 +88,8 @@ namespace BriteMex.Plugin.Vsm.Logic.DeviceManager
             AbortConnect();
         }
 
-        /// <summary>The firmware upgrade of the OTOair dongle (none while no dongle is in use).</summary>
-        public IOtoAirFwUpgrInfo FirmwareUpgradeInterface
+        /// <summary>The OTOair dongle's serial link and its firmware upgrade (none while no dongle is in use).</summary>
+        public BTSerial FirmwareUpgradeInterface
         {
             get { return null; }
         }

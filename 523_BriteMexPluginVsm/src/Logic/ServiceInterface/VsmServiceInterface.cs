@@ -1622,7 +1622,9 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
             NewFirmwareAvailable(this, e);
         }
 
-        public IOtoAirFwUpgrInfo FirmwareUpgradeInterface
+        // the dongle's serial link (BTSerial): the process (526) subscribes its
+        // NewFirmwareAvailableSync and asks it for the FirmwareUpgradeObject
+        public BTSerial FirmwareUpgradeInterface
         {
             get { return DeviceManager.FirmwareUpgradeInterface; }
         }
@@ -2405,6 +2407,17 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
         /// <summary>
         /// Without a data handler there is no session data, so there is nothing to reset.
         /// </summary>
+        /// <summary>
+        /// The audiogram the simulators use as reference for the ear (null when none), with its
+        /// data type (None when none).
+        /// </summary>
+        public IAction GetReferenceAudiogram(EarStates ear, out DataType dataType)
+        {
+            IAction action = DataHandler.GetReferenceAudiogram(ear);
+            dataType = action != null && action.ActionData != null ? action.ActionData.ActionId.DataType : DataType.None;
+            return action;
+        }
+
         public void NewSession()
         {
             if (localDataHandler != null)
