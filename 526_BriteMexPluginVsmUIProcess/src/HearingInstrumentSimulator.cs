@@ -133,7 +133,7 @@ namespace BriteMex.Plugin.Vsm.UI.Process
             if (configuration != null)
             {
                 configuration.HisViewSettingsChanged += new EventHandler(configuration_HisViewSettingsChanged);
-                eventContainer.Add(configuration.HisMeasurementSettings, "OutputDestinationChanged", new CommonMeasurement.OutputDestinationChangedEventHandler(HisMeasurementSettings_OutputDestinationChanged));
+                eventContainer.Add(configuration.HisMeasurementSettings, "OutputDestinationChanged", new Plugin.Vsm.Data.Configuration.CommonMeasurement.OutputDestinationChangedEventHandler(HisMeasurementSettings_OutputDestinationChanged));
             }
 
             eventContainer.Add(simulatorBase, "MnuViewPredictedAudiogram_Click", new EventHandler(hearingInstrumentSimulator_MnuViewPredictedAudiogram_Click));//TON62777

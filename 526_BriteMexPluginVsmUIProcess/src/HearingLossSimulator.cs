@@ -74,7 +74,7 @@ namespace BriteMex.Plugin.Vsm.UI.Process
             if (configuration != null)
             {
                 configuration.HlsViewSettingsChanged += new EventHandler(configuration_HlsViewSettingsChanged);
-                eventContainer.Add(configuration.HlsMeasurementSettings, "OutputDestinationChanged", new CommonMeasurement.OutputDestinationChangedEventHandler(HlsMeasurementSettings_OutputDestinationChanged));
+                eventContainer.Add(configuration.HlsMeasurementSettings, "OutputDestinationChanged", new Plugin.Vsm.Data.Configuration.CommonMeasurement.OutputDestinationChangedEventHandler(HlsMeasurementSettings_OutputDestinationChanged));
             }
         }
 

@@ -1,20 +1,17 @@
 using BriteMex.Diagnostics;
-using BriteMex.Drivers.Interfaces;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
-using BriteMex.Plugin.Shared.Vsm.Logic.SoundDevices.AiSharedTypes;
 using BriteMex.Plugin.Shared.Vsm.Types;
-using BriteMex.Plugin.Shared.Vsm.UI.AudioGem.AudiogramGraphTypes;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
-using BriteMex.Plugin.Vsm.Logic.DspFacade;
 using BriteMex.Plugin.Vsm.Logic.ServiceInterface;
-using BriteMex.Plugin.Vsm.Logic.SoundDevices;
-using BriteMex.Plugin.Vsm.Logic.StateStore;
 using BriteMex.Plugin.Vsm.VsmTypes;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;
 using System;
 using System.Windows.Forms;
+
+using WarningEventArgs = BriteMex.Plugin.Shared.Vsm.Types.WarningEventArgs;
+using WarningEventHandler = BriteMex.Plugin.Shared.Vsm.Types.WarningEventHandler;
 
 namespace BriteMex.Plugin.Vsm.UI.Process
 {

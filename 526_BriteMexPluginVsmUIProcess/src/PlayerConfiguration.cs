@@ -11,7 +11,6 @@ using BriteMex.Utility;
 using BriteMex.SoundUtility;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
 using BriteMex.Plugin.Vsm.VsmTypes;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.GuiTools;
 using SoundControl = BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 

@@ -9,7 +9,6 @@ using BriteMex.Plugin.Vsm.Logic.ServiceInterface;
 using BriteMex.Plugin.Vsm.UI.Components;
 
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 
 using System.Windows.Forms;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;

@@ -19,25 +19,25 @@ using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
 using BriteMex.Plugin.Vsm.UI.Components;
 using BriteMex.Plugin.Vsm.VsmTypes;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
-using BriteMex.Plugin.Shared.Vsm.Logic.DeviceControl;
 using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
 using BriteMex.Plugin.Vsm.UI.ConfigurationCalibration;
 
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
-using BriteMex.Plugin.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Vsm.UI.ConfigurationWizards;
+using BriteMex.Utility;
 using IPlayerControl = BriteMex.Plugin.Vsm.Logic.ServiceInterface.IPlayerControl;
-using Action = BriteMex.Plugin.Shared.Vsm.Types.Action;
-using BriteMex.Plugin.Shared.Vsm.Logic.SoundControlTypes;
-using BriteMex.Plugin.Shared.Vsm.UI.AudiogramGraph;
 using BriteMex.GuiTools;
 
 #endregion Using Directives
 
 namespace BriteMex.Plugin.Vsm.UI.Process
 {
+    // the draw action of the graphs: inside the namespace, as BriteMex.Plugin.Action (an enclosing
+    // namespace's type) wins over a file-level alias
+    using Action = BriteMex.Plugin.Shared.Vsm.Types.Action;
+
     /// <summary>
     /// Used by all simulators as the common base simulator towards the plugin framework
     /// </summary>
@@ -81,7 +81,7 @@ namespace BriteMex.Plugin.Vsm.UI.Process
 
         IAudiogramData iAudiogramData;
         Vsm.Data.Configuration.IRuntimeState iRuntimeState;
-        protected Configuration.Configuration configuration;
+        protected Data.Configuration.Configuration configuration;
         protected OverlaySelection currentOverlaySelection;
 
         string testModalityString;
@@ -2263,7 +2263,7 @@ namespace BriteMex.Plugin.Vsm.UI.Process
 
             if (discard == DialogResult.Retry)
             {//Retry stands for new
-                LogicSingleton.ServiceInterface.CreateNewAction(Libraries.NoahDataTypeCodes.DataType.AudiogramNormal, true, true);
+                LogicSingleton.ServiceInterface.CreateNewAction(NorsaVel.NoahDataTypeCodes.DataType.AudiogramNormal, true, true);
 
                 audiogramReference = InitializeReferenceAudiogramSelection();
 
@@ -2311,7 +2311,7 @@ namespace BriteMex.Plugin.Vsm.UI.Process
             audiogramReferenceSelection.HelpNamespace = LogicSingleton.GetHelpFileNameAndPath();
 
             IAction[] referencedAudiogram = new IAction[1];
-            Libraries.NoahDataTypeCodes.DataType refType;
+            NorsaVel.NoahDataTypeCodes.DataType refType;
             referencedAudiogram[0] = LogicSingleton.ServiceInterface.GetReferenceAudiogram(EarStates.Left, out refType);
             audiogramReferenceSelection.SetReferencedAudiograms(referencedAudiogram, EarStates.Left);
             referencedAudiogram[0] = LogicSingleton.ServiceInterface.GetReferenceAudiogram(EarStates.Right, out refType);
@@ -2328,11 +2328,11 @@ namespace BriteMex.Plugin.Vsm.UI.Process
         {
             if (this.CheckSetup(this.simulatorBase))
             {
-                SpeakerCalibrationWizard wizard = new SpeakerCalibrationWizard(LogicSingleton.ServiceInterface.Configuration, LogicSingleton.ServiceInterface.PlayerControl, LogicSingleton.ServiceInterface);
+                ConfigurationCalibration.SpeakerCalibrationWizard wizard = new ConfigurationCalibration.SpeakerCalibrationWizard(LogicSingleton.ServiceInterface.Configuration, LogicSingleton.ServiceInterface.PlayerControl, LogicSingleton.ServiceInterface);
                 wizard.HelpNameSpace = LogicSingleton.GetHelpFileNameAndPath();
                 wizard.HelpKeyWord = HelpInfo.strHelpKeywordCalibrationSpeakerSystem;
 
-                Suite.Utility.ControlCollection pages = wizard.GetWizardPages(false);
+                BriteMex.Utility.ControlCollection pages = wizard.GetWizardPages(false);
 
                 if (!factor.IsEmpty)
                 {

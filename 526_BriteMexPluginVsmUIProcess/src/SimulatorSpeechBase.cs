@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using BriteMex.Diagnostics;
 using BriteMex.License;
 using BriteMex.LowLevelUtility;
-using BriteMex.Plugin.Shared.Vsm.Logic.PlayerConfigurationTypes;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Vsm.UI.ConfigurationCalibration;
 using BriteMex.Plugin.Vsm.UI.ConfigurationWizards;

@@ -24,14 +24,12 @@ using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
 using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
-using BriteMex.Plugin.Shared.Vsm.Logic.SoundControlTypes;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.UI;
 using BriteMex.Plugin.Shared.Vsm.UI.Components;
 using BriteMex.Plugin.Shared.Vsm.UI.ConfigurationCalibration;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
-using BriteMex.Plugin.Vsm.UI.ConfigurationSoundcards;
 using BriteMex.Utility;
 using BriteMex.License;
 
@@ -1266,7 +1264,7 @@ namespace BriteMex.Plugin.Vsm.UI.Process
         {
             if (probeTubeCalib == null || probeTubeCalib.IsDisposed)
             {
-                probeTubeCalib = new ProbeTubeCalib(LogicSingleton.ServiceInterface.TubeCalibration, LogicSingleton.ServiceInterface.Configuration.PersistedConfiguration);	
+                probeTubeCalib = new ProbeTubeCalib(((IServiceBase)LogicSingleton.ServiceInterface).TubeCalibration, LogicSingleton.ServiceInterface.Configuration.PersistedConfiguration);	
                 probeTubeCalib.HelpNamespace = LogicSingleton.GetHelpFileNameAndPath();
                 probeTubeCalib.HelpKeyword = HelpInfo.strHelpKeywordProbTubeCalibration;
             }
@@ -1296,7 +1294,7 @@ namespace BriteMex.Plugin.Vsm.UI.Process
         {
             if (CheckSetup(speechMapping))
             {
-                SpeakerCalibrationWizard wizard = new SpeakerCalibrationWizard(LogicSingleton.ServiceInterface.Configuration, LogicSingleton.ServiceInterface.PlayerControl, LogicSingleton.ServiceInterface);
+                ConfigurationCalibration.SpeakerCalibrationWizard wizard = new ConfigurationCalibration.SpeakerCalibrationWizard(LogicSingleton.ServiceInterface.Configuration, LogicSingleton.ServiceInterface.PlayerControl, LogicSingleton.ServiceInterface);
                 wizard.HelpNameSpace = LogicSingleton.GetHelpFileNameAndPath();
                 wizard.HelpKeyWord = HelpInfo.strHelpKeywordCalibrationSpeakerSystem;
                 ControlCollection pages = wizard.GetWizardPages(false);
@@ -1525,7 +1523,7 @@ namespace BriteMex.Plugin.Vsm.UI.Process
         void iRuntimeState_ConnectionStateChanged(object sender, ConnectionStateEventArgs e)
         {
             speechMapping.ConnnectionState = e.ConnectionState;
-            speechMapping.ControlPanel.Connected = e.ConnectionState;
+            speechMapping.GetControlPanel().Connected = e.ConnectionState;
 
             switch (e.ConnectionState)
             {
@@ -2910,7 +2908,7 @@ namespace BriteMex.Plugin.Vsm.UI.Process
         {
             if (CheckSetup(speechMapping))
             {
-                IRefMicCalibration refMicCalibration = LogicSingleton.ServiceInterface.RefMicCalibration;
+                IRefMicCalibration refMicCalibration = ((IServiceBase)LogicSingleton.ServiceInterface).RefMicCalibration;
                 RefMicCalibrationWizard wizard = new RefMicCalibrationWizard(refMicCalibration, LogicSingleton.ServiceInterface.Configuration.PersistedConfiguration, LogicSingleton.ServiceInterface.PlayerControl, LogicSingleton.ServiceInterface);
                 wizard.HelpNameSpace = LogicSingleton.GetHelpFileNameAndPath();
                 wizard.HelpKeyWord = HelpInfo.strHelpKeywordCalibrationReferenceMicrophones;
