@@ -330,6 +330,12 @@ namespace NorsaVel.NoahDataTypeCodes
         FftSpeechMappingRecordingLeft = SpeechMappingLeft, FftSpeechMappingRecordingRight = SpeechMappingRight,
         // vsm-514: names the vsm report data provider (373) uses: the speech mapping of the left and the
         // right ear, and the audiogram it refers to
-        CdthrMeas = SpeechMappingLeft, CdsMeas = SpeechMappingRight, ActhOldMeasDataHl = Audiogram
+        CdthrMeas = SpeechMappingLeft, CdsMeas = SpeechMappingRight, ActhOldMeasDataHl = Audiogram,
+        // vsm-523: the vsm service's (523) reference audiogram
+        AudiogramData = Audiogram,
+        // vsm-523: the speech maps of the left and the right ear (vsm process 526)
+        SpeechMap_L = SpeechMappingLeft, SpeechMap_R = SpeechMappingRight,
+        // vsm-523: the new (normal) audiogram the vsm simulators (526) create for the reference
+        AudiogramNormal = Audiogram
     }
 }

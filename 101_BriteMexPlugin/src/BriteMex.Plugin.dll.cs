@@ -1412,7 +1412,11 @@ namespace BriteMex.Plugin
             /// <summary>
             /// The delete.
             /// </summary>
-            Delete
+            Delete,
+
+            // vsm-523: the names the vsm service (523) uses
+            Changed = Modify,
+            Removed = Delete
         }
 
         #endregion
@@ -2342,7 +2346,9 @@ namespace BriteMex.Plugin
         LeftEarMasked = LeftMasked,
         RightEarMasked = RightMasked,
         // aud-432b: 430's tone view marks no stimulus/masking ear with Nowhere (= None, no ear)
-        Nowhere = None
+        Nowhere = None,
+        // vsm-523: the speech map's (526) binaural measurement of both ears
+        BinauralLR = Both,
     }
 
     /// <summary>
@@ -2395,7 +2401,10 @@ namespace BriteMex.Plugin
         // vsm-514: the vsm control panel's (514) state before any device state is known
         NotAvailable = None,
         // vsm-514: the vsm runtime state's (520) initial device state
-        FullySupported = 24576
+        FullySupported = 24576,
+        // vsm-523: the vsm process (526) asks for a connection on (connected) or off
+        On = Connected,
+        Off = Disconnected
     }
 
     /// <summary>

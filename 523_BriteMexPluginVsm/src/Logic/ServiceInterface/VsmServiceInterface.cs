@@ -413,7 +413,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
             if (DeviceManager.RepairConnection(configuration.PersistedConfiguration.UseOnlyOTOairVolatile))
             {
                 var device = Configuration.PersistedConfiguration.SelectedDevice;
-                SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((uint)NotificationIdentifier.SelectedDevice, device, ObjectChangedNotification.NotificationAction.Changed)));
+                SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((int)NotificationIdentifier.SelectedDevice, device, ObjectChangedNotification.NotificationAction.Changed)));
             }
         }
 
@@ -679,7 +679,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
 
             DeviceManager.RemoveDevice(deviceInfo);
 
-            SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((uint)NotificationIdentifier.SelectedDevice, Configuration.PersistedConfiguration.KnownDevices,
+            SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((int)NotificationIdentifier.SelectedDevice, Configuration.PersistedConfiguration.KnownDevices,
                 ObjectChangedNotification.NotificationAction.Removed, ba)));
         }
 
@@ -710,7 +710,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
             { 
                 DeviceManager.FriendlyName = value;
                 var device = Configuration.PersistedConfiguration.SelectedDevice;
-                SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((uint)NotificationIdentifier.SelectedDevice, device, ObjectChangedNotification.NotificationAction.Changed)));
+                SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((int)NotificationIdentifier.SelectedDevice, device, ObjectChangedNotification.NotificationAction.Changed)));
             }
         }
 
@@ -1622,7 +1622,9 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
             NewFirmwareAvailable(this, e);
         }
 
-        public IOtoAirFwUpgrInfo FirmwareUpgradeInterface
+        // the dongle's serial link (BTSerial): the process (526) subscribes its
+        // NewFirmwareAvailableSync and asks it for the FirmwareUpgradeObject
+        public BTSerial FirmwareUpgradeInterface
         {
             get { return DeviceManager.FirmwareUpgradeInterface; }
         }
@@ -2170,7 +2172,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
 
             if (e.Value.PortsScanned == e.Value.PortsTotal)
             {
-                SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((uint)NotificationIdentifier.SelectedDevice, Configuration.PersistedConfiguration.KnownDevices,
+                SendNotification(this, new NotificationEventArgs(new ObjectChangedNotification((int)NotificationIdentifier.SelectedDevice, Configuration.PersistedConfiguration.KnownDevices,
                     ObjectChangedNotification.NotificationAction.Changed)));
             }
         }
@@ -2223,7 +2225,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
                     return localFftHelper;
                 }
 
-                localFftHelper = new FftHelper(DataHandler.VsmData);
+                localFftHelper = new FftHelper((ISetLiveFftData)DataHandler.VsmData);
                 return localFftHelper;
             }
         }
@@ -2237,7 +2239,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
                     return localOutputVuHelper;
                 }
 
-                localOutputVuHelper = new VuHelper(DataHandler.VsmData);
+                localOutputVuHelper = new VuHelper((ISetVuData)DataHandler.VsmData);
                 return localOutputVuHelper;
             }
         }
@@ -2405,6 +2407,17 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
         /// <summary>
         /// Without a data handler there is no session data, so there is nothing to reset.
         /// </summary>
+        /// <summary>
+        /// The audiogram the simulators use as reference for the ear (null when none), with its
+        /// data type (None when none).
+        /// </summary>
+        public IAction GetReferenceAudiogram(EarStates ear, out DataType dataType)
+        {
+            IAction action = DataHandler.GetReferenceAudiogram(ear);
+            dataType = action != null && action.ActionData != null ? action.ActionData.ActionId.DataType : DataType.None;
+            return action;
+        }
+
         public void NewSession()
         {
             if (localDataHandler != null)
