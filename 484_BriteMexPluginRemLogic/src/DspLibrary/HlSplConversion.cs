@@ -402,7 +402,8 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
     }
     /// <summary>
     /// Chosen from CurrentTransducer alone, not from the target rule. Unlisted transducers map to
-    /// None.
+    /// None. The insert phones (HA1/HA2 couplers), TDH and the loudspeakers map to the six the
+    /// converter supports; the others are names it rejects.
     /// </summary>
     private static JalvetroFtr.Transducer GetCurrentTransducer(FittingDetailsSettings fittingDetails)
     {
@@ -413,9 +414,17 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
         case DslTransducer.ER5:
           return JalvetroFtr.Transducer.ER3AISTS;
         case DslTransducer.HA1:
-          return JalvetroFtr.Transducer.CTK;
+          return JalvetroFtr.Transducer.InsertPhone0Degree;
         case DslTransducer.HA2:
-          return JalvetroFtr.Transducer.CTK;
+          return JalvetroFtr.Transducer.InsertPhone0Degree;
+        case DslTransducer.Tdh:
+          return JalvetroFtr.Transducer.TDHHeadphone;
+        case DslTransducer.Ls0:
+          return JalvetroFtr.Transducer.SoundField0;
+        case DslTransducer.Ls45:
+          return JalvetroFtr.Transducer.SoundField45;
+        case DslTransducer.Ls90:
+          return JalvetroFtr.Transducer.SoundField90;
         case DslTransducer.CCP1:
           return JalvetroFtr.Transducer.CCP;
         case DslTransducer.IER3A:
