@@ -14,6 +14,8 @@ using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControl;
 using System.Threading;
 using static BriteMex.Plugin.Rem.Types;
+using WarningEventHandler = BriteMex.Plugin.Rem.Types.WarningEventHandler;
+using WarningEventArgs = BriteMex.Plugin.Rem.Types.WarningEventArgs;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using System.IO;
 using System.Windows.Forms;

@@ -24,11 +24,9 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
     /// </summary>
     public partial class DeviceManager : DeviceManagerBase, IDeviceManager
     {
-        #region Types
-
-        public delegate void RoomCalibrationHandler(object sender, System.EventArgs e);
-
-        #endregion
+        // The event takes IDeviceManager's RoomCalibrationHandler (482: temporary room calibration,
+        // chirp valid, secondary speaker), the form it is raised in; a nested
+        // RoomCalibrationHandler(object, EventArgs) of another version stood here and hid it.
 
         #region Events
 
