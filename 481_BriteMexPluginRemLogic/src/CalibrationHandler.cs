@@ -11,7 +11,6 @@ using BriteMex.SoundUtility;
 using BriteMex.Utility;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using BriteMex.Modules.FftCurve.Interface;
-using BriteMex.Plugin.Shared.Vsm.Data.DeviceControl;
 using System.Threading;
 using static BriteMex.Plugin.Rem.Types;
 using WarningEventHandler = BriteMex.Plugin.Rem.Types.WarningEventHandler;

@@ -1,6 +1,5 @@
 namespace BriteMex.Plugin.Rem.Logic
 {
-	using DeviceManagerFacade;
 	using System;
 	using System.Diagnostics;
 	using System.Runtime.InteropServices;

@@ -7,8 +7,6 @@ using Plugin = BriteMex.Plugin;   //namespace alias
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
-using BriteMex.Plugin.Rem.Data.RunTimeStateFacade;
-using BriteMex.Plugin.Configuration;
 
 namespace BriteMex.Plugin.Rem.Logic
 {

@@ -6,7 +6,6 @@ using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Logic.SoundControl;
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
-using BriteMex.Plugin.Shared.Vsm.Logic.SoundControlTypes;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Rem.Data.Configuration;
 

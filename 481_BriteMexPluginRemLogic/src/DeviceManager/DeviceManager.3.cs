@@ -1,20 +1,14 @@
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Logic.DeviceManager.Forms;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using BriteMex.Plugin.Rem.Logic.SoundControl;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Data.RemHit.Rem200_1;
-using BriteMex.Drivers.Interfaces;
 using BriteMex.GuiTools;
 using BriteMex.Modules.FftCurve.Interface;
 using static BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Logic.DeviceManagerTypes;
 using System;
-using BriteMex.Plugin.Rem.UI.ComponentTools.DataTypes;
-using BriteMex.Plugin.Rem.UI.ComponentTools.Forms.CheckImperiaCoupler;
-using BriteMex.Plugin.Rem.ConcreteDevices;
 
 namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 {

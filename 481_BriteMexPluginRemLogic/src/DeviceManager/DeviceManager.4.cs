@@ -8,21 +8,14 @@ using BriteMex.License;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Logic.DeviceManagerTypes;
-using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
-using BriteMex.Plugin.Rem.Properties;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Rem.Utility;
-using BriteMex.Plugin.Shared.Vsm.Data.DeviceControl;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager;
-using BriteMex.Plugin.Shared.Vsm.Properties;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;
-using DeviceTypesPlugin = BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes.DeviceTypes;
 
 #pragma warning disable 1591
 

@@ -3,7 +3,6 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
     using System;
     using System.Windows.Forms;
     using Drivers;
-    using Drivers.Sound;
     using Plugin.Rem.DataTypes;
     using Plugin.Rem.Logic.DspLibrary;
     using Plugin.Rem.Logic.SoundControl;
@@ -17,7 +16,6 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
     using Plugin.Shared.Vsm.Data.DeviceHandling;
     using Plugin.Shared.Vsm.Data.StateStore;
 
-    using Plugin.Shared.Vsm.Logic.SoundControlTypes;
 
     /// <summary>
     /// Device manager.
