@@ -10,7 +10,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 		QuarterSpeed,
 		Rate10ms,
 		Fps8,
-		FiveHertz
+		FiveHertz,
+		// rem-481: rates the REM device manager (481) names
+		fr20Hz = 32768,
+		Hz16 = 32769
 	}
 
 	/// <summary>
@@ -25,7 +28,36 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 		Slow950 = 950,
 		// the filter's levels: medium weighs the previous output by one half (522's unit test)
 		MediumAveraging = Level500,
-		HighAveraging = Medium800
+		HighAveraging = Medium800,
+		// rem-481: names the REM device manager (481) uses; lvl800ms is the 800 level
+		lvl800ms = Medium800,
+		FullAveraging = 32768
+	}
+
+	/// <summary>
+	/// The gain the device sets its probe inputs to for a measurement (rem-481, from the REM
+	/// device manager's calls: Manual is its default, the chirp calibration asks for Automatic,
+	/// the occlusion-effect measurement for Soft, the reference-microphone calibration for Low).
+	/// </summary>
+	public enum DeviceGainSetting
+	{
+		Manual,
+		Automatic,
+		Normal,
+		Soft,
+		Low,
+		Calibration
+	}
+
+	/// <summary>
+	/// Filtering of the VU levels the device reports with each FFT packet (rem-481: the REM
+	/// calibration asks for On, the occlusion-effect measurement for Smooth).
+	/// </summary>
+	public enum VuFilter
+	{
+		Off,
+		On,
+		Smooth
 	}
 
 	/// <summary>Probe attached to one ear of the device.</summary>

@@ -4,7 +4,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 	{
 		SpeechLink100,
 		Eagle,
-		VSM1
+		VSM1,
+		// rem-481: the REM device manager's device; it scans for "Eagle;FreeFit;"
+		FreeFit = Eagle
 	}
 
 	/// <summary>
@@ -29,6 +31,21 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 		None,
 		Left,
 		Right,
-		Both
+		Both,
+		// rem-481: firmware ear states as the REM device manager (481) names them
+		Empty = None,
+		Undefined = None,
+		Unknown = None,
+		LeftProbeConnected = Left,
+		RightProbeConnected = Right,
+		BothProbesConnected = Both,
+		LeftBuds = Left,
+		RightBuds = Right,
+		// "LRear" measures both ears; "Rear" is taken for the left ear and "R2ear" for the right
+		LRear = Both,
+		Rear = Left,
+		R2ear = Right,
+		// data played from a file: both sides are accepted
+		File = 32768
 	}
 }

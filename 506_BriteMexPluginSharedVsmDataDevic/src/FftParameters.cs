@@ -12,7 +12,17 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         Both,
         Calib,
         // short name the REM calibration (481) uses
-        Ref = Reference
+        Ref = Reference,
+        // rem-481: names the REM device manager (481) uses for the same microphones
+        RefMic = Reference,
+        ReferenceOnly = Reference,
+        TwoMic = Both,
+        Off = None,
+        Empty = None,
+        // rem-481: microphones of another probe layout, no counterpart above
+        FrontOnly = 32768,
+        EnMic = 32769,
+        MicroSweepMic = 32770
     }
 
     /// <summary>
@@ -21,7 +31,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
     public enum MeasurementPacketStyle
     {
         Default,
-        Probe
+        Probe,
+        // rem-481: the packet style the REM occlusion-effect measurement asks for
+        Microphone_1X_Interleaved = 32768
     }
 
     /// <summary>
@@ -68,5 +80,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         public int PeakFallStepdB10 { get; set; }
 
         public MeasurementPacketStyle PacketStyle { get; set; }
+
+        /// <summary>Filtering of the VU levels sent with the spectra (rem-481).</summary>
+        public VuFilter VuFilter { get; set; }
     }
 }

@@ -11,7 +11,21 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         OK,
         Left,
         Right,
-        Both
+        Both,
+        // rem-481: the REM names. Left/Right/Both tell which probe is missing (510's
+        // MissingProbeString); the tube calibration calls a missing probe "open" (Open: left,
+        // Open2: right) and counts TooLow as the left probe being present, TooHigh the right.
+        Ok = OK,
+        ERROR_NONE = OK,
+        Found = OK,
+        NoProbe = None,
+        Missing = Both,
+        MissingLeft = Left,
+        MissingRight = Right,
+        Open = Left,
+        Open2 = Right,
+        TooHigh = Left,
+        TooLow = Right
     }
 
     /// <summary>
@@ -42,7 +56,15 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         TubeCalibrationUnsuccessful,
         TubeGainTooLowLeft,
         TubeGainOutsideLimitRight,
-        TubeGainTooLowLeftAndRight
+        TubeGainTooLowLeftAndRight,
+        // rem-481: the REM tube calibration's names (481)
+        Finish = Success,
+        ProbingTubeGainOutsideLimitLeft = TubeGainTooLowLeft,
+        ProbingTubeGainOutsideLimitRight = TubeGainOutsideLimitRight,
+        BothProbingTubeGainOutsideLimit = TubeGainTooLowLeftAndRight,
+        IdeallyFinish = 32768,
+        CalibrationTakesTooLong = 32769,
+        Aborded = 32770
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
     /// The device driver as the device managers (510 DeviceManagerBase, VSM 703, REM 481) call it.
     /// One simulated unit of the given type answers every scan and connect.
     /// </summary>
-    public class DeviceControl : IDisposable
+    public partial class DeviceControl : IDisposable
     {
         private readonly DeviceType deviceType;
         private readonly Dictionary<Plugin.EarStates, ProbeCalibrationData> probeCalibration = new Dictionary<Plugin.EarStates, ProbeCalibrationData>();
@@ -63,7 +63,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
             return success;
         }
 
-        public void Disconnect()
+        public virtual void Disconnect()
         {
             if (connectedDevice == null)
                 return;
@@ -78,7 +78,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
             return connectedDevice != null;
         }
 
-        public bool IsConnected(bool pollDevice)
+        public virtual bool IsConnected(bool pollDevice)
         {
             return IsConnected();
         }
@@ -108,7 +108,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
             return ProbeStatus.OK;
         }
 
-        public void StopMeasurement()
+        public virtual void StopMeasurement()
         {
             runningMeasurement = null;
         }
@@ -148,7 +148,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
                 OnDeviceError(this, new ErrorEventArgs(e));
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Disconnect();
         }
