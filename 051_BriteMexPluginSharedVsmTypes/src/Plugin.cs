@@ -290,7 +290,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         NoVoice = Speaker,
         // vsm-514: names the vsm service (523) and process (526) use for the head phones
         Headset = Headphone,
-        Phones = Headphone
+        Phones = Headphone,
+        // rem-481: names the REM calibrations (481) use for the ear phone (the device's receiver)
+        Hp = Headphone,
+        Receiver = Headphone
     }
 
     public enum RecordMode
@@ -305,7 +308,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         EarPhone = 24576,
         Device = 24577,
         // vsm-514: name the vsm service (523) uses
-        Playing = Playback
+        Playing = Playback,
+        // rem-481: the REM calibration (481) records nothing while it plays its stimulus
+        Off = 32768
     }
 
     public delegate void StringEventHandler(object sender, StringEventArgs e);

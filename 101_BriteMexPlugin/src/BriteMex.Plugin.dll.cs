@@ -2341,6 +2341,20 @@ namespace BriteMex.Plugin
         // aud-433b: names the audiometer panel (433) uses for an ear under masking (the REM masked curves' bits)
         LeftEarMasked = LeftMasked,
         RightEarMasked = RightMasked,
+        // rem-481: names the REM device manager (481) uses: the active ear, the probes found,
+        // "none"; Worst is checked like both ears (each ear's calibration is looked at)
+        LeftEarActive = Left,
+        RightEarActive = Right,
+        BinauralEarActive = Both,
+        LeftProbe = Left,
+        RightProbe = Right,
+        BothProbes = Both,
+        NoProbe = None,
+        none = None,
+        Worst = Both,
+        // rem-481: the two diffuse-field channels the REM VU data reports as valid (new bits)
+        Diffuse1 = 0x20000000,
+        Diffuse2 = 0x40000000,
     }
 
     /// <summary>

@@ -12,7 +12,9 @@ namespace BriteMex.Plugin.Rem.Logic
 		Chirp,
 		Speaker,
 		Probe,
-		General
+		General,
+		// rem-481: the speech-link logger's (481) default mode
+		Both = 32768
 	}
 
 	/// <summary>

@@ -35,6 +35,8 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
 		{
 			PlayerControl = 0,
 			Temporary = 1,
+			// rem-481: the context the REM calibrations (481) play their stimulus in
+			CalibrationPlayer = 32768,
 		}
 
 		public class EventSet

@@ -131,7 +131,22 @@ namespace BriteMex.Plugin.Rem
         /// <summary>
         /// This is the last code, set one above ChangeTitleDialogCloseFailure.
         /// </summary>
-        Na=65208
+        Na=65208,
+
+        // rem-481: names the REM device manager and calibrations (481) use
+        NoError = Success,
+        OK = Success,
+        NONE = Success,
+        ChirpCancelled = ChirpCalibrationCancelled,
+        ChirpTooSoft = ChirpCalibrationLevelTooLow,
+        ChirpTooLoud = ChirpCalibrationLevelTooHigh,
+        ChirpFailed = ChirpCalibrationUnsuccessful,
+        MicrophoneOutOfRange = HitboxCalibrationRefMicError,
+        RC_PROBE_HIGH_DIFF = RoomCalibrationVuLevelsTooDifferent,
+        Rem_StopMissingProbe = RealEarProbesAreMissing,
+        RemCalibrationHandler = 32771,
+        CalibrationExceedsMaximumLevel = 32772,
+        CalibrationExceedsMinimumLevel = 32773
     }
 
     /// <summary>

@@ -28,6 +28,13 @@ namespace BriteMex.Plugin.Rem
             Saturated = Failed_TooHigh,
             TooLow = Failed_TooLow,
             Unstable = Failed_Unstable,
+            // rem-481: names the REM device manager's RECD probe-stimulus analysis (481) uses: no
+            // result before the average is full, too much deviation, level too high, too low
+            notSureYet = NotAvailable,
+            success = Success,
+            deviationProblem = Failed_Unstable,
+            rmsProblem = Failed_TooHigh,
+            rmsTooLowProblem = Failed_TooLow,
         }
 
         public Dictionary<Ear, Result> Analysis;

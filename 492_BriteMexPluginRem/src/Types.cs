@@ -1085,13 +1085,27 @@ namespace BriteMex.Plugin.Rem
       UclLess15,
       // names the REM configuration (477) uses
       Accurate,
+      // rem-481: the REM device manager's (481) names: no normalising is Off; the others
+      // (normalising to a foreign or tip earpiece) have no counterpart
+      NoNormalizing = Off,
+      Foreign1 = 32768,
+      Foreign2 = 32769,
+      Foreign3 = 32770,
+      Tip2 = 32771,
+      Tip3 = 32772,
     }
 
     public enum MeasurementDevice
     {
       Unknown,
       FreeFit,
-      HitBox
+      HitBox,
+      // rem-481: the REM device manager's (481) names: no device is Unknown; FreeFitRECD selects
+      // the HIT-Box device control (the RECD coupler measurement); the chirp calibration's own
+      // device has no counterpart
+      NoDevice = Unknown,
+      FreeFitRECD = HitBox,
+      Chirp = 32768
     }
 
     /// <summary>
@@ -1123,7 +1137,16 @@ namespace BriteMex.Plugin.Rem
       TooShort,
       NoSpeech,
       Finished,
-      Disconnected
+      Disconnected,
+      // rem-481: the occlusion-effect measurement's (481) states: voice in range is Running,
+      // too soft/loud voice, silence (ambient only) is NoSpeech, 2 s of voice ends it; a pause
+      // after voice has no counterpart
+      Measure = Running,
+      Soft = TooSoft,
+      Loud = TooLoud,
+      Ambient = NoSpeech,
+      Terminate = Finished,
+      Paused = 32768
     }
 
     public enum Overlays
@@ -1235,7 +1258,13 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] Occluded = Reor,
       [Browsable(false)] Aided = Rear,
       [Browsable(false)] HIFeatNR = NoiseReduction,
-      [Browsable(false)] RECD = Recd
+      [Browsable(false)] RECD = Recd,
+      // rem-481: names the REM device manager (481) compares with: free style, and the OAE
+      // modalities of another version (no counterpart here)
+      [Browsable(false)] Free = FreeStyle,
+      [Browsable(false)] Dp = 32768,
+      [Browsable(false)] DpToae = 32769,
+      [Browsable(false)] ToaeWithCalibration = 32770
     }
 
     /// <summary>

@@ -42,6 +42,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		Cd = AudioCD,
 		CdPlayer = AudioCD,
 		AudioCd = AudioCD,
-		SelectedFile = File
+		SelectedFile = File,
+		// rem-481: the source the REM calibration (481) plays its stimulus file from
+		Stereo = 32776
 	}
 }

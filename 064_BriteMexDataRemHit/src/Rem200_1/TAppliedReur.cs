@@ -46,6 +46,18 @@ namespace BriteMex.Data.RemHit.Rem200_1
         // names the REM configuration (477) uses
         CannotChange = 32768,
         arVSL = 32769,
+        // rem-481: the open-ear gain kinds the REM device manager (481) handles
+        Invalid = 32770,
+        LtassCommon = 32771,
+        NotDetected = 32772,
+        RsrNoSupport = 32773,
+        RsrSupportVersZero200 = 32774,
+        RsrSupportNoReurVersOne = 32775,
+        RsrSupportEgEqualsZero = 32776,
+        RsrSupportSgEqualsZero = 32777,
+        RsrSupportProgSource = 32778,
+        RsrSupportFlatEg = 32779,
+        RsrSupportAttenuationProgr = 32780,
     }
 
     #endregion

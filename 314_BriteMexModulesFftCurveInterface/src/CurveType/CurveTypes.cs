@@ -44,7 +44,16 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             // rem-476: names the REM equalizer (490) uses: the 161-point curve its third-octave
             // levels are spread on, and the one its volume arrays are sized by
             ThirdOctave = R161,
-            r2_5 = R161
+            r2_5 = R161,
+            // rem-481: names the REM device manager (481) uses for the 161-point (1.5 grid) and
+            // the 21-point (125 Hz grid) curves
+            fft161 = R161,
+            OneDotFive = R161,
+            High = R161,
+            HzAudiometric0 = R161,
+            fft21 = R21,
+            Resolution_125Hz = R21,
+            Graph21Hz = R21
         }
 
         /// <summary>

@@ -28,7 +28,13 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Live,
 		HIFeatNR,
 		FreeStyle,
-		RECD
+		RECD,
+		// rem-481: records the REM device manager (481) writes; new entries of the record table
+		// (Record builds one per member, so no aliases here)
+		EarAfit = 32768,
+		LeftEar = 32769,
+		SPL = 32770,
+		ongoingSTAS = 32771
 	}
 
 	/// <summary>
@@ -47,7 +53,29 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Left2Right,
 		Right2Left,
 		Left2RightLeft,
-		Right2RightLeft
+		Right2RightLeft,
+		// rem-481: the REM device manager's (481) names for the six probe routings
+		RemLeftToLeftEar = Left2Left,
+		RemRightToRightEar = Right2Right,
+		RemLeftToRightEar = Left2Right,
+		RemRightToLeftEar = Right2Left,
+		RemLeftToBothEars = Left2RightLeft,
+		RemRightToBothEars = Right2RightLeft,
+		// rem-481: routings of the REM device manager with no counterpart above
+		Free = 32768,
+		FastLeftToBoth = 32769,
+		FastRightToBoth = 32770,
+		RefMic = 32771,
+		DosJeModTellerMic = 32772,
+		EnModTellerMic = 32773,
+		DosJeMicroSweepMic = 32774,
+		EnMicroSweepMic = 32775,
+		DosJeMicroSweepMicAndRefMic = 32776,
+		EnMicroSweepMicAndRefMic = 32777,
+		LCalGP2CLGP2CalGP1C = 32778,
+		LGP1CalGP1LGP2CalGP2 = 32779,
+		LGP1LGP1CalCGP2LGP2CalC = 32780,
+		LiveCalGP1LiveCalGP2 = 32781
 	}
 
 	/// <summary>
@@ -57,7 +85,11 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 	{
 		FFT,
 		Sweep,
-		MultiTone
+		MultiTone,
+		// rem-481: modes the REM device manager (481) names
+		MainMeasurementMode = 32768,
+		VSM = 32769,
+		manual = 32770
 	}
 
 	/// <summary>
@@ -72,7 +104,9 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		/// <summary>
 		/// The probetube mic curve - synonymous with "Output"
 		/// </summary>
-		Probe
+		Probe,
+		// rem-481: the REM device manager's (481) name of the reference microphone
+		Reference = Ref
 	};
 
 	/// <summary>
@@ -88,6 +122,11 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		// spectrum, and the linear FFT spectrum
 		Average = 32770,
 		Lin = Fft,
+		// rem-481: spectrum types the REM device manager (481) names
+		FFT = Fft,
+		BNT = 32771,
+		ReScope = 32772,
+		TEOAE = 32773,
 	};
 
 	/// <summary>
@@ -111,6 +150,21 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Target_REIG,				// Target REIG [Menu - Targetfitting]
 		UnaidedStimTarget,			// Unaided stimulus target, the last of the target curves
 		MeasMlAP_CP,				// Measured RECD coupler curve of a loud and a quiet entry (504 CurveHelpers.GetRecdCurve)
+		// rem-481: curves the REM device manager (481) stores; new entries of each measurement
+		// table (Storage builds one per member, so no aliases here)
+		CurrentGain = 32768,
+		CurrentProbe = 32769,
+		FallingPeak = 32770,
+		FallingPeakRef = 32771,
+		Gain2meas = 32772,
+		Ltass = 32773,
+		MaxSound = 32774,
+		Peak = 32775,
+		PeakRef = 32776,
+		Reference = 32777,
+		SPL2meas = 32778,
+		gain = 32779,
+		ltass = 32780,
 	}
 
 	/// <summary>

@@ -50,7 +50,11 @@ namespace BriteMex.Drivers.AuricalHit
 	{
 		Success, FailedRefMicBroken, FailedUnstable, FailedUnexpected,
 		// name the HIT logic (442) uses
-		TransducerEqualizationOk = Success
+		TransducerEqualizationOk = Success,
+		// rem-481: outcomes the REM HIT-Box chirp calibration (481) reports
+		ExceedsMaximumLevel = 32768,
+		ExceedsMinimumLevel = 32769,
+		Timeout = 32770
 	};
 
 	public enum HitBoxMicrophone
@@ -75,7 +79,10 @@ namespace BriteMex.Drivers.AuricalHit
 		HR38 = FrontSpeaker, Telecoil = TeleCoil, BtA = TeleCoil,
 		// hit-reporting: names the external reporting data provider (316) uses: the speaker; the
 		// box has no receiver output (a code from 45056 up)
-		Speaker = FrontSpeaker, [System.ComponentModel.Browsable(false)] Receiver = 45056
+		Speaker = FrontSpeaker, [System.ComponentModel.Browsable(false)] Receiver = 45056,
+		// rem-481: the REM HIT-Box chirp calibration (481) equalizes the primary speaker through
+		// the first transducer and the secondary through the second
+		Transducer1 = FrontSpeaker, Transducer2 = BackSpeaker
 	};
 
 	/// <summary>
