@@ -331,7 +331,7 @@ namespace BriteMex.Plugin.Rem.Logic
                 // An ear is processed unless the device reports only the other ear. When both ears
                 // are present the curves are read in EarValues order, so that order must match the
                 // packet layout.
-                if ((ear != Ear.LeftEar || earStates != FWEarStates.Right) && (ear != Ear.RightEar || earStates != FWEarStates.Left))
+                if ((ear != Ear.Left || earStates != FWEarStates.Right) && (ear != Ear.Right || earStates != FWEarStates.Left))
                 {
                     // The probe curve is read before the reference curve; swapping these blocks
                     // would move readPointer wrongly when both are present.
@@ -357,7 +357,7 @@ namespace BriteMex.Plugin.Rem.Logic
                     // The VU level is fed as a one-element curve so the same statistics classes
                     // can average it.
                     int[] vuArr = new int[1];
-                    vuArr[0] = ear == Ear.LeftEar ? vuLvlLeft : vuLvlRight;
+                    vuArr[0] = ear == Ear.Left ? vuLvlLeft : vuLvlRight;
                     this.vuStats[ear].UpdateStatistics_cB(vuArr, false);
                     this.vuMinMaxStats[ear].UpdateStatistics_cB(vuArr);
 
@@ -393,7 +393,7 @@ namespace BriteMex.Plugin.Rem.Logic
             }
             if (CalibrationEnded != null)
                 syncContext.Send(x => CalibrationEnded(this, new EventArgs<CalibrationResult>(
-                    CalibrationResult.Create(!failed, GetCalibrationStatusMessage(), vuStats[Ear.LeftEar].GetRootMean_cB()[0], vuStats[Ear.RightEar].GetRootMean_cB()[0], GetErrorCode(), calibrateSecondarySpeaker))), null);
+                    CalibrationResult.Create(!failed, GetCalibrationStatusMessage(), vuStats[Ear.Left].GetRootMean_cB()[0], vuStats[Ear.Right].GetRootMean_cB()[0], GetErrorCode(), calibrateSecondarySpeaker))), null);
         }
 
         protected virtual string GetCalibrationStatusMessage()
@@ -446,7 +446,7 @@ namespace BriteMex.Plugin.Rem.Logic
         {
             if (this.earStates == EarStates.Both)
             {
-                return this.vuMinMaxStats[Ear.LeftEar].FullSampleSet;
+                return this.vuMinMaxStats[Ear.Left].FullSampleSet;
             }
             // ToEar is given a single-ear state here, since Both was handled above.
             return this.vuMinMaxStats[ToEar(this.earStates)].FullSampleSet;

@@ -135,12 +135,12 @@ namespace BriteMex.Plugin.Rem.Logic
             // block comes first in the packet.
             if (earStates == FWEarStates.Left || earStates == FWEarStates.Both)
             {
-                this.HandleSideData(packet, mics, Ear.left, leftVU, ref index);
+                this.HandleSideData(packet, mics, Ear.Left, leftVU, ref index);
             }
 
             if (earStates == FWEarStates.Right || earStates == FWEarStates.Both)
             {
-                this.HandleSideData(packet, mics, Ear.right, rightVU, ref index);
+                this.HandleSideData(packet, mics, Ear.Right, rightVU, ref index);
             }
 
             this.line++;

@@ -157,27 +157,27 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
             {
                 if (earStates == EarStates.Left || earStates == EarStates.Both)
                 {
-                    GetVUMinMax(Ear.left, out min_L, out max_L);
+                    GetVUMinMax(Ear.Left, out min_L, out max_L);
 
                     if (max_L - min_L < LEVEL_VU_MIN_MAX_TOLERANCE)
                     {
                         stabLeft = true;
                     }
 
-                    OdsTrace.Instance.WriteVerbose(string.Format("Enough samples check VU {0} ear: stable: {1}, Min: {2}, Max: {3}, Avg(last 3): {4}", Ear.left.ToString(), stabLeft.ToString(),
-                        min_L.ToString(), max_L.ToString(), vuStats[Ear.left].GetRootMean_dB(false)[0]));
+                    OdsTrace.Instance.WriteVerbose(string.Format("Enough samples check VU {0} ear: stable: {1}, Min: {2}, Max: {3}, Avg(last 3): {4}", Ear.Left.ToString(), stabLeft.ToString(),
+                        min_L.ToString(), max_L.ToString(), vuStats[Ear.Left].GetRootMean_dB(false)[0]));
                 }
 
                 if (earStates == EarStates.Right || earStates == EarStates.Both)
                 {
-                    GetVUMinMax(Ear.right, out min_R, out max_R);
+                    GetVUMinMax(Ear.Right, out min_R, out max_R);
 
                     if (max_R - min_R < LEVEL_VU_MIN_MAX_TOLERANCE)
                     {
                         stabRight = true;
                     }
-                    OdsTrace.Instance.WriteVerbose(string.Format("Enough samples check VU {0} ear: stable: {1}, Min: {2}, Max: {3}, Avg(last 3): {4}", Ear.right.ToString(), stabRight.ToString(),
-                        min_R.ToString(), max_R.ToString(), vuStats[Ear.right].GetRootMean_dB(false)[0]));
+                    OdsTrace.Instance.WriteVerbose(string.Format("Enough samples check VU {0} ear: stable: {1}, Min: {2}, Max: {3}, Avg(last 3): {4}", Ear.Right.ToString(), stabRight.ToString(),
+                        min_R.ToString(), max_R.ToString(), vuStats[Ear.Right].GetRootMean_dB(false)[0]));
                 }
             }
 
@@ -209,7 +209,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
             {
                 foreach (Ear e in Ears.All)
                 {
-                    if ((e == Ear.left && (earStates == EarStates.Left || earStates == EarStates.Both)) || (e == Ear.right && (earStates == EarStates.Right || earStates == EarStates.Both)))
+                    if ((e == Ear.Left && (earStates == EarStates.Left || earStates == EarStates.Both)) || (e == Ear.Right && (earStates == EarStates.Right || earStates == EarStates.Both)))
                     {
                         measuredSpectrum_dB[e] = GetRefLTASS(e);
                         measuredVU_dB[e] = GetVU(e);
@@ -359,8 +359,8 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 
             foreach (Ear e in Ears.All)
             {
-                int[] rcOld = (e == Ear.left) ? currentRoomCalibration.RoomCalibration161Left.Data : currentRoomCalibration.RoomCalibration161Right.Data;
-                int[] rcNew = (e == Ear.left) ? newRoomCalibration.RoomCalibration161Left.Data : newRoomCalibration.RoomCalibration161Right.Data;
+                int[] rcOld = (e == Ear.Left) ? currentRoomCalibration.RoomCalibration161Left.Data : currentRoomCalibration.RoomCalibration161Right.Data;
+                int[] rcNew = (e == Ear.Left) ? newRoomCalibration.RoomCalibration161Left.Data : newRoomCalibration.RoomCalibration161Right.Data;
 
                 // keep old RC values as starting point
                 for (int i = 0; i < rcOld.Length; i++)
@@ -396,7 +396,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 
             try
             {
-                log = new CSVLogger(persistedConfiguration, "chirp", Ear.left);
+                log = new CSVLogger(persistedConfiguration, "chirp", Ear.Left);
                 log.SetTableColTypes(new CSVLogger.ColumnType[] { CSVLogger.ColumnType.dB });
                 log.SetTableColNames(new string[] { "RC" });
                 log.WriteTableHeader();
