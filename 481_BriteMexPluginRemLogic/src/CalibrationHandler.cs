@@ -19,6 +19,7 @@ using BriteMex.Plugin.Rem.UI.ComponentTools;
 using System.IO;
 using System.Windows.Forms;
 using BriteMex.Diagnostics;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
 namespace BriteMex.Plugin.Rem.Logic
 {

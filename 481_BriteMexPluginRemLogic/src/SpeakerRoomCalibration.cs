@@ -473,7 +473,7 @@ namespace BriteMex.Plugin.Rem.Logic
                 EarStates earState = ear == Ear.Left ? EarStates.LeftEar : EarStates.RightEar;
                 // The secondary speaker flag selects which configuration block receives the
                 // offsets.
-                PersistedConfiguration.PCEarStates pcEarStates = calibrateSecondarySpeaker
+                SpeakerCalibration pcEarStates = calibrateSecondarySpeaker
                     ? persistedConfiguration.SecondarySpeakerCalibration
                     : persistedConfiguration.SpeakerCalibration;
                 pcEarStates[earState].CalibrationOffset = speakerCalibration[ear];

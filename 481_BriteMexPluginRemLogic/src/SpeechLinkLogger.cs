@@ -50,7 +50,7 @@ namespace BriteMex.Plugin.Rem.Logic
 
         /// <summary>
         /// Each dictionary holds one RootMeanStatistics per ear, created in the constructor for
-        /// every ear in Ears.All, so lookups by ear never miss.
+        /// every ear in Types.EarValues, so lookups by ear never miss.
         /// </summary>
         private Dictionary<Ear, RootMeanStatistics> ltassRefStatistics;
         private Dictionary<Ear, RootMeanStatistics> ltassProbeStatistics;
@@ -74,7 +74,7 @@ namespace BriteMex.Plugin.Rem.Logic
             this.vuCalculated = new Dictionary<Ear, RootMeanStatistics>();
             this.log = new Dictionary<Ear, CSVLogger>();
 
-            foreach (Ear e in Ears.All)
+            foreach (Ear e in Types.EarValues)
             {
                 // LTASS statistics use a window of 5 with the R21 curve length; the VU statistics
                 // below use a window of 3 and a single value.
@@ -357,7 +357,7 @@ namespace BriteMex.Plugin.Rem.Logic
 
             Dictionary<Ear, LoggerResult> data = new Dictionary<Ear, LoggerResult>();
 
-            foreach (Ear ear in Ears.All)
+            foreach (Ear ear in Types.EarValues)
             {
                 LoggerResult lResult = new LoggerResult();
 

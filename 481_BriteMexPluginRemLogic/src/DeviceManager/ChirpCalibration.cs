@@ -121,7 +121,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
             measuredSpectrum_dB.Clear();
             measuredVU_dB.Clear();
 
-            foreach (Ear e in Ears.All)
+            foreach (Ear e in Types.EarValues)
             {
                 // Both ears start at the reference values, so an ear that is not measured
                 // contributes zero difference to the room correction.
@@ -207,7 +207,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 
             if (stableVU)
             {
-                foreach (Ear e in Ears.All)
+                foreach (Ear e in Types.EarValues)
                 {
                     if ((e == Ear.Left && (earStates == EarStates.Left || earStates == EarStates.Both)) || (e == Ear.Right && (earStates == EarStates.Right || earStates == EarStates.Both)))
                     {
@@ -357,7 +357,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 
             RoomCalibration newRoomCalibration = new RoomCalibration();
 
-            foreach (Ear e in Ears.All)
+            foreach (Ear e in Types.EarValues)
             {
                 int[] rcOld = (e == Ear.Left) ? currentRoomCalibration.RoomCalibration161Left.Data : currentRoomCalibration.RoomCalibration161Right.Data;
                 int[] rcNew = (e == Ear.Left) ? newRoomCalibration.RoomCalibration161Left.Data : newRoomCalibration.RoomCalibration161Right.Data;

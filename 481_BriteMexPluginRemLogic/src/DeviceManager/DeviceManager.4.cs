@@ -16,6 +16,7 @@ using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
 #pragma warning disable 1591
 

@@ -16,6 +16,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
     using BriteMex.SoundCardIO;
     using BriteMex.Utility;
     using BriteMex.Modules.FftCurve.Interface;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
     public partial class DeviceManager : DeviceManagerBase, IDeviceManager
     {

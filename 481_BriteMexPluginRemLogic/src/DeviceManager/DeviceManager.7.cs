@@ -19,6 +19,7 @@ using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Rem.Logic.DeviceManager;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.SoundUtility;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
 namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 {

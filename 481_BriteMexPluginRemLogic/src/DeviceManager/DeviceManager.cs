@@ -477,8 +477,8 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         private bool endOfFailedTubeCalibration;
         private bool MeasuringTCend;
 
-        private readonly Dictionary<Ear, bool> outsideLimit = new Dictionary<Ear, bool>(2);
-        private readonly Dictionary<Ear, int> levelCompensation1KHz = new Dictionary<Ear, int>(2);
+        private Dictionary<Ear, bool> outsideLimit = new Dictionary<Ear, bool>(2);
+        private Dictionary<Ear, int> levelCompensation1KHz = new Dictionary<Ear, int>(2);
         private bool dummyHitBoxMeasurementRunning = false;
         internal const int invalidValue = 2048;
         private IProbeTubeMonitoring iPtm;
