@@ -53,7 +53,10 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             HzAudiometric0 = R161,
             fft21 = R21,
             Resolution_125Hz = R21,
-            Graph21Hz = R21
+            Graph21Hz = R21,
+            // rem-481: the curves the REM calibrations (481) take their statistics on: the 161-point
+            // spectra of the device
+            RemCalibration = R161
         }
 
         /// <summary>
