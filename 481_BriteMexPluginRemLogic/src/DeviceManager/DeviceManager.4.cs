@@ -114,8 +114,9 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
                 {
                     // Stores the difference between probe21 bin 1 and reference bin 0 in a
                     // dedicated slot of the ongoing STAS gain record, separate from the per-bin
-                    // gain loop below.
-                    storage[ear].Record[Data.StateStore.TestType.ongoingSTAS][0].Measurement[StorageCurveType.gain].cB[CurveType.CurveTypes.R21.FilterMicSyntCompensationFactor] =
+                    // gain loop below. R21 has no FilterMicSyntCompensationFactor point (another
+                    // version's name): point 0 (f_100_Hz) takes it until the loop writes the gains.
+                    storage[ear].Record[Data.StateStore.TestType.ongoingSTAS][0].Measurement[StorageCurveType.gain].cB[CurveType.CurveTypes.R21.f_100_Hz] =
                         ((BaseFftCurve)_data[ear].probe21)[1] -
                         ReferenceSignalInfo[ear].Ltass.cB[0];
 
