@@ -932,7 +932,16 @@ namespace BriteMex.Plugin.Rem
       NA,
       Connection,
       RoomCalibration,
-      SoundcardNotAvailable
+      SoundcardNotAvailable,
+      // rem-481: names the IMC command handlers (486) and the service interface (489) use: no
+      // action, connect, calibrate the room; reconnect, replace the device and verify the
+      // configuration have no counterpart
+      None = NA,
+      Connect = Connection,
+      Calibrate = RoomCalibration,
+      Reconnect = 32768,
+      Replace = 32769,
+      VerifyConfiguration = 32770
     }
 
     public static class Const
