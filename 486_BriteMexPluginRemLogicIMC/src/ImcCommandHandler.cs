@@ -28,7 +28,6 @@ using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
-using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
 using RecordEntry = BriteMex.Plugin.Rem.Data.Storage.RecordEntry;
 using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 
