@@ -311,7 +311,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Headset = Headphone,
         Phones = Headphone,
         // vsm-523: the single speaker's left output (vsm process 526; no counterpart)
-        OutLeft = 24580
+        OutLeft = 24580,
+        // rem-481: names the REM calibrations (481) use for the ear phone (the device's receiver)
+        Hp = Headphone,
+        Receiver = Headphone
     }
 
     public enum RecordMode
@@ -328,7 +331,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: name the vsm service (523) uses
         Playing = Playback,
         // vsm-523: the static speech mapping's recording (vsm process 526; no counterpart)
-        StaticSpeechMapping = 24578
+        StaticSpeechMapping = 24578,
+        // rem-481: the REM calibration (481) records nothing while it plays its stimulus
+        Off = 32768
     }
 
     public delegate void StringEventHandler(object sender, StringEventArgs e);

@@ -18,7 +18,17 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         Zero = 24576,
         One = 24577,
         Two = 24578,
-        Three = 24579
+        Three = 24579,
+        // rem-481: names the REM device manager (481) uses for the same microphones
+        RefMic = Reference,
+        ReferenceOnly = Reference,
+        TwoMic = Both,
+        Off = None,
+        Empty = None,
+        // rem-481: microphones of another probe layout, no counterpart above
+        FrontOnly = 32768,
+        EnMic = 32769,
+        MicroSweepMic = 32770
     }
 
     /// <summary>
@@ -29,7 +39,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         Default,
         Probe,
         // vsm-523: packets with the peak curve (vsm service 523; no counterpart)
-        WithPeakCurve = 24576
+        WithPeakCurve = 24576,
+        // rem-481: the packet style the REM occlusion-effect measurement asks for
+        Microphone_1X_Interleaved = 32768
     }
 
     /// <summary>
@@ -76,5 +88,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         public int PeakFallStepdB10 { get; set; }
 
         public MeasurementPacketStyle PacketStyle { get; set; }
+
+        /// <summary>Filtering of the VU levels sent with the spectra (rem-481).</summary>
+        public VuFilter VuFilter { get; set; }
     }
 }

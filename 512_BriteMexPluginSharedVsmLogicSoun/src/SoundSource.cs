@@ -48,6 +48,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		Tone = 24576,
 		CalibrationSpeech = 24577,
 		// vsm-523: the static speech mapping's source (vsm process 526; no counterpart)
-		Static = 24578
-}
+		Static = 24578,
+		// rem-481: the source the REM calibration (481) plays its stimulus file from
+		Stereo = 32776
+	}
 }

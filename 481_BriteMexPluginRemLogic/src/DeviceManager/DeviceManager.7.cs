@@ -8,17 +8,18 @@ using BriteMex.License;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
-using BriteMex.Plugin.Rem.Logic.ProtocolHandler;
+using static BriteMex.Plugin.Rem.Logic.ProtocolHandler;
 using static BriteMex.Plugin.Rem.Types;
-using BriteMex.Plugin.Shared.Vsm.Data.DeviceControl;
+using WarningEventHandler = BriteMex.Plugin.Rem.Types.WarningEventHandler;
+using WarningEventArgs = BriteMex.Plugin.Rem.Types.WarningEventArgs;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Rem.Logic.DeviceManager;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.SoundUtility;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
 namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 {

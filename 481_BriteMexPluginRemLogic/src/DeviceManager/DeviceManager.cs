@@ -24,11 +24,9 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
     /// </summary>
     public partial class DeviceManager : DeviceManagerBase, IDeviceManager
     {
-        #region Types
-
-        public delegate void RoomCalibrationHandler(object sender, System.EventArgs e);
-
-        #endregion
+        // The event takes IDeviceManager's RoomCalibrationHandler (482: temporary room calibration,
+        // chirp valid, secondary speaker), the form it is raised in; a nested
+        // RoomCalibrationHandler(object, EventArgs) of another version stood here and hid it.
 
         #region Events
 
@@ -479,8 +477,8 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         private bool endOfFailedTubeCalibration;
         private bool MeasuringTCend;
 
-        private readonly Dictionary<Ear, bool> outsideLimit = new Dictionary<Ear, bool>(2);
-        private readonly Dictionary<Ear, int> levelCompensation1KHz = new Dictionary<Ear, int>(2);
+        private Dictionary<Ear, bool> outsideLimit = new Dictionary<Ear, bool>(2);
+        private Dictionary<Ear, int> levelCompensation1KHz = new Dictionary<Ear, int>(2);
         private bool dummyHitBoxMeasurementRunning = false;
         internal const int invalidValue = 2048;
         private IProbeTubeMonitoring iPtm;
