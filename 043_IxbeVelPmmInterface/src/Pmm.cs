@@ -97,6 +97,11 @@ namespace IxbeVel.Pmm.Interface
         Fm2Cc = Coupler,
         FitWith2Ccoupler = Coupler,
         Maximum = 49204,
+        // modules-306: the noise-reduction presentation (361): Monaural carries the coupler caption,
+        // Coupler2cc the "(2cc)" text; Default is its fallback when the setting does not parse
+        Monaural = Coupler,
+        Coupler2cc = Coupler,
+        Default = Unknown,
     }
 
     /// <summary>
@@ -160,7 +165,13 @@ namespace IxbeVel.Pmm.Interface
         Both = 49205,
         FTG = 49206,
         ICP = 49207,
-        ICTS = 49208
+        ICTS = 49208,
+        // modules-306: the noise-reduction presentation (361): Pure is its response view (caption
+        // "Response", opposite Gain); the data table's view modes and the graph's default have no counterpart
+        Pure = AidedResponse,
+        AudibilityCalculator = 49209,
+        NoiseReduction = 49210,
+        DigitalPane = 49211
     }
 
     /// <summary>

@@ -119,7 +119,11 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         REOR = MeasuredOROG,
         CurveSymbols = TargetCurveSymbols,
         Individual = Customized,
-        REUG = UsedUG
+        REUG = UsedUG,
+        // modules-306: the noise-reduction presentation (361) (its customized setting maps to CarrierStimuli)
+        CarrierStimuli = Customized,
+        PictureAxis = Pictures,
+        SeverityAreas = Severity
     }
 
     public enum CurveStyle
@@ -136,7 +140,11 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         StraightLine = Step,
         Spline = Smooth,
         // modules-352: the on-target graph's default style (364); no counterpart
-        Solid = 49200
+        Solid = 49200,
+        // modules-306: the noise-reduction graph (361) draws CurveSpline as a spline; its default
+        // Continuous has no counterpart
+        CurveSpline = Smooth,
+        Continuous = 49209
     }
 
     public enum RangeType
@@ -152,7 +160,11 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         Correction = Gain,
         // modules-352: the names the free-style presentation (352) gives
         Hl = HL,
-        Spl = SPL
+        Spl = SPL,
+        // modules-306: the range editors of the noise-reduction graph (361)
+        GainRange = Gain,
+        HLRange = HL,
+        SplRange = SPL
     }
 
     public enum CompressionRatioResolution
@@ -198,7 +210,13 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         // modules-352: the scales the REAR presentation (364) offers; no counterpart
         Auto = 49202,
         Equal = 49203,
-        Ait = 49204
+        Ait = 49204,
+        // modules-306: the noise-reduction presentation (361): HTL is its HL caption; the scales its
+        // editor offers and its graph's default have no counterpart
+        HTL = HL,
+        Normalized = 49209,
+        YAxis = 49210,
+        Logarithmic = 49211
     }
 
     public class PmmConfigurationId : ConfigurationModelId

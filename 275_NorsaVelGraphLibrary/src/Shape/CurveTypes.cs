@@ -34,6 +34,8 @@ namespace NorsaVel.GraphLibrary.Shape
         // modules-352: the smooth curves of the REAR graph (364)
         Cubic = Smooth,
         MonotoneSpline = Smooth,
+        // modules-306: the noise-reduction graph (361) joins its points with straight lines
+        Polygonal = Normal,
     }
 
     /// <summary>

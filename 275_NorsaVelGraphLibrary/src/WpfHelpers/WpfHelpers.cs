@@ -28,6 +28,8 @@ namespace NorsaVel.GraphLibrary.WpfHelpers
 
         // modules-352: the direction the free-style graph (352) writes its labels in
         HorizontalL2R = Horizontal,
-        LeftToRight = Horizontal
+        LeftToRight = Horizontal,
+        // modules-306: the direction of the noise-reduction graph's (361) axis-picture text; no counterpart
+        LowerLeft = 49209
     }
 }
