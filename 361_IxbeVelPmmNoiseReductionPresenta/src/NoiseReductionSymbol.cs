@@ -4,7 +4,7 @@ namespace IxbeVel.Pmm.NoiseReductionPresentation
 {
     /// <summary>
     /// One graph point: X is frequency, Y is intensity, and Symbol is the view model drawn at that
-    /// point.
+    /// point. Line points are built without a symbol.
     /// </summary>
     internal class NoiseReductionSymbol : ISymbol
     {
@@ -14,7 +14,7 @@ namespace IxbeVel.Pmm.NoiseReductionPresentation
 
         public object Symbol { get; private set; }
 
-        public NoiseReductionSymbol(double frequency, double intensity, object symbolVm)
+        public NoiseReductionSymbol(double frequency, double intensity, object symbolVm = null)
         {
             this.X = frequency;
             this.Y = intensity;

@@ -1,7 +1,6 @@
 using System.Windows.Controls;
 using NorsaVel.GraphLibrary;
 using NorsaVel.GraphLibrary.Layers;
-using NorsaVel.GraphLibrary.Layout;
 using NorsaVel.GraphLibrary.Shape;
 using IxbeVel.Pmm.CommonPresentation;
 using IxbeVel.Pmm.Interface;
