@@ -14,6 +14,7 @@ using NorsaVel.GraphLibrary.Layers.Series;
 using NorsaVel.GraphLibrary.Shape;
 using NorsaVel.GraphLibrary.WpfHelpers;
 using NorsaVel.Utilities;
+using IxbeVel.Audiometry.Calculations;
 using IxbeVel.Audiometry.Interface;
 using static IxbeVel.Audiometry.Interface.Transducer;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface;

@@ -11,6 +11,7 @@ using IxbeVel.Audiometry.SpeechConfigurationModel.Interface;
 using Jalvetro.Tools.CustomTool.Interface;
 using System.Collections.Generic;
 using System.Linq;
+using IxbeVel.Audiometry.Calculations;
 using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.SpeechPresentation.Interface;
 using NorsaVel.WpfMvvm;

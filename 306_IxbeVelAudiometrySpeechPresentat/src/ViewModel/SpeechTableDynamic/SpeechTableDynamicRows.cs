@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Media;
 
 using NorsaVel.GraphLibrary.Layers.Series;
-using IxbeVel.Audiometry.AudiometryResources;
 using IxbeVel.Audiometry.Calculations;
 using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.SpeechModel.Interface;

@@ -8,6 +8,7 @@ using NorsaVel.DataModel;
 using NorsaVel.DataModel.Interface;
 using NorsaVel.Utilities;
 using NorsaVel.WpfMvvm;
+using IxbeVel.Audiometry.Calculations;
 using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.SpeechConfigurationModel.Interface;
 using IxbeVel.Audiometry.SpeechModel.Interface;
