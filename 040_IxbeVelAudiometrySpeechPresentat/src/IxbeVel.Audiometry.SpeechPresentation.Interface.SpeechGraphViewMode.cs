@@ -23,6 +23,9 @@ namespace IxbeVel.Audiometry.SpeechPresentation.Interface
         /// <summary>
         /// kombiniert anzeigen
         /// </summary>
-        Combined
+        Combined,
+        // modules-306: names the speech presentation (306) gives (Both shows every curve); Bone has no counterpart
+        Both = Combined,
+        Bone = 49212
     }
 }

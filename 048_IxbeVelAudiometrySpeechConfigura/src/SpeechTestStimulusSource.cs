@@ -20,6 +20,9 @@ namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface
         [EnumMember]
         Cd = 3,
         [EnumMember]
-        File = 4
+        File = 4,
+        // modules-306: names the speech presentation (306) gives; ImportantKeywords has no counterpart
+        CD = Cd,
+        ImportantKeywords = 49212
     }
 }

@@ -28,7 +28,20 @@ namespace IxbeVel.Audiometry.Interface
         // report-367b: the four states the tone audiogram graph (311) colours
         NoData = Unknown,
         NotOk = Warning,
-        NotOkOver = Error
+        NotOkOver = Error,
+        // modules-306: names the speech presentation (306) gives: each of its tables lists the unevaluated state and then the three evaluated ones in the order OK, Warning, Error
+        Unspecified = Unknown,
+        Correct = OK,
+        MaybeCorrect = Warning,
+        MaybeIncorrect = Error,
+        Amber = Warning,
+        Red = Error,
+        Close = OK,
+        Adjacent = Warning,
+        NotNear = Error,
+        Invalid = Unknown,
+        Adequate = OK,
+        NotCompliant = Error
     }
     
     /// <summary>

@@ -101,7 +101,11 @@ namespace IxbeVel.Audiometry.Interface
             BoneConductor = Bone,
             AirConductorTransducer = Air,
             BoneConductorTransducer = Bone,
-            OpenFieldTransducer = SoundField
+            OpenFieldTransducer = SoundField,
+            // modules-306: names the speech presentation (306) gives (None: its rows "with no transducer")
+            None = NotApplicable,
+            FreeField = SoundField,
+            InsertPhone = InsertEarphone
         }
 
         [DataMember]

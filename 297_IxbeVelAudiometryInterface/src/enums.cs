@@ -24,6 +24,9 @@ namespace IxbeVel.Audiometry.Interface
 
         // modules-audiometry: the pediatric front page (301) pages responses aided or in the field
         AidedOrFieldTest = 3,
+        // modules-306: names the speech presentation (306) gives (aid number 1 and 2)
+        Aid = Aided1,
+        HearingAid2 = Aided2
     }
 
     /// <summary>
@@ -68,7 +71,15 @@ namespace IxbeVel.Audiometry.Interface
 
         // What the other channel played during a speech-in-noise point
         Silence,
-        RandomNoise
+        RandomNoise,
+        // modules-306: names the speech presentation (306) gives; no counterpart
+        None = 49212,
+        AsymmetricTest = 49213,
+        Ipsi = 49214,
+        Contra = 49215,
+        HL = 49216,
+        ZeroAdapter = 49217,
+        UnconnectedMaskingTransducer = 49218
     }
 
     [DataContract]
@@ -77,7 +88,11 @@ namespace IxbeVel.Audiometry.Interface
         Standard,
         Spiq,
         Spin,
-        MetricA = Standard
+        MetricA = Standard,
+        // modules-306: names the speech presentation (306) gives (speech in quiet / in noise)
+        Normal = Standard,
+        Quiet = Spiq,
+        Noise = Spin
     }
 
     [DataContract]
@@ -109,6 +124,15 @@ namespace IxbeVel.Audiometry.Interface
         None = Unspecified,
         Unknown = Unspecified,
         // no aided ear
-        Unaided = Unspecified
+        Unaided = Unspecified,
+        // modules-306: names the speech presentation (306) gives; Bone (the speech graph's third curve) and BothSameTransducer have no counterpart
+        NeitherEar = Unspecified,
+        BothEars = Binaural,
+        BE = Binaural,
+        L = Left,
+        R = Right,
+        BinauralPresentationForLeftAndRight = LeftRight,
+        Bone = 49212,
+        BothSameTransducer = 49213
     }
 }

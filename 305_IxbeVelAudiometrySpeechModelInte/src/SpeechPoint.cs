@@ -19,7 +19,21 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		// The responses of the audiometer data
 		TooUncomfortable,
 		Problem,
-		NotSet
+		NotSet,
+		// modules-306: names the speech presentation (306) gives: the pairs it shows as response text (NN/Literal, NoUnmaskedResponse/SoundDephNotReached, Masking/Beyond) are the two that have one (CNT, DNT); NR and AmbientNoiseEvaluation set the no-response indicator; FAR/CLOSE stand where NoResponse/NoResponse_Sat stand in the other table; NoResponse_Sat and Hl have no counterpart
+		Present = Normal,
+		NR = NoResponse,
+		AmbientNoiseEvaluation = NoResponse,
+		NN = CouldNotTest,
+		Literal = DidNotTest,
+		NoUnmaskedResponse = CouldNotTest,
+		SoundDephNotReached = DidNotTest,
+		Masking = CouldNotTest,
+		Beyond = DidNotTest,
+		FAR = NoResponse,
+		NoResponse_Sat = 49212,
+		CLOSE = NoResponse_Sat,
+		Hl = 49213
 	}
 
 	[DataContract]
@@ -76,7 +90,10 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 
 		public SpeechPoint(){}
 
-		public SpeechPoint(Intensity intensity, Intensity maskingIntensity, Response response, double scorePct, int words, SpecialSignals? specialSignalsApplied, AmbientNoiseStatus ambientNoiseStatus = null, double allCorrectScore = double.NaN)
+		// Score, words and special signals are optional: the speech presentation (306) builds
+		// sample points for its symbols from levels and a response only (no score).
+
+		public SpeechPoint(Intensity intensity, Intensity maskingIntensity, Response response, double scorePct = double.NaN, int words = 0, SpecialSignals? specialSignalsApplied = null, AmbientNoiseStatus ambientNoiseStatus = null, double allCorrectScore = double.NaN)
 		{
 			Intensity = intensity;
 			_maskingIntensity = maskingIntensity;

@@ -20,7 +20,18 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		DL = WordRecognitionScore,
 
 		// report-367b: the speech tests the tone audiogram graph (311) draws; no counterpart
-		ThresholdTest = 49152
+		ThresholdTest = 49152,
+		// modules-306: names the speech presentation (306) gives (Speech_In_Noise and Pb fill its WRS rows, SpeechDiscrimination is labelled SDT); LoudnessGrowth, Recorded, None have no counterpart
+		SpeechReceptionThreshold = SpeechRecognisionThreshold,
+		Srt = SpeechRecognisionThreshold,
+		WRS = WordRecognitionScore,
+		WordRecognition = WordRecognitionScore,
+		Pb = WordRecognitionScore,
+		Speech_In_Noise = WordRecognitionScore,
+		SpeechDiscrimination = SpeechDetectionThreshold,
+		LoudnessGrowth = 49212,
+		Recorded = 49213,
+		None = 49214
 	}
 
 	[DataContract]
@@ -37,7 +48,10 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		VariSpeechNoise,
 		VariSpeechNoiseHL,
 		Silence,
-		NotSet = Unknown
+		NotSet = Unknown,
+		// modules-306: names the speech presentation (306) gives; TestProcedure (its symbol-sample conditions) has no counterpart
+		CD = Cd,
+		TestProcedure = 49212
 	}
 
 	[DataContract]

@@ -15,6 +15,12 @@ namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common
         [EnumMember]
         TimeDesc,
         // names the speech configuration model (304) uses
-        SDT
+        SDT,
+        // modules-306: names the speech presentation (306) gives; TestedOrder and BeginStimulus have no counterpart
+        Index = IndexAsc,
+        HighestTimeFirst = TimeDesc,
+        LowestTimeFirst = TimeAsc,
+        TestedOrder = 49212,
+        BeginStimulus = 49213
     }
 }

@@ -24,6 +24,11 @@ namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common
         SDT = SpeechDetectionThreshold,
         SRT = SpeechRecognisionThreshold,
         MCL = MostComfortableLevel,
-        UCL = UncomfortableLevel
+        UCL = UncomfortableLevel,
+        // modules-306: names the speech presentation (306) gives; its default rows' SingularTest, ComparisonTest, StenBergTest have no counterpart
+        WRS = WordRecognitionScore,
+        SingularTest = 49212,
+        ComparisonTest = 49213,
+        StenBergTest = 49214
     }
 }

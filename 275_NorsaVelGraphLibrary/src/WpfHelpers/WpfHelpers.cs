@@ -30,6 +30,8 @@ namespace NorsaVel.GraphLibrary.WpfHelpers
         HorizontalL2R = Horizontal,
         LeftToRight = Horizontal,
         // modules-306: the direction of the noise-reduction graph's (361) axis-picture text; no counterpart
-        LowerLeft = 49209
+        LowerLeft = 49209,
+        // modules-306: names the speech presentation (306) gives (left-ear labels); no counterpart
+        RightToLeft = 49212
     }
 }
