@@ -366,7 +366,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTable
 
         private string GetStimulusSourceString(StimulusSource stimulusSource)
         {
-            var provider = new EnumResourceProvider<StimulusSource>(typeof(StringResource));
+            var provider = new IxbeVel.Audiometry.Interface.EnumResourceProvider<StimulusSource>(typeof(StringResource));
             return provider.GetString(stimulusSource);
         }
 

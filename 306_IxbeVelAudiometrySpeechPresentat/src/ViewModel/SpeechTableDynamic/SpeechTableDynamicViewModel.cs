@@ -285,7 +285,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTableDynamic
 
             public void Initialize(ReportElementSettingsVO settings)
             {
-                IConfigurationModel globalConfigurationModel = _configurationRepository.GetConfigurationModel(IxbeVel.Common.GlobalConfigurationModel.Interface.GlobalConfigurationId.UniqueId);
+                var globalConfigurationModel = _configurationRepository.GetConfigurationModel(IxbeVel.Common.GlobalConfigurationModel.Interface.GlobalConfigurationId.UniqueId);
                 if (globalConfigurationModel is IGlobalConfigurationModels globalConfigurationModels)
                 {
                     /* Default Values*/
