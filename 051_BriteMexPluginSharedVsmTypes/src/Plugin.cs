@@ -129,7 +129,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Live = Sawtooth,
         Stairs = Bars,
         // vsm-514: the vsm print objects' (538) band levels, drawn as bars
-        BandPressureLevel = Bars
+        BandPressureLevel = Bars,
+        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        Ratio = 49212,
+        RawData = 49213
     }
 
     /// <summary>
@@ -152,7 +155,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: the vsm configuration's (520) default resolution of the curve views
         _f16 = 24577,
         // vsm-514: name the vsm print objects (538) use
-        OneThirdOctave = Show3PointsPerOctave
+        OneThirdOctave = Show3PointsPerOctave,
+        // modules-306: names the VSM reporting configuration provider (259) gives (coarse: 3 points per octave, fine: 24)
+        Coarse = Show3PointsPerOctave,
+        Fine = Show24PointsPerOctave
     };
 
     public enum GraphType
@@ -196,7 +202,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // report-367b: the view mode scales the Pmm reporting configuration (350) receives; no
         // counterpart
         Absolute = 49152,
-        RelativeToNalNl2 = 49153
+        RelativeToNalNl2 = 49153,
+        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        Logarithmic = 49212
     }
 
     /// <summary>
@@ -264,7 +272,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         FftPeakHold = Peak,
         ShortTermAveraging = Average,
         // vsm-514: the vsm printed speech map's (538) recorded curves, the speech-mapping peaks
-        Unmasked = Peak
+        Unmasked = Peak,
+        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        RatioResult = 49212,
+        AbsoluteLevels = 49213
     }
 
     public enum OutputSelection

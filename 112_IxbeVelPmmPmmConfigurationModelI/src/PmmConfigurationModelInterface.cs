@@ -183,7 +183,10 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         // modules-352: the name the free-style presentation (352) gives
         OneThirdOctave = ThreeBandsPerOctave,
         // modules-352: the REAR graph's default (364); no counterpart
-        Measured = 49200
+        Measured = 49200,
+        // modules-306: names the VSM reporting configuration provider (259) gives (one third octave); a twelfth of an octave has no counterpart
+        _1Third = ThreeBandsPerOctave,
+        _1Twelfth = 49212
     }
 
     public enum Scale

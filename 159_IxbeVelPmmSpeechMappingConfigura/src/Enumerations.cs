@@ -8,12 +8,18 @@ namespace IxbeVel.Pmm.SpeechMappingConfigurationModel.Interface
     {
         Normal,
         Smooth,
-        Step
+        Step,
+        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        Ratio = 49212,
+        RawData = 49213
     }
 
     public enum MeasurementType
     {
         PeakHold,
-        ShortTermAvg
+        ShortTermAvg,
+        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        Band = 49212,
+        Octave = 49213
     }
 }
