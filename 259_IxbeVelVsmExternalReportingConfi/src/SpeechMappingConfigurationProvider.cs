@@ -62,7 +62,7 @@ namespace IxbeVel.Vsm.ExternalReportingConfigurationProvider
             externalConfigurationConsumers.RegisterConsumer(this);
         }
 
-        public event System.EventHandler<Suite.Plugin.EventArgs<IEnumerable<string>>> RequestConfigurationUpdate;
+        public event System.EventHandler<BriteMex.Plugin.EventArgs<IEnumerable<string>>> RequestConfigurationUpdate;
 
         /// <summary>
         /// Updates the configurations.
@@ -151,7 +151,7 @@ namespace IxbeVel.Vsm.ExternalReportingConfigurationProvider
             UpdateAll(_pluginViewOptions);
         }
 
-        private void UpdateAll(Suite.Plugin.Vsm.Data.Configuration.VsmView options)
+        private void UpdateAll(BriteMex.Plugin.Vsm.Data.Configuration.VsmView options)
         {
             // All three commands share one transaction id, so the model can treat a single change
             // as one grouped update.
@@ -177,16 +177,16 @@ namespace IxbeVel.Vsm.ExternalReportingConfigurationProvider
         /// This maps the plugin's presentation mode to the model's curve type. Any value other than
         /// Ratio falls back to RawData.
         /// </summary>
-        private Modules.Pmm.SpeechMappingConfigurationModel.Interface.CurveType ParseCurveStyle(Suite.Plugin.Shared.Vsm.Types.FftPresentationMode curveType)
+        private IxbeVel.Pmm.SpeechMappingConfigurationModel.Interface.CurveType ParseCurveStyle(BriteMex.Plugin.Shared.Vsm.Types.FftPresentationMode curveType)
         {
             switch (curveType)
             {
-                case Suite.Plugin.Shared.Vsm.Types.FftPresentationMode.Ratio:
-                    return Modules.Pmm.SpeechMappingConfigurationModel.Interface.CurveType.Ratio;
-                case Suite.Plugin.Shared.Vsm.Types.FftPresentationMode.RawData:
-                    return Modules.Pmm.SpeechMappingConfigurationModel.Interface.CurveType.RawData;
+                case BriteMex.Plugin.Shared.Vsm.Types.FftPresentationMode.Ratio:
+                    return IxbeVel.Pmm.SpeechMappingConfigurationModel.Interface.CurveType.Ratio;
+                case BriteMex.Plugin.Shared.Vsm.Types.FftPresentationMode.RawData:
+                    return IxbeVel.Pmm.SpeechMappingConfigurationModel.Interface.CurveType.RawData;
                 default:
-                    return Modules.Pmm.SpeechMappingConfigurationModel.Interface.CurveType.RawData;
+                    return IxbeVel.Pmm.SpeechMappingConfigurationModel.Interface.CurveType.RawData;
             }
         }
 
@@ -201,20 +201,20 @@ namespace IxbeVel.Vsm.ExternalReportingConfigurationProvider
         /// This maps the FFT resolution to a fractional-band resolution. Coarse becomes one third
         /// and Fine becomes one twelfth. Any other value also falls back to one twelfth.
         /// </summary>
-        private Modules.Pmm.PmmConfigurationModel.Interface.CompressionRatioResolution ParseResolution(BriteMex.Plugin.Shared.Vsm.Types.FftResolution fftResolutionCurves)
+        private IxbeVel.Pmm.PmmConfigurationModel.Interface.CompressionRatioResolution ParseResolution(BriteMex.Plugin.Shared.Vsm.Types.FftResolution fftResolutionCurves)
         {
             switch (fftResolutionCurves)
             {
-                case Suite.Plugin.Shared.Vsm.Types.FftResolution.Coarse:
-                    return Modules.Pmm.PmmConfigurationModel.Interface.CompressionRatioResolution._1Third;
-                case Suite.Plugin.Shared.Vsm.Types.FftResolution.Fine:
-                    return Modules.Pmm.PmmConfigurationModel.Interface.CompressionRatioResolution._1Twelfth;
+                case BriteMex.Plugin.Shared.Vsm.Types.FftResolution.Coarse:
+                    return IxbeVel.Pmm.PmmConfigurationModel.Interface.CompressionRatioResolution._1Third;
+                case BriteMex.Plugin.Shared.Vsm.Types.FftResolution.Fine:
+                    return IxbeVel.Pmm.PmmConfigurationModel.Interface.CompressionRatioResolution._1Twelfth;
                 default:
-                    return Modules.Pmm.PmmConfigurationModel.Interface.CompressionRatioResolution._1Twelfth;
+                    return IxbeVel.Pmm.PmmConfigurationModel.Interface.CompressionRatioResolution._1Twelfth;
             }
         }
 
-        private void UpdateAll(Suite.Plugin.Vsm.Data.Configuration.SpeechMappingView options)
+        private void UpdateAll(BriteMex.Plugin.Vsm.Data.Configuration.SpeechMappingView options)
         {
             // Measurement type and scale share one transaction id, separate from the id used by
             // the plugin view commands.
@@ -232,16 +232,16 @@ namespace IxbeVel.Vsm.ExternalReportingConfigurationProvider
         /// <summary>
         /// Linear stays linear. Any value other than Linear is treated as logarithmic.
         /// </summary>
-        private Modules.Pmm.PmmConfigurationModel.Interface.Scale ParseScale(Suite.Plugin.Shared.Vsm.Types.GraphType graphType)
+        private IxbeVel.Pmm.PmmConfigurationModel.Interface.Scale ParseScale(BriteMex.Plugin.Shared.Vsm.Types.GraphType graphType)
         {
             switch (graphType)
             {
-                case Suite.Plugin.Shared.Vsm.Types.GraphType.Linear:
-                    return Modules.Pmm.PmmConfigurationModel.Interface.Scale.Linear;
-                case Suite.Plugin.Shared.Vsm.Types.GraphType.Logarithmic:
-                    return Modules.Pmm.PmmConfigurationModel.Interface.Scale.Logarithmic;
+                case BriteMex.Plugin.Shared.Vsm.Types.GraphType.Linear:
+                    return IxbeVel.Pmm.PmmConfigurationModel.Interface.Scale.Linear;
+                case BriteMex.Plugin.Shared.Vsm.Types.GraphType.Logarithmic:
+                    return IxbeVel.Pmm.PmmConfigurationModel.Interface.Scale.Logarithmic;
                 default:
-                    return Modules.Pmm.PmmConfigurationModel.Interface.Scale.Logarithmic; ;
+                    return IxbeVel.Pmm.PmmConfigurationModel.Interface.Scale.Logarithmic; ;
             }
         }
 
@@ -259,9 +259,9 @@ namespace IxbeVel.Vsm.ExternalReportingConfigurationProvider
         {
             switch (measurementType)
             {
-                case Suite.Plugin.Shared.Vsm.Types.MeasurementSubType.RatioResult:
+                case BriteMex.Plugin.Shared.Vsm.Types.MeasurementSubType.RatioResult:
                     return MeasurementType.Band;
-                case Suite.Plugin.Shared.Vsm.Types.MeasurementSubType.AbsoluteLevels:
+                case BriteMex.Plugin.Shared.Vsm.Types.MeasurementSubType.AbsoluteLevels:
                     return MeasurementType.Octave;
                 default:
                     return MeasurementType.Band;
@@ -275,7 +275,7 @@ namespace IxbeVel.Vsm.ExternalReportingConfigurationProvider
 		void IConfigurationProvider.Initialize()
             {
                 if (RequestConfigurationUpdate != null)
-                    RequestConfigurationUpdate(this, new Suite.Plugin.EventArgs<IEnumerable<string>>(ConsumedConfigurationTypes));
+                    RequestConfigurationUpdate(this, new BriteMex.Plugin.EventArgs<IEnumerable<string>>(ConsumedConfigurationTypes));
             }
             /// <summary>
             /// This becomes true only after an update that was flagged as initial.
