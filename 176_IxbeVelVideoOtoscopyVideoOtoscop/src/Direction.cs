@@ -25,6 +25,11 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface
     UP = Up,
     DOWN = Down,
     LEFT = 4,
-    RIGHT = 5
+    RIGHT = 5,
+    // modules-306: the names the video-otoscopy reporting data provider (038) maps (compass directions on the picture: south is down, east and west the horizontal wedges); NoWedge has no counterpart
+    South = Down,
+    East = RIGHT,
+    West = LEFT,
+    NoWedge = 49212
   }
 }

@@ -20,6 +20,8 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface
     // modules-audiometry: the names the video otoscopy presentation (372) uses
     BIG = Big,
     MIDDLE = Medium,
-    SMALL = Small
+    SMALL = Small,
+    // modules-306: the names the video-otoscopy reporting data provider (038) maps
+    Large = Big
   }
 }

@@ -20,6 +20,10 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface
     // modules-audiometry: the names the video otoscopy presentation (372) uses
     CIRCLE = Circle,
     WEDGE = Wedge,
-    LineMarker = 3
+    LineMarker = 3,
+    // modules-306: the names the video-otoscopy reporting data provider (038) maps (a full marker is the circle); Half and Quarter have no counterpart
+    Full = Circle,
+    Half = 49212,
+    Quarter = 49213
   }
 }
