@@ -31,7 +31,7 @@ namespace BriteMex.Plugin.Cam.Common
     [Serializable]
     public sealed class Marker
     {
-        private static readonly XmlSerializer DrawingsSerializer = new XmlSerializer(typeof(MarkerState[]));
+        internal static readonly XmlSerializer DrawingsSerializer = new XmlSerializer(typeof(MarkerState[]));
 
         public Marker(int id, Point center, MarkerSize size, char letter)
         {
@@ -114,5 +114,25 @@ namespace BriteMex.Plugin.Cam.Common
         public Point? ClickPoint { get; set; }
         public IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface.MarkerSize MarkerSize { get; set; }
         public MarkerType MarkerType { get; set; }
+
+        /// <summary>
+        /// The markers of a picture's drawings text (as Marker.GetDrawingsFrom writes it); an
+        /// empty or missing text, or one that is not a marker list, gives none. The reporting data
+        /// provider (038) reads the drawings through this.
+        /// </summary>
+        public static MarkerState[] GetMarkerStatesFromString(string drawings)
+        {
+            if (string.IsNullOrEmpty(drawings))
+                return new MarkerState[0];
+            try
+            {
+                using (var reader = new StringReader(drawings))
+                    return (MarkerState[])Marker.DrawingsSerializer.Deserialize(reader);
+            }
+            catch (InvalidOperationException)
+            {
+                return new MarkerState[0];
+            }
+        }
     }
 }
