@@ -1,6 +1,8 @@
 using IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
 using BriteMex.Plugin.Cam.Common;
+using MarkerState = IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface.MarkerState;
+using MarkerSize = IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface.MarkerSize;
 using System.Collections.Generic;
 
 namespace IxbeVel.VideoOtoscopy.ExternalReportingDataProvider
@@ -47,7 +49,8 @@ namespace IxbeVel.VideoOtoscopy.ExternalReportingDataProvider
 
     /// <summary>
     /// Builds the marker list from the suite's drawing string, converting each enum and point to
-    /// the application's own types.
+    /// the application's own types. The suite's drawings (758 MarkerState) hold the report model's
+    /// marker enums, so the conversions check their values against the names mapped here.
     /// </summary>
     internal class MarkerParser : List<MarkerState>
     {
@@ -55,7 +58,7 @@ namespace IxbeVel.VideoOtoscopy.ExternalReportingDataProvider
         {
             foreach (var markerState in BriteMex.Plugin.Cam.Common.MarkerState.GetMarkerStatesFromString(drawings))
             {
-                Add(new MarkerState(markerState.Id, ConvtertDirection(markerState.WedgeDirection,debug), markerState.Letter, ConvertClickPoint(markerState.ClickPoint), ConvertMarkerSize(markerState.MarkerSize, debug), ConvertMarkerType(markerState.MarkerType,debug)));
+                Add(new MarkerState(markerState.Id, ConvtertDirection(markerState.WedgeDirection,debug), markerState.Letter, ConvertClickPoint(markerState.ClickPoint.GetValueOrDefault()), ConvertMarkerSize(markerState.MarkerSize, debug), ConvertMarkerType(markerState.MarkerType,debug)));
             }
         }
 
@@ -63,15 +66,15 @@ namespace IxbeVel.VideoOtoscopy.ExternalReportingDataProvider
         /// Unknown values are reported through debug.Fail and then mapped to Full so parsing
         /// continues.
         /// </summary>
-        private MarkerType ConvertMarkerType(BriteMex.Plugin.Cam.Common.MarkerType markerType, IDebug debug)
+        private MarkerType ConvertMarkerType(MarkerType markerType, IDebug debug)
         {
             switch (markerType)
             {
-                case BriteMex.Plugin.Cam.Common.MarkerType.Full:
+                case MarkerType.Full:
                     return MarkerType.Full;
-                case BriteMex.Plugin.Cam.Common.MarkerType.Half:
+                case MarkerType.Half:
                     return MarkerType.Half;
-                case BriteMex.Plugin.Cam.Common.MarkerType.Quarter:
+                case MarkerType.Quarter:
                     return MarkerType.Quarter;
             }
             debug.Fail("Unexpected value of markerType");
@@ -82,15 +85,15 @@ namespace IxbeVel.VideoOtoscopy.ExternalReportingDataProvider
         /// Unknown values are reported through debug.Fail and then mapped to Large so parsing
         /// continues.
         /// </summary>
-        private MarkerSize ConvertMarkerSize(BriteMex.Plugin.Cam.Common.MarkerSize markerSize, IDebug debug)
+        private MarkerSize ConvertMarkerSize(MarkerSize markerSize, IDebug debug)
         {
             switch (markerSize)
             {
-                case BriteMex.Plugin.Cam.Common.MarkerSize.Large:
+                case MarkerSize.Large:
                     return MarkerSize.Large;
-                case BriteMex.Plugin.Cam.Common.MarkerSize.Medium:
+                case MarkerSize.Medium:
                     return MarkerSize.Medium;
-                case BriteMex.Plugin.Cam.Common.MarkerSize.Small:
+                case MarkerSize.Small:
                     return MarkerSize.Small;
             }
             debug.Fail("Unexpected value of markerSize");
@@ -107,17 +110,17 @@ namespace IxbeVel.VideoOtoscopy.ExternalReportingDataProvider
         /// Only NoWedge, East, South and West are mapped; any other value goes through debug.Fail
         /// and becomes NoWedge.
         /// </summary>
-        private Direction ConvtertDirection(BriteMex.Plugin.Cam.Common.Direction wedgeDirection, IDebug debug)
+        private Direction ConvtertDirection(Direction wedgeDirection, IDebug debug)
         {
             switch (wedgeDirection)
             {
-                case BriteMex.Plugin.Cam.Common.Direction.NoWedge:
+                case Direction.NoWedge:
                     return Direction.NoWedge;
-                case BriteMex.Plugin.Cam.Common.Direction.East:
+                case Direction.East:
                     return Direction.East;
-                case BriteMex.Plugin.Cam.Common.Direction.South:
+                case Direction.South:
                     return Direction.South;
-                case BriteMex.Plugin.Cam.Common.Direction.West:
+                case Direction.West:
                     return Direction.West;
             }
             debug.Fail("Unexpected value of wedgeDirection");

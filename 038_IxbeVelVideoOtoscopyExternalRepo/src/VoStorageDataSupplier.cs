@@ -26,12 +26,13 @@ namespace IxbeVel.VideoOtoscopy.ExternalReportingDataProvider
     {
         /// <summary>
         /// Subscribes to exactly one data type chosen by the ear side of a fresh TModelId; Left
-        /// takes the left type and any other side the right type.
+        /// takes the left type and any other side the right type. (The video-otoscopy types: the
+        /// tympanometry raw-data types stood here, whose data is no VideoOtoscopyData.)
         /// </summary>
         public VoStorageDataSupplier(IMessenger messenger, IExternalDataConsumers externalDataConsumers)
             : base(messenger, externalDataConsumers, new List<DataType>
             {
-                new TModelId().EarSide == Ear.Left ? DataType.LEFT_TYM_MRAWDATA :DataType.RIGHT_TYM_MRAWDATA
+                new TModelId().EarSide == Ear.Left ? DataType.VideoOtoscopy_L :DataType.VideoOtoscopy_R
             })
         { }
 
