@@ -105,7 +105,9 @@ namespace IxbeVel.Audiometry.Interface
             // modules-306: names the speech presentation (306) gives (None: its rows "with no transducer")
             None = NotApplicable,
             FreeField = SoundField,
-            InsertPhone = InsertEarphone
+            InsertPhone = InsertEarphone,
+            // modules-306: the default transducer of the tone data field (311), an insert earphone
+            ER3A = InsertEarphone
         }
 
         [DataMember]

@@ -22,7 +22,9 @@ namespace IxbeVel.ReportBuilder.ReportBuilderModel.Interface.DataField
         // modules-audiometry: the names the report builder's format editor (367) uses; a data field
         // with no formatting is plain text, and numeric fields are formatted as doubles
         Text = None,
-        Double = Numeric
+        Double = Numeric,
+        // modules-306: the tone data field (311) gives its level as a number for a format string
+        FormatString = Numeric
     }
 
     /// <summary>
