@@ -103,7 +103,7 @@ namespace IxbeVel.Audiometry.TonePresentation.DataFields.MeasurementDataField
             var audiometryTag = new List<string> { Lang.MeasurementDataFieldTag_Audiometry() };
             // Only one definition is offered. Its defaults come from GetDefaultSettings, and its
             // value is formatted with a format string.
-            var measurementDataDefinition = new DataFieldDefinition(displayName: Lang.DataFieldName(), elementType: ElementType, defaultSettings: GetDefaultSettings(), formattingType: FormattingType.FormatString, dataFieldTags: audiometryTag);
+            var measurementDataDefinition = new DataFieldDefinition(displayName: Lang.DataFieldName(), dataFieldType: ElementType, defaultSettings: GetDefaultSettings(), formattingType: FormattingType.FormatString, tags: audiometryTag);
             return new List<DataFieldDefinition> { measurementDataDefinition };
         }
 
