@@ -16,8 +16,9 @@ namespace IxbeVel.Audiometry.Calculations
 
         /// <summary>
         /// Returns the level at a score of 50 % by straight-line interpolation between the first
-        /// scored points found above and below it (in the order of the test's points). Only points
-        /// with a normal response and a score count. With points on one side only, the last point
+        /// scored points found above and below it (in the order of the test's points). Only measured
+        /// points with a score count: a normal response, or none marked (the audiometer data's
+        /// measured points carry NotSet); no-response, could-not-test and similar points do not. With points on one side only, the last point
         /// on that side is returned when compensate is set; otherwise, and when the test has no
         /// scored point, null is returned (no threshold could be determined).
         /// </summary>
@@ -29,7 +30,8 @@ namespace IxbeVel.Audiometry.Calculations
             }
 
             List<SpeechPoint> scoredPoints = speechTest.Points
-                .Where(p => p != null && p.Response == Response.Normal && p.Intensity != null && !double.IsNaN(p.ScorePct))
+                .Where(p => p != null && (p.Response == Response.Normal || p.Response == Response.NotSet)
+                            && p.Intensity != null && !double.IsNaN(p.ScorePct))
                 .ToList();
 
             SpeechPoint pointAboveGoal = null;
