@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using BriteMex.Data.Audiogram.AudCommon;
+using IxbeVel.Audiometry.Calculations;
 using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.SpeechModel.Interface;
 using NUnit.Framework;
@@ -53,6 +54,29 @@ namespace ModulesAudiometry.Tests
                 Assert.AreEqual(35.0, point.Intensity.Level);
                 Assert.AreEqual(50.0, point.ScorePct);
                 Assert.AreEqual(25, point.Words);
+            }
+        }
+
+        /// <summary>
+        /// The SRT the speech presentation (306) shows for a test of the session: 640's SrtCalculation
+        /// interpolates the level of 50 % between the scores around it (30 dB: 20 %, 40 dB: 80 %).
+        /// </summary>
+        [Test]
+        public void SrtOfASpeechTestOfTheSessionIsTheLevelOfHalfTheWords()
+        {
+            var audioSession = RightSrt();
+            var curve = audioSession.SpeechSRTAudiogram[0].Curve;
+            curve.Clear();
+            curve.Add(new Aud200_11XML.TSpeechStatusPoint { Intensity1 = 300, ScorePct = 2000, Words = 25, Status = TPointStatus.ps_NoStatus });
+            curve.Add(new Aud200_11XML.TSpeechStatusPoint { Intensity1 = 400, ScorePct = 8000, Words = 25, Status = TPointStatus.ps_NoStatus });
+            using (var session = new ModuleSession("IxbeVel.Audiometry.ActionDeserializer.dll", "IxbeVel.Audiometry.TorviLin.dll", "IxbeVel.Audiometry.SpeechModel.dll"))
+            {
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("Audiogram", Measured, (object)audioSession)));
+                var repository = session.Container.Resolve<ISpeechRepository>();
+                var test = repository.GetReadModel(repository.GetDescriptors()[Measured]).DataSet.Tests.Single();
+
+                Assert.AreEqual(35.0, SrtCalculation.Calculate(test, false).Intensity.Level);
+                Assert.IsNull(SrtCalculation.Calculate(new SpeechTest(test.Conditions, test.Points.Take(1), null), false));
             }
         }
     }
