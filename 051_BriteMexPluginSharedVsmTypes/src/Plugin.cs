@@ -145,7 +145,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Live = Sawtooth,
         Stairs = Bars,
         // vsm-514: the vsm print objects' (538) band levels, drawn as bars
-        BandPressureLevel = Bars
+        BandPressureLevel = Bars,
+        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        Ratio = 49212,
+        RawData = 49213
     }
 
     /// <summary>
@@ -171,7 +174,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         OneThirdOctave = Show3PointsPerOctave,
         // vsm-523: resolutions the vsm process (526) names with no counterpart: one octave, half an octave
         Octave1 = 24578,
-        FftResolution0_5 = 24579
+        FftResolution0_5 = 24579,
+        // modules-306: names the VSM reporting configuration provider (259) gives (coarse: 3 points per octave, fine: 24)
+        Coarse = Show3PointsPerOctave,
+        Fine = Show24PointsPerOctave
     };
 
     public enum GraphType
@@ -215,7 +221,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // report-367b: the view mode scales the Pmm reporting configuration (350) receives; no
         // counterpart
         Absolute = 49152,
-        RelativeToNalNl2 = 49153
+        RelativeToNalNl2 = 49153,
+        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        Logarithmic = 49212
     }
 
     /// <summary>
@@ -283,7 +291,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         FftPeakHold = Peak,
         ShortTermAveraging = Average,
         // vsm-514: the vsm printed speech map's (538) recorded curves, the speech-mapping peaks
-        Unmasked = Peak
+        Unmasked = Peak,
+        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        RatioResult = 49212,
+        AbsoluteLevels = 49213
     }
 
     public enum OutputSelection

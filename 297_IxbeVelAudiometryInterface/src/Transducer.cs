@@ -101,7 +101,13 @@ namespace IxbeVel.Audiometry.Interface
             BoneConductor = Bone,
             AirConductorTransducer = Air,
             BoneConductorTransducer = Bone,
-            OpenFieldTransducer = SoundField
+            OpenFieldTransducer = SoundField,
+            // modules-306: names the speech presentation (306) gives (None: its rows "with no transducer")
+            None = NotApplicable,
+            FreeField = SoundField,
+            InsertPhone = InsertEarphone,
+            // modules-306: the default transducer of the tone data field (311), an insert earphone
+            ER3A = InsertEarphone
         }
 
         [DataMember]

@@ -11,6 +11,7 @@ using IxbeVel.Audiometry.SpeechConfigurationModel.Interface;
 using Jalvetro.Tools.CustomTool.Interface;
 using System.Collections.Generic;
 using System.Linq;
+using IxbeVel.Audiometry.Calculations;
 using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.SpeechPresentation.Interface;
 using NorsaVel.WpfMvvm;
@@ -365,7 +366,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTable
 
         private string GetStimulusSourceString(StimulusSource stimulusSource)
         {
-            var provider = new EnumResourceProvider<StimulusSource>(typeof(StringResource));
+            var provider = new IxbeVel.Audiometry.Interface.EnumResourceProvider<StimulusSource>(typeof(StringResource));
             return provider.GetString(stimulusSource);
         }
 
