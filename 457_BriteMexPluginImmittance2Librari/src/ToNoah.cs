@@ -100,7 +100,9 @@ namespace BriteMex.Plugin.Immittance2.Libraries.ToFromNoah
             var origResults = test.OriginalDerivedValues;
             var noahTest = new Noah.TympTest()
             {
-                Curve = test.Curve.Select(p => new Noah.AdmittancePressurePoint(p.Pressure, p.Admittance)).ToList(),
+                // Stored relative to the baseline: FromNoah adds the stored baseline back to every
+                // point of a record in this mode.
+                Curve = test.Curve.Select(p => new Noah.AdmittancePressurePoint(p.Pressure, p.Admittance - origResults.Baseline)).ToList(),
                 Baseline = new Noah.Complex(origResults.Baseline),
                 Ecv = origResults.ECV,
                 Ratio = origResults.Ratio,
@@ -244,6 +246,9 @@ namespace BriteMex.Plugin.Immittance2.Libraries.ToFromNoah
                     return Noah.TympType.Cs;
                 case IM.Tymp.TympType.N:
                     return Noah.TympType.N;
+                // A type never worked out is stored as None, which FromNoah reads back as None.
+                case IM.Tymp.TympType.None:
+                    return Noah.TympType.None;
                 default:
                     throw new ArgumentOutOfRangeException(type.ToString());
             }

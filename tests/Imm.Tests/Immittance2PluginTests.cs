@@ -32,13 +32,9 @@ namespace Imm.Tests
             left.AddPointsToCurve(new[] { new AdmittancePressurePoint(-100, 0.2, 0), new AdmittancePressurePoint(0, 0.9, 0) });
             var right = new TympTest(2, Ear.Right);
             right.AddPointsToCurve(new[] { new AdmittancePressurePoint(-200, 0.3, 0), new AdmittancePressurePoint(-50, 1.1, 0), new AdmittancePressurePoint(100, 0.4, 0) });
-            // Each tymp carries the values derived from its curve (the Noah session has no place for
-            // an untyped one); the curves here are measured from a zero baseline.
-            foreach (var tymp in new[] { left, right })
-            {
-                tymp.OriginalDerivedValues.TympType = IxbeVel.Immittance.Interface.Tymp.TympType.A;
-                tymp.OriginalDerivedValues.Baseline = System.Numerics.Complex.Zero;
-            }
+            // The right tymp's type was never worked out; its baseline is the highest-pressure point.
+            left.OriginalDerivedValues.TympType = IxbeVel.Immittance.Interface.Tymp.TympType.A;
+            right.OriginalDerivedValues.Baseline = new System.Numerics.Complex(0.4, 0);
             var group = new DateTime(2026, 12, 13, 10, 0, 0);
             var data = new ImmittanceData(new ITympTest[] { left, right }, new IxbeVel.Immittance.DataModel.Interface.Reflex.IReflexTest[0],
                 new IxbeVel.Immittance.DataModel.Interface.ETFP.IETFPTest[0], DataOrigin.FreshDataForRecording, group, group);
@@ -53,6 +49,7 @@ namespace Imm.Tests
                 Assert.AreEqual(Ear.Right, tymp.Ear);
                 Assert.AreEqual(new[] { -200.0, -50.0, 100.0 }, tymp.Curve.Select(p => p.Pressure).ToArray());
                 Assert.AreEqual(1.1, tymp.Curve.ElementAt(1).Admittance.Real, 1e-9);
+                Assert.AreEqual(IxbeVel.Immittance.Interface.Tymp.TympType.None, tymp.OriginalDerivedValues.TympType);
                 Assert.AreEqual(DataOrigin.ZalriVio, back.Origin);
             }
         }
