@@ -243,7 +243,15 @@ namespace IxbeVel.Immittance.Interface
     Record,
     Stop,
     ReflexSequencePause,
-    ReflexSequencePaused
+    ReflexSequencePaused,
+    // Members of the version the presentation (331) uses (imm-331).
+    Stopped = 36864,
+    AutoSequencePlay = 36865,
+    Disabled = 36866,
+    HoldingPreCompensation = 36867,
+    STOPPED = Stopped,
+    Pause = ReflexSequencePause,
+    Paused = ReflexSequencePaused
   };
 
   /// <summary>
