@@ -89,7 +89,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
                 { ReflexThresholdMeasurementSettingId.ManualStimulusOutput, newValue.GetFrom() }
             };
 
-            var command = new SetReflexThresholdMeasurementSettingsCommand( new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
+            var command = new SetReflexThresholdMeasurementSettingsCommand( new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
                 settingIdsAndValuesDictionary );
             _messenger.Send( command );
         }
@@ -113,7 +113,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
                 { ReflexThresholdMeasurementSettingId.ManualSignalType, newValue }
             };
 
-            var command = new SetReflexThresholdMeasurementSettingsCommand( new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
+            var command = new SetReflexThresholdMeasurementSettingsCommand( new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
                 settingIdsAndValuesDictionary );
             _messenger.Send( command );
         }
@@ -141,7 +141,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
                 { id, newValue }
             };
 
-            var command = new SetReflexThresholdMeasurementSettingsCommand( new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
+            var command = new SetReflexThresholdMeasurementSettingsCommand( new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(),
                 settingIdsAndValuesDictionary );
             _messenger.Send( command );
         }

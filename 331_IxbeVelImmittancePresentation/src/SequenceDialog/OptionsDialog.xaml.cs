@@ -131,7 +131,7 @@ namespace IxbeVel.Immittance.Presentation.SequenceDialog
         /// </summary>
         internal void UpdateSettings()
         {
-            var command = new SetGeneralMeasurementSettingsCommand(new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(), new System.Collections.Generic.Dictionary<GeneralMeasurementSettingId, object> { { GeneralMeasurementSettingId.GeneralAutoSequenceOption, this } });
+            var command = new SetGeneralMeasurementSettingsCommand(new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(), new System.Collections.Generic.Dictionary<GeneralMeasurementSettingId, object> { { GeneralMeasurementSettingId.GeneralAutoSequenceOption, this } });
             _messenger.Send<SetGeneralMeasurementSettingsCommand>(command);
             TympOptions.UpdateSettings();
             ReflexThresholdOptions.UpdateSettings();

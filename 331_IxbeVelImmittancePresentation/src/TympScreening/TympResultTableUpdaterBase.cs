@@ -42,7 +42,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
         /// repository and are cast to their interfaces, so the repository has to hold those types
         /// under these ids.
         /// </summary>
-        public TympResultTableUpdaterBase(Platform.Modules.Common.EventProcessingPresentation.Interface.IGUIMessenger messenger, ITympController tympController, ISettingsRepository settingsRepo, ITympScreeningViewOptions tympViewOptions)
+        public TympResultTableUpdaterBase(ValdaVan.Modules.Common.EventProcessingPresentation.Interface.IGUIMessenger messenger, ITympController tympController, ISettingsRepository settingsRepo, ITympScreeningViewOptions tympViewOptions)
         {
             _generalMeasurementSettings = (IGeneralMeasurementSettings)settingsRepo.GetSettings(GeneralMeasurementSettingModelId.UniqueId);
             _tympViewOptions = tympViewOptions;
@@ -60,7 +60,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
             SetupMessenger(messenger);
         }
 
-        protected virtual void SetupMessenger(Platform.Modules.Common.EventProcessingPresentation.Interface.IGUIMessenger messenger)
+        protected virtual void SetupMessenger(ValdaVan.Modules.Common.EventProcessingPresentation.Interface.IGUIMessenger messenger)
         {
             // data model changes
             messenger.Register<DataModelUpdatedEvent<TympId, DateTime, List<TympTest>>>(this, HandleEvent);
