@@ -38,6 +38,10 @@ namespace IxbeVel.Immittance.Interface
     ComponentBased,
     // Members of the version the callers use (imm455).
     DynamicAndStatic,
+    // Members of the version the presentation (331) uses (imm-331).
+    Baselined = 36864,
+    NotCompensatedInUI = 36865,
+    SinusoidalWJ = 36866
   };
 
   public enum BaselineReference
@@ -48,6 +52,8 @@ namespace IxbeVel.Immittance.Interface
     FirstPoint,
     // Members of the version the callers use (imm455).
     BaselineAttenuation,
+    // Members of the version the presentation (331) uses (imm-331).
+    NotBaselined = 36864
   };
 
   public enum DataOrigin
@@ -86,6 +92,9 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm455).
     Step2 = Db2,
     UseCustomSizes = ZeroPointFiveDbStepSize + 1,
+    // Members of the version the presentation (331) uses (imm-331).
+    OneDb = Db1,
+    FiveDb = Db5
   };
 
   /// <summary>
@@ -105,6 +114,13 @@ namespace IxbeVel.Immittance.Interface
     Undefined = Unspecified,
     // Members of the version the callers use (imm455).
     UnknownEar = Unspecified,
+    // Members of the version the presentation (331) uses (imm-331).
+    LEFT = Left,
+    RIGHT = Right,
+    NONE = Unspecified,
+    None = Unspecified,
+    NoEar = Unspecified,
+    Unknown = Unspecified
   }
 
   public enum EndEditingStatus
@@ -134,6 +150,8 @@ namespace IxbeVel.Immittance.Interface
     Latency,
     // Members of the version the callers use (imm2).
     Reflex,
+    // Members of the version the presentation (331) uses (imm-331).
+    None = 36864
   }
 
   /// <summary>
@@ -169,7 +187,10 @@ namespace IxbeVel.Immittance.Interface
   {
     Left,
     Right,
-    Both
+    Both,
+    // Members of the version the presentation (331) uses (imm-331).
+    left = Left,
+    right = Right
   }
 
   /// <summary>
@@ -234,6 +255,17 @@ namespace IxbeVel.Immittance.Interface
     T1 = Tymp,
     ManualT1 = TympManual,
     E1 = ETFP,
+    // Members of the version the presentation (331) uses (imm-331).
+    CalibrateBase = 36864,
+    ETFPLiveMeasurement = 36865,
+    EarCanalTest = 36866,
+    EarCanalTestClosedProbe = 36867,
+    Healthcheck = 36868,
+    Preview = 36869,
+    RecallData = 36870,
+    TympAndReflexScreening = 36871,
+    NoMeasurementType = None,
+    TympReflex = TympAndReflex
   }
 
   public enum PlayButtonStateEnum
@@ -319,6 +351,11 @@ namespace IxbeVel.Immittance.Interface
     // Aliases last, so that the members above keep values of their own.
     ScreenerProbe = Screener,
     DiagnosticProbe = Diagnostic,
+    // Members of the version the presentation (331) uses (imm-331).
+    ClosedEar = 36864,
+    IH = 36865,
+    INTERNAL = 36866,
+    PROBE_INVALID = 36867
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -464,6 +501,32 @@ namespace IxbeVel.Immittance.Interface
     Inherent = 36881,
     LongLatency = 36882,
     Omega = 36883,
+    // Members of the version the presentation (331) uses (imm-331).
+    Narrow500Hz = Narrow500,
+    Narrow1000Hz = Narrow1000,
+    Narrow2000Hz = Narrow2000,
+    Narrow4000Hz = Narrow4000,
+    Tone500 = Tone500Hz,
+    Tone1000 = Tone1000Hz,
+    Tone2000 = Tone2000Hz,
+    Tone4000 = Tone4000Hz,
+    StimulusTone500Hz = Tone500Hz,
+    StimulusTone1000Hz = Tone1000Hz,
+    HiBand = HBN,
+    LoBand = LBN,
+    SpecialNoiseBroadband = BBN,
+    Band500 = 36884,
+    Band1000 = 36885,
+    Band2000 = 36886,
+    Band4000 = 36887,
+    AL100ms1k = 36888,
+    BorderBand_520 = 36889,
+    NBN90dB = 36890,
+    RandomContralateralPreBurst = 36891,
+    SpecialFarnoiseNoiseHighcutsoft = 36892,
+    SpecialFarnoiseNoiseLowcutsoft = 36893,
+    TriPip2kHz = 36894,
+    TriPip4kHz = 36895
   };
 
   public enum ReflexType
@@ -517,6 +580,9 @@ namespace IxbeVel.Immittance.Interface
     // Aliases last, so that the members above keep values of their own.
     Monitor = YMonitoring,
     Monitoring = YMonitoring,
+    // Members of the version the presentation (331) uses (imm-331).
+    LatencyCurve = Latency,
+    YRecorder = YMonitoring
   }
 
   public enum SequenceStateEnum
@@ -535,6 +601,14 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm2).
     Paused,
     Running,
+    // Members of the version the presentation (331) uses (imm-331).
+    AutoSequenceIdle = 36864,
+    AutoSequenceRunning = 36865,
+    Error = 36866,
+    IdleByDefaultState = 36867,
+    ThresholdSearchIdle = 36868,
+    ThresholdSearchRunning = 36869,
+    Finished = Completed
   }
 
   public enum SweepDirection
@@ -557,6 +631,8 @@ namespace IxbeVel.Immittance.Interface
     NegativePressureFirst = Ascending,
     PositiveToNegative = Descending,
     UpwardDown = UpDows,
+    // Members of the version the presentation (331) uses (imm-331).
+    Increasing = Ascending
   }
 
   public enum ThresholdSearch
@@ -569,6 +645,8 @@ namespace IxbeVel.Immittance.Interface
     Two_Of_Three_Average,
     // Members of the version the callers use (imm455).
     SearchDown,
+    // Members of the version the presentation (331) uses (imm-331).
+    Auto = Automatic
   }
 
   public enum ThresholdVerification

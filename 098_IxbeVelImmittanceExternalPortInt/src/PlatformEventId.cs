@@ -45,5 +45,7 @@ namespace IxbeVel.Immittance.ExternalPort.Interface
         Reflex = ReflexLatencyActivated,
         CheckProbeTones = ETFPActivated,
         TympCompare = TympCompareActivated,
+        // Members of the version the presentation (331) uses (imm-331).
+        LinkPressed = 36864
     }
 }

@@ -87,5 +87,11 @@ namespace IxbeVel.Immittance.DataStorage.Interface
     UpdateThreshold,
     UpdateNonThreshold,
     Insert,
+    // Members of the version the presentation (331) uses (imm-331).
+    AllCurveDescarded = AllMeasurementsDeleted,
+    OneCurveDescarded = MeasurementDeleted,
+    DataAdded = MeasurementAdded,
+    DataReplaced = 36864,
+    Imported = 36865
   }
 }

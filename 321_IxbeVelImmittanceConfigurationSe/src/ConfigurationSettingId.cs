@@ -34,6 +34,8 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
         UseOnlyOtoAir = UseOnlyOTOair,
         ProbeToneFrequencyToggleFrequenciesAvailable = AvailableProbeToneFrequenciesForToggle,
         ProbeToneFrequencyToggleAvailable = AvailableProbeToneFrequenciesForToggle,
+        // Members of the version the presentation (331) uses (imm-331).
+        ProbeToneFrequenciesToToggle = AvailableProbeToneFrequenciesForToggle
     }
 
 }

@@ -22,5 +22,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         StimulusSequences = StimulusPresentationOrder,
         AllowPlacementOnShoulderBox = StartSequenceFromShoulderBox,
         ReflexHoldingTime = 36864,
+        // Members of the version the presentation (331) uses (imm-331).
+        GeneralAutoSequenceOption = AutoSequence
     }
 }

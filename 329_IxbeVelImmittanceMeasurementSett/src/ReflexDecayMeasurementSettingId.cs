@@ -65,5 +65,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         ManualStimulusIncrement = StimulusIncrementLevel,
         // Members of the version the callers use (imm458).
         RepTimeDecay = PauseTime,
+        // Members of the version the presentation (331) uses (imm-331).
+        AutoStimulus = ReflexDecayAutoStimulus,
+        SelectedStimulusTypes = 36864
     }
 }

@@ -63,5 +63,12 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         IpsiLowerStartLevel = StimulusStartLevelNoise,
         IpsiMaxLevel = StimulusMaxLevel,
         ContraStartLevel = ManualStimulusLevel,
+        // Members of the version the presentation (331) uses (imm-331).
+        AutoStimulus = ReflexThresholdAutoStimulus,
+        StimulusStartLevelRt = StimulusStartLevel,
+        StimulusStartLevelRtNoise = StimulusStartLevelNoise,
+        StimulusMaxLevelRt = StimulusMaxLevel,
+        AutoStimulusLevelNarrow = 36864,
+        AutoStimulusLevelNoise = 36865
     }
 }

@@ -31,5 +31,11 @@ namespace IxbeVel.Immittance.TestModel.Interface
         AMPLAID_MKIV = 36864,
         MADSEN_ZODIAC = 36865,
         MADSEN_ZODIAC_REFLEX = 36866,
+        // Members of the version the presentation (331) uses (imm-331).
+        OtoflexStandalone = OTOflex,
+        OtoflexDemo = OTOflexDemo,
+        ZodiacPcBased = 36867,
+        Type1DPOAE = 36868,
+        Type2 = 36869
     }
 }

@@ -13,5 +13,8 @@ namespace IxbeVel.Immittance.TestModel.Interface
         // Members of the version the callers use (imm2).
         ExternalPort,
         ImmittanceProvider,
+        // Members of the version the presentation (331) uses (imm-331).
+        Otofeat = 36864,
+        DEVICE_TYPE_310 = 36865
     }
 }

@@ -30,6 +30,14 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Done,
         InsertProbe,
         ProbeOK,
+        // Members of the version the presentation (331) uses (imm-331).
+        Leaked = Leak,
+        Occlusion = Occluded,
+        KlNoised = 36864,
+        ManualTymOpposite = 36865,
+        SealedNonPure = 36866,
+        SealedPure = 36867,
+        SweepingPressureResetPressure = 36868
     }
 
     /// <summary>

@@ -9,7 +9,12 @@ namespace IxbeVel.Immittance.Utility
         SubtractMagnitudes,
         SubtractRealParts,
         SubtractImaginaryParts,
-        SubtractComponentsAndTakeMagnitude
+        SubtractComponentsAndTakeMagnitude,
+        // Members of the version the presentation (331) uses (imm-331).
+        ComplianceVolume = 36864,
+        DisplayComponents = 36865,
+        Magnitude = 36866,
+        Phase = 36867
     }
 
     public static class NumberUtil

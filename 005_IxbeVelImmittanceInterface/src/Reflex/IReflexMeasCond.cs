@@ -33,6 +33,11 @@ namespace IxbeVel.Immittance.Interface.Reflex
     Contralateral = Contra,
     // Members of the version the callers use (imm458): the stimulus in the ear opposite the probe.
     TwoChannel = Contra,
+    // Members of the version the presentation (331) uses (imm-331).
+    Probe = Ipsi,
+    Crossed = Contra,
+    None = Unknown,
+    Reference = 36864
   }
 
   /// <summary>

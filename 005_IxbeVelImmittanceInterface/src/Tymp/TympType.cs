@@ -28,6 +28,8 @@ namespace IxbeVel.Immittance.Interface.Tymp
     None = Unknown,
     // Members of the version the callers use (imm2).
     Normal = A,
+    // Members of the version the presentation (331) uses (imm-331).
+    NotDefined = Unknown
   }
   /// <summary>
   /// BandG plots both B and G on orthogonal axes, while the other values plot one quantity.
@@ -41,6 +43,12 @@ namespace IxbeVel.Immittance.Interface.Tymp
     // Members of the version the callers use (imm455).
     CurveWithErrors,
     Sso,
+    // Members of the version the presentation (331) uses (imm-331).
+    AdmittanceOnly = Y,
+    B_and_G = BandG,
+    Y_X = 36864,
+    AdmittanceAndPhase = 36865,
+    SingleCurvePeak = 36866
   }
   public enum TympSweepSpeed
   {
@@ -67,11 +75,25 @@ namespace IxbeVel.Immittance.Interface.Tymp
     FourHundredDaPS = Speed400,
     SixHundredDaPS = Speed600,
     AutomaticSetting = Speed20daPaPerSecond + 1,
+    // Members of the version the presentation (331) uses (imm-331).
+    Ps50 = Speed50,
+    Ps100 = Speed100,
+    Ps200 = Speed200,
+    Ps400 = Speed400,
+    Ps600 = Speed600,
+    SingleSweep = Single,
+    WideBand = 36864
   };
   public enum TympQuantity
   { 
     Y,
     G, 
-    B 
+    B,
+    // Members of the version the presentation (331) uses (imm-331).
+    Admittance = Y,
+    Conductance = G,
+    Susceptance = B,
+    Compliance = 36864,
+    Phase = 36865
   }
 }

@@ -14,5 +14,8 @@ namespace IxbeVel.Immittance.Interface.Tymp
     NotBaselinedDeltaVolume = 5,
     // Members of the version the callers use (imm458).
     Scale70To34 = 36864,
+    // Members of the version the presentation (331) uses (imm-331).
+    Dpapa = 36865,
+    Greatest = 36866
   }
 }

@@ -68,5 +68,15 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         None = NoStatus,
         AbsenceOfReflex = ReflexAbsent,
         PresenceOfReflex = ReflexPresent,
+        // Members of the version the presentation (331) uses (imm-331).
+        NotSet = NoStatus,
+        NoThreshold = NoThresholdFound,
+        Approved = 36864,
+        Atypical = 36865,
+        NoResponse = 36866,
+        Searching = 36867,
+        SetToNR = 36868,
+        Suprathreshold = 36869,
+        Threshold = 36870
     }
 }

@@ -9,5 +9,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Tymp
         Up = MoveUp,
         Down = MoveDown,
         Top = MoveToTop,
+        // Members of the version the presentation (331) uses (imm-331).
+        ToTop = MoveToTop
     }
 }

@@ -79,5 +79,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         RecordVentilationDf = TympTypeCalculationEnabledDiagnostic,
         IsReflex = 36864,
         IsNotReflex = 36865,
+        // Members of the version the presentation (331) uses (imm-331).
+        UserSelectedReflex = 36866,
+        UserSelectedTymp = 36867
     }
 }

@@ -6,6 +6,8 @@ namespace IxbeVel.Immittance.UIElements.Tymp
     public enum TympGraphEvent
     {
         GraphClicked,
-        GuiUpdated
+        GuiUpdated,
+        // Members of the version the presentation (331) uses (imm-331).
+        MouseClick = GraphClicked
     }
 }

@@ -6,6 +6,9 @@ namespace IxbeVel.Immittance.UIElements.Tymp
     public enum TympTableEvent
     {
         RowClicked,
-        CheckBoxClicked
+        CheckBoxClicked,
+        // Members of the version the presentation (331) uses (imm-331).
+        SelectionChanged = RowClicked,
+        IncludeToggled = CheckBoxClicked
     }
 }

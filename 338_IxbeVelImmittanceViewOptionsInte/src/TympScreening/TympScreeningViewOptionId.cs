@@ -47,5 +47,8 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.TympScreening
         AffectScreeningFrequencies = AlwaysShowScreeningFrequency,
         Was70MmH2O = Gradient,
         Was200DaPa = PressureScale,
+        // Members of the version the presentation (331) uses (imm-331).
+        TympSelectionState = TympMeasurementSelectionState,
+        TympSelection = TympMeasurementSelectionState
     }
 }
