@@ -177,7 +177,7 @@ namespace IxbeVel.Immittance.Presentation
 
             // The sequence panel needs both the SequenceMode licence and the diagnostic probe to
             // be active.
-            ShowSequencePlayPanel = EnabledFeatures.Contains(Capability.SequenceMode) && DeviceDetails.ActiveProbe == ProbeType.Diagnostic;
+            ShowSequencePlayPanel = EnabledFeatures.Contains(Capability.ImmSequence) && DeviceDetails.ActiveProbe == ProbeType.Diagnostic;
         }
 
         public bool ShowSequencePlayPanel

@@ -146,10 +146,10 @@ namespace IxbeVel.Immittance.Presentation
 
         private void UpdateProbeToneAvailability()
         {
-            Is226HzAvailable = _featuresReadModel.IsCapabilityEnabled(Capability.Probe226);
-            Is678HzAvailable = _featuresReadModel.IsCapabilityEnabled(Capability.Probe678);
-            Is800HzAvailable = _featuresReadModel.IsCapabilityEnabled(Capability.Probe800);
-            Is1000HzAvailable = _featuresReadModel.IsCapabilityEnabled(Capability.Probe1000);
+            Is226HzAvailable = _featuresReadModel.IsCapabilityEnabled(Capability.ImmProbeTone226);
+            Is678HzAvailable = _featuresReadModel.IsCapabilityEnabled(Capability.ImmProbeTone678);
+            Is800HzAvailable = _featuresReadModel.IsCapabilityEnabled(Capability.ImmProbeTone800);
+            Is1000HzAvailable = _featuresReadModel.IsCapabilityEnabled(Capability.ImmProbeTone1000);
 
             var probeToneCount = GetProbeToneCount(_featuresReadModel, _deviceDetails);
             MakeItPossibleToDisableFrequencies = probeToneCount > 2;
@@ -163,18 +163,18 @@ namespace IxbeVel.Immittance.Presentation
         private static int GetProbeToneCount(ICapabilitiesReadModel featuresReadModel, IDeviceDetails deviceDetails)
         {
             int count = 0;
-            if (featuresReadModel.IsCapabilityEnabled(Capability.Probe226))
+            if (featuresReadModel.IsCapabilityEnabled(Capability.ImmProbeTone226))
                 count++;
 
-            if (featuresReadModel.IsCapabilityEnabled(Capability.Probe1000))
+            if (featuresReadModel.IsCapabilityEnabled(Capability.ImmProbeTone1000))
                 count++;
 
             if (deviceDetails.ActiveProbe != ProbeType.IH)
                 return count;
 
-            if (featuresReadModel.IsCapabilityEnabled(Capability.Probe678))
+            if (featuresReadModel.IsCapabilityEnabled(Capability.ImmProbeTone678))
                 count++;
-            if (featuresReadModel.IsCapabilityEnabled(Capability.Probe800))
+            if (featuresReadModel.IsCapabilityEnabled(Capability.ImmProbeTone800))
                 count++;
             return count;
         }

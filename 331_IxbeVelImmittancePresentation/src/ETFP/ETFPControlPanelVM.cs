@@ -40,7 +40,7 @@ namespace IxbeVel.Immittance.Presentation.ETFP
         protected override void FeaturesAreUpdated()
         {
             // The panel is only enabled when both ETF and ETFP capabilities are licensed.
-            MainFeatureEnabled = Features.AreCapabilitiesEnabled(new[] { Capability.ETF, Capability.ETFP });
+            MainFeatureEnabled = Features.AreCapabilitiesEnabled(new[] { Capability.ImmEtfIntact, Capability.ImmEtfPerforated });
         }
 
         protected override void UpdateGuiOnMeasurementStart()

@@ -123,7 +123,7 @@ namespace IxbeVel.Immittance.Presentation.ManualTymp
         /// </summary>
         protected override void FeaturesAreUpdated()
         {
-            MainFeatureEnabled = Features.AreCapabilitiesEnabled(Capability.Tymp);
+            MainFeatureEnabled = Features.AreCapabilitiesEnabled(Capability.ImmTympManual);
         }
         #endregion
 

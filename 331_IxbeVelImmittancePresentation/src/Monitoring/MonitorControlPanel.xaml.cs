@@ -114,7 +114,7 @@ namespace IxbeVel.Immittance.Presentation.Monitoring
         /// </summary>
         protected override void FeaturesAreUpdated()
         {
-            MainFeatureEnabled = Features.AreCapabilitiesEnabled(Capability.FeatA_MonitorMode);
+            MainFeatureEnabled = Features.AreCapabilitiesEnabled(Capability.ImmAdmittanceRecorder);
         }
     }
 }

@@ -100,7 +100,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
         /// </summary>
         protected override void FeaturesAreUpdated()
         {
-            MainFeatureEnabled = Features.AreCapabilitiesEnabled(Capability.ReflexLatency);
+            MainFeatureEnabled = Features.AreCapabilitiesEnabled(Capability.ImmReflexLatency);
         }
     }
 }

@@ -76,7 +76,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
         protected override void FeaturesAreUpdated()
         {
             MainFeatureEnabled = Features.AreCapabilitiesEnabled(
-                Capability.Test_Reflex
+                Capability.ImmReflexDecay
             );
         }
 

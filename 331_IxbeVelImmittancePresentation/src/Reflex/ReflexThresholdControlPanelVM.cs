@@ -137,7 +137,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
         {
             // The feature is switched on through the two capabilities, the advanced and the basic
             // threshold licence, and is evaluated again whenever the licence features are updated.
-            this.MainFeatureEnabled = this.Features.AreCapabilitiesEnabled(Capability.TympReflexThresholdAdvanced, Capability.TympReflexThresholdBasic);
+            this.MainFeatureEnabled = this.Features.AreCapabilitiesEnabled(Capability.ImmReflexContraThreshold, Capability.ImmReflexIpsiThreshold);
         }
     }
 }
