@@ -251,7 +251,7 @@ namespace IxbeVel.Immittance.Interface
             }
         }
 
-        public static StimulusOutput GetFrom(bool isIpsi)
+        public static StimulusOutput GetFrom(this bool isIpsi)
         {
             return isIpsi ? StimulusOutput.Ipsi : StimulusOutput.Contra;
         }

@@ -37,7 +37,15 @@ namespace IxbeVel.Immittance.TestModel.Interface
         ManualTymOpposite = 36865,
         SealedNonPure = 36866,
         SealedPure = 36867,
-        SweepingPressureResetPressure = 36868
+        SweepingPressureResetPressure = 36868,
+        Leaking = Leak,
+        Good = OK,
+        Normal = OK,
+        NotInsertedInEar = InsertProbe,
+        NoSeal = 36869,
+        IntermittentProbeFit = 36870,
+        LeakLowFrequency = 36871,
+        PositivePressureError = 36872
     }
 
     /// <summary>
