@@ -47,7 +47,7 @@ namespace IxbeVel.Immittance.Presentation
     /// <summary>
     /// Only phase curves are dashed; null means a solid line for admittance and compliance.
     /// </summary>
-    public static DoubleCollection GetDashArray(Tymp.TympQuantity quantity, double lineThickness)
+    public static DoubleCollection GetDashArray(this Tymp.TympQuantity quantity, double lineThickness)
     {
       switch (quantity)
       {
@@ -64,7 +64,7 @@ namespace IxbeVel.Immittance.Presentation
       }
     }
 
-    public static ComplexOperation GetComplexOperation(Tymp.TympQuantity quantity, bool useComponents)
+    public static ComplexOperation GetComplexOperation(this Tymp.TympQuantity quantity, bool useComponents)
     {
       switch (quantity)
       {
@@ -213,7 +213,7 @@ namespace IxbeVel.Immittance.Presentation
       }
     }
 
-    public static string ReflexSignalTypeToString(ReflexSignalType reflexSignalType)
+    public static string ReflexSignalTypeToString(this ReflexSignalType reflexSignalType)
     {
       if (_reflexSignalTypeConverterDictionary == null)
       {

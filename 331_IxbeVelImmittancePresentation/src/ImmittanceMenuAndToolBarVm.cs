@@ -439,7 +439,7 @@ namespace IxbeVel.Immittance.Presentation
             var keyValues = new System.Collections.Generic.Dictionary<ManualTympViewOptionId, object>();
             // Toggle on the enum yields the other curve presentation; the result is sent as the
             // new value rather than assigned here.
-            var newCurveType = _manualTympVo.TympCurvePresentation.Toggle<TympCurvePresentation>();
+            var newCurveType = _manualTympVo.TympCurvePresentation.Toggle();
             keyValues.Add(ManualTympViewOptionId.TympCurvePresentation, newCurveType);
             var cmd = new SetManualTympViewOptionsCommand(new TransactionId(), keyValues);
             _messenger.Send(cmd);
@@ -482,7 +482,7 @@ namespace IxbeVel.Immittance.Presentation
         private void ToggleTympCurvePresentationCommandExecute()
         {
             var keyValues = new System.Collections.Generic.Dictionary<TympScreeningViewOptionId, object>();
-            var newCurveType = _tympScreeningVo.TympCurvePresentation.Toggle<TympCurvePresentation>();
+            var newCurveType = _tympScreeningVo.TympCurvePresentation.Toggle();
             keyValues.Add(TympScreeningViewOptionId.TympCurvePresentation, newCurveType);
             var cmd = new SetTympScreeningViewOptionsCommand(new TransactionId(), keyValues);
             _messenger.Send(cmd);

@@ -50,7 +50,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
             IsEnabled = true;
             // Visibility starts from the stored tymp measurement type and is later driven by the
             // screening flag in TympMeasurementSettingsUpdatedEvent.
-            ShowReflexButtons = EnumUtil.IsReflex(_tympMeasurementSettings.MeasurementType);
+            ShowReflexButtons = IxbeVel.Immittance.Interface.EnumUtil.IsReflex(_tympMeasurementSettings.MeasurementType);
             UpdateSignalType(_reflexScreeningMeasurementSettings.GetUsage());
             ProbeToneSelectionVm = new ProbeToneSelectionVM(messenger,
                 configurationSettingsProvider.ConfigurationSettings, featuresReadModel,

@@ -75,7 +75,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
             var stimulusOutput = ev.GetManualStimulusOutput();
             if (stimulusOutput != null)
             {
-                IpsiSelected = (stimulusOutput == Interface.Reflex.StimulusOutput.Ipsi) ? true : false;
+                IpsiSelected = (stimulusOutput == IxbeVel.Immittance.Interface.Reflex.StimulusOutput.Ipsi) ? true : false;
             }
 
             var newStimulusLevel = ev.GetManualStimulusLevel();

@@ -169,7 +169,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
 
             // && binds tighter than ||, so the trace is cleared when the device is disconnected or
             // when the probe is neither Good nor IntermittentProbeFit.
-            if(!DeviceDetails.Connected || OnlineValues.ProbeStatus != Modules.Immittance.TestModel.Interface.ProbeStatus.Good && OnlineValues.ProbeStatus != Modules.Immittance.TestModel.Interface.ProbeStatus.IntermittentProbeFit)
+            if(!DeviceDetails.Connected || OnlineValues.ProbeStatus != IxbeVel.Immittance.TestModel.Interface.ProbeStatus.Good && OnlineValues.ProbeStatus != IxbeVel.Immittance.TestModel.Interface.ProbeStatus.IntermittentProbeFit)
             {
                 line.SetLine(new List<ISymbol>());
                 return;
@@ -230,7 +230,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
         /// </summary>
         protected void UpdatePressureIndicator()
         {
-            if (!DeviceDetails.Connected || OnlineValues.ProbeStatus != Modules.Immittance.TestModel.Interface.ProbeStatus.Good)
+            if (!DeviceDetails.Connected || OnlineValues.ProbeStatus != IxbeVel.Immittance.TestModel.Interface.ProbeStatus.Good)
             {
                 LivePressureIndicatorVm.Shapes.Clear();
                 return;
@@ -297,30 +297,30 @@ namespace IxbeVel.Immittance.Presentation.Reflex
             var status = OnlineValues.ProbeStatus;
             switch (status)
             {
-                case Modules.Immittance.TestModel.Interface.ProbeStatus.Unknown:
+                case IxbeVel.Immittance.TestModel.Interface.ProbeStatus.Unknown:
                     ProbeStatus = "Unknown";
                     ShowProbeStatus = false;
                     break;
 
-                case Modules.Immittance.TestModel.Interface.ProbeStatus.NoSeal:
+                case IxbeVel.Immittance.TestModel.Interface.ProbeStatus.NoSeal:
                     ProbeStatus = "Leak";
                     break;
 
-                case Modules.Immittance.TestModel.Interface.ProbeStatus.Good:
+                case IxbeVel.Immittance.TestModel.Interface.ProbeStatus.Good:
                     ShowProbeStatus = false;
                     break;
 
-                case Modules.Immittance.TestModel.Interface.ProbeStatus.Leak:
-                case Modules.Immittance.TestModel.Interface.ProbeStatus.LeakLowFrequency:
+                case IxbeVel.Immittance.TestModel.Interface.ProbeStatus.Leak:
+                case IxbeVel.Immittance.TestModel.Interface.ProbeStatus.LeakLowFrequency:
                     ProbeStatus = "Leak";
                     ShowProbeStatus = true;
                     break;
 
-                case Modules.Immittance.TestModel.Interface.ProbeStatus.Occluded:
+                case IxbeVel.Immittance.TestModel.Interface.ProbeStatus.Occluded:
                     ProbeStatus = "Occluded";
                     break;
 
-                case Modules.Immittance.TestModel.Interface.ProbeStatus.IntermittentProbeFit:
+                case IxbeVel.Immittance.TestModel.Interface.ProbeStatus.IntermittentProbeFit:
                 default:
                     ProbeStatus = "Unknown";
                     ShowProbeStatus = false;

@@ -20,6 +20,7 @@ namespace IxbeVel.Immittance.Presentation.TympCompare
     using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
     using UIElements;
     using UIElements.Tymp;
+    using UIElements.Utility;
     using ViewOptions.Interface.General;
     using ViewOptions.Interface.TympScreening;
     using TympCompareRowFactory = TympScreening.TympResultRowEntryFactory;

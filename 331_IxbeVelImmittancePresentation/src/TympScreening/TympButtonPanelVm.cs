@@ -136,7 +136,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
 
 		private void UpdateMeasurementType()
 		{
-			_selectedMeasurementType = EnumUtil.GetMeasurementType(_useTymp, _useScreening);
+			_selectedMeasurementType = IxbeVel.Immittance.Interface.EnumUtil.GetMeasurementType(_useTymp, _useScreening);
 		}
 
 		#region ToggleReflexMeasurementStateCommand

@@ -144,7 +144,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
             // It covers points that arrive without a prior initialized event.
             if (testTemp != null && testTemp.IsRunning && !ShowTympMeasurementSettings)
             {
-                var tympSweepSpeed = EnumUtil.Convert(testTemp.SweepSpeed);
+                var tympSweepSpeed = IxbeVel.Immittance.Interface.EnumUtil.Convert(testTemp.SweepSpeed);
                 UpdateOnlineTympMeasurementSettings(true, tympSweepSpeed, testTemp.SweepDirection);
             }
         }
@@ -153,7 +153,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
         {
             if (GetCurrentTympId() != ev.AggregateId) return;
 
-            var sweepSpeed = EnumUtil.Convert(ev.SweepSpeed);
+            var sweepSpeed = IxbeVel.Immittance.Interface.EnumUtil.Convert(ev.SweepSpeed);
             UpdateOnlineTympMeasurementSettings(true, sweepSpeed, ev.SweepDirection);
         }
 
@@ -355,7 +355,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
             var graphVm = new ReflexScreeningGraphVM(ear == Ear.Right, debugString)
             {
                 ProbeToneFrequency = probeToneFrequency,
-                Ear = EnumUtil.Convert(ear)
+                Ear = IxbeVel.Immittance.Interface.EnumUtil.Convert(ear)
             };
             // Graph events are routed to the command senders below. They are detached in
             // RemoveFromGraph so that removed graphs no longer trigger commands.
@@ -369,7 +369,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
         {
             // Single throws on zero or duplicate matches. Callers must only remove a tone and ear
             // that was added exactly once.
-            var graph = graphVm.Graphs.Single(r => r.ProbeToneFrequency == probeToneFrequency && r.Ear == EnumUtil.Convert(ear));
+            var graph = graphVm.Graphs.Single(r => r.ProbeToneFrequency == probeToneFrequency && r.Ear == IxbeVel.Immittance.Interface.EnumUtil.Convert(ear));
             graph.DeleteEvent -= HandleDeleteEvent;
             graph.SwapEarEvent -= HandleSwapEarEvent;
             graph.SetNREvent -= HandleSetNoResponseEvent;
@@ -411,7 +411,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
                 // in what order. Shape i represents the i-th test returned.
                 IEnumerable<IReflexTest> testsFromTestsModel = _reflexPresentationService.GetScreeningTestsForPresentation(testsWithCurrentProbeTone, ear);
 
-                var probeToneGrVm = probeToneGraphVm.Graphs.SingleOrDefault(rsGraphVm => rsGraphVm.ProbeToneFrequency == probeFreq && rsGraphVm.Ear == EnumUtil.Convert(ear));
+                var probeToneGrVm = probeToneGraphVm.Graphs.SingleOrDefault(rsGraphVm => rsGraphVm.ProbeToneFrequency == probeFreq && rsGraphVm.Ear == IxbeVel.Immittance.Interface.EnumUtil.Convert(ear));
                 if (probeToneGrVm != null)
                 {
                     // After balancing, the shape count equals the test count, so the indexed
@@ -1005,7 +1005,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
         {
             // The first shape on that graph with a matching stimulus is taken. A placeholder and a
             // real test with the same stimulus cannot both be animated.
-            ReflexScreeningGraphVM gvm = ReflexProbeToneGraphVm.Graphs.FirstOrDefault(x => x.Ear == EnumUtil.Convert(ear) && x.ProbeToneFrequency == probeToneFrequency);
+            ReflexScreeningGraphVM gvm = ReflexProbeToneGraphVm.Graphs.FirstOrDefault(x => x.Ear == IxbeVel.Immittance.Interface.EnumUtil.Convert(ear) && x.ProbeToneFrequency == probeToneFrequency);
             if (gvm != null)
             {
                 foreach (var layer in gvm.Shapes)
