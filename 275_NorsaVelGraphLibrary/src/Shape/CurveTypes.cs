@@ -34,6 +34,13 @@ namespace NorsaVel.GraphLibrary.Shape
         // modules-352: the smooth curves of the REAR graph (364)
         Cubic = Smooth,
         MonotoneSpline = Smooth,
+        // Members of the version the presentation (331) uses (imm-331).
+        None = Normal,
+        Ungrouped = Normal,
+        Vertical = Normal,
+        MovingTail = Normal,
+        Absorbance = 36864,
+        AbsorbanceShadow = 36865
     }
 
     /// <summary>
