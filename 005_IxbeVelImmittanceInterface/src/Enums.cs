@@ -53,7 +53,9 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm455).
     BaselineAttenuation,
     // Members of the version the presentation (331) uses (imm-331).
-    NotBaselined = 36864
+    NotBaselined = 36864,
+    // Members of the version the presentation (331) uses (imm-331).
+    ReferToRedundantGraph = 36865
   };
 
   public enum DataOrigin
