@@ -316,9 +316,10 @@ namespace IxbeVel.Immittance.UIElements.Tymp
             YAxisTicks = doubles;
         }
 
-        public void SetSingleShape<T>( T shape ) where T:IGraphLayer
+        public void SetSingleShape<T>( IGraphLayer shape ) where T:IGraphLayer
         {
-            // Keeps at most one shape of type T by removing earlier ones first.
+            // Keeps at most one shape of type T by removing earlier ones first. The shape may be
+            // passed typed as a base class (331 passes TppLineShape with T = TppLeft/RightLineShape).
             RemoveShapes<T>();
             AddShape( shape );
         }
