@@ -32,7 +32,7 @@ namespace IxbeVel.Immittance.Presentation.DesignData
       // Kept as a local so its design size can be set after it is placed in the collection.
       ReflexGraphDesignDataVM blueGraphVm;
       this.LeftReflexGraphCollectionUpdater = new ReflexGraphCollectionUpdater(
-        new ObservableCollection<ReflexGraphVM>() {blueGraphVm = new ReflexGraphDesignDataVM()},
+        new ObservableCollection<ReflexGraphVM>() {(blueGraphVm = new ReflexGraphDesignDataVM())},
         demoGeneralMeasurementSettings, demoReflexThresholdViewOptions, "Blue graph updater (created from DesignData subclass)");
       blueGraphVm.DesignSize = new System.Windows.Size(460, 93); // 93 according to measurements.
       // Both updaters get the same criterion so the two ear graphs look alike.

@@ -335,7 +335,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
 
         private static ReflexTestInfo GetInfoFrom(Ear ear, ReflexResultTableVM vm)
         {
-            return new ReflexTestInfo(ear == Ear.LEFT, vm.ProbeToneFrequency, vm.SelectedResult.FrequencyObject, vm.SelectedResult.IsIpsiSelected, ReflexType.Reflex);
+            return new ReflexTestInfo(ear == Ear.LEFT, vm.ProbeToneFrequency, (ReflexSignalType)vm.SelectedResult.FrequencyObject, vm.SelectedResult.IsIpsiSelected, ReflexType.Reflex);
         }
 
 

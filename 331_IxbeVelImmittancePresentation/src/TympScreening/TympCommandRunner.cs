@@ -125,8 +125,8 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
 				new TransactionId(), 
 				_tympController.GetCurrentModelId(), 
 				_tympResultTable.RightClickedCurveNumber.Value, 
-				testPressureAdjustmentMmH2O: null, 
-				isTppManuallyAdjusted: false, 
+				tppModifiedByUser: null, 
+				hasTppBeenUpdatedByUser: false, 
 				tympType: null,
 				changeEar: true);
 
@@ -216,8 +216,8 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
 				_messenger.Send(new DeleteTympCurveCommand(
 					new TransactionId(), 
 					tympReadModel.ModelId, 
-					curveNumber: 1, 
-					deleteAll: true, 
+					testId: 1, 
+					deleteAllCurves: true, 
 					ear: ear));
 			}
 		}
@@ -383,8 +383,8 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
 					new TransactionId(), 
 					_tympController.GetCurrentModelId(), 
 					_tympResultTable.RightClickedCurveNumber.Value,
-					testPressureAdjustmentMmH2O: null, 
-					isTppManuallyAdjusted: false, 
+					tppModifiedByUser: null, 
+					hasTppBeenUpdatedByUser: false, 
 					tympType: internalTympType,
 					changeEar: false);
 
@@ -443,7 +443,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
 						tympReadModel.ModelId, 
 						_tympResultTable.RightClickedCurveNumber.Value,
 						reasonableTppAdjustmentMmH2O, 
-						isTppManuallyAdjusted: true, 
+						hasTppBeenUpdatedByUser: true, 
 						tympType: null,
 						changeEar: false)); 
 				}
@@ -489,7 +489,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
 						tympReadModel.ModelId, 
 						_tympResultTable.RightClickedCurveNumber.Value,
 						Double.NaN, 
-						isTppManuallyAdjusted: true, 
+						hasTppBeenUpdatedByUser: true, 
 						tympType: null,
 						changeEar: false)); 
 				}
@@ -533,8 +533,8 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
 						new TransactionId(), 
 						tympReadModel.ModelId, 
 						_tympResultTable.RightClickedCurveNumber.Value,
-						testPressureAdjustmentMmH2O: null, 
-						isTppManuallyAdjusted: true, 
+						tppModifiedByUser: null, 
+						hasTppBeenUpdatedByUser: true, 
 						tympType: null,
 						changeEar: false)); 
 				}

@@ -205,7 +205,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
             if (viewModel.IsManualTymp && test.SweepSpeed != TympSweepSpeed.WideBand)
                 return;
 
-            var tympScreenerRow = _rowFactory.GetResultRow(viewModel, test, outputDebugHeader: true);
+            var tympScreenerRow = _rowFactory.GetResultRow(viewModel, test);
             viewModel.AddToResults(tympScreenerRow);
         }
 
@@ -559,7 +559,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
 
             // A finished curve resets the selection to the factory default; an aborted curve does
             // not.
-            _tympModelUpdater.ResetTympSelection(resetToFactoryDefault: true);
+            _tympModelUpdater.ResetTympSelection();
         }
 
         private void HandleEvent(TympCurveAbortedEvent ev)
