@@ -36,6 +36,13 @@ namespace NorsaVel.GraphLibrary.Shape
         MonotoneSpline = Smooth,
         // modules-306: the noise-reduction graph (361) joins its points with straight lines
         Polygonal = Normal,
+        // Members of the version the presentation (331) uses (imm-331).
+        None = Normal,
+        Ungrouped = Normal,
+        Vertical = Normal,
+        MovingTail = Normal,
+        Absorbance = 36864,
+        AbsorbanceShadow = 36865
     }
 
     /// <summary>
