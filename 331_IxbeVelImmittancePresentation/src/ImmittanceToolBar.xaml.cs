@@ -7,7 +7,6 @@ using IxbeVel.Immittance.Presentation.Interface;
 
 namespace IxbeVel.Immittance.Presentation
 {
-  using NorsaVel.WpfMvvm.Util;
   using IxbeVel.Immittance.Interface;
 
   [ExcludeFromCodeCoverage]

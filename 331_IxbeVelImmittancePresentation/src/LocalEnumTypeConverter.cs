@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 
 using NorsaVel.BinarySerializer;
-using NorsaVel.WpfMvvm.ViewModel;
 
 namespace IxbeVel.Immittance.Presentation
 {

@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Reflex;
-using IxbeVel.Immittance.Presentation.Interface.Reflex;
 using IxbeVel.Immittance.Presentation.Reflex;
 using IxbeVel.Immittance.UIElements;
 using IxbeVel.Immittance.UIElements.DesignData;

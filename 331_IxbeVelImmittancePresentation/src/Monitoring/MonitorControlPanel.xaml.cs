@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Jalvetro.Framework.DI.Interface.Register;
-using IxbeVel.Immittance.Presentation.Interface.Settings;
 using IxbeVel.Immittance.DeviceValues.Interface;
 using IxbeVel.Immittance.TestModel.Interface;
 using IxbeVel.Immittance.Interface;

@@ -1,7 +1,5 @@
 using System.Windows.Controls;
 using IxbeVel.Immittance.Presentation.Interface;
-using IxbeVel.Immittance.Presentation.Interface.Settings;
-using IxbeVel.Immittance.Presentation.Interface.Utility;
 using IxbeVel.Immittance.DeviceValues.Interface;
 using NorsaVel.WpfMvvm;
 using IxbeVel.Immittance.DataModel.Interface;

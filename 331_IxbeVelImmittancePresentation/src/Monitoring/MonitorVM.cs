@@ -9,8 +9,6 @@ using NorsaVel.GraphLibrary.Layers.Series;
 using NorsaVel.GraphLibrary.Shape;
 using NorsaVel.MeasureControls;
 using NorsaVel.WpfMvvm;
-using IxbeVel.Immittance.ConfigurationSettings.Interface.GraphSettings.ReflexViewOptions;
-using IxbeVel.Immittance.ConfigurationSettings.Interface.TimeSettings;
 using IxbeVel.Immittance.DataController.Interface;
 using IxbeVel.Immittance.DataController.Interface.Reflex;
 using IxbeVel.Immittance.DataModel.Interface.Reflex;
@@ -20,11 +18,9 @@ using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.MeasurementSettings.Interface;
 using IxbeVel.Immittance.Presentation.Interface;
 using IxbeVel.Immittance.Presentation.Interface.TympScreening;
-using IxbeVel.Immittance.Presentation.Model.GraphProcessing;
 using IxbeVel.Immittance.Presentation.Reflex;
 using IxbeVel.Immittance.TestModel.Interface;
 using IxbeVel.Immittance.UIElements;
-using IxbeVel.Immittance.UIElements.ReflexLiveGraphUI;
 using IxbeVel.Immittance.UIElements.Tymp;
 using IxbeVel.Immittance.UIElements.YMonitoring;
 using IxbeVel.Immittance.ViewOptions.Interface.General;
@@ -35,7 +31,6 @@ using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using System.Windows.Media;
-using IxbeVel.Immittance.Presentation.Reflex.MuscleReflex;
 using IxbeVel.ReportBuilder.ReportBuilder.Interface;
 
 namespace IxbeVel.Immittance.Presentation.Monitoring

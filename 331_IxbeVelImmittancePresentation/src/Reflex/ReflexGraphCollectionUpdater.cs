@@ -10,7 +10,6 @@ using IxbeVel.Immittance.DataModel.Interface.Reflex;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Reflex;
 using IxbeVel.Immittance.MeasurementSettings.Interface;
-using IxbeVel.Immittance.Presentation.Interface.Reflex;
 using IxbeVel.Immittance.UIElements;
 using IxbeVel.Immittance.ViewOptions.Interface.Threshold;
 using Shape = NorsaVel.GraphLibrary.Shape;

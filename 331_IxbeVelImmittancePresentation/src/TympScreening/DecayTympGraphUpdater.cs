@@ -9,9 +9,6 @@ using IxbeVel.Immittance.UIElements.Tymp;
 using IxbeVel.Immittance.ViewOptions.Interface;
 using IxbeVel.Immittance.ViewOptions.Interface.TympScreening;
 using System.Windows;
-using NorsaVel.WpfMvvm.Utility;
-using IxbeVel.Immittance.Presentation.Utility;
-using IxbeVel.Immittance.Utility.Tymp;
 
 namespace IxbeVel.Immittance.Presentation.TympScreening
 {

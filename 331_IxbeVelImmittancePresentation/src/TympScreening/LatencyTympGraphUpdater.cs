@@ -1,5 +1,4 @@
 using Jalvetro.Framework.DI.Interface.Register;
-using NorsaVel.WpfMvvm.Utility;
 using IxbeVel.Immittance.DataController.Interface.Tymp;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Tymp;
@@ -10,8 +9,6 @@ using System.Windows;
 using IxbeVel.Immittance.UIElements.Tymp;
 using IxbeVel.Immittance.ViewOptions.Interface;
 using IxbeVel.Immittance.ViewOptions.Interface.TympScreening;
-using IxbeVel.Immittance.Presentation.Utility;
-using IxbeVel.Immittance.Utility.Tymp;
 
 namespace IxbeVel.Immittance.Presentation.TympScreening
 {

@@ -1,17 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using Jalvetro.Framework.DI.Interface.Register;
-using NorsaVel.WpfMvvm.Utility;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Tymp;
 using IxbeVel.Immittance.Presentation.Interface.TympScreening;
-using IxbeVel.Immittance.Presentation.Utility;
 using IxbeVel.Immittance.DataController.Interface.Tymp;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
 using IxbeVel.Immittance.UIElements.Tymp;
-using IxbeVel.Immittance.Utility.Tymp;
 using System.Windows;
 using IxbeVel.Immittance.ViewOptions.Interface;
 using IxbeVel.Immittance.ViewOptions.Interface.ManualTymp;

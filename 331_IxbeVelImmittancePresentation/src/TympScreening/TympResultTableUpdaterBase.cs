@@ -7,7 +7,6 @@ using NorsaVel.DataModel.Interface;
 using IxbeVel.Immittance.DataController.Interface;
 using IxbeVel.Immittance.DataController.Interface.Tymp;
 using IxbeVel.Immittance.DataModel.Interface;
-using IxbeVel.Immittance.DataModel.Interface.Baek.Common;
 using IxbeVel.Immittance.DataModel.Interface.Tymp;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Tymp;

@@ -1,18 +1,14 @@
 using System.Windows;
 using System.Diagnostics.CodeAnalysis;
 using NorsaVel.WpfMvvm;
-using NorsaVel.WpfMvvm.Interface;
-using NorsaVel.WpfMvvm.Serialization.Xml;
 
 using IxbeVel.Immittance.Presentation.Interface;
 using IxbeVel.Immittance.Presentation.Interface.TympScreening;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using IxbeVel.Immittance.Interface;
-using IxbeVel.Immittance.Interface.TympScreening;
 using IxbeVel.Immittance.DeviceValues.Interface;
 using IxbeVel.Immittance.TestModel.Interface;
 using IxbeVel.Immittance.ConfigurationSettings.Interface;
-using IxbeVel.Immittance.Presentation.ControlPanels;
 using Jalvetro.Framework.DialogService.Interface;
 using IxbeVel.Immittance.DataController.Interface.Tymp;
 using IxbeVel.Immittance.DataController.Interface.Reflex;
