@@ -1,3 +1,4 @@
+using IxbeVel.Immittance.Reporting.ReflexThreshold;
 using System;
 using System.Collections.Generic;
 using System.Linq;

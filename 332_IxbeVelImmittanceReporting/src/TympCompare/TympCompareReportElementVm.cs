@@ -25,7 +25,7 @@ namespace IxbeVel.Immittance.Reporting.TympCompare
     {
         private readonly ITympCompareController _tympCompareController;
         private readonly ColorEngine _colorEngine;
-        private readonly Platform.Modules.Common.EventProcessingPresentation.Interface.IGUIMessenger _messenger;
+        private readonly ValdaVan.Modules.Common.EventProcessingPresentation.Interface.IGUIMessenger _messenger;
         private bool _isLeft;
 
         public TympCompareData CurrentItem
@@ -52,7 +52,7 @@ namespace IxbeVel.Immittance.Reporting.TympCompare
         /// Root element: listens for measurement changes and owns the children holding further
         /// measurements.
         /// </summary>
-        public TympCompareReportElementVm(ITympCompareController tympCompareController, Platform.Modules.Common.EventProcessingPresentation.Interface.IGUIMessenger messenger)
+        public TympCompareReportElementVm(ITympCompareController tympCompareController, ValdaVan.Modules.Common.EventProcessingPresentation.Interface.IGUIMessenger messenger)
         {
             InstanceId = Guid.NewGuid();
             Children = new List<IMultipageReportElement>();

@@ -7,6 +7,7 @@ using NorsaVel.WpfMvvm;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.MultiPage;
+using IxbeVel.Immittance.DataController.Interface;
 using IxbeVel.Immittance.DataController.Interface.Reflex;
 using IxbeVel.Immittance.DataModel.Interface.Reflex;
 using IxbeVel.Immittance.Interface;

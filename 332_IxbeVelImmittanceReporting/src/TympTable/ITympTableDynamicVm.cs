@@ -1,0 +1,13 @@
+using Jalvetro.Framework.DI.Interface.Register;
+using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
+using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
+
+namespace IxbeVel.Immittance.Reporting.TympTable
+{
+    /// <summary>
+    /// The report element its definition provider makes (imm-331): a new one for each element.
+    /// </summary>
+    public interface ITympTableDynamicVm : IDependency, IReportElement
+    {
+    }
+}
