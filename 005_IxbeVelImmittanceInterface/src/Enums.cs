@@ -29,6 +29,12 @@ namespace IxbeVel.Immittance.Interface
     Cm3,
     // Members of the version the callers use (imm455).
     Mmhos = Mmho,
+    // Members of the version the reports (332) use (imm-331).
+    mmho = Mmho,
+    ml = Ml,
+    Acoustic = 36864,
+    EquivalentVolume = 36865,
+    daPa = 36866
   }
 
   public enum BaselineCompensation
@@ -41,7 +47,14 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the presentation (331) uses (imm-331).
     Baselined = 36864,
     NotCompensatedInUI = 36865,
-    SinusoidalWJ = 36866
+    SinusoidalWJ = 36866,
+    // Members of the version the reports (332) use (imm-331).
+    OFF = NoCompensation,
+    NotBaselined = NoCompensation,
+    COMPONENTCOMPENSATED = ComponentBased,
+    ON = 36867,
+    Automatic = 36868,
+    BaselinedIncludingPeak = 36869
   };
 
   public enum BaselineReference
@@ -122,7 +135,10 @@ namespace IxbeVel.Immittance.Interface
     NONE = Unspecified,
     None = Unspecified,
     NoEar = Unspecified,
-    Unknown = Unspecified
+    Unknown = Unspecified,
+    // Members of the version the reports (332) use (imm-331).
+    BinauralLateral = Both,
+    NotSet = Unspecified
   }
 
   public enum EndEditingStatus
@@ -528,7 +544,30 @@ namespace IxbeVel.Immittance.Interface
     SpecialFarnoiseNoiseHighcutsoft = 36892,
     SpecialFarnoiseNoiseLowcutsoft = 36893,
     TriPip2kHz = 36894,
-    TriPip4kHz = 36895
+    TriPip4kHz = 36895,
+    // Members of the version the reports (332) use (imm-331).
+    Frequency0500Hz = Freq500Hz,
+    Frequency1000Hz = Freq1kHz,
+    Frequency2000Hz = Freq2kHz,
+    Frequency4000Hz = Freq4kHz,
+    Frequency3000 = Freq3kHz,
+    MidLevelPureTone_500 = Freq500Hz,
+    MidLevelPureTone_1000 = Freq1kHz,
+    MidLevelPureTone_2000 = Freq2kHz,
+    MidLevelPureTone_4000 = Freq4kHz,
+    MidLevelWidebandNoise_BBN = BBN,
+    BroadBand = BBN,
+    LowBandNoise = LBN,
+    HighBandNoise = HBN,
+    LowBand = LBN,
+    HighBand = HBN,
+    LowPass250Hz = 36896,
+    LowPass500Hz = 36897,
+    LowPass1kHz = 36898,
+    LowPass2kHz = 36899,
+    LowPass3kHz = 36900,
+    LowPass4kHz = 36901,
+    LowPass6kHz = 36902
   };
 
   public enum ReflexType
@@ -584,7 +623,11 @@ namespace IxbeVel.Immittance.Interface
     Monitoring = YMonitoring,
     // Members of the version the presentation (331) uses (imm-331).
     LatencyCurve = Latency,
-    YRecorder = YMonitoring
+    YRecorder = YMonitoring,
+    // Members of the version the reports (332) use (imm-331).
+    AC = 36864,
+    MultipleFrequency = 36865,
+    NormalAndAbnormal = 36866
   }
 
   public enum SequenceStateEnum

@@ -14,7 +14,10 @@ namespace IxbeVel.Immittance.Utility
         ComplianceVolume = 36864,
         DisplayComponents = 36865,
         Magnitude = 36866,
-        Phase = 36867
+        Phase = 36867,
+        // Members of the version the reports (332) use (imm-331).
+        Subtract = 36868,
+        SubtractFromConst = 36869
     }
 
     public static class NumberUtil

@@ -37,7 +37,13 @@ namespace IxbeVel.Immittance.Interface.Reflex
     Probe = Ipsi,
     Crossed = Contra,
     None = Unknown,
-    Reference = 36864
+    Reference = 36864,
+    // Members of the version the reports (332) use (imm-331).
+    ContraLateral = Contra,
+    Auto = 36865,
+    Combined = 36866,
+    Initiating = 36867,
+    TerminatingOpposite = 36868
   }
 
   /// <summary>

@@ -29,7 +29,9 @@ namespace IxbeVel.Immittance.Interface.Tymp
     // Members of the version the callers use (imm2).
     Normal = A,
     // Members of the version the presentation (331) uses (imm-331).
-    NotDefined = Unknown
+    NotDefined = Unknown,
+    // Members of the version the reports (332) use (imm-331).
+    Unclassified = Unknown
   }
   /// <summary>
   /// BandG plots both B and G on orthogonal axes, while the other values plot one quantity.
@@ -82,7 +84,9 @@ namespace IxbeVel.Immittance.Interface.Tymp
     Ps400 = Speed400,
     Ps600 = Speed600,
     SingleSweep = Single,
-    WideBand = 36864
+    WideBand = 36864,
+    // Members of the version the reports (332) use (imm-331).
+    Rapid = 36865
   };
   public enum TympQuantity
   { 

@@ -16,6 +16,13 @@ namespace IxbeVel.Immittance.Interface.Tymp
     Scale70To34 = 36864,
     // Members of the version the presentation (331) uses (imm-331).
     Dpapa = 36865,
-    Greatest = 36866
+    Greatest = 36866,
+    // Members of the version the reports (332) use (imm-331).
+    Range1500To3000 = D1_5,
+    Range3000To6000 = D3,
+    Range6000To12000 = D6,
+    Range9000To18000 = D9,
+    Standard = 36867,
+    Widened = 36868
   }
 }

@@ -40,7 +40,9 @@ namespace NorsaVel.GraphLibrary.Shape
         Vertical = Normal,
         MovingTail = Normal,
         Absorbance = 36864,
-        AbsorbanceShadow = 36865
+        AbsorbanceShadow = 36865,
+        // Members of the version the reports (332) use (imm-331).
+        straight = Normal
     }
 
     /// <summary>

@@ -77,6 +77,16 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         Searching = 36867,
         SetToNR = 36868,
         Suprathreshold = 36869,
-        Threshold = 36870
+        Threshold = 36870,
+        // Members of the version the reports (332) use (imm-331).
+        ThresholdFound = Found,
+        NoAcousticReflex = ReflexAbsent,
+        NotApplicable = 36871,
+        HighestLevelPresent = 36872,
+        LowestLevelAbsent = 36873,
+        NoDeflectionNoResponse = 36874,
+        NotReachable = 36875,
+        TestTerminated = 36876,
+        ThresholdLimited = 36877
     }
 }
