@@ -17,7 +17,7 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using Resource = IxbeVel.Immittance.Reporting.Properties.Resource;
-using StringResources = IxbeVel.Immittance.Utility.StringResources;
+using StringResources = IxbeVel.Immittance.Reporting.StringResources;
 using Jalvetro.Framework.DI.Interface.Register;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;

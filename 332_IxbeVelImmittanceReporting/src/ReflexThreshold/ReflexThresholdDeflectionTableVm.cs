@@ -12,7 +12,6 @@ using IxbeVel.Immittance.DataModel.Interface;
 using IxbeVel.Immittance.DataModel.Interface.Reflex;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Reflex;
-using IxbeVel.Immittance.Reporting.ReflexThreshold.Localization;
 using IxbeVel.Immittance.UIElements;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;

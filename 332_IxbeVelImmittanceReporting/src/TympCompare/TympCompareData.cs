@@ -4,6 +4,7 @@ using System.Windows.Media;
 using NorsaVel.GraphLibrary.Shape;
 using NorsaVel.WpfMvvm;
 using IxbeVel.Immittance.DataModel.Interface.Tymp;
+using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Tymp;
 using IxbeVel.Immittance.UIElements;
 using IxbeVel.Immittance.UIElements.Tymp;

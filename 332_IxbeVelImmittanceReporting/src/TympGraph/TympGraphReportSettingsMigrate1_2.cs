@@ -11,7 +11,7 @@ namespace IxbeVel.Immittance.Reporting.TympGraph
     [RegisterType(typeof(ISettingsMigrator))]
     public class TympGraphReportSettingsMigrate1_2 : ISettingsMigrator
     {
-        public string ElementType => nameof(TympGraphReportElement);
+        public string ElementType => TympGraphReportDefinitionProvider.ElementTypeName;
 
         public int FromVersion => 1;
 

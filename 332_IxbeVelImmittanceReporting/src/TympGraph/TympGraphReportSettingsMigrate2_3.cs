@@ -13,7 +13,7 @@ namespace IxbeVel.Immittance.Reporting.TympGraph
     [RegisterType(typeof(ISettingsMigrator))]
     public class TympGraphReportSettingsMigrate2_3 : ISettingsMigrator
     {
-        public string ElementType => nameof(TympGraphReportElement);
+        public string ElementType => TympGraphReportDefinitionProvider.ElementTypeName;
 
         public int FromVersion => 2;
 

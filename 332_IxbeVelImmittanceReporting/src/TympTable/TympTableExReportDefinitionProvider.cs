@@ -69,7 +69,7 @@ namespace IxbeVel.Immittance.Reporting.TympTable
             // reordering the list changes the default.
             sideEditor.Initialize(SideKey, Properties.Resource.TableSideName,
                                   Properties.Resource.TableSideDescription,
-                                  defaultValue: possibleSides.Last(), possibleValues: possibleSides.ToArray());
+                                  defaultValue: possibleSides.Last(), validValues: possibleSides.ToArray());
 
             editorDefinitionRegistrator.RegisterSettingsEditor(sideEditor);
         }
