@@ -1,3 +1,4 @@
+using IxbeVel.Immittance.Reporting.ReflexThreshold;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,13 +9,10 @@ using IxbeVel.Immittance.DataController.Interface;
 using IxbeVel.Immittance.DataController.Interface.Reflex;
 using IxbeVel.Immittance.DataModel.Interface.Reflex;
 using IxbeVel.Immittance.Interface;
-using IxbeVel.Immittance.Presentation.Common.Util;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
-using IxbeVel.Immittance.DataModel.Interface.Reflex.Resource;
 using IxbeVel.Immittance.Interface.Reflex;
 using IxbeVel.Immittance.DataModel.Interface;
-using IxbeVel.Immittance.UIElements.Display.Common.Util;
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using NorsaVel.DataModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
