@@ -2402,7 +2402,10 @@ namespace BriteMex.Plugin
         FullySupported = 24576,
         // vsm-523: the vsm process (526) asks for a connection on (connected) or off
         On = Connected,
-        Off = Disconnected
+        Off = Disconnected,
+        // vsm-523: the states the vsm test modalities (150) accept with their device adapter:
+        // connected or not (the kernel opens the control panel for a modality accepting Connected)
+        BruelKjaerAndSpecialAdapter = Connected | Disconnected
     }
 
     /// <summary>
