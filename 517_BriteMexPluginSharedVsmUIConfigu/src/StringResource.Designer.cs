@@ -73,5 +73,11 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ConfigurationSoundcards {
                 return ResourceManager.GetString("strSystemDefaultSoundcard", resourceCulture);
             }
         }
+
+        internal static string strNoSoundDevices {
+            get {
+                return ResourceManager.GetString("strNoSoundDevices", resourceCulture);
+            }
+        }
     }
 }
