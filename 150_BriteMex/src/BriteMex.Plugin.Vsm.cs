@@ -9,7 +9,6 @@ using BriteMex.Diagnostics;
 using BriteMex.Plugin.Vsm.UI.Process;
 using BriteMex.Plugin.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
 using BriteMex.Plugin.Vsm.Logic.ServiceInterface;
 using BriteMex.Plugin.Shared.Vsm.Types;
@@ -19,7 +18,6 @@ using BriteMex.SoundUtility;
 using BriteMex;
 
 using BriteMex.Plugin.Shared.Vsm.UI.ConfigurationSoundcards;
-using BriteMex.Plugin.Vsm.UI.ConfigurationSoundcards;
 using BriteMex.Plugin.Vsm.UI.ConfigurationCalibration;
 
 namespace BriteMex {
@@ -83,7 +81,7 @@ namespace BriteMex.Plugin.Vsm {
 
 			ConfigurationDevice deviceSelectionPage = new ConfigurationDevice(LogicSingleton.ServiceInterface);
 			object speakerCalibration = ((BriteMex.Plugin.Vsm.Logic.ServiceInterface.IService)LogicSingleton.ServiceInterface).SpeakerCalibration;
-			SpeakerCalibrationWizard speakerCalibrationPages = new SpeakerCalibrationWizard(LogicSingleton.ServiceInterface.Configuration, LogicSingleton.ServiceInterface.PlayerControl, LogicSingleton.ServiceInterface);
+			UI.ConfigurationCalibration.SpeakerCalibrationWizard speakerCalibrationPages = new UI.ConfigurationCalibration.SpeakerCalibrationWizard(LogicSingleton.ServiceInterface.Configuration, LogicSingleton.ServiceInterface.PlayerControl, LogicSingleton.ServiceInterface);
 			speakerCalibrationPages.HelpNameSpace = LogicSingleton.GetHelpFileNameAndPath();
 			speakerCalibrationPages.HelpKeyWord = HelpInfo.strHelpKeywordCalibrationSpeakerSystem;
 
