@@ -25,6 +25,10 @@ namespace BriteMex.Plugin.Vsm
         public VsmPlugin()
         {
             Trace.WriteLine("> Plugin.Vsm.VsmPlugin construction");
+            // The service interface is created with the plug-in (as the REM plug-in does): the
+            // kernel's calls (control panel state, data exchange) go to it before any view exists.
+            if (LogicSingleton.ServiceInterface == null)
+                throw new InvalidOperationException("VSM service interface not created");
             LogicSingleton.Notification += LogicSingleton_Notification;
             LogicSingleton.RequestConnectionStateChangeEvent += LogicSingleton_RequestConnectionStateChange;
             LogicSingleton.EarSelectionChanged += LogicSingleton_EarSelectionChanged;

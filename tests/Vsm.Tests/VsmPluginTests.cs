@@ -1,0 +1,36 @@
+using System;
+using BriteMex.Plugin;
+using BriteMex.Plugin.Vsm.UI.Process;
+using NUnit.Framework;
+
+namespace Vsm.Tests
+{
+    [TestFixture]
+    public class VsmPluginTests
+    {
+        // The kernel creates the VSM plug-in from its plugins.config entry (type and assembly). A
+        // VSM view asking for the control panel (526's LogicSingleton) reaches the kernel as the
+        // plug-in's RequestControlPanelChangeNotification; the kernel's control panel state is kept
+        // in the VSM runtime state the plug-in reports back.
+        [Test]
+        public void ControlPanelRequestReachesTheKernel()
+        {
+            var plugin = (IPlugin)Activator.CreateInstanceFrom(AppDomain.CurrentDomain.BaseDirectory + "/BriteMex.Plugin.Vsm.TestModalities.dll",
+                "BriteMex.Plugin.Vsm.VsmPlugin").Unwrap();
+            try
+            {
+                INotification sent = null;
+                plugin.SendNotification += delegate(object sender, NotificationEventArgs e) { sent = e.Notification; };
+                LogicSingleton.RequestConnectionStateChange(ConnectionStates.On);
+                Assert.IsInstanceOf<RequestControlPanelChangeNotification>(sent);
+
+                plugin.ConnectionState = ConnectionStates.Disconnected;
+                Assert.AreEqual(ConnectionStates.Disconnected, plugin.ConnectionState);
+            }
+            finally
+            {
+                plugin.Dispose();
+            }
+        }
+    }
+}
