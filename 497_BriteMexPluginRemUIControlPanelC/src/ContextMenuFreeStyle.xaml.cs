@@ -7,6 +7,8 @@ using System.Windows.Controls;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;
+using MenuItemWithRadioButton = BriteMex.Plugin.Oae.UI.UiCommon.MenuItemWithRadioButton;
+using CopyToMenuItem = BriteMex.Plugin.Oae.UI.UiCommon.CopyToMenuItem;
 using ButtonFunction = BriteMex.Plugin.Rem.Data.Configuration.ButtonFunction;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf

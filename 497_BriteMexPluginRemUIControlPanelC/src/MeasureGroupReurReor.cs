@@ -6,6 +6,8 @@ using IxbeVel.MediaConfiguration;
 using BriteMex.Plugin.Rem.Data.Configuration;
 
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;
+using MenuItemWithRadioButton = BriteMex.Plugin.Oae.UI.UiCommon.MenuItemWithRadioButton;
+using CopyToMenuItem = BriteMex.Plugin.Oae.UI.UiCommon.CopyToMenuItem;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
@@ -55,7 +57,7 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 		/// Beyond the base setup, it syncs the context menu with the button's current function and
 		/// forwards later changes.
 		/// </summary>
-		protected override void InitContextMenues(MeasureButton measureButton, REMBaseContextMenu remBaseContextMenu, ContextMenuDialog levelmenuDialog, ButtonTitleMenuDialog buttonTitleMenuDialog, Resources.MenuItemWithRadioButton signalTypeMenuItem, ContextMenuDialog durationMenuDialog, ContextMenuDialog mpoCouplerLevelMenuItemDialog, ContextMenuDialog mpoRealEarLevelMenuItemDialog, System.Windows.Controls.MenuItem mpoMenuItem, System.Windows.Controls.MenuItem internalSignalMenuItem, CopyToMenuItem copyToMenuItem)
+		protected override void InitContextMenues(MeasureButton measureButton, REMBaseContextMenu remBaseContextMenu, ContextMenuDialog levelmenuDialog, ButtonTitleMenuDialog buttonTitleMenuDialog, MenuItemWithRadioButton signalTypeMenuItem, ContextMenuDialog durationMenuDialog, ContextMenuDialog mpoCouplerLevelMenuItemDialog, ContextMenuDialog mpoRealEarLevelMenuItemDialog, System.Windows.Controls.MenuItem mpoMenuItem, System.Windows.Controls.MenuItem internalSignalMenuItem, CopyToMenuItem copyToMenuItem)
 		{
 			base.InitContextMenues(measureButton, remBaseContextMenu, levelmenuDialog, buttonTitleMenuDialog, signalTypeMenuItem, durationMenuDialog, mpoCouplerLevelMenuItemDialog, mpoRealEarLevelMenuItemDialog, mpoMenuItem, internalSignalMenuItem, copyToMenuItem);
 
