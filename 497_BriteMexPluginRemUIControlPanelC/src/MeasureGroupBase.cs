@@ -1,4 +1,3 @@
-extern alias types;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -11,7 +10,9 @@ using System.Windows.Media;
 using BriteMex.MeasureControl;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;
-using types::BriteMex.Plugin.Rem.Types;
+using static BriteMex.Plugin.Rem.Types;
+using Rem200_4 = BriteMex.Data.RemHit.Rem200_4;
+using RemHit200 = BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.SoundUtility; //PlayState
 using BriteMex.Utility;

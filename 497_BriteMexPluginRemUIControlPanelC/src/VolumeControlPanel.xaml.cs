@@ -5,6 +5,7 @@ using System.Windows.Input;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Shared.Vsm.UI;
 using BriteMex.SoundUtility;
+using BriteMex.GuiTools;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;

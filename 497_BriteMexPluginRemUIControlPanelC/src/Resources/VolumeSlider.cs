@@ -2,6 +2,7 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;
 
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using BriteMex.MeasureControl;
+using BriteMex.GuiTools;
 using System;
 using System.Windows.Controls;
 using System.Windows;
