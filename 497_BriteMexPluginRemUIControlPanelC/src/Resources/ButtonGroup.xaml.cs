@@ -3,16 +3,12 @@ using System.Drawing.Drawing2D;
 using BriteMex.GuiTools.WpfControls;
 using System.Windows;
 using System.Windows.Controls;
-using DW;
-using DW.Misc;
 using BriteMex.GuiTools;
 using System.Windows.Threading;
 using BriteMex.MeasureControl;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using StateStoreFacade.Types;
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using BriteMex.SoundUtility;
@@ -20,9 +16,7 @@ using System.Windows.Media;
 using System.Windows.Controls.Primitives;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
 using BriteMex.TaskBar;
-using Utility;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
-using DW.Win32;
 using System.Windows.Media.Effects;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Resources;
 using BriteMex.GuiTools;
-using DW.Misc;
 using System.Windows.Threading;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources
