@@ -273,7 +273,7 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
         #region DeviceConnected
 
 
-        protected void SetDeviceConnected(Types.ConnectionState state)
+        protected void SetDeviceConnected(ConnectionState state)
         {
             DeviceConnected = state;
         }

@@ -12,7 +12,6 @@ using BriteMex.Plugin.Rem.Logic.SoundControl;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
-using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools.MeasureControl;
 using BriteMex.SoundUtility;
 using MenuItemWithRadioButton = BriteMex.Plugin.Oae.UI.UiCommon.MenuItemWithRadioButton;
 using CopyToMenuItem = BriteMex.Plugin.Oae.UI.UiCommon.CopyToMenuItem;
