@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Collections.ObjectModel;
 
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;
-using ItemConfig = BriteMex.Plugin.Oae.Common.OaeConfiguration.ConfigItems.ItemConfig;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {

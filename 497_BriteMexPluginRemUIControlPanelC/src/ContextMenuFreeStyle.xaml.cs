@@ -8,9 +8,7 @@ using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;
 using MenuItemWithRadioButton = BriteMex.Plugin.Oae.UI.UiCommon.MenuItemWithRadioButton;
-using CopyToMenuItem = BriteMex.Plugin.Oae.UI.UiCommon.CopyToMenuItem;
 using ButtonFunction = BriteMex.Plugin.Rem.Data.Configuration.ButtonFunction;
-using ItemConfig = BriteMex.Plugin.Oae.Common.OaeConfiguration.ConfigItems.ItemConfig;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {

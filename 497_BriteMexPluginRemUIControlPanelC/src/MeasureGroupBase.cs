@@ -19,7 +19,6 @@ using BriteMex.Utility;
 using BriteMex.Diagnostics;
 using BriteMex.Data.RemHit;
 using MenuItemWithRadioButton = BriteMex.Plugin.Oae.UI.UiCommon.MenuItemWithRadioButton;
-using CopyToMenuItem = BriteMex.Plugin.Oae.UI.UiCommon.CopyToMenuItem;
 using Sounds = IxbeVel.MediaConfiguration.Sounds;
 
 using Label = System.Windows.Controls.Label;

@@ -14,7 +14,6 @@ using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
 using BriteMex.SoundUtility;
 using MenuItemWithRadioButton = BriteMex.Plugin.Oae.UI.UiCommon.MenuItemWithRadioButton;
-using CopyToMenuItem = BriteMex.Plugin.Oae.UI.UiCommon.CopyToMenuItem;
 using ButtonTitleMenuDialog = BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources.ButtonTitleMenuDialog;
 using ButtonGroup = BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources.ButtonGroup;
 

@@ -7,7 +7,6 @@ using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;
 using System.Drawing;
 using MenuItemWithRadioButton = BriteMex.Plugin.Oae.UI.UiCommon.MenuItemWithRadioButton;
-using CopyToMenuItem = BriteMex.Plugin.Oae.UI.UiCommon.CopyToMenuItem;
 
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf

@@ -5,7 +5,6 @@ using BriteMex.TaskBar;
 using System;
 using System.Windows.Controls;
 using MenuItemWithRadioButton = BriteMex.Plugin.Oae.UI.UiCommon.MenuItemWithRadioButton;
-using CopyToMenuItem = BriteMex.Plugin.Oae.UI.UiCommon.CopyToMenuItem;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {

@@ -178,7 +178,9 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf {
         /// <summary>
         /// Enables or disables the volume settings.
         /// </summary>
-        bool IVolume.Enabled {
+        // The shared IVolume (514) has no Enabled (its member is PanelEnabled): kept as a private
+        // member of the panel.
+        private bool Enabled {
             get {
                 return PanelEnabled;
             }
@@ -239,6 +241,15 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf {
         /// <param name="neutralVal">neutral value meaning
         /// the neurocentric control position.</param>
         /// <param name="stepVal">step value.</param>
+        // The shared IVolume (514) declares the two set methods without a result.
+        void IVolume.SetMicrophoneSlider(double minVal, double maxVal, double startVal, double neutralVal, double stepVal) {
+            SetMicrophoneSlider(minVal, maxVal, startVal, neutralVal, stepVal);
+        }
+
+        void IVolume.SetVolumeSliders(double minVal, double maxVal, double startValLeft, double startValRight, double neutralVal, double stepVal, bool isSticky) {
+            SetVolumeSliders(minVal, maxVal, startValLeft, startValRight, neutralVal, stepVal, isSticky);
+        }
+
         public bool SetMicrophoneSlider(double minVal, double maxVal, double startVal, double neutralVal, double stepVal) {
             // The microphone slider is always configured non-sticky, whatever the speaker sliders
             // use.
