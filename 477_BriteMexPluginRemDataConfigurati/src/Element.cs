@@ -131,5 +131,8 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         /// <summary>rem-runtime: colour of the normative area of the probe-tube calibration graph (495)</summary>
         TubeCalibrationGraph = 32768,
+
+        /// <summary>rem-481: the probe-tube calibration dialog's (496) name for the same normative-area colour</summary>
+        POLYGON_TUBECALIBRATIONFRAME = TubeCalibrationGraph,
     }
 }

@@ -146,7 +146,10 @@ namespace BriteMex.Plugin.Rem
         Rem_StopMissingProbe = RealEarProbesAreMissing,
         RemCalibrationHandler = 32771,
         CalibrationExceedsMaximumLevel = 32772,
-        CalibrationExceedsMinimumLevel = 32773
+        CalibrationExceedsMinimumLevel = 32773,
+        // rem-481: the warning the probe-tube calibration dialog (496) shows when the graphs cannot
+        // be set up (no room calibration)
+        ErRemPmmPlotWindowsNotInitialized = 32774
     }
 
     /// <summary>

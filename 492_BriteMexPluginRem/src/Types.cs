@@ -979,6 +979,8 @@ namespace BriteMex.Plugin.Rem
       None,
       // rem-runtime: the name the probe-tube legend (495) uses for the right ear first
       [Browsable(false)] Parallel = RightLeft,
+      // rem-481: the probe-tube calibration dialog's (496) name for the swapped (right ear first) view
+      [Browsable(false)] Switched = RightLeft,
     }
 
     public enum FeedbackActionRequest
