@@ -12,15 +12,13 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
-using BriteMex.Plugin.Rem.Logic.ServiceInterface;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
 using BriteMex.Utility;
 using BriteMex.MeasureControl;
+using Point = System.Drawing.Point;
 
 namespace BriteMex.Plugin.Rem.UI.ConfigurationCalibration
 {
