@@ -1319,6 +1319,9 @@ namespace BriteMex.Data.RemHit.RemHit200
         frCustomNAL = fr_DSL_V4_2,
         frX = fr_Custom,
         frMan = 0,
+        // rem-481: the two rules the REM conversion fixture (075 RemConversionTest) starts its ears with
+        Courtois2_1Sweep_Plus45Deg = 32768,
+        Courtois2_1Sweep_Min45Deg = 32769,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum THIType
