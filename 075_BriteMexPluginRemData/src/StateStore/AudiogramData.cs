@@ -4,7 +4,6 @@ using BriteMex.Plugin.Rem.Data.Configuration;
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Types;
 
 namespace BriteMex.Plugin.Rem.Data.StateStore

@@ -17,14 +17,14 @@ using BriteMex.Data.RemHit.Rem200_5;
 using BriteMex.Data.RemHit.Rem200_6;
 using SignalType=IxbeVel.MediaConfiguration.SignalType;
 using RemHit = BriteMex.Data.RemHit;
-using Aurical_Rem200_4 = BriteMex.Data.RemHit.Aurical_Rem200_4;
+using Aurical_Rem200_4 = BriteMex.Data.RemHit.Rem200_4;
  
 using BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Modules.FftCurve.Interface.CurveType;
 using static BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_5;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using static BriteMex.Plugin.Rem.Types;
