@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;
 using System.Drawing;
+using MenuItemWithRadioButton = BriteMex.Plugin.Oae.UI.UiCommon.MenuItemWithRadioButton;
 
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf

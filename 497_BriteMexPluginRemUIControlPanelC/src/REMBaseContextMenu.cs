@@ -4,6 +4,7 @@ using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;
 using BriteMex.TaskBar;
 using System;
 using System.Windows.Controls;
+using MenuItemWithRadioButton = BriteMex.Plugin.Oae.UI.UiCommon.MenuItemWithRadioButton;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
