@@ -83,6 +83,7 @@ namespace BriteMex.Kernel.UI.WpfControls
                 pluginListed |= !pseudo;
             }
             PluginSelection.EnsureNoOpenActionsForPluginEvent += (s, e) => e.Result = service.EnsureNoOpenActionsForPlugin(e.PluginTypeName);
+            PluginSelection.Configure += (s, e) => ConfigurePlugin(e.TypeName);
             // With no plug-in to choose the page has nothing to offer (and its rule that one plug-in
             // stays enabled could never be met): the wizard starts at the preferences.
             if (pluginListed)
@@ -135,6 +136,21 @@ namespace BriteMex.Kernel.UI.WpfControls
             }
 
             ShowPage(0);
+        }
+
+        /// <summary>
+        /// Configure… on the applications page: the plug-in's own wizard to assist in configuring it
+        /// (IPlugin.GetWizardPages), shown over this one.
+        /// </summary>
+        private void ConfigurePlugin(string typeName)
+        {
+            var plugin = service.Plugins.FindPluginByType(typeName);
+            var pluginPages = plugin == null ? null : plugin.Instance.GetWizardPages();
+            if (pluginPages == null || pluginPages.Length == 0)
+                return;
+            var wizardPages = new BriteMex.Utility.ControlCollection();
+            wizardPages.AddRange(pluginPages);
+            GenericWizard.ShowDialog(this, wizardPages, plugin.Meta != null ? plugin.Meta.Text : typeName);
         }
 
         /// <summary>
