@@ -28,12 +28,13 @@ namespace BriteMex.LowLevelUtility
         }
 
         /// <summary>
-        /// English, the language of the resources built in, plus every culture that has a folder
+        /// US English (LCID 1033, the language of the resources built in, as Plugin.GetSupportedLanguages
+        /// and the options' "English (Developer)" entry have it), plus every culture that has a folder
         /// next to the assembly holding its satellite resources.
         /// </summary>
         public static IEnumerable<CultureInfo> GetSupportedLanguages(Assembly assembly)
         {
-            var cultures = new List<CultureInfo> { CultureInfo.GetCultureInfo("en") };
+            var cultures = new List<CultureInfo> { CultureInfo.GetCultureInfo(1033) };
             string directory = Path.GetDirectoryName(assembly.Location);
             string satellite = assembly.GetName().Name + ".resources.dll";
             foreach (string folder in Directory.GetDirectories(directory))
