@@ -100,6 +100,9 @@ namespace BriteMex.Kernel.UI.Forms
 			AddLanguages(RuntimeInfo.GetSupportedLanguages(System.Reflection.Assembly.GetExecutingAssembly()));
 
 			AddAlternativeClient();
+			// Attached after the stored name is selected, so only the user's choice shows the restart hint
+			// (shown on a page not yet on screen it failed).
+			this._cbAlternativeClient.SelectedIndexChanged += new System.EventHandler(this.cbAlternativeClient_SelectedIndexChanged);
 
 			HelpNamespace = HelpNamespaceProvider.HelpNamespace;
 			HelpKeyword = HelpInfo.ConfigurationWizardPreferencesHelp;
@@ -353,7 +356,6 @@ namespace BriteMex.Kernel.UI.Forms
 			resources.ApplyResources(this._cbAlternativeClient, "_cbAlternativeClient");
 			this._cbAlternativeClient.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			this._cbAlternativeClient.Name = "_cbAlternativeClient";
-			this._cbAlternativeClient.SelectedIndexChanged += new System.EventHandler(this.cbAlternativeClient_SelectedIndexChanged);
 			// 
 			// _checkBoxPromptForSaveOnPluginChange
 			// 
