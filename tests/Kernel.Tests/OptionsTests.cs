@@ -57,7 +57,7 @@ namespace Kernel.Tests
                 Wizard(kernelForm, page =>
                 {
                     page.Initials = "QZ";
-                    page.SelectedLanguage = CultureInfo.GetCultureInfo("en");
+                    page.SelectedLanguage = CultureInfo.GetCultureInfo("en-US");
                     page.CustomReportFolderPath = reports;
                     return "Finish";
                 });
@@ -77,7 +77,7 @@ namespace Kernel.Tests
             }
 
             Assert.AreEqual("QZ", initials);
-            Assert.AreEqual("en", language);
+            Assert.AreEqual("en-US", language);
             Assert.AreEqual(reports, reportFolder);
         }
     }

@@ -38,7 +38,7 @@ namespace Kernel.Tests
         public void PageSettingsAreWrittenAndReadBackAtTheNextStart()
         {
             List<string> pages = null;
-            bool lockShown = false, syncShown = false, closeShown = false;
+            bool lockShown = false, syncShown = false, closeShown = false, defaultsShown = false;
             KernelForm kernelForm;
             using (var form = StartTests.Start(out kernelForm))
             {
@@ -46,6 +46,10 @@ namespace Kernel.Tests
                 {
                     pages = ThroughPages(wizard, page =>
                     {
+                        // The stored client term ("client") and language ("en-US") select their items.
+                        if (page is OptionsCtrl)
+                            defaultsShown = (string)page.Controls.OfType<ComboBox>().Single(c => c.Name == "_cbAlternativeClient").SelectedItem == "client"
+                                && ((OptionsCtrl)page).SelectedLanguage.Name == "en-US";
                         if (page is ClientSyncCtrl)
                             ((ClientSyncCtrl)page).SlaveMode = true;
                         // What ticking "Lock user tests" sets.
@@ -80,7 +84,7 @@ namespace Kernel.Tests
 
             // No plug-in of plugins.config can be chosen (the questionnaire is always on), so the wizard starts at the preferences.
             CollectionAssert.AreEqual(new[] { "OptionsCtrl", "ClientSyncCtrl", "LockUserTestsCtrl", "Noah4Ctrl" }, pages);
-            Assert.IsTrue(syncShown && lockShown && closeShown);
+            Assert.IsTrue(defaultsShown && syncShown && lockShown && closeShown);
         }
     }
 }
