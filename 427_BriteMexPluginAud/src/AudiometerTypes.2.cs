@@ -15,7 +15,9 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names 432 uses; ChangeLevelOnArrowKey gives their values (Same = 0, Mirror = 1)
         Same = UpIncrease, Mirror = UpGraphCursor,
         // aud-432b: names 430's tone view uses (other version): normal and reversed arrow keys, as Same/Mirror
-        Normal = UpIncrease, Reverse = UpGraphCursor
+        Normal = UpIncrease, Reverse = UpGraphCursor,
+        // aud-433s: name 433's loudness scaling panel uses
+        UP_INCREASES = UpIncrease
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]

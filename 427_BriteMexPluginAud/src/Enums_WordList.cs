@@ -59,7 +59,9 @@ namespace BriteMex.Plugin.Aud
         // names the speech views use
         Points = 2,
         // names of the version 424 uses
-        Items = WordScoring, Phonemes = PhonemeScoring
+        Items = WordScoring, Phonemes = PhonemeScoring,
+        // aud-433s: names 433's speech player and score controls use for the two counting modes
+        ModeScores = WordScoring, ModePhonemes = PhonemeScoring, Word = WordScoring, Phoneme = PhonemeScoring
     }
 
     /// <summary>Allows the user to select score options on the WordListSpirit2</summary>
@@ -85,6 +87,8 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the Itera/Xeta driver (418) uses
         Ascending = 20481,
         OnlyWord = 20482,
+        // aud-433s: names 433's score counting uses: what the user marks (the wrong words, the correct words) or a number
+        Wrong = IncorrectsOnly, Correct = CorrectsOnly, Number = Points
     }
 
     /// <summary>Allows the user to choose between 1 word at a time to playback or consecutively playback.</summary>

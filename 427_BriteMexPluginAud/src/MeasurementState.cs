@@ -37,6 +37,9 @@ namespace BriteMex.Plugin.Aud
         // aud-432: names 432's control panel, DLI and lip-read processes use (Inactive clears TestRunning, as Stop)
         Inactive = Stop, Paused = Pause, Running = Run,
         // aud-432: the state 430's SISI player starts a measurement with (its stop sends Idle)
-        Measure = Run
+        Measure = Run,
+        // aud-433s (Stopped also aud-433q: the QuickSIN view): name 433's views use for the stopped state; the lip-reading view's states: Closed (no test
+        // underway, the state it starts in) and Setting (a test underway between two sentences, as a pause)
+        Stopped = Stop, Closed = Stop, Setting = Pause
     }
 }

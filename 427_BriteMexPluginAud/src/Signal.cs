@@ -56,6 +56,9 @@ namespace BriteMex.Plugin.Aud
         BoneConduction = 22623, NoNoiseBoneConduction = 22624, SpeechBC = 22625, SpeechBCFW = 22626,
         // aud-432b: names 432 uses (other version): the word-list talk signals of channel 1/2, noise on/off, multi-talker babble; no counterpart
         Talk2SignalWordsChannel1 = 28672, Talk2SignalWordsChannel2 = 28673, NoiseOn = 28674, NoiseOff = 28675, MultiTalker = 28676,
+        // aud-433s: other spellings of the signals 433's signal panels use (the speech-weighted noise is SpeechNoise)
+        PureTone = Tone, tone = Tone, warble = Warble, mic = Mic, sourceA = SourceA, sourceB = SourceB, SrcA = SourceA, SrcB = SourceB,
+        Ten = TEN, ten = TEN, wn = WhiteNoise, Wn = WhiteNoise, WidebandNoise = WhiteNoise, swn = SpeechNoise, Swn = SpeechNoise, fresh = FreshNoise,
         // aud-432b: names 430's speech panel tests channel 2 for (other version): an amplified source, analog or not, makes its button a masking control; no counterpart
         AmplifiedSource = 28677, AnalogAmplifiedSource = 28678
     };

@@ -53,6 +53,8 @@ namespace BriteMex.Plugin.Aud
         AtThreshold = THR, MostComfortableLevel = MCL, UncomfortableLevel = UCL,
         // aud-432b: names 432 uses (other version): the amplitude of stored ABR points, no counterpart
         Amplitude = 28672,
+        // aud-433s: lower-case names 433's tone panels use
+        threshold = THR, mcl = MCL, ucl = UCL,
         // aud-432b: name 430's tone view uses (other version) for the UCL curves (shown with the UCL-only filter, taken as the UCL of the unusable area)
         Loudness = UCL
     };

@@ -11,6 +11,10 @@ using BriteMex.Plugin.Aud.UI.Speech.ViewModel;
 
 namespace BriteMex.Plugin.Aud.UI.Speech
 {
+    // The data format namespace the code names as AudCommon (a using directive does not bring in
+    // the namespaces under BriteMex.Data.Audiogram).
+    using AudCommon = BriteMex.Data.Audiogram.AudCommon;
+
     public static class SpeechResultExtensions
     {
         /// <summary>
@@ -21,7 +25,7 @@ namespace BriteMex.Plugin.Aud.UI.Speech
             sRE.ApplyInitalValues();
         }
 
-        public static void ApplyMeascondToResult(this SpeechRowEntry sRE, IMeasCond mc, bool useWordListNameIfPresent, string description = "")
+        public static void ApplyMeascondToResult(this SpeechRowEntry sRE, IMeasCond mc, bool useWordListNameIfPresent = true, string description = "")
         {
             sRE.MySpeechTestType = SpeechTypeConverters.CnvTestTypes.Convert(mc.SpeechMeasurementType);
             sRE.Ear = SpeechTypeConverters.CnvSide.Convert(SpeechTableHandlerBase.GetEarstates(mc));
