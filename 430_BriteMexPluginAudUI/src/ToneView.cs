@@ -854,7 +854,7 @@ namespace BriteMex.Plugin.Aud.UI
 
                 if (config.ToneViewOptions != null && config.ToneViewOptions.SpecialTests != null)
                 {
-                    IsMultiWeberChosenInOptions = (config.ToneViewOptions.SpecialTests.Weber.Equals(WeberSelection.Multi));
+                    IsMultiWeberChosenInOptions = (config.ToneViewOptions.SpecialTests.Weber.Equals(WeberSelection.Extended));
                 }
             }
 

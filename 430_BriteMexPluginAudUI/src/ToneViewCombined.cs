@@ -158,7 +158,7 @@ namespace BriteMex.Plugin.Aud.UI {
             UpdateMaskingTableTitle();
 
             _weberPanel.Resize += WeberPanel_OnResize;
-            IsMultiWeberChosenInOptions = iToneViewOptions.SpecialTests.Weber.Equals(WeberSelection.MultiWeberRetest);
+            IsMultiWeberChosenInOptions = iToneViewOptions.SpecialTests.Weber.Equals(WeberSelection.Extended);
             UpdateMultiWeberControl_Enabled();
             ShowMaskingLevel = iToneViewOptions.ShowMaskingLevel;
 

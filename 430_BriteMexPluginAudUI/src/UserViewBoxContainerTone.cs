@@ -350,7 +350,7 @@ namespace BriteMex.Plugin.Aud.UI
       }
 
       // Weber-box
-      if (this.Config.ToneViewOptions.SpecialTests.Weber == WeberSelection.Apc)
+      if (this.Config.ToneViewOptions.SpecialTests.Weber == WeberSelection.Abbreviated)
       {
         if (this.Config.GeneralMeasurementSettings.ManualEntryType != ManualEntryType.Ahsogram ||
             !this.Config.GeneralMeasurementSettings.ManualEntry)
