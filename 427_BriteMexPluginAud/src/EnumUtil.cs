@@ -1552,12 +1552,15 @@ namespace BriteMex.Plugin.Aud
 
 
         /// <summary>
-        /// Only the two sweep directions count as sweeps.
+        /// Only the two sweep directions count as sweeps (under the stores' and under 423's names: 423's Bekesy
+        /// test, the one caller, sweeps up by smoothing and down in octaves).
         /// </summary>
         public static bool IsSweep(this BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod method)
         {
             return method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepUp ||
-                   method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepDown; 
+                   method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepDown ||
+                   method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.FrequencySmoothing ||
+                   method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.FrequencyInOctaves; 
         }
 
         public static string GetTextForGui(this QuickSinTestType testType)
