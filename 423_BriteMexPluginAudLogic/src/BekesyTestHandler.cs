@@ -735,6 +735,10 @@ namespace BriteMex.Plugin.Aud.Logic
                         }
                         break;
                     }
+                case FrequencyUpdateMethod.Tracking:
+                    // Semi-automatic tracking (432's Semi frequency control): the user moves the
+                    // frequency, the test only tracks the level, so it starts where it is.
+                    break;
                 default:
                     throw new ArgumentOutOfRangeException();
             }
@@ -951,6 +955,9 @@ namespace BriteMex.Plugin.Aud.Logic
                         }
                     }
                     break;
+                case FrequencyUpdateMethod.Tracking:
+                    // The user moves the frequency in semi-automatic tracking.
+                    break;
                 default:
                     throw new ArgumentOutOfRangeException();
             }
@@ -1015,6 +1022,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     }
                     break;
                 case FrequencyUpdateMethod.FrequencyInFixedIntervals:
+                case FrequencyUpdateMethod.Tracking:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("Unknown FrequencyUpdateMethod " + this.frequencyUpdateMethod);
