@@ -11,7 +11,6 @@ using BriteMex.Plugin.Aud.UI.Audiogram;
 using BriteMex.Plugin.Aud.UI.UiUtils;
 using BriteMex.Plugin.Aud.UI.WpfControls.InteractionSection;
 using BriteMex.Plugin.Aud.UI.ControlPanel;
-using ReportTemplateSelectionForm = BriteMex.Plugin.Aud.UI.Forms.ReportTemplateSelectionForm;
 using BriteMex.Plugin.Aud.UI.Forms;
 using Aud200_2 = BriteMex.Data.Audiogram.Aud200_2;
 
