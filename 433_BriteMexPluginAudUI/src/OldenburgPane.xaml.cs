@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using BriteMex.License;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.Logic;
+using BriteMex.Plugin.Aud.UI.Properties;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -6,7 +6,8 @@ namespace BriteMex.Plugin.Aud.UI.Properties
     /// User settings of the WPF audiometry screens of this assembly: where the loudness scaling
     /// responder window was last placed and whether it was full screen (LoudnessScalingResponder
     /// opens it there and stores it in PersistSettings). The bounds start infinite: the window
-    /// then keeps its default placement.
+    /// then keeps its default placement. EnableOldenburgSimulatorApp shows the Oldenburg pane's
+    /// simulator button (off unless set).
     /// </summary>
     internal sealed class Settings : ApplicationSettingsBase
     {
@@ -47,6 +48,14 @@ namespace BriteMex.Plugin.Aud.UI.Properties
         {
             get { return (double)this["LoudnessScalingResponderHeight"]; }
             set { this["LoudnessScalingResponderHeight"] = value; }
+        }
+
+        [UserScopedSetting]
+        [DefaultSettingValue("False")]
+        public bool EnableOldenburgSimulatorApp
+        {
+            get { return (bool)this["EnableOldenburgSimulatorApp"]; }
+            set { this["EnableOldenburgSimulatorApp"] = value; }
         }
 
         [UserScopedSetting]
