@@ -72,7 +72,7 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech
 
         private void ExecuteApply(object o)
         {
-            RaiseCommandUI(new NorsaVel.CommonControls.CommandEventArgs("SetACTransducerCommand"));
+            RaiseCommandUI(new CommandEventArgs("SetACTransducerCommand"));
             // Recomputed after the command so Apply turns off once the measurement matches the
             // configured transducer.
             _isApplyEnabled = CheckIfApplyEnabled();
