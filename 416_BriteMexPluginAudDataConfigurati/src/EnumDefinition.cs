@@ -166,7 +166,9 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         SpeechDoERA2Suspected = Speech | 0x40000000,
         SpeechWeighted = Speech | ToneSISI,
         SpeechWeightedMid = Speech | ToneNotCalculated,
-        SpeechMeasurementFollowsText = Speech | ToneManualResponse
+        SpeechMeasurementFollowsText = Speech | ToneManualResponse,
+        // aud-432b: names 430's masked legend uses (other version): no extra flag, and the unmasked (secondary) threshold of each ear
+        Nothing = None, UnmaskedLeft = Left | Secondary, UnmaskedRight = Right | Secondary
     }
 
     /// <summary>
@@ -192,6 +194,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         On = Active, NotInService = Inactive,
         // aud-ui: names the audio device (421) uses
         Off = 20480,
+        // aud-432b: names 432 uses (other version): calibration known, and not known and not to be stored; no counterpart
+        Known = 28672, Unknown_Will_Not_Be_Stored = 28673
     }
 
     /// <summary>
