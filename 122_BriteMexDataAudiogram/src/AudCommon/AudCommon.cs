@@ -481,7 +481,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // names the vsm state store (509) uses (area vsm): the masking noise
         Masking = st_NBN,
         // aud-432b: names 432's panel signal texts and calibration use (other version): microphone input, the noises, the user signals, the NBN stimulus, ISTS, TEN, the wave file and speech-shaped noise as stored; the modulated and low-pass signals have no counterpart
-        InputCalibration = st_MIC, Nbn = st_NBN, Pn = st_PN, Spn = st_SN, User1 = st_User1, User2 = st_User2, User3 = st_User3, Wn = st_WN, NbStim = st_NBN_Stimulus, IsTs = st_ISTS, Ten = st_TEN, WaveForm = st_FileStream_Stimulus, NoiseSpeechShape = st_SN, FreqModPea = 28672, AmRemote = 28673, AmFile = 28674, FreqModFile = 28675, LowPassNoise = 28676
+        InputCalibration = st_MIC, Nbn = st_NBN, Pn = st_PN, Spn = st_SN, User1 = st_User1, User2 = st_User2, User3 = st_User3, Wn = st_WN, NbStim = st_NBN_Stimulus, IsTs = st_ISTS, Ten = st_TEN, WaveForm = st_FileStream_Stimulus, NoiseSpeechShape = st_SN, FreqModPea = 28672, AmRemote = 28673, AmFile = 28674, FreqModFile = 28675, LowPassNoise = 28676,
+        // aud-433s2: names 433's tinnitus view and graph extensions use (other version): no counterpart
+        stSpeech = 22683, LOCAL_LATERALIZATION = 22684
     }
 
 	public enum TSpeechThresholdType
@@ -628,7 +630,15 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-ui: names the speech symbol provider (059) uses (codes from 22528 up)
         WeightedSpeechTest = 22528, WeightedMidTone = 22529, SpeechReception80 = 22530, OptionalText = 22531,
         // aud-432b: name 433's score list uses (its list header also shows the score percentage)
-        AutoMock = 28672
+        AutoMock = 28672,
+        // aud-433s2: names 433's speech panels, graphs and tables use (other version): the simple SDT/SRT/WRS/MCL/UCL tests, the score test (word recognition), the SNR loss; the material cycles and the other tests have no counterpart
+        SDT = SpeechDetectionThreshold, Sdt = SpeechDetectionThreshold, sdt = SpeechDetectionThreshold, SpeechDetectionSimple = SpeechDetectionThreshold,
+        srt = SpeechRecognisionThreshold, SpeechRecognitionSimple = SpeechRecognisionThreshold,
+        mcl = MostComfortableLevel, MostComfortableListening = MostComfortableLevel, ucl = UncomfortableLevel, UncomfortableListening = UncomfortableLevel,
+        Wrs = WordRecognitionScore, wrsSrs = WordRecognitionScore, WordRecognitionScoreInSpeechShape = WordRecognitionScore, Score = WordRecognitionScore, SpeechDiscTest = WordRecognitionScore,
+        SnrLoss = SNR, SISI = Sisi, MLD_experimental = MLD,
+        SpeechRecognitionScoreTest = 22646, Barra = 22647, DLI_experimental = 22648, Dix4_60Full = 22649, Dix4_60Half = 22650, Oticon = 22651, Sis = 22652,
+        SpeechPresentationLevelDependentScore = 22653, SpeechPresentationLevelIndependentScore = 22654, WordRecognitionPhones1 = 22655, WordRecognitionPhones2 = 22656, WrsIne = 22657, Wtn = 22658
     }
 
 	public enum TPointStatus
@@ -692,7 +702,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-ui: names the unusable-area overlay (428) uses
         NoResponsePoint = ps_NoResponse, UnmeasuredPoint = ps_DidNotTest, UnreachablePoint = ps_NotMeasureable, EquipmentMalfunctionPoint = ps_CouldNotTest, FlaggedPoint = 22534, UndefinedPoint = ps_Unknown,
         // aud-432b: names 430's tone and MLD views use (other version): did not / could not test and the response at the limit as stored; the secondary-copy mark and the MLD active point have no counterpart
-        DidNotTest = ps_DidNotTest, CouldNotTest = ps_CouldNotTest, ResponseAtLimit = OnLimit, SpecOrient2 = 28673, active_point = 28674
+        DidNotTest = ps_DidNotTest, CouldNotTest = ps_CouldNotTest, ResponseAtLimit = OnLimit, SpecOrient2 = 28673, active_point = 28674,
+        // aud-433s2: names 433's speech and pediatric views use (other version): did/could not test, no response (also "not reached" and the inserted no-response point), the response at the limit, the normal point; the adaptive-run outcomes have no counterpart
+        DNT = ps_DidNotTest, Dnt = ps_DidNotTest, CNT = ps_CouldNotTest, Cnt = ps_CouldNotTest, NR = ps_NoResponse, Nreached = ps_NoResponse, NoResponseDone = ps_NoResponse, Limit = OnLimit, ValidResponse = ps_Unknown,
+        psOutsideRange = 22659, psInsufficientResponses = 22660, psNotComplete = 22661
     };
 
 	
@@ -977,7 +990,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-432b: names 432 uses (other version), no counterpart: the symbol routing of a lone free-field stimulus, the multi-speaker insert, the ABR phone, the calibration outputs of channel 1 and 2
         Phone1 = 28672, InsertMultiSpkr = 28673, APC20 = 28674, Channel1 = 28675, Channel2 = 28676,
         // aud-432b: names 430's tone views use (other version): the headphone, insert, external and free-field sides as stored; the masking-noise, ABR and speech outputs and the LRA1 external phones have no counterpart
-        HeadPhoneLeft = so_ACL, HeadPhoneRight = so_ACR, TDHLeft = so_ACL, TDHRight = so_ACR, InsertLeftLRA1 = so_IPL, InsertRightLRA1 = so_IPR, ExtTDHLeft = ExtLeft, ExtTDHRight = ExtRight, FreeFieldLeft = so_FFL, FreeFieldRight = so_FFR, FreeFieldFront = so_FF, LeftMaskingNoise = 28677, RightMaskingNoise = 28678, ABRLeft = 28679, ABRRight = 28680, ABRLeftMaskingNoise = 28681, ABRRightMaskingNoise = 28682, SpeechMcLeft = 28683, SpeechMcRight = 28684, ExtTDHLeftLRA1 = 28685, ExtTDHRightLRA1 = 28686
+        HeadPhoneLeft = so_ACL, HeadPhoneRight = so_ACR, TDHLeft = so_ACL, TDHRight = so_ACR, InsertLeftLRA1 = so_IPL, InsertRightLRA1 = so_IPR, ExtTDHLeft = ExtLeft, ExtTDHRight = ExtRight, FreeFieldLeft = so_FFL, FreeFieldRight = so_FFR, FreeFieldFront = so_FF, LeftMaskingNoise = 28677, RightMaskingNoise = 28678, ABRLeft = 28679, ABRRight = 28680, ABRLeftMaskingNoise = 28681, ABRRightMaskingNoise = 28682, SpeechMcLeft = 28683, SpeechMcRight = 28684, ExtTDHLeftLRA1 = 28685, ExtTDHRightLRA1 = 28686,
+        // aud-433s2: names 433's speech table handler uses (other version): the Ac family is the phones (left 3, right 4, both 5; the Otheraudio member its sideless form); the other transducer families and sideless outputs have no counterpart
+        Ac3 = so_ACL, Ac4 = so_ACR, Ac5 = so_ACBin, OtheraudioAc3 = so_AC,
+        Ac3bc = 22662, Ac4bc = 22663, Bingabg6bc = 22664, OtheraudioAc5 = 22665, Abg1 = 22666, Abg2 = 22667, Abg3 = 22668, OtheraudioAcbonecontour7 = 22669,
+        Aar1 = 22670, Aar2 = 22671, Aar3 = 22672, OtheraudioAR1 = 22673, Spl1 = 22674, Spl2 = 22675, Spl3 = 22676, OtheraudioSPL3343 = 22677,
+        Spr1 = 22678, Dfpl = 22679, Dfpl_Row_Base = 22680, Aa = 22681, Ffl = 22682
     } ;
 
 	public enum TPresentType
@@ -1017,7 +1035,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		WARB = WarbleTone,
 		Mix = 20480,
         // aud-432b: names 432's panel texts and calibration use (other version): the continuous and alternating presentations as stored; the others have no counterpart
-        Continous = pt_Continuos, Alternating = pres_Alternating, ContinousWidebandMasking = 28672, Pst70 = 28673, Speech = 28674, Weber = 28675, Interrupted = 28676, PedestalCheck = 28677, Sweep = 28678, Modulated = 28679, Both = 28680
+        Continous = pt_Continuos, Alternating = pres_Alternating, ContinousWidebandMasking = 28672, Pst70 = 28673, Speech = 28674, Weber = 28675, Interrupted = 28676, PedestalCheck = 28677, Sweep = 28678, Modulated = 28679, Both = 28680,
+        // aud-433s2: name 433's easy panel uses (other version)
+        pulsed = pt_Pulse
     } ;
 
 	// Inline Transducer types
@@ -1322,7 +1342,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-432b: names 432 uses (other version): the unaided ear; the manual condition of stored ABR points has no counterpart
         UnaidedEar = hc_UnAided, Manual = 28672,
 		// aud-432b: names 430's tone view compares (other version): aided right/left/both and the assistive listening device condition have no counterpart
-		Right = 28673, Left = 28674, Both = 28675, AssistiveListeningDevice = 28676
+		Right = 28673, Left = 28674, Both = 28675, AssistiveListeningDevice = 28676,
+        // aud-433s2: names 433's panels use (other version): unaided and the two aided conditions
+        unaided = hc_UnAided, aided1 = hc_Aided1, aided2 = hc_Aided2, B_Aid_1 = hc_Aided1, C_Aid_2 = hc_Aided2, SpeakerAided = hc_Aided1, SpeakerAided2 = hc_Aided2
     }
 
 	public enum MldPresentationMode
