@@ -168,7 +168,13 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         SpeechWeightedMid = Speech | ToneNotCalculated,
         SpeechMeasurementFollowsText = Speech | ToneManualResponse,
         // aud-432b: names 430's masked legend uses (other version): no extra flag, and the unmasked (secondary) threshold of each ear
-        Nothing = None, UnmaskedLeft = Left | Secondary, UnmaskedRight = Right | Secondary
+        Nothing = None, UnmaskedLeft = Left | Secondary, UnmaskedRight = Right | Secondary,
+
+        // aud-433s2: names 433 uses (other version): right ear circle, left ear cross, binaural triangle, the masked speech
+        // symbol; "Undefined" is cleared from a symbol (no flag of its own); the auxiliary flag has no counterpart and gets
+        // the one free bit (a flag, so no code from a range)
+        Circle = Right, Cross = Left, Triangle = Binaural, Speechsymmasking = SpeechMasking, Undefined = None,
+        AuxiliaryInterno = unchecked((int)0x80000000)
     }
 
     /// <summary>
@@ -236,6 +242,15 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// <summary>
         /// Sound Field, aided 2
         /// </summary>
-        SoundFieldAided2 = 6
+        SoundFieldAided2 = 6,
+
+        // aud-433s2: names 433's easy/Dragonfly panels and stimulus transducer calculator use (other version): the
+        // transducers, the unaided speaker (source 0) and the two aided ones; "InvalidAided" = aiding does not apply.
+        // The left/right air choices of the calculator's cycle have no counterpart.
+        Insert = InsertPhone, insert = InsertPhone, phone = Phone, PhoneInvalidAided = Phone, hfPhone = HF_Phone, HfPhoneInvalidAided = HF_Phone,
+        Bone = BoneConductor, bone = BoneConductor, Speaker = SoundField, freeField = SoundField, SpeakerSrc0Air = SoundField,
+        SpeakerAided1 = SoundFieldAided1, freeFieldAided1 = SoundFieldAided1, SpeakerSrc1Air = SoundFieldAided1,
+        SpeakerAided2 = SoundFieldAided2, freeFieldAided2 = SoundFieldAided2, SpeakerSrc2Air = SoundFieldAided2,
+        AirLeftInvalidAided = 22685, AirRightInvalidAided = 22686
     }
 }
