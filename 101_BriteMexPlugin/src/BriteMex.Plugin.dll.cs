@@ -2342,7 +2342,9 @@ namespace BriteMex.Plugin
         LeftEarMasked = LeftMasked,
         RightEarMasked = RightMasked,
         // aud-432b: 430's tone view marks no stimulus/masking ear with Nowhere (= None, no ear)
-        Nowhere = None
+        Nowhere = None,
+        // aud-433s2: names 433 uses (other version): the ambient-noise sum of both ears, the both-ears speech button, no sound, unspecified
+        Sum = Combined, BinauralSpeech = Both, NoSound = None, Unspecified = Undefined
     }
 
     /// <summary>
@@ -2468,7 +2470,9 @@ namespace BriteMex.Plugin
         // aud-433b: names the Bekesy and QuickSIN views (433) use: editing may end, with nothing
         // stored / after the edits were stored
         Success = Ok,
-        Success_Edits_Saved = DataStored
+        Success_Edits_Saved = DataStored,
+        // aud-433s2: names 433 uses (other version): editing may end
+        Accept = Ok, Allowed = Ok
     }
 
     /// <summary>

@@ -82,6 +82,12 @@ namespace BriteMex.Plugin
 		/// <summary>The kernel window's task pane content was hidden or shown.</summary>
 		TaskPaneContentHidden = UserTest_Enable_LockOpen + 1,
 		TaskPaneContentVisible,
+		// aud-433s2: names 433 uses (other version): the lock and task-pane notifications and the test selector opened/closed;
+		// the others have no counterpart
+		Locked = UserTestsAreLocked, Unlocked = UserTestsAreUnlocked, TaskPaneHidden = TaskPaneContentHidden, TaskPaneShown = TaskPaneContentVisible,
+		ShowTestSelector = TestSelectorIsOpen, OpenTestSelectorPanel = TestSelectorIsOpen, TestSelectorDialogOpened = TestSelectorIsOpen,
+		CloseTestSelector = TestSelectorIsClosed, CloseTestSelectorPanel = TestSelectorIsClosed, TestSelectorDialogClosed = TestSelectorIsClosed,
+		HideTestSelector = 22687, BecameE4Handset = 22688, ContextMenuClosed = 22689, SearcherAbortedPanel = 22690, AudiometerMeasurementStopped = 22691, DialogOpened = 22692, DialogClosed = 22693
 	}
 }
 
