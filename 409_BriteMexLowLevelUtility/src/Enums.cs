@@ -58,6 +58,8 @@ namespace BriteMex.LowLevelUtility
     {
         Up,
         Down,
+        // aud-433s2: names 433 uses (other version)
+        up = Up, down = Down
     }
 
     public enum PauseStopPlay
