@@ -52,7 +52,9 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		// names the vsm state store (509) uses (area vsm; codes from 24576 up)
 		Manual = 24576,
 		// aud-432b: names 430's tone view uses (other version): the tone (standard) audiogram and the ABR (electric response) entry; Ahsogram has no counterpart
-		Tone = Standard, Abr = ElectricResponse, Ahsogram = 28672
+		Tone = Standard, Abr = ElectricResponse, Ahsogram = 28672,
+        // aud-433s2: names 433's manual entry panel uses (other version): the standard (tone/UCL/PTA) entry and the auditory (electric) response entry
+        StandardUhlPta = Standard, AuditoryResponseTransducer = ElectricResponse
 	}
 	#endregion [ Enumerations ]
 }
