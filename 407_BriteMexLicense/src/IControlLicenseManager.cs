@@ -101,7 +101,11 @@ namespace BriteMex.License
         // aud-logic: names 423 uses (other version)
         MPANLTestSupport = 12288, TestModalityABLB = 12289, TestModalityBekesyTracking = 12290, TestModalityDLI = 12291, TestModalityFreeFieldAudiogram = 12292, TestModalityFreeFieldDualSpeech = 12293, TestModalityFreeFieldSpeech = 12294, TestModalityMLB = 12295, TestModalityMLD = 12296, TestModalityModifiedSISI = 12297, TestModalityNBN = 12298,
         // aud-plugin: names 432 uses (other version): the measurement features under their other names
-        Ablb = AblbMeasure, AblbMeas = AblbMeasure, Bekesy = BekesyMeasure, LoudnessScaling = LoudnessScalingMeasure, QuickSIN = QuickSINMeasure, Dli = DliMeasure, Mld = MLDMeasure, SISI = SisiMeasure, SISI_ENABLED = SisiMeasure, LipRead = LipReadMeasure, Tinnitus = TinnitusMeasure, TestModalityQsin = QuickSINMeasure, BekesyTone = BekesyMeasure, GENERIC_PEDIATRIC = PediatricMeasure
+        Ablb = AblbMeasure, AblbMeas = AblbMeasure, Bekesy = BekesyMeasure, LoudnessScaling = LoudnessScalingMeasure, QuickSIN = QuickSINMeasure, Dli = DliMeasure, Mld = MLDMeasure, SISI = SisiMeasure, SISI_ENABLED = SisiMeasure, LipRead = LipReadMeasure, Tinnitus = TinnitusMeasure, TestModalityQsin = QuickSINMeasure, BekesyTone = BekesyMeasure, GENERIC_PEDIATRIC = PediatricMeasure,
+        // aud-433s2: names 433 uses (other version): the speech, pediatric, loudness scaling and LIPread features under their other names;
+        // SPIN/SPIQ speech reception, external device control and functional audiometry have no counterpart (off unless a licence sets them)
+        Speech = SpeechMeasure, Audiogram_PediatricMode = PediatricMeasure, BriteMexLs = LoudnessScalingMeasure, ViewLIPreadPerformedTest = LipReadMeasure,
+        SpeechReception = 22694, ExternalDeviceControl = 22695, FunctionalAudiometry = 22696
     }
 
 }
