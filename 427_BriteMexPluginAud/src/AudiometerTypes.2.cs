@@ -69,7 +69,9 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         Unknown = Unaided,
         // aud-logic: names 423 uses (other version)
-        Aided = 12288, Manifest = 12289, On = 12290
+        Aided = 12288, Manifest = 12289, On = 12290,
+        // aud-433s2: names 433's panels use (other version): the two aided speaker conditions; the headset and BCP conditions have no counterpart
+        SpeakerAided = Aided1, SpeakerAided2 = Aided2, Headset1 = 22725, Headset2 = 22726, BCP = 22727
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]

@@ -13,6 +13,8 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: name 432 uses for "no dialog"
         Undefined = 28672,
         // aud-432: the warm-up dialog 430's menus open (no counterpart)
-        WarmUp = 28673
+        WarmUp = 28673,
+        // aud-433s2: names 433's panels use (other version): the test selector dialog; the easy panel and tone test selection dialogs have no counterpart
+        TestSelectorDialog = TestSelector, EasyPanel = 22728, ToneTestSelection = 22729
     }
 }

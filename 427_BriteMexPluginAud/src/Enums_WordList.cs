@@ -43,7 +43,9 @@ namespace BriteMex.Plugin.Aud
         RandomSelect = 20481,
         Rehabilitation = 20482,
         // aud-432b: names 432 uses (other version), no counterpart
-        FixedSpeech = 28672
+        FixedSpeech = 28672,
+        // aud-433s2: name 433's score control uses (other version): no counterpart
+        None = 22734
     }
 
     /// <summary>Defines options for scoring a word list.</summary>
@@ -61,7 +63,9 @@ namespace BriteMex.Plugin.Aud
         // names of the version 424 uses
         Items = WordScoring, Phonemes = PhonemeScoring,
         // aud-433s: names 433's speech player and score controls use for the two counting modes
-        ModeScores = WordScoring, ModePhonemes = PhonemeScoring, Word = WordScoring, Phoneme = PhonemeScoring
+        ModeScores = WordScoring, ModePhonemes = PhonemeScoring, Word = WordScoring, Phoneme = PhonemeScoring,
+        // aud-433s2: name 433's speech player uses (other version): no counterpart
+        NumberOfKnownPhonemes = 22735
     }
 
     /// <summary>Allows the user to select score options on the WordListSpirit2</summary>

@@ -12,6 +12,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Graphical view</summary>
         Graphical,
         // names the configuration defaults use
-        GraphView = Graphical
+        GraphView = Graphical,
+        // aud-433s2: name 433 uses (other version): no counterpart
+        Tested = 22737
     }
 }

@@ -32,6 +32,8 @@ namespace BriteMex.Plugin.Aud
         // aud-logic: names 423 uses (other version)
         Invalid = 12292, Lateral = 12293, Route1 = 12294, Route2 = 12295, RouteCombined = 12296, SpeakerCh1 = 12297, SpeakerCh2 = 12298, SpeakerIT = 12299,
         // aud-433s: other spellings 433 uses for the ears (both ears is Left_and_Right, as Binaural)
-        Both = Left_and_Right, left = Left, right = Right, binaural = Left_and_Right, LeftAndRight = Left_and_Right
+        Both = Left_and_Right, left = Left, right = Right, binaural = Left_and_Right, LeftAndRight = Left_and_Right,
+        // aud-433s2: names 433's routing calculator and pediatric view use (other version): no counterpart
+        Ac = 22721, Bc = 22722, Ipsilateral = 22723, NoneOrSoundField = 22724
     }
 }

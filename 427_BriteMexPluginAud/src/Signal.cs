@@ -60,6 +60,11 @@ namespace BriteMex.Plugin.Aud
         PureTone = Tone, tone = Tone, warble = Warble, mic = Mic, sourceA = SourceA, sourceB = SourceB, SrcA = SourceA, SrcB = SourceB,
         Ten = TEN, ten = TEN, wn = WhiteNoise, Wn = WhiteNoise, WidebandNoise = WhiteNoise, swn = SpeechNoise, Swn = SpeechNoise, fresh = FreshNoise,
         // aud-432b: names 430's speech panel tests channel 2 for (other version): an amplified source, analog or not, makes its button a masking control; no counterpart
-        AmplifiedSource = 28677, AnalogAmplifiedSource = 28678
+        AmplifiedSource = 28677, AnalogAmplifiedSource = 28678,
+        // aud-433s2: names 433's easy panels and signal calculator use (other version): the speech stimuli A/B are the sources A/B, the
+        // FM tone is the warble, the NBN the masking NBN; the others have no counterpart
+        StimulusA = SourceA, StimulusB = SourceB, FreqMod = Warble, Nbn = NBN_Masking, nbn = NBN_Masking,
+        WarblingNBN = 22697, WarblingWN = 22698, FreshBabble = 22699, Ansi = 22700, ToneMono = 22701, ToneStereo = 22702, ToneInPhase = 22703,
+        SpeechComposite = 22704, SpeechSpeech = 22705, Masking = 22706
     };
 }

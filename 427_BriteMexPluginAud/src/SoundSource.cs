@@ -35,6 +35,8 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names 432 uses for members this enum has
         CD = AudioCD, FILE = File, LINEIN = LineIn,
         // aud-432b: names 432 uses (other version), no counterpart
-        Internal = 28672
+        Internal = 28672,
+        // aud-433s2: names 433's speech player uses (other version): no counterpart
+        HeadPhone = 22730, LiveSpeech = 22731
     }
 }

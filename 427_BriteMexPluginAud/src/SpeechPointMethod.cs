@@ -18,6 +18,8 @@ namespace BriteMex.Plugin.Aud
         Madison = 12288, RightESideOnly = 12289, TenPercentGuide = 12290,
         // aud-433s: names 433's speech views use: the score by presentation level (the audiogram), by SNR
         // (SPIN, in noise) and with no noise (SPIQ, in quiet)
-        presented = Standard, snr = Spin, none = Spiq
+        presented = Standard, snr = Spin, none = Spiq,
+        // aud-433s2: names 433's speech graph labels use (other version): no counterpart
+        Quick = 22732, Narrow = 22733
     }
 }
