@@ -12,6 +12,8 @@ namespace BriteMex.Plugin.Aud
         Negative,
         Uncertain,
         // aud-logic: names 423 uses (other version)
-        DeletePoint = 12288, StorePresentatedNoResponse = 12289, StorePresentatedResponse = 12290
+        DeletePoint = 12288, StorePresentatedNoResponse = 12289, StorePresentatedResponse = 12290,
+        // aud-433s2: names 433's pediatric player buttons use (other version): heard, maybe heard, not heard
+        Heard = Positive, MaybeHeard = Uncertain, NotHeard = Negative
     }
 }

@@ -62,6 +62,8 @@ namespace BriteMex.Plugin.Aud
         // aud-432b: name 430's tone-view box container gives the Stenger box (other version), no counterpart
         RightOuter = 28697,
         // aud-433s: name 433's signal and transducer panels use for the tone test
-        PureTone = Tone
+        PureTone = Tone,
+        // aud-433s2: test modes 433's easy panels name (other version): no counterpart
+        smAstera = 22742, AstraSpeech = 22743, PlayEI = 22744
     }
 }

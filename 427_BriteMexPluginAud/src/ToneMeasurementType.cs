@@ -56,7 +56,9 @@ namespace BriteMex.Plugin.Aud
         // aud-433s: lower-case names 433's tone panels use
         threshold = THR, mcl = MCL, ucl = UCL,
         // aud-432b: name 430's tone view uses (other version) for the UCL curves (shown with the UCL-only filter, taken as the UCL of the unusable area)
-        Loudness = UCL
+        Loudness = UCL,
+        // aud-433s2: names 433's easy and Dragonfly panels use (other version): no counterpart
+        Sdt = 22739, SISI = 22740, FlowControl = 22741
     };
 
 }
