@@ -81,7 +81,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// Inverse of Convert(transducer, aided): non-SoundField entries always come back as
         /// Unaided.
         /// </summary>
-        public static Tuple<TransducerSelection, AidedCondition> ConvertToTuple(TransducerSelectionWithAided transducer)
+        public static Tuple<TransducerSelection, AidedCondition> ConvertToTuple(this TransducerSelectionWithAided transducer)
         {
             switch (transducer)
             {
@@ -115,7 +115,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// Drops the aided part, so all three SoundField variants collapse to SoundField and cannot
         /// be told apart afterwards.
         /// </summary>
-        public static TransducerSelection Convert(TransducerSelectionWithAided transducer)
+        public static TransducerSelection Convert(this TransducerSelectionWithAided transducer)
         {
             switch (transducer)
             {
@@ -140,7 +140,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// Unlike the conversions, unknown values do not throw here; anything that is not an aided
         /// SoundField counts as Unaided.
         /// </summary>
-        public static AidedCondition GetAided(TransducerSelectionWithAided transducer)
+        public static AidedCondition GetAided(this TransducerSelectionWithAided transducer)
         {
             switch (transducer)
             {
@@ -155,7 +155,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             }
         }
 
-        public static List<TransducerSelectionWithAided> GetTransducerListFrom(TransducerGroup transducerGroup)
+        public static List<TransducerSelectionWithAided> GetTransducerListFrom(this TransducerGroup transducerGroup)
         {
             switch (transducerGroup)
             {
@@ -184,7 +184,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             }
         }
 
-        public static bool IsAir(TransducerSelectionWithAided transducer)
+        public static bool IsAir(this TransducerSelectionWithAided transducer)
         {
             switch (transducer)
             {
@@ -196,7 +196,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             return false;
         }
 
-        public static bool IsSpeaker(TransducerSelectionWithAided transducer)
+        public static bool IsSpeaker(this TransducerSelectionWithAided transducer)
         {
             switch (transducer)
             {
