@@ -35,7 +35,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// Only SoundField carries an aided condition; for every other transducer the aided value
         /// is ignored, even if it is not Unaided.
         /// </summary>
-        public static TransducerSelectionWithAided Convert(TransducerSelection transducer, AidedCondition aided)
+        public static TransducerSelectionWithAided Convert(this TransducerSelection transducer, AidedCondition aided)
         {
             switch (transducer)
             {
