@@ -979,7 +979,7 @@ namespace BriteMex.Plugin.Aud
         }
 
 
-        public static Signal GetSignalFrom(MaskingNoiseType maskingNoiseType)
+        public static Signal GetSignalFrom(this MaskingNoiseType maskingNoiseType)
         {
             switch (maskingNoiseType)
             {
@@ -996,7 +996,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static Signal GetSignalFrom(SpeechStimulusSource sss)
+        public static Signal GetSignalFrom(this SpeechStimulusSource sss)
         {
             switch (sss)
             {

@@ -1021,7 +1021,7 @@ namespace BriteMex.Plugin.Aud
             return IsPhone(signalOutput) || IsInsert(signalOutput);
         }
 
-        public static bool IsAir(TSignalOutput? signalOutput)
+        public static bool IsAir(this TSignalOutput? signalOutput)
         {
             return signalOutput != null && (IsPhone(signalOutput.Value) || IsInsert(signalOutput.Value));
         }
@@ -1105,7 +1105,7 @@ namespace BriteMex.Plugin.Aud
             return intensity2 != NoValue && IsChannel2StimulusSignal(meascond);
         }
 
-        public static string GetTextForMasking(IMeasCond measCond, string maskingText, string stimulus2Text)
+        public static string GetTextForMasking(this IMeasCond measCond, string maskingText, string stimulus2Text)
         {
             // Passing 0 as intensity means the NoValue check always passes, so the text choice
             // rests only on whether channel 2 is a stimulus.
@@ -1314,7 +1314,7 @@ namespace BriteMex.Plugin.Aud
         /// A binaural output on either channel makes the routing ipsilateral, since it reaches the
         /// same ear as the other channel.
         /// </summary>
-        public static bool IsIpsilateralRouting(IMeasCond measCond)
+        public static bool IsIpsilateralRouting(this IMeasCond measCond)
         {
             if (IsLeft(measCond.SignalOutput1) && IsLeft(measCond.SignalOutput2)
                     || IsRight(measCond.SignalOutput1) && IsRight(measCond.SignalOutput2)
@@ -1620,7 +1620,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static bool IsStimulusChannelFreeField(IMeasCond measCond)
+        public static bool IsStimulusChannelFreeField(this IMeasCond measCond)
         {
             if (measCond.UseMultiSpeaker)
             {
@@ -2314,7 +2314,7 @@ namespace BriteMex.Plugin.Aud
         /// Checks the output of the non-stimulus channel, not the stimulus one; multi-speaker mode
         /// is never binaural masking.
         /// </summary>
-        public static bool IsBinauralMasking(IMeasCond measCond)
+        public static bool IsBinauralMasking(this IMeasCond measCond)
         {
             if (measCond.UseMultiSpeaker)
             {
