@@ -46,6 +46,8 @@ namespace BriteMex.Plugin.Aud
         hfPhone = HF_Phone, HfPhone = HF_Phone, HFPhone = HF_Phone, HighFrequencyPhone = HF_Phone, EarPhoneHigh = HF_Phone, PhoneHigh = HF_Phone,
         bone = BoneConductor, freeField = SoundField, FreeField = SoundField, Soundfield = SoundField, Speaker = SoundField,
         // aud-433s2: names 433's easy panels and masking calculator use (other version): no counterpart
-        Undefined = 22707, Reference = 22708, Desenit = 22709, Ta = 22710, TaRb = 22711, TaRbPh = 22712, TdhEu = 22713, TdhUs = 22714, Telephone = 22715, UserSelectable = 22716
+        Undefined = 22707, Reference = 22708, Desenit = 22709, Ta = 22710, TaRb = 22711, TaRbPh = 22712, TdhEu = 22713, TdhUs = 22714, UserSelectable = 22716,
+        // aud-433s2: the masking panel shows its phone button for Telephone
+        Telephone = Phone
     }
 }

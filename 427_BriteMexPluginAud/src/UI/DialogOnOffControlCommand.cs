@@ -13,7 +13,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// <param name="id">Dialog used.</param>
         /// <param name="show">Controls if the control should be displayed or hidden. Null indicates the dialog visibility should be toggled.</param>
         /// <param name="argument">The dialog argument.</param>
-        public DialogOnOffControlCommand(DialogID id, bool? show, object argument)
+        public DialogOnOffControlCommand(DialogID id, bool? show, object argument = null)
         {
             // A null show means toggle rather than hide, so a caller must pass false explicitly to
             // hide.

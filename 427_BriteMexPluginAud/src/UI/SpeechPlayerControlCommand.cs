@@ -15,7 +15,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// <param name="argument1">The first method argument.</param>
         /// <param name="argument2">The second method argument.</param>
         public SpeechPlayerControlCommand(SpeechPlayerCommandID command,
-             object argument1, object argument2)
+             object argument1, object argument2 = null)
         {
             // The meaning and types of the two arguments depend on the command; nothing here
             // checks them, so sender and receiver must agree for each SpeechPlayerCommandID.
