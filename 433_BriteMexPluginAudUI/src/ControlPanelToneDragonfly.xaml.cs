@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Aud.UI
         public ControlPanelToneDragonfly()
         {
             InitializeComponent();
-            DataContext = _viewModel = new ControlPanelDragonflyVm(this, isDragonfly: true);
+            DataContext = _viewModel = new ControlPanelDragonflyVm(this, isTone: true);
             _viewModel.PropertyChanged += HandlePropertyChanged;
             _dimmer = new ZalrivioDimmer();
             _cmManager = new ContextMenuManager();
@@ -87,7 +87,7 @@ namespace BriteMex.Plugin.Aud.UI
             // can be selected before the menu is placed and the rest is dimmed.
             var displayItem = owner.ContextMenu.Tag as string;
             _viewModel.UpdateSelectability(displayItem);
-            _cmManager.PlaceContextMenu(owner, owner: this, verticalTarget: verticalTarget);
+            _cmManager.PlaceContextMenu(owner, ownersAncestor: this, verticalTarget: verticalTarget);
             _dimmer.DimZalriVio(owner: this, this.FormsControlPanel, contextMenuName: owner.ContextMenu.Name);
         }
 

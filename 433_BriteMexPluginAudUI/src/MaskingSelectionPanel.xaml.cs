@@ -26,7 +26,7 @@ namespace BriteMex.Plugin.Aud.UI
     /// </summary>
     /// <param name="maskingTransducer">maskingTransducer parameter.</param>
     /// <param name="maskingOn">maskingOn parameter.</param>
-    public void UpdateButtons(TransducerSelection maskingTransducer, bool? maskingOn)
+    public void UpdateButtons(TransducerSelection maskingTransducer, bool? maskingOn = null)
     {
       ToggleButton activeButton;
 

@@ -50,7 +50,7 @@ namespace BriteMex.Plugin.Aud.UI.LoudnessScaling
         {
             // Insert item in tabs either in front or at the end
             // of the collection of tabs.
-            if(rl == RightLeft.R)
+            if(rl == RightLeft.Right)
             {
                 // R appends on the right and L inserts at the front, so unfresh tabs built from
                 // stored data gather on the left.
@@ -613,7 +613,7 @@ namespace BriteMex.Plugin.Aud.UI.LoudnessScaling
 
             LsTabItem tab = new LsTabItem(transducer, signal, method, aidedCondition);
 
-            AddToTabCollection(tab, RightLeft.R);
+            AddToTabCollection(tab, RightLeft.Right);
             SelectTab(tab);
         }
 
@@ -641,7 +641,7 @@ namespace BriteMex.Plugin.Aud.UI.LoudnessScaling
 
             LsTabItem tab = new LsTabItem(lsData, true);
 
-            AddToTabCollection(tab, RightLeft.R);
+            AddToTabCollection(tab, RightLeft.Right);
             SelectTab(tab);
 
             return tab;
@@ -651,7 +651,7 @@ namespace BriteMex.Plugin.Aud.UI.LoudnessScaling
         {
             LsTabItem tab = new LsTabItem(lsData, false);
 
-            AddToTabCollection(tab, RightLeft.L);
+            AddToTabCollection(tab, RightLeft.Left);
             SelectTab(tab);
 
             return tab;
