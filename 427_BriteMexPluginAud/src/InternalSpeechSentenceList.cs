@@ -23,6 +23,14 @@ namespace BriteMex.Plugin.Aud
 
         public VarList<SpeechSentenceData> SentenceDataList { get; set; }
 
+        /// <summary>
+        /// True when sentences were stored for the point; 433's score control shows a list only for such points.
+        /// </summary>
+        public bool IsValid
+        {
+            get { return SentenceDataList != null && SentenceDataList.Count > 0; }
+        }
+
         public InternalSpeechSentenceList CloneTyped()
         {
             return new InternalSpeechSentenceList
