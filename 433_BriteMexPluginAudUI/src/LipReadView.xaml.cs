@@ -42,8 +42,8 @@ namespace BriteMex.Plugin.Aud.UI
         {
             var result = new PotentialSentenceData { Sentence = lineOfText.LineOfTextString_LipRead };
 
-            result.ScoreAbleWords = lineOfText.ScorableWords;
-            result.ScoredWords = lineOfText.ScoredWords;
+            result.ScoreAbleWords = (NorsaVel.BinarySerializer.ByteList)lineOfText.ScorableWords;
+            result.ScoredWords = (NorsaVel.BinarySerializer.ByteList)lineOfText.ScoredWords;
             // A line counts as defined only once it has been played, so unplayed lines carry no
             // valid score.
             result.IsDefined = lineOfText.HasBeenPlayed;
@@ -88,12 +88,12 @@ namespace BriteMex.Plugin.Aud.UI
             var result = new LineOfText { IsUsedByLipRead = true }; 
 
             result.LineOfTextString_LipRead = sentenceData.Sentence;
-            result.ScorableWords = sentenceData.ScoreAbleWords;
+            result.ScorableWords = (byte[])sentenceData.ScoreAbleWords;
             // Scored words are copied only for defined sentences, so unplayed entries keep the
             // default score.
             if ( sentenceData.IsDefined )
             {
-                result.ScoredWords = sentenceData.ScoredWords;
+                result.ScoredWords = (byte[])sentenceData.ScoredWords;
             }
 
             return result;
