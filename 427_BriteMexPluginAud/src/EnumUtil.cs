@@ -1363,7 +1363,7 @@ namespace BriteMex.Plugin.Aud
 
         /// <param name="ear">EarStates.Both never returns null.</param>
         /// <param name="keepSide">If false, flip left and right sides.</param>        
-        public static RoutingSelection? GetRouting(EarStates ear, bool keepSide)
+        public static RoutingSelection? GetRouting(this EarStates ear, bool keepSide)
         {
             switch(ear)
             {
