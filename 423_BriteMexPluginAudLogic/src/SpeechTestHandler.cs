@@ -1,9 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Diagnostics;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Data.Configuration;
+using BriteMex.SoundUtility;
+using NorsaVel.GenericXmlSerializer;
 
 namespace BriteMex.Plugin.Aud.Logic
 {
@@ -33,6 +38,11 @@ namespace BriteMex.Plugin.Aud.Logic
         private bool? _lastUsingWordLists;
         private bool? _lastUsingLiveSpeech;
 
+        /// <summary>Lines of text scored since the score was reset, for the lot counter.</summary>
+        private int _lotCount;
+        private bool _lotCounterEnabled = true;
+        private List<string> _soundFilesWithNoMaterial = new List<string>();
+
         private SpeechTestHandler()
         {
             LastAcTransducer = new TSignalOutput?[2];
@@ -43,7 +53,8 @@ namespace BriteMex.Plugin.Aud.Logic
         public event EventHandler PlayStarting;
         public event EventHandler PlayPaused;
         public event EventHandler PlayStopped;
-        public event EventHandler PlayWaitingForUserScore;
+        /// <summary>True: only a score is accepted; false: playing on is allowed too.</summary>
+        public event EventHandler<EventArgs<bool>> PlayWaitingForUserScore;
         public event EventHandler ScoreReset;
         public event EventHandler SoundFileChanged;
         public event EventHandler<EventArgs<ScoreInfo>> ScoreEvent;
@@ -52,6 +63,9 @@ namespace BriteMex.Plugin.Aud.Logic
         public event EventHandler LastLineOfTextHasEnded;
         public event System.Action UsingWordListsChanged;
         public event System.Action UsingLiveSpeechChanged;
+        public event EventHandler AvailableSoundFilesChanged;
+        /// <summary>The player went back to the start; the value is the line of text it left.</summary>
+        public event EventHandler<EventArgs<int>> PlayerRewound;
 
         #endregion
 
@@ -107,6 +121,48 @@ namespace BriteMex.Plugin.Aud.Logic
             get { return CurrentMaterial == null ? 0 : CurrentMaterial.GetSelectedWordIndex(); }
         }
 
+        /// <summary>A word list of a speech material, or a plain sound file with no material.</summary>
+        public SoundFileType CurrentSoundFileType
+        {
+            get { return CurrentMaterial != null ? SoundFileType.WordList : SoundFileType.File; }
+        }
+
+        /// <summary>The wave file of the selected line of text of the word list, or null.</summary>
+        public string CurrentWavFile
+        {
+            get { return CurrentMaterial == null ? null : CurrentMaterial.SelectedWavFile; }
+        }
+
+        /// <summary>
+        /// The name of the selected word list; with no material the selected sound file, with its
+        /// path when withPath.
+        /// </summary>
+        public string GetCurrentSoundFileName(bool withPath)
+        {
+            if (CurrentSoundFileType == SoundFileType.WordList)
+            {
+                Wordlist wordlist = CurrentWordlist;
+                return wordlist == null ? null : wordlist.Name;
+            }
+            if (string.IsNullOrEmpty(_lastFileSelection))
+            {
+                return _lastFileSelection;
+            }
+            return withPath ? _lastFileSelection : Path.GetFileName(_lastFileSelection);
+        }
+
+        /// <summary>The file patterns of the sound files the player plays (its file graph plays WAV files).</summary>
+        public IEnumerable<string> SoundFileExtensions
+        {
+            get { return new[] { "*.wav" }; }
+        }
+
+        /// <summary>The sound files of the folder selected when it holds no speech material.</summary>
+        public IEnumerable<string> SoundFilesWithNoMaterial
+        {
+            get { return _soundFilesWithNoMaterial; }
+        }
+
         public bool AreItemsIdentified
         {
             get { return CurrentMaterial != null && CurrentMaterial.AreItemsIdentified; }
@@ -139,6 +195,101 @@ namespace BriteMex.Plugin.Aud.Logic
                 IAudioDevice audiometer = Audiometer;
                 return audiometer == null || !audiometer.Connected ? null : audiometer.AudSoundControl;
             }
+        }
+
+        #endregion
+
+        #region Sound files
+
+        /// <summary>
+        /// Selects an entry of the word-list selector: a word list of the material by its name, or
+        /// else a sound file of the folder with no material by its file name.
+        /// </summary>
+        public void SelectSoundFile(string name)
+        {
+            if (CurrentMaterial != null)
+            {
+                CurrentMaterial.SelectWordlist(name);
+                SendFileSelection(CurrentMaterial.SelectedWavFile);
+                OnEvent(SoundFileChanged);
+                return;
+            }
+            string file = _soundFilesWithNoMaterial.FirstOrDefault(soundFile => Path.GetFileName(soundFile) == name);
+            if (file != null)
+            {
+                SendFileSelection(file);
+            }
+        }
+
+        /// <summary>
+        /// Takes a sound file, or a folder, that has no speech material: the sound files of its
+        /// folder become the ones offered, and the file (or the folder's first sound file) is selected.
+        /// </summary>
+        public void SelectSoundFileOrFolderWithNoMaterial(string fileOrFolder)
+        {
+            bool isFolder = Directory.Exists(fileOrFolder);
+            string folder = isFolder ? fileOrFolder : Path.GetDirectoryName(fileOrFolder);
+            List<string> soundFiles = folder != null && Directory.Exists(folder)
+                ? SoundFileExtensions.SelectMany(pattern => Directory.GetFiles(folder, pattern)).OrderBy(file => file).ToList()
+                : new List<string>();
+            string selected = isFolder ? soundFiles.FirstOrDefault() : fileOrFolder;
+            if (selected != null)
+            {
+                SendFileSelection(selected);
+            }
+            if (!soundFiles.SequenceEqual(_soundFilesWithNoMaterial))
+            {
+                _soundFilesWithNoMaterial = soundFiles;
+                OnEvent(AvailableSoundFilesChanged);
+            }
+        }
+
+        private void SendFileSelection(string file)
+        {
+            IAudioDevice audiometer = Audiometer;
+            if (file == null || audiometer == null || !audiometer.Connected)
+            {
+                return;
+            }
+            var measSettings = new MeasurementSettings(false);
+            measSettings.MeasCond.FileSelection = file;
+            audiometer.SetMeasurementSettings(measSettings);
+        }
+
+        /// <summary>The letters of the CD drives the sound control can play from.</summary>
+        public IEnumerable<char> GetCdDriveNames()
+        {
+            IAudSoundControl soundControl = SoundControl;
+            return soundControl == null ? AudioCD.GetCDDriveLetters() : soundControl.AvailableCDDrives;
+        }
+
+        /// <summary>The tracks of the audio CD in the selected drive, or null.</summary>
+        public ICdContent GetCdContent()
+        {
+            IAudSoundControl soundControl = SoundControl;
+            return soundControl == null ? null : soundControl.GetCDContent();
+        }
+
+        /// <summary>
+        /// Saves the present source A/B levels of the sound file source beside the selected speech
+        /// files, where SpeechMaterialHelper.GetSelectedSpeechLevelPath finds them again.
+        /// </summary>
+        public void SaveCurrentLevelsToSpeechFilesLevel()
+        {
+            IMeasurementSettings measSettings = GetMeasurementSettings();
+            string path = measSettings == null ? null : SpeechMaterialHelper.GetSelectedSpeechLevelPath(measSettings);
+            if (string.IsNullOrEmpty(path))
+            {
+                return;
+            }
+            if (Directory.Exists(path))
+            {
+                // No level file yet: one named after the folder.
+                path = Path.Combine(path, new DirectoryInfo(path).Name + SpeechMaterialHelper.SpeechLevelExtension);
+            }
+            ISourceABLevel levels = AudService.Instance.Configuration.PluginConfiguration.MonitoringAndLevels.FileSourceLevels;
+            var speechFilesLevel = new SpeechFilesLevel { SourceALevel = levels.SourceA.Value, SourceBLevel = levels.SourceB.Value };
+            speechFilesLevel.ObjectToXmlFile(path);
         }
 
         #endregion
@@ -272,6 +423,54 @@ namespace BriteMex.Plugin.Aud.Logic
             OnScore(new ScoreInfo(null, ScoreState.Minus, null, null));
         }
 
+        /// <summary>Scores a line of text (or one item of it) that was already shown as scored.</summary>
+        public void ScorePlus(int? lineOfText, int? lotItem)
+        {
+            OnScore(new ScoreInfo(lineOfText, lotItem, ScoreState.Plus, null, null));
+        }
+
+        public void ScoreMinus(int? lineOfText, int? lotItem)
+        {
+            OnScore(new ScoreInfo(lineOfText, lotItem, ScoreState.Minus, null, null));
+        }
+
+        /// <summary>Takes the score of a line of text back.</summary>
+        public void ScoreUndefined(int? lineOfText)
+        {
+            OnScore(new ScoreInfo(lineOfText, ScoreState.Undefined, null, null));
+        }
+
+        /// <summary>The number of phonemes repeated correctly, for the presented line or the one given.</summary>
+        public void ScorePhoneme(int? phonemeCount, int? lineOfText = null)
+        {
+            OnScore(new ScoreInfo(lineOfText, ScoreState.Number, phonemeCount, null));
+        }
+
+        /// <summary>A view scored one more line of text.</summary>
+        public void OnScoreCountIncreased()
+        {
+            _lotCount++;
+        }
+
+        /// <summary>As many lines of text were scored as the total word count asks for.</summary>
+        public bool LotCountHasBeenReached
+        {
+            get
+            {
+                int totalWordCount = AudService.Instance.Configuration.SpeechMeasurementSettings.TotalWordCount;
+                return _lotCounterEnabled && totalWordCount > 0 && _lotCount >= totalWordCount;
+            }
+        }
+
+        /// <summary>Once the count is reached it stops the player once; playing on goes past it until the next reset.</summary>
+        public void PossiblyDisableLotCounter()
+        {
+            if (LotCountHasBeenReached)
+            {
+                _lotCounterEnabled = false;
+            }
+        }
+
         /// <summary>Takes the counts of a view that scores the lines of text itself.</summary>
         public void UpdateScore(int nCorrectLines, int nScoredLines, int nCorrectPhonemes, int nScoredPhonemes)
         {
@@ -292,6 +491,8 @@ namespace BriteMex.Plugin.Aud.Logic
             _scoredLines = 0;
             _correctPhonemes = 0;
             _scoredPhonemes = 0;
+            _lotCount = 0;
+            _lotCounterEnabled = true;
             if (addSpeechMeasurement)
             {
                 _startNewMeasurement = true;
