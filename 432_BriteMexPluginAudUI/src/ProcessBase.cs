@@ -1021,9 +1021,9 @@ namespace BriteMex.Plugin.Aud.UI
         /// </summary>
         public void UpdateCptAma(out int cptAmaLeft, out int cptAmaRight)
         {
-            // An ear with no matching stand-alone threshold audiogram keeps IntUnDefined.
-            cptAmaLeft = IntUtil.IntUnDefined;
-            cptAmaRight = IntUtil.IntUnDefined;
+            // An ear with no matching stand-alone threshold audiogram keeps the undefined value (Consts.UndefInt16).
+            cptAmaLeft = BriteMex.Data.Common.Consts.UndefInt16;
+            cptAmaRight = BriteMex.Data.Common.Consts.UndefInt16;
 
             if (Service.Audiogram == null || Service.Audiogram.Tone == null || Service.Audiogram.Tone.Audiograms == null)
                 return;
@@ -1055,8 +1055,8 @@ namespace BriteMex.Plugin.Aud.UI
             double? ptaRight = null;
             double? ptaBCLeft = null;
             double? ptaBCRight = null;
-            siiLeft = IntUtil.IntUnDefined;
-            siiRight = IntUtil.IntUnDefined;
+            siiLeft = BriteMex.Data.Common.Consts.UndefInt16;
+            siiRight = BriteMex.Data.Common.Consts.UndefInt16;
 
             // A missing audiogram gives all-null PTA values and undefined SII values, never an
             // exception.
