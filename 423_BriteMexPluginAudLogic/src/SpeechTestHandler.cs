@@ -640,6 +640,8 @@ namespace BriteMex.Plugin.Aud.Logic
                 material = string.IsNullOrEmpty(path) ? null : SpeechMaterialHelper.DeserializeFromFile(path);
                 if (material != null)
                 {
+                    // The material's folder (the setter keeps the directory of the definition file): its wave files lie there.
+                    material.FolderPath = path;
                     // The configured word list, else the first one, starting at its first line.
                     material.SelectWordlist(AudService.Instance.Configuration.SpeechMeasurementSettings.WordListName);
                 }
