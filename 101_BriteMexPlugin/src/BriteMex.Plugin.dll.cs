@@ -2363,6 +2363,8 @@ namespace BriteMex.Plugin
         // rem-481: the two diffuse-field channels the REM VU data reports as valid (new bits)
         Diffuse1 = 0x20000000,
         Diffuse2 = 0x40000000,
+        // aud-433s2: names 433 uses (other version): the ambient-noise sum of both ears, the both-ears speech button, no sound, unspecified
+        Sum = Combined, BinauralSpeech = Both, NoSound = None, Unspecified = Undefined
     }
 
     /// <summary>
@@ -2494,7 +2496,9 @@ namespace BriteMex.Plugin
         // aud-433b: names the Bekesy and QuickSIN views (433) use: editing may end, with nothing
         // stored / after the edits were stored
         Success = Ok,
-        Success_Edits_Saved = DataStored
+        Success_Edits_Saved = DataStored,
+        // aud-433s2: names 433 uses (other version): editing may end
+        Accept = Ok, Allowed = Ok
     }
 
     /// <summary>

@@ -104,7 +104,11 @@ namespace BriteMex.License
         Ablb = AblbMeasure, AblbMeas = AblbMeasure, Bekesy = BekesyMeasure, LoudnessScaling = LoudnessScalingMeasure, QuickSIN = QuickSINMeasure, Dli = DliMeasure, Mld = MLDMeasure, SISI = SisiMeasure, SISI_ENABLED = SisiMeasure, LipRead = LipReadMeasure, Tinnitus = TinnitusMeasure, TestModalityQsin = QuickSINMeasure, BekesyTone = BekesyMeasure, GENERIC_PEDIATRIC = PediatricMeasure,
         // vsm-523: the licence feature the vsm process (526) checks for the Aurical sound card (no
         // counterpart: a new bit, off unless a licence sets it)
-        NoahVocalisQuadroplex = 24576
+        NoahVocalisQuadroplex = 24576,
+        // aud-433s2: names 433 uses (other version): the speech, pediatric, loudness scaling and LIPread features under their other names;
+        // SPIN/SPIQ speech reception, external device control and functional audiometry have no counterpart (off unless a licence sets them)
+        Speech = SpeechMeasure, Audiogram_PediatricMode = PediatricMeasure, BriteMexLs = LoudnessScalingMeasure, ViewLIPreadPerformedTest = LipReadMeasure,
+        SpeechReception = 22694, ExternalDeviceControl = 22695, FunctionalAudiometry = 22696
     }
 
 }

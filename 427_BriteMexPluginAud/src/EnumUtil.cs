@@ -979,7 +979,7 @@ namespace BriteMex.Plugin.Aud
         }
 
 
-        public static Signal GetSignalFrom(MaskingNoiseType maskingNoiseType)
+        public static Signal GetSignalFrom(this MaskingNoiseType maskingNoiseType)
         {
             switch (maskingNoiseType)
             {
@@ -996,7 +996,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static Signal GetSignalFrom(SpeechStimulusSource sss)
+        public static Signal GetSignalFrom(this SpeechStimulusSource sss)
         {
             switch (sss)
             {
@@ -1363,7 +1363,7 @@ namespace BriteMex.Plugin.Aud
 
         /// <param name="ear">EarStates.Both never returns null.</param>
         /// <param name="keepSide">If false, flip left and right sides.</param>        
-        public static RoutingSelection? GetRouting(EarStates ear, bool keepSide)
+        public static RoutingSelection? GetRouting(this EarStates ear, bool keepSide)
         {
             switch(ear)
             {
@@ -1552,12 +1552,15 @@ namespace BriteMex.Plugin.Aud
 
 
         /// <summary>
-        /// Only the two sweep directions count as sweeps.
+        /// Only the two sweep directions count as sweeps (under the stores' and under 423's names: 423's Bekesy
+        /// test, the one caller, sweeps up by smoothing and down in octaves).
         /// </summary>
         public static bool IsSweep(this BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod method)
         {
             return method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepUp ||
-                   method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepDown; 
+                   method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.SweepDown ||
+                   method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.FrequencySmoothing ||
+                   method == BriteMex.Data.Audiogram.Aud200_8.FrequencyUpdateMethod.FrequencyInOctaves; 
         }
 
         public static string GetTextForGui(this QuickSinTestType testType)

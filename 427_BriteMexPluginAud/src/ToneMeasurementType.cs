@@ -53,10 +53,12 @@ namespace BriteMex.Plugin.Aud
         AtThreshold = THR, MostComfortableLevel = MCL, UncomfortableLevel = UCL,
         // aud-432b: names 432 uses (other version): the amplitude of stored ABR points, no counterpart
         Amplitude = 28672,
+        // aud-433s: lower-case names 433's tone panels use
+        threshold = THR, mcl = MCL, ucl = UCL,
         // aud-432b: name 430's tone view uses (other version) for the UCL curves (shown with the UCL-only filter, taken as the UCL of the unusable area)
         Loudness = UCL,
-        // aud-433s: lower-case names 433's tone panels use
-        threshold = THR, mcl = MCL, ucl = UCL
+        // aud-433s2: names 433's easy and Dragonfly panels use (other version): no counterpart
+        Sdt = 22739, SISI = 22740, FlowControl = 22741
     };
 
 }
