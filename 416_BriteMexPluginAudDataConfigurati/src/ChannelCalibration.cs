@@ -25,6 +25,15 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 			SpeechWeightedNoiseCalibrationOffset = 0;
 		}
 
+		/// <summary>Takes over the state, time and offsets of another calibration (this instance stays the same object).</summary>
+		public void Initialize(ChannelCalibration other)
+		{
+			CalibrationState = other.CalibrationState;
+			CalibrationTimeStamp = other.CalibrationTimeStamp;
+			SpeechCalibrationOffset = other.SpeechCalibrationOffset;
+			SpeechWeightedNoiseCalibrationOffset = other.SpeechWeightedNoiseCalibrationOffset;
+		}
+
 		public override bool Equals(object obj)
 		{
 			var other = obj as ChannelCalibration;
