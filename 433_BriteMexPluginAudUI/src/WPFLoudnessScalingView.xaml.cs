@@ -93,8 +93,9 @@ namespace BriteMex.Plugin.Aud.UI
             IMeasurementSettings currentMeasurement;
             Audiometer.GetMeasurementSettings(out currentMeasurement);
 
-            MeasurementSettings newMeasurement = new MeasurementSettings(false);
-            newMeasurement.MeasCond = currentMeasurement.MeasCond;
+            // MeasCond is read-only: the new settings get a copy of the current one through the
+            // constructor (a copy, so switching its output below leaves the current settings alone).
+            MeasurementSettings newMeasurement = new MeasurementSettings(new MeasCond(currentMeasurement.MeasCond), null);
             // Both tone frequencies get the same value, snapped to the nearest frequency the
             // current settings allow.
             newMeasurement.TonePoint.Freq1 = newMeasurement.TonePoint.Freq2 = currentMeasurement.FindNearestValidFrequency(freq_Hz);
