@@ -413,6 +413,25 @@ namespace BriteMex.Plugin.Aud.UI
             this.UpdateSelectButtons(this.WordListSelector.SelectedIndex, this.WordListSelectorItems);
         }
 
+        /// <summary>
+        /// Shows one item as selected in the selector whose list holds it (the browser entry of the
+        /// material selector, or the save-level entry of the word list), as the view model does to put
+        /// the previous item back or to show the empty player; the other selector is left as it is.
+        /// </summary>
+        internal void ShowAsSelected(SpeechPlayerItem item)
+        {
+            if (this.WordListSelectorItems.Contains(item))
+            {
+                this.WordListSelector.SelectedItem = item;
+                this.UpdateSelectButtons(this.WordListSelector.SelectedIndex, this.WordListSelectorItems);
+            }
+            else
+            {
+                this.SetSpeechMaterialSelectedItem(item, onlySetTooltip: false);
+                this.UpdateSelectButtons(this.SpeechMaterialSelector.SelectedIndex, this.SpeechMaterialSelectorItems);
+            }
+        }
+
         internal void ShowAsSelected(int index, ComboBox selector, ObservableCollection<SpeechPlayerItem> items)
         {
             // Returns without touching the selector when the list is empty, so the previous
