@@ -92,8 +92,9 @@ namespace BriteMex.Plugin.Aud.UI.Speech
             // the channel 1 column.
             if (mc.SpeechMeasurementType == AudCommon.SpeechMeasurementType.SRT && meas.Curve.Count > 1)
             {
-                // calc the correct SRT value by the curve
-                short? hlLevel = SrtCalculation.Calculate(meas.Curve).Intensity1;
+                // calc the correct SRT value by the curve (without compensation, as the graph's
+                // threshold line in SpeechUpdater: points on one side of 50% only give no threshold)
+                short? hlLevel = SrtCalculation.Calculate(meas.Curve, false).Intensity1;
                 // If the curve gives no usable threshold, channel 1 keeps the first point's level.
                 if (hlLevel.HasValue && hlLevel.Value != Constants.ValueNotSet)
                     correctIntensity1 = hlLevel.Value;
