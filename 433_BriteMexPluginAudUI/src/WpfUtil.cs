@@ -58,7 +58,8 @@ namespace BriteMex.Plugin.Aud.UI
             var provider = WpfSpeechSymbolProvider.Instance;
             var symbol = WpfSpeechSymbolProvider.Convert(measCond, speechPoint);
 
-            return new WpfSymbolPoint(speechPoint.Intensity1 * .1D, speechPoint.Score,
+            // Score is in hundredths of a percent (5000 = 50 %) and the score axis in percent.
+            return new WpfSymbolPoint(speechPoint.Intensity1 * .1D, speechPoint.Score * .01D,
                 provider.GetCachedPen(symbol),
                 provider.GetCachedUIElement(symbol, SymbolBackground, status),
                 provider.GetOffsetFactor(symbol, SpaceStatus.Empty));
