@@ -23,5 +23,22 @@ namespace BriteMex.Utility
                 return true;
             return DateTime.TryParse(text, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime);
         }
+
+        /// <summary>
+        /// An action (its id is its time) is old when it is from an earlier day than today; old
+        /// results are shown but no longer edited or added to.
+        /// </summary>
+        public static bool IsOld(DateTime actionId)
+        {
+            return actionId.Date < DateTime.Today;
+        }
+
+        /// <summary>
+        /// True only when the first time is strictly later than the second.
+        /// </summary>
+        public static bool IsNewerThan(DateTime dateTime, DateTime other)
+        {
+            return dateTime > other;
+        }
     }
 }
