@@ -156,14 +156,14 @@ namespace BriteMex.Plugin.Aud.UI
                 // In multi-speaker mode the stimulus channel is always Binaural, whatever the
                 // audiometer reports. Through the rule below, the masking channel is then Right.
                 Channel stimulusChannel = ViewModel.IsMultiSpeaker
-                    ? Channel.Binaural
+                    ? Channel.Ch1
                     : AudService.Instance.Audiometer.GetStimulusChannel();
 
                 // Masking goes to Right when the stimulus is Binaural, otherwise to Binaural. All
                 // masking buttons and the restore step at the end use this channel.
-                Channel maskingChannel = (stimulusChannel == Channel.Binaural)
+                Channel maskingChannel = (stimulusChannel == Channel.Ch1)
                     ? Channel.Right
-                    : Channel.Binaural;
+                    : Channel.Ch1;
 
                 // Starting condition for the transducer buttons. NextStim may change it through
                 // the ref, and the result is then sent as ChangeCondition. ChangeTransducer
@@ -391,7 +391,7 @@ namespace BriteMex.Plugin.Aud.UI
             Channel stimulusChannel = ViewModel.GetStimulusChannel(measSettings);
             Channel maskingChannel = ViewModel.GetMaskingChannel(measSettings);
 
-            isBinauralValid = MeasCondHelper.IsRoutingValid(measSettings, EarStates.Stereo, Channel.Binaural);
+            isBinauralValid = MeasCondHelper.IsRoutingValid(measSettings, EarStates.Stereo, Channel.Ch1);
 
             // update ear panel
             EarStates side = MeasCondHelper.GetSide(measSettings.MeasCond);

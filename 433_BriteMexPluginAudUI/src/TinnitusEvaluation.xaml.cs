@@ -61,7 +61,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// </summary>
         private GridFieldId GridFieldIdFromButton(int c, int r)
         {
-            var ear = c == 1 ? TinnitusEar.Ipsilateral : c == 0 ? TinnitusEar.Left : TinnitusEar.Right;
+            var ear = c == 1 ? TinnitusEar.Both : c == 0 ? TinnitusEar.Left : TinnitusEar.Right;
             switch (r)
             {
             case 0:
@@ -98,7 +98,7 @@ namespace BriteMex.Plugin.Aud.UI
             {
             case TinnitusEar.Left: return 0;
             case TinnitusEar.Right: return 2;
-            case TinnitusEar.Ipsilateral: return 1;
+            case TinnitusEar.Both: return 1;
             // Any unlisted ear falls back to the left column instead of throwing.
             default: return 0;
             }
