@@ -2,39 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace TMImpTympViewLib
 {
-    #region Event handler delegates
-    /// <summary>
-    /// The delegate signatures must match the _DGenericTMEvents methods parameter for parameter,
-    /// because each sink method passes its arguments straight through. FRestricted keeps these
-    /// delegates out of type library browsers.
-    /// </summary>
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnReflexDetectedOverrideEventHandler(int Hertz, string Results);
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnTympResultOverrideEventHandler(int Channel, int ActionID);
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnNewReflexCurveSelectionEventHandler(int Channel, string ReflexData);
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnNewTympCurveSelectionEventHandler(int Channel);
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnNewReflexTableEventHandler(int packageIndex);
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnNewAUDCurveEventHandler();
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnRequestTympDataEventHandler(int Channel, int Type, int Comp);
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnRequestETFPDataEventHandler();
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnDeleteReflexCurveEventHandler(int Channel, string CurveInfo);
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnDeleteTympCurveEventHandler(int Channel);
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnDeleteETFPCurveEventHandler();
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnETFPResultOverrideEventHandler();
-    [TypeLibType(TypeLibTypeFlags.FRestricted)]
-    public delegate void _DGenericTMEvents_OnNewViewSettingsChangeEventHandler(int Num);
-    #endregion // Event handler delegates
+    // The event handler delegates are declared once, in _DGenericTMEvents.cs, with the parameter names of the event interface.
 
     #region Event sinks
     /// <summary>
