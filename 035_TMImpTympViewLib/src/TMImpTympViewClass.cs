@@ -168,5 +168,28 @@ namespace TMImpTympViewLib {
         /// </summary>
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         public virtual extern void UpdateToolStrip([System.Runtime.InteropServices.In()] ODSImpDef.TTympCurveSelector selectedCurves, [System.Runtime.InteropServices.In()] bool vbForceDisable);
+
+        [System.Runtime.InteropServices.DispIdAttribute(33)]
+        public virtual extern object pUnkSettings {
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)]
+            get;
+            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)]
+            set;
+        }
+
+        [System.Runtime.InteropServices.DispIdAttribute(47)]
+        public virtual extern int ResponseCurvesShown { get; set; }
+
+        [System.Runtime.InteropServices.DispIdAttribute(48)]
+        public virtual extern int CurrentNumberOfCurves { get; set; }
+
+        [System.Runtime.InteropServices.DispIdAttribute(49)]
+        public virtual extern int CurrentResponseCurveIndex { get; set; }
+
+        [System.Runtime.InteropServices.DispIdAttribute(50)]
+        public virtual extern bool TympComplexMode { get; set; }
+
+        [System.Runtime.InteropServices.DispIdAttribute(51)]
+        public virtual extern bool IsAutoScaled { get; set; }
     }
 }

@@ -131,5 +131,28 @@ namespace TMImpTympViewLib {
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.PreserveSig | System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [System.Runtime.InteropServices.DispIdAttribute(46)]
         void AutoScale();
+
+        [System.Runtime.InteropServices.DispIdAttribute(33)]
+        object pUnkSettings {
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)]
+            get;
+            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.IUnknown)]
+            set;
+        }
+
+        [System.Runtime.InteropServices.DispIdAttribute(47)]
+        int ResponseCurvesShown { get; set; }
+
+        [System.Runtime.InteropServices.DispIdAttribute(48)]
+        int CurrentNumberOfCurves { get; set; }
+
+        [System.Runtime.InteropServices.DispIdAttribute(49)]
+        int CurrentResponseCurveIndex { get; set; }
+
+        [System.Runtime.InteropServices.DispIdAttribute(50)]
+        bool TympComplexMode { get; set; }
+
+        [System.Runtime.InteropServices.DispIdAttribute(51)]
+        bool IsAutoScaled { get; set; }
     }
 }
