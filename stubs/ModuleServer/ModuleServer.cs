@@ -56,7 +56,7 @@ namespace ModuleServer
     public interface IAction
     {
         Actions Parent { get; }
-        IDataType DataType { get; }
+        DataType DataType { get; }
         DateTime CreateDate { get; }
         DateTime LastModifiedDate { get; }
         DateTime ActionGroup { get; set; }
@@ -68,7 +68,22 @@ namespace ModuleServer
         Actions ReferencedActions { get; }
     }
 
-    public class DataTypeClass : IDataType
+    /// <summary>The data type coclass interface (imm-old: 532's local action names it).</summary>
+    public interface DataType : IDataType
+    {
+    }
+
+    /// <summary>The module an action belongs to (imm-old: named by 532's local action).</summary>
+    public interface Module
+    {
+    }
+
+    /// <summary>The products an action refers to (imm-old: named by 532's local action).</summary>
+    public interface Products
+    {
+    }
+
+    public class DataTypeClass : DataType
     {
         public short Code { get; set; }
         public short Format { get; set; }
@@ -86,7 +101,7 @@ namespace ModuleServer
         }
 
         public Actions Parent { get; internal set; }
-        public IDataType DataType { get { return dataType; } }
+        public DataType DataType { get { return dataType; } }
         public DateTime CreateDate { get; internal set; }
         public DateTime LastModifiedDate { get; internal set; }
         public DateTime ActionGroup { get; set; }
