@@ -1537,7 +1537,7 @@ namespace Interop.TMImpLogic
 		/// </summary>
 		public void Dispose()
 		{
-			this.Finalize();
+			this.Teardown(); // the finalizer's teardown (C# cannot call Finalize directly)
 			GC.SuppressFinalize(this);
 		}
 
