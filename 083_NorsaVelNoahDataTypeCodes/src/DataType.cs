@@ -330,6 +330,8 @@ namespace NorsaVel.NoahDataTypeCodes
         FftSpeechMappingRecordingLeft = SpeechMappingLeft, FftSpeechMappingRecordingRight = SpeechMappingRight,
         // vsm-514: names the vsm report data provider (373) uses: the speech mapping of the left and the
         // right ear, and the audiogram it refers to
-        CdthrMeas = SpeechMappingLeft, CdsMeas = SpeechMappingRight, ActhOldMeasDataHl = Audiogram
+        CdthrMeas = SpeechMappingLeft, CdsMeas = SpeechMappingRight, ActhOldMeasDataHl = Audiogram,
+        // imm-old: the immittance of each ear as the old immittance facade (266) names it
+        NooImpedanceLeft = Impedance_L, NooImpedanceRight = Impedance_R
     }
 }
