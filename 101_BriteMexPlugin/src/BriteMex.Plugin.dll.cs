@@ -2341,6 +2341,10 @@ namespace BriteMex.Plugin
         // aud-433b: names the audiometer panel (433) uses for an ear under masking (the REM masked curves' bits)
         LeftEarMasked = LeftMasked,
         RightEarMasked = RightMasked,
+        // imm-old: the two OTOflex ear states the old immittance facade (266) names besides Left and
+        // Right: right ear with the probe on the right (2L1R) and left ear with the probe on the left (2R1L); bits of their own
+        Rightand2L1R = 0x20000000,
+        Leftand2R1L = 0x40000000,
     }
 
     /// <summary>
