@@ -17,4 +17,10 @@ namespace HHImpDef
         mstNONE = 0,
         mstScreeningDone = 1
     }
+
+    /// <summary>The measurement settings of all test types as the device holds them.</summary>
+    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Pack = 4)]
+    public struct t_MeasurementSettings
+    {
+    }
 }
