@@ -1,25 +1,26 @@
 using System;
 using System.Runtime.InteropServices;
 using BriteMex.Plugin.Immittance.Data;
-using BriteMex.LowLevelUtility;
-using FrameworkFacadeTypes;
 using System.Diagnostics;
-using TMCLSID;
 using HHImpDef;
 using MSSCommon;
+using Interop.TMImpLogic;
+using BriteMex.Plugin.Immittance.ActiveXViews;
 using NorsaVel.NoahDataTypeCodes;
-using BriteMex.Data.Common;
 using System.Windows.Forms;
-using TMSettings;
 using System.Runtime.CompilerServices;
 using System.Security;
-using SettingsInterface;
-using MDTechnicalMessageProcessor;
 
 
 namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
 {
-   unsafe public class FrameWorkFacadeAdapter : IDisposable
+   /// <summary>
+   /// Managed facade over the native immittance logic (the IImpLogic object): it keeps the logic,
+   /// the settings objects and the control panel it is given, and forwards the plug-in's requests
+   /// to the logic. It was a C++/CLI bridge to a native framework; the framework part is written
+   /// here in managed code against the same logic interface.
+   /// </summary>
+   public class FrameWorkFacadeAdapter : IDisposable
     {
         private static FrameWorkFacadeAdapter instance = null;
         protected FrameWorkFacadeAdapter()
@@ -35,7 +36,7 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
         /// <summary>
         /// Releases the instance
         /// </summary>
-        unsafe public static void TheDispose()
+        public static void TheDispose()
         {
             // Only drops the cached reference; native teardown must be done through Dispose or
             // DestroyNativeFrameWork.
@@ -48,7 +49,7 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
         /// </summary>
         /// <returns></returns>
         
-            unsafe public static FrameWorkFacadeAdapter Instance()
+            public static FrameWorkFacadeAdapter Instance()
         {
             // Lazy creation is not locked, so concurrent first calls can create two instances.
             if(instance == null)
@@ -89,9 +90,29 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
             return externIsDeviceSelected();
         }
 
-        unsafe public void SetTestmodalityList(ClsidIF* pTmList, int size)
+        /// <summary>
+        /// Hands the logic the test-modality views (tymp, threshold, decay, ETFP, in the order of
+        /// t_TMOrderID) for the test modalities it reports.
+        /// </summary>
+        public void SetActiveTestmodalityList()
         {
-            externSetTestmodalityList(pTmList, size);
+            externSetTestmodalityList();
+        }
+
+        /// <summary>
+        /// Sets the parent of the framework's view: the active modality's form view takes the
+        /// active test modality's view control.
+        /// </summary>
+        public void SetParentWindowOnFrameworkView(Control parent)
+        {
+            if (parent == null || !TestModalityViewFactory.IsCreated())
+            {
+                return;
+            }
+            Control view = TestModalityViewFactory.Instance().CreateTestModalityView(ToViewType(this.activeTestModality));
+            view.Parent = parent;
+            view.Dock = DockStyle.Fill;
+            view.Visible = true;
         }
 
         public void SetCulture(int culturId)
@@ -104,17 +125,27 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
             return externGetCulture();
         }
 
-        unsafe public void AttachLocalSettings(IntPtr pUnk)
+        public void AttachLocalSettings(IntPtr pUnk)
         {
-            externAttachLocalSettings((IUnknown*)pUnk.ToPointer());
+            externAttachLocalSettings(ObjectOf(pUnk));
         }
 
-        unsafe public void AttachMeasurementSettings(IntPtr pUnk)
+        public void AttachMeasurementSettings(IntPtr pUnk)
         {
-            externAttachMeasurementSettings((IUnknown*)pUnk.ToPointer());
+            externAttachMeasurementSettings(ObjectOf(pUnk));
         }
 
-        unsafe public void DownloadMeasurementSettingsFromDevice(out t_MeasurementSettings pMeasSettingsStruct)
+        /// <summary>
+        /// Keeps the measurement settings that go to the device; DownloadMeasurementSettingsFromDevice
+        /// reads them back.
+        /// </summary>
+        public void UploadMeasurementSettingsToDevice(t_MeasurementSettings measSettingsStruct)
+        {
+            this.measurementSettingsStruct = measSettingsStruct;
+            this.hasMeasurementSettingsStruct = true;
+        }
+
+        public void DownloadMeasurementSettingsFromDevice(out t_MeasurementSettings pMeasSettingsStruct)
         {
             pMeasSettingsStruct = default(t_MeasurementSettings);
             IntPtr pSettings = IntPtr.Zero;
@@ -125,7 +156,7 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
                 pSettings = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(t_MeasurementSettings)) * 2);
                 // A return of zero means the native side filled the buffer; on any other value the
                 // out parameter stays at its default.
-                if (externGetMeasurementSettingsStruct(pSettings.ToPointer()) == 0)
+                if (externGetMeasurementSettingsStruct(pSettings) == 0)
                 {
                     pMeasSettingsStruct = (t_MeasurementSettings)Marshal.PtrToStructure(pSettings, typeof(t_MeasurementSettings));
                 }
@@ -144,17 +175,14 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
             }
         }
 
-        unsafe public void Initialize(int cultureId, IntPtr impLogic, IntPtr localSettings, IntPtr controlPanel)
+        public void Initialize(int cultureId, IntPtr impLogic, IntPtr localSettings, IntPtr controlPanel)
         {
-            void* pImpLogic = impLogic.ToPointer();
-            void* pLocalSettings = localSettings.ToPointer();
-            void* pControlPanel = controlPanel.ToPointer();
-            externInitialize2(cultureId, (IUnknown*)pImpLogic, (IUnknown*)pLocalSettings, (IUnknown*)pControlPanel);
+            externInitialize2(cultureId, ObjectOf(impLogic), ObjectOf(localSettings), ObjectOf(controlPanel));
         }
 
-        unsafe public void AttachImplogic(void* pImpLogic)
+        public void AttachImplogic(IntPtr pImpLogic)
         {
-            externAttachImpLogic((IUnknown*)pImpLogic);
+            externAttachImpLogic(ObjectOf(pImpLogic));
         }
 
         public void ShowNativeViewSettings()
@@ -177,9 +205,9 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
             externConnectionState(connected);
         }
 
-        unsafe public void InitializeControlPanel(void* pControlPanel)
+        public void InitializeControlPanel(IntPtr pControlPanel)
         {
-            externInitializeControlPanel((IUnknown*)pControlPanel);
+            externInitializeControlPanel(ObjectOf(pControlPanel));
         }
 
         public void DestroyNativeFrameWork()
@@ -198,11 +226,9 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
             externRequestNewAction(granted, IDS_Description, ChangePatient);
         }
 
-        unsafe public void DeviceScan(string Name, e_MatchType Match, e_ScanAction ScanAction, int ScanTime, short FullBluetoothScan)
+        public void DeviceScan(string Name, e_MatchType Match, e_ScanAction ScanAction, int ScanTime, short FullBluetoothScan)
         {
-            // StringToBSTR allocates a BSTR that this method never frees, so each call leaves one
-            // string allocation to the native side or unreleased.
-            externDeviceScan((char*)Marshal.StringToBSTR(Name).ToPointer(), Match, ScanAction, ScanTime, FullBluetoothScan);
+            externDeviceScan(Name, Match, ScanAction, ScanTime, FullBluetoothScan);
         }
 
         public void AbortDeviceScan()
@@ -245,98 +271,42 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
 
         #region dumped methods
 
-        unsafe public void SelectDevice(string COM)
+        public void SelectDevice(string COM)
         {
-            externSelectDevice((char*)Marshal.StringToBSTR(COM).ToPointer());
+            externSelectDevice(COM);
         }
 
-        unsafe public void PutFriendlyName(string FriendlyName)
+        public void PutFriendlyName(string FriendlyName)
         {
-            externPutFriendlyName((char*)Marshal.StringToBSTR(FriendlyName).ToPointer());
+            externPutFriendlyName(FriendlyName);
         }
         
-        unsafe public void SetActiveEar(TEarSelection EarSelection)
+        public void SetActiveEar(TEarSelection EarSelection)
         {
             externSetActiveEar(EarSelection);
         }
         
-        unsafe public TEarSelection GetActiveEar()
+        public TEarSelection GetActiveEar()
         {
             return externGetActiveEar();
         }
 
-        unsafe public void GetNativeActions(out IAction pActionLeft,
-                                                           out IAction pActionRight
-                                                         )
-
+        /// <summary>
+        /// The logic fills a local action per ear, which is then converted to the plug-in's action.
+        /// </summary>
+        public void GetNativeActions(out IAction pActionLeft, out IAction pActionRight)
         {
-            LocalModuleServerAction actionL = null;
-            LocalModuleServerAction actionR = null;
-            IntPtr ptrToUnknown1 = new IntPtr();
-            IntPtr ptrToUnknown2 = new IntPtr();
+            LocalModuleServerAction actionL = new LocalModuleServerAction();
+            LocalModuleServerAction actionR = new LocalModuleServerAction();
 
+            externGetNativeActions(actionL, actionR);
 
-            try
-            {
-                actionL = new LocalModuleServerAction();
-                // GetIUnknownForObject adds a reference; the finally releases it at once, so the
-                // raw pointer below is used without a held reference while actionL keeps the
-                // object alive.
-                ptrToUnknown1 = Marshal.GetIUnknownForObject(actionL);
-            }
-            finally
-            {
-                Marshal.Release(ptrToUnknown1);
-            }
-            var paL = (IUnknown*)ptrToUnknown1.ToPointer();
-            try
-            {
-                actionR = new LocalModuleServerAction();
-                ptrToUnknown2 = Marshal.GetIUnknownForObject(actionR);
-            }
-            finally
-            {
-                Marshal.Release(ptrToUnknown2);
-            }
-            var paR = (IUnknown*)ptrToUnknown2.ToPointer();
-
-            // The native side fills the two managed action objects in place through their IUnknown
-            // pointers.
-            externGetNativeActions(paL, paR);
-
-            try
-            {
-                ptrToUnknown1 = new IntPtr(paL);
-                // Maps the pointer back to the same managed object; GetObjectForIUnknown adds a
-                // reference that the finally releases.
-                actionL = (LocalModuleServerAction)Marshal.GetObjectForIUnknown(ptrToUnknown1);
-            }
-            finally
-            {
-                Marshal.Release(ptrToUnknown1);
-            }
-            try
-            {
-                ptrToUnknown2 = new IntPtr(paR);
-                actionR = (LocalModuleServerAction)Marshal.GetObjectForIUnknown(ptrToUnknown2);
-            }
-            finally
-            {
-                Marshal.Release(ptrToUnknown2);
-            }
-
-            // Conversion happens after the native fill, so the returned actions reflect device
-            // data.
             pActionLeft = ImpedanceAction.ConvertActionFromUnManaged2Managed(actionL);
             pActionRight = ImpedanceAction.ConvertActionFromUnManaged2Managed(actionR);
         }
 
-        unsafe public IAction GetNativeAction(DataType impedanceSide
-                                                         )
-
+        public IAction GetNativeAction(DataType impedanceSide)
         {
-            // Only the two impedance sides are expected; any other value asserts in debug builds
-            // but still proceeds.
             switch (impedanceSide)
             {
                 case DataType.NooImpedanceRight:
@@ -348,134 +318,44 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
                         break;
                     }
             }
-            LocalModuleServerAction action = null;
-            IntPtr ptrToUnknown = new IntPtr();
-
-
-            try
-            {
-                action = new LocalModuleServerAction();
-                ptrToUnknown = Marshal.GetIUnknownForObject(action);
-            }
-            finally
-            {
-                Marshal.Release(ptrToUnknown);
-            }
-            var pa = (IUnknown*)ptrToUnknown.ToPointer();
-
-            // The same object is passed as both left and right, so whichever side the native call
-            // writes last wins; the side argument does not choose between them.
-            externGetNativeActions(pa, pa);
-
-            try
-            {
-                ptrToUnknown = new IntPtr(pa);
-                action = (LocalModuleServerAction)Marshal.GetObjectForIUnknown(ptrToUnknown);
-            }
-            finally
-            {
-                Marshal.Release(ptrToUnknown);
-            }
+            LocalModuleServerAction action = new LocalModuleServerAction();
+            // The same local action is passed for both ears, as the bridge did.
+            externGetNativeActions(action, action);
             return ImpedanceAction.ConvertActionFromUnManaged2Managed(action);
         }
 
-
-        unsafe public void SetNativeAction(IAction impedanceActionL, IAction impedanceActionR,
-                                                            IAction audiogramAction, 
-                                                            [MarshalAs(UnmanagedType.U1), In] bool readOnly)
+        /// <summary>
+        /// Converts the plug-in's actions to local actions and hands them to the logic; an action
+        /// that is null is passed as null.
+        /// </summary>
+        public void SetNativeAction(IAction impedanceActionL, IAction impedanceActionR,
+                                    IAction audiogramAction,
+                                    [MarshalAs(UnmanagedType.U1), In] bool readOnly)
         {
-            // All three locals are converted even when the matching managed action is null; the
-            // converters therefore receive null inputs in that case.
             LocalModuleServerAction localActionL = new LocalModuleServerAction();
             LocalModuleServerAction localActionR = new LocalModuleServerAction();
             LocalModuleServerAction localAudiogram = new LocalModuleServerAction();
-
 
             ImpedanceAction.ConvertActionFromManaged2UnManaged(impedanceActionL, localActionL);
             ImpedanceAction.ConvertActionFromManaged2UnManaged(impedanceActionR, localActionR);
             AudiogramAction.ConvertActionFromManaged2UnManaged(audiogramAction, localAudiogram);
 
-
-            var pActionLeft = new IntPtr();
-            var pLActionLocal = (IUnknown*)0;
-            var pActionRight = new IntPtr();
-            var pRActionLocal = (IUnknown*)0;
-            var pAudiogram = new IntPtr();
-            var pAudiogramLocal = (IUnknown*)0;
-            try
-            {
-                // A null managed action is passed as a null IUnknown pointer, which tells the
-                // native side that slot is absent.
-                if (impedanceActionL != null)
-                {
-                    pActionLeft = Marshal.GetIUnknownForObject(localActionL);
-                    pLActionLocal =  (IUnknown*)pActionLeft.ToPointer();
-                }
-                if (impedanceActionR != null)
-                {
-                    pActionRight = Marshal.GetIUnknownForObject(localActionR);
-                    pRActionLocal = (IUnknown*)pActionRight.ToPointer();
-                }
-                if (audiogramAction != null)
-                {
-                    pAudiogram = Marshal.GetIUnknownForObject(localAudiogram);
-                    pAudiogramLocal = (IUnknown*)pAudiogram.ToPointer();
-                }
-
-
-                // The references added above stay held for the whole native call and are released
-                // only after it returns.
-                externSetNativeActionBin(pLActionLocal, pRActionLocal, pAudiogramLocal, readOnly);
-
-            }
-            finally
-            {
-                // Only pointers actually obtained are released, keeping each AddRef matched by
-                // exactly one Release.
-                if (pActionLeft != IntPtr.Zero)
-                    Marshal.Release(pActionLeft);
-                if (pActionRight != IntPtr.Zero)
-                    Marshal.Release(pActionRight);
-                if (pAudiogram != IntPtr.Zero)
-                    Marshal.Release(pAudiogram);
-
-            }
-
+            externSetNativeActionBin(impedanceActionL != null ? localActionL : null,
+                                     impedanceActionR != null ? localActionR : null,
+                                     audiogramAction != null ? localAudiogram : null,
+                                     readOnly);
         }
 
-
-
-        unsafe public void SetRelatedAudiogram(IAction audiogramAction)
+        public void SetRelatedAudiogram(IAction audiogramAction)
         {
             LocalModuleServerAction localAudiogram = new LocalModuleServerAction();
 
             AudiogramAction.ConvertActionFromManaged2UnManaged(audiogramAction, localAudiogram);
 
-            var pAudiogram = new IntPtr();
-            var pAudiogramLocal = (IUnknown*)0;
-            try
-            { 
-                // A null audiogram is sent as a null pointer rather than as an empty converted
-                // action.
-                if (audiogramAction != null)
-                {
-                    pAudiogram = Marshal.GetIUnknownForObject(localAudiogram);
-                    pAudiogramLocal = (IUnknown*)pAudiogram.ToPointer();
-                }
-                externSetRelatedAudiogram(pAudiogramLocal);
-            }
-    		finally
-    		{
-                if (pAudiogram != IntPtr.Zero)
-                    Marshal.Release(pAudiogram);
-            }
+            externSetRelatedAudiogram(audiogramAction != null ? localAudiogram : null);
         }
         
        
-        /// <summary>
-        /// Maps the plugin ear state to the native ear selection; unknown values fall back to the
-        /// same result as Left.
-        /// </summary>
         public TEarSelection EarConversion(EarStates ear)
         {
             switch (ear)
@@ -524,113 +404,303 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
              GC.SuppressFinalize(this);
         }
 
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externInitializeAction();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externInitialize2(int iCultureId, IUnknown* pImpLogic, IUnknown* cSettings, IUnknown* pControlPanel);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externAttachLocalSettings(IUnknown* pUnk);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externAttachMeasurementSettings(IUnknown* pUnk);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private int externGetMeasurementSettingsStruct(void* settingsStruct);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externAttachImpLogic(IUnknown* pImpLogic);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externDestroyNativeFrameWork();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externShowNativeMeasurementSettings();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externShowNativeViewSettings();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private int externGetCulture();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externSetCulture(int Id);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externConnectionState([MarshalAs(UnmanagedType.U1), In] bool Connected);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externInitializeControlPanel(IUnknown* pControlPanel);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private bool externIsConnected();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externRequestNewAction([MarshalAs(UnmanagedType.I2), In] short Granted, [In] uint IDS_Description, [In] short ChangePatient);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externDeviceScan(char* pName, e_MatchType Match, e_ScanAction ScanAction, [MarshalAs(UnmanagedType.I4), In] int ScanTime, [MarshalAs(UnmanagedType.I2), In] short FullBluetoothScan);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externAbortDeviceScan();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externTestCallBack(CallBack pfn);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externExternalDisconnect();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private bool externIsAnyDirty();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private bool externIsMeasuring();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private bool externIsDeviceSelected();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externSelectDevice(char* COM);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externPutFriendlyName(char* FriendlyName);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externSetActiveEar(TEarSelection EarSelection);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private TEarSelection externGetActiveEar();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externGetNativeActions(IUnknown* pActionLeft, IUnknown* pActionRight);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externSetNativeActionBin(IUnknown* pActionLeft, IUnknown* pActionRight, IUnknown* pAudiogram, [MarshalAs(UnmanagedType.U1), In] bool readOnly);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externSetRelatedAudiogram(IUnknown* pAudiogram);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externGetTestResultsFromDevice();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externDeleteSelectedTest();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externDeleteSelectedSubTest();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externSwapEarResults();
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        unsafe extern private void externSetTestmodalityList(ClsidIF* pTmList, int size);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externSetActiveTestModality(t_TMOrderID orderID);
-        [SecurityCritical]
-        [SuppressUnmanagedCodeSecurity]
-        extern private void externDoStopAction();
+        #region the framework part, in managed code
+
+        /// <summary>The native immittance logic the facade drives (set by Initialize or AttachImplogic).</summary>
+        private IImpLogic impLogic;
+        private object localSettings;
+        private object measurementSettings;
+        private object controlPanel;
+        private int cultureId;
+        private bool connected;
+        private bool deviceSelected;
+        private TEarSelection activeEar = TEarSelection.esBinaural;
+        private t_TMOrderID activeTestModality = t_TMOrderID.TMTestOrderNormal;
+        private t_MeasurementSettings measurementSettingsStruct;
+        private bool hasMeasurementSettingsStruct;
+
+        /// <summary>The object behind an IUnknown pointer handed over by the plug-in (null for a null pointer).</summary>
+        private static object ObjectOf(IntPtr pUnk)
+        {
+            return pUnk == IntPtr.Zero ? null : Marshal.GetObjectForIUnknown(pUnk);
+        }
+
+        private IImpLogic Logic
+        {
+            get
+            {
+                if (this.impLogic == null)
+                {
+                    throw new InvalidOperationException("FrameWorkFacadeAdapter: no immittance logic attached");
+                }
+                return this.impLogic;
+            }
+        }
+
+        private static ActiveXViews.TestModalityViewFactory.TestModalityTypes ToViewType(t_TMOrderID orderID)
+        {
+            switch (orderID)
+            {
+                case t_TMOrderID.TMTestOrderThresholdMode:
+                    return ActiveXViews.TestModalityViewFactory.TestModalityTypes.THRESHOLD;
+                case t_TMOrderID.TMTestOrderDecayMode:
+                    return ActiveXViews.TestModalityViewFactory.TestModalityTypes.DECAY;
+                case t_TMOrderID.TMTestOrderETFP:
+                    return ActiveXViews.TestModalityViewFactory.TestModalityTypes.ETFP;
+                default:
+                    return ActiveXViews.TestModalityViewFactory.TestModalityTypes.TYMPANOMETRY;
+            }
+        }
+
+        /// <summary>Starts a fresh action in the logic.</summary>
+        private void externInitializeAction()
+        {
+            Logic.NewAction(null, null, false);
+        }
+
+        private void externInitialize2(int iCultureId, object pImpLogic, object cSettings, object pControlPanel)
+        {
+            this.cultureId = iCultureId;
+            externAttachImpLogic(pImpLogic);
+            externAttachLocalSettings(cSettings);
+            externInitializeControlPanel(pControlPanel);
+        }
+
+        private void externAttachLocalSettings(object pUnk)
+        {
+            this.localSettings = pUnk;
+            if (this.impLogic != null && pUnk != null)
+            {
+                this.impLogic.PutSettingsIF(pUnk);
+            }
+        }
+
+        private void externAttachMeasurementSettings(object pUnk)
+        {
+            this.measurementSettings = pUnk;
+        }
+
+        /// <summary>
+        /// Writes the measurement settings last sent to the device to settingsStruct; 0 when there
+        /// are settings, 1 when none were sent yet.
+        /// </summary>
+        private int externGetMeasurementSettingsStruct(IntPtr settingsStruct)
+        {
+            if (!this.hasMeasurementSettingsStruct)
+            {
+                return 1;
+            }
+            Marshal.StructureToPtr(this.measurementSettingsStruct, settingsStruct, false);
+            return 0;
+        }
+
+        private void externAttachImpLogic(object pImpLogic)
+        {
+            this.impLogic = (IImpLogic)pImpLogic;
+            if (this.impLogic != null && this.localSettings != null)
+            {
+                this.impLogic.PutSettingsIF(this.localSettings);
+            }
+        }
+
+        /// <summary>Lets go of the logic, the settings and the control panel.</summary>
+        private void externDestroyNativeFrameWork()
+        {
+            this.impLogic = null;
+            this.localSettings = null;
+            this.measurementSettings = null;
+            this.controlPanel = null;
+            this.connected = false;
+            this.deviceSelected = false;
+        }
+
+        /// <summary>The native settings dialogs belong to the native framework, which is not here.</summary>
+        private void externShowNativeMeasurementSettings()
+        {
+            Debug.WriteLine("FrameWorkFacadeAdapter: no native measurement settings dialog");
+        }
+
+        private void externShowNativeViewSettings()
+        {
+            Debug.WriteLine("FrameWorkFacadeAdapter: no native view settings dialog");
+        }
+
+        private int externGetCulture()
+        {
+            return this.cultureId;
+        }
+
+        private void externSetCulture(int Id)
+        {
+            this.cultureId = Id;
+        }
+
+        private void externConnectionState(bool Connected)
+        {
+            this.connected = Connected;
+        }
+
+        /// <summary>Keeps the control panel the plug-in made.</summary>
+        private void externInitializeControlPanel(object pControlPanel)
+        {
+            this.controlPanel = pControlPanel;
+        }
+
+        private bool externIsConnected()
+        {
+            return this.connected;
+        }
+
+        /// <summary>
+        /// The platform's answer to the logic's request for a new action: when granted, the logic
+        /// starts the new action.
+        /// </summary>
+        private void externRequestNewAction(short Granted, uint IDS_Description, short ChangePatient)
+        {
+            if (Granted != 0)
+            {
+                Logic.NewAction(null, null, false);
+            }
+        }
+
+        private void externDeviceScan(string name, e_MatchType Match, e_ScanAction ScanAction, int ScanTime, short FullBluetoothScan)
+        {
+            Logic.DeviceScan(name, Match, ScanAction, ScanTime, FullBluetoothScan != 0, false);
+        }
+
+        private void externAbortDeviceScan()
+        {
+            Logic.AbortDeviceScan();
+        }
+
+        private void externTestCallBack(CallBack pfn)
+        {
+            pfn();
+        }
+
+        private void externExternalDisconnect()
+        {
+            bool ownerOfConnection;
+            Logic.DisconnectDevice(out ownerOfConnection);
+            this.connected = false;
+        }
+
+        private bool externIsAnyDirty()
+        {
+            bool dirty;
+            Logic.IsAnyDirty(out dirty);
+            return dirty;
+        }
+
+        /// <summary>The logic reports running measurements through its OnMeasurementOngoing event (followed by the logic service), not here.</summary>
+        private bool externIsMeasuring()
+        {
+            return false;
+        }
+
+        private bool externIsDeviceSelected()
+        {
+            return this.deviceSelected;
+        }
+
+        /// <summary>Opens the physical connection on the given port ("DEMO" selects the logic's demo).</summary>
+        private void externSelectDevice(string COM)
+        {
+            Logic.CreatePhysComm(COM, string.Empty, false);
+            this.deviceSelected = true;
+        }
+
+        private void externPutFriendlyName(string FriendlyName)
+        {
+            Logic.PutFriendlyName(FriendlyName);
+        }
+
+        private void externSetActiveEar(TEarSelection EarSelection)
+        {
+            this.activeEar = EarSelection;
+            if (this.impLogic != null)
+            {
+                this.impLogic.SetActiveEar(EarSelection);
+            }
+        }
+
+        private TEarSelection externGetActiveEar()
+        {
+            return this.activeEar;
+        }
+
+        private void externGetNativeActions(object pActionLeft, object pActionRight)
+        {
+            Logic.GetAction(pActionRight, pActionLeft);
+        }
+
+        private void externSetNativeActionBin(object pActionLeft, object pActionRight, object pAudiogram, bool readOnly)
+        {
+            Logic.InitAction(pActionRight, pActionLeft, pAudiogram, readOnly);
+        }
+
+        private void externSetRelatedAudiogram(object pAudiogram)
+        {
+            Logic.SetRelatedAudiogram(pAudiogram);
+        }
+
+        /// <summary>Uploads the device's current action (with its patient) from the device.</summary>
+        private void externGetTestResultsFromDevice()
+        {
+            TActionID actionID;
+            Logic.GetCurrentActionID(out actionID);
+            Logic.UploadAction(actionID, true);
+        }
+
+        private void externDeleteSelectedTest()
+        {
+            Logic.DeleteCurrentTest();
+        }
+
+        private void externDeleteSelectedSubTest()
+        {
+            Logic.DeleteCurrentCurve();
+        }
+
+        private void externSwapEarResults()
+        {
+            Logic.SwapEarData();
+        }
+
+        /// <summary>
+        /// Gives the logic the views of its test modalities, in the order of t_TMOrderID.
+        /// </summary>
+        private void externSetTestmodalityList()
+        {
+            object tmCLSIDs;
+            int[] tmOrderIDs;
+            Logic.GetTmCLSIDs(out tmCLSIDs, out tmOrderIDs);
+            TestModalityViewFactory factory = TestModalityViewFactory.Instance();
+            object[] tmIfs =
+            {
+                factory.GetTMIUnknownPtr(ToViewType(t_TMOrderID.TMTestOrderNormal)),
+                factory.GetTMIUnknownPtr(ToViewType(t_TMOrderID.TMTestOrderThresholdMode)),
+                factory.GetTMIUnknownPtr(ToViewType(t_TMOrderID.TMTestOrderDecayMode)),
+                factory.GetTMIUnknownPtr(ToViewType(t_TMOrderID.TMTestOrderETFP))
+            };
+            Logic.PutTmClsidIF(ref tmCLSIDs, tmIfs);
+        }
+
+        private void externSetActiveTestModality(t_TMOrderID orderID)
+        {
+            this.activeTestModality = orderID;
+            if (this.impLogic != null)
+            {
+                this.impLogic.SwitchTM(orderID);
+            }
+        }
+
+        /// <summary>Stops the running measurement: the logic locks the action.</summary>
+        private void externDoStopAction()
+        {
+            Logic.LockAction();
+        }
+
+        #endregion
     }
 }
