@@ -295,7 +295,7 @@ namespace Interop.Settings {
         }
         
         public void Dispose() {
-            this.Finalize();
+            this.Teardown(); // the finalizer's teardown (C# cannot call Finalize directly)
             System.GC.SuppressFinalize(this);
         }
     }
@@ -420,7 +420,7 @@ namespace Interop.Settings {
         }
         
         public void Dispose() {
-            this.Finalize();
+            this.Teardown(); // the finalizer's teardown (C# cannot call Finalize directly)
             System.GC.SuppressFinalize(this);
         }
     }
