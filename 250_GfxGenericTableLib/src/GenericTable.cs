@@ -133,6 +133,42 @@ namespace GfxGenericTableLib {
 		bool get_CellOverstrike(Int32 col, Int32 row);
 		[DispId(37)]
 		void set_CellOverstrike(Int32 col, Int32 row, bool pVal);
+
+		// Table-wide properties and the cell alternate colour, as the table wrapper (448) calls them (imm-old).
+		[DispId(2)]
+		uint AltBkColor { get; set; }
+		[DispId(3)]
+		uint BgColor { get; set; }
+		[DispId(4)]
+		int Border { get; set; }
+		[DispId(5)]
+		uint BorderColor { get; set; }
+		[DispId(21)]
+		int ColCount { get; set; }
+		[DispId(22)]
+		bool Editable { get; set; }
+		[DispId(23)]
+		string FontFace { get; set; }
+		[DispId(24)]
+		int FontSize { get; set; }
+		[DispId(25)]
+		GraphicElementLib.TAlignH HorzAlignment { get; set; }
+		[DispId(26)]
+		int InnerBorders { get; set; }
+		[DispId(27)]
+		int LargeFontSize { get; set; }
+		[DispId(28)]
+		int RowCount { get; set; }
+		[DispId(29)]
+		bool Selectable { get; set; }
+		[DispId(30)]
+		uint TextColor { get; set; }
+		[DispId(31)]
+		GraphicElementLib.TAlignV VertAlignment { get; set; }
+		[DispId(32)]
+		int ComboTextSize { get; set; }
+		uint get_CellAltColor(Int32 col, Int32 row);
+		void set_CellAltColor(Int32 col, Int32 row, uint pVal);
     }
 
 	//
