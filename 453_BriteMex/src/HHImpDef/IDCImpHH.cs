@@ -22,6 +22,11 @@ namespace HHImpDef {
         /// Bit 128 completes the eight low flag bits; its name marks it as not used.
         /// </summary>
         fa_NotUsed7 = 128,
+        // imm-old: the system-file flags the firmware upgrade dialog sends with the kernel and
+        // bootloader files (bits of their own above the eight low flags)
+        fa_System = 256,
+        fa_ModifyKernel = 512,
+        fa_ModifyBootLoader = 1024,
     }
 
     [System.Runtime.InteropServices.TypeIdentifierAttribute("5b0e7031-c12c-4c4c-ac97-aac9239090ce", "HHImpDef.e_KernelFileType")]
