@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using ODSImpDef;
 using AxTMImpTympViewLib;
 using System.Runtime.InteropServices;
-using BriteMex.Plugin.Immittance.Legacy.UIInteropTypes;
 using System.Runtime.ExceptionServices;
 
 namespace BriteMex.Plugin.Immittance
@@ -222,7 +221,7 @@ namespace BriteMex.Plugin.Immittance
         /// view field and the command tags. A control that is not the tympanometry view is rejected
         /// before any tag is replaced.
         /// </summary>
-        public override ToolStrip GetToolStrip(Control control)
+        public new virtual ToolStrip GetToolStrip(Control control)
         {
             try
             {
@@ -291,22 +290,52 @@ namespace BriteMex.Plugin.Immittance
         class Back : UICommand
         {
             public Back(Control pAxTileList) : base(pAxTileList) { }
+
+            public override void Execute()
+            {
+                TMImpTympViewLib._DGenericTM theTestNote = (TMImpTympViewLib._DGenericTM)((AxTMImpTympView)pAxTMView).GetOcx();
+                theTestNote.Back();
+            }
         }
         class Forward : UICommand
         {
             public Forward(Control pAxTileList) : base(pAxTileList) { }
+
+            public override void Execute()
+            {
+                TMImpTympViewLib._DGenericTM theTestNote = (TMImpTympViewLib._DGenericTM)((AxTMImpTympView)pAxTMView).GetOcx();
+                theTestNote.Forward();
+            }
         }
         class ShowY : UICommand
         {
             public ShowY(Control pAxTileList) : base(pAxTileList) { }
+
+            public override void Execute()
+            {
+                TMImpTympViewLib._DGenericTM theTestNote = (TMImpTympViewLib._DGenericTM)((AxTMImpTympView)pAxTMView).GetOcx();
+                theTestNote.ShowY();
+            }
         }
         class ShowGB : UICommand
         {
             public ShowGB(Control pAxTileList) : base(pAxTileList) { }
+
+            public override void Execute()
+            {
+                TMImpTympViewLib._DGenericTM theTestNote = (TMImpTympViewLib._DGenericTM)((AxTMImpTympView)pAxTMView).GetOcx();
+                theTestNote.ShowGB();
+            }
         }
         class AutoScale : UICommand
         {
             public AutoScale(Control pAxTileList) : base(pAxTileList) { }
+
+            public override void Execute()
+            {
+                TMImpTympViewLib._DGenericTM theTestNote = (TMImpTympViewLib._DGenericTM)((AxTMImpTympView)pAxTMView).GetOcx();
+                theTestNote.AutoScale();
+            }
         }
     }
 }
