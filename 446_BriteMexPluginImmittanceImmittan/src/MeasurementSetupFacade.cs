@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter;
 using BriteMex.Plugin;
-using BriteMex.Plugin.Immittance.ImmittanceException;
 
 namespace BriteMex.Plugin.Immittance.ImmittanceSettings
 {
