@@ -2343,8 +2343,8 @@ namespace BriteMex.Plugin
         RightEarMasked = RightMasked,
         // imm-old: the two OTOflex ear states the old immittance facade (266) names besides Left and
         // Right: right ear with the probe on the right (2L1R) and left ear with the probe on the left (2R1L); bits of their own
-        Rightand2L1R = 0x20000000,
-        Leftand2R1L = 0x40000000,
+        Rightand2L1R = 0x2000000,
+        Leftand2R1L = 0x4000000,
     }
 
     /// <summary>
