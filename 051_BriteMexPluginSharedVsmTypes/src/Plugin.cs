@@ -21,7 +21,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Clear = Remove,
         Redraw = Normal,
         // vsm-514: the vsm print objects (538) draw a curve as it is
-        Default = Normal
+        Default = Normal,
+        // vsm-523: names the vsm process (526) uses: live curves drawn while running (Draw), and the
+        // zero audiogram's detect and lock steps (no counterpart)
+        Running = Draw,
+        Detect = 24580,
+        Lock = 24581
     }
 
     public enum AudiogramCurveType
@@ -75,7 +80,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         UclMeasured = Ucl,
         Ucl1 = Ucl,
         UclPredicted = PredictedUcl,
-        PredictedMeasuredPredAid = PredictedAidedHtl
+        PredictedMeasuredPredAid = PredictedAidedHtl,
+        // vsm-523: the vsm player control (523) takes PredictedMcl1 where no UCL was measured (the
+        // predicted UCL); External curves (no counterpart) cannot be edited
+        PredictedMcl1 = PredictedUcl,
+        External = 24579,
+        // vsm-523: the simulators' (526) normal curve, the hearing threshold
+        Normal = Htl
     }
 
     public enum BinauralMode
@@ -91,7 +102,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: names the vsm configuration (520) uses: only the left channel in the second
         // graph, and the on-top view's graphs one above the other
         LeftOnly = 24576,
-        TopBottom = 24577
+        TopBottom = 24577,
+        // vsm-523: the vsm process (526): a single graph instead of two (no counterpart), and off (the same)
+        Single = 24578,
+        Off = Single
     }
 
     public delegate void BoolEventHandler(object sender, BoolEventArgs e);
@@ -102,7 +116,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     {
         Disconnected, Connected, Connecting,
         // vsm-514: name the vsm control panel (514) uses
-        NotConnected = Disconnected
+        NotConnected = Disconnected,
+        // vsm-523: a connect asked for, not started yet (vsm process 526; no counterpart)
+        ConnectRequest = 24576
     }
 
     public delegate void ConnectionStateEventHandler(object sender, ConnectionStateEventArgs e);
@@ -129,7 +145,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Live = Sawtooth,
         Stairs = Bars,
         // vsm-514: the vsm print objects' (538) band levels, drawn as bars
-        BandPressureLevel = Bars
+        BandPressureLevel = Bars,
+        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        Ratio = 49212,
+        RawData = 49213
     }
 
     /// <summary>
@@ -152,7 +171,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: the vsm configuration's (520) default resolution of the curve views
         _f16 = 24577,
         // vsm-514: name the vsm print objects (538) use
-        OneThirdOctave = Show3PointsPerOctave
+        OneThirdOctave = Show3PointsPerOctave,
+        // vsm-523: resolutions the vsm process (526) names with no counterpart: one octave, half an octave
+        Octave1 = 24578,
+        FftResolution0_5 = 24579,
+        // modules-306: names the VSM reporting configuration provider (259) gives (coarse: 3 points per octave, fine: 24)
+        Coarse = Show3PointsPerOctave,
+        Fine = Show24PointsPerOctave
     };
 
     public enum GraphType
@@ -196,7 +221,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // report-367b: the view mode scales the Pmm reporting configuration (350) receives; no
         // counterpart
         Absolute = 49152,
-        RelativeToNalNl2 = 49153
+        RelativeToNalNl2 = 49153,
+        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        Logarithmic = 49212
     }
 
     /// <summary>
@@ -264,7 +291,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         FftPeakHold = Peak,
         ShortTermAveraging = Average,
         // vsm-514: the vsm printed speech map's (538) recorded curves, the speech-mapping peaks
-        Unmasked = Peak
+        Unmasked = Peak,
+        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        RatioResult = 49212,
+        AbsoluteLevels = 49213
     }
 
     public enum OutputSelection
@@ -290,7 +320,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         NoVoice = Speaker,
         // vsm-514: names the vsm service (523) and process (526) use for the head phones
         Headset = Headphone,
-        Phones = Headphone
+        Phones = Headphone,
+        // vsm-523: the single speaker's left output (vsm process 526; no counterpart)
+        OutLeft = 24580,
+        // rem-481: names the REM calibrations (481) use for the ear phone (the device's receiver)
+        Hp = Headphone,
+        Receiver = Headphone
     }
 
     public enum RecordMode
@@ -305,7 +340,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         EarPhone = 24576,
         Device = 24577,
         // vsm-514: name the vsm service (523) uses
-        Playing = Playback
+        Playing = Playback,
+        // vsm-523: the static speech mapping's recording (vsm process 526; no counterpart)
+        StaticSpeechMapping = 24578,
+        // rem-481: the REM calibration (481) records nothing while it plays its stimulus
+        Off = 32768
     }
 
     public delegate void StringEventHandler(object sender, StringEventArgs e);
@@ -335,7 +374,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         binaural = Binaural,
         // vsm-514: names the vsm speech-mapping process (526) uses
         Mono = Monaural,
-        Bin = Binaural
+        Bin = Binaural,
+        // vsm-523: the simulators' (526) separate graphs (side by side) and their comparison view (no counterpart)
+        Separate = Binaural,
+        Comparison = 24579
     }
 
     public delegate void WarningEventHandler(object sender, WarningEventArgs e);

@@ -1412,7 +1412,11 @@ namespace BriteMex.Plugin
             /// <summary>
             /// The delete.
             /// </summary>
-            Delete
+            Delete,
+
+            // vsm-523: the names the vsm service (523) uses
+            Changed = Modify,
+            Removed = Delete
         }
 
         #endregion
@@ -2345,6 +2349,24 @@ namespace BriteMex.Plugin
         // Right: right ear with the probe on the right (2L1R) and left ear with the probe on the left (2R1L); bits of their own
         Rightand2L1R = 0x2000000,
         Leftand2R1L = 0x4000000,
+        // aud-432b: 430's tone view marks no stimulus/masking ear with Nowhere (= None, no ear)
+        Nowhere = None,
+        // vsm-523: the speech map's (526) binaural measurement of both ears
+        BinauralLR = Both,
+        // rem-481: names the REM device manager (481) uses: the active ear, the probes found,
+        // "none"; Worst is checked like both ears (each ear's calibration is looked at)
+        LeftEarActive = Left,
+        RightEarActive = Right,
+        BinauralEarActive = Both,
+        LeftProbe = Left,
+        RightProbe = Right,
+        BothProbes = Both,
+        NoProbe = None,
+        none = None,
+        Worst = Both,
+        // rem-481: the two diffuse-field channels the REM VU data reports as valid (new bits)
+        Diffuse1 = 0x20000000,
+        Diffuse2 = 0x40000000,
     }
 
     /// <summary>
@@ -2397,7 +2419,10 @@ namespace BriteMex.Plugin
         // vsm-514: the vsm control panel's (514) state before any device state is known
         NotAvailable = None,
         // vsm-514: the vsm runtime state's (520) initial device state
-        FullySupported = 24576
+        FullySupported = 24576,
+        // vsm-523: the vsm process (526) asks for a connection on (connected) or off
+        On = Connected,
+        Off = Disconnected
     }
 
     /// <summary>

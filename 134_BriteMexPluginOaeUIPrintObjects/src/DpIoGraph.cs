@@ -24,7 +24,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
         private Dictionary<int, DpCurve> dpIoData;
         private  BriteMex.Plugin.Oae.Common.Types.Ear graphLocation;
         private bool binaural;
-        private Suite.Plugin.Oae.UI.DpIo.DpIoGraph graph;
+        private BriteMex.Plugin.Oae.UI.DpIo.DpIoGraph graph;
         private Size graphSize;
         /// <summary>
         /// The graph needs one colour for each of six curves, so OaeViewOptions.CurveColors must
@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
         /// Shared across instances. SetupGraph replaces it with the selected norm set, and
         /// GetNormArea always reads this value instead of its own parameter.
         /// </summary>
-        private static Suite.Plugin.Oae.Common.Types.NormativeData normData = new Common.Types.NormativeData();
+        private static BriteMex.Plugin.Oae.Common.Types.NormativeData normData = new Common.Types.NormativeData();
         private string[] optionTypes = new string[1] { "BriteMex.Plugin.Oae.UI.KernelAdapter.PluginAdapter" };
 
         public static bool[] CurveVisibility
@@ -52,7 +52,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
 
         /// <summary>
         /// Returns the curve map of the first action with the measured data type that matches the
-        /// ear: GramMeasured for left and GramMeasuredRight for right. It returns null when no such
+        /// ear: DPIOOAE_L for left and DPIOOAE_R for right. It returns null when no such
         /// action exists or when that action holds no data.
         /// </summary>
         private Dictionary<int, DpCurve> GetMeasurementData(BriteMex.Plugin.Oae.Common.Types.Ear ear)
@@ -62,15 +62,15 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                 var id = measurementData.ActionData.ActionId;
                 switch (id.DataType)
                 {
-                    case Libraries.NoahDataTypeCodes.DataType.GramMeasured:
-                        if (ear == Ear.Le)
+                    case NorsaVel.NoahDataTypeCodes.DataType.DPIOOAE_L:
+                        if (ear == Ear.Left)
                         {
                             // The wrapped cloneable is preferred when present. The cast below
                             // throws if the data is not a DpCurve container.
                             ICloneable data = (measurementData.MeasurementData as PluginMeasurementData)?.Cloneable ?? measurementData.MeasurementData;
                             if (data != null)
                             {
-                                return ((Suite.Plugin.Oae.Common.Types.CurveContainer<DpCurve>)data).AllData;
+                                return ((BriteMex.Plugin.Oae.Common.Types.CurveContainer<DpCurve>)data).AllData;
                             }
                             else
                             {
@@ -78,12 +78,12 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                             }
                         }
                         break;
-                    case Libraries.NoahDataTypeCodes.DataType.GramMeasuredRight:
-                        if (ear == Ear.Re)
+                    case NorsaVel.NoahDataTypeCodes.DataType.DPIOOAE_R:
+                        if (ear == Ear.Right)
                         {
                             ICloneable data = (measurementData.MeasurementData as PluginMeasurementData)?.Cloneable ?? measurementData.MeasurementData;
                             if (data != null)
-                                return ((Suite.Plugin.Oae.Common.Types.CurveContainer<DpCurve>)data).AllData;
+                                return ((BriteMex.Plugin.Oae.Common.Types.CurveContainer<DpCurve>)data).AllData;
                             else
                                 return null;
                         }
@@ -100,31 +100,31 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             // In a binaural layout with the right ear on top, each position shows the opposite
             // ear, so the left slot draws the right ear and the right slot draws the left ear.
             // Otherwise the requested ear is used unchanged.
-            if (graphLocation == Ear.Le && binaural)
+            if (graphLocation == Ear.Left && binaural)
             {
-                if (OaeViewOptions.DualGraphView == DualGraphView.ReOnTop)
-                    finalEarPlacement = Ear.Re;
+                if (OaeViewOptions.DualGraphView == DualGraphView.RightLeft)
+                    finalEarPlacement = Ear.Right;
                 else
-                    finalEarPlacement = Ear.Le;
+                    finalEarPlacement = Ear.Left;
             }
-            else if (graphLocation == Ear.Re && binaural)
+            else if (graphLocation == Ear.Right && binaural)
             {
-                if (OaeViewOptions.DualGraphView == DualGraphView.ReOnTop)
-                    finalEarPlacement = Ear.Le;
+                if (OaeViewOptions.DualGraphView == DualGraphView.RightLeft)
+                    finalEarPlacement = Ear.Left;
                 else
-                    finalEarPlacement = Ear.Re;
+                    finalEarPlacement = Ear.Right;
             }
             else
                 finalEarPlacement = graphLocation;
             dpIoData = GetMeasurementData(finalEarPlacement);
-            Dictionary<int, Suite.Utility.SerializableColor> curveColors = new Dictionary<int, SerializableColor>();
+            Dictionary<int, BriteMex.Utility.SerializableColor> curveColors = new Dictionary<int, SerializableColor>();
             for (int i = 0; i < numberOfCurves; i++)
             {
                 curveColors.Add(i, OaeViewOptions.CurveColors[i]);
             }
             // This order matters: Initialize comes before any property is set, and the curve data
             // is loaded before visibility and the norm area are applied.
-            graph = new Suite.Plugin.Oae.UI.DpIo.DpIoGraph();
+            graph = new BriteMex.Plugin.Oae.UI.DpIo.DpIoGraph();
             graph.Initialize(finalEarPlacement, curveColors);
             graph.PrepareForPrinting();
             graph.PresentedDp = OaeViewOptions.PresentedDPs;
@@ -135,7 +135,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                 graph.UpdateGraph(dpIoData);
             }
             // Every ear other than Le takes the right-ear visibility flags.
-            if (finalEarPlacement == Ear.Le)
+            if (finalEarPlacement == Ear.Left)
             {
                 curveVisibility = DpIoViewOptions.CurveVisibilityLeft;
             }
@@ -179,7 +179,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             graph.RefreshForPrinting();
         }
 
-        public static Suite.Plugin.Oae.Common.Types.NormativeData NormData
+        public static BriteMex.Plugin.Oae.Common.Types.NormativeData NormData
         {
             get => normData;
             set => normData = value;
@@ -374,7 +374,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                         break;
                     case "GraphLocation":
                         KeyValueProviderUtility.GetAttribute("GraphLocation", attributes);
-                        graphLocation = KeyValueProviderUtility.GetEnum<Suite.Plugin.Oae.Common.Types.Ear>(value);
+                        graphLocation = KeyValueProviderUtility.GetEnum<BriteMex.Plugin.Oae.Common.Types.Ear>(value);
                         break;
                     default:
                         break;
@@ -407,7 +407,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
         }
 
         /// <summary>
-        /// see Suite.Plugin.Oae.UI.PrintObjects.IGraphWpf.OptionsType
+        /// see BriteMex.Plugin.Oae.UI.PrintObjects.IGraphWpf.OptionsType
         /// </summary>
         public string OptionsType
         {

@@ -6,7 +6,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
     {
         Connect,
         Disconnect,
-        AbortConnecting
+        AbortConnecting,
+        // vsm-523: the name the vsm service (523) uses
+        AbortConnect = AbortConnecting,
+        // vsm-523: the vsm process (526): closing the view disconnects; connecting the sound devices
+        // for the audiometer (no counterpart)
+        Close = Disconnect,
+        ConnectToAudiometer = 24576
     }
 
     public delegate void ConnectActionEventHandler(object sender, ConnectActionEventArgs e);

@@ -30,6 +30,22 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Done,
         InsertProbe,
         ProbeOK,
+        // Members of the version the presentation (331) uses (imm-331).
+        Leaked = Leak,
+        Occlusion = Occluded,
+        KlNoised = 36864,
+        ManualTymOpposite = 36865,
+        SealedNonPure = 36866,
+        SealedPure = 36867,
+        SweepingPressureResetPressure = 36868,
+        Leaking = Leak,
+        Good = OK,
+        Normal = OK,
+        NotInsertedInEar = InsertProbe,
+        NoSeal = 36869,
+        IntermittentProbeFit = 36870,
+        LeakLowFrequency = 36871,
+        PositivePressureError = 36872
     }
 
     /// <summary>

@@ -221,7 +221,9 @@ namespace BriteMex.Plugin.Aud
         Configuration_Set = StorePortableSpeechConfiguration, In_Free_Field_SetCalibrationMode = PlayCalibrationTone, Playing_AdjustVolume = SetCalibrationLevel,
         // aud-433: commands of 433 with no counterpart here (432 builds no command for them yet)
         SetEar = 22602, SetEarState = 22603, ChangeMultiSpeakerMode = 22604, ChangeNarrowBandOnoff = 22605, DeletePatOfCh1 = 22606, DeletePatOfCh2 = 22607,
-        GenericMeasurementSettingsChange = 22608, SetAudiogramMode = 22609, SetLevelLock = 22610, TalkForwardDialog = 22611, ToneDecrement = 22612
+        GenericMeasurementSettingsChange = 22608, SetAudiogramMode = 22609, SetLevelLock = 22610, TalkForwardDialog = 22611, ToneDecrement = 22612,
+        // aud-432b: names 430's tone and MLD views send (other version): undoing the store is deleting the point at the current settings (432 builds DeleteData for both, channel 2 as stimulus for the second); the MLD graph's double click has no counterpart
+        UndoStoreData = DeleteData, UndoStoreDataChannel2 = DeleteData2, MldGraphDoubleClick = 28691
     }
 
     /// <summary>
@@ -293,7 +295,11 @@ namespace BriteMex.Plugin.Aud
         // aud-433: the second-generation Itera and Astera (USB or not) that 433's monitor levels name
         Cyrotia_Itera_II = Itera, Cyrotia_Itera_II_USB = Itera, Cyrotia_Astera_II = Astera, Cyrotia_Astera_II_USB = Astera,
         // aud-433: names 433's audiometer panel compares with
-        unknown = Unknown, bioaural = 22637
+        unknown = Unknown, bioaural = 22637,
+        // aud-433s: audiometer models 433's speech, pediatric and loudness scaling views compare with, which no
+        // device here reports (no counterpart)
+        DC750 = 22639, Telema = 22640, Diagnostic = 22641, BioMonP = 22642, BaseErsBcb = 22643,
+        InteracousticsPureToneAudiometer = 22644, Generisk = 22645
     }
     public enum BasicAudiometerType
     {
@@ -333,7 +339,9 @@ namespace BriteMex.Plugin.Aud
     {
         And,
         Or,
-        ExclusiveOr
+        ExclusiveOr,
+        // aud-433s: name 433's boolean input converter uses
+        Xor = ExclusiveOr
     }
     public enum BoxType
     {
@@ -350,7 +358,11 @@ namespace BriteMex.Plugin.Aud
     public enum CalibrationType
     {
         Speech,
-        SpeechWeightedNoise
+        SpeechWeightedNoise,
+        // aud-432b: names 432's portable speech calibration uses (other version): its two free-field calibrations, the file signal and the speech-shaped noise
+        NrsCal = Speech, SsnCal = SpeechWeightedNoise,
+        // aud-433s: names 433's portable speech calibration uses (the speech signal, the speech weighted noise)
+        Signal = Speech, Weightned_Noise = SpeechWeightedNoise
     }
     /// <summary>
     /// Names encode dB steps: db02 is 0.2 dB and db1 is 1 dB, up to db5 at 5 dB; order is
@@ -444,8 +456,11 @@ namespace BriteMex.Plugin.Aud
     {
         SpeakerOutput,
         Lineout,
-        // aud-ui: names the audio device (421) uses
-        LineOut = 20480,
-        Speaker = 20481,
+        // aud-ui: names the audio device (421) uses. They were new codes (20480/20481), so the configured
+        // output (Lineout or SpeakerOutput) never matched them and 421 routed to neither; now aliases.
+        LineOut = Lineout,
+        Speaker = SpeakerOutput,
+        // aud-433s: names 433's portable speech calibration uses (speaker 1 is the speaker output)
+        LineOutput = Lineout, Speaker_Nr_1 = SpeakerOutput
     }
 }

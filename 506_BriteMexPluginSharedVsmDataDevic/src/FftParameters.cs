@@ -12,7 +12,23 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         Both,
         Calib,
         // short name the REM calibration (481) uses
-        Ref = Reference
+        Ref = Reference,
+        // vsm-523: the device's microphone channels by number, as the vsm service (523) names them
+        // (no counterpart)
+        Zero = 24576,
+        One = 24577,
+        Two = 24578,
+        Three = 24579,
+        // rem-481: names the REM device manager (481) uses for the same microphones
+        RefMic = Reference,
+        ReferenceOnly = Reference,
+        TwoMic = Both,
+        Off = None,
+        Empty = None,
+        // rem-481: microphones of another probe layout, no counterpart above
+        FrontOnly = 32768,
+        EnMic = 32769,
+        MicroSweepMic = 32770
     }
 
     /// <summary>
@@ -21,7 +37,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
     public enum MeasurementPacketStyle
     {
         Default,
-        Probe
+        Probe,
+        // vsm-523: packets with the peak curve (vsm service 523; no counterpart)
+        WithPeakCurve = 24576,
+        // rem-481: the packet style the REM occlusion-effect measurement asks for
+        Microphone_1X_Interleaved = 32768
     }
 
     /// <summary>
@@ -68,5 +88,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         public int PeakFallStepdB10 { get; set; }
 
         public MeasurementPacketStyle PacketStyle { get; set; }
+
+        /// <summary>Filtering of the VU levels sent with the spectra (rem-481).</summary>
+        public VuFilter VuFilter { get; set; }
     }
 }

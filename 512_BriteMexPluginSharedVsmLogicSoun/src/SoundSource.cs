@@ -42,6 +42,14 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		Cd = AudioCD,
 		CdPlayer = AudioCD,
 		AudioCd = AudioCD,
-		SelectedFile = File
+		SelectedFile = File,
+		// vsm-523: sources the vsm service (523) names with no counterpart: a tone, and the
+		// calibration speech (plays nothing)
+		Tone = 24576,
+		CalibrationSpeech = 24577,
+		// vsm-523: the static speech mapping's source (vsm process 526; no counterpart)
+		Static = 24578,
+		// rem-481: the source the REM calibration (481) plays its stimulus file from
+		Stereo = 32776
 	}
 }

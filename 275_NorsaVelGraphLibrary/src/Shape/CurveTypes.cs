@@ -34,6 +34,15 @@ namespace NorsaVel.GraphLibrary.Shape
         // modules-352: the smooth curves of the REAR graph (364)
         Cubic = Smooth,
         MonotoneSpline = Smooth,
+        // modules-306: the noise-reduction graph (361) joins its points with straight lines
+        Polygonal = Normal,
+        // Members of the version the presentation (331) uses (imm-331).
+        None = Normal,
+        Ungrouped = Normal,
+        Vertical = Normal,
+        MovingTail = Normal,
+        Absorbance = 36864,
+        AbsorbanceShadow = 36865
     }
 
     /// <summary>

@@ -28,6 +28,10 @@ namespace NorsaVel.GraphLibrary.WpfHelpers
 
         // modules-352: the direction the free-style graph (352) writes its labels in
         HorizontalL2R = Horizontal,
-        LeftToRight = Horizontal
+        LeftToRight = Horizontal,
+        // modules-306: the direction of the noise-reduction graph's (361) axis-picture text; no counterpart
+        LowerLeft = 49209,
+        // modules-306: names the speech presentation (306) gives (left-ear labels); no counterpart
+        RightToLeft = 49212
     }
 }

@@ -8,21 +8,15 @@ using BriteMex.License;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Logic.DeviceManagerTypes;
-using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
-using BriteMex.Plugin.Rem.Properties;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Rem.Utility;
-using BriteMex.Plugin.Shared.Vsm.Data.DeviceControl;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager;
-using BriteMex.Plugin.Shared.Vsm.Properties;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.SoundUtility;
 using BriteMex.Utility;
-using DeviceTypesPlugin = BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes.DeviceTypes;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
 #pragma warning disable 1591
 
@@ -120,8 +114,9 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
                 {
                     // Stores the difference between probe21 bin 1 and reference bin 0 in a
                     // dedicated slot of the ongoing STAS gain record, separate from the per-bin
-                    // gain loop below.
-                    storage[ear].Record[Data.StateStore.TestType.ongoingSTAS][0].Measurement[StorageCurveType.gain].cB[CurveType.CurveTypes.R21.FilterMicSyntCompensationFactor] =
+                    // gain loop below. R21 has no FilterMicSyntCompensationFactor point (another
+                    // version's name): point 0 (f_100_Hz) takes it until the loop writes the gains.
+                    storage[ear].Record[Data.StateStore.TestType.ongoingSTAS][0].Measurement[StorageCurveType.gain].cB[CurveType.CurveTypes.R21.f_100_Hz] =
                         ((BaseFftCurve)_data[ear].probe21)[1] -
                         ReferenceSignalInfo[ear].Ltass.cB[0];
 

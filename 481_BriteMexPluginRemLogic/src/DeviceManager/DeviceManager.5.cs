@@ -5,23 +5,18 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
     using BriteMex.Data.RemHit.Rem200_1;
     using BriteMex.Diagnostics;
     using BriteMex.Drivers.DeviceTypes;
-    using BriteMex.Drivers.Interfaces;
     using BriteMex.Plugin.Rem.Data.Configuration;
-    using BriteMex.Plugin.Rem.Data.StateStoreFacade;
-    using BriteMex.Plugin.Rem.Data.StateStoreFacade.DataTypes;
     using BriteMex.Plugin.Rem.DataTypes;
-    using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
     using BriteMex.Plugin.Rem.Logic.DspLibrary;
     using BriteMex.Plugin.Rem.Logic.SoundControl;
-    using BriteMex.Plugin.Shared.Vsm.Data.DeviceControl;
     using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
     using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
     using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager;
-    using BriteMex.Plugin.Shared.Vsm.Logic.SoundControlTypes;
     using BriteMex.Plugin.Shared.Vsm.Types;
     using BriteMex.SoundCardIO;
     using BriteMex.Utility;
     using BriteMex.Modules.FftCurve.Interface;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
     public partial class DeviceManager : DeviceManagerBase, IDeviceManager
     {
