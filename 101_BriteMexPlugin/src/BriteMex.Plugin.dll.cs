@@ -2422,7 +2422,10 @@ namespace BriteMex.Plugin
         FullySupported = 24576,
         // vsm-523: the vsm process (526) asks for a connection on (connected) or off
         On = Connected,
-        Off = Disconnected
+        Off = Disconnected,
+        // imm-old2: the names the old immittance settings (446) use
+        eConnected = Connected,
+        eDisconnected = Disconnected
     }
 
     /// <summary>
