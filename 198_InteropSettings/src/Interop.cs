@@ -437,6 +437,11 @@ namespace Interop.Settings {
         /// The DispIds must match the component's type library; the gaps in numbering are left as
         /// they are. The count comes back through the ref argument.
         /// </summary>
+        /// <summary>The reflex threshold and decay frequency masks (the settings of 446 read them).</summary>
+        TMSettings.TRxFrqMask erfmTMRxThrFrqMask { get; set; }
+
+        TMSettings.TRxFrqMask erfmTMRxDeFrqMask { get; set; }
+
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1)]
         void GetNoOfInstalledDevices([In] ref int puNoOfInstalledDevices);
@@ -518,6 +523,10 @@ namespace Interop.Settings {
         /// Each method repeats the DispId and signature of ILocalSettings so that calls through
         /// either type reach the same member.
         /// </summary>
+        public virtual extern TMSettings.TRxFrqMask erfmTMRxThrFrqMask { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+
+        public virtual extern TMSettings.TRxFrqMask erfmTMRxDeFrqMask { [MethodImpl(MethodImplOptions.InternalCall)] get; [MethodImpl(MethodImplOptions.InternalCall)] set; }
+
         [DispId(1)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         public virtual extern void GetNoOfInstalledDevices([In] ref int puNoOfInstalledDevices);
