@@ -66,6 +66,9 @@ namespace TMSettings
         RFM_8KHZ = 0x80,
         ERFM_500_HZ = RFM_500HZ,
         ERFM_1_KHZ = RFM_1KHZ,
+
+        // imm-old2: the probe-tone default the decay mask falls back to when no frequency is set (LocalSettingsFacade); a bit of its own
+        fmHz220 = 0x100,
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
