@@ -402,11 +402,11 @@ namespace BriteMex.Plugin.Immittance.ImmittanceSettings
         {
             get
             {
-                return tmDecaySettings.EryuTMRxDyYAxisUnit;
+                return (TMSettings.TRefYUnit)tmDecaySettings.EryuTMRxDyYAxisUnit;
             }
             set
             {
-                tmDecaySettings.EryuTMRxDyYAxisUnit = value;
+                tmDecaySettings.EryuTMRxDyYAxisUnit = (TRefYUnitWrapped)value;
             }
         }
 
@@ -426,11 +426,11 @@ namespace BriteMex.Plugin.Immittance.ImmittanceSettings
         {
             get
             {
-                return tmThresholdSettings.EryuTMRxThrYAxisUnit;
+                return (TMSettings.TRefYUnit)tmThresholdSettings.EryuTMRxThrYAxisUnit;
             }
             set
             {
-                tmThresholdSettings.EryuTMRxThrYAxisUnit = value;
+                tmThresholdSettings.EryuTMRxThrYAxisUnit = (TRefYUnitWrapped)value;
             }
         }
 
