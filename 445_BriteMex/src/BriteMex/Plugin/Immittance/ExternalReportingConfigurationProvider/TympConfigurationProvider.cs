@@ -128,7 +128,7 @@ namespace BriteMex.Plugin.Immittance.ExternalReportingConfigurationProvider
         {
             TNormRegion region = default(TNormRegion);
 
-            newValue.GetNormRegion(index, ref region);
+            newValue.GetNormRegion(index, out region);
 
             var normregion = new TympNormDataOverlay(new List<Point>() { ParsePoint(region.PointUL), ParsePoint(region.PointUR), ParsePoint(region.PointLR), ParsePoint(region.PointLL) }, null, region.bstrTitel);
 
