@@ -338,6 +338,8 @@ namespace NorsaVel.NoahDataTypeCodes
         // vsm-523: the speech maps of the left and the right ear (vsm process 526)
         SpeechMap_L = SpeechMappingLeft, SpeechMap_R = SpeechMappingRight,
         // vsm-523: the new (normal) audiogram the vsm simulators (526) create for the reference
-        AudiogramNormal = Audiogram
+        AudiogramNormal = Audiogram,
+        // imm-old2: the old immittance logic (452): its impedance actions and the related audiogram (format 200)
+        ImpedanceLeft = Impedance_L, ImpedanceRight = Impedance_R, AudiogramAction200 = Audiogram
     }
 }

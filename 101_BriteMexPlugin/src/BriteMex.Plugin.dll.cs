@@ -2539,7 +2539,17 @@ namespace BriteMex.Plugin
         /// <summary>
         /// The battery is charged enough (the name the simulated devices report).
         /// </summary>
-        High = Full
+        High = Full,
+
+        // imm-old2: the states the old immittance logic (452) reports from the OTOflex battery/charger
+        /// <summary>The battery is low but not empty (BS_NormalLow).</summary>
+        Medium = Half,
+
+        /// <summary>The battery is critically low (BS_CriticallyLow).</summary>
+        Low = 37888,
+
+        /// <summary>The battery is being charged.</summary>
+        Charging = 37889
     };
 
 
