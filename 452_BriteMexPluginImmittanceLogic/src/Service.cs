@@ -6,7 +6,6 @@ using System.IO;
 
 using BriteMex.Plugin;
 using BriteMex.Plugin.Immittance.Data;
-using BriteMex.Plugin.Immittance.Data.DataTypes;
 using BriteMex.Plugin.Immittance.ImmittanceSettings;
 using BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter;
 using BriteMex.Utility;
@@ -16,10 +15,13 @@ using System.Reflection;
 using NorsaVel.NoahDataTypeCodes;
 using NorsaVel.GenericXmlSerializer;
 using Interop.TMImpLogic;
-using Action = BriteMex.Plugin.Immittance.Data.Action;
-
 namespace BriteMex.Plugin.Immittance.Logic
 {
+    // Inside the namespace: outside it BriteMex.Plugin.Action (an enclosing namespace's type) wins over the alias.
+    using Action = BriteMex.Plugin.Immittance.Data.Action;
+    // The action metadata types (ActionId, ActionData) stand under IxbeVel.MeasurementMetaData.Interface.
+    using Modules = IxbeVel;
+
     public sealed partial class Service
     {
         #region Singleton
