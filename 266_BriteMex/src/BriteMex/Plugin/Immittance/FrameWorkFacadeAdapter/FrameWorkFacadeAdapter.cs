@@ -346,6 +346,16 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
                                      readOnly);
         }
 
+        /// <summary>
+        /// The one-ear form the logic (452) calls: the action goes to the given ear, the other ear's is null.
+        /// </summary>
+        public void SetNativeAction(IAction impedanceAction, IAction audiogramAction, EarStates ear, bool readOnly)
+        {
+            SetNativeAction(ear == EarStates.Left ? impedanceAction : null,
+                            ear == EarStates.Right ? impedanceAction : null,
+                            audiogramAction, readOnly);
+        }
+
         public void SetRelatedAudiogram(IAction audiogramAction)
         {
             LocalModuleServerAction localAudiogram = new LocalModuleServerAction();
