@@ -14,7 +14,7 @@ namespace Interop.TMImpLogic
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
     [ClassInterface(ClassInterfaceType.None)]
     [ComSourceInterfaces(("Interop.TMImpLogic._IImpLogicEvents\0\0"))]
-    public class CImpLogicClass : IImpLogic, CImpLogic, _IImpLogicEvents_Event
+    public partial class CImpLogicClass : IImpLogic, CImpLogic, _IImpLogicEvents_Event
     {
 
         /// <summary>

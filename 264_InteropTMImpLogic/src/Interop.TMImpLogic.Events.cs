@@ -61,6 +61,24 @@ namespace Interop.TMImpLogic
     [TypeLibType(TypeLibTypeFlags.FHidden)]
     public interface _IImpLogicEvents_Event
     {
+        event _IImpLogicEvents_OnSwitchTMEventHandler OnSwitchTM;
+        event _IImpLogicEvents_OnEarSelectEventHandler OnEarSelect;
+        event _IImpLogicEvents_OnRequestNewActionEventHandler OnRequestNewAction;
+        event _IImpLogicEvents_OnErrorEventHandler OnError;
+        event _IImpLogicEvents_OnMeasurementOngoingEventHandler OnMeasurementOngoing;
+        event _IImpLogicEvents_OnDeviceConnectedEventHandler OnDeviceConnected;
+        event _IImpLogicEvents_OnShowDlgEventHandler OnShowDlg;
+        event _IImpLogicEvents_OnDlgResponseEventHandler OnDlgResponse;
+        event _IImpLogicEvents_OnBatteryStatusChangedEventHandler OnBatteryStatusChanged;
+        event _IImpLogicEvents_OnSetActionReadOnlyEventHandler OnSetActionReadOnly;
+        event _IImpLogicEvents_OnShowInfoEventHandler OnShowInfo;
+        event _IImpLogicEvents_OnRequestActionSyncEventHandler OnRequestActionSync;
+        event _IImpLogicEvents_OnPrintReportRequestedEventHandler OnPrintReportRequested;
+        event _IImpLogicEvents_OnDeviceFoundEventHandler OnDeviceFound;
+        event _IImpLogicEvents_OnDeviceConnected2EventHandler OnDeviceConnected2;
+        event _IImpLogicEvents_OnRequestActionSync2EventHandler OnRequestActionSync2;
+        event _IImpLogicEvents_OnDataChangedEventHandler OnDataChanged;
+        event _IImpLogicEvents_OnMeasSettingsChangedEventHandler OnMeasSettingsChanged;
     }
 
     /// <summary>
