@@ -92,3 +92,60 @@ namespace BriteMex.Plugin.Immittance.Logic
         public bool Accepted { get { return accepted; } }
     }
 }
+
+namespace BriteMex.Plugin.Immittance.Logic
+{
+    using NorsaVel.NoahDataTypeCodes;
+
+    /// <summary>
+    /// Undoable command that puts one ear's data from a new immittance measurement (read from the device)
+    /// into the kernel's action of that ear.
+    /// </summary>
+    internal sealed class RefreshImmittanceCommand : ICommandNotification
+    {
+        // The immittance module's id (the impedance actions carry it).
+        private const int ImmittanceModuleId = 9651;
+
+        private readonly ImmittanceMeasurement newMeasurement;
+        private readonly EarStates ear;
+
+        internal RefreshImmittanceCommand(ImmittanceMeasurement newMeasurement, EarStates ear)
+        {
+            if (newMeasurement == null)
+                throw new ArgumentNullException("newMeasurement");
+
+            this.newMeasurement = newMeasurement;
+            this.ear = ear;
+        }
+
+        private Data.Action EarAction
+        {
+            get { return ear == EarStates.Left ? newMeasurement.ActionL : newMeasurement.ActionR; }
+        }
+
+        public DataType[] GetDataTypeList()
+        {
+            return new DataType[] { ear == EarStates.Left ? DataType.ImpedanceLeft : DataType.ImpedanceRight };
+        }
+
+        /// <summary>Replaces the ear's data the kernel hands in by a copy of the new measurement's.</summary>
+        public void Invoke(ICloneable[] measurementData)
+        {
+            if (measurementData == null || measurementData.Length == 0 || EarAction == null || EarAction.MeasurementData == null)
+            {
+                return;
+            }
+            measurementData[0] = (ICloneable)EarAction.MeasurementData.Clone();
+        }
+
+        public int DestinationModuleId
+        {
+            get { return ImmittanceModuleId; }
+        }
+
+        public override string ToString()
+        {
+            return "Immittance " + (ear == EarStates.Left ? "left" : "right");
+        }
+    }
+}

@@ -1672,7 +1672,7 @@ namespace BriteMex.Plugin.Immittance.Logic
             // The middle name is always sent as an empty string.
             this.tmImpLogic.SetClientInfo(actors.Client.FirstName, "", actors.Client.LastName,
                 dateOfBirth,
-                actors.Client.Gender);
+                (MSSCommon.enumGender)(short)actors.Client.Gender);
 
             this.tmImpLogic.SetUserInfo(actors.UserInitials);
         }
