@@ -41,7 +41,11 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the presentation (331) uses (imm-331).
     Baselined = 36864,
     NotCompensatedInUI = 36865,
-    SinusoidalWJ = 36866
+    SinusoidalWJ = 36866,
+    // Members of the version the old immittance plug-in's tymp provider (445) uses (imm-old2).
+    BaselineCompensationNone = NoCompensation,
+    NumericBaselineCompensationOn = 37888,
+    LocationBaselineCompensationOn = 37889
   };
 
   public enum BaselineReference

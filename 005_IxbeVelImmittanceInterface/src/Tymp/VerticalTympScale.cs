@@ -16,6 +16,11 @@ namespace IxbeVel.Immittance.Interface.Tymp
     Scale70To34 = 36864,
     // Members of the version the presentation (331) uses (imm-331).
     Dpapa = 36865,
-    Greatest = 36866
+    Greatest = 36866,
+    // Members of the version the old immittance plug-in's tymp provider (445) uses (imm-old2).
+    Scale_PlusMinus_0_6 = 37888,
+    Scale_PlusMinus_3_0 = 37889,
+    Scale_PlusMinus_6_0 = 37890,
+    Scale_PlusMinus_18_0 = 37891
   }
 }
