@@ -49,6 +49,17 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.TympScreening
         Was200DaPa = PressureScale,
         // Members of the version the presentation (331) uses (imm-331).
         TympSelectionState = TympMeasurementSelectionState,
-        TympSelection = TympMeasurementSelectionState
+        TympSelection = TympMeasurementSelectionState,
+        // Members of the version the old immittance plug-in's tymp provider (445) uses (imm-old2).
+        ShowNormalization = ShowNormArea,
+        PerformYAxisAutoScale = AutoScale,
+        XAxisScale = PressureScale,
+        VerticalTympScale_Normalized = VerticalTympScaleBaselined,
+        VerticalTympScale_NonNormalized = VerticalTympScaleNotBaselined,
+        HasSetInitialValues = InitializedCompleted,
+        NormReq1 = 37888,
+        NormReq2 = 37889,
+        NormReq3 = 37890,
+        NormReq4 = 37891
     }
 }
