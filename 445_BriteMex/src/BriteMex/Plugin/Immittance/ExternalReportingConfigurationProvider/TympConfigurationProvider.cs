@@ -28,6 +28,8 @@ namespace BriteMex.Plugin.Immittance.ExternalReportingConfigurationProvider
         private EventHandler<EventArgs<IEnumerable<string>>> _requestConfigurationUpdate;
         private bool _initialized;
         private bool _isSettingsProviderValid;
+        // The tymp view settings whose SettingsChanged this provider follows (EnsureUpdates).
+        private TMTympSettings _tympViewOptions;
 
         public TympConfigurationProvider(IMessenger messenger, IExternalConfigurationConsumers externalConfigurationConsumers)
         {
