@@ -11,13 +11,21 @@ namespace BriteMex.Plugin.Immittance
         /// Null after DestroyImpLogic; this instance never creates a replacement, so ImpLogic stays
         /// null from then on.
         /// </summary>
-        private CImpLogicClass impLogic = null;
+        private CImpLogic impLogic = null;
         private IntPtr impLogicIUnknown = IntPtr.Zero;
         private static ImpLogicFactory instance = null;
 
         protected ImpLogicFactory()
         {
-            impLogic = new CImpLogicClass();
+            try
+            {
+                impLogic = new CImpLogicClass();
+            }
+            catch (Exception)
+            {
+                // The native logic is not there (not registered, or no COM): its stand-in takes its place.
+                impLogic = (CImpLogic)Activator.CreateInstance(Type.GetType("TMImpLogic.ImpLogic, TMImpLogic", true));
+            }
 
             if (impLogicIUnknown == IntPtr.Zero)
             {
@@ -37,7 +45,7 @@ namespace BriteMex.Plugin.Immittance
             return instance;
         }
 
-        public CImpLogicClass ImpLogic
+        public CImpLogic ImpLogic
         {
             get
             {

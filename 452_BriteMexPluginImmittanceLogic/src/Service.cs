@@ -64,7 +64,7 @@ namespace BriteMex.Plugin.Immittance.Logic
 
         private bool insideOnTmSwitch = false;
 
-        private CImpLogicClass tmImpLogic;
+        private CImpLogic tmImpLogic;
 
         private bool alreadyListeningToNativeData = false;
         private System.ComponentModel.ISynchronizeInvoke synchronizationObject = null;
