@@ -1579,7 +1579,7 @@ namespace BriteMex.Plugin.Immittance.Logic
                                 MeasurementSetupFacade.Instance.ConnectionState = ConnectionStates.NotConnected;
                             }
                         }
-                        catch (License.DeviceLicenseException)
+                        catch (BriteMex.License.DeviceLicenseException)
                         {
                             BriteMex.Diagnostics.ExceptionHandler.ShowWarningDialog(ResourceStrings.InvalidLicense, System.Windows.Forms.MessageBoxButtons.OK);
                             
