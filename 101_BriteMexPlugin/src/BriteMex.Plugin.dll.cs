@@ -2425,7 +2425,9 @@ namespace BriteMex.Plugin
         Off = Disconnected,
         // imm-old2: the names the old immittance settings (446) use
         eConnected = Connected,
-        eDisconnected = Disconnected
+        eDisconnected = Disconnected,
+        // imm-old2: the old immittance plug-in's device dialog (113) asks for the disconnection in progress (an unused bit)
+        Disconnecting = 0x80
     }
 
     /// <summary>
