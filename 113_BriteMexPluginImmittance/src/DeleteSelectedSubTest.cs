@@ -2,7 +2,6 @@ namespace BriteMex.Plugin.Immittance
 {
 	using System.Windows.Forms;
 	using FrameWorkFacade = BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter.FrameWorkFacadeAdapter;
-    using Logic = BriteMex.Plugin.Immittance.Logic.Service;
 	/// <summary>
 	/// Summary description for DeleteSelectedSubTest.
 	/// </summary>
@@ -19,7 +18,7 @@ namespace BriteMex.Plugin.Immittance
             // line changes that order.
             Application.DoEvents();
             // Refreshes the data only after the facade has deleted the subtest.
-            Logic.Instance().UpdateData();
+            Logic.Service.Instance().UpdateData();
         }
 	}
 }

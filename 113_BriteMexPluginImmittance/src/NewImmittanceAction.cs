@@ -1,7 +1,6 @@
 namespace BriteMex.Plugin.Immittance
 {
     using FrameWorkFacade = BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter.FrameWorkFacadeAdapter;
-    using Logic = BriteMex.Plugin.Immittance.Logic.Service;
 
 	/// <summary>
 	/// Uses the parameterless base constructor, so it holds no view and no facade.
@@ -11,7 +10,7 @@ namespace BriteMex.Plugin.Immittance
 
         public override void Execute()
         {
-            Logic.Instance().NewImmittanceAction();
+            Logic.Service.Instance().NewImmittanceAction();
         }
 
     }

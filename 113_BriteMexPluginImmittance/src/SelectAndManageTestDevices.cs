@@ -3,7 +3,6 @@ namespace BriteMex.Plugin.Immittance
     using System;
 	using System.Windows.Forms;
     using BriteMex.Plugin.Immittance.UI.Forms;
-    using Logic = BriteMex.Plugin.Immittance.Logic.Service;
     using BriteMex.Plugin;
 
 	public class SelectAndManageTestDevices : UICommand
@@ -15,8 +14,8 @@ namespace BriteMex.Plugin.Immittance
         public void ds_OnRequestDisconnect(object sender, EventArgs e)
         {
             // Both the property and SetConnectionState receive Disconnecting, in this order.
-            Logic.Instance().ConnectionState = ConnectionStates.Disconnecting;
-            Logic.Instance().SetConnectionState(ConnectionStates.Disconnecting);
+            Logic.Service.Instance().ConnectionState = ConnectionStates.Disconnecting;
+            Logic.Service.Instance().SetConnectionState(ConnectionStates.Disconnecting);
         }
 
         /// <summary>
