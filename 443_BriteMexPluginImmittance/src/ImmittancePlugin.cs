@@ -17,7 +17,7 @@ using BriteMex.Utility;
 using BriteMex.Plugin.Immittance.Data.DeviceControl;
 using BriteMex.Plugin.Immittance.UI.Forms;
 using BriteMex.Plugin.Immittance.UI;
-using ImpLogicFactory = BriteMex.Plugin.Immittance.ImpLogicFactory.ImpLogicFactory;
+using ImpLogicFactory = BriteMex.Plugin.Immittance.ImpLogicFactory;
 using System.ComponentModel;
 using System.IO;
 
