@@ -54,7 +54,11 @@ namespace IxbeVel.Immittance.Interface
     COMPONENTCOMPENSATED = ComponentBased,
     ON = 36867,
     Automatic = 36868,
-    BaselinedIncludingPeak = 36869
+    BaselinedIncludingPeak = 36869,
+    // Members of the version the old immittance plug-in's tymp provider (445) uses (imm-old2).
+    BaselineCompensationNone = NoCompensation,
+    NumericBaselineCompensationOn = 37888,
+    LocationBaselineCompensationOn = 37889
   };
 
   public enum BaselineReference

@@ -331,11 +331,15 @@ namespace NorsaVel.NoahDataTypeCodes
         // vsm-514: names the vsm report data provider (373) uses: the speech mapping of the left and the
         // right ear, and the audiogram it refers to
         CdthrMeas = SpeechMappingLeft, CdsMeas = SpeechMappingRight, ActhOldMeasDataHl = Audiogram,
+        // imm-old: the immittance of each ear as the old immittance facade (266) names it
+        NooImpedanceLeft = Impedance_L, NooImpedanceRight = Impedance_R,
         // vsm-523: the vsm service's (523) reference audiogram
         AudiogramData = Audiogram,
         // vsm-523: the speech maps of the left and the right ear (vsm process 526)
         SpeechMap_L = SpeechMappingLeft, SpeechMap_R = SpeechMappingRight,
         // vsm-523: the new (normal) audiogram the vsm simulators (526) create for the reference
-        AudiogramNormal = Audiogram
+        AudiogramNormal = Audiogram,
+        // imm-old2: the old immittance logic (452): its impedance actions and the related audiogram (format 200)
+        ImpedanceLeft = Impedance_L, ImpedanceRight = Impedance_R, AudiogramAction200 = Audiogram
     }
 }

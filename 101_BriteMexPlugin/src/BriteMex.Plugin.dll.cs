@@ -2345,6 +2345,10 @@ namespace BriteMex.Plugin
         // aud-433b: names the audiometer panel (433) uses for an ear under masking (the REM masked curves' bits)
         LeftEarMasked = LeftMasked,
         RightEarMasked = RightMasked,
+        // imm-old: the two OTOflex ear states the old immittance facade (266) names besides Left and
+        // Right: right ear with the probe on the right (2L1R) and left ear with the probe on the left (2R1L); bits of their own
+        Rightand2L1R = 0x2000000,
+        Leftand2R1L = 0x4000000,
         // aud-432b: 430's tone view marks no stimulus/masking ear with Nowhere (= None, no ear)
         Nowhere = None,
         // vsm-523: the speech map's (526) binaural measurement of both ears
@@ -2423,7 +2427,12 @@ namespace BriteMex.Plugin
         Off = Disconnected,
         // vsm-523: the states the vsm test modalities (150) accept with their device adapter:
         // connected or not (the kernel opens the control panel for a modality accepting Connected)
-        BruelKjaerAndSpecialAdapter = Connected | Disconnected
+        BruelKjaerAndSpecialAdapter = Connected | Disconnected,
+        // imm-old2: the names the old immittance settings (446) use
+        eConnected = Connected,
+        eDisconnected = Disconnected,
+        // imm-old2: the old immittance plug-in's device dialog (113) asks for the disconnection in progress (an unused bit)
+        Disconnecting = 0x80
     }
 
     /// <summary>
@@ -2539,7 +2548,17 @@ namespace BriteMex.Plugin
         /// <summary>
         /// The battery is charged enough (the name the simulated devices report).
         /// </summary>
-        High = Full
+        High = Full,
+
+        // imm-old2: the states the old immittance logic (452) reports from the OTOflex battery/charger
+        /// <summary>The battery is low but not empty (BS_NormalLow).</summary>
+        Medium = Half,
+
+        /// <summary>The battery is critically low (BS_CriticallyLow).</summary>
+        Low = 37888,
+
+        /// <summary>The battery is being charged.</summary>
+        Charging = 37889
     };
 
 

@@ -6,7 +6,6 @@ using System.IO;
 
 using BriteMex.Plugin;
 using BriteMex.Plugin.Immittance.Data;
-using BriteMex.Plugin.Immittance.Data.DataTypes;
 using BriteMex.Plugin.Immittance.ImmittanceSettings;
 using BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter;
 using BriteMex.Utility;
@@ -16,10 +15,13 @@ using System.Reflection;
 using NorsaVel.NoahDataTypeCodes;
 using NorsaVel.GenericXmlSerializer;
 using Interop.TMImpLogic;
-using Action = BriteMex.Plugin.Immittance.Data.Action;
-
 namespace BriteMex.Plugin.Immittance.Logic
 {
+    // Inside the namespace: outside it BriteMex.Plugin.Action (an enclosing namespace's type) wins over the alias.
+    using Action = BriteMex.Plugin.Immittance.Data.Action;
+    // The action metadata types (ActionId, ActionData) stand under IxbeVel.MeasurementMetaData.Interface.
+    using Modules = IxbeVel;
+
     public sealed partial class Service
     {
         #region Singleton
@@ -62,7 +64,7 @@ namespace BriteMex.Plugin.Immittance.Logic
 
         private bool insideOnTmSwitch = false;
 
-        private CImpLogicClass tmImpLogic;
+        private CImpLogic tmImpLogic;
 
         private bool alreadyListeningToNativeData = false;
         private System.ComponentModel.ISynchronizeInvoke synchronizationObject = null;
@@ -1577,7 +1579,7 @@ namespace BriteMex.Plugin.Immittance.Logic
                                 MeasurementSetupFacade.Instance.ConnectionState = ConnectionStates.NotConnected;
                             }
                         }
-                        catch (License.DeviceLicenseException)
+                        catch (BriteMex.License.DeviceLicenseException)
                         {
                             BriteMex.Diagnostics.ExceptionHandler.ShowWarningDialog(ResourceStrings.InvalidLicense, System.Windows.Forms.MessageBoxButtons.OK);
                             
@@ -1670,7 +1672,7 @@ namespace BriteMex.Plugin.Immittance.Logic
             // The middle name is always sent as an empty string.
             this.tmImpLogic.SetClientInfo(actors.Client.FirstName, "", actors.Client.LastName,
                 dateOfBirth,
-                actors.Client.Gender);
+                (MSSCommon.enumGender)(short)actors.Client.Gender);
 
             this.tmImpLogic.SetUserInfo(actors.UserInitials);
         }

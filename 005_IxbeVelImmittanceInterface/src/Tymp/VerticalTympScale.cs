@@ -23,6 +23,11 @@ namespace IxbeVel.Immittance.Interface.Tymp
     Range6000To12000 = D6,
     Range9000To18000 = D9,
     Standard = 36867,
-    Widened = 36868
+    Widened = 36868,
+    // Members of the version the old immittance plug-in's tymp provider (445) uses (imm-old2).
+    Scale_PlusMinus_0_6 = 37888,
+    Scale_PlusMinus_3_0 = 37889,
+    Scale_PlusMinus_6_0 = 37890,
+    Scale_PlusMinus_18_0 = 37891
   }
 }

@@ -28,6 +28,8 @@ namespace BriteMex.Plugin.Immittance.ExternalReportingConfigurationProvider
         private EventHandler<EventArgs<IEnumerable<string>>> _requestConfigurationUpdate;
         private bool _initialized;
         private bool _isSettingsProviderValid;
+        // The tymp view settings whose SettingsChanged this provider follows (EnsureUpdates).
+        private TMTympSettings _tympViewOptions;
 
         public TympConfigurationProvider(IMessenger messenger, IExternalConfigurationConsumers externalConfigurationConsumers)
         {
@@ -128,7 +130,7 @@ namespace BriteMex.Plugin.Immittance.ExternalReportingConfigurationProvider
         {
             TNormRegion region = default(TNormRegion);
 
-            newValue.GetNormRegion(index, ref region);
+            newValue.GetNormRegion(index, out region);
 
             var normregion = new TympNormDataOverlay(new List<Point>() { ParsePoint(region.PointUL), ParsePoint(region.PointUR), ParsePoint(region.PointLR), ParsePoint(region.PointLL) }, null, region.bstrTitel);
 
