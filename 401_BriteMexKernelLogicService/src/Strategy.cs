@@ -842,6 +842,8 @@ namespace BriteMex.Kernel.Logic.Service
                     globalValue = ServiceInterface.Instance.AllUsersKernelConfiguration.SeverityOverlay;
                     break;
 
+                // The VSM process (526) asks NpmEnabled for whether the session is standalone.
+                case GlobalValue.NpmEnabled:
                 case GlobalValue.StandaloneSessionMode:
                     {
                         globalValue = ne.RunningMode.Standalone;
