@@ -2432,7 +2432,9 @@ namespace BriteMex.Plugin
         eConnected = Connected,
         eDisconnected = Disconnected,
         // imm-old2: the old immittance plug-in's device dialog (113) asks for the disconnection in progress (an unused bit)
-        Disconnecting = 0x80
+        Disconnecting = 0x80,
+        // imm-443: the old immittance plug-in (443) reads measurement settings only with the device online
+        Online = Connected
     }
 
     /// <summary>
@@ -2507,7 +2509,9 @@ namespace BriteMex.Plugin
         Success = Ok,
         Success_Edits_Saved = DataStored,
         // aud-433s2: names 433 uses (other version): editing may end
-        Accept = Ok, Allowed = Ok
+        Accept = Ok, Allowed = Ok,
+        // imm-443: the old immittance plug-in (443): editing may end, EditingEnded follows
+        CancelEvaluation = Ok
     }
 
     /// <summary>

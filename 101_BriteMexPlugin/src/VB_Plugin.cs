@@ -276,5 +276,7 @@ namespace BriteMex.Plugin
 
 namespace BriteMex.Plugin
 {
-	public enum YesNo { Yes, No }
+	public enum YesNo { Yes, No,
+		// imm-443: the old immittance test modalities' (443) answer to no question
+		None = 37892 }
 }
