@@ -7,6 +7,10 @@ using BriteMex.Data.Impedance100_1;
 using BriteMex.Plugin;
 using System.Runtime.InteropServices;
 using AxGFXTYMPLib;
+// The print data of both ears is the XPort session (the plug-in's logic converts every stored session to it)
+using TImpedanceSession = BriteMex.Data.Impedance100_2_XPort.TImpedanceSession;
+using TReflexTest = BriteMex.Data.Impedance100_2_XPort.TReflexTest;
+using TTympTest = BriteMex.Data.Impedance100_2_XPort.TTympTest;
 
 namespace BriteMex.Plugin.Immittance.UI.PrintObjects
 {
