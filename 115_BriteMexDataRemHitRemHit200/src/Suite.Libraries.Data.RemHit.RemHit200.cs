@@ -1245,9 +1245,9 @@ namespace BriteMex.Data.RemHit.RemHit200
         CannotChange = ct_None, // names the REM configuration (477) uses: the coupler type nothing can change
         ct2ccCouplerBandFilter = ct_2cc,
         IEC711 = ct_711, // names the VSM/REM probe coupler data (506) use
-        IEC711MOD = 10,
+        IEC711MOD = 24576,
         // names the HIT logic (442) uses: the 2cc coupler, an open-fit coupler
-        clModularCoupler = ct_2cc, clOpenFitRITEOpenDomeRechargeable = 11,
+        clModularCoupler = ct_2cc, clOpenFitRITEOpenDomeRechargeable = 45056,
         Undefined = ct_NU,
         NIL = ct_None, // names IxbeVel.Pmm.GndRecdDataStore uses, in the order of 039 RecdCouplerType
         Loo_Ben = ct_RealEar,
