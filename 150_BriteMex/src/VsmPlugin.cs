@@ -10,8 +10,8 @@ using BriteMex.Plugin.Shared.Vsm.Types;
 namespace BriteMex.Plugin.Vsm
 {
     /// <summary>
-    /// The VSM plug-in the kernel loads from plugins.config (sub-module 9651, the VSM data
-    /// handler's module id). Its test modalities (the hearing instrument and hearing loss
+    /// The VSM plug-in the kernel loads from plugins.config (sub-module 9652, the VSM module
+    /// id of 405 KernelMainVsm). Its test modalities (the hearing instrument and hearing loss
     /// simulators and the speech mapping of this assembly) share the VSM service interface of
     /// the logic singleton; the kernel's calls are handed on to it: the data exchange to its data
     /// handler, the settings to its configuration, the control panel state to its runtime state.

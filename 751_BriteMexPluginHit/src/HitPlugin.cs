@@ -19,9 +19,8 @@ namespace BriteMex.Plugin.Hit
     public sealed class HitPlugin : IPlugin, IConfigurable, IViewOptions, IMeasurementSettings, IGeneralConfiguration, IDisposable
     {
         // Must equal the plug-in's SubModuleId in plugins.config, or notifications meant for this
-        // plug-in are passed on to other plug-ins again. The sub-module ids follow PluginId
-        // (Aud 9653, REM 9654, ...); HIT comes next after REM.
-        private const int ModuleIdOfMyself = 9655;
+        // plug-in are passed on to other plug-ins again: the HIT module id (405 KernelMainHit).
+        private const int ModuleIdOfMyself = 9656;
 
         public HitPlugin()
         {
