@@ -66,7 +66,9 @@ namespace BriteMex.SoundCardIO
       Hanning, Kaiser, BlackmanHarris74,
       Flattop_3 = FlatTop,
       // rem-476: window the REM equalizer (490) passes (no counterpart)
-      Hamming11 = 32768
+      Hamming11 = 32768,
+      // the Hann windows the sound-card calibration (267) passes
+      Hann10 = Hann, Hann5 = Hann
     }
 
     public interface ITimeWindow
@@ -108,7 +110,9 @@ namespace BriteMex.SoundCardIO
     {
       IsoR10, IsoR20, IsoR40, IsoR80,
       // name the HIT driver (387, oae-hit) reads
-      R10 = IsoR10, R40 = IsoR40
+      R10 = IsoR10, R40 = IsoR40,
+      // the third-octave series (20 Hz to 20 kHz, 10 bands a decade) the sound-card calibration (267) reads in dB
+      Db = IsoR10
     }
 
     private static ReadOnlyCollection<double> calculateRSeries(int ppd)

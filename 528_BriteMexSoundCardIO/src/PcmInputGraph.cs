@@ -56,6 +56,7 @@ namespace BriteMex.SoundCardIO
         {
             if (pcmInput != null)
                 pcmInput.ClearBufferCallback();
+            Analyzer.CloseRecInputFile();
             base.Dispose();
             SafeRelease(captureFilter);
         }
@@ -137,6 +138,35 @@ namespace BriteMex.SoundCardIO
         }
 
         /// <summary>
+        /// Also writes the recorded samples of both channels to this wave file (16 bits) until the graph is disposed.
+        /// </summary>
+        public void OpenRecInputFile(string fileName)
+        {
+            lock (sync)
+            {
+                recFile = new WAVFile();
+                recFile.Create(fileName, true, samplerate, 16, true);
+            }
+        }
+
+        internal void CloseRecInputFile()
+        {
+            lock (sync)
+            {
+                if (recFile != null)
+                    recFile.Close();
+                recFile = null;
+            }
+        }
+
+        private WAVFile recFile;
+
+        private static short To16Bit(float sample)
+        {
+            return (short)(Math.Max(-1f, Math.Min(1f, sample)) * 32767);
+        }
+
+        /// <summary>
         /// Drops the samples collected so far and the queued ones.
         /// </summary>
         public void ClearBuffer()
@@ -174,6 +204,11 @@ namespace BriteMex.SoundCardIO
                     max2 = Math.Max(max2, Math.Abs(ch2[i]));
                     if (PcmRecordActive)
                         PcmDataQueue.Enqueue(new Tuple<double, double>(ch1[i], ch2[i]));
+                    if (recFile != null)
+                    {
+                        recFile.AddSample_16bit(To16Bit(ch1[i]));
+                        recFile.AddSample_16bit(To16Bit(ch2[i]));
+                    }
                     samplesSinceSpectrum++;
                     if (samplesSinceSpectrum >= samplesPerSpectrum && historyCount == TimeWindowLengthSamples)
                     {

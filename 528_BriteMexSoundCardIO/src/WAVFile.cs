@@ -18,6 +18,7 @@ namespace BriteMex.SoundCardIO
         }
 
         private BinaryReader reader;
+        private BinaryWriter writer;
         private long dataEnd;
 
         public int SampleRateHz { get; private set; }
@@ -25,6 +26,11 @@ namespace BriteMex.SoundCardIO
         public short NumChannels { get; private set; }
 
         public short BitsPerSample { get; private set; }
+
+        public bool IsStereo
+        {
+            get { return NumChannels == 2; }
+        }
 
         /// <summary>
         /// Samples (of all channels) not read yet.
@@ -72,8 +78,58 @@ namespace BriteMex.SoundCardIO
             return reader.ReadInt16();
         }
 
+        /// <summary>
+        /// The next sample as a value from -1 to 1.
+        /// </summary>
+        public double GetNextSampleAsDouble()
+        {
+            return GetNextSampleAs16Bit() / 32768.0;
+        }
+
+        /// <summary>
+        /// Creates a PCM file to write samples to (16 bits only); its header is completed by Close.
+        /// </summary>
+        public void Create(string fileName, bool stereo, int sampleRateHz, short bitsPerSample, bool overwrite)
+        {
+            if (bitsPerSample != 16)
+                throw new WAVFileBitsPerSampleException("Only 16 bits per sample are supported", "Create", bitsPerSample);
+            if (!overwrite && File.Exists(fileName))
+                throw new WAVFileIOException(fileName + " exists", "Create");
+            NumChannels = (short)(stereo ? 2 : 1);
+            SampleRateHz = sampleRateHz;
+            BitsPerSample = bitsPerSample;
+            writer = new BinaryWriter(File.Create(fileName));
+            writer.Write(Encoding.ASCII.GetBytes("RIFF"));
+            writer.Write(0);
+            writer.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
+            writer.Write(16);
+            writer.Write((short)1);
+            writer.Write(NumChannels);
+            writer.Write(SampleRateHz);
+            writer.Write(SampleRateHz * NumChannels * 2);
+            writer.Write((short)(NumChannels * 2));
+            writer.Write(BitsPerSample);
+            writer.Write(Encoding.ASCII.GetBytes("data"));
+            writer.Write(0);
+        }
+
+        public void AddSample_16bit(short sample)
+        {
+            writer.Write(sample);
+        }
+
         public void Close()
         {
+            if (writer != null)
+            {
+                int length = (int)writer.BaseStream.Length;
+                writer.Seek(4, SeekOrigin.Begin);
+                writer.Write(length - 8);
+                writer.Seek(40, SeekOrigin.Begin);
+                writer.Write(length - 44);
+                writer.Close();
+                writer = null;
+            }
             if (reader != null)
             {
                 reader.Close();
