@@ -26,7 +26,7 @@ namespace BriteMex.Plugin.Aud.UI
         internal WpfTinnitusView Owner;
 
         /// <summary>
-        /// Indexed [column, row]: three columns (0 left, 1 binaural, 2 right) by eight rows, one
+        /// Indexed [column, row]: three columns (0 left, 1 binaural, 2 right) by five rows, one
         /// per evaluation field.
         /// </summary>
         private WpfCtrl.Button[,] gridButtons;
@@ -65,23 +65,17 @@ namespace BriteMex.Plugin.Aud.UI
             switch (r)
             {
             case 0:
-                return new GridFieldId() { Ear = ear, Field = TinnitusEvalField.Spectrum };
-            case 1:
-                return new GridFieldId() { Ear = ear, Field = TinnitusEvalField.Loudness };
-            case 2:
                 return new GridFieldId() { Ear = ear, Field = TinnitusEvalField.PitchMatch };
-            case 3:
+            case 1:
                 return new GridFieldId() { Ear = ear, Field = TinnitusEvalField.LoudnessMatch };
-            case 4:
-                return new GridFieldId() { Ear = ear, Field = TinnitusEvalField.MaskingPitchMatch };
-            case 5:
+            case 2:
                 return new GridFieldId() { Ear = ear, Field = TinnitusEvalField.Maskability };
-            case 6:
+            case 3:
                 return new GridFieldId() { Ear = ear, Field = TinnitusEvalField.ResidualInhibition };
-            case 7:
+            case 4:
                 return new GridFieldId() { Ear = ear, Field = TinnitusEvalField.InhibitionCharactersitics };
             default:
-                // Only rows 0 to 7 exist, so any other row means the grid loop and this switch
+                // Only rows 0 to 4 exist, so any other row means the grid loop and this switch
                 // disagree.
                 throw new ArgumentException("Unknwon row: " + r);
             }
@@ -113,14 +107,11 @@ namespace BriteMex.Plugin.Aud.UI
         {
             switch (field)
             {
-            case TinnitusEvalField.Spectrum: return 0;
-            case TinnitusEvalField.Loudness: return 1;
-            case TinnitusEvalField.PitchMatch: return 2;
-            case TinnitusEvalField.LoudnessMatch: return 3;
-            case TinnitusEvalField.MaskingPitchMatch: return 4;
-            case TinnitusEvalField.Maskability: return 5;
-            case TinnitusEvalField.ResidualInhibition: return 6;
-            case TinnitusEvalField.InhibitionCharactersitics: return 7;
+            case TinnitusEvalField.PitchMatch: return 0;
+            case TinnitusEvalField.LoudnessMatch: return 1;
+            case TinnitusEvalField.Maskability: return 2;
+            case TinnitusEvalField.ResidualInhibition: return 3;
+            case TinnitusEvalField.InhibitionCharactersitics: return 4;
             default:
                 throw new ArgumentException("Unknown field: " + field);
             }
@@ -257,11 +248,8 @@ namespace BriteMex.Plugin.Aud.UI
             TinnitusEvalField field = tag.Field;
             switch (field)
             {
-            case TinnitusEvalField.Spectrum:
-            case TinnitusEvalField.Loudness:
             case TinnitusEvalField.PitchMatch:
             case TinnitusEvalField.LoudnessMatch:
-            case TinnitusEvalField.MaskingPitchMatch:
                 // The value is cast with as, so if the cell holds no TinnitusMeasCond the control
                 // gets null and shows it as empty.
                 var cond = TinnitusDataHandler.Instance.ActiveEvaluation[tag.Ear][tag.Field] as TinnitusMeasCond;
@@ -280,10 +268,10 @@ namespace BriteMex.Plugin.Aud.UI
 
         private void InitializeButtons()
         {
-            gridButtons = new WpfCtrl.Button[3, 8]; // column, row
+            gridButtons = new WpfCtrl.Button[3, 5]; // column, row
             for (int c = 0; c < 3; c++) // c = column
             {
-                for (int r = 0; r < 8; r++) // r = row
+                for (int r = 0; r < 5; r++) // r = row
                 {
                     var button = new WpfCtrl.Button();
                     button.Style = Resources["GridButtonStyle"] as Wpf.Style;
@@ -291,17 +279,11 @@ namespace BriteMex.Plugin.Aud.UI
                     button.HorizontalContentAlignment = Wpf.HorizontalAlignment.Right;
                     button.IsTabStop = false;
 
-                    // Rows 0 and 1 (Spectrum, Loudness) show a "T" marker and row 2 (Pitch match)
-                    // a dot. Other rows hold plain text that SetContent writes.
-                    if (r <= 1)
-                    {
-                        button.Content = GetGridWithSymbol(c, true);
-                        // An empty string hides the marker until a value arrives.
-                        SetContentOnSymbolButton((WpfCtrl.Grid) button.Content, "");
-                    }
-                    if (r == 2)
+                    // Row 0 (Pitch match) shows a dot. Other rows hold plain text that SetContent writes.
+                    if (r == 0)
                     {
                         button.Content = GetGridWithSymbol(c, false);
+                        // An empty string hides the marker until a value arrives.
                         SetContentOnSymbolButton((WpfCtrl.Grid) button.Content, "");
                     }
 
@@ -402,11 +384,8 @@ namespace BriteMex.Plugin.Aud.UI
                 else
                     showListBoxPopup(button);
                 break;
-            case TinnitusEvalField.Spectrum:
-            case TinnitusEvalField.Loudness:
             case TinnitusEvalField.PitchMatch:
             case TinnitusEvalField.LoudnessMatch:
-            case TinnitusEvalField.MaskingPitchMatch:
                 if (e.ChangedButton != WpfInput.MouseButton.Right)
                 {
                     // This reads the audiometer from the service, not from Owner.Audiometer as
@@ -482,7 +461,7 @@ namespace BriteMex.Plugin.Aud.UI
             // 3 and column 2 → grid 1.
             for (int c = 0; c < 3; c += 2)
             {
-                for (int r = 0; r < 8; r++)
+                for (int r = 0; r < 5; r++)
                 {
                     WpfCtrl.Grid.SetColumn(gridButtons[c,r], lookPatientInTheEye ? c + 1 : 2 - c + 1);
                 }
@@ -511,8 +490,11 @@ namespace BriteMex.Plugin.Aud.UI
                 {
                     switch (field)
                     {
-                    // This field has no row in the grid, and IdToButton would throw for it.
-                    case TinnitusEvalField.SingleWordIntelligibility:
+                    // The fields the grid has no row for; IdToButton would throw for them.
+                    case TinnitusEvalField.HearingThreshold:
+                    case TinnitusEvalField.MaskingNoiseThreshold:
+                    case TinnitusEvalField.MinimumMaskingLevel:
+                    case TinnitusEvalField.ResidualInhibitionMeasCond:
                         continue;
                     default:
                         SetContent(ear, field, eval);
@@ -542,8 +524,6 @@ namespace BriteMex.Plugin.Aud.UI
 
             switch (field)
             {
-            case TinnitusEvalField.Spectrum:
-            case TinnitusEvalField.Loudness:
             case TinnitusEvalField.PitchMatch:
                 var grid = button.Content as WpfCtrl.Grid;
                 // Rows built without a symbol grid fall back to plain string content.
