@@ -8,5 +8,6 @@ namespace NorsaVel.Devices.ZodiacRaw
         DeviceIsPresentButInUse,
         DeviceIsPresentButInvalid,
         DeviceIsPresentButFailedUnknown,
+        DeviceIsPresentButInvalidUsbDescriptor,
     }
 }

@@ -11,5 +11,6 @@ namespace NorsaVel.Devices.ZodiacRaw
         StartingUp,
         Failed,
         Success,
+        Unknown,
     }
 }
