@@ -121,15 +121,30 @@ namespace BriteMex.Plugin.Rem.Data
 
     public class MeasurementTable : Dictionary<StorageCurveType, Curve>, ICloneable
     {
+      readonly CurveTypes.Resolution initialCurveResolution, targetCurveResolution;
+
       public MeasurementTable (CurveTypes.Resolution initialCurveResolution, CurveTypes.Resolution targetCurveResolution)
       {
+        this.initialCurveResolution = initialCurveResolution;
+        this.targetCurveResolution = targetCurveResolution;
+        // the record's own curves (members below 32768); the members added later for the logic's
+        // names get their curve on first use, so they add no empty entry to each record
         foreach (StorageCurveType curveType in Enum.GetValues (typeof (StorageCurveType))) {
-          if (IsTargetCurve (curveType)) {
-            Add (curveType, new Curve (targetCurveResolution));
-          } else {
-            Add (curveType, new Curve (initialCurveResolution));
+          if (curveType < StorageCurveType.CurrentGain && !ContainsKey (curveType)) {
+            Add (curveType, new Curve (IsTargetCurve (curveType) ? targetCurveResolution : initialCurveResolution));
           }
         }
+      }
+
+      public new Curve this[StorageCurveType curveType] {
+        get {
+          Curve curve;
+          if (!TryGetValue (curveType, out curve)) {
+            base[curveType] = curve = new Curve (IsTargetCurve (curveType) ? targetCurveResolution : initialCurveResolution);
+          }
+          return curve;
+        }
+        set { base[curveType] = value; }
       }
 
       bool IsTargetCurve (StorageCurveType curveType)
@@ -151,9 +166,9 @@ namespace BriteMex.Plugin.Rem.Data
         // The resolution arguments matter only briefly, because every curve is replaced by a clone
         // of the source curve, which brings its own resolution.
         var target = new MeasurementTable (CurveTypes.Resolution.NoahCurveResolution_145, CurveTypes.Resolution.NoahCurveResolution_145);
-        foreach (StorageCurveType curveType in Enum.GetValues (typeof (StorageCurveType))) {
+        foreach (StorageCurveType curveType in Keys) {
           // Indexer assignment overwrites the entries made by the constructor, so the clone holds
-          // exactly one curve per enum value, as the source does.
+          // the curves the source holds.
           target[curveType] = this[curveType].Clone ();
         }
 
@@ -497,12 +512,26 @@ namespace BriteMex.Plugin.Rem.Data
       {
         this.parent = parent;
 
+        // the record's own test types (members below 32768); the later ones get their entries on first use
         foreach (TestType test in Enum.GetValues (typeof (TestType))) {
-          Add (test, new RecordEntries ());
+          if (test < TestType.EarAfit && !ContainsKey (test)) {
+            Add (test, new RecordEntries ());
+          }
         }
 
         //always add live dat to record
         this[TestType.Live].Add (0, new RecordEntry (0, CurveTypes.Resolution.NoahCurveResolution_145, CurveTypes.Resolution.NoahCurveResolution_145, DateTime.Now, FittingMode.Default));
+      }
+
+      public new RecordEntries this[TestType test] {
+        get {
+          RecordEntries entries;
+          if (!TryGetValue (test, out entries)) {
+            base[test] = entries = new RecordEntries ();
+          }
+          return entries;
+        }
+        set { base[test] = value; }
       }
 
       public void Clear (TestType test)
@@ -581,7 +610,7 @@ namespace BriteMex.Plugin.Rem.Data
         // record lacks throws part-way, leaving earlier test types already replaced.
         if (source != null) {
           foreach (TestType testType in source.Keys) {
-            if (!ContainsKey (testType)) {
+            if (!ContainsKey (testType) && testType < TestType.EarAfit) {
               throw new InvalidOperationException ("Unable to initialize record: Invalid source structure");
             }
             this[testType].Clear ();
