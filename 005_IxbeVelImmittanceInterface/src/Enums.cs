@@ -641,22 +641,22 @@ namespace IxbeVel.Immittance.Interface
     Aborted,
     Completed,
     QuickCheckSeqenceOrThresholdSearchCompleted,
-    // Members of the version the callers use (imm).
-    Abort,
-    StepStart,
-    Start,
-    StepComplete,
-    Complete,
     // Members of the version the callers use (imm2).
     Paused,
     Running,
     // Members of the version the presentation (331) uses (imm-331).
-    AutoSequenceIdle = 36864,
-    AutoSequenceRunning = 36865,
     Error = 36866,
-    IdleByDefaultState = 36867,
-    ThresholdSearchIdle = 36868,
-    ThresholdSearchRunning = 36869,
+    // The demo device's (325) names and the presentation's (331) names of the states above.
+    Abort = Aborted,
+    StepStart = QuickCheckSequenceOrThresholdSearchStarted,
+    Start = Started,
+    StepComplete = QuickCheckSeqenceOrThresholdSearchCompleted,
+    Complete = Completed,
+    AutoSequenceIdle = Completed,
+    AutoSequenceRunning = Started,
+    IdleByDefaultState = Aborted,
+    ThresholdSearchIdle = QuickCheckSeqenceOrThresholdSearchCompleted,
+    ThresholdSearchRunning = QuickCheckSequenceOrThresholdSearchStarted,
     Finished = Completed
   }
 

@@ -10,14 +10,18 @@ namespace IxbeVel.Immittance.UIElements
     public static class UiEnumUtil
     {
         // The D scales run from a third of their top below zero up to their top in eight steps:
-        // D1_5 gives -0.5, -0.25, .. 1.5 (the axis the tymp compare report starts from).
+        // D1_5 gives -0.5, -0.25, .. 1.5 (the axis the tymp compare report starts from). The
+        // default scales (455) take D1_5's range for baselined curves (ClosedCavity) and D3's for
+        // curves still on the ear canal volume (NotBaselinedDeltaVolume).
         private static double GetTop(VerticalTympScale scale)
         {
             switch (scale)
             {
                 case VerticalTympScale.D1_5:
+                case VerticalTympScale.ClosedCavity:
                     return 1.5;
                 case VerticalTympScale.D3:
+                case VerticalTympScale.NotBaselinedDeltaVolume:
                     return 3;
                 case VerticalTympScale.D6:
                     return 6;

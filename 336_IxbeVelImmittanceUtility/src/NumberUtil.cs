@@ -27,7 +27,16 @@ namespace IxbeVel.Immittance.Utility
             switch (operation)
             {
                 case ComplexOperation.SubtractMagnitudes:
+                case ComplexOperation.Magnitude:
+                case ComplexOperation.ComplianceVolume:
+                case ComplexOperation.Subtract:
                     return c1.Magnitude - c2.Magnitude;
+
+                case ComplexOperation.SubtractFromConst:
+                    return c2.Magnitude - c1.Magnitude;
+
+                case ComplexOperation.Phase:
+                    return c1.Phase - c2.Phase;
 
                 case ComplexOperation.SubtractRealParts:
                     return c1.Real - c2.Real;
@@ -38,6 +47,7 @@ namespace IxbeVel.Immittance.Utility
                 // Magnitude of the difference, not the difference of magnitudes: (3,4) and (0,0)
                 // give 5, as does (0,0) and (3,4).
                 case ComplexOperation.SubtractComponentsAndTakeMagnitude:
+                case ComplexOperation.DisplayComponents:
                     double realPart = c1.Real - c2.Real;
                     double imaginaryPart = c1.Imaginary - c2.Imaginary;
                     Complex complexOfDifference = new Complex(realPart, imaginaryPart);
