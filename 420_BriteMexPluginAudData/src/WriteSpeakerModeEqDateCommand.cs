@@ -3,7 +3,7 @@ using BriteMex.Drivers;
 
 namespace BriteMex.Plugin.Aud.Data
 {
-    public class WriteSpeakerModeEqDateCommand : AlligatorCommand
+    public class WriteSpeakerModeEqDateCommand : AlligatorCommand, IDeviceCommand
     {
         public override byte[] GetCommand()
         {

@@ -12,7 +12,6 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
     using System.Collections.Generic;
     using BriteMex.Plugin;
     using Jalvetro.AURICALCalibSoundCard.Logic.Properties;
-    using BriteMex.Plugin.Aud.Logic.DeviceManagerTypes;
     using BriteMex.Diagnostics;
     using BriteMex.Utility;
     using BriteMex.Plugin.Aud.Logic;

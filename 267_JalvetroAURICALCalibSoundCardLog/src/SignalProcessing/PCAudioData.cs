@@ -5,21 +5,17 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using MSVidCtlLib;
-using Jalvetro.AURICALCalibSoundCard.Logic.Configuration;
-using Jalvetro.AURICALCalibSoundCard.Logic.Utility;
 using BriteMex.Drivers;
 using BriteMex.SoundCardIO;
 using static BriteMex.SoundCardIO.DspLib;
 using BriteMex.SoundUtility;
-using BriteMex.SoundUtility.Controls;
-using BriteMex.SoundUtility.MixerControl;
+using static BriteMex.SoundUtility.MixerControl;
 using BriteMex.Utility;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Diagnostics;
 
 using Jalvetro.AURICALCalibSoundCard.Logic.Properties;
-using BriteMex.Plugin.Aud.Data.Alligator;
 
 namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
 {
@@ -292,7 +288,7 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
                 {
                     // The gain is saved only on success, and it is the value that was actually
                     // applied to the player.
-                    PersistedConfiguration.VolumeGainPC = dBgain;
+                    Configuration.PersistedConfiguration.VolumeGainPC = dBgain;
                     OdsTrace.Instance.WriteVerbose("*************** Start level successfully found! *********************");
                     OdsTrace.Instance.WriteVerbose("*** Volume dB gain = " + Math.Round(dBgain, 2) + " dB *** SPL level = " + Math.Round(measIndBspl + 107.2, 2) + " dB ");
                     return SystemCheckError.NoError;
@@ -346,8 +342,8 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
                     // from before that extra step.
                     if (oneStepWithAcceptableDiffSPL)
                     {
-                        PersistedConfiguration.VolumeGainPC = finalVolumeGain;
-                        OdsTrace.Instance.WriteVerbose("*************** System Check is successful *** Volume gain = " + Math.Round(PersistedConfiguration.VolumeGainPC, 2) + " dB ***************");
+                        Configuration.PersistedConfiguration.VolumeGainPC = finalVolumeGain;
+                        OdsTrace.Instance.WriteVerbose("*************** System Check is successful *** Volume gain = " + Math.Round(Configuration.PersistedConfiguration.VolumeGainPC, 2) + " dB ***************");
                         return SystemCheckError.NoError;
                     }
                     else
@@ -415,7 +411,7 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
                 
                 // The start is 5 dB under the stored gain, so the first fixed 5 dB step of
                 // Helper_AdjustLevel lands back on the stored value.
-                double volBef = PersistedConfiguration.VolumeGainPC - 5;
+                double volBef = Configuration.PersistedConfiguration.VolumeGainPC - 5;
 
                 // Init sound file player
                 sfp = new AdjustableSoundFilePlayer(renderDevice, playFile, volBef);
@@ -445,7 +441,7 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
                 {
                     // The player is set back to the saved gain, not to the gain of the last step,
                     // which is 5 dB higher after the confirming step.
-                    sfp.SetVolume(PersistedConfiguration.VolumeGainPC);
+                    sfp.SetVolume(Configuration.PersistedConfiguration.VolumeGainPC);
                     Common.MyThreadSleep(1000);
                     // The buffer is emptied after the 1 s settle time, so the recording holds only
                     // samples taken at the final gain.

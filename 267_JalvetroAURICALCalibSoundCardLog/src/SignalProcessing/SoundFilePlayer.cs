@@ -1,8 +1,7 @@
 using MSVidCtlLib;
 using BriteMex.SoundCardIO;
 using BriteMex.SoundUtility;
-using BriteMex.SoundUtility.Controls;
-using BriteMex.SoundUtility.MixerControl;
+using static BriteMex.SoundUtility.MixerControl;
 
 namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
 {
@@ -22,7 +21,7 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
         {
             // Initialise graph
             graphBuilder.AddSourceFilter(filename, filename, out sourceFilter);
-            ConnectFilters(sourceFilter);
+            ConnectFilters(sourceFilter, 0);
         }
 
         public override void Dispose()
