@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DialogService.Interface;
 using NorsaVel.WpfMvvm;
-using BriteMex.Plugin.Rem.Logic.Calibration;
 using BriteMex.Plugin.Rem.Logic.ParkingSensor;
 using BriteMex.Plugin.Rem.Logic.ServiceInterface;
 using BriteMex.Plugin.Rem.UI.ParkingSensor.Properties;
@@ -18,6 +17,9 @@ using BriteMex.LowLevelUtility;
 
 namespace BriteMex.Plugin.Rem.UI.ParkingSensor
 {
+	using Action = System.Action;
+	using ICommand = System.Windows.Input.ICommand;
+
 	/// <summary>
 	/// Dialog view model for probe tube placement. It maps sensor status to the indicators and
 	/// remembers the window size and position between sessions.

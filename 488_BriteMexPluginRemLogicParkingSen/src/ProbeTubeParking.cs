@@ -439,6 +439,13 @@ namespace BriteMex.Plugin.Rem.Logic.ParkingSensor
         MustPushIn_PositionInsecure = 2,
         MustPullOut_PositionInsecure = 3,
         UnableToDetect = 4,
-        Unknown = 5
+        Unknown = 5,
+        // the names the parking sensor dialog (254) shows these states by
+        None = Unknown,
+        HearingAidAndProbeIsInSoundField = ReadyToMeasure,
+        PushInHearingAid = MustPushIn,
+        PushInProbe = MustPushIn_PositionInsecure,
+        PullOutPositionNotSafeOrHearingAid = MustPullOut_PositionInsecure,
+        TooDeepForHearingAid = UnableToDetect
     }
 }
