@@ -1337,7 +1337,12 @@ namespace BriteMex.Data.RemHit.RemHit200
         hit_User4,
         hit_User5,
         hit_Undefined = -32767,
-        undefined = hit_Undefined // name Rem200 uses
+        undefined = hit_Undefined, // name Rem200 uses
+        // names the REM manual target rule (491) uses; CIC has no code of its own here
+        ITE = hit_ITE,
+        BTE = hit_BTE,
+        ITC = hit_ITC,
+        CIC = 24576
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum THitStandard

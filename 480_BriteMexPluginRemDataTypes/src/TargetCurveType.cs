@@ -19,5 +19,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
         REAR,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         Meas649,
+        // name the manual target rule (491) uses for a gain target
+        TargetGain = Reig,
     }
 }

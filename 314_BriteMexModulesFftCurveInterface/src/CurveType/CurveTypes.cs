@@ -56,7 +56,10 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             Graph21Hz = R21,
             // rem-481: the curves the REM calibrations (481) take their statistics on: the 161-point
             // spectra of the device
-            RemCalibration = R161
+            RemCalibration = R161,
+            // names the REM manual target rule (491) uses: its 161-point target and 21-point MLE curves
+            CB_161_1_1 = R161,
+            CB = R21
         }
 
         /// <summary>

@@ -165,6 +165,10 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		SPL2meas = 32778,
 		gain = 32779,
 		ltass = 32780,
+		// names the manual target rule (491) stores its targets under: insertion gain, aided gain, SPL
+		InsertionGain = Target_REIG,
+		AidedGain = Target_GAIN,
+		DesiredSL = Target_SPL,
 	}
 
 	/// <summary>
