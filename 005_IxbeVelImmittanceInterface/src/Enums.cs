@@ -19,6 +19,10 @@ namespace IxbeVel.Immittance.Interface
     ERROR,
     // Members of the version the callers use (imm).
     None,
+    // Members of the version 339 (the Zodiac device) uses.
+    ok = NO_ERROR,
+    invalidstates = ERROR,
+    CommandError = 3,
   }
 
   public enum AdmittanceUnit
@@ -195,6 +199,10 @@ namespace IxbeVel.Immittance.Interface
     ERROR,
     // Members of the version the callers use (imm).
     Passed,
+    // Members of the version 339 (the Zodiac device) uses.
+    ok = NO_ERROR,
+    disturbance = ERROR,
+    CheckFailedCommand = 3,
   }
 
   public enum LeakCheckResult
@@ -203,6 +211,10 @@ namespace IxbeVel.Immittance.Interface
     LEAK,
     // Members of the version the callers use (imm).
     None,
+    // Members of the version 339 (the Zodiac device) uses.
+    ok = NO_LEAK,
+    leaking = LEAK,
+    CheckFailedCommand = 3,
   }
 
   public enum LeftRightBoth
@@ -287,7 +299,23 @@ namespace IxbeVel.Immittance.Interface
     RecallData = 36870,
     TympAndReflexScreening = 36871,
     NoMeasurementType = None,
-    TympReflex = TympAndReflex
+    TympReflex = TympAndReflex,
+    // Members of the version 339 (the Zodiac device) uses.
+    ManualTymp = TympManual,
+    ReflexMeasurementDecay = ReflexDecay,
+    ReflexMeasurementManThreshold = ReflexThresholdManual,
+    ReflexMeasurementYRecorder = YRecorder,
+    ProbeTip = 36872,
+    TympRestingPressure = 36873,
+    ReflexIpsiScreening = 36874,
+    ReflexContralateralScreening = 36875,
+    ReflexIpsiThreshold = 36876,
+    ReflexContralateralThreshold = 36877,
+    TempThreshold = 36878,
+    UCLThreshold = 36879,
+    UCL = 36880,
+    WidebandThreshold = 36881,
+    DecayThreshold = 36882,
   }
 
   public enum PlayButtonStateEnum
@@ -377,7 +405,17 @@ namespace IxbeVel.Immittance.Interface
     ClosedEar = 36864,
     IH = 36865,
     INTERNAL = 36866,
-    PROBE_INVALID = 36867
+    PROBE_INVALID = 36867,
+    // Members of the version 339 (the Zodiac device) uses.
+    ProbeHC = Screener,
+    ProbeLC = Diagnostic,
+    Invalid = 36868,
+    Undefined = 36869,
+    ProbeB = 36870,
+    Compact = 36871,
+    Distortion = 36872,
+    EarTip = 36873,
+    Pressure = 36874,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -571,7 +609,48 @@ namespace IxbeVel.Immittance.Interface
     LowPass2kHz = 36899,
     LowPass3kHz = 36900,
     LowPass4kHz = 36901,
-    LowPass6kHz = 36902
+    LowPass6kHz = 36902,
+    // Members of the version 339 (the Zodiac device) uses.
+    F250 = Freq250Hz,
+    F500 = Freq500Hz,
+    F1000 = Freq1kHz,
+    F2000 = Freq2kHz,
+    F3000 = Freq3kHz,
+    F4000 = Freq4kHz,
+    F6000 = Freq6kHz,
+    Invalid = 36903,
+    Wideband = 36904,
+    NBN = 36905,
+    NBnoise = 36906,
+    NoiseNarrow = 36907,
+    CliqueNarrow = 36908,
+    CliqueW1 = 36909,
+    ClickTriggered = 36910,
+    PuretoneTriggered = 36911,
+    PuretoneTriggeredLow = 36912,
+    PuretoneTriggeredHalf = 36913,
+    PuretoneTriggeredHigh = 36914,
+    Pips250 = 36915,
+    Pips500 = 36916,
+    Pips1000 = 36917,
+    Pips2000 = 36918,
+    Pips3000 = 36919,
+    Pips4000 = 36920,
+    Pips6000 = 36921,
+    ProbePip071_2 = 36922,
+    ProbePip16_25 = 36923,
+    ProbePip20 = 36924,
+    Tone5 = 36925,
+    Tone5Ipsi = 36926,
+    Tone5_90 = 36927,
+    Tone8 = 36928,
+    Tone10 = 36929,
+    Broadband_90 = 36930,
+    Cont1 = 36931,
+    Cont2 = 36932,
+    Ipsi1 = 36933,
+    Ipsi2 = 36934,
+    Ipsi4 = 36935,
   };
 
   public enum ReflexType
@@ -631,7 +710,13 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the reports (332) use (imm-331).
     AC = 36864,
     MultipleFrequency = 36865,
-    NormalAndAbnormal = 36866
+    NormalAndAbnormal = 36866,
+    // Members of the version 339 (the Zodiac device) uses.
+    ScreeningReflex = Screening,
+    ThresholdReflex = Threshold,
+    DecayReflex = Decay,
+    DecayThreshold = 36867,
+    Wideband = 36868,
   }
 
   public enum SequenceStateEnum
@@ -657,7 +742,12 @@ namespace IxbeVel.Immittance.Interface
     IdleByDefaultState = Aborted,
     ThresholdSearchIdle = QuickCheckSeqenceOrThresholdSearchCompleted,
     ThresholdSearchRunning = QuickCheckSequenceOrThresholdSearchStarted,
-    Finished = Completed
+    Finished = Completed,
+    // Members of the version 339 (the Zodiac device) uses.
+    SinglePerformStarted = 36867,
+    SinglePerformEnded = 36868,
+    Aborting = 36869,
+    Ended = 36870,
   }
 
   public enum SweepDirection
@@ -681,7 +771,11 @@ namespace IxbeVel.Immittance.Interface
     PositiveToNegative = Descending,
     UpwardDown = UpDows,
     // Members of the version the presentation (331) uses (imm-331).
-    Increasing = Ascending
+    Increasing = Ascending,
+    // Members of the version 339 (the Zodiac device) uses.
+    DownwardSweep = Descending,
+    UpwardSweep = Ascending,
+    PositiveSweep = 7,
   }
 
   public enum ThresholdSearch
@@ -725,6 +819,11 @@ namespace IxbeVel.Immittance.Interface
     ThresholdVerificationDialog,
     // Members of the version the callers use (imm455).
     Bracket34,
+    // Members of the version 339 (the Zodiac device) uses.
+    ProductiveItemError = 20,
+    AbsoluteThreshold = 21,
+    UCL = 22,
+    AbsoluteUCL = 23,
   }
 
   /// <summary>
@@ -752,5 +851,9 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm2).
     DPgram,
     OtoAcoustic,
+    // Members of the version 339 (the Zodiac device) uses.
+    Measuring = TestIsRunning,
+    IdleApplicationSleep = PowerSave,
+    IdleForCalibrations = 8,
   };
 }

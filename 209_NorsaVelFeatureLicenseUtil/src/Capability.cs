@@ -162,5 +162,7 @@ namespace NorsaVel.FeatureLicense.Util
         Tymp_Tymp226,
         // Members of the version the callers use (imm2).
         DirectionalMeasurements,
+        // Members of the version 339 (the Zodiac device) uses.
+        ExtendedDataClass = 83,
     }
 }

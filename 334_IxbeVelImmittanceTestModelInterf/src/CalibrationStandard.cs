@@ -9,6 +9,11 @@ namespace IxbeVel.Immittance.TestModel.Interface
         ANSI_IEC = 1,
         ANSI = 2,
         IEC = 3,
-        Custom = 4
+        Custom = 4,
+        // Members of the version 339 (the Zodiac device) uses.
+        DIN = 5,
+        Invalid = 6,
+        None = 7,
+        Calibrated = 8,
     }
 }

@@ -36,6 +36,9 @@ namespace IxbeVel.Immittance.TestModel.Interface
         OtoflexDemo = OTOflexDemo,
         ZodiacPcBased = 36867,
         Type1DPOAE = 36868,
-        Type2 = 36869
+        Type2 = 36869,
+        // Members of the version 339 (the Zodiac device) uses.
+        StandAlone = ZodiacStandalone,
+        PCBased = ZodiacPcBased,
     }
 }

@@ -15,6 +15,9 @@ namespace IxbeVel.Immittance.TestModel.Interface
         ImmittanceProvider,
         // Members of the version the presentation (331) uses (imm-331).
         Otofeat = 36864,
-        DEVICE_TYPE_310 = 36865
+        DEVICE_TYPE_310 = 36865,
+        // Members of the version 339 (the Zodiac device) uses.
+        FortesA = 36866,
+        Immittance = 36867,
     }
 }

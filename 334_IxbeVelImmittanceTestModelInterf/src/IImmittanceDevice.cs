@@ -45,7 +45,15 @@ namespace IxbeVel.Immittance.TestModel.Interface
         NoSeal = 36869,
         IntermittentProbeFit = 36870,
         LeakLowFrequency = 36871,
-        PositivePressureError = 36872
+        PositivePressureError = 36872,
+        // Members of the version 339 (the Zodiac device) uses.
+        IdleRemoved = 36873,
+        IdleNoEar = 36874,
+        IdleInEar = 36875,
+        EarCanalEmpty = 36876,
+        GoodSeal = 36877,
+        TertiaryTymp = 36878,
+        Invalid = 36879,
     }
 
     /// <summary>

@@ -16,6 +16,11 @@ namespace IxbeVel.Immittance.TestModel.Interface
         HDA200,
         // Members of the version the callers use (imm).
         Arm,
+        // Members of the version 339 (the Zodiac device) uses.
+        NoContraphone = None,
+        HCContraphone = 6,
+        LCContraphone = 7,
+        Ipsi = 8,
     }
 }
 

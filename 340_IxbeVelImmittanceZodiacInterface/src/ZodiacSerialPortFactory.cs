@@ -33,6 +33,11 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
 		Small,
 		Large,
 		Neonate,
+		// Members of the version 339 (the Zodiac device) uses.
+		Cavity_0_4ml = 8,
+		Cavity_2_0ml = 9,
+		Cavity_2_0ml_variant2 = 10,
+		Cavity_0_4ml_variant2 = 11,
 	}
 
 	/// <summary>Represents the device calibration cavity states</summary>
@@ -47,6 +52,10 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
 		// Members of the version the callers use (imm).
 		Required,
 		Complete,
+		// Members of the version 339 (the Zodiac device) uses.
+		NotInSchedule = 5,
+		OverDue = 6,
+		DueSoon = 7,
 	}
 
 	/// <summary>Specifies the coupler used for calibration</summary>
@@ -65,6 +74,17 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
 		// Members of the version the callers use (imm).
 		None,
 		IEC318,
+		// Members of the version 339 (the Zodiac device) uses.
+		HA1 = Insert_HA_1_2cc,
+		HA2 = Insert_HA_2_2cc,
+		IEC303_6cc = SupraAural_IEC_303_6cc,
+		Coupler_2cc_HC = 7,
+		Coupler_1cc_LC = 8,
+		Coupler_2cc_LC = 9,
+		Coupler_2cc_LC_Unofficial = 10,
+		IEC711 = 11,
+		IEC711Ear = 12,
+		NN = 13,
 	}
 
 }

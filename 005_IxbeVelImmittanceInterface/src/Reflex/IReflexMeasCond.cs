@@ -43,7 +43,13 @@ namespace IxbeVel.Immittance.Interface.Reflex
     Auto = 36865,
     Combined = 36866,
     Initiating = 36867,
-    TerminatingOpposite = 36868
+    TerminatingOpposite = 36868,
+    // Members of the version 339 (the Zodiac device) uses.
+    Phone = Ipsi,
+    ContraPhone = Contra,
+    Port1 = 36869,
+    Port2 = 36870,
+    Left_LowFrequency = 36871,
   }
 
   /// <summary>
@@ -114,7 +120,13 @@ namespace IxbeVel.Immittance.Interface.Reflex
   {
     PreTime,
     StimTime,
-    PostTime
+    PostTime,
+    // Members of the version 339 (the Zodiac device) uses.
+    Pre = PreTime,
+    Stim = StimTime,
+    Post = PostTime,
+    PreStim = 3,
+    PostStim = 4,
   }
 
 }

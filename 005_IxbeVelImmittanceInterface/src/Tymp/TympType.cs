@@ -31,7 +31,10 @@ namespace IxbeVel.Immittance.Interface.Tymp
     // Members of the version the presentation (331) uses (imm-331).
     NotDefined = Unknown,
     // Members of the version the reports (332) use (imm-331).
-    Unclassified = Unknown
+    Unclassified = Unknown,
+    // Members of the version 339 (the Zodiac device) uses.
+    Ac = 14,
+    Ba = 15,
   }
   /// <summary>
   /// BandG plots both B and G on orthogonal axes, while the other values plot one quantity.
@@ -86,7 +89,10 @@ namespace IxbeVel.Immittance.Interface.Tymp
     SingleSweep = Single,
     WideBand = 36864,
     // Members of the version the reports (332) use (imm-331).
-    Rapid = 36865
+    Rapid = 36865,
+    // Members of the version 339 (the Zodiac device) uses.
+    Normal = 36866,
+    Fast = 36867,
   };
   public enum TympQuantity
   { 

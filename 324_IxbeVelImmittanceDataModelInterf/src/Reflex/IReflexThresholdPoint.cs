@@ -87,6 +87,14 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         NoDeflectionNoResponse = 36874,
         NotReachable = 36875,
         TestTerminated = 36876,
-        ThresholdLimited = 36877
+        ThresholdLimited = 36877,
+        // Members of the version 339 (the Zodiac device) uses.
+        OK = ThresholdValid,
+        NotFound = NoThresholdFound,
+        ThresholdExceeded = 36878,
+        Undefined = 36879,
+        NoCurveDetected = 36880,
+        MissingAutomaticDetection = 36881,
+        MissingProbeDisplacement = 36882,
     }
 }

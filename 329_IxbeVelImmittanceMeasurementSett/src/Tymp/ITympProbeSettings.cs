@@ -25,6 +25,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         // Members of the version the callers use (imm455).
         AimOrTipOut,
         AutoStop,
+        // Members of the version 339 (the Zodiac device) uses.
+        StableSweepSweep = 13,
     }
 
 

@@ -40,10 +40,15 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
     public enum CalibrationProbeStatusField
     {
         Pressure, Probetone, ReflexIpsi, ReflexContra, Admittance,
+        // Members of the version 339 (the Zodiac device) uses.
+        ProbeTone = Probetone,
     }
 
     public enum CalibrationPressureSensor
     {
-        Device, QuickCheck, Diagnostic
+        Device, QuickCheck, Diagnostic,
+        // Members of the version 339 (the Zodiac device) uses.
+        QuickCheckProbe = QuickCheck,
+        DiagnositicProbe = Diagnostic,
     }
 }
