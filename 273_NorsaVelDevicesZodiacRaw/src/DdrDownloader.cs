@@ -1,4 +1,5 @@
 using System;
+using NorsaVel.Devices.ZodiacRaw.Commands;
 using System.Threading;
 
 namespace NorsaVel.Devices.ZodiacRaw

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Numerics;
 
-namespace NorsaVel.Devices.ZodiacRaw
+namespace NorsaVel.Devices.ZodiacRaw.Commands
 {
     /// <summary>
     /// Values as the firmware writes them: invariant numbers, "0"/"1" for booleans, hex as "0x..."

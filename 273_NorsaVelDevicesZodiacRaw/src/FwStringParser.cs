@@ -13,7 +13,7 @@ namespace NorsaVel.Devices.ZodiacRaw
         /// The words of the text; with removeQuotes the quotes around a quoted word are dropped.
         /// A trailing ';' ends the text.
         /// </summary>
-        public static string[] SplitQuoted(string text, bool removeQuotes)
+        public static string[] SplitQuoted(string text, bool removeQuotes = true)
         {
             var words = new List<string>();
             var word = new StringBuilder();

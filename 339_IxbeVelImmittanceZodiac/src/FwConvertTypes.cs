@@ -149,7 +149,7 @@ namespace IxbeVel.Immittance.Zodiac
             }
         }
 
-        public static CalibrationCavity ToCalibrationCavity(string fwstring)
+        public static CalibrationCavity ToCalibrationCavity(this string fwstring)
         {
             switch (fwstring)
             {
@@ -170,7 +170,7 @@ namespace IxbeVel.Immittance.Zodiac
             }
         }
 
-        public static CalibrationCavityStatus ToCalibrationCavityStatus(string fwstring)
+        public static CalibrationCavityStatus ToCalibrationCavityStatus(this string fwstring)
         {
             switch (fwstring)
             {
@@ -188,7 +188,7 @@ namespace IxbeVel.Immittance.Zodiac
             }
         }
 
-        public static CalibrationInfo ToAdmittanceCalibrationInfo(string fwstring)
+        public static CalibrationInfo ToAdmittanceCalibrationInfo(this string fwstring)
         {
             // Codes 1 and 2 both mean a reboot is needed, so both map to the same application
             // status.
@@ -280,7 +280,7 @@ namespace IxbeVel.Immittance.Zodiac
             }
         }
 
-        public static string ToIntFwString(this double t, double factor)
+        public static string ToIntFwString(this double t, double factor = 1)
         {
             return Convert.ToInt32(t * factor).ToString();
         }
@@ -425,18 +425,18 @@ namespace IxbeVel.Immittance.Zodiac
             }
         }
 
-        public static AdmittanceError ToAdmittanceError(string fwstring)
+        public static AdmittanceError ToAdmittanceError(this string fwstring)
         {
             // Only an exact "0" is success; null, empty or padded text count as failure.
             return (fwstring == "0") ? AdmittanceError.ok : AdmittanceError.invalidstates;
         }
 
-        public static IpsiCheckResult ToIpsiCheckResult(string fwstring)
+        public static IpsiCheckResult ToIpsiCheckResult(this string fwstring)
         {
             return (fwstring == "0") ? IpsiCheckResult.ok : IpsiCheckResult.disturbance;
         }
 
-        public static LeakCheckResult ToLeakCheckResult(string fwstring)
+        public static LeakCheckResult ToLeakCheckResult(this string fwstring)
         {
             return (fwstring == "0") ? LeakCheckResult.ok : LeakCheckResult.leaking;
         }
@@ -691,7 +691,7 @@ namespace IxbeVel.Immittance.Zodiac
             return contra ? "2" : "1";
         }
 
-        internal static string ToFwString(ReflexSignalType reflexsignal)
+        internal static string ToFwString(this ReflexSignalType reflexsignal)
         {
             switch (reflexsignal)
             {
@@ -730,7 +730,7 @@ namespace IxbeVel.Immittance.Zodiac
             }
         }
 
-        internal static CalibrationCoupler ToCalibrationCoupler(string fwstring)
+        internal static CalibrationCoupler ToCalibrationCoupler(this string fwstring)
         {
             switch (fwstring)
             {
@@ -776,7 +776,7 @@ namespace IxbeVel.Immittance.Zodiac
             }
         }
 
-        internal static int ReflexSignalToAudiometerCalIndex(ReflexSignalType reflexsignal)
+        internal static int ReflexSignalToAudiometerCalIndex(this ReflexSignalType reflexsignal)
         {
             switch (reflexsignal)
             {
@@ -815,7 +815,7 @@ namespace IxbeVel.Immittance.Zodiac
             }
         }
 
-        internal static ReflexSignalType AudiometerCalIndexToReflexSignal(int i)
+        internal static ReflexSignalType AudiometerCalIndexToReflexSignal(this int i)
         {
             switch (i)
             {

@@ -137,7 +137,7 @@ namespace IxbeVel.Immittance.Zodiac
                 }
 
                 // parse the string the retrieve the returned length
-                uint len = uint.Parse(Libraries.Devices.ZodiacRaw.FwStringParser.SplitQuoted(ret, true)[1]);
+                uint len = uint.Parse(NorsaVel.Devices.ZodiacRaw.FwStringParser.SplitQuoted(ret, true)[1]);
 
                 if (len > 0)
                 {

@@ -1,7 +1,7 @@
 using NorsaVel.Devices.ZodiacRaw.Commands;
 using NorsaVel.Devices.ZodiacRaw;
 using IxbeVel.Immittance.Interface;
-using IxbeVel.Immittance.Zodiac.Interface.Patient;
+using IxbeVel.Immittance.DataModel.Interface.Patient;
 
 namespace IxbeVel.Immittance.Zodiac.Commands
 {

@@ -148,7 +148,7 @@ namespace IxbeVel.Immittance.Zodiac.Handlers
             _deviceString = Dev.DeviceInfo.Name;
             // Level 1 marks devices licensed for the extended data class; it is copied onto every
             // test received.
-            _deviceDataLevel = (Dev.HardwareInfo.Capabilities.Contains(Libraries.FeatureLicense.Util.Capability.ExtendedDataClass)) ? 1 : 0;
+            _deviceDataLevel = (Dev.HardwareInfo.Capabilities.Contains(NorsaVel.FeatureLicense.Util.Capability.ExtendedDataClass)) ? 1 : 0;
             _deviceSerialNo = Dev.DeviceInfo.SerialNumber;
 
             // A rejected command leaves the sinks uncalled and reports no error from this method.

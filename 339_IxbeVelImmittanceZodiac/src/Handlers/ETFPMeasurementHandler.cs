@@ -5,6 +5,7 @@ using IxbeVel.Immittance.TestModel.Interface.ETFP;
 using IxbeVel.Immittance.Zodiac.Commands;
 using IxbeVel.Immittance.Zodiac.Interface;
 using NorsaVel.Devices.ZodiacRaw;
+using NorsaVel.Devices.ZodiacRaw.Commands;
 using ValdaVan.Modules.Common.Logger.Interface;
 
 namespace IxbeVel.Immittance.Zodiac.Handlers

@@ -51,7 +51,7 @@ namespace IxbeVel.Immittance.Zodiac.Handlers
         {
 	        LogError("SendError(", ex.Message, ")");
 	        _logger.TraceException(ex, false);
-	        if (StatusSink != null) StatusSink.ErrorOccurred(ex, fatal: true);
+	        if (StatusSink != null) StatusSink.ErrorOccurred(ex, true);
         }
     }
 }

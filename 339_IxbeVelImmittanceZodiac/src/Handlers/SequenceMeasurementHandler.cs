@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using NorsaVel.Devices.ZodiacRaw;
+using NorsaVel.Devices.ZodiacRaw.Commands;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Reflex;
 using IxbeVel.Immittance.Interface.Tymp;

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using NorsaVel.Devices.ZodiacRaw;
+using NorsaVel.Devices.ZodiacRaw.Commands;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.TestModel.Interface.Tymp;
 using IxbeVel.Immittance.Zodiac.Commands;

@@ -1,6 +1,7 @@
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.DI.LazyResolve.Interface;
+using ILazyResolve = Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve;
 using NorsaVel.DataModel;
 using IxbeVel.Immittance.Zodiac.Interface.Calibration.Model;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
