@@ -16,13 +16,17 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic
         MaxLoop = 4,
         Abort = 5,
         DiffNotApprov=6,
+        // names the tray program (546) uses: no microphone; the level not reached within the loops
+        MicrophoneFailure = NoMic, SoundSystemFailure = MaxLoop,
     };
 
     public enum PasswordValidationResult
     {
         ChangePassword = 0,
         PasswordAccepted = 1,
-        PasswordRejected = 2
+        PasswordRejected = 2,
+        // names the tray program (546) uses: the first calibration sets a password
+        FirstTimeCalibration = ChangePassword, Correct = PasswordAccepted, Incorrect = PasswordRejected
     }
 
     public enum MicStatus
@@ -30,6 +34,8 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic
         None = 0,
         InProgress = 1,
         Failed = 2,
-        OK = 3
+        OK = 3,
+        // names the tray program (546) uses
+        CalibOngoing = InProgress, Valid = OK, Error = Failed
     }
 }

@@ -108,7 +108,9 @@ namespace BriteMex.License
         // aud-433s2: names 433 uses (other version): the speech, pediatric, loudness scaling and LIPread features under their other names;
         // SPIN/SPIQ speech reception, external device control and functional audiometry have no counterpart (off unless a licence sets them)
         Speech = SpeechMeasure, Audiogram_PediatricMode = PediatricMeasure, BriteMexLs = LoudnessScalingMeasure, ViewLIPreadPerformedTest = LipReadMeasure,
-        SpeechReception = 22694, ExternalDeviceControl = 22695, FunctionalAudiometry = 22696
+        SpeechReception = 22694, ExternalDeviceControl = 22695, FunctionalAudiometry = 22696,
+        // aud-remote-calibration: the feature the sound-card calibration program (546) checks for the AURICAL (no counterpart: a new bit, off unless a licence sets it)
+        AURICAL = 22697
     }
 
 }

@@ -12,7 +12,9 @@ namespace BriteMex.License
         Dongle = Device,
         Operation = Mask,
         // aud-logic: names 423 uses (other version)
-        ENTITLEMENT = 12288, FEATURE = 12289
+        ENTITLEMENT = 12288, FEATURE = 12289,
+        // aud-remote-calibration: the AURICAL's own licence, read from the device (546)
+        AURICAL = Device
     }
 
     /// <summary>
@@ -26,6 +28,8 @@ namespace BriteMex.License
         // Named by 508 SparcRemDevice; it has no mask here, so a licence of this group is refused.
         Paid,
         // aud-logic: names 423 uses (other version)
-        AudFeatureGroup = AudiometerFeatures
+        AudFeatureGroup = AudiometerFeatures,
+        // aud-remote-calibration: the AURICAL audiometer's features (546)
+        AURICAL = AudiometerFeatures
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace Jalvetro.AURICALCalibSoundCard.UI
 {
@@ -17,6 +18,16 @@ namespace Jalvetro.AURICALCalibSoundCard.UI
         public MOUSEINPUT mi;
     }
     [CLSCompliant(false)]
+    public struct MOUSEINPUT
+    {
+        public Int32 dx;
+        public Int32 dy;
+        public UInt32 mouseData;
+        public UInt32 dwFlags;
+        public UInt32 time;
+        public IntPtr dwExtraInfo;
+    }
+    [CLSCompliant(false)]
     public struct HARDWAREINPUT
     {
         public UInt32 uMsg;
@@ -33,4 +44,10 @@ namespace Jalvetro.AURICALCalibSoundCard.UI
         public IntPtr dwExtraInfo;
     }
 #pragma warning restore 649
+
+    internal static class Win32
+    {
+        [DllImport("user32.dll", SetLastError = true)]
+        public static extern uint SendInput(uint nInputs, INPUT[] pInputs, int cbSize);
+    }
 }
