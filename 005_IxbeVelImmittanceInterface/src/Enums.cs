@@ -409,13 +409,13 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version 339 (the Zodiac device) uses.
     ProbeHC = Screener,
     ProbeLC = Diagnostic,
+    Undefined = None,
+    ProbeB = Screener,
+    Compact = Screener,
+    Distortion = Diagnostic,
+    Pressure = Diagnostic,
     Invalid = 36868,
-    Undefined = 36869,
-    ProbeB = 36870,
-    Compact = 36871,
-    Distortion = 36872,
-    EarTip = 36873,
-    Pressure = 36874,
+    EarTip = 36869,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
