@@ -17,7 +17,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Otofeat = 36864,
         DEVICE_TYPE_310 = 36865,
         // Members of the version 339 (the Zodiac device) uses.
-        FortesA = 36866,
-        Immittance = 36867,
+        FortesA = ImmittanceProvider,
+        Immittance = ImmittanceProvider,
     }
 }
