@@ -1276,6 +1276,15 @@ namespace BriteMex.Data.RemHit.RemHit200
         // counterpart), and the IEC 60711 ear simulator
         TCHATCCHP = 32769,
         StandardIEC60711HP = ct_711,
+        // the coupler the REM manual target rule (491) takes IMC targets to be given for (no counterpart)
+        _IHC_CC = 32770,
+        // names the REM control panel's fitting-mode group (497) uses
+        CouplerType_Undefined = ct_NU, CouplerType_711 = ct_711, CouplerType_2cc = ct_2cc,
+    }
+    /// <summary>Device-type codes of a record's target curve; the manual target's has no code elsewhere in the tree.</summary>
+    public enum TDevTypeCode
+    {
+        DevTypeManual = 24576
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum TFittingRule

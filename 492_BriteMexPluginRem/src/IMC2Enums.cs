@@ -137,6 +137,9 @@ namespace BriteMex.Plugin.Rem
         icc_User4 = 9 ,
         icc_User5 = 10 ,
 
-        icc_Reserved = 255 
+        icc_Reserved = 255 ,
+        // the range of ear-simulator codes the REM manual target rule (491) maps onto the coupler types
+        CouplerIec = icc_IEC711,
+        MPF1_assuming_HD10 = icc_FreibKKK
     }
 }

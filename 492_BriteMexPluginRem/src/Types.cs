@@ -1028,6 +1028,8 @@ namespace BriteMex.Plugin.Rem
       // names; no counterpart here
       Spl = 49152,
       HearingLossHl = 49153,
+      // the manual target rule (491) converts a received target to the chosen coupler in coupler mode
+      MeasurementToTarget = Coupler,
     }
 
     public enum FrequencyWeighting
