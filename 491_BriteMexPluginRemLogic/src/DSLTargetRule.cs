@@ -5,7 +5,6 @@ using IxbeVel.MediaConfiguration;
 using BriteMex.Data.Rem_200;
 using BriteMex.Data.Common;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.Constants;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;

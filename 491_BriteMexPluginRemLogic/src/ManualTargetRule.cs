@@ -2,27 +2,22 @@ using System;
 using System.Collections.Generic;
 using NorsaVel.GenericXmlSerializer;
 using ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes;
-using BriteMex.Data.Audiogram.Audiogram100;
 using BriteMex.Data.Common;
-using BriteMex.Data.LoudnessScaling.LoudnessScaling100;
 using BriteMex.Data.RemHit.Rem200;
 using BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Diagnostics;
-using BriteMex.Hit.Interface;
-using BriteMex.Hit.Types;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.FittingDetails_200_x;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Utility;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
 namespace BriteMex.Plugin.Rem.Logic
 {
@@ -39,6 +34,14 @@ namespace BriteMex.Plugin.Rem.Logic
         private int curveId;
         private bool imcTarget = false;
         private DoubleDictionary<ManualHearingAidType, CurveType.CurveTypes.R21, double> mle = new DoubleDictionary<ManualHearingAidType, CurveType.CurveTypes.R21, double>();
+
+        public ManualTargetRule(Storage storage)
+            : base("Manual", null, storage)
+        {
+            insertionGainTarget = new Dictionary<Ear, TTargetCurve> { { Ear.Left, new TTargetCurve() }, { Ear.Right, new TTargetCurve() } };
+            aidedGainTarget = new Dictionary<Ear, TTargetCurve> { { Ear.Left, new TTargetCurve() }, { Ear.Right, new TTargetCurve() } };
+            splTarget = new Dictionary<Ear, TTargetCurve> { { Ear.Left, new TTargetCurve() }, { Ear.Right, new TTargetCurve() } };
+        }
 
         public override string Apply(Dictionary<Ear, int> level_dB_, IAudiogramCurveSetPair audiogramData, RecordEntry leftRecord, RecordEntry rightRecord, Dictionary<Ear, Curve> appliedReugCurves, Dictionary<Ear, Curve> appliedRecdCurves, TargetRule.CalculationType calculationType, ref ToneAudiogramCurve predictedUclLeft, ref ToneAudiogramCurve predictedUclRight, int curveId, FittingDetailsSettings fittingDetails, Dictionary<Ear, Curve> signalSpectrums, EarStates measurementEar,ILoudnessScalingDataSetPair loudnessScalingData)
         {
@@ -313,7 +316,7 @@ namespace BriteMex.Plugin.Rem.Logic
             target[ear].VentLen = (short)imcTargetCurve.VentLength;
             target[ear].ResGain = (short)imcTargetCurve.ResidualGain;
             target[ear].DevTypeCode = (short)imcTargetCurve.DevTypeCode;
-            target[ear].HIType = imcTargetCurve.HiType;
+            target[ear].HIType = (THIType)imcTargetCurve.HiType;
             target[ear].RuleName = imcTargetCurve.RuleName;
 
             // Writes into existing entries of target[ear].Target by index; that list must already
@@ -347,7 +350,7 @@ namespace BriteMex.Plugin.Rem.Logic
 
         public override Curve GetPredictedReug(FittingDetailsSettings fittingDetails)
         {
-            return Constants.Kemar21;
+            return Data.Constants.Kemar21;
         }
 
         public override Curve GetPredictedRecd(FittingDetailsSettings fittingDetails, RecdPurpose recdPurpose)

@@ -7,7 +7,6 @@ using BriteMex.Diagnostics;
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Resources;
 
 namespace BriteMex.Plugin.Rem.Logic
 {

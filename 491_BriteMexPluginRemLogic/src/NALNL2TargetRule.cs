@@ -1628,11 +1628,11 @@ namespace BriteMex.Plugin.Rem.Logic
 				return true;
 			}
 		}
-		public static Libraries.GenericXmlSerializer.SerializableVersion GetTargetVersionNumber
+		public static NorsaVel.GenericXmlSerializer.SerializableVersion GetTargetVersionNumber
 		{
 			get
 			{
-				return (Libraries.GenericXmlSerializer.SerializableVersion)new Version(libraryVersion.major, libraryVersion.minor, 0, 0);
+				return (NorsaVel.GenericXmlSerializer.SerializableVersion)new Version(libraryVersion.major, libraryVersion.minor, 0, 0);
 			}
 		}
 
