@@ -57,6 +57,17 @@ namespace BriteMex.Plugin.Aud.UI
         /// hides it. Set by TestModalityUtil.
         /// </summary>
         string WarningText { set; }
+
+        // the test the panel is set up for (the test modalities call the one of their test once)
+        void SetIsToneToTrue();
+
+        void SetIsTinnitusToTrue();
+
+        void SetIsLipReadToTrue();
+
+        void SetIsMadsToTrue();
+
+        void SetIsMldToTrue();
     }
 
     /// <summary>
@@ -143,6 +154,16 @@ namespace BriteMex.Plugin.Aud.UI
     public interface IAudiometerPanelMLD : IAudiometerPanel
     {
         void SetFrequency(string value);
+
+        bool IsFrequencySpinUpDownVisible { set; }
+
+        void AddButtonEventListener(EventHandler listener, ButtonId buttonId, ButtonEventType eventType);
+
+        void AddButtonEventListener(MouseEventHandler listener, ButtonId buttonId, ButtonMouseEventType eventType);
+
+        void AddSpinUpDownEventListener(EventHandler<EventArgs<bool>> listener, SpinUpDownId spinUpDownId, bool increase);
+
+        void SetButtonVisibility(ButtonId buttonId, bool showOrHide);
     }
 
     /// <summary>

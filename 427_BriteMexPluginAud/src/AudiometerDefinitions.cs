@@ -17,7 +17,9 @@ namespace BriteMex.Plugin.Aud
         RightChannel = Ch2,
         CHANNEL1 = Ch1, CHANNEL2 = Ch2,
         // aud-433s: other spellings of channel 1 and 2 in 433 (the left ear is channel 1, as Left = Ch1)
-        C1 = Ch1, ch1 = Ch1, ch2 = Ch2, LeftEar = Ch1, RightEar = Ch2
+        C1 = Ch1, ch1 = Ch1, ch2 = Ch2, LeftEar = Ch1, RightEar = Ch2,
+        // aud-430: names 430's monitor form and ANL view use: CH1/CH2; Off, no stimulus channel, no counterpart
+        CH1 = Ch1, CH2 = Ch2, Off = 30720
     }
 
     /// <summary>

@@ -17,7 +17,9 @@ namespace BriteMex.Plugin.Aud
         // aud-432b: names 430's tone view uses (other version): normal and reversed arrow keys, as Same/Mirror
         Normal = UpIncrease, Reverse = UpGraphCursor,
         // aud-433s: name 433's loudness scaling panel uses
-        UP_INCREASES = UpIncrease
+        UP_INCREASES = UpIncrease,
+        // aud-430: names 430's ANL, Bekesy and tinnitus panels use for the unreversed keys (the reversed one is every other value)
+        Regular = UpIncrease, LeftAndRight = UpIncrease, UpDown = UpIncrease
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -127,7 +129,9 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names 432's tone screen uses: FullRange shows no point above 8000 Hz and NarrowHighRange none below, both widen to ExtendedRange
         FullRange = Normal, NarrowHighRange = ZoomedHigh, ExtendedRange = Full,
         // aud-432b: names 430's tone view uses (other version): its Extended range clamps points below 8000 Hz and takes the zoomed-high masking table, its Standard range the full table
-        Extended = ZoomedHigh, Standard = Full
+        Extended = ZoomedHigh, Standard = Full,
+        // aud-430: the MLD view's fixed range (20 to 16000 Hz, the full range)
+        FROM_20_TO_16000Hz = Full
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -169,7 +173,9 @@ namespace BriteMex.Plugin.Aud
         // aud-432: names 430's masking tables use: the two-row table (both ears) of the combined graph, the
         // one-row table of each split graph; the combined tone view makes its masking, threshold and ABR
         // conversion tables with Threshold/Conversion, the split view with Split
-        Bilateral = CombinedView, Monaural = SplitView, Split = SplitView, Threshold = CombinedView, Conversion = CombinedView
+        Bilateral = CombinedView, Monaural = SplitView, Split = SplitView, Threshold = CombinedView, Conversion = CombinedView,
+        // aud-430: name 430's tone modality uses for the split view
+        Separate = SplitView
     }
 
     #endregion

@@ -223,7 +223,15 @@ namespace BriteMex.Plugin.Aud
         SetEar = 22602, SetEarState = 22603, ChangeMultiSpeakerMode = 22604, ChangeNarrowBandOnoff = 22605, DeletePatOfCh1 = 22606, DeletePatOfCh2 = 22607,
         GenericMeasurementSettingsChange = 22608, SetAudiogramMode = 22609, SetLevelLock = 22610, TalkForwardDialog = 22611, ToneDecrement = 22612,
         // aud-432b: names 430's tone and MLD views send (other version): undoing the store is deleting the point at the current settings (432 builds DeleteData for both, channel 2 as stimulus for the second); the MLD graph's double click has no counterpart
-        UndoStoreData = DeleteData, UndoStoreDataChannel2 = DeleteData2, MldGraphDoubleClick = 28691
+        UndoStoreData = DeleteData, UndoStoreDataChannel2 = DeleteData2, MldGraphDoubleClick = 28691,
+        // aud-430: commands 430's special-test views and monitor form send, under the member whose command 432 builds
+        // for the same argument: the MLD level spinners (bool up, channel) the arrow-key level step, the stimulate
+        // button (a MeasurementSettingsChange) the stimulus on/off, the MLD frequency spinner the frequency step, the
+        // DLI timer's state the DLI state, the store buttons the SISI/DLI/MLD store, the ANL store the speech store
+        Sisi = ChangeLevelOnArrowKey, IPStimulusID = StimulusOnOff, EditMeasurementSettings = StimulusOnOff, MLDFrequency = FrequencyChange,
+        SetChannelState2 = DliState, StoreAction = StoreSisiData, DLI_STORE = StoreDLIData, StorePointID = StoreDLIData,
+        UpdatePointStatus = StoreMLDData, StoreFreqSpeech = StoreSpeechData,
+        MonitorControl = MonitorOnChange, DesktopMicLevel = DesktopMicLevelChange, HeadsetMicLevel = HeadsetMicLevelChange
     }
 
     /// <summary>
@@ -299,7 +307,9 @@ namespace BriteMex.Plugin.Aud
         // aud-433s: audiometer models 433's speech, pediatric and loudness scaling views compare with, which no
         // device here reports (no counterpart)
         DC750 = 22639, Telema = 22640, Diagnostic = 22641, BioMonP = 22642, BaseErsBcb = 22643,
-        InteracousticsPureToneAudiometer = 22644, Generisk = 22645
+        InteracousticsPureToneAudiometer = 22644, Generisk = 22645,
+        // aud-430: audiometer models 430's monitor form labels, which no device here reports (no counterpart)
+        AC40V2 = 30720, OB922 = 30721, OB922V2 = 30722
     }
     public enum BasicAudiometerType
     {
@@ -449,7 +459,9 @@ namespace BriteMex.Plugin.Aud
         Octave6 = Oct6th, Octave12 = Oct12th, Octave24 = Oct24th, Octave48 = Oct48th, SdlResolution1Hz = Hertz,
         StandardFrequenciesWithMelody = 28672, StandardExtra = 28673,
         // aud-433: the resolution 433's Bekesy sweep sets to place a clicked frequency freely (1 Hz steps)
-        Free = Hertz
+        Free = Hertz,
+        // aud-430: the finest octave resolution 430's tinnitus octave buttons step down to
+        Oct = Oct48th
     }
 
     public enum FreeFieldOutputSelection

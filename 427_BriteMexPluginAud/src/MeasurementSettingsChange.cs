@@ -178,6 +178,20 @@ namespace BriteMex.Plugin.Aud
         // pressed/released is the stimulus on/off, the level buttons the stimulus level, the frequency buttons the
         // tone frequency step
         PresentDown = StimulusOnCh1, PresentUp = StimulusOffCh1, StimLevelUp = LevelUp1, StimLevelDown = LevelDown1,
-        Freq1Increment = ToneFreqStepUp, Freq1Decrement = ToneFreqStepDown
+        Freq1Increment = ToneFreqStepUp, Freq1Decrement = ToneFreqStepDown,
+        // aud-430: 430's special-test panels and views, under the same changes: the stimulus and masking level
+        // buttons (ANL: speech and noise) are the stimulus and other channel's level, the stimulate button (silence
+        // mode, DLI/MLD press and release) the stimulus on/off, the frequency spinners (held or not) the tone
+        // frequency step, the Bekesy frequency buttons the sweep frequency step
+        StimulusIncrease = LevelUp1, StimulusDecrease = LevelDown1, StimulusLevelLeftUp = LevelUp1, StimulusLevelLeftDown = LevelDown1,
+        SpeechModeInc = LevelUp1, SpeechModeDec = LevelDown1,
+        MaskingIncrease = LevelUp2, MaskingDecrease = LevelDown2, SpeechVopdBinauInc = LevelUp2, SpeechVopdBinauDec = LevelDown2,
+        SilenceModeOff = StimulusOnCh1, SilenceModeOn = StimulusOffCh1, StartConditional = StimulusOnCh1, StopConditional = StimulusOffCh1,
+        SetTone = StimulusOnCh1, ClearTone = StimulusOffCh1,
+        FreqencyLeftUp = ToneFreqStepUp, FreqencyLeftDown = ToneFreqStepDown, IncreaseFrequency = ToneFreqStepUp, DecreaseFrequency = ToneFreqStepDown,
+        HigherFrequency = ToneFreqStepUp, LowerFrequency = ToneFreqStepDown, UPFrequencyLeft = ToneFreqStepUp, UPFrequencyRight = ToneFreqStepUp,
+        DWFrequencyLeft = ToneFreqStepDown, DWFrequencyRight = ToneFreqStepDown, IncrementToneFrequency = ToneFreqStepUp, DecrementToneFrequency = ToneFreqStepDown,
+        FrequencyIncreaseLargeStepSize = ToneFreqStepUp, FrequencyDecreaseLargeStepSize = ToneFreqStepDown,
+        BekesyStimulusFrequencyIncrease = SweepFreqStepUp, BekesyStimulusFrequencyDecrease = SweepFreqStepDown
     }
 }

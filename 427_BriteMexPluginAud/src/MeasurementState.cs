@@ -42,6 +42,8 @@ namespace BriteMex.Plugin.Aud
         Stopped = Stop,
         // aud-433s: name 433's views use for the stopped state; the lip-reading view's states: Closed (no test
         // underway, the state it starts in) and Setting (a test underway between two sentences, as a pause)
-        Closed = Stop, Setting = Pause
+        Closed = Stop, Setting = Pause,
+        // aud-430: the DLI timer's states: stimulus and recording (running), recording only (paused)
+        StimulusAndRecord = Run, OnlyRecord = Pause
     }
 }

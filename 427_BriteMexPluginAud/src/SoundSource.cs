@@ -37,6 +37,8 @@ namespace BriteMex.Plugin.Aud
         // aud-432b: names 432 uses (other version), no counterpart
         Internal = 28672,
         // aud-433s2: names 433's speech player uses (other version): no counterpart
-        HeadPhone = 22730, LiveSpeech = 22731
+        HeadPhone = 22730, LiveSpeech = 22731,
+        // aud-430: names 430's monitor form uses for the CD, sound file and line-in sources
+        CDIMPORTSFS = AudioCD, WAV = File, LINEINSFS = LineIn
     }
 }

@@ -64,6 +64,8 @@ namespace BriteMex.Plugin.Aud
         // aud-433s: name 433's signal and transducer panels use for the tone test
         PureTone = Tone,
         // aud-433s2: test modes 433's easy panels name (other version): no counterpart
-        smAstera = 22742, AstraSpeech = 22743, PlayEI = 22744
+        smAstera = 22742, AstraSpeech = 22743, PlayEI = 22744,
+        // aud-430: name 430's DLI modality gives its help provider
+        TmDLI = DLI
     }
 }

@@ -58,7 +58,9 @@ namespace BriteMex.Plugin.Aud
         // aud-432b: name 430's tone view uses (other version) for the UCL curves (shown with the UCL-only filter, taken as the UCL of the unusable area)
         Loudness = UCL,
         // aud-433s2: names 433's easy and Dragonfly panels use (other version): no counterpart
-        Sdt = 22739, SISI = 22740, FlowControl = 22741
+        Sdt = 22739, SISI = 22740, FlowControl = 22741,
+        // aud-430: names 430's SISI and DLI views use: the SISI curve, the air threshold curve
+        Sisi = SISI, LiminarAir = THR
     };
 
 }

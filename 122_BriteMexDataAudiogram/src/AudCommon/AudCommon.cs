@@ -705,7 +705,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         DidNotTest = ps_DidNotTest, CouldNotTest = ps_CouldNotTest, ResponseAtLimit = OnLimit, SpecOrient2 = 28673, active_point = 28674,
         // aud-433s2: names 433's speech and pediatric views use (other version): did/could not test, no response (also "not reached" and the inserted no-response point), the response at the limit, the normal point; the adaptive-run outcomes have no counterpart
         DNT = ps_DidNotTest, Dnt = ps_DidNotTest, CNT = ps_CouldNotTest, Cnt = ps_CouldNotTest, NR = ps_NoResponse, Nreached = ps_NoResponse, NoResponseDone = ps_NoResponse, Limit = OnLimit, ValidResponse = ps_Unknown,
-        psOutsideRange = 22659, psInsufficientResponses = 22660, psNotComplete = 22661
+        psOutsideRange = 22659, psInsufficientResponses = 22660, psNotComplete = 22661,
+        // aud-430: names 430's DLI and MLD store buttons give the stored point (a normal point)
+        Valid = ps_Unknown, TMPointStatusNormal = ps_Unknown
     };
 
 	
@@ -1344,7 +1346,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// aud-432b: names 430's tone view compares (other version): aided right/left/both and the assistive listening device condition have no counterpart
 		Right = 28673, Left = 28674, Both = 28675, AssistiveListeningDevice = 28676,
         // aud-433s2: names 433's panels use (other version): unaided and the two aided conditions
-        unaided = hc_UnAided, aided1 = hc_Aided1, aided2 = hc_Aided2, B_Aid_1 = hc_Aided1, C_Aid_2 = hc_Aided2, SpeakerAided = hc_Aided1, SpeakerAided2 = hc_Aided2
+        unaided = hc_UnAided, aided1 = hc_Aided1, aided2 = hc_Aided2, B_Aid_1 = hc_Aided1, C_Aid_2 = hc_Aided2, SpeakerAided = hc_Aided1, SpeakerAided2 = hc_Aided2,
+        // aud-430: names 430's DLI and SISI views look for: the normal (no condition) threshold; the SISI start condition has no counterpart
+        Normal = hc_NoCondition, Start = 30720
     }
 
 	public enum MldPresentationMode

@@ -54,7 +54,9 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		// aud-432b: names 430's tone view uses (other version): the tone (standard) audiogram and the ABR (electric response) entry; Ahsogram has no counterpart
 		Tone = Standard, Abr = ElectricResponse, Ahsogram = 28672,
         // aud-433s2: names 433's manual entry panel uses (other version): the standard (tone/UCL/PTA) entry and the auditory (electric) response entry
-        StandardUhlPta = Standard, AuditoryResponseTransducer = ElectricResponse
+        StandardUhlPta = Standard, AuditoryResponseTransducer = ElectricResponse,
+        // aud-430: the entry type 430's tone menu hides the masking assistant and range button for (other version), no counterpart
+        Thresholds = 30720
 	}
 	#endregion [ Enumerations ]
 }
