@@ -64,8 +64,8 @@ namespace BriteMex.Plugin.Aud.UI {
 
             // Start state: right ear active, left ear none, no stimulus, and symbols hidden until
             // the first MeasurementSettingsChanged.
-            _audiometerPanel.SetChannelInfo(RightLeft.Left, string.Empty, EarStates.None);
-            _audiometerPanel.SetChannelInfo(RightLeft.Right, string.Empty, EarStates.Active, true);
+            _audiometerPanel.SetChannelInfo(RightLeft.Left, string.Empty, EarStates.None, false);
+            _audiometerPanel.SetChannelInfo(RightLeft.Right, string.Empty, EarStates.Right, true);
             _audiometerPanel.Stimulus(SoundStatus.Off, SoundStatus.Off);
             _audiometerPanel.MeasCond(string.Empty, RightLeft.Left);
             _audiometerPanel.MeasCond(string.Empty, RightLeft.Right);

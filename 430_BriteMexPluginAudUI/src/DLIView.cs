@@ -473,7 +473,7 @@ namespace BriteMex.Plugin.Aud.UI
         {
             // The symbol size scales with the relative size as a percentage. For example,
             // RelativeSymbolSize 150 gives 1.5 times SymbolSizeSmallCombined.
-            _toneSymbolHeight = ((float) ToneShape.SymbolSizeSmallCombined * GeneralViewOptions.Instance.RelativeSymbolSize) / 100;
+            _toneSymbolHeight = ((float) ToneShape.SymbolSizeCombined * GeneralViewOptions.Instance.RelativeSymbolSize) / 100;
             // Assigning the property to itself runs the setter again, which rebuilds every shape
             // with the new _toneSymbolHeight and repaints.
             ToneAudiograms = ToneAudiograms;

@@ -6,7 +6,7 @@ namespace BriteMex.Plugin.Aud.UI {
         /// </summary>
         private System.ComponentModel.IContainer components = null;
 
-        private BriteMex.Plugin.Aud.UI.WpfControls.WpfHost<BriteMex.Plugin.Aud.UI.WpfControls.AudiometerPanelWpf> containsAudiometerPanel;
+        private BriteMex.Plugin.Aud.UI.WpfHost<BriteMex.Plugin.Aud.UI.AudiometerPanelWpf> containsAudiometerPanel;
         private System.Windows.Forms.Panel mldViewPanel;
 
         /// <summary> 
@@ -23,7 +23,7 @@ namespace BriteMex.Plugin.Aud.UI {
         #region Component Designer generated code
 
         private void InitializeComponent() {
-            this.containsAudiometerPanel = new BriteMex.Plugin.Aud.UI.WpfControls.WpfHost<BriteMex.Plugin.Aud.UI.WpfControls.AudiometerPanelWpf>();
+            this.containsAudiometerPanel = new BriteMex.Plugin.Aud.UI.WpfHost<BriteMex.Plugin.Aud.UI.AudiometerPanelWpf>();
             this.mldViewPanel = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             // 

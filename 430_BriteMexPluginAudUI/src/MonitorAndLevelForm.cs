@@ -340,7 +340,7 @@ namespace BriteMex.Plugin.Aud.UI
                         {
                             // Shows "Mask" when the CH2 condition is masking at the current tone
                             // point, otherwise "Stim2".
-                            this.channel2Label.Text = measSettings.MeasCond.IsMasking(measSettings.TonePoint) 
+                            this.channel2Label.Text = MeasCondHelper.IsMasking(measSettings.MeasCond, measSettings.TonePoint) 
                                                       ? StringResource.Mask : StringResource.Stim2;
                         }
                     }

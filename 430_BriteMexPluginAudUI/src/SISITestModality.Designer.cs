@@ -28,7 +28,7 @@ namespace BriteMex.Plugin.Aud.UI
         /// </summary>
         private void InitializeComponent()
         {
-            this.containsAudiometerPanel = new BriteMex.Plugin.Aud.UI.WpfControls.WpfHost<BriteMex.Plugin.Aud.UI.WpfControls.AudiometerPanelWpf>();
+            this.containsAudiometerPanel = new BriteMex.Plugin.Aud.UI.WpfHost<BriteMex.Plugin.Aud.UI.AudiometerPanelWpf>();
             this.sisiViewPanel = new System.Windows.Forms.Panel();
             this.SuspendLayout();
             //
@@ -64,7 +64,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         #endregion
 
-        private WpfControls.WpfHost<WpfControls.AudiometerPanelWpf> containsAudiometerPanel;
+        private WpfHost<AudiometerPanelWpf> containsAudiometerPanel;
         private System.Windows.Forms.Panel sisiViewPanel;
     }
 }

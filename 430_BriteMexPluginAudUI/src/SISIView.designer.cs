@@ -461,7 +461,7 @@ namespace BriteMex.Plugin.Aud.UI
 
 		protected virtual void UpdateSymbolHeight()
 		{
-			_toneSymbolHeight = ToneShape.SymbolSizeSmallCombined * GeneralViewOptions.Instance.RelativeSymbolSize / 100f;
+			_toneSymbolHeight = ToneShape.SymbolSizeCombined * GeneralViewOptions.Instance.RelativeSymbolSize / 100f;
 			ToneAudiograms = ToneAudiograms;
 		}
 

@@ -75,12 +75,12 @@ namespace BriteMex.Plugin.Aud.UI
         {
             IMeasurementSettings measSettings;
             audiometer.GetMeasurementSettings(out measSettings);
-            if (measSettings.GetValueSignal(Channel.Left) == Signal.Noise)
+            if (MeasurementSettingsHelper.GetValueSignal(measSettings, Channel.Left) == Signal.Noise)
             {
                 return;
             }
 
-            short newFreq = Convert.ToInt16(measSettings.TonePoint.Freq1.Value * factor);
+            short newFreq = Convert.ToInt16(measSettings.TonePoint.Freq1 * factor);
             // Only Freq1, and sometimes the resolution, are set on the settings that are sent.
             var newSettings = new MeasurementSettings(false);
 
@@ -105,7 +105,7 @@ namespace BriteMex.Plugin.Aud.UI
 
             while (Math.Abs(ms.FindNearestValidFrequency(newFreq) - newFreq) > 1 && 
                 (ms.FrequencyResolution != FrequencyResolution.Oct))
-                ms.FrequencyResolution = ms.FrequencyResolution.Value.GetFinerResolution();
+                ms.FrequencyResolution = EnumUtil.GetFinerResolution(ms.FrequencyResolution.Value);
 
             return ms.FrequencyResolution;
         }
@@ -306,7 +306,7 @@ namespace BriteMex.Plugin.Aud.UI
             // change of transducer alone leaves them as they were.
             if (deltaMeasSettings.TonePoint.Freq1.HasValue)
             {
-                int pitch = measSettings.TonePoint.Freq1.Value;
+                int pitch = measSettings.TonePoint.Freq1;
                 int maxFrequency = this.getMaxFrequency(measSettings);
                 int minFrequency = this.getMinFrequency(measSettings);
 

@@ -208,11 +208,6 @@ namespace BriteMex.Plugin.Aud.UI
 
             //Note that if the command is consumed by the Application class, the AppDialogController will likely react
             //and not call us in the end. (If the base class is derived from JalvetroFormCPControl.)
-            if (commandName == BriteMex.Plugin.Aud.CommandNames.ShowIstsWindow)
-            {
-                MenuCommon.ShowIstsWindow();
-                return;
-            }
             if (Command != null)
             {
                 Command(this, new CommandEventArgs(commandName));

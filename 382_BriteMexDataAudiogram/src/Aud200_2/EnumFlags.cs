@@ -52,8 +52,9 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		NegativeResult = Minus,
         // aud-logic: names 423 uses (other version)
         Pass = 12288,
-        // aud-432b: names 430's Stenger box, 432's Stenger toggle and 431's print use (other version): no result, '+', '-', passed as 423's Pass; not passed has no counterpart
-        NotAvailable = Empty, NotTested = Empty, Positive = Plus, Negative = Minus, NoResponseSet = Empty, Passed = Pass, NotPassed = 28672,
+        // aud-432b: names 430's Stenger box, 432's Stenger toggle and 431's print use (other version): no result, '+', '-';
+        // passed is a negative Stenger ('-'), not passed a positive one ('+'), which the box, the print and 433 show
+        NotAvailable = Empty, NotTested = Empty, Positive = Plus, Negative = Minus, NoResponseSet = Empty, Passed = Minus, NotPassed = Plus,
         // aud-433s2: names 433's Stenger text converter uses (other version): no result, '+', '-'
         NoResponse = Empty, PositiveResponse = Plus, NegativeResponse = Minus
     }

@@ -17,17 +17,17 @@ namespace BriteMex.Plugin.Aud.UI.Properties
 
         [UserScopedSetting]
         [DefaultSettingValue("0")]
-        public int FlipDialogLeft
+        public double FlipDialogLeft
         {
-            get { return (int)this["FlipDialogLeft"]; }
+            get { return (double)this["FlipDialogLeft"]; }
             set { this["FlipDialogLeft"] = value; }
         }
 
         [UserScopedSetting]
         [DefaultSettingValue("0")]
-        public int FlipDialogTop
+        public double FlipDialogTop
         {
-            get { return (int)this["FlipDialogTop"]; }
+            get { return (double)this["FlipDialogTop"]; }
             set { this["FlipDialogTop"] = value; }
         }
 
