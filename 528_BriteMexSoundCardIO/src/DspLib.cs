@@ -52,6 +52,10 @@ namespace BriteMex.SoundCardIO
           return new Kaiser15TimeWindow(L);
         case TimeWindowType.BlackmanHarris74:
           return new CosineTermsWindow(L, new List<double>() { 0.40217, -0.49703, 0.09392, -0.00183 }, 0.5, TimeWindowType.BlackmanHarris74);
+        case TimeWindowType.Welch0:
+          return new WelchTimeWindow(L);
+        case TimeWindowType.Kaiser09:
+          return new KaiserTimeWindow(L, 9, TimeWindowType.Kaiser09);
         default:
           throw new ArgumentException("ConstructTimeWindow Unknown type: " + type.ToString());
       }
@@ -95,6 +99,7 @@ namespace BriteMex.SoundCardIO
         case TimeWindowType.BlackmanHarris: return 4;
         case TimeWindowType.Nuttall4: return 5;
         case TimeWindowType.Blackman: return 3;
+        case TimeWindowType.Kaiser09: return 3;
         case TimeWindowType.Hann:
         case TimeWindowType.Hamming:
           return 2;
@@ -1976,6 +1981,78 @@ namespace BriteMex.SoundCardIO
       public Kaiser15TimeWindow(int length)
         : base(length, new List<double>() { 0.3208221983760037, -0.4704954799694064, 0.17788363766266327, -0.029502115935457884, 0.001296568056468766 }, 0.5, TimeWindowType.None)
       {
+      }
+    }
+
+    /// <summary>
+    /// Welch (parabolic) window, zero at both ends: w(n) = 1 − ((2n/(L−1)) − 1)².
+    /// </summary>
+    public class WelchTimeWindow : TimeWindowBase, ITimeWindow
+    {
+      public WelchTimeWindow(int length)
+        : base(length)
+      {
+      }
+
+      protected override double CalculateAmplitude(int n)
+      {
+        double x = 2.0 * n / (Length - 1) - 1;
+        return 1 - x * x;
+      }
+
+      public override TimeWindowType Type
+      {
+        get { return TimeWindowType.Welch0; }
+      }
+
+      public override int Overlap
+      {
+        get { return Length / 2; }
+      }
+    }
+
+    /// <summary>
+    /// Kaiser window of shape factor beta: w(n) = I0(beta·√(1 − x²)) / I0(beta), x = 2n/(L−1) − 1.
+    /// Kaiser09 is beta = 9 (Kaiser15TimeWindow above approximates beta = 15 by cosine terms).
+    /// </summary>
+    public class KaiserTimeWindow : TimeWindowBase, ITimeWindow
+    {
+      private readonly double beta;
+      private readonly TimeWindowType type;
+
+      public KaiserTimeWindow(int length, double beta, TimeWindowType type)
+        : base(length)
+      {
+        this.beta = beta;
+        this.type = type;
+      }
+
+      protected override double CalculateAmplitude(int n)
+      {
+        double x = 2.0 * n / (Length - 1) - 1;
+        return BesselI0(beta * Math.Sqrt(1 - x * x)) / BesselI0(beta);
+      }
+
+      // Power series of the modified Bessel function of the first kind, order 0.
+      private static double BesselI0(double x)
+      {
+        double sum = 1, term = 1;
+        for (int k = 1; term > 1e-16 * sum; k++)
+        {
+          term *= (x / (2 * k)) * (x / (2 * k));
+          sum += term;
+        }
+        return sum;
+      }
+
+      public override TimeWindowType Type
+      {
+        get { return type; }
+      }
+
+      public override int Overlap
+      {
+        get { return Length / 2; }
       }
     }
 
