@@ -45,7 +45,7 @@ namespace BriteMex.Plugin.Aud
         /// Enum value lists built once and used to fill and clone the per ear and per field data,
         /// so adding an enum member changes those loops as well.
         /// </summary>
-        public static readonly IEnumerable<TinnitusEar> TinnitusEars = Enum.GetValues(typeof(TinnitusEar)).Cast<TinnitusEar>();
+        public static readonly IEnumerable<TinnitusEar> TinnitusEars = Enum.GetValues(typeof(TinnitusEar)).Cast<TinnitusEar>().Distinct();
         public static readonly IEnumerable<TinnitusEvalField> TinnitusEvalFields = Enum.GetValues(typeof(TinnitusEvalField)).Cast<TinnitusEvalField>();
         public static readonly List<TinnitusMaskability> TinnitusMaskabilitys = Enum.GetValues(typeof(TinnitusMaskability)).Cast<TinnitusMaskability>().ToList();
         public static readonly List<TinnitusInhibChar> TinnitusInhibChars = Enum.GetValues(typeof(TinnitusInhibChar)).Cast<TinnitusInhibChar>().ToList();

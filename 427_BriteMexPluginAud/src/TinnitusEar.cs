@@ -19,8 +19,8 @@ namespace BriteMex.Plugin.Aud
         /// Both Ears
         /// </summary>
         Both,
-        // aud-logic: names 423 uses (other version)
-        Binaural = 12288
+        // aud-logic: the name 423 uses (other version) for both ears
+        Binaural = Both
     }
 
 }
