@@ -789,7 +789,9 @@ namespace BriteMex.Plugin.Aud.Logic
                     return true;
                 }
             }
-            if (currentFrequency != this.startFrequency)
+            // In semi-automatic tracking the user moves the frequency, so coming back to the start
+            // frequency does not end the test.
+            if (currentFrequency != this.startFrequency && this.frequencyUpdateMethod != FrequencyUpdateMethod.Tracking)
             {
                 this.frequencyChanged = true;
             }

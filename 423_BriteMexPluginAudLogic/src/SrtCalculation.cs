@@ -8,9 +8,9 @@ namespace BriteMex.Plugin.Aud.Logic
     {
         /// <summary>
         /// Returns the speech level at a score of 5000 by straight-line interpolation between the
-        /// first measured points found above and below it. Unless ignoreStatus is set, only points
-        /// with status AtMeasured count. With no usable pair it falls back to a single point or an
-        /// empty SpeechPoint.
+        /// first measured points found above and below it. Unless ignoreStatus is set, only measured
+        /// points (no special status: psNone, or psNormal in older data) count. With no usable pair
+        /// it falls back to a single point or an empty SpeechPoint.
         /// </summary>
         public static SpeechPoint Calculate(ISpeechAudiogramCurve srtCurve, bool compensate, bool ignoreStatus = false)
         {
@@ -26,7 +26,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 if (!ignoreStatus)
                 {
                     var pStatus = p.Status;
-                    if (pStatus != TPointStatus.AtMeasured)
+                    if (pStatus != TPointStatus.psNone && pStatus != TPointStatus.psNormal)
                     {
                         continue;
                     }
