@@ -62,6 +62,7 @@ namespace BriteMex.Diagnostics
         /// <summary>
         /// Writes the tracked features to the log while enabled.
         /// </summary>
+        [Jalvetro.Framework.DI.Interface.Register.RegisterType(typeof(ITracking))]
         private sealed class LogTracking : ITracking
         {
             private readonly Dictionary<string, Stopwatch> started = new Dictionary<string, Stopwatch>();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataModel.Interface;
 using NorsaVel.DataStorage.Interface;
 using IxbeVel.Immittance.ConfigurationSettings.Interface;
@@ -30,7 +31,7 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
     {
     }
 
-    public interface ICalibrationModelRepository : IModelRepository<CalibrationId, string, ICalibrationCmdModel, ICalibrationReadModel>
+    public interface ICalibrationModelRepository : IModelRepository<CalibrationId, string, ICalibrationCmdModel, ICalibrationReadModel>, IGlobalSingletonDependency
     {
     }
 
