@@ -39,7 +39,7 @@ namespace Jalvetro.AURICALCalibSoundCard.UI
             comboSpeakers.SelectionChangeCommitted += (s, e) => _uilogic.SetSpeakerConfig((SpeakerConfig)comboSpeakers.SelectedItem);
             checkMic.CheckedChanged += (s, e) => Configuration.PersistedConfiguration.IsCorrectMicChecked = checkMic.Checked;
             buttonCalibrate.Click += buttonCalibrate_Click;
-            buttonReset.Click += (s, e) => { _uilogic.DisableEQ(); UpdateEqStatus(); };
+            buttonReset.Click += (s, e) => _uilogic.DisableEQ();
             buttonMicCalib.Click += buttonMicCalib_Click;
             buttonClose.Click += (s, e) => Close();
             Load += (s, e) => _owner.SetState(UIstate.ShowSetting);
@@ -55,11 +55,15 @@ namespace Jalvetro.AURICALCalibSoundCard.UI
                 if (FormMain.IsFormAlreadyOpen(typeof(FormSettings)) == null)
                 {
                     checkMic.Checked = Configuration.PersistedConfiguration.IsCorrectMicChecked;
-                    SpeakerConfig config = _uilogic.GetSpeakerConfig();
-                    comboSpeakers.SelectedItem = config == SpeakerConfig.None ? null : (object)config;
-                    UpdateEqStatus();
-                    Update_MicOffset(_uilogic.Get_MicOffset());
-                    Update_MicDate(_uilogic.Get_MicDate());
+                    // the device's settings are read only while it is connected
+                    if (UI_Logic.IsConnected)
+                    {
+                        SpeakerConfig config = _uilogic.GetSpeakerConfig();
+                        comboSpeakers.SelectedItem = config == SpeakerConfig.None ? null : (object)config;
+                        UpdateEqStatus();
+                        Update_MicOffset(_uilogic.Get_MicOffset());
+                        Update_MicDate(_uilogic.Get_MicDate());
+                    }
                     ShowDialog(_owner);
                 }
                 else
@@ -106,7 +110,8 @@ namespace Jalvetro.AURICALCalibSoundCard.UI
         {
             _uilogic.DoRunFullCalibration(checkFull.Checked);
             _uilogic.PerformCalibration();
-            UpdateEqStatus();
+            if (UI_Logic.IsConnected)
+                UpdateEqStatus();
         }
 
         private void buttonMicCalib_Click(object sender, EventArgs e)
