@@ -2434,7 +2434,10 @@ namespace BriteMex.Plugin
         // imm-old2: the old immittance plug-in's device dialog (113) asks for the disconnection in progress (an unused bit)
         Disconnecting = 0x80,
         // imm-443: the old immittance plug-in (443) reads measurement settings only with the device online
-        Online = Connected
+        Online = Connected,
+        // rem-497: the REM control panel (497) shows itself once its device is enabled (connected)
+        Enabled = Connected,
+        Disabled = Disconnected
     }
 
     /// <summary>

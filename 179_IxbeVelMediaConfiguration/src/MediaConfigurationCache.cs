@@ -81,6 +81,12 @@ namespace IxbeVel.MediaConfiguration
         ModulatedNoise = 32769,
         Instructions = 32770,
         Practice = 32771,
+        // names the REM control panel (497) uses: speech-modulated noise (and the device's internal
+        // one), music and custom speech
+        Speech_modulated_noise = ModulatedNoise,
+        Internal_Speech_modulated_noise = 32772,
+        Music = 32773,
+        CustomSpeech = 32774,
     };
 
     /// <summary>

@@ -12,7 +12,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         // vsm-523: the vsm process (526): closing the view disconnects; connecting the sound devices
         // for the audiometer (no counterpart)
         Close = Disconnect,
-        ConnectToAudiometer = 24576
+        ConnectToAudiometer = 24576,
+        // rem-497: the REM speech-link panel (497) aborts connecting
+        Abort = AbortConnecting
     }
 
     public delegate void ConnectActionEventHandler(object sender, ConnectActionEventArgs e);

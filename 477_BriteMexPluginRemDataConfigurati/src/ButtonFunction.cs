@@ -46,5 +46,12 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [Browsable(false)]
         RECD,
 
+        // rem-497: the control panel's (497) names: the standard measurement with the internal
+        // signal (the default, a sound file), MPO, and recording
+        [Browsable(false)] Standard = File,
+        [Browsable(false)] InternalReferenceSignal = File,
+        [Browsable(false)] RemInternal = File,
+        [Browsable(false)] Mpo = MPO,
+        [Browsable(false)] Recording = Record,
     }
 }

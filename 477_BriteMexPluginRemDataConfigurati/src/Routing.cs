@@ -16,6 +16,10 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         RearRear,
 
         /// <summary>Routing chosen automatically (counts as front routing).</summary>
-        Auto
+        Auto,
+
+        // rem-497: the free-style context menu's (497) names of a front or rear routing
+        Front = FrontRear,
+        Rear = RearFront
     }
 }

@@ -149,7 +149,9 @@ namespace BriteMex.Plugin.Rem
         CalibrationExceedsMinimumLevel = 32773,
         // rem-481: the warning the probe-tube calibration dialog (496) shows when the graphs cannot
         // be set up (no room calibration)
-        ErRemPmmPlotWindowsNotInitialized = 32774
+        ErRemPmmPlotWindowsNotInitialized = 32774,
+        // rem-497: an unexpected exception the speech-link panel (497) shows
+        ExceptionCaught = 32775
     }
 
     /// <summary>

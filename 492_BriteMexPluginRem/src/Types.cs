@@ -1030,6 +1030,8 @@ namespace BriteMex.Plugin.Rem
       HearingLossHl = 49153,
       // the manual target rule (491) converts a received target to the chosen coupler in coupler mode
       MeasurementToTarget = Coupler,
+      // rem-497: the free-style panel (497) offers routing in a RIC fitting mode (no counterpart)
+      [Browsable(false)] RIC = 32770,
     }
 
     public enum FrequencyWeighting
@@ -1118,7 +1120,9 @@ namespace BriteMex.Plugin.Rem
       // device has no counterpart
       NoDevice = Unknown,
       FreeFitRECD = HitBox,
-      Chirp = 32768
+      Chirp = 32768,
+      // rem-497: the speech-link panel's (497) name of the REM (FreeFit) device
+      Rem = FreeFit
     }
 
     /// <summary>

@@ -12,6 +12,7 @@ using ButtonFunction = BriteMex.Plugin.Rem.Data.Configuration.ButtonFunction;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
+    using Visibility = System.Windows.Visibility;
     public partial class ContextMenuFreeStyle : REMBaseContextMenu
     {
         public static readonly DependencyProperty MPOMenuItemVisibilityProperty =

@@ -19,6 +19,7 @@ using Types = BriteMex.Plugin.Rem.Types;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
+    using Visibility = System.Windows.Visibility;
     /// <summary>
     /// Base for the WPF control panels. It switches between the connect, connecting and measuring
     /// views as DeviceConnected changes, and forwards connect requests from its SpeechLink views as

@@ -7,6 +7,7 @@ using Types = BriteMex.Plugin.Rem.Types;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
+    using Visibility = System.Windows.Visibility;
     public partial class FittingModeGroup
     {
         public static readonly DependencyProperty FittingModeSourceImageProperty =

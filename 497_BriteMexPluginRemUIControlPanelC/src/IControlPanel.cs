@@ -213,4 +213,7 @@ public enum MeasureButton
    Button6 = 9,  // 3.2 im EX-Widget TabEx
    OpenREMCalibration = 10,
    SnapShotButton = 11,
+   // the playback button the vocal-effort level menus name (no button of this panel carries it)
+   Playback = 12,
+   Snapshot = SnapShotButton,
 }

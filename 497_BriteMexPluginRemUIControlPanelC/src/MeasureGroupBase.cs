@@ -28,6 +28,7 @@ using Image = System.Drawing.Image;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
+    using Visibility = System.Windows.Visibility;
     /// <summary>
     /// Base for the measurement control panels. Derived panels pass their concrete groups through
     /// the Init* methods; any group left unset stays null, and each setter either skips it or
@@ -418,9 +419,9 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
                     {
                         // Vocal effort levels apply only to speech and speech-modulated noise
                         // signals.
-                        bool voiceNoise = buttonLnk.ButtonConfig.Sound.SignalType == Modules.MediaConfiguration.SignalType.Speech ||
-                            buttonLnk.ButtonConfig.Sound.SignalType == Modules.MediaConfiguration.SignalType.Speech_modulated_noise ||
-                            buttonLnk.ButtonConfig.Sound.SignalType == Modules.MediaConfiguration.SignalType.Internal_Speech_modulated_noise;
+                        bool voiceNoise = buttonLnk.ButtonConfig.Sound.SignalType == IxbeVel.MediaConfiguration.SignalType.Speech ||
+                            buttonLnk.ButtonConfig.Sound.SignalType == IxbeVel.MediaConfiguration.SignalType.Speech_modulated_noise ||
+                            buttonLnk.ButtonConfig.Sound.SignalType == IxbeVel.MediaConfiguration.SignalType.Internal_Speech_modulated_noise;
 
 
                         if (enabled)
@@ -475,9 +476,9 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
                 bool voiceNoise = false;
                 if (ButtonLink[measureButton].ButtonConfig.Sound != null)
                 {
-                    voiceNoise = ButtonLink[measureButton].ButtonConfig.Sound.SignalType == Modules.MediaConfiguration.SignalType.Speech ||
-                        ButtonLink[measureButton].ButtonConfig.Sound.SignalType == Modules.MediaConfiguration.SignalType.Speech_modulated_noise ||
-                        ButtonLink[measureButton].ButtonConfig.Sound.SignalType == Modules.MediaConfiguration.SignalType.Internal_Speech_modulated_noise;
+                    voiceNoise = ButtonLink[measureButton].ButtonConfig.Sound.SignalType == IxbeVel.MediaConfiguration.SignalType.Speech ||
+                        ButtonLink[measureButton].ButtonConfig.Sound.SignalType == IxbeVel.MediaConfiguration.SignalType.Speech_modulated_noise ||
+                        ButtonLink[measureButton].ButtonConfig.Sound.SignalType == IxbeVel.MediaConfiguration.SignalType.Internal_Speech_modulated_noise;
                 }
 
                 // As in SetVocalEffortOnContextMenues, the result is SupportsVocalEffort &&
@@ -716,7 +717,7 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
                 throw new ArgumentException("No Open Calibration control on this control panel");
             openREMCalibrationGroup.Visible = visible;
             // The event is raised after the visibility change, so handlers see the new state.
-            Utility.SafeEventHandler.SafeEventCall(OpenCalibrationVisibleChanged, this);
+            BriteMex.Utility.SafeEventHandler.SafeEventCall(OpenCalibrationVisibleChanged, this);
         }
 
         public void SetAdaptationIntervalEnabled(bool enabled)
@@ -955,7 +956,7 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 
         protected virtual void SetupSignalTypes(MenuItemWithRadioButton menuItem, string mcfId, REMBaseContextMenu remBaseContextMenu)
         {
-            foreach (Modules.MediaConfiguration.Sound sound in Sounds)
+            foreach (IxbeVel.MediaConfiguration.Sound sound in Sounds)
             {
                 remBaseContextMenu.AddSignalType(menuItem, sound.Title, sound.McfId);
                 // Matches the ID without regard to case. If no sound matches, nothing is selected.

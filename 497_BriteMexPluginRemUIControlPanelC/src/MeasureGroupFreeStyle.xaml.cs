@@ -20,6 +20,7 @@ using ButtonGroup = BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources.B
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
+    using Visibility = System.Windows.Visibility;
     /// <summary>
     /// Interaction logic for MeasureGroupFreeStyle.xaml
     /// </summary>

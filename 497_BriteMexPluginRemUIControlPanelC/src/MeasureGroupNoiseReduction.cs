@@ -11,6 +11,7 @@ using MenuItemWithRadioButton = BriteMex.Plugin.Oae.UI.UiCommon.MenuItemWithRadi
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
+    using Visibility = System.Windows.Visibility;
     public partial class MeasureGroupNoiseReduction : MeasureGroupBase
     {
         private Configuration configuration;

@@ -10,6 +10,7 @@ using MenuItemWithRadioButton = BriteMex.Plugin.Oae.UI.UiCommon.MenuItemWithRadi
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
+    using Visibility = System.Windows.Visibility;
     public partial class MeasureGroupRear : MeasureGroupBase
     {
         private Configuration configuration;

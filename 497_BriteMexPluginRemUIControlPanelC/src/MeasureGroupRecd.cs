@@ -72,7 +72,7 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 
 			// The coupler measurement button gets the default MeasureButton value so its clicks
 			// are told apart from Button1.
-			this.buttonCouplerMeasurement.ButtonNo = default(MeasureButton);
+			this.buttonCouplerMeasurement.CurveNo = default(MeasureButton);
 			this.InitButtonGroup(this.buttonGroup1, MeasureButton.Button1);
 		}
 

@@ -6,6 +6,7 @@ using BriteMex.Plugin;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
+    using Visibility = System.Windows.Visibility;
     public partial class OpenREMCalibrationGroup : BriteMex.MeasureControl.MeasureControl
     {
         public event EventHandler<EventArgs<MeasureButton>> ButtonClick;

@@ -8,6 +8,7 @@ using BriteMex.Plugin;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
+    using Visibility = System.Windows.Visibility;
     public partial class SequenceGroup : BriteMex.MeasureControl.MeasureControl
     {
         #region Members

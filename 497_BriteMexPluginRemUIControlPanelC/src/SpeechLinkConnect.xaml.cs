@@ -7,6 +7,7 @@ using BriteMex.MeasureControl;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
+    using Visibility = System.Windows.Visibility;
 	/// <summary>
 	/// Interaction logic for SpeechLinkConnect.xaml
 	/// </summary>
@@ -149,7 +150,7 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 			}
 			catch (Exception ex)
 			{
-				BriteMex.Plugin.Rem.UI.ComponentTools.ExceptionHandler.ShowExceptionDialogWpf(BriteMex.Plugin.ErrorCode.ExceptionCaught, ex, this, true);
+				BriteMex.Plugin.Rem.UI.ComponentTools.ExceptionHandler.ShowExceptionDialogWpf(BriteMex.Plugin.Rem.ErrorCode.ExceptionCaught, ex, this, true);
 			}
 		}
 

@@ -5,6 +5,7 @@ using BriteMex.MeasureControl;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 {
+    using Visibility = System.Windows.Visibility;
 	/// <summary>
 	/// Interaction logic for SpeechLinkConnecting.xaml
 	/// </summary>

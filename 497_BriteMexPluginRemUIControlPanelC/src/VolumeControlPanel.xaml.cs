@@ -11,6 +11,7 @@ using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf {
+    using Visibility = System.Windows.Visibility;
     /// <summary>
     /// Interaction logic for VolumeControlPanel.xaml
     /// </summary>

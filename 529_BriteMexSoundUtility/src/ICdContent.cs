@@ -35,6 +35,9 @@ namespace BriteMex.SoundUtility
 
         public string Name { get; private set; }
 
+        /// <summary>The name under which the REM free-style menu (497) lists the track.</summary>
+        public string Title { get { return Name; } }
+
         public TimeSpan Length { get; private set; }
 
         public int TrackIndex { get; private set; }

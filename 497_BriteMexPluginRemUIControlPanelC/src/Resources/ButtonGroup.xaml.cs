@@ -21,6 +21,7 @@ using System.Windows.Media.Effects;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources
 {
+    using Visibility = System.Windows.Visibility;
     /// <summary>
     /// Interaction logic for ButtonGroup.xaml
     /// </summary>

@@ -4,6 +4,7 @@ using System.Windows;
 
 namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources
 {
+    using Visibility = System.Windows.Visibility;
     public class VisibleWhenTrueConverter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
