@@ -449,7 +449,7 @@ namespace Jalvetro.Framework.Libraries.UnityShell
 
 		/// <summary>
 		/// Returns only .dll and .exe files in the top directory whose public key is accepted, or
-		/// all of them when no keys are set. Files without assembly metadata throw and are skipped.
+		/// the unsigned ones when no keys are set. Files without assembly metadata throw and are skipped.
 		/// </summary>
 		private static List<string> GetNetAssemblies(string assemblyPath)
 		{
@@ -540,8 +540,8 @@ namespace Jalvetro.Framework.Libraries.UnityShell
         }
 
 		/// <summary>
-		/// Empty and null keys are dropped. If none remain, the static value becomes null, which
-		/// switches trust checking off entirely.
+		/// Empty and null keys are dropped. If none remain, the static value becomes null: an
+		/// unsigned host, which trusts the unsigned assemblies only.
 		/// </summary>
 		private static void SetAcceptedPublicKeys(IEnumerable<byte[]> acceptedPublicKeys)
 		{
@@ -938,7 +938,7 @@ namespace Jalvetro.Framework.Libraries.UnityShell
 				}
 				return false;
 			}
-			return true;
+			return IsTrustedAssembly(AssemblyName.GetAssemblyName(assemblyFile));
 		}
 
         private static bool IsTrustedAssembly(AssemblyName assemblyName)
@@ -953,7 +953,9 @@ namespace Jalvetro.Framework.Libraries.UnityShell
                 }
                 return false;
             }
-            return true;
+            // An unsigned host has no key of its own: it takes the unsigned components only.
+            var key = assemblyName.GetPublicKey();
+            return key == null || key.Length == 0;
         }
 
         private static bool IsTrusted(byte[] assemblyPublicKey, byte[] acceptedPublicKey)
