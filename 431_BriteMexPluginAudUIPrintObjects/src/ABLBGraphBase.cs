@@ -1,17 +1,10 @@
 using System.Windows.Forms;
 using System.Windows.Media;
-using BriteMex.Plugin.Aud.UI.Audiogram;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UILibrary;
-using BriteMex.Plugin.Aud.UILibrary.UIAudiogram;
-using BriteMex.Plugin.Aud.UILibrary.UiModel;
 using BriteMex.Data.Audiogram.Aud200;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.Extensions;
-using BriteMex.Plugin.Aud.Logic.Services;
-using BriteMex.Plugin.Aud.PresentationalControl;
 using BriteMex.Plugin.Aud.UI.Graph;
-using PresentationRendering = BriteMex.Plugin.Aud.UILibrary.UiModel.PresentationRendering;
 
 namespace BriteMex.Plugin.Aud.UI.PrintObjects
 {

@@ -13,7 +13,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
     /// Base control for all printable graphs
     /// </summary>
     [TypeDescriptionProvider(typeof(BriteMex.LowLevelUtility.AbstractControlDescriptionProvider<GraphBase, Control>))]
-    public abstract class GraphBase : Control, IGraphExtended
+    public abstract class GraphBase : Control, IGraphExtended, IViewOptionEx
     {
         /// <summary>
         /// The Configuration and Service lookups below cache a component only once it is found.

@@ -8,8 +8,6 @@ using System.Xml.Serialization;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.Services;
-using BriteMex.Plugin.Aud.UILibrary.Processes;
 
 #endregion
 namespace BriteMex.Plugin.Aud.UI.PrintObjects

@@ -15,7 +15,6 @@ using BriteMex.Utility;
 using SpeechMeasurementType = BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType;
 using TPointStatus = BriteMex.Data.Audiogram.AudCommon.TPointStatus;
 using TSignalOutput = BriteMex.Data.Audiogram.AudCommon.TSignalOutput;
-using BriteMex.UiUtils;
 
 namespace BriteMex.Plugin.Aud.UI.PrintObjects
 {

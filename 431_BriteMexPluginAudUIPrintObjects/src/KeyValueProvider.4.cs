@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 
 using NorsaVel.BinarySerializer;
 using BriteMex.Data.Audiogram.Aud200_2;
-using BriteMex.Data.Audiogram.Aud200_2.Bms;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Data.Audiogram_100;
 using BriteMex.Plugin.Aud.Data.Configuration;

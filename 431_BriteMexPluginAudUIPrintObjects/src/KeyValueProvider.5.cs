@@ -5,14 +5,8 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
     using BriteMex.GuiTools;
     using BriteMex.LowLevelUtility;
     using BriteMex.Plugin;
-    using BriteMex.Plugin.Aud.Logic.Services;
-    using BriteMex.Plugin.Aud.Logic.ServiceTypes;
-    using BriteMex.Plugin.Aud.UI.UILibrary.PrintObjects;
-    using BriteMex.Description;
     using System.Windows.Forms;
     using BriteMex.Plugin.Aud.Data.Configuration;
-    using BriteMex.Plugin.Aud.Data.ConfigurationTypes;
-    using BriteMex.Plugin.Aud.UI.Audiogram;
 
     internal partial class KeyValueProvider : IViewOptionEx, IKeyValueProvider
     {

@@ -9,8 +9,6 @@ using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.Forms;
 using BriteMex.Plugin.Aud.UI.PrintObjects;
-using BriteMex.Plugin.Aud.UI.UiUtils;
-using BriteMex.Plugin.Aud.UI.Audiogram;
 
 namespace BriteMex.Plugin.Aud.UI.PrintObjects
 {

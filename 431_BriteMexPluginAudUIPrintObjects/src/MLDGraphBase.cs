@@ -4,7 +4,6 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using UserControl = System.Windows.Forms.UserControl;
-using BriteMex.Diagnostics.Logging;
 
 namespace BriteMex.Plugin.Aud.UI.PrintObjects
 {

@@ -35,7 +35,6 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
 		#region [ Filed ] -----------------------------------------------------------------------------------------
 		FrequencyRange _myFrequencyRange = FrequencyRange.Full;
 		bool _forcedFrequencyRange;
-		private const TSignalOutput SignalOutput = TSignalOutput.meBoneMasked;
 		#endregion
 
 		#region [ Constructor ] -----------------------------------------------------------------------------------

@@ -1,9 +1,7 @@
 using BriteMex.GuiTools.WpfGraphs;
-using BriteMex.Plugin.Aud.Data.Configuring.FittingStrategies;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UILibrary;
 using BriteMex.Plugin.Aud.UILibrary.Graph;
-using BriteMex.Plugin.Aud.UiUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

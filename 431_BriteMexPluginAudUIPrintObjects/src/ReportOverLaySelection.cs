@@ -1,5 +1,4 @@
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Data.Audiogram.Aspects;
 using iPlugin = BriteMex.Plugin.Aud;
 
 namespace BriteMex.Plugin.Aud.UI.PrintObjects

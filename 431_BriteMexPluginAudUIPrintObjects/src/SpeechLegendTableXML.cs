@@ -1,5 +1,4 @@
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.GuiTools.Forms;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.Speech;

@@ -7,13 +7,10 @@ using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.D3DBase;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.Logic.GraphHelper;
 using BriteMex.Plugin.Aud.UI.Speech;
 using BriteMex.Plugin.Aud.UI.Speech.View;
 using BriteMex.Plugin.Aud.UILibrary;
-using BriteMex.Diagnostics.Logging;
 using BriteMex.WpfGraph;
-using Environment = BriteMex.Plugin.Aud.Environment;
 
 namespace BriteMex.Plugin.Aud.UI.PrintObjects
 {

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using BriteMex.Plugin.Aud.UI.Audiogram;
 using BriteMex.GuiTools.WpfGraphs;
 
 namespace BriteMex.Plugin.Aud.UI.PrintObjects

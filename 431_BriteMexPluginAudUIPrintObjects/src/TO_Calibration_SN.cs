@@ -5,7 +5,6 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using Font=System.Drawing.Font;
-using Environment = BriteMex.Plugin.Aud.Environment;
 
 namespace BriteMex.Plugin.Aud.UI.PrintObjects
 {

@@ -1,13 +1,11 @@
 using System;
 using System.Drawing;
 using BriteMex.Data.Audiogram.AudCommon;
-using BriteMex.Drawing2d;
 using BriteMex.GuiTools.WpfGraphs;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.Graph;
 using BriteMex.Plugin.Aud.UILibrary;
 using Brushes = System.Windows.Media.Brushes;
-using BriteMex.Diagnostics.Logging;
 using UserControl = System.Windows.Forms.UserControl;
 
 namespace BriteMex.Plugin.Aud.UI.PrintObjects

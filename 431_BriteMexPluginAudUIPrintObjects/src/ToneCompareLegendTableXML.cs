@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using Environment = BriteMex.Plugin.Aud.Environment;
 
 namespace BriteMex.Plugin.Aud.UI.PrintObjects
 {
