@@ -1,0 +1,33 @@
+using System.IO;
+using Jalvetro.AURICALCalibSoundCard.Logic;
+using Jalvetro.AURICALCalibSoundCard.UI;
+using NUnit.Framework;
+
+namespace Aud.Tests
+{
+    /// <summary>
+    /// The sound-card calibration tray program (546) as Program.Main joins it: the tray form, its UI logic and the
+    /// calibration window over the calibration logic (267) and its persisted configuration.
+    /// </summary>
+    [TestFixture]
+    public class RoomTuneTests
+    {
+        [Test]
+        public void CalibrationValuesComeBackAtNextStartAndAShortPasswordIsRefused()
+        {
+            var formMain = new FormMain(false);
+            var uiLogic = new UI_Logic(formMain, new FormSettings(), new FormSPL());
+
+            // what a calibration leaves: the start gain found on the sound output and the checked microphone, saved as on exit
+            Configuration.PersistedConfiguration.VolumeGainPC = -37.5;
+            Configuration.PersistedConfiguration.IsCorrectMicChecked = true;
+            Configuration.Save();
+            Configuration.PersistedConfiguration = null;
+
+            Assert.AreEqual(-37.5, Configuration.PersistedConfiguration.VolumeGainPC);
+            Assert.IsTrue(Configuration.PersistedConfiguration.IsCorrectMicChecked);
+            Assert.AreEqual(PasswordValidationResult.Incorrect, uiLogic.ValidatePassword("abc"));
+            formMain.Dispose();
+        }
+    }
+}
