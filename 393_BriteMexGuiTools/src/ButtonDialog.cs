@@ -73,6 +73,18 @@ namespace BriteMex.GuiTools
         }
 
         /// <summary>
+        /// A heading and a warning, and Yes (dialog result true) and No (false).
+        /// </summary>
+        public static ButtonDialog GetYesNoDialog_Warning(string heading, string text, object owner = null)
+        {
+            var dialog = new ButtonDialog(heading, owner);
+            dialog.secondLine.Text = text;
+            dialog.AddResultButton("Yes", MessageBoxResult.Yes, true, false);
+            dialog.AddResultButton("No", MessageBoxResult.No, false, true);
+            return dialog;
+        }
+
+        /// <summary>
         /// A heading and a warning, and Yes, No and Cancel; MessageBoxResult tells which closed it.
         /// </summary>
         public static ButtonDialog GetYesNoCancelDialog_Warning(string firstLine, string secondLine, object owner)

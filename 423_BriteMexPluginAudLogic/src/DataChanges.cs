@@ -159,3 +159,79 @@ namespace BriteMex.Plugin.Aud.Logic
         public string Description { get; private set; }
     }
 }
+
+namespace BriteMex.Plugin.Aud.Logic
+{
+    // The data changes 432's commands hand to AudService.ModifyData (the audiometric properties, the special tests' results).
+    public class AudiometerSNChange : IAudiometerSNChange
+    {
+        public string SerialNumber { get; set; }
+    }
+
+    public class AudiometricPropertiesTesterChange : IAudiometricPropertiesTesterChange
+    {
+        public string Tester { get; set; }
+    }
+
+    public class AudiometricPropertiesTestDateChange : IAudiometricPropertiesTestDateChange
+    {
+        public System.DateTime TestDate { get; set; }
+    }
+
+    public class AudiometricPropertiesCalibrationDateChange : IAudiometricPropertiesCalibrationDateChange
+    {
+        public System.DateTime CalibrationDate { get; set; }
+    }
+
+    public class AudMethodChange : IAudMethodChange
+    {
+        public AudMethodChange(BriteMex.Data.Audiogram.AudCommon.ToneAudiogramType newAudMethod)
+        {
+            NewAudMethod = newAudMethod;
+        }
+
+        public BriteMex.Data.Audiogram.AudCommon.ToneAudiogramType NewAudMethod { get; private set; }
+    }
+
+    public class WeberChange : IWeberChange
+    {
+        public WeberChange(short freq, BriteMex.Data.Audiogram.Aud200_2.WeberResult result)
+        {
+            Freq = freq;
+            Result = result;
+        }
+
+        public BriteMex.Data.Audiogram.Aud200_2.WeberResult Result { get; private set; }
+        public short Freq { get; private set; }
+    }
+
+    public class ReliabilityChange : IReliabilityChange
+    {
+        public ReliabilityChange(BriteMex.Data.Audiogram.Aud200_2.ReliabilityResult result)
+        {
+            Result = result;
+        }
+
+        public BriteMex.Data.Audiogram.Aud200_2.ReliabilityResult Result { get; private set; }
+    }
+
+    public class RinneChange : IRinneChange
+    {
+        public RinneChange(BriteMex.Data.Audiogram.Aud200_2.Rinne rinne)
+        {
+            RinneObj = rinne;
+        }
+
+        public BriteMex.Data.Audiogram.Aud200_2.Rinne RinneObj { get; private set; }
+    }
+
+    public class ToneDecayChange : IToneDecayChange
+    {
+        public ToneDecayChange(BriteMex.Data.Audiogram.Aud200_2.ToneDecay toneDecay)
+        {
+            ToneDecayObj = toneDecay;
+        }
+
+        public BriteMex.Data.Audiogram.Aud200_2.ToneDecay ToneDecayObj { get; private set; }
+    }
+}

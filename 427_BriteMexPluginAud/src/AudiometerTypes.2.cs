@@ -19,7 +19,9 @@ namespace BriteMex.Plugin.Aud
         // aud-433s: name 433's loudness scaling panel uses
         UP_INCREASES = UpIncrease,
         // aud-430: names 430's ANL, Bekesy and tinnitus panels use for the unreversed keys (the reversed one is every other value)
-        Regular = UpIncrease, LeftAndRight = UpIncrease, UpDown = UpIncrease
+        Regular = UpIncrease, LeftAndRight = UpIncrease, UpDown = UpIncrease,
+        // aud-432: name 432's special tests read for the up key raising the level
+        increaseLevel = UpIncrease
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]

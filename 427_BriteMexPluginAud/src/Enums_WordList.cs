@@ -45,7 +45,9 @@ namespace BriteMex.Plugin.Aud
         // aud-432b: names 432 uses (other version), no counterpart
         FixedSpeech = 28672,
         // aud-433s2: name 433's score control uses (other version): no counterpart
-        None = 22734
+        None = 22734,
+        // aud-432: name 432's speech defaults use for random word selection
+        Random = RandomSelect
     }
 
     /// <summary>Defines options for scoring a word list.</summary>
@@ -92,7 +94,9 @@ namespace BriteMex.Plugin.Aud
         Ascending = 20481,
         OnlyWord = 20482,
         // aud-433s: names 433's score counting uses: what the user marks (the wrong words, the correct words) or a number
-        Wrong = IncorrectsOnly, Correct = CorrectsOnly, Number = Points
+        Wrong = IncorrectsOnly, Correct = CorrectsOnly, Number = Points,
+        // aud-432: the custom counter mode 432's speech panel checks (other version), no counterpart
+        Custom = 30720
     }
 
     /// <summary>Allows the user to choose between 1 word at a time to playback or consecutively playback.</summary>

@@ -6,6 +6,8 @@ namespace BriteMex.Plugin.Aud
         /// <summary>Live.</summary>
         Live,
         /// <summary>Prerecorded.</summary>
-        PreRecorded
+        PreRecorded,
+        // aud-432: the tone input 432's input condition command checks (other version), no counterpart
+        Tone = 30720
     }
 }

@@ -23,6 +23,8 @@ namespace BriteMex.Plugin.Aud
         // aud-433: names 433's speech test input uses
         A = SourceA, B = SourceB,
         // aud-432b: names 432 uses (other version): the word list channels of a speech file, no counterpart
-        WordListChannel1 = 28672, WordListChannel2 = 28673
+        WordListChannel1 = 28672, WordListChannel2 = 28673,
+        // aud-432: the main CD input 432's speech defaults select (the first source)
+        MainCd = SourceA
     };
 }

@@ -60,7 +60,10 @@ namespace BriteMex.Plugin.Aud
         // aud-433s2: names 433's easy and Dragonfly panels use (other version): no counterpart
         Sdt = 22739, SISI = 22740, FlowControl = 22741,
         // aud-430: names 430's SISI and DLI views use: the SISI curve, the air threshold curve
-        Sisi = SISI, LiminarAir = THR
+        Sisi = SISI, LiminarAir = THR,
+        // aud-432: names 432's processes use (other version): the stand-alone threshold its PTA counts; the seesaw-masked
+        // curve of the masking assistant has no counterpart
+        StandAlone = THR, SeesawMasked = 30720
     };
 
 }

@@ -83,6 +83,8 @@ namespace BriteMex.Plugin.Aud.UI
         IAudiometerPanelSISI AudiometerPanel { get; }
 
         ISISIView SISIView { get; }
+
+        bool ShowMeasurementStatusPanel { get; set; }
     }
 
     /// <summary>
@@ -93,6 +95,8 @@ namespace BriteMex.Plugin.Aud.UI
         IAudiometerPanelDLI AudiometerPanel { get; }
 
         IDLIView IDliView { get; }
+
+        bool ShowMeasurementStatusPanel { get; set; }
     }
 
     /// <summary>
@@ -119,6 +123,10 @@ namespace BriteMex.Plugin.Aud.UI
     public interface IMLDTestModality
     {
         IMLDView MLDView { get; }
+
+        IAudiometerPanelMLD AudiometerPanel { get; }
+
+        bool ShowMeasurementStatusPanel { get; set; }
     }
 
     /// <summary>
@@ -126,7 +134,7 @@ namespace BriteMex.Plugin.Aud.UI
     /// SISI audiograms shown, the settings, and its graph (frequency range, visibility, context
     /// menu).
     /// </summary>
-    public interface ISISIView
+    public interface ISISIView : IView
     {
         EarStates SelectedEar { get; set; }
 
@@ -149,7 +157,7 @@ namespace BriteMex.Plugin.Aud.UI
     /// The DLI view (430 DLIView) as the DLI process (432) drives it: the ear and the tone and DLI
     /// audiograms shown.
     /// </summary>
-    public interface IDLIView
+    public interface IDLIView : IView
     {
         EarStates SelectedEar { get; set; }
 
@@ -161,7 +169,7 @@ namespace BriteMex.Plugin.Aud.UI
     /// <summary>
     /// The MLD view (430 MLDView) as the MLD process (432) drives it: the ear.
     /// </summary>
-    public interface IMLDView
+    public interface IMLDView : IView
     {
         EarStates SelectedEar { get; set; }
     }

@@ -638,7 +638,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         Wrs = WordRecognitionScore, wrsSrs = WordRecognitionScore, WordRecognitionScoreInSpeechShape = WordRecognitionScore, Score = WordRecognitionScore, SpeechDiscTest = WordRecognitionScore,
         SnrLoss = SNR, SISI = Sisi, MLD_experimental = MLD,
         SpeechRecognitionScoreTest = 22646, Barra = 22647, DLI_experimental = 22648, Dix4_60Full = 22649, Dix4_60Half = 22650, Oticon = 22651, Sis = 22652,
-        SpeechPresentationLevelDependentScore = 22653, SpeechPresentationLevelIndependentScore = 22654, WordRecognitionPhones1 = 22655, WordRecognitionPhones2 = 22656, WrsIne = 22657, Wtn = 22658
+        SpeechPresentationLevelDependentScore = 22653, SpeechPresentationLevelIndependentScore = 22654, WordRecognitionPhones1 = 22655, WordRecognitionPhones2 = 22656, WrsIne = 22657, Wtn = 22658,
+        // aud-432: the PB (phonetically balanced) word list score 432's speech process sets its level for
+        PBList = WordRecognitionScore
     }
 
 	public enum TPointStatus
@@ -997,7 +999,13 @@ namespace BriteMex.Data.Audiogram.AudCommon
         Ac3 = so_ACL, Ac4 = so_ACR, Ac5 = so_ACBin, OtheraudioAc3 = so_AC,
         Ac3bc = 22662, Ac4bc = 22663, Bingabg6bc = 22664, OtheraudioAc5 = 22665, Abg1 = 22666, Abg2 = 22667, Abg3 = 22668, OtheraudioAcbonecontour7 = 22669,
         Aar1 = 22670, Aar2 = 22671, Aar3 = 22672, OtheraudioAR1 = 22673, Spl1 = 22674, Spl2 = 22675, Spl3 = 22676, OtheraudioSPL3343 = 22677,
-        Spr1 = 22678, Dfpl = 22679, Dfpl_Row_Base = 22680, Aa = 22681, Ffl = 22682
+        Spr1 = 22678, Dfpl = 22679, Dfpl_Row_Base = 22680, Aa = 22681, Ffl = 22682,
+        // aud-432: names 432's tone and speech processes use (other version): the threshold outputs of each side as its
+        // PTA reads them (OD with the left ear, OS with the right), the sideless receiver/bone/loudspeaker, no output;
+        // the external and PIMO receivers and the two/three loudspeaker set-ups have no counterpart
+        THR_OD = so_ACL, THR_LEFT_EAR = so_ACL, THR_OS = so_ACR, THR_RIGHT_EAR = so_ACR, BCR = so_BCR,
+        Receiver = so_AC, Bone_21 = so_BC, Loudspeaker = so_FF, off = so_NoSignalOutput,
+        External = 30720, PIMOReceiver = 30721, TwoLoudspeakers = 30722, ThreeLoudspeakers = 30723
     } ;
 
 	public enum TPresentType
@@ -1348,7 +1356,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-433s2: names 433's panels use (other version): unaided and the two aided conditions
         unaided = hc_UnAided, aided1 = hc_Aided1, aided2 = hc_Aided2, B_Aid_1 = hc_Aided1, C_Aid_2 = hc_Aided2, SpeakerAided = hc_Aided1, SpeakerAided2 = hc_Aided2,
         // aud-430: names 430's DLI and SISI views look for: the normal (no condition) threshold; the SISI start condition has no counterpart
-        Normal = hc_NoCondition, Start = 30720
+        Normal = hc_NoCondition, Start = 30720,
+        // aud-432: the threshold conditions 432's PTA and SII count: no SI is the normal threshold; SI and error have no counterpart
+        ThrNoSi = hc_NoCondition, ThrSi = 30721, ThrError = 30722
     }
 
 	public enum MldPresentationMode

@@ -21,7 +21,10 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		Invalid = Poor,
 		Unknown = 4096,
         // aud-logic: names 423 uses (other version)
-        VeryGood = 12288
+        VeryGood = 12288,
+        // aud-432: names 432's reliability toggle cycles through (other version): not tested, reliable, not reliable;
+        // over-reliable has no counterpart
+        NotTested = Empty, True = Good, NotReliable = Poor, OverReliable = 30720
     }
 	public enum RinneResult : Int16
 	{
@@ -106,7 +109,10 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		InconsistentBad = 4097,
 		InconsistentGood = 4098,
         // aud-logic: names 423 uses (other version)
-        Bilateral = 12288, NotDone = 12289, Other = 12290, RightES = 12291
+        Bilateral = 12288, NotDone = 12289, Other = 12290, RightES = 12291,
+        // aud-432: names 432's Weber toggle cycles through (other version): not tested; lateralised far left/right
+        // (LeftDown/RightDown) have no counterpart
+        NotTested = Empty, LeftDown = 30720, RightDown = 30721
     }
 	#endregion [ Enumerations ]
 }

@@ -56,7 +56,9 @@ namespace BriteMex.Data.Audiogram.Aud200_5
         // aud-433s2: names 433's manual entry panel uses (other version): the standard (tone/UCL/PTA) entry and the auditory (electric) response entry
         StandardUhlPta = Standard, AuditoryResponseTransducer = ElectricResponse,
         // aud-430: the entry type 430's tone menu hides the masking assistant and range button for (other version), no counterpart
-        Thresholds = 30720
+        Thresholds = 30720,
+        // aud-432: the earphone manual entry mode 432's tone panel names (other version), no counterpart
+        EarphoneManualEntryMode = 30721
 	}
 	#endregion [ Enumerations ]
 }

@@ -25,6 +25,15 @@ namespace BriteMex.Utility
         }
 
         /// <summary>
+        /// As Add; with onlyOnce a handler already attached through this container is not attached again.
+        /// </summary>
+        public void Add(object source, string eventName, Delegate handler, bool onlyOnce)
+        {
+            if (!onlyOnce || !Contains(source, eventName, handler))
+                Add(source, eventName, handler);
+        }
+
+        /// <summary>
         /// Detaches a handler attached with Add.
         /// </summary>
         public void Remove(object source, string eventName, Delegate handler)
