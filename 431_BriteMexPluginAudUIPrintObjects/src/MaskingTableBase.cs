@@ -43,7 +43,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
 		/// </summary>
 		protected MaskingTableBase()
 		{
-			OverlaySelection = new OverlaySelection();
+			OverlaySelection = new ReportOverLaySelection();
 		}
 		#endregion
 
