@@ -43,6 +43,14 @@ namespace NorsaVel.NumLib
         }
 
         /// <summary>
+        /// The magnitude (Pa) of the spectrum bin nearest the frequency; 0 beyond the spectrum.
+        /// </summary>
+        public static double GetLevel_Pa(this double[] fft_Pa, double frequencyResolution, double frequency)
+        {
+            return fft_Pa.SafeValue((int)Math.Round(frequency / frequencyResolution));
+        }
+
+        /// <summary>
         /// Inverse of dBSPLToPa; 1 Pa gives 20 * log10(50000), about 94 dB(SPL). Negative or
         /// infinite pressure returns safeValue, and NaN is passed through.
         /// </summary>

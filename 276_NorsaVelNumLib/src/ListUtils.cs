@@ -76,6 +76,14 @@ namespace NorsaVel.NumLib
         }
 
         /// <summary>
+        /// As above, padded with the default value (0 for numbers).
+        /// </summary>
+        public static T2[] MapFunctionTo<T1, T2>(this IList<T1> a, Func<int, T1, T2> f, int size)
+        {
+            return MapFunctionTo(a, f, size, default(T2));
+        }
+
+        /// <summary>
         /// The result length is set by size, not by a, so it can be shorter or padded with
         /// safevalue.
         /// </summary>

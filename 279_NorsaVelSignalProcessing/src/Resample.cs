@@ -70,7 +70,7 @@ namespace NorsaVel.SignalProcessing
         /// The length must suit Transform.FFT. A quarter of the size is the new Nyquist, and
         /// anything above it would alias after every second sample is dropped.
         /// </summary>
-        public static double[] DownSample2(double[] a)
+        public static double[] DownSample2(this double[] a)
         {
             int size = a.Length;
             Complex[] Xs = Transform.FFT(a, true);

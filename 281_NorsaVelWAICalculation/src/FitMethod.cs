@@ -24,5 +24,7 @@ public enum FitMethod
     /// <summary>
     /// Det(Y1/Y2 - I)
     /// </summary>
-    YEpsilon
+    YEpsilon,
+    // Members of the version 339 (the Zodiac device) uses.
+    MolerOneCavity_Real = 4,
 }

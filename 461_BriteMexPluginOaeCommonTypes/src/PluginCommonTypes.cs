@@ -21,6 +21,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Capella = Capella2,
         USB = Demo,
+        // Members of the version 339 (the Zodiac device) uses.
+        Otoscreen = ZodiacOae,
     }
 
     #endregion
@@ -62,6 +64,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         MeasureComplete = 40965,
         ErrorNoWarning = 40966,
         Update = 40967,
+        // Members of the version 339 (the Zodiac device) uses.
+        Available = Idle,
+        Disconnect = Disconnected,
+        MeasurementInProgress = Measuring,
+        MeasurementPaused = Paused,
     }
 
     #endregion
@@ -124,6 +131,8 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// A device that measures both DP and TE.
         /// </summary>
         Both = DP | TE,
+        // Members of the version 339 (the Zodiac device) uses.
+        Microphone = 8,
     }
 
     /// <summary>
@@ -269,6 +278,12 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Two points per octave, which the USB-Lite device control also measures.
         /// </summary>
         Two,
+        // Members of the version 339 (the Zodiac device) uses.
+        One = Fr_1,
+        Three = Fr_3,
+        Four = Fr_4,
+        Six = Fr_6,
+        Ten = Fr_10,
     }
 
     /// <summary>
@@ -351,6 +366,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         BadCurveDetected = ProbeFitNotValidEndMeasurement,
         // oae-ui: names with no counterpart above, used by the TE screen (471)
         Measuring = 40960,
+        // Members of the version 339 (the Zodiac device) uses.
+        Accepted = Completed,
+        Failed = StoppedByDeviceFailure,
+        InitialProbeFitFailed = ProbeFitNotValidStartMeasurement,
+        ProbeFitFailed = ProbeFitNotValidEndMeasurement,
     }
 
     #endregion
@@ -375,6 +395,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Ok = ProbeFitOk,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Unknown = Undefined, Successful = ProbeFitOk, [System.ComponentModel.Browsable(false)] Failed = 45056, [System.ComponentModel.Browsable(false)] NotAttempted = 45057,
+        // Members of the version 339 (the Zodiac device) uses.
+        Fit = ProbeFitOk,
+        Leak = ProbeOutsideEarCanal,
+        Blocked = ProbeOccluded,
     }
 
     #endregion
@@ -478,6 +502,12 @@ namespace BriteMex.Plugin.Oae.Common.Types
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Undefined = Unknown, [System.ComponentModel.Browsable(false)] ClosedCorrection = 45056, [System.ComponentModel.Browsable(false)] OpenCorrection = 45057,
         [System.ComponentModel.Browsable(false)] BothCorrection = 45058, [System.ComponentModel.Browsable(false)] NoCorrection = 45059,
+        // Members of the version 339 (the Zodiac device) uses.
+        None = NoCorrection,
+        AverageCanal = 45060,
+        ChirpCalculation = 45061,
+        ChirpInSitu = 45062,
+        OptimizedInSituCalibration = 45063,
     }
 
     #endregion
@@ -619,6 +649,13 @@ namespace BriteMex.Plugin.Oae.Common.Types
         // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
         [System.ComponentModel.Browsable(false)] CdpAdp = 45056, [System.ComponentModel.Browsable(false)] F1 = 45057, [System.ComponentModel.Browsable(false)] Ip1Ip2 = 45058, [System.ComponentModel.Browsable(false)] L1 = 45059, [System.ComponentModel.Browsable(false)] L2 = 45060, [System.ComponentModel.Browsable(false)] ModuleDefault = 45061,
         [System.ComponentModel.Browsable(false)] Ratio = 45062,
+        // Members of the version 339 (the Zodiac device) uses.
+        F1F2 = 45063,
+        F2F1 = 45064,
+        F1F2f1 = 45065,
+        F1F2f2 = 45066,
+        F2F1f1 = 45067,
+        F2F1f2 = 45068,
     }
 
     #endregion
@@ -675,6 +712,13 @@ namespace BriteMex.Plugin.Oae.Common.Types
         TEOAE,
         DPGram,
         DPIOOAE,
+        // Members of the version 339 (the Zodiac device) uses.
+        DpGram = DPGram,
+        DpIO = DPIOOAE,
+        Te = TEOAE,
+        Se = SOAE,
+        TePIC = TEOAE,
+        SEPIC = SOAE,
     }
 
     #endregion
@@ -704,6 +748,11 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Aborted,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Undefined = Unknown, Pass = Accepted, Refer = Rejected, [System.ComponentModel.Browsable(false)] Fail = 45056,
+        // Members of the version 339 (the Zodiac device) uses.
+        Failed = Fail,
+        NotTested = Unknown,
+        NotDone = 45057,
+        NoResult = 45058,
     }
 
     #endregion
@@ -730,6 +779,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Accepted = Ok,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Undefined = Unknown, Valid = Ok, Invalid = Rejected,
+        // Members of the version 339 (the Zodiac device) uses.
+        Done = Ok,
+        Measuring = 4,
+        MeasuringNoSweeps = 5,
     }
 
     #endregion
@@ -797,6 +850,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Undefined = Unknown, [System.ComponentModel.Browsable(false)] Incomplete = 45056, [System.ComponentModel.Browsable(false)] ManuallyAccepted = 45057, [System.ComponentModel.Browsable(false)] PassNotRef = 45058,
         [System.ComponentModel.Browsable(false)] Stopped = 45059,
+        // Members of the version 339 (the Zodiac device) uses.
+        Accepted = Pass,
+        NotAccepted = Refer,
+        NotTested = Unknown,
     }
 
 	#endregion	

@@ -69,6 +69,42 @@ namespace NorsaVel.NumLib.FFT
         
 
         /// <summary>
+        /// The FFT as the OAE stream processors call it: the data weighted by timeWindow and, with
+        /// applyRaisedCosineTimeWindow, also by a raised-cosine (Hann) window over its length.
+        /// </summary>
+        public static Complex[] FFT<T>(this T[] data, IBasicTimeWindow timeWindow = null, bool applyRaisedCosineTimeWindow = false)
+        {
+            return FFT(Weighted(data, timeWindow, applyRaisedCosineTimeWindow, 0, data.Length), false);
+        }
+
+        /// <summary>
+        /// The magnitude spectrum of L samples from firstIndex, weighted as FFT above.
+        /// </summary>
+        public static double[] FFTMagnitude<T>(this T[] data, IBasicTimeWindow timeWindow = null, bool applyRaisedCosineTimeWindow = false, int firstIndex = 0, int? L = null)
+        {
+            return FFTMagnitude(Weighted(data, timeWindow, applyRaisedCosineTimeWindow, firstIndex, L ?? data.Length - firstIndex), false);
+        }
+
+        private static double[] Weighted<T>(T[] data, IBasicTimeWindow timeWindow, bool raisedCosine, int first, int length)
+        {
+            var hann = raisedCosine ? new HannTimeWindow(length) : null;
+            var v = new double[length];
+            for (int i = 0; i < length; i++)
+            {
+                v[i] = Convert.ToDouble(data[first + i]) * (timeWindow == null ? 1 : timeWindow.Amplitude(i)) * (hann == null ? 1 : hann.Amplitude(i));
+            }
+            return v;
+        }
+
+        /// <summary>
+        /// The inverse FFT into resultLength samples.
+        /// </summary>
+        public static double[] FFTI(this Complex[] f, int resultLength)
+        {
+            return FFTI(f, false, resultLength);
+        }
+
+        /// <summary>
         ///  Performs the inverse FFT inverse transform
         /// </summary>
         public static double[] FFTI(Complex[] f, bool normalize = false, int? l = null)
