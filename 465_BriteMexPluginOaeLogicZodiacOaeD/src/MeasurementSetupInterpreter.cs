@@ -27,7 +27,7 @@ namespace BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice
 			}
 			else
 			{
-				List<double> f2Frequencies = FrequencyCalculator.GetF2Frequencies(setup.LowerFrequency, setup.UpperFrequency, setup.PointsPerOctave);
+				List<double> f2Frequencies = FrequencyCalculator.GetF2Frequencies(setup.LowerFrequency, setup.UpperFrequency, setup.PointsPerOctave).ToList();
 				foreach (double f2 in f2Frequencies)
 				{
 					var dpOaeSetup = new DpOaeSetup(f2 / setup.F2F1Ratio, f2, setup.L1, setup.L2, setup.MaxLevelCorrection, 80);

@@ -12,8 +12,6 @@ using System.Threading.Tasks;
 using NorsaVel.Devices.ZodiacRaw;
 using BriteMex.Diagnostics;
 using DevCmd = NorsaVel.Devices.ZodiacRaw.Commands;
-using Par = NorsaVel.Devices.ZodiacRaw.Types.SetupParameters;
-using Utils = NorsaVel.Devices.ZodiacRaw.Utils;
 using DC = BriteMex.Plugin.Oae.Logic.DeviceControl;
 using OaeCommmon = BriteMex.Plugin.Oae.Common.Types;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Numerics;
 using NorsaVel.NumLib;
 using NorsaVel.NumLib.Interpolation;
-using BriteMex.Plugin.Oae.Types;
+using BriteMex.Plugin.Oae.Common.Types;
 
 namespace BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice.Calibration
 {

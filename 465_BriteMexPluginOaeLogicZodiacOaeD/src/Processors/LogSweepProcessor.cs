@@ -6,7 +6,6 @@ using System.Numerics;
 using NorsaVel.NumLib;
 using NorsaVel.NumLib.FFT;
 using NorsaVel.SignalProcessing;
-using NorsaVel.SignalProcessing.Auxiliaries;
 using NorsaVel.SignalProcessing.Signals;
 
 using BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice.Calibration;

@@ -3,9 +3,6 @@ using System.Diagnostics;
 using System.Numerics;
 using NorsaVel.SignalProcessing;
 using NorsaVel.SignalProcessing.Signals;
-using NorsaVel.SignalProcessing.Noises;
-using NorsaVel.SignalProcessing.Multipliers;
-using NorsaVel.SignalProcessing.AmplitudeDistribution;
 using BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice.Calibration;
 
 namespace BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice.Processors

@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 
 using NorsaVel.NumLib;
-using NorsaVel.NumLib.Filters;
 using NorsaVel.NumLib.FFT;
 using NorsaVel.SignalProcessing;
-using NorsaVel.SignalProcessing.Auxiliaries;
 using NorsaVel.SignalProcessing.Signals;
 
 using BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice.Calibration;
