@@ -3,15 +3,15 @@ using System;
 namespace NorsaVel.Devices.ZodiacRaw.Commands
 {
     /// <summary>
-    /// The commands that read back the device's identity and calibration; each reply repeats
-    /// the fields its setting command writes.
+    /// What Connect asks as soon as the port is open: the firmware version. (The read-back
+    /// commands below repeat in their replies the fields their setting commands write.)
     /// </summary>
     public class ConnectCommands
     {
         public ConnectCommands()
         {
             EVER = new EVER_Command();
-            List = new ICommand[] { new AckReplyCommand("CONNECT"), EVER };
+            List = new ICommand[] { EVER };
         }
 
         public EVER_Command EVER { get; private set; }
