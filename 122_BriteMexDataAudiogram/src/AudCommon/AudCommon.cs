@@ -483,7 +483,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-432b: names 432's panel signal texts and calibration use (other version): microphone input, the noises, the user signals, the NBN stimulus, ISTS, TEN, the wave file and speech-shaped noise as stored; the modulated and low-pass signals have no counterpart
         InputCalibration = st_MIC, Nbn = st_NBN, Pn = st_PN, Spn = st_SN, User1 = st_User1, User2 = st_User2, User3 = st_User3, Wn = st_WN, NbStim = st_NBN_Stimulus, IsTs = st_ISTS, Ten = st_TEN, WaveForm = st_FileStream_Stimulus, NoiseSpeechShape = st_SN, FreqModPea = 28672, AmRemote = 28673, AmFile = 28674, FreqModFile = 28675, LowPassNoise = 28676,
         // aud-433s2: names 433's tinnitus view and graph extensions use (other version): no counterpart
-        stSpeech = 22683, LOCAL_LATERALIZATION = 22684
+        stSpeech = 22683, LOCAL_LATERALIZATION = 22684,
+        // aud-432: the channel-1 signal types 432's input condition command gives (other version): tone, speech file, CD, line in
+        tstNonLinguistic = st_Tone, tstLiveVoice = st_FileStream_Stimulus, tstLiveVoiceCD = st_CdStream_Stimulus, tstTalker = st_AUX,
+        // aud-remote: names the remote audiometer (402) uses: the streamed (file) source and the line-in source
+        CB_STR = st_FileStream_Stimulus, CB_PLAY = st_AUX
     }
 
 	public enum TSpeechThresholdType
