@@ -4,6 +4,8 @@ using BriteMex.Kernel.RemoteAud.Types;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Logic;
+using IMeasurementSettings = BriteMex.Plugin.Aud.IMeasurementSettings;
+using RoutingSelection = BriteMex.Kernel.RemoteAud.Types.RoutingSelection;
 
 namespace BriteMex.Kernel.RemoteAud
 {
