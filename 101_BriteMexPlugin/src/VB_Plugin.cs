@@ -237,6 +237,14 @@ namespace BriteMex.Plugin
 		ocer_NotSupported = 4,
 		ocer_Communication = 5,
 		ocer_Other = 6,
+		// rem-486: names the IMC command handler (486) uses
+		Ok = ocer_OK,
+		Success = ocer_OK,
+		PendingCommand = ocer_Running,
+		UnsupportedSignalType = ocer_NotSupported,
+		InvalidParameter = ocer_NotSupported,
+		Error = ocer_Other,
+		DontShowAgain = 40960
 	}
 }
 

@@ -87,6 +87,15 @@ namespace IxbeVel.MediaConfiguration
         Internal_Speech_modulated_noise = 32772,
         Music = 32773,
         CustomSpeech = 32774,
+        // rem-075: the REM Noah converters' (075) signal names: none; the others no counterpart
+        None = Undefined,
+        Other = 28672,
+        Carrot = 28673,
+        ISO1996 = 28674,
+        ISTSPeak = 28675,
+        ISTSAverage = 28676,
+        NationalIS = 28677,
+        NationalISIPD = 28678,
     };
 
     /// <summary>
@@ -116,7 +125,12 @@ namespace IxbeVel.MediaConfiguration
         Activatable = 0x0_000_200,
         Recording1 = 0x0_000_400,
         Reer2 = 0x0_000_800,
-        RemSlidingSpeech = 0x0_001_000
+        RemSlidingSpeech = 0x0_001_000,
+        // rem-486: names the IMC command handler (486) uses
+        Undefined = Unknown,
+        InsertionGain = 0x0_002_000,
+        ReIR = 0x0_004_000,
+        Recd = 0x0_008_000
     }
 
     /// <summary>
@@ -134,6 +148,10 @@ namespace IxbeVel.MediaConfiguration
         // names the REM configuration (477) uses
         Unknown = Undefined,
         Mposweep = MPO,
+        // rem-486: names the IMC command handler (486) uses
+        Mpo = MPO,
+        None = Undefined,
+        Ppa = 0x0_010
     }
 
     public interface IMediaConfiguration : ISingletonInScopeDependency

@@ -53,5 +53,8 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [Browsable(false)] RemInternal = File,
         [Browsable(false)] Mpo = MPO,
         [Browsable(false)] Recording = Record,
+        // rem-486: names the IMC command handler (486) uses
+        InternalSignal = File,
+        SpeechNoise = 40960
     }
 }

@@ -151,7 +151,20 @@ namespace BriteMex.Plugin.Rem
         // be set up (no room calibration)
         ErRemPmmPlotWindowsNotInitialized = 32774,
         // rem-497: an unexpected exception the speech-link panel (497) shows
-        ExceptionCaught = 32775
+        ExceptionCaught = 32775,
+        // rem-486: names the IMC command handler (486) uses
+        Ok = Success,
+        Internal = ExceptionCaught,
+        Unknown = Other,
+        Cancel = 40960,
+        DskProbeTubeCalibration = 40961,
+        DskProbeTubeCalibration_Echo = 40962,
+        DskProbeTubeCalibration_PnormUniformity = 40963,
+        OpenRemCalibration = 40964,
+        OpenRemCalibration_AmbientNoise = 40965,
+        OpenRemCalibration_Tubing = 40966,
+        OpenRemCalibration_Uneven = 40967,
+        RecdDifferentProbe = 40968
     }
 
     /// <summary>
@@ -168,6 +181,13 @@ namespace BriteMex.Plugin.Rem
         ProbeTubeCalibrationNotValid,
 
         Other = 263,
+        // rem-486: names the IMC command handler (486) uses
+        EarpieceTypeMissmatch = RecdEarPieceMismatch,
+        InterfaceException = UnhandledException,
+        SoundPresenterMissMatch = RecdSoundPresenterMixed,
+        CalibrationNeeded = 40960,
+        OpenRemCalibrationNeeded = 40961,
+        ReurTestModalityNotSupported = 40962
     }
 
     /// <summary>
@@ -193,7 +213,23 @@ namespace BriteMex.Plugin.Rem
         WirelessControllerNotAvailable,
         
 
-        Other
+        Other,
+        // rem-486: names the IMC command handler (486) uses
+        Ok = Ready,
+        FreeFitNotConnected = REMDeviceNotConnected,
+        MeasurementHitBoxNotConnected = TestChamberNotConnected,
+        MeasurementSpeakerCalibrationExpired = SpeakerCalibrationOverdue,
+        CheckCouplerErrorDiff0 = 40960,
+        CheckCouplerErrorDiff1 = 40961,
+        CheckCouplerWarningDiff0 = 40962,
+        CheckCouplerWarningDiff1 = 40963,
+        CheckCouplerWarningDiff2 = 40964,
+        MeasurementHitboxSoftwareNotCompatible = 40965,
+        MeasurementMicCalibrationBackupMissing = 40966,
+        MeasurementProbeCalibrationBackupResetted = 40967,
+        MeasurementProbeRefMicVerificationNeeded = 40968,
+        MeasurementSpeakerCalibrationVerificationWarning = 40969,
+        MessageOnlyOTOairSupported = 40970
     }
 
     /// <summary>
@@ -206,7 +242,11 @@ namespace BriteMex.Plugin.Rem
         Hidden = 1,     
         Minimized = 2,
         Graph = 4,     
-        ControlPanel = 8, 
+        ControlPanel = 8,
+        // rem-486: names the IMC command handler (486) uses
+        SHOW_MINIMIZED = Minimized,
+        SHOW_NORMAL = 40960,
+        DESKTOPONLYTOP = 40961
     }
 
     public enum ActionSide
@@ -214,22 +254,31 @@ namespace BriteMex.Plugin.Rem
         NA,
         Left,
         Right,
-        Binaural
+        Binaural,
+        // rem-486: names the IMC command handler (486) uses
+        Both = Binaural,
+        None = NA
     }
 
     public enum Percentile
     {
         [SuppressMessage("Microsoft.Naming", "CA1726:UsePreferredTerms")]
         Upper,
-        Lower
+        Lower,
+        // rem-486: names the IMC command handler (486) uses
+        P05 = Lower,
+        P95 = Upper
     }
 
     public enum CurveDataType
     {
         NA,
         Averaged,
-        Unaveraged
-
+        Unaveraged,
+        // rem-486: names the IMC command handler (486) uses
+        MeasuredData = 40960,
+        MeasuredInModuleCoordinates = 40961,
+        Offset = 40962
     }
     public enum ExternalEvent
     {
@@ -239,6 +288,9 @@ namespace BriteMex.Plugin.Rem
     {
         IO,
         Single,
+        // rem-486: names the IMC command handler (486) uses
+        MeasuredData = 40960,
+        RawData = 40961
     }
 
     /// <summary>
@@ -250,6 +302,11 @@ namespace BriteMex.Plugin.Rem
         HA1 = 1,
         HA2 = 2,
         NotSpecified = 255,
+        // rem-486: names the IMC command handler (486) uses
+        None = Unknown,
+        NotValid = NotSpecified,
+        NonOccluded = 40960,
+        Occluded = 40961
     }
 
     public enum Earpiece
@@ -258,6 +315,11 @@ namespace BriteMex.Plugin.Rem
         Tip = 1,
         Mold = 2,
         NotSpecified = 255,
+        // rem-486: names the IMC command handler (486) uses
+        None = Unknown,
+        NotValid = NotSpecified,
+        PinnaCompensation = 40960,
+        RegularEarpiece = 40961
     }
 
     /// <summary>
@@ -339,6 +401,60 @@ namespace BriteMex.Plugin.Rem
 
         ic_GetUndisturbedFieldToHeadSurfaceDifference = 286,
         ic_SetActionDescription = 289,
+        // rem-486: names the IMC command handler (486) uses: its commands by the numbers of the same commands here, then those with no number here
+        tocs_ShowModule = oc_ShowModule,
+        tocs_ShowModuleEx = oc_ShowModuleEx,
+        tocs_GetSoundSignalLevel = ic_GetCSignalLevel,
+        tocs_GetSoundSignalFreqRange = ic_GetCSignalFreqRange,
+        tocs_SelectCouplerCode = ic_SetCouplerCode,
+        tocs_SelectSoundSignal = ic_SetSignalType,
+        tocs_SetSoundSignalFreqRange = ic_SetFreqRange,
+        tocs_SelectTIGCurveType = ic_SetMeasurement,
+        tocs_SetTargetCurve = ic_SetTargetCurve,
+        tocs_DeleteMeasurementResults = ic_ClrCurve,
+        tocs_StartRealEarMeasurement = ic_StartMeas,
+        tocs_StopMeasurement = ic_StopMeas,
+        tocs_StoreMeasurementResult = ic_StoreData,
+        tocs_EnableOpenRem = ic_OpenRem,
+        tocs_IsDeviceReady = ic_IsReady,
+        tocs_GetTolerance = ic_GetTubeCalibNormArea,
+        tocs_SetExtendedMode = ic_SetExtendedIMCmode,
+        tocs_PrepareSystem = ic_PrepareSystem,
+        tocs_GetErrorMessage = ic_GetLastError,
+        tocs_ValidateMeasurementParameters = ic_ValidateMeasurementParameters,
+        tocs_StartFreeRunningMeasurement = ic_StartFreeRunningMeasurement,
+        tocs_SetCouplerAdapterType = ic_SetCouplerAdapter,
+        tocs_SetEarplaceType = ic_SetEarPiece,
+        tocs_SetCurveResolution = ic_SetCurveResolution,
+        tocs_GetEqualizerData = ic_GetEqualizationCurve,
+        tocs_GetLastReturnCode = ic_GetLastDetailedReturnCode,
+        tocs_SetSuppressChirp = ic_SetChirpCalibration,
+        tocs_GetLiveData = ic_GetLiveMeasurement,
+        tocs_PrepareProbeTubeCalibration = ic_TubeCalibrationEx,
+        tocs_GetIntvdeviceVersion = ic_GetMSWVersion,
+        tocs_SetDurationTime = ic_SetStimulusDuration,
+        tocs_SetSoundPresenterId = ic_SetRecdSoundPresenterId,
+        tocs_GetSoundSignalProperties = ic_GetSignalProperties,
+        tocs_GetComment = ic_GetCurveComment,
+        tocs_SetComment = ic_SetCurveComment,
+        tocs_CalibrateOpenRem = ic_PerformChirpCalibration,
+        tocs_SetStimulusCorrection = ic_SetStimulusCorrection,
+        tocs_UpdateMeasurementDescription = ic_SetActionDescription,
+        tocs_GetSoundSignalBitPattern = ic_GetSignalTypes,
+        tocs_GetSoundSignalBitPatternForTestType = ic_GetSignalTypesEx,
+        tocs_GetIntvdeviceAvailableTestTypesMask = ic_GetCMeasurementTypes,
+        tocs_HasVocalEffortSupported = ic_ApplyVocalEffort,
+        tocs_GetOffsetValue = 24576,
+        tocs_GetMaxLevelAtTheEardrum = 24577,
+        tocs_GetStimulusCorrection = 24578,
+        tocs_GetMaxLevel = 24579,
+        tocs_GetMaxModuleDistance = 24580,
+        tocs_GetPortsConfiguration = 24581,
+        tocs_IsTestSignalSupported = 24582,
+        tocs_NewFFTData = 24583,
+        tocs_Restart2MLTrefMC = 24584,
+        tocs_Restart2RealEar = 24585,
+        tocs_SelectView = 24586
     }
 
     /// <summary>
@@ -368,5 +484,7 @@ namespace BriteMex.Plugin.Rem
         Visible = 0,
         VisibleWithAutoStart = 1,
         HiddenWithAutoStart = 2,
+        // rem-486: names the IMC command handler (486) uses
+        Hidden = 40960
     }
 }

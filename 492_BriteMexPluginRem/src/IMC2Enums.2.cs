@@ -22,13 +22,22 @@ namespace BriteMex.Plugin.Rem
         LevelTooLow,                // Level too low, increase speaker level 
         LevelTooHigh,               // Level too high, decrease speaker level 
         Unstable,                   // Unable to achieve stable response (repeat problem)
-        Unsuccessful                // Unable to calibrate (the ref mic that is tested with will not work)
+        Unsuccessful,                // Unable to calibrate (the ref mic that is tested with will not work)
+        // rem-486: names the IMC command handler (486) uses
+        PerformedSuccessfully = Success,
+        Failed = Unsuccessful,
+        AmbientNoiseTooHigh = 40960,
+        DeliverdAcousticOutputUneven = 40961,
+        ProbeTubeCalibrationFailed = 40962,
+        TubingResults = 40963
     }
     public enum EncodingCode
     {
         Unicode = 0,
         UTF8,
-        ASCII
+        ASCII,
+        // rem-486: names the IMC command handler (486) uses
+        Windows1252 = 40960
     }
     // SPectral resolution in the frequency bands used by IMC for curve calculation and tone generation
     public enum ImcCurveResolution
@@ -38,6 +47,10 @@ namespace BriteMex.Plugin.Rem
         /// </summary>
         One3rdOctave = 1,
         One24thOctave,
+        // rem-486: names the IMC command handler (486) uses
+        OneThird = One3rdOctave,
+        HighResolution = One24thOctave,
+        MediumResolution = 40960
     }
 
     [Flags]
@@ -51,5 +64,8 @@ namespace BriteMex.Plugin.Rem
         /// here.
         /// </summary>
         All = int.MaxValue,
+        // rem-486: names the IMC command handler (486) uses
+        Chirp = ChirpCalibration,
+        SpeakerCalibration = 1 << 2
     }
 }

@@ -36,7 +36,30 @@ namespace BriteMex.Plugin.Rem
         ist_OEM13 = 29,
         ist_OEM14 = 30,
         ist_OEM15 = 31,
-        ist_Reserved= 255
+        ist_Reserved= 255,
+        // rem-486: names the IMC command handler (486) uses, then those with no code here
+        Tone = ist_Tone,
+        WhiteNoise = ist_WhiteNoise,
+        PinkNoise = ist_PinkNoise,
+        SpeechNoiseANSI = ist_SpeechNoise,
+        PatientStimulus = ist_Patient,
+        Babble = ist_Babble,
+        ICRA2PB1F1MN = ist_ICRA_2PB_1F1M_N,
+        ICRA3BSMNFN = ist_ICRA_3BSMN_F_N,
+        ICRA3BSMNMN = ist_ICRA_3BSMN_M_N,
+        ICRA6PBN = ist_ICRA_6PB_N,
+        ICRAURGNMN = ist_ICRA_URGN_M_N,
+        ISTS = ist_ISTS,
+        RainbowPassage = ist_RainbowPassage,
+        InternalRECD = ist_InternalRECD,
+        ExternalRECD = ist_ExternalRECD,
+        ILTASS = ist_ModulatedILTASS,
+        MPO = ist_MpoToneSweep,
+        None = 0,
+        ThirdOctSweep = 40960,
+        Chirp = 40961,
+        ProbeTubeMeasurement = 40962,
+        ProbeTubePlusRecdCorrection = 40963
     }
     /// <summary>
     /// Types of curve data used in IMC2
@@ -85,7 +108,38 @@ namespace BriteMex.Plugin.Rem
         itc_RECD_B_CO      , // RECD on a coupler
         itc_REOR_L         , // Insertion gain real ear - open real ear  
         itc_REOR_R         , // Insertion gain real ear - open real ear  
-        itc_REOR_B           // Insertion gain real ear - open real ear  
+        itc_REOR_B,           // Insertion gain real ear - open real ear
+        // rem-486: names the IMC command handler (486) uses (l/r/b: left, right, binaural), then those with no code here
+        lreur = itc_REUR_L,
+        rreur = itc_REUR_R,
+        brreur = itc_REUR_B,
+        lreor = itc_REOR_L,
+        rreor = itc_REOR_R,
+        brreor = itc_REOR_B,
+        lrec = itc_REAR_L,
+        rrec = itc_REAR_R,
+        brec = itc_REAR_B,
+        lreir = itc_REIR_L_C,
+        rreir = itc_REIR_R_C,
+        breir = itc_REIR_B_C,
+        lreir2 = itc_REIR_L_U,
+        rreir2 = itc_REIR_R_U,
+        breir2 = itc_REIR_B_U,
+        lmpo = itc_REAR_L_SPL_MPO,
+        rmpo = itc_REAR_R_SPL_MPO,
+        brmpo = itc_REAR_B_SPL_MPO,
+        lrecdRealEar = itc_RECD_L_RE,
+        rrecdRealEar = itc_RECD_R_RE,
+        binRecdRealEar = itc_RECD_B_RE,
+        lrecdCoupler = itc_RECD_L_CO,
+        rrecdCoupler = itc_RECD_R_CO,
+        binRecdCoupler = itc_RECD_B_CO,
+        NotDefined = 0,
+        lihg = 40960,
+        rihg = 40961,
+        brihg = 40962,
+        lic = 40963,
+        ric = 40964
     }
     // Curve Calculation rule
     public enum TIGCalcRule
@@ -140,6 +194,11 @@ namespace BriteMex.Plugin.Rem
         icc_Reserved = 255 ,
         // the range of ear-simulator codes the REM manual target rule (491) maps onto the coupler types
         CouplerIec = icc_IEC711,
-        MPF1_assuming_HD10 = icc_FreibKKK
+        MPF1_assuming_HD10 = icc_FreibKKK,
+        // rem-486: names the IMC command handler (486) uses (the RECD coupler is the 2cc one), then those with no code here
+        RealEar = icc_RealEar,
+        Coupler = icc_20cc,
+        RefMic = 40960,
+        TymStepCoupler = 40961
     }
 }

@@ -1032,6 +1032,8 @@ namespace BriteMex.Plugin.Rem
       MeasurementToTarget = Coupler,
       // rem-497: the free-style panel (497) offers routing in a RIC fitting mode (no counterpart)
       [Browsable(false)] RIC = 32770,
+      // rem-486: names the IMC command handler (486) uses
+      CouplerMeasurement = Coupler
     }
 
     public enum FrequencyWeighting
@@ -1122,7 +1124,10 @@ namespace BriteMex.Plugin.Rem
       FreeFitRECD = HitBox,
       Chirp = 32768,
       // rem-497: the speech-link panel's (497) name of the REM (FreeFit) device
-      Rem = FreeFit
+      Rem = FreeFit,
+      // rem-486: names the IMC command handler (486) uses
+      RealEar = FreeFit,
+      DskBinaural = 40960
     }
 
     /// <summary>
@@ -1141,7 +1146,11 @@ namespace BriteMex.Plugin.Rem
       OpenRem,
       SpeakerCalibration,
       ProbeTubeCalibration,
-      RoomCalibration
+      RoomCalibration,
+      // rem-486: names the IMC command handler (486) uses
+      Idle = Inactive,
+      Playing = Measurement,
+      DeviceAdjustment = 40960
     }
 
     [XmlType(Namespace = "BriteMex.Plugin.Rem")]
@@ -1247,6 +1256,14 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] Unspecified = Not_Applicable, // the REM storage's (479) default
       // names the REM configuration (477) uses
       Ear = 32768,
+      // rem-486: names the IMC command handler (486) uses
+      Off = Not_Applicable,
+      // rem-075: the REM Noah converters' (075) names
+      Unknown = Not_Applicable,
+      EarLevel = HeadSurface,
+      FreeField = UndisturbedField,
+      // rem-486: the IMC command handler's (486) correction for a speech-shaped noise stimulus (no counterpart)
+      SpeechShapedNoise = 40961
     }
 
     /// <summary>
@@ -1281,7 +1298,13 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] Free = FreeStyle,
       [Browsable(false)] Dp = 32768,
       [Browsable(false)] DpToae = 32769,
-      [Browsable(false)] ToaeWithCalibration = 32770
+      [Browsable(false)] ToaeWithCalibration = 32770,
+      // rem-486: names the IMC command handler (486) uses
+      None = NotRem,
+      Audiometry = 40960,
+      Tympanometry = 40961,
+      Insertion = 40962,
+      ReIR = 40963
     }
 
     /// <summary>
@@ -1313,6 +1336,10 @@ namespace BriteMex.Plugin.Rem
       // names the REM configuration (477) uses
       Lines = 32768,
       Curves = 32769,
+      // rem-486: names the IMC command handler (486) uses
+      Compensated = 40960,
+      Unchanged = 40961,
+      Uncompensated = 40962
     }
 
     /// <summary>

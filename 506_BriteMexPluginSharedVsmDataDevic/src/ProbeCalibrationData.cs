@@ -64,7 +64,14 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         BothProbingTubeGainOutsideLimit = TubeGainTooLowLeftAndRight,
         IdeallyFinish = 32768,
         CalibrationTakesTooLong = 32769,
-        Aborded = 32770
+        Aborded = 32770,
+        // rem-486: names the IMC command handler (486) uses
+        Completed = Success,
+        Completed_PnormOutsideNA = 40960,
+        Completed_ToleranceTooHigh = 40961,
+        Completed_ToleranceTooLow = 40962,
+        Failed_Echo = 40963,
+        Failed_PnormUniformity = 40964
     }
 
     /// <summary>

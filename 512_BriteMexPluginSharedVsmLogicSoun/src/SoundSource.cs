@@ -50,6 +50,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		// vsm-523: the static speech mapping's source (vsm process 526; no counterpart)
 		Static = 24578,
 		// rem-481: the source the REM calibration (481) plays its stimulus file from
-		Stereo = 32776
+		Stereo = 32776,
+		// rem-486: names the IMC command handler (486) uses
+		PlayerControlSound = 40960,
+		TubeCalibrationSound = 40961
 	}
 }

@@ -30,7 +30,10 @@ namespace BriteMex.SoundUtility
         // vsm-523: the vsm player's (523/526) recording state (a state of its own), and start (running)
         Recording = 24576,
         Record = Recording,
-        Start = Running
+        Start = Running,
+        // rem-486: the IMC command handler (486) starts and stops the chirp calibration through the player (no counterpart)
+        StartCalibration = 40960,
+        StopCalibration = 40961
     }
 
     /// <summary>

@@ -58,6 +58,11 @@ namespace BriteMex.Data.RemHit.Rem200_1
         RsrSupportProgSource = 32778,
         RsrSupportFlatEg = 32779,
         RsrSupportAttenuationProgr = 32780,
+        // rem-486: names the IMC command handler (486) uses
+        Measured = MeasuredReur,
+        // rem-075: the REM Noah converters' (075) names: none given, stored as optional (no counterpart)
+        None = Undefined,
+        Optional = 28672,
     }
 
     #endregion

@@ -51,6 +51,10 @@ namespace BriteMex.Data.RemHit.Rem200_4
         // rem-476: the two RECD coupler adapters the REM RECD logic (482) knows (no counterpart)
         caHouseBuilt = 32771,
         caGRASFColoured = 32772,
+        // rem-486: names the IMC command handler (486) uses
+        None = Unknown,
+        NonOccluded = 40960,
+        Occluded = 40961
     }
 
     /// <summary>
@@ -102,6 +106,9 @@ namespace BriteMex.Data.RemHit.Rem200_4
         SoundTube = 32770,
         // rem-476: the earpiece of the house-built coupler the REM RECD logic (482) names (no counterpart)
         epA10MS77 = 32771,
+        // rem-486: names the IMC command handler (486) uses
+        PinnaCompensation = 40960,
+        RegularEarpiece = 40961
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter

@@ -59,7 +59,13 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             RemCalibration = R161,
             // names the REM manual target rule (491) uses: its 161-point target and 21-point MLE curves
             CB_161_1_1 = R161,
-            CB = R21
+            CB = R21,
+            // rem-486: names the IMC command handler (486) uses for the 11-, 21- and 161-point curves
+            r11Points = R11,
+            r21Points = R21,
+            r21Standard = R21,
+            r21BarkReferenceData = R21,
+            r161Points = R161
         }
 
         /// <summary>

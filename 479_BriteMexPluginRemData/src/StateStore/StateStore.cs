@@ -34,7 +34,17 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		EarAfit = 32768,
 		LeftEar = 32769,
 		SPL = 32770,
-		ongoingSTAS = 32771
+		ongoingSTAS = 32771,
+		// rem-486: names the IMC command handler (486) uses
+		LiveData = Live,
+		Recd = RECD,
+		Reur = Unaided,
+		// rem-075: the REM Noah converters' (075) names: the aided, occluded, noise-reduction and free-style records; the recorded coupler no counterpart
+		Rear = Aided,
+		Reor = Occluded,
+		NoiseReduction = HIFeatNR,
+		FreelyStyled = FreeStyle,
+		RecordedCoupler = 36864,
 	}
 
 	/// <summary>
@@ -106,7 +116,10 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		/// </summary>
 		Probe,
 		// rem-481: the REM device manager's (481) name of the reference microphone
-		Reference = Ref
+		Reference = Ref,
+		// rem-486: names the IMC command handler (486) uses: the input (reference) and output (probe) microphone
+		Mic1 = Ref,
+		Mic2 = Probe
 	};
 
 	/// <summary>
@@ -127,6 +140,11 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		BNT = 32771,
 		ReScope = 32772,
 		TEOAE = 32773,
+		// rem-486: names the IMC command handler (486) uses
+		Continues = 40960,
+		Transient = 40961,
+		// rem-075: the automatic speech-envelope spectrum of the REM Noah converters (075) (no counterpart)
+		Automatic = 36864,
 	};
 
 	/// <summary>
@@ -169,6 +187,27 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		InsertionGain = Target_REIG,
 		AidedGain = Target_GAIN,
 		DesiredSL = Target_SPL,
+		// rem-486: names the IMC command handler (486) uses
+		Percentile05 = ProbePercentileLow,
+		Percentile95 = ProbePercentileHigh,
+		BeforeSmoothing = 40960,
+		MicSys = 40961,
+		// rem-075: the REM Noah converters' (075) curves: the targets, the aided response, the dynamics percentiles and peaks of probe and reference; the others no counterpart
+		SPLTarget161 = Target_SPL,
+		AGTarget161 = Target_GAIN,
+		ITarget161 = Target_REIG,
+		Rear161 = AidedResponse,
+		DynaMin = ProbePercentileLow,
+		DynaMax = ProbePercentileHigh,
+		DynaPeak = Peak,
+		RefMicDynaMin = RefPercentileLow,
+		RefMicDynaPeak = PeakRef,
+		Reur161 = 36864,
+		Reig161 = 36865,
+		Coupler161 = 36866,
+		Recd161 = 36867,
+		NoiseReduction = 36868,
+		NRRef = 36869,
 	}
 
 	/// <summary>
