@@ -30,6 +30,7 @@ using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
 using RecordEntry = BriteMex.Plugin.Rem.Data.Storage.RecordEntry;
 using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
+using AvailableTestTypes = BriteMex.Plugin.Rem.Logic.IMC.TestTypeMask;
 
 namespace BriteMex.Plugin.Rem.Logic.IMC
 {
@@ -163,7 +164,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
             // Heartbeats are queued on the synchronising object's thread. Before SyncObject is set
             // they are silently skipped.
             if (SyncObject != null)
-                SyncObject.BeginInvoke(new Action(() =>
+                SyncObject.BeginInvoke(new System.Action(() =>
                 {
                     SendSpecialPoint(SpecialPoint.ipt_heartbeat, 400);
                 }), null);
@@ -473,7 +474,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
         protected virtual void Execute(IMCClientCmdEventArgs e)
         {
 
-            TIGCmdNo cmdNo = e.commandID;
+            TIGCmdNo cmdNo = (TIGCmdNo)e.commandID;
 
             BriteMex.Diagnostics.OdsTrace.Instance.WriteVerbose(string.Format("IMC: Client command received: Id={0}, lParam={1}", cmdNo.ToString(), e.lParam.ToString()));
 
@@ -722,7 +723,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
                     TestModality testModalityComment;
                     ExtractCurveId(e, out clrCurveTypeComment, out curveIndexComment, out earComment, out testModalityComment);
                     string comment;
-                    if (dataHandler.GetComment(testModalityComment.TM2Test(), curveIndexComment, earComment.ToEar(), out comment))
+                    if (dataHandler.GetComment(Helpers.TM2Test(testModalityComment), curveIndexComment, ToEar(earComment), out comment))
                     {
                         StringClass160 strObj = new StringClass160(comment, EncodingCode.UTF8);
                         e.pvData = Serialize<StringClass160>(strObj);
@@ -735,7 +736,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
                 case TIGCmdNo.tocs_GetComment:
                     ExtractCurveId(e, out clrCurveTypeComment, out curveIndexComment, out earComment, out testModalityComment);
                     StringClass160 comments = DeSerializeObject<StringClass160>((byte[])e.pvData);
-                    if (dataHandler.SaveComment(testModalityComment.TM2Test(), curveIndexComment, earComment.ToEar(), comments.GetString()))
+                    if (dataHandler.SaveComment(Helpers.TM2Test(testModalityComment), curveIndexComment, ToEar(earComment), comments.GetString()))
                         e.lResult = (int)TOCResult.Ok;
                     else
                         e.lResult = (int)TOCResult.Error;
@@ -1265,7 +1266,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
                     if (resolution == ImcCurveResolution.MediumResolution)
                     {
                         if (StimulusCorrection == StimulusCorrection.SpeechShapedNoise)
-                            offsetCurve[0] = Constants.P2S21.cB.FftPoints.Select(x => (short)x).ToArray();
+                            offsetCurve[0] = Data.Constants.P2S21.cB.FftPoints.Select(x => (short)x).ToArray();
                     }
                     else if (StimulusCorrection == StimulusCorrection.SpeechShapedNoise)
                         offsetCurve[0] = Constants.P2S.cB.FftPoints.Select(x => (short)x).ToArray();
@@ -1308,9 +1309,9 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
         protected void DeleteDataEntries(int curveIndex, EarStates ear, Types.TestModality testModality)
         {
             if (curveIndex == -1)
-                dataHandler.DeleteAllEntries(ear, testModality.TM2Test());
+                dataHandler.DeleteAllEntries(ear, Helpers.TM2Test(testModality));
             else
-                dataHandler.DeleteEntry(ear, testModality.TM2Test(), curveIndex);
+                dataHandler.DeleteEntry(ear, Helpers.TM2Test(testModality), curveIndex);
         }
 
         protected void StoreData()
@@ -1473,8 +1474,6 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
                 case CurveTypes.Resolution.r21BarkReferenceData:
                     return ImcCurveResolution.MediumResolution;
 
-                case CurveTypes.Resolution.r21Points:
-                case CurveTypes.Resolution.r21Standard:
                 case CurveTypes.Resolution.r11Points:
                 default:
                     return ImcCurveResolution.MediumResolution;
@@ -1772,7 +1771,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
         protected bool SetTargetCurve(ImcTargetCurve imcTargetCurve)
         {
             // change the fitting rule in case it is different from the previous one
-            configuration.RemMeasurementSettings.FittingDetails.TargetRule = new TargetRuleType(TargetRule.UserDefined, imcTargetCurve.RuleName);
+            configuration.RemMeasurementSettings.FittingDetails.TargetRule = new TargetRuleType(DataTypes.TargetRule.Manual, imcTargetCurve.RuleName);
 
             targetRules.TargetRules.SetCurrentTargetRule(configuration.RemMeasurementSettings.FittingDetails.TargetRule);
             ManualTargetRule manualTarget = targetRules.TargetRules.GetCurrentTargetRule() as ManualTargetRule;
@@ -2581,7 +2580,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
                 BriteMex.Diagnostics.OdsTrace.Instance.WriteInfo(logtext);
             }
 
-            TestType test = CurveType2TM(imcMeasurementSettings.TIGCurveTypeCode).TM2Test();
+            TestType test = Helpers.TM2Test(CurveType2TM(imcMeasurementSettings.TIGCurveTypeCode));
             bool compensated = IsReirCompensated(imcMeasurementSettings.TIGCurveTypeCode);
             bool aided = IsRearGain(imcMeasurementSettings.TIGCurveTypeCode) || IsRearSpl(imcMeasurementSettings.TIGCurveTypeCode);
 

@@ -32,7 +32,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
         /// <summary>
         /// Backing field for TIGCurveTypeCode, declared after its property.
         /// </summary>
-        private TIGCurveTypeCode tIGCurveTypeCode = TIGCurveTypeCode.REUR;
+        private TIGCurveTypeCode tIGCurveTypeCode = TIGCurveTypeCode.lreur;
 
         public int CurveIndex { get; set; }
         public TIGSignalType SignalType

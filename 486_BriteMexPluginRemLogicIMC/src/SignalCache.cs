@@ -159,7 +159,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
 		/// MPO filters by Category.Mpo, otherwise by the modality's flag. If the requested type is
 		/// not in that set, the modality's default is returned.
 		/// </summary>
-		public TIGSignalType GetSelectedOrDefault(TIGSignalType signalType, TestModality tm, bool mpo)
+		public TIGSignalType GetSelectedOrDefault(TIGSignalType signalType, TestModality tm, bool mpo = false)
 		{
             IEnumerable<TIGSignalType> sounds;
 			if (mpo)
