@@ -174,7 +174,11 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         // symbol; "Undefined" is cleared from a symbol (no flag of its own); the auxiliary flag has no counterpart and gets
         // the one free bit (a flag, so no code from a range)
         Circle = Right, Cross = Left, Triangle = Binaural, Speechsymmasking = SpeechMasking, Undefined = None,
-        AuxiliaryInterno = unchecked((int)0x80000000)
+        AuxiliaryInterno = unchecked((int)0x80000000),
+        // aud-431: names 431's print legends use (other version): the ear, bone and sound-field flags; the speech legend's
+        // right/left/binaural columns and masker in the opposite ear; the mask/end flags it clears have no counterpart
+        NULL = None, LEFTEAR = Left, RIGHTEAR = Right, BCLEFTEAR = BoneConduction | Left, BCRIGHTEAR = BoneConduction | Right, SF = FreeField,
+        RightOnly = Right, LeftOnly = Left, Normal = Binaural, MaskerInOpposingEar = Masked, CircleMask = None, SquareMask = None, End_Right_Left = None
     }
 
     /// <summary>

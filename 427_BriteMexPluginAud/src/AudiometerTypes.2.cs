@@ -75,7 +75,9 @@ namespace BriteMex.Plugin.Aud
         // aud-logic: names 423 uses (other version)
         Aided = 12288, Manifest = 12289, On = 12290,
         // aud-433s2: names 433's panels use (other version): the two aided speaker conditions; the headset and BCP conditions have no counterpart
-        SpeakerAided = Aided1, SpeakerAided2 = Aided2, Headset1 = 22725, Headset2 = 22726, BCP = 22727
+        SpeakerAided = Aided1, SpeakerAided2 = Aided2, Headset1 = 22725, Headset2 = 22726, BCP = 22727,
+        // aud-431: names 431's speech print objects use
+        NotSet = Unaided, UnAided = Unaided, AidedCondition1 = Aided1, AidedCondition2 = Aided2
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -133,7 +135,10 @@ namespace BriteMex.Plugin.Aud
         // aud-432b: names 430's tone view uses (other version): its Extended range clamps points below 8000 Hz and takes the zoomed-high masking table, its Standard range the full table
         Extended = ZoomedHigh, Standard = Full,
         // aud-430: the MLD view's fixed range (20 to 16000 Hz, the full range)
-        FROM_20_TO_16000Hz = Full
+        FROM_20_TO_16000Hz = Full,
+        // aud-431: names 431's print audiograms use (other version): up to 8 kHz the normal range, up to 12 or 16 kHz the
+        // full one, the high range zoomed; the octave layout shows the normal range
+        F250F8K = Normal, F250F12K = Full, F250F16K = Full, High = ZoomedHigh, Octave = Normal
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]

@@ -16,6 +16,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         Percentage = ShowRecognisedScore,
         // aud-plugin: names 432 uses (other version)
-        Percent = Percentage
+        Percent = Percentage,
+        // aud-431: name 431's speech score uses for the not-recognised score
+        Misses = ShowNotRecognisedScore
     }
 }

@@ -53,6 +53,8 @@ namespace BriteMex.Plugin.Aud
         // TinnitusHelper shows the InhibChar value under it), so it is an alias, not a field of its own
         InhibChar = InhibitionCharacteristic,
         // aud-433s: names 433's tinnitus evaluation grid uses for the same fields
-        PitchMatch = PitchMatching, LoudnessMatch = LoudnessMatching, InhibitionCharactersitics = InhibitionCharacteristic
+        PitchMatch = PitchMatching, LoudnessMatch = LoudnessMatching, InhibitionCharactersitics = InhibitionCharacteristic,
+        // aud-431: names 431's report values use for the matched pitch and loudness
+        PitchMatchingResult = PitchMatching, LoudnessMatchingResult = LoudnessMatching
     }
 }

@@ -63,7 +63,9 @@ namespace BriteMex.Plugin.Aud
         Sisi = SISI, LiminarAir = THR,
         // aud-432: names 432's processes use (other version): the stand-alone threshold its PTA counts; the seesaw-masked
         // curve of the masking assistant has no counterpart
-        StandAlone = THR, SeesawMasked = 30720
+        StandAlone = THR, SeesawMasked = 30720,
+        // aud-431: name 431's PTA/SII report values use for the threshold audiogram
+        Audiogram = THR
     };
 
 }

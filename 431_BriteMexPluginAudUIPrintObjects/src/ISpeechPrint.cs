@@ -30,6 +30,11 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
         /// <summary>
         /// Both sides.
         /// </summary>
-        All
+        All,
+
+        /// <summary>
+        /// Only the entries of the aided condition given with it (SpeechLegendTableXML).
+        /// </summary>
+        SPLInfinityOnly
     }
 }

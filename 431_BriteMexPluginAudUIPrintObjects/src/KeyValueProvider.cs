@@ -130,10 +130,10 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
             {
                 return false;
             }
-            // Both the plain and the BSP loudness-scaling measurement types count as loudness
-            // scaling; any other data type is excluded.
-            return action.ActionData.ActionId.DataType == DataType.LoudnessScalingMeasurement ||
-                   action.ActionData.ActionId.DataType == DataType.LoudnessScalingBSPMeasurement;
+            // The left and right loudness-scaling data types (any instance) count as loudness
+            // scaling, as 423's data handler identifies them; any other data type is excluded.
+            DataType dataType = DataTypeHelper.DataTypeWithoutInstance(action.ActionData.ActionId.DataType);
+            return dataType == DataType.LoudnessScalingLeft || dataType == DataType.LoudnessScalingRight;
         }
     }
 }

@@ -15,7 +15,9 @@ namespace BriteMex.Plugin.Aud.UILibrary {
         public enum ResponseType {
             Positive,
             Negative,
-            Uncertain
+            Uncertain,
+            // aud-431: names 431's pediatric legend uses
+            Response = Positive, NoResponse = Negative, Questionable = Uncertain
         }
 
         public UiPediatricResponse() {

@@ -112,7 +112,9 @@ namespace BriteMex.Data.Audiogram.Aud200_2
         Bilateral = 12288, NotDone = 12289, Other = 12290, RightES = 12291,
         // aud-432: names 432's Weber toggle cycles through (other version): not tested; lateralised far left/right
         // (LeftDown/RightDown) have no counterpart
-        NotTested = Empty, LeftDown = 30720, RightDown = 30721
+        NotTested = Empty, LeftDown = 30720, RightDown = 30721,
+        // aud-431: names 431's Weber report value uses (other version): no response set, lateralised to the left/right ear
+        NoResponseSet = Empty, LeftEars = Left, RightEars = Right
     }
 	#endregion [ Enumerations ]
 }
