@@ -743,11 +743,12 @@ namespace IxbeVel.Immittance.Interface
     ThresholdSearchIdle = QuickCheckSeqenceOrThresholdSearchCompleted,
     ThresholdSearchRunning = QuickCheckSequenceOrThresholdSearchStarted,
     Finished = Completed,
-    // Members of the version 339 (the Zodiac device) uses.
-    SinglePerformStarted = 36867,
-    SinglePerformEnded = 36868,
-    Aborting = 36869,
-    Ended = 36870,
+    // The Zodiac device's (339) names of the states above: a sequence, a single perform (a quick
+    // check sequence or threshold search), an abort.
+    SinglePerformStarted = QuickCheckSequenceOrThresholdSearchStarted,
+    SinglePerformEnded = QuickCheckSeqenceOrThresholdSearchCompleted,
+    Aborting = Aborted,
+    Ended = Completed,
   }
 
   public enum SweepDirection
