@@ -28,6 +28,8 @@ namespace BriteMex.Plugin.Aud.UI
 
         bool PossiblySetConfiguration(IConfiguration config);
 
+        bool PossiblyUpdateFromConfiguration();
+
         void SetLabelText(StimulusMasking sm, string text);
 
         void SetLabelText(RightLeft rl, string text);
@@ -83,6 +85,8 @@ namespace BriteMex.Plugin.Aud.UI
         void Frequency(string value, bool showHzLabel = true);
 
         void PossiblyPatientResponse(bool? leftResponderOn, bool? rightResponderOn);
+
+        ReasonForSpecialText GetReasonForSpecialText();
 
         void SetButtonVisibility(ButtonId buttonId, bool showOrHide);
 

@@ -38,3 +38,16 @@ namespace BriteMex.Plugin.Aud.Logic
         PlayingOne = TestRunningSingleFrequency, PlayingMany = TestRunning, Running = 28673
     }
 }
+
+namespace BriteMex.Plugin.Aud.Logic
+{
+    public static class BekesyTestStateExtensions
+    {
+        /// <summary>True while a Bekesy test plays (one frequency or several).</summary>
+        public static bool IsTestRunning(this BekesyTestState state)
+        {
+            return state == BekesyTestState.RunningSingle || state == BekesyTestState.RunningMulti || state == BekesyTestState.TestRunning
+                || state == BekesyTestState.TestRunningSingleFrequency || state == BekesyTestState.Running;
+        }
+    }
+}

@@ -516,6 +516,11 @@ namespace BriteMex.Plugin.Aud.UI
             GradientCtrlRight.Invalidate();
         }
 
+        public ReasonForSpecialText GetReasonForSpecialText()
+        {
+            return ReasonForSpecialText;
+        }
+
         public void SetSpecialText(SpecialText text)
         {
             // The reason is recorded even when the text is unchanged.
