@@ -17,6 +17,16 @@ namespace BriteMex.Plugin.Aud.UI
             _audiometerPanel = audiometerPanel;
         }
 
+        public void PatientResponse(bool? leftResponderOn, bool? rightResponderOn)
+        {
+            _audiometerPanel.PatientResponse(leftResponderOn, rightResponderOn);
+        }
+
+        internal void PossiblyPatientResponse(bool? leftResponderOn, bool? rightResponderOn)
+        {
+            _audiometerPanel.PossiblyPatientResponse(leftResponderOn, rightResponderOn);
+        }
+
         public override void CurrentSettings(IMeasurementSettings measurementSettings, Data.Configuration.IConfiguration config)
         {
             if (measurementSettings.MeasCond == null)

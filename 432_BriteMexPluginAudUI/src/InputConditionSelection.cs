@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Aud.UI {
     using BriteMex.Data.Audiogram;
+    using AudCommon = BriteMex.Data.Audiogram.AudCommon;
     using BriteMex.Plugin.Aud.Data.Configuration;
     using BriteMex.Plugin.Aud.Logic;
 

@@ -23,6 +23,7 @@ using BriteMex.Plugin.Aud.RequiredMeasurements;
 using BriteMex.Plugin.Aud.RequiredMeasurements.Interface;
 using BriteMex.Utility;
 using UserControl = System.Windows.Controls.UserControl;
+using IBaseOptions = BriteMex.Plugin.Aud.Data.Configuration.IBaseOptions;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -10,7 +10,6 @@ using BriteMex.Utility;
 using BriteMex.Plugin.Aud.UI.Audiogram;
 using BriteMex.Plugin.Aud.UI.UiUtils;
 using BriteMex.Plugin.Aud.UI.WpfControls.InteractionSection;
-using BriteMex.Plugin.Aud.UI.ControlPanel;
 using BriteMex.Plugin.Aud.UI.Forms;
 using Aud200_2 = BriteMex.Data.Audiogram.Aud200_2;
 
