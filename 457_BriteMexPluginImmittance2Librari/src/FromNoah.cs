@@ -286,6 +286,14 @@ namespace BriteMex.Plugin.Immittance2.Libraries.ToFromNoah
                     return ReflexType.DPOAE;
                 case Data.Impedance100_3.ReflexType.Threshold:
                     return ReflexType.Threshold;
+                case Data.Impedance100_3.ReflexType.Screening:
+                    return ReflexType.Screening;
+                case Data.Impedance100_3.ReflexType.Decay:
+                    return ReflexType.Decay;
+                case Data.Impedance100_3.ReflexType.YMonitoring:
+                    return ReflexType.YMonitoring;
+                case Data.Impedance100_3.ReflexType.Latency:
+                    return ReflexType.Latency;
                 case Data.Impedance100_3.ReflexType.None:
                     return ReflexType.None;
                 default:
@@ -326,7 +334,8 @@ namespace BriteMex.Plugin.Immittance2.Libraries.ToFromNoah
                 case Data.Impedance100_3.ReflexSignalType.None:
                     return ReflexSignalType.None;
                 default:
-                    return ReflexSignalType.WBN;
+                    // The test model's own signals (None .. Unknown) have the same names and codes there.
+                    return signalType <= Data.Impedance100_3.ReflexSignalType.Unknown ? (ReflexSignalType)signalType : ReflexSignalType.WBN;
             }
         }
 
@@ -338,6 +347,10 @@ namespace BriteMex.Plugin.Immittance2.Libraries.ToFromNoah
                     return StimulusOutput.In;
                 case Data.Impedance100_3.StimulusOutput.Contralateral:
                     return StimulusOutput.Contralateral;
+                case Data.Impedance100_3.StimulusOutput.Ipsi:
+                    return StimulusOutput.Ipsi;
+                case Data.Impedance100_3.StimulusOutput.Contra:
+                    return StimulusOutput.Contra;
                 default:
                     throw new ArgumentOutOfRangeException(output.ToString());
             }

@@ -271,6 +271,17 @@ namespace BriteMex.Plugin.Immittance2.Libraries.ToFromNoah
                     return BriteMex.Data.Impedance100_3.ReflexType.PureTone;
                 case IM.ReflexType.Tone6dB:
                     return BriteMex.Data.Impedance100_3.ReflexType.SixdB;
+                // The test types the test model (333) measures.
+                case IM.ReflexType.Screening:
+                    return BriteMex.Data.Impedance100_3.ReflexType.Screening;
+                case IM.ReflexType.Threshold:
+                    return BriteMex.Data.Impedance100_3.ReflexType.Threshold;
+                case IM.ReflexType.Decay:
+                    return BriteMex.Data.Impedance100_3.ReflexType.Decay;
+                case IM.ReflexType.YMonitoring:
+                    return BriteMex.Data.Impedance100_3.ReflexType.YMonitoring;
+                case IM.ReflexType.Latency:
+                    return BriteMex.Data.Impedance100_3.ReflexType.Latency;
                 default:
                     throw new ArgumentOutOfRangeException(reflexType.ToString());
             }
@@ -304,18 +315,23 @@ namespace BriteMex.Plugin.Immittance2.Libraries.ToFromNoah
                 case IM.ReflexSignalType.Wideband1000Hz4000Hz:
                     return Noah100M.ReflexSignalType.Wideband1000Hz4000Hz;
                 default:
-                    return Noah.ReflexSignalType.PureTone;
+                    // The test model's own signals (None .. Unknown) have the same names and codes here.
+                    return signalType <= IM.ReflexSignalType.Unknown ? (Noah.ReflexSignalType)signalType : Noah.ReflexSignalType.PureTone;
             }
         }
 
         /// <summary>
-        /// Only HighFrequencyRange keeps its value. Every other output, including ones added later,
-        /// becomes HighAccuracy.
+        /// HighFrequencyRange, Ipsi and Contra keep their values. Every other output, including ones
+        /// added later, becomes HighAccuracy.
         /// </summary>
         private static Noah100M.StimulusOutput Convert(this IM.Reflex.StimulusOutput stimulusOutput)
         {
             if (stimulusOutput == IM.Reflex.StimulusOutput.HighFrequencyRange)
                 return Noah100M.StimulusOutput.HighFrequencyRange;
+            else if (stimulusOutput == IM.Reflex.StimulusOutput.Ipsi)
+                return Noah100M.StimulusOutput.Ipsi;
+            else if (stimulusOutput == IM.Reflex.StimulusOutput.Contra)
+                return Noah100M.StimulusOutput.Contra;
             else
                 return Noah100M.StimulusOutput.HighAccuracy;
         }

@@ -155,6 +155,8 @@ namespace BriteMex.Data.Impedance100_3
   }
 
   [Compression(NorsaVel.BinarySerializer.Compression.DoNotCompress)]
+  [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.ImmittanceLeft, BriteMex.Data.Common.NoahDataPart.Public, 100, 3, 9660, ContentType = BriteMex.Data.Common.ContentType.Xml)]
+  [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.ImmittanceRight, BriteMex.Data.Common.NoahDataPart.Public, 100, 3, 9660, ContentType = BriteMex.Data.Common.ContentType.Xml)]
   public class TImpedanceSessionNoah : BriteMex.Data.Impedance100_1.TImpedanceSession, IFriendlyConverter
   {
     /// <summary>
