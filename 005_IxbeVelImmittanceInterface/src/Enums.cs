@@ -305,7 +305,7 @@ namespace IxbeVel.Immittance.Interface
     ReflexMeasurementDecay = ReflexDecay,
     ReflexMeasurementManThreshold = ReflexThresholdManual,
     ReflexMeasurementYRecorder = YRecorder,
-    ProbeTip = 36872,
+    ProbeTip = AwaitingAutoStart,
     TympRestingPressure = 36873,
     ReflexIpsiScreening = 36874,
     ReflexContralateralScreening = 36875,
