@@ -1269,7 +1269,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
                             offsetCurve[0] = Data.Constants.P2S21.cB.FftPoints.Select(x => (short)x).ToArray();
                     }
                     else if (StimulusCorrection == StimulusCorrection.SpeechShapedNoise)
-                        offsetCurve[0] = Constants.P2S.cB.FftPoints.Select(x => (short)x).ToArray();
+                        offsetCurve[0] = Data.Constants.P2S.cB.FftPoints.Select(x => (short)x).ToArray();
 
                     e.pvData = Serialize<ImcCurve>(offsetCurve);
                     e.lResult = (int)TOCResult.Ok;
