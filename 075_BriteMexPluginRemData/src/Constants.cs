@@ -2,6 +2,7 @@ using System;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
 using BriteMex.Modules.FftCurve.Interface;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using BriteMex.Plugin.Rem.Utility;
 
 namespace BriteMex.Plugin.Rem.Data

@@ -15,6 +15,9 @@ namespace BriteMex.Plugin
 	[Serializable]
 	public class PluginMeasurementData : IPluginMeasurementData
 	{
+		/// <summary>The value of a measured quantity not yet set (the REM Noah converters (075) test a record's SII for it).</summary>
+		public const double NullValue = -32767;
+
 		private readonly ICloneable cloneable;
 
 		public PluginMeasurementData(ICloneable cloneable)

@@ -10,7 +10,9 @@ public enum TSignalOutput
 	/// <summary>
 	/// Not-used marker is -32767, which fits in a 16-bit value.
 	/// </summary>
-	so_NU = Int16.MinValue + 1
+	so_NU = Int16.MinValue + 1,
+	// rem-075: the output the REM Noah converters (075) write (no counterpart)
+	Output3 = 28672,
 };
 
 public enum TSignalType
@@ -20,7 +22,19 @@ public enum TSignalType
 	/// st_Speech equals st_User1 (9) and st_SpeechLike equals st_User2 (10); they compare as equal.
 	/// </summary>
 	st_SpeechNoise, st_Patient, st_User1, st_User2, st_User3, st_Speech = 9, st_SpeechLike,
-	st_NU = Int16.MinValue + 1
+	st_NU = Int16.MinValue + 1,
+	// rem-075: the REM Noah converters' (075) names: undefined, white/pink and speech-weighted noise; the others no counterpart
+	Undefined = st_NU,
+	WhiteNoise = st_WhiteNoise,
+	PinkNoise = st_PinkNoise,
+	SpeechWeighted = st_SpeechNoise,
+	CarrotMoose = 28672,
+	Unknown = 28673,
+	ISO1996 = 28674,
+	ISTSPeak = 28675,
+	ISTSAverage = 28676,
+	NationalIS = 28677,
+	NationalISIPD = 28678,
 };
 
 }

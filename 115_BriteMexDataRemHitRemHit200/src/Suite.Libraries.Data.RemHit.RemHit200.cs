@@ -569,6 +569,10 @@ namespace BriteMex.Data.RemHit.RemHit200
     }
     public abstract class TRHBase
     {
+        /// <summary>The not-used code, as a 16-bit and a floating value (the REM Noah converters (075) use them).</summary>
+        public const short NullCode = -32767;
+        public const double NullCodeDouble = NullCode;
+
         TRHMeasCond measCond = new TRHMeasCond();
 
         public TRHMeasCond MeasCond
@@ -754,6 +758,9 @@ namespace BriteMex.Data.RemHit.RemHit200
     }
     public class TFreqMeasPoint : IBaseElement, ICloneable
     {
+        /// <summary>The not-used value of a point (the REM Noah converters (075) test for it).</summary>
+        public const short NullValue = -32767;
+
         Int16 freq = -32767;
         Int16 input = -32767;
         Int16 output = -32767;
@@ -1280,6 +1287,11 @@ namespace BriteMex.Data.RemHit.RemHit200
         _IHC_CC = 32770,
         // names the REM control panel's fitting-mode group (497) uses
         CouplerType_Undefined = ct_NU, CouplerType_711 = ct_711, CouplerType_2cc = ct_2cc,
+        // rem-075: the REM Noah converters' (075) names: no coupler; the couplers of the other layout (no counterpart)
+        None = ct_None,
+        E3A = 28672,
+        E5Max = 28673,
+        E5Other = 28674,
     }
     /// <summary>Device-type codes of a record's target curve; the manual target's has no code elsewhere in the tree.</summary>
     public enum TDevTypeCode
@@ -1331,6 +1343,8 @@ namespace BriteMex.Data.RemHit.RemHit200
         // rem-481: the two rules the REM conversion fixture (075 RemConversionTest) starts its ears with
         Courtois2_1Sweep_Plus45Deg = 32768,
         Courtois2_1Sweep_Min45Deg = 32769,
+        // rem-075: the start of the manufacturer-specific rules the REM Noah converters (075) clear (above every rule here)
+        ManufacturerFirst = 28672,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
     public enum THIType
@@ -1386,6 +1400,9 @@ namespace BriteMex.Data.RemHit.RemHit200
         mm_NU = -32767,
         mmManFreqResp = mm_Sweep, // names AuricalHit_0_9 uses
         mmDcMic = mm_FFT,
+        // rem-075: the REM Noah converters' (075) measurement modes (no counterpart)
+        NormalByPass = 28672,
+        Speech = 28673,
     }
     public enum TMeasurement
     {
@@ -1420,6 +1437,15 @@ namespace BriteMex.Data.RemHit.RemHit200
         ATR = meas_AttackRec, Batt = meas_BattCurr, Coil = meas_IndCoil, EIN = meas_EquivNoise, FG = meas_FOG,
         FR = meas_FreqResp, IO_Mod = meas_InputOutput, SPL90 = meas_SPL90, THD = meas_HarmDist,
         FtBF = 100,
+        // rem-075: the REM Noah converters' (075) measurement kinds, by the records they write them for (the
+        // REUR under _Recd, the RECD under _Reur); the speech-envelope one no counterpart
+        Undefined = meas_NU,
+        Real_Insertion_Gain_Recd = meas_UnAided,
+        Real_Insertion_Gain_Reor = meas_OcclResp,
+        RealEarAided = meas_AidedResp,
+        Real_Insertion_Gain_Reur = meas_RECD,
+        Reig = meas_InsertGain_U,
+        Automatic_Speech_ENV = 28672,
     }
     public enum TNoahBool
     {

@@ -8,6 +8,9 @@ namespace BriteMex.Modules.FftCurve.Interface
     /// </summary>
     public class CBCurve : FftCurve, ICloneable 
     {
+        /// <summary>The value of an undefined band (the REM Noah converters (075) test for it).</summary>
+        public const short NullCurveValue = SharedConstants.UndefInt16;
+
         public CBCurve(int resolution) : base(resolution) 
         {
             for(int i = 0; i < resolution; i++)
@@ -242,6 +245,9 @@ namespace BriteMex.Modules.FftCurve.Interface
     /// </summary>
     public class Curve
     {
+        /// <summary>The value of an undefined band (the REM Noah converters (075) test for it).</summary>
+        public const short NullCurveValue = SharedConstants.UndefInt16;
+
         private CurveTypes.Resolution resolution;
 
         private CBCurve cb;

@@ -11,7 +11,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
     /// <summary>
     /// Keeps separate left and right lists of loudness-scaling data.
     /// </summary>
-    public class LoudnessScalingDataSetPair : ILoudnessScalingDataSetPair
+    public class LoudnessScalingDataSetPair : ILoudnessScalingDataSetPair, ICloneable
     {
         VarList<LoudnessScalingData> left = new VarList<LoudnessScalingData>();
         VarList<LoudnessScalingData> right = new VarList<LoudnessScalingData>();

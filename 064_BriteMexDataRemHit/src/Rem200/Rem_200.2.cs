@@ -131,6 +131,9 @@ namespace BriteMex.Data.RemHit.Rem200
 
 	public class TTargetPoint : IBaseElement
 	{
+		/// <summary>The not-used value of a point (the REM Noah converters (075) test for it).</summary>
+		public const short NullValue = -32767;
+
 		private const short targetFreqDefault = -32767;
 		private const short targetGainDefault = -32767;
 

@@ -53,6 +53,9 @@ namespace BriteMex.Data.RemHit.Rem200_3
         CannotChange = 32768,
         DSL4_0_MAX = 32769,
         CUSTOM_MAX = 32770,
+        // rem-075: the REM Noah converters' (075) names: none given, and the recorded ear impedance they then apply (no counterpart)
+        None = Undefined,
+        RecordedEarImpedance = 28672,
     }
 
     public class TAppliedRecdConverter : EnumTypeConverter

@@ -31,5 +31,9 @@ namespace BriteMex.Data.RemHit.Rem200_6
         Not_Applicable = 0,
         HeadSurface = 1,
         UndisturbedField = 2,
+        // rem-075: the REM Noah converters' (075) names
+        Undefined = Not_Applicable,
+        EarLevel = HeadSurface,
+        FreeField = UndisturbedField,
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using NorsaVel.BinarySerializer;
 using NorsaVel.GenericXmlSerializer;
 using NorsaVel.NoahDataTypeCodes;
@@ -40,428 +41,92 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
         public const short CurrentFormat = 200;                                 // NB: Don't forget to have 200_x conversion code below
         public const short CurrentFormatExtension = 8;                          // NB: Don't forget to have 200_x conversion code below
 
+        // the third-octave points of this version's grids (R21: 100 Hz to 10 kHz) among the R161 points
         private static readonly ReadOnlyCollection<R161> AudiometricFrequencies = new ReadOnlyCollection<R161>(new[]
             {
-             R161.R0126,
-             R161.R0160,
-             R161.R0200,
-             R161.R0250,
-             R161.R0315,
-             R161.R0400,
-             R161.R0500,
-             R161.R0630,
-             R161.R0800,
-             R161.R1000,
-             R161.R1250,
-             R161.R1600,
-             R161.R2000,
-             R161.R2500,
-             R161.R3150,
-             R161.R4000,
-             R161.R5000,
-             R161.R6300,
-             R161.R8000,
-             R161.R10000,
-             R161.R12500
+             R161.f_125_Hz,
+             R161.f_160_Hz,
+             R161.f_200_Hz,
+             R161.f_250_Hz,
+             R161.f_315_Hz,
+             R161.f_400_Hz,
+             R161.f_500_Hz,
+             R161.f_630_Hz,
+             R161.f_800_Hz,
+             R161.f1000_Hz,
+             R161.f1250_Hz,
+             R161.f1600_Hz,
+             R161.f2000_Hz,
+             R161.f2500_Hz,
+             R161.f3150_Hz,
+             R161.f4000_Hz,
+             R161.f5000_Hz,
+             R161.f6300_Hz,
+             R161.f8000_Hz,
+             R161.f10000_Hz
            });
 
         private static readonly ReadOnlyCollection<R161> FullR21 = new ReadOnlyCollection<R161>(new[]
-           {
-             R161.R0126,
-             R161.R0160,
-             R161.R0200,
-             R161.R0250,
-             R161.R0315,
-             R161.R0400,
-             R161.R0500,
-             R161.R0630,
-             R161.R0800,
-             R161.R1000,
-             R161.R1250,
-             R161.R1600,
-             R161.R2000,
-             R161.R2500,
-             R161.R3150,
-             R161.R4000,
-             R161.R5000,
-             R161.R6300,
-             R161.R8000,
-             R161.R10000,
-             R161.R12500,
-             R161.R16000,
-             R161.R20000
+            {
+             R161.f_100_Hz,
+             R161.f_125_Hz,
+             R161.f_160_Hz,
+             R161.f_200_Hz,
+             R161.f_250_Hz,
+             R161.f_315_Hz,
+             R161.f_400_Hz,
+             R161.f_500_Hz,
+             R161.f_630_Hz,
+             R161.f_800_Hz,
+             R161.f1000_Hz,
+             R161.f1250_Hz,
+             R161.f1600_Hz,
+             R161.f2000_Hz,
+             R161.f2500_Hz,
+             R161.f3150_Hz,
+             R161.f4000_Hz,
+             R161.f5000_Hz,
+             R161.f6300_Hz,
+             R161.f8000_Hz,
+             R161.f10000_Hz
            });
 
         private static readonly ReadOnlyCollection<R161> MinimumR21 = new ReadOnlyCollection<R161>(new[]
-                 {
-                   R161.R0126,
-                   R161.R0160,
-                   R161.R0200,
-                   R161.R0250,
-                   R161.R0315,
-                   R161.R0400,
-                   R161.R0500,
-                   R161.R0630,
-                   R161.R0800,
-                   R161.R1000,
-                   R161.R1250,
-                   R161.R1600,
-                   R161.R2000,
-                   R161.R2500,
-                   R161.R3150,
-                   R161.R4000,
-                   R161.R5000,
-                   R161.R6300,
-                   R161.R8000,
-                   R161.R10000,
-                   R161.R12500,
-                   R161.R16000,
-                   R161.R20000
-                 });
-
-        internal static int[] R21_CrossFrequencies = new[]
-                                                     {
-                                                         0,    // Start point frequency (0)
-
-                                                         round(Math.Sqrt(r161Values[R161.R0126] *
-                                                             r161Values[R161.R0160])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0160] *
-                                                             r161Values[R161.R0200])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0200] *
-                                                             r161Values[R161.R0250])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0250] *
-                                                             r161Values[R161.R0315])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0315] *
-                                                             r161Values[R161.R0400])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0400] *
-                                                             r161Values[R161.R0500])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0500] *
-                                                             r161Values[R161.R0630])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0630] *
-                                                             r161Values[R161.R0800])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0800] *
-                                                             r161Values[R161.R1000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1000] *
-                                                             r161Values[R161.R1250])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1250] *
-                                                             r161Values[R161.R1600])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1600] *
-                                                             r161Values[R161.R2000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R2000] *
-                                                             r161Values[R161.R2500])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R2500] *
-                                                             r161Values[R161.R3150])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R3150] *
-                                                             r161Values[R161.R4000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R4000] *
-                                                             r161Values[R161.R5000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R5000] *
-                                                             r161Values[R161.R6300])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R6300] *
-                                                             r161Values[R161.R8000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R8000] *
-                                                             r161Values[R161.R10000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R10000] *
-                                                             r161Values[R161.R12500])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R12500] *
-                                                             r161Values[R161.R16000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R16000] *
-                                                             r161Values[R161.R20000])),
-
-                                                         int.MaxValue       // End point frequency (Infinity)
-                                                     };
-
-        private static int[] R161_CrossFrequencies = new[]
-                                                     {
-                                                         0,    // Start point frequency (0)
-
-                                                         round(Math.Sqrt(r161Values[R161.R0126] *
-                                                             r161Values[R161.R0132])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0132] *
-                                                             r161Values[R161.R0141])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0141] *
-                                                             r161Values[R161.R0151])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0151] *
-                                                             r161Values[R161.R0160])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0160] *
-                                                             r161Values[R161.R0168])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0168] *
-                                                             r161Values[R161.R0178])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0178] *
-                                                             r161Values[R161.R0189])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0189] *
-                                                             r161Values[R161.R0200])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0200] *
-                                                             r161Values[R161.R0212])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0212] *
-                                                             r161Values[R161.R0224])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0224] *
-                                                             r161Values[R161.R0236])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0236] *
-                                                             r161Values[R161.R0250])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0250] *
-                                                             r161Values[R161.R0265])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0265] *
-                                                             r161Values[R161.R0280])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0280] *
-                                                             r161Values[R161.R0300])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0300] *
-                                                             r161Values[R161.R0315])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0315] *
-                                                             r161Values[R161.R0335])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0335] *
-                                                             r161Values[R161.R0355])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0355] *
-                                                             r161Values[R161.R0375])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0375] *
-                                                             r161Values[R161.R0400])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0400] *
-                                                             r161Values[R161.R0425])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0425] *
-                                                             r161Values[R161.R0450])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0450] *
-                                                             r161Values[R161.R0475])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0475] *
-                                                             r161Values[R161.R0500])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0500] *
-                                                             r161Values[R161.R0530])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0530] *
-                                                             r161Values[R161.R0560])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0560] *
-                                                             r161Values[R161.R0600])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0600] *
-                                                             r161Values[R161.R0630])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0630] *
-                                                             r161Values[R161.R0670])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0670] *
-                                                             r161Values[R161.R0710])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0710] *
-                                                             r161Values[R161.R0750])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0750] *
-                                                             r161Values[R161.R0800])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0800] *
-                                                             r161Values[R161.R0850])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0850] *
-                                                             r161Values[R161.R0900])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0900] *
-                                                             r161Values[R161.R0950])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R0950] *
-                                                             r161Values[R161.R1000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1000] *
-                                                             r161Values[R161.R1060])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1060] *
-                                                             r161Values[R161.R1120])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1120] *
-                                                             r161Values[R161.R1180])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1180] *
-                                                             r161Values[R161.R1250])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1250] *
-                                                             r161Values[R161.R1320])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1320] *
-                                                             r161Values[R161.R1400])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1400] *
-                                                             r161Values[R161.R1500])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1500] *
-                                                             r161Values[R161.R1600])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1600] *
-                                                             r161Values[R161.R1700])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1700] *
-                                                             r161Values[R161.R1800])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1800] *
-                                                             r161Values[R161.R1900])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R1900] *
-                                                             r161Values[R161.R2000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R2000] *
-                                                             r161Values[R161.R2120])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R2120] *
-                                                             r161Values[R161.R2240])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R2240] *
-                                                             r161Values[R161.R2360])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R2360] *
-                                                             r161Values[R161.R2500])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R2500] *
-                                                             r161Values[R161.R2650])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R2650] *
-                                                             r161Values[R161.R2800])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R2800] *
-                                                             r161Values[R161.R3000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R3000] *
-                                                             r161Values[R161.R3150])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R3150] *
-                                                             r161Values[R161.R3350])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R3350] *
-                                                             r161Values[R161.R3550])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R3550] *
-                                                             r161Values[R161.R3750])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R3750] *
-                                                             r161Values[R161.R4000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R4000] *
-                                                             r161Values[R161.R4250])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R4250] *
-                                                             r161Values[R161.R4500])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R4500] *
-                                                             r161Values[R161.R4750])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R4750] *
-                                                             r161Values[R161.R5000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R5000] *
-                                                             r161Values[R161.R5300])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R5300] *
-                                                             r161Values[R161.R5600])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R5600] *
-                                                             r161Values[R161.R6000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R6000] *
-                                                             r161Values[R161.R6300])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R6300] *
-                                                             r161Values[R161.R6700])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R6700] *
-                                                             r161Values[R161.R7100])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R7100] *
-                                                             r161Values[R161.R7500])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R7500] *
-                                                             r161Values[R161.R8000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R8000] *
-                                                             r161Values[R161.R8500])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R8500] *
-                                                             r161Values[R161.R9000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R9000] *
-                                                             r161Values[R161.R9500])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R9500] *
-                                                             r161Values[R161.R10000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R10000] *
-                                                             r161Values[R161.R10600])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R10600] *
-                                                             r161Values[R161.R11200])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R11200] *
-                                                             r161Values[R161.R11800])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R11800] *
-                                                             r161Values[R161.R12500])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R12500] *
-                                                             r161Values[R161.R13200])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R13200] *
-                                                             r161Values[R161.R14000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R14000] *
-                                                             r161Values[R161.R15000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R15000] *
-                                                             r161Values[R161.R16000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R16000] *
-                                                             r161Values[R161.R17000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R17000] *
-                                                             r161Values[R161.R18000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R18000] *
-                                                             r161Values[R161.R19000])),
-
-                                                         round(Math.Sqrt(r161Values[R161.R19000] *
-                                                             r161Values[R161.R20000])),
-
-                                                         int.MaxValue       // End point frequency (Infinity)
-                                                     };
+            {
+             R161.f_100_Hz,
+             R161.f_125_Hz,
+             R161.f_160_Hz,
+             R161.f_200_Hz,
+             R161.f_250_Hz,
+             R161.f_315_Hz,
+             R161.f_400_Hz,
+             R161.f_500_Hz,
+             R161.f_630_Hz,
+             R161.f_800_Hz,
+             R161.f1000_Hz,
+             R161.f1250_Hz,
+             R161.f1600_Hz,
+             R161.f2000_Hz,
+             R161.f2500_Hz,
+             R161.f3150_Hz,
+             R161.f4000_Hz,
+             R161.f5000_Hz,
+             R161.f6300_Hz,
+             R161.f8000_Hz,
+             R161.f10000_Hz
+           });
+
+        // Band edges of this version's R21 and R161 grids (314 CurveTypes): the first band starts at 0, the
+        // last one is open-ended, the others meet at the grid's cross frequencies
+        internal static int[] R21_CrossFrequencies = CrossFrequencies(Enum.GetValues(typeof(R21Cross)).Cast<R21Cross>().Select(R21Cross2Frequency));
+
+        private static int[] R161_CrossFrequencies = CrossFrequencies(Enum.GetValues(typeof(R161Cross)).Cast<R161Cross>().Select(R161Cross2Frequency));
+
+        private static int[] CrossFrequencies(IEnumerable<int> edges)
+        {
+            var inner = edges.ToArray();
+            return new[] { 0 }.Concat(inner.Skip(1).Take(inner.Length - 2)).Concat(new[] { int.MaxValue }).ToArray();
+        }
 
         #region Conversions from Noah (360) to Rem
 
@@ -472,7 +137,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
         /// </summary>
         public static IAction FromNoah(NoahAction noahAction)
         {
-            Record record = new Record();
+            Record record = new Record(null);
             Creator creator = Creator.Other;
 
             // A module 9651, format 200.8 payload arrives as XML. It is parsed and converted to
@@ -504,9 +169,9 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
             }
             else if (noahAction.PublicData is Aurical_Rem200_4.RemSession)
             {
-                // The other program's 200.4 layout needs the format extension and the data type to
-                // be read into standard 200.4 before the upgrade.
-                remSession = RemHit.Rem200_8.RemSession.FromFormat200_X(Aurical_Rem200_4.RemSession.ToFormat200_4((Aurical_Rem200_4.RemSession) noahAction.PublicData, noahAction.ActionData.FormatExt, noahAction.ActionData.ActionId.DataType));
+                // The other program's 200.4 layout is not in the tree: its alias names the standard
+                // 200.4 session, which is upgraded as it is.
+                remSession = RemHit.Rem200_8.RemSession.FromFormat200_X((Aurical_Rem200_4.RemSession) noahAction.PublicData);
                 creator = Creator.AuricalREM;
             }
             else if (noahAction.PublicData is RemHit.Rem200.RemSession)
@@ -1157,7 +822,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 
         private static RecordEntry FromNoah(TFreqMeas tFreqMeas, int id, Creator creator)
         {
-            RecordEntry record = new RecordEntry(id, Resolution.Type21, Resolution.Type161);
+            RecordEntry record = new RecordEntry(id, Resolution.Type21, Resolution.Type161, DateTime.Now);
 
             Curve curveReig = record.Measurement[StorageCurveType.Reig161];
             FromNoah(tFreqMeas.FreqCrv, null, curveReig, false);

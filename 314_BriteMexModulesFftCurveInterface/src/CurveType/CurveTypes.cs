@@ -60,12 +60,17 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             // names the REM manual target rule (491) uses: its 161-point target and 21-point MLE curves
             CB_161_1_1 = R161,
             CB = R21,
+            // rem-075: the REM Noah converters' (075) names of the 21- and 161-point grids
+            Type21 = R21,
+            Type161 = R161,
             // rem-486: names the IMC command handler (486) uses for the 11-, 21- and 161-point curves
             r11Points = R11,
             r21Points = R21,
             r21Standard = R21,
             r21BarkReferenceData = R21,
-            r161Points = R161
+            r161Points = R161,
+            // rem-075: the REM constants' (075) name of the 11-point audiometric grid
+            R2 = R11,
         }
 
         /// <summary>
