@@ -203,7 +203,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
 
                         ISpeechMeasurement first = filteredSet[0];
 
-                        IMeasCond meascond = first.MeasCond;
+                        var meascond = first.MeasCond;
                         ISpeechPoint curve0 = first.Curve[0];
                         BriteMex.Plugin.Aud.Data.Configuration.Symbols symbols = symbolCreator.Convert(meascond, curve0);
                         // The mask, end, no-response and square-mask flags are cleared so that

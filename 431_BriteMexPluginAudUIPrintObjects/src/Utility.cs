@@ -192,7 +192,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
         /// <summary>
         /// Encodes a transparent, never-rendered bitmap of the given pixel size at 96 dpi.
         /// </summary>
-        public static string BlankPNGBase64(int width, int height) {
+        public static string BlankPNGBase64(int width, int height = 1) {
             var renderWidth = width;
             var renderHeight = height;
 
