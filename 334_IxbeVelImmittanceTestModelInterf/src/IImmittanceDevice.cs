@@ -47,13 +47,13 @@ namespace IxbeVel.Immittance.TestModel.Interface
         LeakLowFrequency = 36871,
         PositivePressureError = 36872,
         // Members of the version 339 (the Zodiac device) uses.
-        IdleRemoved = 36873,
-        IdleNoEar = 36874,
-        IdleInEar = 36875,
-        EarCanalEmpty = 36876,
-        GoodSeal = 36877,
-        TertiaryTymp = 36878,
-        Invalid = 36879,
+        IdleRemoved = NotInsertedInEar,
+        GoodSeal = Good,
+        IdleNoEar = 36873,
+        IdleInEar = 36874,
+        EarCanalEmpty = 36875,
+        TertiaryTymp = 36876,
+        Invalid = 36877,
     }
 
     /// <summary>
