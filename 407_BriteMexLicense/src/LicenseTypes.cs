@@ -14,7 +14,9 @@ namespace BriteMex.License
         // aud-logic: names 423 uses (other version)
         ENTITLEMENT = 12288, FEATURE = 12289,
         // aud-remote-calibration: the AURICAL's own licence, read from the device (546)
-        AURICAL = Device
+        AURICAL = Device,
+        // aud-remote: the software licence kinds the remote audiometer (402) adds and clears
+        Permanence = Software, Trial = Software, Temporary = Software
     }
 
     /// <summary>
@@ -30,6 +32,8 @@ namespace BriteMex.License
         // aud-logic: names 423 uses (other version)
         AudFeatureGroup = AudiometerFeatures,
         // aud-remote-calibration: the AURICAL audiometer's features (546)
-        AURICAL = AudiometerFeatures
+        AURICAL = AudiometerFeatures,
+        // aud-remote: the group the remote audiometer (402) adds its software licences with (no mask: a device licence of it is refused)
+        NoChangeNeeded = 22760
     }
 }

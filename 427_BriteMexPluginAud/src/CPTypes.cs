@@ -343,6 +343,8 @@ namespace BriteMex.Plugin.Aud
         Tone_100 = 12288,
         // aud-ui: names the audiometer driver (413) uses
         ForeHead = Forehead,
+        // aud-remote: name the remote audiometer (402) uses: the right bone conductor is BC2, the forehead one
+        Right = Forehead
     };
 
     public enum BooleanOperation

@@ -14,6 +14,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration defaults use
         GraphView = Graphical,
         // aud-433s2: name 433 uses (other version): no counterpart
-        Tested = 22737
+        Tested = 22737,
+        // aud-remote: name the remote audiometer (402) uses: no counterpart
+        Accumulative = 22760
     }
 }

@@ -44,6 +44,8 @@ namespace BriteMex.Plugin.Aud
         Silent = SoundOff, PresentingStimulus = SoundOn, PresentingMasking = MaskerOn, StimulusImpulse = SoundOnSisiHigh,
         PatientResponse = 28673, SoundWarning = 28674,
         // aud-433s: name 433's loudness scaling panel uses for a sounding stimulus
-        Sounding = SoundOn
+        Sounding = SoundOn,
+        // aud-remote: name the remote audiometer (402) uses
+        None = SoundOff
     }
 }

@@ -69,5 +69,11 @@ namespace BriteMex.Plugin.Aud
         {
             get { return this.Where(p => p.IsValid).OrderByDescending(p => p.Score).FirstOrDefault(); }
         }
+
+        /// <summary>Removes the points at the intensities of the given point.</summary>
+        public void RemovePointAtSameIntensity(ISpeechPoint point)
+        {
+            RemoveAll(p => p.Intensity1 == point.Intensity1 && p.Intensity2 == point.Intensity2);
+        }
     }
 }

@@ -13,7 +13,7 @@ namespace BriteMex.Plugin.Aud
         /// Unknown is accepted here and also in IsNoiseSignal, so an unknown signal satisfies both
         /// checks; IsValidSignalType rejects Unknown explicitly for that reason.
         /// </summary>
-        public static bool IsStimulusSignal(TSignalType signalType)
+        public static bool IsStimulusSignal(this TSignalType signalType)
         {
             return (signalType == TSignalType.SpeechStimulus ||
                    signalType == TSignalType.PsdStimulus ||
@@ -30,7 +30,7 @@ namespace BriteMex.Plugin.Aud
                    signalType == TSignalType.Unknown);
         }
 
-        public static bool IsNoiseSignal(TSignalType signalType)
+        public static bool IsNoiseSignal(this TSignalType signalType)
         {
             return (signalType == TSignalType.InputNoise
                    || signalType == TSignalType.PsmNoise

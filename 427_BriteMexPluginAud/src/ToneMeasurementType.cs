@@ -65,7 +65,9 @@ namespace BriteMex.Plugin.Aud
         // curve of the masking assistant has no counterpart
         StandAlone = THR, SeesawMasked = 30720,
         // aud-431: name 431's PTA/SII report values use for the threshold audiogram
-        Audiogram = THR
+        Audiogram = THR,
+        // aud-remote: names the remote audiometer (402) uses; discrete and continued have no counterpart
+        Unknown = Unspecified, HTL = THR, Discrete = 22760, Continued = 22761
     };
 
 }

@@ -85,6 +85,8 @@ namespace BriteMex.Plugin.Aud
         CalibratedLineOutput = (int)SocketId.eCalibratedLineOutput,
         FieldCalibratedSpeakerPhones = (int)SocketId.eFieldCalibratedSpeakerPhones,
         // aud-433: the extended speaker options 433's transducer settings ask for; no socket here
-        EXTENDED_SPEAKER_ARRAY = 22616, EXTENDED_CLOSE_FAR_SPEAKERS = 22617, EXTENDED_CLOSE_SPEAKER_ARRAY = 22618, EXTENDED_CLOSE_SPEAKER_OPTION = 22619, EXTENDED_SPEAKER_OPTION = 22620
+        EXTENDED_SPEAKER_ARRAY = 22616, EXTENDED_CLOSE_FAR_SPEAKERS = 22617, EXTENDED_CLOSE_SPEAKER_ARRAY = 22618, EXTENDED_CLOSE_SPEAKER_OPTION = 22619, EXTENDED_SPEAKER_OPTION = 22620,
+        // aud-remote: names the remote audiometer (402) uses: phones, HF phones and inserts per ear, bone conductors 1 (mastoid) and 2 (forehead), the sound-field lines
+        Left = ACLFPhoneLeft, Right = ACLFPhoneRight, LeftHF = ACHFPhoneLeft, RightHF = ACHFPhoneRight, LeftInsert = ACInsertLeft, BC1 = BCMastoid, BC2 = BCForehead, Ff_Line_1 = FFSpeaker1, Ff_Line_2 = FFSpeaker2
     }
 }

@@ -487,7 +487,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-432: the channel-1 signal types 432's input condition command gives (other version): tone, speech file, CD, line in
         tstNonLinguistic = st_Tone, tstLiveVoice = st_FileStream_Stimulus, tstLiveVoiceCD = st_CdStream_Stimulus, tstTalker = st_AUX,
         // aud-remote: names the remote audiometer (402) uses: the streamed (file) source and the line-in source
-        CB_STR = st_FileStream_Stimulus, CB_PLAY = st_AUX
+        CB_STR = st_FileStream_Stimulus, CB_PLAY = st_AUX,
+        // aud-remote: names the remote audiometer (402) uses: the continuous tone, the sweep; the AR tag has no counterpart
+        CW = st_Tone, Sweep = SweepStimulus, ARTag = 22760
     }
 
 	public enum TSpeechThresholdType
@@ -644,7 +646,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
         SpeechRecognitionScoreTest = 22646, Barra = 22647, DLI_experimental = 22648, Dix4_60Full = 22649, Dix4_60Half = 22650, Oticon = 22651, Sis = 22652,
         SpeechPresentationLevelDependentScore = 22653, SpeechPresentationLevelIndependentScore = 22654, WordRecognitionPhones1 = 22655, WordRecognitionPhones2 = 22656, WrsIne = 22657, Wtn = 22658,
         // aud-432: the PB (phonetically balanced) word list score 432's speech process sets its level for
-        PBList = WordRecognitionScore
+        PBList = WordRecognitionScore,
+        // aud-remote: names the remote audiometer (402) uses; the speech bars have no counterpart
+        WordRecognition = WordRecognitionScore, Unknown = Unspecified, SpeechBarA = 22760, SpeechBarB = 22761,
+        // aud-431: names 431's speech report uses (other version): discomfort is the uncomfortable level; lip-reading and
+        // masker tests have no counterpart
+        Discomfort = UncomfortableLevel, LipRead = 30976, Maskers = 30977
     }
 
 	public enum TPointStatus
@@ -713,7 +720,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         DNT = ps_DidNotTest, Dnt = ps_DidNotTest, CNT = ps_CouldNotTest, Cnt = ps_CouldNotTest, NR = ps_NoResponse, Nreached = ps_NoResponse, NoResponseDone = ps_NoResponse, Limit = OnLimit, ValidResponse = ps_Unknown,
         psOutsideRange = 22659, psInsufficientResponses = 22660, psNotComplete = 22661,
         // aud-430: names 430's DLI and MLD store buttons give the stored point (a normal point)
-        Valid = ps_Unknown, TMPointStatusNormal = ps_Unknown
+        Valid = ps_Unknown, TMPointStatusNormal = ps_Unknown,
+        // aud-431: names 431's speech report uses (other version): could not test (CNT), did not test (DNT), no response (NR)
+        RETRYMEAS = ps_CouldNotTest, DIFFSIGN = ps_DidNotTest, NOTTESTABLE = ps_NoResponse
     };
 
 	
@@ -1009,7 +1018,14 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // the external and PIMO receivers and the two/three loudspeaker set-ups have no counterpart
         THR_OD = so_ACL, THR_LEFT_EAR = so_ACL, THR_OS = so_ACR, THR_RIGHT_EAR = so_ACR, BCR = so_BCR,
         Receiver = so_AC, Bone_21 = so_BC, Loudspeaker = so_FF, off = so_NoSignalOutput,
-        External = 30720, PIMOReceiver = 30721, TwoLoudspeakers = 30722, ThreeLoudspeakers = 30723
+        External = 30720, PIMOReceiver = 30721, TwoLoudspeakers = 30722, ThreeLoudspeakers = 30723,
+        // aud-remote: name the remote audiometer (402) replaces in poor AuditBase data: no counterpart
+        BuiltIn = 22760,
+        // aud-431: names 431's print objects use (other version): no output; headphone (phone) and bone sides; inserts;
+        // the speaker-channel, text-telephone and alternate-mastoid outputs have no counterpart
+        SoNone = so_NoSignalOutput, SoOff = so_NoSignalOutput, meNull = so_NoSignalOutput, SoHpLeft = so_ACL, SoHpRight = so_ACR,
+        soRight = so_ACR, soPhoneL = so_ACL, soPhoneR = so_ACR, SoBCAltL = so_BCL, SoBCAltR = so_BCR, SoBc = so_BC, Inserts = so_IP,
+        soTextTelephone = 30976, SoBCAltMastoid = 30977, BoneInS3 = 30978, DigitalInputInS3 = 30979, MaskingInS2 = 30980, MaskingInS3 = 30981, Masking = 30982
     } ;
 
 	public enum TPresentType
@@ -1051,7 +1067,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-432b: names 432's panel texts and calibration use (other version): the continuous and alternating presentations as stored; the others have no counterpart
         Continous = pt_Continuos, Alternating = pres_Alternating, ContinousWidebandMasking = 28672, Pst70 = 28673, Speech = 28674, Weber = 28675, Interrupted = 28676, PedestalCheck = 28677, Sweep = 28678, Modulated = 28679, Both = 28680,
         // aud-433s2: name 433's easy panel uses (other version)
-        pulsed = pt_Pulse
+        pulsed = pt_Pulse,
+        // aud-remote: name the remote audiometer (402) uses
+        Cont = pt_Continuos
     } ;
 
 	// Inline Transducer types
@@ -1240,7 +1258,14 @@ namespace BriteMex.Data.Audiogram.AudCommon
         EAR_TDH39 = tt_TDH39, EAR_TDH49 = tt_TDH49, EAR_DT48 = tt_DT48, EAR_HDA200 = tt_HDA200, INSERT_ER3A = tt_EARTONE3A, EAR_ETY_IEC711 = tt_InsertsER2, BONE_B71 = tt_B71,
         BONE_B81 = 12288, BONE_B70PLUS = 12289, AUD_E123_1034 = 12290, EAR_UNKNOWN = 12291,
         // aud-432b: names 432 uses (other version): no transducer text, the headphones; the IP20 insert has no counterpart
-        TransOff = tt_NoTransType, HEAD_PHONES = Headphones, IP20 = 28672
+        TransOff = tt_NoTransType, HEAD_PHONES = Headphones, IP20 = 28672,
+        // aud-remote: names the remote audiometer (402) replaces in poor AuditBase data: no counterpart
+        Sweep = 22760, Spirit = 22761,
+        // aud-431: transducer kinds 431's report names (other version): none, supra-aural, the high-frequency circumaural,
+        // the bone vibrator and the user transducers; the others have no counterpart
+        ttNone = tt_NoTransType, ttSupraAural = tt_TDH39, ttHighFrequencyCircumAural = tt_HDA200, ttBoneVibrator = tt_B71,
+        ttUserDefined1 = tt_User1, ttUserDefined2 = tt_User2, ttUserDefined3 = tt_User3,
+        ttHeadSet = 30976, ttCircumAural = 30977, ttSpeaker = 30978, ttExtendedHumanSpeechHeadPhone = 30979, ttExtendedHumanSpeechInSert = 30980
     }
 
 
@@ -1299,7 +1324,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		HearingLevel = dw_HTL,
 		UnspecifiedUnavailable = dw_Unknown,
 		ISO389_85 = dw_HTL,
-		KR = 24576
+		KR = 24576,
+		// aud-remote: names the remote audiometer (402) uses: A-weighted and flat (Z)
+		dBA = A, dBFlat = Z
 	}
 
 	public enum THICondition
@@ -1362,7 +1389,12 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-430: names 430's DLI and SISI views look for: the normal (no condition) threshold; the SISI start condition has no counterpart
         Normal = hc_NoCondition, Start = 30720,
         // aud-432: the threshold conditions 432's PTA and SII count: no SI is the normal threshold; SI and error have no counterpart
-        ThrNoSi = hc_NoCondition, ThrSi = 30721, ThrError = 30722
+        ThrNoSi = hc_NoCondition, ThrSi = 30721, ThrError = 30722,
+        // aud-remote: names the remote audiometer (402) replaces in poor AuditBase data: no counterpart
+        Rolling = 22760, ReverseRolling = 22761,
+        // aud-431: the threshold conditions 431's PTA/SII count (other version): without hearing instrument the normal
+        // threshold (as 432's); the phone microphone condition has no counterpart
+        HiUnaided = hc_NoCondition, PhoneMic = 30976
     }
 
 	public enum MldPresentationMode
