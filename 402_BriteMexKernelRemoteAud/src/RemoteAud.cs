@@ -29,6 +29,8 @@ using System.ComponentModel;
 using BriteMex.Diagnostics;
 using SRremote;
 using BriteMex.Kernel.RemoteAud.Types;
+using AudiometerTestMode = BriteMex.Plugin.Aud.AudiometerTestMode;
+using IMeasurementSettings = BriteMex.Plugin.Aud.IMeasurementSettings;
 
 namespace BriteMex.Kernel.RemoteAud
 {

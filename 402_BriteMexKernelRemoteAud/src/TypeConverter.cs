@@ -20,25 +20,28 @@ namespace BriteMex.Kernel.RemoteAud
 
         public static rt.AudiometerTestMode? Convert(AudiometerTestMode? value) { return To<rt.AudiometerTestMode>(value); }
         public static AudiometerTestMode? Convert(rt.AudiometerTestMode? value) { return To<AudiometerTestMode>(value); }
-        public static rt.Audiometers? Convert(Audiometers? value) { return To<rt.Audiometers>(value); }
-        public static Audiometers? Convert(rt.Audiometers? value) { return To<Audiometers>(value); }
-        public static rt.PointStatus? Convert(TPointStatus? value) { return To<rt.PointStatus>(value); }
-        public static TPointStatus? Convert(rt.PointStatus? value) { return To<TPointStatus>(value); }
+        public static rt.RAudiometers? Convert(Audiometers? value) { return To<rt.RAudiometers>(value); }
+        public static Audiometers? Convert(rt.RAudiometers? value) { return To<Audiometers>(value); }
+        public static rt.RPointStatus? Convert(TPointStatus? value) { return To<rt.RPointStatus>(value); }
+        public static TPointStatus? Convert(rt.RPointStatus? value) { return To<TPointStatus>(value); }
         public static rt.TransducerSelection? Convert(TransducerSelection? value) { return To<rt.TransducerSelection>(value); }
         public static TransducerSelection Convert(rt.TransducerSelection value) { return (TransducerSelection)value; }
         public static RoutingSelection Convert(rt.RoutingSelection value) { return (RoutingSelection)value; }
-        public static rt.Condition? Convert(THICondition? value) { return To<rt.Condition>(value); }
-        public static THICondition? Convert(rt.Condition? value) { return To<THICondition>(value); }
+        public static rt.RCondition? Convert(THICondition? value) { return To<rt.RCondition>(value); }
+        public static THICondition? Convert(rt.RCondition? value) { return To<THICondition>(value); }
         public static rt.SpeakerSelection? Convert(SpeakerSelection? value) { return To<rt.SpeakerSelection>(value); }
         public static SpeakerSelection? Convert(rt.SpeakerSelection? value) { return To<SpeakerSelection>(value); }
-        public static rt.ToneMeasurementType? Convert(ToneMeasurementType? value) { return To<rt.ToneMeasurementType>(value); }
-        public static ToneMeasurementType? Convert(rt.ToneMeasurementType? value) { return To<ToneMeasurementType>(value); }
-        public static rt.PresentType? Convert(TPresentType? value) { return To<rt.PresentType>(value); }
-        public static TPresentType? Convert(rt.PresentType? value) { return To<TPresentType>(value); }
-        public static rt.TransType? Convert(TTransType? value) { return To<rt.TransType>(value); }
-        public static TTransType? Convert(rt.TransType? value) { return To<TTransType>(value); }
-        public static rt.MicrophoneSelection? Convert(MicrophoneSelection? value) { return To<rt.MicrophoneSelection>(value); }
-        public static MicrophoneSelection? Convert(rt.MicrophoneSelection? value) { return To<MicrophoneSelection>(value); }
+        public static rt.RToneMeasurementType? Convert(ToneMeasurementType? value) { return To<rt.RToneMeasurementType>(value); }
+        public static ToneMeasurementType? Convert(rt.RToneMeasurementType? value) { return To<ToneMeasurementType>(value); }
+        public static rt.RPresentType? Convert(TPresentType? value) { return To<rt.RPresentType>(value); }
+        public static TPresentType? Convert(rt.RPresentType? value) { return To<TPresentType>(value); }
+        public static rt.RTransType? Convert(TTransType? value) { return To<rt.RTransType>(value); }
+        public static TTransType? Convert(rt.RTransType? value) { return To<TTransType>(value); }
+        public static rt.RMicrophoneSelection? Convert(MicrophoneSelection? value) { return To<rt.RMicrophoneSelection>(value); }
+        public static MicrophoneSelection? Convert(rt.RMicrophoneSelection? value) { return To<MicrophoneSelection>(value); }
+        public static rt.RMaskingNoiseType Convert(MaskingNoiseType value) { return (rt.RMaskingNoiseType)value; }
+        public static rt.RStepSize Convert(StepSize value) { return (rt.RStepSize)value; }
+        public static rt.RArrowKeys Convert(ArrowKeys value) { return (rt.RArrowKeys)value; }
         public static rt.SoundStatus Convert(SoundStatus value) { return (rt.SoundStatus)value; }
         public static rt.FrequencyResolution Convert(FrequencyResolution value) { return (rt.FrequencyResolution)value; }
         public static FrequencyResolution Convert(rt.FrequencyResolution value) { return (FrequencyResolution)value; }

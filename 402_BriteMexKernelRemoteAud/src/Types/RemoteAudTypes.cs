@@ -46,16 +46,16 @@ namespace BriteMex.Kernel.RemoteAud.Types
     }
 
     // carried as numbers: no client names their members
-    public enum Audiometers { }
-    public enum PointStatus { }
-    public enum Condition { }
-    public enum ToneMeasurementType { }
-    public enum PresentType { }
-    public enum TransType { }
-    public enum MicrophoneSelection { }
-    public enum MaskingNoiseType { }
-    public enum StepSize { }
-    public enum ArrowKeys { }
+    public enum RAudiometers { }
+    public enum RPointStatus { }
+    public enum RCondition { }
+    public enum RToneMeasurementType { }
+    public enum RPresentType { }
+    public enum RTransType { }
+    public enum RMicrophoneSelection { }
+    public enum RMaskingNoiseType { }
+    public enum RStepSize { }
+    public enum RArrowKeys { }
     public enum Symbols { }
     public enum RemoteControledFeatures { }
 
@@ -72,28 +72,28 @@ namespace BriteMex.Kernel.RemoteAud.Types
     [Serializable]
     public class CRemoteMeasSettings
     {
-        public Audiometers? Audiometer;
+        public RAudiometers? Audiometer;
         public AudiometerTestMode? AudiometerTestMode;
         public short? ToneIntensity1, ToneIntensity2, ToneFreq, SpeechIntensity1, SpeechIntensity2;
-        public PointStatus? PointStatus;
+        public RPointStatus? PointStatus;
         public bool? Ch1On, Ch2On, Ch1Reverse, Ch2Reverse;
         public RSignalType? Ch1Src, Ch2Src;
         public RoutingSelection? Ch1Side, Ch2Side;
         public TransducerSelection? Ch1Transducer, Ch2Transducer;
-        public Condition? Condition1, Condition2;
+        public RCondition? Condition1, Condition2;
         public SpeakerSelection? Ch1SpeakerSelection, Ch2SpeakerSelection;
         public bool? UseMultispeaker;
-        public ToneMeasurementType? ToneMeasurementType;
-        public PresentType? PresentType1, PresentType2;
+        public RToneMeasurementType? ToneMeasurementType;
+        public RPresentType? PresentType1, PresentType2;
         public bool? BsaMode;
         public short? TalkForwardMaxLevel1, TalkForwardMaxLevel2;
         public bool? TalkToAssistantOn, MonitorOn, MonitorOn1, MonitorOn2, TalkbackOn, TalkForwardOn, AllowToneStimulation;
         public short? MonitorLevel1, MonitorLevel2, TalkbackLevel, TalkForwardLevel;
-        public MicrophoneSelection? MicrophoneSelection;
+        public RMicrophoneSelection? MicrophoneSelection;
         public short? MicLevelHeadset, MicLevelTable, MicLevelMin, MicLevelMax, StreamingLevelA, StreamingLevelB, LineInLevelA, LineInLevelB,
             PatientResponseSignalLevel;
         public FrequencyRanges FrequencyRanges;
-        public TransType? TransType1, TransType2;
+        public RTransType? TransType1, TransType2;
         public bool? SoundcardMode;
         public short? LevelStep;
     }
@@ -101,10 +101,10 @@ namespace BriteMex.Kernel.RemoteAud.Types
     [Serializable]
     public class CRemoteOptions
     {
-        public MaskingNoiseType MaskingNoiseType;
-        public StepSize StepSize;
+        public RMaskingNoiseType MaskingNoiseType;
+        public RStepSize StepSize;
         public FrequencyResolution FrequencyResolution;
-        public ArrowKeys StimulusLevelArrowKeys;
+        public RArrowKeys StimulusLevelArrowKeys;
         public bool GoTo1000Hz20dBonEarChange, TurnMaskingOffOnStore, DualResponders, ManualEntry;
     }
 
