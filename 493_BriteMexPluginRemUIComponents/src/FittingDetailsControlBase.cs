@@ -261,7 +261,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             #endregion
 
             #region CouplerType Combomboox
-            Libraries.BinarySerializer.EnumTypeConverter couplerTypeConverter = new DataTypes.CouplerTypeEnumConverter();
+            NorsaVel.BinarySerializer.EnumTypeConverter couplerTypeConverter = new DataTypes.CouplerTypeEnumConverter();
             // The converter is passed to the helper for the coupler type values. The full enum is
             // offered, not a filtered list.
             comboHelperCouplerType = new BriteMex.Utility.ComboBoxHelper<BriteMex.Data.RemHit.RemHit200.TCouplerType>(comboBoxCouplerType, true, couplerTypeConverter);
@@ -391,7 +391,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         /// Builds a helper over the whole value set of T, optionally rendered through
         /// typeConverter, and routes its changes to comboHelper_Checked.
         /// </summary>
-        internal void CreateComboHelper<T>(ref BriteMex.Utility.ComboBoxHelper<T> comboBoxHelper, ref System.Windows.Forms.ComboBox comboBox, Libraries.BinarySerializer.EnumTypeConverter typeConverter = null)
+        internal void CreateComboHelper<T>(ref BriteMex.Utility.ComboBoxHelper<T> comboBoxHelper, ref System.Windows.Forms.ComboBox comboBox, NorsaVel.BinarySerializer.EnumTypeConverter typeConverter = null)
         {
             comboBoxHelper = new BriteMex.Utility.ComboBoxHelper<T>(comboBox, true, typeConverter);
             comboBoxHelper.Checked += new EventHandler<BriteMex.Plugin.EventArgs<object>>(comboHelper_Checked);

@@ -74,7 +74,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
 			// curveId is zero-based and the title shows it one-based, so curve 0 appears as 1.
 			Text = string.Format(StringResources.strReadOnlyFittingDetailsFormTitle, curveId + 1,
-				Libraries.BinarySerializer.EnumTypeConverter.ConvertToString(measurementEar));
+				NorsaVel.BinarySerializer.EnumTypeConverter.ConvertToString(measurementEar));
 
 			if (_dataFromZalrivio)
 			{

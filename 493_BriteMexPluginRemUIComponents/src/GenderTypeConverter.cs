@@ -3,7 +3,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
     /// <summary>
     /// Enum converter that takes its display text from the UI component string resources.
     /// </summary>
-    public class GenderTypeConverter : Libraries.BinarySerializer.EnumTypeConverter
+    public class GenderTypeConverter : NorsaVel.BinarySerializer.EnumTypeConverter
     {
         #region Constructor
 
