@@ -65,6 +65,8 @@ namespace BriteMex.Plugin.Aud.UI
 
         void SetIsTinnitusToTrue();
 
+        void SetIsSpeechToTrue();
+
         void SetIsLipReadToTrue();
 
         void SetIsMadsToTrue();
