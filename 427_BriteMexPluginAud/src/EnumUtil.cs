@@ -615,7 +615,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        public static string TransducerSelectionToString(TransducerSelection transducer)
+        public static string TransducerSelectionToString(this TransducerSelection transducer)
         {
             return ToString(GetTransducerGroupFrom(transducer));
         }
@@ -1622,6 +1622,14 @@ namespace BriteMex.Plugin.Aud
                 default:
                     throw new System.ArgumentOutOfRangeException("Unknown LipReadDisplayMode: " + displayMode);
             }
+        }
+
+        /// <summary>
+        /// The same output on the other ear, e.g. the left phone for the right phone.
+        /// </summary>
+        public static BriteMex.Data.Audiogram.AudCommon.TSignalOutput GetOtherSide(BriteMex.Data.Audiogram.AudCommon.TSignalOutput signalOutput)
+        {
+            return signalOutput.ChangeToSide(MeasCondHelper.GetOtherSide(signalOutput));
         }
 
         public static TinnitusEar GetTinnitusEar(EarStates earState)

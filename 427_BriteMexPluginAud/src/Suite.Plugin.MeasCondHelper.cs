@@ -289,7 +289,7 @@ namespace BriteMex.Plugin.Aud
         /// Either channel's condition being a hearing aid (with or without FM) marks the point as
         /// aided.
         /// </summary>
-        public static bool IsAided(IMeasCond measCond)
+        public static bool IsAided(this IMeasCond measCond)
         {
             return
                 (measCond.Condition1 == THICondition.HeatingAid) ||
@@ -1357,7 +1357,7 @@ namespace BriteMex.Plugin.Aud
             return RoutingSelection.Left_and_Right;
         }
 
-        public static RoutingSelection GetRoutingSelection(IMeasCond measCond)
+        public static RoutingSelection GetRoutingSelection(this IMeasCond measCond)
         {
             return GetRoutingSelection(GetStimulusOutput(measCond));
         }
