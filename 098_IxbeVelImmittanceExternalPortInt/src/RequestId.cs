@@ -8,6 +8,11 @@ namespace IxbeVel.Immittance.ExternalPort.Interface
         OpenDeviceSelection,
         ActivateTympScreening,
         ActivateReflexThreshold,
-        ActivateReflexDecay
+        ActivateReflexDecay,
+        // The names the plug-in's event adapter (459) handles them by.
+        SelectDevice = OpenDeviceSelection,
+        RequestTympScreeningTm = ActivateTympScreening,
+        RequestReflexThresholdTm = ActivateReflexThreshold,
+        RequestReflexDecayTm = ActivateReflexDecay
     }
 }

@@ -1,0 +1,10 @@
+namespace IxbeVel.Immittance.Presentation.Wizard
+{
+    public partial class DeviceSelectionView
+    {
+        public DeviceSelectionView()
+        {
+            InitializeComponent();
+        }
+    }
+}

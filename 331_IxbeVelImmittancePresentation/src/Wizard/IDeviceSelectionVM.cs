@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using IxbeVel.Immittance.Presentation.Interface.Wizard;
+using IxbeVel.Immittance.TestModel.Interface;
+
+namespace IxbeVel.Immittance.Presentation.Wizard
+{
+    /// <summary>
+    /// The device-selection wizard page (459's event adapter shows it on a device-selection
+    /// request): the immittance devices found, and the one chosen.
+    /// </summary>
+    public interface IDeviceSelectionVM : IWizardPage
+    {
+        IEnumerable<IImmittanceDevice> Devices { get; }
+        IImmittanceDevice SelectedDevice { get; set; }
+    }
+}
