@@ -190,6 +190,15 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
         }
 
         /// <summary>
+        /// A comma-separated list of numbers, e.g. "250,500,1000", read as the Doublelist
+        /// converter reads it.
+        /// </summary>
+        public static List<double> ParseAsListOfDouble(this string value)
+        {
+            return (BriteMex.Plugin.Aud.UILibrary.Doublelist)new BriteMex.Plugin.Aud.UILibrary.StringListDoubleTypeConverter().ConvertFrom(value);
+        }
+
+        /// <summary>
         /// Encodes a transparent, never-rendered bitmap of the given pixel size at 96 dpi.
         /// </summary>
         public static string BlankPNGBase64(int width, int height = 1) {

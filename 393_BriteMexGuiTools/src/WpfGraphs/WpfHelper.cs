@@ -7,7 +7,7 @@ namespace BriteMex.GuiTools.WpfGraphs
 {
     public static class WpfHelper
     {
-        public static Bitmap GetImage(System.Windows.FrameworkElement source, double scale = 1)
+        public static Bitmap GetImage(this System.Windows.FrameworkElement source, double scale = 1)
         {
             return WpfHelper.GetImage(source, scale, scale);
         }
