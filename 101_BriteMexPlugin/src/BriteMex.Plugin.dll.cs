@@ -2368,7 +2368,9 @@ namespace BriteMex.Plugin
         Diffuse1 = 0x20000000,
         Diffuse2 = 0x40000000,
         // aud-433s2: names 433 uses (other version): the ambient-noise sum of both ears, the both-ears speech button, no sound, unspecified
-        Sum = Combined, BinauralSpeech = Both, NoSound = None, Unspecified = Undefined
+        Sum = Combined, BinauralSpeech = Both, NoSound = None, Unspecified = Undefined,
+        // imm-old: names the old immittance print objects (454) use for the left, right and both ears
+        ES_LEFT = Left, ES_RT = Right, ES_BOTH = Both
     }
 
     /// <summary>

@@ -8,6 +8,12 @@ namespace AxGFXTYMPLib
 	{
 		public event _IJalvetroTympanogramEvents_MouseEventEventHandler MouseEvent;
 
+		/// <summary>The axis ranges of the graph (pressure on X, compliance on Y), as the print objects set them.</summary>
+		public int MinXValue { get; set; }
+		public int MaxXValue { get; set; }
+		public int MinYValue { get; set; }
+		public int MaxYValue { get; set; }
+
 		internal void RaiseOnMouseEvent(object sender, _IJalvetroTympanogramEvents_MouseEventEvent e)
 		{
 			if (MouseEvent != null)

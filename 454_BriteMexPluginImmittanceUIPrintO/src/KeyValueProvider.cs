@@ -5,6 +5,7 @@ using BriteMex.Data.Impedance100_2_XPort;
 using BriteMex.Data.Impedance100;
 using BriteMex.Data.Impedance100_1;
 using BriteMex.Plugin;
+using NorsaVel.NoahDataTypeCodes;
 using System.Runtime.InteropServices;
 using AxGFXTYMPLib;
 // The print data of both ears is the XPort session (the plug-in's logic converts every stored session to it)
