@@ -4,6 +4,7 @@ using System.Reflection;
 using System.IO;
 using BriteMex.Kernel.RemoteAud;
 using BriteMex.Kernel.RemoteKernel;
+using Types = BriteMex.Kernel.RemoteAud.Types;
 
 namespace RemotingAudioMeter
 {

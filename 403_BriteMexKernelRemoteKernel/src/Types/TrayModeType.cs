@@ -6,6 +6,8 @@ namespace BriteMex.Kernel.RemoteKernel.Types
     public enum TrayModeType : int
     {
         Undefined = 0,
-        AuditBasePanel = 1
+        AuditBasePanel = 1,
+        // aud-remote: name the remote audiometer client (545) compares with
+        eTrayModeTypeAB = AuditBasePanel
     }
 }
