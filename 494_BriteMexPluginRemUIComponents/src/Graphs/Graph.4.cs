@@ -15,7 +15,7 @@ using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
-using BriteMex.Plugin.Shared.Vsm.Data.StateStoreFacade;
+using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using BriteMex.Utility;

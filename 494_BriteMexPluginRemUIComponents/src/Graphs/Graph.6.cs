@@ -22,7 +22,7 @@ using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using BriteMex.Plugin.Rem.Data.StateStore.Tools;
 using BriteMex.Utility;
 using SuiteRemoteData = BriteMex.Data.Rem_200;
-using SuiteRemoteHitData = BriteMex.Data.RemHit_200;
+using SuiteRemoteHitData = BriteMex.Data.RemHit.RemHit200;
 using DSP = BriteMex.Modules.FftCurve.Interface;
 using static BriteMex.Plugin.Rem.Data.Storage;
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs

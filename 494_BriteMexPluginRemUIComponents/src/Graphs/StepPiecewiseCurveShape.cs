@@ -2,12 +2,12 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
 	using BriteMex.BaseGraph;
     using BriteMex.Data.Rem_200;
-    using BriteMex.Data.RemHit_200;
+    using BriteMex.Data.RemHit.RemHit200;
     using BriteMex.Modules.FftCurve.Interface;
     using BriteMex.Modules.FftCurve.Interface.CurveType;
     using BriteMex.Plugin.Rem;
     using BriteMex.Plugin.Rem.Data.Configuration;
-    using BriteMex.Plugin.Rem.Data.StateStoreFacade;
+    using BriteMex.Plugin.Rem.Data.StateStore;
     using static BriteMex.Plugin.Rem.Types;
     using BriteMex.Plugin.Rem.UI.ComponentTools;
     using BriteMex.Plugin.Rem.Utility;

@@ -3,7 +3,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 	using BriteMex.BaseGraph;
 	using BriteMex.Plugin.Rem;
     using BriteMex.Plugin.Rem.Data.Configuration;
-    using BriteMex.Plugin.Rem.Data.StateStoreFacade;
+    using BriteMex.Plugin.Rem.Data.StateStore;
 	using static BriteMex.Plugin.Rem.Types;
 	using BriteMex.Plugin.Rem.UI.ComponentTools;
     using BriteMex.Utility;
