@@ -139,9 +139,10 @@ using BriteMex.Utility;
 						((IDisposable)p.Instance).Dispose();
 					}
 				}
-				catch (IOException)
+				catch (Exception e) when (e is IOException || e is TypeLoadException || e is NotSupportedException || e is MissingMethodException)
 				{
-					// Plugins whose assemblies cannot be loaded (or are missing: FileNotFoundException) are skipped.
+					// Plugins whose assemblies cannot be loaded (or are missing: FileNotFoundException) are skipped;
+					// under Mono, parts it lacks: WPF (TypeLoadException), ActiveX (NotSupportedException), WCF named pipes (MissingMethodException).
 				}
 			}  
 

@@ -151,6 +151,8 @@ namespace BriteMex.Plugin.Immittance.ActiveXViews
             // Showing the form creates the window handles for the hosted views. A 1x1 size at the
             // origin keeps the brief appearance minimal before it is hidden.
             this.dummyForm.Bounds = new System.Drawing.Rectangle(0,0,1,1);
+            // Under Mono, which hosts no ActiveX, creating a view's window throws here (NotSupportedException) instead of hanging in Show.
+            GC.KeepAlive(this.m_pAxTympView.Handle);
             this.dummyForm.Show();
             this.dummyForm.Visible = false;
         }
