@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Windows.Media.Imaging;
 using System.IO;
 using IxbeVel.Immittance.UIElements;
-using IxbeVel.Immittance.Interface.Dsl;
 using System.Drawing.Imaging;
 
 namespace IxbeVel.Immittance.Zodiac.Presentation

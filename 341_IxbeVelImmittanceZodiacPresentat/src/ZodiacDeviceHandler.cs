@@ -40,7 +40,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation
 
 
 
-		public ZodiacDeviceHandler(IGUIMessenger messenger, ILogger logger, IDialogService dialogService, IDeviceDetailsProvider deviceDetailsProvider, IReporting reporting, Platform.Modules.Common.Tracking.Interface.ITracking tracking,IConfigurationSettingsProvider configurationSettingsProvider, ICalibrationModelRepository repository)
+		public ZodiacDeviceHandler(IGUIMessenger messenger, ILogger logger, IDialogService dialogService, IDeviceDetailsProvider deviceDetailsProvider, IReporting reporting, ValdaVan.Modules.Common.Tracking.Interface.ITracking tracking,IConfigurationSettingsProvider configurationSettingsProvider, ICalibrationModelRepository repository)
 		{
 			_messenger = messenger;
 			_reporting = reporting;
@@ -67,7 +67,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation
 		private readonly IConfigurationSettingsProvider _configurationSettingsProvider;
 		private readonly ICalibrationModelRepository _repository;
 		private readonly ICalibrationReadModel _readModel;
-        private readonly Platform.Modules.Common.Tracking.Interface.ITracking _tracking;
+        private readonly ValdaVan.Modules.Common.Tracking.Interface.ITracking _tracking;
 
         private void HandleEvent(HardwareInfoUpdatedEvent ev)
         {
@@ -463,7 +463,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation
 				{ConfigurationSettingId.AnnualCalibrationSettings, calSettings}
 			};
 
-                var cmd = new SetConfigurationSettingsCommand(new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(), d);
+                var cmd = new SetConfigurationSettingsCommand(new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(), d);
 
 				_messenger.Send(cmd);
 			}

@@ -6,10 +6,10 @@ using System.Windows;
 
 using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 using IxbeVel.Immittance.DeviceValues.Interface;
-using Jalvetro.Framework.DI.Interface.Contract;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.TestModel.Interface;
+using IxbeVel.Immittance.Zodiac.Interface;
 
 namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
 {
@@ -25,7 +25,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
         protected IEnumerable<LevelEntryReflexVM> IpsiReflexTable;
         protected IEnumerable<LevelEntryReflexVM> ContraReflexTable;
 
-        public LevelsCalibrationVM(IGUIMessenger messenger, IDeviceDetailsProvider deviceDetailsProvider, IZodiacDevice device, Interface.Calibration.Model.ICalibrationReadModel readModel, Framework.DialogService.Interface.IDialogService dialogService)
+        public LevelsCalibrationVM(IGUIMessenger messenger, IDeviceDetailsProvider deviceDetailsProvider, IZodiacDevice device, Interface.Calibration.Model.ICalibrationReadModel readModel, Jalvetro.Framework.DialogService.Interface.IDialogService dialogService)
             : base(messenger, deviceDetailsProvider, device)
         {
             _readModel = readModel;

@@ -12,8 +12,6 @@ using IxbeVel.Immittance.TestModel.Interface;
 using IxbeVel.Immittance.Zodiac.Interface.Calibration;
 using IxbeVel.Immittance.Zodiac.Interface.Calibration.Model;
 using IxbeVel.Immittance.Zodiac.Interface;
-using IxbeVel.Immittance.Zodiac.Interface.Messages;
-using IxbeVel.Immittance.Zodiac.Presentation.Messages;
 using Jalvetro.Framework.DialogService.Interface;
 using System.Windows.Input;
 using NorsaVel.GenericXmlSerializer;
@@ -625,7 +623,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
                 {
                     [ConfigurationSettings.Interface.ConfigurationSettingId.CalibrationSettings] = persistedCalSettings
                 };
-                Messenger.Send(new ConfigurationSettings.Interface.SetConfigurationSettingsCommand(new Platform.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(), settingsDict));
+                Messenger.Send(new ConfigurationSettings.Interface.SetConfigurationSettingsCommand(new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(), settingsDict));
 
                 // The defaults are sent as a fresh calibration command and also passed straight to
                 // the certificate fields, so the UI does not depend on the read model having

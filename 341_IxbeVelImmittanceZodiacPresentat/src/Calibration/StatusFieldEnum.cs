@@ -20,6 +20,9 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration {
         Error,
 
         /// <summary>result reached</summary>
-        Done
+        Done,
+
+        // The name the admittance calibration sets on a failed step.
+        Failed = Error
     }
 }

@@ -2,11 +2,8 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration.Report
 {
 	using Jalvetro.Framework.DI.Interface.Register;
 	using IxbeVel.Immittance.DeviceValues.Interface;
-	using IxbeVel.Immittance.Presentation.Navigation;
 	using IxbeVel.Immittance.TestModel.Interface;
 	using IxbeVel.Immittance.Zodiac.Interface.Calibration.Model;
-	using IxbeVel.Immittance.Zodiac.Interface.CYROTIAZodiac;
-	using IxbeVel.Immittance.Zodiac.Strings;
 	using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.MultiPage;
 
 	/// <summary>
