@@ -101,6 +101,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 	/// </summary>
 	public interface IBekesyFreqSelections
 	{
+		int[] GetFrequencies();
 	}
 
 	public interface IANLMeasurementSettings : IBaseMeasurementOptions, IBaseOptions, ICloneable

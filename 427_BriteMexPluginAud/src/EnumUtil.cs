@@ -367,7 +367,7 @@ namespace BriteMex.Plugin.Aud
         /// <summary>
         /// Only real devices have a firmware help keyword. Demo, Manual and NoDevice give null.
         /// </summary>
-        public static string GetFwUpgradeHelpKeyword(Audiometers audiometer)
+        public static string GetFwUpgradeHelpKeyword(this Audiometers audiometer)
         {
             switch (audiometer)
             {
@@ -1864,7 +1864,7 @@ namespace BriteMex.Plugin.Aud
         /// Left with arrowUpMeansIncrease true gives Channel1LevelUp, and Right gives
         /// Channel1LevelDown.
         /// </summary>
-        public static MeasurementSettingsChange RightLeftUpDown2MeasurementSettingsChange(LowLevelUtility.RightLeftUpDown rlup, bool arrowUpMeansIncrease, bool placeStimulusToTheLeft)
+        public static MeasurementSettingsChange RightLeftUpDown2MeasurementSettingsChange(this LowLevelUtility.RightLeftUpDown rlup, bool arrowUpMeansIncrease, bool placeStimulusToTheLeft)
         {
             MeasurementSettingsChange ret;
             switch (rlup)

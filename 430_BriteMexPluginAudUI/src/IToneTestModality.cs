@@ -10,7 +10,7 @@ namespace BriteMex.Plugin.Aud.UI
     /// tone screen drive it: the session's actions and audiograms, the ear and output being
     /// tested, and the stimulus marker and masking disk.
     /// </summary>
-    public interface IToneView
+    public interface IToneView : IView
     {
         EarStates SelectedEar { get; set; }
 
