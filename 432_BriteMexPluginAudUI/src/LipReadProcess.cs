@@ -348,4 +348,14 @@ namespace BriteMex.Plugin.Aud.UI
             base.UpdateState();
         }
     }
+
+    internal static class LipReadCommands
+    {
+        /// <summary>The control panel commands the lip-reading process carries out (ProcessCpCommand).</summary>
+        internal static bool IsLipReadCommand(this CPCommandID commandId)
+        {
+            return commandId == CPCommandID.Store || commandId == CPCommandID.ClearAndRestart
+                || commandId == CPCommandID.StartLipRead || commandId == CPCommandID.StopLipRead;
+        }
+    }
 }
