@@ -1,4 +1,4 @@
-// Stand-in for the native TMSettings type library: the view-settings enums and the norm-region structure (the tymp scales and TNormRegion as the embedded copies in 445 give them).
+// Stand-in for the native TMSettings type library: the view-settings enums and the norm-region structure (the tymp scales and TNormRegion as the embedded copies in 445 give them, the other members named by 446's view-option texts).
 namespace TMSettings
 {
     using System.Runtime.InteropServices;
@@ -22,9 +22,14 @@ namespace TMSettings
         ETYS_18_0,
     }
 
-    /// <summary>Y unit of the tymp graph.</summary>
+    /// <summary>Y unit of the tymp graph (the names of the tymp view options' texts, in the reflex unit's order).</summary>
     public enum TTympYUnit
     {
+        ETYU_MMHO,
+        ETYU_CC,
+        ETYU_ML,
+        ETYU_CM3,
+        ETYU_UNKNOWN,
     }
 
     /// <summary>X scale of the reflex decay graph.</summary>
@@ -37,9 +42,25 @@ namespace TMSettings
     {
     }
 
-    /// <summary>Y scale of the reflex graphs.</summary>
+    /// <summary>Y scale of the reflex graphs (the names of the view options' texts): the deflection range up and down.</summary>
     public enum TRxYSCale
     {
+        ERYSC_60,
+        ERYSC_90,
+        ERYSC_150,
+        ERYSC_300,
+        ERYSC_450,
+        ERYSC_600,
+        ERYSC_900,
+        ERYSC_1800,
+        ERYSC_M60,
+        ERYSC_M90,
+        ERYSC_M150,
+        ERYSC_M300,
+        ERYSC_M450,
+        ERYSC_M600,
+        ERYSC_M900,
+        ERYSC_M1800,
     }
 
     /// <summary>Y setting of the reflex graphs.</summary>
@@ -47,28 +68,46 @@ namespace TMSettings
     {
     }
 
-    /// <summary>Y unit of the reflex graphs.</summary>
+    /// <summary>Y unit of the reflex graphs: the values of 446's TRefYUnitWrapped, which the settings cast to and from.</summary>
     public enum TRefYUnit
     {
+        ERYU_MMHO,
+        ERYU_CC,
+        ERYU_ML,
+        ERYU_CM3,
+        ERYU_UL,
+        ERYU_UNKNOWN,
     }
 
-    /// <summary>Reflex stimulus frequencies, one bit each; the ERFM_ names are the same bits under the names the threshold settings use.</summary>
+    /// <summary>
+    /// Reflex stimulus frequencies, one bit each, as 446's frequency selections pack them (bit n = Valn: 500 Hz,
+    /// 1, 2, 3, 4 kHz, wide band, low pass, high pass noise; the names of their texts). The ERFM_ and RFM_ names
+    /// of the threshold and decay settings are the same bits; the decay's octaves outside these have bits of their own.
+    /// </summary>
     [System.Flags]
     public enum TRxFrqMask
     {
-        RFM_63HZ = 0x01,
-        RFM_125HZ = 0x02,
-        RFM_250HZ = 0x04,
-        RFM_500HZ = 0x08,
-        RFM_1KHZ = 0x10,
-        RFM_2KHZ = 0x20,
-        RFM_4KHZ = 0x40,
-        RFM_8KHZ = 0x80,
-        ERFM_500_HZ = RFM_500HZ,
-        ERFM_1_KHZ = RFM_1KHZ,
+        ERFM_500HZ = 0x01,
+        ERFM_1KHZ = 0x02,
+        ERFM_2KHZ = 0x04,
+        ERFM_3KHZ = 0x08,
+        ERFM_4KHZ = 0x10,
+        ERFM_WN = 0x20,
+        ERFM_LP = 0x40,
+        ERFM_HP = 0x80,
+        ERFM_500_HZ = ERFM_500HZ,
+        ERFM_1_KHZ = ERFM_1KHZ,
+        RFM_500HZ = ERFM_500HZ,
+        RFM_1KHZ = ERFM_1KHZ,
+        RFM_2KHZ = ERFM_2KHZ,
+        RFM_4KHZ = ERFM_4KHZ,
 
         // imm-old2: the probe-tone default the decay mask falls back to when no frequency is set (LocalSettingsFacade); a bit of its own
         fmHz220 = 0x100,
+        RFM_63HZ = 0x200,
+        RFM_125HZ = 0x400,
+        RFM_250HZ = 0x800,
+        RFM_8KHZ = 0x1000,
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
