@@ -244,7 +244,9 @@ namespace BriteMex.Plugin
 		UnsupportedSignalType = ocer_NotSupported,
 		InvalidParameter = ocer_NotSupported,
 		Error = ocer_Other,
-		DontShowAgain = 40960
+		DontShowAgain = 40960,
+		// rem-487: names the IMC2 command handler (487) uses
+		MeasurementInProgress = ocer_Running
 	}
 }
 

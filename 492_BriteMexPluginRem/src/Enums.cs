@@ -164,7 +164,63 @@ namespace BriteMex.Plugin.Rem
         OpenRemCalibration_AmbientNoise = 40965,
         OpenRemCalibration_Tubing = 40966,
         OpenRemCalibration_Uneven = 40967,
-        RecdDifferentProbe = 40968
+        RecdDifferentProbe = 40968,
+        // rem-487: names the IMC2 command handler (487) uses (the IMC2 error kinds, no counterpart)
+        ErrorAccessDenied = 41000,
+        ErrorClientRequiresSoftwareUpdate = 41001,
+        ErrorDeviceConnectionNoPortIdentifierPossible = 41002,
+        ErrorDeviceConnectionPortNotSelected = 41003,
+        ErrorDeviceConnectionProtocolNotSupported = 41004,
+        ErrorDeviceConnectionWrongPort = 41005,
+        ErrorDeviceNotSelected = 41006,
+        ErrorDuringTubeCalibration = 41007,
+        ErrorImcProtocol = 41008,
+        ErrorIntensityOfAmbientSoundLoud = 41009,
+        ErrorMeasurementRequestError = 41010,
+        ErrorMessageFromDevice = 41011,
+        ErrorMessageFromDeviceAspects = 41012,
+        ErrorMicrophonePairCalibrationExpired = 41013,
+        ErrorMicrophonePairCalibrationRequired = 41014,
+        ErrorMissingChirpCalibrationToRetrieveMeasurement = 41015,
+        ErrorMissingCouplerMicCalibration = 41016,
+        ErrorMissingGainCalibrationToRetrieveMeasurement = 41017,
+        ErrorMissingOpenRemCalibration = 41018,
+        ErrorMissingRefMicCalibration = 41019,
+        ErrorNoDeviceError = 41020,
+        ErrorNoRemapAvailable = 41021,
+        ErrorNoResponseFromPlugin = 41022,
+        ErrorNoResponseFromRemapStarter = 41023,
+        ErrorOpenRemCalibrationLimitViolation = 41024,
+        ErrorParameterNotFromImcType = 41025,
+        ErrorPluginTargetNotLoaded = 41026,
+        ErrorPluginTimeout = 41027,
+        ErrorRealEarMeasurementNotAvailable = 41028,
+        ErrorRemDeviceError = 41029,
+        ErrorRemDeviceFirmwareDowngradeAttempt = 41030,
+        ErrorRemDeviceFirmwareDowngradeRollback = 41031,
+        ErrorRemSystemNotCalibrated = 41032,
+        ErrorRequestToDeviceInProgress = 41033,
+        ErrorRequestedCurveNotFromImcType = 41034,
+        ErrorSoundDeviceNotConfigured = 41035,
+        ErrorTooManyChirpsInCache = 41036,
+        ErrorTooManyRequestsWhileDeviceBusy = 41037,
+        InvalidParameterContactType = 41038,
+        InvalidParameterCouplerType = 41039,
+        InvalidParameterDuration = 41040,
+        InvalidParameterEarMicDistance = 41041,
+        InvalidParameterEarPieceEarrow = 41042,
+        InvalidParameterGender = 41043,
+        InvalidParameterMeasurementRooms = 41044,
+        InvalidParameterMeasurementType = 41045,
+        InvalidParameterMicrophonePosition = 41046,
+        InvalidParameterShowMode = 41047,
+        InvalidParameterSignalFrequencyRange = 41048,
+        InvalidParameterSignalLevel = 41049,
+        InvalidParameterSignalOutput = 41050,
+        InvalidParameterSignalType = 41051,
+        InvalidParameterStimulusByEar = 41052,
+        InvalidParameterTonotopicConstant = 41053,
+        InvalidParameterVocalEffort = 41054
     }
 
     /// <summary>
@@ -187,7 +243,9 @@ namespace BriteMex.Plugin.Rem
         SoundPresenterMissMatch = RecdSoundPresenterMixed,
         CalibrationNeeded = 40960,
         OpenRemCalibrationNeeded = 40961,
-        ReurTestModalityNotSupported = 40962
+        ReurTestModalityNotSupported = 40962,
+        // rem-487: names the IMC2 command handler (487) uses
+        ErrInvalidParam = 40970
     }
 
     /// <summary>
@@ -229,7 +287,22 @@ namespace BriteMex.Plugin.Rem
         MeasurementProbeCalibrationBackupResetted = 40967,
         MeasurementProbeRefMicVerificationNeeded = 40968,
         MeasurementSpeakerCalibrationVerificationWarning = 40969,
-        MessageOnlyOTOairSupported = 40970
+        MessageOnlyOTOairSupported = 40970,
+        // rem-487: names the IMC2 command handler (487) uses
+        OK = Ready,
+        AccessDenied = TestChamberAccessDenied,
+        FirmwareUpgradable = REMDeviceFirmwareUpgradeAvailable,
+        HitBoxCouplerMicCalibrationExpired = TestChamberCouplerMicCalibrationOverdue,
+        HitBoxRefMicCalibrationExpired = TestChamberRefMicCalibrationOverdue,
+        NoDeviceSelected = REMDeviceNotSelected,
+        NoOtoAirAvailable = WirelessControllerNotAvailable,
+        RefMicCalibrationExpired = REMDeviceRefMicCalibrationOverdue,
+        FailureWhileGainSetupProcess = 40980,
+        FirmwareUpgradeRequired = 40981,
+        NoFunction = 40982,
+        NoWindowCalibration = 40983,
+        NotConfigured = 40984,
+        PortConnectionNeeded = 40985
     }
 
     /// <summary>
@@ -246,7 +319,10 @@ namespace BriteMex.Plugin.Rem
         // rem-486: names the IMC command handler (486) uses
         SHOW_MINIMIZED = Minimized,
         SHOW_NORMAL = 40960,
-        DESKTOPONLYTOP = 40961
+        DESKTOPONLYTOP = 40961,
+        // rem-487: names the IMC2 command handler (487) uses
+        Hide = Hidden,
+        ShowNoActivate = 40962
     }
 
     public enum ActionSide
@@ -267,7 +343,10 @@ namespace BriteMex.Plugin.Rem
         Lower,
         // rem-486: names the IMC command handler (486) uses
         P05 = Lower,
-        P95 = Upper
+        P95 = Upper,
+        // rem-487: names the IMC2 command handler (487) uses (the 1st and 70th percentile, no counterpart)
+        P1 = 40960,
+        P70 = 40961
     }
 
     public enum CurveDataType
@@ -290,7 +369,9 @@ namespace BriteMex.Plugin.Rem
         Single,
         // rem-486: names the IMC command handler (486) uses
         MeasuredData = 40960,
-        RawData = 40961
+        RawData = 40961,
+        // rem-487: names the IMC2 command handler (487) uses
+        IoCurve = IO
     }
 
     /// <summary>

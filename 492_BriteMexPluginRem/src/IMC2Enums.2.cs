@@ -29,7 +29,14 @@ namespace BriteMex.Plugin.Rem
         AmbientNoiseTooHigh = 40960,
         DeliverdAcousticOutputUneven = 40961,
         ProbeTubeCalibrationFailed = 40962,
-        TubingResults = 40963
+        TubingResults = 40963,
+        // rem-487: names the IMC2 command handler (487) uses
+        OK = Success,
+        CalibrationAborted = Cancelled,
+        VolumeTooLow = LevelTooLow,
+        VolumeTooHigh = LevelTooHigh,
+        SignalUnstable = Unstable,
+        CalibrationFailure = Unsuccessful
     }
     public enum EncodingCode
     {
@@ -50,7 +57,9 @@ namespace BriteMex.Plugin.Rem
         // rem-486: names the IMC command handler (486) uses
         OneThird = One3rdOctave,
         HighResolution = One24thOctave,
-        MediumResolution = 40960
+        MediumResolution = 40960,
+        // rem-487: names the IMC2 command handler (487) uses
+        R4E1 = One24thOctave
     }
 
     [Flags]
@@ -66,6 +75,8 @@ namespace BriteMex.Plugin.Rem
         All = int.MaxValue,
         // rem-486: names the IMC command handler (486) uses
         Chirp = ChirpCalibration,
-        SpeakerCalibration = 1 << 2
+        SpeakerCalibration = 1 << 2,
+        // rem-487: names the IMC2 command handler (487) uses
+        SpeakerChirpWarnings = 1 << 3
     }
 }

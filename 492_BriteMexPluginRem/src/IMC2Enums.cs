@@ -59,7 +59,22 @@ namespace BriteMex.Plugin.Rem
         ThirdOctSweep = 40960,
         Chirp = 40961,
         ProbeTubeMeasurement = 40962,
-        ProbeTubePlusRecdCorrection = 40963
+        ProbeTubePlusRecdCorrection = 40963,
+        // rem-487: names the IMC2 command handler (487) uses (signals with no code here)
+        Recd = 40970,
+        BliczkaZ = 40971,
+        WhiteNoiseZ = 40972,
+        RD60Zurich = 40973,
+        EllenLotsZ = 40974,
+        CHIL_Basil_SpeechShapedCarGarage = 40975,
+        Noise_SPL = 40976,
+        LTASS21 = 40977,
+        NACZ60 = 40978,
+        NACZ70 = 40979,
+        CZT_Speech65 = 40980,
+        CZT_Speech75 = 40981,
+        UCL_FF = 40982,
+        ICRA_Festival_FF = 40983
     }
     /// <summary>
     /// Types of curve data used in IMC2
@@ -139,7 +154,36 @@ namespace BriteMex.Plugin.Rem
         rihg = 40961,
         brihg = 40962,
         lic = 40963,
-        ric = 40964
+        ric = 40964,
+        // rem-487: names the IMC2 command handler (487) uses (Reir compensated/uncompensated: the _C/_U codes)
+        None = NotDefined,
+        ReurLeft = itc_REUR_L,
+        ReurRight = itc_REUR_R,
+        RearLeft = itc_REAR_L,
+        RearRight = itc_REAR_R,
+        RearBinaural = itc_REAR_B,
+        ReirLeft = itc_REIR_L_C,
+        ReirRight = itc_REIR_R_C,
+        ReirBinaural = itc_REIR_B_C,
+        ReirUncompensatedLeft = itc_REIR_L_U,
+        ReirUncompensatedRight = itc_REIR_R_U,
+        ReirUncompensatedBinaural = itc_REIR_B_U,
+        ReorLeft = itc_REOR_L,
+        ReorRight = itc_REOR_R,
+        ReorBinaural = itc_REOR_B,
+        MpoLeft = itc_REAR_L_SPL_MPO,
+        MpoRight = itc_REAR_R_SPL_MPO,
+        MpoBinaural = itc_REAR_B_SPL_MPO,
+        RecdRealEarLeft = itc_RECD_L_RE,
+        RecdRealEarRight = itc_RECD_R_RE,
+        RecdRealEarBinaural = itc_RECD_B_RE,
+        RecdCouplerLeft = itc_RECD_L_CO,
+        RecdCouplerRight = itc_RECD_R_CO,
+        RecdCouplerBinaural = itc_RECD_B_CO,
+        ReurUncompensated = 40970,
+        ReurUncompensatedRight = 40971,
+        Binaural = 40972,
+        Binaural2cc = 40973
     }
     // Curve Calculation rule
     public enum TIGCalcRule
@@ -199,6 +243,9 @@ namespace BriteMex.Plugin.Rem
         RealEar = icc_RealEar,
         Coupler = icc_20cc,
         RefMic = 40960,
-        TymStepCoupler = 40961
+        TymStepCoupler = 40961,
+        // rem-487: names the IMC2 command handler (487) uses
+        Ear4 = icc_RealEar,
+        IEC318_711dss = icc_IEC711
     }
 }

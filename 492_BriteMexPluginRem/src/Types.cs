@@ -1033,7 +1033,10 @@ namespace BriteMex.Plugin.Rem
       // rem-497: the free-style panel (497) offers routing in a RIC fitting mode (no counterpart)
       [Browsable(false)] RIC = 32770,
       // rem-486: names the IMC command handler (486) uses
-      CouplerMeasurement = Coupler
+      CouplerMeasurement = Coupler,
+      // rem-487: names the IMC2 command handler (487) uses
+      SpeakerToRealEar = RealEar,
+      SpeakerToCoupler = Coupler
     }
 
     public enum FrequencyWeighting

@@ -54,7 +54,11 @@ namespace BriteMex.Data.RemHit.Rem200_4
         // rem-486: names the IMC command handler (486) uses
         None = Unknown,
         NonOccluded = 40960,
-        Occluded = 40961
+        Occluded = 40961,
+        // rem-487: names the IMC2 command handler (487) uses
+        NoAdapter = Off,
+        // rem-487: names the IMC2 command handler (487) uses (an adapter with microphone-location correction, no counterpart)
+        MLECoupler = 40970
     }
 
     /// <summary>
@@ -108,7 +112,10 @@ namespace BriteMex.Data.RemHit.Rem200_4
         epA10MS77 = 32771,
         // rem-486: names the IMC command handler (486) uses
         PinnaCompensation = 40960,
-        RegularEarpiece = 40961
+        RegularEarpiece = 40961,
+        // rem-487: names the IMC2 command handler (487) uses
+        EarMold = Mold,
+        SoundHose = SoundTube
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter

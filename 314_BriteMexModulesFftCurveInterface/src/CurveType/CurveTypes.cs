@@ -71,6 +71,9 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             r161Points = R161,
             // rem-075: the REM constants' (075) name of the 11-point audiometric grid
             R2 = R11,
+            // rem-487: names the IMC2 command handler (487) uses: its high (161-point) and low (21-point) resolution
+            r4e1 = R161,
+            r4e2 = R21
         }
 
         /// <summary>
