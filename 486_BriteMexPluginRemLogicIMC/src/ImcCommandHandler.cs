@@ -3621,7 +3621,10 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
             RegularLTASS,
             FreeRunningSTASS,
             ProbeTubeCalibration,
-            Recd
+            Recd,
+            // the names the IMC2 handler (487) uses: probe-tube calibration, and a measurement the IMC2 client started (no counterpart)
+            Probe = ProbeTubeCalibration,
+            Imc2
         }
 
         /// <summary>

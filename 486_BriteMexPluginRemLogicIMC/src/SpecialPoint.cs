@@ -24,5 +24,14 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
         ipt_PrepareSystemEnded      = 0x106,
         ipt_ChirpCalibrationEnded   = 0x107,
         ipt_TubeCalibrationEnded        = 0x108,
+        // the names the IMC2 handler (487) uses, then one with no value here
+        ChirpCalibrate = ipt_ChirpCalibrationEnded,
+        ConfigurationStatus = ipt_Configuration,
+        Data = ipt_ImcCurve,
+        DeviceStatus = ipt_ExternalEvent,
+        MeasurementEnd = ipt_EndOfMeasurement,
+        Ping = ipt_heartbeat,
+        SoundLevelCalibrate = ipt_TubeCalibrationEnded,
+        MeasurementStart = 0x109
     }
 }

@@ -10,15 +10,14 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
   using IxbeVel.MediaConfiguration;
   using BriteMex.Data.RemHit.Rem200_4;
   using BriteMex.Diagnostics;
-  using BriteMex.Plugin.Rem.Data.StateStoreFacade;
   using BriteMex.Plugin.Rem.Logic.Interfaces;
   using static BriteMex.Plugin.Rem.Types;
   using BriteMex.Plugin.Shared.Vsm.Logic;
   using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
   using BriteMex.Plugin.Shared.Vsm.Types;
-  using BriteMex.Plugin.Vsm.Logic;
   using BriteMex.SoundUtility;
   using Himsa.IMC2.DataDefinitions;
+  using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
   /// <summary>
   /// Handles protocol version 2 client commands. Result codes used throughout: 0 means done, 1
@@ -67,7 +66,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
 
     protected override void Execute(IMCClientCmdEventArgs e)
     {
-      IMCCommandEnum commandId = e.commandID;
+      IMCCommandEnum commandId = (IMCCommandEnum)e.commandID;
       string text = string.Format("IMC2: Client command received: Id={0}, lParam={1}", (object) commandId.ToString(), (object) e.lParam.ToString());
       OdsTrace.Instance.WriteVerbose(text);
       switch (commandId)
@@ -153,7 +152,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
           };
           // The show event must fire before the server handle is read back from tocEvent, because
           // it is filled in by the handler of that event.
-          this.FireShowModule((TOCShowModule) tocEvent, false);
+          this.FireShowModule(tocEvent, false);
           this.SetTestModalityAndMeasurementEar();
           showModuleEx.ServerWindowHandle = (object) tocEvent.ServerWindowHandle;
           e.lResult = 0;
@@ -341,7 +340,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
               Himsa.IMC2.DataDefinitions.ProbeCalibration pvData = (Himsa.IMC2.DataDefinitions.ProbeCalibration) e.pvData;
               // Microphone pair calibration is done only when the client shows UI, and is skipped
               // in silent mode.
-              if (pvData.UIStatus != ShowMode.SilentMode)
+              if (pvData.UIStatus != Himsa.IMC2.DataDefinitions.ShowMode.SilentMode)
                 calibrateMicrophonePairs = true;
               // This ear selection is later used by SendDataSet to filter calibration data.
               this._probeTubeCalibrationEar = this.ConvertTSide2EarStates(pvData.Side);
@@ -404,7 +403,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
                 enable = true;
               else
                 enable = false;
-              this.EnableOpenRem(enable, false);
+              this.EnableOpenRem(enable, false, false);
               e.lResult = 0;
               break;
             }
@@ -416,7 +415,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
         case IMCCommandEnum.InitiateOpenRemCalibration:
           if (!this.IsMeasurementRunning())
           {
-            this.InitiateOpenRemCalibration();
+            this.InitiateOpenRemCalibration(this.ModuleVisible);
             e.lResult = 0;
             break;
           }
@@ -869,7 +868,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
 
     private void HandleSpecialPoint(object data)
     {
-      DataReady dataReady = new DataReady();
+      Himsa.IMC2.DataDefinitions.DataReady dataReady = new Himsa.IMC2.DataDefinitions.DataReady();
       TIGPoint tigPoint = (TIGPoint) data;
       SpecialPoint input = (SpecialPoint) tigPoint.Input;
       switch (input)
@@ -887,14 +886,14 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
         case SpecialPoint.MeasurementStart:
           dataReady.Status = DataReadyType.MeasurementStarted;
           break;
-        // The end of a measurement produces no DataReady message at all.
+        // The end of a measurement produces no Himsa.IMC2.DataDefinitions.DataReady message at all.
         case SpecialPoint.MeasurementEnd:
           return;
         case SpecialPoint.Ping:
           dataReady.Status = DataReadyType.KeepAlive;
           dataReady.StatusText = "Heart Beat";
           break;
-        // Measurement data is sent once per matching side, reusing the same DataReady object. The
+        // Measurement data is sent once per matching side, reusing the same Himsa.IMC2.DataDefinitions.DataReady object. The
         // method returns here, so the common send at the end is skipped.
         case SpecialPoint.Data:
           ImcCurve imcCurve = ((TIGPointEx<ImcCurve>) data).Data;
@@ -1017,9 +1016,9 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
       return false;
     }
 
-    private static ErrorInfo ConvertToImc2ErrorInfo(ErrorCode errorCode, string errorMessage)
+    private static Himsa.IMC2.DataDefinitions.ErrorInfo ConvertToImc2ErrorInfo(ErrorCode errorCode, string errorMessage)
     {
-      ErrorInfo errorInfo = new ErrorInfo();
+      Himsa.IMC2.DataDefinitions.ErrorInfo errorInfo = new Himsa.IMC2.DataDefinitions.ErrorInfo();
       switch (errorCode)
       {
         case ErrorCode.ErrorDeviceNotSelected:

@@ -87,11 +87,11 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
         }
 
         //List of signals, needed for IMC.
-        internal SignalProperties CreateSignalListImc2()
+        internal Himsa.IMC2.DataDefinitions.SignalProperties CreateSignalListImc2()
         {
             //Create a list of the signals.
             List<SignalProperty> signalList = new List<SignalProperty>();
-            SignalProperties properties = new SignalProperties();
+            Himsa.IMC2.DataDefinitions.SignalProperties properties = new Himsa.IMC2.DataDefinitions.SignalProperties();
 
             // One property is built for each mapped pair, so the interface sees exactly the
             // signals in the matrix.

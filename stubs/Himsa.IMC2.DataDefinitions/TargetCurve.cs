@@ -11,6 +11,10 @@ namespace Himsa.IMC2.DataDefinitions
         ct_Coupler20cc,
         ct_Coupler2cc_Freiburg_KK,
         ct_Coupler2cc_Freiburg_KKK,
+        // the names the REM IMC2 handler (487) compares measurement conditions by
+        NoCoupler = ct_Unknown,
+        Ear = ct_RealEarCoupler,
+        Coupler711 = ct_TypeIEC711,
     }
 
     public enum THearingAidType
@@ -45,6 +49,7 @@ namespace Himsa.IMC2.DataDefinitions
         public int DevTypeCode { get; set; }
         public THearingAidType HearingAidType { get; set; }
         public string CalculationRule { get; set; }
+        public TSide Side { get; set; }
     }
 
     public class TargetCurve
