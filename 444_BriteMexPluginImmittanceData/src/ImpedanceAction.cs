@@ -25,6 +25,21 @@ namespace BriteMex.Plugin.Immittance.Data
 			}
 		}
 
+		/// <summary>
+		/// Built on first access and cached, as the audiogram action's.
+		/// </summary>
+		public override IPluginMeasurementData MeasurementData
+		{
+			get
+			{
+				if( this.measurementData == null )
+				{
+					this.measurementData = PluginMeasurementData.CreateFrom((ICloneable)((ICloneable)this.pluginMeasurementData).Clone());
+				}
+				return this.measurementData;
+			}
+		}
+
 		public static void ToNoah(ICloneable measurementData, out object publicData, out object privateData)
 		{
 			OdsTrace.Instance.WriteVerbose(MethodBase.GetCurrentMethod().Name);
@@ -70,6 +85,11 @@ namespace BriteMex.Plugin.Immittance.Data
 				ImpedanceAction emptyAction = new ImpedanceAction(emptyActionData, new object());
 				return emptyAction;
 			}
+			// The plug-in works on the XPort session (ToNoah and the print objects take it), as its logic
+			// converts a stored session (ImmittanceMeasurement.FromNoah).
+			BriteMex.Data.Impedance100_2_XPort.TImpedanceSession xPort = new BriteMex.Data.Impedance100_2_XPort.TImpedanceSession();
+			BriteMex.Data.Impedance100_2_XPort.TImpedanceSession.FromNoah(xPort, (TImpedanceSession)sessionData);
+			sessionData = xPort;
 			// Module id, format and extension are read before deserializing and written back to
 			// the record afterwards.
 			unmanagedAction.ModuleID = moduleId;

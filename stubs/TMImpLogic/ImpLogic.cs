@@ -2,13 +2,21 @@
 namespace TMImpLogic
 {
     using System;
+    using System.IO;
+    using System.Linq;
+    using BriteMex.Data.Impedance100;
+    using IxbeVel.Immittance.DemoDevices;
     using Interop.TMImpLogic;
     using MSSCommon;
+    using NorsaVel.BinarySerializer;
+    using XPort = BriteMex.Data.Impedance100_2_XPort;
 
     /// <summary>
     /// Keeps what the plug-in hands it (port, ear, test modality, client and user, action state) and answers
     /// with the logic's events: the demo port connects (OnDeviceConnected2), ear and test modality changes
-    /// are reported back. No real device is reachable from here.
+    /// are reported back. No real device is reachable from here. Each ear's session is kept as the logic keeps it,
+    /// the binary Noah record (format 100.2) the plug-in hands in and reads back; the demo device's test results
+    /// (a tympanogram and a reflex threshold of the active ear) are put into it when they are fetched.
     /// </summary>
     public class ImpLogic : CImpLogic
     {
@@ -32,6 +40,9 @@ namespace TMImpLogic
         private string userInitials;
         private DateTime actionTimeStamp = DateTime.Now;
         private TActionID actionId;
+        private byte[] recordL;
+        private byte[] recordR;
+        private DateTime actionGroup;
 
         public event _IImpLogicEvents_OnSwitchTMEventHandler OnSwitchTM;
         public event _IImpLogicEvents_OnEarSelectEventHandler OnEarSelect;
@@ -67,8 +78,19 @@ namespace TMImpLogic
         }
         public void InitAction(object ActionR, object ActionL, object Audiogram, bool vbReadOnly)
         {
+            // An ear handed in as null keeps its session.
             this.readOnly = vbReadOnly;
             this.dirty = false;
+            if (ActionL != null)
+            {
+                this.recordL = (byte[])((ModuleServer.IAction)ActionL).PublicData;
+                this.actionGroup = ((ModuleServer.IAction)ActionL).ActionGroup;
+            }
+            if (ActionR != null)
+            {
+                this.recordR = (byte[])((ModuleServer.IAction)ActionR).PublicData;
+                this.actionGroup = ((ModuleServer.IAction)ActionR).ActionGroup;
+            }
         }
         public void NewAction(object ClientUnk, object UserUnk, bool vbLocalOnly)
         {
@@ -76,6 +98,9 @@ namespace TMImpLogic
             this.dirty = false;
             this.readOnly = false;
             this.actionTimeStamp = DateTime.Now;
+            this.recordL = null;
+            this.recordR = null;
+            this.actionGroup = this.actionTimeStamp;
             RaiseDataChanged(false);
         }
         public void PutFriendlyName(string bstrName)
@@ -230,6 +255,9 @@ namespace TMImpLogic
         }
         public void SwapEarData()
         {
+            byte[] left = this.recordL;
+            this.recordL = this.recordR;
+            this.recordR = left;
             MarkChanged();
         }
         public void DlgResponse(uint nIDResponse)
@@ -240,9 +268,29 @@ namespace TMImpLogic
         {
             pvSavedActionList = default(object);
         }
+        /// <summary>
+        /// Fetches the test results of the demo device: a tympanogram and a reflex threshold of the active ear,
+        /// reported as a measurement that runs and ends. Only the demo port has a device with results.
+        /// </summary>
         public void UploadAction(MSSCommon.TActionID ActionID, bool UploadPatientInfo)
         {
-            // Nothing to do without the native logic.
+            if (!this.connected || !string.Equals(this.port, DemoPort, StringComparison.OrdinalIgnoreCase)
+                || (this.ear != TEarSelection.TE_LEFT && this.ear != TEarSelection.TE_RIGHT))
+            {
+                return;
+            }
+            if (OnMeasurementOngoing != null) OnMeasurementOngoing(true);
+            XPort.TImpedanceSession session = Session(this.ear == TEarSelection.TE_LEFT ? this.recordL : this.recordR);
+            DateTime now = DateTime.Now;
+            int tymp = session.TympTest.Count;
+            if (tymp < session.TympTest.Capacity)
+            {
+                DemoTymp(session.TympTest[tymp], now);
+            }
+            DemoReflexThreshold(session.ReflexTest[session.ReflexTest.Count], now);
+            if (this.ear == TEarSelection.TE_LEFT) this.recordL = Record(session); else this.recordR = Record(session);
+            this.dirty = true;
+            if (OnMeasurementOngoing != null) OnMeasurementOngoing(false);
         }
         public void DeleteAction(MSSCommon.TActionID ActionID)
         {
@@ -291,9 +339,11 @@ namespace TMImpLogic
         {
             // Nothing to do without the native logic.
         }
+        /// <summary>Hands out each ear's session (an empty one for an ear without data).</summary>
         public void GetAction(object ActionR, object ActionL)
         {
-            // Nothing to do without the native logic.
+            PutRecord((ModuleServer.IAction)ActionL, this.recordL);
+            PutRecord((ModuleServer.IAction)ActionR, this.recordR);
         }
         public void SetSaved()
         {
@@ -314,6 +364,98 @@ namespace TMImpLogic
             {
                 OnRequestNewAction(ref granted, 0, false);
             }
+        }
+
+        private void PutRecord(ModuleServer.IAction action, byte[] record)
+        {
+            action.PublicData = record ?? Record(new XPort.TImpedanceSession());
+            action.DataType.Format = 100;
+            action.DataType.FormatExt = 2;
+            action.ActionGroup = this.actionGroup;
+        }
+
+        /// <summary>The session of a record (a new one for none).</summary>
+        private static XPort.TImpedanceSession Session(byte[] record)
+        {
+            XPort.TImpedanceSession session = new XPort.TImpedanceSession();
+            if (record != null)
+            {
+                XPort.TImpedanceSession.FromNoah(session, (BriteMex.Data.Impedance100_2.TImpedanceSession)new BinarySerializerBase().Deserialize(new MemoryStream(record), typeof(BriteMex.Data.Impedance100_2.TImpedanceSession)));
+            }
+            return session;
+        }
+
+        /// <summary>The binary Noah record (format 100.2) of a session.</summary>
+        private static byte[] Record(XPort.TImpedanceSession session)
+        {
+            BriteMex.Data.Impedance100_2.TImpedanceSession noah = new BriteMex.Data.Impedance100_2.TImpedanceSession();
+            XPort.TImpedanceSession.ToNoah(noah, session);
+            MemoryStream stream = new MemoryStream();
+            new BinarySerializerBase().Serialize(stream, noah);
+            return stream.ToArray();
+        }
+
+        /// <summary>
+        /// A 226 Hz tympanogram swept from -400 to 200 daPa as the demo devices make it (GenerateTympCurve), in
+        /// 1/100 mmho: the peak's pressure and admittance, and the canal volume at 200 daPa.
+        /// </summary>
+        private static void DemoTymp(XPort.TTympTest test, DateTime time)
+        {
+            var points = new GenerateTympCurve(226, true).GetNewTympCurve(-400, 200,
+                IxbeVel.Immittance.Interface.SweepDirection.Positive, IxbeVel.Immittance.MeasurementSettings.Interface.Tymp.TympMeasurementStopCriteria.NoStopCriteria, 200)
+                .GetAdmittancePressurePoints();
+            test.ComplCrv.ComplUnit.ArgUnit1 = test.ComplCrv.ComplUnit.ArgUnit2 = TUnit.Milli_mho;
+            for (int i = 0; i < points.Count && i < test.ComplCrv.ComplPoint.Capacity; i++)
+            {
+                test.ComplCrv.ComplPoint[i].Pressure = (short)points[i].Pressure;
+                SetCompliance(test.ComplCrv.ComplPoint[i].Compliance, points[i].Admittance);
+            }
+            var baseline = points.OrderBy(p => Math.Abs(p.Pressure - 200)).First().Admittance;
+            var peak = points.OrderByDescending(p => (p.Admittance - baseline).Magnitude).First();
+            test.Pressure = (short)peak.Pressure;
+            SetCompliance(test.MaxCompl, peak.Admittance);
+            SetCompliance(test.CanalVolume, baseline);
+            test.MeasCond.ProbeFreq = 226;
+            test.MeasCond.SweepSpeed = 200;
+            test.MeasInfo.TimeStamp.DateAndTime = time;
+        }
+
+        private static void SetCompliance(TCompliance compliance, System.Numerics.Complex admittance)
+        {
+            compliance.ComplUnit.ArgUnit1 = compliance.ComplUnit.ArgUnit2 = TUnit.Milli_mho;
+            SetCompliance(compliance.ComplVal, admittance);
+        }
+
+        private static void SetCompliance(TComplVal value, System.Numerics.Complex admittance)
+        {
+            value.ArgCompl1 = (short)Math.Round(admittance.Real * 100);
+            value.ArgCompl2 = (short)Math.Round(admittance.Imaginary * 100);
+        }
+
+        /// <summary>
+        /// An ipsilateral 1 kHz reflex threshold search at a 226 Hz probe, 70 to 105 dB in 5 dB steps, with the
+        /// demo devices' reflex (no deflection up to 80 dB, 0.005 mmho more per dB up to 95 dB): the first level
+        /// whose deflection reaches 0.02 mmho is the threshold (levels in 1/10 dB).
+        /// </summary>
+        private static void DemoReflexThreshold(XPort.TReflexTest test, DateTime time)
+        {
+            const double criterion = 0.02;
+            int level = 70;
+            while (level < 105 && (Math.Min(level, 95) - 80) * 0.005 < criterion)
+            {
+                level += 5;
+            }
+            test.ImpMeasCond.TestType = TRflxTestType.AutoThresholdSearch;
+            test.ImpMeasCond.SignalType = TSignalType.PureTone;
+            test.ImpMeasCond.SignalOutput = TSignalOutput.Ipsilateral;
+            test.ImpMeasCond.Frequency = 1000;
+            test.ImpMeasCond.ProbeFreq = 226;
+            test.ImpMeasCond.StartLevel = 700;
+            test.ImpMeasCond.MaxLevel = 1050;
+            test.ImpMeasCond.IncrementLevel = 50;
+            test.ImpMeasCond.SignalLevel = (short)(level * 10);
+            test.Result = (Math.Min(level, 95) - 80) * 0.005 >= criterion ? TReflexResult.ImpTRUE : TReflexResult.ImpFALSE;
+            test.MeasInfo.TimeStamp.DateAndTime = time;
         }
 
         private void SetConnected(bool value)
