@@ -41,6 +41,7 @@ namespace BriteMex.Plugin.Rem.Logic
             insertionGainTarget = new Dictionary<Ear, TTargetCurve> { { Ear.Left, new TTargetCurve() }, { Ear.Right, new TTargetCurve() } };
             aidedGainTarget = new Dictionary<Ear, TTargetCurve> { { Ear.Left, new TTargetCurve() }, { Ear.Right, new TTargetCurve() } };
             splTarget = new Dictionary<Ear, TTargetCurve> { { Ear.Left, new TTargetCurve() }, { Ear.Right, new TTargetCurve() } };
+            target161_dB = new int[ManualCurveLength161];
         }
 
         public override string Apply(Dictionary<Ear, int> level_dB_, IAudiogramCurveSetPair audiogramData, RecordEntry leftRecord, RecordEntry rightRecord, Dictionary<Ear, Curve> appliedReugCurves, Dictionary<Ear, Curve> appliedRecdCurves, TargetRule.CalculationType calculationType, ref ToneAudiogramCurve predictedUclLeft, ref ToneAudiogramCurve predictedUclRight, int curveId, FittingDetailsSettings fittingDetails, Dictionary<Ear, Curve> signalSpectrums, EarStates measurementEar,ILoudnessScalingDataSetPair loudnessScalingData)
