@@ -99,6 +99,7 @@ namespace BriteMex.Plugin.Aud.Logic {
 				case NoahTinnitusInhibChar.NotInhibited: return TinnitusInhibChar.NotInhibited;
 				case NoahTinnitusInhibChar.NotInhibitedMasker: return TinnitusInhibChar.NotInhibitedMasker;
 				case NoahTinnitusInhibChar.PartInhibition: return TinnitusInhibChar.PartInhibition;
+				case NoahTinnitusInhibChar.Reduced: return TinnitusInhibChar.Reduced;
 				case NoahTinnitusInhibChar.NoValue: return null;
 				default: throw new ArgumentException("Unknown NOAH TinnitusMaskability: " + ext);
 			}
@@ -111,6 +112,7 @@ namespace BriteMex.Plugin.Aud.Logic {
 				case TinnitusInhibChar.NotInhibited: return NoahTinnitusInhibChar.NotInhibited;
 				case TinnitusInhibChar.NotInhibitedMasker: return NoahTinnitusInhibChar.NotInhibitedMasker;
 				case TinnitusInhibChar.PartInhibition: return NoahTinnitusInhibChar.PartInhibition;
+				case TinnitusInhibChar.Reduced: return NoahTinnitusInhibChar.Reduced;
 				default: throw new ArgumentException("Unknown TinnitusInhibChar: " + data);
 			}
 		}

@@ -25,6 +25,6 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         Absent,
         // aud-logic: names 423 uses (other version)
-        CompleteInhibition = 12288, NoValue = 12289, NotInhibited = 12290, NotInhibitedMasker = 12291, PartInhibition = 12292
+        NoValue = 12289, NotInhibitedMasker = 12291, CompleteInhibition = Complete, NotInhibited = Absent, PartInhibition = Partial
     }
 }

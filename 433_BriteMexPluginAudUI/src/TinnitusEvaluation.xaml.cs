@@ -41,6 +41,8 @@ namespace BriteMex.Plugin.Aud.UI
         /// columns swap.
         /// </summary>
         private bool lookPatientInTheEye = true;
+        // The inhibition characteristics offered: this version's members, without the other version's names.
+        private static readonly List<TinnitusInhibChar> inhibChars = TinnitusDataHelper.TinnitusInhibChars.Where(c => c <= TinnitusInhibChar.Absent).Distinct().ToList();
         
         /// <summary>
         /// Replaced on each right click that opens a measurement popup.
@@ -146,7 +148,7 @@ namespace BriteMex.Plugin.Aud.UI
                     listBoxPopup.AddListBoxItem(TinnitusDataHelper.ToString(maskibility), null);
                 break;
             case TinnitusEvalField.InhibitionCharactersitics:
-                foreach (var c in TinnitusDataHelper.TinnitusInhibChars)
+                foreach (var c in inhibChars)
                     listBoxPopup.AddListBoxItem(TinnitusDataHelper.ToString(c), null);
                 break;
             default:
@@ -445,9 +447,9 @@ namespace BriteMex.Plugin.Aud.UI
             }
             else if (tag.Field == TinnitusEvalField.InhibitionCharactersitics)
             {
-                if (lb.SelectedIndex == TinnitusDataHelper.TinnitusInhibChars.Count + 1)
+                if (lb.SelectedIndex == inhibChars.Count + 1)
                     return;
-                newVal = lb.SelectedIndex == TinnitusDataHelper.TinnitusInhibChars.Count ? null : (object)(TinnitusInhibChar) lb.SelectedIndex;
+                newVal = lb.SelectedIndex == inhibChars.Count ? null : (object)inhibChars[lb.SelectedIndex];
             }
 
             TinnitusDataHandler.Instance.NewEvaluationEntry(tag.Ear, tag.Field, newVal);
