@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using BriteMex.GuiTools;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Data.Audiogram;
+using SignalType = BriteMex.Data.Audiogram.AudCommon.TSignalType;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin;

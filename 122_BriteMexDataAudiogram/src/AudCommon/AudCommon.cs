@@ -486,6 +486,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
         stSpeech = 22683, LOCAL_LATERALIZATION = 22684,
         // aud-432: the channel-1 signal types 432's input condition command gives (other version): tone, speech file, CD, line in
         tstNonLinguistic = st_Tone, tstLiveVoice = st_FileStream_Stimulus, tstLiveVoiceCD = st_CdStream_Stimulus, tstTalker = st_AUX,
+        // aud-432: the fresh noise 432's tone menu checks the 1 Hz resolution against (other version), no counterpart
+        FreshNoise = 30720,
         // aud-remote: names the remote audiometer (402) uses: the streamed (file) source and the line-in source
         CB_STR = st_FileStream_Stimulus, CB_PLAY = st_AUX,
         // aud-remote: names the remote audiometer (402) uses: the continuous tone, the sweep; the AR tag has no counterpart
