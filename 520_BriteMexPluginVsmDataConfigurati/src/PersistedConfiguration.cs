@@ -112,14 +112,14 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration
             }
         }
 
-        [OptionalAtExport()]
+        [OptionalAtExport(), XmlIgnore]
         public List<SoundUtility.DSDevice> CaptureDevices
         {
             get { return captureDevices; }
             set { captureDevices = value; }
         }
 
-        [OptionalAtExport()]
+        [OptionalAtExport(), XmlIgnore]
         public List<SoundUtility.DSDevice> RenderDevices
         {
             get { return renderDevices; }

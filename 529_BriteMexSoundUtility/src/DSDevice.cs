@@ -70,7 +70,7 @@ namespace BriteMex.SoundUtility
         private OutputChannelIndex outputChannelIndex;
 
         /// <summary>A sound card known by its definition, not found by enumeration (no endpoint).</summary>
-        protected DSDevice()
+        public DSDevice()
         {
         }
 
@@ -83,9 +83,9 @@ namespace BriteMex.SoundUtility
             MmDevice = mmDevice;
         }
 
-        public string DeviceDescription { get; private set; }
+        public string DeviceDescription { get; set; }
 
-        public string DeviceName { get; private set; }
+        public string DeviceName { get; set; }
 
         /// <summary>The sound card's own name, the part of the friendly name in brackets.</summary>
         public string DeviceSubName
@@ -99,7 +99,7 @@ namespace BriteMex.SoundUtility
         public string FriendlyName
         {
             get { return friendlyName ?? DeviceDescription + " (" + DeviceName + ")"; }
-            protected set { friendlyName = value; }
+            set { friendlyName = value; }
         }
 
         /// <summary>What the sound card is (its make) or what it is used for.</summary>
@@ -129,8 +129,10 @@ namespace BriteMex.SoundUtility
             get { return DeviceName; }
         }
 
+        [System.Xml.Serialization.XmlIgnore]
         public MMDevice MmDevice { get; private set; }
 
+        [System.Xml.Serialization.XmlIgnore]
         public IMoniker Moniker { get; set; }
 
         /// <summary>
@@ -146,6 +148,7 @@ namespace BriteMex.SoundUtility
         /// The object that handles the hardware this sound card belongs to, if any (the sound
         /// control sets it as an IDSDeviceBaseHandler, and the services connect through it).
         /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
         public IDSDeviceBaseHandler DeviceHandler { get; set; }
 
         /// <summary>
