@@ -69,6 +69,7 @@ namespace BriteMex.Plugin.Aud.Logic {
 				case NoahTinnitusMaskability.CompletelySuppressed:	return TinnitusMaskability.CompletelySuppressed;
 				case NoahTinnitusMaskability.PartlySuppressed:			return TinnitusMaskability.PartlySuppressed;
 				case NoahTinnitusMaskability.Unmaskable:			return TinnitusMaskability.Unmaskable;
+				case NoahTinnitusMaskability.Exacerbation:			return TinnitusMaskability.Exacerbation;
 			    // NoValue is the record format's empty marker and maps to null; To writes NoValue
 			    // back for null.
 			    case NoahTinnitusMaskability.NoValue:             return null;
@@ -87,6 +88,8 @@ namespace BriteMex.Plugin.Aud.Logic {
 					return NoahTinnitusMaskability.CompletelySuppressed;
 				case TinnitusMaskability.Unmaskable:
 					return NoahTinnitusMaskability.Unmaskable;
+				case TinnitusMaskability.Exacerbation:
+					return NoahTinnitusMaskability.Exacerbation;
 				// The model enum has no empty member, so a null value is handled above and never
 				// reaches this switch.
 				default: throw new ArgumentException("Unknown NOAH TinnitusMaskability: " + data);

@@ -25,6 +25,6 @@ namespace BriteMex.Plugin.Aud
         /// </summary>
         Exacerbation,
         // aud-logic: names 423 uses (other version)
-        CompletelySuppressed = 12288, NoValue = 12289, OnsetAndOffset = 12290, PartlySuppressed = 12291, Unmaskable = 12292
+        NoValue = 12289, OnsetAndOffset = 12290, CompletelySuppressed = Complete, PartlySuppressed = Partial, Unmaskable = None
     }
 }

@@ -41,6 +41,8 @@ namespace BriteMex.Plugin.Aud.UI
         /// columns swap.
         /// </summary>
         private bool lookPatientInTheEye = true;
+        // The maskabilities offered: this version's members, without the other version's names.
+        private static readonly List<TinnitusMaskability> maskabilities = TinnitusDataHelper.TinnitusMaskabilitys.Where(m => m <= TinnitusMaskability.Exacerbation).Distinct().ToList();
         // The inhibition characteristics offered: this version's members, without the other version's names.
         private static readonly List<TinnitusInhibChar> inhibChars = TinnitusDataHelper.TinnitusInhibChars.Where(c => c <= TinnitusInhibChar.Absent).Distinct().ToList();
         
@@ -144,7 +146,7 @@ namespace BriteMex.Plugin.Aud.UI
             switch (field)
             {
             case TinnitusEvalField.Maskability:
-                foreach (var maskibility in TinnitusDataHelper.TinnitusMaskabilitys)
+                foreach (var maskibility in maskabilities)
                     listBoxPopup.AddListBoxItem(TinnitusDataHelper.ToString(maskibility), null);
                 break;
             case TinnitusEvalField.InhibitionCharactersitics:
@@ -439,11 +441,10 @@ namespace BriteMex.Plugin.Aud.UI
             if (tag.Field == TinnitusEvalField.Maskability)
             {
                 // Index Count + 1 is Cancel; index Count is Delete, which writes null. Any lower
-                // index is cast straight to the enum, so the list order must match the enum
-                // values.
-                if (lb.SelectedIndex == TinnitusDataHelper.TinnitusMaskabilitys.Count + 1)
+                // index picks the offered member at that position.
+                if (lb.SelectedIndex == maskabilities.Count + 1)
                     return;
-                newVal = lb.SelectedIndex == TinnitusDataHelper.TinnitusMaskabilitys.Count ? null : (object) (TinnitusMaskability) lb.SelectedIndex;
+                newVal = lb.SelectedIndex == maskabilities.Count ? null : (object)maskabilities[lb.SelectedIndex];
             }
             else if (tag.Field == TinnitusEvalField.InhibitionCharactersitics)
             {

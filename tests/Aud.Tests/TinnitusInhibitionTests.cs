@@ -27,5 +27,22 @@ namespace Aud.Tests
                 Assert.AreEqual(inhibChar, read.GetLatestEvaluation()[TinnitusEar.Left].InhibChar);
             }
         }
+
+        [Test]
+        public void EveryMaskabilityTheScreenOffersIsSavedAndReadBack()
+        {
+            // The four members the grid's maskability list shows.
+            foreach (var maskability in new[] { TinnitusMaskability.Complete, TinnitusMaskability.Partial, TinnitusMaskability.None, TinnitusMaskability.Exacerbation })
+            {
+                var eval = new TinnitusEvalData();
+                eval[TinnitusEar.Left].Maskability = maskability;
+                var data = new TinnitusData();
+                data.AddOrChangeTinnitusEvaluation(eval);
+
+                TinnitusData read = BriteMex.Plugin.Aud.Logic.TinnitusNoahConverter.From(BriteMex.Plugin.Aud.Logic.TinnitusNoahConverter.To(data));
+
+                Assert.AreEqual(maskability, read.GetLatestEvaluation()[TinnitusEar.Left].Maskability);
+            }
+        }
     }
 }
