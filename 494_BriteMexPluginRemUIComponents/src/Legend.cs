@@ -1,3 +1,4 @@
+using StateStore = BriteMex.Plugin.Rem.Data.StateStore;
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;

@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.UI.Components.Types;
+using static BriteMex.Plugin.Rem.Types;
 
 namespace BriteMex.Plugin.Rem.UI.Components
 {
@@ -15,7 +15,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         {
             switch (ear)
             {
-                case Ear.L:
+                case Ear.Left:
                     // A meter is kept only for the first call per ear; later ones are ignored.
                     if (vuMeterLeft != null)
                     {
@@ -25,7 +25,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
                     Controls.Add(vuMeterLeft);
 
                     break;
-                case Ear.R:
+                case Ear.Right:
                     if (vuMeterRight != null)
                     {
                         return;

@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
+    using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
     using BriteMex.BaseGraph;
     using BriteMex.Data.Rem_200;
     using BriteMex.Data.RemHit.RemHit200;

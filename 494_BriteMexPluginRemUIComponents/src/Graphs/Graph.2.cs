@@ -1,3 +1,4 @@
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -8,7 +9,6 @@ using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Types;
-using BriteMex.Plugin.Shared.Vsm.Utility;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using static BriteMex.Plugin.Rem.Data.Storage;
@@ -19,7 +19,6 @@ using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.GuiTools;
 using BriteMex.MeasureControl;
 using BriteMex.Plugin;
-using BriteMex.Plugin.Rem.Logic.Dspl;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Rem.Utility;
 

@@ -1,3 +1,4 @@
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -19,7 +20,7 @@ using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
-using Types;
+using static BriteMex.Plugin.Rem.Types;
 using vsmGraphType = BriteMex.Plugin.Shared.Vsm.Types.GraphType;
 using RemView = BriteMex.Plugin.Rem.Data.Configuration.RemView;
 

@@ -1,3 +1,4 @@
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

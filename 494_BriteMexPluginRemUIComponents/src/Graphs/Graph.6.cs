@@ -11,7 +11,6 @@ using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
-using BriteMex.Plugin.Rem.Logic.DspLibrary.Accumulators;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data;
@@ -19,7 +18,6 @@ using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Logic;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
-using BriteMex.Plugin.Rem.Data.StateStore.Tools;
 using BriteMex.Utility;
 using SuiteRemoteData = BriteMex.Data.Rem_200;
 using SuiteRemoteHitData = BriteMex.Data.RemHit.RemHit200;
@@ -34,7 +32,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 		/// Draws a shaded band between a low and a high curve, live or recorded, as steps or as a
 		/// smooth fill.
 		/// </summary>
-		internal class Percentile : Graph.Curve
+		internal partial class Percentile : Graph.Curve
 		{
 			/// <summary>
 			/// Set from ItemSet.CurrentCurveId on each live update.
@@ -45,17 +43,6 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 			/// the item's LayerId plus recordedLayerOffset.
 			/// </summary>
 			uint liveLayerOffset = 500;
-
-			StepRangeShape rangeShapeStep;
-			SmoothRangeShape rangeShapeSmooth;
-			CurveStyle shapeStyle;
-
-			private RemView remViewSettings;
-			uint recordedLayerOffset;
-			Brush brush;
-			Color color;
-
-			TestType testType;
 
 			public Percentile(Graph parent, CurveShapeType shapeType, TestType testType, RemView remViewSettings, ICommonView viewSettings,
 				int broadbandCorrection)
@@ -721,7 +708,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 		/// <summary>
 		/// Used for feddersen test
 		/// </summary>
-		internal class TargetSymbol : Target
+		internal partial class TargetSymbol : Target
 		{
 			/// <summary>
 			/// Keeps the symbol layers above the dashed target layers of the base class.

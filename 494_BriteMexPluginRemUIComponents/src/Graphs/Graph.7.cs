@@ -4,11 +4,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 
-using BriteMex.Plugin.Rem.Data.Analysis;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Data.RunTimeState.StateStore;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using RunTimeState = BriteMex.Plugin.Rem.Data.RunTimeState;
 using Storage = BriteMex.Plugin.Rem.Data.Storage;
 using Configuration = BriteMex.Plugin.Rem.Data.Configuration;
 using StateStore = BriteMex.Plugin.Rem.Data.StateStore;

@@ -114,9 +114,9 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             #endregion structs
 
             private List<Item> list;
-            internal BaseGraph baseGraph;
+            internal BriteMex.BaseGraph.BaseGraph baseGraph;
 
-            public Layers(BaseGraph baseGraph)
+            public Layers(BriteMex.BaseGraph.BaseGraph baseGraph)
             {
                 this.baseGraph = baseGraph;
                 this.list = new List<Item>();
@@ -368,8 +368,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
         /// </summary>
         internal class TargetAidedThreshold : Curve
         {
-            private Configuration.CurveStyle curveStyle;
-            public TargetAidedThreshold(Graph parent, CurveShapeType shapeType, Configuration.CurveStyle curveStyle, ICommonView viewSettings, int broadbandCorrection)
+            private BriteMex.Plugin.Rem.Data.Configuration.CurveStyle curveStyle;
+            public TargetAidedThreshold(Graph parent, CurveShapeType shapeType, BriteMex.Plugin.Rem.Data.Configuration.CurveStyle curveStyle, ICommonView viewSettings, int broadbandCorrection)
                 : base(parent, shapeType, viewSettings, broadbandCorrection, "No debug string")
             {
                 this.curveStyle = curveStyle;

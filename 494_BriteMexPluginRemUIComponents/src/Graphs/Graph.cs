@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
+    using GuiColors = BriteMex.Plugin.Rem.Data.Configuration.GuiColors;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
@@ -18,7 +19,6 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
     using BriteMex.Plugin.Rem.DataTypes;
     using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
     using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
-    using BriteMex.Plugin.Shared.Vsm.DataTypes;
 
     using static System.Math;
 

@@ -1,5 +1,7 @@
 #region Using
 
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
+using GuiColors = BriteMex.Plugin.Rem.Data.Configuration.GuiColors;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -1,17 +1,11 @@
 using BriteMex.BaseGraph;
 using BriteMex.Diagnostics;
-using BriteMex.GuiTools.Diagnostics;
 using BriteMex.MeasureControl;
-using BriteMex.Plugin.Rem.CompactRAData;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.RunTime.Live;
 using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Logic.Curves;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
-using BriteMex.Plugin.Rem.UI.ComponentTools.Reure;
 using BriteMex.Plugin.Rem.Utility;
-using BriteMex.Plugin.Rem.Data.RunTime;
 
 using System;
 using System.Collections;
@@ -24,12 +18,10 @@ using SD = BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using SC = BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using CT = BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes;
 using BriteMex.Plugin.Rem.UI;
-using BriteMex.Plugin.Rem.Data.Configuration.Hit;
 using BriteMex.Modules.FftCurve.Interface;
 using static BriteMex.Plugin.Rem.UI.Components.Graphs.Graph;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Modules.FftCurve.Interface.CurveType;
-using BriteMex.Plugin.Rem.Utility.Extensions;
 
 
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs

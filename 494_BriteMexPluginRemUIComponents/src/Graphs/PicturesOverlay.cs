@@ -5,7 +5,6 @@ using System.IO;
 using BriteMex.BaseGraph;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Shared.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;

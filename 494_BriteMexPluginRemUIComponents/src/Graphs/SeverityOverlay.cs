@@ -1,3 +1,4 @@
+using GuiColors = BriteMex.Plugin.Rem.Data.Configuration.GuiColors;
 using System.Collections.Generic;
 using System;
 using System.Drawing;

@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
+    using FftCurve = BriteMex.Modules.FftCurve.Interface.Curve;
     using BriteMex.BaseGraph;
     using BriteMex.Data.Rem_200;
     using BriteMex.Data.RemHit.RemHit200;
@@ -36,7 +37,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             {
             }
 
-            internal override void Update(Curve source)
+            internal override void Update(FftCurve source)
             {
                 // A null source leaves the previous points in place rather than clearing the
                 // curve.

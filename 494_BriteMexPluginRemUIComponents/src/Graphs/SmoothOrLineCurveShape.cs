@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
+    using FftCurve = BriteMex.Modules.FftCurve.Interface.Curve;
     using BriteMex.BaseGraph;
     using BriteMex.Data.Rem_200;
     using BriteMex.Data.RemHit.RemHit200;
@@ -52,13 +53,13 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             /// The smoothing must be set before base.Update rebuilds the points, so that the new
             /// points are drawn with the matching method.
             /// </summary>
-            internal override void Update(Curve source)
+            internal override void Update(FftCurve source)
             {
                 ((PolyLineShape)(object) _shape).SmoothingMethod = DetermineSmoothing(source);
                 base.Update(source);
             }
 
-            private Smoothing DetermineSmoothing(Curve source)
+            private Smoothing DetermineSmoothing(FftCurve source)
             {
                 return IsAudiometricOnly(source) ? Smoothing.No : originalSmoothing;
             }
@@ -67,7 +68,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             /// AudiometricFrequencies. A curve with all bins at -32767 also counts as
             /// audiometric-only. Every other resolution returns false.
             /// </summary>
-            internal static bool IsAudiometricOnly(Curve source)
+            internal static bool IsAudiometricOnly(FftCurve source)
             {
                 if (source.Resolution == CurveTypes.Resolution.r1863)
                 {

@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
+    using FftCurve = BriteMex.Modules.FftCurve.Interface.Curve;
     using BriteMex.BaseGraph;
     using BriteMex.Data.Rem_200;
     using BriteMex.Data.RemHit.RemHit200;
@@ -37,7 +38,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             /// splits the polyline into separate pieces. For example, the values 10, -32767,
             /// -32767, 12 give the points (f1,10), NaN, (f4,12).
             /// </summary>
-            protected internal override void UpdatePointCurve(Curve source, PolyLineShape pls, int broadbandCorrection, ViewMode viewMode)
+            protected internal override void UpdatePointCurve(FftCurve source, PolyLineShape pls, int broadbandCorrection, ViewMode viewMode)
             {
                 pls.Points.Clear();
 

@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
+	using FftCurve = BriteMex.Modules.FftCurve.Interface.Curve;
 	using BriteMex.BaseGraph;
     using BriteMex.Data.Rem_200;
     using BriteMex.Data.RemHit.RemHit200;
@@ -32,7 +33,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             {
             }
 
-            protected internal override void Update(Curve low, Curve high)
+            protected internal override void Update(FftCurve low, FftCurve high)
             {
                 // Both curves are indexed with the same enum values. Different resolutions would
                 // pair unrelated bins.

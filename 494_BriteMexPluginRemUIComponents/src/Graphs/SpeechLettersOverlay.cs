@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using BriteMex.BaseGraph;
 using BriteMex.Diagnostics;
-using BriteMex.Plugin.Shared.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary;

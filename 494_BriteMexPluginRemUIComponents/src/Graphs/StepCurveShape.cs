@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
+    using FftCurve = BriteMex.Modules.FftCurve.Interface.Curve;
     using BriteMex.BaseGraph;
     using BriteMex.Data.Rem_200;
     using BriteMex.Data.RemHit.RemHit200;
@@ -31,14 +32,14 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             {
             }
 
-            internal override void Update(Curve source)
+            internal override void Update(FftCurve source)
             {
                 var pls = (PolyLineShape)_shape;
 
                 UpdateStepCurve(source, pls, broadbandCorrection, viewSettings.ViewMode);
             }
 
-            protected internal virtual void UpdateStepCurve(Curve source, PolyLineShape pls, int broadbandCorrection, ViewMode viewMode)
+            protected internal virtual void UpdateStepCurve(FftCurve source, PolyLineShape pls, int broadbandCorrection, ViewMode viewMode)
             {
                 pls.Points.Clear();
 

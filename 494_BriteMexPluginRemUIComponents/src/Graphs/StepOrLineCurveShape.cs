@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
+	using FftCurve = BriteMex.Modules.FftCurve.Interface.Curve;
 	using BriteMex.BaseGraph;
     using BriteMex.Data.Rem_200;
     using BriteMex.Data.RemHit.RemHit200;
@@ -33,7 +34,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             {
             }
 
-            internal override void Update(Curve source)
+            internal override void Update(FftCurve source)
             {
                 var pls = (PolyLineShape)_shape;
                 // The audiometric check comes first. Such data is r161, and it would otherwise
@@ -62,7 +63,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             /// frequency. The steps therefore follow the finer grid, and adjacent bins repeat the
             /// same r161 level.
             /// </summary>
-            internal static void UpdateR161(Curve source, PolyLineShape pls, int broadbandCorrection, ViewMode viewMode)
+            internal static void UpdateR161(FftCurve source, PolyLineShape pls, int broadbandCorrection, ViewMode viewMode)
             {
                 pls.Points.Clear();
 

@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
+	using FftCurve = BriteMex.Modules.FftCurve.Interface.Curve;
 	using BriteMex.BaseGraph;
     using BriteMex.Data.Rem_200;
     using BriteMex.Data.RemHit.RemHit200;
@@ -33,7 +34,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             {
             }
 
-            internal override void Update(Curve source)
+            internal override void Update(FftCurve source)
             {
                 var pls = (PolyLineShape)_shape;
 
@@ -45,7 +46,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             /// example, the values 5, -32767, -32767, 7 give the points (a,5), (b,5), NaN, (c,7),
             /// (d,7).
             /// </summary>
-            protected internal override void UpdateStepCurve(Curve source, PolyLineShape pls, int broadbandCorrection, ViewMode viewMode)
+            protected internal override void UpdateStepCurve(FftCurve source, PolyLineShape pls, int broadbandCorrection, ViewMode viewMode)
             {
                 pls.Points.Clear();
 

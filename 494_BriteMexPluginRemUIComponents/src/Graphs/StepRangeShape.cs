@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
+	using FftCurve = BriteMex.Modules.FftCurve.Interface.Curve;
 	using BriteMex.BaseGraph;
     using BriteMex.Data.Rem_200;
     using BriteMex.Data.RemHit.RemHit200;
@@ -31,7 +32,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             {
             }
 
-            protected internal override void Update(Curve low, Curve high)
+            protected internal override void Update(FftCurve low, FftCurve high)
             {
                 if (low.Resolution != high.Resolution)
                 {
