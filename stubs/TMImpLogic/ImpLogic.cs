@@ -286,8 +286,11 @@ namespace TMImpLogic
             if (tymp < session.TympTest.Capacity)
             {
                 DemoTymp(session.TympTest[tymp], now);
+                session.TympTest[tymp].MeasInfo.TestID = tymp + 1;
             }
-            DemoReflexThreshold(session.ReflexTest[session.ReflexTest.Count], now);
+            int reflex = session.ReflexTest.Count;
+            DemoReflexThreshold(session.ReflexTest[reflex], now);
+            session.ReflexTest[reflex].MeasInfo.TestID = reflex + 1;
             if (this.ear == TEarSelection.TE_LEFT) this.recordL = Record(session); else this.recordR = Record(session);
             this.dirty = true;
             if (OnMeasurementOngoing != null) OnMeasurementOngoing(false);
@@ -402,7 +405,7 @@ namespace TMImpLogic
         private static void DemoTymp(XPort.TTympTest test, DateTime time)
         {
             var points = new GenerateTympCurve(226, true).GetNewTympCurve(-400, 200,
-                IxbeVel.Immittance.Interface.SweepDirection.Positive, IxbeVel.Immittance.MeasurementSettings.Interface.Tymp.TympMeasurementStopCriteria.NoStopCriteria, 200)
+                IxbeVel.Immittance.Interface.SweepDirection.Positive, IxbeVel.Immittance.MeasurementSettings.Interface.Tymp.TympMeasurementStopCriteria.DefaultPressureRange, 200)
                 .GetAdmittancePressurePoints();
             test.ComplCrv.ComplUnit.ArgUnit1 = test.ComplCrv.ComplUnit.ArgUnit2 = TUnit.Milli_mho;
             for (int i = 0; i < points.Count && i < test.ComplCrv.ComplPoint.Capacity; i++)

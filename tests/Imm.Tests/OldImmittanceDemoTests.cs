@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BriteMex.Plugin;
+using BriteMex.Plugin.Immittance;
+using BriteMex.Plugin.Immittance.Data.DeviceControl;
+using BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter;
+using BriteMex.Plugin.Immittance.Logic;
+using NorsaVel.NoahDataTypeCodes;
+using IxbeVel.MeasurementMetaData.Interface;
+using NUnit.Framework;
+
+namespace Imm.Tests
+{
+    /// <summary>
+    /// Job 3, the old OTOflex immittance plug-in on its demo port: the device selected, its test results
+    /// (a tympanogram and a reflex threshold of the left ear) fetched with the screen's Get Test Results
+    /// command, stored in the session through the logic (452), then printed by the print objects (454) as
+    /// the kernel's report asks them for values. The kernel's side answers the logic's notifications as it
+    /// does: the data is editable, editing is granted, a command is applied to its copy of the action.
+    /// </summary>
+    [TestFixture]
+    public class OldImmittanceDemoTests
+    {
+        sealed class Kernel
+        {
+            internal readonly Dictionary<DataType, ICloneable> Stored = new Dictionary<DataType, ICloneable>();
+
+            internal void Answer(object sender, BriteMex.Plugin.EventArgs<NotificationEngine.NotificationEx> e)
+            {
+                var notification = e.Value.Notification;
+                var info = notification as GetActionInfoNotification;
+                if (info != null)
+                    info.Response(true, true);
+                var beginEditing = notification as BeginEditingNotification;
+                if (beginEditing != null)
+                    beginEditing.Response(true);
+                var command = notification as ICommandNotification;
+                if (command != null)
+                {
+                    var data = new ICloneable[1];
+                    command.Invoke(data);
+                    Stored[command.GetDataTypeList().Single()] = data[0];
+                }
+            }
+        }
+
+        [Test]
+        public void TheDemoDevicesTympAndReflexAreStoredAndPrinted()
+        {
+            // The plug-in's logic and native site as its Init joins them (its ActiveX views cannot be made
+            // here); its notifications, which the plug-in hands on to the kernel as they are, answered.
+            var kernel = new Kernel();
+            NotificationEngine.Instance.NotifyKernel += kernel.Answer;
+            try
+            {
+                var service = Service.Instance();
+                var facade = FrameWorkFacadeAdapter.Instance();
+                facade.Initialize(0, ImpLogicFactory.Instance().ImpLogicIUnknown, IntPtr.Zero, IntPtr.Zero);
+                // The kernel tells the loaded plug-in the session's actors (ActorsChanged).
+                service.Actors = new Actors("AB", new Client("1", "Demo", "Client", "", Gender.Unknown));
+                // The Tymp test modality shown (the plug-in active), connect pressed, the demo device selected.
+                service.ActivePlugin = true;
+                service.ConnectionState = ConnectionStates.Connected;
+                var controller = new DeviceController();
+                controller.Select(controller.SelectedDevice);
+                Assert.AreEqual("DEMO", controller.SelectedDevice.ComPort);
+                facade.SetActiveEar(MSSCommon.TEarSelection.TE_LEFT);
+
+                new GetTestResults(null).Execute();
+
+                var stored = (BriteMex.Data.Impedance100_2_XPort.TImpedanceSession)kernel.Stored[DataType.ImpedanceLeft];
+                Assert.AreEqual(1, stored.TympTest.Count);
+                Assert.AreEqual(1, stored.ReflexTest.Count);
+                // The report asks the plug-in for its actions (GetActionsForPrinting) and the print objects'
+                // value provider for each key, loading it by name as the kernel's report does.
+                var actions = service.GetActionsForPrint();
+                var printObjects = Assembly.LoadFrom(Path.Combine(TestContext.CurrentContext.TestDirectory, "BriteMex.Plugin.Immittance.UI.PrintObjects.dll"));
+                var provider = (IKeyValueProvider)printObjects.CreateInstance("BriteMex.Plugin.Immittance.UI.PrintObjects.KeyValueProvider");
+                provider.Data = actions;
+                Func<string, string> value = key => provider.GetValue(new[,] { { "Key", key } });
+
+                Assert.AreEqual("226", value("TY_ProbeTone1Left"));
+                StringAssert.IsMatch(@"^-?\d+$", value("TY_Tpp1Left"));
+                StringAssert.IsMatch(@"^\d+[.,]\d\d$", value("TY_Ecv1Left"));
+                Assert.AreEqual("85", value("RT_Ipsi1000Left"));
+                Assert.AreEqual("", value("TY_Tpp1Right"));
+            }
+            finally
+            {
+                NotificationEngine.Instance.NotifyKernel -= kernel.Answer;
+                Service.Dispose();
+            }
+        }
+    }
+}
