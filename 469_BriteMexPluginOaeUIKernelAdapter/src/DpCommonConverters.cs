@@ -58,8 +58,11 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                     return TStimulusCorrection.InSitu;
                 case StimulusCorrection.Chirp:
                     return TStimulusCorrection.Chirp;
+                case StimulusCorrection.Peak:
+                    // The options' default has no value in the format: it goes as undefined.
+                    return TStimulusCorrection.Undefined;
                 default:
-                    // Any value not listed, Unknown included, throws here, while reading
+                    // Any other value not listed, Unknown included, throws here, while reading
                     // back maps unknown values to Unknown.
                     throw new ArgumentOutOfRangeException();
             }
@@ -80,6 +83,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                     return TStimAdjust.sa_Insitu;
                 case StimulusCorrection.Chirp:
                 case StimulusCorrection.Unknown:
+                case StimulusCorrection.Peak:
                     return TStimAdjust.sa_Unknown;
                 default:
                     throw new ArgumentOutOfRangeException();

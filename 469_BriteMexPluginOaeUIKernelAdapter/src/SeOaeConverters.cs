@@ -84,6 +84,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
       switch (stimulusCorrection)
       {
         case TeSeStimulusCorrection.Unknown:
+        case TeSeStimulusCorrection.automatic: // the options' default, which the format has no value for
           return TStimulusCorrection.Undefined;
         case TeSeStimulusCorrection.CouplerCorrected:
           return TStimulusCorrection.CouplerCorrected;
@@ -93,7 +94,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
           return TStimulusCorrection.InSitu;
         case TeSeStimulusCorrection.Chirp:
           return TStimulusCorrection.Chirp;
-        // Throws for any correction Noah has no name for (automatic), and this aborts the whole
+        // Throws for any other correction Noah has no name for, and this aborts the whole
         // session export.
         default:
           throw new ArgumentOutOfRangeException();

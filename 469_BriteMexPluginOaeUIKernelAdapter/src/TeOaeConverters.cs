@@ -610,6 +610,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             switch (stimulusCorrection)
             {
                 case TeSeStimulusCorrection.Unknown:
+                case TeSeStimulusCorrection.automatic: // the options' default, which the format has no value for
                     return TStimAdjust.sa_Unknown; //0
                 case TeSeStimulusCorrection.CouplerCorrected:
                     return TStimAdjust.sa_Coupler; //1;
