@@ -45,6 +45,21 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		NoiseReduction = HIFeatNR,
 		FreelyStyled = FreeStyle,
 		RecordedCoupler = 36864,
+		// rem-494: the REM graph's (494) names: the live record, the stored unaided and aided records and the aided fitting; the others have no counterpart (entries on first use)
+		Unknown = Live,
+		RecordedUnaided = Unaided,
+		RecordedAided = Aided,
+		REUG = Unaided,
+		REAR = Aided,
+		HearingAidFitting = Aided,
+		Absolute = 49152,
+		Evaluate = 49153,
+		Feddersen = 49154,
+		Fitting = 49155,
+		FreestyleREfreestyleUserREUG = 49156,
+		SpeechMap = 49157,
+		SpeechMapping = 49158,
+		TargetSymbol = 49159,
 	}
 
 	/// <summary>
@@ -119,7 +134,10 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Reference = Ref,
 		// rem-486: names the IMC command handler (486) uses: the input (reference) and output (probe) microphone
 		Mic1 = Ref,
-		Mic2 = Probe
+		Mic2 = Probe,
+		// rem-489: the service interface's names: the ear (probe-tube) mic and the reference mic
+		ErMic = Probe,
+		ErmRef = Ref
 	};
 
 	/// <summary>
@@ -208,6 +226,38 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Recd161 = 36867,
 		NoiseReduction = 36868,
 		NRRef = 36869,
+		// rem-494: the REM graph's (494) names: the live range's low and high percentile and the aided response in SPL; the others have no counterpart (curves on first use)
+		RangeEar1 = ProbePercentileLow,
+		RangeEar2 = ProbePercentileHigh,
+		AidedSpl = AidedResponse,
+		AidedInsertionGain = 49152,
+		AidedProfile = 49153,
+		AidedThreshold = 49154,
+		FittingFallingPeak = 49155,
+		FittingPeak = 49156,
+		FlatEarSpl = 49157,
+		HlAutoFuncGainCurve = 49158,
+		InputLevelRECD = 49159,
+		OutputLevel = 49160,
+		RECD = 49161,
+		ReOut = 49162,
+		ReUr = 49163,
+		RetspCurve = 49164,
+		Spl = 49165,
+		Spl90 = 49166,
+		Store27 = 49167,
+		Store40 = 49168,
+		Store60 = 49169,
+		Store65 = 49170,
+		Store75 = 49171,
+		Store78 = 49172,
+		Store81 = 49173,
+		TargetABAWideSPL = 49174,
+		TargetWBCFHTL = 49175,
+		TargetWBCFSPL = 49176,
+		TestInputLevel = 49177,
+		WidebandInputLevelRECD = 49178,
+		WidebandRECD = 49179,
 	}
 
 	/// <summary>
