@@ -86,12 +86,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         PredictedMcl1 = PredictedUcl,
         External = 24579,
         // vsm-523: the simulators' (526) normal curve, the hearing threshold
-        Normal = Htl,
-        // rem-494: the REM graph's (494) names of the (unaided) threshold; UCL25 and UCL38 have no counterpart
-        HL = Htl,
-        Unaided = Htl,
-        UCL25 = 49152,
-        UCL38 = 49153,
+        Normal = Htl
     }
 
     public enum BinauralMode
@@ -228,13 +223,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Absolute = 49152,
         RelativeToNalNl2 = 49153,
         // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
-        Logarithmic = 49212,
-        // rem-494: the REM graph's (494) names of the HL and SPL scales; EL, SpectrumGraph and normal_projection have no counterpart
-        DbHL = Hl,
-        DbSPL = Spl,
-        EL = 49216,
-        SpectrumGraph = 49217,
-        normal_projection = 49218,
+        Logarithmic = 49212
     }
 
     /// <summary>

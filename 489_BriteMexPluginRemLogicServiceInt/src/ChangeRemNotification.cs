@@ -1,3 +1,4 @@
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using System;
 using System.Collections.Generic;
 using NorsaVel.NoahDataTypeCodes;
@@ -15,7 +16,6 @@ using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
-using BriteMex.Plugin.Shared.Vsm.Utility;
 using MediaConfigSignalType = IxbeVel.MediaConfiguration.SignalType;
 using StateStore = BriteMex.Plugin.Rem.Data.StateStore;
 

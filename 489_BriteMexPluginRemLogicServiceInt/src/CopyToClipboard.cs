@@ -1,3 +1,4 @@
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +12,6 @@ using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.Data.RemHit.Rem200_3;
 using BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Diagnostics;
-using BriteMex.GuiTools.GraphicalControls;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.Configuration;

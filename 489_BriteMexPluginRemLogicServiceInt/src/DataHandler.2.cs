@@ -1,3 +1,5 @@
+using TargetRuleType = BriteMex.Plugin.Rem.DataTypes.TargetRuleType;
+using FittingMode = BriteMex.Plugin.Rem.Types.FittingMode;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,14 +15,11 @@ using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.ExternalTargetRule;
 using BriteMex.Plugin.Rem.Logic.Interfaces;
 using BriteMex.Plugin.Rem.Logic.SoundControl;
-using BriteMex.Plugin.Rem.Logic.TargetRules;
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
-using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManagerTypes;
 using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
-using BriteMex.Plugin.Shared.Vsm.Logic.SoundControlTypes;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using static BriteMex.Plugin.Rem.Data.Storage;
 

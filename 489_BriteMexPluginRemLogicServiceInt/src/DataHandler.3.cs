@@ -7,8 +7,6 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
     using System.Linq;
     using System.Runtime.CompilerServices;
     using System.Windows;
-    using NorsaVel.BinarySerializer.IfxTypes;
-    using NorsaVel.GenericXmlSerializer.Interface;
     using NorsaVel.NoahDataTypeCodes;
     using NorsaVel.WpfMvvm;
     using BriteMex.Data.RemHit;
@@ -17,14 +15,11 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
     using BriteMex.Data.RemHit.Rem200_3;
     using BriteMex.Diagnostics;
     using BriteMex.LowLevelUtility;
-    using BriteMex.LowLevelUtility.Extensions;
     using BriteMex.Modules.FftCurve.Interface;
     using BriteMex.Plugin.Rem.Data;
     using BriteMex.Plugin.Rem.Data.Configuration;
     using BriteMex.Plugin.Rem.Data.StateStore;
-    using BriteMex.Plugin.Rem.Data.StateStoreFacade;
     using BriteMex.Plugin.Rem.DataTypes;
-    using BriteMex.Plugin.Rem.Logic.DeviceManagerTypes;
     using BriteMex.Plugin.Rem.Logic.DspLibrary;
     using BriteMex.Plugin.Rem.Logic.Interfaces;
     using BriteMex.Plugin.Rem.Utility;

@@ -17,9 +17,7 @@ using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
 using BriteMex.SoundUtility;
-using BriteMex.Utility.NOAH;
 using NorsaVel.BinarySerializer;
-using BriteMex.Plugin.Rem.Data.StateStoreFacade;
 
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {

@@ -1,3 +1,4 @@
+using TargetRuleType = BriteMex.Plugin.Rem.DataTypes.TargetRuleType;
 using System;
 using System.Collections.Generic;
 using System.Windows;

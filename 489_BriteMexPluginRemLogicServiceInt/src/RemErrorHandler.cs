@@ -1,17 +1,13 @@
 using NorsaVel.NoahDataTypeCodes;
 using BriteMex;
 using BriteMex.Diagnostics;
-using BriteMex.Drivers.Interfaces;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem.Logic;
-using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
 using BriteMex.Plugin.Rem.Logic.SoundControl;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Plugin.Rem.UI.RequiredMeasurements;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
-using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManagerTypes;
-using BriteMex.Plugin.Shared.Vsm.Logic.SoundControlTypes;
 
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {

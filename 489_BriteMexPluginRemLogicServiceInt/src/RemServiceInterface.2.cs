@@ -1,3 +1,4 @@
+using BriteMex.Plugin.Rem.Logic.Interfaces;
 using System;
 using System.Windows.Forms;
 using NorsaVel.NoahDataTypeCodes;

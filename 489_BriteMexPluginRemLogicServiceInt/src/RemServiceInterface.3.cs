@@ -222,8 +222,8 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 // The handler update is marshalled through SyncObject, because live data events
                 // can arrive off the UI thread.
                 SyncObject.Invoke(new Action(() => _parkingSensorHandler.UpdateParkingSenor(
-                    Storage[ear].Record.LiveMeasurementData[MicIndex.ErMic].cB.FftPoints,
-                    Storage[ear].Record.LiveMeasurementData[MicIndex.ErmRef].cB.FftPoints)), null);
+                    Storage[ear].Record.LiveMeasurementData[MicIndex.ErmRef].cB.FftPoints,
+                    Storage[ear].Record.LiveMeasurementData[MicIndex.ErMic].cB.FftPoints)), null);
             }
 
             if (Configuration.RemViewSettings.ShowReugGraphOnParkingSensorDialog)
@@ -257,7 +257,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 HelpInfo.strHelpKeywordParkingSensor);
         }
 
-        public override void Dispose()
+        public void Dispose()
         {
             if (!disposed)
             {

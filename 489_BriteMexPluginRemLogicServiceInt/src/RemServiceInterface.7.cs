@@ -1,3 +1,5 @@
+using WarningEventHandler = BriteMex.Plugin.Rem.Types.WarningEventHandler;
+using WarningEventArgs = BriteMex.Plugin.Rem.Types.WarningEventArgs;
 using System;
 using System.Windows.Forms;
 using System.Collections.Generic;
@@ -8,14 +10,11 @@ using System.IO;
 using NorsaVel.BinarySerializer;
 using BriteMex.Diagnostics;
 using BriteMex.Modules.FftCurve.Interface;
-using BriteMex.Modules.RequiredMeasurements.Interface;
-using BriteMex.Modules.LowLevelUtility.Interface.Exceptions;
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Logic.DeviceManager;
-using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
 using BriteMex.Plugin.Rem.Logic.ExternalTargetRule;
 using BriteMex.Plugin.Rem.Logic.IMC;
 using BriteMex.Plugin.Rem.Utility;
@@ -39,7 +38,6 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
     using CouplerAdapter = BriteMex.Data.RemHit.Rem200_4.TCouplerAdapter;
     using DeviceManager = BriteMex.Plugin.Rem.Logic.DeviceManager.DeviceManager;
     using BriteMex.Plugin.Rem.Logic.Interfaces;
-    using BriteMex.Modules.MeasurementMetaData.Interface;
 
     public partial class RemServiceInterface : ServiceInterfaceEventSync, IService, IRefMicCalibration, IDeviceHandling, ITargetRules, IProbeTypeProvider, IConfigurationHandler, IStimulusCorrection, IParkingSensor
     {

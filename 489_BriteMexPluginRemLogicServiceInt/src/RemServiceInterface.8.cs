@@ -1,6 +1,8 @@
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {
     using System;
+    using BriteMex.Plugin.Rem.Logic.Interfaces;
+    using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
     using System.Collections.Generic;
 
     using IxbeVel.MediaConfiguration;

@@ -1,11 +1,11 @@
+using BriteMex.Plugin.Rem.UI.RequiredMeasurements;
+using TestTypeConfiguration = BriteMex.Plugin.Rem.UI.RequiredMeasurements.Interface.TestType;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using IxbeVel.MediaConfiguration;
 using IxbeVel.RequiredMeasurements.Interface;
-using IxbeVel.RequiredMeasurements.Interface.Pmm;
-using BriteMex.Drivers.AlligatorDeviceBase;
 using BriteMex.LowLevelUtility;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Data.Configuration;
@@ -15,13 +15,12 @@ using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.DeviceManager;
 using BriteMex.Plugin.Rem.Logic.Interfaces;
 using BriteMex.Plugin.Rem.UI.RequiredMeasurements.Interface;
-using BriteMex.Plugin.Rem.UI.RequiredMeasurements.Interface.Enums;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager;
 using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
 using static BriteMex.Plugin.Rem.Types;
-using Storage = BriteMex.Plugin.Rem.Data.Storage.Storage;
+using Storage = BriteMex.Plugin.Rem.Data.Storage;
 
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {

@@ -1,6 +1,7 @@
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {
   using System;
+  using BriteMex.Plugin.Rem.Logic.DeviceManager;
   using System.Diagnostics;
   using System.Collections.Generic;
   using DataStateStore = Plugin.Rem.Data.StateStore;

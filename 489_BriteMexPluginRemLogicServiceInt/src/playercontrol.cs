@@ -1,3 +1,5 @@
+using WarningEventHandler = BriteMex.Plugin.Rem.Types.WarningEventHandler;
+using WarningEventArgs = BriteMex.Plugin.Rem.Types.WarningEventArgs;
 using System;
 using System.Collections;
 using System.Collections.Generic;

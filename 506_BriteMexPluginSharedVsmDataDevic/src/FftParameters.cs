@@ -49,6 +49,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
     /// the microphones for the reference and for the spectra, the peak hold/fall of the peak
     /// curves (ms, ms and tenths of a dB per step) and the packet style.
     /// </summary>
+    /// <summary>The FFT time window: Hann, or Hainish (no Hann window) for the REM service's prop-mic and ambient measurements.</summary>
+    public enum FftWindow
+    {
+        Hann,
+        Hainish
+    }
+
     public class FftParameters
     {
         public FftParameters()
@@ -91,5 +98,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 
         /// <summary>Filtering of the VU levels sent with the spectra (rem-481).</summary>
         public VuFilter VuFilter { get; set; }
+
+        public FftWindow FftWindow { get; set; }
     }
 }
