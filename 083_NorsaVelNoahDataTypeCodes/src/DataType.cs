@@ -340,8 +340,6 @@ namespace NorsaVel.NoahDataTypeCodes
         // vsm-523: the new (normal) audiogram the vsm simulators (526) create for the reference
         AudiogramNormal = Audiogram,
         // imm-old2: the old immittance logic (452): its impedance actions and the related audiogram (format 200)
-        ImpedanceLeft = Impedance_L, ImpedanceRight = Impedance_R, AudiogramAction200 = Audiogram,
-        // imm-old: the impedance session of the left (OS) and the right (OD) ear as the old immittance print objects (454) name it
-        NA_DATA_TYPE_IMP_SESSION_OS = Impedance_L, NA_DATA_TYPE_IMP_SESSION_OD = Impedance_R
+        ImpedanceLeft = Impedance_L, ImpedanceRight = Impedance_R, AudiogramAction200 = Audiogram
     }
 }

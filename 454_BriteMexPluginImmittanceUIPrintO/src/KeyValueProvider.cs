@@ -12,6 +12,9 @@ using AxGFXTYMPLib;
 using TImpedanceSession = BriteMex.Data.Impedance100_2_XPort.TImpedanceSession;
 using TReflexTest = BriteMex.Data.Impedance100_2_XPort.TReflexTest;
 using TTympTest = BriteMex.Data.Impedance100_2_XPort.TTympTest;
+// The native names the print objects were written with stand here as the Noah codes' own names: the reflex
+// screening is FixedLevel, the threshold search AutoThresholdSearch (its short contralateral form Sequence), the
+// decay (fatigue) Decay, the broad band noise BroadBandNoise, the decay's half-life mark the 50 % mark.
 
 namespace BriteMex.Plugin.Immittance.UI.PrintObjects
 {
@@ -323,14 +326,14 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
             }
 
             // Any side other than left or right is searched as left, because of this default.
-            DataType dataType = DataType.NA_DATA_TYPE_IMP_SESSION_OS;
+            DataType dataType = DataType.ImpedanceLeft;
             switch (side)
             {
                 case EarStates.ES_LEFT:
-                    dataType = DataType.NA_DATA_TYPE_IMP_SESSION_OS;
+                    dataType = DataType.ImpedanceLeft;
                     break;
                 case EarStates.ES_RT:
-                    dataType = DataType.NA_DATA_TYPE_IMP_SESSION_OD;
+                    dataType = DataType.ImpedanceRight;
                     break;
             }
 
@@ -360,7 +363,7 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
                 {
                     foreach (IAction action in dataSt)
                     {
-                        if (action.ActionData.ActionId.DataType == DataType.NA_DATA_TYPE_IMP_SESSION_OS)
+                        if (action.ActionData.ActionId.DataType == DataType.ImpedanceLeft)
                         {
                             impedance_LData = GetActionDataObject(action) as TImpedanceSession;
                             break;
@@ -377,7 +380,7 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
                 {
                     foreach (IAction action in dataSt)
                     {
-                        if (action.ActionData.ActionId.DataType == DataType.NA_DATA_TYPE_IMP_SESSION_OD)
+                        if (action.ActionData.ActionId.DataType == DataType.ImpedanceRight)
                         {
                             impedance_RData = GetActionDataObject(action) as TImpedanceSession;
                             break;
@@ -452,7 +455,7 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
                 {
                     foreach (IAction action in data)
                     {
-                        if (action.ActionData.ActionId.DataType == DataType.NA_DATA_TYPE_IMP_SESSION_OS)
+                        if (action.ActionData.ActionId.DataType == DataType.ImpedanceLeft)
                         {
                             object o = GetActionDataObject(action);
                             myImpedance_LData = o as TImpedanceSession;
@@ -472,7 +475,7 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
                 {
                     foreach (IAction action in data)
                     {
-                        if (action.ActionData.ActionId.DataType == DataType.NA_DATA_TYPE_IMP_SESSION_OD)
+                        if (action.ActionData.ActionId.DataType == DataType.ImpedanceRight)
                         {
                             object o = GetActionDataObject(action);
                             myImpedance_RData = o as TImpedanceSession;
@@ -523,7 +526,7 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
                 // 855 prints as "85".
                 result = (reflexItem.ImpMeasCond.SignalLevel / 10).ToString();
                 // Only values not auto-detected get the trailing '*'.
-                if (reflexItem.AutoDetected == TBool.FALSE)   //if value not auto-detected, add '*'
+                if (reflexItem.AutoDetected == TBool.False)   //if value not auto-detected, add '*'
                 {
                     result += "*";
                 }
@@ -567,7 +570,7 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
         /// </summary>
         private static bool ReflexTestTypeMatch(TRflxTestType type, TRflxTestType refType)
         {
-            if (refType == TRflxTestType.TT_REFLEX_CURV_CTRA_REF && type == TRflxTestType.TT_REFLEX_CURV_CTRA_SHORT)
+            if (refType == TRflxTestType.AutoThresholdSearch && type == TRflxTestType.Sequence)
             {
                 return true;
             }
@@ -590,8 +593,8 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
             }
             // Only the ipsilateral and contralateral-reference test types may be asked for. Any
             // other type throws.
-            if (reflexTestType != TRflxTestType.TT_REFLEX_CURV_IPSI &&
-                reflexTestType != TRflxTestType.TT_REFLEX_CURV_CTRA_REF)
+            if (reflexTestType != TRflxTestType.FixedLevel &&
+                reflexTestType != TRflxTestType.AutoThresholdSearch)
             {
                 throw new System.ArgumentOutOfRangeException();
             }
@@ -611,7 +614,7 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
                         {
                             // Frequency is compared only for pure tones. Noise stimuli match at
                             // any frequency, which is why callers pass 0 for them.
-                            if (reflexItem.ImpMeasCond.Frequency == frequency || signalType != TSignalType.REFLEX_SIGNAL_TYPE_TONE)
+                            if (reflexItem.ImpMeasCond.Frequency == frequency || signalType != TSignalType.PureTone)
                             {
                                 // A matching test with no signal level stops the whole search and
                                 // returns null at once, even if other tests already matched.
@@ -637,7 +640,7 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
                 {
                     // The collection order decides which present reflex is returned. The first
                     // present one wins, whatever its level.
-                    if (item.Result == TReflexResult.REFLEX_RESULT_PRESENT)
+                    if (item.Result == TReflexResult.PRESENT)
                     {
                         return item;
                     }
@@ -673,10 +676,10 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
             // result.
             foreach (TReflexTest reflexItem in tImpedanceSession.ReflexTest)
             {
-                if (reflexItem.ImpMeasCond.TestType == TRflxTestType.TT_REFLEX_CURV_FATIG &&
+                if (reflexItem.ImpMeasCond.TestType == TRflxTestType.Decay &&
                     reflexItem.IsValid() &&
                     reflexItem.ImpMeasCond.SignalOutput == signalOutput &&
-                    reflexItem.ImpMeasCond.SignalType == TSignalType.REFLEX_SIGNAL_TYPE_TONE &&
+                    reflexItem.ImpMeasCond.SignalType == TSignalType.PureTone &&
                     reflexItem.ImpMeasCond.Frequency == frequency)
                 {
                     // "-" means a matching test exists but has no mark at this index. An empty
@@ -844,10 +847,10 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
 
             switch (signalOutput)
             {              
-                case TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL:
+                case TSignalOutput.Contralateral:
                     return ResourceStrings.Contra;
 
-                case TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL:
+                case TSignalOutput.Ipsilateral:
                     return ResourceStrings.Ipsi;
                
                 // Sides other than contra and ipsi print nothing.
@@ -882,7 +885,7 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
             for (int i = 0; i < tImpedanceSession.ReflexTest.Count - 1; i++)
             {
                 if (tImpedanceSession.ReflexTest[i].IsValid() &&
-                    tImpedanceSession.ReflexTest[i].ImpMeasCond.TestType == TRflxTestType.TT_REFLEX_CURV_FATIG)
+                    tImpedanceSession.ReflexTest[i].ImpMeasCond.TestType == TRflxTestType.Decay)
                 {
                     if (tImpedanceSession.ReflexTest[i].ImpMeasCond.SignalLevel != NoahCodes.NA_COD_NOT_AVAIL)
                     {
@@ -1121,14 +1124,14 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
             // later, because GetReflexDecayNormalizedCurve re-sorts by timestamp.
             foreach (TReflexTest reflexTest in impedanceSession.ReflexTest)
             {
-                if (IsValidReflexDecayTest(reflexTest) && reflexTest.ImpMeasCond.SignalOutput == TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL)
+                if (IsValidReflexDecayTest(reflexTest) && reflexTest.ImpMeasCond.SignalOutput == TSignalOutput.Ipsilateral)
                 {
                     normalizedReflexTests.Add(reflexTest);
                 }
             }
             foreach (TReflexTest reflexTest in impedanceSessionContra.ReflexTest)
             {
-                if (IsValidReflexDecayTest(reflexTest) && reflexTest.ImpMeasCond.SignalOutput == TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL)
+                if (IsValidReflexDecayTest(reflexTest) && reflexTest.ImpMeasCond.SignalOutput == TSignalOutput.Contralateral)
                 {
                     normalizedReflexTests.Add(reflexTest);
                 }
@@ -1144,7 +1147,7 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
                 return false;
             }
 
-            if (rt.ImpMeasCond.TestType != TRflxTestType.TT_REFLEX_CURV_FATIG)
+            if (rt.ImpMeasCond.TestType != TRflxTestType.Decay)
             {
                 return false;
             }
@@ -1153,8 +1156,8 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
                 return false;
             }
             TSignalOutput SignalOutput = rt.ImpMeasCond.SignalOutput;
-            if (SignalOutput != TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL &&
-                SignalOutput != TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL)
+            if (SignalOutput != TSignalOutput.Ipsilateral &&
+                SignalOutput != TSignalOutput.Contralateral)
             {
                 return false;
             }
@@ -1345,35 +1348,35 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
                     // Result values not listed leave the result empty.
                     switch (tImpedanceSession.TympTest[curveIndex].Result)
                     {
-                        case TTympResult.TY_RESULT_TYPE_A:
+                        case TTympResult.TYPE_A:
                             result = ResourceStrings.TypeA;
                             break;
 
-                        case TTympResult.TY_RESULT_TYPE_AD:
+                        case TTympResult.TYPE_AD:
                             result = ResourceStrings.TypeAD;
                             break;
 
-                        case TTympResult.TY_RESULT_TYPE_AS:
+                        case TTympResult.TYPE_AS:
                             result = ResourceStrings.TypeAS;
                             break;
 
-                        case TTympResult.TY_RESULT_TYPE_B:
+                        case TTympResult.TYPE_B:
                             result = ResourceStrings.TypeB;
                             break;
 
-                        case TTympResult.TY_RESULT_TYPE_C:
+                        case TTympResult.TYPE_C:
                             result = ResourceStrings.TypeC;
                             break;
 
-                        case TTympResult.TY_RESULT_TYPE_D:
+                        case TTympResult.TYPE_D:
                             result = ResourceStrings.TypeD;
                             break;
 
-                        case TTympResult.TY_RESULT_TYPE_E:
+                        case TTympResult.TYPE_E:
                             result = ResourceStrings.TypeE;
                             break;
 
-                        case TTympResult.TY_RESULT_TYPE_UNKNOWN:
+                        case TTympResult.TYPE_UNKNOWN:
                             result = ResourceStrings.TypeUnknown;
                             break;
                     }
@@ -1881,148 +1884,148 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
             switch (key)
             {
                 case ValueKeys.ET_1NegativeLeft:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_3, Direction.Negative);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.etfpri_1, Direction.Negative);
                     break;
 
                 case ValueKeys.ET_1NegativeRight:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_3, Direction.Negative);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.etfpri_1, Direction.Negative);
                     break;
 
                 case ValueKeys.ET_1PositiveLeft:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_3, Direction.Positive);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.etfpri_1, Direction.Positive);
                     break;
 
                 case ValueKeys.ET_1PositiveRight:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_3, Direction.Positive);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.etfpri_1, Direction.Positive);
                     break;
 
                 case ValueKeys.ET_2NegativeLeft:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_4, Direction.Negative);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.etfpri_2, Direction.Negative);
                     break;
 
                 case ValueKeys.ET_2NegativeRight:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_4, Direction.Negative);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.etfpri_2, Direction.Negative);
                     break;
 
                 case ValueKeys.ET_2PositiveLeft:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_4, Direction.Positive);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.etfpri_2, Direction.Positive);
                     break;
 
                 case ValueKeys.ET_2PositiveRight:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_4, Direction.Positive);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.etfpri_2, Direction.Positive);
                     break;
 
                 case ValueKeys.ET_3NegativeLeft:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_5, Direction.Negative);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.etfpri_3, Direction.Negative);
                     break;
 
                 case ValueKeys.ET_3NegativeRight:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_5, Direction.Negative);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.etfpri_3, Direction.Negative);
                     break;
 
                 case ValueKeys.ET_3PositiveLeft:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_5, Direction.Positive);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.etfpri_3, Direction.Positive);
                     break;
 
 
                 case ValueKeys.ET_3PositiveRight:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_5, Direction.Positive);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.etfpri_3, Direction.Positive);
                     break;
 
                 case ValueKeys.ET_4NegativeLeft:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_6, Direction.Negative);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.etfpri_4, Direction.Negative);
                     break;
 
                 case ValueKeys.ET_4NegativeRight:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_6, Direction.Negative);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.etfpri_4, Direction.Negative);
                     break;
 
                 case ValueKeys.ET_4PositiveLeft:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_6, Direction.Positive);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.etfpri_4, Direction.Positive);
                     break;
 
                 case ValueKeys.ET_4PositiveRight:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_6, Direction.Positive);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.etfpri_4, Direction.Positive);
                     break;
 
                 case ValueKeys.ET_CloseNegativeLeft:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_2, Direction.Negative);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.etfpri_Close, Direction.Negative);
                     break;
 
                 case ValueKeys.ET_CloseNegativeRight:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_2, Direction.Negative);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.etfpri_Close, Direction.Negative);
                     break;
 
                 case ValueKeys.ET_ClosePositiveLeft:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_2, Direction.Positive);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.etfpri_Close, Direction.Positive);
                     break;
 
                 case ValueKeys.ET_ClosePositiveRight:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_2, Direction.Positive);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.etfpri_Close, Direction.Positive);
                     break;
 
                 case ValueKeys.ET_OpenNegativeLeft:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_1, Direction.Negative);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.etfpri_Open, Direction.Negative);
                     break;
 
                 case ValueKeys.ET_OpenNegativeRight:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_1, Direction.Negative);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.etfpri_Open, Direction.Negative);
                     break;
 
                 case ValueKeys.ET_OpenPositiveLeft:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_1, Direction.Positive);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_LEFT), TETFPResultIndex.etfpri_Open, Direction.Positive);
                     break;
 
                 case ValueKeys.ET_OpenPositiveRight:
-                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.ETFP_TEST_NEGATIVE_RESULT_1, Direction.Positive);
+                    result = GetEtfpPressure(GetImpedanceData(EarStates.ES_RT), TETFPResultIndex.etfpri_Open, Direction.Positive);
                     break;
 
                 case ValueKeys.RD_Contra1000Left:
-                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_LEFT), TDeflectionMarkIndex.DEFLECTION_MARK_INDEX_600, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 1000);
+                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_LEFT), TDeflectionMarkIndex.edmiDeflectionMarkPct50, TSignalOutput.Contralateral, 1000);
                     break;
 
                 case ValueKeys.RD_Contra1000Right:
-                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_RT), TDeflectionMarkIndex.DEFLECTION_MARK_INDEX_600, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 1000);
+                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_RT), TDeflectionMarkIndex.edmiDeflectionMarkPct50, TSignalOutput.Contralateral, 1000);
                     break;
 
                 case ValueKeys.RD_Contra500Left:
-                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_LEFT), TDeflectionMarkIndex.DEFLECTION_MARK_INDEX_600, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 500);
+                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_LEFT), TDeflectionMarkIndex.edmiDeflectionMarkPct50, TSignalOutput.Contralateral, 500);
                     break;
 
                 case ValueKeys.RD_Contra500Right:
-                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_RT), TDeflectionMarkIndex.DEFLECTION_MARK_INDEX_600, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 500);
+                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_RT), TDeflectionMarkIndex.edmiDeflectionMarkPct50, TSignalOutput.Contralateral, 500);
                     break;
 
                 case ValueKeys.RD_HalfLife1Left:
-                    result = GetDeflectionMark(GetImpedanceAction(EarStates.ES_LEFT), TDeflectionMarkIndex.DEFLECTION_MARK_INDEX_600, 1);
+                    result = GetDeflectionMark(GetImpedanceAction(EarStates.ES_LEFT), TDeflectionMarkIndex.edmiDeflectionMarkPct50, 1);
                     break;
 
                 case ValueKeys.RD_HalfLife1Right:
-                    result = GetDeflectionMark(GetImpedanceAction(EarStates.ES_RT), TDeflectionMarkIndex.DEFLECTION_MARK_INDEX_600, 1);
+                    result = GetDeflectionMark(GetImpedanceAction(EarStates.ES_RT), TDeflectionMarkIndex.edmiDeflectionMarkPct50, 1);
                     break;
 
                 case ValueKeys.RD_HalfLife2Left:
-                    result = GetDeflectionMark(GetImpedanceAction(EarStates.ES_LEFT), TDeflectionMarkIndex.DEFLECTION_MARK_INDEX_600, 2);
+                    result = GetDeflectionMark(GetImpedanceAction(EarStates.ES_LEFT), TDeflectionMarkIndex.edmiDeflectionMarkPct50, 2);
                     break;
 
                 case ValueKeys.RD_HalfLife2Right:
-                    result = GetDeflectionMark(GetImpedanceAction(EarStates.ES_RT), TDeflectionMarkIndex.DEFLECTION_MARK_INDEX_600, 2);
+                    result = GetDeflectionMark(GetImpedanceAction(EarStates.ES_RT), TDeflectionMarkIndex.edmiDeflectionMarkPct50, 2);
                     break;
 
                 case ValueKeys.RD_Ipsi1000Left:
-                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_LEFT), TDeflectionMarkIndex.DEFLECTION_MARK_INDEX_600, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 1000);
+                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_LEFT), TDeflectionMarkIndex.edmiDeflectionMarkPct50, TSignalOutput.Ipsilateral, 1000);
                     break;
 
                 case ValueKeys.RD_Ipsi1000Right:
-                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_RT), TDeflectionMarkIndex.DEFLECTION_MARK_INDEX_600, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 1000);
+                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_RT), TDeflectionMarkIndex.edmiDeflectionMarkPct50, TSignalOutput.Ipsilateral, 1000);
                     break;
 
                 case ValueKeys.RD_Ipsi500Left:
-                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_LEFT), TDeflectionMarkIndex.DEFLECTION_MARK_INDEX_600, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 500);
+                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_LEFT), TDeflectionMarkIndex.edmiDeflectionMarkPct50, TSignalOutput.Ipsilateral, 500);
                     break;
 
                 case ValueKeys.RD_Ipsi500Right:
-                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_RT), TDeflectionMarkIndex.DEFLECTION_MARK_INDEX_600, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 500);
+                    result = GetDeflectionMarkAt(GetImpedanceData(EarStates.ES_RT), TDeflectionMarkIndex.edmiDeflectionMarkPct50, TSignalOutput.Ipsilateral, 500);
                     break;
 
                 case ValueKeys.RD_ProbePressure1Left:
@@ -2087,544 +2090,544 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
                     break;
 
                 case ValueKeys.RS_StimuliLevelLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, (TSignalOutput)NoahCodes.NA_COD_NOT_AVAIL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.BroadBandNoise, (TSignalOutput)NoahCodes.NA_COD_NOT_AVAIL, 0);
                     break;
                 case ValueKeys.RS_StimuliLevelRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, (TSignalOutput)NoahCodes.NA_COD_NOT_AVAIL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.BroadBandNoise, (TSignalOutput)NoahCodes.NA_COD_NOT_AVAIL, 0);
                     break;
                 case ValueKeys.RS_Contra1000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 1000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 1000);
                     break;
 
                 case ValueKeys.RS_Contra1000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 1000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 1000);
                     break;
                 case ValueKeys.RS_Contra1000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 1000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 1000);
                     break;
 
                 case ValueKeys.RS_Contra1000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 1000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 1000);
                     break;
 
                 case ValueKeys.RS_Contra2000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 2000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 2000);
                     break;
 
                 case ValueKeys.RS_Contra2000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 2000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 2000);
                     break;
 
                 case ValueKeys.RS_Contra2000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 2000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 2000);
                     break;
 
                 case ValueKeys.RS_Contra2000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 2000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 2000);
                     break;
 
                 case ValueKeys.RS_Contra3000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 3000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 3000);
                     break;
 
                 case ValueKeys.RS_Contra3000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 3000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 3000);
                     break;
 
                 case ValueKeys.RS_Contra3000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 3000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 3000);
                     break;
 
                 case ValueKeys.RS_Contra3000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 3000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 3000);
                     break;
 
                 case ValueKeys.RS_Contra4000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 4000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 4000);
                     break;
 
                 case ValueKeys.RS_Contra4000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 4000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 4000);
                     break;
 
                 case ValueKeys.RS_Contra4000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 4000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 4000);
                     break;
 
                 case ValueKeys.RS_Contra4000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 4000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 4000);
                     break;
 
                 case ValueKeys.RS_Contra500Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 500);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 500);
                     break;
 
                 case ValueKeys.RS_Contra500LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 500);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 500);
                     break;
 
                 case ValueKeys.RS_Contra500Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 500);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 500);
                     break;
 
                 case ValueKeys.RS_Contra500RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 500);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Contralateral, 500);
                     break;
 
                 case ValueKeys.RS_ContraBbnLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.BroadBandNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RS_ContraBbnLeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.BroadBandNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RS_ContraBbnRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.BroadBandNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RS_ContraBbnRightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.BroadBandNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RS_ContraHbnLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.HighPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RS_ContraHbnLeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.HighPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RS_ContraHbnRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.HighPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RS_ContraHbnRightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.HighPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RS_ContraLbnLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.LowPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RS_ContraLbnLeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.LowPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RS_ContraLbnRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.LowPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RS_ContraLbnRightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.LowPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RS_Ipsi1000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 1000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 1000);
                     break;
 
                 case ValueKeys.RS_Ipsi1000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 1000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 1000);
                     break;
 
                 case ValueKeys.RS_Ipsi1000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 1000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 1000);
                     break;
 
                 case ValueKeys.RS_Ipsi1000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 1000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 1000);
                     break;
 
                 case ValueKeys.RS_Ipsi2000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 2000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 2000);
                     break;
 
                 case ValueKeys.RS_Ipsi2000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 2000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 2000);
                     break;
 
                 case ValueKeys.RS_Ipsi2000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 2000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 2000);
                     break;
 
                 case ValueKeys.RS_Ipsi2000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 2000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 2000);
                     break;
 
                 case ValueKeys.RS_Ipsi3000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 3000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 3000);
                     break;
 
                 case ValueKeys.RS_Ipsi3000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 3000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 3000);
                     break;
 
                 case ValueKeys.RS_Ipsi3000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 3000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 3000);
                     break;
 
                 case ValueKeys.RS_Ipsi3000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 3000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 3000);
                     break;
 
                 case ValueKeys.RS_Ipsi4000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 4000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 4000);
                     break;
 
                 case ValueKeys.RS_Ipsi4000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 4000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 4000);
                     break;
 
                 case ValueKeys.RS_Ipsi4000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 4000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 4000);
                     break;
 
                 case ValueKeys.RS_Ipsi4000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 4000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 4000);
                     break;
 
                 case ValueKeys.RS_Ipsi500Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 500);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 500);
                     break;
 
                 case ValueKeys.RS_Ipsi500LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 500);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 500);
                     break;
 
                 case ValueKeys.RS_Ipsi500Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 500);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 500);
                     break;
 
                 case ValueKeys.RS_Ipsi500RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 500);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.PureTone, TSignalOutput.Ipsilateral, 500);
                     break;
 
                 case ValueKeys.RS_IpsiBbnLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.BroadBandNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RS_IpsiBbnLeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.BroadBandNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RS_IpsiBbnRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.BroadBandNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RS_IpsiBbnRightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.BroadBandNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RS_IpsiHbnLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.HighPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RS_IpsiHbnLeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.HighPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RS_IpsiHbnRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.HighPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RS_IpsiHbnRightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.HighPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RS_IpsiLbnLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.LowPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RS_IpsiLbnLeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, TSignalType.LowPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RS_IpsiLbnRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.LowPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RS_IpsiLbnRightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, TSignalType.LowPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RS_ProbeToneLeft:
-                    result = GetReflexProbeTone(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_IPSI, false);
+                    result = GetReflexProbeTone(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.FixedLevel, false);
                     break;
 
                 case ValueKeys.RS_ProbeToneRight:
-                    result = GetReflexProbeTone(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, false);
+                    result = GetReflexProbeTone(GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, false);
                     break;
 
                 case ValueKeys.RS_ProbeTone:
-                    result = GetReflexProbeTone(GetImpedanceData(EarStates.ES_LEFT), GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_IPSI, false);
+                    result = GetReflexProbeTone(GetImpedanceData(EarStates.ES_LEFT), GetImpedanceData(EarStates.ES_RT), TRflxTestType.FixedLevel, false);
                     break;
 
                 case ValueKeys.RT_Contra1000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 1000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 1000);
                     break;
 
                 case ValueKeys.RT_Contra1000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 1000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 1000);
                     break;
 
                 case ValueKeys.RT_Contra1000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 1000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 1000);
                     break;
 
                 case ValueKeys.RT_Contra1000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 1000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 1000);
                     break;
 
                 case ValueKeys.RT_Contra2000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 2000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 2000);
                     break;
 
                 case ValueKeys.RT_Contra2000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 2000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 2000);
                     break;
 
                 case ValueKeys.RT_Contra2000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 2000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 2000);
                     break;
 
                 case ValueKeys.RT_Contra2000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 2000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 2000);
                     break;
 
                 case ValueKeys.RT_Contra3000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 3000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 3000);
                     break;
 
                 case ValueKeys.RT_Contra3000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 3000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 3000);
                     break;
 
                 case ValueKeys.RT_Contra3000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 3000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 3000);
                     break;
 
                 case ValueKeys.RT_Contra3000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 3000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 3000);
                     break;
 
                 case ValueKeys.RT_Contra4000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 4000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 4000);
                     break;
 
                 case ValueKeys.RT_Contra4000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 4000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 4000);
                     break;
 
                 case ValueKeys.RT_Contra4000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 4000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 4000);
                     break;
 
                 case ValueKeys.RT_Contra4000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 4000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 4000);
                     break;
 
                 case ValueKeys.RT_Contra500Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 500);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 500);
                     break;
 
                 case ValueKeys.RT_Contra500LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 500);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 500);
                     break;
 
                 case ValueKeys.RT_Contra500Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 500);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 500);
                     break;
 
                 case ValueKeys.RT_Contra500RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 500);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Contralateral, 500);
                     break;
 
                 case ValueKeys.RT_ContraBbnLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.BroadBandNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RT_ContraBbnLeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.BroadBandNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RT_ContraBbnRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.BroadBandNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RT_ContraBbnRightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.BroadBandNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RT_ContraHbnLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.HighPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RT_ContraHbnLeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.HighPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RT_ContraHbnRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.HighPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RT_ContraHbnRightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.HighPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RT_ContraLbnLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.LowPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RT_ContraLbnLeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.LowPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RT_ContraLbnRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.LowPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RT_ContraLbnRightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_CONTRALATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.LowPassNoise, TSignalOutput.Contralateral, 0);
                     break;
 
                 case ValueKeys.RT_Ipsi1000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 1000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 1000);
                     break;
 
                 case ValueKeys.RT_Ipsi1000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 1000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 1000);
                     break;
 
                 case ValueKeys.RT_Ipsi1000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 1000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 1000);
                     break;
 
                 case ValueKeys.RT_Ipsi1000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 1000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 1000);
                     break;
 
                 case ValueKeys.RT_Ipsi2000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 2000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 2000);
                     break;
 
                 case ValueKeys.RT_Ipsi2000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 2000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 2000);
                     break;
 
                 case ValueKeys.RT_Ipsi2000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 2000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 2000);
                     break;
 
                 case ValueKeys.RT_Ipsi2000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 2000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 2000);
                     break;
 
                 case ValueKeys.RT_Ipsi3000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 3000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 3000);
                     break;
 
                 case ValueKeys.RT_Ipsi3000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 3000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 3000);
                     break;
 
                 case ValueKeys.RT_Ipsi3000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 3000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 3000);
                     break;
 
                 case ValueKeys.RT_Ipsi3000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 3000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 3000);
                     break;
 
                 case ValueKeys.RT_Ipsi4000Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 4000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 4000);
                     break;
 
                 case ValueKeys.RT_Ipsi4000LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 4000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 4000);
                     break;
 
                 case ValueKeys.RT_Ipsi4000Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 4000);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 4000);
                     break;
 
                 case ValueKeys.RT_Ipsi4000RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 4000);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 4000);
                     break;
 
                 case ValueKeys.RT_Ipsi500Left:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 500);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 500);
                     break;
 
                 case ValueKeys.RT_Ipsi500LeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 500);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 500);
                     break;
 
                 case ValueKeys.RT_Ipsi500Right:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 500);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 500);
                     break;
 
                 case ValueKeys.RT_Ipsi500RightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_TONE, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 500);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.PureTone, TSignalOutput.Ipsilateral, 500);
                     break;
 
                 case ValueKeys.RT_IpsiBbnLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.BroadBandNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RT_IpsiBbnLeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.BroadBandNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RT_IpsiBbnRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.BroadBandNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RT_IpsiBbnRightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_NBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.BroadBandNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RT_IpsiHbnLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.HighPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RT_IpsiHbnLeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.HighPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RT_IpsiHbnRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.HighPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RT_IpsiHbnRightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_HBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.HighPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RT_IpsiLbnLeft:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.LowPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RT_IpsiLbnLeftNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, TSignalType.LowPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RT_IpsiLbnRight:
-                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThreshold(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.LowPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RT_IpsiLbnRightNoResponse:
-                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, TSignalType.REFLEX_SIGNAL_TYPE_LBNN, TSignalOutput.SIGNAL_OUTPUT_IPSILATERAL, 0);
+                    result = GetReflexThresholdNoResponse(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, TSignalType.LowPassNoise, TSignalOutput.Ipsilateral, 0);
                     break;
 
                 case ValueKeys.RT_ProbeToneLeft:
-                    result = GetReflexProbeTone(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, false);
+                    result = GetReflexProbeTone(GetImpedanceData(EarStates.ES_LEFT), TRflxTestType.AutoThresholdSearch, false);
                     break;
 
                 case ValueKeys.RT_ProbeToneRight:
-                    result = GetReflexProbeTone(GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, false);
+                    result = GetReflexProbeTone(GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, false);
                     break;
 
                 case ValueKeys.RT_ProbeTone:
-                    result = GetReflexProbeTone(GetImpedanceData(EarStates.ES_LEFT), GetImpedanceData(EarStates.ES_RT), TRflxTestType.TT_REFLEX_CURV_CTRA_REF, false);
+                    result = GetReflexProbeTone(GetImpedanceData(EarStates.ES_LEFT), GetImpedanceData(EarStates.ES_RT), TRflxTestType.AutoThresholdSearch, false);
                     break;
 
                 case ValueKeys.TY_ActionDate:

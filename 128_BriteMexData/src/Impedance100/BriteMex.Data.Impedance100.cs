@@ -22,9 +22,7 @@ namespace BriteMex.Data.Impedance100
   // names Impedance100_2_XPort and 100_3 use
   PRESENT = ImpTRUE,
   ABSENT = ImpFALSE,
-  Unknown = -32767,
-  // imm-old: the name the old immittance print objects (454) use
-  REFLEX_RESULT_PRESENT = ImpTRUE
+  Unknown = -32767
   }
 
   public enum TRflxTestType : int
@@ -36,24 +34,14 @@ namespace BriteMex.Data.Impedance100
   Reflex = 5,
   Decay = 6,
   Latency = 7,
-  Undefined = -32767,
-  // imm-old: the native test types the old immittance print objects (454) name, by their codes: the
-  // screening (ipsi and contra at a fixed level), the threshold search (a short contralateral one
-  // counts as such) and the decay (fatigue) test
-  TT_REFLEX_CURV_IPSI = FixedLevel,
-  TT_REFLEX_CURV_CTRA_REF = AutoThresholdSearch,
-  TT_REFLEX_CURV_CTRA_SHORT = Sequence,
-  TT_REFLEX_CURV_FATIG = Decay
+  Undefined = -32767
   }
 
   public enum TSignalOutput : int
   {
   Ipsilateral = 1,
   Contralateral = 2,
-  Undefined = -32767,
-  // imm-old: names the old immittance print objects (454) use
-  SIGNAL_OUTPUT_IPSILATERAL = Ipsilateral,
-  SIGNAL_OUTPUT_CONTRALATERAL = Contralateral
+  Undefined = -32767
   }
 
   public enum TSignalType : int
@@ -64,12 +52,7 @@ namespace BriteMex.Data.Impedance100
   BroadBandNoise = 4,
   LowPassNoise = 5,
   HighPassNoise = 6,
-  Undefined = -32767,
-  // imm-old: names the old immittance print objects (454) use: tone, broad band (the Bbn keys), low and high pass noise
-  REFLEX_SIGNAL_TYPE_TONE = PureTone,
-  REFLEX_SIGNAL_TYPE_NBNN = BroadBandNoise,
-  REFLEX_SIGNAL_TYPE_LBNN = LowPassNoise,
-  REFLEX_SIGNAL_TYPE_HBNN = HighPassNoise
+  Undefined = -32767
   }
 
   public enum TTympResult : int
@@ -82,16 +65,7 @@ namespace BriteMex.Data.Impedance100
   TYPE_C = 5,
   TYPE_D = 6,
   TYPE_E = 7,
-  Undefined = -32767,
-  // imm-old: names the old immittance print objects (454) use
-  TY_RESULT_TYPE_UNKNOWN = TYPE_UNKNOWN,
-  TY_RESULT_TYPE_A = TYPE_A,
-  TY_RESULT_TYPE_AD = TYPE_AD,
-  TY_RESULT_TYPE_AS = TYPE_AS,
-  TY_RESULT_TYPE_B = TYPE_B,
-  TY_RESULT_TYPE_C = TYPE_C,
-  TY_RESULT_TYPE_D = TYPE_D,
-  TY_RESULT_TYPE_E = TYPE_E
+  Undefined = -32767
   }
 
   /// <summary>

@@ -11,9 +11,7 @@ namespace BriteMex.Data.Impedance100_1
   edmiDeflectionMarkPct10 = 1,
   edmiDeflectionMarkPct50 = 2,
   edmiDeflectionMarkPct90 = 3,
-  edmiDeflectionMarkPct100 = 4,
-  // imm-old: the mark the old immittance print objects (454) read as the decay's half-life
-  DEFLECTION_MARK_INDEX_600 = edmiDeflectionMarkPct50
+  edmiDeflectionMarkPct100 = 4
   }
 
   /// <summary>
@@ -31,13 +29,6 @@ namespace BriteMex.Data.Impedance100_1
   /// <summary>
   /// Same -32767 marker as the other older-format code tables.
   /// </summary>
-  Undefined = -32767,
-  // imm-old: names the old immittance print objects (454) use: open, close, then results 1 to 4
-  ETFP_TEST_NEGATIVE_RESULT_1 = etfpri_Open,
-  ETFP_TEST_NEGATIVE_RESULT_2 = etfpri_Close,
-  ETFP_TEST_NEGATIVE_RESULT_3 = etfpri_1,
-  ETFP_TEST_NEGATIVE_RESULT_4 = etfpri_2,
-  ETFP_TEST_NEGATIVE_RESULT_5 = etfpri_3,
-  ETFP_TEST_NEGATIVE_RESULT_6 = etfpri_4
+  Undefined = -32767
   }
 }

@@ -6,9 +6,7 @@ namespace BriteMex.Data.Impedance100_2_XPort
   public enum TBool : short
   {
     False = 0,
-    True = 1,
-    // imm-old: the name the old immittance print objects (454) use
-    FALSE = False
+    True = 1
   }
 
   /// <summary>
