@@ -6,9 +6,9 @@ using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common;
 namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.SpecialTest
 {
     /// <summary>
-    /// The control panel of the SISI, DLI and ABLB tests on the T1/T2 audiometers as 432's modality
-    /// UIs create them (DLIControlPanelT1, ControlPanelSISIAstera, ControlPanelSisiSparc,
-    /// ControlPanelAblbAstera), laid out as the MLD and Bekesy panels: the transducer (no bone,
+    /// The control panel of the SISI, DLI, ABLB and tinnitus tests on the T1/T2 audiometers as 432's
+    /// modality UIs create them (DLIControlPanelT1, ControlPanelSISIAstera, ControlPanelSisiSparc,
+    /// ControlPanelAblbAstera, ControlPanelTinnitusAstera), laid out as the MLD and Bekesy panels: the transducer (no bone,
     /// special test), the special-test step size and the monitor levels; their commands are raised
     /// as the panel's own.
     /// </summary>
@@ -112,5 +112,24 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Ablb
     public class ControlPanelAblbAstera : SpecialTest.SpecialTestControlPanel
     {
         public ControlPanelAblbAstera() : base(TM.ABLB) { }
+    }
+}
+
+namespace BriteMex.Plugin.Aud.UI
+{
+    public class ControlPanelTinnitusAstera : WpfControls.ControlPanel.SpecialTest.SpecialTestControlPanel
+    {
+        public ControlPanelTinnitusAstera() : base(TM.Tinnitus) { }
+
+        /// <summary>Switches the stimulus on (432's stimulus on/off command).</summary>
+        public void Play()
+        {
+            OnCommand(CPCommandID.StimulusOnOff, MeasurementSettingsChange.StimulusOnCh1, (VirtualChannel?)null);
+        }
+
+        public void Stop()
+        {
+            OnCommand(CPCommandID.StimulusOnOff, MeasurementSettingsChange.StimulusOffCh1, (VirtualChannel?)null);
+        }
     }
 }
