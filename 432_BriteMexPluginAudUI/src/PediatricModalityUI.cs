@@ -109,7 +109,7 @@ namespace BriteMex.Plugin.Aud.UI
         {
 	        get
 	        {
-	            return FormView;
+	            return (PediatricTestModality)FormView;
 	        }
 	    }
     }
