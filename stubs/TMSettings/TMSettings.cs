@@ -32,14 +32,16 @@ namespace TMSettings
         ETYU_UNKNOWN,
     }
 
-    /// <summary>X scale of the reflex decay graph.</summary>
+    /// <summary>X scale of the reflex decay graph (the settings' eixu field). Nothing in the tree names its members: the one member is the value the settings start at (0), so that they can be written (XmlSerializer) and shown.</summary>
     public enum TImpXScale
     {
+        EIXU_DEFAULT,
     }
 
-    /// <summary>X scale of the ETF graph.</summary>
+    /// <summary>X scale of the ETF graph (the settings' eexs field). Nothing in the tree names its members: the one member is the value the settings start at (0), so that they can be written (XmlSerializer) and shown.</summary>
     public enum TETFPXScale
     {
+        EEXS_DEFAULT,
     }
 
     /// <summary>Y scale of the reflex graphs (the names of the view options' texts): the deflection range up and down.</summary>
@@ -63,9 +65,10 @@ namespace TMSettings
         ERYSC_M1800,
     }
 
-    /// <summary>Y setting of the reflex graphs.</summary>
+    /// <summary>Y setting of the reflex graphs (the settings' eryse field). Nothing in the tree names its members: the one member is the value the settings start at (0), so that they can be written (XmlSerializer) and shown.</summary>
     public enum TRxYSEtting
     {
+        ERYSE_DEFAULT,
     }
 
     /// <summary>Y unit of the reflex graphs: the values of 446's TRefYUnitWrapped, which the settings cast to and from.</summary>
