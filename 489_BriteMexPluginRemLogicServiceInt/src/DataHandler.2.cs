@@ -1,3 +1,4 @@
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using TargetRuleType = BriteMex.Plugin.Rem.DataTypes.TargetRuleType;
 using FittingMode = BriteMex.Plugin.Rem.Types.FittingMode;
 using System;

@@ -2,6 +2,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {
     #region Using...
 
+    using Constants = BriteMex.Plugin.Rem.Data.Constants;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -1,3 +1,4 @@
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using TargetRuleType = BriteMex.Plugin.Rem.DataTypes.TargetRuleType;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

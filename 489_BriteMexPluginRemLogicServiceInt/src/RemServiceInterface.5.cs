@@ -1,3 +1,8 @@
+using FittingMode = BriteMex.Plugin.Rem.Types.FittingMode;
+using SignalType = IxbeVel.MediaConfiguration.SignalType;
+using Rem200_3 = BriteMex.Data.RemHit.Rem200_3;
+using Rem200_4 = BriteMex.Data.RemHit.Rem200_4;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using System;
 using System.CodeDom.Compiler;
 using System.Diagnostics;

@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {
+    using Constants = BriteMex.Plugin.Rem.Data.Constants;
     using System;
     using BriteMex.Plugin.Rem.Logic.Interfaces;
     using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;

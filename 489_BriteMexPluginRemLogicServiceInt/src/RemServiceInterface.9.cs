@@ -1,3 +1,5 @@
+using TestType = BriteMex.Plugin.Rem.Data.StateStore.TestType;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using BriteMex.Plugin.Rem.UI.RequiredMeasurements;
 using TestTypeConfiguration = BriteMex.Plugin.Rem.UI.RequiredMeasurements.Interface.TestType;
 using System;

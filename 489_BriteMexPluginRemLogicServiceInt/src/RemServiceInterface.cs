@@ -1,3 +1,4 @@
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using WarningEventHandler = BriteMex.Plugin.Rem.Types.WarningEventHandler;
 using WarningEventArgs = BriteMex.Plugin.Rem.Types.WarningEventArgs;
 using NorsaVel.NoahDataTypeCodes;

@@ -1,3 +1,4 @@
+using ExceptionHandler = BriteMex.Plugin.Rem.UI.ComponentTools.ExceptionHandler;
 using WarningEventHandler = BriteMex.Plugin.Rem.Types.WarningEventHandler;
 using WarningEventArgs = BriteMex.Plugin.Rem.Types.WarningEventArgs;
 using System;
