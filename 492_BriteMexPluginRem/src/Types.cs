@@ -981,6 +981,9 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] Parallel = RightLeft,
       // rem-481: the probe-tube calibration dialog's (496) name for the swapped (right ear first) view
       [Browsable(false)] Switched = RightLeft,
+      // rem-494: the VU meter panel's (494) names (no counterpart)
+      BestLeft = 49152,
+      BestRight = 49153,
     }
 
     public enum FeedbackActionRequest
@@ -988,7 +991,9 @@ namespace BriteMex.Plugin.Rem
       Stop,
       Pause,
       Resume,
-      Reset
+      Reset,
+      // rem-494: no request (the REM graph, 494)
+      None = 49152,
     }
 
     /// <summary>
@@ -1004,6 +1009,12 @@ namespace BriteMex.Plugin.Rem
       Stop,
       // names the REM configuration (477) uses
       PreferOff,
+      // rem-494: the REM graph's (494) names: ask once and stop, stop, only warn and go on; Automatic has no counterpart
+      None = Off,
+      StopMeasurementShowWarning = Ask,
+      StopMeasurementOnly = Stop,
+      ShowWarningOnly = Continue,
+      Automatic = 49152,
     }
 
     /// <summary>
@@ -1036,7 +1047,12 @@ namespace BriteMex.Plugin.Rem
       CouplerMeasurement = Coupler,
       // rem-487: names the IMC2 command handler (487) uses
       SpeakerToRealEar = RealEar,
-      SpeakerToCoupler = Coupler
+      SpeakerToCoupler = Coupler,
+      // rem-494: the REM graph's (494) names (no counterpart)
+      OpenRem = 49664,
+      Aided = 49665,
+      AidedThreshold = 49666,
+      Insertions = 49667,
     }
 
     public enum FrequencyWeighting
@@ -1046,7 +1062,9 @@ namespace BriteMex.Plugin.Rem
       // report-367b: the names the Pmm reporting configuration (350) parses: Linear, the
       // unweighted level; Octave has no counterpart
       Linear = None,
-      Octave = 49152
+      Octave = 49152,
+      // rem-494: the REM graph's (494) name
+      A = A_Weighting,
     }
 
 
@@ -1208,6 +1226,18 @@ namespace BriteMex.Plugin.Rem
       EnteredRecd = 32770,
       PersonalSpeechBanana = 32771,
       UnheardArea = 32772,
+      // rem-494: the names the REM graph (494) keys its overlays by; PureToneTable has no counterpart
+      AudiogramReference = ReferencedAudiogram,
+      MeasuredCouplerResponse = CouplerResponse,
+      MeasuredREORREOG = MeasuredReorReog,
+      MeasuredREURREUG = MeasuredReurReug,
+      Peak = PeakCurve,
+      Reference = ReferenceCurve,
+      SpeechLetter = SpeechLetters,
+      Target = TargetCurve,
+      TargetSymbol = TargetCurveSymbol,
+      UsedREUG = UsedReug,
+      PureToneTable = 49152,
     }
 
     public delegate void PlatformUpdateMeasurementEar();
@@ -1307,7 +1337,13 @@ namespace BriteMex.Plugin.Rem
       Audiometry = 40960,
       Tympanometry = 40961,
       Insertion = 40962,
-      ReIR = 40963
+      ReIR = 40963,
+      // rem-494: the aided-fitting and RECD modalities the REM legend and graph (494) name; Telecoil, Phone and REUG_AO have no counterpart
+      [Browsable(false)] REMAidFit = Rear,
+      [Browsable(false)] REMRecHP = Recd,
+      [Browsable(false)] Telecoil = 49152,
+      [Browsable(false)] Phone = 49153,
+      [Browsable(false)] REUG_AO = 49154,
     }
 
     /// <summary>
@@ -1342,7 +1378,35 @@ namespace BriteMex.Plugin.Rem
       // rem-486: names the IMC command handler (486) uses
       Compensated = 40960,
       Unchanged = 40961,
-      Uncompensated = 40962
+      Uncompensated = 40962,
+      // rem-494: the REM graph's (494) names: InSitu is the response (SPL/HL) view; the others have no counterpart
+      InSitu = Response,
+      DualGraphMode = 49152,
+      Spl = 49153,
+      Hl = 49154,
+      Ins = 49155,
+      Flat = 49156,
+      Comfort = 49157,
+      Threshold = 49158,
+      threshold = 49159,
+      functional = 49160,
+      aidedProfile = 49161,
+      spl90 = 49162,
+      Rx0 = 49163,
+      Rx2 = 49164,
+      Sim303 = 49165,
+      AudiogramForm = 49166,
+      AudiometricData = 49167,
+      Fitting = 49168,
+      InputLevel = 49169,
+      OutputLevel = 49170,
+      ListeningLevel = 49171,
+      Measurement = 49172,
+      PureToneChart = 49173,
+      ABA_Wide = 49174,
+      ABA_Narrow = 49175,
+      WB_CF_SPL = 49176,
+      WB_CF_HTL = 49177,
     }
 
     /// <summary>
@@ -1392,6 +1456,21 @@ namespace BriteMex.Plugin.Rem
       FortyToHundredThirtyDb = dB_40_130,
       FiftyToHundredFortyDb = dB_50_140,
       SixtyToHundredFiftyDb = dB_60_150,
+      // rem-494: the view ranges of the REM graph (494 ViewRanges), by their limits in cB
+      AutoRange = Automatic,
+      Spl_0_to_1400 = dB_0_140,
+      Spl_0_to_900 = dB_0_90,
+      Spl_100_to_1000 = dB_10_100,
+      Spl_200_to_1100 = dB_20_110,
+      Spl_300_to_1000 = dB_30_90,
+      Spl_300_to_1200 = dB_30_120,
+      Spl_400_to_1300 = dB_40_130,
+      Spl_500_to_1400 = dB_50_140,
+      Spl_600_to_1500 = dB_60_150,
+      HL_neg100_to_800 = dB_m10_80,
+      HL_neg200_to_700 = dB_m20_70,
+      HL_neg300_to_800 = dB_m30_60,
+      HL_0_to_400 = dB_m10_120,
     }
 
     public delegate void ViewEarSelectionChanged(TestModality testModality, EarStates newValue, EarStates oldValue);
