@@ -8,7 +8,6 @@ using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.Forms;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Ablb;
-using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Pbk;
 
 namespace BriteMex.Plugin.Aud.UI
 {

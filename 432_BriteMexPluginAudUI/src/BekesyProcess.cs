@@ -7,11 +7,7 @@ using BriteMex.GuiTools;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.Audiogram.Astera;
-using BriteMex.Plugin.Aud.UI.WpfControls.Astera;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Bekesy;
-using BriteMex.Plugin.Aud.UI.WpfControls.Features.Bekesy;
-using BriteMex.Plugin.Aud.UI.WpfWrappers;
 
 namespace BriteMex.Plugin.Aud.UI
 {

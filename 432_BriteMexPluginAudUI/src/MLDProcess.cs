@@ -8,7 +8,6 @@ using BriteMex.Plugin.Aud.UI.Forms;
 using System;
 using TM = BriteMex.Plugin.Aud.TM;
 using BriteMex.Plugin.Aud.Data.Configuration;
-using BriteMex.Plugin.Aud.UI.Audiogram;
 
 
 namespace BriteMex.Plugin.Aud.UI

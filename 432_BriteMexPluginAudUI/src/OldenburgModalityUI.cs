@@ -1,5 +1,4 @@
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.WpfControls.Oldenburg;
 
 namespace BriteMex.Plugin.Aud.UI 
 {

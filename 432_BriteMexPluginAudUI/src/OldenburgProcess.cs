@@ -1,6 +1,5 @@
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.WpfControls.Oldenburg;
 
 namespace BriteMex.Plugin.Aud.UI
 {

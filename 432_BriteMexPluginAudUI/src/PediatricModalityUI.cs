@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.UI.Forms;
-using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Pediatric;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.GuiTools;
 using BriteMex.License;

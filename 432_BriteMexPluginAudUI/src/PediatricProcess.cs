@@ -3,14 +3,12 @@ using System;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using System.Windows.Forms;
 using BriteMex.Plugin.Aud.UI.Forms;
-using BriteMex.Plugin.Aud.UI.WpfControls.ModalityUI.Pediatric;
 using BriteMex.Plugin.Aud.Data;
 using BriteMex.GuiTools;
 using TT = BriteMex.Plugin.Aud.TestType;
 using System.Windows;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.LowLevelUtility;
-using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Pediatric;
 
 namespace BriteMex.Plugin.Aud.UI
 {

@@ -1,4 +1,3 @@
-using BriteMex.Plugin.Aud.UI.Audiogram;
 using BriteMex.Plugin.Aud.UI.Properties;
 using BriteMex.Data.Audiogram;
 

@@ -8,8 +8,6 @@ using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.Forms;
 using BriteMex.Plugin.Aud.UI.WF;
 using BriteMex.Plugin.Aud.UI.WpfControls;
-using BriteMex.Plugin.Aud.UI.CurveSymbolSelection;
-using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.SpeechInNoise;
 
 namespace BriteMex.Plugin.Aud.UI
 {

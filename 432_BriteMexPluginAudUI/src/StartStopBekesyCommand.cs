@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.DiContainer;
 
 namespace BriteMex.Plugin.Aud.UI
 {

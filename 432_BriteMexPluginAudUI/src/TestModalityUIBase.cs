@@ -10,7 +10,6 @@ using SignalType = BriteMex.Data.Audiogram.AudCommon.TSignalType;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin;
-using BriteMex.Plugin.Aud.UI.Audiogram;
 
 namespace BriteMex.Plugin.Aud.UI
 {

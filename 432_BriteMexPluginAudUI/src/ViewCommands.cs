@@ -7,9 +7,7 @@ using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Utility;
-using BriteMex.Plugin.Aud.UI.Audiogram;
 using BriteMex.Plugin.Aud.UI.UiUtils;
-using BriteMex.Plugin.Aud.UI.WpfControls.InteractionSection;
 using BriteMex.Plugin.Aud.UI.Forms;
 using Aud200_2 = BriteMex.Data.Audiogram.Aud200_2;
 
