@@ -89,13 +89,13 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             for (int i = 0; i < maxFftForCurrentTest; i++)
             {
                 if (leftEarAffected == false ||
-                    !Storage[Ear.LeftEar].Record[BriteMex.Plugin.Rem.Data.StateStore.TestType.RealEarAided].TryGetValue(i, out leftRecordEntry))
+                    !Storage[Ear.Left].Record[BriteMex.Plugin.Rem.Data.StateStore.TestType.RealEarAided].TryGetValue(i, out leftRecordEntry))
                 {
                     leftRecordEntry = null;
                 }
 
                 if (rightEarAffected == false ||
-                    !Storage[Ear.RightEar].Record[BriteMex.Plugin.Rem.Data.StateStore.TestType.RealEarAided].TryGetValue(i, out rightRecordEntry))
+                    !Storage[Ear.Right].Record[BriteMex.Plugin.Rem.Data.StateStore.TestType.RealEarAided].TryGetValue(i, out rightRecordEntry))
                 {
                     rightRecordEntry = null;
                 }
@@ -141,13 +141,13 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     OdsTrace.Instance.WriteVerbose(string.Format("RecalculateTargets: Recalculating Left curve ID: {0} with Applied REUG = {1} and AppliedRecd = {2}", i, fittingDetails.AppliedReur, fittingDetails.AppliedRecd));
 
                     //Get the current signal spectrum type based on target rule.
-                    baseCurve[Ear.LeftEar] = GetCurrentSignalSpectrum(modifiedFittingDetails);
+                    baseCurve[Ear.Left] = GetCurrentSignalSpectrum(modifiedFittingDetails);
 
                     // Entries recorded with the effective spectrum get an MPO estimate instead of
                     // a full target calculation.
                     if (leftRecordEntry.ASS_Type == SpectrumType.EffectiveSpectrum)
                     {
-                        TargetRules.EstimateMPO(new Dictionary<Ear, int>() { { Ear.LeftEar, level }, { Ear.RightEar, level } },
+                        TargetRules.EstimateMPO(new Dictionary<Ear, int>() { { Ear.Left, level }, { Ear.Right, level } },
                                             AudiogramData[TestModality.BoneConduction],
                                             leftRecordEntry,
                                             null,
@@ -171,7 +171,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                                             -32767,
                                             modifiedFittingDetails,
                                             EarStates.LeftEarCurrentTestBinFlag,
-                                            new Dictionary<Ear, int>() { { Ear.LeftEar, level }, { Ear.RightEar, level } },
+                                            new Dictionary<Ear, int>() { { Ear.Left, level }, { Ear.Right, level } },
                                             baseCurve,
                                             LoudnessScaling);
                     }
@@ -182,13 +182,13 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     {
                         CurveHelpers.DumpCurve("RecalculateTargets - SignalSpectrum",
                                                playStateInfo.Index,
-                                               Ear.LeftEar,
+                                               Ear.Left,
                                                StorageCurveType.segHP_SPECTRUM,
-                                               baseCurve[Ear.LeftEar]);
+                                               baseCurve[Ear.Left]);
 
                         CurveHelpers.DumpCurve("RecalculateTargets",
                                                playStateInfo.Index,
-                                               Ear.LeftEar,
+                                               Ear.Left,
                                                StorageCurveType.segHP_SPECTRUM,
                                                leftRecordEntry.Measurement[StorageCurveType.segHP_SPECTRUM]);
 
@@ -222,11 +222,11 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                         OdsTrace.Instance.WriteVerbose(string.Format("RecalculateTargets: Recalculating Right curve ID: {0} with Applied REUG = {1} and AppliedRecd = {2}", i, fittingDetails.AppliedReur, fittingDetails.AppliedRecd));
 
                         //Get the current signal spectrum type based on target rule.
-                        baseCurve[Ear.RightEar] = GetCurrentSignalSpectrum(modifiedFittingDetails);
+                        baseCurve[Ear.Right] = GetCurrentSignalSpectrum(modifiedFittingDetails);
 
                         if (rightRecordEntry.ASS_Type == SpectrumType.EffectiveSpectrum)
                         {
-                            TargetRules.EstimateMPO(new Dictionary<Ear, int>() { { Ear.LeftEar, level }, { Ear.RightEar, level } },
+                            TargetRules.EstimateMPO(new Dictionary<Ear, int>() { { Ear.Left, level }, { Ear.Right, level } },
                                                 AudiogramData[TestModality.BoneConduction],
                                                 null,
                                                 rightRecordEntry,
@@ -248,7 +248,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                                                 -32767,
                                                 modifiedFittingDetails,
                                                 EarStates.RightEarCurrentTestBinFlag,
-                                                new Dictionary<Ear, int>() { { Ear.LeftEar, level }, { Ear.RightEar, level } },
+                                                new Dictionary<Ear, int>() { { Ear.Left, level }, { Ear.Right, level } },
                                                 baseCurve,
                                                 LoudnessScaling);
                         }
@@ -257,13 +257,13 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                         {
                             CurveHelpers.DumpCurve("RecalculateTargets - SignalSpectrum",
                                                    playStateInfo.Index,
-                                                   Ear.RightEar,
+                                                   Ear.Right,
                                                    StorageCurveType.segHP_SPECTRUM,
-                                                   baseCurve[Ear.RightEar]);
+                                                   baseCurve[Ear.Right]);
 
                             CurveHelpers.DumpCurve("RecalculateTargets",
                                                    playStateInfo.Index,
-                                                   Ear.RightEar,
+                                                   Ear.Right,
                                                    StorageCurveType.segHP_SPECTRUM,
                                                    rightRecordEntry.Measurement[StorageCurveType.segHP_SPECTRUM]);
 
@@ -661,17 +661,17 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
         {
             if (affectedEars == EarStates.BinauralEars)
             {
-                return TargetRecalculationRequired(Ear.LeftEar) || TargetRecalculationRequired(Ear.RightEar);
+                return TargetRecalculationRequired(Ear.Left) || TargetRecalculationRequired(Ear.Right);
             }
 
             if (affectedEars == EarStates.LeftEarCurrentTestBinFlag)
             {
-                return TargetRecalculationRequired(Ear.LeftEar);
+                return TargetRecalculationRequired(Ear.Left);
             }
 
             if (affectedEars == EarStates.RightEarCurrentTestBinFlag)
             {
-                return TargetRecalculationRequired(Ear.RightEar);
+                return TargetRecalculationRequired(Ear.Right);
             }
 
             return false;

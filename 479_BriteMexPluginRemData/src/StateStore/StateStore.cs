@@ -45,6 +45,11 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		NoiseReduction = HIFeatNR,
 		FreelyStyled = FreeStyle,
 		RecordedCoupler = 36864,
+		// rem-489: the service interface's names: the current (live) entry it stamps before saving, and the REUR/REOR/REAR records
+		Current = Live,
+		REUR = Unaided,
+		REOR = Occluded,
+		RealEarAided = Aided,
 	}
 
 	/// <summary>
