@@ -6,7 +6,7 @@ namespace BriteMex.Plugin.Aud.Data
     /// An error of the audiometer driver whose message is meant to be shown to the user as it is.
     /// </summary>
     [Serializable]
-    internal class InformativeException : ApplicationException
+    public class InformativeException : ApplicationException
     {
         public InformativeException(string s)
             : base(s)
