@@ -115,6 +115,11 @@ namespace BriteMex.BaseGraph
             List.Add(tickMark);
         }
 
+        public void Insert(int index, TickMark tickMark)
+        {
+            List.Insert(index, tickMark);
+        }
+
         public void AddRange(TickMark[] tickMarks)
         {
             foreach (TickMark tickMark in tickMarks)

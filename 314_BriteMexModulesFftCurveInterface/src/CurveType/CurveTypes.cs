@@ -73,7 +73,25 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             R2 = R11,
             // rem-487: names the IMC2 command handler (487) uses: its high (161-point) and low (21-point) resolution
             r4e1 = R161,
-            r4e2 = R21
+            r4e2 = R21,
+            // rem-494: the REM graph's (494) names of the 11-, 21- and 161-point curves; the others have no
+            // counterpart (no length: no curve can be made in them)
+            R_161 = R161,
+            R_21 = R21,
+            Resolution11 = R11,
+            Resolution161 = R161,
+            Resolution21 = R21,
+            r161 = R161,
+            _161_Avg = R161,
+            _20_Avg = R21,
+            RAdult = 49153,
+            RAvant = 49154,
+            RIlab = R21,
+            YearTone = 49156,
+            r1863 = 49157,
+            Smooth20Curve = 49158,
+            Smooth29Curve = 49159,
+            THIRD_OCTAVE_BANDS = ThirdOctave,
         }
 
         /// <summary>
@@ -105,7 +123,7 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
         /// <summary>Length of curve, with given resolution</summary>
         public static int R2Length(Resolution resolution)
         {
-            // Every declared member has an entry, so only a value cast from an int outside the
+            // Every declared member but the no-counterpart names of 494 has an entry, so only those or a value cast from an int outside the
             // enum reaches the throw, as ArgumentException rather than KeyNotFoundException.
             if (resolutionLengths.ContainsKey(resolution))
             {
