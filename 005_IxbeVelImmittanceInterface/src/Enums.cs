@@ -23,6 +23,8 @@ namespace IxbeVel.Immittance.Interface
     ok = NO_ERROR,
     invalidstates = ERROR,
     CommandError = 3,
+    // Members of the version the presentation (341) uses.
+    Ok = NO_ERROR,
   }
 
   public enum AdmittanceUnit
@@ -203,6 +205,8 @@ namespace IxbeVel.Immittance.Interface
     ok = NO_ERROR,
     disturbance = ERROR,
     CheckFailedCommand = 3,
+    // Members of the version the presentation (341) uses.
+    Ok = NO_ERROR,
   }
 
   public enum LeakCheckResult
@@ -215,6 +219,8 @@ namespace IxbeVel.Immittance.Interface
     ok = NO_LEAK,
     leaking = LEAK,
     CheckFailedCommand = 3,
+    // Members of the version the presentation (341) uses.
+    NoLeak = NO_LEAK,
   }
 
   public enum LeftRightBoth
@@ -416,6 +422,10 @@ namespace IxbeVel.Immittance.Interface
     Pressure = Diagnostic,
     Invalid = 36868,
     EarTip = 36869,
+    // Members of the version the presentation (341) uses.
+    Otoscreener = Screener,
+    A = 36870,
+    B = 36871,
   }
   /// <summary>
   /// None is value 0 and is the default of an unset signal type.
@@ -651,6 +661,27 @@ namespace IxbeVel.Immittance.Interface
     Ipsi1 = 36933,
     Ipsi2 = 36934,
     Ipsi4 = 36935,
+    // Members of the version the presentation (341) uses.
+    Tone3000 = Tone3000Hz,
+    Tone6000 = Tone6000Hz,
+    Narrowband500 = Narrow500,
+    Narrowband1000 = Narrow1000,
+    Narrowband2000 = Narrow2000,
+    Narrowband4000 = Narrow4000,
+    Narrowband250 = 36936,
+    Narrowband3000 = 36937,
+    Narrowband6000 = 36938,
+    Sweep1000to2000 = 36939,
+    Sweep2000to3000 = 36940,
+    Sweep3000to4000 = 36941,
+    CCBroadBandNoiseChirp = 36942,
+    BBSlowRise = 36943,
+    BBFastRise = 36944,
+    BBArial = 36945,
+    AIISlowRise = 36946,
+    AIIFastRise = 36947,
+    AIFastRise = 36948,
+    AIBLipTalkSlowRise = 36949,
   };
 
   public enum ReflexType
@@ -856,5 +887,8 @@ namespace IxbeVel.Immittance.Interface
     Measuring = TestIsRunning,
     IdleApplicationSleep = PowerSave,
     IdleForCalibrations = 8,
+    // Members of the version the presentation (341) uses.
+    AdmittanceCalibration = Calibrating,
+    PumpController = Idle,
   };
 }

@@ -15,5 +15,8 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Invalid = 6,
         None = 7,
         Calibrated = 8,
+        // Members of the version the presentation (341) uses.
+        Licensed = 9,
+        Aii2001 = 10,
     }
 }

@@ -40,5 +40,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
         // Members of the version 339 (the Zodiac device) uses.
         StandAlone = ZodiacStandalone,
         PCBased = ZodiacPcBased,
+        // Members of the version the presentation (341) uses.
+        PcBasedZodiac = ZodiacPcBased,
     }
 }

@@ -21,6 +21,14 @@ namespace IxbeVel.Immittance.TestModel.Interface
         HCContraphone = 6,
         LCContraphone = 7,
         Ipsi = 8,
+        // Members of the version the presentation (341) uses.
+        InsertContraPhone = Insert,
+        InsertContra = Insert,
+        InsertEarphone = Insert,
+        Supra = TDH39,
+        Soft = 9,
+        Hard = 10,
+        CUP2CUP3 = 11,
     }
 }
 

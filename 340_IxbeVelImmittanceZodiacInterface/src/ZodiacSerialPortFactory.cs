@@ -38,6 +38,11 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
 		Cavity_2_0ml = 9,
 		Cavity_2_0ml_variant2 = 10,
 		Cavity_0_4ml_variant2 = 11,
+		// Members of the version the presentation (341) uses.
+		Cavity_05cc = Volume_0_5_cc,
+		Cavity_20cc = Volume_2_0_cc,
+		Cavity_50cc = Volume_5_0_cc,
+		Cavity_HF = HF_Resistor,
 	}
 
 	/// <summary>Represents the device calibration cavity states</summary>
@@ -56,6 +61,8 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
 		NotInSchedule = 5,
 		OverDue = 6,
 		DueSoon = 7,
+		// Members of the version the presentation (341) uses.
+		Waiting = 8,
 	}
 
 	/// <summary>Specifies the coupler used for calibration</summary>
@@ -85,6 +92,15 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
 		IEC711 = 11,
 		IEC711Ear = 12,
 		NN = 13,
+		// Members of the version the presentation (341) uses.
+		IECEarCanalSimulator = IEC711Ear,
+		ANSIAndIEC = 14,
+		SupraauralRight = 15,
+		SupraauralLeft = 16,
+		InsertRight = 17,
+		InsertLeft = 18,
+		Coupler1 = 19,
+		Coupler2 = 20,
 	}
 
 }

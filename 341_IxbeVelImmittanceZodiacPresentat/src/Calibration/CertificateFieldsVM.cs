@@ -281,7 +281,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
                 Application.Current.MainWindow.Cursor = System.Windows.Input.Cursors.Wait;
 
                 UpdateReadModel();
-                PrintReport(PrintMode.ViewDialog);
+                PrintReport(PrintMode.PrintPreviewDialog);
             }
             finally
             {

@@ -621,7 +621,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
                 ConfigurationSettings.Interface.PersistedCalibrationSettings persistedCalSettings = null;
                 var settingsDict = new Dictionary<ConfigurationSettings.Interface.ConfigurationSettingId, object>
                 {
-                    [ConfigurationSettings.Interface.ConfigurationSettingId.CalibrationSettings] = persistedCalSettings
+                    [ConfigurationSettings.Interface.ConfigurationSettingId.AnnualCalibrationSettings] = persistedCalSettings
                 };
                 Messenger.Send(new ConfigurationSettings.Interface.SetConfigurationSettingsCommand(new ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling.TransactionId(), settingsDict));
 

@@ -32,6 +32,16 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
         // Members of the version the callers use.
         Available,
         Unavailable,
+        // Members of the version the presentation (341) uses.
+        None = Empty,
+        Calibrated = 6,
+        NotCalibrated = 7,
+        Recalibrated = 8,
+        Failed = 9,
+        Active = 10,
+        PreviousSaved = 11,
+        Passed = 12,
+        NoData = 13,
     }
 
     /// <summary>
@@ -42,6 +52,13 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
         Pressure, Probetone, ReflexIpsi, ReflexContra, Admittance,
         // Members of the version 339 (the Zodiac device) uses.
         ProbeTone = Probetone,
+        // Members of the version the presentation (341) uses.
+        LL = 5,
+        FilterCheck = 6,
+        ContraPhone = 7,
+        BackgroundNoise = 8,
+        AdmittanceConductance = 9,
+        AdmittanceCalibrated = 10,
     }
 
     public enum CalibrationPressureSensor
@@ -50,5 +67,7 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration.Model
         // Members of the version 339 (the Zodiac device) uses.
         QuickCheckProbe = QuickCheck,
         DiagnositicProbe = Diagnostic,
+        // Members of the version the presentation (341) uses.
+        DiagnosticProbe = Diagnostic,
     }
 }
