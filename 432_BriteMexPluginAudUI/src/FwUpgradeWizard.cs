@@ -93,7 +93,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         void Firmware_UpgradeProgressChanged(object sender, UpgradeProgressChangedEventArgs e)
         {
-            this.fwUpgradeStatusForm.SetProgress(100, e.ProgressPercentage, e.StateDescription);
+            this.fwUpgradeStatusForm.SetProgress(100, e.ProgressPercentage, e.Description);
         }
 
         void Firmware_UpgradeCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)

@@ -512,7 +512,7 @@ namespace BriteMex.Plugin.Aud.UI
                 return false;
             }
 
-            return ((AudioMeasurementBase)Service.Audiogram).Tone.Audiograms.SelectMany(a => a.Curve).Any(tp => tp.Freq1 > 8000);
+            return ((System.Collections.Generic.IEnumerable<IToneAudiogram>)((AudioMeasurementBase)Service.Audiogram).Tone.Audiograms).SelectMany(a => a.Curve).Any(tp => tp.Freq1 > 8000);
         }
 
         private bool AnyLFPoints()
@@ -522,7 +522,7 @@ namespace BriteMex.Plugin.Aud.UI
                 return false;
             }
 
-            return ((AudioMeasurementBase)Service.Audiogram).Tone.Audiograms.SelectMany(a => a.Curve).Any(tp => tp.Freq1 < 8000);
+            return ((System.Collections.Generic.IEnumerable<IToneAudiogram>)((AudioMeasurementBase)Service.Audiogram).Tone.Audiograms).SelectMany(a => a.Curve).Any(tp => tp.Freq1 < 8000);
         }
 
         protected override void Audiometer_MeasurementSettings(object sender, MeasurementSettingsEventArgs e)
