@@ -67,6 +67,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 			PeakPen = new Pen(color, 2);
 			ReferencePen = new Pen(GuiColors.Lighter(color), 2);
 			RangeBrush = new SolidBrush(GuiColors.Semitransparent(color));
+			Description = entry.PresentedLevel == -32767 ? entry.SignalType.ToString() : string.Format("{0} {1} dB", entry.SignalType, entry.PresentedLevel / 10);
 		}
 
 		public int ID { get; }
@@ -85,6 +86,8 @@ namespace BriteMex.Plugin.Rem.UI.Components
 		public double Sii { get; set; }
 		public FittingMode FittingMode { get; set; }
 		public string UserComment { get; set; }
+		/// <summary>The legend text: the stimulus and its presented level (cB in the record).</summary>
+		public string Description { get; }
 		/// <summary>The record holds no RMS gain, RECD type or rule name per entry: -32767 and empty mean none.</summary>
 		public int GainRMS { get; set; } = -32767;
 		public string RecdType { get; set; } = string.Empty;

@@ -1,3 +1,4 @@
+using Point = System.Drawing.Point;
 using StateStore = BriteMex.Plugin.Rem.Data.StateStore;
 using System;
 using System.Windows.Forms;

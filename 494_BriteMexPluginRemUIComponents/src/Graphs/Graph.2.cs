@@ -1,3 +1,4 @@
+using Point = System.Drawing.Point;
 using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 using System;
 using System.Collections.Generic;
@@ -1036,7 +1037,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             _feedbackShape.FrameColor = ((_ear == DataTypes.Ear.Left) ? System.Drawing.Color.Blue : System.Drawing.Color.Red);            
             _feedbackShape.FrameRectangle = _baseGraph.ScreenBounds;
 
-            _layers.Insert((uint)Types.CurveId.WarningSymbols, _feedbackShape);
+            _layers.Insert(Layers.ID.FeedbackLabel, _feedbackShape);
         }
 
         private void RemoveFeedbackShapes(List<FeedbackInfo> feedbackInfoParam)
@@ -1048,7 +1049,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 return;
             }
             
-            _layers.Remove((uint)Types.CurveId.WarningSymbols);
+            _layers.Remove(Layers.ID.FeedbackLabel);
             if (_feedbackShape != null)
             {
                 _feedbackShape.Dispose();

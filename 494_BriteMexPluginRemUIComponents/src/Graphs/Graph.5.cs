@@ -1,3 +1,5 @@
+using GuiColors = BriteMex.Plugin.Rem.Data.Configuration.GuiColors;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 using System;
 using System.Collections.Generic;

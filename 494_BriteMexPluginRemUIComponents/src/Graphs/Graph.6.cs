@@ -1,3 +1,4 @@
+using GuiColors = BriteMex.Plugin.Rem.Data.Configuration.GuiColors;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -415,7 +416,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 						case DSP.CurveType.CurveTypes.Resolution.RAdult:
 							foreach (DSP.CurveType.CurveTypes.R11 i in Enum.GetValues(typeof(DSP.CurveType.CurveTypes.R11)))
 							{
-								if (i != DSP.CurveType.CurveTypes.R11.IDX1000)
+								if (i != DSP.CurveType.CurveTypes.R11.f1000_Hz)
 									curve.cB[i] = -32767;
 							}
 							break;
@@ -423,7 +424,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 						case DSP.CurveType.CurveTypes.Resolution.RAvant:
 							foreach (DSP.CurveType.CurveTypes.R161 j in Enum.GetValues(typeof(DSP.CurveType.CurveTypes.R161)))
 							{
-								if (j != DSP.CurveType.CurveTypes.R161.IDX1000)
+								if (j != DSP.CurveType.CurveTypes.R161.f1000_Hz)
 									curve.cB[j] = -32767;
 							}
 							break;
@@ -431,7 +432,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 						case DSP.CurveType.CurveTypes.Resolution.RIlab:
 							foreach (DSP.CurveType.CurveTypes.R21 l in Enum.GetValues(typeof(DSP.CurveType.CurveTypes.R21)))
 							{
-								if (l != DSP.CurveType.CurveTypes.R21.IDX1000)
+								if (l != DSP.CurveType.CurveTypes.R21.f1000_Hz)
 									curve.cB[l] = -32767;
 							}
 							break;

@@ -1,3 +1,4 @@
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -40,7 +41,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                         FftCurve clonedCruve = curve.Clone();
 
                         // The curve index picks which single frequency survives. Indices 0 to 5
-                        // map to 150, 300, 700, 1400, 3100 and 6400. Any other index, or a
+                        // map to 150, 300, 700, 1400, 3100 and 6400 Hz (the nearest point of each grid). Any other index, or a
                         // resolution other than 11, 21 or 161, leaves the clone unchanged.
                         this.CreateSymbolCurve(clonedCruve, itemSet.CurrentCurveId);
 
@@ -127,7 +128,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 0:
                         foreach (CurveType.CurveTypes.R11 item in Enum.GetValues(typeof(CurveType.CurveTypes.R11)))
                         {
-                            if (item != CurveType.CurveTypes.R11.Left_150)
+                            if (item != CurveType.CurveTypes.R11.f_125_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -136,7 +137,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 1:
                         foreach (CurveType.CurveTypes.R11 item in Enum.GetValues(typeof(CurveType.CurveTypes.R11)))
                         {
-                            if (item != CurveType.CurveTypes.R11.Left_300)
+                            if (item != CurveType.CurveTypes.R11.f_250_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -145,7 +146,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 2:
                         foreach (CurveType.CurveTypes.R11 item in Enum.GetValues(typeof(CurveType.CurveTypes.R11)))
                         {
-                            if (item != CurveType.CurveTypes.R11.Left_700)
+                            if (item != CurveType.CurveTypes.R11.f_750_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -154,7 +155,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 3:
                         foreach (CurveType.CurveTypes.R11 item in Enum.GetValues(typeof(CurveType.CurveTypes.R11)))
                         {
-                            if (item != CurveType.CurveTypes.R11.Left_1400)
+                            if (item != CurveType.CurveTypes.R11.f1500_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -163,7 +164,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 4:
                         foreach (CurveType.CurveTypes.R11 item in Enum.GetValues(typeof(CurveType.CurveTypes.R11)))
                         {
-                            if (item != CurveType.CurveTypes.R11.Left_3100)
+                            if (item != CurveType.CurveTypes.R11.f3000_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -172,7 +173,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 5:
                         foreach (CurveType.CurveTypes.R11 item in Enum.GetValues(typeof(CurveType.CurveTypes.R11)))
                         {
-                            if (item != CurveType.CurveTypes.R11.Left_6400)
+                            if (item != CurveType.CurveTypes.R11.f6000_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -190,7 +191,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 0:
                         foreach (CurveType.CurveTypes.R161 item in Enum.GetValues(typeof(CurveType.CurveTypes.R161)))
                         {
-                            if (item != CurveType.CurveTypes.R161.Left_150)
+                            if (item != CurveType.CurveTypes.R161.f_150_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -199,7 +200,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 1:
                         foreach (CurveType.CurveTypes.R161 item in Enum.GetValues(typeof(CurveType.CurveTypes.R161)))
                         {
-                            if (item != CurveType.CurveTypes.R161.Left_300)
+                            if (item != CurveType.CurveTypes.R161.f_300_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -208,7 +209,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 2:
                         foreach (CurveType.CurveTypes.R161 item in Enum.GetValues(typeof(CurveType.CurveTypes.R161)))
                         {
-                            if (item != CurveType.CurveTypes.R161.Left_700)
+                            if (item != CurveType.CurveTypes.R161.f_690_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -217,7 +218,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 3:
                         foreach (CurveType.CurveTypes.R161 item in Enum.GetValues(typeof(CurveType.CurveTypes.R161)))
                         {
-                            if (item != CurveType.CurveTypes.R161.Left_1400)
+                            if (item != CurveType.CurveTypes.R161.f1400_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -226,7 +227,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 4:
                         foreach (CurveType.CurveTypes.R161 item in Enum.GetValues(typeof(CurveType.CurveTypes.R161)))
                         {
-                            if (item != CurveType.CurveTypes.R161.Left_3100)
+                            if (item != CurveType.CurveTypes.R161.f3070_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -235,7 +236,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 5:
                         foreach (CurveType.CurveTypes.R161 item in Enum.GetValues(typeof(CurveType.CurveTypes.R161)))
                         {
-                            if (item != CurveType.CurveTypes.R161.Left_6400)
+                            if (item != CurveType.CurveTypes.R161.f6300_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -253,7 +254,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 0:
                         foreach (CurveType.CurveTypes.R21 item in Enum.GetValues(typeof(CurveType.CurveTypes.R21)))
                         {
-                            if (item != CurveType.CurveTypes.R21.Left_150)
+                            if (item != CurveType.CurveTypes.R21.f_160_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -262,7 +263,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 1:
                         foreach (CurveType.CurveTypes.R21 item in Enum.GetValues(typeof(CurveType.CurveTypes.R21)))
                         {
-                            if (item != CurveType.CurveTypes.R21.Left_300)
+                            if (item != CurveType.CurveTypes.R21.f_315_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -271,7 +272,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 2:
                         foreach (CurveType.CurveTypes.R21 item in Enum.GetValues(typeof(CurveType.CurveTypes.R21)))
                         {
-                            if (item != CurveType.CurveTypes.R21.Left_700)
+                            if (item != CurveType.CurveTypes.R21.f_630_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -280,7 +281,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 3:
                         foreach (CurveType.CurveTypes.R21 item in Enum.GetValues(typeof(CurveType.CurveTypes.R21)))
                         {
-                            if (item != CurveType.CurveTypes.R21.Left_1400)
+                            if (item != CurveType.CurveTypes.R21.f1250_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -289,7 +290,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 4:
                         foreach (CurveType.CurveTypes.R21 item in Enum.GetValues(typeof(CurveType.CurveTypes.R21)))
                         {
-                            if (item != CurveType.CurveTypes.R21.Left_3100)
+                            if (item != CurveType.CurveTypes.R21.f3150_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -298,7 +299,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     case 5:
                         foreach (CurveType.CurveTypes.R21 item in Enum.GetValues(typeof(CurveType.CurveTypes.R21)))
                         {
-                            if (item != CurveType.CurveTypes.R21.Left_6400)
+                            if (item != CurveType.CurveTypes.R21.f6300_Hz)
                             {
                                 curve.cB[item] = -32767;
                             }
@@ -346,8 +347,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 // Only these two views have an applied gain curve. GetAppliedReugCurve throws
                 // NotSupportedException for any other view, so this check must stay ahead of that
                 // call.
-                if (this.ViewSettings.ViewMode != BriteMex.Plugin.Rem.UI.Types.ViewMode.ABA_Wide &&
-                    this.ViewSettings.ViewMode != BriteMex.Plugin.Rem.UI.Types.ViewMode.WB_CF_SPL)
+                if (this.ViewSettings.ViewMode != BriteMex.Plugin.Rem.Types.ViewMode.ABA_Wide &&
+                    this.ViewSettings.ViewMode != BriteMex.Plugin.Rem.Types.ViewMode.WB_CF_SPL)
                 {
                     return;
                 }
@@ -431,8 +432,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             {
                 switch (this.ViewSettings.ViewMode)
                 {
-                    case BriteMex.Plugin.Rem.UI.Types.ViewMode.WB_CF_SPL:
-                    case BriteMex.Plugin.Rem.UI.Types.ViewMode.ABA_Wide:
+                    case BriteMex.Plugin.Rem.Types.ViewMode.WB_CF_SPL:
+                    case BriteMex.Plugin.Rem.Types.ViewMode.ABA_Wide:
                         // Any ear value other than Left, including an unset one, gets the
                         // right-ear curve.
                         if (ear != Ear.Left)
@@ -513,7 +514,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 switch (this.curveStyle) // Smooth is the default; only switch to step if step is selected.
                 {
                     case CurveStyle.Step:
-                        Graph.StepCurveShape stepShape = new Graph.StepCurveShape(Graph.CurveShapeType.PredictedTarget, this.parent._layers, 0, basegraphShapeLayerId, pen, this.ViewSettings, this.broadbandCorrection);
+                        Graph.StepCurveShape stepShape = new Graph.StepCurveShape(CurveShapeType.PredictedTarget, this.parent._layers, 0, basegraphShapeLayerId, pen, this.ViewSettings, this.broadbandCorrection);
                         stepShape.BasePenWidth = 1;
                         return stepShape;
                     case CurveStyle.Smooth:
@@ -523,11 +524,11 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                         // smoothing.
                         if (this.parent.fittingDetails.TargetRule.Rule == TargetRule.Msp05)
                         {
-                            smoothShape = new Graph.SmoothCurveShape(Graph.CurveShapeType.PredictedTarget, this.parent._layers, 0, basegraphShapeLayerId, pen, this.ViewSettings, this.broadbandCorrection, Smoothing.Narrow);
+                            smoothShape = new Graph.SmoothCurveShape(CurveShapeType.PredictedTarget, this.parent._layers, 0, basegraphShapeLayerId, pen, this.ViewSettings, this.broadbandCorrection, Smoothing.Narrow);
                         }
                         else
                         {
-                            smoothShape = new Graph.SmoothCurveShape(Graph.CurveShapeType.PredictedTarget, this.parent._layers, 0, basegraphShapeLayerId, pen, this.ViewSettings, this.broadbandCorrection, Smoothing.Wide);
+                            smoothShape = new Graph.SmoothCurveShape(CurveShapeType.PredictedTarget, this.parent._layers, 0, basegraphShapeLayerId, pen, this.ViewSettings, this.broadbandCorrection, Smoothing.Wide);
                         }
 
                         smoothShape.BasePenWidth = 1;
@@ -544,7 +545,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 FftCurve curv;
                 switch (this.ViewSettings.ViewMode)
                 {
-                    case BriteMex.Plugin.Rem.UI.Types.ViewMode.WB_CF_HTL:
+                    case BriteMex.Plugin.Rem.Types.ViewMode.WB_CF_HTL:
                         // In WB_CF_HTL the stored curve is used as-is only on a Linear scale. On
                         // any other scale it is converted into a new curve, from SPL to HL, for
                         // the parent's ear.
@@ -558,14 +559,14 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                             Hl2Spl.SPL2HL(curves_target.Measurement[StateStore.StorageCurveType.TargetWBCFHTL], curv, this.parent.Ear);
                         }
                         break;
-                    case BriteMex.Plugin.Rem.UI.Types.ViewMode.WB_CF_SPL:
+                    case BriteMex.Plugin.Rem.Types.ViewMode.WB_CF_SPL:
                         curv = curves_target.Measurement[StateStore.StorageCurveType.TargetWBCFSPL];
                         break;
-                    case BriteMex.Plugin.Rem.UI.Types.ViewMode.ABA_Wide:
+                    case BriteMex.Plugin.Rem.Types.ViewMode.ABA_Wide:
                         curv = curves_target.Measurement[StateStore.StorageCurveType.TargetABAWideSPL];
                         break;
                     // ABA_Narrow reads the same stored curve as ABA_Wide.
-                    case BriteMex.Plugin.Rem.UI.Types.ViewMode.ABA_Narrow:
+                    case BriteMex.Plugin.Rem.Types.ViewMode.ABA_Narrow:
                         curv = curves_target.Measurement[StateStore.StorageCurveType.TargetABAWideSPL];
                         break;
                     default:

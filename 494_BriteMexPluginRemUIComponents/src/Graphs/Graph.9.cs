@@ -384,8 +384,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             private Modules.FftCurve.Interface.Curve usedREUG;
 
             private Modules.FftCurve.Interface.Curve patCurve = new BriteMex.Modules.FftCurve.Interface.Curve(
-                BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution.THIRD_OCTAVE_BANDS,
-                BriteMex.Modules.FftCurve.Interface.CurveType.CurveType_t.cb_curve);
+                BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution.THIRD_OCTAVE_BANDS);
             #endregion fields
 
             /// <summary>
@@ -440,15 +439,15 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 // curves.
                 switch (this.curveStyle)
                 {
-                    case Configuration.CurveStyle.BandletStyle:
+                    case BriteMex.Plugin.Rem.Data.Configuration.CurveStyle.BandletStyle:
                         StepCurveShape soundShape = new StepCurveShape(base.shapeType, parent._layers, 0, ts, pen, ViewSettings, broadbandCorrection, false);
                         soundShape.BasePenWidth = PEN_WIDTH;
 
                         result = soundShape;
                         break;
 
-                    case Configuration.CurveStyle.SmoothCurveStyle:
-                    case Configuration.CurveStyle.HybridCurveStyle:
+                    case BriteMex.Plugin.Rem.Data.Configuration.CurveStyle.SmoothCurveStyle:
+                    case BriteMex.Plugin.Rem.Data.Configuration.CurveStyle.HybridCurveStyle:
                     default:
                         SmoothCurveShape soundCurve = new SmoothCurveShape(base.shapeType, parent._layers, 0, ts, pen, ViewSettings, broadbandCorrection, false);
                         soundCurve.BasePenWidth = PEN_WIDTH;

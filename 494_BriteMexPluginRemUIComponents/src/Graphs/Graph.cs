@@ -1,5 +1,7 @@
 namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
+    using Point = System.Drawing.Point;
+    using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
     using GuiColors = BriteMex.Plugin.Rem.Data.Configuration.GuiColors;
     using System;
     using System.Collections.Generic;
@@ -85,7 +87,6 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
         Graph.PredictedTarget PredictedTargetCurve;
         Graph.TargetAidedThreshold TargetAidedThresholdCurve;
 
-        BriteMex.Modules.FftCurve.Interface.Curve emptyREUGCurve = new BriteMex.Modules.FftCurve.Interface.Curve(CurveType.CurveTypes.Resolution);
 
         int previousBaseGraphHeight;
 

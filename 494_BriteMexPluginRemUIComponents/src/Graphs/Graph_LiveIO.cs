@@ -1,3 +1,4 @@
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using BriteMex.BaseGraph;
 using BriteMex.Diagnostics;
 using BriteMex.MeasureControl;
@@ -333,7 +334,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 				System.Drawing.Pen pen = (System.Drawing.Pen)item.AveragePen.Clone();
 				TextShape rec =
 					new TextShape(CurveShapeType.CompressionRatio, parent._layers, item.ID, layer, pen, ViewSettings,
-						broadbandCorrection, Smoothing.None, visible: false)
+						broadbandCorrection, Smoothing.None, volatileCurve: false)
 					{
 						BasePenWidth = item.AveragePen.Width,
 						Alignment = System.Drawing.StringAlignment.Center,
@@ -370,7 +371,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 
 					uint layer = (uint)GetActiveLayer((uint)liveLayerOffset);
 
-					liveTextShape = new TextShape(CurveShapeType.CompressionRatio, parent._layers, 0, layer, this.pen, ViewSettings, broadbandCorrection, Smoothing.None, visible: true);
+					liveTextShape = new TextShape(CurveShapeType.CompressionRatio, parent._layers, 0, layer, this.pen, ViewSettings, broadbandCorrection, Smoothing.None, volatileCurve: true);
 
 					SetShapeStyle();
 
@@ -383,7 +384,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 
 				uint layer = (uint)GetActiveLayer((uint)liveLayerOffset);
 
-				liveTextShape = new TextShape(CurveShapeType.CompressionRatio, parent._layers, 0, layer, this.pen, ViewSettings, broadbandCorrection, Smoothing.None, visible: true);
+				liveTextShape = new TextShape(CurveShapeType.CompressionRatio, parent._layers, 0, layer, this.pen, ViewSettings, broadbandCorrection, Smoothing.None, volatileCurve: true);
 
 				SetShapeStyle();
 

@@ -102,7 +102,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             }
         }
 
-        private void DrawHeadlines(ISeverityBand severityBand, TextShape headlineShape)
+        private void DrawHeadlines(BriteMex.Plugin.Shared.Vsm.Data.Configuration.ISeverityBand severityBand, TextShape headlineShape)
         {
             // Headlines are drawn only for bands that also implement ISymbolPoint. For other bands
             // the TextShape stays empty.
@@ -123,7 +123,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             }
         }
 
-        private void DrawSeverityBand(ISeverityBand severityBand, FillPolygonShape severityBandShape)
+        private void DrawSeverityBand(BriteMex.Plugin.Shared.Vsm.Data.Configuration.ISeverityBand severityBand, FillPolygonShape severityBandShape)
         {
             // Upper points go left to right, then lower points right to left, so the index pairing
             // needs equal counts.

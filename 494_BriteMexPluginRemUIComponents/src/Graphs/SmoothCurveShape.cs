@@ -27,13 +27,13 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
         internal class SmoothCurveShape : CurveShape
         {
             internal SmoothCurveShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid,
-                Pen pen, ICommonView viewSettings, int broadbandCorrection, bool volatileCurve) : base(shapeType, layers, id, layerid,
-                pen, viewSettings, broadbandCorrection, Smoothing.Yes, volatileCurve)
+                Pen pen, ICommonView viewSettings, int broadbandCorrection, bool live = false) : base(shapeType, layers, id, layerid,
+                pen, viewSettings, broadbandCorrection, Smoothing.Yes, live)
             {
             }
             internal SmoothCurveShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid,
-                Pen pen, ICommonView viewSettings, int broadbandCorrection, Smoothing smoothing, bool volatileCurve) : base(shapeType, layers, id, layerid,
-                pen, viewSettings, broadbandCorrection, smoothing, volatileCurve)
+                Pen pen, ICommonView viewSettings, int broadbandCorrection, Smoothing smoothing, bool live = false) : base(shapeType, layers, id, layerid,
+                pen, viewSettings, broadbandCorrection, smoothing, live)
             {
             }
 

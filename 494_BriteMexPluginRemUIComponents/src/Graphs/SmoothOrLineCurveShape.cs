@@ -38,13 +38,13 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             private  static readonly ReadOnlyCollection<CurveTypes.R161> AudiometricFrequencies;
 
             internal SmoothOrLineCurveShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid,
-                Pen pen, ICommonView viewSettings, int broadbandCorrection, bool volatileCurve) : this(shapeType, layers, id, layerid,
-                pen, viewSettings, broadbandCorrection, Smoothing.Yes, volatileCurve)
+                Pen pen, ICommonView viewSettings, int broadbandCorrection, bool live = false) : this(shapeType, layers, id, layerid,
+                pen, viewSettings, broadbandCorrection, Smoothing.Yes, live)
             {
             }
             internal SmoothOrLineCurveShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid,
-                Pen pen, ICommonView viewSettings, int broadbandCorrection, Smoothing smoothing, bool volatileCurve) : base(shapeType, layers, id, layerid,
-                pen, viewSettings, broadbandCorrection, smoothing, volatileCurve)
+                Pen pen, ICommonView viewSettings, int broadbandCorrection, Smoothing smoothing, bool live = false) : base(shapeType, layers, id, layerid,
+                pen, viewSettings, broadbandCorrection, smoothing, live)
             {
                 originalSmoothing = smoothing;
             }

@@ -28,8 +28,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
         internal class SmoothPiecewiseCurveShape : SmoothCurveShape
         {
             internal SmoothPiecewiseCurveShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid,
-                Pen pen, ICommonView viewSettings, int broadbandCorrection, bool volatileCurve) : base(shapeType, layers, id, layerid,
-                pen, viewSettings, broadbandCorrection, Smoothing.Yes, volatileCurve)
+                Pen pen, ICommonView viewSettings, int broadbandCorrection, bool live = false) : base(shapeType, layers, id, layerid,
+                pen, viewSettings, broadbandCorrection, Smoothing.Yes, live)
             {
             }
 

@@ -28,8 +28,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
         internal class SmoothRangeShape : RangeShape
         {
             internal SmoothRangeShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid, Brush brush, 
-                ICommonView viewSettings, int broadbandCorrection, bool volatileCurve) : base(shapeType, layers, id, layerid, brush, viewSettings, 
-                broadbandCorrection, Smoothing.Yes, volatileCurve)
+                ICommonView viewSettings, int broadbandCorrection, bool live = false) : base(shapeType, layers, id, layerid, brush, viewSettings, 
+                broadbandCorrection, Smoothing.Yes, live)
             {
             }
 

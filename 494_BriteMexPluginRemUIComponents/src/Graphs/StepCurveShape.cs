@@ -27,8 +27,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
         internal class StepCurveShape : CurveShape
         {
             internal StepCurveShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid,
-                Pen pen, ICommonView viewSettings, int broadbandCorrection, bool volatileCurve) : base(shapeType, layers, id, layerid,
-                pen, viewSettings, broadbandCorrection, Smoothing.No, volatileCurve)
+                Pen pen, ICommonView viewSettings, int broadbandCorrection, bool live = false) : base(shapeType, layers, id, layerid,
+                pen, viewSettings, broadbandCorrection, Smoothing.No, live)
             {
             }
 

@@ -29,8 +29,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
         internal class StepOrLineCurveShape : StepCurveShape
         {
             internal StepOrLineCurveShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid,
-                Pen pen, ICommonView viewSettings, int broadbandCorrection, bool volatileCurve) : base(shapeType, layers, id, layerid,
-                pen, viewSettings, broadbandCorrection, volatileCurve)
+                Pen pen, ICommonView viewSettings, int broadbandCorrection, bool live = false) : base(shapeType, layers, id, layerid,
+                pen, viewSettings, broadbandCorrection, live)
             {
             }
 

@@ -27,8 +27,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
         internal class StepRangeShape : RangeShape
         {
             internal StepRangeShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid, Brush brush, 
-                ICommonView viewSettings, int broadbandCorrection, bool volatileCurve) : base(shapeType, layers, id, layerid, brush, viewSettings, 
-                broadbandCorrection, Smoothing.No, volatileCurve)
+                ICommonView viewSettings, int broadbandCorrection, bool live = false) : base(shapeType, layers, id, layerid, brush, viewSettings, 
+                broadbandCorrection, Smoothing.No, live)
             {
             }
 

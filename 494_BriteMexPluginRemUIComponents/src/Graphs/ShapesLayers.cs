@@ -1,0 +1,25 @@
+namespace BriteMex.Plugin.Rem.UI.Components.Graphs
+{
+    public partial class Graph
+    {
+        /// <summary>The layers of the coordinate cross (Graph.3 names them so).</summary>
+        private enum CoordShapesLayer : uint
+        {
+            VerticalLine = CoordinateCross.LayerId.Vertical,
+            HorizontalLine = CoordinateCross.LayerId.Horizontal,
+            CoordinatesLabel = CoordinateCross.LayerId.Label,
+            VerticalLineOrigin = CoordinateCross.LayerId.VerticalOrigin,
+            HorizontalLineOrigin = CoordinateCross.LayerId.HorizontalOrigin,
+        }
+
+        /// <summary>The layers of the information labels (Graph.3 names them so).</summary>
+        private enum InfoShapesLayer : uint
+        {
+            FittingType = Layers.ID.CentralLabel,
+            NoREUG = Layers.ID.NoReugLabel,
+            NoRECD = Layers.ID.NoRecdLabel,
+            NoAudiogram = Layers.ID.NoHtlLabel,
+            MonoProbeText = Layers.ID.MonoProbeTextLabel,
+        }
+    }
+}
