@@ -542,7 +542,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface {
 
                 case PlaybackContext.Measurement:
                     Measure(true, e.Value.SpectrumType, fftWindow, e.Value.AppliedOeg, playOnReceiver, 
-                        e.Value.SignalType, showPercentiles: e.Value.ShowPercentiles, routeMeasurementToBothEars: e.Value.RouteMeasurementToBothEars, buttonConfig: e.Value.ButtonConfig);
+                        e.Value.SignalType, calculatePercentiles: e.Value.ShowPercentiles, routeMeasurementToBothEars: e.Value.RouteMeasurementToBothEars, buttonConfig: e.Value.ButtonConfig);
                     sendMeasurementStateChanged(MeasurementState.Measuring, null);
                     break;
                 default:
@@ -557,7 +557,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface {
                 switch (playbackContext) {
                 case PlaybackContext.Measurement:
                     Measure(false, e.Value.SpectrumType, fftWindow, e.Value.AppliedOeg, playOnReceiver, 
-                        e.Value.SignalType, showPercentiles: e.Value.ShowPercentiles, routeMeasurementToBothEars: false, buttonConfig: e.Value.ButtonConfig);
+                        e.Value.SignalType, calculatePercentiles: e.Value.ShowPercentiles, routeMeasurementToBothEars: false, buttonConfig: e.Value.ButtonConfig);
                     sendMeasurementStateChanged(MeasurementState.Idle, e.Value);
                     break;
                 default:

@@ -55,7 +55,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
 		private DataHandler dataHandler = null;
 		private Configuration configuration = null;
-		private PlaybackContext playbackContext = null;
+		private PlaybackContext playbackContext = PlaybackContext.None;
 		private RuntimeState runtimeState = null;
 		private IIMCHandlerPlugin imcHandler = null;
 		private bool configurationConnectionActive = false;

@@ -31,6 +31,8 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
     /// <summary>What the played signal is for: the service interface measures, calibrates or monitors by it.</summary>
     public enum PlaybackContext
     {
+        // no context yet: played states are not measured
+        None,
         Measurement,
         ProbeTubeCalibration,
         ProbeTubeMonitoring,
