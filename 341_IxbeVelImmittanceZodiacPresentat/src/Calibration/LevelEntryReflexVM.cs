@@ -1,5 +1,6 @@
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Presentation;
+using EnumUtil = IxbeVel.Immittance.Presentation.EnumUtil;
 
 namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
 {

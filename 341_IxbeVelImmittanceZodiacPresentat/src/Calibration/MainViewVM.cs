@@ -169,7 +169,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
                 // The warning box runs on a pool task so this handler returns without waiting for
                 // the user; the dialog service has to cope with being called off the UI thread.
                 var pri = new System.Threading.Tasks.Task(() =>
-                        _dialogService.ShowWarningMessageBox(StringResource.Warning, StringResource.DeviceDisconnectedWarning, Framework.DialogService.Interface.JalvetroMessageBoxButtons.Ok)
+                        _dialogService.ShowWarningMessageBox(StringResource.Warning, StringResource.DeviceDisconnectedWarning, JalvetroMessageBoxButtons.Ok)
                 );
                 pri.Start();
             }

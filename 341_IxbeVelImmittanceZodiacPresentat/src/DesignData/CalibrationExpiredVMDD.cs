@@ -23,7 +23,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.DesignData
 
         private static Probe GetScreenerProbe()
         {
-            Probe probe = new Probe(ProbeType.Screener, "1234241");
+            Probe probe = new Probe(ProbeType.Screener, "1234241", null);
 
             probe.AdmittanceCalibrationDate = DateTime.Now.AddDays(-40);
             probe.CalibrationDate = DateTime.Now.AddMonths(-4);

@@ -19,7 +19,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.DesignData
             {
                 MainHeader = StringResource.PressureSensorCalibration
             };
-            HeadLine = StringResource.MADSENZodiac + " " + StringResource.Tympanometer;
+            HeadLine = StringResource.CYROTIAZodiac + " " + StringResource.Tympanometer;
         }
     }
 }

@@ -5,6 +5,7 @@ using IxbeVel.Immittance.Zodiac.Presentation.Calibration;
 using IxbeVel.Immittance.Zodiac.Presentation.Calibration.Report;
 using NorsaVel.FeatureLicense.Util;
 using IxbeVel.Immittance.Presentation;
+using EnumUtil = IxbeVel.Immittance.Presentation.EnumUtil;
 using IxbeVel.Immittance.TestModel.Interface;
 using System;
 using IxbeVel.Immittance.Interface;
@@ -22,10 +23,10 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.DesignData
             this.Page = 1;
             this.Pages = 6;
             this.Serial = "27272772727272";
-            this.HeadLine = StringResource.MADSENZodiac + " " + StringResource.QuickCheckProbe;
+            this.HeadLine = StringResource.CYROTIAZodiac + " " + StringResource.QuickCheckProbe;
             this.DateString = DateTime.Now.ToShortDateString();
 
-            Probe probe = new Probe(ProbeType.Screener, "37u7737373") { CalibrationStandard = CalibrationStandard.Licensed};
+            Probe probe = new Probe(ProbeType.Screener, "37u7737373", null) { CalibrationStandard = CalibrationStandard.Licensed};
 
             // Device details and pressure points are filled before the tables are built, which
             // later rows then populate.

@@ -4,6 +4,7 @@ using IxbeVel.Immittance.Zodiac.Presentation.Calibration.Report;
 using NorsaVel.FeatureLicense.Util;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Presentation;
+using EnumUtil = IxbeVel.Immittance.Presentation.EnumUtil;
 using IxbeVel.Immittance.TestModel.Interface;
 using System;
 
@@ -19,7 +20,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.DesignData
             this.Page = 1;
             this.Pages = 6;
             this.Serial = "27272772727272";
-            this.HeadLine = StringResource.MADSENZodiac + " " + StringResource.QuickCheckProbe;
+            this.HeadLine = StringResource.CYROTIAZodiac + " " + StringResource.QuickCheckProbe;
             this.DateString = DateTime.Now.ToShortDateString();
 
             // Calibration date is 100 days, 100 hours, 100 minutes and 100 seconds before now.

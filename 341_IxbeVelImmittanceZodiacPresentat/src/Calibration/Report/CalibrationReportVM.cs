@@ -113,7 +113,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration.Report
 			// ViewModelBase or the cast yields null.
 			foreach (var child in this.Children)
 			{
-				(child as Libraries.WpfMvvm.ViewModelBase).Teardown();
+				(child as NorsaVel.WpfMvvm.ViewModelBase).Teardown();
 			}
 			this.Children.Clear();
 			this.DeviceDetailsVM.Teardown();
@@ -124,7 +124,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration.Report
 
 		private void FillDevicePressureVM()
 		{
-			DevicePressureVM = new MultiPropertyListVM(numColumns: 4, colWidth: 60)
+			DevicePressureVM = new MultiPropertyListVM(4, 60)
 			{
 				MainHeader = StringResource.PressureSensorCalibration,
 				Header1 = StringResource.PressureTarget,
