@@ -82,6 +82,13 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 		/// </summary>
 		private static bool connectionOneShot;
 
+		// each warning is given once under its id until the condition is cleared (ExceptionHandler.EnableWarning)
+		private readonly Guid bothEarCalibrationWarningId = Guid.NewGuid();
+		private readonly Guid leftEarCalibrationWarningId = Guid.NewGuid();
+		private readonly Guid rightEarCalibrationWarningId = Guid.NewGuid();
+		private readonly Guid defaultSoundCardSelectionWarningId = Guid.NewGuid();
+		private readonly Guid hitBosAsDefaultSoundCardWarningId = Guid.NewGuid();
+
 		private bool _pmmDataRequirementsInitialized = false;
 		private PmmDataRequirements _pmmDataRequirements = null;
 		private CommonPluginConfiguration _commonRequirements = null;

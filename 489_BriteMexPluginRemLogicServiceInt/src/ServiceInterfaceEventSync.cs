@@ -11,7 +11,7 @@ using WarningEventHandler = BriteMex.Plugin.Rem.Types.WarningEventHandler;
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {
     /// <summary>
-    /// The events of the REM service interface (measuring, device, firmware, connection and warning),
+    /// The events of the REM service interface (measuring, device, firmware, connection, hit-box connection, coupler info and warning),
     /// each sent to its Sync and then its Async handlers; the REM counterpart of the VSM one (523).
     /// </summary>
     public abstract class ServiceInterfaceEventSync : EventSync
@@ -94,6 +94,30 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
         protected internal void Warning(object sender, WarningEventArgs e)
         {
             SendEvent(WarningSync, WarningAsync, sender, e, ref warningAsyncResult);
+        }
+
+        private IAsyncResult localOnHitBoxConnectAsyncResult;
+        public event EventHandler LocalOnHitBoxConnectSync;
+        public event EventHandler LocalOnHitBoxConnectAsync;
+        protected internal void LocalOnHitBoxConnect(object sender, System.EventArgs e)
+        {
+            SendEvent(LocalOnHitBoxConnectSync, LocalOnHitBoxConnectAsync, sender, e, ref localOnHitBoxConnectAsyncResult);
+        }
+
+        private IAsyncResult localOnHitBoxDisconnectAsyncResult;
+        public event EventHandler LocalOnHitBoxDisconnectSync;
+        public event EventHandler LocalOnHitBoxDisconnectAsync;
+        protected internal void LocalOnHitBoxDisconnect(object sender, System.EventArgs e)
+        {
+            SendEvent(LocalOnHitBoxDisconnectSync, LocalOnHitBoxDisconnectAsync, sender, e, ref localOnHitBoxDisconnectAsyncResult);
+        }
+
+        private IAsyncResult couplerInfoChangedAsyncResult;
+        public event EventHandler<EventArgs<EarStates>> CouplerInfoChangedSync;
+        public event EventHandler<EventArgs<EarStates>> CouplerInfoChangedAsync;
+        protected internal void CouplerInfoChanged(object sender, EventArgs<EarStates> e)
+        {
+            SendEvent(CouplerInfoChangedSync, CouplerInfoChangedAsync, sender, e, ref couplerInfoChangedAsyncResult);
         }
     }
 }
