@@ -220,7 +220,34 @@ namespace BriteMex.Plugin.Rem
         InvalidParameterSignalType = 41051,
         InvalidParameterStimulusByEar = 41052,
         InvalidParameterTonotopicConstant = 41053,
-        InvalidParameterVocalEffort = 41054
+        InvalidParameterVocalEffort = 41054,
+        // rem-489: names the REM service interface (489) uses: aliases where this version has the
+        // code of the same meaning; feedback, local play, ref-mic calibration start, licence,
+        // operation and one-ear spectrum failures have none (new values)
+        CalibrationExpired = ProbesNeedsCalibrationBothSides,
+        CalibrationExpiredLeft = ProbeNeedsCalibrationLeftSide,
+        CalibrationExpiredRight = ProbeNeedsCalibrationRightSide,
+        ConnectionError = DeviceConnectionFailure,
+        DragonflyNoSoundCardLicense = AuricalSoundCardIsNotLicensed,
+        FailureProbeCalibrationRead = ReadingProbeCalibrationFailed,
+        ReadCalibrationError = ReadingProbeCalibrationFailed,
+        FailureStopMeasurementUclReached = UclReachedMeasurementStopped,
+        HitBoxAsDefaultSoundCard = HitboxAsDefaultSoundCard,
+        RecdReadError = ReadingCouplerDataFromProbeFailed,
+        RecordPlayException = RecordingFailed,
+        RecordingNotWorking = RecordingFailed,
+        RepeatingRecordingNotExists = NoRecordingExists,
+        SelectDeviceRequired = NoRemDeviceSelected,
+        SpeakerDeviceRequired = SoundcardNotSelected,
+        PowerOnRequired = SoundCardPoweredOffOrDisconnected,
+        SoundDeviceConnectError = SoundCardPoweredOffOrDisconnected,
+        WarnHiNotConn = RealEarProbesAreMissing,
+        FailureFeedbackDetected = 42000,
+        LocalPlay = 42001,
+        FailureRefMicCalibrationStart = 42002,
+        NotLicensed = 42003,
+        OperationError = 42004,
+        SpectrumsMeasuredLeftEarButNotRightEar = 42005
     }
 
     /// <summary>
