@@ -86,7 +86,18 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         PredictedMcl1 = PredictedUcl,
         External = 24579,
         // vsm-523: the simulators' (526) normal curve, the hearing threshold
-        Normal = Htl
+        Normal = Htl,
+        // rem-494: the REM graph's (494) names of the (unaided) threshold; UCL25 and UCL38 have no counterpart
+        HL = Htl,
+        Unaided = Htl,
+        UCL25 = 49152,
+        UCL38 = 49153,
+        // rem-498: the REM print objects' (498) names of the threshold and UCL, measured and predicted
+        HearingLevel = Htl,
+        measuredHTL = Htl,
+        UncomfortableLevel = Ucl,
+        measuredUCL = Ucl,
+        predictedUCL = PredictedUcl,
     }
 
     public enum BinauralMode
@@ -223,7 +234,15 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Absolute = 49152,
         RelativeToNalNl2 = 49153,
         // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
-        Logarithmic = 49212
+        Logarithmic = 49212,
+        // rem-494: the REM graph's (494) names of the HL and SPL scales; EL, SpectrumGraph and normal_projection have no counterpart
+        DbHL = Hl,
+        DbSPL = Spl,
+        EL = 49216,
+        SpectrumGraph = 49217,
+        normal_projection = 49218,
+        // rem-498: the REM print objects' (498) name (no counterpart)
+        Horizontal = 49219,
     }
 
     /// <summary>

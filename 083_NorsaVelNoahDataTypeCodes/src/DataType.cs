@@ -340,6 +340,14 @@ namespace NorsaVel.NoahDataTypeCodes
         // vsm-523: the new (normal) audiogram the vsm simulators (526) create for the reference
         AudiogramNormal = Audiogram,
         // imm-old2: the old immittance logic (452): its impedance actions and the related audiogram (format 200)
-        ImpedanceLeft = Impedance_L, ImpedanceRight = Impedance_R, AudiogramAction200 = Audiogram
+        ImpedanceLeft = Impedance_L, ImpedanceRight = Impedance_R, AudiogramAction200 = Audiogram,
+        // rem-498: the REM print objects' (498) names: the REM measurement of each ear, the audiogram
+        RemTargetLeft = REM_L,
+        RemTargetRight = REM_R,
+        RemActionMeasLeft = REM_L,
+        RemActionMeasRight = REM_R,
+        MeasurementLeft = REM_L,
+        MeasurementRight = REM_R,
+        MeasuredAudiogram = Audiogram,
     }
 }

@@ -2370,7 +2370,11 @@ namespace BriteMex.Plugin
         // aud-433s2: names 433 uses (other version): the ambient-noise sum of both ears, the both-ears speech button, no sound, unspecified
         Sum = Combined, BinauralSpeech = Both, NoSound = None, Unspecified = Undefined,
         // imm-old: names the old immittance print objects (454) use for the left, right and both ears
-        ES_LEFT = Left, ES_RT = Right, ES_BOTH = Both
+        ES_LEFT = Left, ES_RT = Right, ES_BOTH = Both,
+        // rem-498: the REM print objects' (498) names
+        Right_Ear = Right,
+        Both_Ear = Both,
+        noEar = None,
     }
 
     /// <summary>

@@ -1292,6 +1292,9 @@ namespace BriteMex.Data.RemHit.RemHit200
         E3A = 28672,
         E5Max = 28673,
         E5Other = 28674,
+        // rem-498: the REM print objects' (498) names: no coupler, and the coupler of a coupler fitting (2cc)
+        coupler_None = ct_None,
+        coupler_EarInsert_Coupler = ct_2cc,
     }
     /// <summary>Device-type codes of a record's target curve; the manual target's has no code elsewhere in the tree.</summary>
     public enum TDevTypeCode

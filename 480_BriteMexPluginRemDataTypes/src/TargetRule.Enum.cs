@@ -23,6 +23,13 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Vsl = 32773,
         // rem-476: rule names HlSplConversion (484) lists beside DSL5/NAL1/NAL2 (no counterpart)
         DSL80 = 32774,
-        INTUITIVE = 32775
+        INTUITIVE = 32775,
+        // rem-494: rule names the REM graph (494) compares with (no counterpart)
+        ModifiedFAR = 32776,
+        Msp05 = 32777,
+        TargetAidedThreshold = 32778,
+        // rem-498: the REM print objects' (498) names: the custom rule; CPS has no counterpart
+        CUSTOM = Custom,
+        CPS = 32779,
     }
 }

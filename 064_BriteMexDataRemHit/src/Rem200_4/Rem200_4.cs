@@ -58,7 +58,9 @@ namespace BriteMex.Data.RemHit.Rem200_4
         // rem-487: names the IMC2 command handler (487) uses
         NoAdapter = Off,
         // rem-487: names the IMC2 command handler (487) uses (an adapter with microphone-location correction, no counterpart)
-        MLECoupler = 40970
+        MLECoupler = 40970,
+        // rem-498: the REM print objects' (498) name of the unset adapter
+        _0a = Unknown,
     }
 
     /// <summary>
@@ -115,7 +117,9 @@ namespace BriteMex.Data.RemHit.Rem200_4
         RegularEarpiece = 40961,
         // rem-487: names the IMC2 command handler (487) uses
         EarMold = Mold,
-        SoundHose = SoundTube
+        SoundHose = SoundTube,
+        // rem-498: the REM print objects' (498) name of the unset earpiece
+        _0a = Unknown,
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter

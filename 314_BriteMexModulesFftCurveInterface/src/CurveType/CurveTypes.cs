@@ -92,6 +92,9 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             Smooth20Curve = 49158,
             Smooth29Curve = 49159,
             THIRD_OCTAVE_BANDS = ThirdOctave,
+            // rem-498: the REM print objects' (498) names (no counterpart, no length)
+            R16 = 49161,
+            R1 = 49162,
         }
 
         /// <summary>

@@ -45,11 +45,32 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		NoiseReduction = HIFeatNR,
 		FreelyStyled = FreeStyle,
 		RecordedCoupler = 36864,
+		// rem-494: the REM graph's (494) names: the live record, the stored unaided and aided records and the aided fitting; the others have no counterpart (entries on first use)
+		Unknown = Live,
+		RecordedUnaided = Unaided,
+		RecordedAided = Aided,
+		REUG = Unaided,
+		REAR = Aided,
+		HearingAidFitting = Aided,
+		Absolute = 49152,
+		Evaluate = 49153,
+		Feddersen = 49154,
+		Fitting = 49155,
+		FreestyleREfreestyleUserREUG = 49156,
+		SpeechMap = 49157,
+		SpeechMapping = 49158,
+		TargetSymbol = 49159,
 		// rem-489: the service interface's names: the current (live) entry it stamps before saving, and the REUR/REOR/REAR records
 		Current = Live,
 		REUR = Unaided,
 		REOR = Occluded,
 		RealEarAided = Aided,
+		// rem-498: the REM print objects' (498) names: the aided (REAG) and unaided records, the noise-reduction and coupler records
+		RealEarAidedGain = Aided,
+		RealEarUnaidedGain = Unaided,
+		Rem = Aided,
+		MeasureWithOutNoiseReduction = HIFeatNR,
+		Coupler = RecordedCoupler,
 	}
 
 	/// <summary>
@@ -153,6 +174,8 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Transient = 40961,
 		// rem-075: the automatic speech-envelope spectrum of the REM Noah converters (075) (no counterpart)
 		Automatic = 36864,
+		// rem-498: the REM print objects' (498) name (no counterpart)
+		Data = 49152,
 	};
 
 	/// <summary>
@@ -216,6 +239,45 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Recd161 = 36867,
 		NoiseReduction = 36868,
 		NRRef = 36869,
+		// rem-494: the REM graph's (494) names: the live range's low and high percentile and the aided response in SPL; the others have no counterpart (curves on first use)
+		RangeEar1 = ProbePercentileLow,
+		RangeEar2 = ProbePercentileHigh,
+		AidedSpl = AidedResponse,
+		AidedInsertionGain = 49152,
+		AidedProfile = 49153,
+		AidedThreshold = 49154,
+		FittingFallingPeak = 49155,
+		FittingPeak = 49156,
+		FlatEarSpl = 49157,
+		HlAutoFuncGainCurve = 49158,
+		InputLevelRECD = 49159,
+		OutputLevel = 49160,
+		RECD = 49161,
+		ReOut = 49162,
+		ReUr = 49163,
+		RetspCurve = 49164,
+		Spl = 49165,
+		Spl90 = 49166,
+		Store27 = 49167,
+		Store40 = 49168,
+		Store60 = 49169,
+		Store65 = 49170,
+		Store75 = 49171,
+		Store78 = 49172,
+		Store81 = 49173,
+		TargetABAWideSPL = 49174,
+		TargetWBCFHTL = 49175,
+		TargetWBCFSPL = 49176,
+		TestInputLevel = 49177,
+		WidebandInputLevelRECD = 49178,
+		WidebandRECD = 49179,
+		// rem-498: the REM print objects' (498) names of the insertion- and aided-gain targets; the others have no counterpart
+		TargetForInsertionGain = Target_REIG,
+		TargetForAcousticGain = Target_GAIN,
+		TargetForRealEarUnaided = 49180,
+		LupeEndOutput = 49181,
+		LinearWithEarCanalSimulator = 49182,
+		TargetForSpeechNoise = 49183,
 	}
 
 	/// <summary>
