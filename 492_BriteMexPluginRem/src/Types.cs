@@ -1053,6 +1053,8 @@ namespace BriteMex.Plugin.Rem
       Aided = 49665,
       AidedThreshold = 49666,
       Insertions = 49667,
+      // rem-498: the REM print objects' (498) name of the coupler fitting
+      Couplerfitting = Coupler,
     }
 
     public enum FrequencyWeighting
@@ -1081,7 +1083,10 @@ namespace BriteMex.Plugin.Rem
       Average,
       Delta,
       OnTarget,
-      Recd
+      Recd,
+      // rem-498: the REM print objects' (498) names: the RECD curve; Response has no counterpart
+      RECD = Recd,
+      Response = 49152,
     }
 
     /// <summary>
@@ -1238,6 +1243,8 @@ namespace BriteMex.Plugin.Rem
       TargetSymbol = TargetCurveSymbol,
       UsedREUG = UsedReug,
       PureToneTable = 49152,
+      // rem-498: the REM print objects' (498) name
+      MeasuredUnaided = MeasuredReurReug,
     }
 
     public delegate void PlatformUpdateMeasurementEar();
@@ -1344,6 +1351,11 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] Telecoil = 49152,
       [Browsable(false)] Phone = 49153,
       [Browsable(false)] REUG_AO = 49154,
+      // rem-498: the REM print objects' (498) names (no counterpart)
+      [Browsable(false)] AirConduction = 49155,
+      [Browsable(false)] verificationRecd = 49156,
+      [Browsable(false)] verificationReag = 49157,
+      [Browsable(false)] ScalingProcedure = 49158,
     }
 
     /// <summary>
@@ -1407,6 +1419,8 @@ namespace BriteMex.Plugin.Rem
       ABA_Narrow = 49175,
       WB_CF_SPL = 49176,
       WB_CF_HTL = 49177,
+      // rem-498: the REM print objects' (498) name of the standard view
+      UseStandardView = Default,
     }
 
     /// <summary>
