@@ -40,9 +40,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         }
 
         /// <summary>Width over height of a graph over yRange_cB and the frequencies xMin..xMax.</summary>
-        public double CalcGraphAspectRatio(int yRange_cB, int xMin_Hz, int xMax_Hz)
+        public double CalcGraphAspectRatio(double yRange_cB, double xMin_Hz, double xMax_Hz)
         {
-            double octaves = Math.Log((double)xMax_Hz / xMin_Hz, 2);
+            double octaves = Math.Log(xMax_Hz / xMin_Hz, 2);
             return octaves * 20.0 / (yRange_cB / 10.0);
         }
 
