@@ -329,7 +329,15 @@ namespace BriteMex.Plugin.Rem
         NoFunction = 40982,
         NoWindowCalibration = 40983,
         NotConfigured = 40984,
-        PortConnectionNeeded = 40985
+        PortConnectionNeeded = 40985,
+        // rem-489: names the REM service interface (489) uses: aliases where this version has the
+        // status of the same meaning; a hit-box state error and a busy sound device have none
+        Valid = Ready,
+        FreeFitDeviceRequired = REMDeviceNotSelected,
+        NoFreeFit = REMDeviceNotConnected,
+        SoundDevicePowerOffError = SoundcardNotPoweredOn,
+        HitBoxStateError = 42100,
+        SoundDeviceBusyError = 42101
     }
 
     /// <summary>

@@ -1176,7 +1176,11 @@ namespace BriteMex.Plugin.Rem
       // rem-486: names the IMC command handler (486) uses
       Idle = Inactive,
       Playing = Measurement,
-      DeviceAdjustment = 40960
+      DeviceAdjustment = 40960,
+      // rem-489: the REM service interface's (489) names of measuring and not measuring
+      Measuring = Measurement,
+      NotMeasuring = Inactive,
+      NotRunning = Inactive
     }
 
     [XmlType(Namespace = "BriteMex.Plugin.Rem")]
