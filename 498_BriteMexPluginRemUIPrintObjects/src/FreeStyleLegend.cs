@@ -188,7 +188,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
 		/// <param name="visibility">The curve visibility of the view option.</param>
 		/// <param name="curveIndex">The index of curve.</param>
 		/// <returns></returns>
-		private bool SelectedCurves(Visibility visibility, int curveIndex)
+		private bool SelectedCurves(BriteMex.Plugin.Rem.Data.Configuration.Visibility visibility, int curveIndex)
 		{
 			Ear target;
 			if (SelectedEar == EarStates.Right_Ear)

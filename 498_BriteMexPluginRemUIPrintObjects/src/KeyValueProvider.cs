@@ -816,37 +816,37 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
             switch (rcustom)
             {
                 case Frequencies.f_250_Hz:
-                    return measTable[storageCurveType].cB[CurveTypes.R161._250Hz];
+                    return measTable[storageCurveType].cB[CurveTypes.R161.f_250_Hz];
                 case Frequencies.f_500_Hz:
-                    return measTable[storageCurveType].cB[CurveTypes.R161._500Hz];
+                    return measTable[storageCurveType].cB[CurveTypes.R161.f_500_Hz];
                 case Frequencies.f_750_Hz:
-                    if (measTable[storageCurveType].cB[CurveTypes.R161._750Hz] != InvalidValue)
-                        return measTable[storageCurveType].cB[CurveTypes.R161._750Hz];
+                    if (measTable[storageCurveType].cB[CurveTypes.R161.f_750_Hz] != InvalidValue)
+                        return measTable[storageCurveType].cB[CurveTypes.R161.f_750_Hz];
                     else
-                        return GetCustomLevel(750, 630, 800, CurveTypes.R161._630Hz, CurveTypes.R161._800Hz, measTable, storageCurveType);
+                        return GetCustomLevel(750, 630, 800, CurveTypes.R161.f_630_Hz, CurveTypes.R161.f_800_Hz, measTable, storageCurveType);
                 case Frequencies.f1000_Hz:
-                    return measTable[storageCurveType].cB[CurveTypes.R161._1000Hz];
+                    return measTable[storageCurveType].cB[CurveTypes.R161.f1000_Hz];
                 case Frequencies.f1500_Hz:
-                    if (measTable[storageCurveType].cB[CurveTypes.R161._1500Hz] != InvalidValue)
-                        return measTable[storageCurveType].cB[CurveTypes.R161._1500Hz];
+                    if (measTable[storageCurveType].cB[CurveTypes.R161.f1500_Hz] != InvalidValue)
+                        return measTable[storageCurveType].cB[CurveTypes.R161.f1500_Hz];
                     else
-                        return GetCustomLevel(1500, 1250, 1600, CurveTypes.R161._1250Hz, CurveTypes.R161._1600Hz, measTable, storageCurveType);
+                        return GetCustomLevel(1500, 1250, 1600, CurveTypes.R161.f1250_Hz, CurveTypes.R161.f1600_Hz, measTable, storageCurveType);
                 case Frequencies.f2000_Hz:
-                    return measTable[storageCurveType].cB[CurveTypes.R161._2000Hz];
+                    return measTable[storageCurveType].cB[CurveTypes.R161.f2000_Hz];
                 case Frequencies.f3000_Hz:
-                    if (measTable[storageCurveType].cB[CurveTypes.R161._3000Hz] != InvalidValue)
-                        return measTable[storageCurveType].cB[CurveTypes.R161._3000Hz];
+                    if (measTable[storageCurveType].cB[CurveTypes.R161.f3000_Hz] != InvalidValue)
+                        return measTable[storageCurveType].cB[CurveTypes.R161.f3000_Hz];
                     else
-                        return GetCustomLevel(3000, 2500, 3150, CurveTypes.R161._2500Hz, CurveTypes.R161._3150Hz, measTable, storageCurveType);
+                        return GetCustomLevel(3000, 2500, 3150, CurveTypes.R161.f2500_Hz, CurveTypes.R161.f3150_Hz, measTable, storageCurveType);
                 case Frequencies.f4000_Hz:
-                    return measTable[storageCurveType].cB[CurveTypes.R161._4000Hz];
+                    return measTable[storageCurveType].cB[CurveTypes.R161.f4000_Hz];
                 case Frequencies.f6000_Hz:
-                    if (measTable[storageCurveType].cB[CurveTypes.R161._6000Hz] != InvalidValue)
-                        return measTable[storageCurveType].cB[CurveTypes.R161._6000Hz];
+                    if (measTable[storageCurveType].cB[CurveTypes.R161.f6000_Hz] != InvalidValue)
+                        return measTable[storageCurveType].cB[CurveTypes.R161.f6000_Hz];
                     else
-                        return GetCustomLevel(6000, 5000, 6300, CurveTypes.R161._5000Hz, CurveTypes.R161._6300Hz, measTable, storageCurveType);
+                        return GetCustomLevel(6000, 5000, 6300, CurveTypes.R161.f5000_Hz, CurveTypes.R161.f6300_Hz, measTable, storageCurveType);
                 case Frequencies.f8000_Hz:
-                    return measTable[storageCurveType].cB[CurveTypes.R161._8000Hz];
+                    return measTable[storageCurveType].cB[CurveTypes.R161.f8000_Hz];
             }
             return null;
         }
@@ -861,23 +861,23 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
             switch (rcustom)
             {
                 case Frequencies.f_250_Hz:
-                    return measTable[storageCurveType].cB[CurveTypes.R21._250Hz];
+                    return measTable[storageCurveType].cB[CurveTypes.R21.f_250_Hz];
                 case Frequencies.f_500_Hz:
-                    return measTable[storageCurveType].cB[CurveTypes.R21._500Hz];
+                    return measTable[storageCurveType].cB[CurveTypes.R21.f_500_Hz];
                 case Frequencies.f_750_Hz:
-                    return GetCustomLevel(750, 630, 800, CurveTypes.R21._630Hz, CurveTypes.R21._800Hz, measTable, storageCurveType);
+                    return GetCustomLevel(750, 630, 800, CurveTypes.R21.f_630_Hz, CurveTypes.R21.f_800_Hz, measTable, storageCurveType);
                 case Frequencies.f1000_Hz:
-                    return measTable[storageCurveType].cB[CurveTypes.R21._1000Hz];
+                    return measTable[storageCurveType].cB[CurveTypes.R21.f1000_Hz];
                 case Frequencies.f1500_Hz:
-                    return GetCustomLevel(1500, 1250, 1600, CurveTypes.R21._1250Hz, CurveTypes.R21._1600Hz, measTable, storageCurveType);
+                    return GetCustomLevel(1500, 1250, 1600, CurveTypes.R21.f1250_Hz, CurveTypes.R21.f1600_Hz, measTable, storageCurveType);
                 case Frequencies.f2000_Hz:
-                    return measTable[storageCurveType].cB[CurveTypes.R21._2000Hz];
+                    return measTable[storageCurveType].cB[CurveTypes.R21.f2000_Hz];
                 case Frequencies.f3000_Hz:
-                    return GetCustomLevel(3000, 2500, 3150, CurveTypes.R21._2500Hz, CurveTypes.R21._3150Hz, measTable, storageCurveType);
+                    return GetCustomLevel(3000, 2500, 3150, CurveTypes.R21.f2500_Hz, CurveTypes.R21.f3150_Hz, measTable, storageCurveType);
                 case Frequencies.f4000_Hz:
-                    return measTable[storageCurveType].cB[CurveTypes.R21._4000Hz];
+                    return measTable[storageCurveType].cB[CurveTypes.R21.f4000_Hz];
                 case Frequencies.f6000_Hz:
-                    return GetCustomLevel(6000, 5000, 6300, CurveTypes.R21._5000Hz, CurveTypes.R21._6300Hz, measTable, storageCurveType);
+                    return GetCustomLevel(6000, 5000, 6300, CurveTypes.R21.f5000_Hz, CurveTypes.R21.f6300_Hz, measTable, storageCurveType);
                 case Frequencies.rms:
                 default:
                     return null;
@@ -1129,7 +1129,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
                 Color curveColor = remView.CurveColors.GetColor(testType, curveIndex);
                 // Test types other than Aided, NoiseReduction and FreeStyle use the REAR view's
                 // visibility.
-                Visibility visibility = rearView.CurveVisibility;
+                BriteMex.Plugin.Rem.Data.Configuration.Visibility visibility = rearView.CurveVisibility;
                 switch (testType)
                 {
                     case TestType.Aided:
@@ -1156,7 +1156,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
         /// <summary>
         /// Only a single ear can be selected, so a binaural or empty ear state is never shown.
         /// </summary>
-        private bool SelectedCurves(Visibility visibility, EarStates earState, int curveIndex)
+        private bool SelectedCurves(BriteMex.Plugin.Rem.Data.Configuration.Visibility visibility, EarStates earState, int curveIndex)
         {
             Ear selEar;
             if (earState == EarStates.Left)

@@ -128,7 +128,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
         /// Returns false when neither left nor right ear is selected; otherwise reports the
         /// visibility flag of this curve for that ear.
         /// </summary>
-        private bool SelectedCurves(Visibility visibility,int curveIndex)
+        private bool SelectedCurves(BriteMex.Plugin.Rem.Data.Configuration.Visibility visibility,int curveIndex)
         {
             Ear ear;
             if (SelectedEar == EarStates.Left)

@@ -1,4 +1,5 @@
 using System;
+using NorsaVel.NoahDataTypeCodes;
 using System.Collections.Generic;
 using System.Linq;
 using System.Drawing.Printing;
@@ -20,7 +21,6 @@ using BriteMex.LowLevelUtility;
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.Diagnostics;
-using BriteMex.Plugin.Rem.Logic.TargetRules;
 
 namespace BriteMex.Plugin.Rem.UI.PrintObjects
 {
@@ -58,7 +58,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
 
         internal RecordEntries GetMeasurementData(TestType testType, EarStates ear)
         {
-            DataType earDataType = ear == EarStates.Left ? DataType.Left : DataType.Right;
+            DataType earDataType = ear == EarStates.Left ? DataType.REM_L : DataType.REM_R;
 
             if (ear == EarStates.Left)
             {
@@ -155,7 +155,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
         /// </summary>
         protected void RecalculatePredictedUcl(AudiogramCurveSetPair audiogram, EarStates earStates_, Dictionary<Ear, Curve> appliedReugCurves, Dictionary<Ear, Curve> appliedRecdCurves, FittingDetailsSettings fittingDetails, EarStates measurementEar, ILoudnessScalingDataSetPair loudnessScalingData)
         {
-            var targetRulesLogic = new BriteMex.Plugin.Rem.Logic.TargetRules.TargetRules(null);
+            var targetRulesLogic = new BriteMex.Plugin.Rem.Logic.TargetRules(null);
             // The estimate for both ears is computed once, before the loop. The loop then reads
             // PredictedUclLeft and PredictedUclRight from this result.
             targetRulesLogic.EstimateUCL(audiogram, null, null, appliedReugCurves, appliedRecdCurves, fittingDetails, measurementEar, loudnessScalingData);
@@ -187,7 +187,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
 
         }
 
-        public static TCouplerAdapter GetRecdCouplerAdapter(BriteMex.Plugin.Rem.Data.Storage.Storage storage)
+        public static TCouplerAdapter GetRecdCouplerAdapter(BriteMex.Plugin.Rem.Data.Storage storage)
         {
             // The right ear's adapter is used unless it is _0a; only then does the left ear's
             // value apply. If both are _0a, the result is _0a.
@@ -196,7 +196,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
                 : storage[Ear.Left].Record.CouplerCurveCouplerAdapter;
         }
 
-        public static TEarpiece GetRecdEarpiece(BriteMex.Plugin.Rem.Data.Storage.Storage storage)
+        public static TEarpiece GetRecdEarpiece(BriteMex.Plugin.Rem.Data.Storage storage)
         {
             // Same rule as the coupler adapter: the right ear wins unless its earpiece is _0a.
             return (storage[Ear.Right].Record.Earpiece != TEarpiece._0a)

@@ -1,5 +1,6 @@
 namespace BriteMex.Plugin.Rem.UI.PrintObjects
 {
+	using Visibility = BriteMex.Plugin.Rem.Data.Configuration.Visibility;
 	using System;
 	using System.Collections.Generic;
 	using IxbeVel.MeasurementMetaData.Interface;
@@ -130,14 +131,14 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
 							// The measurement is cloned so building the Record cannot change the
 							// stored action data.
 							object clonedData = ((ICloneable)action.MeasurementData).Clone();
-							remInfo[EarStates.Left] = Record.FromPluginMeasurementData(clonedData as BriteMex.LowLevelUtility.IPluginMeasurementData);
+							remInfo[EarStates.Left] = Record.FromPluginMeasurementData(clonedData as BriteMex.Plugin.IPluginMeasurementData);
 						}
 						break;
 					case NorsaVel.NoahDataTypeCodes.DataType.MeasurementRight:
 						if (this.SelectedEar == EarStates.Right || this.AutoScale == EarStates.Both)
 						{
 							object clonedData = ((ICloneable)action.MeasurementData).Clone();
-							remInfo[EarStates.Right] = Record.FromPluginMeasurementData(clonedData as BriteMex.LowLevelUtility.IPluginMeasurementData);
+							remInfo[EarStates.Right] = Record.FromPluginMeasurementData(clonedData as BriteMex.Plugin.IPluginMeasurementData);
 						}
 						break;
 				}

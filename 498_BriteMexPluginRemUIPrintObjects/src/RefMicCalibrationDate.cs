@@ -67,7 +67,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
 							// Measurement data is cloned before conversion so the record is built
 							// from a copy.
 							var clonedMeasurementData = ((ICloneable)action.MeasurementData).Clone();
-							remMeasurementRecordCache[SelectedEar] = BriteMex.Plugin.Rem.Data.Storage.Record.FromPluginMeasurementData((BriteMex.LowLevelUtility.IPluginMeasurementData)clonedMeasurementData);
+							remMeasurementRecordCache[SelectedEar] = BriteMex.Plugin.Rem.Data.Storage.Record.FromPluginMeasurementData((BriteMex.Plugin.IPluginMeasurementData)clonedMeasurementData);
 						}
 					}
 				}
