@@ -349,5 +349,24 @@ namespace NorsaVel.NoahDataTypeCodes
         MeasurementLeft = REM_L,
         MeasurementRight = REM_R,
         MeasuredAudiogram = Audiogram,
+        // rem-489: names the REM service interface (489) uses: the REM action of each ear, its FFT
+        // records per ear, the audiogram and the loudness-scaling results it reads; the analysis,
+        // module and SWC-communication types have no counterpart (new codes after NoahAction)
+        Rem1 = REM_L,
+        Rem2 = REM_R,
+        REMLeft = REM_L,
+        REMRight = REM_R,
+        DataType_RemLeft_AllMeasureRecords = REM_L,
+        DataType_RemRight_AllMeasureRecords = REM_R,
+        FFT180 = REM_L,
+        FFT270 = REM_R,
+        Audiogram_O = Audiogram,
+        DataType_AudiogramRecords = Audiogram,
+        LoudnessScalingResult = LoudnessScaling_L,
+        LoudnessScalingTestResult = LoudnessScaling_R,
+        Analysys = NoahAction + 1,
+        Modul = NoahAction + 2,
+        LeftSwccomm = NoahAction + 3,
+        RightSwccomm = NoahAction + 4,
     }
 }
