@@ -5,7 +5,6 @@ using BriteMex.Utility;
 using BriteMex.Plugin.Rem.UI.ComponentTools;
 using BriteMex.Data.RemHit.Rem200_4;
 using System;
-using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools.Resources;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_2;
 

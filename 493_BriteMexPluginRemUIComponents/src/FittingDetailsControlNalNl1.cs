@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using BriteMex.Data.RemHit.Rem200_4;
-using BriteMex.MeasureControl.HeadSystemHelpers;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.FittingDetails_200_5;
 using BriteMex.Plugin.Rem.DataTypes;

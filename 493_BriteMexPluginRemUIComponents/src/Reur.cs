@@ -8,7 +8,6 @@ using BriteMex.Utility;
 using BriteMex.Diagnostics;
 using System.ComponentModel;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Shared.Vsm.Logic.GraphicsManagement;
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 
