@@ -29,7 +29,7 @@ namespace BriteMex.Plugin.Aud.UI
         {
             if (this.BaseControlpanel == null)
             {
-                this.BaseControlpanel = new ControlPanelANLAurical(this.MyService.Audiogram, this.MyService.Configuration, this.MyService.Audiometer.Connected ? ConnectionState.Connected : ConnectionState.Disconnected);
+                this.BaseControlpanel = new ControlPanelEmpty(this.MyService.Audiogram, this.MyService.Configuration, this.MyService.Audiometer.Connected ? ConnectionState.Connected : ConnectionState.Disconnected);
                 this.OnControlPanelChanged();
             }
 

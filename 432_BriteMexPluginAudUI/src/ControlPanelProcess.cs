@@ -61,8 +61,10 @@ namespace BriteMex.Plugin.Aud.UI
 
 	    internal void HandleNotification(NotificationId notificationId)
 	    {
-            if (ControlPanel != null)
-	            ControlPanel.HandleNotification(notificationId);
+            // only the WPF panels (433) handle notifications; IControlPanel does not carry it
+            var wpfPanel = ControlPanel as ControlPanelWpf;
+            if (wpfPanel != null)
+	            wpfPanel.HandleNotification(notificationId);
 	    }
 
         public event EventHandler UICommand;

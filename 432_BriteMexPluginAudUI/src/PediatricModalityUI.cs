@@ -51,21 +51,9 @@ namespace BriteMex.Plugin.Aud.UI
                 if (MyService.FeatureLicenseCntrl.IsFeatureEnabled(ControledFeatures.GENERIC_PEDIATRIC).GetValueOrDefault()) 
                 {
 
-                    if (MyService.Configuration.PluginConfiguration.EasyControlPanelsSetup.Enable)
-                    {
-                        BaseControlpanel = new EasyControlPanelPediatricAstera(MyService.Configuration, 
-                                                              (MyService.Audiometer.Connected) ? ConnectionState.Connected : ConnectionState.Disconnected); 
-                    }
-                    else
-                    {
-                        var controlPanel = new ControlPanelPediatricAstera();
-                        controlPanel.SetConfiguration(MyService.Configuration);
-                        controlPanel.ConnectionState = (MyService.Audiometer.Connected) ? ConnectionState.Connected : ConnectionState.Disconnected;
-                        // Help is looked up with TM.SIV, the same value the process reports as its
-                        // test type.
-                        controlPanel.SetHelp(EnumUtil.GetTmHelpKeyword(MyService.Configuration.RuntimeState.DeviceCapabilities.Audiometer, TM.SIV));
-                        BaseControlpanel = controlPanel;          
-                    }
+                    // the pediatric panel of the WinForms family (155) cannot be built: the easy panel in either setup
+                    BaseControlpanel = new EasyControlPanelPediatricAstera(MyService.Configuration, 
+                                                          (MyService.Audiometer.Connected) ? ConnectionState.Connected : ConnectionState.Disconnected); 
                    
                 }
                 else

@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -21,6 +22,8 @@ using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.RequiredMeasurements;
 using BriteMex.Plugin.Aud.RequiredMeasurements.Interface;
+using Ear = BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums.Ear;
+using RequirementStatus = BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums.RequirementStatus;
 using BriteMex.Utility;
 using UserControl = System.Windows.Controls.UserControl;
 using IBaseOptions = BriteMex.Plugin.Aud.Data.Configuration.IBaseOptions;
@@ -2003,45 +2006,23 @@ namespace BriteMex.Plugin.Aud.UI
                 var toneControlVm = new ToneControlVm();
                 var toneRequirementsDto = new ToneDataRequirementsDto();
 
-                var audDataRequirements = evaluationResult.EvaluationData as AudDataRequirements;
+                // 423 hands back per ear the tone results (tone evaluation) or the speech results (speech evaluation)
+                var tone = evaluationResult.EvaluationData as IDictionary<Ear, IToneDataRequirementsResult>;
+                var speech = evaluationResult.EvaluationData as IDictionary<Ear, ISpeechDataRequirementsResult>;
+                Func<RequirementStatus, bool> met = x => x == RequirementStatus.Ok || x == RequirementStatus.Accepted;
+                Func<IEnumerable<PointResultBase>, RequirementStatus, IEnumerable<FrequencyPoint>> points =
+                    (ps, x) => ps.Select(p => new FrequencyPoint(p.Frequency, true, true, met(x)));
 
-                if (!audDataRequirements.ToneDataRequirements.RequirementsMet)
+                if (tone != null && tone.Values.Any(t => !met(t.AcRequirementsStatus) || !met(t.BcRequirementsStatus) || !met(t.MclRequirementsStatus) || !met(t.UclRequirementsStatus)))
                 {
-                    if ((audDataRequirements.ToneDataRequirements.Ac != null) &&
-                        (audDataRequirements.ToneDataRequirements.Ac.Frequencies != null))
-                    {
-                        toneRequirementsDto.RequiredAcFrequencies =
-                            audDataRequirements.ToneDataRequirements.Ac.Frequencies;
-                        toneRequirementsDto.AcRequirementsMet =
-                            audDataRequirements.ToneDataRequirements.Ac.RequirementsMet;
-                    }
-
-                    if ((audDataRequirements.ToneDataRequirements.Bc != null) &&
-                        (audDataRequirements.ToneDataRequirements.Bc.Frequencies != null))
-                    {
-                        toneRequirementsDto.RequiredBcFrequencies =
-                            audDataRequirements.ToneDataRequirements.Bc.Frequencies;
-                        toneRequirementsDto.BcRequirementsMet =
-                            audDataRequirements.ToneDataRequirements.Bc.RequirementsMet;
-                    }
-
-                    if ((audDataRequirements.ToneDataRequirements.Mcl != null) &&
-                        (audDataRequirements.ToneDataRequirements.Mcl.Frequencies != null))
-                    {
-                        toneRequirementsDto.RequiredMclFrequencies =
-                            audDataRequirements.ToneDataRequirements.Mcl.Frequencies;
-                        toneRequirementsDto.MclRequirementsMet =
-                            audDataRequirements.ToneDataRequirements.Mcl.RequirementsMet;
-                    }
-
-                    if ((audDataRequirements.ToneDataRequirements.Ucl != null) &&
-                        (audDataRequirements.ToneDataRequirements.Ucl.Frequencies != null))
-                    {
-                        toneRequirementsDto.RequiredUclFrequencies =
-                            audDataRequirements.ToneDataRequirements.Ucl.Frequencies;
-                        toneRequirementsDto.UclRequirementsMet =
-                            audDataRequirements.ToneDataRequirements.Ucl.RequirementsMet;
-                    }
+                    toneRequirementsDto.RequiredAcFrequencies = tone.Values.SelectMany(t => points(t.RequiredAcFrequencies, t.AcRequirementsStatus)).ToList();
+                    toneRequirementsDto.AcRequirementsMet = tone.Values.All(t => met(t.AcRequirementsStatus));
+                    toneRequirementsDto.RequiredBcFrequencies = tone.Values.SelectMany(t => points(t.RequiredBcFrequencies, t.BcRequirementsStatus)).ToList();
+                    toneRequirementsDto.BcRequirementsMet = tone.Values.All(t => met(t.BcRequirementsStatus));
+                    toneRequirementsDto.RequiredMclFrequencies = tone.Values.SelectMany(t => points(t.RequiredMclFrequencies, t.MclRequirementsStatus)).ToList();
+                    toneRequirementsDto.MclRequirementsMet = tone.Values.All(t => met(t.MclRequirementsStatus));
+                    toneRequirementsDto.RequiredUclFrequencies = tone.Values.SelectMany(t => points(t.RequiredUclFrequencies, t.UclRequirementsStatus)).ToList();
+                    toneRequirementsDto.UclRequirementsMet = tone.Values.All(t => met(t.UclRequirementsStatus));
 
                     toneControlVm.Populate(toneRequirementsDto);
                     toneControl.DataContext = toneControlVm;
@@ -2052,12 +2033,12 @@ namespace BriteMex.Plugin.Aud.UI
                 var viewModel = new SpeechControlVm();
                 var speechRequirementsDto = new SpeechDataRequirementsDto();
 
-                if (!audDataRequirements.SpeechDataRequirements.RequirementsMet)
+                if (speech != null && speech.Values.Any(x => !met(x.AcRequirementsStatus) || !met(x.SfRequirementsStatus)))
                 {
-                    speechRequirementsDto.RequiredAcTests = audDataRequirements.SpeechDataRequirements.Ac.SpeechTest;
-                    speechRequirementsDto.AcRequirementsMet = audDataRequirements.SpeechDataRequirements.Ac.RequirementsMet;
-                    speechRequirementsDto.RequiredSfTests = audDataRequirements.SpeechDataRequirements.Sf.SpeechTest;
-                    speechRequirementsDto.SfRequirementsMet = audDataRequirements.SpeechDataRequirements.Sf.RequirementsMet;
+                    speechRequirementsDto.RequiredAcTests = speech.Values.SelectMany(x => x.RequiredAcTestTypes.Select(p => new SpeechTestPoint(p.TestType, true, true))).ToList();
+                    speechRequirementsDto.AcRequirementsMet = speech.Values.All(x => met(x.AcRequirementsStatus));
+                    speechRequirementsDto.RequiredSfTests = speech.Values.SelectMany(x => x.RequiredSfTestTypes.Select(p => new SpeechTestPoint(p.TestType, true, true))).ToList();
+                    speechRequirementsDto.SfRequirementsMet = speech.Values.All(x => met(x.SfRequirementsStatus));
 
                     viewModel.Populate(speechRequirementsDto);
                     speechControl.DataContext = viewModel;

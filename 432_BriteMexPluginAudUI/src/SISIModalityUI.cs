@@ -2,7 +2,6 @@ using System;
 using BriteMex.License;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.WF;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.SISI;
 
@@ -55,10 +54,6 @@ namespace BriteMex.Plugin.Aud.UI
             {
                 case "Xeta":
                 case "Itera":
-                    // Every panel is built with the connection state read at the moment it is
-                    // created.
-                    var iteraPanel = new IteraControlPanelSpecialTest(MyService.Audiogram, MyService.Configuration, MyService.Audiometer.Connected ? ConnectionState.Connected : ConnectionState.Disconnected);
-                    return iteraPanel;
                 case "Alligator":
                 case "T1 Demo":
                     return CreateSpecialTestsAlligatorControlPanel();

@@ -6,7 +6,6 @@ using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Calibration.CalibrationServiceUI;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.Forms;
-using BriteMex.Plugin.Aud.UI.WF;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 
 namespace BriteMex.Plugin.Aud.UI

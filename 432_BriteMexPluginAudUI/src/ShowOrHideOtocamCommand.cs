@@ -94,7 +94,7 @@ namespace BriteMex.Plugin.Aud.UI
             var service = Logic.DiContainerClass.Instance.ResolveComposition<IxbeVel.ReportBuilder.ReportBuilder.Interface.IReporting>()
                 .First(x => x.SupportedReportTemplateExtensions.Select(y => y.ToLower()).Contains("otodot"));
             
-            BriteMex.Plugin.Aud.Calibration.CalibrationServiceUI.WindowLogic.ShowServiceWindowFromZalriVio(service);
+            BriteMex.Plugin.Aud.Calibration.CalibrationServiceUI.WindowLogic.ShowServiceWindowFromStandalone(service);
         }
     }
 

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using BriteMex.License;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.WF;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 
 namespace BriteMex.Plugin.Aud.UI
@@ -105,8 +104,6 @@ namespace BriteMex.Plugin.Aud.UI
             {
                 case "Xeta":
                 case "Itera":
-                    var iteraPanel = new IteraControlPanelSpecialTest(MyService.Audiogram, MyService.Configuration, MyService.Audiometer.Connected ? ConnectionState.Connected : ConnectionState.Disconnected);
-                    return iteraPanel;
                 case "Alligator":
                 case "T1 Demo":
                 case "Aurical":

@@ -4,7 +4,6 @@ using BriteMex.Plugin.Aud.Data;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Plugin.Aud.UI.Forms;
-using BriteMex.Plugin.Aud.UI.UiUtils;
 using BriteMex.Plugin.Aud.UI.WpfControls;
 using BriteMex.SoundUtility;
 using System;

@@ -2,7 +2,6 @@ using System;
 using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
-using BriteMex.Plugin.Aud.UI.WF;
 
 namespace BriteMex.Plugin.Aud.UI
 {
@@ -136,8 +135,6 @@ namespace BriteMex.Plugin.Aud.UI
                 {
                     case "Xeta":
                     case "Itera":
-                        BaseControlpanel = new IteraControlPanelSpeech(MyService.Audiogram, MyService.Configuration, MyService.Audiometer.Connected ? ConnectionState.Connected : ConnectionState.Disconnected); ;
-                        break;
                     case "Alligator":
                         // The easy panel is chosen only for Alligator. Other devices ignore the
                         // setting.

@@ -7,7 +7,6 @@ using BriteMex.Diagnostics;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
 using BriteMex.Utility;
-using BriteMex.Plugin.Aud.UI.UiUtils;
 using BriteMex.Plugin.Aud.UI.Forms;
 using Aud200_2 = BriteMex.Data.Audiogram.Aud200_2;
 

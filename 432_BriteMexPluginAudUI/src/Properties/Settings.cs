@@ -43,5 +43,14 @@ namespace BriteMex.Plugin.Aud.UI.Properties
             get { return (int)this["MonitorAndLevelDialogTop"]; }
             set { this["MonitorAndLevelDialogTop"] = value; }
         }
+
+        /// <summary>The camera window's place: left;top;width;height;state, empty while never stored (PropertyHandler).</summary>
+        [UserScopedSetting]
+        [DefaultSettingValue("")]
+        public string OtocamWindow
+        {
+            get { return (string)this["OtocamWindow"]; }
+            set { this["OtocamWindow"] = value; }
+        }
     }
 }
