@@ -562,7 +562,6 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 				case TestModality.Reur:
 				case TestModality.Rear:
 				case TestModality.Reor:
-				case TestModality.Rem:
 					DataHandler.SaveMeasurement(earStates, currentModality.TM2Test(), playStateInfo);
 					break;
 				case TestModality.Recd:

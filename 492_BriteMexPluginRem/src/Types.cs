@@ -1360,6 +1360,38 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] verificationRecd = 49156,
       [Browsable(false)] verificationReag = 49157,
       [Browsable(false)] ScalingProcedure = 49158,
+      // rem-489: the REM service interface's (489) names: the REM (aided, with targets) modality, the
+      // REUR/REAR/REUG ones and air conduction; the other audiogram, calibration and other-version
+      // modalities have no counterpart (new values)
+      [Browsable(false)] Rem = Rear,
+      [Browsable(false)] REUR = Reur,
+      [Browsable(false)] REAR = Rear,
+      [Browsable(false)] Reug = Reur,
+      [Browsable(false)] AC = AirConduction,
+      [Browsable(false)] BoneConduction = 53248,
+      [Browsable(false)] Tones = 53249,
+      [Browsable(false)] Speech = 53250,
+      [Browsable(false)] Noise = 53251,
+      [Browsable(false)] TubeCalibration = 53252,
+      [Browsable(false)] Verification = 53253,
+      [Browsable(false)] TargetMeasurement = 53254,
+      [Browsable(false)] ProbeGain = 53255,
+      [Browsable(false)] REAG = 53256,
+      [Browsable(false)] REIG = 53257,
+      [Browsable(false)] MPO = 53258,
+      [Browsable(false)] MPO_HF = 53259,
+      [Browsable(false)] Occlusion = 53260,
+      [Browsable(false)] COMPRESSION_RATIO = 53261,
+      [Browsable(false)] ConnectChooseObb = 53262,
+      [Browsable(false)] FreeStimulus = 53263,
+      [Browsable(false)] LiveScan = 53264,
+      [Browsable(false)] MOLDgain = 53265,
+      [Browsable(false)] VC = 53266,
+      [Browsable(false)] TrueCurveNoise = 53267,
+      [Browsable(false)] TrueCurveQuickSIN = 53268,
+      [Browsable(false)] TrueCurveSpeech = 53269,
+      [Browsable(false)] TrueCurveWarble = 53270,
+      [Browsable(false)] TrueCurveWordRecognition = 53271,
     }
 
     /// <summary>
