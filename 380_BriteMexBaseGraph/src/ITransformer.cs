@@ -32,7 +32,16 @@ namespace BriteMex.BaseGraph
     {
         NoSmoothing,
         Spline,
-        SplineCosedCurve
+        SplineCosedCurve,
+        // rem-494: the REM graph's (494) names: smoothed (spline) or not; Narrow and Wide have no counterpart
+        Yes = Spline,
+        Always = Spline,
+        No = NoSmoothing,
+        Never = NoSmoothing,
+        None = NoSmoothing,
+        Line = NoSmoothing,
+        Narrow = 49152,
+        Wide = 49153,
     }
 
     /// <summary>

@@ -19,5 +19,8 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         // report-367b: the resolutions the Pmm reporting configuration (350) parses; no counterpart
         Integer = 49152,
         HalfDecimal = 49153,
+        // rem-494: the REM graph's (494) resolutions (no counterpart)
+        RIXToR21 = 49664,
+        TBar = 49665,
     }
 }

@@ -134,5 +134,13 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         /// <summary>rem-481: the probe-tube calibration dialog's (496) name for the same normative-area colour</summary>
         POLYGON_TUBECALIBRATIONFRAME = TubeCalibrationGraph,
+        // rem-494: the colour names the REM graph (494) reads
+        SeverityHeadline = SeverityHeadlines,
+        SpeechBananaBorder = SpeechBanana,
+        SpeechBananaRegion = SpeechBananaFill,
+        SpeechLetter = SpeechLetters,
+        ThreshPredictedAide = PaaPredictedAidedThreshold,
+        UnusableAreaBbgColor = UnusableArea,
+        UnusableAreaIndicatorsColor = UnusableBoundary,
     }
 }
