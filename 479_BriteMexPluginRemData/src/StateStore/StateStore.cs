@@ -71,6 +71,15 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Rem = Aided,
 		MeasureWithOutNoiseReduction = HIFeatNR,
 		Coupler = RecordedCoupler,
+		// rem-489: the REM service interface's (489) other-version records (no counterpart; entries on first use)
+		FrequencyResponseMeasurement = 53248,
+		Headroom = 53249,
+		Reig = 53250,
+		Spectrum = 53251,
+		ResponseIp20 = 53252,
+		CalibrationRecord = 53253,
+		FM200 = 53254,
+		Waveform = 53255,
 	}
 
 	/// <summary>
