@@ -95,6 +95,14 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             // rem-498: the REM print objects' (498) names (no counterpart, no length)
             R16 = 49161,
             R1 = 49162,
+            // rem-489: the REM service interface's (489) names of the 161- and 21-point curves (its high
+            // and low FFT resolution), and of the measured (161) and stored (Noah, 145) entries
+            cResolutionCurveR161 = R161,
+            cResolutionCurveR21 = R21,
+            FftResolutionHigh = R161,
+            FftResolutionLow = R21,
+            Measured = R161,
+            Stored = R145,
         }
 
         /// <summary>
