@@ -12,6 +12,15 @@ namespace BriteMex.Plugin.Aud.UI
         private AudiometerPanelTinnitusProcess audiometerPanelProcess;
         private TinnitusModalityUI tinnitusModalityUI;
 
+        /// <summary>
+        /// Whether a timed residual-inhibition run is going on. This version's tinnitus screen has none (the
+        /// residual inhibition is entered by hand, TinnitusDataHandler.NewManualEntryResidualInhibition).
+        /// </summary>
+        public bool IsRiTestrunning
+        {
+            get { return false; }
+        }
+
         protected internal override TM TMType
         {
             get { return TM.Tinnitus; }
