@@ -1055,6 +1055,16 @@ namespace BriteMex.Plugin.Rem
       Insertions = 49667,
       // rem-498: the REM print objects' (498) name of the coupler fitting
       Couplerfitting = Coupler,
+      // rem-489: the REM service interface's (489) names: in-situ is the real ear, the hit box the
+      // coupler; the other modes of that version have no counterpart (new values)
+      InSitu = RealEar,
+      HitBox = Coupler,
+      UnaidedFunctionalGain = 53248,
+      Adult = 53249,
+      Initial = 53250,
+      MonauralLeft = 53251,
+      Phonak = 53252,
+      WithTargets = 53253,
     }
 
     public enum FrequencyWeighting
