@@ -98,10 +98,17 @@ namespace BriteMex.Plugin.Rem.Logic
             TargetRule rule = Get(fittingDetails.TargetRule);
             if (rule == null)
                 return null;
-            ToneAudiogramCurve predictedUclLeft = null, predictedUclRight = null;
-            return rule.Apply(level_dB_, audiogram, leftRecord, rightRecord, appliedReugCurves, appliedRecdCurves, calculationType,
+            ToneAudiogramCurve predictedUclLeft = PredictedUclLeft, predictedUclRight = PredictedUclRight;
+            string result = rule.Apply(level_dB_, audiogram, leftRecord, rightRecord, appliedReugCurves, appliedRecdCurves, calculationType,
                 ref predictedUclLeft, ref predictedUclRight, curveId, fittingDetails, signalSpectrums, measurementEar, loudnessScaling);
+            PredictedUclLeft = predictedUclLeft ?? new ToneAudiogramCurve();
+            PredictedUclRight = predictedUclRight ?? new ToneAudiogramCurve();
+            return result;
         }
+
+        /// <summary>The predicted UCL curves of the last calculation (the print graphs read them after EstimateUCL).</summary>
+        public ToneAudiogramCurve PredictedUclLeft { get; private set; } = new ToneAudiogramCurve();
+        public ToneAudiogramCurve PredictedUclRight { get; private set; } = new ToneAudiogramCurve();
 
         public Curve GetMle(FittingDetailsSettings fittingDetails)
         {
