@@ -449,8 +449,9 @@ namespace BriteMex.Plugin.Aud.UI
 
       // Height is derived from the rows, so a height passed to SetBounds is replaced. Example:
       // title 13 high gives firstYpos 15; rows of 20 each give 15 + 20 = 35, + 20 + 6 = 61, + 20 =
-      // 81, so Height is 83.
-      this.Height = yPos + 2;
+      // 81, so Height is 83. Set only when it changes: setting it comes back here through SetBoundsCore.
+      if (this.Height != yPos + 2)
+        this.Height = yPos + 2;
     }
 
     private void middleTable_ChangeMeasurementEar(object sender, EventArgs<EarStates> e)
