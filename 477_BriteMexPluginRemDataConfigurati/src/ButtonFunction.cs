@@ -55,6 +55,18 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [Browsable(false)] Recording = Record,
         // rem-486: names the IMC command handler (486) uses
         InternalSignal = File,
-        SpeechNoise = 40960
+        SpeechNoise = 40960,
+        // rem-489: the REM player control's (489) names: CD, recording, external (live) input, sound
+        // file and MPO buttons; repeat (of the recording), the prop-mic (HpTt) and the trimming
+        // stimulus have no counterpart (new values)
+        [Browsable(false)] CdReproductionOnOff = AudioCD,
+        [Browsable(false)] RecordOnOff = Record,
+        [Browsable(false)] ExternalSource = Live,
+        [Browsable(false)] ReproduceFile = File,
+        [Browsable(false)] Sound = File,
+        [Browsable(false)] MPOMeasurementStart = MPO,
+        [Browsable(false)] Repeat = 53248,
+        [Browsable(false)] HpTt = 53249,
+        [Browsable(false)] TrimmingStimulus = 53250
     }
 }
