@@ -908,13 +908,24 @@ namespace BriteMex.Plugin.Rem
       Stop,
       // names the REM configuration (477) uses
       AskIfPreviouslyUsed,
+      // rem-489: the REM player control's (489) names: no action ignores the asymmetry, asking the
+      // user is Ask; forcing and musical analysis have no counterpart (new values)
+      [Browsable(false)] NoAction = IgnoreAsymmetry,
+      [Browsable(false)] AskUser = Ask,
+      [Browsable(false)] Force = 53248,
+      [Browsable(false)] MusicalAnalysis = 53249,
     }
 
     public enum BinauralCheckStatus
     {
       BelowLowerLimit,
       BelowUpperLimit,
-      AboveUpperLimit
+      AboveUpperLimit,
+      // rem-489: the REM player control's (489) names, in the same order: inside the limits, beyond
+      // the first (lower) and beyond the second (upper) limit
+      InsideLimits = BelowLowerLimit,
+      ExceedingFirstLimit = BelowUpperLimit,
+      ExceedingSecondLimit = AboveUpperLimit
     }
 
     /// <summary>
@@ -1281,7 +1292,13 @@ namespace BriteMex.Plugin.Rem
     {
       NotInitialized,
       Normal,
-      SLM
+      SLM,
+      // rem-489: the REM service interface's (489) names: the sound level meter is SLM; engineer,
+      // reverse REM SPL and audiometry modes have no counterpart (new values)
+      SoundLevelMeter = SLM,
+      Engineer = 53248,
+      ReverseRemSpl = 53249,
+      Audiometry = 53250
     }
 
     /// <summary>
@@ -1294,7 +1311,10 @@ namespace BriteMex.Plugin.Rem
       FreeFitNotSelected,
       Idle,
       MeasurementInitated,
-      MeasurementRunning
+      MeasurementRunning,
+      // rem-489: the REM service interface's (489) names of a running and a stopped level meter
+      StillRunning = MeasurementRunning,
+      Stopped = Idle
     }
 
     /// <summary>
