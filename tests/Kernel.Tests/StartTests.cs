@@ -57,9 +57,19 @@ namespace Kernel.Tests
         {
             FirstStartFiles();
             Directory.CreateDirectory(SerializerBase.DefaultPrivatePath);
-            File.WriteAllText(Path.Combine(SerializerBase.DefaultPrivatePath, "kernel.config"),
-                "<Options xmlns=\"urn:schemas-jaldera-com:kerneloptions\" ShowClientDetails=\"false\" " + options + " />");
+            WriteMonoOptions(options);
             return Restart(out kernelForm, args);
+        }
+
+        /// <summary>
+        /// The user's options as README's Mono start writes them (the shipped kernel.mono.config: the
+        /// plug-ins with WPF or ActiveX screens off, no client details window), with further options.
+        /// </summary>
+        internal static void WriteMonoOptions(string options)
+        {
+            Directory.CreateDirectory(SerializerBase.DefaultPrivatePath);
+            var config = File.ReadAllText(Path.Combine(BriteMex.Utility.InstalledInfo.BaseDirectory, "kernel.mono.config"));
+            File.WriteAllText(Path.Combine(SerializerBase.DefaultPrivatePath, "kernel.config"), config.Replace("ShowClientDetails=\"false\"", "ShowClientDetails=\"false\" " + options));
         }
 
         /// <summary>Starts the program again on the files the last start left (as Main does: a new container and KernelMain).</summary>
@@ -76,7 +86,7 @@ namespace Kernel.Tests
         }
 
         /// <summary>Closes every dialog that opens over the main window (as Cancel or OK would).</summary>
-        static Timer CloseDialogs(Form main)
+        internal static Timer CloseDialogs(Form main)
         {
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
@@ -113,9 +123,7 @@ namespace Kernel.Tests
             FirstStartFiles();
             // The client details window at a new session is WPF, which Mono cannot show: the user's
             // options turn it off (kernel.config, as the options dialog saves it).
-            Directory.CreateDirectory(SerializerBase.DefaultPrivatePath);
-            File.WriteAllText(Path.Combine(SerializerBase.DefaultPrivatePath, "kernel.config"),
-                "<Options xmlns=\"urn:schemas-jaldera-com:kerneloptions\" ShowClientDetails=\"false\" />");
+            WriteMonoOptions("");
             string[] wizardPages = null;
             // The wizard is modal: a timer on this thread closes it, as the user would.
             var timer = new Timer { Interval = 200 };
@@ -136,8 +144,8 @@ namespace Kernel.Tests
                 PumpUntil(() => Find<KernelForm>(form) != null && Find<KernelForm>(form).Initialized);
                 timer.Dispose();
 
-                // Its first page is the preferences: the applications page has no plug-in to offer.
-                CollectionAssert.AreEqual(new[] { "OptionsCtrl" }, wizardPages);
+                // Its first page offers the plug-ins of plugins.config (the Mono start's options have them off).
+                Assert.AreEqual("PluginSelectionCtrl", wizardPages.First());
                 FileAssert.DoesNotExist(WizardConfig);
                 var kernelForm = Find<KernelForm>(form);
                 Assert.IsNotNull(kernelForm);
@@ -174,9 +182,9 @@ namespace Kernel.Tests
                 help.MenuItems.Cast<MenuItem>().Single(m => m.Text.Replace("&", "").StartsWith("About")).PerformClick();
                 PumpUntil(() => false, 2);
                 var about = Application.OpenForms.Cast<Form>().Single(f => f.GetType().Name == "AboutBox");
-                // The plug-ins that load (the questionnaire); the audiometry plug-in's assembly is not built yet.
+                // The plug-ins of plugins.config that load, those the Mono start turns off too.
                 var plugins = Find<ListView>(about).Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
-                CollectionAssert.AreEqual(new[] { "Questionnaire" }, plugins);
+                CollectionAssert.IsSubsetOf(new[] { "VSM", "OAE", "Hearing instrument test", "Immittance", "Video otoscopy", "Questionnaire" }, plugins);
                 about.Close();
                 form.Close();
             }
