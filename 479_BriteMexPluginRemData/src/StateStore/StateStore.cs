@@ -185,6 +185,19 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Automatic = 36864,
 		// rem-498: the REM print objects' (498) name (no counterpart)
 		Data = 49152,
+		// rem-489: the REM service interface's (489) names: the short-term spectrum, the third-octave
+		// bands; the other spectra of that version have no counterpart (new values)
+		Stass = STASS,
+		OneThirdOctaveSpectrum = Tob,
+		Broadband = 53248,
+		Measured = 53249,
+		Free = 53250,
+		EffectiveSpectrum = 53251,
+		OctaveSpectrum = 53252,
+		A_Weighted_LoudSpeakerDb = 53253,
+		Oth_SpectrumTime = 53254,
+		Otoplan_SpectrumFrequency = 53255,
+		UTTFOT = 53256,
 	};
 
 	/// <summary>
