@@ -27,6 +27,10 @@ namespace Kernel.Tests
             {
                 var page = wizard.Controls.OfType<Panel>().Single(p => !(p is FlowLayoutPanel)).Controls[0];
                 shown.Add(page.GetType().Name);
+                // The Mono start's options have every listed plug-in off, which the page refuses (one
+                // must stay on): video otoscopy is ticked, it has no wizard pages of its own.
+                if (page is PluginSelectionCtrl)
+                    page.Controls.Cast<Control>().Single(c => c.Text == "&Video otoscopy").Controls.OfType<CheckBox>().Single().Checked = true;
                 use(page);
                 if (!next.Enabled)
                     return shown;
@@ -66,9 +70,9 @@ namespace Kernel.Tests
             using (var form = StartTests.Restart(out kernelForm))
             {
                 var options = ServiceInterface.Instance.Options;
-                Assert.IsTrue(options.SlaveMode);
-                Assert.IsTrue(options.EffectiveLockUserTests);
-                Assert.IsTrue(options.CloseWithoutPromptingWhenAnotherNoahModuleIsLaunched);
+                Assert.IsTrue(options.SlaveMode, "slave");
+                Assert.IsTrue(options.EffectiveLockUserTests, "lock");
+                Assert.IsTrue(options.CloseWithoutPromptingWhenAnotherNoahModuleIsLaunched, "close");
                 OptionsTests.Wizard(kernelForm, (WizardFormEx wizard) =>
                 {
                     ThroughPages(wizard, page =>
@@ -82,9 +86,9 @@ namespace Kernel.Tests
                 form.Close();
             }
 
-            // No plug-in of plugins.config can be chosen (the questionnaire is always on), so the wizard starts at the preferences.
-            CollectionAssert.AreEqual(new[] { "OptionsCtrl", "ClientSyncCtrl", "LockUserTestsCtrl", "Noah4Ctrl" }, pages);
-            Assert.IsTrue(defaultsShown && syncShown && lockShown && closeShown);
+            // The wizard starts with the plug-ins of plugins.config, then the preferences.
+            CollectionAssert.AreEqual(new[] { "PluginSelectionCtrl", "OptionsCtrl", "ClientSyncCtrl", "LockUserTestsCtrl", "Noah4Ctrl" }, pages);
+            Assert.IsTrue(defaultsShown && syncShown && lockShown && closeShown, defaultsShown + " " + syncShown + " " + lockShown + " " + closeShown);
         }
     }
 }
