@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Oae.Common.OaeConfiguration;
 using BriteMex.Plugin.Oae.Common.Types;
+using BriteMex.Plugin.Oae.Data.MeasurementData;
 using BriteMex.Plugin.Oae.Logic.DeviceControl;
 using BriteMex.Plugin.Oae.UI.KernelAdapter;
 using BriteMex.Utility;
@@ -17,7 +18,9 @@ namespace OaeHit.Tests
     /// <summary>
     /// DP-gram, DP-I/O, TE and SE measured on the simulated device with the options' defaults
     /// (stimulus correction Peak for DP, automatic for TE/SE), which the Noah formats have no value
-    /// for, written to Noah through the plug-in and read back.
+    /// for, written to Noah through the plug-in and read back, then handed as the session's action to
+    /// the measurement-data service the "Oae.MeasurementData" host serves (in-process: Mono's WCF has
+    /// no named pipes) and read from it.
     /// </summary>
     [TestFixture]
     public class OaeDefaultOptionsTests
@@ -89,6 +92,13 @@ namespace OaeHit.Tests
             NoahAction noah = plugin.ToNoah(new BriteMex.Plugin.Action(actionData, container));
             var back = (CurveContainer<T>)plugin.FromNoah(noah).MeasurementData;
             Assert.IsNotNull(back[0], dataType.ToString());
+
+            using (var server = new MeasurementDataServer())
+            {
+                var oaeDataType = OaeDataTypeHelper.OaeDataType(dataType);
+                server.ActionChanged(new OaeDataContainer(back, new MeasurementId(oaeDataType, OaeDataTypeHelper.Ear(dataType), actionData.ActionId.DateTime)));
+                Assert.AreSame(back[0], ((CurveContainer<T>)server.GetAllCurves(oaeDataType, OaeDataTypeHelper.Ear(dataType)).Content)[0]);
+            }
         }
     }
 }
