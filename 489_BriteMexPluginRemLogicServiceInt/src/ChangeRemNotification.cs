@@ -398,8 +398,8 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     // The ear given is the destination. RECD is copied from the opposite ear into
                     // it, together with the earpiece, adapter, machine name and calibration date
                     // that go with that RECD.
-                    Ear copyRecdPrimaryEar = ear.ToEar();
-                    Ear copyRecdSecondaryEar = copyRecdPrimaryEar.OppositeEar();
+                    Ear copyRecdPrimaryEar = ToEar(ear);
+                    Ear copyRecdSecondaryEar = OppositeEar(copyRecdPrimaryEar);
 
                     // Storage copies the curves first. The metadata lines that follow make the
                     // destination ear describe the curve it now holds.
@@ -445,8 +445,8 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     // After the curves are swapped, the secondary ear is given the primary ear's
                     // metadata. The primary ear's metadata is not changed here.
                     storage.SwapRecd();
-                    Ear primaryEar = swapRecdObject1.EarStates.ToEar();
-                    Ear secondaryEar = primaryEar.OppositeEar();
+                    Ear primaryEar = ToEar(swapRecdObject1.EarStates);
+                    Ear secondaryEar = OppositeEar(primaryEar);
 
                     storage[secondaryEar].Record.ManualEnteredRecd = storage[primaryEar].Record.ManualEnteredRecd;
                     storage[secondaryEar].Record.Earpiece = storage[primaryEar].Record.Earpiece;
@@ -496,15 +496,15 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
                     // Both entries are added only when index 1 is missing. If index 1 exists but
                     // index 0 does not, the indexer assignments below are used instead.
-                    if (storage[ear.ToEar()].Record[StateStore.TestType.Recd].GetValueOrNull(1) == null) //if its the first time entered recd is being saved for this ear
+                    if (storage[ToEar(ear)].Record[StateStore.TestType.Recd].GetValueOrNull(1) == null) //if its the first time entered recd is being saved for this ear
                     {
-                        storage[ear.ToEar()].Record[StateStore.TestType.Recd].Add(1, unAidedAppliedRecdEntryIndex1EnteredRecd);
-                        storage[ear.ToEar()].Record[StateStore.TestType.Recd].Add(0, unAidedAppliedRecdEntryIndex0EnteredRecd);
+                        storage[ToEar(ear)].Record[StateStore.TestType.Recd].Add(1, unAidedAppliedRecdEntryIndex1EnteredRecd);
+                        storage[ToEar(ear)].Record[StateStore.TestType.Recd].Add(0, unAidedAppliedRecdEntryIndex0EnteredRecd);
                     }
                     else //overwrite
                     {
-                        storage[ear.ToEar()].Record[StateStore.TestType.Recd][1] = unAidedAppliedRecdEntryIndex1EnteredRecd;
-                        storage[ear.ToEar()].Record[StateStore.TestType.Recd][0] = unAidedAppliedRecdEntryIndex0EnteredRecd;
+                        storage[ToEar(ear)].Record[StateStore.TestType.Recd][1] = unAidedAppliedRecdEntryIndex1EnteredRecd;
+                        storage[ToEar(ear)].Record[StateStore.TestType.Recd][0] = unAidedAppliedRecdEntryIndex0EnteredRecd;
                     }
 
                     saveEnteredRecdObject2.SaveMachineName(ear);

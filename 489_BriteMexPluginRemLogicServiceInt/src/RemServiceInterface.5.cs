@@ -354,7 +354,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 		/// <param name="ear">The ear whose probe is written</param>
 		public bool WriteCouplerInfoToProbe(Ear ear)
 		{
-			EarStates earState = ear.ToEarStates();
+			EarStates earState = ToEarStates(ear);
 			Rem200_4.TCouplerAdapter couplerAdapter = CouplerInfo[earState].CouplerAdapter;
 
 			// Check that the REC-D data has really been measured or set manually

@@ -428,7 +428,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     else
                     {
                         // Get CouplerInfo from stored measurements
-                        Storage.Record record = Storage[ear.ToEar()].Record;
+                        Storage.Record record = Storage[ToEar(ear)].Record;
 
                         // Both the stored measurement at index 1 and the RecdLogic check are
                         // needed before the stored coupler curve is converted and copied into
@@ -472,7 +472,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             CouplerInfo[earState].CouplerCurve[0] = -32767;
             // This throws if the left or right Waveform record has no measurement at index 0, or
             // if there are more valid points than CouplerCurve can hold.
-            foreach (int value in Storage[earState.ToEar()].Record[TestType.Waveform][0].Measurement[StorageCurveType.Passout].cB.FftPoints)
+            foreach (int value in Storage[ToEar(earState)].Record[TestType.Waveform][0].Measurement[StorageCurveType.Passout].cB.FftPoints)
             {
                 // Points equal to -32767 are skipped rather than copied, so the curve is
                 // compacted. For example, stored points [-32767, 50, -32767, 60] give slot 1 = 50

@@ -562,7 +562,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 				case TestModality.Reur:
 				case TestModality.Rear:
 				case TestModality.Reor:
-					DataHandler.SaveMeasurement(earStates, currentModality.TM2Test(), playStateInfo);
+					DataHandler.SaveMeasurement(earStates, Helpers.TM2Test(currentModality), playStateInfo);
 					break;
 				case TestModality.Recd:
 					Dictionary<EarStates, BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling.CouplerInfo> couplerInfo;
@@ -577,7 +577,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 					}
 					else
 						couplerInfo = this.couplerInfo;
-					DataHandler.SaveMeasuredRecd(earStates, currentModality.TM2Test(), playStateInfo, couplerInfo);
+					DataHandler.SaveMeasuredRecd(earStates, Helpers.TM2Test(currentModality), playStateInfo, couplerInfo);
 					// When the first button (index 0) routes a one-ear RECD to both ears, the
 					// result is copied to the other ear. With Both or Neither there is nothing to
 					// copy.

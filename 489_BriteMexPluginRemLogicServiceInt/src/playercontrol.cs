@@ -747,7 +747,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 {
                     // The correction for each ear is the binaural calibration minus that ear's own
                     // calibration, band by band, across all 161 points.
-                    chirpSpectrumCorrection[ear][i] = this.RoomCalibration[EarStates.Binaural][i] - this.RoomCalibration[ear.ToEarStates()][i];
+                    chirpSpectrumCorrection[ear][i] = this.RoomCalibration[EarStates.Binaural][i] - this.RoomCalibration[ToEarStates(ear)][i];
                 }
             }
         }
@@ -1210,9 +1210,9 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
         {
             BinauralCheckBehavior selectedBeahavior = BinauralCheckBehavior.NoAction;
             switch (MultipleChoiceDialog.Show(StringResource.strAsymmetryDetected, StringResource.strAsymmetryExceedLimit, 2,
-                          BinauralCheckBehavior.NoAction.GetEnumString(),
-                          BinauralCheckBehavior.MusicalAnalysis.GetEnumString(),
-                          BinauralCheckBehavior.Force.GetEnumString(), null, null, null, null, false))
+                          GetEnumString(BinauralCheckBehavior.NoAction),
+                          GetEnumString(BinauralCheckBehavior.MusicalAnalysis),
+                          GetEnumString(BinauralCheckBehavior.Force), null, null, null, null, false))
             {
                 case 0:
                     selectedBeahavior = BinauralCheckBehavior.NoAction;
