@@ -19,6 +19,7 @@ using System.Linq;
 using System.Collections.Generic;
 using SpeechNormPoint = IxbeVel.Audiometry.SpeechConfigurationModel.Interface.NormativeData.SpeechNormPoint;
 using SymbolAppearance = BriteMex.Plugin.Aud.Data.Configuration.SymbolAppearance;
+using IMeasCond = BriteMex.Plugin.Aud.IMeasCond;
 
 namespace IxbeVel.Audiometry.ExternalReportingConfigurationProvider
 {

@@ -20,6 +20,7 @@ using BSAConfiguration = IxbeVel.Audiometry.ToneConfigurationModel.Interface.BSA
 using ConfigurationModelId = ValdaVan.Modules.Common.ConfigurationRepository.Interface.ConfigurationModelId;
 using PtaConfiguration = IxbeVel.Audiometry.ToneConfigurationModel.Interface.PtaConfiguration;
 using SymbolAppearance = IxbeVel.Audiometry.Interface.SymbolAppearance;
+using Ears = IxbeVel.Audiometry.ToneConfigurationModel.Interface.Common.Ears;
 
 namespace IxbeVel.Audiometry.ExternalReportingConfigurationProvider
 {
@@ -103,7 +104,7 @@ namespace IxbeVel.Audiometry.ExternalReportingConfigurationProvider
 					EnsureUpdates(configuration);
 					UpdateAudiogramSelection(configuration.CompareSelect.CheckedIndices);
 					UpdateAudiogramConditionFilter(configuration.CompareSelect);
-					UpdateOverlaySelection(configuration.CurrentOverlaySelection);
+					UpdateOverlaySelection(configuration.OverlaySelection);
 					UpdateMaskingTablePlacementSelection(configuration.MaskingTablePlacement);
 				}
 			}
@@ -131,7 +132,7 @@ namespace IxbeVel.Audiometry.ExternalReportingConfigurationProvider
 			_messenger.Send(command);
 		}
 
-		private void UpdateOverlaySelection(OverlaySelection overlaySelection)
+		private void UpdateOverlaySelection(IOverlaySelection overlaySelection)
 		{
 			OverlaySelectionCommand command = new OverlaySelectionCommand(new TransactionId(Guid.NewGuid()),
 					Audiometry.ToneConfigurationModel.Interface.ToneConfigurationId.UniqueId,
@@ -469,7 +470,7 @@ namespace IxbeVel.Audiometry.ExternalReportingConfigurationProvider
 		{
 			UpdateAudiogramSelection(_toneViewOptions.CompareSelect.CheckedIndices);
 			UpdateAudiogramConditionFilter(_toneViewOptions.CompareSelect);
-			UpdateOverlaySelection(_toneViewOptions.CurrentOverlaySelection);
+			UpdateOverlaySelection(_toneViewOptions.OverlaySelection);
 			UpdateMaskingTablePlacementSelection(_toneViewOptions.MaskingTablePlacement);
 		}
 
