@@ -92,9 +92,9 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             Smooth20Curve = 49158,
             Smooth29Curve = 49159,
             THIRD_OCTAVE_BANDS = ThirdOctave,
-            // rem-498: the REM print objects' (498) names (no counterpart, no length)
-            R16 = 49161,
-            R1 = 49162,
+            // rem-498: the REM print objects' (498) names of the 161- and 11-point curves
+            R16 = R161,
+            R1 = R11,
             // rem-489: the REM service interface's (489) names of the 161- and 21-point curves (its high
             // and low FFT resolution), and of the measured (161) and stored (Noah, 145) entries
             cResolutionCurveR161 = R161,

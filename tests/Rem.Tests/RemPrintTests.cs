@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BriteMex.Modules.FftCurve.Interface.CurveType;
+using BriteMex.Plugin;
+using BriteMex.Plugin.Rem;
+using BriteMex.Plugin.Rem.Data;
+using BriteMex.Plugin.Rem.Data.Configuration;
+using BriteMex.Plugin.Rem.Data.StateStore;
+using BriteMex.Plugin.Rem.DataTypes;
+using IxbeVel.MeasurementMetaData.Interface;
+using NorsaVel.NoahDataTypeCodes;
+using NUnit.Framework;
+
+namespace Rem.Tests
+{
+    /// <summary>
+    /// Job 5: a REAR record with a measured curve per ear, handed to the print objects (498) as the session's actions
+    /// the way the kernel's report (406) loads them by name: the value provider gives each ear's level and curve colour for the report.
+    /// </summary>
+    [TestFixture]
+    public class RemPrintTests
+    {
+        [Test]
+        public void EachEarsMeasuredCurveReachesTheReport()
+        {
+            var storage = new Storage();
+            storage.InitLiveStorage(CurveTypes.Resolution.R161, CurveTypes.Resolution.R161);
+            var levels = new Dictionary<Ear, int> { { Ear.Left, 152 }, { Ear.Right, 248 } };
+            foreach (var ear in levels.Keys)
+                storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.InsertionGain].cB[CurveTypes.R161.f1000_Hz] = levels[ear];
+            storage.IDToOverwrite = 0;
+            storage.SaveMeasurement(TestType.Aided, EarStates.Both);
+            var now = DateTime.Now;
+            var actions = levels.Keys.Select(ear => (IAction)new BriteMex.Plugin.Action(new ActionData(new ActionId(ear == Ear.Left ? DataType.RemTargetLeft : DataType.RemTargetRight, now),
+                now, 0, 0, 0, 0, now, ""), storage[ear].Record)).ToArray();
+
+            var printObjects = Assembly.LoadFrom(Path.Combine(TestContext.CurrentContext.TestDirectory, "BriteMex.Plugin.Rem.UI.PrintObjects.dll"));
+            var provider = (IKeyValueProvider)printObjects.CreateInstance("BriteMex.Plugin.Rem.UI.PrintObjects.KeyValueProvider");
+            // the views the report reads from the user's settings (REAR, noise reduction, free style, REM); the REM view in real-ear mode
+            var remView = new RemView { FittingMode = Types.FittingMode.RealEar };
+            ((IViewOptionEx)provider).ViewOptions = new object[] { null, null, null, remView };
+            provider.Data = actions;
+            Func<string, string, string> value = (key, ear) => provider.GetValue(new[,] { { "Key", key }, { "EarStates", ear }, { "TestType", "Aided" },
+                { "CurveIndex", "0" }, { "Frequency", "f1000_Hz" }, { "TargetType", "IG" } });
+
+            Assert.AreEqual("15", value("Response", "Left"));
+            Assert.AreEqual("25", value("Response", "Right"));
+            Assert.AreEqual("", value("Response", "noEar"));
+            // the table row takes the colour the curve is drawn in
+            Assert.AreEqual(System.Drawing.ColorTranslator.ToHtml(remView.CurveColors.GetColor(TestType.Aided, 0)), value("CurveColor", "Right"));
+        }
+    }
+}
