@@ -31,5 +31,15 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // rem-498: the REM print objects' (498) names: the custom rule; CPS has no counterpart
         CUSTOM = Custom,
         CPS = 32779,
+        // rem-489: the REM service interface's (489) names: DSL (v5), DSL v4, NAL-NL1/NL2; the external,
+        // proprietary and unknown rules have no counterpart (new values)
+        Dsl = DSL5,
+        DSL = DSL5,
+        DSLv4 = DSL4,
+        NalNl1 = NAL1,
+        NalNl2 = NAL2,
+        External = 53248,
+        Proprietary = 53249,
+        Unknown = 53250,
     }
 }

@@ -31,6 +31,8 @@ using AudiogramData = BriteMex.Plugin.Rem.Data.StateStore.AudiogramData;
 
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {
+    // the rule enum, not the rule class of the enclosing BriteMex.Plugin.Rem.Logic (491)
+    using TargetRule = BriteMex.Plugin.Rem.DataTypes.TargetRule;
     public static class CopyToClipboard
     {
         private const string delimiter = "\t";

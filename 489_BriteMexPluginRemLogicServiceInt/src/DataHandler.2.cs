@@ -25,6 +25,8 @@ using BriteMex.Plugin.Shared.Vsm.Types;
 using static BriteMex.Plugin.Rem.Data.Storage;
 
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface {
+    // the rule enum, not the rule class of the enclosing BriteMex.Plugin.Rem.Logic (491)
+    using TargetRule = BriteMex.Plugin.Rem.DataTypes.TargetRule;
 	public partial class DataHandler : IRemDataHandler, IDataHandler, IDisposable {
 		#region calculations
 
@@ -173,7 +175,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface {
 
 			// If the HTL cannot be copied into the 11-point array, an all-zero R21 audiogram is
 			// returned instead of failing.
-			if(TargetRule.CopyHtl2Array11(audiogramCurve, audiogramValues)) {
+			if(BriteMex.Plugin.Rem.Logic.TargetRule.CopyHtl2Array11(audiogramCurve, audiogramValues)) {
 				aeAudiogram = TargetRules.GetAdultEquivalentAudiogram(audiogramValues, FittingDetailsFromConfig, GetCurrentSelectedAppliedReugCurve(ear), GetCurrentSelectedAppliedRecdCurve(ear, RecdPurpose.SourceCorrection, FittingDetailsFromConfig));
 
 				foreach(CurveType.CurveTypes.R11 r11 in Enum.GetValues(typeof(CurveType.CurveTypes.R11))) {

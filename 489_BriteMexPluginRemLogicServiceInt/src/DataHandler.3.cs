@@ -2,6 +2,8 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {
     #region Using...
 
+    using TargetRule = BriteMex.Plugin.Rem.DataTypes.TargetRule;
+
     using Constants = BriteMex.Plugin.Rem.Data.Constants;
     using System;
     using System.Collections.Generic;

@@ -21,6 +21,8 @@ using NorsaVel.BinarySerializer;
 
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {
+    // the rule enum, not the rule class of the enclosing BriteMex.Plugin.Rem.Logic (491)
+    using TargetRule = BriteMex.Plugin.Rem.DataTypes.TargetRule;
   #region Service interface (interacts with the kernel)
   public partial class DataHandler : IRemDataHandler, IDataHandler, IDisposable
   {

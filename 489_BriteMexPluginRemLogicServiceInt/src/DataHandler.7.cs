@@ -24,6 +24,8 @@ using NorsaVel.GenericXmlSerializer;
 
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {
+    // the rule enum, not the rule class of the enclosing BriteMex.Plugin.Rem.Logic (491)
+    using TargetRule = BriteMex.Plugin.Rem.DataTypes.TargetRule;
     public partial class DataHandler : IRemDataHandler, IDataHandler, IDisposable
     {
         /// <summary>

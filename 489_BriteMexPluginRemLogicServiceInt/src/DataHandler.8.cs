@@ -29,6 +29,8 @@ using FittingDetailsCustom = BriteMex.Plugin.Rem.Data.FittingDetails_200_5.Fitti
 
 namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 {
+    // the rule enum, not the rule class of the enclosing BriteMex.Plugin.Rem.Logic (491)
+    using TargetRule = BriteMex.Plugin.Rem.DataTypes.TargetRule;
     public partial class DataHandler : IRemDataHandler
     {
         /// <summary>
