@@ -273,6 +273,8 @@ namespace BriteMex.Plugin.Aud.UI
                     return new StoreDLIData(_audiometer);
                 case BriteMex.Plugin.Aud.CPCommandID.StoreMLD:
                     return new StoreMLDData(_audiometer);
+                case BriteMex.Plugin.Aud.CPCommandID.StoreSpeechData:
+                    return new StoreSpeechData(_audiometer);
 
                 case BriteMex.Plugin.Aud.CPCommandID.MldPointSelectionChange:
                     return new MLDDataChange(_audiometer, (BriteMex.Plugin.Aud.MldPoint)command.Argument);

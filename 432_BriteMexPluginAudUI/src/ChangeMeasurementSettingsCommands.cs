@@ -462,6 +462,20 @@ namespace BriteMex.Plugin.Aud.UI
         }
     }
 
+    /// <summary>Stores the current speech point (the ANL screen's store button).</summary>
+    internal class StoreSpeechData : ChangeMeasurementDataCurrrent<int>
+    {
+        internal StoreSpeechData(IAudioDevice audiometer)
+            : base(audiometer, 0)
+        { }
+
+        protected internal override void Execute()
+        {
+            if (CanExecute)
+                Audiometer.StoreSpeechData();
+        }
+    }
+
     internal class StoreMLDData : ChangeMeasurementDataCurrrent<int>
     {
         internal StoreMLDData(IAudioDevice audiometer)

@@ -19,11 +19,11 @@ namespace BriteMex.Plugin.Aud.UI
 		{
 			MeasurementSettings settings = new MeasurementSettings(false);
 			MeasurementSettingsHelper.SetDeviceSpecialTestStateChanged(settings, TheNewValue);
-			// Playing turns continuous output on for channel 1 and Idle turns it off. Any other
-			// state leaves continuous output unchanged.
+			// Playing turns continuous output on for channel 1; Idle and Off (the DLI timer's stop) turn it
+			// off. Any other state leaves continuous output unchanged.
 			if (TheNewValue == MeasurementState.Playing)
 				MeasurementSettingsHelper.SetDeviceContinuousChanged(settings, true, Channel.Channel1);
-			else if (TheNewValue == MeasurementState.Idle)
+			else if (TheNewValue == MeasurementState.Idle || TheNewValue == MeasurementState.Off)
 				MeasurementSettingsHelper.SetDeviceContinuousChanged(settings, false, Channel.Channel1);
 			return settings;
 		}
