@@ -10,8 +10,8 @@ using Action = BriteMex.Plugin.Action;
 namespace OaeHit.Tests
 {
     /// <summary>
-    /// The HIT plug-in entry (751) as the kernel calls it. It is not listed in plugins.config (its
-    /// test screens are WPF, which Mono cannot create), so the test makes it itself. Reading Noah
+    /// The HIT plug-in entry (751) as the kernel calls it. plugins.config lists it; the Mono start
+    /// turns it off (its test screens are WPF, which Mono cannot create), so the test makes it itself. Reading Noah
     /// data in (DataHandler.FromNoah) loads the free-style colour scheme (PresentationCore) and
     /// cannot run under Mono.
     /// </summary>
