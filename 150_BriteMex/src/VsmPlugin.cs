@@ -18,6 +18,7 @@ namespace BriteMex.Plugin.Vsm
     /// The service's notifications go up to the kernel; a process asking for the control panel,
     /// or a change of the ear selection, is told to the kernel so that it reads them again.
     /// </summary>
+    [PluginMeta(typeof(VsmPlugin), "vsm", "vsmtt", new[] { "VSM" }, "Vsm")]
     public sealed class VsmPlugin : IPlugin
     {
         private ITestModality activeTestModality;
