@@ -55,7 +55,7 @@ namespace ValdaVan.Modules.Common.BtSerial.Interface
         event Action<Exception> ReceiveException;
     }
 
-    public interface IBtSerial : IDisposable
+    public interface IBtSerial : IDisposable, Jalvetro.Framework.DI.Interface.Register.ICompositionDependency
     {
         ScanErrorCode Authenticate(string deviceAddress, ref string newComPort);
         void DeviceScan(string friendlyNamePrefix, bool withRepair, int[] codArray);
