@@ -738,8 +738,8 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the presentation (331) uses (imm-331).
     LatencyCurve = Latency,
     YRecorder = YMonitoring,
-    // Members of the version the reports (332) use (imm-331).
-    AC = 36864,
+    // Members of the version the reports (332) use (imm-331); AC is their reflex threshold test.
+    AC = Threshold,
     MultipleFrequency = 36865,
     NormalAndAbnormal = 36866,
     // Members of the version 339 (the Zodiac device) uses.
