@@ -215,21 +215,20 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
         internal Dictionary<MSI.ReflexDecayMeasurementSettingId, object> CreateDefaultSettings()
         {
             var dictionary = new Dictionary<MSI.ReflexDecayMeasurementSettingId, object>();
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodPreStimPause, GetPreTimeDefault());
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodStimTime, GetStimTimeDefault());
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodPostStimPause, GetPostTimeDefault());
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodInterStimInterval, GetPauseTimeDefault());
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodSignalType, GetManualSignalType());
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodStimulusOutput, StimulusOutput.Ipsi);
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodIncreaseLevelSize, GetStimulusIncrementLevelDefault());
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodManualStimulusLevel, ManualStimulusLevel);
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodSequencePresentationOrder, DecaySequencePresentationOrder);
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodSequenceIncludeIpsi, true);
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodSequenceIncludeContra, false);
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodSequenceStimulusMaxLevel, DecayLevelRoof);
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodAutoStimulus, _reflexDecayAutoStimulus);
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodPumpDuringStimulus, PumpDuringStimulus);
-            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodMeasureNoise1000, false);
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.PreTime, GetPreTimeDefault());
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.StimTime, GetStimTimeDefault());
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.PostTime, GetPostTimeDefault());
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.PauseTime, GetPauseTimeDefault());
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.ManualSignalType, GetManualSignalType());
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.ManualStimulusOutput, StimulusOutput.Ipsi);
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.StimulusIncrementLevel, GetStimulusIncrementLevelDefault());
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.ManualStimulusLevel, ManualStimulusLevel);
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SequencePresentationOrder, DecaySequencePresentationOrder);
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.IncludeIpsiDecayInAutoSequence, true);
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.IncludeContraDecayInAutoSequence, false);
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.DecayLevelRoof, DecayLevelRoof);
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.SequenceSignalTypes, _reflexDecayAutoStimulus);
+            dictionary.Add(MSI.ReflexDecayMeasurementSettingId.PumpDuringStimulus, PumpDuringStimulus);
 
             return dictionary;
         }

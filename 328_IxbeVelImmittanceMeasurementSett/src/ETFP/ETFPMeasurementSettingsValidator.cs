@@ -109,6 +109,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.ETFP
 		{
 			switch(item.Key)
 			{
+				case ETFPMeasurementSettingId.Unknown:
 				case ETFPMeasurementSettingId.Invalid:
 					return null;
 

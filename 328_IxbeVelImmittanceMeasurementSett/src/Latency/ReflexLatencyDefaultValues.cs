@@ -87,9 +87,9 @@ namespace IxbeVel.Immittance.MeasurementSettings.Latency
         {
             return new Dictionary<ReflexLatencyMeasurementSettingId, object>
             {
-                { ReflexLatencyMeasurementSettingId.SignalType, GetManualSignalType() },
-                { ReflexLatencyMeasurementSettingId.StimulusOutput, ManualStimulusOutput },
-                { ReflexLatencyMeasurementSettingId.DesiredLevel, ManualStimulusLevel }
+                { ReflexLatencyMeasurementSettingId.ManualSignalType, GetManualSignalType() },
+                { ReflexLatencyMeasurementSettingId.ManualStimulusOutput, ManualStimulusOutput },
+                { ReflexLatencyMeasurementSettingId.ManualStimulusLevel, ManualStimulusLevel }
             };
         }
     }

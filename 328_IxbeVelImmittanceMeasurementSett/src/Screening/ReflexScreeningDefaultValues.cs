@@ -289,17 +289,17 @@ namespace IxbeVel.Immittance.MeasurementSettings.Screening
         {
             return new Dictionary<ReflexScreeningMeasurementSettingId, object>
                        {
-                           {ReflexScreeningMeasurementSettingId.ScreeningStartLevel500Hz, ScreeningStartLevel500HzDefault},
-                           {ReflexScreeningMeasurementSettingId.ScreeningStartLevel1000Hz, ScreeningStartLevel1000HzDefault},
-                           {ReflexScreeningMeasurementSettingId.ScreeningStartLevel2000Hz, ScreeningStartLevel2000HzDefault},
-                           {ReflexScreeningMeasurementSettingId.ScreeningStartLevel4000Hz, ScreeningStartLevel4000HzDefault},
-                           {ReflexScreeningMeasurementSettingId.ScreeningStartLevelNoise, ScreeningStartLevelNoiseDefault},
-                           {ReflexScreeningMeasurementSettingId.ScreeningUse500Hz, ScreeningUse500HzDefault},
-                           {ReflexScreeningMeasurementSettingId.ScreeningUse1000Hz, ScreeningUse1000HzDefault},
-                           {ReflexScreeningMeasurementSettingId.ScreeningUse2000Hz, ScreeningUse2000HzDefault},
-                           {ReflexScreeningMeasurementSettingId.ScreeningUse4000Hz, ScreeningUse4000HzDefault},
-                           {ReflexScreeningMeasurementSettingId.ScreeningUseNoise, ScreeningUseNoiseDefault},
-                           {ReflexScreeningMeasurementSettingId.ScreeningMaxNumberOfPresentations, GetMaxNumberOfPresentationsDefault()}
+                           {ReflexScreeningMeasurementSettingId.StartLevel500Hz, ScreeningStartLevel500HzDefault},
+                           {ReflexScreeningMeasurementSettingId.StartLevel1000Hz, ScreeningStartLevel1000HzDefault},
+                           {ReflexScreeningMeasurementSettingId.StartLevel2000Hz, ScreeningStartLevel2000HzDefault},
+                           {ReflexScreeningMeasurementSettingId.StartLevel4000Hz, ScreeningStartLevel4000HzDefault},
+                           {ReflexScreeningMeasurementSettingId.StartLevelNoise, ScreeningStartLevelNoiseDefault},
+                           {ReflexScreeningMeasurementSettingId.Use500Hz, ScreeningUse500HzDefault},
+                           {ReflexScreeningMeasurementSettingId.Use1000Hz, ScreeningUse1000HzDefault},
+                           {ReflexScreeningMeasurementSettingId.Use2000Hz, ScreeningUse2000HzDefault},
+                           {ReflexScreeningMeasurementSettingId.Use4000Hz, ScreeningUse4000HzDefault},
+                           {ReflexScreeningMeasurementSettingId.UseNoise, ScreeningUseNoiseDefault},
+                           {ReflexScreeningMeasurementSettingId.MaxNumberOfPresentations, GetMaxNumberOfPresentationsDefault()}
                        };
         }
     }

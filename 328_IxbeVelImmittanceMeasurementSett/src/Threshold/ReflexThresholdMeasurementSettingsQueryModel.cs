@@ -83,32 +83,41 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
                     case ReflexThresholdMeasurementSettingId.ManualSignalType:
                         ManualSignalType = (ReflexSignalType)setting.Value;
                         break;
+                    case ReflexThresholdMeasurementSettingId.ManualLevel:
                     case ReflexThresholdMeasurementSettingId.ManualStimulusLevel:
                         _manualStimulusLevel = (double)setting.Value;
                         break;
+                    case ReflexThresholdMeasurementSettingId.StimulusOutputMultisignal:
                     case ReflexThresholdMeasurementSettingId.ManualStimulusOutput:
                         ManualStimulusOutput = (StimulusOutput)setting.Value;
                         break;
+                    case ReflexThresholdMeasurementSettingId.IncludeIpsi:
                     case ReflexThresholdMeasurementSettingId.IncludeIpsiThresholdInAutoSequence:
                         IncludeIpsiThresholdInAutoSequence = (bool)setting.Value;
                         break;
+                    case ReflexThresholdMeasurementSettingId.IncludeContra:
                     case ReflexThresholdMeasurementSettingId.IncludeContraThresholdInAutoSequence:
                         IncludeContraThresholdInAutoSequence = (bool)setting.Value;
                         break;
                     case ReflexThresholdMeasurementSettingId.ThresholdVerification:
                         ThresholdVerification = (ThresholdVerification)setting.Value;
                         break;
+                    case ReflexThresholdMeasurementSettingId.ReflexThresholdAutoStimulus:
                     case ReflexThresholdMeasurementSettingId.ReflexThresholdStimulus:
                         ReflexThresholdAutoStimulus = (IReflexAutoStimulus)setting.Value;
                         break;
                     case ReflexThresholdMeasurementSettingId.ThresholdSearch:
                         ThresholdSearch = (ThresholdSearch)setting.Value;
                         break;
+                    case ReflexThresholdMeasurementSettingId.ContraStimulus:
                     case ReflexThresholdMeasurementSettingId.ContraStimulusType:
                         TheContraStimulus = (ContraStimulus)setting.Value;
                         break;
                     case ReflexThresholdMeasurementSettingId.MaxAllowedStimulusLevel:
                         MaxAllowedStimulusLevel = (int)setting.Value;
+                        break;
+                    // The device bump of the defaults has no setting here.
+                    case ReflexThresholdMeasurementSettingId.DevicedBump:
                         break;
                     case ReflexThresholdMeasurementSettingId.InitializedFromProvider:
                         InitializedFromProvider = (bool)setting.Value;
