@@ -81,6 +81,9 @@ namespace OaeHit.Tests
             {
                 plugin.Dispose();
                 File.Delete(file);
+                // A handler finds the file gone, which drops the simulator's cached config (read once
+                // per file's presence), so the next test's file is read afresh.
+                using (new UsbLiteDeviceHandler()) { }
             }
         }
 
