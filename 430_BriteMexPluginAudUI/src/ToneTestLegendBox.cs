@@ -8,7 +8,7 @@ namespace BriteMex.Plugin.Aud.UI
     /// masked legend (plain, unmasked and masked symbols of both ears) in a box of the tone view's
     /// box panel. The legend follows the symbol options itself (MaskedLegendBox.Init).
     /// </summary>
-    public class ToneTestLegendBox : UserViewBox
+    public class ToneTestLegendBox : UserViewBox, IPrintable
     {
         private readonly MaskedLegendBox legend;
 
@@ -22,6 +22,12 @@ namespace BriteMex.Plugin.Aud.UI
             legend.Dock = DockStyle.Fill;
             this.Controls.Add(legend);
             legend.Init(pluginConfiguration);
+        }
+
+        /// <summary>Paints the box for a print (431's legend, which then captures it with its symbols).</summary>
+        public void Draw(PaintEventArgs pe)
+        {
+            OnPaint(pe);
         }
     }
 }
