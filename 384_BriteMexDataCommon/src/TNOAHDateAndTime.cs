@@ -74,10 +74,8 @@ namespace BriteMex.Data.Common {
 		}
 
 		private static string ToString(System.DateTime dateTime) {
-            // MinValue becomes null rather than a text date, so writing DateAndTime =
-            // DateTime.MinValue leaves the stored string null, and the Len property would then
-            // throw on read.
-            if (dateTime == DateTime.MinValue) { return null; }
+            // MinValue becomes the empty string a new time stamp holds (no date).
+            if (dateTime == DateTime.MinValue) { return string.Empty; }
             return dateTime.ToString("yyyy-MM-ddTHH:mm:ss.fff");
 		}
 

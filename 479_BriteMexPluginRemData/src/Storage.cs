@@ -163,9 +163,9 @@ namespace BriteMex.Plugin.Rem.Data
 
       public object Clone ()
       {
-        // The resolution arguments matter only briefly, because every curve is replaced by a clone
-        // of the source curve, which brings its own resolution.
-        var target = new MeasurementTable (CurveTypes.Resolution.NoahCurveResolution_145, CurveTypes.Resolution.NoahCurveResolution_145);
+        // Every curve is replaced by a clone of the source curve; the curves made on first use
+        // take the source's resolutions.
+        var target = new MeasurementTable (initialCurveResolution, targetCurveResolution);
         foreach (StorageCurveType curveType in Keys) {
           // Indexer assignment overwrites the entries made by the constructor, so the clone holds
           // the curves the source holds.

@@ -52,13 +52,13 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         }
 
         /// <summary>
-        /// Writes the insertion gain into Gain2meas of the first EarAfit record as the open-ear
-        /// baseline subtracted from SPL2meas.
+        /// Writes the insertion gain into Reig161 of the live entry (which a save copies) as the open-ear
+        /// baseline subtracted from the measured SPL (Recd161).
         /// </summary>
         private void CalculateInsertionGain(Ear ear)
         {
             // Insertion gain is worked out only for 21-band data with a detected OEG mode. Any
-            // other case leaves Gain2meas as it was.
+            // other case leaves Reig161 as it was.
             if (!appliedOeg.Equals(TAppliedReur.NotDetected) && measurementResolution == Resolution.R21)
             {
                 switch (appliedOeg.AppliedReur)
@@ -71,11 +71,11 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
                     case TAppliedReur.RsrSupportProgSource:
                     case TAppliedReur.RsrSupportFlatEg:
                         {
-                            // With no applied OEG curve, Gain2meas is left unchanged.
+                            // With no applied OEG curve, Reig161 is left unchanged.
                             if (appliedOEGCurve != null)
                             {
-                                SubtractCurves.CalculateREIG(appliedOEGCurve, storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.SPL2meas],
-                                    storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.Gain2meas]);
+                                SubtractCurves.CalculateREIG(appliedOEGCurve, storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.Recd161],
+                                    storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.Reig161]);
                             }
                             break;
                         }
@@ -86,14 +86,14 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
                             // falls back to the applied OEG curve.
                             if (storage[ear].Record[TestType.LeftEar].Count > 0)
                             {
-                                SubtractCurves.CalculateREIG(storage[ear].Record[TestType.LeftEar][0].Measurement[StorageCurveType.SPL2meas],
-                                storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.SPL2meas],
-                                storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.Gain2meas]);
+                                SubtractCurves.CalculateREIG(storage[ear].Record[TestType.LeftEar][0].Measurement[StorageCurveType.Recd161],
+                                storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.Recd161],
+                                storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.Reig161]);
                             }
                             else if (appliedOEGCurve != null)
                             {
-                                SubtractCurves.CalculateREIG(appliedOEGCurve, storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.SPL2meas],
-                                    storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.Gain2meas]);
+                                SubtractCurves.CalculateREIG(appliedOEGCurve, storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.Recd161],
+                                    storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.Reig161]);
                             }
                             break;
                         }
@@ -149,32 +149,32 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
                 if (calculatePercentiles)
                 {
                     // The 30 call fills Peak and the 99 call below fills FallingPeak in the first
-                    // EarAfit record, which must therefore exist.
-                    _data[ear].statisticsProbe21.ReadPercentileStatistics(30, storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.Peak].cB);
+                    // live entry, which every record holds.
+                    _data[ear].statisticsProbe21.ReadPercentileStatistics(30, storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.Peak].cB);
 
                     if (useReferenceMicrophone)
                     {
-                        _data[ear].statisticsRef21.ReadPercentileStatistics(30, (storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.PeakRef].cB));
+                        _data[ear].statisticsRef21.ReadPercentileStatistics(30, (storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.PeakRef].cB));
                     }
                     else
                     {
                         // Without the reference microphone, the stored 70th percentile of the
                         // reference signal fills PeakRef, so the Peak and PeakRef pair is always
                         // written together.
-                        Array.Copy(ReferenceSignalInfo[ear].Percentile_70.cB.FftPoints, (storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.PeakRef].cB.FftPoints), (storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.PeakRef].cB).Length);
+                        Array.Copy(ReferenceSignalInfo[ear].Percentile_70.cB.FftPoints, (storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.PeakRef].cB.FftPoints), (storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.PeakRef].cB).Length);
                     }
 
-                    _data[ear].statisticsProbe21.ReadPercentileStatistics(99, storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.FallingPeak].cB);
+                    _data[ear].statisticsProbe21.ReadPercentileStatistics(99, storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.FallingPeak].cB);
 
                     if (useReferenceMicrophone)
                     {
-                        _data[ear].statisticsRef21.ReadPercentileStatistics(99, (storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.FallingPeakRef].cB));
+                        _data[ear].statisticsRef21.ReadPercentileStatistics(99, (storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.FallingPeakRef].cB));
                     }
                     else
                     {
                         // The stored 1st percentile of the reference signal fills FallingPeakRef
                         // when the reference microphone is not used.
-                        Array.Copy(ReferenceSignalInfo[ear].Percentile_01.cB.FftPoints, (storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.FallingPeakRef].cB.FftPoints), (storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.FallingPeakRef].cB).Length);
+                        Array.Copy(ReferenceSignalInfo[ear].Percentile_01.cB.FftPoints, (storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.FallingPeakRef].cB.FftPoints), (storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.FallingPeakRef].cB).Length);
                     }
                 }
             }
@@ -182,26 +182,26 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
             {
                 if (calculatePercentiles)
                 {
-                    _data[ear].statisticsProbe161.ReadPercentileStatistics(30, storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.Peak].cB);
+                    _data[ear].statisticsProbe161.ReadPercentileStatistics(30, storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.Peak].cB);
                     
                     if (useReferenceMicrophone)
                     {
-                        _data[ear].statisticsRef161.ReadPercentileStatistics(30, (storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.PeakRef].cB));
+                        _data[ear].statisticsRef161.ReadPercentileStatistics(30, (storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.PeakRef].cB));
                     }
                     else
                     {
-                        Array.Copy(ReferenceSignalInfo[ear].Percentile_70.cB.FftPoints, (storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.PeakRef].cB.FftPoints), (storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.PeakRef].cB).Length);
+                        Array.Copy(ReferenceSignalInfo[ear].Percentile_70.cB.FftPoints, (storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.PeakRef].cB.FftPoints), (storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.PeakRef].cB).Length);
                     }
 
-                    _data[ear].statisticsProbe161.ReadPercentileStatistics(99, storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.FallingPeak].cB);
+                    _data[ear].statisticsProbe161.ReadPercentileStatistics(99, storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.FallingPeak].cB);
                     
                     if (useReferenceMicrophone)
                     {
-                        _data[ear].statisticsRef161.ReadPercentileStatistics(99, (storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.FallingPeakRef].cB));
+                        _data[ear].statisticsRef161.ReadPercentileStatistics(99, (storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.FallingPeakRef].cB));
                     }
                     else
                     {
-                        Array.Copy(ReferenceSignalInfo[ear].Percentile_01.cB.FftPoints, (storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.FallingPeakRef].cB.FftPoints), (storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.FallingPeakRef].cB).Length);
+                        Array.Copy(ReferenceSignalInfo[ear].Percentile_01.cB.FftPoints, (storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.FallingPeakRef].cB.FftPoints), (storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.FallingPeakRef].cB).Length);
                     }
                 }
             }
@@ -216,14 +216,14 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         {
             if (this.calculateRMS)
             {
-                storage[ear].Record[TestType.EarAfit][0].MeasuredLevel = _rms.GetValue(storage[ear].Record[TestType.EarAfit][0].Measurement[StorageCurveType.Ltass],
-                    storage[ear].Record[TestType.EarAfit][0].ASS_Type);
+                storage[ear].Record[TestType.Live][0].MeasuredLevel = _rms.GetValue(storage[ear].Record[TestType.Live][0].Measurement[StorageCurveType.Ltass],
+                    storage[ear].Record[TestType.Live][0].ASS_Type);
             }
             else
             {
                 // Writes the same -32767 marker used for invalid channels, so readers see the
                 // level as not measured rather than as a real level.
-                storage[ear].Record[TestType.EarAfit][0].MeasuredLevel = -32767;
+                storage[ear].Record[TestType.Live][0].MeasuredLevel = -32767;
             }
         }
 

@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using BriteMex.Kernel.Logic.ActionSerializer;
+using BriteMex.Modules.FftCurve.Interface.CurveType;
+using BriteMex.Plugin;
+using BriteMex.Plugin.Rem;
+using BriteMex.Plugin.Rem.Data;
+using BriteMex.Plugin.Rem.Data.StateStore;
+using BriteMex.Plugin.Rem.DataTypes;
+using IxbeVel.MeasurementMetaData.Interface;
+using NorsaVel.NoahDataTypeCodes;
+using NUnit.Framework;
+using Gender = IxbeVel.MeasurementMetaData.Interface.Gender;
+
+namespace Rem.Tests
+{
+    /// <summary>
+    /// Job 2: a REUR and a REAR per ear kept in the live entry where the device manager (481)
+    /// leaves the measured SPL and insertion gain, saved as the service's save command does
+    /// (IDToOverwrite, Storage.SaveMeasurement), handed to Noah form (075), written to and read
+    /// from a session file by the kernel's serializer (399) and opened again (075 FromNoah).
+    /// </summary>
+    [TestFixture]
+    public class RemSessionTests
+    {
+        static readonly DateTime Measured = new DateTime(2026, 12, 14, 9, 30, 0);
+
+        static void Measure(Storage storage, Ear ear, TestType test, int id, int offset_cB)
+        {
+            // The service's Measure sets up the live entry of both ears in the modality's grid.
+            storage.InitLiveStorage(CurveTypes.Resolution.R21, CurveTypes.Resolution.R161);
+            var live = storage[ear].Record[TestType.Live][0];
+            foreach (CurveTypes.R21 point in Enum.GetValues(typeof(CurveTypes.R21)))
+            {
+                live.Measurement[StorageCurveType.Recd161].cB[point] = 600 + offset_cB + 10 * (int)point;
+                if (test == TestType.Rear)
+                    live.Measurement[StorageCurveType.Reig161].cB[point] = offset_cB + (int)point;
+            }
+            live.PresentedLevel = 650;
+            storage.IDToOverwrite = id;
+            storage.SaveMeasurement(test, ear == Ear.Left ? EarStates.LeftEar : EarStates.RightEar);
+        }
+
+        [Test]
+        public void ReurAndRearOfBothEarsAreSavedAsASessionFileAndOpenedWithTheSameCurves()
+        {
+            var storage = new Storage();
+            Measure(storage, Ear.Left, TestType.Reur, 0, 0);
+            Measure(storage, Ear.Left, TestType.Rear, 0, 100);
+            Measure(storage, Ear.Right, TestType.Reur, 0, 30);
+            Measure(storage, Ear.Right, TestType.Rear, 2, 150);
+
+            var saved = new[] { Ear.Left, Ear.Right }.Select(ear => RemConverters.ToNoah(new BriteMex.Plugin.Rem.Data.StateStore.Action(
+                new ActionData(new ActionId(ear == Ear.Left ? DataType.REMLeft : DataType.REMRight, Measured), Measured, 200, 8, 9651, 0, Measured, ""),
+                storage[ear].Record))).ToArray();
+            NoahAction[] read;
+            using (var file = new MemoryStream())
+            {
+                ActionListSerializer.Serialize(saved, new Actors("AB", new Client("17", "Doe", "Jane", "1970-01-01", Gender.Female)), Measured, file);
+                var document = new XmlDocument();
+                file.Position = 0;
+                document.Load(file);
+                file.Position = 0;
+                Actors actors;
+                DateTime created;
+                ActionListSerializer.Deserialize(file, document.OuterXml, out actors, out created, out read);
+            }
+
+            foreach (Ear ear in new[] { Ear.Left, Ear.Right })
+            {
+                var type = ear == Ear.Left ? DataType.REMLeft : DataType.REMRight;
+                var opened = Storage.Record.FromPluginMeasurementData(RemConverters.FromNoah(read.Single(a => a.ActionData.ActionId.DataType == type)).MeasurementData);
+                foreach (TestType test in new[] { TestType.Reur, TestType.Rear })
+                {
+                    var before = storage[ear].Record[test].Values.Single();
+                    var after = opened[test][before.ID];
+                    Assert.AreEqual(before.Measurement[StorageCurveType.Recd161].cB.FftPoints, after.Measurement[StorageCurveType.Recd161].cB.FftPoints, "{0} {1}", ear, test);
+                    Assert.AreEqual(650, after.PresentedLevel);
+                }
+                var rear = storage[ear].Record[TestType.Rear].Values.Single();
+                Assert.AreEqual(rear.Measurement[StorageCurveType.Reig161].cB.FftPoints, opened[TestType.Rear][rear.ID].Measurement[StorageCurveType.Reig161].cB.FftPoints, "{0} REIG", ear);
+            }
+        }
+    }
+}
