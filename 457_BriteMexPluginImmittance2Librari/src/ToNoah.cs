@@ -98,12 +98,14 @@ namespace BriteMex.Plugin.Immittance2.Libraries.ToFromNoah
             // The baseline, ECV, ratio, static admittance, Tpp, Tw and the default type are all
             // taken from the original derived values, not from any values the user edited.
             var origResults = test.OriginalDerivedValues;
+            // A test with no baseline derived (NaN) is stored against a zero baseline.
+            var baseline = origResults.HasBaseline ? origResults.Baseline : Complex.Zero;
             var noahTest = new Noah.TympTest()
             {
                 // Stored relative to the baseline: FromNoah adds the stored baseline back to every
                 // point of a record in this mode.
-                Curve = test.Curve.Select(p => new Noah.AdmittancePressurePoint(p.Pressure, p.Admittance - origResults.Baseline)).ToList(),
-                Baseline = new Noah.Complex(origResults.Baseline),
+                Curve = test.Curve.Select(p => new Noah.AdmittancePressurePoint(p.Pressure, p.Admittance - baseline)).ToList(),
+                Baseline = new Noah.Complex(baseline),
                 Ecv = origResults.ECV,
                 Ratio = origResults.Ratio,
                 ProbeToneFrequency = test.ProbeToneFrequency,
