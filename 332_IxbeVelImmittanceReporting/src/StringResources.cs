@@ -39,7 +39,8 @@ namespace IxbeVel.Immittance.Reporting
                 
                 Type typeInfo = typeof(T);
                 var resourceManager = new ResourceManager(_resourceType);
-                var values = Enum.GetValues(typeInfo).Cast<T>();
+                // Alias members share a value: each value once.
+                var values = Enum.GetValues(typeInfo).Cast<T>().Distinct();
                 string typeName = typeInfo.Name;
                 _resourceStrings = new Dictionary<T, string>();
                 foreach(var value in values)

@@ -4,12 +4,16 @@ using BriteMex.Kernel.Logic.Service;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Immittance2;
 using IxbeVel.Immittance.DataController.Interface.Reflex;
+using IxbeVel.Immittance.DataController.Interface.Tymp;
+using IxbeVel.Immittance.DataModel.Interface.Tymp;
 using IxbeVel.Immittance.DataModel.Interface.Reflex;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Reflex;
 using IxbeVel.Immittance.Reporting.ReflexThreshold;
+using IxbeVel.Immittance.Reporting.TympTable;
 using IxbeVel.Immittance.TestModel.Interface;
 using IxbeVel.Immittance.TestModel.Interface.Reflex;
+using IxbeVel.Immittance.TestModel.Interface.Tymp;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 using NUnit.Framework;
 using Tests.Shared;
@@ -53,6 +57,35 @@ namespace Imm.Tests
                 Assert.AreEqual("85", table.IpsiRight1000.ValueString);
                 Assert.AreEqual("", table.IpsiLeft1000.ValueString);
                 Assert.AreEqual("3.5", table.DecayIpsiRight500);
+            }
+        }
+
+        [Test]
+        public void TheMeasuredTympanogramIsInTheReportsTympTable()
+        {
+            using (var session = new ModuleSession("BriteMex.Plugin.Immittance2.dll", "IxbeVel.Immittance.DataModel.dll", "IxbeVel.Immittance.DataController.Tymp.dll",
+                "ValdaVan.Modules.Common.EventProcessingPresentation.dll", "ValdaVan.Modules.Common.GuiSyncContext.dll", "IxbeVel.Immittance.MeasurementSettings.dll", "IxbeVel.Immittance.DeviceValues.dll", "IxbeVel.Immittance.TestModel.dll",
+                "IxbeVel.Immittance.ConfigurationSettings.dll", "IxbeVel.Immittance.ViewOptions.General.dll"))
+            using (var plugin = new Immittance2Plugin())
+            {
+                session.Container.AddInstance(new WinFormSyncObject());
+                plugin.SendNotification += (s, e) => (e.Notification as BeginEditingNotification)?.Response(true);
+
+                var controller = session.Container.Resolve<ITympController>();
+                var measurement = new MeasurementHandlerId();
+                controller.ConnectToModels(measurement);
+                Assert.IsTrue(controller.CreateNewActiveModel(new DateTime(2026, 12, 14, 9, 30, 0)));
+                // The report's tymp table of the right ear, with the general view options (unit) of the settings repository.
+                var table = new TympTableReportVM(controller, session.Container.Resolve<IGUIMessenger>(), session.Container.Resolve<ISettingsRepository>());
+                table.Initialize(new ReportElementSettingsVO().SetStringSetting("SideKey", "Right"));
+
+                // The device's tympanogram as its data sink hands it on.
+                var tymp = new TympTest(1, Ear.Right);
+                tymp.AddPointsToCurve(new[] { new AdmittancePressurePoint(-200, 0.4, 0), new AdmittancePressurePoint(-20, 1.2, 0), new AdmittancePressurePoint(200, 0.5, 0) });
+                session.Container.Resolve<IMessenger>().Send(new TympCurvesTestReceivedEvent(measurement, new List<ITympTest> { tymp }, DateTime.Now));
+
+                Assert.AreEqual("-20", table.TppString);
+                Assert.AreEqual("0.8", table.SaString);
             }
         }
     }
