@@ -335,6 +335,20 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
             this.UpdateStyles();
         }
 
+        /// <summary>
+        /// The unmasked symbols: a row for each label (air, bone, sound field, MCL, UCL) and a column
+        /// for each header (left, binaural, right), as DrawSymbols and GetNR read them.
+        /// </summary>
+        private Data.Configuration.Symbols[,] GetLeftRightSymbols()
+        {
+            Data.Configuration.Symbols bin = Symbols.Binaural;
+            return new Data.Configuration.Symbols[,]{ {Symbols.LEFTEAR, bin, Symbols.RIGHTEAR},
+                                {Symbols.BCLEFTEAR, bin|Symbols.BoneConduction, Symbols.BCRIGHTEAR},
+                                {Symbols.LEFTEAR|Symbols.SF, bin|Symbols.SF, Symbols.RIGHTEAR|Symbols.SF},
+                                {Symbols.LEFTEAR|Symbols.MCL, bin|Symbols.MCL, Symbols.RIGHTEAR|Symbols.MCL},
+                                {Symbols.LEFTEAR|Symbols.UCL, bin|Symbols.UCL, Symbols.RIGHTEAR|Symbols.UCL}};
+        }
+
         private Data.Configuration.Symbols[,] GetMaskedSymbols()
         {
             Data.Configuration.Symbols bsa = Symbols.BSA;

@@ -10,6 +10,9 @@ using System;
 
 namespace BriteMex.Plugin.Aud.UI.PrintObjects
 {
+    // the WPF point the graphs draw (432 has a Point of its own in the enclosing namespace)
+    using Point = System.Windows.Point;
+
     public static class LsContourGraphPrint
     {
         /// <summary>

@@ -11,6 +11,9 @@ using System.Linq;
 
 namespace BriteMex.Plugin.Aud.UI.PrintObjects
 {
+    // the WPF point the graphs draw (432 has a Point of its own in the enclosing namespace)
+    using Point = System.Windows.Point;
+
     public static class LsFunctionGraphPrint
     {
         /// <summary>
