@@ -368,5 +368,7 @@ namespace NorsaVel.NoahDataTypeCodes
         Modul = NoahAction + 2,
         LeftSwccomm = NoahAction + 3,
         RightSwccomm = NoahAction + 4,
+        // modules-287: names the audiometry external reporting (287) uses (other version): the audiogram and the two loudness scaling records
+        Aud = Audiogram, ActionDataItemAudiogram = Audiogram, Avt1AbribLId = LoudnessScaling_L, Avt1AbribRId = LoudnessScaling_R,
     }
 }

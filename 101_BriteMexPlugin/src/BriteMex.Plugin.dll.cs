@@ -1416,7 +1416,10 @@ namespace BriteMex.Plugin
 
             // vsm-523: the names the vsm service (523) uses
             Changed = Modify,
-            Removed = Delete
+            Removed = Delete,
+            // rem-489: the REM service interface's (489) names: update
+            Update = Modify,
+            Updated = Modify,
         }
 
         #endregion
@@ -1591,7 +1594,10 @@ namespace BriteMex.Plugin
             /// </summary>
             CloseWindow,
             // aud-ui: names 432 uses (a new window is opened, the window is deleted on close)
-            NewWindow = OpenWindow, DeleteWindow = CloseWindow
+            NewWindow = OpenWindow, DeleteWindow = CloseWindow,
+            // rem-489: the REM service interface's (489) names: show and hide the floating live feed
+            Show = OpenWindow,
+            Hide = CloseWindow,
         }
 
         /// <summary>
@@ -1800,7 +1806,11 @@ namespace BriteMex.Plugin
             // aud-plugin: names 410 uses (other version)
             REMOnlyMeasuringPANL = 28672,
             // aud-ui: name 432 uses for the meter opened again (connected, not yet measuring)
-            DevicesIsOpen = Running
+            DevicesIsOpen = Running,
+            // rem-489: the REM service interface's (489) names: initializing (connecting); a failed and a retried connection no counterpart
+            Initializing = Connecting,
+            Connection_failed = 53248,
+            Connection_retried = 53249,
         }
         #endregion
 
@@ -2375,6 +2385,16 @@ namespace BriteMex.Plugin
         Right_Ear = Right,
         Both_Ear = Both,
         noEar = None,
+        // modules-287: names the audiometry external reporting (287) uses (other version): the ears, none, all
+        StateRight = Right, StateLeft = Left, StateNone = None, StateBoth = Both, StateAll = All,
+        // rem-489: the REM service interface's (489) names: all ear states, both ears (also the binaural loudspeaker-corrected measurement), the left/right ear of the current binaural test, neither, invalid (undefined)
+        AllEarStates = All,
+        BinauralEars = Both,
+        BinauralLsCorrected = Both,
+        LeftEarCurrentTestBinFlag = Left,
+        RightEarCurrentTestBinFlag = Right,
+        Neither = None,
+        Invalid = Undefined,
     }
 
     /// <summary>

@@ -26,7 +26,9 @@ namespace IxbeVel.Audiometry.Interface
         AidedOrFieldTest = 3,
         // modules-306: names the speech presentation (306) gives (aid number 1 and 2)
         Aid = Aided1,
-        HearingAid2 = Aided2
+        HearingAid2 = Aided2,
+        // modules-287: names the audiometry external reporting (287) uses (other version): aided; the sound-activated aid has no counterpart
+        Aided = Aided1, SoundActivatedAid = 49219
     }
 
     /// <summary>
@@ -57,7 +59,9 @@ namespace IxbeVel.Audiometry.Interface
         qstListSequential,
         qstListRandom,
         qstUnknownND,
-        qstForceNoRandomSeed
+        qstForceNoRandomSeed,
+        // modules-287: names the audiometry external reporting (287) uses (other version): no counterpart
+        TargetMale_SnrOneToFive_Online = 49152, TargetMale_SnrFiveToZero_Online = 49153, TargetMale_SnrZeroToM5_Online = 49154, TargetMale_SnrOneToFive_Offline = 49155, TargetMale_SnrFiveToZero_Offline = 49156, TargetMale_SnrZeroToM5_Offline = 49157
     }
 
     /// <summary>

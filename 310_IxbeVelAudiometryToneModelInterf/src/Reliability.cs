@@ -23,6 +23,8 @@ namespace IxbeVel.Audiometry.ToneModel.Interface
         Unreliable = Undetermined,
 
         // report-367b: the tone presentation's (311) reliability table treats NONE as no data
-        NONE = Undetermined
+        NONE = Undetermined,
+        // modules-287: names the audiometry external reporting (287) uses (other version)
+        Yes = Good, Doubtful = Fair, No = Poor, Unspecified = Undetermined
     }
 }

@@ -77,7 +77,9 @@ namespace BriteMex.Plugin.Aud
         // aud-433s2: names 433's panels use (other version): the two aided speaker conditions; the headset and BCP conditions have no counterpart
         SpeakerAided = Aided1, SpeakerAided2 = Aided2, Headset1 = 22725, Headset2 = 22726, BCP = 22727,
         // aud-431: names 431's speech print objects use
-        NotSet = Unaided, UnAided = Unaided, AidedCondition1 = Aided1, AidedCondition2 = Aided2
+        NotSet = Unaided, UnAided = Unaided, AidedCondition1 = Aided1, AidedCondition2 = Aided2,
+        // modules-287: names the audiometry external reporting (287) uses (other version): no counterpart
+        SoundActivatedAid = 45056
     }
 
     [TypeConverter(typeof(LocalEnumTypeConverter))]

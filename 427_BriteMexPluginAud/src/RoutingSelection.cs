@@ -34,6 +34,8 @@ namespace BriteMex.Plugin.Aud
         // aud-433s: other spellings 433 uses for the ears (both ears is Left_and_Right, as Binaural)
         Both = Left_and_Right, left = Left, right = Right, binaural = Left_and_Right, LeftAndRight = Left_and_Right,
         // aud-433s2: names 433's routing calculator and pediatric view use (other version): no counterpart
-        Ac = 22721, Bc = 22722, Ipsilateral = 22723, NoneOrSoundField = 22724
+        Ac = 22721, Bc = 22722, Ipsilateral = 22723, NoneOrSoundField = 22724,
+        // modules-287: names the audiometry external reporting (287) uses (other version): the center (both ears)
+        rsLeft = Left, rsRight = Right, rsCenter = Left_and_Right
     }
 }

@@ -21,6 +21,8 @@ namespace BriteMex.Plugin.Aud
         Deviating = Warning,
         Failed = Error, Fail = Error,
         // aud-logic: names 423 test data uses
-        NotOk = Error, Warning2 = Warning
+        NotOk = Error, Warning2 = Warning,
+        // modules-287: names the audiometry external reporting (287) uses (other version)
+        Undefined = Unknown
     }
 }

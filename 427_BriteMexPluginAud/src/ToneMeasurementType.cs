@@ -67,7 +67,9 @@ namespace BriteMex.Plugin.Aud
         // aud-431: name 431's PTA/SII report values use for the threshold audiogram
         Audiogram = THR,
         // aud-remote: names the remote audiometer (402) uses; discrete and continued have no counterpart
-        Unknown = Unspecified, HTL = THR, Discrete = 22760, Continued = 22761
+        Unknown = Unspecified, HTL = THR, Discrete = 22760, Continued = 22761,
+        // modules-287: names the audiometry external reporting (287) uses (other version): threshold (HL), UCL, loudness-matched MCL
+        Hl = THR, Ul = UCL, Lmcl = MCL
     };
 
 }

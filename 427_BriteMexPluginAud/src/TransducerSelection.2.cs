@@ -48,6 +48,9 @@ namespace BriteMex.Plugin.Aud
         // aud-433s2: names 433's easy panels and masking calculator use (other version): no counterpart
         Undefined = 22707, Reference = 22708, Desenit = 22709, Ta = 22710, TaRb = 22711, TaRbPh = 22712, TdhEu = 22713, TdhUs = 22714, UserSelectable = 22716,
         // aud-433s2: the masking panel shows its phone button for Telephone
-        Telephone = Phone
+        Telephone = Phone,
+        // modules-287: names the audiometry external reporting (287) uses (other version): the audiometer receiver (phone), bone vibrator,
+        // loudspeaker; the sided headphones have no counterpart
+        tsAudiometerReceiver = Phone, tsBoneVibrator = BoneConductor, tsLoudspeaker = SoundField, tsHeadphoneLeft = 45056, tsHeadphoneRight = 45057
     }
 }

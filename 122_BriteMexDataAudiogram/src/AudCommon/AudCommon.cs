@@ -109,7 +109,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-logic: names 423 uses (other version)
         ERA_ABR = 16393, Prothetic = 16394, Unknown = 16395,
         // aud-432b: names 430's method box uses (other version), by its items vra/abrEhl/assrEhl/autoHw/autoScreening
-        VisualReinforcementAudiometry = Vra, ABR = AbrEhl, ASSR = AssrEhl, HohnerHwTest = AutoHw, AutomaticScreening = AutoScreening
+        VisualReinforcementAudiometry = Vra, ABR = AbrEhl, ASSR = AssrEhl, HohnerHwTest = AutoHw, AutomaticScreening = AutoScreening,
+        // modules-287: names the audiometry external reporting (287) uses (other version): the conventional method; the others have no counterpart
+        Normal = Standard, SisiL = 45056, SisiR = 45057, TwoAttempt = 45058, TwoAttemptRaising = 45059, TwoAttemptLowering = 45060,
+        TwoAttemptHigherThreshold = 45061, Ucl = 45062, Lcl = 45063, FixedLevel = 45064
     }
 
 	/// <summary>
@@ -491,7 +494,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-remote: names the remote audiometer (402) uses: the streamed (file) source and the line-in source
         CB_STR = st_FileStream_Stimulus, CB_PLAY = st_AUX,
         // aud-remote: names the remote audiometer (402) uses: the continuous tone, the sweep; the AR tag has no counterpart
-        CW = st_Tone, Sweep = SweepStimulus, ARTag = 22760
+        CW = st_Tone, Sweep = SweepStimulus, ARTag = 22760,
+        // modules-287: names the audiometry external reporting (287) uses (other version): the warble tones, the lowpass
+        // speech noise; the filtered noises, filtered speech and wideband noise bursts have no counterpart
+        Warble2nd = st_Warble, Warble3rd = st_Warble, LowpassFilteredSpeechNoise = st_SN, FiltNoise90dbd = 45056,
+        Filtnoise14ndbd = 45057, FiltSpeech = 45058, WidebandNoise1ms = 45059, WidebandNoiseparallel = 45060, WidebandNoiseserial = 45061, WidebandNoiseAlternating = 45062
     }
 
 	public enum TSpeechThresholdType
@@ -724,7 +731,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // aud-430: names 430's DLI and MLD store buttons give the stored point (a normal point)
         Valid = ps_Unknown, TMPointStatusNormal = ps_Unknown,
         // aud-431: names 431's speech report uses (other version): could not test (CNT), did not test (DNT), no response (NR)
-        RETRYMEAS = ps_CouldNotTest, DIFFSIGN = ps_DidNotTest, NOTTESTABLE = ps_NoResponse
+        RETRYMEAS = ps_CouldNotTest, DIFFSIGN = ps_DidNotTest, NOTTESTABLE = ps_NoResponse,
+        // modules-287: names the audiometry external reporting (287) uses (other version): the normal point, the uncomfortable (too loud)
+        // point; the others have no counterpart
+        Ok = ps_Unknown, Dep = ResponseTooLoud, TiMasked = 45056, Catch = 45057, Nots = 45058, Unspecified = 45059, Skipped = 45060, SkippedNe = 45061, SkippedDep = 45062
     };
 
 	
@@ -1027,7 +1037,16 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // the speaker-channel, text-telephone and alternate-mastoid outputs have no counterpart
         SoNone = so_NoSignalOutput, SoOff = so_NoSignalOutput, meNull = so_NoSignalOutput, SoHpLeft = so_ACL, SoHpRight = so_ACR,
         soRight = so_ACR, soPhoneL = so_ACL, soPhoneR = so_ACR, SoBCAltL = so_BCL, SoBCAltR = so_BCR, SoBc = so_BC, Inserts = so_IP,
-        soTextTelephone = 30976, SoBCAltMastoid = 30977, BoneInS3 = 30978, DigitalInputInS3 = 30979, MaskingInS2 = 30980, MaskingInS3 = 30981, Masking = 30982
+        soTextTelephone = 30976, SoBCAltMastoid = 30977, BoneInS3 = 30978, DigitalInputInS3 = 30979, MaskingInS2 = 30980, MaskingInS3 = 30981, Masking = 30982,
+        // modules-287: names the audiometry external reporting (287) uses (other version): phone, insert, bone and free-field sides,
+        // mono = both ears, midline = the front speaker; the unmasked and multi-channel outputs have no counterpart
+        SignalOutNone = so_NoSignalOutput, SignalOutRightEarphone = so_ACR, SignalOutLeftEarphone = so_ACL, SignalOutMonoEarphone = so_ACBin,
+        SignalOutRightInsertEarphone = so_IPR, SignalOutLeftInsertEarphone = so_IPL, SignalOutMonoInsertEarphone = so_IPBin,
+        SignalOutRightBoneConductor = so_BCR, SignalOutLeftBoneConductor = so_BCL, SignalOutMonoBoneConductor = so_BCBin,
+        SignalOutRightFreeField = so_FFR, SignalOutLeftFreeField = so_FFL, SignalOutMidlineFreeField = so_FF,
+        SignalOutRightEarphoneUnmasked = 45056, SignalOutLeftEarphoneUnmasked = 45057, SignalOutMonoEarphoneUnmasked = 45058, SignalOutRightInsertEarphoneUnmasked = 45059,
+        SignalOutLeftInsertEarphoneUnmasked = 45060, SignalOutMonoInsertEarphoneUnmasked = 45061, SignalOutMonoBoneConductorUnmasked = 45062,
+        SignalOutMidlineFreeFieldUnmasked = 45063, SignalOutMultiChannel = 45064
     } ;
 
 	public enum TPresentType
@@ -1267,7 +1286,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // the bone vibrator and the user transducers; the others have no counterpart
         ttNone = tt_NoTransType, ttSupraAural = tt_TDH39, ttHighFrequencyCircumAural = tt_HDA200, ttBoneVibrator = tt_B71,
         ttUserDefined1 = tt_User1, ttUserDefined2 = tt_User2, ttUserDefined3 = tt_User3,
-        ttHeadSet = 30976, ttCircumAural = 30977, ttSpeaker = 30978, ttExtendedHumanSpeechHeadPhone = 30979, ttExtendedHumanSpeechInSert = 30980
+        ttHeadSet = 30976, ttCircumAural = 30977, ttSpeaker = 30978, ttExtendedHumanSpeechHeadPhone = 30979, ttExtendedHumanSpeechInSert = 30980,
+        // modules-287: names the audiometry external reporting (287) uses (other version): the TDH39 and DD45 phones; the others have no counterpart
+        PhTDH39 = tt_TDH39, PhDD45 = ttDD45, Audiotester = 45056, DouApLG161D = 45057, Telephonix = 45058, PD40Left = 45059, PD40Right = 45060,
+        UNKNOWN7LBArray = 45061, KH = 45062, TelephoneLeft = 45063, TelephoneRight = 45064, Telephone = 45065, UNUSED4 = 45066, PSE35LB = 45067,
+        PSE35RB = 45068, PSE35SF = 45069, PH324AmpLeft = 45070, PH324AmpRight = 45071, PH324Amp = 45072, IER211LInsert = 45073, IER211RInsert = 45074, IER211Insert = 45075
     }
 
 
@@ -1328,7 +1351,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ISO389_85 = dw_HTL,
 		KR = 24576,
 		// aud-remote: names the remote audiometer (402) uses: A-weighted and flat (Z)
-		dBA = A, dBFlat = Z
+		dBA = A, dBFlat = Z,
+		// modules-287: names the audiometry external reporting (287) uses (other version): sensation level, hearing level
+		DbSl = dw_CSL, HL = dw_HTL
 	}
 
 	public enum THICondition
@@ -1396,7 +1421,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
         Rolling = 22760, ReverseRolling = 22761,
         // aud-431: the threshold conditions 431's PTA/SII count (other version): without hearing instrument the normal
         // threshold (as 432's); the phone microphone condition has no counterpart
-        HiUnaided = hc_NoCondition, PhoneMic = 30976
+        HiUnaided = hc_NoCondition, PhoneMic = 30976,
+        // modules-287: names the audiometry external reporting (287) uses (other version): no hearing instrument (the normal threshold),
+        // the first and second aid; the two named belt aids have no counterpart
+        HINormal = hc_NoCondition, HIAssistedBelt = hc_Aided1, HIAssistedReceiver = hc_Aided2, HIAssistedBeltMicroCochlear = 45056, HIAssistedBeltOtikon = 45057
     }
 
 	public enum MldPresentationMode

@@ -65,5 +65,9 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Enums
         Ampli20Selection = Bekesy,
         Ampli30Selection = AutoHw,
         AidedSoundFieldLoudSpeakerPlacementInteraural = AutoScreening,
+        // modules-287: names the audiometry external reporting (287) uses (other version): the conventional method, none; the others have
+        // no counterpart
+        Normal = Standard, Unspecified = Undefined, SisiL = 49152, SisiR = 49153, TwoAttempt = 49154, TwoAttemptRaising = 49155, TwoAttemptLowering = 49156,
+        TwoAttemptHigherThreshold = 49157, Ucl = 49158, Lcl = 49159, FixedLevel = 49160
     }
 }

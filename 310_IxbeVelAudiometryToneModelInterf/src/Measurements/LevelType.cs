@@ -40,6 +40,8 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         HTL = Threshold,
         ThresholdAdjusted = Threshold,
         MostComfortable = MCL,
-        UncomfortableLoudness = UCL
+        UncomfortableLoudness = UCL,
+        // modules-287: names the audiometry external reporting (287) uses (other version)
+        LoudnessMatchedComfortLevel = MCL, UncomfortableLoudnessLevel = UCL
     }
 }

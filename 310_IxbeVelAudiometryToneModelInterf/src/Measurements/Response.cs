@@ -68,6 +68,8 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         SatisfactoryResponse = Normal,
         Always = AlwaysResponse,
         FalseResponse = 49152,
-        OutsideScale = 49153
+        OutsideScale = 49153,
+        // modules-287: names the audiometry external reporting (287) uses (other version): uncomfortable, unknown; masked has no counterpart
+        Discomfort = Uncomfortable, Unspecified = Unknown, Masked = 49154
     }
 }

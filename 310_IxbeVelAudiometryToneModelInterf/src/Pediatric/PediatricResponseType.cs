@@ -18,6 +18,8 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Pediatric
         // The names of the audiometer data
         Response = Positive,
         NoResponse = Negative,
-        UnsureResponse = Uncertain
+        UnsureResponse = Uncertain,
+        // modules-287: names the audiometry external reporting (287) uses (other version)
+        Accepted = Positive, Rejected = Negative, Postponed = Uncertain
     }
 }

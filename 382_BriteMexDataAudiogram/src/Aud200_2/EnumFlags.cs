@@ -24,7 +24,9 @@ namespace BriteMex.Data.Audiogram.Aud200_2
         VeryGood = 12288,
         // aud-432: names 432's reliability toggle cycles through (other version): not tested, reliable, not reliable;
         // over-reliable has no counterpart
-        NotTested = Empty, True = Good, NotReliable = Poor, OverReliable = 30720
+        NotTested = Empty, True = Good, NotReliable = Poor, OverReliable = 30720,
+        // modules-287: names the audiometry external reporting (287) uses (other version)
+        Yes = Good, Doubtful = Fair, No = Poor
     }
 	public enum RinneResult : Int16
 	{
