@@ -96,14 +96,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Screening
 
         private static bool[] GetSignalTypeUsage(ReflexScreeningMeasurementSettingsQueryModel screeningModel)
         {
-            return new[]
-            {
-                screeningModel.UseScreening(ReflexSignalType.Acoustic),
-                screeningModel.UseScreening(ReflexSignalType.Ipsilateral),
-                screeningModel.UseScreening(ReflexSignalType.ContraLateral),
-                screeningModel.UseScreening(ReflexSignalType.Posterior),
-                screeningModel.UseScreening(ReflexSignalType.Pistol)
-            };
+            // The query model's flags in that order (its UseScreening knows its own signal names only).
+            return screeningModel.GetUsage();
         }
         #region ISettingsModel Members
 
