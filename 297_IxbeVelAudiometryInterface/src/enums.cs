@@ -83,7 +83,9 @@ namespace IxbeVel.Audiometry.Interface
         Contra = 49215,
         HL = 49216,
         ZeroAdapter = 49217,
-        UnconnectedMaskingTransducer = 49218
+        UnconnectedMaskingTransducer = 49218,
+        // modules-287: names the audiometry external reporting (287) uses (other version): the stimulus in both channels, in neither (masking in both)
+        BothEars = BothChannelStimulus, NoEars = BothChannelsMasking
     }
 
     [DataContract]

@@ -33,7 +33,9 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		FAR = NoResponse,
 		NoResponse_Sat = 49212,
 		CLOSE = NoResponse_Sat,
-		Hl = 49213
+		Hl = 49213,
+		// modules-287: names the audiometry external reporting (287) uses (other version): too uncomfortable, not set; masked has no counterpart
+		Discomfort = TooUncomfortable, Unspecified = NotSet, Masked = 49214
 	}
 
 	[DataContract]

@@ -31,7 +31,9 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		SpeechDiscrimination = SpeechDetectionThreshold,
 		LoudnessGrowth = 49212,
 		Recorded = 49213,
-		None = 49214
+		None = 49214,
+		// modules-287: names the audiometry external reporting (287) uses (other version): the MCL and the loudness-matched MCL; TUST has no counterpart
+		Mcl = MostComfortableLevel, Lmcl = MostComfortableLevel, Tust = 49215
 	}
 
 	[DataContract]
@@ -51,7 +53,9 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		NotSet = Unknown,
 		// modules-306: names the speech presentation (306) gives; TestProcedure (its symbol-sample conditions) has no counterpart
 		CD = Cd,
-		TestProcedure = 49212
+		TestProcedure = 49212,
+		// modules-287: names the audiometry external reporting (287) uses (other version): unspecified; MLA, loudspeaker and PC audio have no counterpart
+		Unspecified = Unknown, Mla = 49213, Loudspeaker = 49214, PcAudio = 49215
 	}
 
 	[DataContract]

@@ -498,7 +498,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
         // modules-287: names the audiometry external reporting (287) uses (other version): the warble tones, the lowpass
         // speech noise; the filtered noises, filtered speech and wideband noise bursts have no counterpart
         Warble2nd = st_Warble, Warble3rd = st_Warble, LowpassFilteredSpeechNoise = st_SN, FiltNoise90dbd = 45056,
-        Filtnoise14ndbd = 45057, FiltSpeech = 45058, WidebandNoise1ms = 45059, WidebandNoiseparallel = 45060, WidebandNoiseserial = 45061, WidebandNoiseAlternating = 45062
+        Filtnoise14ndbd = 45057, FiltSpeech = 45058, WidebandNoise1ms = 45059, WidebandNoiseparallel = 45060, WidebandNoiseserial = 45061, WidebandNoiseAlternating = 45062,
+        // modules-287: names the audiometry external reporting (287) uses (other version): speech from the CD stream, live voice (microphone),
+        // unspecified; the random/open speech sets and the loudspeaker signals have no counterpart
+        DigitalAudioPlayback = st_CdStream_Stimulus, Live = st_MIC, Unspecified = st_Unknown, SphRnd = 45063, SphOpn = 45064, Loudspk = 45065, PcLoudspk = 45066
     }
 
 	public enum TSpeechThresholdType
@@ -660,7 +663,10 @@ namespace BriteMex.Data.Audiogram.AudCommon
         WordRecognition = WordRecognitionScore, Unknown = Unspecified, SpeechBarA = 22760, SpeechBarB = 22761,
         // aud-431: names 431's speech report uses (other version): discomfort is the uncomfortable level; lip-reading and
         // masker tests have no counterpart
-        Discomfort = UncomfortableLevel, LipRead = 30976, Maskers = 30977
+        Discomfort = UncomfortableLevel, LipRead = 30976, Maskers = 30977,
+        // modules-287: names the audiometry external reporting (287) uses (other version): the word recognition score (form 203); the
+        // loudness-matched MCL and TUST have no counterpart
+        WrsForm203 = WordRecognitionScore, Lmcl = 45056, Tust = 45057
     }
 
 	public enum TPointStatus
