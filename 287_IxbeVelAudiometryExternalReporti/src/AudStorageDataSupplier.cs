@@ -15,6 +15,11 @@ using Jalvetro.Framework.DI.Interface.Register;
 
 namespace IxbeVel.Audiometry.ExternalReportingDataProvider
 {
+    public interface IAudStorageDataSupplier<TModelId> : IStorageDataSupplier<AudDataContainer>
+        where TModelId : AggregateId, new()
+    {
+    }
+
     /// <summary>
     /// Does not know what store it belongs
     /// </summary>

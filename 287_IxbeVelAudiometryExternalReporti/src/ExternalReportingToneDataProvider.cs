@@ -45,4 +45,6 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         private readonly IDebug _debug;
         private BuildEnvironmentTest11 _buildEnvirontTest;
     }
+
+    enum BuildEnvironmentTest11 { Off }
 }

@@ -34,5 +34,15 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
             // holds.
             return true;
         }
+
+        public override bool Open(TModelId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
+
+        public override bool Close(TModelId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
     }
 }

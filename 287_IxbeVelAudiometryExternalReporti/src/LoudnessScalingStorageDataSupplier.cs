@@ -6,6 +6,7 @@ using NorsaVel.DataStorage.Interface;
 using NorsaVel.NoahDataTypeCodes;
 using IxbeVel.Audiometry.LoudnessScalingModel.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.Logger.Interface;
 using BriteMex.DiDependentTypes;
 using BriteMex.LoudnessScaling.DataUtil;
@@ -19,12 +20,17 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
     {
     }
 
+    public interface ILoudnessScalingStorageDataSupplier<TModelId> : IStorageDataSupplier<LoudnessScalingDataContainer>
+        where TModelId : AggregateId, new()
+    {
+    }
+
     /// <summary>
     /// One supplier exists per ear: the generic argument selects which left or right data type is
     /// consumed.
     /// </summary>
     [RegisterType(typeof(ILoudnessScalingStorageDataSupplier<>))]
-    public class LoudnessScalingStorageDataSupplier<TModelId> : ILoudnessScalingStorageDataSupplier<TModelId>, IStorageDataSupplier<LoudnessScalingDataContainer>, IGlobalSingletonDependency, IExternalDataConsumer where TModelId : DomainModeling.AggregateId, new()
+    public class LoudnessScalingStorageDataSupplier<TModelId> : ILoudnessScalingStorageDataSupplier<TModelId>, IStorageDataSupplier<LoudnessScalingDataContainer>, IGlobalSingletonDependency, IExternalDataConsumer where TModelId : AggregateId, new()
     {
         private readonly IMessenger _messenger;
         private Guid id = Guid.NewGuid();

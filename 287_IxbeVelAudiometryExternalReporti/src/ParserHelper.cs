@@ -7,6 +7,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
   using BriteMex.Plugin.Aud;
   using IxbeVel.Audiometry.Interface;
   using BriteMex.Plugin.Aud.Logic;
+  using IMeasCond = BriteMex.Plugin.Aud.IMeasCond;
   using IDebug = ValdaVan.Modules.Common.EnvironmentServices.Interface.IDebug;
   using AmbientNoiseStatus = IxbeVel.Audiometry.Interface.AmbientNoiseStatus;
   using QuickSinTestType = IxbeVel.Audiometry.Interface.QuickSinTestType;

@@ -4,6 +4,7 @@ using IxbeVel.Audiometry.Interface;
 using IxbeVel.Audiometry.SpeechModel.Interface;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Logic;
+using SpeechPoint = IxbeVel.Audiometry.SpeechModel.Interface.SpeechPoint;
 
 
 namespace IxbeVel.Audiometry.ExternalReportingDataProvider

@@ -7,6 +7,7 @@ using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.Plugin.Aud.Logic;
 using Aud = BriteMex.Plugin.Aud;
 using IxbeVel.Audiometry.TinnitusModel.Interface;
+using SignalType = IxbeVel.Audiometry.TinnitusModel.Interface.SignalType;
 
 namespace IxbeVel.Audiometry.ExternalReportingDataProvider
 {

@@ -13,6 +13,7 @@ using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Logic;
 
 using AudCommon=BriteMex.Data.Audiogram.AudCommon;
+using TonePoint = IxbeVel.Audiometry.ToneModel.Interface.Measurements.TonePoint;
 
 namespace IxbeVel.Audiometry.ExternalReportingDataProvider
 {
