@@ -79,6 +79,9 @@ namespace BriteMex.Plugin.Immittance2
         void IDiDependent.SetResolver(IDiResolver resolver)
         {
             DiContainerClass.SetResolver(resolver);
+            // The requests of the immittance screens that need the platform (device selection,
+            // test changes, firmware upgrade) are handled from now on.
+            resolver.Resolve<IEventAdapter>();
         }
 
         #endregion
