@@ -1,0 +1,76 @@
+using System;
+using System.Linq;
+using BriteMex.Data.Audiogram.AudCommon;
+using BriteMex.DiDependentTypes;
+using BriteMex.Plugin;
+using BriteMex.Plugin.Aud;
+using BriteMex.Plugin.Aud.Logic;
+using IxbeVel.Audiometry.LanmeLia.Interface;
+using IxbeVel.Audiometry.ToneModel.Interface;
+using IxbeVel.MeasurementMetaData.Interface;
+using NorsaVel.DataStorage.Interface;
+using NorsaVel.NoahDataTypeCodes;
+using NUnit.Framework;
+using Tests.Shared;
+using ValdaVan.Modules.Common.EventProcessing.Interface;
+using Response = IxbeVel.Audiometry.ToneModel.Interface.Measurements.Response;
+
+namespace ModulesAudiometry.Tests
+{
+    [TestFixture]
+    public class AudiometryExternalReportingTests
+    {
+        /// <summary>An action of the kernel's session as it publishes it to the data consumers.</summary>
+        class KernelAction : IPublishedAction
+        {
+            public ActionData ActionData { get; set; }
+            public IPluginMeasurementData MeasurementData { get; set; }
+            public NoahAction DataInSharedFormat { get { return null; } }
+        }
+
+        /// <summary>
+        /// A tone audiogram of the right ear recorded by the audiometry plug-in (a threshold at 1 kHz,
+        /// no response at 4 kHz) reaches the report's tone store (287, DI scan) when the store asks
+        /// the kernel for its data: the ear, the air transducer and both points as the tone model holds them.
+        /// </summary>
+        [Test]
+        public void AToneAudiogramOfTheSessionReachesTheReportsToneStore()
+        {
+            var measured = new DateTime(2022, 5, 6, 10, 40, 0);
+            var deviceInfo = new DeviceInfo("Demo", "0", measured);
+            var air = new ToneAudiogramData(ToneMeasurementType.THR, TSignalOutput.PhoneRight);
+            air.Curve.MyAdd(1000, new TonePoint(1000, 0, 250, -32767, TPointStatus.ps_Unknown, false));
+            air.Curve.MyAdd(4000, new TonePoint(4000, 0, 900, -32767, TPointStatus.ps_NoResponse, false));
+            var tone = new ToneAudiogramSortedList();
+            tone.MyAdd(((IToneAudiogram)air).MeasCond, air);
+            var actionData = new ActionData(new ActionId(DataType.Audiogram, measured), measured, 200, 3, 9651, 1, measured, string.Empty);
+            var action = new KernelAction
+            {
+                ActionData = actionData,
+                MeasurementData = new AudioMeasurement(actionData, deviceInfo, tone, new SpeechMeasurementAll(deviceInfo)),
+            };
+
+            using (var session = new ModuleSession("IxbeVel.Audiometry.ExternalReportingDataProvider.dll", "ValdaVan.Modules.Common.EnvironmentServices.dll"))
+            {
+                var consumers = session.Container.Resolve<IExternalDataConsumers>();
+                // The kernel answers a consumer's request with the session's actions (401).
+                consumers.RequestDataUpdate += (sender, e) => consumers.UpdateData(new IPublishedAction[] { action });
+
+                Tone restored = null;
+                session.Container.Resolve<IMessenger>().Register<DataUpdatedInDataStorageCommand<ToneId, DateTime, Tone>>(this, c => restored = c.DataSet);
+                var storage = session.Container.Resolve<IToneDataStorage>();
+                var descriptor = storage.GetDescriptors().Single();
+                storage.Restore(descriptor.Value);
+
+                Assert.AreEqual(measured, descriptor.Key);
+                var test = restored.Tests.Single();
+                Assert.AreEqual(IxbeVel.Audiometry.Interface.Ears.Right, test.Conditions.TargetEar);
+                Assert.IsInstanceOf<IxbeVel.Audiometry.Interface.AirTransducer>(test.Conditions.Transducer);
+                var points = test.Points.OrderBy(p => p.Frequency).ToList();
+                Assert.AreEqual(new[] { 1000.0, 4000.0 }, points.Select(p => p.Frequency));
+                Assert.AreEqual(25.0, points[0].Intensity.Level);
+                Assert.AreEqual(new[] { Response.Normal, Response.NoResponse }, points.Select(p => p.Response));
+            }
+        }
+    }
+}
