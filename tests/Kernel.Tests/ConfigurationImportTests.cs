@@ -24,11 +24,13 @@ namespace Kernel.Tests
         [SetUp]
         public void OnlyTheBuiltPlugins()
         {
-            // The export instantiates every plug-in of plugins.config: here those that are built.
+            // The export instantiates every plug-in of plugins.config: here those that are built and that
+            // Mono can create (not those README's Mono start turns off: their screens are WPF or ActiveX).
             shippedConfig = File.ReadAllText(PluginsConfig);
             var config = XDocument.Parse(shippedConfig);
+            var monoOff = XDocument.Load(Path.Combine(InstalledInfo.BaseDirectory, "kernel.mono.config")).Root.Descendants().Select(s => s.Value);
             config.Descendants(config.Root.Name.Namespace + "Plugin")
-                .Where(p => !File.Exists(Path.Combine(InstalledInfo.BaseDirectory, (string)p.Attribute("AssemblyFile")))).Remove();
+                .Where(p => !File.Exists(Path.Combine(InstalledInfo.BaseDirectory, (string)p.Attribute("AssemblyFile"))) || monoOff.Contains((string)p.Attribute("TypeName"))).Remove();
             config.Save(PluginsConfig);
         }
 
@@ -57,7 +59,6 @@ namespace Kernel.Tests
         }
 
         [Test]
-        [Ignore("Broken since the audiometry plug-in (410) builds: the export (401 ServiceInterface.ExportSettings) creates every listed plug-in, and under Mono AudPlugin cannot be created (TypeLoadException: WPF in IEvaluateMeasurements.GetEvaluationUI); skipping it, OAE's preferences then fail to load behind a modal dialog. Open in issue 20.")]
         public void ExportedConfigurationIsImportedByTheTool()
         {
             string package = Path.Combine(Path.GetTempPath(), "kernel-export.otoconfig");

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using BriteMex.Kernel.Logic.PluginManager;
 using BriteMex.Kernel.UI.Forms;
+using BriteMex.Kernel.UI.Forms.Wizard;
 using BriteMex.Kernel.UI.WpfControls;
 using NUnit.Framework;
 
@@ -20,7 +21,18 @@ namespace Kernel.Tests
         /// <summary>Opens Tools &gt; Configuration wizard; <paramref name="use"/> works its preferences page and names the button to press.</summary>
         static void Wizard(KernelForm kernelForm, Func<OptionsCtrl, string> use)
         {
-            Wizard(kernelForm, (WizardFormEx wizard) => use(StartTests.Find<OptionsCtrl>(wizard)));
+            Wizard(kernelForm, (WizardFormEx wizard) =>
+            {
+                // The wizard opens on the plug-in page, where the Mono options leave every listed plug-in
+                // off (refused: one must stay on): video otoscopy is ticked, then Next shows the preferences.
+                var plugins = StartTests.Find<PluginSelectionCtrl>(wizard);
+                if (plugins != null)
+                {
+                    plugins.Controls.Cast<Control>().Single(c => c.Text == "&Video otoscopy").Controls.OfType<CheckBox>().Single().Checked = true;
+                    wizard.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Button>().Single(b => b.Text == "Next >").PerformClick();
+                }
+                return use(StartTests.Find<OptionsCtrl>(wizard));
+            });
         }
 
         /// <summary>Opens Tools &gt; Configuration wizard; <paramref name="use"/> works the wizard and names the button to press.</summary>
@@ -45,7 +57,6 @@ namespace Kernel.Tests
         }
 
         [Test]
-        [Ignore("Broken since plugins.config lists every plug-in and the Mono options turn them all off: the wizard's Finish no longer saves the initials (ticking a plug-in on its plug-in page, as WizardTests does, was not enough). Open in issue 20.")]
         public void PreferencesSetInTheWizardAreReadBackAtTheNextStart()
         {
             string reports = Path.Combine(Path.GetTempPath(), "OptionsTests", "Reports");

@@ -17,6 +17,14 @@ namespace Kernel.Tests
     [TestFixture, RequiresSTA]
     public class PluginsConfigTests
     {
+        /// <summary>The loader's plug-ins are static: the next start loads its own.</summary>
+        [TearDown]
+        public void ClearLoadedPlugins()
+        {
+            PluginLoader.ClearPlugins();
+            PluginCollection.ClearPlugincollectionInstanse();
+        }
+
         [Test]
         public void TheKernelCreatesEachListedPlugin()
         {

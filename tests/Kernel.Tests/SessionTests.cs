@@ -98,7 +98,6 @@ namespace Kernel.Tests
         }
 
         [Test]
-        [Ignore("Broken since plugins.config lists every plug-in and the Mono options turn the measurement plug-ins off: the Edit menu's Undo no longer names the recorded questionnaire action. Cause not found yet; open in issue 20.")]
         public void EditUndoRedoAndCopyOfARecordedAction()
         {
             KernelForm kernelForm;
