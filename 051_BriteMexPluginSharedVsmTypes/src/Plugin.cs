@@ -98,6 +98,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         UncomfortableLevel = Ucl,
         measuredUCL = Ucl,
         predictedUCL = PredictedUcl,
+        // rem-489: the REM service interface's (489) names: thresholds, measured and predicted UCL; the wide-band curves no counterpart
+        Measured = Htl,
+        ToneThresholds = Htl,
+        UCLMeasured = Ucl,
+        UCLPredicted = PredictedUcl,
+        WBC = 53248,
+        WBERA = 53249,
     }
 
     public enum BinauralMode
@@ -129,7 +136,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: name the vsm control panel (514) uses
         NotConnected = Disconnected,
         // vsm-523: a connect asked for, not started yet (vsm process 526; no counterpart)
-        ConnectRequest = 24576
+        ConnectRequest = 24576,
+        // rem-489: the REM service interface's (489) names (no counterpart)
+        DownloadComplete = 53248,
     }
 
     public delegate void ConnectionStateEventHandler(object sender, ConnectionStateEventArgs e);
@@ -344,7 +353,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         OutLeft = 24580,
         // rem-481: names the REM calibrations (481) use for the ear phone (the device's receiver)
         Hp = Headphone,
-        Receiver = Headphone
+        Receiver = Headphone,
+        // rem-489: the REM service interface's (489) names: the primary (speaker) and DSP outputs; the FFT-type outputs no counterpart
+        Primary = Speaker,
+        Dsp = Speaker,
+        LTASS = 53248,
+        RawFft = 53249,
     }
 
     public enum RecordMode

@@ -24,7 +24,10 @@ namespace BriteMex.Plugin
 {
 	public enum MeasuredAmbientNoiseStatus { BelowNoiseFloor, Valid,
         // aud-logic: names 423 uses (other version)
-        AboveExif = Valid, BelowExif = BelowNoiseFloor
+        AboveExif = Valid, BelowExif = BelowNoiseFloor,
+        // rem-489: the REM service interface's (489) names: above (valid) and below the threshold of hearing (noise floor)
+        AboveThresholdOfHearing = Valid,
+        BelowThresholdOfHearing = BelowNoiseFloor,
     }
 }
 
@@ -87,7 +90,9 @@ namespace BriteMex.Plugin
 		Locked = UserTestsAreLocked, Unlocked = UserTestsAreUnlocked, TaskPaneHidden = TaskPaneContentHidden, TaskPaneShown = TaskPaneContentVisible,
 		ShowTestSelector = TestSelectorIsOpen, OpenTestSelectorPanel = TestSelectorIsOpen, TestSelectorDialogOpened = TestSelectorIsOpen,
 		CloseTestSelector = TestSelectorIsClosed, CloseTestSelectorPanel = TestSelectorIsClosed, TestSelectorDialogClosed = TestSelectorIsClosed,
-		HideTestSelector = 22687, BecameE4Handset = 22688, ContextMenuClosed = 22689, SearcherAbortedPanel = 22690, AudiometerMeasurementStopped = 22691, DialogOpened = 22692, DialogClosed = 22693
+		HideTestSelector = 22687, BecameE4Handset = 22688, ContextMenuClosed = 22689, SearcherAbortedPanel = 22690, AudiometerMeasurementStopped = 22691, DialogOpened = 22692, DialogClosed = 22693,
+		// rem-489: the REM service interface's (489) names: the known-devices notification (the id it sends the known devices under, 9652)
+		PmmKnownDevices = 9652,
 	}
 }
 
@@ -221,7 +226,9 @@ namespace BriteMex.Plugin
 	/// <summary>
 	/// Undefined is -1 so that protocol numbers can match their zero-based integer values.
 	/// </summary>
-	public enum TOCProtocol { Undefined = -1, protocol_0 = 0, protocol_1 = 1, protocol_2 = 2, Unknown = Undefined }
+	public enum TOCProtocol { Undefined = -1, protocol_0 = 0, protocol_1 = 1, protocol_2 = 2, Unknown = Undefined,
+		// rem-489: the REM service interface's (489) name of the IMC2 protocol (no counterpart)
+		IMC2 = 53248 }
 }
 
 namespace BriteMex.Plugin

@@ -1295,6 +1295,9 @@ namespace BriteMex.Data.RemHit.RemHit200
         // rem-498: the REM print objects' (498) names: no coupler, and the coupler of a coupler fitting (2cc)
         coupler_None = ct_None,
         coupler_EarInsert_Coupler = ct_2cc,
+        // rem-489: the REM service interface's (489) names: the HA2 2cc coupler and the IEC 711 ear simulator
+        IEC712HA2 = ct_2cc,
+        IECEar = ct_711,
     }
     /// <summary>Device-type codes of a record's target curve; the manual target's has no code elsewhere in the tree.</summary>
     public enum TDevTypeCode

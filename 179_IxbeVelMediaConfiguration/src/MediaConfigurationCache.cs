@@ -96,6 +96,18 @@ namespace IxbeVel.MediaConfiguration
         ISTSAverage = 28676,
         NationalIS = 28677,
         NationalISIPD = 28678,
+        // rem-489: the REM service interface's (489) names (no counterpart)
+        AllForegandoMusic = 53248,
+        Ambient = 53249,
+        ExternalMediaGenerated = 53250,
+        Internal = 53251,
+        Ists = 53252,
+        NoisePostEq = 53253,
+        SpeechInTubesMusic = 53254,
+        SpeechWithPauses = 53255,
+        Swedish = 53256,
+        Tones800 = 53257,
+        TonesALOPEE = 53258,
     };
 
     /// <summary>
@@ -151,7 +163,9 @@ namespace IxbeVel.MediaConfiguration
         // rem-486: names the IMC command handler (486) uses
         Mpo = MPO,
         None = Undefined,
-        Ppa = 0x0_010
+        Ppa = 0x0_010,
+        // rem-489: the REM service interface's (489) names (no counterpart: a new bit)
+        Noise = 0x0_020,
     }
 
     public interface IMediaConfiguration : ISingletonInScopeDependency

@@ -14,7 +14,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         Close = Disconnect,
         ConnectToAudiometer = 24576,
         // rem-497: the REM speech-link panel (497) aborts connecting
-        Abort = AbortConnecting
+        Abort = AbortConnecting,
+        // rem-489: the REM service interface's (489) names: abort connecting
+        AbortConnection = AbortConnecting,
+        CancelConnecting = AbortConnecting,
     }
 
     public delegate void ConnectActionEventHandler(object sender, ConnectActionEventArgs e);

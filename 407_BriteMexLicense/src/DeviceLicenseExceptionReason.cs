@@ -12,6 +12,8 @@ namespace BriteMex.License
 	    NoKeyInLicenseFile,
 	    EnteredKeyNotValid,
 	    UserCancel,
+	    // rem-489: the REM service interface's (489) names (no counterpart)
+	    UnknownDevice = 53248,
     }
 
     #endregion   // Licensing device exceptions

@@ -110,7 +110,9 @@ namespace BriteMex.License
         Speech = SpeechMeasure, Audiogram_PediatricMode = PediatricMeasure, BriteMexLs = LoudnessScalingMeasure, ViewLIPreadPerformedTest = LipReadMeasure,
         SpeechReception = 22694, ExternalDeviceControl = 22695, FunctionalAudiometry = 22696,
         // aud-remote-calibration: the feature the sound-card calibration program (546) checks for the AURICAL (no counterpart: a new bit, off unless a licence sets it)
-        AURICAL = 22697
+        AURICAL = 22697,
+        // rem-489: the REM service interface's (489) names: the Aurical sound card feature
+        AuricalSoundCard = NoahVocalisQuadroplex,
     }
 
 }

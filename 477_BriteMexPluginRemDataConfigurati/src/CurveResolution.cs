@@ -15,5 +15,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         /// <summary>Each octave shall be displayed with 24 points</summary>
         Show24PointsPerOctave,
+        // rem-489: the REM service interface's (489) names: the high (24 points per octave) resolution
+        High = Show24PointsPerOctave,
     }
 }

@@ -110,5 +110,10 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         /// <summary>To describe the measurement earpiece to be used to maintain emphasis and not to make guesses</summary>
         Earpiece = 35,
+        // rem-489: the REM service interface's (489) names (no counterpart)
+        All = 53248,
+        BoneConductorOutputSelection = 53249,
+        PhonakGainModel = 53250,
+        PhonakPrescriptionFormula = 53251,
     }
 }

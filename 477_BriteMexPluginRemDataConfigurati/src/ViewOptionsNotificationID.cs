@@ -77,5 +77,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         RearOverlaySelection = OverlaySelection,
         RecdOverlaySelection = OverlaySelection,
         F2BViewMode_01 = 49152,
+        // rem-489: the REM service interface's (489) names (no counterpart)
+        ShowStandardTarget = 53248,
     }
 }

@@ -360,6 +360,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		Auto = 32771,
 		NBS9 = 32772,
 		NBS9A = 32773,
+		// rem-489: the REM service interface's (489) names: the coupler; the ear no counterpart
+		NalNl1Coupler = Coupler,
+		NalNl1Ear = 53248,
 	}
 
 	/// <summary>
@@ -424,6 +427,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         ER3A = InsertEarphone,
         HA1 = InsertHa1,
         HA2 = InsertHa2,
+        // rem-489: the REM service interface's (489) names: the insert earphone; the others no counterpart
+        INSR = InsertEarphone,
+        HFCP = 53248,
+        SUB = 53249,
     }
     /// <summary>
     /// Specifies the NAL2 signal band width. 
@@ -522,6 +529,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
         NBS9 = 32770,
         NBS9A = 32771,
+        // rem-489: the REM service interface's (489) names: the coupler; the ear no counterpart
+        NalNl2Coupler = Coupler,
+        NalNl2Ear = 53248,
     }
 
     /// <summary>
@@ -574,6 +584,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
         SlimTip = 32770,
         Hearing_Aid = 32771,
+        // rem-489: the REM service interface's (489) names (no counterpart)
+        NalNl2EarpieceType2620 = 53248,
+        NalNl2EarpieceType4157 = 53249,
     }
 
     /// <summary>
@@ -943,6 +956,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         LsCcIec = 32771,
         VEM3A = 32772,
         NAL_Insert_AmphenolSidePorts = 32773,
+        // rem-489: the REM service interface's (489) names: the insert earphone; the others no counterpart
+        INS = InsertEarphone,
+        HFC = 53248,
+        SUB = 53249,
     }
 
     /// <summary>
@@ -1182,6 +1199,11 @@ namespace BriteMex.Plugin.Rem.DataTypes
         DomeOpen = 32773,
         ShellAdaptive = 32774,
         ShellFixed = 32775,
+        // rem-489: the REM service interface's (489) names (no counterpart)
+        Ac20 = 53248,
+        Ac40 = 53249,
+        Ac7020 = 53250,
+        Ac7040 = 53251,
     }
 
     /// <summary>
@@ -1256,6 +1278,14 @@ namespace BriteMex.Plugin.Rem.DataTypes
         ER5 = Ear5,
         HA1 = InsertHa1,
         HA2 = InsertHa2,
+        // rem-489: the REM service interface's (489) names: the insert earphone; the others no counterpart
+        INSR = InsertTip,
+        AMP = 53248,
+        HFCP = 53249,
+        HFSUB = 53250,
+        INTE = 53251,
+        LFCP = 53252,
+        LFSUB = 53253,
     }
 
     /// <summary>
@@ -1714,6 +1744,12 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		Cosmea = 32780,
 		EarmoldClosed = 32781,
 		ER3A = xdER3,
+		// rem-489: the REM service interface's (489) names: the TDH 39 headphone; the others no counterpart
+		TDH39 = xdTDH,
+		AMP = 53248,
+		ERIS = 53249,
+		HFSUB = 53250,
+		LFSUB = 53251,
 	}
 	
     /// <summary>
@@ -2022,6 +2058,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
 		NBS9 = 32770,
 		NBS9A = 32771,
+		// rem-489: the REM service interface's (489) names: the coupler adapter (the DSL v4 coupler); the ear adapter no counterpart
+		CouplerAdapter = Dsl4Coupler,
+		EarAdapter = 53248,
 	}
     /// <summary>
     /// Specifies the DSL4 compression threshold. 

@@ -37,6 +37,9 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
 			Temporary = 1,
 			// rem-481: the context the REM calibrations (481) play their stimulus in
 			CalibrationPlayer = 32768,
+			// rem-489: the REM service interface's (489) names: calibration, other (temporary) measurements
+			Calibration = CalibrationPlayer,
+			OtherMeasurement = Temporary,
 		}
 
 		public class EventSet

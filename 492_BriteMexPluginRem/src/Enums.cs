@@ -396,7 +396,9 @@ namespace BriteMex.Plugin.Rem
     }
     public enum ExternalEvent
     {
-        Button1Clicked = 1
+        Button1Clicked = 1,
+        // rem-489: the REM service interface's (489) names: the device button pressed
+        HardPress = Button1Clicked,
     }
     public enum DataContent
     {

@@ -9,5 +9,7 @@ namespace BriteMex.Plugin.Rem
         public static string strHelpKeywordRecdGuidance { get { return "File=0&ContextId=RecdGuidance"; } }
 
         public static string strHelpKeywordManualTargets { get { return "File=0&ContextId=ManualTargets"; } }
+
+        public static string strHelpKeywordParkingSensor { get { return "File=0&ContextId=ParkingSensor"; } }
     }
 }

@@ -13,7 +13,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 		FiveHertz,
 		// rem-481: rates the REM device manager (481) names
 		fr20Hz = 32768,
-		Hz16 = 32769
+		Hz16 = 32769,
+		// rem-489: the REM service interface's (489) names: the 8 fps rate; the others no counterpart
+		Rate8 = Fps8,
+		ContinousHigh = 53248,
+		MOST = 53249,
+		Normal = 53250,
 	}
 
 	/// <summary>
@@ -31,7 +36,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 		HighAveraging = Medium800,
 		// rem-481: names the REM device manager (481) uses; lvl800ms is the 800 level
 		lvl800ms = Medium800,
-		FullAveraging = 32768
+		FullAveraging = 32768,
+		// rem-489: the REM service interface's (489) names: 800 ms, 950 and infinite averaging; the two-average level no counterpart
+		Ms800 = Medium800,
+		Level950 = Slow950,
+		Infinity = FullAveraging,
+		Average2 = 53248,
 	}
 
 	/// <summary>

@@ -28,7 +28,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         // rem-481: microphones of another probe layout, no counterpart above
         FrontOnly = 32768,
         EnMic = 32769,
-        MicroSweepMic = 32770
+        MicroSweepMic = 32770,
+        // rem-489: the REM service interface's (489) names: the measurement (probe) microphone, microphone two
+        Measurement = Probe,
+        Microphone2 = Two,
     }
 
     /// <summary>
@@ -41,7 +44,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         // vsm-523: packets with the peak curve (vsm service 523; no counterpart)
         WithPeakCurve = 24576,
         // rem-481: the packet style the REM occlusion-effect measurement asks for
-        Microphone_1X_Interleaved = 32768
+        Microphone_1X_Interleaved = 32768,
+        // rem-489: the REM service interface's (489) names: the default style; the others no counterpart
+        Normal = Default,
+        Single = 53248,
+        Binaural = 53249,
+        BinauralHighResolution = 53250,
+        RemDev3p2 = 53251,
     }
 
     /// <summary>

@@ -40,7 +40,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         /// <summary>Calibrated.</summary>
         Miniature_UACP,
         /// <summary>Custom calibrated.</summary>
-        OEMDevice_Null
+        OEMDevice_Null,
+        // rem-489: the REM service interface's (489) names: unknown, calibrated (status OK, valid); overload no counterpart
+        StatusUnknown = Unknown,
+        StatusOK = Miniature_UACP,
+        Valid = StatusOK,
+        Overload = 53248,
     }
 
     /// <summary>

@@ -53,6 +53,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		Stereo = 32776,
 		// rem-486: names the IMC command handler (486) uses
 		PlayerControlSound = 40960,
-		TubeCalibrationSound = 40961
+		TubeCalibrationSound = 40961,
+		// rem-489: the REM service interface's (489) names: the external input (line in), the microphone (live), the internal media (file); key emulation no counterpart
+		ExternalInput = LineIn,
+		ExternalSource = LineIn,
+		FromMicrophone = Live,
+		InternalMedia = File,
+		KeyEmulation = 53248,
 	}
 }

@@ -33,7 +33,15 @@ namespace BriteMex.SoundUtility
         Start = Running,
         // rem-486: the IMC command handler (486) starts and stops the chirp calibration through the player (no counterpart)
         StartCalibration = 40960,
-        StopCalibration = 40961
+        StopCalibration = 40961,
+        // rem-489: the REM service interface's (489) names: measurement (running), resumed (running); the others no counterpart
+        Measurement = Running,
+        Resumed = Running,
+        NoiseStimulusOnly = 53248,
+        Paused_FFT = 53249,
+        Playing_FFT = 53250,
+        SnapShot = 53251,
+        StopOff = 53252,
     }
 
     /// <summary>

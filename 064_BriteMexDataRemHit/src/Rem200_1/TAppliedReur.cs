@@ -63,6 +63,23 @@ namespace BriteMex.Data.RemHit.Rem200_1
         // rem-075: the REM Noah converters' (075) names: none given, stored as optional (no counterpart)
         None = Undefined,
         Optional = 28672,
+        // rem-489: the REM service interface's (489) names: undefined, entered (custom average), measured, KEMAR, predicted; the per-transducer, default and age-predicted kinds no counterpart
+        NotDefined = Undefined,
+        NotSelected = Undefined,
+        CustomAverage = EnteredReur,
+        Custom = EnteredReur,
+        enteredReug = EnteredReur,
+        MeasuredR11 = MeasuredReur,
+        ReturnReO = MeasuredReur,
+        Kemar21 = Kemar,
+        Calculated = Predicted,
+        Calculated_Ear = 28673,
+        Calculated_HP = 28674,
+        Calculated_HP_HPK = 28675,
+        Calculated_Insert = 28676,
+        Default = 28677,
+        PredictedChild = 28678,
+        PredictedInfant = 28679,
     }
 
     #endregion

@@ -56,6 +56,26 @@ namespace BriteMex.Data.RemHit.Rem200_3
         // rem-075: the REM Noah converters' (075) names: none given, and the recorded ear impedance they then apply (no counterpart)
         None = Undefined,
         RecordedEarImpedance = 28672,
+        // rem-489: the REM service interface's (489) names: undefined, custom average, measured (applied); the calculated, hearing-aid-style and field kinds no counterpart
+        NotDefined = Undefined,
+        CustomAverage = CustomAverageRECD,
+        Custom = CustomAverageRECD,
+        MeasuredR9 = MeasuredRECD,
+        Recd = MeasuredRECD,
+        measuredRecd = MeasuredRECD,
+        Yes = MeasuredRECD,
+        tRecd = MeasuredRECD,
+        RecdPointer = MeasuredRECD,
+        Calculated = 28673,
+        Calculated_Insert = 28674,
+        Calculated_Child = 28675,
+        Calculated_Adult = 28676,
+        Calculated_EarPhone = 28677,
+        BodyWorn = 28678,
+        Ite = 28679,
+        ItcOrItc = 28680,
+        PredictedRecdH = 28681,
+        Field = 28682,
     }
 
     public class TAppliedRecdConverter : EnumTypeConverter

@@ -61,6 +61,11 @@ namespace BriteMex.Data.RemHit.Rem200_4
         MLECoupler = 40970,
         // rem-498: the REM print objects' (498) name of the unset adapter
         _0a = Unknown,
+        // rem-489: the REM service interface's (489) names: no adapter, the 2cc coupler; the IEC 60126 adapter no counterpart
+        CA_None = Unknown,
+        nullCouplerAdapter = Unknown,
+        Coupler2cm3 = IEC318_2cc,
+        _IEC60126_4 = 28672,
     }
 
     /// <summary>
@@ -120,6 +125,10 @@ namespace BriteMex.Data.RemHit.Rem200_4
         SoundHose = SoundTube,
         // rem-498: the REM print objects' (498) name of the unset earpiece
         _0a = Unknown,
+        // rem-489: the REM service interface's (489) names: none; the two earphone types no counterpart
+        Et_None = Unknown,
+        Type2620 = 28672,
+        Type4157 = 28673,
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter

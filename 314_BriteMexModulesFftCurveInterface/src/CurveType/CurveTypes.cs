@@ -103,6 +103,18 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             FftResolutionLow = R21,
             Measured = R161,
             Stored = R145,
+            // rem-489: the REM service interface's (489) names: the 161-point (dB, sixth, twelfth-octave, 33rd-octave) and 21-point (third-octave, REUG) grids, the 9/11/21-point RECD grids
+            Resolution_DB = R161,
+            Sixth = R161,
+            TwelfthOctave = R161,
+            R1_33rdOct = R161,
+            Third = R21,
+            R3_3rdOctEq = R21,
+            OneEigth = R21,
+            R40 = R21,
+            Resolution_FourPoints_1025_z_34dB = R9,
+            Resolution_FourPoints_2050_z_13dB = R11,
+            Resolution_FourPoints_4097_z_8dB = R21,
         }
 
         /// <summary>

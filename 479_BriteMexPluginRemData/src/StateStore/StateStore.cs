@@ -134,7 +134,11 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		// rem-481: modes the REM device manager (481) names
 		MainMeasurementMode = 32768,
 		VSM = 32769,
-		manual = 32770
+		manual = 32770,
+		// rem-489: the REM service interface's (489) names: the main mode; speech and calibration modes no counterpart
+		Normal = MainMeasurementMode,
+		Speech = 53248,
+		Calibration = 53249,
 	}
 
 	/// <summary>
@@ -300,6 +304,30 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		LupeEndOutput = 49181,
 		LinearWithEarCanalSimulator = 49182,
 		TargetForSpeechNoise = 49183,
+		// rem-489: the REM service interface's (489) names: the probe and gain curves, the probe and reference percentiles, the peak, the targets, the measured REIG and the RECD; the curves of its other-version records have no counterpart (curves on first use)
+		ProbeMic = CurrentProbe,
+		Gain = CurrentGain,
+		ProbeMeasuredLow = ProbePercentileLow,
+		ProbeMeasuredHigh = ProbePercentileHigh,
+		RefLow = RefPercentileLow,
+		RefHigh = RefPercentileHigh,
+		MeasuredPeakCurve = Peak,
+		RearTarget = Target_SPL,
+		ReagTarget = Target_GAIN,
+		ReigTarget = Target_REIG,
+		REIG = ASS_REIG,
+		MeasuredEnteredRecd = Recd161,
+		Reug = 53248,
+		RecdSpl = 53249,
+		FreeField = 53250,
+		Passout = 53251,
+		Rec = 53252,
+		cIeg = 53253,
+		cOeg = 53254,
+		segHP_SPECTRUM = 53255,
+		Target = 53256,
+		TargetUpper = 53257,
+		TargetLower = 53258,
 	}
 
 	/// <summary>

@@ -13,6 +13,9 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         ANSI,
         Audiometric,
         ThirdOctave,
-        AarhusPhone
+        AarhusPhone,
+        // rem-489: the REM service interface's (489) names: the standard (all) frequencies; calibration no counterpart
+        Standard = All,
+        Calibration = 53248,
     }
 }
