@@ -1157,6 +1157,8 @@ namespace BriteMex.Plugin.Rem
       Foreign3 = 32770,
       Tip2 = 32771,
       Tip3 = 32772,
+      // rem-489: the REM service interface's (489) names (no counterpart)
+      MinusOne = 53248,
     }
 
     public enum MeasurementDevice
@@ -1337,7 +1339,9 @@ namespace BriteMex.Plugin.Rem
       EarLevel = HeadSurface,
       FreeField = UndisturbedField,
       // rem-486: the IMC command handler's (486) correction for a speech-shaped noise stimulus (no counterpart)
-      SpeechShapedNoise = 40961
+      SpeechShapedNoise = 40961,
+      // rem-489: the REM service interface's (489) names (no counterpart)
+      P2S = 53248,
     }
 
     /// <summary>
