@@ -67,6 +67,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         {
             if (connectedDevice == null)
                 return;
+            StopSpectra();
             runningMeasurement = null;
             connectedDevice = null;
             if (OnDisconnected != null)
@@ -105,11 +106,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
                 return ProbeStatus.None;
             }
             runningMeasurement = parameters;
+            StartSpectra();
             return ProbeStatus.OK;
         }
 
         public virtual void StopMeasurement()
         {
+            StopSpectra();
             runningMeasurement = null;
         }
 

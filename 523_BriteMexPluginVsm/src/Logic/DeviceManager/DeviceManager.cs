@@ -9,6 +9,7 @@ using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager;
 using BriteMex.Plugin.Vsm.Data.Configuration;
+using BriteMex.Plugin.Vsm.Logic.ServiceInterface;
 
 namespace BriteMex.Plugin.Vsm.Logic.DeviceManager
 {
@@ -26,6 +27,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DeviceManager
         private readonly PersistedConfiguration persistedConfiguration;
         private readonly Dictionary<DeviceObjectId, object> deviceObjects = new Dictionary<DeviceObjectId, object>();
         private FftParameters runningParameters;
+        private readonly FftHelper spectra;
 
         public DeviceManager(IVsmData liveFftData, IVsmData vuData, FftPointCollection tubeCalibrationLeft,
             FftPointCollection tubeCalibrationRight, PersistedConfiguration persistedConfiguration)
@@ -36,6 +38,18 @@ namespace BriteMex.Plugin.Vsm.Logic.DeviceManager
             this.tubeCalibrationLeft = tubeCalibrationLeft;
             this.tubeCalibrationRight = tubeCalibrationRight;
             this.persistedConfiguration = persistedConfiguration;
+            // The device's spectra get the peak and averaging of the measurement and go to the live data.
+            spectra = new FftHelper((ISetLiveFftData)liveFftData);
+            spectra.DataReady += (sender, e) => OnOnDataReady(this, e);
+            dc.FftSpectra += dc_FftSpectra;
+        }
+
+        private void dc_FftSpectra(int[] left, int[] right)
+        {
+            FftParameters parameters = runningParameters;
+            if (parameters == null || SuppressMeasurement)
+                return;
+            spectra.UpdateLiveData(new LiveDataSet { ValidEars = parameters.Side, AverageCurveLeft = new FftCurve(left), AverageCurveRight = new FftCurve(right) });
         }
 
         protected override string FriendlyNameUsedForScanning
@@ -142,6 +156,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DeviceManager
         public ProbeStatus ResumeMeasurementFFT(FftParameters parameters)
         {
             SuppressMeasurement = false;
+            spectra.Setup(parameters.PeakHoldTimeMS, parameters.PeakFallTimeMS, parameters.PeakFallStepdB10, parameters.Averaging);
             ProbeStatus status = selectedDc.StartMeasurementFFT(parameters);
             Measuring = status != ProbeStatus.None;
             if (Measuring)
@@ -178,6 +193,7 @@ namespace BriteMex.Plugin.Vsm.Logic.DeviceManager
         {
             liveFftData.LiveFftData[EarStates.Left].ResetPeakHold();
             liveFftData.LiveFftData[EarStates.Right].ResetPeakHold();
+            spectra.ResetFftPeakCurves();
         }
 
         #endregion
