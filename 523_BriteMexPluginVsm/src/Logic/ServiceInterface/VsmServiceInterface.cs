@@ -2254,6 +2254,8 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
                 }
 
                 localDataHandler = new DataHandler(configuration.ReadOnlyConfiguration);
+                // The data handler's editing and undo requests go up to the kernel as the configuration's do.
+                localDataHandler.SendNotification += configuration_SendNotification;
                 return localDataHandler;
             }
         }
