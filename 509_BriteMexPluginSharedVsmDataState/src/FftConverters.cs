@@ -333,8 +333,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
 				}
 				else
 				{
-					// Noah needs another integer representation, Plugin format is deciBel * 10
-					fftData[loop] = (Int16)(noahFftData[loop] * 10 - 500);
+					// Noah keeps the plug-in's deciBel * 10, as ToNoah writes it.
+					fftData[loop] = noahFftData[loop];
 				}
 			}
 		}
