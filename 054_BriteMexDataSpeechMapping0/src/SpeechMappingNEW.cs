@@ -8,6 +8,8 @@ namespace BriteMex.Data.SpeechMapping0 {
     
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="urn:schemas-jaldera-com:othermeasurement_0_0_9651")]
     [System.Xml.Serialization.XmlRootAttribute(Namespace="urn:schemas-jaldera-com:othermeasurement_0_0_9651")]
+    [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.FftUncalibrated, BriteMex.Data.Common.NoahDataPart.Public, 0, 0, 9651)]
+    [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.FftCalibrated, BriteMex.Data.Common.NoahDataPart.Public, 0, 0, 9651)]
     public class SpeechMappinOcclusion {
 
         public const string nameSpace = "urn:schemas-jaldera-com:othermeasurement_0_0_9651";
