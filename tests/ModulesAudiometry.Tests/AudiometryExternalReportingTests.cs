@@ -72,5 +72,39 @@ namespace ModulesAudiometry.Tests
                 Assert.AreEqual(new[] { Response.Normal, Response.NoResponse }, points.Select(p => p.Response));
             }
         }
+
+        /// <summary>
+        /// A word recognition score of the session (72 % at 40 dB) reaches the report's speech store
+        /// as a word recognition test with its point.
+        /// </summary>
+        [Test]
+        public void AWordRecognitionScoreOfTheSessionReachesTheReportsSpeechStore()
+        {
+            var measured = new DateTime(2022, 5, 6, 11, 0, 0);
+            var deviceInfo = new DeviceInfo("Demo", "0", measured);
+            var speech = new SpeechMeasurementAll(deviceInfo);
+            var measurement = new SpeechMeasurement();
+            measurement.MeasCond.SpeechMeasurementType = SpeechMeasurementType.WordRecognitionScore;
+            measurement.Curve.Add(new BriteMex.Plugin.Aud.SpeechPoint(400, -32767, 7200, 18, TPointStatus.ps_Unknown, default(AmbientNoiseStatus)));
+            speech.SpeechMeasurements.Add(measurement);
+            var actionData = new ActionData(new ActionId(DataType.Audiogram, measured), measured, 200, 3, 9651, 1, measured, string.Empty);
+            var action = new KernelAction { ActionData = actionData, MeasurementData = new AudioMeasurement(actionData, deviceInfo, new ToneAudiogramSortedList(), speech) };
+
+            using (var session = new ModuleSession("IxbeVel.Audiometry.ExternalReportingDataProvider.dll", "ValdaVan.Modules.Common.EnvironmentServices.dll"))
+            {
+                var consumers = session.Container.Resolve<IExternalDataConsumers>();
+                consumers.RequestDataUpdate += (sender, e) => consumers.UpdateData(new IPublishedAction[] { action });
+
+                IxbeVel.Audiometry.SpeechModel.Interface.Speech restored = null;
+                session.Container.Resolve<IMessenger>().Register<DataUpdatedInDataStorageCommand<IxbeVel.Audiometry.SpeechModel.Interface.SpeechId, DateTime, IxbeVel.Audiometry.SpeechModel.Interface.Speech>>(this, c => restored = c.DataSet);
+                var storage = session.Container.Resolve<IxbeVel.Audiometry.TorviLin.Interface.ISpeechDataStorage>();
+                storage.Restore(storage.GetDescriptors().Single().Value);
+
+                var test = restored.Tests.Single();
+                Assert.AreEqual(IxbeVel.Audiometry.SpeechModel.Interface.SpeechTestType.WordRecognitionScore, test.Conditions.SpeechTestType);
+                var point = test.Points.Single();
+                Assert.AreEqual(new[] { 40.0, 72.0 }, new[] { point.Intensity.Level, point.ScorePct });
+            }
+        }
     }
 }
