@@ -40,7 +40,6 @@ namespace BriteMex.Plugin.Vsm.Logic.DeviceManager
             this.persistedConfiguration = persistedConfiguration;
             // The device's spectra get the peak and averaging of the measurement and go to the live data.
             spectra = new FftHelper((ISetLiveFftData)liveFftData);
-            spectra.DataReady += (sender, e) => OnOnDataReady(this, e);
             dc.FftSpectra += dc_FftSpectra;
         }
 
@@ -50,6 +49,13 @@ namespace BriteMex.Plugin.Vsm.Logic.DeviceManager
             if (parameters == null || SuppressMeasurement)
                 return;
             spectra.UpdateLiveData(new LiveDataSet { ValidEars = parameters.Side, AverageCurveLeft = new FftCurve(left), AverageCurveRight = new FftCurve(right) });
+            // The views draw the average and peak curves of the measured ears.
+            DataReadySet ready = DataReadySet.None;
+            if (parameters.Side != EarStates.Right)
+                ready |= DataReadySet.FftLeft | DataReadySet.PeakLeft;
+            if (parameters.Side != EarStates.Left)
+                ready |= DataReadySet.FftRight | DataReadySet.PeakRight;
+            OnOnDataReady(this, new DataReadyEventArgs(ready));
         }
 
         protected override string FriendlyNameUsedForScanning
