@@ -1105,9 +1105,9 @@ namespace BriteMex.Plugin.Rem
       Delta,
       OnTarget,
       Recd,
-      // rem-498: the REM print objects' (498) names: the RECD curve; Response has no counterpart
+      // rem-498: the REM print objects' (498) names: the RECD curve and the response (the measured curve)
       RECD = Recd,
-      Response = 49152,
+      Response = Average,
     }
 
     /// <summary>
@@ -1258,7 +1258,7 @@ namespace BriteMex.Plugin.Rem
       EnteredRecd = 32770,
       PersonalSpeechBanana = 32771,
       UnheardArea = 32772,
-      // rem-494: the names the REM graph (494) keys its overlays by; PureToneTable has no counterpart
+      // rem-494: the names the REM graph (494) keys its overlays by; PureToneTable is the pure-tone audiogram it shows (the referenced audiogram)
       AudiogramReference = ReferencedAudiogram,
       MeasuredCouplerResponse = CouplerResponse,
       MeasuredREORREOG = MeasuredReorReog,
@@ -1269,7 +1269,7 @@ namespace BriteMex.Plugin.Rem
       Target = TargetCurve,
       TargetSymbol = TargetCurveSymbol,
       UsedREUG = UsedReug,
-      PureToneTable = 49152,
+      PureToneTable = ReferencedAudiogram,
       // rem-498: the REM print objects' (498) name
       MeasuredUnaided = MeasuredReurReug,
     }
@@ -1461,7 +1461,7 @@ namespace BriteMex.Plugin.Rem
       Compensated = 40960,
       Unchanged = 40961,
       Uncompensated = 40962,
-      // rem-494: the REM graph's (494) names: InSitu is the response (SPL/HL) view; the others have no counterpart
+      // rem-494: the REM graph's (494) names: InSitu and functional are the response (SPL/HL) view, aidedProfile the gain view; the others have no counterpart
       InSitu = Response,
       DualGraphMode = 49152,
       Spl = 49153,
@@ -1471,8 +1471,8 @@ namespace BriteMex.Plugin.Rem
       Comfort = 49157,
       Threshold = 49158,
       threshold = 49159,
-      functional = 49160,
-      aidedProfile = 49161,
+      functional = Response,
+      aidedProfile = Gain,
       spl90 = 49162,
       Rx0 = 49163,
       Rx2 = 49164,

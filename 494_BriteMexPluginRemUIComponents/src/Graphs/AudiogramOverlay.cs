@@ -111,10 +111,10 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             // Create symbols for band ends.
             //
             string imagesDir = Path.Combine(InstalledInfo.BaseDirectory, "Images");
-            IToneAudiogramCurve ucl25 = this.audiogramData[AudiogramCurveType.UCL25];
-            IToneAudiogramCurve ucl = this.audiogramData[AudiogramCurveType.UCL38];
-            IToneAudiogramCurve htl25 = this.audiogramData[AudiogramCurveType.UCL25];
-            IToneAudiogramCurve htl = this.audiogramData[AudiogramCurveType.UCL38];
+            IToneAudiogramCurve ucl25 = this.audiogramData[AudiogramCurveType.Htl];
+            IToneAudiogramCurve ucl = this.audiogramData[AudiogramCurveType.Ucl];
+            IToneAudiogramCurve htl25 = this.audiogramData[AudiogramCurveType.Htl];
+            IToneAudiogramCurve htl = this.audiogramData[AudiogramCurveType.Ucl];
             IToneAudiogramCurve hl = this.audiogramData[AudiogramCurveType.HL];
             IToneAudiogramCurve hl_ = this.audiogramData[AudiogramCurveType.HL];
             // Curves are converted to the current HL or SPL scale before building points, so
@@ -201,7 +201,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 {
                     this.layers.Remove(this.layer + 3);
                 }
-                // A second polygon runs from the UCL25 curve to level -9000, shading the opposite
+                // A second polygon runs from the threshold (Htl) curve to level -9000, shading the opposite
                 // side. With an empty curve it gets no points.
                 FillPolygonShape unstimulatedShape = new FillPolygonShape();
                 unstimulatedShape.Tag = new ShapeTag(CurveShapeType.NonCurve);

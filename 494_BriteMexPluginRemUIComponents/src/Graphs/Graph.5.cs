@@ -613,23 +613,23 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 {
                     case ViewMode.functional:
                         {
-                            // In the HL scale the flat-ear SPL curve is converted into a new
+                            // In the HL scale the measured SPL curve is converted into a new
                             // curve, and the stored SPL curve is never changed.
                             if (ViewSettings.ViewModeScale == GraphType.Hl)
                             {
-                                var curveHl = GetHlSplConvertCurve(recordEntry.Measurement[StorageCurveType.FlatEarSpl]);
-                                Hl2Spl.SPL2HL(recordEntry.Measurement[StorageCurveType.FlatEarSpl], curveHl, parent.Ear);
+                                var curveHl = GetHlSplConvertCurve(recordEntry.Measurement[StorageCurveType.Recd161]);
+                                Hl2Spl.SPL2HL(recordEntry.Measurement[StorageCurveType.Recd161], curveHl, parent.Ear);
                                 return curveHl;
                             }
                             else
                             {
-                                return recordEntry.Measurement[StorageCurveType.FlatEarSpl];
+                                return recordEntry.Measurement[StorageCurveType.Recd161];
                             }
                         }
 
                     case ViewMode.aidedProfile:
                         {
-                            return recordEntry.Measurement[StorageCurveType.AidedProfile];
+                            return recordEntry.Measurement[StorageCurveType.Rear161];
                         }
 
                     case ViewMode.spl90:
@@ -659,7 +659,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                                 recordEntry,
                                 parent.fittingDetails,
                                 usedREUG,
-                                StorageCurveType.AidedProfile,
+                                StorageCurveType.Rear161,
                                 parent.Ear,
                                 patCurve);
                         }

@@ -1,0 +1,78 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using BriteMex.Modules.FftCurve.Interface.CurveType;
+using BriteMex.Plugin;
+using BriteMex.Plugin.Rem;
+using BriteMex.Plugin.Rem.Data;
+using BriteMex.Plugin.Rem.Data.Configuration;
+using BriteMex.Plugin.Rem.Data.StateStore;
+using BriteMex.Plugin.Rem.DataTypes;
+using BriteMex.Plugin.Rem.UI.Components;
+using BriteMex.Plugin.Rem.UI.Components.Graphs;
+using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
+using BriteMex.Plugin.Shared.Vsm.Types;
+using NUnit.Framework;
+
+namespace Rem.Tests
+{
+    /// <summary>
+    /// The REM graph (494) built as the REM views and print objects build it: its colours from the
+    /// shipped RemGeneral.config (477's ReadOnly), the patient's audiogram as overlay, the stored
+    /// REAR of the ear in the response view.
+    /// </summary>
+    [TestFixture]
+    public class RemGraphTests
+    {
+        [Test]
+        public void StoredRearIsDrawnWithTheAudiogramOverlay()
+        {
+            var configuration = new Configuration();
+            var storage = new Storage();
+            storage.InitLiveStorage(CurveTypes.Resolution.R21, CurveTypes.Resolution.R161);
+            foreach (CurveTypes.R21 point in Enum.GetValues(typeof(CurveTypes.R21)))
+                storage[Ear.Left].Record[TestType.Live][0].Measurement[StorageCurveType.Recd161].cB[point] = 700;
+            storage.IDToOverwrite = 0;
+            storage.SaveMeasurement(TestType.Rear, EarStates.LeftEar);
+            var record = storage[Ear.Left].Record;
+            var audiogram = new AudiogramCurveSet();
+            foreach (int f in new[] { 250, 500, 1000, 2000, 4000 })
+                audiogram[AudiogramCurveType.HL].SetPoint(f, 400);
+            var view = configuration.RearViewSettings;
+            view.ViewMode = Types.ViewMode.Response;
+
+            using (var graph = new Graph(Types.TestModality.Rear, TestType.Rear, Ear.Left, configuration.RemViewSettings, configuration.RemMeasurementSettings,
+                view, configuration.ReadOnly, audiogram, new BriteMex.Plugin.Shared.Vsm.Data.Configuration.SeverityBands(10000), new FittingDetailsSettings()))
+            {
+                graph.Size = new Size(600, 400);
+                graph.GraphCurveType = Types.GraphCurveType.Response;
+                var items = new ItemSet(configuration.RemViewSettings.CurveColors);
+                items.Update(record, TestType.Rear, Types.TestModality.Rear, view.CurveVisibility[Ear.Left], view.CurveVisibility[Ear.Left], DateTime.Now);
+                Func<bool, Bitmap> draw = audiogramShown =>
+                {
+                    graph.SwitchOverlay(Ear.Left, Types.Overlays.AudiogramReference, audiogramShown, items, record);
+                    graph.UpdateRecordedCurves(Ear.Left, items, record, view.ViewMode);
+                    graph.UpdateRange(-200, 1400);
+                    var bitmap = new Bitmap(600, 400);
+                    using (var g = Graphics.FromImage(bitmap))
+                        graph.Draw(new PaintEventArgs(g, new Rectangle(0, 0, bitmap.Width, bitmap.Height)));
+                    return bitmap;
+                };
+                using (Bitmap withAudiogram = draw(true), without = draw(false))
+                {
+                    int rearColor = configuration.RemViewSettings.CurveColors.GetColor(TestType.Rear, 0).ToArgb(), rearPixels = 0, audiogramPixels = 0;
+                    for (int x = 0; x < 600; x++)
+                        for (int y = 0; y < 400; y++)
+                        {
+                            if (withAudiogram.GetPixel(x, y).ToArgb() == rearColor)
+                                rearPixels++;
+                            if (withAudiogram.GetPixel(x, y) != without.GetPixel(x, y))
+                                audiogramPixels++;
+                        }
+                    Assert.Greater(rearPixels, 300, "the stored REAR curve");
+                    Assert.Greater(audiogramPixels, 100, "the audiogram");
+                }
+            }
+        }
+    }
+}
