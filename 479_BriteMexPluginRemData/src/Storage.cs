@@ -86,7 +86,7 @@ namespace BriteMex.Plugin.Rem.Data
         set { _stimulus = value; }
       }
 
-      public BriteMex.Plugin.IAction REMAction {
+      public StateStore.Action REMAction {
         get { return _remAction; }
       }
 

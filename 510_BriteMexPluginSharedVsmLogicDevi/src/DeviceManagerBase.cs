@@ -97,7 +97,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager
         protected bool MeasuringTC { get; set; }
 
         /// <summary>Incoming data of a running measurement is dropped (while it is being stopped).</summary>
-        protected bool SuppressMeasurement { get; set; }
+        public bool SuppressMeasurement { get; set; }
 
         #endregion
 

@@ -190,7 +190,8 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		// rem-498: the REM print objects' (498) name (no counterpart)
 		Data = 49152,
 		// rem-489: the REM service interface's (489) names: the short-term spectrum, the third-octave
-		// bands; the other spectra of that version have no counterpart (new values)
+		// bands, its save spectra (the frequency spectrum its LTASS run sets = LTASS, the time spectrum = STASS, UTTFOT = the peak, as
+		// its save flags pair them); the other spectra of that version have no counterpart (new values)
 		Stass = STASS,
 		OneThirdOctaveSpectrum = Tob,
 		Broadband = 53248,
@@ -199,9 +200,9 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		EffectiveSpectrum = 53251,
 		OctaveSpectrum = 53252,
 		A_Weighted_LoudSpeakerDb = 53253,
-		Oth_SpectrumTime = 53254,
-		Otoplan_SpectrumFrequency = 53255,
-		UTTFOT = 53256,
+		Oth_SpectrumTime = STASS,
+		Otoplan_SpectrumFrequency = LTASS,
+		UTTFOT = Peak,
 	};
 
 	/// <summary>
@@ -304,9 +305,9 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		LupeEndOutput = 49181,
 		LinearWithEarCanalSimulator = 49182,
 		TargetForSpeechNoise = 49183,
-		// rem-489: the REM service interface's (489) names: the probe and gain curves, the probe and reference percentiles, the peak, the targets, the measured REIG and the RECD; the curves of its other-version records have no counterpart (curves on first use)
-		ProbeMic = CurrentProbe,
-		Gain = CurrentGain,
+		// rem-489: the REM service interface's (489) names: the measured SPL and gain (as 481 stores them), the probe and reference percentiles, the peak, the targets, the measured REIG, the entered RECD (the RECD record's coupler-curve pair); the curves of its other-version records have no counterpart (curves on first use)
+		ProbeMic = Recd161,
+		Gain = Reig161,
 		ProbeMeasuredLow = ProbePercentileLow,
 		ProbeMeasuredHigh = ProbePercentileHigh,
 		RefLow = RefPercentileLow,
@@ -316,7 +317,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		ReagTarget = Target_GAIN,
 		ReigTarget = Target_REIG,
 		REIG = ASS_REIG,
-		MeasuredEnteredRecd = Recd161,
+		MeasuredEnteredRecd = MeasMlAP_CP,
 		Reug = 53248,
 		RecdSpl = 53249,
 		FreeField = 53250,

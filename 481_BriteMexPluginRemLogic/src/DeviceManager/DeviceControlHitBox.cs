@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         {
         }
 
-        private IAuricalHitDevice<IDeviceOptions> Device
+        public IAuricalHitDevice<IDeviceOptions> Device
         {
             get
             {
