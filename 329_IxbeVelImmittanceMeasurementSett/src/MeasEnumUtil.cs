@@ -61,6 +61,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
                     return ReflexScreeningMeasurementSettingId.ScreeningUse2000Hz;
                 case ReflexSignalType.FourThousandHz:
                     return ReflexScreeningMeasurementSettingId.ScreeningUse4000Hz;
+                case ReflexSignalType.Noise:
                 case ReflexSignalType.BroadbandNoise:
                     return ReflexScreeningMeasurementSettingId.ScreeningUseBBN;
                 default:

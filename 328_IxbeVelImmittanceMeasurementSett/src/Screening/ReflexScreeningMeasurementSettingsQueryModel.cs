@@ -195,14 +195,19 @@ namespace IxbeVel.Immittance.MeasurementSettings.Screening
             switch (signalType)
             {
                 case ReflexSignalType.Sine500_Screen:
+                case ReflexSignalType.Frequency500:
                     return _startLevel500Hz;
                 case ReflexSignalType.Sine1000_Screen:
+                case ReflexSignalType.Frequency1000:
                     return _startLevel1000Hz;
                 case ReflexSignalType.Sine2000_Screen:
+                case ReflexSignalType.Frequency2000:
                     return _startLevel2000Hz;
                 case ReflexSignalType.Sine4000_Screen:
+                case ReflexSignalType.Frequency4000:
                     return _startLevel4000Hz;
                 case ReflexSignalType.NarrowBandNoise_Screen:
+                case ReflexSignalType.HighPassNoise:
                     return _startLevelNoise;
                 default:
                     throw new ArgumentException("Illegal signal type");
@@ -214,14 +219,19 @@ namespace IxbeVel.Immittance.MeasurementSettings.Screening
             switch (signalType)
             {
                 case ReflexSignalType.Sine500_Screen:
+                case ReflexSignalType.Frequency500:
                     return _use500Hz;
                 case ReflexSignalType.Sine1000_Screen:
+                case ReflexSignalType.Frequency1000:
                     return _use1000Hz;
                 case ReflexSignalType.Sine2000_Screen:
+                case ReflexSignalType.Frequency2000:
                     return _use2000Hz;
                 case ReflexSignalType.Sine4000_Screen:
+                case ReflexSignalType.Frequency4000:
                     return _use4000Hz;
                 case ReflexSignalType.NarrowBandNoise_Screen:
+                case ReflexSignalType.HighPassNoise:
                     return _useNoise;
                 default:
                     throw new ArgumentOutOfRangeException("unknown ReflexSignalTypeConf: " + signalType);
