@@ -37,6 +37,7 @@ namespace Vsm.Tests
             {
                 // The kernel's answers to the plug-in: editing granted, a command run on the edited action's data.
                 IAction edited = null;
+                bool commanded = false;
                 plugin.SendNotification += delegate(object sender, NotificationEventArgs e)
                 {
                     var begin = e.Notification as BeginEditingNotification;
@@ -47,7 +48,10 @@ namespace Vsm.Tests
                     }
                     var command = e.Notification as ICommandNotification;
                     if (command != null)
+                    {
                         command.Invoke(new[] { (ICloneable)((ICloneable)edited.MeasurementData).Clone() });
+                        commanded = true;
+                    }
                 };
                 var service = LogicSingleton.ServiceInterface;
                 plugin.MakeNewSession(false);
@@ -76,6 +80,7 @@ namespace Vsm.Tests
                     service.SaveMeasurement();
                     device.StopMeasurement();
                 }
+                Assert.IsTrue(commanded, "the store did not reach the kernel");
 
                 var stored = (BaseFftCurve)data.VsmData[MeasurementType.SpeechMapping][0][EarStates.Left].AverageCurve;
                 int at1k = Enumerable.Range(0, stored.Length).First(i => stored.Frequency(i) >= 1000);
