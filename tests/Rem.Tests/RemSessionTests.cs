@@ -2,13 +2,18 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
+using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.Kernel.Logic.ActionSerializer;
+using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Modules.FftCurve.Interface.CurveType;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem;
 using BriteMex.Plugin.Rem.Data;
+using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
+using BriteMex.Plugin.Rem.Logic.DeviceManager;
+using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using IxbeVel.MeasurementMetaData.Interface;
 using NorsaVel.NoahDataTypeCodes;
 using NUnit.Framework;
@@ -17,20 +22,25 @@ using Gender = IxbeVel.MeasurementMetaData.Interface.Gender;
 namespace Rem.Tests
 {
     /// <summary>
-    /// Job 2: a REUR and a REAR per ear kept in the live entry where the device manager (481)
-    /// leaves the measured SPL and insertion gain, saved as the service's save command does
-    /// (IDToOverwrite, Storage.SaveMeasurement), handed to Noah form (075), written to and read
-    /// from a session file by the kernel's serializer (399) and opened again (075 FromNoah).
+    /// Job 2: a REUR and a REAR per ear measured as the service's Measure runs the device manager
+    /// (481; the stand-in unit sends no spectra and REM connects only with its device licence, so
+    /// the curves are put where 481 leaves the measured SPL and insertion gain: the live entry),
+    /// saved as the service's save command does (IDToOverwrite, Storage.SaveMeasurement), handed
+    /// to Noah form (075), written to and read from a session file by the kernel's serializer
+    /// (399) and opened again (075 FromNoah).
     /// </summary>
     [TestFixture]
     public class RemSessionTests
     {
         static readonly DateTime Measured = new DateTime(2026, 12, 14, 9, 30, 0);
 
-        static void Measure(Storage storage, Ear ear, TestType test, int id, int offset_cB)
+        static void Measure(Storage storage, DeviceManager deviceManager, Ear ear, TestType test, int id, int offset_cB)
         {
             // The service's Measure sets up the live entry of both ears in the modality's grid.
             storage.InitLiveStorage(CurveTypes.Resolution.R21, CurveTypes.Resolution.R161);
+            deviceManager.StartMeasurementFFT(new FftParameters(), SpectrumType.LTASS, CurveTypes.Resolution.R21, false, new AppliedReurType(TAppliedReur.Unaided),
+                null, true, true, MeasurementMode.FFT, 650, false, MeasurementFrequencies.ANSI, 10, EarStates.None, DeviceGainSetting.Normal);
+            deviceManager.StopMeasurement();
             var live = storage[ear].Record[TestType.Live][0];
             foreach (CurveTypes.R21 point in Enum.GetValues(typeof(CurveTypes.R21)))
             {
@@ -47,10 +57,16 @@ namespace Rem.Tests
         public void ReurAndRearOfBothEarsAreSavedAsASessionFileAndOpenedWithTheSameCurves()
         {
             var storage = new Storage();
-            Measure(storage, Ear.Left, TestType.Reur, 0, 0);
-            Measure(storage, Ear.Left, TestType.Rear, 0, 100);
-            Measure(storage, Ear.Right, TestType.Reur, 0, 30);
-            Measure(storage, Ear.Right, TestType.Rear, 2, 150);
+            var configuration = new Configuration();
+            var persisted = configuration.PersistedConfiguration;
+            var runtimeState = new RuntimeState(configuration, null, null, null, () => { });
+            var deviceManager = new DeviceManager(new MeasurementParameters(storage, persisted.TubeCalibration, persisted.RoomCalibration.RoomCalibration161Left,
+                persisted.RoomCalibration.RoomCalibration161Right, 1000, runtimeState, new Curve(CurveTypes.Resolution.R21)), null, new ProbeTubeCalibrationNormativeArea());
+            Measure(storage, deviceManager, Ear.Left, TestType.Reur, 0, 0);
+            Measure(storage, deviceManager, Ear.Left, TestType.Rear, 0, 100);
+            Measure(storage, deviceManager, Ear.Right, TestType.Reur, 0, 30);
+            Measure(storage, deviceManager, Ear.Right, TestType.Rear, 2, 150);
+            runtimeState.Dispose();
 
             var saved = new[] { Ear.Left, Ear.Right }.Select(ear => RemConverters.ToNoah(new BriteMex.Plugin.Rem.Data.StateStore.Action(
                 new ActionData(new ActionId(ear == Ear.Left ? DataType.REMLeft : DataType.REMRight, Measured), Measured, 200, 8, 9651, 0, Measured, ""),

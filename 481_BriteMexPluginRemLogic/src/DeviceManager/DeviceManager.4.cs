@@ -116,7 +116,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
                     // dedicated slot of the ongoing STAS gain record, separate from the per-bin
                     // gain loop below. R21 has no FilterMicSyntCompensationFactor point (another
                     // version's name): point 0 (f_100_Hz) takes it until the loop writes the gains.
-                    storage[ear].Record[Data.StateStore.TestType.ongoingSTAS][0].Measurement[StorageCurveType.gain].cB[CurveType.CurveTypes.R21.f_100_Hz] =
+                    storage[ear].Record[Data.StateStore.TestType.Live][0].Measurement[StorageCurveType.gain].cB[CurveType.CurveTypes.R21.f_100_Hz] =
                         ((BaseFftCurve)_data[ear].probe21)[1] -
                         ReferenceSignalInfo[ear].Ltass.cB[0];
 
@@ -408,10 +408,10 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
                 }
             }
 
-            // Writes the root means into the ongoing STAS record, so storage must be non-null
+            // Writes the root means into the live entry, so storage must be non-null
             // whenever STASS is active.
-            liveStassStatisticsOutput[ear].GetRootMean_cB(((BaseFftCurve)storage[ear].Record[Data.StateStore.TestType.ongoingSTAS][0].Measurement[StorageCurveType.ltass].cB).FftPoints);
-            liveStassStatisticsGain[ear].GetRootMean_cB(((BaseFftCurve)storage[ear].Record[Data.StateStore.TestType.ongoingSTAS][0].Measurement[StorageCurveType.gain].cB).FftPoints);
+            liveStassStatisticsOutput[ear].GetRootMean_cB(((BaseFftCurve)storage[ear].Record[Data.StateStore.TestType.Live][0].Measurement[StorageCurveType.ltass].cB).FftPoints);
+            liveStassStatisticsGain[ear].GetRootMean_cB(((BaseFftCurve)storage[ear].Record[Data.StateStore.TestType.Live][0].Measurement[StorageCurveType.gain].cB).FftPoints);
         }
 
         private void R161ToR21Conversion(Ear ear)

@@ -155,15 +155,15 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 
             foreach (Ear ea in EarValues)
             {
-                // The first SPL record's measurement table provides the saved curves (MaxSound,
+                // The live entry's measurement table provides the saved curves (MaxSound,
                 // Reference, CurrentProbe, CurrentGain) that seed the peak and LTASS buffers for
                 // each ear.
-                Storage.MeasurementTable maxspl = storage[ea].Record[TestType.SPL][0].Measurement;
+                Storage.MeasurementTable maxspl = storage[ea].Record[TestType.Live][0].Measurement;
 
 
-                // Records the spectrum type on the first SPL record so that the stored curves and
+                // Records the spectrum type on the live entry so that the stored curves and
                 // the live buffers built below use the same type.
-                storage[ea].Record[TestType.SPL][0].ASS_Type = measurementSpectrumType;
+                storage[ea].Record[TestType.Live][0].ASS_Type = measurementSpectrumType;
 
                 // Buffers for the active resolution are allocated here; the other resolution's
                 // buffers are cleared or rebuilt from the stored measurement, so one of the two
