@@ -24,7 +24,7 @@ namespace Rem.Tests
     /// <summary>
     /// Job 2: a REUR and a REAR per ear measured as the service's Measure runs the device manager
     /// (481; the stand-in unit sends no spectra and REM connects only with its device licence, so
-    /// the curves are put where 481 leaves the measured SPL and insertion gain: the live entry),
+    /// the measured SPL, gain and insertion gain are put where 481 leaves them: the live entry),
     /// saved as the service's save command does (IDToOverwrite, Storage.SaveMeasurement), handed
     /// to Noah form (075), written to and read from a session file by the kernel's serializer
     /// (399) and opened again (075 FromNoah).
@@ -45,6 +45,7 @@ namespace Rem.Tests
             foreach (CurveTypes.R21 point in Enum.GetValues(typeof(CurveTypes.R21)))
             {
                 live.Measurement[StorageCurveType.Recd161].cB[point] = 600 + offset_cB + 10 * (int)point;
+                live.Measurement[StorageCurveType.Rear161].cB[point] = offset_cB + 5 * (int)point;
                 if (test == TestType.Rear)
                     live.Measurement[StorageCurveType.Reig161].cB[point] = offset_cB + (int)point;
             }
@@ -92,7 +93,8 @@ namespace Rem.Tests
                 {
                     var before = storage[ear].Record[test].Values.Single();
                     var after = opened[test][before.ID];
-                    Assert.AreEqual(before.Measurement[StorageCurveType.Recd161].cB.FftPoints, after.Measurement[StorageCurveType.Recd161].cB.FftPoints, "{0} {1}", ear, test);
+                    foreach (var curve in new[] { StorageCurveType.Recd161, StorageCurveType.Rear161 })
+                        Assert.AreEqual(before.Measurement[curve].cB.FftPoints, after.Measurement[curve].cB.FftPoints, "{0} {1} {2}", ear, test, curve);
                     Assert.AreEqual(650, after.PresentedLevel);
                 }
                 var rear = storage[ear].Record[TestType.Rear].Values.Single();
