@@ -24,7 +24,7 @@ namespace Rem.Tests
     /// <summary>
     /// Job 2: a REUR and a REAR per ear measured as the service's Measure runs the device manager
     /// (481; the stand-in unit sends no spectra and REM connects only with its device licence, so
-    /// the measured SPL, gain and insertion gain are put where 481 leaves them: the live entry),
+    /// the measured SPL, gain and insertion gain are put in the live entry, where 481 leaves its results),
     /// saved as the service's save command does (IDToOverwrite, Storage.SaveMeasurement), handed
     /// to Noah form (075), written to and read from a session file by the kernel's serializer
     /// (399) and opened again (075 FromNoah).
