@@ -17,7 +17,8 @@ namespace BriteMex.Plugin.Aud.UI
         public ToneData(EarStates selectedEar, IToneSymbolProvider symbolProvider, ILanguageSpecificSettings languageSpecificSettings,
                         IToneViewOptions options, IGeneralMeasurementSettings generalMeasurementSettings, IToneMeasurementSettings measSetings,
                         IAudioDevice audiometer, IToneTestModality testModality)
-            : base(symbolProvider, null, options, generalMeasurementSettings, measSetings, audiometer, testModality, true, null)
+            // the printout hands no measurement settings: the default ones (unaided) pick its curves
+            : base(symbolProvider, null, options, generalMeasurementSettings, measSetings ?? new ToneMeasurementSettings(), audiometer, testModality, true, null)
         {
             _audiogramGraph = new AudiogramGraphOverlays(languageSpecificSettings);
             _audiogramGraph.SymbolHeight = SymbolHeight;
@@ -64,9 +65,10 @@ namespace BriteMex.Plugin.Aud.UI
             _audiogramGraph.UpdateUnusableArea(leftHtl, rightHtl, leftUcl, rightUcl);
         }
 
+        /// <summary>The printout may have disposed the graph already, once it has painted it.</summary>
         protected override void Dispose(bool disposing)
         {
-            if (disposing && _audiogramGraph != null)
+            if (disposing && _audiogramGraph != null && !_audiogramGraph.IsDisposed)
             {
                 _audiogramGraph.Dispose();
                 _audiogramGraph = null;
