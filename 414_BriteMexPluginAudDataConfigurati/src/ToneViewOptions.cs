@@ -350,7 +350,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
     {
         public CompareSelect()
         {
-            CheckedIndices = new int[0];
+            // the current test (index 0 of the compare list) is shown until other curves are chosen
+            CheckedIndices = new[] { 0 };
         }
 
         public AidedMode AidedMode { get; set; }
