@@ -503,24 +503,24 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     {
                         if (curveType == StorageCurveType.Gain)
                         {
-                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.Khz1), recordEntry.Measurement[curveType].cB.FftPoints[(int)R161.Khz1], GraphType.SPL, desiredScale, ear);
-                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.Khz2), recordEntry.Measurement[curveType].cB.FftPoints[(int)R161.Khz2], GraphType.SPL, desiredScale, ear);
-                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.Khz3), recordEntry.Measurement[curveType].cB.FftPoints[(int)R161.Khz3], GraphType.SPL, desiredScale, ear);
-                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.Khz4), recordEntry.Measurement[curveType].cB.FftPoints[(int)R161.Khz4], GraphType.SPL, desiredScale, ear);
+                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.f1000_Hz), recordEntry.Measurement[curveType].cB.FftPoints[(int)R161.f1000_Hz], GraphType.SPL, desiredScale, ear);
+                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.f2000_Hz), recordEntry.Measurement[curveType].cB.FftPoints[(int)R161.f2000_Hz], GraphType.SPL, desiredScale, ear);
+                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.f3000_Hz), recordEntry.Measurement[curveType].cB.FftPoints[(int)R161.f3000_Hz], GraphType.SPL, desiredScale, ear);
+                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.f4000_Hz), recordEntry.Measurement[curveType].cB.FftPoints[(int)R161.f4000_Hz], GraphType.SPL, desiredScale, ear);
                         }
                         else
                         {
                             // Level curves use a third-octave equivalent value. For the 1 kHz and
                             // 2 kHz columns it is taken around the 800 Hz and 1600 Hz bins, while
                             // the 3 kHz and 4 kHz columns use their own bins.
-                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.Khz1),
-                                CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType],R161.Hz800), GraphType.SPL, desiredScale, ear);
-                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.Khz2),
-                            CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType], R161.Hz1600), GraphType.SPL, desiredScale, ear);
-                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.Khz3),
-                            CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType], R161.Khz3), GraphType.SPL, desiredScale, ear);
-                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.Khz4),
-                            CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType], R161.Khz4), GraphType.SPL, desiredScale, ear);
+                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.f1000_Hz),
+                                CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType],R161.f_800_Hz), GraphType.SPL, desiredScale, ear);
+                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.f2000_Hz),
+                            CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType], R161.f1600_Hz), GraphType.SPL, desiredScale, ear);
+                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.f3000_Hz),
+                            CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType], R161.f3000_Hz), GraphType.SPL, desiredScale, ear);
+                            SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.f4000_Hz),
+                            CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType], R161.f4000_Hz), GraphType.SPL, desiredScale, ear);
                         }
                     }
                 }

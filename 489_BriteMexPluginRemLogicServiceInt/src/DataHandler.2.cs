@@ -30,169 +30,8 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface {
 	public partial class DataHandler : IRemDataHandler, IDataHandler, IDisposable {
 		#region calculations
 
-		/// <summary>
-		/// Writes the SII into record 0 of the frequency response measurement, for both ears when
-		/// binaural and for the given ear otherwise. The storage field is used directly, so the
-		/// Storage getter's lazy load does not run here.
-		/// </summary>
-		public void CalculateSii(EarStates earState, IAudiogramCurveSetPair audiogramData, FittingMode fittingMode) {
-			bool isDBSpl = false;
-
-			Dictionary<Ear, int[]> acAudiogram = new Dictionary<Ear, int[]>();
-
-			//Get curves and calculate Speech, stationary, dBSPL or dBHL
-			if(earState == EarStates.Binaural) {
-				// Only the binaural branch passes dB SPL to the SII routine. Single-ear calls
-				// always pass false.
-				isDBSpl = true;
-
-				Dictionary<Ear, int[]> recdCurve = new Dictionary<Ear, int[]>();
-				Dictionary<Ear, int[]> reugCurve = new Dictionary<Ear, int[]>();
-
-				foreach(Ear ear in Enum.GetValues(typeof(Ear))) {
-					reugCurve.Add(ear, new int[21]);
-					recdCurve.Add(ear, new int[21]);
-
-					// Both REUG and RECD must share one resolution, either both R161 or both R21.
-					// A mixed pair logs an error and returns without touching any SII.
-					if(storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.Reug].Resolution == CurveType.CurveTypes.Resolution.cResolutionCurveR161
-						&& storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.RecdSpl].Resolution == CurveType.CurveTypes.Resolution.cResolutionCurveR161) {
-						//Cast 161 to 21 resolution
-						ProtocolHandler.Convert161To21ResolutionOriginal(storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.RecdSpl].cB.FftPoints, recdCurve[ear]);
-						ProtocolHandler.Convert161To21ResolutionOriginal(storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.Reug].cB.FftPoints, reugCurve[ear]);
-					} else if(storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.Reug].Resolution == CurveType.CurveTypes.Resolution.cResolutionCurveR21
-							  && storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.RecdSpl].Resolution == CurveType.CurveTypes.Resolution.cResolutionCurveR21) {
-						//Read 21 resolution curve
-						recdCurve[ear] = storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.RecdSpl].cB.FftPoints;
-						// In the R21 case the stored arrays are used directly, not copied into the
-						// new 21-point arrays.
-						reugCurve[ear] = storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.Reug].cB.FftPoints;
-					} else {
-						// The early return can come on the second ear, after the first ear's
-						// curves are built, and then neither ear's SII is written.
-						OdsTrace.Instance.WriteError("Calculation of SII failed. Curve resolution don't match");
-						return;
-					}
-					acAudiogram[ear] = CalculateAdultEquivalentAudiogram(audiogramData[ToEarStates(ear)][AudiogramCurveType.ToneThresholds], ear);
-				}
-
-				storage[Ear.Left].Record[TestType.FrequencyResponseMeasurement][0].SII = siiLtass.SiiThirdOctaveR21(recdCurve[Ear.Left], acAudiogram[Ear.Left], reugCurve[Ear.Left], isDBSpl);
-				storage[Ear.Right].Record[TestType.FrequencyResponseMeasurement][0].SII = siiLtass.SiiThirdOctaveR21(recdCurve[Ear.Right], acAudiogram[Ear.Right], reugCurve[Ear.Right], isDBSpl);
-			} else {
-				Ear ear = ToEar(earState);
-
-				int[] reugCurve = null, recdCurve = null;
-
-				if(storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.Reug].Resolution == CurveType.CurveTypes.Resolution.cResolutionCurveR161
-					&& storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.RecdSpl].Resolution == CurveType.CurveTypes.Resolution.cResolutionCurveR161) {
-					//Cast 161 to 21 resolution
-					recdCurve = new int[21];
-					reugCurve = new int[21];
-					ProtocolHandler.Convert161To21ResolutionOriginal(storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.RecdSpl].cB.FftPoints, recdCurve);
-					ProtocolHandler.Convert161To21ResolutionOriginal(storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.Reug].cB.FftPoints, reugCurve);
-				} else if(storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.Reug].Resolution == CurveType.CurveTypes.Resolution.cResolutionCurveR21
-							&& storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.RecdSpl].Resolution == CurveType.CurveTypes.Resolution.cResolutionCurveR21) {
-					//Read 21 resolution curve
-					recdCurve = storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.RecdSpl].cB.FftPoints;
-					reugCurve = storage[ear].Record[TestType.FrequencyResponseMeasurement][0].Measurement[StorageCurveType.Reug].cB.FftPoints;
-				} else {
-					OdsTrace.Instance.WriteError("Calculation of SII failed. Curve resolution don't match");
-					return;
-				}
-
-				acAudiogram[ear] = CalculateAdultEquivalentAudiogram(audiogramData[ToEarStates(ear)][AudiogramCurveType.ToneThresholds], ear);
-				// The other ear gets a zero-filled R21 audiogram so both keys exist, though only
-				// this ear's SII is written.
-				acAudiogram[OppositeEar(ear)] = new int[CurveType.CurveTypes.cR21_Count];
-
-				if(fittingMode == FittingMode.WithTargets) {
-					// calculation when Targets are given
-					int[] appliedREUG = new int[21];
-					// The applied RECD curve for source correction is reduced to R21 so it lines
-					// up band by band with the measured curves.
-					Rem.Utility.CurveHelpers.CastR161CurveToR21Curve(
-						GetCurrentSelectedAppliedRecdCurve(ear, RecdPurpose.SourceCorrection, FittingDetailsFromConfig).cB.FftPoints, appliedREUG);
-					BriteMex.Modules.FftCurve.Interface.Curve mle = TargetRules.GetMle(FittingDetailsFromConfig);
-					int[] recdWithTarget = new int[21];
-					int[] reugWithTarget = new int[21];
-
-					OdsTrace.Instance.WriteVerbose("SII calculation");
-					OdsTrace.Instance.WriteVerbose("Frequency[Hz]; MLE [cB]; AppliedRECD [cB];");
-					// Logs the per-band MLE and applied values as semicolon-separated columns of
-					// width 5, one row per R21 frequency.
-					for(int i = 0; i < CurveType.CurveTypes.cR21_Count; i++) {
-						OdsTrace.Instance.WriteVerbose(string.Format("{0,5};{1,5};{2,5};",
-						 CurveType.CurveTypes.R21toFrequency((CurveType.CurveTypes.R21)i),
-						 mle.cB.FftPoints[i], 
-						 appliedREUG[i]));
-					}
-
-					for(int i = 0; i < CurveType.CurveTypes.cR21_Count; i++) {
-						// A band where either measured curve holds -32767 stays -32767 in both
-						// results, so it is carried through as a point with no value instead of
-						// being summed.
-						if(recdCurve[i] != -32767 && reugCurve[i] != -32767) {
-							// Missing applied or MLE points add 0 rather than -32767. For example,
-							// RECD 500 cB with applied 30 cB and an MLE of -32767 gives 530 cB.
-							recdWithTarget[i] = recdCurve[i] +
-												(appliedREUG[i] != -32767
-													? appliedREUG[i]
-													: 0) +
-												(mle.cB.FftPoints[i] != -32767
-													? mle.cB.FftPoints[i]
-													: 0);
-							reugWithTarget[i] = reugCurve[i] +
-												(appliedREUG[i] != -32767
-													? appliedREUG[i]
-													: 0) +
-												(mle.cB.FftPoints[i] != -32767
-													? mle.cB.FftPoints[i]
-													: 0);
-						} else {
-							recdWithTarget[i] = -32767;
-							reugWithTarget[i] = -32767;
-						}
-					}
-					storage[ear].Record[TestType.FrequencyResponseMeasurement][0].SII =
-						siiLtass.SiiThirdOctaveR21(recdWithTarget,
-							acAudiogram[ear],
-							reugWithTarget,
-							isDBSpl);
-				} else {
-					storage[ear].Record[TestType.FrequencyResponseMeasurement][0].SII = siiLtass.SiiThirdOctaveR21(recdCurve, acAudiogram[ear], reugCurve, isDBSpl);
-				}
-			}
-		}
 
 		//Convert R11 do R21 (get values from calculated array) and convert HTL to array *REMS does it this way, so it is consistent to REMS
-		private int[] CalculateAdultEquivalentAudiogram(IToneAudiogramCurve audiogramCurve, Ear ear) {
-			int[] audiogramValues = new int[CurveType.CurveTypes.cR11_Count];
-			int[] aeAudiogram;
-
-			BriteMex.Plugin.Shared.Vsm.Data.StateStore.ToneAudiogramCurve aeAudiogramCurve = new BriteMex.Plugin.Shared.Vsm.Data.StateStore.ToneAudiogramCurve();
-
-			int[] aeAudiogramR21;
-
-			// If the HTL cannot be copied into the 11-point array, an all-zero R21 audiogram is
-			// returned instead of failing.
-			if(BriteMex.Plugin.Rem.Logic.TargetRule.CopyHtl2Array11(audiogramCurve, audiogramValues)) {
-				aeAudiogram = TargetRules.GetAdultEquivalentAudiogram(audiogramValues, FittingDetailsFromConfig, GetCurrentSelectedAppliedReugCurve(ear), GetCurrentSelectedAppliedRecdCurve(ear, RecdPurpose.SourceCorrection, FittingDetailsFromConfig));
-
-				foreach(CurveType.CurveTypes.R11 r11 in Enum.GetValues(typeof(CurveType.CurveTypes.R11))) {
-					// Points that are -32767, 0 or 999 are left unset on the curve, so HTLtoArray
-					// only sees the remaining R11 frequencies.
-					if(aeAudiogram[(int)r11] != -32767 && aeAudiogram[(int)r11] != 0 && aeAudiogram[(int)r11] != 999) {
-						aeAudiogramCurve.SetPoint(CurveType.CurveTypes.r11Values[r11], aeAudiogram[(int)r11]);
-					}
-				}
-
-				// Converts the sparse R11 curve into the R21 array that SiiThirdOctaveR21 expects.
-				aeAudiogramR21 = siiLtass.HTLtoArray(aeAudiogramCurve);
-			} else {
-				aeAudiogramR21 = new int[CurveType.CurveTypes.cR21_Count];
-			}
-			return aeAudiogramR21;
-		}
 
 		#endregion calculations
 
@@ -202,7 +41,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface {
 			if(actionData.ActionId.DataType == DataType.Analysys || actionData.ActionId.DataType == DataType.Modul) {
 				// An action counts as ours only if it is an analysis or module action with format
 				// 200, format extension 8 or below, our module id and the REM device type.
-				return (actionData.Format == 200) && (actionData.FormatExt <= 8) && (actionData.ModuleId == ModuleId) && (actionData.DeviceType == (int)DeviceType.REM);
+				return (actionData.Format == 200) && (actionData.FormatExt <= 8) && (actionData.ModuleId == ModuleId) && (actionData.DeviceType == (int)PluginId.REM);
 				}
 				return false;
 		}
@@ -325,7 +164,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface {
 			configuration.RemMeasurementSettings.FittingDetails.ClearManualTargets((Ear)EarFlags2EarIdx(ear));
 		}
 
-		public Dictionary<TargetRuleType, CustomTargetRule> GetAvailableCustomTargetRule() {
+		public Dictionary<TargetRuleType, Logic.TargetRule> GetAvailableCustomTargetRule() {
 			return TargetRules.GetCustomTargetRules();
 		}
 	}

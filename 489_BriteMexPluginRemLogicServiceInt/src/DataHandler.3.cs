@@ -81,7 +81,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                                 // An available rule is compared only by version. A recorded
                                 // version lower than the available one marks the recording as
                                 // outdated.
-                                if (curTargetRuleVersionNumber.CompareTo(entry.Value.GetTargetVersionNumber) < 0)
+                                if (curTargetRuleVersionNumber.CompareTo(entry.Value.GetCapabilities().TargetVersion) < 0)
                                 {
                                     incompatibleRecordings.Add(storageCurveRecordTmp.ID);
                                 }
@@ -289,7 +289,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
         {
             get
             {
-                if (this.GetFittingDetailsSettingsForMostRecentCurve(this.Storage) != null)
+                if (GetFittingDetailsSettingsForMostRecentCurve(this.Storage) != null)
                     return true;
                 else
                     return false;
@@ -302,7 +302,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             {
                 // A recorded curve's fitting details take priority; without one, the configured
                 // fitting details are used.
-                var fdRec = this.GetFittingDetailsSettingsForMostRecentCurve(this.Storage);
+                var fdRec = GetFittingDetailsSettingsForMostRecentCurve(this.Storage);
 
                 // because of migration there are idRem with no Fitting details, measured in M&M, use the settings from configuration
                 if (fdRec != null)
@@ -389,7 +389,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
                     // measured, the value is cached in the storage object
                     if (this.storage[ear].Record[TestType.Unaided].Count > 0 &&
-                        !this.storage[ear].Record[TestType.Unaided][0].Measurement[StorageCurveType.ASS_GAIN].IsCurveEmpty(-32767))
+                        !CurveHelpers.IsCurveEmpty(this.storage[ear].Record[TestType.Unaided][0].Measurement[StorageCurveType.ASS_GAIN], -32767))
                     {
                         OdsTrace.Instance.WriteVerbose($"REUG: GetCurrentSelectedAppliedReugCurve() returns measured REUG from Storage[ear].Record[TestType.Unaided][0].Measurement[StorageCurveType.ASS_GAIN].");
                         appliedReugCurve = this.storage[ear].Record[TestType.Unaided][0].Measurement[StorageCurveType.ASS_GAIN];
@@ -486,7 +486,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
         public void SetFittingRulePredictedRECD(Ear ear)
         {
             this.Storage[ear].Record.FittingRulePredictedRecd =
-                InsertAppliedRecdToR161Curve(this.TargetRules.GetPredictedRecdByTarget(this.FittingDetailsFromConfig, RecdPurpose.Verification));
+                InsertAppliedRecdToR161Curve(this.TargetRules.GetPredictedRecd(this.FittingDetailsFromConfig, RecdPurpose.Verification));
         }
 
         /// <summary>
@@ -528,7 +528,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     // measured, the value is chached in the storage object
 
                     if (this.storage[ear].Record[TestType.RECD].Count > 1 &&
-                        !this.storage[ear].Record[TestType.RECD].GetRecdCurve().IsCurveEmpty(-32767) &&
+                        !CurveHelpers.IsCurveEmpty(CurveHelpers.GetRecdCurve(this.storage[ear].Record[TestType.RECD]), -32767) &&
                         recdPurpose == RecdPurpose.Verification)
                     {
                         OdsTrace.Instance.WriteVerbose($"RECD: GetCurrentSelectedAppliedRecdCurve() returns measured RECD from CurveHelpers.GetRecdCurve(Storage[ear].Record[TestType.RECD]).");
@@ -537,12 +537,12 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                         // result keeps the Resolution_DB curve created at the top of the method.
                         if (this.Storage[ear].Record.CouplerCurveCouplerType == TCouplerType.IEC712HA2) // IEC712HA2 Coupler von Trumpet nach IEEC Ear konvertieren
                         {
-                            var ieceTccEarSimulatorConvertedRecd = TccEarSimulatorConversion.ConvertBetweenCouplerTypes(this.storage[ear].Record[TestType.RECD].GetRecdCurve().cB, TCouplerType.IEC712HA2, TCouplerType.IECEar);
+                            var ieceTccEarSimulatorConvertedRecd = TccEarSimulatorConversion.ConvertBetweenCouplerTypes(CurveHelpers.GetRecdCurve(this.storage[ear].Record[TestType.RECD]).cB, TCouplerType.IEC712HA2, TCouplerType.IECEar);
                             appliedRecdCurve.cB = ieceTccEarSimulatorConvertedRecd;
                         }
                         else
                         {
-                            appliedRecdCurve = this.storage[ear].Record[TestType.RECD].GetRecdCurve();
+                            appliedRecdCurve = CurveHelpers.GetRecdCurve(this.storage[ear].Record[TestType.RECD]);
                         }
                     }
                     else

@@ -621,7 +621,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 					entry = null;
                 if (entry != null && entry.FittingDetails != null)
                 {
-                   entry.FittingDetails.SetRecdType(couplerAdapter, earPiece);
+                   ((Data.FittingDetails_200_2.FittingDetailsBase)entry.FittingDetails).SetRecdType(couplerAdapter, earPiece);
                 }
             }
         }

@@ -1,6 +1,7 @@
 using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using TargetRuleType = BriteMex.Plugin.Rem.DataTypes.TargetRuleType;
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Windows;
 using BriteMex.Data.RemHit.Rem200_1;
@@ -140,13 +141,13 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             Curve tmpCurve = new Curve(CurveType.CurveTypes.Resolution.R161);
 
             // Reset empty curve
-            var length = emptyRecdCurve.FftCurveTypeBase.FftPoints.Length;
+            var length = emptyRecdCurve.cB.FftPoints.Length;
             for (int i = 0; i < length; i++)
             {
                 // emptyRecdCurve is a shared field that may have been handed out by an earlier
                 // call's default branch, so it is refilled with -32767 every call; that value
                 // marks every point as empty.
-                emptyRecdCurve.FftCurveTypeBase.FftPoints[i] = -32767;
+                emptyRecdCurve.cB.FftPoints[i] = -32767;
             }
             
             switch (appliedRecdSelection.AppliedRecd)
@@ -156,17 +157,17 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 case TAppliedRecd.ItcOrItc:
                     // Need to convert curve to REIG160 format.
                     CurveHelpers.CastR21CurveToR161Curve(
-                        TargetRules.GetPredictedRecd(configuration.RemMeasurementSettings.FittingDetails, RecdPurpose.Rem).FftCurveTypeBase.FftPoints,
+                        TargetRules.GetPredictedRecd(configuration.RemMeasurementSettings.FittingDetails, RecdPurpose.Rem).cB.FftPoints,
                         // Need to convert curves to REIG160 format.
-                        tmpCurve.FftCurveTypeBase.FftPoints
+                        tmpCurve.cB.FftPoints
                     );
                     OdsTrace.Instance.WriteVerbose(string.Format("RECD: SaveAppliedRecd() saves {0} selected PredictedRecd.", ear));
                     break;
 
                 case TAppliedRecd.PredictedRecdH:
                     CurveHelpers.CastR9CurveToR161(
-                        TargetRules.GetPredictedRecd(configuration.RemMeasurementSettings.FittingDetails, RecdPurpose.Rem).FftCurveTypeBase.FftPoints,
-                        tmpCurve.FftCurveTypeBase.FftPoints
+                        TargetRules.GetPredictedRecd(configuration.RemMeasurementSettings.FittingDetails, RecdPurpose.Rem).cB.FftPoints,
+                        tmpCurve.cB.FftPoints
                     );
                     OdsTrace.Instance.WriteVerbose(string.Format("RECD: SaveAppliedRecd() saves {0} selected PredictedRecd.", ear));
                     break;
@@ -185,7 +186,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     }
                     else // No RECD, use Predicted RECD
                     {
-                        int[] recd = TargetRules.GetPredictedRecd(configuration.RemMeasurementSettings.FittingDetails, RecdPurpose.Rem).FftCurveTypeBase.FftPoints;
+                        int[] recd = TargetRules.GetPredictedRecd(configuration.RemMeasurementSettings.FittingDetails, RecdPurpose.Rem).cB.FftPoints;
 
                         // Predicted RECDs come back as either 9 points (same cast as
                         // PredictedRecdH) or 21 points (same cast as BodyWorn/Ite/ItcOrItc), so
@@ -193,14 +194,14 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                         if (recd.Length == 9)
                         {
                             CurveHelpers.CastR9CurveToR161(
-                                recd, tmpCurve.FftCurveTypeBase.FftPoints);
+                                recd, tmpCurve.cB.FftPoints);
                         }
                         else
                         {
                             CurveHelpers.CastR21CurveToR161Curve(
-                                TargetRules.GetPredictedRecd(configuration.RemMeasurementSettings.FittingDetails, RecdPurpose.Rem).FftCurveTypeBase.FftPoints,
+                                TargetRules.GetPredictedRecd(configuration.RemMeasurementSettings.FittingDetails, RecdPurpose.Rem).cB.FftPoints,
                                 // Need to convert curves to REIG160 format.
-                                tmpCurve.FftCurveTypeBase.FftPoints
+                                tmpCurve.cB.FftPoints
                             );
                         }                   
 
@@ -226,9 +227,9 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             var tmpCalCurve = new Curve(CurveType.CurveTypes.Resolution.R161);
             // Iterates over the length of emptyRecdCurve rather than the vector's length; both are
             // expected to be R161, so each of the 161 calibration points maps one to one.
-            for (var i = 0; i < emptyRecdCurve.FftCurveTypeBase.FftPoints.Length; i++)
+            for (var i = 0; i < emptyRecdCurve.cB.FftPoints.Length; i++)
             {
-                tmpCalCurve.FftCurveTypeBase.FftPoints[i] = tubeCalibrationVector[i]; 
+                tmpCalCurve.cB.FftPoints[i] = tubeCalibrationVector[i]; 
             }
             
             // Curve, date and level are written together so the record never has a curve paired
@@ -267,11 +268,11 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             Curve tmpCurve = new Curve(CurveType.CurveTypes.Resolution.R40);
 
             // Reset empty curve
-            for (int i = 0; i < emptyOEGCurve.FftCurveTypeBase.FftPoints.Length; i++)
+            for (int i = 0; i < emptyOEGCurve.cB.FftPoints.Length; i++)
             {
                 // Same reset as for RECD: emptyOEGCurve is shared and is stored by reference in
                 // the default branch below, so it is refilled with -32767 on every call.
-                emptyOEGCurve.FftCurveTypeBase.FftPoints[i] = -32767;
+                emptyOEGCurve.cB.FftPoints[i] = -32767;
             }
 
             switch (appliedReugSelection.AppliedReur)
@@ -342,8 +343,9 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
         {
             Dictionary<TargetRuleType, TargetRulesCapability> targetRulesCapability = new Dictionary<TargetRuleType, TargetRulesCapability>();
             // Enum.GetValues yields every TargetRule member, so each built-in rule is listed
-            // whether or not it is available; IsAvailable carries that.
-            foreach (TargetRule currentTargetRule in Enum.GetValues(typeof(TargetRule)))
+            // whether or not it is available; IsAvailable carries that. Alias names give a value
+            // once more, so each value is taken once (Add throws on a duplicate key).
+            foreach (TargetRule currentTargetRule in Enum.GetValues(typeof(TargetRule)).Cast<TargetRule>().Distinct())
             {
                 TargetRuleType currentTargetRuleType = new TargetRuleType(currentTargetRule);
                 // The single External enum value is expanded into one entry per rule from the

@@ -293,7 +293,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     {
                         Version fileVersion = (Version)((FittingDetailsCustom)entry.FittingDetails).CustomVersionNumber;
 
-                        Version targetRuleVersion = GetTargetRulesVersionNo(targetRule);
+                        Version targetRuleVersion = (Version)GetTargetRulesVersionNo(targetRule);
                         // The installed rule version must be equal to or newer than the version
                         // saved in the file, e.g. installed 2.1 accepts a file saved with 2.0 but
                         // not 2.2.

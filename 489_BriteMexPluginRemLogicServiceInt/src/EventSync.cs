@@ -17,6 +17,12 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
         public abstract void SupplySyncObject();
 
+        /// <summary>The sender's part of a teardown: the sync object is let go, so nothing is marshalled to it afterwards.</summary>
+        protected void Dispose()
+        {
+            SyncObject = null;
+        }
+
         protected internal void SendEvent(Delegate syncEventHandler, Delegate asyncEventHandler, object sender, EventArgs e, ref IAsyncResult asyncResult)
         {
             if (this.Disposing)

@@ -222,7 +222,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             {
                 // The handler update is marshalled through SyncObject, because live data events
                 // can arrive off the UI thread.
-                SyncObject.Invoke(new Action(() => _parkingSensorHandler.UpdateParkingSenor(
+                SyncObject.Invoke(new System.Action(() => _parkingSensorHandler.UpdateParkingSenor(
                     Storage[ear].Record.LiveMeasurementData[MicIndex.ErmRef].cB.FftPoints,
                     Storage[ear].Record.LiveMeasurementData[MicIndex.ErMic].cB.FftPoints)), null);
             }
@@ -242,7 +242,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     reugCurve.Add(new Tuple<int, int>(freqs[i], RemMath.cBTodB(reugData.cB.FftPoints[i])));
                 }
 
-                SyncObject.Invoke(new Action(() =>
+                SyncObject.Invoke(new System.Action(() =>
                 {
                     if (ParkingSensorReugCurveUpdated != null)
                         ParkingSensorReugCurveUpdated(this, reugCurve);
@@ -284,14 +284,14 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     deviceManager.OnFWUpgradeProgress -= deviceManager_OnFWUpgradeProgress;
                     deviceManager.OnNewFWAvailable -= deviceManager_OnNewFWAvailable;
                     deviceManager.OnDeviceScanProgress -= deviceManager_OnDeviceScanProgress;
-                    deviceManager.RequestLicenseKey -= deviceManager_RequestLicenseKey;
+                    deviceManager.OnRequestLicenseKey -= deviceManager_RequestLicenseKey;
                     deviceManager.OnDataReady -= relay_DataReady;
                     deviceManager.OnRoomCalibrationChanged -= deviceManager_OnRoomCalibrationChanged;
                     deviceManager.StopMeasurementBecauseUclReached -= deviceManager_stopMeasurementBecauseUclReached;
 
                     // The hit box connect events are unhooked here too, because they are attached
                     // through the device manager's DcHitBox.
-                    deviceManager.DcHitBox.ConnectedChanged -= directOnHitBox_ConnectedChanged;
+                    deviceManager.DcHitBox.Device.ConnectedChanged -= directOnHitBox_ConnectedChanged;
                     LocalOnHitBoxConnectAsync -= deviceManager_LocalOnHitBoxConnectAsync;
                     LocalOnHitBoxDisconnectAsync -= deviceManager_LocalOnHitBoxDisconnectAsync;
 

@@ -1,3 +1,4 @@
+using NoOtoairDialog = BriteMex.Plugin.Vsm.UI.Process.NoOtoairDialog;
 using FittingMode = BriteMex.Plugin.Rem.Types.FittingMode;
 using SignalType = IxbeVel.MediaConfiguration.SignalType;
 using Rem200_3 = BriteMex.Data.RemHit.Rem200_3;
@@ -204,26 +205,8 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 				}
 				else
 				{
-					if (this.runtimeState.CurrentTestModality == TestModality.Tones ||
-						this.runtimeState.CurrentTestModality == TestModality.Noise  ||
-						this.runtimeState.CurrentTestModality == TestModality.Speech ||
-						this.runtimeState.CurrentTestModality == TestModality.FreeStimulus)
-					{
-						// Inhibit measurement saves of temporary measurements
-						if (playStateInfo.SpectrumType == SpectrumType.Measured &&
-							playStateInfo.ButtonConfig.ButtonFunction != ButtonFunction.TrimmingStimulus &&
-							playStateInfo.SignalType != SignalType.NoisePostEq &&
-							playStateInfo.SignalType != SignalType.Tones800 &&
-							playStateInfo.SignalType != SignalType.TonesALOPEE)
-						{
-							// Calculate speech intelligibility index only if in one of the measurement datasets
-							this.DataHandler.CalculateSii(
-								playStateInfo.EarStates,
-								AudiogramData[TestModality.Tones],
-								playStateInfo.FittingMode);
-						}
-					}
-
+					// The speech intelligibility index of the tone, noise, speech and free-stimulus modalities
+					// (other-version modalities and records with no counterpart here) is left out: DataHandler.Sii.cs.
 					// Saving happens for every non LiveScan modality, whether or not the SII was
 					// calculated.
 					this.SaveMeasurement(playStateInfo);
@@ -434,7 +417,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 		/// </summary>
 		public DateTime CouplerMicCalibrationDate
 		{
-			get { return DeviceManager.DcHitBox.CouplerMicCalibrationDate; }
+			get { return DeviceManager.DcHitBox.DateOfRefMicCalibration; }
 		}
 		
         /// <summary>
@@ -789,7 +772,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 			
 			// The dialog's owner is the process main window, not the owner passed to the connect
 			// call.
-			IWin32Window mainWindow = new MyWindow(Process.GetCurrentProcess().MainWindowHandle);
+			IWin32Window mainWindow = new BriteMex.Utility.WindowWrapper(Process.GetCurrentProcess().MainWindowHandle);
 			DialogResult result = msg.ShowDialog(mainWindow);
 
 			// Unsubscribing with a new delegate works because delegate equality compares target

@@ -262,7 +262,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface {
             if (e.Success) {
                 DeviceObjectChanged(this,
                     new DeviceObjectEventArgs(DeviceObjectId.PmmDeviceInfo,
-                    DeviceManager.DeviceObject(DeviceObjectId.PmmDeviceInfo)));
+                    DeviceManager.get_DeviceObject(DeviceObjectId.PmmDeviceInfo)));
 
                 // Connection usage is tracked only on the first successful connection for the
                 // lifetime of this object.
@@ -338,7 +338,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface {
 
                 // SendNotification is called here without a null check.
                 if (RuntimeState.RunningMode == RunningMode.SoundLevelMeter) {
-                    var noti = new BackgroundNoiseMeasurementByMeansOfRemNotification(null, null, state);
+                    var noti = new BackgroundNoiseMeasurementByMeansOfRemNotification(null, null, state, 9653);
                     SendNotification(null, new NotificationEventArgs(noti));
                 }
             }
@@ -525,11 +525,8 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface {
             case PlayState.Paused:
                 switch (playbackContext) {
                 case PlaybackContext.Measurement:
-                    // The SII is calculated only for external stimuli and not for internal,
-                    // media-generated or ambient signals. It uses the AC audiogram.
-                    if (e.Value.SignalType != SignalType.Internal && e.Value.SignalType != SignalType.ExternalMediaGenerated && e.Value.SignalType != SignalType.Ambient) {
-                        DataHandler.CalculateSiiSTASS(e.Value.EarStates, this.AudiogramData[TestModality.AC]);
-                    }
+                    // The SII of the headroom record (another version's record, never written here) is
+                    // left out: DataHandler.Sii.cs.
                     SaveMeasurement(e.Value);
                     break;
                 default:

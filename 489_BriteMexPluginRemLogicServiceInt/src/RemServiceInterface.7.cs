@@ -212,13 +212,13 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
                     deviceManager.OnDeviceScanProgress += deviceManager_OnDeviceScanProgress;
 
-                    deviceManager.RequestLicenseKey += deviceManager_RequestLicenseKey;
+                    deviceManager.OnRequestLicenseKey += deviceManager_RequestLicenseKey;
 
                     deviceManager.OnRoomCalibrationChanged += deviceManager_OnRoomCalibrationChanged;
 
                     deviceManager.StopMeasurementBecauseUclReached += deviceManager_stopMeasurementBecauseUclReached;
 
-                    deviceManager.DcHitBox.ConnectedChanged += directOnHitBox_ConnectedChanged;
+                    deviceManager.DcHitBox.Device.ConnectedChanged += directOnHitBox_ConnectedChanged;
                     LocalOnHitBoxConnectAsync += deviceManager_LocalOnHitBoxConnectAsync;
                     LocalOnHitBoxDisconnectAsync += deviceManager_LocalOnHitBoxDisconnectAsync;
                 }
@@ -401,7 +401,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
         public void UpdateCouplerInfo(CouplerAdapter adapter, BriteMex.Data.RemHit.Rem200_4.TEarpiece earPiece, EarStates earStates)
         {
-            foreach (EarStates ear in earStates.GetEarStates())
+            foreach (EarStates ear in GetEarStates(earStates))
             {
                 string sourceForLog = null;
                 CouplerInfo info = CouplerInfo[ear];
@@ -506,7 +506,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
         public void ClearCouplerInfo(EarStates probeselection)
         {
-            foreach (EarStates ear in probeselection.GetEarStates())
+            foreach (EarStates ear in GetEarStates(probeselection))
                 CouplerInfo[ear].ClearMeasurement();
         }
 

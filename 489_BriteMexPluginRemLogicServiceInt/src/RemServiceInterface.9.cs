@@ -75,6 +75,13 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             }
         }
 
+        // The sound-level-meter mode's ambient-noise tables, one value (dB) per band of the 25-band
+        // ambient-noise curve: the noise floor with its offset and the loudspeaker directionality
+        // correction. Their values are in no folder of the tree: PLACEHOLDERS, 0 dB in every band
+        // (each measured band reads above the threshold of hearing, nothing is corrected).
+        private static readonly double[] _noiseFloorIncludingOffset = new double[25];
+        private static readonly double[] _directionalityCorrection = new double[25];
+
         private void SlmDataTimerCallBack(object dummy)
         {
             var slmCurve = new Dictionary<Ear, MeasuredAmbientNoiseCurve>
@@ -169,17 +176,18 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             var retVal = DeviceManager.StartMeasurementFFT(
                 fftParams, SpectrumType.Free,
                 CurveType.CurveTypes.Resolution.FftResolutionLow,
-                true, new AppliedReurType(REurStatusCode.Unspecified), null,
+                true, new AppliedReurType(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Undefined), null,
                 false, false, MeasurementMode.Normal, 650, false,
-                MeasurementFrequencies.AarhusPhone, stimulusPhonePower: 1, earsToApplyStimulusTo: EarStates.None, deviceGainSetting: DeviceGainSetting.Normal);
+                MeasurementFrequencies.AarhusPhone, GetStassSampleWindow(SpectrumType.Free), EarStates.None, DeviceGainSetting.Normal);
             // Turn off RefMic and TubePressure probes
-            DeviceManager.SetDeviceObject(DeviceObjectId.RefMicActive, 0);
-            DeviceManager.SetDeviceObject(DeviceObjectId.SoundPressureRightActive, 0);
+            DeviceManager.set_DeviceObject(DeviceObjectId.RefMicActive, 0);
+            DeviceManager.set_DeviceObject(DeviceObjectId.SoundPressureRightActive, 0);
             // On any probe status other than Found, the SLM is stopped, which also removes the
             // live data handler, and a warning names the missing probes.
             if (retVal != ProbeStatus.Found) // Any missing probes?
             {
-                var missingProbeString = DeviceManagerBase.MissingProbeString(retVal, EarStates.BinauralLsCorrected, out var probeEar);
+                var probeEar = EarStates.None;
+                var missingProbeString = DeviceManagerBase.MissingProbeString(retVal, EarStates.BinauralLsCorrected, ref probeEar);
                 StopSlm();
                 GiveWarning(ErrorCode.SpectrumsMeasuredLeftEarButNotRightEar, Guid.Empty, missingProbeString);
             }
@@ -246,11 +254,12 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                         windowPositionAndState,
                         action: show
                             ? ShowFloatingLiveFeedNotification.ActionEnum.Show
-                            : ShowFloatingLiveFeedNotification.ActionEnum.Hide)));
+                            : ShowFloatingLiveFeedNotification.ActionEnum.Hide,
+                        buttonState: ShowFloatingLiveFeedNotification.ButtonStateEnum.Enabled)));
         }
 
         /// <summary>
-        /// This always sends Hide with an empty position and auto capture off. It does not clear
+        /// This always sends Hide with an empty position. It does not clear
         /// _isFloatingLiveFeedOn.
         /// </summary>
         public void CloseFloatingLiveFeed(IntPtr owner)
@@ -264,7 +273,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                         owner,
                         WindowPositionAndState.Empty,
                         action: ShowFloatingLiveFeedNotification.ActionEnum.Hide,
-                        autoCapture:false)));
+                        buttonState: ShowFloatingLiveFeedNotification.ButtonStateEnum.Enabled)));
         }
 
         public WindowPositionAndState FlooatingLiveFeedWindowPositionAndState
@@ -291,136 +300,5 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
         }
         #endregion
 
-        #region PMM
-        public bool IsTestPresentInRequirements(TestTypeConfiguration testType)
-        {
-            var retVal = false;
-
-            // Requirements are loaded at most once. After a load that yields null, the flag stops
-            // any further attempts.
-            if (_pmmDataRequirements == null && !_pmmDataRequirementsInitialized)
-            {
-                _pmmDataRequirements = GetPmmDataRequirements();
-            }
-
-            if (_pmmDataRequirements != null)
-            {
-                // Only tests that are both supported and selected count. If no requirements could
-                // be loaded, this returns false.
-                retVal = _pmmDataRequirements.PmmDataConfiguration.RequiredTests.Any(x => (x.TestType == testType) && x.Supported && x.Selected);
-            }
-
-            return retVal;
-        }
-
-        /// <summary>
-        /// Evaluate measurements
-        /// </summary>
-        public EvaluationResult EvaluateMeasurements()
-        {
-            // When requirements exist but the common configuration is missing, no reload happens
-            // once initialised, so the method keeps returning null.
-            if (_pmmDataRequirements == null || _commonRequirements == null)
-            {
-                if (!_pmmDataRequirementsInitialized)
-                {
-                    _pmmDataRequirements = GetPmmDataRequirements();
-                }
-            }
-
-            if (_pmmDataRequirements != null && _commonRequirements != null)
-            {
-                return EvaluatePmmMeasurements(_pmmDataRequirements, this.DataHandler.Storage, this.MediaConfigurations, _commonRequirements);
-            }
-
-            return null;
-        }
-
-        private PmmDataRequirements GetPmmDataRequirements()
-        {
-            // The flag is set first, so a deserialize exception still counts as initialised and is
-            // not retried.
-            _pmmDataRequirementsInitialized = true;
-            PmmDataRequirements pmmRequireMents = null;
-
-            var reqMeasurementConfig = Configuration.RemViewSettings.AvailableRequiredMeasurementConfigs.FirstOrDefault(x => x.Key == Configuration.RemViewSettings.RequiredMeasurementsOptions.RequiredMeasurementsConfig);
-
-            if (reqMeasurementConfig.Value != null)
-            {
-                // Only the requirement entry for this plugin is used. If it is absent, the result
-                // is null and _commonRequirements is left unchanged.
-                var requireMeasurementInfo = reqMeasurementConfig.Value.Requirements?.FirstOrDefault(x => x.Plugin == "BriteMex.Plugin.Rem.RemPlugin");
-
-                if (requireMeasurementInfo != null)
-                {
-                    var serializer = new System.Xml.Serialization.XmlSerializer(typeof(PmmDataRequirements));
-                    var xmlContent = requireMeasurementInfo.RequirementInfo.OuterXml;
-                    pmmRequireMents = serializer.Deserialize(new System.IO.StringReader(xmlContent)) as PmmDataRequirements;
-
-                    // The common configuration is only replaced when a plugin entry is found.
-                    _commonRequirements = requireMeasurementInfo.Configuration;
-                }
-            }
-
-            return pmmRequireMents;
-        }
-
-        public static EvaluationResult EvaluatePmmMeasurements(
-            PmmDataRequirements pmmDataRequirements,
-            Storage storage,
-            MediaConfigurationCache mediaConfigurations,
-            CommonPluginConfiguration commonRequirements)
-        {
-            // Each side gets its own clone, so validation of one side cannot alter the other's
-            // requirements.
-            var configs = new Dictionary<RightLeft, PmmDataRequirements>
-            {
-                {RightLeft.Right, (PmmDataRequirements) pmmDataRequirements?.Clone()},
-                {RightLeft.Left,  (PmmDataRequirements) pmmDataRequirements?.Clone()}
-            };
-            var evaluationResult = new EvaluationResult();
-            if (pmmDataRequirements != null)
-            {
-                var pmmRequirementsForEval = pmmDataRequirements.PmmDataConfiguration.RequiredTests.Any(x => x.Supported && x.Selected);
-
-                var result1 = new Dictionary<Ear, IPmmDataRequirementsResult>();
-
-                // If no test is both supported and selected, result1 stays empty. All() on it is
-                // then true, so AllRequirementsMet becomes true with no data.
-                if (pmmRequirementsForEval)
-                {
-                    var pmmProvider = new PmmValidator();
-
-                    foreach (var item in Enum.GetValues(typeof(RightLeft)))
-                    {
-                        if (configs[(RightLeft)item].PmmDataConfiguration.RequiredTests != null)
-                        {
-                            result1.Add(GetEar((RightLeft)item), pmmProvider.Validate(storage, configs[(RightLeft)item].PmmDataConfiguration, (RightLeft)item, mediaConfigurations));
-                        }
-                    }
-                }
-
-                evaluationResult.AllRequirementsMet = result1.All(x => x.Value.PmmRequirementsMet);
-                evaluationResult.IsCriteriaViolated = result1.Any(x => x.Value.RequiredTests.Any(y => y.MeasuredStatus == PmmMeasuredStatus.CriteriaViolated));
-                evaluationResult.EvaluationData = result1;
-                // commonRequirements is dereferenced without a check, so callers must pass it
-                // whenever the requirements are non-null.
-                evaluationResult.HeaderText = commonRequirements.FailureDescription;
-                evaluationResult.IsCommentRequired = commonRequirements.IsCommentRequired;
-                // The progress indicator is evaluated last because it may read the flags already
-                // set on evaluationResult.
-                evaluationResult.ProgressIndicator = EvaluateProgressIndication(result1, evaluationResult);
-            }
-            else
-            {
-                // No requirements means not met and empty data. The header, comment flag and
-                // progress are left at their defaults.
-                evaluationResult.AllRequirementsMet = false;
-                evaluationResult.EvaluationData = new Dictionary<Ear, IPmmDataRequirementsResult>();
-            }
-
-            return evaluationResult;
-        }
-        #endregion
     }
 }

@@ -304,12 +304,11 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
 		private void RemViewSettings_OptionsChanged(object sender, EventArgsId<ViewOptionsNotificationID> e)
 		{
-			// A change to the standard-target view option reloads the options dialog and rebuilds
-			// the cached PMM data requirements.
+			// A change to the standard-target view option reloads the options dialog (the PMM data
+			// requirements' evaluation is left out: RemServiceInterface.Pmm.cs).
 			if (e.Id == ViewOptionsNotificationID.ShowStandardTarget)
 			{
 				SendNotification?.Invoke(null, new NotificationEventArgs(new RefreshOptionsDialogNotification()));
-				_pmmDataRequirements = GetPmmDataRequirements();
 			}
 		}
 
@@ -434,11 +433,6 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 			}
 		}
 
-		public void RefreshTestModality()
-		{
-			if (PostNotification != null)
-				PostNotification(this, new NotificationEventArgs(new RequestTestmodalityChangeNotification()));
-		}
 		#endregion
 
 		public PlaybackContext PlaybackContext
@@ -600,7 +594,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 			// index 1 makes SaveMeasurement store it as the coupler curve instead of taking the
 			// index 0 route-to-both-ears copy path.
 			PlayStateInfo playstateinfo = new PlayStateInfo(PlayState.Stop, true, true,
-																				configuration.RecdMeasurementSettings.RecdButtonConfig[0].Clone(),
+																				(IButtonConfig)configuration.RecdMeasurementSettings.RecdButtonConfig[0].Clone(),
 																				earStates,
 																				configuration.RemMeasurementSettings.FittingDetails.AppliedReur,
 																				configuration.RemMeasurementSettings.FittingDetails.AppliedRecd,
@@ -655,7 +649,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 						// Check if transducer required
 						if (changedData == MeasurementSettingsNotificationID.FittingMode || changedData == MeasurementSettingsNotificationID.BoneConductorOutputSelection)
 						{
-							currentRecordedResult = DataHandler.TransducerIsInsertType(entry.FittingDetails);
+							currentRecordedResult = DataHandler.TransducerIsInsertType((Data.FittingDetails_200_2.FittingDetailsBase)entry.FittingDetails);
 						}
 
 						if (changedData == MeasurementSettingsNotificationID.PhonakGainModel || changedData == MeasurementSettingsNotificationID.PhonakPrescriptionFormula)
@@ -673,7 +667,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 						// Check if transducer required
 						if (changedData == MeasurementSettingsNotificationID.FittingMode || changedData == MeasurementSettingsNotificationID.BoneConductorOutputSelection)
 						{
-							currentRecordedResult = DataHandler.TransducerIsInsertType(entry.FittingDetails);
+							currentRecordedResult = DataHandler.TransducerIsInsertType((Data.FittingDetails_200_2.FittingDetailsBase)entry.FittingDetails);
 						}
 
 						if (changedData == MeasurementSettingsNotificationID.PhonakGainModel || changedData == MeasurementSettingsNotificationID.PhonakPrescriptionFormula)
@@ -691,7 +685,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 						// Check if transducer required
 						if (changedData == MeasurementSettingsNotificationID.FittingMode || changedData == MeasurementSettingsNotificationID.BoneConductorOutputSelection)
 						{
-							currentRecordedResult = DataHandler.TransducerIsInsertType(entry.FittingDetails);
+							currentRecordedResult = DataHandler.TransducerIsInsertType((Data.FittingDetails_200_2.FittingDetailsBase)entry.FittingDetails);
 						}
 
 						if (changedData == MeasurementSettingsNotificationID.PhonakGainModel || changedData == MeasurementSettingsNotificationID.PhonakPrescriptionFormula)
@@ -713,7 +707,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 							// Check if transducer required
 							if (changedData == MeasurementSettingsNotificationID.FittingMode || changedData == MeasurementSettingsNotificationID.BoneConductorOutputSelection)
 							{
-								currentRecordedResult = DataHandler.TransducerIsInsertType(entry.FittingDetails);
+								currentRecordedResult = DataHandler.TransducerIsInsertType((Data.FittingDetails_200_2.FittingDetailsBase)entry.FittingDetails);
 							}
 
 							if (changedData == MeasurementSettingsNotificationID.PhonakGainModel || changedData == MeasurementSettingsNotificationID.PhonakPrescriptionFormula)

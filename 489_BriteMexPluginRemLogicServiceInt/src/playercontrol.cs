@@ -1,6 +1,8 @@
+using MessageBoxWithLink = BriteMex.Plugin.Vsm.UI.Process.MessageBoxWithLink;
 using ExceptionHandler = BriteMex.Plugin.Rem.UI.ComponentTools.ExceptionHandler;
 using WarningEventHandler = BriteMex.Plugin.Rem.Types.WarningEventHandler;
 using WarningEventArgs = BriteMex.Plugin.Rem.Types.WarningEventArgs;
+using SaveFlags = BriteMex.Plugin.Rem.Data.Configuration.ButtonSaveFlags;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -478,7 +480,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 this._persistedConfiguration.Devices.SpeakerDevice == null ||
                 deviceConfiguration == null ||
                 deviceConfiguration.SpeakerDevice == null ||
-                this._persistedConfiguration.Devices.SpeakerDevice.DriverGuid != deviceConfiguration.SpeakerDevice.DriverGuid)
+                this._persistedConfiguration.Devices.SpeakerDevice.DeviceName != deviceConfiguration.SpeakerDevice.DeviceName)
             {
                 this._persistedConfiguration.SpeakerCalibration.IsCalibrated = false;
             }
@@ -539,7 +541,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 !this._persistedConfiguration.Devices.SecondarySpeakerEnabled ||
                 deviceConfiguration == null ||
                 !deviceConfiguration.SecondarySpeakerEnabled ||
-                this._persistedConfiguration.Devices.SecondarySpeakerDevice.DriverGuid != deviceConfiguration.SpeakerDevice.DriverGuid)
+                this._persistedConfiguration.Devices.SecondarySpeakerDevice.DeviceName != deviceConfiguration.SpeakerDevice.DeviceName)
             {
                 this._persistedConfiguration.SecondarySpeakerCalibration.IsCalibrated = false;
             }
@@ -1068,16 +1070,16 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             double diffVal;
 
             maxDifferencePerFrequencyBand = 0;
-            CurveTypes.R21 startRange = CurveTypes.R21.fv500Hz;
-            CurveTypes.R21 stopRange = CurveTypes.R21.fv2000Hz;
+            CurveTypes.R21 startRange = CurveTypes.R21.f_500_Hz;
+            CurveTypes.R21 stopRange = CurveTypes.R21.f2000_Hz;
 
             double powerL = 0.0d;
             double powerR = 0.0d;
 
             rmsPowerDifferenceInRange = 0.0d;
 
-            Array.Copy(((IntVector161)this.RoomCalibration[EarStates.Left]).Data, _left161, Defaults.NumberOfFftPoints);
-            Array.Copy(((IntVector161)this.RoomCalibration[EarStates.Right]).Data, _right161, Defaults.NumberOfFftPoints);
+            Array.Copy(((IntVector161)this.RoomCalibration[EarStates.Left]).Data, _left161, _left161.Length);
+            Array.Copy(((IntVector161)this.RoomCalibration[EarStates.Right]).Data, _right161, _right161.Length);
 
             // Both sides are reduced to the same 21 band resolution so the R21 enum can index them
             // and the per-band limit tables line up band for band.
@@ -1085,7 +1087,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             ProtocolHandler.Convert161To21Resolution(_right161, _rightR21);
 
             int nrLoevens = 0;
-            for (CurveTypes.R21 it = 0; it < CurveTypes.R21.Length; ++it)
+            for (CurveTypes.R21 it = 0; it <= CurveTypes.R21.f10000_Hz; ++it)
             {
                 if (leftSpecStr == null)
                 {
@@ -1580,6 +1582,13 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
                 return this._primarySoundPlayer.State;
             }
+        }
+
+        /// <summary>A copy of the running button configuration (the LTASS run changes its copy), null when none runs.</summary>
+        public IButtonConfig CloneRunningButtonConfig()
+        {
+            IButtonConfig buttonConfig = this.GetRunningButtonConfig();
+            return buttonConfig == null ? null : (IButtonConfig)buttonConfig.Clone();
         }
 
         public IButtonConfig GetRunningButtonConfig()

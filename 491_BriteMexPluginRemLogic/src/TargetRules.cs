@@ -148,6 +148,18 @@ namespace BriteMex.Plugin.Rem.Logic
         public bool SupportsVocalEffort(TargetRuleType rule) { return Capabilities(rule).SupportsVocalEffort; }
         public NorsaVel.GenericXmlSerializer.SerializableVersion GetTargetVersionNumber(TargetRuleType rule) { return Capabilities(rule).TargetVersion; }
 
+        /// <summary>The custom rules available, by type: none while the custom (Excel) rule is out of the build (csproj says why).</summary>
+        public Dictionary<TargetRuleType, TargetRule> GetCustomTargetRules()
+        {
+            return new Dictionary<TargetRuleType, TargetRule>();
+        }
+
+        /// <summary>The properties of the external rules available, by type: null while the custom (Excel) rule, the only external one, is out of the build.</summary>
+        public Dictionary<TargetRuleType, ExternalTargetRule.RuleProperties> GetPropertiesList()
+        {
+            return null;
+        }
+
         public string GetTargetRulesName(TargetRuleType rule)
         {
             TargetRule targetRule = Get(rule);

@@ -91,5 +91,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 
         /// <summary>The write access level the device asks for when the calibration is written back.</summary>
         public int Password { get; set; }
+
+        /// <summary>The kind of probe attached (rem-489: the REM service interface reads it).</summary>
+        public ProbeType ProbeType { get; set; }
+
+        /// <summary>The serial number of the calibration (rem-489: the REM service interface's per-ear identifier).</summary>
+        public string CalibrationSN { get; set; }
     }
 }
