@@ -280,8 +280,8 @@ namespace NorsaVel.NoahDataTypeCodes
         Immittance = 520,
         Tympanometry = Immittance+1,
         AcousticReflexThreshold = Immittance+2,
-        SpeechMappingLeft = Immittance+3,
-        SpeechMappingRight = Immittance+4,
+        SpeechMappingLeft = OtherMeasurement_L, // the speech maps are Noah other measurements (VSM module 9651, PMM reads them there)
+        SpeechMappingRight = OtherMeasurement_R,
         HearingScreener = Immittance+5,
         PromptActionData = Immittance+6,
         Result = Immittance+7,
