@@ -69,7 +69,7 @@ namespace IxbeVel.Audiometry.Calculations
 
             var constant = pointBelowGoal.ScorePct - pointBelowGoal.Intensity.Level * incline;
 
-            // Whole dB, as the plug-in's calculation gives.
+            // Whole dB: 306 shows this level as is, and the plug-in shows its SRT (tenths from its calculation) in whole dB.
             var level = Math.Round((GoalScorePct - constant) / incline);
 
             return new SpeechPoint(new Intensity(level, pointBelowGoal.Intensity.Unit), null, Response.Normal,
