@@ -7,7 +7,7 @@ using IxbeVel.Pmm.Interface;
 using BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Modules.FftCurve.Interface;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 
 namespace IxbeVel.Pmm.ExternalReportingDataProvider
 {

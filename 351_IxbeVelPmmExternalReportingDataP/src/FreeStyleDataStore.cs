@@ -10,7 +10,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.Logger.Interface;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 
 namespace IxbeVel.Pmm.ExternalReportingDataProvider
 {

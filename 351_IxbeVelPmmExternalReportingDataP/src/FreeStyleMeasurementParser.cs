@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using IxbeVel.Pmm.FreeStyleModel.Interface;
 using IxbeVel.Pmm.Interface;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.Data.StateStore;
 
 namespace IxbeVel.Pmm.ExternalReportingDataProvider

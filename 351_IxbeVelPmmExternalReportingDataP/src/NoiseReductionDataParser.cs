@@ -9,7 +9,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
 using ValdaVan.Modules.Common.Logger.Interface;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Modules.FftCurve.Interface;
 

@@ -1,5 +1,5 @@
 using System;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 
 namespace IxbeVel.Pmm.ExternalReportingDataProvider
 {

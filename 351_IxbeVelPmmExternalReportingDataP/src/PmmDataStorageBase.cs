@@ -31,5 +31,14 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
             return true;
         }
 
+        public override bool Open(TModelId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
+
+        public override bool Close(TModelId modelId)
+        {
+            throw new NotSupportedException("We do not support open and close of data for editing.");
+        }
     }
 }

@@ -7,7 +7,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 using NorsaVel.DataStorage.Interface;
 using NorsaVel.NoahDataTypeCodes;
 using BriteMex.DiDependentTypes;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin;
 using IxbeVel.MeasurementMetaData.Interface;
 using IxbeVel.Pmm.Interface;

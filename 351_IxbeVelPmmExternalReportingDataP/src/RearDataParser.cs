@@ -4,7 +4,7 @@ using System.Linq;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
 using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.RearModel.Interface;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.Data.StateStore;
 
 namespace IxbeVel.Pmm.ExternalReportingDataProvider

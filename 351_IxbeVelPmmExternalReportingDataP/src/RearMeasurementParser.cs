@@ -4,12 +4,14 @@ using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.RearModel.Interface;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Logic.ServiceInterface;
 
 namespace IxbeVel.Pmm.ExternalReportingDataProvider
 {
+    using RearMeasurement = IxbeVel.Pmm.RearModel.Interface.RearMeasurement;
+
     /// <summary>
     /// Builds a RearMeasurement from one RecordEntry; curves and fitting details are parsed lazily
     /// and cached for this instance.

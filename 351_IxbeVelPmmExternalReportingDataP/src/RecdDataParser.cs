@@ -5,7 +5,7 @@ using BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Data.RemHit.Rem200_4;
 using BriteMex.Modules.FftCurve.Interface;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Utility;
 

@@ -4,7 +4,7 @@ using System.Linq;
 using IxbeVel.Pmm.ReorModel.Interface;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 
 namespace IxbeVel.Pmm.ExternalReportingDataProvider
 {

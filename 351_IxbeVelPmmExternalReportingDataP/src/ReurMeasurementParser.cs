@@ -3,7 +3,7 @@ using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.ReurModel.Interface;
 using ValdaVan.Modules.Common.EnvironmentServices.Interface;
 using BriteMex.Plugin.Rem.Data.StateStore;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 
 namespace IxbeVel.Pmm.ExternalReportingDataProvider
 {

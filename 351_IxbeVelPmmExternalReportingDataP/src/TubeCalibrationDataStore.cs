@@ -7,7 +7,7 @@ using IxbeVel.Pmm.GndTubeCalibrationDataStore.Interface;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Pmm.Interface;
 using IxbeVel.Pmm.TubeCalibrationModel.Interface;
-using BriteMex.Plugin.Rem.Data.Storage;
+using static BriteMex.Plugin.Rem.Data.Storage;
 using ValdaVan.Modules.Common.Logger.Interface;
 using InterfaceMeasurementPoint = IxbeVel.Pmm.Interface.MeasurementPoint;
 

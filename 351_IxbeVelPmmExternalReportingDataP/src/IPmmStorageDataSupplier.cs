@@ -1,0 +1,13 @@
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+
+namespace IxbeVel.Pmm.ExternalReportingDataProvider
+{
+    /// <summary>
+    /// The supplier of one ear's REM session data (PmmDataContainer) to the REM data stores, by which
+    /// the DI container hands each store the supplier of its ear (written from its users: the stores
+    /// take it, PmmStorageDataSupplier is registered as it).
+    /// </summary>
+    public interface IPmmStorageDataSupplier<TSupplierId> where TSupplierId : AggregateId
+    {
+    }
+}
