@@ -709,7 +709,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Unknown = ps_Unknown,
 		Sarting = 16388,
         // aud-logic: names 423 uses (other version)
-        AtClipping = 16389, AtHearingDevice = 16390, AtInputLimiting = 16391, AtMaskingDjusted = 16392, AtMeasured = 16393, AtOutputLimiting = 16394, Cant = 16395, ClearHughsonWestlakeTestData = 16396, ClearOperationalData = 16397, DataStored = 16398, DeletePlotData = 16399, DeleteStimulus = 16400, Dont = 16401, Heard = 16402, IgnorePresentation = 16403, IgnorePressed = 16404, IncLevelTooHigh = 16405, MaskedNotAllowed = 16406, Measured = 16407, None = 16408, Nr = 16409, PT_NO_RESPONSE = 16410, PT_PT = 16411, PresentHighOk = 16412, PresentMediumPoor = 16413, PresentedNoResponse = 16414, PresentedResponse = 16415, Tested = 16416, UpperExceedingLimit = 16417,
+        AtClipping = 16389, AtHearingDevice = 16390, AtInputLimiting = 16391, AtMaskingDjusted = 16392, AtMeasured = 16393, AtOutputLimiting = 16394, Cant = 16395, ClearHughsonWestlakeTestData = 16396, ClearOperationalData = 16397, DataStored = 16398, DeletePlotData = 16399, DeleteStimulus = 16400, Dont = 16401, Heard = 16402, IgnorePresentation = 16403, IgnorePressed = 16404, IncLevelTooHigh = 16405, MaskedNotAllowed = 16406, Measured = 16407, None = 16408, Nr = 16409, PresentHighOk = 16412, PresentMediumPoor = 16413, PresentedNoResponse = 16414, PresentedResponse = 16415, Tested = 16416, UpperExceedingLimit = 16417,
+        // aud-431: the statuses PtaCalculation counts are those a stored tone point carries: a threshold (Normal) and no response
+        PT_PT = ps_Unknown, PT_NO_RESPONSE = ps_NoResponse,
 		// aud-ui: names the audiometer driver (413) uses
 		Presenting = 20480,
 		// aud-ui: names the Itera/Xeta driver (418) uses
