@@ -272,7 +272,8 @@ namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer
             _device.Execute(empty);
 
             var spl = new WriteSplCalibrationDataCommand();
-            var convert = new ConverterForUpload(_audiometer, newcal);
+            // the converter knows the Helix as ASTERA2 (the tables with Fresh, tone and NBN broadband that this upload writes)
+            var convert = new ConverterForUpload(_audiometer == Audiometers.Helix ? Audiometers.ASTERA2 : _audiometer, newcal);
             for (int i = 0; i < AlligatorSharedMembers.AllowedFreq.Length; ++i)
             {
                 // A device error or disconnect aborts between frequencies, leaving the socket
