@@ -102,6 +102,9 @@ namespace IxbeVel.Pmm.Interface
         Monaural = Coupler,
         Coupler2cc = Coupler,
         Default = Unknown,
+        // rem-351: the PMM external reporting data's (351) names: the real-ear and the acoustic (coupler) fitting
+        Real = RealEar,
+        Acoustic = Coupler,
     }
 
     /// <summary>

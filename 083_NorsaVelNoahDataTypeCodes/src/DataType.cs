@@ -370,5 +370,8 @@ namespace NorsaVel.NoahDataTypeCodes
         RightSwccomm = NoahAction + 4,
         // modules-287: names the audiometry external reporting (287) uses (other version): the audiogram and the two loudness scaling records
         Aud = Audiogram, ActionDataItemAudiogram = Audiogram, Avt1AbribLId = LoudnessScaling_L, Avt1AbribRId = LoudnessScaling_R,
+        // rem-351: the PMM external reporting data's (351) names: the REM action of each ear
+        TabletopRecordingLeft = REM_L,
+        TabletopRecordingRight = REM_R,
     }
 }

@@ -1076,6 +1076,9 @@ namespace BriteMex.Plugin.Rem
       MonauralLeft = 53251,
       Phonak = 53252,
       WithTargets = 53253,
+      // rem-351: the PMM external reporting data's (351) names: the real-ear and the acoustic (coupler) fitting
+      Real = RealEar,
+      Acoustic = Coupler,
     }
 
     public enum FrequencyWeighting

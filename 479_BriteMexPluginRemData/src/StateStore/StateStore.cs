@@ -80,6 +80,12 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		CalibrationRecord = 53253,
 		FM200 = 53254,
 		Waveform = 53255,
+		// rem-351: the PMM external reporting data's (351) names: the aided (REAR), occluded (REOR), unaided (REUR), noise-reduction and RECD records
+		WxReflex = Aided,
+		WxTymp = Occluded,
+		WxAr = Unaided,
+		AphaTest = HIFeatNR,
+		RecdTest = RECD,
 	}
 
 	/// <summary>
@@ -329,6 +335,33 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Target = 53256,
 		TargetUpper = 53257,
 		TargetLower = 53258,
+		// rem-351: the PMM external reporting data's (351) names: the measured SPL and gain as 481 stores them (Recd161/Reig161), the probe and reference percentiles and peaks (low, high, peak of each dynamics curve), the targets, the insertion response
+		Probe2RefMic = Recd161,
+		ProbeInputLevel = Reig161,
+		InputOverallGain = Recd161,
+		OutputOverallGain = Reig161,
+		ArrayResult_SPL = Recd161,
+		ActualGain = Reig161,
+		Reir = Reig161,
+		ArTarget = Target_SPL,
+		AgTarget = Target_GAIN,
+		IgTarget = Target_REIG,
+		LowProbeMic = ProbePercentileLow,
+		HighProbeMic = ProbePercentileHigh,
+		PeakProbeMic = Peak,
+		LowRefMic = RefPercentileLow,
+		PeakRefMic = PeakRef,
+		ProbeMicDynamicCurveScreenLowSplData = ProbePercentileLow,
+		ProbeMicDynamicCurveScreenHighSplData = ProbePercentileHigh,
+		ProbeMicDynamicCurveScreenPeakSplData = Peak,
+		ProbemicDynGain = ProbePercentileLow,
+		ProbemicDynSpl = ProbePercentileHigh,
+		OutputDynInGain = Peak,
+		RefmicDynGain = RefPercentileLow,
+		RefmicDynSpl = RefPercentileHigh,
+		ProbeMic_LE = ProbePercentileLow,
+		ProbeMic_RE = ProbePercentileHigh,
+		ProbeMic_TRC = Peak,
 	}
 
 	/// <summary>
