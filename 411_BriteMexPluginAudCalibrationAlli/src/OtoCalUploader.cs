@@ -272,8 +272,7 @@ namespace BriteMex.Plugin.Aud.Calibration.AlligatorCalibratedTransducer
             _device.Execute(empty);
 
             var spl = new WriteSplCalibrationDataCommand();
-            // the converter knows the Helix as ASTERA2 (the tables with Fresh, tone and NBN broadband that this upload writes)
-            var convert = new ConverterForUpload(_audiometer == Audiometers.Helix ? Audiometers.ASTERA2 : _audiometer, newcal);
+            var convert = new ConverterForUpload(_audiometer, newcal);
             for (int i = 0; i < AlligatorSharedMembers.AllowedFreq.Length; ++i)
             {
                 // A device error or disconnect aborts between frequencies, leaving the socket
