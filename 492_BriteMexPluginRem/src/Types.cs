@@ -1429,6 +1429,13 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] TrueCurveSpeech = 53269,
       [Browsable(false)] TrueCurveWarble = 53270,
       [Browsable(false)] TrueCurveWordRecognition = 53271,
+      // rem-493: the on-top window's modality list (493): its default free-field modality is the free style;
+      // the designer's, target and lost-patient modalities have no counterpart (new values)
+      [Browsable(false)] FreeField = FreeStyle,
+      [Browsable(false)] Produce = 53760,
+      [Browsable(false)] OffsetTarget = 53761,
+      [Browsable(false)] DirectRecdTarget = 53762,
+      [Browsable(false)] LostPatient = 53763,
     }
 
     /// <summary>
