@@ -27,6 +27,17 @@ namespace IxbeVel.Pmm.RecdModel.Interface
         A10 = ct_FreibKKK,
         D3 = ct_User1,
         D5 = ct_User2,
-        Fl = ct_User3
+        Fl = ct_User3,
+        // rem-351: the PMM external reporting data's (351) names of the coupler types, in the order its RECD parser pairs them with the PMM RECD model's (the same order as the members above); _nr = unknown
+        _nr = Unknown,
+        _2AC = ct_None,
+        _2BA = ct_RealEar,
+        _2CA = ct_711,
+        _2C = ct_2cc,
+        _2CC = ct_FreibKK,
+        _2CM = ct_FreibKKK,
+        _kb_50b_10_16 = ct_User1,
+        _kb_50b_10_16_tube = ct_User2,
+        _kb_50b_8_11 = ct_User3,
     }
 }

@@ -1298,6 +1298,17 @@ namespace BriteMex.Data.RemHit.RemHit200
         // rem-489: the REM service interface's (489) names: the HA2 2cc coupler and the IEC 711 ear simulator
         IEC712HA2 = ct_2cc,
         IECEar = ct_711,
+        // rem-351: the PMM external reporting data's (351) names of the coupler types, in the order its RECD parser pairs them with the PMM RECD model's (the same order as the members above); _nr = none recorded
+        _nr = ct_NU,
+        _2AC = ct_None,
+        _2BA = ct_RealEar,
+        _2CA = ct_711,
+        _2C = ct_2cc,
+        _2CC = ct_FreibKK,
+        _2CM = ct_FreibKKK,
+        _kb_50b_10_16 = ct_User1,
+        _kb_50b_10_16_tube = ct_User2,
+        _kb_50b_8_11 = ct_User3,
     }
     /// <summary>Device-type codes of a record's target curve; the manual target's has no code elsewhere in the tree.</summary>
     public enum TDevTypeCode

@@ -66,6 +66,10 @@ namespace BriteMex.Data.RemHit.Rem200_4
         nullCouplerAdapter = Unknown,
         Coupler2cm3 = IEC318_2cc,
         _IEC60126_4 = 28672,
+        // rem-351: the PMM external reporting data's (351) names, in the order its RECD parser pairs them with the PMM RECD model's (unknown, HA1, HA2)
+        _WP = Unknown,
+        _IS = HA1,
+        _DS = HA2,
     }
 
     /// <summary>
@@ -129,6 +133,10 @@ namespace BriteMex.Data.RemHit.Rem200_4
         Et_None = Unknown,
         Type2620 = 28672,
         Type4157 = 28673,
+        // rem-351: the PMM external reporting data's (351) names, in the order its RECD parser pairs them with the PMM RECD model's (unknown, tip, mold)
+        _any = Unknown,
+        _Cerumshield = Tip,
+        _one_13 = Mold,
     }
 
     public class EarpieceTypeConverter : EnumTypeConverter
