@@ -5,14 +5,12 @@ using System.Windows.Forms;
 
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.DataTypes;
-using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
 using BriteMex.Plugin.Rem.Logic.ServiceInterface;
 using BriteMex.Plugin.Rem.Utility;
 
 namespace BriteMex.Plugin.Rem.UI.Components
 {
     using BriteMex.Plugin.Rem.Data.FittingDetails_200_5;
-    using BriteMex.Plugin.Rem.Data.StateStoreFacade;
     using BriteMex.Plugin.Rem.UI.ComponentTools;
 
     public partial class FittingDetailsControlCustom : FittingDetailsControlBase

@@ -18,6 +18,8 @@ using BriteMex.SoundUtility;
 using System.Windows.Controls;
 using BriteMex.Utility;
 
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
+
 namespace BriteMex.Plugin.Rem.UI.Components
 {
     /// <summary>
@@ -113,23 +115,23 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
         private void remMnuViewSpl_Click(object sender, System.EventArgs e)
         {
-			remMnuViewSplEvent.SafeEventCall(this);
+			SafeEventHandler.SafeEventCall(remMnuViewSplEvent, this);
 		}
 
         private void remMnuViewGain_Click(object sender, System.EventArgs e)
         {
-			remMnuViewGainEvent.SafeEventCall(this);
+			SafeEventHandler.SafeEventCall(remMnuViewGainEvent, this);
         }
 
         
         private void remMnuViewResponse_Click(object sender, System.EventArgs e)
         {
-			remMnuViewResponseEvent.SafeEventCall(this);
+			SafeEventHandler.SafeEventCall(remMnuViewResponseEvent, this);
         }
 
         private void remMnuViewHl_Click(object sender, System.EventArgs e)
         {
-			remMnuViewHlEvent.SafeEventCall(this);
+			SafeEventHandler.SafeEventCall(remMnuViewHlEvent, this);
         }
 
       public event EventHandler remMnuViewResponseEvent;
@@ -140,13 +142,13 @@ namespace BriteMex.Plugin.Rem.UI.Components
         public event EventHandler remMnuViewREIGEvent;
         private void remMnuViewReig_Click(object sender, System.EventArgs e)
         {
-            remMnuViewREIGEvent.SafeEventCall(this);
+            SafeEventHandler.SafeEventCall(remMnuViewREIGEvent, this);
         }
 
         public event EventHandler remMnuViewPAAEvent;
         private void remMnuViewPaa_Click(object sender, System.EventArgs e)
         {
-            remMnuViewPAAEvent.SafeEventCall(this);
+            SafeEventHandler.SafeEventCall(remMnuViewPAAEvent, this);
         }
 
         public event EventHandler remMnuViewSplEvent;
@@ -188,10 +190,10 @@ namespace BriteMex.Plugin.Rem.UI.Components
             switch (freeStyleViewSettings.ViewMode)
             {
                 case ViewMode.Gain:
-					remMnuViewGainEvent.SafeEventCall(this);
+					SafeEventHandler.SafeEventCall(remMnuViewGainEvent, this);
 					break;
                 case ViewMode.Response:
-					remMnuViewResponseEvent.SafeEventCall(this);
+					SafeEventHandler.SafeEventCall(remMnuViewResponseEvent, this);
                     break;
             }
         }
@@ -205,11 +207,11 @@ namespace BriteMex.Plugin.Rem.UI.Components
             switch (freeStyleViewSettings.ViewModeScale)
             {
                 case GraphType.Linear:
-                    remMnuViewSplEvent.SafeEventCall(this);
+                    SafeEventHandler.SafeEventCall(remMnuViewSplEvent, this);
                     break;
 
-                case GraphType.Logaritmic:
-                    remMnuViewHlEvent.SafeEventCall(this);
+                case GraphType.Hl:
+                    SafeEventHandler.SafeEventCall(remMnuViewHlEvent, this);
                     break;
             }
         }
@@ -219,10 +221,10 @@ namespace BriteMex.Plugin.Rem.UI.Components
             switch (freeStyleViewSettings.ViewMode)
             {
                 case ViewMode.Gain:
-                    remMnuViewGainEvent.SafeEventCall(this);
+                    SafeEventHandler.SafeEventCall(remMnuViewGainEvent, this);
                     break;
                 case ViewMode.Response:
-                    remMnuViewResponseEvent.SafeEventCall(this);
+                    SafeEventHandler.SafeEventCall(remMnuViewResponseEvent, this);
                     break;
             }
         }
@@ -232,11 +234,11 @@ namespace BriteMex.Plugin.Rem.UI.Components
             switch (freeStyleViewSettings.ViewModeScale)
             {
                 case GraphType.Linear:
-                    remMnuViewSplEvent.SafeEventCall(this);
+                    SafeEventHandler.SafeEventCall(remMnuViewSplEvent, this);
                     break;
 
-                case GraphType.Logaritmic:
-                    remMnuViewHlEvent.SafeEventCall(this);
+                case GraphType.Hl:
+                    SafeEventHandler.SafeEventCall(remMnuViewHlEvent, this);
                     break;
             }
         }
@@ -251,7 +253,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             // are left as they are.
             mergeMenu.remMnuViewGain.Checked = freeStyleViewSettings.ViewMode == ViewMode.Response;
             mergeMenu.remMnuViewResponse.Checked = freeStyleViewSettings.ViewMode == ViewMode.Gain;
-            mergeMenu.remMnuViewSpl.Checked = freeStyleViewSettings.ViewModeScale == GraphType.Logaritmic;
+            mergeMenu.remMnuViewSpl.Checked = freeStyleViewSettings.ViewModeScale == GraphType.Hl;
             mergeMenu.remMnuViewHl.Checked = freeStyleViewSettings.ViewModeScale == GraphType.Linear;
 
             switch (freeStyleViewSettings.ViewMode)
@@ -273,7 +275,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
             switch (freeStyleViewSettings.ViewModeScale)
             {
-                case GraphType.Logaritmic:
+                case GraphType.Hl:
                     toolStripButtonViewModeScale.ImageKey = "3";
                     break;
                 case GraphType.Linear:

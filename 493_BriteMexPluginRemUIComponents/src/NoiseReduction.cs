@@ -18,6 +18,8 @@ using BriteMex.SoundUtility;
 using System.Windows.Controls;
 using BriteMex.Utility;
 
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
+
 namespace BriteMex.Plugin.Rem.UI.Components
 {
     /// <summary>
@@ -133,27 +135,27 @@ namespace BriteMex.Plugin.Rem.UI.Components
         /// </summary>
         private void remMnuViewSpl_Click(object sender, System.EventArgs e)
         {
-            remMnuViewSplEvent.SafeEventCall(this);
+            SafeEventHandler.SafeEventCall(remMnuViewSplEvent, this);
         }
 
 
         public event EventHandler remMnuViewGainEvent;
         private void remMnuViewGain_Click(object sender, System.EventArgs e)
         {
-			remMnuViewGainEvent.SafeEventCall(this);
+			SafeEventHandler.SafeEventCall(remMnuViewGainEvent, this);
         }
 
         public event EventHandler remMnuViewSplEvent;
         private void remMnuViewResponse_Click(object sender, System.EventArgs e)
         {
-			remMnuViewResponseEvent.SafeEventCall(this);
+			SafeEventHandler.SafeEventCall(remMnuViewResponseEvent, this);
         }
 
 
         public event EventHandler remMnuViewHlEvent;
         private void remMnuViewHl_Click(object sender, System.EventArgs e)
         {
-			remMnuViewHlEvent.SafeEventCall(this);
+			SafeEventHandler.SafeEventCall(remMnuViewHlEvent, this);
         }
 
         
@@ -179,10 +181,10 @@ namespace BriteMex.Plugin.Rem.UI.Components
             switch (noiseReductionViewSettings.ViewMode)
             {
                 case ViewMode.Gain:
-					remMnuViewGainEvent.SafeEventCall(this);
+					SafeEventHandler.SafeEventCall(remMnuViewGainEvent, this);
                     break;
                 case ViewMode.Response:
-					remMnuViewResponseEvent.SafeEventCall(this);
+					SafeEventHandler.SafeEventCall(remMnuViewResponseEvent, this);
                     break;
             }
         }
@@ -196,11 +198,11 @@ namespace BriteMex.Plugin.Rem.UI.Components
             switch (noiseReductionViewSettings.ViewModeScale)
             {
                 case GraphType.Linear:
-                    remMnuViewSplEvent.SafeEventCall(this);
+                    SafeEventHandler.SafeEventCall(remMnuViewSplEvent, this);
                     break;
 
-                case GraphType.Logaritmic:
-                    remMnuViewHlEvent.SafeEventCall(this);
+                case GraphType.Hl:
+                    SafeEventHandler.SafeEventCall(remMnuViewHlEvent, this);
                     break;
             }
         }
@@ -210,10 +212,10 @@ namespace BriteMex.Plugin.Rem.UI.Components
             switch (noiseReductionViewSettings.ViewMode)
             {
                 case ViewMode.Gain:
-                    remMnuViewGainEvent.SafeEventCall(this);
+                    SafeEventHandler.SafeEventCall(remMnuViewGainEvent, this);
                     break;
                 case ViewMode.Response:
-                    remMnuViewResponseEvent.SafeEventCall(this);
+                    SafeEventHandler.SafeEventCall(remMnuViewResponseEvent, this);
                     break;
             }
         }
@@ -223,11 +225,11 @@ namespace BriteMex.Plugin.Rem.UI.Components
             switch (noiseReductionViewSettings.ViewModeScale)
             {
                 case GraphType.Linear:
-                    remMnuViewSplEvent.SafeEventCall(this);
+                    SafeEventHandler.SafeEventCall(remMnuViewSplEvent, this);
                     break;
 
-                case GraphType.Logaritmic:
-                    remMnuViewHlEvent.SafeEventCall(this);
+                case GraphType.Hl:
+                    SafeEventHandler.SafeEventCall(remMnuViewHlEvent, this);
                     break;
             }
         }
@@ -241,7 +243,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         {
             mergeMenu.remMnuViewGain.Checked = noiseReductionViewSettings.ViewMode == ViewMode.Response;
             mergeMenu.remMnuViewResponse.Checked = noiseReductionViewSettings.ViewMode == ViewMode.Gain;
-            mergeMenu.remMnuViewSpl.Checked = noiseReductionViewSettings.ViewModeScale == GraphType.Logaritmic;
+            mergeMenu.remMnuViewSpl.Checked = noiseReductionViewSettings.ViewModeScale == GraphType.Hl;
             mergeMenu.remMnuViewHl.Checked = noiseReductionViewSettings.ViewModeScale == GraphType.Linear;
 
             switch (noiseReductionViewSettings.ViewMode)
@@ -259,7 +261,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             }
             switch (noiseReductionViewSettings.ViewModeScale)
             {
-                case GraphType.Logaritmic:
+                case GraphType.Hl:
                     toolStripButtonViewModeScale.ImageKey = "3";
                     break;
                 case GraphType.Linear:

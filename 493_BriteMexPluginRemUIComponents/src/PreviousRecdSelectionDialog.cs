@@ -160,7 +160,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
             // If there is data to make a previous recording with, then the store facade sends a dummy record
             // containing the type of insert phone used. 
-            if (recdLeft != null && recdLeft.Record[Data.StateStore.TestType.RealEarUnaidedResponse].Count > 1)
+            if (recdLeft != null && recdLeft.Record[Data.StateStore.TestType.Unaided].Count > 1)
             {
                 // A count of exactly 1 means only that placeholder is present. The current-session
                 // row is still added either way, but it is labelled as having no data.
@@ -196,7 +196,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
             // If there is data to make a previous recording with, then the store facade sends a dummy record
             // containing the type of insert phone used. 
-            if (recdRight != null && recdRight.Record[Data.StateStore.TestType.RealEarUnaidedResponse].Count > 1)
+            if (recdRight != null && recdRight.Record[Data.StateStore.TestType.Unaided].Count > 1)
             {
                 // A count of exactly 1 means only that placeholder is present. The current-session
                 // row is still added either way, but it is labelled as having no data.
@@ -602,7 +602,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
                     (inRecord.Earpiece != outRecord.Earpiece))
                 {
                     ExceptionHandler.ShowWarningDialog(
-                        ErrorCode.OperationOrFunctionNotSupportedForThisDevice,
+                        ErrorCode.CouplerAdapterOrEarpieceMismatch,
                         StringResources.strCannotMixRecdTypes,
                         this,
                         MessageBoxButtons.OK);

@@ -8,6 +8,8 @@ using System;
 using System.ComponentModel;
 using System.Windows.Controls;
 
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
+
 namespace BriteMex.Plugin.Rem.UI.Components
 {
     /// <summary>
@@ -248,16 +250,16 @@ namespace BriteMex.Plugin.Rem.UI.Components
             // by default set by configuration settings
             switch (rearViewSettings.ViewMode)
             {
-                case ViewMode.RESPONSE:
+                case ViewMode.Response:
                     SafeEventHandler.SafeEventCall(this.remMnuViewGainEvent, this);
                     break;
-                case ViewMode.GAIN:
+                case ViewMode.Gain:
                     SafeEventHandler.SafeEventCall(this.remMnuViewREIGEvent, this);
                     break;
-                case ViewMode.REAR_EAR_ERROR_VS_INDEX:
+                case ViewMode.Reig:
                     SafeEventHandler.SafeEventCall(this.remMnuViewPAAEvent, this);
                     break;
-                case ViewMode.ERROR_VS_INDEX:
+                case ViewMode.Paa:
                     SafeEventHandler.SafeEventCall(this.remMnuViewResponseEvent, this);
                     break;
             }
@@ -271,7 +273,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         {
             switch (rearViewSettings.ViewModeScale)
             {
-                case GraphType.NHTL:
+                case GraphType.Hl:
                     SafeEventHandler.SafeEventCall(this.remMnuViewSplEvent, this);
                     break;
                 case GraphType.SPL:
@@ -290,16 +292,16 @@ namespace BriteMex.Plugin.Rem.UI.Components
             // by default set by configuration settings
             switch (rearViewSettings.ViewMode)
             {
-                case ViewMode.RESPONSE:
+                case ViewMode.Response:
                     SafeEventHandler.SafeEventCall(this.remMnuViewGainEvent, this);
                     break;
-                case ViewMode.GAIN:
+                case ViewMode.Gain:
                     SafeEventHandler.SafeEventCall(this.remMnuViewREIGEvent, this);
                     break;
-                case ViewMode.REAR_EAR_ERROR_VS_INDEX:
+                case ViewMode.Reig:
                     SafeEventHandler.SafeEventCall(this.remMnuViewPAAEvent, this);
                     break;
-                case ViewMode.ERROR_VS_INDEX:
+                case ViewMode.Paa:
                     SafeEventHandler.SafeEventCall(this.remMnuViewResponseEvent, this);
                     break;
             }
@@ -314,7 +316,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         {
             switch (rearViewSettings.ViewModeScale)
             {
-                case GraphType.NHTL:
+                case GraphType.Hl:
                     SafeEventHandler.SafeEventCall(this.remMnuViewSplEvent, this);
                     break;
                 case GraphType.SPL:
@@ -329,22 +331,22 @@ namespace BriteMex.Plugin.Rem.UI.Components
         protected override void TestModalityDependentViewModeButtons(bool onTopMode)
         {
             // by default set by configuration settings
-            this.mergeMenu.remMnuViewGain.Checked = (rearViewSettings.ViewMode == ViewMode.GAIN);
-            this.mergeMenu.remMnuViewResponse.Checked = (rearViewSettings.ViewMode == ViewMode.RESPONSE);
-            this.mergeMenu.remMnuViewPaa.Checked = (rearViewSettings.ViewMode == ViewMode.ERROR_VS_INDEX);
-            this.mergeMenu.remMnuViewReig.Checked = (rearViewSettings.ViewMode == ViewMode.REAR_EAR_ERROR_VS_INDEX);
+            this.mergeMenu.remMnuViewGain.Checked = (rearViewSettings.ViewMode == ViewMode.Gain);
+            this.mergeMenu.remMnuViewResponse.Checked = (rearViewSettings.ViewMode == ViewMode.Response);
+            this.mergeMenu.remMnuViewPaa.Checked = (rearViewSettings.ViewMode == ViewMode.Paa);
+            this.mergeMenu.remMnuViewReig.Checked = (rearViewSettings.ViewMode == ViewMode.Reig);
             this.mergeMenu.remMnuViewSpl.Checked = (rearViewSettings.ViewModeScale == GraphType.SPL);
-            this.mergeMenu.remMnuViewHl.Checked = (rearViewSettings.ViewModeScale == GraphType.NHTL);
+            this.mergeMenu.remMnuViewHl.Checked = (rearViewSettings.ViewModeScale == GraphType.Hl);
 
             // The button text and image show the current view. The tooltip depends on whether the
             // ear fitting mode is NAL_NL2, except in REAR_EAR_ERROR_VS_INDEX, which always uses
             // the same tooltip.
             switch (rearViewSettings.ViewMode)
             {
-                case ViewMode.RESPONSE:
+                case ViewMode.Response:
                     this.toolStripButtonViewMode.ImageKey = "17";
                     this.toolStripButtonViewMode.Text = StringResources.strRear;
-                    if (configuration.RemViewSettings.FittingMode == FittingMode.NAL_NL2)
+                    if (configuration.RemMeasurementSettings.FittingDetails.TargetRule.Rule == DataTypes.TargetRule.NalNl2)
                     {
                         this.toolStripButtonViewMode.ToolTipText = StringResources.strReagToolTip;
                     }
@@ -353,10 +355,10 @@ namespace BriteMex.Plugin.Rem.UI.Components
                         this.toolStripButtonViewMode.ToolTipText = StringResources.strAgToolTip;
                     }
                     break;
-                case ViewMode.GAIN:
+                case ViewMode.Gain:
                     this.toolStripButtonViewMode.ImageKey = "4";
                     this.toolStripButtonViewMode.Text = StringResources.strReag;
-                    if (configuration.RemViewSettings.FittingMode == FittingMode.NAL_NL2)
+                    if (configuration.RemMeasurementSettings.FittingDetails.TargetRule.Rule == DataTypes.TargetRule.NalNl2)
                     {
                         this.toolStripButtonViewMode.ToolTipText = StringResources.strReigToolTip;
                     }
@@ -365,15 +367,15 @@ namespace BriteMex.Plugin.Rem.UI.Components
                         this.toolStripButtonViewMode.ToolTipText = StringResources.strPaaToolTip;
                     }
                     break;
-                case ViewMode.REAR_EAR_ERROR_VS_INDEX:
+                case ViewMode.Reig:
                     this.toolStripButtonViewMode.ImageKey = "12";
                     this.toolStripButtonViewMode.Text = StringResources.strREIG;
                     this.toolStripButtonViewMode.ToolTipText = StringResources.strPaaToolTip;
                     break;
-                case ViewMode.ERROR_VS_INDEX:
+                case ViewMode.Paa:
                     this.toolStripButtonViewMode.ImageKey = "15";
                     this.toolStripButtonViewMode.Text = StringResources.strPAA;
-                    if (configuration.RemViewSettings.FittingMode == FittingMode.NAL_NL2)
+                    if (configuration.RemMeasurementSettings.FittingDetails.TargetRule.Rule == DataTypes.TargetRule.NalNl2)
                     {
                         this.toolStripButtonViewMode.ToolTipText = StringResources.strRearToolTip;
                     }
@@ -389,7 +391,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
             switch (rearViewSettings.ViewModeScale)
             {
-                case GraphType.NHTL:
+                case GraphType.Hl:
                     this.toolStripButtonViewModeScale.ImageKey = "16";
                     break;
                 case GraphType.SPL:
@@ -408,7 +410,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         /// </summary>
         public override void TestModalityDependentFittingModeButton(FittingMode fittingMode)
         {
-            if (fittingMode == FittingMode.COUPLER_BASED)
+            if (fittingMode == FittingMode.Coupler)
             {
                 this.toolStripButtonRecd.ImageKey = "Coupler";
                 this.toolStripButtonRecd.ToolTipText = StringResources.strRecdDisable;

@@ -159,7 +159,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 				case EarStates.Both:
 					// Both ears changes the icon only in Unique fitting mode; otherwise the
 					// previous icon stays.
-					if (fittingMode == FittingMode.Unique)
+					if (fittingMode == FittingMode.RealEar)
 					{
 						this.toolStripButtonEarSelect.ImageKey = "MeasureBoth";
 					}

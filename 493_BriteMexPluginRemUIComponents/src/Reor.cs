@@ -16,6 +16,8 @@ using System.Windows.Controls;
 
 
 
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
+
 namespace BriteMex.Plugin.Rem.UI.Components
 {
 	/// <summary>

@@ -11,6 +11,8 @@ using BriteMex.Plugin.Rem.Data.Configuration;
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Shared.Vsm.Types;
 
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
+
 namespace BriteMex.Plugin.Rem.UI.Components
 {
 
@@ -122,7 +124,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
             // Help opens with whatever HelpNamespace and HelpKeyword hold at the time of the
             // request, and either may still be null.
-            HelpLogger.ShowHelp(this.ToString(), HelpNamespace, (object)HelpKeyword, hlpevent);
+            HelpLogger.ShowHelp(this.ToString(), HelpNamespace, HelpKeyword, hlpevent);
         }
         #endregion
 
@@ -135,10 +137,10 @@ namespace BriteMex.Plugin.Rem.UI.Components
             // does nothing.
             switch (reurViewSettings.ViewMode)
             {
-                case ViewMode.ResponseView:
+                case ViewMode.Response:
                     SafeEventHandler.SafeEventCall(remMnuViewGainEvent, this);
                     break;
-                case ViewMode.GainView:
+                case ViewMode.Gain:
                     SafeEventHandler.SafeEventCall(remMnuViewResponseEvent, this);
                     break;
                 default:
@@ -172,10 +174,10 @@ namespace BriteMex.Plugin.Rem.UI.Components
         {
             switch (reurViewSettings.ViewMode)
             {
-                case ViewMode.ResponseView:
+                case ViewMode.Response:
                     SafeEventHandler.SafeEventCall(remMnuViewGainEvent, this);
                     break;
-                case ViewMode.GainView:
+                case ViewMode.Gain:
                     SafeEventHandler.SafeEventCall(remMnuViewResponseEvent, this);
                     break;
                 default:
@@ -200,8 +202,8 @@ namespace BriteMex.Plugin.Rem.UI.Components
         protected override void TestModalityDependentViewModeButtons(bool onTopMode)
         {
             //Update Menu 
-            mergeMenu.remMnuViewGain.Checked = (reurViewSettings.ViewMode == ViewMode.GainView);
-            mergeMenu.remMnuViewResponse.Checked = (reurViewSettings.ViewMode == ViewMode.ResponseView);
+            mergeMenu.remMnuViewGain.Checked = (reurViewSettings.ViewMode == ViewMode.Gain);
+            mergeMenu.remMnuViewResponse.Checked = (reurViewSettings.ViewMode == ViewMode.Response);
             mergeMenu.remMnuViewSpl.Checked = (reurViewSettings.ViewModeScale == GraphType.Spl);
             mergeMenu.remMnuViewHl.Checked = (reurViewSettings.ViewModeScale == GraphType.Hl);
             //Update toolBar.
@@ -210,12 +212,12 @@ namespace BriteMex.Plugin.Rem.UI.Components
             {
                 // The button shows the view it will switch to, not the current one. In gain view
                 // it gets the response label and tooltip, and in response view the gain ones.
-                case ViewMode.GainView:
+                case ViewMode.Gain:
                     this.toolStripButtonViewMode.ImageKey = "4";
                     this.toolStripButtonViewMode.Text = StringResources.strReug;
                     this.toolStripButtonViewMode.ToolTipText = StringResources.strReurToolTip;
                     break;
-                case ViewMode.ResponseView:
+                case ViewMode.Response:
                     this.toolStripButtonViewMode.ImageKey = "17";
                     this.toolStripButtonViewMode.Text = StringResources.strReur;
                     this.toolStripButtonViewMode.ToolTipText = StringResources.strReugToolTip;

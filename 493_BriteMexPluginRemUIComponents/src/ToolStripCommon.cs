@@ -110,7 +110,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             {
                 // Find out what type it is (if it is a toolstrip button)
                 ToolStripButtonTypes toolStripButtonSource;
-                if (tsiSource.Tag != null && EnumHelper.EnumTryParse(tsiSource.Tag.ToString(), out toolStripButtonSource))
+                if (tsiSource.Tag != null && Enum.TryParse(tsiSource.Tag.ToString(), out toolStripButtonSource))
                 {
                     // Source list index (might be removed later)
                     int sourceIndex = toolStripSource.Items.IndexOf(tsiSource);
@@ -118,7 +118,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
                     foreach (ToolStripItem tsiTarget in tsiTargetList)
                     {
                         ToolStripButtonTypes toolStripButtonTarget;
-                        if (tsiTarget.Tag != null && EnumHelper.EnumTryParse(tsiTarget.Tag.ToString(), out toolStripButtonTarget))
+                        if (tsiTarget.Tag != null && Enum.TryParse(tsiTarget.Tag.ToString(), out toolStripButtonTarget))
                         {
                             // A target item may already have moved to the source toolbar in an
                             // earlier swap; its index is then -1 and it is skipped.
