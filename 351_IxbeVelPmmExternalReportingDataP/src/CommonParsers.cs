@@ -14,7 +14,7 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
     internal static class CommonParsers
     {
 
-        public static double ToDouble(int value)
+        public static double ToDouble(this int value)
         {
             // -32767 marks a missing value in stored records; it becomes NaN so callers can tell a
             // gap from a real zero.
@@ -38,7 +38,7 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
             return source.ReferencedAudiogramId;
         }
 
-        public static FittingMode ConverFittingMode(BriteMex.Plugin.Rem.Types.FittingMode fittingMode, IDebug _debug)
+        public static FittingMode ConverFittingMode(this BriteMex.Plugin.Rem.Types.FittingMode fittingMode, IDebug _debug)
         {
             switch (fittingMode)
             {

@@ -95,7 +95,7 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
             return new NoiseReductionTest
             (
                 referencedAudiogramDataId: _referencedAudiogramDataId,
-                noiseReductionMeasurements: _measurements ?? (_measurements = _source[TestType.AphaTest].Select(x => new NoiseReductionMeasurementParser(x.Value, _debug).ParseNoiseReductionMeasurement()))
+                measurements: _measurements ?? (_measurements = _source[TestType.AphaTest].Select(x => new NoiseReductionMeasurementParser(x.Value, _debug).ParseNoiseReductionMeasurement()))
             );
         }
     }
@@ -145,12 +145,12 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
             }
             var pmmData = new NoiseReductionMeasurement
             (
-                storageId: _recordEntry.ID,
-                storageTimestamp: _recordEntry.Timestamp,
-                measurementConditions: measurementConditions,
-                userComment: _recordEntry.UserComment,
-                measurement: pmmMeasurement,
-                actualNrMaximumOutputLevel: CommonParsers.ToDouble(_recordEntry.MeasuredLevel)
+                curveId: _recordEntry.ID,
+                timeOfMeasurement: _recordEntry.Timestamp,
+                conditions: measurementConditions,
+                comment: _recordEntry.UserComment,
+                curve: pmmMeasurement,
+                measuredSignalLevel: CommonParsers.ToDouble(_recordEntry.MeasuredLevel)
             );
             return pmmData;
         }

@@ -319,6 +319,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
 		US = 32769,
 		UK = 32770,
+		// rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+		PhysicallyStraight = 53248,
+		In25mm = 53249,
 	}
 
 	/// <summary>
@@ -363,6 +366,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		// rem-489: the REM service interface's (489) names: the coupler; the ear no counterpart
 		NalNl1Coupler = Coupler,
 		NalNl1Ear = 53248,
+		// rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (numbered types, no counterpart)
+		Type0 = 53249,
+		Type1 = 53250,
+		Type2 = 53251,
 	}
 
 	/// <summary>
@@ -431,6 +438,11 @@ namespace BriteMex.Plugin.Rem.DataTypes
         INSR = InsertEarphone,
         HFCP = 53248,
         SUB = 53249,
+        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings: the ER-3A insert earphone; the others no counterpart
+        ET3A = InsertEarphone,
+        Adult = 53250,
+        Pediatric = 53251,
+        Unknown = 53252,
     }
     /// <summary>
     /// Specifies the NAL2 signal band width. 
@@ -532,6 +544,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // rem-489: the REM service interface's (489) names: the coupler; the ear no counterpart
         NalNl2Coupler = Coupler,
         NalNl2Ear = 53248,
+        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings: the ISO 60318 (2cc) coupler; the RECD no counterpart
+        Iso60318 = IEC318_2cc,
+        Recd = 53249,
     }
 
     /// <summary>
@@ -587,6 +602,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // rem-489: the REM service interface's (489) names (no counterpart)
         NalNl2EarpieceType2620 = 53248,
         NalNl2EarpieceType4157 = 53249,
+        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+        Adult = 53250,
+        Pediatric = 53251,
     }
 
     /// <summary>
@@ -874,6 +892,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
         US = 32770,
         UK = 32771,
+        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+        RECD = 53248,
+        Iso60818 = 53249,
     }
 
     /// <summary>
@@ -1149,6 +1170,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         UK = 32769,
         US = 32770,
         Zero = SF0,
+        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+        Angled35Deg = 53248,
+        ShortTubeOrientation = 53249,
+        Custom = 53250,
     }
     
     /// <summary>
@@ -1204,6 +1229,11 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Ac40 = 53249,
         Ac7020 = 53250,
         Ac7040 = 53251,
+        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+        Adult = 53252,
+        AdultRecd = 53253,
+        Infant = 53254,
+        InfantRecd = 53255,
     }
 
     /// <summary>
@@ -1346,6 +1376,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
         NBS9 = 32770,
         NBS9A = 32771,
+        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (numbered types, no counterpart)
+        Type0 = 53248,
+        Type1 = 53249,
     }
 
     /// <summary>
@@ -1372,6 +1405,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
         ER3A = 32770,
         ER13A = 32771,
+        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (numbered types, no counterpart)
+        Type0 = 53248,
+        Type1 = 53249,
     }
 
     /// <summary>
@@ -1524,6 +1560,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
         US = 32768,
         UK = 32769,
+        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+        Angled35Deg = 53248,
+        ShortTubeOrientation = 53249,
+        Custom = 53250,
     }
 
     /// <summary>
@@ -1750,6 +1790,13 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		ERIS = 53249,
 		HFSUB = 53250,
 		LFSUB = 53251,
+		// rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+		IP30 = 53252,
+		Adult = 53253,
+		ER3C = 53254,
+		DD45 = 53255,
+		C3 = 53256,
+		Generic = 53257,
 	}
 	
     /// <summary>
@@ -2005,6 +2052,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
 		UK = 32769,
 		US = 32770,
+		// rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+		In0mm = 53248,
+		In25mm = 53249,
+		PhysicallyStraight = 53250,
 	}
     
     /// <summary>
@@ -2061,6 +2112,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		// rem-489: the REM service interface's (489) names: the coupler adapter (the DSL v4 coupler); the ear adapter no counterpart
 		CouplerAdapter = Dsl4Coupler,
 		EarAdapter = 53248,
+		// rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (numbered types, no counterpart)
+		Type0 = 53249,
+		Type1 = 53250,
 	}
     /// <summary>
     /// Specifies the DSL4 compression threshold. 

@@ -41,5 +41,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         External = 53248,
         Proprietary = 53249,
         Unknown = 53250,
+        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings: NAL(-NL1), DSL v4, Fig6; Direct no counterpart
+        Nal = NAL1,
+        Dsl4 = DSL4,
+        Direct = 53251,
+        Fig6 = FIG6,
     }
 }
