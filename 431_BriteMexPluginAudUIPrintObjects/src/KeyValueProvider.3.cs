@@ -291,9 +291,8 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
 				// earlier unmasked one.
 				if (toneAdiogram.Curve.Count <= 0
 				    || (
-					    !(toneAdiogram.MeasCond.SignalOutput1 == TSignalOutput.Headphones
-					      || toneAdiogram.MeasCond.SignalOutput1 == TSignalOutput.Inserts
-					      || toneAdiogram.MeasCond.SignalOutput1 == TSignalOutput.FreeField
+					    !(toneAdiogram.MeasCond.SignalOutput1.IsAir()
+					      || MeasCondHelper.IsFreeField(toneAdiogram.MeasCond.SignalOutput1)
 					      || toneAdiogram.MeasCond.SignalOutput1 == TSignalOutput.DigitalInputInS3
 					      ))
 				    || !(string.IsNullOrEmpty(notesAc) || hasMasking)) continue;
@@ -315,7 +314,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
 			{
 				bool hasMasking = HasMasking(toneAudiogram);
 				if (toneAudiogram.Curve.Count <= 0
-				    || (!(toneAudiogram.MeasCond.SignalOutput1 == TSignalOutput.Bone
+				    || (!(toneAudiogram.MeasCond.SignalOutput1.IsBone()
 				          || toneAudiogram.MeasCond.SignalOutput1 == TSignalOutput.BoneInS3))
 				    || !(string.IsNullOrEmpty(notesBc) || hasMasking)) continue;
 				notesBc =
