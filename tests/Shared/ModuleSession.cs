@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using BriteMex.Diagnostics;
@@ -52,8 +53,17 @@ namespace Tests.Shared
         public ModuleSession(params string[] modules)
         {
             var dir = TestContext.CurrentContext.TestDirectory;
+            var files = Framework.Concat(modules).Select(x => Path.Combine(dir, x)).ToList();
+            var viewers = files.Where(x => AssemblyName.GetAssemblyName(x).GetPublicKey()?.Length > 0).ToList();
             Container = new JalvetroUnityContainer(null);
-            Container.Initialize(new NoResources(), Framework.Concat(modules).Select(x => Path.Combine(dir, x)));
+            Container.Initialize(new NoResources(), files.Except(viewers));
+            // The session-file viewer's stores carry its key (096 OtoDocs.snk): they come in as its
+            // container takes them, with that key accepted (the accepted keys are the container class's).
+            if (viewers.Count > 0)
+            {
+                new JalvetroUnityContainer(viewers.Select(x => AssemblyName.GetAssemblyName(x).GetPublicKey())).Dispose();
+                Container.AddAssemblyFilesToScan(viewers);
+            }
             Container.AddInstance(OdsTrace.Instance.Logger);
             ((LazyResolver)Container.Resolve<Jalvetro.Framework.DI.Interface.ILazyResolve>()).SetResolver(new Resolver(Container));
             Container.Resolve<IDomainCommandProcessor>();
