@@ -11,5 +11,7 @@ namespace BriteMex.Plugin.Rem
         public static string strHelpKeywordManualTargets { get { return "File=0&ContextId=ManualTargets"; } }
 
         public static string strHelpKeywordParkingSensor { get { return "File=0&ContextId=ParkingSensor"; } }
+
+        public static string strHelpKeywordLicense { get { return "File=0&ContextId=License"; } }
     }
 }

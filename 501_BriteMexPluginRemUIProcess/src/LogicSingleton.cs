@@ -12,6 +12,9 @@ using BriteMex.License;
 using System;
 using BriteMex.Utility;
 using System.Diagnostics;
+using BoolEventHandler = BriteMex.Plugin.Rem.Types.BoolEventHandler;
+using WarningEventArgs = BriteMex.Plugin.Rem.Types.WarningEventArgs;
+using BoolEventArgs = BriteMex.Plugin.Rem.Types.BoolEventArgs;
 
 namespace BriteMex.Plugin.Rem.UI.Process
 {
@@ -48,11 +51,11 @@ namespace BriteMex.Plugin.Rem.UI.Process
         /// </summary>
         private static List<ClientDetails> initialModifiedDetails = new List<ClientDetails>()
         {
-            ClientDetails.Type,
-            ClientDetails.MainUser,
-            ClientDetails.Timing,
-            ClientDetails.TestMaterial,
-            ClientDetails.AdditionalInformation
+            ClientDetails.Id,
+            ClientDetails.FirstName,
+            ClientDetails.LastName,
+            ClientDetails.BirthDate,
+            ClientDetails.Gender
         };
 
 
@@ -174,7 +177,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         /// <summary>
         /// The CurrentMEasurementSettings.ClientChanged event
         /// </summary>
-        private static void RemMeasurementSettings_clientChanged(ref Modules.MeasurementMetaData.Interface.Client client, List<ClientDetails> modifiedDetails)
+        private static void RemMeasurementSettings_clientChanged(ref IxbeVel.MeasurementMetaData.Interface.Client client, List<ClientDetails> modifiedDetails)
         {
             // The list from the event is kept by reference, not copied, so changes the sender
             // later makes to it show up in ClientModifiedDetails.
