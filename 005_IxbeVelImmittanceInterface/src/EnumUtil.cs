@@ -159,6 +159,8 @@ namespace IxbeVel.Immittance.Interface
                     return 1;
                 case DbStepSize.Db2:
                     return 2;
+                case DbStepSize.DbStepSize_3dB:
+                    return 3;
                 case DbStepSize.Db5:
                     return 5;
                 case DbStepSize.Db10:

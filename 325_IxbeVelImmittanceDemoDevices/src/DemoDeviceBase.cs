@@ -372,10 +372,17 @@ namespace IxbeVel.Immittance.DemoDevices
             {
                 StateMachine.InitThresholdFinding(settings.ReflexType);
                 double level = description.FirstLevel;
+                double maxLevel = settings.ThresholdStimulusMaxLevel;
+                if (settings.ReflexType == ReflexType.Screening)
+                {
+                    // A screening plays each signal from its own start level, one step up per presentation.
+                    level = settings.ReflexScreeningStartLevels[combos[c].Item2];
+                    maxLevel = level + (settings.MaxNumberOfScreeningPresentations - 1) * settings.StimulusIncrementLevel;
+                }
                 bool? turnItUp = description.TurnItUp;
                 while (true)
                 {
-                    bool isLastLevel = level + settings.StimulusIncrementLevel > settings.ThresholdStimulusMaxLevel;
+                    bool isLastLevel = level + settings.StimulusIncrementLevel > maxLevel;
                     var input = new ReflexMeasurementInputValue(turnItUp, level, isLastLevel);
                     ReflexMeasurementReturnValue result = maker.MakeReflexMeasurement(CurrentEar, combos[c].Item2, combos[c].Item1,
                         settings.ReflexType, c == combos.Length - 1, input, _isSequence);

@@ -163,6 +163,7 @@ namespace IxbeVel.Immittance.DemoDevices
             }
             switch (reflexDeviceSettings.DeviceThresholdVerification)
             {
+                case ThresholdVerification.None:
                 case ThresholdVerification.Off:
                     SetThresholdChecks(0);
                     return;

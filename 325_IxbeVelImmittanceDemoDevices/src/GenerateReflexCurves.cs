@@ -18,6 +18,7 @@ namespace IxbeVel.Immittance.DemoDevices
         {
             switch (reflexType)
             {
+                case ReflexType.Screening:
                 case ReflexType.ThresholdIpsi:
                 case ReflexType.ThresholdContra:
                     return GenerateThresholdSignal(deflection, oldAdmittanceRealPart, preTime, stimTime, time, noise);

@@ -121,6 +121,9 @@ namespace IxbeVel.Immittance.DemoDevices
                     var reflexSettings = setting as IReflexDeviceSettings;
                     switch (reflexSettings.ReflexType)
                     {
+                        case ReflexType.Screening:
+                            _currentMeasurementType = SequenceMeasurementEnum.Screening;
+                            break;
                         case ReflexType.AcousticReflex:
                             _currentMeasurementType = SequenceMeasurementEnum.AcousticReflex;
                             break;

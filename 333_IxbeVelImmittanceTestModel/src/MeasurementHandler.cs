@@ -1215,6 +1215,7 @@ namespace IxbeVel.Immittance.TestModel
 			switch (sequenceMeasurementType)
 			{
 				case SequenceMeasurementEnum.Tymp:
+				case SequenceMeasurementEnum.Screening:
 					// The requested modality is noted before the port switches screens, so the
 					// PlatformEvent this causes is recognised as sequence-driven and does not
 					// abort the run.

@@ -26,13 +26,13 @@ namespace IxbeVel.Immittance.MeasurementSettings.General
         /// </summary>
         private static readonly ReflexSignalType[] StimulusPresentationOrder = new[]
         {
-            ReflexSignalType.Tone500Hz,
-            ReflexSignalType.Tone1000Hz,
-            ReflexSignalType.Tone2000Hz,
-            ReflexSignalType.Tone4000Hz,
-            ReflexSignalType.BroadBandNoise,
-            ReflexSignalType.LowPassNoise,
-            ReflexSignalType.HighPassNoise
+            ReflexSignalType.Freq500Hz,
+            ReflexSignalType.Freq1kHz,
+            ReflexSignalType.Freq2kHz,
+            ReflexSignalType.Freq4kHz,
+            ReflexSignalType.BBN,
+            ReflexSignalType.LBN,
+            ReflexSignalType.HBN
         };
 
         /// <summary>

@@ -208,6 +208,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Screening
                     return _startLevel4000Hz;
                 case ReflexSignalType.NarrowBandNoise_Screen:
                 case ReflexSignalType.HighPassNoise:
+                case ReflexSignalType.BBN:
                     return _startLevelNoise;
                 default:
                     throw new ArgumentException("Illegal signal type");
@@ -256,23 +257,23 @@ namespace IxbeVel.Immittance.MeasurementSettings.Screening
             var list = new List<ReflexSignalType>();
             if (_use500Hz)
             {
-                list.Add(ReflexSignalType.Sine500_Screen);
+                list.Add(ReflexSignalType.Freq500Hz);
             }
             if (_use1000Hz)
             {
-                list.Add(ReflexSignalType.Sine1000_Screen);
+                list.Add(ReflexSignalType.Freq1kHz);
             }
             if (_use2000Hz)
             {
-                list.Add(ReflexSignalType.Sine2000_Screen);
+                list.Add(ReflexSignalType.Freq2kHz);
             }
             if (_use4000Hz)
             {
-                list.Add(ReflexSignalType.Sine4000_Screen);
+                list.Add(ReflexSignalType.Freq4kHz);
             }
             if (_useNoise)
             {
-                list.Add(ReflexSignalType.NarrowBandNoise_Screen);
+                list.Add(ReflexSignalType.BBN);
             }
             return list.ToArray();
         }

@@ -348,11 +348,11 @@ namespace IxbeVel.Immittance.TestModel.Reflex
         {
             return new Dictionary<ReflexSignalType, double>
             {
-                { ReflexSignalType.Ipsi500, reflexMs.GetScreeningStartLevel(ReflexSignalType.Ipsi500) },
-                { ReflexSignalType.Ipsi1000, reflexMs.GetScreeningStartLevel(ReflexSignalType.Ipsi1000) },
-                { ReflexSignalType.Ipsi2000, reflexMs.GetScreeningStartLevel(ReflexSignalType.Ipsi2000) },
-                { ReflexSignalType.Ipsi4000, reflexMs.GetScreeningStartLevel(ReflexSignalType.Ipsi4000) },
-                { ReflexSignalType.ContraWb, reflexMs.GetScreeningStartLevel(ReflexSignalType.ContraWb) }
+                { ReflexSignalType.Freq500Hz, reflexMs.GetScreeningStartLevel(ReflexSignalType.Freq500Hz) },
+                { ReflexSignalType.Freq1kHz, reflexMs.GetScreeningStartLevel(ReflexSignalType.Freq1kHz) },
+                { ReflexSignalType.Freq2kHz, reflexMs.GetScreeningStartLevel(ReflexSignalType.Freq2kHz) },
+                { ReflexSignalType.Freq4kHz, reflexMs.GetScreeningStartLevel(ReflexSignalType.Freq4kHz) },
+                { ReflexSignalType.BBN, reflexMs.GetScreeningStartLevel(ReflexSignalType.BBN) }
             };
         }
 
