@@ -56,6 +56,7 @@ namespace Imm.Tests
                     new Dictionary<ReflexScreeningMeasurementSettingId, object> { { MeasEnumUtil.ConvertToScreeningId(ReflexSignalType.Noise), true } }));
                 var repository = session.Container.Resolve<ISettingsRepository>();
                 var screening = (IReflexScreeningMeasurementSettings)repository.GetSettings(ReflexScreeningMeasurementSettingsModelId.UniqueId);
+                // As 333's GetReflexSettings builds R1 on the tymp screening screen: no triggered input, the screening's output, no TPP.
                 var settings = new ReflexDeviceSettings(screening, (IGeneralMeasurementSettings)repository.GetSettings(GeneralMeasurementSettingModelId.UniqueId), null, null,
                     false, new[] { screening.ManualStimulusOutput }, 50, ReflexType.Screening, excludeTppWhenCaluculatingTargetPressure: true);
 
@@ -64,6 +65,7 @@ namespace Imm.Tests
                 DevelopmentTweaks.FastDemoDevice = false;
                 var done = new ManualResetEvent(false);
                 messenger.Register<ReflexCurveStoppedEvent>(this, e => { if (e.LastCurveInSequence) done.Set(); });
+                // 333's reflex sink, as its measurement handler makes it and joins it to the device.
                 var sinkType = typeof(MeasurementHandler).Assembly.GetType("IxbeVel.Immittance.TestModel.Reflex.ReflexDataSink");
                 var sink = Activator.CreateInstance(sinkType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
                     new object[] { measurement, messenger, OdsTrace.Instance.Logger }, null);
