@@ -2756,8 +2756,10 @@ namespace BriteMex.Plugin.Aud.Logic
         void audiometer_MeasurementDataChanged(object sender, MeasurementDataChangedEventArgs e)
         {
             this.TrailMarkHandler.LeaveTrailMark(e);
+            // The audiometers (413-420) report the test modes by 427's names: Tone, Speech, Dli, Ablb, Mld.
             switch (e.TestId)
             {
+                case AudiometerTestMode.Speech:
                 case AudiometerTestMode.SpeechAudiometry:
                     var viewMode = this.Configuration.SpeechViewOptions.SpeechViewMode;
                     var speechData = new SpeechDataChange(e.MeasCond.Condition1.Value.AidedConditionFromTHICondition(),
@@ -2769,6 +2771,7 @@ namespace BriteMex.Plugin.Aud.Logic
                                                           viewMode);
                     this.ModifyData(speechData);
                     break;
+                case AudiometerTestMode.Tone:
                 case AudiometerTestMode.HughsonWestlake:
                 case AudiometerTestMode.BoneConduction:
                 case AudiometerTestMode.BekesyTracking:
@@ -2780,12 +2783,15 @@ namespace BriteMex.Plugin.Aud.Logic
                 case AudiometerTestMode.SISI:
                     this.ModifyData(new SisiDataChange(e.MeasCond, e.SisiPoint, e.DataModifyType));
                     break;
+                case AudiometerTestMode.Dli:
                 case AudiometerTestMode.DLT:
                     this.ModifyData(new DLIDataChange(e.MeasCond, e.DLIPoint, e.DataModifyType));
                     break;
+                case AudiometerTestMode.Ablb:
                 case AudiometerTestMode.ABLB:
                     this.ModifyData(new ABLBDataChange(e.MeasCond, e.TonePoint, e.DataModifyType));
                     break;
+                case AudiometerTestMode.Mld:
                 case AudiometerTestMode.MLD:
                     this.ModifyData(new MLDDataChange(e.MeasCond, e.MldPoint, e.DataModifyType));
                     break;

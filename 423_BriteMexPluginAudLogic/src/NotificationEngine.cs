@@ -4,7 +4,7 @@ namespace BriteMex.Plugin.Aud.Logic
 {
     /// <summary>
     /// The audiometry plug-in's notification engine: a notification addressed to this module
-    /// (MeasurementBase.ModuleId) goes to the plug-in's own listeners (NotifyAud), every other one,
+    /// (PluginNumber.Aud) goes to the plug-in's own listeners (NotifyAud), every other one,
     /// e.g. the undoable command notifications the kernel runs, goes to the kernel (NotifyKernel).
     /// </summary>
     public sealed class NotificationEngine : INotificationEngine
@@ -25,7 +25,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 throw new ArgumentNullException("notification");
 
             var args = new NotificationEventArgs(notification);
-            var handler = notification.DestinationModuleId == MeasurementBase.ModuleId ? NotifyAud : NotifyKernel;
+            var handler = notification.DestinationModuleId == PluginNumber.Aud ? NotifyAud : NotifyKernel;
             if (handler != null)
                 handler(this, args);
         }

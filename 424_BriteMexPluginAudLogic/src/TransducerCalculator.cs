@@ -77,6 +77,8 @@ namespace BriteMex.Plugin.Aud.Logic
                         ? _config.QuickSINMeasurementSettings.Channel1.Transducer
                         : _config.QuickSINMeasurementSettings.Channel2.Transducer;
 
+                case TM.Tone:
+                case TM.Speech:
                 case TM.FreeField:
                 case TM.LongText:
                 case TM.Bekesy:

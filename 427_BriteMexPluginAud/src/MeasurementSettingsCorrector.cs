@@ -334,15 +334,15 @@ namespace BriteMex.Plugin.Aud
             EarStates routing1 = routings.Item1;
             EarStates routing2 = routings.Item2;
 
-            // Off means the calculator has no side for that channel, and its output is kept as it
-            // is.
-            if (routing1 != EarStates.Off)
+            // Undefined means the calculator has no side for that channel, and its output is kept
+            // as it is.
+            if (routing1 != EarStates.Undefined)
             {
                 AudCommon.TSignalOutput? routedOutput1 = MeasCondHelper.ChangeToSide(mergedMs.MeasCond.SignalOutput1.Value, routing1);
                 MeasurementSettings.LogIfDifferent(mergedMs.MeasCond.SignalOutput1, routedOutput1, "CorrectTransducers, SignalOutput1 (2)");
                 mergedMs.MeasCond.SignalOutput1 = routedOutput1;
             }
-            if (routing2 != EarStates.Off)
+            if (routing2 != EarStates.Undefined)
             {
                 AudCommon.TSignalOutput? routedOutput2 = MeasCondHelper.ChangeToSide(mergedMs.MeasCond.SignalOutput2.Value, routing2);
                 MeasurementSettings.LogIfDifferent(mergedMs.MeasCond.SignalOutput2, routedOutput2, "CorrectTransducers, SignalOutput2 (2)");

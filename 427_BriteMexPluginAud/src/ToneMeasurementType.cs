@@ -39,8 +39,8 @@ namespace BriteMex.Plugin.Aud
         BoneConduction = THR, ManualMeasurement = Manual,
 		// name 422 ToneMeasurements uses for the threshold curves of the masking table
 		Continuous = THR,
-        // aud-logic: names 423 uses (other version)
-        AC = 12288, Air = 12289, BekesyManual = 12290, BekesyPT = 12291, BekesySweep = 12292, Mcl = MCL, NoMask = 12294, Normal = 12295, Pulsed = 12296, PureTone = 12297, QuickHearingCheck = 12298, Search = 12299, Speech = 12300, Ucl = UCL, Uncomfortable = 12302,
+        // aud-logic: names 423 uses (other version); Search is its threshold measurement
+        AC = 12288, Air = 12289, BekesyManual = 12290, BekesyPT = 12291, BekesySweep = 12292, Mcl = MCL, NoMask = 12294, Normal = 12295, Pulsed = 12296, PureTone = 12297, QuickHearingCheck = 12298, Search = THR, Speech = 12300, Ucl = UCL, Uncomfortable = 12302,
         // aud-ui: names the audiometer driver (413) uses
         FreeField = 20480,
         // aud-ui: names the Itera/Xeta driver (418) uses

@@ -276,13 +276,13 @@ namespace BriteMex.Plugin.Aud.UI
                 // Storing is allowed only when the test mode has a matching store capability on
                 // the device. Discrimination needs speech storage, and every tone-based mode
                 // listed here needs tone storage. Any test mode not listed always returns false.
-                if ((measurementSettings.MeasCond.TestMode != AudiometerTestMode.Discrimination ||
+                if ((measurementSettings.MeasCond.TestMode != AudiometerTestMode.Speech ||
                     !Audiometer.DeviceCapabilities.CanStoreSpeechData) &&
                     (measurementSettings.MeasCond.TestMode != AudiometerTestMode.ABR ||
                     !Audiometer.DeviceCapabilities.CanStoreToneData) &&
                     (measurementSettings.MeasCond.TestMode != AudiometerTestMode.ECochleography ||
                     !Audiometer.DeviceCapabilities.CanStoreToneData) &&
-                    (measurementSettings.MeasCond.TestMode != AudiometerTestMode.Audiogram ||
+                    (measurementSettings.MeasCond.TestMode != AudiometerTestMode.Tone ||
                     !Audiometer.DeviceCapabilities.CanStoreToneData) &&
                     (measurementSettings.MeasCond.TestMode != AudiometerTestMode.BekesyAudiogram ||
                     !Audiometer.DeviceCapabilities.CanStoreToneData) &&

@@ -30,7 +30,7 @@ namespace BriteMex.Plugin.Aud.UI
             this.audiometer = audiometer;
             this.config = config;
             newFrequency1 = newFrequency2 = newFrequency;
-            Tag = new MeasurementSettings();
+            Tag = new MeasurementSettings(false);
         }
 
         public override void Execute()

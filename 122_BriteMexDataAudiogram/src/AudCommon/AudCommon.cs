@@ -972,8 +972,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		auriFoneNOAHFit = 16393,
 		// names the audiometry data stores (288-296, 533-535) use
 		soLeftAid = 16394,
-        // names of the version 424 uses
-        sgnout_BC = 12293, sgnout_BinauralEarphone = 12294, sgnout_BinauralHP = 12295, sgnout_BinauralMSpkr = 12296, sgnout_BinauralSpeaker = 12297, sgnout_LeftBC = 12298, sgnout_LeftEarphone = 12299, sgnout_LeftHP = 12300, sgnout_LeftMSpkr = 12301, sgnout_LeftSpeaker = 12302, sgnout_RightBC = 12303, sgnout_RightEarphone = 12304, sgnout_RightHP = 12305, sgnout_RightMSpkr = 12306, sgnout_RightSpeaker = 12307, sgnout_Unknown = 12308, soBoneHighHead = 12309, soHeadphone = 12310, soHighHeadphone1 = 12311, soHighHeadphone2 = 12312, soHighHeadphone4 = 12313, soInsert = 12314,
+        // names of the version 424 uses; its earphone, bone and speaker outputs are the sides above
+        sgnout_BC = so_BCBin, sgnout_BinauralEarphone = so_ACBin, sgnout_BinauralHP = 12295, sgnout_BinauralMSpkr = 12296, sgnout_BinauralSpeaker = so_FFBin, sgnout_LeftBC = so_BCL, sgnout_LeftEarphone = so_ACL, sgnout_LeftHP = 12300, sgnout_LeftMSpkr = 12301, sgnout_LeftSpeaker = so_FFL, sgnout_RightBC = so_BCR, sgnout_RightEarphone = so_ACR, sgnout_RightHP = 12305, sgnout_RightMSpkr = 12306, sgnout_RightSpeaker = so_FFR, sgnout_Unknown = so_Unknown, soBoneHighHead = 12309, soHeadphone = 12310, soHighHeadphone1 = 12311, soHighHeadphone2 = 12312, soHighHeadphone4 = 12313, soInsert = 12314,
         // aud-logic: names 423 uses (other version)
         A02 = 16395, ATE = 16396, AirLeft = 16397, AirRight = 16398, Bone_Left_Mastoid = 16399, Bone_Right_Mastoid = 16400, FieldLeft = 16401, FieldRight = 16402, Hi100_Both = 16403, Insert = 16404, Left_IEC = 16405, Mask_Left = 16406, Mask_Right = 16407, OneToOne = 16408, Rit = 16409, Surface_Masking = 16410, TDH39 = 16411, TDH49P = 16412, TDH50 = 16413, TDH51 = 16414, TDH58 = 16415, Tdh = TDH, signalOutputTransducer2Speaker = 16417,
 		// aud-ui: names the audiometer driver (413) uses

@@ -1,0 +1,134 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using BriteMex.Kernel.Data.Types;
+using ActionListSerializer = BriteMex.Kernel.Logic.ActionSerializer.ActionListSerializer;
+using BriteMex.Plugin;
+using BriteMex.Plugin.Aud;
+using BriteMex.Plugin.Aud.Data.Configuration;
+using BriteMex.Plugin.Aud.Logic;
+using BriteMex.Plugin.Aud.UI;
+using IxbeVel.MeasurementMetaData.Interface;
+using NUnit.Framework;
+
+namespace Aud.Tests
+{
+    /// <summary>
+    /// The audiometry plug-in's parts as its Configurator joins them (configuration and service in one
+    /// container; AudPlugin itself cannot be created under Mono), the demo audiometer connected, and the
+    /// kernel's side of the session: its answers to the plug-in's notifications as its strategies give
+    /// them (editing granted, a command run on a copy of the edited action, which then goes back to the
+    /// plug-in as AudPlugin.ActionChanged hands it on), and the session file written and read with the
+    /// kernel's serializer (*.gnd) from the plug-in's ToNoah/FromNoah.
+    /// </summary>
+    sealed class AudJobKernel : ITrayControl, IDisposable
+    {
+        readonly Container _container = new Container();
+        public readonly AudService Service;
+        public IAction Edited;
+        /// <summary>The warnings the plug-in showed (each closed as the user would: OK).</summary>
+        public readonly System.Collections.Generic.List<string> Dialogs = new System.Collections.Generic.List<string>();
+        readonly System.Windows.Forms.Timer _closer = new System.Windows.Forms.Timer { Interval = 200 };
+
+        public AudJobKernel()
+        {
+            // The plug-in runs on the kernel window's thread.
+            System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
+            DiContainerClass.SetResolver(new DiResolverStub());
+            AudKernelAccess.Instance.Connect((s, e) => NotificationEngine.Instance.Execute(e.Notification));
+            NotificationEngine.Instance.NotifyKernel += Answer;
+            IConfiguration config = new Configuration();
+            _container.Add((IComponent)config, "Configuration");
+            Service = AudService.CleanInstance;
+            _container.Add(Service, "Services");
+            Service.InitializeComponent();
+            Service.Audiometer.Connect();
+            _closer.Tick += (s, e) =>
+            {
+                foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    var text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    Dialogs.Add(text == null ? box.Text : (string)text.GetValue(box));
+                    box.Close();
+                }
+            };
+            _closer.Start();
+        }
+
+        public bool CurrentTrayMode { get { return false; } }
+
+        void Answer(object sender, NotificationEventArgs e)
+        {
+            var n = e.Notification;
+            var global = n as GetGlobalValueNotification;
+            if (global != null && global.Key == GlobalValue.RunningMode)
+                global.Value = new RunningMode(true, this);
+            var info = n as GetActionInfoNotification;
+            if (info != null)
+            {
+                info.Response(Edited == null, true);
+                info.Response(ActionVerificationStatus.Ok);
+            }
+            var list = n as GetActionListNotification;
+            if (list != null)
+                list.Response(Edited == null ? null : new[] { Edited });
+            var begin = n as BeginEditingNotification;
+            if (begin != null)
+            {
+                var a = begin.Actions[0];
+                Edited = new BriteMex.Plugin.Action(a.ActionData, PluginMeasurementData.CreateFrom((ICloneable)((ICloneable)a.MeasurementData).Clone()));
+                begin.Response(true);
+            }
+            var command = n as ICommandNotification;
+            if (command != null)
+            {
+                var data = new[] { (ICloneable)((ICloneable)Edited.MeasurementData).Clone() };
+                command.Invoke(data);
+                Edited = new BriteMex.Plugin.Action(Edited.ActionData, PluginMeasurementData.CreateFrom(data[0]));
+                Service.ActionChanged(new[] { Edited }, ActionChangeReason.ModifyAction);
+            }
+            var end = n as EndEditingNotification;
+            if (end != null)
+                end.Response(true);
+        }
+
+        /// <summary>A control-panel command of the test screen, run as its ControlPanelProcess runs it.</summary>
+        public void Command(TM tm, CPCommandID id, object argument = null, VirtualChannel? channel = null)
+        {
+            var type = typeof(ProcessBase).Assembly.GetType("BriteMex.Plugin.Aud.UI.AudiometerControlCommands");
+            var commands = Activator.CreateInstance(type, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { Service.Audiometer, Service.Configuration, tm }, null);
+            type.GetMethod("Execute", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(commands, new object[] { new CPCommandDescriptor(id, argument, channel) });
+        }
+
+        /// <summary>File, Save: the edited action as the plug-in gives it (ToNoah) in a session file.</summary>
+        public string Save()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "AudJob.gnd");
+            using (var s = File.Create(file))
+                ActionListSerializer.Serialize(new[] { Service.ToNoah(Edited) }, new Actors("AB", new Client("1", "Demo", "Client", "", Gender.Unknown)), DateTime.Now, s);
+            return file;
+        }
+
+        /// <summary>File, Open: the session file read and each action given back to the plug-in (FromNoah).</summary>
+        public AudioMeasurement Open(string file)
+        {
+            Actors actors;
+            DateTime date;
+            NoahAction[] actions;
+            using (var s = File.OpenRead(file))
+                ActionListSerializer.Deserialize(s, File.ReadAllText(file), out actors, out date, out actions);
+            return (AudioMeasurement)Service.FromNoah(actions.Single()).MeasurementData;
+        }
+
+        public void Dispose()
+        {
+            _closer.Dispose();
+            NotificationEngine.Instance.NotifyKernel -= Answer;
+            Service.Audiometer.Disconnect();
+            _container.Dispose();
+            AudService.ClearInstance();
+        }
+    }
+}

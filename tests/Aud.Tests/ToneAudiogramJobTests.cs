@@ -1,0 +1,65 @@
+using System.Linq;
+using BriteMex.Data.Audiogram.AudCommon;
+using BriteMex.Plugin.Aud;
+using BriteMex.Plugin.Aud.Logic;
+using NUnit.Framework;
+
+namespace Aud.Tests
+{
+    /// <summary>
+    /// Job 2, the tone audiogram on the audiometer of 417 (its manual-entry device: the demo device
+    /// needs a device licence, which stays in force): per ear a tone presented at two frequencies with
+    /// the tone screen's commands (threshold, ear, frequency, store), the session saved to a file and
+    /// opened again; and a frequency the audiometer does not offer, which it moves to its nearest one.
+    /// </summary>
+    [TestFixture, RequiresSTA]
+    public class ToneAudiogramJobTests
+    {
+        static void Present(AudJobKernel k, RoutingSelection ear, int frequency, short level)
+        {
+            var ms = new MeasurementSettings(false);
+            ms.MeasCond.TestMode = AudiometerTestMode.Tone;
+            ms.TonePoint.Intensity1 = level;
+            k.Service.Audiometer.SetMeasurementSettings(ms);
+            k.Command(TM.Tone, CPCommandID.ToneMeasurementType, ToneMeasurementType.THR);
+            k.Command(TM.Tone, CPCommandID.Routing, ear, VirtualChannel.Ch1);
+            k.Command(TM.Tone, CPCommandID.SpecifyFrequencyChange, frequency);
+            k.Command(TM.Tone, CPCommandID.StoreToneTrackPrimary, TPointStatus.ps_NoStatus);
+        }
+
+        static string Points(AudioMeasurement audiogram, TSignalOutput ear)
+        {
+            var curve = audiogram.Tone.AudiogramList.Single(a => a.MeasCond.SignalOutput1 == ear).Curve;
+            return string.Join(" ", curve.Select(p => p.Freq1 + ":" + p.Intensity1));
+        }
+
+        [Test]
+        public void ThresholdsOfBothEarsAreSavedAndOpenedAgain()
+        {
+            using (var k = new AudJobKernel())
+            {
+                Present(k, RoutingSelection.Right, 1000, 200);
+                Present(k, RoutingSelection.Right, 4000, 350);
+                Present(k, RoutingSelection.Left, 1000, 250);
+                Present(k, RoutingSelection.Left, 4000, 400);
+
+                AudioMeasurement read = k.Open(k.Save());
+
+                Assert.AreEqual("1000:200 4000:350", Points(read, TSignalOutput.PhoneRight));
+                Assert.AreEqual("1000:250 4000:400", Points(read, TSignalOutput.PhoneLeft));
+                CollectionAssert.IsEmpty(k.Dialogs);
+            }
+        }
+
+        [Test]
+        public void AFrequencyAboveTheEarphonesRangeIsStoredAtTheHighestOne()
+        {
+            using (var k = new AudJobKernel())
+            {
+                Present(k, RoutingSelection.Right, 16000, 300);
+
+                Assert.AreEqual("12500:300", Points(k.Open(k.Save()), TSignalOutput.PhoneRight));
+            }
+        }
+    }
+}
