@@ -92,14 +92,15 @@ namespace BriteMex.Plugin.Rem.UI.Components
                 graph.UpdateSpeechLetterOverlayData(speechLetters);
         }
 
-        private IEnumerable<Graph> GraphsOf(Ear ear)
+        /// <summary>The graphs (both rows) of an ear.</summary>
+        public IEnumerable<Graph> GraphsOf(Ear ear)
         {
             yield return primaryGraphs[ear];
             if (lowerGraphs.ContainsKey(ear))
                 yield return lowerGraphs[ear];
         }
 
-        private IEnumerable<Graph> AllGraphs()
+        public IEnumerable<Graph> AllGraphs()
         {
             foreach (Ear ear in Types.EarValues)
                 foreach (Graph graph in GraphsOf(ear))

@@ -16,7 +16,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
     /// The constructor asks the modality for its settings (Initialize), its graphs
     /// (CreateGraphsView), its visible buttons (ChangeVisibility) and the state of its view buttons.
     /// </summary>
-    public abstract class RemBase : UserControl, ITestModalityUI, IPrintable
+    public abstract partial class RemBase : UserControl, ITestModalityUI, IPrintable
     {
         /// <summary>The menu items of a REM view; its context menu is the modality's Menu.</summary>
         public class MergeMenu : System.ComponentModel.Component
