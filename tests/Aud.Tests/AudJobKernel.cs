@@ -34,8 +34,9 @@ namespace Aud.Tests
 
         public AudJobKernel()
         {
-            // The plug-in runs on the kernel window's thread.
+            // The plug-in runs on the kernel window's thread (its synchronizer takes this one, as at a new start).
             System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
+            Synchronizer.Nullify();
             DiContainerClass.SetResolver(new DiResolverStub());
             AudKernelAccess.Instance.Connect((s, e) => NotificationEngine.Instance.Execute(e.Notification));
             NotificationEngine.Instance.NotifyKernel += Answer;
@@ -129,6 +130,7 @@ namespace Aud.Tests
             Service.Audiometer.Disconnect();
             _container.Dispose();
             AudService.ClearInstance();
+            Synchronizer.Nullify();
         }
     }
 }
