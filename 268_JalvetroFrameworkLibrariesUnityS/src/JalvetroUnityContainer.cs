@@ -582,7 +582,7 @@ namespace Jalvetro.Framework.Libraries.UnityShell
                 // A closed generic such as IFoo<int> loads the group cached under the open
                 // definition IFoo<>.
                 if ((genericTypeDefinition != null) && NotRegisteredInterfaces.ContainsKey(genericTypeDefinition.FullName) && genericTypeDefinition.IsGenericType && genericTypeDefinition.IsGenericTypeDefinition && genericTypeDefinition.ContainsGenericParameters && !genericTypeDefinition.IsGenericParameter) {
-                    LoadAndRegisterImplementation(genericTypeDefinition, initializationErrors);
+                    LoadAndRegisterImplementation(genericTypeDefinition, initializationErrors, interfaceType);
                     loadAndRegisterImplementationInvoked = true;
                 }
             }
@@ -598,7 +598,7 @@ namespace Jalvetro.Framework.Libraries.UnityShell
         /// Registers every pair in the group, loading each implementing assembly at most once. All
         /// interfaces of the group are then removed, so the group is not processed again.
         /// </summary>
-        private void LoadAndRegisterImplementation(Type interfaceType, StringBuilder initializationErrors)
+        private void LoadAndRegisterImplementation(Type interfaceType, StringBuilder initializationErrors, Type closedType = null)
         {
             RegistrationGroup interfaceImplementations = NotRegisteredInterfaces[interfaceType.FullName];
 
@@ -645,6 +645,10 @@ namespace Jalvetro.Framework.Libraries.UnityShell
                     if (classType != null)
                     {
                         Register(pair.Interface.GetRealType(), classType, initializationErrors, assemblyFile, null);
+                        // Unity made its own registration of the closed form asked for before the open one
+                        // existed, and keeps it: the closed form is registered too.
+                        if (closedType != null && pair.Interface.GetRealType() == interfaceType && !typeof(ICompositionDependency).IsAssignableFrom(interfaceType))
+                            Register(closedType, classType.MakeGenericType(closedType.GetGenericArguments()), initializationErrors, assemblyFile, null);
                     }
                 }
             }
