@@ -1424,6 +1424,20 @@ namespace BriteMex.Plugin.Aud.Logic
 					break; 
 				}
 				 
+				case TransducerSelection.InsertPhone: 
+				{ 
+					switch (route) 
+					{ 
+						case RoutingSelection.Left: 
+							return TSignalOutput.InsertLeft; 
+						case RoutingSelection.Right: 
+							return TSignalOutput.InsertRight; 
+						case RoutingSelection.Diotic: 
+							return TSignalOutput.InsertBinaural; 
+					}
+					break; 
+				}
+				 
 				case TransducerSelection.BoneConductor: 
 				{ 
 					switch (route) 
