@@ -8,17 +8,15 @@ using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Diagnostics;
 using BriteMex.Modules.FftCurve.Interface;
-using BriteMex.Plugin.EventArgs;
-using BriteMex.Plugin.MediaConfigurarion;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Logic;
 using static BriteMex.Plugin.Rem.Types;
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 using BriteMex.Plugin.Shared.Vsm.Logic.SoundControl;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.SoundUtility;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.ServiceInterface;
-using BriteMex.Plugin.Rem.Data.StateStoreFacade;
 using ErrorCode = BriteMex.Plugin.Rem.ErrorCode;
 using System.Diagnostics;
 
@@ -33,7 +31,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         protected internal Curve curvePercentile_70 = new Curve(CurveType.CurveTypes.Resolution._161);
         protected internal Curve curveLTASS = new Curve(CurveType.CurveTypes.Resolution._161);
 
-        public FreeStyle(Framework.DI.Interface.ILazyResolve lazyResolver)
+        public FreeStyle(Jalvetro.Framework.DI.Interface.ILazyResolve lazyResolver)
             : base(TestModality.FreeStyle,
                    LogicSingleton.ServiceInterface.Configuration.FreeStyleViewSettings,
                    LogicSingleton.ServiceInterface.Configuration.FreeStyleMeasurementSettings, lazyResolver)

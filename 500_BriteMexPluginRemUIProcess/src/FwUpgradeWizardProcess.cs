@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using BriteMex.Plugin.Rem.UI.ConfigurationWizards;
 using BriteMex.Utility;
 
 namespace BriteMex.Plugin.Rem.UI.Process

@@ -5,7 +5,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
     using System.Linq;
     using System.Windows.Forms;
     using Diagnostics;
-    using Framework.DI.Interface;
+    using Jalvetro.Framework.DI.Interface;
     using IxbeVel.MediaConfiguration;
     using BriteMex.Plugin.Rem.UI.Components;
     using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;

@@ -1,13 +1,10 @@
 using BriteMex.Data.RemHit.Rem200_4;
-using BriteMex.Plugin.EnumExtension;
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
 using BriteMex.Plugin.Rem.Utility;
-using BriteMex.Plugin.Rem.Utility.CustomTypes.Capabilities;
-using BriteMex.Plugin.Rem.Utility.VsmRemDifferentiation;
 using BriteMex.SoundUtility;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BriteMex.SoundUtility;
-using BriteMex.Plugin.Rem.UI.ConfigurationSoundcards;
 using BriteMex.GuiTools;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.DataTypes;

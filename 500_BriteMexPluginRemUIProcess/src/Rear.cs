@@ -6,7 +6,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
     using System.Windows.Forms;
     using BriteMex.Diagnostics;
     using BriteMex.Drivers.AuricalHit.Ui;
-    using IxbeVel.FftCurve.Interface;
+    using BriteMex.Modules.FftCurve.Interface;
     using BriteMex.Plugin;
     using BriteMex.Plugin.Rem.Data.Configuration;
     using BriteMex.Plugin.Rem.UI.Components;
@@ -14,10 +14,10 @@ namespace BriteMex.Plugin.Rem.UI.Process
     using BriteMex.Plugin.Rem.Data.StateStore;
     using BriteMex.Plugin.Rem.DataTypes;
     using static BriteMex.Plugin.Rem.Types;
+    using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
     using BriteMex.Plugin.Rem.UI.ComponentTools;
-    using BriteMex.Plugin.Rem.UI.ConfigurationSoundcards;
     using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
-    using BriteMex.Plugin.Rem.UI.Process.LogicSingleton;
+    using static BriteMex.Plugin.Rem.UI.Process.LogicSingleton;
 #if WITH_PARKING_SENSOR
     using BriteMex.Plugin.Rem.UI.ParkingSensor;
 #endif

@@ -14,8 +14,6 @@ using BriteMex.Diagnostics;
 using BriteMex.LowLevelUtility;
 using BriteMex.Plugin.Rem.UI.ConfigurationCalibration;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
-using BriteMex.Plugin.Rem.UI.ConfigurationWizards;
-using BriteMex.Plugin.Rem.UI.ControlPanelComponents;
 using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
 using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager;
 using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
@@ -26,7 +24,6 @@ using BriteMex.Plugin.Rem.UI.ComponentTools;
 using Jalvetro.Framework.DI.Interface;
 using Jalvetro.Framework.DialogService.Interface;
 using BriteMex.Plugin.Rem.UI.ParkingSensor;
-using BriteMex.Plugin.Shared.AdjustmentIndicator.Utility;
 using BriteMex.Plugin.Shared.Vsm.Data;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
 using BriteMex.Plugin.Shared.Vsm.UI.Components;
@@ -34,7 +31,6 @@ using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using BriteMex.Plugin.Shared.Vsm.UI.ConfigurationCalibration;
 using BriteMex.Plugin.Rem.UI.Process;
 using BriteMex.MeasureControl;
-using GetCurveInfo = BriteMex.Plugin.Rem.Logic.ServiceInterface.GetCurveInfo;
 
 namespace BriteMex.Plugin.Rem.UI.Process
 {

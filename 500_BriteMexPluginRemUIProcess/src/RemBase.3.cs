@@ -13,14 +13,12 @@ using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Logic;
 using BriteMex.Plugin.Rem.Logic.Interfaces;
 using BriteMex.Plugin.Rem.Logic.ServiceInterface;
-using BriteMex.Plugin.Rem.UI.ConfigurationSoundcards;
 using BriteMex.Plugin.Rem.UI.Components;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
 using BriteMex.Plugin.Rem.UI.ParkingSensor;
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Diagnostics;
 using BriteMex.Utility;
-using BriteMex.Drivers.AuricalHit.Ui.Environment;
 using BriteMex.Drivers.AuricalHit;
 using BriteMex.Drivers.AuricalHit.Ui.MicCalibration;
 

@@ -9,6 +9,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
   using BriteMex.Plugin.Rem.Data.StateStore;
   using BriteMex.Plugin.Rem.DataTypes;
   using static BriteMex.Plugin.Rem.Types;
+  using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
   using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
   using BriteMex.Plugin.Shared.Vsm.Types;
 

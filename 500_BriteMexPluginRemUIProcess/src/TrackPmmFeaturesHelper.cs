@@ -1,6 +1,4 @@
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Data.Configuration.PlotSettings;
-using BriteMex.Plugin.Rem.UI.Components.Graph.Provider;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using SM = BriteMex.Plugin.Shared.Vsm;
 
