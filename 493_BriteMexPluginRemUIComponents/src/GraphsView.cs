@@ -32,6 +32,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             string debugString, TubeNormativeArea tubeNormativeArea)
         {
             remViewSettings = configuration.RemViewSettings;
+            SuspendLayout();
             foreach (Ear ear in Types.EarValues)
             {
                 IAudiogramCurveSet audiogram = audiogramData?[testModality]?[ear == Ear.Left ? EarStates.Left : EarStates.Right];
@@ -51,6 +52,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
                     lowerGraphs[ear].DeltaView = true;
                 }
             }
+            ResumeLayout();
         }
 
         /// <summary>The (upper row's) graph of an ear.</summary>

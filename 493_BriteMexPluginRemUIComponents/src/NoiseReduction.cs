@@ -46,7 +46,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             Configuration configuration, bool isStandalone, 
                 TestType testType, RuntimeState runtimeState, 
             Storage storage, IAudiogramData audiogramData, TubeNormativeArea tubeNormativeArea)
-            : base(controlPanel, configuration, TestModality.Noise, isStandalone, 
+            : base(controlPanel, configuration, TestModality.NoiseReduction, isStandalone, 
                 configuration.RemViewSettings,
                 configuration.NoiseReductionViewSettings,
                 configuration.NoiseReductionMeasurementSettings,
@@ -311,7 +311,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
         protected override GraphsView CreateGraphsView()
         {
-            return new GraphsView(TestModality.Noise, this.testType, configuration, configuration.NoiseReductionViewSettings, audiogramData, runtimeState, 6, true, this, string.Empty, tubeNormativeArea);
+            return new GraphsView(TestModality.NoiseReduction, this.testType, configuration, configuration.NoiseReductionViewSettings, audiogramData, runtimeState, 6, true, this, string.Empty, tubeNormativeArea);
         }
 
         /// <summary>
