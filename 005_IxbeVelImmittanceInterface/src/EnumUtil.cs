@@ -151,15 +151,19 @@ namespace IxbeVel.Immittance.Interface
             throw new ArgumentOutOfRangeException("Unknown BaselineCompensation: " + baselineCompensation);
         }
 
-        public static int Convert(this DbStepSize stepSize)
+        public static double Convert(this DbStepSize stepSize)
         {
             switch (stepSize)
             {
+                case DbStepSize.ZeroPointFiveDbStepSize:
+                    return 0.5;
                 case DbStepSize.Db1:
                     return 1;
                 case DbStepSize.Db2:
+                case DbStepSize.L2Db:
                     return 2;
                 case DbStepSize.DbStepSize_3dB:
+                case DbStepSize.Three:
                     return 3;
                 case DbStepSize.Db5:
                     return 5;
@@ -266,9 +270,11 @@ namespace IxbeVel.Immittance.Interface
             switch (verification)
             {
                 case ThresholdVerification.None:
+                case ThresholdVerification.NoThresholdVerification:
                     return 0;
                 case ThresholdVerification.Repeat:
                 case ThresholdVerification.DoNextLevel:
+                case ThresholdVerification.AlwaysVerify:
                     return 1;
                 case ThresholdVerification.DoNextTwoLevels:
                     return 2;

@@ -571,11 +571,12 @@ namespace IxbeVel.Immittance.Interface
     Inherent = 36881,
     LongLatency = 36882,
     Omega = 36883,
-    // Members of the version the presentation (331) uses (imm-331).
-    Narrow500Hz = Narrow500,
-    Narrow1000Hz = Narrow1000,
-    Narrow2000Hz = Narrow2000,
-    Narrow4000Hz = Narrow4000,
+    // Members of the version the presentation (331) uses (imm-331); its threshold, decay and latency
+    // panels offer the device's tones under these names (beside Broadband, HiBand, LoBand).
+    Narrow500Hz = Freq500Hz,
+    Narrow1000Hz = Freq1kHz,
+    Narrow2000Hz = Freq2kHz,
+    Narrow4000Hz = Freq4kHz,
     Tone500 = Tone500Hz,
     Tone1000 = Tone1000Hz,
     Tone2000 = Tone2000Hz,

@@ -200,6 +200,7 @@ namespace IxbeVel.Immittance.DemoDevices
 			{
 				case ReflexType.Screening:
 					return MeasurementType.ReflexScreening;
+				case ReflexType.Threshold:
 				case ReflexType.Diagnostic:
 					if (!isSequence)
 					{
@@ -227,6 +228,7 @@ namespace IxbeVel.Immittance.DemoDevices
 		{
 			switch (reflexDeviceSettings.ReflexType)
 			{
+				case ReflexType.Threshold:
 				case ReflexType.Diagnostic:
 					// A pending repeat or verification always keeps the diagnostic search going.
 					if (repeatLevel | verifyNextLevel)
@@ -279,6 +281,7 @@ namespace IxbeVel.Immittance.DemoDevices
 						return isLastCombo & isLastLevelOfCombo;
 					}
 					return isLastCombo;
+				case ReflexType.Threshold:
 				case ReflexType.Diagnostic:
 					// A diagnostic combo ends once its last level still shows no automatic reflex
 					// after absence was found.
@@ -304,7 +307,7 @@ namespace IxbeVel.Immittance.DemoDevices
 		internal static MeasurementState GetNewState(IReflexDeviceSettings deviceSettings, bool lastCurveInSequence, bool possiblyDoAFastForward)
 		{
 			ReflexType reflexType = deviceSettings.ReflexType;
-			if (reflexType == ReflexType.Screening || reflexType == ReflexType.Diagnostic)
+			if (reflexType == ReflexType.Screening || reflexType == ReflexType.Diagnostic || reflexType == ReflexType.Threshold)
 			{
 				if (lastCurveInSequence)
 				{

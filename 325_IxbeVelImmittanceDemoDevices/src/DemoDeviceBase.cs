@@ -379,6 +379,11 @@ namespace IxbeVel.Immittance.DemoDevices
                     level = settings.ReflexScreeningStartLevels[combos[c].Item2];
                     maxLevel = level + (settings.MaxNumberOfScreeningPresentations - 1) * settings.StimulusIncrementLevel;
                 }
+                if (settings.ReflexType == ReflexType.Decay)
+                {
+                    // A decay plays one level: the screen's, or in a sequence the one after the threshold found before.
+                    level = maxLevel = settings.UseManualSettings ? settings.ManualDecayStimulusLevel : settings.GetStimulusLevelForDecay(c);
+                }
                 bool? turnItUp = description.TurnItUp;
                 while (true)
                 {

@@ -164,9 +164,11 @@ namespace IxbeVel.Immittance.DemoDevices
             switch (reflexDeviceSettings.DeviceThresholdVerification)
             {
                 case ThresholdVerification.None:
+                case ThresholdVerification.NoThresholdVerification:
                 case ThresholdVerification.Off:
                     SetThresholdChecks(0);
                     return;
+                case ThresholdVerification.AlwaysVerify:
                 case ThresholdVerification.One:
                 case ThresholdVerification.Two:
                 case ThresholdVerification.Three:

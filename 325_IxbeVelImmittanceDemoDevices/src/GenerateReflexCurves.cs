@@ -19,12 +19,15 @@ namespace IxbeVel.Immittance.DemoDevices
             switch (reflexType)
             {
                 case ReflexType.Screening:
+                case ReflexType.Threshold:
                 case ReflexType.ThresholdIpsi:
                 case ReflexType.ThresholdContra:
                     return GenerateThresholdSignal(deflection, oldAdmittanceRealPart, preTime, stimTime, time, noise);
+                case ReflexType.Decay:
                 case ReflexType.DecayIpsi:
                 case ReflexType.DecayContra:
                     return GenerateDecaySignal(preTime, time);
+                case ReflexType.YMonitoring:
                 case ReflexType.MonitoringYIpsi:
                     return GenerateYMonitoringSignal(oldAdmittanceRealPart, time, noise);
                 default:

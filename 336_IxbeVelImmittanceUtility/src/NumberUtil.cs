@@ -74,7 +74,7 @@ namespace IxbeVel.Immittance.Utility
             return value;
         }
 
-        public static double PossiblyRoundDown(this double roundDownTarget, int divisor)
+        public static double PossiblyRoundDown(this double roundDownTarget, double divisor)
         {
             // Floors toward negative infinity: 17 with divisor 5 gives 15, -3 with divisor 5 gives
             // -5.

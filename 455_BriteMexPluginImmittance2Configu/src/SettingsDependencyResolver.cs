@@ -22,7 +22,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         /// <returns>The newstimulus level.</returns>
         internal static double GetNewManualStimulusLevel(double oldManualStimulusLevel, DbStepSize newStepSize)
         {
-            // Convert the step size enum value to an int to use in the logic below.
+            // Convert the step size enum value to a number to use in the logic below.
             var stepSizeValue = EnumUtil.Convert(newStepSize);
 
             // Example: a level of 87 with a step of 5 gives floor(17.4) × 5 = 85, while 85 stays
@@ -36,7 +36,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         /// <param name="roundDownTarget">The round down target.</param>
         /// <param name="divisor">The divisor.</param>
         /// <returns>The round down target.</returns>
-        private static double PossiblyRoundDown(double roundDownTarget, int divisor)
+        private static double PossiblyRoundDown(double roundDownTarget, double divisor)
         {
             // Floor rounds toward negative infinity, so −7 with a step of 5 gives −10, not −5; a
             // divisor of 0 yields infinity or NaN, not an exception.

@@ -199,12 +199,12 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
         /// </summary>
         private static readonly ReflexSignalType[] DecaySequencePresentationOrder =
         {
-            ReflexSignalType.TonePure500Hz, ReflexSignalType.TonePure1000Hz
+            ReflexSignalType.Freq500Hz, ReflexSignalType.Freq1kHz
         };
 
         internal object GetManualSignalType()
         {
-            return ReflexSignalType.TonePure500Hz;
+            return ReflexSignalType.Freq500Hz;
         }
 
         /// <summary>
@@ -283,6 +283,10 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
             switch (id)
             {
                 case MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodManualStimulusLevel:
+                case MSI.ReflexDecayMeasurementSettingId.ManualStimulusLevel:
+                case MSI.ReflexDecayMeasurementSettingId.IncludeIpsiDecayInAutoSequence:
+                case MSI.ReflexDecayMeasurementSettingId.IncludeContraDecayInAutoSequence:
+                case MSI.ReflexDecayMeasurementSettingId.DecayPresentationOrder:
                     return false;
                 case MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodSequenceIncludeIpsi:
                     return false;

@@ -262,7 +262,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
         /// increment that was in force before this update. For example, 130 becomes 120 before any
         /// rounding.
         /// </summary>
-        private object ValidateManualStimulusLevel(object newValueObject, int oldStimulusIncrementLevel)
+        private object ValidateManualStimulusLevel(object newValueObject, double oldStimulusIncrementLevel)
         {
             if (!ShouldWeValidateManualSettings())
             {

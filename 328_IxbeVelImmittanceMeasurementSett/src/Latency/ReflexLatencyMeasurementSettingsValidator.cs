@@ -189,7 +189,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Latency
             return newValueObject == null ? (object)defaultValue : newValueObject.SafeCast(defaultValue, _log).EnsureValidEnum(defaultValue);
         }
 
-        private object ValidateManualStimulusLevel(object newValueObject, int oldStimulusIncrementLevel)
+        private object ValidateManualStimulusLevel(object newValueObject, double oldStimulusIncrementLevel)
         {
             if (!ShouldWeValidateManualSettings())
             {

@@ -35,19 +35,19 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
             {
                 var signalTypes = new List<ReflexSignalType>();
                 if(AutoStimulus500Hz)
-                    signalTypes.Add(ReflexSignalType.Ips500Hz);
+                    signalTypes.Add(ReflexSignalType.Freq500Hz);
                 if(AutoStimulus1000Hz)
-                    signalTypes.Add(ReflexSignalType.Ips1000Hz);
+                    signalTypes.Add(ReflexSignalType.Freq1kHz);
                 if(AutoStimulus2000Hz)
-                    signalTypes.Add(ReflexSignalType.Ips2000Hz);
+                    signalTypes.Add(ReflexSignalType.Freq2kHz);
                 if(AutoStimulus4000Hz)
-                    signalTypes.Add(ReflexSignalType.Ips4000Hz);
+                    signalTypes.Add(ReflexSignalType.Freq4kHz);
                 if(AutoStimulusBbn)
-                    signalTypes.Add(ReflexSignalType.Bbn);
+                    signalTypes.Add(ReflexSignalType.BBN);
                 if(AutoStimulusLpn)
-                    signalTypes.Add(ReflexSignalType.Lpn);
+                    signalTypes.Add(ReflexSignalType.LBN);
                 if(AutoStimulusHpn)
-                    signalTypes.Add(ReflexSignalType.Hpn);
+                    signalTypes.Add(ReflexSignalType.HBN);
 
                 return signalTypes.ToArray();
             }

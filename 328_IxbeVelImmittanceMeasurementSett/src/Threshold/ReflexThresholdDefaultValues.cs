@@ -181,7 +181,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
         }
         internal ReflexSignalType GetManualSignalType()
         {
-            return ReflexSignalType.Ips1000Hz;
+            return ReflexSignalType.Freq1kHz;
         }
 
         /// <summary>

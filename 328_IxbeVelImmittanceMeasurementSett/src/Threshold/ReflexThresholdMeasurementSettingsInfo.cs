@@ -52,6 +52,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
                 case ReflexThresholdMeasurementSettingId.StimulusStartLevelNoise:
                 case ReflexThresholdMeasurementSettingId.StimulusMaxLevel:
                 case ReflexThresholdMeasurementSettingId.ManualLevel:
+                case ReflexThresholdMeasurementSettingId.ManualStimulusLevel:
                 case ReflexThresholdMeasurementSettingId.IncludeIpsi:
                 case ReflexThresholdMeasurementSettingId.IncludeContra:
                     return false;

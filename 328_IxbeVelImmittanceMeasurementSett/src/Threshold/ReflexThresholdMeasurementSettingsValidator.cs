@@ -198,7 +198,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
         /// </summary>
         private object ValidateManualStimulusLevel(
             object newValueObject,
-            int oldStimulusIncrementLevel)
+            double oldStimulusIncrementLevel)
         {
             if (!ShouldWeValidateManualSettings())
                 return null;
