@@ -5,7 +5,6 @@ using System.Diagnostics;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
 using BriteMex.Utility;
 using BriteMex.Plugin.Rem.Data.Configuration;
-using BriteMex.Plugin.Rem.Logic.DeviceManagerFacade;
 using BriteMex.Plugin.Rem.Logic.ServiceInterface;
 using static BriteMex.Plugin.Rem.Types;
 using BriteMex.Plugin.Rem.UI;
