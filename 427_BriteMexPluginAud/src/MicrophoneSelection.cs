@@ -13,8 +13,8 @@ namespace BriteMex.Plugin.Aud
         Headset,
         // names the configuration defaults use
         ActivePatient = Table,
-        // names of the version 424 uses
-        Desktop = 12288,
+        // names of the version 424 uses: the desktop microphone is the table one
+        Desktop = Table,
         // aud-logic: names 423 uses (other version)
         Faster = 12289, Slower = 12290,
         // aud-433: names 433's monitor levels use

@@ -1,0 +1,29 @@
+using BriteMex.Plugin.Aud;
+using BriteMex.Plugin.Aud.UI;
+using NUnit.Framework;
+
+namespace Aud.Tests
+{
+    /// <summary>
+    /// The monitor and level window opens on the default configuration, whose microphone is the table
+    /// (desktop) one: the window's desktop microphone is that microphone (it threw "Unsupported
+    /// Microphone Selection").
+    /// </summary>
+    [TestFixture, RequiresSTA]
+    public class MonitorAndLevelMicrophoneTests
+    {
+        [Test]
+        public void TheWindowOpensForTheTableMicrophone()
+        {
+            using (var k = new AudJobKernel())
+            {
+                IMeasurementSettings settings;
+                k.Service.Audiometer.GetMeasurementSettings(out settings);
+                Assert.AreEqual(MicrophoneSelection.Table, settings.InterCom.MicrophoneSelection);
+                // As the monitor and level handler (432) opens it: the configuration and the audiometer's settings.
+                using (var form = new MonitorAndLevelForm(k.Service.Configuration, settings))
+                    Assert.IsNotNull(form);
+            }
+        }
+    }
+}
