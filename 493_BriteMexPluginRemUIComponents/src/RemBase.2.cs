@@ -171,6 +171,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         public void EnableOpenRemCalibrationMenuItem(bool enable)
         {
             toolStripButtonOpenRem.Enabled = enable;
+            remMnuToolsCalibrationOpenRem.Enabled = enable;
         }
     }
 }

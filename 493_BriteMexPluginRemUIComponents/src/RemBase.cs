@@ -100,11 +100,13 @@ namespace BriteMex.Plugin.Rem.UI.Components
             toolStripButtonViewModeScale.Click += (s, e) => TestModalityDependentToolStripButtonViewModeScale();
             toolStripButtonDeltaView.Click += (s, e) => DeltaView = !DeltaView;
             toolStripButtonRecd.Click += remMnuMeasurementFittingMode_Click;
+            CreateMenuCommands();
 
             Initialize(configuration, viewSettings);
             graphsView = CreateGraphsView();
             graphsView.Dock = DockStyle.Fill;
             Controls.Add(graphsView);
+            RelayGraphEvents();
             ResumeLayout(false);
 
             ChangeVisibility();
