@@ -124,6 +124,12 @@ namespace IxbeVel.Immittance.DemoDevices
                         case ReflexType.Screening:
                             _currentMeasurementType = SequenceMeasurementEnum.Screening;
                             break;
+                        case ReflexType.Threshold:
+                            _currentMeasurementType = SequenceMeasurementEnum.Threshold;
+                            break;
+                        case ReflexType.Decay:
+                            _currentMeasurementType = SequenceMeasurementEnum.Decay;
+                            break;
                         case ReflexType.AcousticReflex:
                             _currentMeasurementType = SequenceMeasurementEnum.AcousticReflex;
                             break;

@@ -49,7 +49,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         SettingDecayMethodStimulusOutput,
         // Members of the version the callers use (imm2).
         DecayStimulusOutput,
-        StimulusLevel,
+        // The level 333's reflex sink writes for each decay curve: the decay's stimulus level.
+        StimulusLevel = ManualStimulusLevel,
         // Members of the version the callers use (imm455).
         SignalType = ManualSignalType,
         DecayStimulusOrder = DecayStimulusOrderInAutoSequence,

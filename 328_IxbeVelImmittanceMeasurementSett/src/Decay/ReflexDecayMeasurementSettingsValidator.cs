@@ -381,10 +381,6 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
                     return ValidateManualStimulusOutput(item.Value);
                 case ReflexDecayMeasurementSettingId.DecayLevelRoof:
                     return ValidateDecayLevelRoof(item.Value);
-                // IncludeContra and IncludeIpsi reach ValidateBool, which has no case for them and
-                // throws. They are handled only on the non-single path.
-                case ReflexDecayMeasurementSettingId.IncludeContraDecayInAutoSequence:
-                case ReflexDecayMeasurementSettingId.IncludeIpsiDecayInAutoSequence:
                 case ReflexDecayMeasurementSettingId.AutoStimulus500Hz:
                 case ReflexDecayMeasurementSettingId.AutoStimulus1000Hz:
                     return ValidateBool(item.Key, item.Value);
