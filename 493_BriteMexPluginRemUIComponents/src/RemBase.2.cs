@@ -60,6 +60,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
                 ItemSets[ear].Update(storage[ear].Record, testType, testModality, selectability[ear], visibility[ear], mostRecent);
                 foreach (Graph graph in graphsView.GraphsOf(ear))
                     graph.UpdateRecordedCurves(ear, ItemSets[ear], storage[ear].Record, viewMode);
+                legends[ear].UpdateCurves(storage[ear].Record);
             }
             UpdateRange(keepView, growOnly);
         }

@@ -106,6 +106,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             graphsView = CreateGraphsView();
             graphsView.Dock = DockStyle.Fill;
             Controls.Add(graphsView);
+            CreateLegends(configuration);
             RelayGraphEvents();
             ResumeLayout(false);
 
