@@ -35,6 +35,7 @@ namespace IxbeVel.MeasurementMetaData.Interface
         public ActionId ActionId { get; set; }
 
         /// <summary>The session the action belongs to.</summary>
+        [XmlAttribute]
         public DateTime ActionGroup { get; set; }
 
         public short Format { get; set; }

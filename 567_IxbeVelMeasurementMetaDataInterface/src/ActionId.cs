@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Xml.Serialization;
 using NorsaVel.NoahDataTypeCodes;
 
 namespace IxbeVel.MeasurementMetaData.Interface
@@ -26,8 +27,10 @@ namespace IxbeVel.MeasurementMetaData.Interface
             DateTime = dateTime;
         }
 
+        [XmlAttribute]
         public DataType DataType { get; set; }
 
+        [XmlAttribute]
         public DateTime DateTime { get; set; }
 
         public bool Equals(ActionId other)

@@ -113,7 +113,7 @@ namespace KernelBase.Tests
             names.AddNamespace("q", "urn:schemas-jaldera-com:Questionnaire0_0XML");
             Assert.IsNotNull(document.SelectSingleNode("/z:Session/Actors/Client[Id='17']", names));
             // Stored without the instance part, and the answers in their XML form.
-            Assert.AreEqual("QuestionnaireInfo", document.SelectSingleNode("/z:Session/z:Action/ActionData/ActionId/DataType", names).InnerText);
+            Assert.AreEqual("QuestionnaireInfo", document.SelectSingleNode("/z:Session/z:Action/ActionData/ActionId/@DataType", names).Value);
             Assert.AreEqual("<Answers a='3'/>", document.SelectSingleNode("/z:Session/z:Action/z:Public/q:QuestionnaireInfo/q:Payload", names).InnerText);
 
             // Read back through the questionnaire data's converters: the binary form again.

@@ -28,7 +28,7 @@ namespace ModulesPmm.Tests
             var file = new MemoryStream();
             ActionListSerializer.Serialize(new[] { noah }, new Actors("AB", new Client("1", "Demo", "Client", "", Gender.Unknown)), measured, file);
             var savedType = XDocument.Parse(System.Text.Encoding.UTF8.GetString(file.ToArray()).TrimStart('\uFEFF'))
-                .Descendants().First(x => x.Name.LocalName == "DataType").Value;
+                .Descendants().First(x => x.Name.LocalName == "ActionId").Attribute("DataType").Value;
 
             using (var session = new ModuleSession("IxbeVel.Pmm.ActionDeserializer.dll", "IxbeVel.Pmm.DorreFen.dll"))
             {
