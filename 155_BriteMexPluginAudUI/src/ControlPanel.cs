@@ -89,6 +89,9 @@ namespace BriteMex.Plugin.Aud.UI
 
         public event EventHandler ConnectClicked;
 
+        /// <summary>The connect and scan commands listen to it while they connect.</summary>
+        public event EventHandler CancelConnectClicked;
+
         /// <summary>Sum of the heights of all sections expanded, with the pane's margins.</summary>
         protected int HeightAllExpanded
         {
