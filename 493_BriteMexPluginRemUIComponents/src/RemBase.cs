@@ -107,6 +107,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             graphsView.Dock = DockStyle.Fill;
             Controls.Add(graphsView);
             CreateLegends(configuration);
+            CreateOverlaySelection();
             RelayGraphEvents();
             ResumeLayout(false);
 
