@@ -98,7 +98,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         private bool _calculateWordsScore = CalculateWordsScoreDefault;
         private const bool CalculateWordsScoreDefault = false;
 
-        private WordListConfig _wordListConfig;
+        private WordListConfig _wordListConfig = new WordListConfig();
 
         private int _pause = PauseDefault;
         private const int PauseDefault = 5;

@@ -1111,6 +1111,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.SpeechTotalWordCount:
+                case AudNotificationID.TotalWordCount:
                     // The total word count is sent as a direct command here. The reset-score path
                     // below sends it again as part of a bundle.
                     OnOptionsCommand(new CPCommandDescriptor(
@@ -1127,6 +1128,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.SpeechWordCounterMode:
+                case AudNotificationID.WordCounterMode:
                     msToDevice = new MeasurementSettings();
                     MeasurementSettingsHelper.SetDeviceWordCounterModeChange(
                         msToDevice,
@@ -1373,6 +1375,12 @@ namespace BriteMex.Plugin.Aud.Logic
                 case AudNotificationID.LSShowCategories:
                 case AudNotificationID.LSMaxLevel:
                 case AudNotificationID.CalibrationMode:
+                // the word-list setup's other fields and the measurement settings' general note
+                case AudNotificationID.ConfigUpdated:
+                case AudNotificationID.ScoreCounterMode:
+                case AudNotificationID.WordListMode:
+                case AudNotificationID.FixedNumberOfPhonemes:
+                case AudNotificationID.AlwaysScorePhonemesNumerically:
                     break;
 
                 // Every AudNotificationID value must have its own case, even one that does

@@ -8,9 +8,8 @@ namespace Aud.Tests
 {
     /// <summary>
     /// Job 4, the SISI test on the audiometer of 417: the right ear (on the SISI default, the insert
-    /// earphones) at 1000 Hz, 20 increments of which
-    /// the patient hears 15 (the SISI screen's hit button), stored with its Store button; the session
-    /// saved and opened again keeps the result (75 %).
+    /// earphones) at 1000 Hz, 20 increments of which the patient hears 15 (the SISI screen's hit
+    /// button), stored with its Store button; the session saved and opened again keeps the result.
     /// </summary>
     [TestFixture, RequiresSTA]
     public class SisiJobTests

@@ -7,7 +7,7 @@ using NUnit.Framework;
 namespace Aud.Tests
 {
     /// <summary>
-    /// Job 3, the speech audiogram: an SRT measurement of the right ear, the words of a 25-word list (the configured count)
+    /// Job 3, the speech audiogram: an SRT measurement of the right ear, the words of a 10-word list (set up as the word-list dialog does)
     /// scored at three levels with the speech screen's score buttons and stored (its Store command),
     /// the session saved and opened again; the SRT is then calculated from the curve read back as the
     /// speech views (433) calculate it.
@@ -21,7 +21,7 @@ namespace Aud.Tests
             ms.SpeechPoint.Intensity1 = level;
             k.Service.Audiometer.SetMeasurementSettings(ms);
             SpeechTestHandler handler = SpeechTestHandler.Instance;
-            for (int word = 0; word < 25; word++)
+            for (int word = 0; word < 10; word++)
             {
                 if (word < correct)
                     handler.ScorePlus();
@@ -37,6 +37,10 @@ namespace Aud.Tests
         {
             using (var k = new AudJobKernel())
             {
+                // The word list set up as the options' word-list dialog (414 WordListSetupDialog) hands it over.
+                var wordList = k.Service.Configuration.SpeechMeasurementSettings.WordListConfig;
+                wordList.TotalWordCount = 10;
+                k.Service.Configuration.SpeechMeasurementSettings.WordListConfig = wordList;
                 var speech = new MeasurementSettings(false);
                 speech.MeasCond.TestMode = AudiometerTestMode.Speech;
                 speech.MeasCond.SpeechMeasurementType = SpeechMeasurementType.SRT;
@@ -44,9 +48,9 @@ namespace Aud.Tests
                 k.Command(TM.Speech, CPCommandID.Routing, RoutingSelection.Right, VirtualChannel.Ch1);
                 SpeechTestHandler.Instance.ResetScore(true);
 
-                ScoreAndStore(k, 200, 5);
-                ScoreAndStore(k, 300, 10);
-                ScoreAndStore(k, 400, 20);
+                ScoreAndStore(k, 200, 2);
+                ScoreAndStore(k, 300, 4);
+                ScoreAndStore(k, 400, 8);
 
                 AudioMeasurement read = k.Open(k.Save());
 
