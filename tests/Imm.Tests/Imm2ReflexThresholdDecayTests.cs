@@ -2,12 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.IO;
 using System.Threading;
+using System.Xml;
 using BriteMex.Diagnostics;
+using BriteMex.Kernel.Logic.ActionSerializer;
 using BriteMex.Kernel.Logic.Service;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Immittance2;
 using IxbeVel.Immittance.DataController.Interface.Reflex;
+using IxbeVel.Immittance.DataModel.Interface.ETFP;
+using IxbeVel.Immittance.DataModel.Interface.Tymp;
 using IxbeVel.Immittance.DataModel.Interface.Reflex;
 using IxbeVel.Immittance.DemoDevices;
 using IxbeVel.Immittance.Interface;
@@ -18,6 +23,9 @@ using IxbeVel.Immittance.TestModel.Interface;
 using IxbeVel.Immittance.TestModel.Interface.Reflex;
 using IxbeVel.Immittance.TestModel.Reflex;
 using IxbeVel.Immittance.Utility;
+using IxbeVel.MeasurementMetaData.Interface;
+using NorsaVel.DataModel.Interface;
+using NorsaVel.NoahDataTypeCodes;
 using NUnit.Framework;
 using Tests.Shared;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
@@ -29,7 +37,8 @@ namespace Imm.Tests
     /// The reflex threshold and reflex decay screens' runs on the OTOflex demo (325): 333 builds the
     /// device settings from the settings repository as its GetReflexSettings does for the screen's
     /// modality (the OTOflex has no sequence device, so threshold runs with the manual search on the
-    /// reflex device, as decay does), and 333's reflex sink carries the curve into the active model.
+    /// reflex device, as decay does), and 333's reflex sink carries the curve into the active model,
+    /// from which it is saved as a session file and opened again.
     /// </summary>
     [TestFixture]
     public class Imm2ReflexThresholdDecayTests
@@ -67,8 +76,37 @@ namespace Imm.Tests
 
         static readonly object this_ = new object();
 
+        class Action : IAction
+        {
+            public ActionData ActionData { get; set; }
+            public IPluginMeasurementData MeasurementData { get; set; }
+        }
+
+        /// <summary>
+        /// The right ear's test saved to a session file and opened again, as Imm2SessionFileTests does.
+        /// </summary>
+        static IReflexTest SavedAndOpened(Immittance2Plugin plugin, IReflexTest test)
+        {
+            var measured = test.MeasurementStart;
+            var data = new ImmittanceData(new ITympTest[0], new[] { test }, new IETFPTest[0], DataOrigin.FreshDataForRecording, measured, measured);
+            var saved = plugin.ToNoah(new Action { ActionData = new ActionData(new ActionId(DataType.DataTypeImmOtoflexRight, measured), measured, 100, 3, PluginNumber.Immittance2, 0, measured, ""), MeasurementData = data });
+            NoahAction[] read;
+            using (var file = new MemoryStream())
+            {
+                ActionListSerializer.Serialize(new[] { saved }, new Actors("AB", new Client("17", "Doe", "Jane", "1970-01-01", Gender.Female)), measured, file);
+                var document = new XmlDocument();
+                file.Position = 0;
+                document.Load(file);
+                file.Position = 0;
+                Actors actors;
+                DateTime created;
+                ActionListSerializer.Deserialize(file, document.OuterXml, out actors, out created, out read);
+            }
+            return ((ImmittanceData)plugin.FromNoah(read.Single()).MeasurementData).ReflexTests.Single();
+        }
+
         [Test]
-        public void AThresholdRunAtOneKilohertzIsMeasuredOnTheDemoAndKeptInTheReflexModel()
+        public void AThresholdRunAtOneKilohertzIsMeasuredOnTheDemoAndSavedInTheSessionFile()
         {
             using (var session = new ModuleSession(Modules))
             using (var plugin = new Immittance2Plugin())
@@ -86,16 +124,19 @@ namespace Imm.Tests
                         true, new[] { threshold.ManualStimulusOutput }, 50, ReflexType.Threshold, excludeTppWhenCaluculatingTargetPressure: true);
                 });
 
-                Assert.AreEqual(ReflexType.Threshold, test.ReflexType);
-                Assert.AreEqual(ReflexSignalType.Freq1kHz, test.StimulusType);
-                Assert.AreEqual(90.0, test.StimulusLevel);
                 Assert.AreEqual(-0.05, test.Deflection.Real, 1e-9);
                 Assert.IsNotEmpty(test.Curve);
+                var back = SavedAndOpened(plugin, test);
+                Assert.AreEqual(ReflexType.Threshold, back.ReflexType);
+                Assert.AreEqual(ReflexSignalType.Freq1kHz, back.StimulusType);
+                Assert.AreEqual(StimulusOutput.Ipsi, back.StimulusOutput);
+                Assert.AreEqual(90.0, back.StimulusLevel);
+                Assert.AreEqual(test.Curve.Count(), back.Curve.Count());
             }
         }
 
         [Test]
-        public void ADecayRunAtFiveHundredHertzIsMeasuredOnTheDemoAndKeptInTheReflexModel()
+        public void ADecayRunAtFiveHundredHertzIsMeasuredOnTheDemoAndSavedInTheSessionFile()
         {
             using (var session = new ModuleSession(Modules))
             using (var plugin = new Immittance2Plugin())
@@ -113,11 +154,13 @@ namespace Imm.Tests
                         true, new[] { decay.ManualStimulusOutput }, 50, ReflexType.Decay, excludeTppWhenCaluculatingTargetPressure: true);
                 });
 
-                Assert.AreEqual(ReflexType.Decay, test.ReflexType);
-                Assert.AreEqual(ReflexSignalType.Freq500Hz, test.StimulusType);
-                Assert.AreEqual(StimulusOutput.Ipsi, test.StimulusOutput);
-                Assert.AreEqual(90.0, test.StimulusLevel);
                 Assert.IsNotEmpty(test.Curve);
+                var back = SavedAndOpened(plugin, test);
+                Assert.AreEqual(ReflexType.Decay, back.ReflexType);
+                Assert.AreEqual(ReflexSignalType.Freq500Hz, back.StimulusType);
+                Assert.AreEqual(StimulusOutput.Ipsi, back.StimulusOutput);
+                Assert.AreEqual(90.0, back.StimulusLevel);
+                Assert.AreEqual(test.Curve.Count(), back.Curve.Count());
             }
         }
     }

@@ -24,7 +24,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
         internal const double                 ManualStimulusLevelMin      = 50;
         internal const double                 ManualStimulusLevelMax      = 120.0;
         internal const int                    ProbeToneFrequency          = 226;
-        internal const StimulusOutput         ManualStimulusOutput        = StimulusOutput.MinusTenDecibelAttenuation;
+        internal const StimulusOutput         ManualStimulusOutput        = StimulusOutput.Ipsi;
         internal const double                 ThresholdCriterion          = 0.02;
         private const ThresholdVerification   ThresholdVerificationDefault = ThresholdVerification.AlwaysVerify;
         private const ThresholdSearch         ThresholdSearchDefault      = ThresholdSearch.Regular;
@@ -197,7 +197,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
                            {ReflexThreshld.PostTime, GetPostTimeDefault()},
                            {ReflexThreshld.PauseTime, GetPauseTimeDefault()},
                            {ReflexThreshld.ManualSignalType, GetManualSignalType()},
-                           {ReflexThreshld.StimulusOutputMultisignal, StimulusOutput.MinusTenDecibelAttenuation},
+                           {ReflexThreshld.StimulusOutputMultisignal, StimulusOutput.Ipsi},
                            {ReflexThreshld.StimulusStartLevel, GetStimulusStartLevelDefault()},
                            {ReflexThreshld.StimulusStartLevelNoise, GetStimulusStartLevelNoiseDefault()},
                            {ReflexThreshld.StimulusMaxLevel, GetStimulusMaxLevelDefault()},
