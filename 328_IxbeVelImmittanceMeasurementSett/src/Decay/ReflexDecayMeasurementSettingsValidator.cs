@@ -136,7 +136,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
         /// </summary>
         internal bool UpdatedMaxAllowedStimulusLevel(Dictionary<ReflexDecayMeasurementSettingId, object> validatedSettings, out int maxStimulusLevel)
         {
-            var stimOut = StimulusOutput.StimulusOutputIpsilateral;
+            var stimOut = StimulusOutput.Ipsi;
             // This starting value is always overwritten. TryGetValue sets its out argument to 0
             // when the signal type has no entry, so an unknown type gives a ceiling of 0.
             maxStimulusLevel = (int)_defaultValues.GetStimulusMaxLevelMax();
@@ -160,7 +160,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
 
             // Ipsilateral output reads the steady ipsi table. Every other output reads the contra
             // table.
-            if (stimOut == StimulusOutput.StimulusOutputIpsilateral)
+            if (stimOut == StimulusOutput.Ipsi)
             {
                 _deviceDetails.MaxStimulusLevelIpsiSteady.TryGetValue(sig, out maxStimulusLevel);
             }
@@ -250,11 +250,11 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
 
             if (newValueObject == null)
             {
-                return StimulusOutput.StimulusOutputIpsilateral;
+                return StimulusOutput.Ipsi;
             }
 
-            return newValueObject.SafeCast(StimulusOutput.StimulusOutputIpsilateral, _log)
-                                 .EnsureValidEnum(StimulusOutput.StimulusOutputIpsilateral);
+            return newValueObject.SafeCast(StimulusOutput.Ipsi, _log)
+                                 .EnsureValidEnum(StimulusOutput.Ipsi);
         }
 
         /// <summary>

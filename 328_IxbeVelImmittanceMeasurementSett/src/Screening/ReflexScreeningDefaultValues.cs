@@ -25,7 +25,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Screening
         internal const double ManualStimulusLevelMin = 50;
         internal const double ManualStimulusLevelMax = 120;
         internal const int ProbeToneFrequency = 226;
-        internal const StimulusOutput ManualStimulusOutput = StimulusOutput.StimulusOutputIpsilateral;
+        internal const StimulusOutput ManualStimulusOutput = StimulusOutput.Ipsi;
 
         private const double ScreeningStartLevel500HzDefault = 80;
         private const double ScreeningStartLevel1000HzDefault = 85;
