@@ -28,6 +28,8 @@ namespace Aud.Tests
         readonly Container _container = new Container();
         public readonly AudService Service;
         public IAction Edited;
+        /// <summary>The test modality whose screen is shown.</summary>
+        public TM ActiveTm = TM.Tone;
         /// <summary>The warnings the plug-in showed (each closed as the user would: OK).</summary>
         public readonly System.Collections.Generic.List<string> Dialogs = new System.Collections.Generic.List<string>();
         readonly System.Windows.Forms.Timer _closer = new System.Windows.Forms.Timer { Interval = 200 };
@@ -46,6 +48,13 @@ namespace Aud.Tests
             _container.Add(Service, "Services");
             Service.InitializeComponent();
             Service.Audiometer.Connect();
+            // The active screen's process runs the service's command requests (the kernel's ear buttons).
+            Service.CommandRequest += (s, e) =>
+            {
+                var request = e as BriteMex.Plugin.EventArgs<CPCommandDescriptor>;
+                if (request != null)
+                    Command(ActiveTm, request.Value);
+            };
             _closer.Tick += (s, e) =>
             {
                 foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
@@ -98,9 +107,14 @@ namespace Aud.Tests
         /// <summary>A control-panel command of the test screen, run as its ControlPanelProcess runs it.</summary>
         public void Command(TM tm, CPCommandID id, object argument = null, VirtualChannel? channel = null)
         {
+            Command(tm, new CPCommandDescriptor(id, argument, channel));
+        }
+
+        void Command(TM tm, CPCommandDescriptor command)
+        {
             var type = typeof(ProcessBase).Assembly.GetType("BriteMex.Plugin.Aud.UI.AudiometerControlCommands");
             var commands = Activator.CreateInstance(type, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { Service.Audiometer, Service.Configuration, tm }, null);
-            type.GetMethod("Execute", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(commands, new object[] { new CPCommandDescriptor(id, argument, channel) });
+            type.GetMethod("Execute", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(commands, new object[] { command });
         }
 
         /// <summary>File, Save: the edited action as the plug-in gives it (ToNoah) in a session file.</summary>

@@ -1,5 +1,6 @@
 using System.Linq;
 using BriteMex.Data.Audiogram.AudCommon;
+using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Logic;
 using NUnit.Framework;
@@ -9,20 +10,21 @@ namespace Aud.Tests
     /// <summary>
     /// Job 2, the tone audiogram on the audiometer of 417 (its manual-entry device: the demo device
     /// needs a device licence, which stays in force): per ear a tone presented at two frequencies with
-    /// the tone screen's commands (threshold, ear, frequency, store), the session saved to a file and
+    /// the tone screen's commands (threshold, frequency, store) and the kernel's ear buttons, the session saved to a file and
     /// opened again; and a frequency the audiometer does not offer, which it moves to its nearest one.
     /// </summary>
     [TestFixture, RequiresSTA]
     public class ToneAudiogramJobTests
     {
-        static void Present(AudJobKernel k, RoutingSelection ear, int frequency, short level)
+        static void Present(AudJobKernel k, EarStates ear, int frequency, short level)
         {
             var ms = new MeasurementSettings(false);
             ms.MeasCond.TestMode = AudiometerTestMode.Tone;
             ms.TonePoint.Intensity1 = level;
             k.Service.Audiometer.SetMeasurementSettings(ms);
             k.Command(TM.Tone, CPCommandID.ToneMeasurementType, ToneMeasurementType.THR);
-            k.Command(TM.Tone, CPCommandID.Routing, ear, VirtualChannel.Ch1);
+            // The kernel's ear button, as the test modality's EarState passes it on.
+            k.Service.Ear = ear;
             k.Command(TM.Tone, CPCommandID.SpecifyFrequencyChange, frequency);
             k.Command(TM.Tone, CPCommandID.StoreToneTrackPrimary, TPointStatus.ps_NoStatus);
         }
@@ -38,10 +40,10 @@ namespace Aud.Tests
         {
             using (var k = new AudJobKernel())
             {
-                Present(k, RoutingSelection.Right, 1000, 200);
-                Present(k, RoutingSelection.Right, 4000, 350);
-                Present(k, RoutingSelection.Left, 1000, 250);
-                Present(k, RoutingSelection.Left, 4000, 400);
+                Present(k, EarStates.Right, 1000, 200);
+                Present(k, EarStates.Right, 4000, 350);
+                Present(k, EarStates.Left, 1000, 250);
+                Present(k, EarStates.Left, 4000, 400);
 
                 AudioMeasurement read = k.Open(k.Save());
 
@@ -56,7 +58,7 @@ namespace Aud.Tests
         {
             using (var k = new AudJobKernel())
             {
-                Present(k, RoutingSelection.Right, 16000, 300);
+                Present(k, EarStates.Right, 16000, 300);
 
                 Assert.AreEqual("12500:300", Points(k.Open(k.Save()), TSignalOutput.PhoneRight));
             }
