@@ -24,6 +24,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         private readonly Dictionary<Ear, Graph> lowerGraphs = new Dictionary<Ear, Graph>();
         private readonly RemView remViewSettings;
         private GraphLocation primaryLocation = GraphLocation.Higher;
+        private EarStates viewEars = EarStates.Both;
 
         public new event EventHandler<Plugin.EventArgs<GraphLocation>> DoubleClick;
 
@@ -94,6 +95,19 @@ namespace BriteMex.Plugin.Rem.UI.Components
                 graph.UpdateSpeechLetterOverlayData(speechLetters);
         }
 
+        /// <summary>Shows the graphs of the viewed ear(s) only.</summary>
+        public bool Viewed(Ear ear) => viewEars == EarStates.Both || viewEars == (ear == Ear.Left ? EarStates.Left : EarStates.Right);
+
+        public void SetViewEars(EarStates ears)
+        {
+            viewEars = ears;
+            foreach (Ear ear in Types.EarValues)
+                foreach (Graph graph in GraphsOf(ear))
+                    graph.Visible = Viewed(ear);
+            PerformLayout();
+        }
+
+
         /// <summary>The graphs (both rows) of an ear.</summary>
         public IEnumerable<Graph> GraphsOf(Ear ear)
         {
@@ -113,10 +127,13 @@ namespace BriteMex.Plugin.Rem.UI.Components
         private Dictionary<Graph, Rectangle> Places(Rectangle area)
         {
             var places = new Dictionary<Graph, Rectangle>();
-            int rows = lowerGraphs.Count > 0 ? 2 : 1, width = area.Width / 2, height = area.Height / rows;
+            bool both = Viewed(Ear.Left) && Viewed(Ear.Right);
+            int rows = lowerGraphs.Count > 0 ? 2 : 1, width = both ? area.Width / 2 : area.Width, height = area.Height / rows;
             foreach (Ear ear in Types.EarValues)
             {
-                bool first = (ear == Ear.Left) == (remViewSettings.DualGraphView != DualGraphView.RightLeft);
+                if (!Viewed(ear))
+                    continue;
+                bool first = !both || (ear == Ear.Left) == (remViewSettings.DualGraphView != DualGraphView.RightLeft);
                 int x = area.X + (first ? 0 : width);
                 bool primaryOnTop = primaryLocation == GraphLocation.Higher;
                 places[primaryGraphs[ear]] = new Rectangle(x, area.Y + (rows == 2 && !primaryOnTop ? height : 0), width, height);

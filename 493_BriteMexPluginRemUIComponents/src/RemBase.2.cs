@@ -94,6 +94,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         public void SetOverlaysPercentile(bool show, Storage storage, bool keepView, bool growOnly) => SwitchOverlay(Overlays.Percentile, show, storage, keepView, growOnly);
         public void SetOverlaysReferenceCurve(bool show, Storage storage, bool keepView, bool growOnly) => SwitchOverlay(Overlays.ReferenceCurve, show, storage, keepView, growOnly);
         public void SetOverlaysTargetCurve(bool show, Storage storage, bool keepView, bool growOnly) => SwitchOverlay(Overlays.TargetCurve, show, storage, keepView, growOnly);
+        public void SetSymbolsOnTargetCurve(bool show, Storage storage, bool keepView, bool growOnly) => SwitchOverlay(Overlays.TargetCurveSymbol, show, storage, keepView, growOnly);
         public void SetOverlaysReferencedAudiogram(bool show, Storage storage) => SwitchOverlay(Overlays.ReferencedAudiogram, show, storage);
         public void SetOverlaysUsedReug(bool show, Storage storage) => SwitchOverlay(Overlays.UsedReug, show, storage);
         public void SetOverlaysMeasuredReorReog(bool show, Storage storage) => SwitchOverlay(Overlays.MeasuredReorReog, show, storage);
@@ -167,6 +168,20 @@ namespace BriteMex.Plugin.Rem.UI.Components
             ChangeVisibility();
             TestModalityDependentViewModeButtons(IsOnTopMode);
             TestModalityDependentFittingModeButton(remViewSettings.FittingMode);
+        }
+
+        /// <summary>Shows the graphs and legends of the viewed ear(s).</summary>
+        public void SetViewEarSelection(EarStates viewEars)
+        {
+            graphsView.SetViewEars(viewEars);
+            foreach (Ear ear in Types.EarValues)
+                legends[ear].Visible = graphsView.Viewed(ear);
+        }
+
+        /// <summary>The measurement-ear button shows the ear(s) measured next.</summary>
+        public void SetMeasurementEarSelection(EarStates measurementEars, Storage storage)
+        {
+            toolStripButtonMeasurementEar.Text = measurementEars.ToString();
         }
 
         public void EnableOpenRemCalibrationMenuItem(bool enable)
