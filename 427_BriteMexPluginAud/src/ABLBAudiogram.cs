@@ -37,7 +37,7 @@ namespace BriteMex.Plugin.Aud
         public int Count { get { return Curves.Values.Sum(list => list.Count); } }
 
         /// <summary>The points an Aud200 TABLBAudiogram holds.</summary>
-        public int MaxCount { get { return new TTonePoint192().Count; } }
+        public int MaxCount { get { return new TTonePoint192().Capacity; } }
 
         public bool IsEmpty { get { return Count == 0; } }
 

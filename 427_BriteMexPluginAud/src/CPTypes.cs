@@ -395,8 +395,8 @@ namespace BriteMex.Plugin.Aud
         db5,
         // names the configuration defaults use
         Nine = db1,
-        // names of the version 424 uses
-        EIGHT = 12288, FIFTY = 12289, FOUR = 12290, FOURTY = 12291, SIX = 12292, TEN = 12293, THIRTY = 12294, TWENTY = 12295, TWO = 12296, ZERO = 12297
+        // names of the version 424 uses for the same steps (its TdB10: TWO is 2 tenths of a dB, db02)
+        EIGHT = db08, FIFTY = db5, FOUR = db04, FOURTY = db4, SIX = db06, TEN = db1, THIRTY = db3, TWENTY = db2, TWO = db02, ZERO = db0
     }
 
     public enum ExtendedOutputType
