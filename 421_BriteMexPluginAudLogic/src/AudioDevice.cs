@@ -904,7 +904,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 // ABLB both channels are set in one delta, together with a special-test Start
                 // state.
                 case MeasurementSettingsChange.ABLBReverse:
-                    if (measurementSettings.MeasCond.TestMode != AudiometerTestMode.ABLB)
+                    if (measurementSettings.MeasCond.TestMode != AudiometerTestMode.Ablb)
                     {
                         channelOnSetter.SetChannelOn(true, null);
                         return null;
@@ -914,7 +914,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     deltaMeasurementSettings.Channel2On = true;
                     break;
                 case MeasurementSettingsChange.ABLBInit:
-                    if (measurementSettings.MeasCond.TestMode != AudiometerTestMode.ABLB)
+                    if (measurementSettings.MeasCond.TestMode != AudiometerTestMode.Ablb)
                     {
                         channelOnSetter.SetChannelOn(false, null);
                         return null;
@@ -924,7 +924,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     deltaMeasurementSettings.Channel2On = false;
                     break;
                 case MeasurementSettingsChange.ABLBInverse:
-                    if (measurementSettings.MeasCond.TestMode != AudiometerTestMode.ABLB)
+                    if (measurementSettings.MeasCond.TestMode != AudiometerTestMode.Ablb)
                     {
                         channelOnSetter.SetChannelOn(null, true);
                         return null;
@@ -934,7 +934,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     deltaMeasurementSettings.Channel1On = true;
                     break;
                 case MeasurementSettingsChange.ABLBDone:
-                    if (measurementSettings.MeasCond.TestMode != AudiometerTestMode.ABLB)
+                    if (measurementSettings.MeasCond.TestMode != AudiometerTestMode.Ablb)
                     {
                         channelOnSetter.SetChannelOn(null, false);
                         return null;
@@ -1016,7 +1016,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     {
                         int item;
                         int levelStep;
-                        if (measurementSettings.MeasCond.TestMode == AudiometerTestMode.ABLB)
+                        if (measurementSettings.MeasCond.TestMode == AudiometerTestMode.Ablb)
                         {
                             item = measurementSettings.TonePoint.Intensity2;
                             levelStep = measurementSettings.LevelStepABLB;
@@ -1045,7 +1045,7 @@ namespace BriteMex.Plugin.Aud.Logic
                         // Notice we use the LevelStepABLB or LevelStepMLD when doing ABLB or MLD
                         int item;
                         int levelStep;
-                        if (measurementSettings.MeasCond.TestMode == AudiometerTestMode.ABLB)
+                        if (measurementSettings.MeasCond.TestMode == AudiometerTestMode.Ablb)
                         {
                             item = measurementSettings.TonePoint.Intensity2;
                             levelStep = measurementSettings.LevelStepABLB;
@@ -1387,6 +1387,7 @@ namespace BriteMex.Plugin.Aud.Logic
         {
             switch (measurementSettings.MeasCond.TestMode)
             {
+                case AudiometerTestMode.Tone:
                 case AudiometerTestMode.Masking:
                 case AudiometerTestMode.PureTone:
                 case AudiometerTestMode.Hfa:
@@ -1631,7 +1632,7 @@ namespace BriteMex.Plugin.Aud.Logic
             // because both channels carry stimulus there.
             if (measCond.GetStimulusChannel() == Channel.Ch2)
             {
-                if (measCond.TestMode != AudiometerTestMode.ABLB)
+                if (measCond.TestMode != AudiometerTestMode.Ablb)
                 {
                     measCond.Swap();
                     tonePoint.Swap();
