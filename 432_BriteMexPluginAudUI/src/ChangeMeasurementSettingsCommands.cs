@@ -286,7 +286,7 @@ namespace BriteMex.Plugin.Aud.UI
                     !Audiometer.DeviceCapabilities.CanStoreToneData) &&
                     (measurementSettings.MeasCond.TestMode != AudiometerTestMode.BekesyAudiogram ||
                     !Audiometer.DeviceCapabilities.CanStoreToneData) &&
-                    (measurementSettings.MeasCond.TestMode != AudiometerTestMode.MLD ||
+                    (measurementSettings.MeasCond.TestMode != AudiometerTestMode.Mld ||
                     !Audiometer.DeviceCapabilities.CanStoreToneData) &&
                     (measurementSettings.MeasCond.TestMode != AudiometerTestMode.DLI ||
                     !Audiometer.DeviceCapabilities.CanStoreToneData) &&
