@@ -1,0 +1,83 @@
+using System.Linq;
+using BriteMex.Plugin;
+using BriteMex.Plugin.Aud;
+using BriteMex.Plugin.Aud.Logic;
+using NUnit.Framework;
+
+namespace Aud.Tests
+{
+    /// <summary>
+    /// Job 4, the other test modalities on the audiometer of 417 (its manual-entry device), each as its
+    /// screen sets it up and stores one result (the screen's store command), the session saved and
+    /// opened again keeping it.
+    /// </summary>
+    [TestFixture, RequiresSTA]
+    public class AudModalityJobTests
+    {
+        static void Settings(AudJobKernel k, System.Action<MeasurementSettings> set)
+        {
+            var ms = new MeasurementSettings(false);
+            set(ms);
+            k.Service.Audiometer.SetMeasurementSettings(ms);
+        }
+
+        /// <summary>ABLB: the ABLB screen has no store button of its own (the audiometer's store key
+        /// stores the balanced pair); its point is stored as the device's store does (IAudioDevice.StoreData).</summary>
+        [Test]
+        public void AnAblbBalanceIsSavedAndOpenedAgain()
+        {
+            using (var k = new AudJobKernel())
+            {
+                Settings(k, ms => ms.MeasCond.TestMode = AudiometerTestMode.Ablb);
+                k.Command(TM.ABLB, CPCommandID.Routing, RoutingSelection.Right, VirtualChannel.Ch1);
+                k.Command(TM.ABLB, CPCommandID.SpecifyFrequencyChange, 1000);
+                Settings(k, ms => { ms.TonePoint.Intensity1 = 400; ms.TonePoint.Intensity2 = 550; });
+                k.Service.Audiometer.StoreData();
+
+                AudioMeasurement read = k.Open(k.Save());
+
+                var point = read.ABLBAudiogram.Curves.Values.SelectMany(c => (System.Collections.Generic.IEnumerable<ITonePoint>)c).Single();
+                Assert.AreEqual("1000:400:550", point.Freq1 + ":" + point.Intensity1 + ":" + point.Intensity2);
+                CollectionAssert.IsEmpty(k.Dialogs);
+            }
+        }
+
+        [Test]
+        public void ADliResultIsSavedAndOpenedAgain()
+        {
+            using (var k = new AudJobKernel())
+            {
+                Settings(k, ms => { ms.MeasCond.TestMode = AudiometerTestMode.Dli; ms.TonePoint.Intensity1 = 400; });
+                k.Command(TM.DLI, CPCommandID.Routing, RoutingSelection.Right, VirtualChannel.Ch1);
+                k.Command(TM.DLI, CPCommandID.SpecifyFrequencyChange, 2000);
+                k.Command(TM.DLI, CPCommandID.ModulationSizeDLI, DLIModSize.db2);
+                k.Command(TM.DLI, CPCommandID.StoreDLI);
+
+                AudioMeasurement read = k.Open(k.Save());
+
+                var point = read.DLIAudiograms[EarStates.Right].Curve.Values.Single();
+                Assert.AreEqual("2000:400", point.Freq1 + ":" + point.Intensity1);
+                Assert.AreEqual(20, (int)point.ModSize);
+                CollectionAssert.IsEmpty(k.Dialogs);
+            }
+        }
+
+        [Test]
+        public void AnMldPointIsSavedAndOpenedAgain()
+        {
+            using (var k = new AudJobKernel())
+            {
+                Settings(k, ms => ms.MeasCond.TestMode = AudiometerTestMode.Mld);
+                k.Command(TM.MLD, CPCommandID.Routing, RoutingSelection.Right, VirtualChannel.Ch1);
+                Settings(k, ms => { ms.MldPoint.Freq1 = 500; ms.MldPoint.Intensity1 = 450; ms.MldPoint.Intensity2 = 300; });
+                k.Command(TM.MLD, CPCommandID.StoreMLD);
+
+                AudioMeasurement read = k.Open(k.Save());
+
+                var point = read.MLDAudiogram.Curve.Values.Single();
+                Assert.AreEqual("500:450:300", point.Freq1 + ":" + point.Intensity1 + ":" + point.Intensity2);
+                CollectionAssert.IsEmpty(k.Dialogs);
+            }
+        }
+    }
+}
