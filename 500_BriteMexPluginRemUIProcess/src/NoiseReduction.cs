@@ -14,6 +14,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
     using Utility;
     using BriteMex.Plugin.Rem.DataTypes;
     using BriteMex.Plugin.Rem.Data.Configuration;
+    using BriteMex.Plugin.Rem.Logic.ServiceInterface;
 
     /// <summary>
     /// NoiseReduction is a class that implements script for control the

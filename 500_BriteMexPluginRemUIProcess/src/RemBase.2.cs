@@ -361,7 +361,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             RemBaseComponent.ToggleLegendBoxVisibility();
         }
 
-        private void dataHandler_TargetCurvesCanNotBeCopied(object sender, EventArgs<EarStates, TargetRule, Tuple<List<int>, string, Version, string, Version>> e)
+        private void dataHandler_TargetCurvesCanNotBeCopied(object sender, EventArgs<EarStates, BriteMex.Plugin.Rem.DataTypes.TargetRule, Tuple<List<int>, string, Version, string, Version>> e)
         {
             var message = string.Empty;
             // A non-null version in the tuple marks an incompatible custom target rule. Otherwise

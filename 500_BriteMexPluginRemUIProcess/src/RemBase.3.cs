@@ -17,6 +17,7 @@ using BriteMex.Plugin.Rem.UI.Components;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
 using BriteMex.Plugin.Rem.UI.ParkingSensor;
 using static BriteMex.Plugin.Rem.Types;
+using ReferenceAudiogramSelection = BriteMex.Plugin.Vsm.UI.Process.ReferenceAudiogramSelection;
 using BriteMex.Diagnostics;
 using BriteMex.Utility;
 using BriteMex.Drivers.AuricalHit;
@@ -246,7 +247,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         /// <summary>
         /// Opens the fitting details form for changing e.g. TargetRule.
         /// </summary>
-        private void ShowFittingDetails(RecordEntry recordEntry, IFittingDetailsCommon fittingDetailsCommon, EarStates ear, Storage storage)
+        private void ShowFittingDetails(RecordEntry recordEntry, IFittingDetailsCommon fittingDetailsCommon, EarStates ear, BriteMex.Plugin.Rem.Data.Storage storage)
         {
             //Fitting details only contains users inputs if we load a VND measurements (e.g. Att.Reul. 3 ex) with fitting details.
             //All other measurements (e.g Att.Reul. 7, REUG) are measured with LIVE and always contain the fitting details.
@@ -349,7 +350,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             LogicSingleton.ServiceInterface.TargetRuleDebugSaveState();
         }
 
-        protected internal void ShowFittingDetails(Storage storage)
+        protected internal void ShowFittingDetails(BriteMex.Plugin.Rem.Data.Storage storage)
         {
             FittingDetailsHelper.ShowFittingDetails(storage, configuration, RemBaseComponent);
         }

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Threading;
+using Jalvetro.Framework.DialogService.Interface;
+using NorsaVel.BinarySerializer;
+using NorsaVel.NoahDataTypeCodes;
+using BriteMex.Modules.FftCurve.Interface;
+using IxbeVel.MediaConfiguration;
+using IxbeVel.MeasurementMetaData.Interface;
+using BriteMex.Data.Rem_200;
+using BriteMex.Diagnostics;
+using BriteMex.Drivers.AuricalHit;
+using BriteMex.Drivers.AuricalHit.Ui;
+using BriteMex.GuiTools;
+using BriteMex.LowLevelUtility;
+using BriteMex.MeasureControl;
+using BriteMex.Plugin.Rem.Data;
+using BriteMex.Plugin.Rem.UI.ComponentTools;
+using BriteMex.SoundUtility;
+using BriteMex.Plugin.Rem.DataTypes;
+using BriteMex.Plugin.Rem.Logic;
+using BriteMex.Plugin.Rem.Logic.DspLibrary;
+using BriteMex.Plugin.Rem.Logic.IMC;
+using BriteMex.Plugin.Rem.Logic.Interfaces;
+using BriteMex.Plugin.Rem.Logic.ServiceInterface;
+using BriteMex.Plugin.Rem.Logic.SoundControl;
+using static BriteMex.Plugin.Rem.Logic.TargetRules;
+using static BriteMex.Plugin.Rem.Types;
+using BriteMex.Plugin.Rem.UI.Components;
+using BriteMex.Plugin.Rem.UI.ConfigurationCalibration;
+using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
+using BriteMex.Plugin.Rem.UI.ParkingSensor;
+using BriteMex.Plugin.Rem.UI.RequiredMeasurements;
+using BriteMex.Plugin.Rem.UI.RequiredMeasurements.Interface;
+using BriteMex.Plugin.Shared.Vsm.Data.Configuration;
+using BriteMex.Plugin.Shared.Vsm.Data.DeviceControlTypes;
+using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
+using BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface;
+using BriteMex.Plugin.Shared.Vsm.Types;
+using BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents;
+using BriteMex.Plugin.Shared.Vsm.UI.ConfigurationCalibration;
+using BriteMex.Utility;
+using MenuItem = System.Windows.Forms.MenuItem;
+using System.Windows.Forms;
+using BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager;
+using Microsoft.Win32;
+using BriteMex.Plugin.Rem.Utility;
+using BriteMex.Plugin.Rem.Data.Configuration;
+using static BriteMex.Plugin.Rem.UI.Process.LogicSingleton;
+using Jalvetro.Framework.DI.Interface;
+using RemOptions = BriteMex.Plugin.Rem.Data.Configuration;
+using SpectrumType = BriteMex.Plugin.Rem.Data.StateStore.SpectrumType;
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
+
+namespace BriteMex.Plugin.Rem.UI.Process
+{
+    // The process base's own part: its state, constructor and the members its modalities override.
+    public abstract partial class RemBase
+    {
+        protected readonly TestModality _testModality;
+        protected CommonView commonView;
+        protected CommonMeasurement commonMeasurement;
+        protected readonly ILazyResolve lazyResolver;
+        protected EventContainer eventContainer = new EventContainer();
+        protected PlayerConfigurationBase localPlayerConfiguration;
+        protected Dictionary<MeasureButton, IButtonConfig> buttonConfigurations = new Dictionary<MeasureButton, IButtonConfig>();
+        protected IRemOverlaySelection currentOverlaySelection;
+        protected Components.RemBase RemBaseComponent;
+        private RuntimeState runtimeState;
+        private bool isLicensed;
+
+        protected RemBase(TestModality testModality, CommonView commonView, CommonMeasurement commonMeasurement, ILazyResolve lazyResolver)
+        {
+            this._testModality = testModality;
+            this.commonView = commonView;
+            this.commonMeasurement = commonMeasurement;
+            this.lazyResolver = lazyResolver;
+        }
+
+        protected RemOptions.Configuration configuration => LogicSingleton.ServiceInterface.Configuration;
+
+        /// <summary>The modality's player configuration (control panel and player), created on first use.</summary>
+        protected abstract PlayerConfigurationBase PlayerConfiguration { get; }
+
+        protected internal virtual Curve CurveLTASS { get; set; }
+        protected internal virtual Curve CurvePercentile_01 { get; set; }
+        protected internal virtual Curve CurvePercentile_70 { get; set; }
+
+        /// <summary>Takes the modality's view: listens to it and to the logic, and sets up its control panel.</summary>
+        protected internal virtual void EnableTestModality(bool updateAll)
+        {
+            AddEventListeners();
+            PlayerConfiguration.EnableTestModality();
+            if (updateAll) UpdateOverlaySelection();
+        }
+
+        protected internal virtual void DisableTestModality()
+        {
+            RemoveEventListeners();
+            PlayerConfiguration.DisableTestModality();
+        }
+
+        protected virtual void UpdateOverlaysAvailability(ViewMode viewMode) { }
+        protected virtual void DeltaViewChanged(bool deltaView) { }
+        protected virtual void OnTargetViewChanged(bool onTargetView) { }
+        protected virtual void AttachToOnTopWindowTM_Specific() { }
+        protected virtual void DetachFromOnTopModeWindowTM_Specific() { }
+        protected virtual void commonView_OptionsChangedId(object sender, EventArgsId<ViewOptionsNotificationID> e) { }
+        protected virtual void Storage_RecordedDataChanged(object sender, EventArgs e) { }
+        protected internal virtual void PlayerControl_RecordStateChangedSync(object sender, EventArgs<PlayState> e) { }
+        protected internal virtual void UpdateCurveVisibility(EventArgs<PlayStateInfo> e) { }
+
+        protected internal virtual void PlayerControl_PlayStateChangedSync(object sender, EventArgs<PlayStateInfo> e)
+        {
+            if (e.Value.PlayState == PlayState.Play) UpdateCurveVisibility(e);
+        }
+
+        protected virtual void DeleteCurve(EarStates ear, int id)
+        {
+            LogicSingleton.ServiceInterface.DeleteCurve(ear, id);
+        }
+
+        protected internal virtual void DeleteCurvesInPair(MeasureButton measureButton)
+        {
+            DeleteCurve(RunTimeState.MeasurementEarSelection, GetButtonConfig((int)measureButton).ButtonIndex);
+        }
+
+        protected virtual void ToggleCurveVisibility(Ear ear, int curveId) { }
+        protected virtual void SetCurveVisibility(Ear ear, int curveId, bool visible) { }
+
+        protected virtual void remBase_CopyCurveToClipboardEvent(object sender, LegendEventArgs<EarStates> e)
+        {
+            LogicSingleton.ServiceInterface.CopyCurvesToClipboard(e.Ear, new[] { e.Id });
+        }
+
+        protected internal virtual void EnableOpenREMCalibration(bool enable) { }
+
+        protected virtual void BorrowToolBarForOTM() { }
+
+        protected virtual IButtonConfig GetButtonConfig(int buttonIndex)
+        {
+            foreach (var config in buttonConfigurations.Values)
+            {
+                if (config.ButtonIndex == buttonIndex) return config;
+            }
+            return null;
+        }
+
+        protected internal virtual List<IButtonConfig> CreateButtonConfigList(MeasureButton button)
+        {
+            return new List<IButtonConfig> { buttonConfigurations[button] };
+        }
+
+        protected internal virtual SpectrumType GetSpectrumType(IButtonConfig buttonConfig)
+        {
+            return SpectrumType.Single;
+        }
+
+        protected internal virtual void CalculateSignalReferenceSpectrum(IButtonConfig buttonConfig) { }
+
+        /// <summary>The signal's reference spectrum is shown when one was computed.</summary>
+        protected virtual bool ShowSignalReferenceSpectrum()
+        {
+            return CurveLTASS != null;
+        }
+
+        /// <summary>False: the base starts or stops the measurement of the button clicked.</summary>
+        protected internal virtual bool HandleButtonClick(EventArgs<MeasureButton> e)
+        {
+            return false;
+        }
+
+        protected virtual void MeasurementExpando_ButtonClick(object sender, EventArgs<MeasureButton> e)
+        {
+            if (HandleButtonClick(e)) return;
+            if (PlayerConfiguration.Started)
+            {
+                PlayerConfiguration.StopPlayer();
+                return;
+            }
+            StartShortcutPlay(e.Value);
+        }
+
+        protected virtual void ShortcutPlayClicked(MeasureButton button)
+        {
+            StartShortcutPlay(button);
+        }
+
+        /// <summary>Plays the button's signal(s) and shows their reference spectrum.</summary>
+        protected void StartShortcutPlay(MeasureButton button)
+        {
+            List<IButtonConfig> configs = CreateButtonConfigList(button);
+            if (configs == null || configs.Count == 0) return;
+            CalculateSignalReferenceSpectrum(configs[0]);
+            if (ShowSignalReferenceSpectrum())
+            {
+                RemBaseComponent.ShowSignalReferenceSpectrum(CurvePercentile_01, CurvePercentile_70, CurveLTASS);
+            }
+            PlayerConfiguration.Play(PlayState.Play, button, configs);
+        }
+    }
+}
