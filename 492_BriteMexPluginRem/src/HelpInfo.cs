@@ -13,5 +13,29 @@ namespace BriteMex.Plugin.Rem
         public static string strHelpKeywordParkingSensor { get { return "File=0&ContextId=ParkingSensor"; } }
 
         public static string strHelpKeywordLicense { get { return "File=0&ContextId=License"; } }
+
+        public static string strHelpKeywordCalibrationReferenceMicrophones { get { return "File=0&ContextId=CalibrationReferenceMicrophones"; } }
+
+        public static string strHelpKeywordCalibrationRoom { get { return "File=0&ContextId=CalibrationRoom"; } }
+
+        public static string strHelpKeywordConfigurationWizard { get { return "File=0&ContextId=ConfigurationWizard"; } }
+
+        public static string strHelpKeywordFittingDetails { get { return "File=0&ContextId=FittingDetails"; } }
+
+        public static string strHelpKeywordFreeStyle { get { return "File=0&ContextId=FreeStyle"; } }
+
+        public static string strHelpKeywordNoiseReduction { get { return "File=0&ContextId=NoiseReduction"; } }
+
+        public static string strHelpKeywordOTOairFirmwareUpgrade { get { return "File=0&ContextId=OTOairFirmwareUpgrade"; } }
+
+        public static string strHelpKeywordProbTubeCalibration { get { return "File=0&ContextId=ProbTubeCalibration"; } }
+
+        public static string strHelpKeywordRear { get { return "File=0&ContextId=Rear"; } }
+
+        public static string strHelpKeywordReferenceAudiogram { get { return "File=0&ContextId=ReferenceAudiogram"; } }
+
+        public static string strHelpKeywordReor { get { return "File=0&ContextId=Reor"; } }
+
+        public static string strHelpKeywordWizardFirmwareUpgrade { get { return "File=0&ContextId=WizardFirmwareUpgrade"; } }
     }
 }

@@ -215,5 +215,28 @@ public enum MeasureButton
    SnapShotButton = 11,
    // the playback button the vocal-effort level menus name (no button of this panel carries it)
    Playback = 12,
+   // other-version names the REM process (500) uses: new buttons of no counterpart, then aliases
+   // (a modality's buttons by position: REAR 1-5, noise reduction A/B/IG, free style 1-6, REOR and
+   // RECD 1; the free-style favourite play button is the panel's snapshot/play button)
+   NoiseReduction = 13,
+   MultitoneSignal = 14,
+   NoiseSignal = 15,
+   TrueLEProfile = 16,
+   Trim = 17,
    Snapshot = SnapShotButton,
+   Seq = Sequence,
+   Record = Recording,
+   RecordSound = Recording,
+   remButton4 = Button1, remButton5 = Button2, remButton6 = Button3, remButton7 = Button4, remButton8 = Button5,
+   Free1 = Button1, Free2 = Button2, Free3 = Button3, Free4 = Button4, Free5 = Button5,
+   CustomTarget1 = Button1, CustomTarget2 = Button2, CustomTarget3 = Button3, CustomTarget4 = Button4, CustomTarget5 = Button5,
+   NRIG = Button1, NRA = Button2, NRB = Button3,
+   NoiseReduction1 = Button1, NoiseReduction2 = Button2, NoiseReduction3 = Button3,
+   FreeStyleButton1 = Button1, FreeStyleButton2 = Button2, FreeStyleButton3 = Button3,
+   FreeStyleButton4 = Button4, FreeStyleButton5 = Button5, FreeStyleButton6 = Button6,
+   Left = Button1, Right = Button2, Chirp = Button3, Silence = Button4, UserFile = Button5, Multitone = Button6,
+   Play = SnapShotButton,
+   FreeStyleFavoritePlayButton = SnapShotButton,
+   ReorReplay = Button1,
+   BCREM = Button1,
 }
