@@ -453,7 +453,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 case ConfigNotificationID.MaskingAssistantLevels:
                     if (this._audiogram != null)
                     {
-                        new UpdateAllMaskingsScanner(this.Configuration.PluginConfiguration.MaskingAssistantLevels).UpdateMaskingWarnings(this._audiogram.Tone.Audiograms);
+                        ((IMaskingScanner)new UpdateAllMaskingsScanner(this.Configuration.PluginConfiguration.MaskingAssistantLevels)).UpdateMaskingWarnings(this._audiogram.Tone.Audiograms);
                         RmeService.UpdateDashboard(this.ActiveTestModality, false);
                     }
                     break;
@@ -780,7 +780,7 @@ namespace BriteMex.Plugin.Aud.Logic
             this.Audiogram = AllActions.Length > 0 ? AudioMeasurementFromAction(AllActions[0]) : CreateBlankMeasurement();
             if (Audiogram != null && Audiogram.Tone != null && Audiogram.Tone.Audiograms != null)
             {
-                new UpdateAllMaskingsScanner(Configuration.PluginConfiguration.MaskingAssistantLevels).UpdateMaskingWarnings(Audiogram.Tone.Audiograms);
+                ((IMaskingScanner)new UpdateAllMaskingsScanner(Configuration.PluginConfiguration.MaskingAssistantLevels)).UpdateMaskingWarnings(Audiogram.Tone.Audiograms);
                 Audiogram.Trail = this.TrailMarkHandler.UpdateTrail(ActionChangeReason.Load, Audiogram.Trail);
             }
 
@@ -1146,7 +1146,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     // We don't want to bounce messages for masking warning updates if changes made by us, unless this is forced
                     if (!this._thisIsOurOwnChange || this._forceMaskingScanning)
                     {
-                        new UpdateAllMaskingsScanner(this.Configuration.PluginConfiguration.MaskingAssistantLevels).
+                        ((IMaskingScanner)new UpdateAllMaskingsScanner(this.Configuration.PluginConfiguration.MaskingAssistantLevels)).
                             UpdateMaskingWarnings(audioMeasurement.Tone.Audiograms);
                     }
                         audioMeasurement.Trail = this.TrailMarkHandler.UpdateTrail(changeReason, audioMeasurement.Trail);
