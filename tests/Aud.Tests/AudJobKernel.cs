@@ -94,9 +94,10 @@ namespace Aud.Tests
             var command = n as ICommandNotification;
             if (command != null)
             {
-                var data = new[] { (ICloneable)((ICloneable)Edited.MeasurementData).Clone() };
+                // One copy per data type listed (all of the edited action); the last one written is kept.
+                var data = command.GetDataTypeList().Select(t => (ICloneable)((ICloneable)Edited.MeasurementData).Clone()).ToArray();
                 command.Invoke(data);
-                Edited = new BriteMex.Plugin.Action(Edited.ActionData, PluginMeasurementData.CreateFrom(data[0]));
+                Edited = new BriteMex.Plugin.Action(Edited.ActionData, PluginMeasurementData.CreateFrom(data[data.Length - 1]));
                 Service.ActionChanged(new[] { Edited }, ActionChangeReason.ModifyAction);
             }
             var end = n as EndEditingNotification;

@@ -2,6 +2,8 @@ using System.Linq;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Logic;
+using BriteMex.Data.Audiogram.Aud200_8;
+using BriteMex.Data.Audiogram.AudCommon;
 using NUnit.Framework;
 
 namespace Aud.Tests
@@ -76,6 +78,34 @@ namespace Aud.Tests
 
                 var point = read.MLDAudiogram.Curve.Values.Single();
                 Assert.AreEqual("500:450:300", point.Freq1 + ":" + point.Intensity1 + ":" + point.Intensity2);
+                CollectionAssert.IsEmpty(k.Dialogs);
+            }
+        }
+        /// <summary>Bekesy: its test runs only on an audiometer the plug-in controls (Aud100/200), not on the
+        /// manual-entry one; the points are tracked and stored as its runner thread does (BekesyDataHandler).</summary>
+        [Test]
+        public void BekesyTrackedPointsAreSavedAndOpenedAgain()
+        {
+            using (var k = new AudJobKernel())
+            {
+                BekesyDataHandler.Instance.ClearBekesyData();
+                Settings(k, ms => { ms.MeasCond.TestMode = AudiometerTestMode.Tone; ms.MeasCond.PresentType1 = TPresentType.Steady; });
+                k.Command(TM.Bekesy, CPCommandID.Routing, RoutingSelection.Right, VirtualChannel.Ch1);
+                k.Command(TM.Bekesy, CPCommandID.SpecifyFrequencyChange, 1000);
+                foreach (short level in new short[] { 250, 350 })
+                {
+                    Settings(k, ms => ms.TonePoint.Intensity1 = level);
+                    BriteMex.Plugin.Aud.IMeasurementSettings current;
+                    k.Service.Audiometer.GetMeasurementSettings(out current);
+                    BekesyDataHandler.Instance.UpdateBekesyCurves(current.MeasCond, new TonePoint(current.TonePoint), FrequencyUpdateMethod.FrequencyInFixedIntervals);
+                }
+                BekesyDataHandler.Instance.StoreBekesyData(FrequencyUpdateMethod.FrequencyInFixedIntervals, FixedFrequencySteadyPulsed.FixedFrequencySteady, 6);
+
+                AudioMeasurement read = k.Open(k.Save());
+
+                var curve = read.BekesyTestData.Curves.Single();
+                Assert.AreEqual("1000:250 1000:350", string.Join(" ", curve.Curve.Select(p => p.Freq + ":" + p.Intensity1)));
+                Assert.AreEqual(300, read.BekesyAudiograms.Single().Curve.Single().Intensity1);
                 CollectionAssert.IsEmpty(k.Dialogs);
             }
         }
