@@ -109,5 +109,36 @@ namespace Aud.Tests
                 CollectionAssert.IsEmpty(k.Dialogs);
             }
         }
+        /// <summary>QuickSIN: its score table is WPF (433's QuickSINScoreControl); the test is stored as its
+        /// store button does, the scored sentence list handed to QuickSINDataHandler.StoreTest.</summary>
+        [Test]
+        public void AQuickSinTestIsSavedAndOpenedAgain()
+        {
+            using (var k = new AudJobKernel())
+            {
+                Settings(k, ms => ms.MeasCond.TestMode = AudiometerTestMode.Speech);
+                k.Command(TM.QuickSIN, CPCommandID.Routing, RoutingSelection.Right, VirtualChannel.Ch1);
+                var sentence = new BriteMex.Data.Audiogram.Aud200_7.SentenceData { Sentence = "The boy ran home", Snr = 25, ScoreAbleWords = new NorsaVel.BinarySerializer.ByteList(), ScoredWords = new NorsaVel.BinarySerializer.ByteList() };
+                foreach (byte word in new byte[] { 1, 2, 3 })
+                    sentence.ScoreAbleWords.Add(word);
+                foreach (byte word in new byte[] { 1, 3 })
+                    sentence.ScoredWords.Add(word);
+                var list = new BriteMex.Data.Audiogram.Aud200_7.SentenceList { ListId = 1, RawSentenceList = (NorsaVel.BinarySerializer.VarList<BriteMex.Data.Audiogram.Aud200_7.SentenceData>)new[] { sentence } };
+                QuickSINDataHandler.Instance.StoreTest(new QuickSINTestData
+                {
+                    TestNumber = 1, // the lowest free test number of a new session
+                    TestType = k.Service.Configuration.QuickSINMeasurementSettings.SelectedTestType,
+                    SentencesListList = (NorsaVel.BinarySerializer.VarList<BriteMex.Data.Audiogram.Aud200_7.SentenceList>)new[] { list }
+                });
+
+                AudioMeasurement read = k.Open(k.Save());
+
+                var test = read.QuickSinList.Single();
+                Assert.AreEqual(1, test.TestNumber);
+                var stored = test.SentencesListList.Single().RawSentenceList.Single();
+                Assert.AreEqual("The boy ran home:25:1 3", stored.Sentence + ":" + stored.Snr + ":" + string.Join(" ", stored.ScoredWords.Cast<object>()));
+                CollectionAssert.IsEmpty(k.Dialogs);
+            }
+        }
     }
 }
