@@ -158,6 +158,8 @@ namespace BriteMex.Plugin.Rem.UI.Components
         public void ApplyFrequencyWeigthing(FrequencyWeighting frequencyWeighting) { foreach (Graph graph in graphsView.AllGraphs()) graph.ApplyFrequencyWeigthing(frequencyWeighting); }
         public void ClearRetainedFeedbackInfo(List<FeedbackInfo> feedbackInfo) { foreach (Graph graph in graphsView.AllGraphs()) graph.ClearRetainedFeedbackInfo(feedbackInfo); }
         public void ClearSignalReferenceSpectrum() { foreach (Graph graph in graphsView.AllGraphs()) graph.ClearSignalReferenceSpectrum(); }
+        public void ShowSignalReferenceSpectrum(BriteMex.Modules.FftCurve.Interface.Curve curve_01, BriteMex.Modules.FftCurve.Interface.Curve curve_70, BriteMex.Modules.FftCurve.Interface.Curve curve_LTASS) { foreach (Graph graph in graphsView.AllGraphs()) graph.ShowSignalReferenceSpectrum(curve_01, curve_70, curve_LTASS); }
+        public void UpdateFittingTypeLabel() { foreach (Graph graph in graphsView.AllGraphs()) graph.UpdateFittingTypeLabel(testModality); }
         public void ResetZoom() { foreach (Graph graph in graphsView.AllGraphs()) graph.ResetZoom(); }
         public void SuspendRedraw() { foreach (Graph graph in graphsView.AllGraphs()) graph.SuspendRedraw(); }
         public void ResumeRedraw() { foreach (Graph graph in graphsView.AllGraphs()) graph.ResumeRedraw(); }

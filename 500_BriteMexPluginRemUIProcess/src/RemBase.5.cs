@@ -68,6 +68,22 @@ namespace BriteMex.Plugin.Rem.UI.Process
         protected Components.RemBase RemBaseComponent;
         private RuntimeState runtimeState;
         private bool isLicensed;
+        protected RemMeasurement remMeasurementSettings => configuration.RemMeasurementSettings;
+        private BriteMex.Plugin.Rem.UI.ConfigurationCalibration.ProbeTubeCalib probeTubeCalib;
+        private OpenRemCalibration openRemCalibrationDialog;
+        private ProbeTubeMonitoring ptmDialog;
+        private IParkingSensorVM _parkingSensorDialog;
+        private Timer btTechnologyUpdateTimer;
+        private readonly List<FeedbackInfo> feedbackInfo = new List<FeedbackInfo>();
+        private readonly TrackPmmFeaturesHelper _tracker = new TrackPmmFeaturesHelper();
+        // the size the wizard pages are laid out for (the designer's default font); other sizes scale them
+        private readonly System.Drawing.SizeF autoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+        protected bool _isInitialized;
+        protected bool _isMemoryOptimizationEnabled;
+        private bool _debugOn;
+        private bool _firstActivateTm;
+        private bool activeTM;
+        private string testModalityString => _testModality + ": ";
 
         protected RemBase(TestModality testModality, CommonView commonView, CommonMeasurement commonMeasurement, ILazyResolve lazyResolver)
         {
@@ -117,7 +133,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
         protected virtual void DeleteCurve(EarStates ear, int id)
         {
-            LogicSingleton.ServiceInterface.DeleteCurve(ear, id);
+            LogicSingleton.ServiceInterface.DeleteEntry(ear, id);
         }
 
         protected internal virtual void DeleteCurvesInPair(MeasureButton measureButton)
