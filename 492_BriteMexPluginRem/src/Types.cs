@@ -1436,6 +1436,11 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] OffsetTarget = 53761,
       [Browsable(false)] DirectRecdTarget = 53762,
       [Browsable(false)] LostPatient = 53763,
+      // rem-500: the REM process's (500) names: its noise-reduction modality; the delta and
+      // true-LE-profile modalities have no counterpart (new values)
+      [Browsable(false)] RE_NoiseReduction = NoiseReduction,
+      [Browsable(false)] Delta = 57344,
+      [Browsable(false)] TrueLEProfile = 57345,
     }
 
     /// <summary>
@@ -1501,6 +1506,13 @@ namespace BriteMex.Plugin.Rem
       WB_CF_HTL = 49177,
       // rem-498: the REM print objects' (498) name of the standard view
       UseStandardView = Default,
+      // rem-500: the REM process's (500) names of the response, gain, insertion-gain (REIG) and
+      // predicted-aided-audiogram views
+      ModeResponse = Response,
+      ModeGain = Gain,
+      InsertionGain = Reig,
+      PAA = Paa,
+      PredictedAidedAudiogram = Paa,
     }
 
     /// <summary>
