@@ -247,7 +247,19 @@ namespace BriteMex.Plugin.Rem
         FailureRefMicCalibrationStart = 42002,
         NotLicensed = 42003,
         OperationError = 42004,
-        SpectrumsMeasuredLeftEarButNotRightEar = 42005
+        SpectrumsMeasuredLeftEarButNotRightEar = 42005,
+        // rem-500: the REM process's (500) names: no room calibration, calibration overdue, the
+        // plain message, the noise-reduction duration warning, invalid probes, an existing
+        // recording; no REUR measured has no counterpart (new)
+        CalibrationMissing = NoSpeakerCalibration,
+        ConfiguationNoRoomCalibration = NoSpeakerCalibration,
+        ConfigurationSpeakerCalibrationOverdue = SpeakerCalibrationOutdated,
+        SpeakerCalalibrationOverdue = SpeakerCalibrationOutdated,
+        ErrorMessage65208 = Na,
+        InfoError = NoiseReductionSoundDurationTooShort,
+        NoValidProbeFoundInTheSelectedEar = InvalidProbes,
+        RemFreestyleRecordExistingFileAtStop = SoundFileAlreadyExists,
+        NoReurDataMeasured = 42006
     }
 
     /// <summary>
