@@ -15,6 +15,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
     using BriteMex.Plugin.Rem.DataTypes;
     using BriteMex.Plugin.Rem.Data.Configuration;
     using BriteMex.Plugin.Rem.Logic.ServiceInterface;
+    using ExceptionHandler = BriteMex.Plugin.Rem.UI.ComponentTools.ExceptionHandler;
 
     /// <summary>
     /// NoiseReduction is a class that implements script for control the

@@ -68,7 +68,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             get
             {
-                return BriteMex.Plugin.Rem.LogicSingleton.ServiceInterface.Configuration;
+                return LogicSingleton.ServiceInterface.Configuration;
             }
         }
 
@@ -79,8 +79,8 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 // This returns null when the service interface is not yet set. Callers that
                 // dereference PlayerControl directly, such as Play and DisableTestModality, assume
                 // it exists.
-                if (BriteMex.Plugin.Rem.LogicSingleton.ServiceInterface != null)
-                    return BriteMex.Plugin.Rem.LogicSingleton.ServiceInterface.PlayerControl;
+                if (LogicSingleton.ServiceInterface != null)
+                    return LogicSingleton.ServiceInterface.PlayerControl;
                 else
                     return null;
             }

@@ -31,6 +31,8 @@ using BriteMex.Plugin.Shared.Vsm.UI.ComponentTools;
 using BriteMex.Plugin.Shared.Vsm.UI.ConfigurationCalibration;
 using BriteMex.Plugin.Rem.UI.Process;
 using BriteMex.MeasureControl;
+using IControlPanel = BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.IControlPanel;
+using Point = System.Drawing.Point;
 
 namespace BriteMex.Plugin.Rem.UI.Process
 {

@@ -22,6 +22,7 @@ using BriteMex.Diagnostics;
 using BriteMex.Utility;
 using BriteMex.Drivers.AuricalHit;
 using BriteMex.Drivers.AuricalHit.Ui.MicCalibration;
+using TargetRule = BriteMex.Plugin.Rem.DataTypes.TargetRule;
 
 namespace BriteMex.Plugin.Rem.UI.Process
 {

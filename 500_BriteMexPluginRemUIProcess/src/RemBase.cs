@@ -47,6 +47,8 @@ using Microsoft.Win32;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using static BriteMex.Plugin.Rem.UI.Process.LogicSingleton;
+using TargetRule = BriteMex.Plugin.Rem.DataTypes.TargetRule;
+using ViewMode = BriteMex.Plugin.Rem.Types.ViewMode;
 
 namespace BriteMex.Plugin.Rem.UI.Process
 {

@@ -88,7 +88,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         var cpReor = new ControlPanelReor(
           TestModality.Reor,
           LogicSingleton.ServiceInterface.RuntimeState.DeviceConnectionState,
-          LogicSingleton.ServiceInterface.MediaConfigurations.GetSounds(Modules.MediaConfiguration.TestModalityFlag.Reor), this.buttonConfigurations);
+          LogicSingleton.ServiceInterface.MediaConfigurations.GetSounds(IxbeVel.MediaConfiguration.TestModalityFlag.Reor), this.buttonConfigurations);
 
         // The handler is attached only when the component is first built, so repeated GetUi calls
         // do not stack extra subscriptions.
@@ -134,7 +134,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
     /// </summary>
     private void MediaConfigurations_MediaConfigurationCacheChanged(object sender, EventArgs e)
     {
-      this.localPlayerConfiguration.UpdateSounds(LogicSingleton.ServiceInterface.MediaConfigurations.GetSounds(Modules.MediaConfiguration.TestModalityFlag.Reor));
+      this.localPlayerConfiguration.UpdateSounds(LogicSingleton.ServiceInterface.MediaConfigurations.GetSounds(IxbeVel.MediaConfiguration.TestModalityFlag.Reor));
     }
 
     protected internal override void EnableTestModality(bool updateAll)
