@@ -202,6 +202,46 @@ namespace BriteMex.Plugin.Rem.UI.Process
             StartShortcutPlay(button);
         }
 
+        private void ServiceInterface_EnableOpenRemCalibration(object sender, EventArgs<bool> e)
+        {
+            EnableOpenREMCalibration(e.Value);
+        }
+
+        /// <summary>The IMC link asks for the probe-tube calibration (visible, autostart, owner window handle).</summary>
+        private void ServiceInterface_LaunchTubeCalibration(object sender, EventArgs<bool, bool, int> e)
+        {
+            ProbeTubeCalib(true, e.Value1, e.Value, (IWin32Window)Control.FromHandle(new IntPtr(e.Value2)) ?? RemBaseComponent);
+        }
+
+        /// <summary>The IMC link shows the module (on top); autoConnect also connects the device.</summary>
+        private void ImcCommandHandler_ShowModule(object sender, EventArgs<TOCShowModuleEx, bool> e)
+        {
+            OnTopModeToggle(e.Value);
+            if (e.Value1) OpenConnectionToDevice();
+        }
+
+        private void ServiceInterface_ViewMode(object sender, EventArgs<ViewMode> e)
+        {
+            commonView.ViewMode = e.Value;
+        }
+
+        private void OpenRemCalibration_Click(object sender, EventArgs e)
+        {
+            remBase_remMnuToolsCalibrationOpenRem_Click(sender, e);
+        }
+
+        /// <summary>A new audiogram or loudness scaling changes the no-HTL text and the overlays drawn from it.</summary>
+        private void AudiogramData_AudiogramDataChanged(object sender, EventArgs e)
+        {
+            UpdateHTLAvailabilityTextOnGraph();
+            UpdateOverlaySelection();
+        }
+
+        private void LoudnessScaling_LoudnessScalingDataChanged(object sender, EventArgs e)
+        {
+            UpdateOverlaySelection();
+        }
+
         /// <summary>Plays the button's signal(s) and shows their reference spectrum.</summary>
         protected void StartShortcutPlay(MeasureButton button)
         {
