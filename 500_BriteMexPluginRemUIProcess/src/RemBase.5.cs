@@ -242,6 +242,27 @@ namespace BriteMex.Plugin.Rem.UI.Process
             UpdateOverlaySelection();
         }
 
+        private void localPlayerConfiguration_RequestMenuItemsStateUpdate(object sender, EventArgs<Dictionary<MeasureButton, bool>, Dictionary<MeasureButton, bool>> e)
+        {
+            RemBaseComponent.UpdatePlayButtonMenuItemsState(e.Value);
+        }
+
+        private void localPlayerConfiguration_RequestMenuItemsTitleUpdate(object sender, EventArgs<Dictionary<MeasureButton, IButtonConfig>> e)
+        {
+            RemBaseComponent.UpdatePlayButtonMenuItemsTitle(e.Value);
+        }
+
+        /// <summary>Hovering a measure button shows its signal's options in the panel.</summary>
+        private void MeasurementExpando_MouseEnterButton(object sender, EventArgs<MeasureButton> e)
+        {
+            if (buttonConfigurations.TryGetValue(e.Value, out IButtonConfig config)) PlayerConfiguration.ShowSignalOptions(config);
+        }
+
+        private void MeasurementExpando_MouseLeaveButton(object sender, EventArgs<MeasureButton> e)
+        {
+            PlayerConfiguration.MeasurementExpando.ClearSignalOptions();
+        }
+
         /// <summary>Plays the button's signal(s) and shows their reference spectrum.</summary>
         protected void StartShortcutPlay(MeasureButton button)
         {
