@@ -263,6 +263,18 @@ namespace BriteMex.Plugin.Rem.UI.Process
             PlayerConfiguration.MeasurementExpando.ClearSignalOptions();
         }
 
+        /// <summary>
+        /// Whether the ear's (or both ears') curves may be changed; with inquire, the user is asked
+        /// for permission where it is not granted yet.
+        /// </summary>
+        private bool EditAllowed(bool inquire, EarStates ear)
+        {
+            if (inquire) return LogicSingleton.ServiceInterface.DataHandler.GetEditableEars(ear) == ear;
+            var storage = LogicSingleton.ServiceInterface.Storage;
+            return ((ear & EarStates.Left) != EarStates.Left || storage[DataTypes.Ear.Left].REMAction.EditAllowed)
+                && ((ear & EarStates.Right) != EarStates.Right || storage[DataTypes.Ear.Right].REMAction.EditAllowed);
+        }
+
         /// <summary>Plays the button's signal(s) and shows their reference spectrum.</summary>
         protected void StartShortcutPlay(MeasureButton button)
         {
