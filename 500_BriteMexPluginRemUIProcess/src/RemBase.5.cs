@@ -84,6 +84,8 @@ namespace BriteMex.Plugin.Rem.UI.Process
         private bool _firstActivateTm;
         private bool activeTM;
         private string testModalityString => _testModality + ": ";
+        // the key under which the user's "don't show the parking-sensor introduction again" is kept
+        private const string ShowParkingSensorIntroKey = "ShowParkingSensorIntro";
 
         protected RemBase(TestModality testModality, CommonView commonView, CommonMeasurement commonMeasurement, ILazyResolve lazyResolver)
         {
