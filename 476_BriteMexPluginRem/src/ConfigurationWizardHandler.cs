@@ -106,7 +106,7 @@ namespace BriteMex.Plugin.Rem
 			else
 			{
 				// Select at least one device
-				var soundSelectionError = new UI.ConfigurationSoundcards.SoundSelectionError(null,
+				var soundSelectionError = new Shared.Vsm.UI.ConfigurationSoundcards.SoundSelectionError(null,
 					 cs.HelpNameSpace, cs.HelpKeyword);
 				retVal.Add(soundSelectionError);
 

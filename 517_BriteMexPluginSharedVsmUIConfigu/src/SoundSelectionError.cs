@@ -20,5 +20,11 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ConfigurationSoundcards
             Controls.Add(text);
             Text = StringResource.strSoundSelectionHeadline;
         }
+
+        /// <summary>The page with the wizard's help topic (the REM configuration wizard's call).</summary>
+        public SoundSelectionError(IConfigurationSoundcards soundcards, string helpNameSpace, string helpKeyword) : this(soundcards)
+        {
+            SetHelp(Controls, helpNameSpace, helpKeyword);
+        }
     }
 }
