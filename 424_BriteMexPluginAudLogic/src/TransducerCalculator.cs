@@ -83,7 +83,8 @@ namespace BriteMex.Plugin.Aud.Logic
                 case TM.LongText:
                 case TM.Bekesy:
                 case TM.WRS:
-                case TM.TinnitusTest:
+                case TM.Tinnitus:
+                case TM.ANL:
                     return channel == Channel.Channel1 
                         ? _config.GeneralMeasurementSettings.MeasurementSelection.Channel1.Transducer 
                         : _config.GeneralMeasurementSettings.MeasurementSelection.Channel2.Transducer;
