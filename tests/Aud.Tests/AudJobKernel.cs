@@ -67,6 +67,13 @@ namespace Aud.Tests
             _closer.Start();
         }
 
+        /// <summary>A screen's process sited beside the service, as Configurator sites it.</summary>
+        public T Site<T>(T process) where T : IComponent
+        {
+            _container.Add(process);
+            return process;
+        }
+
         public bool CurrentTrayMode { get { return false; } }
 
         void Answer(object sender, NotificationEventArgs e)

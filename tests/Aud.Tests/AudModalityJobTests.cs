@@ -140,5 +140,22 @@ namespace Aud.Tests
                 CollectionAssert.IsEmpty(k.Dialogs);
             }
         }
+
+        /// <summary>ANL: the ANL screen's ear buttons route the speech to the chosen ear (424's transducer
+        /// look-up knew no ANL screen: choosing the ear only showed an error).</summary>
+        [Test]
+        public void TheAnlScreenRoutesTheSpeechToTheChosenEar()
+        {
+            using (var k = new AudJobKernel())
+            {
+                Settings(k, ms => ms.MeasCond.TestMode = AudiometerTestMode.Speech);
+                k.Command(TM.ANL, CPCommandID.Routing, RoutingSelection.Left, VirtualChannel.Ch1);
+
+                BriteMex.Plugin.Aud.IMeasurementSettings current;
+                k.Service.Audiometer.GetMeasurementSettings(out current);
+                Assert.AreEqual(EarStates.Left, MeasCondHelper.GetSide(current.MeasCond));
+                CollectionAssert.IsEmpty(k.Dialogs);
+            }
+        }
     }
 }
