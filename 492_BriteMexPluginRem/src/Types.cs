@@ -1079,6 +1079,19 @@ namespace BriteMex.Plugin.Rem
       // rem-351: the PMM external reporting data's (351) names: the real-ear and the acoustic (coupler) fitting
       Real = RealEar,
       Acoustic = Coupler,
+      // rem-500: the REM process's (500) names: coupler and eardrum (real-ear) fitting, automatic;
+      // the other modes its views toggle between have no counterpart (new values)
+      CouplerFitting = Coupler,
+      EardrumFitting = RealEar,
+      Auto = Automatic,
+      Manual = 57344,
+      Individual = 57345,
+      Combined = 57346,
+      Custom = 57347,
+      MidFitting = 57348,
+      FittingMode_0_2 = 57349,
+      BinauralMeasurement = 57350,
+      RealEarUnaided = 57351,
     }
 
     public enum FrequencyWeighting
