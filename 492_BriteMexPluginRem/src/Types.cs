@@ -1192,7 +1192,9 @@ namespace BriteMex.Plugin.Rem
       Rem = FreeFit,
       // rem-486: names the IMC command handler (486) uses
       RealEar = FreeFit,
-      DskBinaural = 40960
+      DskBinaural = 40960,
+      // rem-500: the REM process's (500) name of the REM (FreeFit) device whose configuration it checks
+      Sprint = FreeFit
     }
 
     /// <summary>
@@ -1219,7 +1221,10 @@ namespace BriteMex.Plugin.Rem
       // rem-489: the REM service interface's (489) names of measuring and not measuring
       Measuring = Measurement,
       NotMeasuring = Inactive,
-      NotRunning = Inactive
+      NotRunning = Inactive,
+      // rem-500: the REM process's (500) played-data and played-recording states (no counterpart)
+      DataPlayed = 57344,
+      RecordingPlayed = 57345
     }
 
     [XmlType(Namespace = "BriteMex.Plugin.Rem")]
