@@ -195,7 +195,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         /// <returns>Returns bool.</returns>
         protected internal override bool HandleButtonClick(EventArgs<MeasureButton> e)
         {
-            if (this.LogicSingleton.ServiceInterface.PlayerControl.PlayingState == BriteMex.SoundUtility.PlayState.Stop)
+            if (LogicSingleton.ServiceInterface.PlayerControl.PlayingState == BriteMex.SoundUtility.PlayState.Stop)
             {
                 var config = (NoiseReductionButtonConfig)this.buttonConfigurations[e.Value];
                 // The warning is only shown while the player is stopped, so clicks during playback
@@ -304,13 +304,13 @@ namespace BriteMex.Plugin.Rem.UI.Process
             if (e.Value.EarStates == EarStates.LEFT || e.Value.EarStates == EarStates.BOTH)
             {
                 this.SetCurveVisibility(Ear.EAR_LEFT, e.Value.Index, true);
-                this.RemBaseComponent.HighlightCurve(Ear.EAR_LEFT, e.Value.Index + 1, this.LogicSingleton.ServiceInterface.Storage[Ear.EAR_LEFT].Record);
+                this.RemBaseComponent.HighlightCurve(Ear.EAR_LEFT, e.Value.Index + 1, LogicSingleton.ServiceInterface.Storage[Ear.EAR_LEFT].Record);
             }
 
             if (e.Value.EarStates == EarStates.RIGHT || e.Value.EarStates == EarStates.BOTH)
             {
                 this.SetCurveVisibility(Ear.EAR_RIGHT, e.Value.Index, true);
-                this.RemBaseComponent.HighlightCurve(Ear.EAR_RIGHT, e.Value.Index + 1, this.LogicSingleton.ServiceInterface.Storage[Ear.EAR_RIGHT].Record);
+                this.RemBaseComponent.HighlightCurve(Ear.EAR_RIGHT, e.Value.Index + 1, LogicSingleton.ServiceInterface.Storage[Ear.EAR_RIGHT].Record);
             }
         }
 
@@ -323,9 +323,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             this.RecalculatePredictedUcl();
 
-            this.RemBaseComponent.UpdateRecordedCurves(this.LogicSingleton.ServiceInterface.Storage, false, false, FilteredCurveVisibility(this.commonView.CurveVisibility), CurveSelectability(this.commonView.CurveVisibility), this.commonView.ViewMode);
+            this.RemBaseComponent.UpdateRecordedCurves(LogicSingleton.ServiceInterface.Storage, false, false, FilteredCurveVisibility(this.commonView.CurveVisibility), CurveSelectability(this.commonView.CurveVisibility), this.commonView.ViewMode);
 
-            if (this.LogicSingleton.ServiceInterface.PlayerControl.PlayingState == BriteMex.SoundUtility.PlayState.Play && !this.LogicSingleton.ServiceInterface.Configuration.RemViewSettings.ShowRecordedCurves)
+            if (LogicSingleton.ServiceInterface.PlayerControl.PlayingState == BriteMex.SoundUtility.PlayState.Play && !LogicSingleton.ServiceInterface.Configuration.RemViewSettings.ShowRecordedCurves)
             {
                 // The left ear's curve count is used for both ears, so both arrays are assumed to
                 // be the same length.
@@ -419,7 +419,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             {
                 // Snapshot index is the label index plus one; for example NRA with ButtonIndex 1
                 // gives label 2 and snapshot 3.
-                this.LogicSingleton.ServiceInterface.PlayerControl.SnapShot(this.currentButtonConfig.ButtonIndex + 1, false);
+                LogicSingleton.ServiceInterface.PlayerControl.SnapShot(this.currentButtonConfig.ButtonIndex + 1, false);
             }
         }
 
@@ -430,19 +430,19 @@ namespace BriteMex.Plugin.Rem.UI.Process
         public new ITestModalityUI GetUi()
         {
             OdsTrace.Instance.WriteInfo("NoiseReduction GetUi");
-            this.noiseReductionViewSettings = this.LogicSingleton.ServiceInterface.Configuration.NoiseReductionViewSettings;
+            this.noiseReductionViewSettings = LogicSingleton.ServiceInterface.Configuration.NoiseReductionViewSettings;
 
             if (this.noiseReduction == null)
             {
-                ControlPanelNoiseReduction controlPanel = new ControlPanelNoiseReduction(TestModality.RE_NoiseReduction, this.LogicSingleton.ServiceInterface.RuntimeState.DeviceConnectionState, this.LogicSingleton.ServiceInterface.MediaConfigurations.GetSounds(IxbeVel.MediaConfiguration.TestModalityFlag.NoiseReduction), this.buttonConfigurations, this.LogicSingleton.ServiceInterface.Configuration);
+                ControlPanelNoiseReduction controlPanel = new ControlPanelNoiseReduction(TestModality.RE_NoiseReduction, LogicSingleton.ServiceInterface.RuntimeState.DeviceConnectionState, LogicSingleton.ServiceInterface.MediaConfigurations.GetSounds(IxbeVel.MediaConfiguration.TestModalityFlag.NoiseReduction), this.buttonConfigurations, LogicSingleton.ServiceInterface.Configuration);
                 // This handler is added only when the control is first created, so it is
                 // subscribed once per instance.
-                this.LogicSingleton.ServiceInterface.MediaConfigurations.MediaConfigurationCacheChanged += this.MediaConfigurations_MediaConfigurationCacheChanged;
-                this.noiseReduction = new Components.NoiseReduction(controlPanel, this.LogicSingleton.ServiceInterface.Configuration, LogicSingleton.IsStandalone, Data.StateStore.TestType.NoiseReduction, this.LogicSingleton.ServiceInterface.RuntimeState, this.LogicSingleton.ServiceInterface.Storage, this.LogicSingleton.ServiceInterface.AudiogramData, this.LogicSingleton.ServiceInterface.ProbeTubeCalibrationNormativeArea.TubeNormativeArea);
+                LogicSingleton.ServiceInterface.MediaConfigurations.MediaConfigurationCacheChanged += this.MediaConfigurations_MediaConfigurationCacheChanged;
+                this.noiseReduction = new Components.NoiseReduction(controlPanel, LogicSingleton.ServiceInterface.Configuration, LogicSingleton.IsStandalone, Data.StateStore.TestType.NoiseReduction, LogicSingleton.ServiceInterface.RuntimeState, LogicSingleton.ServiceInterface.Storage, LogicSingleton.ServiceInterface.AudiogramData, LogicSingleton.ServiceInterface.ProbeTubeCalibrationNormativeArea.TubeNormativeArea);
                 this.noiseReduction.SuspendRedraw();
                 try
                 {
-                    this.noiseReduction.HelpNamespace = this.LogicSingleton.GetHelpNamespace();
+                    this.noiseReduction.HelpNamespace = LogicSingleton.GetHelpNamespace();
                     this.noiseReduction.HelpKeyword = HelpInfo.strHelpKeywordNoiseReduction;
 
                     // The overlay selection must be loaded from settings before the base GetUi
@@ -477,7 +477,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             // Sounds are reloaded from the media cache so the control panel lists the current
             // noise reduction sounds.
-            this.localPlayerConfiguration.UpdateSounds(this.LogicSingleton.ServiceInterface.MediaConfigurations.GetSounds(IxbeVel.MediaConfiguration.TestModalityFlag.NoiseReduction));
+            this.localPlayerConfiguration.UpdateSounds(LogicSingleton.ServiceInterface.MediaConfigurations.GetSounds(IxbeVel.MediaConfiguration.TestModalityFlag.NoiseReduction));
         }
 
         /// <summary>
@@ -536,14 +536,14 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             this.noiseReduction.DeltaView = this.noiseReductionViewSettings.DeltaView;
 
-            this.RemBaseComponent.UpdateYUnit(this.LogicSingleton.ServiceInterface.Configuration.RemViewSettings.FittingMode);
+            this.RemBaseComponent.UpdateYUnit(LogicSingleton.ServiceInterface.Configuration.RemViewSettings.FittingMode);
 
             this.UpdateOverlaySelection();
 
             // The name reads the other way round: this is true when playback is stopped, so the
             // two flags passed below are true only while something is playing.
-            bool isPlaying = this.LogicSingleton.ServiceInterface.PlayerControl.PlayingState == BriteMex.SoundUtility.PlayState.Stop;
-            this.noiseReduction.UpdateRecordedCurves(this.LogicSingleton.ServiceInterface.Storage, !isPlaying, !isPlaying, FilteredCurveVisibility(this.commonView.CurveVisibility), CurveSelectability(this.commonView.CurveVisibility), this.commonView.ViewMode);
+            bool isPlaying = LogicSingleton.ServiceInterface.PlayerControl.PlayingState == BriteMex.SoundUtility.PlayState.Stop;
+            this.noiseReduction.UpdateRecordedCurves(LogicSingleton.ServiceInterface.Storage, !isPlaying, !isPlaying, FilteredCurveVisibility(this.commonView.CurveVisibility), CurveSelectability(this.commonView.CurveVisibility), this.commonView.ViewMode);
         }
 
         /// <summary>
@@ -703,7 +703,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         /// <param name="visible">defines the <see cref="bool"/> to use.</param>
         protected override void SetCurveVisibility(Ear ear, int curveId, bool visible)
         {
-            NoiseReductionView view = this.LogicSingleton.ServiceInterface.Configuration.NoiseReductionViewSettings;
+            NoiseReductionView view = LogicSingleton.ServiceInterface.Configuration.NoiseReductionViewSettings;
             if (view.DeltaView)
             {
                 // In delta view a curve and its partner always share one visibility state.
@@ -721,7 +721,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         /// </summary>
         protected override void ToggleCurveVisibility(Ear ear, int curveId)
         {
-            NoiseReductionView view = this.LogicSingleton.ServiceInterface.Configuration.NoiseReductionViewSettings;
+            NoiseReductionView view = LogicSingleton.ServiceInterface.Configuration.NoiseReductionViewSettings;
             if (view.DeltaView)
             {
                 view.CurveVisibility[ear][curveId] = !view.CurveVisibility[ear][curveId];
@@ -743,14 +743,14 @@ namespace BriteMex.Plugin.Rem.UI.Process
         protected override void DeleteCurve(EarStates ear, int id)
         {
             // In delta view a deletion removes both the low and high curve of the pair.
-            if (this.LogicSingleton.ServiceInterface.Configuration.NoiseReductionViewSettings.DeltaView)
+            if (LogicSingleton.ServiceInterface.Configuration.NoiseReductionViewSettings.DeltaView)
             {
-                this.LogicSingleton.ServiceInterface.DeleteEntry(ear, Utility.Delta.GetLowId(id));
-                this.LogicSingleton.ServiceInterface.DeleteEntry(ear, Utility.Delta.GetHighId(id));
+                LogicSingleton.ServiceInterface.DeleteEntry(ear, Utility.Delta.GetLowId(id));
+                LogicSingleton.ServiceInterface.DeleteEntry(ear, Utility.Delta.GetHighId(id));
             }
             else
             {
-                this.LogicSingleton.ServiceInterface.DeleteEntry(ear, id);
+                LogicSingleton.ServiceInterface.DeleteEntry(ear, id);
             }
         }
 
@@ -797,7 +797,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             // The partner curve is always copied along with the chosen one, whether or not delta
             // view is on.
-            this.LogicSingleton.ServiceInterface.CopyCurvesToClipboard(e.Ear, new int[] { e.Id, Utility.Delta.GetPartnerId(e.Id) });
+            LogicSingleton.ServiceInterface.CopyCurvesToClipboard(e.Ear, new int[] { e.Id, Utility.Delta.GetPartnerId(e.Id) });
         }
     }
 }

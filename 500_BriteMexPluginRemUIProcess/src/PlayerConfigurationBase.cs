@@ -351,7 +351,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 {
                     if (buttonConfig.CdContent == null)
                     {
-                        title = BriteMex.Plugin.Rem.StringResource.strNoCd;
+                        title = StringResource.strNoCd;
                         duration = new TimeSpan(0, 0, 0);
                     }
                     else
@@ -382,7 +382,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     // This assumes PlayerControl is non-null whenever a Recording button is shown.
                     if (PlayerControl.RecordingExists)
                     {
-                        title = BriteMex.Plugin.Rem.StringResource.strRecording;
+                        title = StringResource.strRecording;
                         if (buttonConfig.DurationTime == 0 || buttonConfig.DurationTime > PlayerControl.SoundControl.RecordingLength.TotalSeconds)
                             duration = new TimeSpan(0, 0, (int)(PlayerControl.SoundControl.RecordingLength.TotalSeconds + 0.5));
                         else
@@ -391,7 +391,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     }
                     else
                     {
-                        title = BriteMex.Plugin.Rem.StringResource.strNoRecording;
+                        title = StringResource.strNoRecording;
                         duration = new TimeSpan(0, 0, -1);
                     }
                 }

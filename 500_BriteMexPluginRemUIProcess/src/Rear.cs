@@ -18,6 +18,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
     using BriteMex.Plugin.Rem.UI.ComponentTools;
     using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
     using static BriteMex.Plugin.Rem.UI.Process.LogicSingleton;
+    using TestModality = BriteMex.Plugin.Rem.Types.TestModality;
 #if WITH_PARKING_SENSOR
     using BriteMex.Plugin.Rem.UI.ParkingSensor;
 #endif

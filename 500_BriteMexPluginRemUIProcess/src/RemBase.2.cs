@@ -212,7 +212,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 // OnTopMode is set only after ShowForm, so a second toggle while the form is
                 // loading still takes the show branch.
                 RunTimeState.OnTopMode = true;
-                LogicSingleton.MinimizeForm(minimize: true, fit: LogicSingleton.OnTopWindow);
+                LogicSingleton.MinimizeForm(true, LogicSingleton.OnTopWindow);
                 AttachToOnTopWindow();
 
                 // The connection state is requested, pushed to the control panel and recorded, in
@@ -732,7 +732,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             RemBaseComponent.SuspendRedraw();
             try
             {
-                PlayingState playerStatus = LogicSingleton.ServiceInterface.PlayerControl.PlayingState;
+                BriteMex.SoundUtility.PlayState playerStatus = LogicSingleton.ServiceInterface.PlayerControl.PlayingState;
             }
             finally
             {

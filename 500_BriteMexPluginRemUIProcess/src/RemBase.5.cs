@@ -277,6 +277,12 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 && ((ear & EarStates.Right) != EarStates.Right || storage[DataTypes.Ear.Right].REMAction.EditAllowed);
         }
 
+        /// <summary>Takes the modality's view (graphs, legends, menus, control panel) as the one the process works on.</summary>
+        protected void GetUi(Components.RemBase remBase)
+        {
+            RemBaseComponent = remBase;
+        }
+
         /// <summary>Plays the button's signal(s) and shows their reference spectrum.</summary>
         protected void StartShortcutPlay(MeasureButton button)
         {
