@@ -283,6 +283,17 @@ namespace BriteMex.Plugin.Rem.UI.Process
             RemBaseComponent = remBase;
         }
 
+        /// <summary>Stops listening and releases the timer and dialogs the process holds.</summary>
+        public void Dispose()
+        {
+            eventContainer.Dispose();
+            btTechnologyUpdateTimer?.Dispose();
+            probeTubeCalib?.Dispose();
+            openRemCalibrationDialog?.Dispose();
+            ptmDialog?.Dispose();
+            _parkingSensorDialog?.Dispose();
+        }
+
         /// <summary>Plays the button's signal(s) and shows their reference spectrum.</summary>
         protected void StartShortcutPlay(MeasureButton button)
         {
