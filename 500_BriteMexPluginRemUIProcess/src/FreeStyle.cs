@@ -8,6 +8,7 @@ using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
 using BriteMex.Plugin.Rem.Utility;
 using BriteMex.Diagnostics;
 using BriteMex.Modules.FftCurve.Interface;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Logic;
 using static BriteMex.Plugin.Rem.Types;
@@ -27,9 +28,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
         private Components.FreeStyle freeStyle;
         private FreeStyleView freeStyleViewSettings;
         private bool wasDeltaBeforeOTM;
-        protected internal Curve curvePercentile_01 = new Curve(CurveType.CurveTypes.Resolution._161);
-        protected internal Curve curvePercentile_70 = new Curve(CurveType.CurveTypes.Resolution._161);
-        protected internal Curve curveLTASS = new Curve(CurveType.CurveTypes.Resolution._161);
+        protected internal Curve curvePercentile_01 = new Curve(CurveType.CurveTypes.Resolution.R161);
+        protected internal Curve curvePercentile_70 = new Curve(CurveType.CurveTypes.Resolution.R161);
+        protected internal Curve curveLTASS = new Curve(CurveType.CurveTypes.Resolution.R161);
 
         public FreeStyle(Jalvetro.Framework.DI.Interface.ILazyResolve lazyResolver)
             : base(TestModality.FreeStyle,
@@ -554,7 +555,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 {
                     // This check does not affect the result, because the next statement replaces
                     // CurveLTASS with the returned curve anyway.
-                    if (CurveLTASS.Resolution != CurveType.CurveTypes.Resolution._161) { CurveLTASS = new Curve(CurveType.CurveTypes.Resolution._161); }
+                    if (CurveLTASS.Resolution != CurveType.CurveTypes.Resolution.R161) { CurveLTASS = new Curve(CurveType.CurveTypes.Resolution.R161); }
 
                     var applyVocalEffort = LogicSingleton.ServiceInterface.ApplyVocalEffort(buttonConfig);
                     CurveLTASS = LogicSingleton.ServiceInterface.CalculateCurrentReferenceSpectrum(sound.CurveLTASS161,
@@ -577,9 +578,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 // The Convert161To21 calls below write into the FftPoints of these existing
                 // curves, so each one has to be 21-point before the conversion. A curve left at
                 // 161 points from an earlier high-resolution run is replaced.
-                if (CurvePercentile_01.Resolution != CurveType.CurveTypes.Resolution._21) { CurvePercentile_01 = new Curve(CurveType.CurveTypes.Resolution._21); }
-                if (CurvePercentile_70.Resolution != CurveType.CurveTypes.Resolution._21) { CurvePercentile_70 = new Curve(CurveType.CurveTypes.Resolution._21); }
-                if (CurveLTASS.Resolution != CurveType.CurveTypes.Resolution._21) { CurveLTASS = new Curve(CurveType.CurveTypes.Resolution._21); }
+                if (CurvePercentile_01.Resolution != CurveType.CurveTypes.Resolution.R21) { CurvePercentile_01 = new Curve(CurveType.CurveTypes.Resolution.R21); }
+                if (CurvePercentile_70.Resolution != CurveType.CurveTypes.Resolution.R21) { CurvePercentile_70 = new Curve(CurveType.CurveTypes.Resolution.R21); }
+                if (CurveLTASS.Resolution != CurveType.CurveTypes.Resolution.R21) { CurveLTASS = new Curve(CurveType.CurveTypes.Resolution.R21); }
                 var applyVocalEffort1 = LogicSingleton.ServiceInterface.ApplyVocalEffort(buttonConfig);
 
                 Curve curveLTASS161 = LogicSingleton.ServiceInterface.CalculateCurrentReferenceSpectrum(sound.CurveLTASS161,
