@@ -79,7 +79,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             // enabled.
             if (this.configuration.NoiseReductionViewSettings.PresentationMode == Aurality.BINAURAL)
             {
-                this.RunTimeState.ViewEarSelection = EarStates.BOTH;
+                this.RunTimeState.ViewEarSelection = EarStates.Both;
             }
 
             // Visible elements are built once, on the first enable, and only when memory
@@ -114,7 +114,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             // The binaural graph needs both ears, so choosing a single ear falls back to graph A
             // before the base handler runs.
-            if (this.noiseReductionViewSettings.PrimaryGraphs == GraphLocation.GraphBinaural && newValue != EarStates.BOTH)
+            if (this.noiseReductionViewSettings.PrimaryGraphs == GraphLocation.GraphBinaural && newValue != EarStates.Both)
             {
                 this.noiseReductionViewSettings.PrimaryGraphs = GraphLocation.GraphA;
             }
@@ -301,16 +301,16 @@ namespace BriteMex.Plugin.Rem.UI.Process
             // Curve ids shown on the graph are one higher than the play index, for example index 2
             // highlights curve 3.
             this.RemBaseComponent.CurrentCurveId = e.Value.Index + 1;
-            if (e.Value.EarStates == EarStates.LEFT || e.Value.EarStates == EarStates.BOTH)
+            if (e.Value.EarStates == EarStates.Left || e.Value.EarStates == EarStates.Both)
             {
-                this.SetCurveVisibility(Ear.EAR_LEFT, e.Value.Index, true);
-                this.RemBaseComponent.HighlightCurve(Ear.EAR_LEFT, e.Value.Index + 1, LogicSingleton.ServiceInterface.Storage[Ear.EAR_LEFT].Record);
+                this.SetCurveVisibility(Ear.Left, e.Value.Index, true);
+                this.RemBaseComponent.HighlightCurve(Ear.Left, e.Value.Index + 1, LogicSingleton.ServiceInterface.Storage[Ear.Left].Record);
             }
 
-            if (e.Value.EarStates == EarStates.RIGHT || e.Value.EarStates == EarStates.BOTH)
+            if (e.Value.EarStates == EarStates.Right || e.Value.EarStates == EarStates.Both)
             {
-                this.SetCurveVisibility(Ear.EAR_RIGHT, e.Value.Index, true);
-                this.RemBaseComponent.HighlightCurve(Ear.EAR_RIGHT, e.Value.Index + 1, LogicSingleton.ServiceInterface.Storage[Ear.EAR_RIGHT].Record);
+                this.SetCurveVisibility(Ear.Right, e.Value.Index, true);
+                this.RemBaseComponent.HighlightCurve(Ear.Right, e.Value.Index + 1, LogicSingleton.ServiceInterface.Storage[Ear.Right].Record);
             }
         }
 
@@ -329,7 +329,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             {
                 // The left ear's curve count is used for both ears, so both arrays are assumed to
                 // be the same length.
-                int numCurves = this.commonView.CurveVisibility[Ear.EAR_LEFT].Length;
+                int numCurves = this.commonView.CurveVisibility[Ear.Left].Length;
                 Visibility visibility = new Visibility(numCurves);
 
                 foreach (Ear ear in EarValues)
@@ -782,7 +782,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             this.noiseReductionViewSettings.DeltaView = true; // this is needed, since the diagrams will be badly displayed otherwise.
             // The binaural graph is restored only if delta view was already on before detaching
             // and both ears are being viewed.
-            if (restoreDeltaView && this.RunTimeState.ViewEarSelection == EarStates.BOTH)
+            if (restoreDeltaView && this.RunTimeState.ViewEarSelection == EarStates.Both)
             {
                 this.noiseReductionViewSettings.PrimaryGraphs = GraphLocation.GraphBinaural;
             }

@@ -543,8 +543,8 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
       // The overlays are rebuilt from the personal/generic choice; the new on/off value is stored
       // afterwards and is not used in the rebuild.
-      RemBaseComponent.GraphsView.UpdateSpeechBananaOverlay(LogicSingleton.ServiceInterface.GetSpeechBanana(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.RightEar), Ear.RightEar);
-      RemBaseComponent.GraphsView.UpdateSpeechBananaOverlay(LogicSingleton.ServiceInterface.GetSpeechBanana(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.LeftEar), Ear.LeftEar);
+      RemBaseComponent.GraphsView.UpdateSpeechBananaOverlay(LogicSingleton.ServiceInterface.GetSpeechBanana(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.RightEar), Ear.Right);
+      RemBaseComponent.GraphsView.UpdateSpeechBananaOverlay(LogicSingleton.ServiceInterface.GetSpeechBanana(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.LeftEar), Ear.Left);
 
       this.currentOverlaySelection.SpeechBanana = e.Value;
     }
@@ -554,17 +554,17 @@ namespace BriteMex.Plugin.Rem.UI.Process
       // The personal flag is stored first, because both the banana and letter overlays are rebuilt
       // from it.
       this.currentOverlaySelection.PersonalSpeechBanana = e.Value;
-      RemBaseComponent.GraphsView.UpdateSpeechBananaOverlay(LogicSingleton.ServiceInterface.GetSpeechBanana(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.RightEar), Ear.RightEar);
-      RemBaseComponent.GraphsView.UpdateSpeechBananaOverlay(LogicSingleton.ServiceInterface.GetSpeechBanana(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.LeftEar), Ear.LeftEar);
+      RemBaseComponent.GraphsView.UpdateSpeechBananaOverlay(LogicSingleton.ServiceInterface.GetSpeechBanana(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.RightEar), Ear.Right);
+      RemBaseComponent.GraphsView.UpdateSpeechBananaOverlay(LogicSingleton.ServiceInterface.GetSpeechBanana(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.LeftEar), Ear.Left);
 
-      RemBaseComponent.GraphsView.UpdateSpeechLetterOverlay(LogicSingleton.ServiceInterface.GetSpeechLetters(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.RightEar), Ear.RightEar);
-      RemBaseComponent.GraphsView.UpdateSpeechLetterOverlay(LogicSingleton.ServiceInterface.GetSpeechLetters(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.LeftEar), Ear.LeftEar);
+      RemBaseComponent.GraphsView.UpdateSpeechLetterOverlay(LogicSingleton.ServiceInterface.GetSpeechLetters(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.RightEar), Ear.Right);
+      RemBaseComponent.GraphsView.UpdateSpeechLetterOverlay(LogicSingleton.ServiceInterface.GetSpeechLetters(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.LeftEar), Ear.Left);
     }
 
     private void remBase_SpeechLettersSelection_Changed(object sender, BriteMex.Plugin.EventArgs<bool> e)
     {
-      RemBaseComponent.GraphsView.UpdateSpeechLetterOverlay(LogicSingleton.ServiceInterface.GetSpeechLetters(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.RightEar), Ear.RightEar);
-      RemBaseComponent.GraphsView.UpdateSpeechLetterOverlay(LogicSingleton.ServiceInterface.GetSpeechLetters(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.LeftEar), Ear.LeftEar);
+      RemBaseComponent.GraphsView.UpdateSpeechLetterOverlay(LogicSingleton.ServiceInterface.GetSpeechLetters(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.RightEar), Ear.Right);
+      RemBaseComponent.GraphsView.UpdateSpeechLetterOverlay(LogicSingleton.ServiceInterface.GetSpeechLetters(!this.currentOverlaySelection.PersonalSpeechBanana, EarStates.LeftEar), Ear.Left);
       this.currentOverlaySelection.SpeechLetters = e.Value;
     }
 

@@ -273,8 +273,8 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             if (inquire) return LogicSingleton.ServiceInterface.DataHandler.GetEditableEars(ear) == ear;
             var storage = LogicSingleton.ServiceInterface.Storage;
-            return ((ear & EarStates.Left) != EarStates.Left || storage[DataTypes.Ear.Left].REMAction.EditAllowed)
-                && ((ear & EarStates.Right) != EarStates.Right || storage[DataTypes.Ear.Right].REMAction.EditAllowed);
+            return (ear != EarStates.Left && ear != EarStates.Both || storage[DataTypes.Ear.Left].REMAction.EditAllowed)
+                && (ear != EarStates.Right && ear != EarStates.Both || storage[DataTypes.Ear.Right].REMAction.EditAllowed);
         }
 
         /// <summary>Takes the modality's view (graphs, legends, menus, control panel) as the one the process works on.</summary>

@@ -292,12 +292,12 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     // personal banana changes which data this overlay gets.
                     RemBaseComponent.SetOverlaysSpeechBanana((currentOverlaySelection != null) && currentOverlaySelection.SpeechBanana && RemBaseComponent.SpeechBananaOverlayEnabled,
                                                              LogicSingleton.ServiceInterface.GetSpeechBanana(!currentOverlaySelection.PersonalSpeechBanana, EarStates.ES_LEFT),
-                                                             LogicSingleton.ServiceInterface.GetSpeechBanana(!currentOverlaySelection.PersonalSpeechBanana, EarStates.ES_RIGHT));
+                                                             LogicSingleton.ServiceInterface.GetSpeechBanana(!currentOverlaySelection.PersonalSpeechBanana, EarStates.Right));
                     // Speech letters follow the same personal-banana switch as the banana, so the
                     // two overlays stay consistent with each other.
                     RemBaseComponent.SetOverlaysSpeechLetters((currentOverlaySelection != null) && currentOverlaySelection.SpeechLetters && RemBaseComponent.SpeechLettersOverlayEnabled,
                                                               LogicSingleton.ServiceInterface.GetSpeechLetters(!currentOverlaySelection.PersonalSpeechBanana, EarStates.ES_LEFT),
-                                                              LogicSingleton.ServiceInterface.GetSpeechLetters(!currentOverlaySelection.PersonalSpeechBanana, EarStates.ES_RIGHT));
+                                                              LogicSingleton.ServiceInterface.GetSpeechLetters(!currentOverlaySelection.PersonalSpeechBanana, EarStates.Right));
                     RemBaseComponent.SetOverlaysUnusableArea((currentOverlaySelection != null) && currentOverlaySelection.UnheardArea && RemBaseComponent.UnusableAreaOverlayEnabled, LogicSingleton.ServiceInterface.Storage);
                     RemBaseComponent.SetOverlaysTargetCurve((currentOverlaySelection != null) && currentOverlaySelection.TargetCurve && RemBaseComponent.TargetCurveOverlayEnabled, LogicSingleton.ServiceInterface.Storage, !showLimitedFeatures, !showLimitedFeatures);
                     // Preview target curves are shown under the same condition as the main target

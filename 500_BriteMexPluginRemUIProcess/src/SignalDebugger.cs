@@ -160,19 +160,19 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 tabMode.Controls.Remove(tabPageCustom);
 
                 // vector editors
-                InitVectorEditor(out veRefSC, this.tabPageRoom, Ear.L, 0, 30, false, false);
-                InitVectorEditor(out veRefPC_L, this.tabPageProbe, Ear.L, 0, 30, false, true);
-                InitVectorEditor(out veRefPC_R, this.tabPageProbe, Ear.R, 0, 55, false, true);
-                InitVectorEditor(out veRefCC, this.tabPageChirp, Ear.L, 5, 30, false, false);
-                InitVectorEditor(out veVEC, this.groupEQ, Ear.L, 5, 165, true, false);
-                InitVectorEditor(out veRC_L, this.groupEQ, Ear.L, 5, 205, true, true);
-                InitVectorEditor(out veRC_R, this.groupEQ, Ear.R, 5, 230, true, true);
-                InitVectorEditor(out veVol_L, this.groupEQ, Ear.L, 5, 275, false, true);
-                InitVectorEditor(out veVol_R, this.groupEQ, Ear.R, 5, 300, false, true);
-                InitVectorEditor(out veLTASSref_L, this.groupResults, Ear.L, 5, 32, false, true);
-                InitVectorEditor(out veLTASSref_R, this.groupResults, Ear.R, 5, 57, false, true);
-                InitVectorEditor(out veLTASSprobe_L, this.groupResults, Ear.L, 5, 102, false, true);
-                InitVectorEditor(out veLTASSprobe_R, this.groupResults, Ear.R, 5, 127, false, true);
+                InitVectorEditor(out veRefSC, this.tabPageRoom, Ear.Left, 0, 30, false, false);
+                InitVectorEditor(out veRefPC_L, this.tabPageProbe, Ear.Left, 0, 30, false, true);
+                InitVectorEditor(out veRefPC_R, this.tabPageProbe, Ear.Right, 0, 55, false, true);
+                InitVectorEditor(out veRefCC, this.tabPageChirp, Ear.Left, 5, 30, false, false);
+                InitVectorEditor(out veVEC, this.groupEQ, Ear.Left, 5, 165, true, false);
+                InitVectorEditor(out veRC_L, this.groupEQ, Ear.Left, 5, 205, true, true);
+                InitVectorEditor(out veRC_R, this.groupEQ, Ear.Right, 5, 230, true, true);
+                InitVectorEditor(out veVol_L, this.groupEQ, Ear.Left, 5, 275, false, true);
+                InitVectorEditor(out veVol_R, this.groupEQ, Ear.Right, 5, 300, false, true);
+                InitVectorEditor(out veLTASSref_L, this.groupResults, Ear.Left, 5, 32, false, true);
+                InitVectorEditor(out veLTASSref_R, this.groupResults, Ear.Right, 5, 57, false, true);
+                InitVectorEditor(out veLTASSprobe_L, this.groupResults, Ear.Left, 5, 102, false, true);
+                InitVectorEditor(out veLTASSprobe_R, this.groupResults, Ear.Right, 5, 127, false, true);
 
                 // side controls
                 sideControls = new Dictionary<Ear, SideControls>();
@@ -182,16 +182,16 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 foreach (Ear ear in Types.EarValues)
                 {
                     SideControls c = new SideControls();
-                    c.EQsc = (ear == Ear.L) ? textEQSC_L : textEQSC_R;
-                    c.EQbl = (ear == Ear.L) ? textEQBL_L : textEQBL_R;
-                    c.EQoverall = (ear == Ear.L) ? textEQOverall_L : textEQOverall_R;
-                    c.EQrc = (ear == Ear.L) ? veRC_L : veRC_R;
-                    c.EQvol = (ear == Ear.L) ? veVol_L : veVol_R;
-                    c.ResultVuMeas = (ear == Ear.L) ? textVuMeas_L : textVuMeas_R;
-                    c.ResultVuCalc = (ear == Ear.L) ? textVuCalc_L : textVuCalc_R;
-                    c.ResultLTASSref = (ear == Ear.L) ? veLTASSref_L : veLTASSref_R;
-                    c.ResultLTASSprobe = (ear == Ear.L) ? veLTASSprobe_L : veLTASSprobe_R;
-                    c.ProbeCalibration = (ear == Ear.L) ? veRefPC_L : veRefPC_R;
+                    c.EQsc = (ear == Ear.Left) ? textEQSC_L : textEQSC_R;
+                    c.EQbl = (ear == Ear.Left) ? textEQBL_L : textEQBL_R;
+                    c.EQoverall = (ear == Ear.Left) ? textEQOverall_L : textEQOverall_R;
+                    c.EQrc = (ear == Ear.Left) ? veRC_L : veRC_R;
+                    c.EQvol = (ear == Ear.Left) ? veVol_L : veVol_R;
+                    c.ResultVuMeas = (ear == Ear.Left) ? textVuMeas_L : textVuMeas_R;
+                    c.ResultVuCalc = (ear == Ear.Left) ? textVuCalc_L : textVuCalc_R;
+                    c.ResultLTASSref = (ear == Ear.Left) ? veLTASSref_L : veLTASSref_R;
+                    c.ResultLTASSprobe = (ear == Ear.Left) ? veLTASSprobe_L : veLTASSprobe_R;
+                    c.ProbeCalibration = (ear == Ear.Left) ? veRefPC_L : veRefPC_R;
                     sideControls[ear] = c;
                 }
 
@@ -265,9 +265,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 if (sideDependent)
                 {
                     if (editable)
-                        ve.ValueColor = (ear == Ear.L) ? Color.DodgerBlue : Color.IndianRed;
+                        ve.ValueColor = (ear == Ear.Left) ? Color.DodgerBlue : Color.IndianRed;
                     else
-                        ve.ValueColor = (ear == Ear.L) ? Color.RoyalBlue : Color.Firebrick;
+                        ve.ValueColor = (ear == Ear.Left) ? Color.RoyalBlue : Color.Firebrick;
                 }
             }
 
@@ -376,7 +376,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             {
                 foreach (Ear ear in Types.EarValues)
                 {
-                    bool visible = (ear == Ear.L) ? chSide_L.Checked : chSide_R.Checked;
+                    bool visible = (ear == Ear.Left) ? chSide_L.Checked : chSide_R.Checked;
                     sideControls[ear].EQsc.Visible = visible;
                     sideControls[ear].EQbl.Visible = visible;
                     sideControls[ear].EQoverall.Visible = visible;
