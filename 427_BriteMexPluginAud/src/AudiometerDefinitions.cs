@@ -9,8 +9,8 @@ namespace BriteMex.Plugin.Aud
         // names the configuration uses
         First = Ch1, One = Ch1, Channel1 = Ch1, Left = Ch1,
         Second = Ch2, Two = Ch2, Channel2 = Ch2, Right = Ch2,
-        // aud-logic: names 423 uses (other version)
-        Left_Right_Binaural = 12288, Speech = 12289, Tone = 12290,
+        // aud-logic: names 423 uses (other version); Left_Right_Binaural: the tinnitus stimulus channel (channel 1)
+        Left_Right_Binaural = Ch1, Speech = 12289, Tone = 12290,
         // aud-ui: names 432 uses for channel 1 and 2
         CHAN_LEFT = Ch1, CHAN_RIGHT = Ch2, Chan1 = Ch1, Chan2 = Ch2, TV1 = Ch1, TV2 = Ch2,
         // aud-433: name 433's test ear panel uses for channel 2 (the right ear)

@@ -2342,6 +2342,8 @@ namespace BriteMex.Plugin.Aud
         {
             switch (signal)
             {
+                case Signal.Tone:
+                    return BriteMex.Data.Audiogram.AudCommon.TSignalType.Tone;
                 case Signal.Warble:
                     return BriteMex.Data.Audiogram.AudCommon.TSignalType.Warble;
                 case Signal.NBN_Stimulus:
