@@ -67,11 +67,11 @@ namespace Aud.Tests
             _closer.Start();
         }
 
-        /// <summary>A screen's process sited beside the service, as Configurator sites it.</summary>
-        public T Site<T>(T process) where T : IComponent
+        /// <summary>A test screen shown: the plug-in's activation of it (AudService.ActiveTestModality) fetches the session's audiogram.</summary>
+        public void Show(TM tm)
         {
-            _container.Add(process);
-            return process;
+            ActiveTm = tm;
+            typeof(AudService).GetMethod("FetchAudiogram", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Service, null);
         }
 
         public bool CurrentTrayMode { get { return false; } }

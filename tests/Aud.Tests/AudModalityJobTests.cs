@@ -157,5 +157,27 @@ namespace Aud.Tests
                 CollectionAssert.IsEmpty(k.Dialogs);
             }
         }
+        /// <summary>Tinnitus: the tinnitus screen's grid (WPF) takes the pitch match from the audiometer's present
+        /// tone (TinnitusDataHandler.NewEvaluationEntryFromAudiometer, as its button calls it).</summary>
+        [Test]
+        public void ATinnitusPitchMatchIsSavedAndOpenedAgain()
+        {
+            using (var k = new AudJobKernel())
+            {
+                k.Show(TM.Tinnitus);
+                Settings(k, ms => ms.MeasCond.TestMode = AudiometerTestMode.Tone);
+                k.Command(TM.Tinnitus, CPCommandID.Routing, RoutingSelection.Right, VirtualChannel.Ch1);
+                k.Command(TM.Tinnitus, CPCommandID.SpecifyFrequencyChange, 4000);
+                Settings(k, ms => ms.TonePoint.Intensity1 = 450);
+                TinnitusDataHandler.Instance.NewEvaluationEntryFromAudiometer(TinnitusEar.Right, TinnitusEvalField.PitchMatching);
+
+                AudioMeasurement read = k.Open(k.Save());
+
+                var pitch = read.TinnitusData.GetLatestEvaluation()[TinnitusEar.Right].PitchMatching;
+                Assert.AreEqual("4000:45", pitch.Frequency + ":" + pitch.Level_dB);
+                Assert.AreEqual(RoutingSelection.Right, pitch.Routing);
+                CollectionAssert.IsEmpty(k.Dialogs);
+            }
+        }
     }
 }
