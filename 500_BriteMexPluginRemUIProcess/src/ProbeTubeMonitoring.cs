@@ -464,7 +464,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
         void RuntimeState_DeviceConnectionStateChanged(MeasurementDevice measurementDevice, Shared.Vsm.Types.ConnectionState connectionState)
         {
-            if (connectionState == Shared.Vsm.Types.ConnectionState.Off)
+            if (connectionState == Shared.Vsm.Types.ConnectionState.Disconnected)
             {
                 this.Close();
             }
@@ -760,7 +760,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
            MeasurementDevice measurementDevice,
            Shared.Vsm.Types.ConnectionState connectionState)
         {
-          if(connectionState == Shared.Vsm.Types.ConnectionState.Off)
+          if(connectionState == Shared.Vsm.Types.ConnectionState.Disconnected)
           {
                 this.Close();
           }

@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             // A view change needs the view ear overwritten when any REUR is applied in the fitting
             // details, or when check_OegChange reports that no REUR is missing for the ears in
             // view.
-            if ((remMeasurementSettings.FittingDetails.AppliedReur.AppliedReur != BriteMex.Data.RemHit.Rem200_1.TAppliedReur.NoReur)
+            if ((remMeasurementSettings.FittingDetails.AppliedReur.AppliedReur != BriteMex.Data.RemHit.Rem200_1.TAppliedReur.None)
                 || check_OegChange(viewEar, viewChangeRequested))
             {
                 return true;
@@ -231,7 +231,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
         private void remBase_remMnuMeasurementTargetRulesNalNl1_Click(object sender, EventArgs e)
         {
-            remMeasurementSettings.FittingDetails.TargetRule = new TargetRuleType(TargetRule.NAL_NL1);
+            remMeasurementSettings.FittingDetails.TargetRule = new TargetRuleType(TargetRule.NalNl1);
             UpdateOverlaySelection();
         }
 
@@ -620,7 +620,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     return;
                 }
             }
-            else if (LogicSingleton.ServiceInterface.CheckSpeakerCalibration() == BriteMex.Plugin.Rem.Logic.Interfaces.CalibrationStatus.Overdue)
+            else if (LogicSingleton.ServiceInterface.CheckSpeakerCalibration() == BriteMex.Plugin.Rem.Logic.Interfaces.CalibrationStatus.Outdated)
             {
                 if (LogicSingleton.ShowWarningDialog(ErrorCode.ConfigurationSpeakerCalibrationOverdue, StringResource.SpeakerCalibrationOverdue, MessageBoxButtons.OKCancel) == DialogResult.OK)
                 {
@@ -633,7 +633,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             }
 
             if (LogicSingleton.ServiceInterface.CheckConfiguration(MeasurementDevice.Sprint) == ConfigurationStatus.Ok
-                && LogicSingleton.ServiceInterface.CheckSpeakerCalibration() == CalibrationStatus.Ok)
+                && LogicSingleton.ServiceInterface.CheckSpeakerCalibration() == CalibrationStatus.OK)
             {
                 // The intro is shown by default unless the user has disabled it before.
                 bool showIntroPerDefault = !ExceptionHandler.IsWarningDisabled(ShowParkingSensorIntroKey);

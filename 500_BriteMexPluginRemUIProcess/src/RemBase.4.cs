@@ -281,7 +281,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         // shut down whichever device was in use.
         this.CloseConnection(false);
         LogicSingleton.ServiceInterface.CloseConnectionToFreeFit();
-        LogicSingleton.ServiceInterface.ConnectHitBox(ConnectAction.CloseConnection, null);
+        LogicSingleton.ServiceInterface.ConnectHitBox(ConnectAction.Close, null);
       }
     }
 
@@ -422,7 +422,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
       if (LogicSingleton.ServiceInterface.RuntimeState.DeviceConnectionState != ConnectionState.Disconnected)
       {
         RemBaseComponent.GetControlPanel().DeviceConnected = LogicSingleton.ServiceInterface.RuntimeState.DeviceConnectionState;
-        LogicSingleton.ServiceInterface.ConnectSoundDevices(ConnectAction.OpenConnection, this.RemBaseComponent);
+        LogicSingleton.ServiceInterface.ConnectSoundDevices(ConnectAction.Connect, this.RemBaseComponent);
         return true;
       }
 
@@ -485,7 +485,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
     private void RemBase_ConnectActionChanged(object sender, ConnectActionEventArgs e)
     {
-      if (e.ConnectAction == ConnectAction.OpenConnection)
+      if (e.ConnectAction == ConnectAction.Connect)
       {
         // The handler is removed before connecting so OpenConnectionToDevice can add it again
         // without it being attached twice.

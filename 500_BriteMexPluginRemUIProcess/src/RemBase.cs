@@ -280,7 +280,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     // flags set to false, so the chart shows a reduced set of features during
                     // playback. Only the PLAY state counts; a paused or stopped player shows
                     // everything.
-                    bool showLimitedFeatures = LogicSingleton.ServiceInterface.PlayerControl.PlayingState == (BriteMex.SoundUtility.PlayState)BriteMex.SoundUtility.PlayState.PLAY;
+                    bool showLimitedFeatures = LogicSingleton.ServiceInterface.PlayerControl.PlayingState == (BriteMex.SoundUtility.PlayState)BriteMex.SoundUtility.PlayState.Play;
 
                     // Each overlay is shown only when the user has selected it and the component
                     // has that overlay enabled. Either one alone is not enough.
