@@ -85,6 +85,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 case TM.WRS:
                 case TM.Tinnitus:
                 case TM.ANL:
+                case TM.Pediatric:
                     return channel == Channel.Channel1 
                         ? _config.GeneralMeasurementSettings.MeasurementSelection.Channel1.Transducer 
                         : _config.GeneralMeasurementSettings.MeasurementSelection.Channel2.Transducer;
