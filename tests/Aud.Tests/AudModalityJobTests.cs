@@ -179,5 +179,27 @@ namespace Aud.Tests
                 CollectionAssert.IsEmpty(k.Dialogs);
             }
         }
+        /// <summary>Pediatric: the pediatric player panel's Heard button (WPF) stores the child's response to the
+        /// tone presented (PediatricResponseDataHandler.StoreResponse, as the button calls it).</summary>
+        [Test]
+        public void APediatricResponseIsSavedAndOpenedAgain()
+        {
+            using (var k = new AudJobKernel())
+            {
+                k.Show(TM.Pediatric);
+                Settings(k, ms => ms.MeasCond.TestMode = AudiometerTestMode.Tone);
+                k.Command(TM.Pediatric, CPCommandID.Routing, RoutingSelection.Right, VirtualChannel.Ch1);
+                k.Command(TM.Pediatric, CPCommandID.SpecifyFrequencyChange, 2000);
+                Settings(k, ms => ms.TonePoint.Intensity1 = 350);
+                PediatricResponseDataHandler.Instance.StoreResponse(PediatricResponseType.Heard);
+
+                AudioMeasurement read = k.Open(k.Save());
+
+                var response = read.PediatricResponseData.AudiogramResponses.Single();
+                Assert.AreEqual("2000:35", response.Frequency + ":" + response.Intensity_dB);
+                Assert.AreEqual(PediatricResponseType.Heard, response.Response);
+                CollectionAssert.IsEmpty(k.Dialogs);
+            }
+        }
     }
 }
