@@ -251,12 +251,12 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
         private void freeStyle_remMnuViewSpl_Click(object sender, System.EventArgs e)
         {
-            commonView.ViewModeScale = GraphType.SoundPressureLevel;
+            commonView.ViewModeScale = GraphType.Spl;
         }
 
         private void freeStyle_remMnuViewHl_Click(object sender, System.EventArgs e)
         {
-            commonView.ViewModeScale = GraphType.HearingLevel;
+            commonView.ViewModeScale = GraphType.Hl;
         }
 
         private void freestyle_DoubleClick(object sender, EventArgs<GraphLocation> e)
@@ -309,7 +309,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 return SpectrumType.Single;
             }
 
-            return !configuration.FreeStyleMeasurementSettings.LoopSignal ? SpectrumType.Single : SpectrumType.Continuous;
+            return !configuration.FreeStyleMeasurementSettings.LoopSignal ? SpectrumType.Single : SpectrumType.Continues;
         }
 
         protected override bool ShowSignalReferenceSpectrum()

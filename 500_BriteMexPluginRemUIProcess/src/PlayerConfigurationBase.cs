@@ -347,7 +347,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             TimeSpan duration;
             if (buttonConfig != null)
             {
-                if (buttonConfig.ButtonFunction == RemOptions.ButtonFunction.CompactDisc)
+                if (buttonConfig.ButtonFunction == RemOptions.ButtonFunction.AudioCD)
                 {
                     if (buttonConfig.CdContent == null)
                     {

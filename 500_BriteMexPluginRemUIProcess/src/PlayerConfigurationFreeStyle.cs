@@ -302,7 +302,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             // Snapshot buttons carry a snapshot image in their own standard colour; every other
             // function clears the left image.
-            if (buttonConfig.ButtonFunction == ButtonFunction.Snapshot)
+            if (buttonConfig.ButtonFunction == ButtonFunction.SnapShot)
                 MeasurementExpando.SetButtonLeftImage(measureButton, SnapshotImage.GetSnapshotImage(GetStandardColor(measureButton), false));
             else
                 MeasurementExpando.SetButtonLeftImage(measureButton, null);
@@ -310,9 +310,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
             MeasurementExpando.SetButtonName(measureButton, buttonConfig.Title);
             // The sequence checkbox is allowed only for playable functions; OpenRemCalibration
             // additionally needs an existing recording.
-            MeasurementExpando.SetButtonSequenceEnabled(measureButton, buttonConfig.ButtonFunction != ButtonFunction.Snapshot && buttonConfig.ButtonFunction != ButtonFunction.None && (buttonConfig.ButtonFunction != ButtonFunction.OpenRemCalibration || LogicSingleton.ServiceInterface.PlayerControl.RecordingExists));
+            MeasurementExpando.SetButtonSequenceEnabled(measureButton, buttonConfig.ButtonFunction != ButtonFunction.SnapShot && buttonConfig.ButtonFunction != ButtonFunction.None && (buttonConfig.ButtonFunction != ButtonFunction.OpenRemCalibration || LogicSingleton.ServiceInterface.PlayerControl.RecordingExists));
             // A button is playable only when it is not a snapshot and the device is connected.
-            buttonState[measureButton] = buttonConfig.ButtonFunction != ButtonFunction.Snapshot && ControlPanel.DeviceConnected == Shared.Vsm.Types.ConnectionState.Connected;
+            buttonState[measureButton] = buttonConfig.ButtonFunction != ButtonFunction.SnapShot && ControlPanel.DeviceConnected == Shared.Vsm.Types.ConnectionState.Connected;
             UpdateBottonStateInMergeMenu();
         }
 
@@ -361,7 +361,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             foreach (var item in buttonConfigurations)
             {
                 MeasurementExpando.SetButtonSequenceCheck(item.Key, item.Value.ActiveInSequence);
-                if (item.Value.ButtonFunction == ButtonFunction.Snapshot)
+                if (item.Value.ButtonFunction == ButtonFunction.SnapShot)
                     MeasurementExpando.SetButtonLeftImage(item.Key, SnapshotImage.GetSnapshotImage(GetStandardColor(item.Key), false));
                 else
                     MeasurementExpando.SetButtonLeftImage(item.Key, null);
@@ -539,7 +539,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             {
                 // Snapshot buttons stay disabled in idle; all others are re-enabled, and their
                 // sequence checkbox follows whether a function is assigned.
-                if (item.Value.ButtonFunction == ButtonFunction.Snapshot)
+                if (item.Value.ButtonFunction == ButtonFunction.SnapShot)
                     buttonState[item.Key] = false;
                 else
                 {
@@ -649,7 +649,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             var result = false;
             foreach (var item in buttonConfigurations)
             {
-                if (item.Value.ButtonFunction == ButtonFunction.Snapshot && ControlPanel.DeviceConnected == Shared.Vsm.Types.ConnectionState.Connected)
+                if (item.Value.ButtonFunction == ButtonFunction.SnapShot && ControlPanel.DeviceConnected == Shared.Vsm.Types.ConnectionState.Connected)
                 {
                     buttonState[item.Key] = false;
                     result = true;

@@ -312,7 +312,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             // button still enabled.
             if (buttonConfig != null &&
                 !disableActiveButton &&
-                buttonConfig.ButtonFunctionType == ButtonFunctionType.Standard &&
+                buttonConfig.ButtonFunctionType == ButtonFunctionType.StandardMeasurement &&
                 !sequenceActive)
             {
                 MeasurementExpando.SetLTASS_ControlEnabled(true);

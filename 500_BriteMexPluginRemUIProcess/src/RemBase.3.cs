@@ -194,7 +194,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         /// </summary>
         private void UpdateHTLAvailabilityTextOnGraph()
         {
-            if (commonView.PresentationMode == Aurality._Bin) //Bin mode
+            if (commonView.PresentationMode == Aurality.Binaural) //Bin mode
             {
                 if (commonView.OnTargetView)
                 {

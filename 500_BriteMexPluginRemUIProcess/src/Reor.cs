@@ -190,12 +190,12 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
     private void occlusion_remMnuViewSpl_Click(object sender, EventArgs e)
     {
-      this.commonView.ViewModeScale = GraphType.Scale_dB_SPL;
+      this.commonView.ViewModeScale = GraphType.Spl;
     }
 
     private void occlusion_remMnuViewHl_Click(object sender, EventArgs e)
     {
-      this.commonView.ViewModeScale = GraphType.Scale_dB_HL;
+      this.commonView.ViewModeScale = GraphType.Hl;
     }
     #endregion
 

@@ -448,7 +448,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 // The mode is set before the event is raised, so the logger is already in
                 // RoomCalibration mode when a handler starts the calibration. Handlers receive
                 // null EventArgs.
-                sll.Mode = LoggerMode.RoomCalibration;
+                sll.Mode = LoggerMode.Speaker;
                 if (speakerCalibration != null) speakerCalibration(this, null);
             }
 
@@ -456,7 +456,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             {
                 // The mode is set before the event is raised, so the logger is in ProbeCalibration
                 // mode when a handler starts the calibration.
-                sll.Mode = LoggerMode.ProbeCalibration;
+                sll.Mode = LoggerMode.Probe;
                 if (probeCalibration != null) probeCalibration(this, null);
             }
 
@@ -464,7 +464,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             {
                 // The mode is set before the event is raised, so the logger is in ChirpCalibration
                 // mode when a handler starts the calibration.
-                sll.Mode = LoggerMode.ChirpCalibration;
+                sll.Mode = LoggerMode.Chirp;
                 if (chirpCalibration != null) chirpCalibration(this, null);
             }
 
