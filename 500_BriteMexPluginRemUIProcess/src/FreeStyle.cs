@@ -272,7 +272,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 {
                     // Both frequency-weighting notifications apply the stored setting first and
                     // then continue with the base handling.
-                    case ViewOptionsNotificationID.UseFrequencyWeighting:
+                    case ViewOptionsNotificationID.FrequencyWeighting:
                         freeStyle.ApplyFrequencyWeigthing(freeStyleViewSettings.UseFrequencyWeighting);
                         base.commonView_OptionsChangedId(sender, e);
                         break;

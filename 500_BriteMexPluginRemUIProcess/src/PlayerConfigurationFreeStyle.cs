@@ -173,7 +173,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     if (volume != null)
                         volume.SetMicrophoneSlider(0, 1, (double)e.ValueObject, 0.5, 0.1);
                     break;
-                case MeasurementSettingsNotificationID.Volume:
+                case MeasurementSettingsNotificationID.CurrentVolume:
                     if (volume != null)
                         volume.SetVolumeSliders(-21, 21, (double)e.ValueObject, (double)e.ValueObject, 0, 3, true);
                     break;

@@ -118,7 +118,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
                     break;
 
-                case MeasurementSettingsNotificationID.AdaptionInterval:
+                case MeasurementSettingsNotificationID.AdaptationInterval:
                     // Here ValueObject must be a boxed int. A null or a different type makes the
                     // unboxing cast throw.
                     this.MeasurementExpando.SetAdaptationInterval((int)e.ValueObject);

@@ -102,7 +102,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                         MeasurementExpando.SetApplyRecdToBothEars(recdMeasurement.ApplyRecdToBothEars);
                     }
                     break;
-                case MeasurementSettingsNotificationID.REM_ApplyRecdToBothEars:
+                case MeasurementSettingsNotificationID.ApplyRecdToBothEars:
                     MeasurementExpando.SetApplyRecdToBothEars((bool)e.ValueObject);
                     break;
             }
@@ -120,13 +120,13 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             switch (e.Id)
             {   
-                case MeasurementSettingsNotificationID.REM_CouplerAdapter:
+                case MeasurementSettingsNotificationID.CouplerAdapter:
                     MeasurementExpando.SetRecdCouplerAdapter((TCouplerAdapter)e.ValueObject);
                     // The other half of the coupler info is read from the current settings, so
                     // that value must be up to date when the notification is raised.
                     LogicSingleton.ServiceInterface.UpdateCouplerInfo((TCouplerAdapter)e.ValueObject, Configuration.RemMeasurementSettings.Earpiece, EarStates.Coupler);
                     break;
-                case MeasurementSettingsNotificationID.REM_Earpiece:
+                case MeasurementSettingsNotificationID.Earpiece:
                     MeasurementExpando.SetRecdEarpiecetype((TEarpiece)e.ValueObject);
                     LogicSingleton.ServiceInterface.UpdateCouplerInfo(Configuration.RemMeasurementSettings.CouplerAdapter, (TEarpiece)e.ValueObject, EarStates.Coupler);
                     break;

@@ -61,12 +61,12 @@ namespace BriteMex.Plugin.Rem.UI.Process
             bool leftMissed = false, rightMissed = false;
 
             // A single stored REUR record for an ear is enough to count that ear as measured.
-            if (LogicSingleton.ServiceInterface.Storage[Ear.Left].Record[TestType.ReurMeasurement].Count > 0)
+            if (LogicSingleton.ServiceInterface.Storage[Ear.Left].Record[TestType.Reur].Count > 0)
             {
                 leftMissed = true;
             }
 
-            if (LogicSingleton.ServiceInterface.Storage[Ear.Right].Record[TestType.ReurMeasurement].Count > 0)
+            if (LogicSingleton.ServiceInterface.Storage[Ear.Right].Record[TestType.Reur].Count > 0)
             {
                 rightMissed = true;
             }
