@@ -105,7 +105,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         try
         {
           this.reor.HelpNamespace = LogicSingleton.GetHelpNamespace();
-          this.reor.HelpKeyword = HelpInfo.strHelpKeywordReor;
+          this.reor.HelpKeyword = BriteMex.Plugin.Rem.HelpInfo.strHelpKeywordReor;
 
           // The stored overlay selection has to be copied before GetUi(this.reor) and
           // UpdateOverlaySelection run, because both read the current selection.
