@@ -193,5 +193,50 @@ namespace BriteMex.Plugin.Rem.UI.ConfigurationCalibration {
                 return ResourceManager.GetString("strTubeGainOutsideLimitRightProbe", resourceCulture);
             }
         }
+        /// <summary>
+        ///   Looks up a localized string similar to Connect the speaker and the probe microphones. Place the reference microphones at the client's ear positions..
+        /// </summary>
+        internal static string strRoomCalibSetup {
+            get {
+                return ResourceManager.GetString("strRoomCalibSetup", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Seat the client facing the speaker at the usual distance and keep the room quiet during the calibration..
+        /// </summary>
+        internal static string strRoomCalibPosition {
+            get {
+                return ResourceManager.GetString("strRoomCalibPosition", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Press Start to calibrate the speaker..
+        /// </summary>
+        internal static string strRoomCalibStart {
+            get {
+                return ResourceManager.GetString("strRoomCalibStart", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The speaker calibration succeeded..
+        /// </summary>
+        internal static string strRoomCalibSuccess {
+            get {
+                return ResourceManager.GetString("strRoomCalibSuccess", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Start.
+        /// </summary>
+        internal static string strStart {
+            get {
+                return ResourceManager.GetString("strStart", resourceCulture);
+            }
+        }
+
     }
 }
