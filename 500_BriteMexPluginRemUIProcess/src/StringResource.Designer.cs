@@ -598,5 +598,11 @@ namespace BriteMex.Plugin.Rem.UI.Process {
                 return ResourceManager.GetString("tcOn", resourceCulture);
             }
         }
+        
+        internal static string strBatteryLow {
+            get {
+                return ResourceManager.GetString("strBatteryLow", resourceCulture);
+            }
+        }
     }
 }
