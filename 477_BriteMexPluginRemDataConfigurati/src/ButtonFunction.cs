@@ -67,6 +67,16 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [Browsable(false)] MPOMeasurementStart = MPO,
         [Browsable(false)] Repeat = 53248,
         [Browsable(false)] HpTt = 53249,
-        [Browsable(false)] TrimmingStimulus = 53250
+        [Browsable(false)] TrimmingStimulus = 53250,
+        // rem-500: the REM process's (500) names: the free-style user-file button takes a snapshot;
+        // no function, sound preset, open-REM calibration, signal options, loop recording and chirp
+        // have no counterpart (new values)
+        [Browsable(false)] None = 57344,
+        [Browsable(false)] SoundPreset = 57345,
+        [Browsable(false)] OpenRemCalibration = 57346,
+        [Browsable(false)] ShowSignalOptions = 57347,
+        [Browsable(false)] LoopRecording = 57348,
+        [Browsable(false)] Chirp = 57349,
+        [Browsable(false)] UserFile = SnapShot
     }
 }

@@ -10,6 +10,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         MPO,
 
         /// <summary>SnapShot speech mapping measurement (trigos search mode).</summary>
-        SnapShot
+        SnapShot,
+        // rem-500: the REM process's (500) fitting and judge buttons (no counterpart)
+        Fitting = 57344,
+        Judge = 57345
     }
 }

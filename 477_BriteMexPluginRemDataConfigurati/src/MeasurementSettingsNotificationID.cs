@@ -115,5 +115,13 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         BoneConductorOutputSelection = 53249,
         PhonakGainModel = 53250,
         PhonakPrescriptionFormula = 53251,
+        // rem-500: the REM process's (500) names (no counterpart; this version notifies single settings,
+        // never a whole measurement settings object; no moving average or microphone gain setting)
+        REM_RemMeasurement = 57344,
+        ReorSettings = 57345,
+        NoiseReductionMeasurement = 57346,
+        FreeStyleMeasurement = 57347,
+        MicrophoneGain = 57348,
+        UseMovingAverage = 57349,
     }
 }

@@ -369,7 +369,10 @@ namespace BriteMex.Plugin.Rem
         DESKTOPONLYTOP = 40961,
         // rem-487: names the IMC2 command handler (487) uses
         Hide = Hidden,
-        ShowNoActivate = 40962
+        ShowNoActivate = 40962,
+        // rem-500: the REM process's names of the on-top window shown as graph only (no control panel)
+        PatOnly = Graph,
+        PatPair = Graph
     }
 
     public enum ActionSide

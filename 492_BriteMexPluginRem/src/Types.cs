@@ -1132,7 +1132,16 @@ namespace BriteMex.Plugin.Rem
     public enum GraphLocation
     {
       Higher,
-      Lower
+      Lower,
+      // rem-500: the REM process's names of the primary graphs' two places, by modality: the
+      // default place (REAR separated, free style left, noise reduction graph A) and the other
+      // (REAR overlays, free style right, noise reduction binaural)
+      Separated = Higher,
+      Left = Higher,
+      GraphA = Higher,
+      Overlays = Lower,
+      Right = Lower,
+      GraphBinaural = Lower
     }
 
     /// <summary>
@@ -1531,6 +1540,15 @@ namespace BriteMex.Plugin.Rem
       InsertionGain = Reig,
       PAA = Paa,
       PredictedAidedAudiogram = Paa,
+      // rem-500: the REM process's view of the processed signal (no counterpart), and its names of the
+      // PAA view (REAR's PAA menu; audiogram overlays, no measured REUR/REUG), the insertion-gain view
+      // (REAR/free-style/noise-reduction REIG menus) and REOR's occluded gain
+      Processed = 53248,
+      ModeLorentzError = Paa,
+      ModeReurReug = Reig,
+      ResponseIndependantGain = Reig,
+      ORIG = Reig,
+      Rog = Gain,
     }
 
     /// <summary>

@@ -86,6 +86,9 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		WxAr = Unaided,
 		AphaTest = HIFeatNR,
 		RecdTest = RECD,
+		// rem-500: the REM process's (500) names: the RECD record (its colour), the standard (aided) measurement
+		RecordedRealEar = RECD,
+		Standard = Aided,
 	}
 
 	/// <summary>
@@ -209,6 +212,8 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Oth_SpectrumTime = STASS,
 		Otoplan_SpectrumFrequency = LTASS,
 		UTTFOT = Peak,
+		// rem-500: the REM process's (500) single (not looped) spectrum
+		Single = Transient,
 	};
 
 	/// <summary>
