@@ -300,11 +300,11 @@ namespace NorsaVel.NoahDataTypeCodes
         OPWIN, CAMREAD, CAMMEASURE, VSM, VSM_FOLDER, REM_WM,
         #endregion
 
-        #region Loudness scaling action status (408)
-        LoudnessScalingActionStatusLeft, LoudnessScalingActionStatusRight,
+        #region Loudness scaling action status (408): the loudness-scaling actions of each ear
+        LoudnessScalingActionStatusLeft = LoudnessScaling_L, LoudnessScalingActionStatusRight = LoudnessScaling_R,
         // names 224 Session.ExternalReportingDataProvider consumes: the session record, and its comment after the codes above
         SessionId_Session = Session,
-        DataCollectorId_SessionComment = LoudnessScalingActionStatusRight+1,
+        DataCollectorId_SessionComment = REM_WM+3,
         #endregion
         // aud-logic: names 423 uses (other version)
         // (423 writes and reads its audiogram actions under these names; codes stay below the instance bits)

@@ -286,7 +286,7 @@ namespace BriteMex.Plugin.Aud
         DemoAudiometer = 20487,
         GarnotiaA450 = 20488,
         I2Beta = 20489,
-        ManualAudiometer = 20490,
+        ManualAudiometer = Manual,
         Micado = 20491,
         Simulator = 20492,
         StandAlone = 20493,

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using BriteMex.Kernel.Data.Types;
+using NorsaVel.NoahDataTypeCodes;
 using ActionListSerializer = BriteMex.Kernel.Logic.ActionSerializer.ActionListSerializer;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
@@ -27,7 +28,12 @@ namespace Aud.Tests
     {
         readonly Container _container = new Container();
         public readonly AudService Service;
-        public IAction Edited;
+        /// <summary>The session's actions, one per data type (the audiogram's, the loudness scaling's, ...).</summary>
+        public readonly System.Collections.Generic.Dictionary<DataType, IAction> Actions = new System.Collections.Generic.Dictionary<DataType, IAction>();
+        /// <summary>The audiogram action.</summary>
+        public IAction Edited { get { return Actions.Values.FirstOrDefault(a => a.MeasurementData is AudioMeasurement); } }
+        /// <summary>The actions the last Open gave back.</summary>
+        public IAction[] Opened;
         /// <summary>The test modality whose screen is shown.</summary>
         public TM ActiveTm = TM.Tone;
         /// <summary>The warnings the plug-in showed (each closed as the user would: OK).</summary>
@@ -85,27 +91,32 @@ namespace Aud.Tests
             var info = n as GetActionInfoNotification;
             if (info != null)
             {
-                info.Response(Edited == null, true);
+                info.Response(info.ActionData == null || !Actions.ContainsKey(info.ActionData.ActionId.DataType), true);
                 info.Response(ActionVerificationStatus.Ok);
             }
             var list = n as GetActionListNotification;
+            IAction listed;
             if (list != null)
-                list.Response(Edited == null ? null : new[] { Edited });
+                list.Response(Actions.TryGetValue(list.DataType, out listed) ? new[] { listed } : null);
             var begin = n as BeginEditingNotification;
             if (begin != null)
             {
                 var a = begin.Actions[0];
-                Edited = new BriteMex.Plugin.Action(a.ActionData, PluginMeasurementData.CreateFrom((ICloneable)((ICloneable)a.MeasurementData).Clone()));
+                Actions[a.ActionData.ActionId.DataType] = new BriteMex.Plugin.Action(a.ActionData, PluginMeasurementData.CreateFrom((ICloneable)((ICloneable)a.MeasurementData).Clone()));
                 begin.Response(true);
             }
             var command = n as ICommandNotification;
             if (command != null)
             {
-                // One copy per data type listed (all of the edited action); the last one written is kept.
-                var data = command.GetDataTypeList().Select(t => (ICloneable)((ICloneable)Edited.MeasurementData).Clone()).ToArray();
+                // A copy of each listed data type's action, kept when the command has run.
+                var types = command.GetDataTypeList();
+                var data = types.Select(t => (ICloneable)((ICloneable)Actions[t].MeasurementData).Clone()).ToArray();
                 command.Invoke(data);
-                Edited = new BriteMex.Plugin.Action(Edited.ActionData, PluginMeasurementData.CreateFrom(data[data.Length - 1]));
-                Service.ActionChanged(new[] { Edited }, ActionChangeReason.ModifyAction);
+                for (int i = 0; i < types.Length; i++)
+                {
+                    Actions[types[i]] = new BriteMex.Plugin.Action(Actions[types[i]].ActionData, PluginMeasurementData.CreateFrom(data[i]));
+                    Service.ActionChanged(new[] { Actions[types[i]] }, ActionChangeReason.ModifyAction);
+                }
             }
             var end = n as EndEditingNotification;
             if (end != null)
@@ -125,16 +136,16 @@ namespace Aud.Tests
             type.GetMethod("Execute", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(commands, new object[] { command });
         }
 
-        /// <summary>File, Save: the edited action as the plug-in gives it (ToNoah) in a session file.</summary>
+        /// <summary>File, Save: the session's actions as the plug-in gives them (ToNoah: its service, else the loudness-scaling screen's handler) in a session file.</summary>
         public string Save()
         {
             var file = Path.Combine(Path.GetTempPath(), "AudJob.gnd");
             using (var s = File.Create(file))
-                ActionListSerializer.Serialize(new[] { Service.ToNoah(Edited) }, new Actors("AB", new Client("1", "Demo", "Client", "", Gender.Unknown)), DateTime.Now, s);
+                ActionListSerializer.Serialize(Actions.Values.Select(a => Service.ToNoah(a) ?? LoudnessScalingDataHandler.Instance.ToNoah(a)).ToArray(), new Actors("AB", new Client("1", "Demo", "Client", "", Gender.Unknown)), DateTime.Now, s);
             return file;
         }
 
-        /// <summary>File, Open: the session file read and each action given back to the plug-in (FromNoah).</summary>
+        /// <summary>File, Open: the session file read and each action given back to the plug-in (FromNoah); the audiogram returned.</summary>
         public AudioMeasurement Open(string file)
         {
             Actors actors;
@@ -142,7 +153,8 @@ namespace Aud.Tests
             NoahAction[] actions;
             using (var s = File.OpenRead(file))
                 ActionListSerializer.Deserialize(s, File.ReadAllText(file), out actors, out date, out actions);
-            return (AudioMeasurement)Service.FromNoah(actions.Single()).MeasurementData;
+            Opened = actions.Select(a => Service.FromNoah(a) ?? LoudnessScalingDataHandler.FromNoah(a)).ToArray();
+            return Opened.Select(a => a.MeasurementData).OfType<AudioMeasurement>().SingleOrDefault();
         }
 
         public void Dispose()

@@ -201,5 +201,32 @@ namespace Aud.Tests
                 CollectionAssert.IsEmpty(k.Dialogs);
             }
         }
+        /// <summary>Loudness scaling, manual method: the player's Play (LoudnessScalingTestHandler.Init) and the
+        /// responder's rating button (Score) store the rating at the tone presented in its own action, a
+        /// data type of its own beside the audiogram.</summary>
+        [Test]
+        public void ALoudnessScalingRatingIsSavedAndOpenedAgain()
+        {
+            using (var k = new AudJobKernel())
+            {
+                k.Show(TM.LoudnessScaling);
+                k.Service.Configuration.LoudnessScalingMeasurementSettings.Method = BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1.LoudnessScalingMethod.Manual;
+                k.Service.Configuration.LoudnessScalingMeasurementSettings.Routing = RoutingSelection.RightOnly;
+                Settings(k, ms => ms.MeasCond.TestMode = AudiometerTestMode.Tone);
+                k.Command(TM.LoudnessScaling, CPCommandID.Routing, RoutingSelection.Right, VirtualChannel.Ch1);
+                k.Command(TM.LoudnessScaling, CPCommandID.SpecifyFrequencyChange, 1000);
+                Settings(k, ms => ms.TonePoint.Intensity1 = 600);
+                LoudnessScalingTestHandler.Instance.Init();
+                LoudnessScalingTestHandler.Instance.Score(LoudnessScalingScore.Medium);
+
+                k.Open(k.Save());
+
+                var ls = k.Opened.Select(a => a.MeasurementData).OfType<BriteMex.LoudnessScaling.DataUtil.LoudnessScalingData>().Single();
+                Assert.IsFalse(ls.ActionStatus.IsLeft);
+                var point = ls.GetFunction(1000).Data.Single();
+                Assert.AreEqual("600:" + EnumUtil.GetNumericalLsScore(LoudnessScalingScore.Medium), point.Intensity + ":" + point.Loudness);
+                CollectionAssert.IsEmpty(k.Dialogs);
+            }
+        }
     }
 }
