@@ -252,6 +252,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         normal_projection = 49218,
         // rem-498: the REM print objects' (498) name (no counterpart)
         Horizontal = 49219,
+        // rem-500: the REM process's (500) names of the noise reduction's SPL and HL scales
+        SplLin = Spl,
+        FittingLin = Hl,
     }
 
     /// <summary>
@@ -359,6 +362,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Dsp = Speaker,
         LTASS = 53248,
         RawFft = 53249,
+        // rem-500: the REM process's (500) left (or undefined) output: the single speaker's left output
+        LeftOrUndefined = OutLeft,
     }
 
     public enum RecordMode

@@ -108,6 +108,10 @@ namespace IxbeVel.MediaConfiguration
         Swedish = 53256,
         Tones800 = 53257,
         TonesALOPEE = 53258,
+        // rem-500: the REM process's (500) voice signals (their level takes the vocal effort correction; no counterpart)
+        LiveVoice_Female = 57344,
+        LiveVoice_Male = 57345,
+        Simulated_Voice = 57346,
     };
 
     /// <summary>
@@ -142,7 +146,9 @@ namespace IxbeVel.MediaConfiguration
         Undefined = Unknown,
         InsertionGain = 0x0_002_000,
         ReIR = 0x0_004_000,
-        Recd = 0x0_008_000
+        Recd = 0x0_008_000,
+        // rem-500: the REM process's (500) name of the free-style (activatable) sound list
+        WarbleTone = Activatable
     }
 
     /// <summary>

@@ -17,5 +17,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         Show24PointsPerOctave,
         // rem-489: the REM service interface's (489) names: the high (24 points per octave) resolution
         High = Show24PointsPerOctave,
+        // rem-500: the REM process's (500) name of the high resolution
+        High_161 = Show24PointsPerOctave,
     }
 }

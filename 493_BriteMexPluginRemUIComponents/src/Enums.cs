@@ -20,7 +20,9 @@ namespace BriteMex.Plugin.Rem.UI.Components
 		None,
 		Running,
 		Failed,
-		Success
+		Success,
+		// rem-500: the REM process's (500) name of the running (tube measuring) state
+		MeasuringTube = Running
 	}
 
 	/// <summary>
