@@ -74,6 +74,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         private ProbeTubeMonitoring ptmDialog;
         private IParkingSensorVM _parkingSensorDialog;
         private Timer btTechnologyUpdateTimer;
+        private DeviceSelection deviceSelectionPage;
         private readonly List<FeedbackInfo> feedbackInfo = new List<FeedbackInfo>();
         private readonly TrackPmmFeaturesHelper _tracker = new TrackPmmFeaturesHelper();
         // the size the wizard pages are laid out for (the designer's default font); other sizes scale them

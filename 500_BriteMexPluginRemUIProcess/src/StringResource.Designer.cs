@@ -604,5 +604,11 @@ namespace BriteMex.Plugin.Rem.UI.Process {
                 return ResourceManager.GetString("strBatteryLow", resourceCulture);
             }
         }
+        
+        internal static string strSearchDevices {
+            get {
+                return ResourceManager.GetString("strSearchDevices", resourceCulture);
+            }
+        }
     }
 }
