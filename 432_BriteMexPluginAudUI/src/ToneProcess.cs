@@ -315,8 +315,7 @@ namespace BriteMex.Plugin.Aud.UI
 
                 if (toneAudiogram.Curve.Count > 0)
                 {
-                    if (toneAudiogram.MeasCond.SignalOutput1 == TSignalOutput.Receiver ||
-                        toneAudiogram.MeasCond.SignalOutput1 == TSignalOutput.Insert)
+                    if (toneAudiogram.MeasCond.SignalOutput1.IsAir())
                     {
                         // An unmasked audiogram fills the note only if it is still empty, while a
                         // masked one always overwrites it, so the last masked audiogram wins.
@@ -336,8 +335,7 @@ namespace BriteMex.Plugin.Aud.UI
 
                 if (toneAudiogram.Curve.Count > 0)
                 {
-                    if (toneAudiogram.MeasCond.SignalOutput1 == TSignalOutput.Bone ||
-                        toneAudiogram.MeasCond.SignalOutput1 == TSignalOutput.Bone_21)
+                    if (toneAudiogram.MeasCond.SignalOutput1.IsBone())
                     {
                         if (string.IsNullOrEmpty(notesBoneConduction) || hasMasking)
                         {

@@ -27,6 +27,8 @@ namespace Aud.Tests
     sealed class AudJobKernel : ITrayControl, IDisposable
     {
         readonly Container _container = new Container();
+        /// <summary>The plug-in's container (the Configurator's), for the processes a test joins to it.</summary>
+        public Container Container { get { return _container; } }
         public readonly AudService Service;
         /// <summary>The session's actions, one per data type (the audiogram's, the loudness scaling's, ...).</summary>
         public readonly System.Collections.Generic.Dictionary<DataType, IAction> Actions = new System.Collections.Generic.Dictionary<DataType, IAction>();
