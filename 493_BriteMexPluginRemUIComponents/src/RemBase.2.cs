@@ -53,6 +53,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         /// <summary>Shows the stored curves of both ears: visibility = checked, selectability = enabled in the legend.</summary>
         public void UpdateRecordedCurves(Storage storage, bool keepView, bool growOnly, Data.Configuration.Visibility visibility, Data.Configuration.Visibility selectability, ViewMode viewMode)
         {
+            shownStorage = storage;
             DateTime mostRecent = Types.EarValues.SelectMany(ear => storage[ear].Record[testType]?.Values ?? Enumerable.Empty<Storage.RecordEntry>())
                 .Select(entry => entry.Timestamp).DefaultIfEmpty(DateTime.MinValue).Max();
             foreach (Ear ear in Types.EarValues)
@@ -63,6 +64,30 @@ namespace BriteMex.Plugin.Rem.UI.Components
                 legends[ear].UpdateCurves(storage[ear].Record);
             }
             UpdateRange(keepView, growOnly);
+        }
+
+        /// <summary>The storage whose curves the graphs show (the last one updated from).</summary>
+        private Storage shownStorage;
+
+        /// <summary>Shows only the stored curves of each ear that the visibility checks (the others stay listed, unchecked).</summary>
+        public void SetCurvesVisibility(Data.Configuration.Visibility visibility)
+        {
+            if (shownStorage == null)
+                return;
+            foreach (Ear ear in Types.EarValues)
+            {
+                foreach (Item item in ItemSets[ear].Items.Values)
+                    item.IsChecked = item.ID < visibility[ear].Length && visibility[ear][item.ID];
+                foreach (Graph graph in graphsView.GraphsOf(ear))
+                    graph.UpdateRecordedCurves(ear, ItemSets[ear], shownStorage[ear].Record, viewSettings.ViewMode);
+            }
+        }
+
+        /// <summary>The legends show each ear's probe-tube calibration of the storage.</summary>
+        public void UpdateLegendProbeTubeCalibration(Storage storage)
+        {
+            foreach (Ear ear in Types.EarValues)
+                legends[ear].UpdateTubeCalibration(storage[ear].Record);
         }
 
         /// <summary>Marks a stored curve of an ear as the current one.</summary>

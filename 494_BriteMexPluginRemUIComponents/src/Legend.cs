@@ -354,7 +354,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 			Height = panel.Height;
 		}
 
-		internal void UpdateTubeCalibration(Record _record)
+		public void UpdateTubeCalibration(Record _record)
 		{
 			this.SuspendLayout();
 			this.LegendPanel.SuspendLayout();
