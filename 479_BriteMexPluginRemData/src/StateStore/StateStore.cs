@@ -212,8 +212,11 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Oth_SpectrumTime = STASS,
 		Otoplan_SpectrumFrequency = LTASS,
 		UTTFOT = Peak,
-		// rem-500: the REM process's (500) single (not looped) spectrum
+		// rem-500: the REM process's (500) single (not looped) spectrum; REAR's names for the spectrum of
+		// the unlooped and the looped signal (as free style's Single/Continues on the same setting)
 		Single = Transient,
+		BeforeAmplification = Transient,
+		AfterAmplification = Continues,
 	};
 
 	/// <summary>
