@@ -307,5 +307,24 @@ namespace BriteMex.Plugin.Rem.UI.Process
             }
             PlayerConfiguration.Play(PlayState.Play, button, configs);
         }
+
+        /// <summary>
+        /// The curve visibility of both ears with the modality's stored curves of another fitting mode
+        /// hidden (as the REM print graphs (498) filter it); a copy, the view's own stays as it is.
+        /// </summary>
+        protected internal RemOptions.Visibility FilteredCurveVisibility(RemOptions.Visibility curveVisibility)
+        {
+            FittingMode fittingMode = LogicSingleton.ServiceInterface.Configuration.RemViewSettings.FittingMode;
+            var filtered = new RemOptions.Visibility(curveVisibility[Ear.Left].Length);
+            foreach (Ear ear in EarValues)
+            {
+                for (int i = 0; i < curveVisibility[ear].Length; i++)
+                    filtered[ear][i] = curveVisibility[ear][i];
+                foreach (Storage.RecordEntry entry in LogicSingleton.ServiceInterface.Storage[ear].Record[Data.StateStore.Helpers.TM2Test(_testModality)].Values)
+                    if (entry.FittingMode != fittingMode)
+                        filtered[ear][entry.ID] = false;
+            }
+            return filtered;
+        }
     }
 }
