@@ -326,5 +326,18 @@ namespace BriteMex.Plugin.Rem.UI.Process
             }
             return filtered;
         }
+
+        /// <summary>
+        /// The no-OTOair dialog (the VSM one, as the REM service shows it); its device-selection request
+        /// opens the advanced device wizard.
+        /// </summary>
+        public DialogResult ShowNoOtoairFoundDialog(IWin32Window owner)
+        {
+            var dialog = new BriteMex.Plugin.Vsm.UI.Process.NoOtoairDialog();
+            dialog.LaunchDeviceSelectionWizard += (sender, e) => LaunchDeviceSelectionWizard(true);
+            DialogResult dialogResult = dialog.ShowDialog(owner);
+            GC.Collect();
+            return dialogResult;
+        }
     }
 }
