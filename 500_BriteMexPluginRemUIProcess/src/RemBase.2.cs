@@ -488,7 +488,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             // Otherwise the existing instance is reused, along with its current state.
             if ((probeTubeCalib == null) || probeTubeCalib.IsDisposed)
             {
-                probeTubeCalib = new ProbeTubeCalib(LogicSingleton.ServiceInterface.TubeCalibration, LogicSingleton.ServiceInterface.Storage, configuration,
+                probeTubeCalib = new ProbeTubeCalib((Shared.Vsm.Logic.ServiceInterface.ITubeCalibration)LogicSingleton.ServiceInterface, LogicSingleton.ServiceInterface.Storage, configuration,
                        LogicSingleton.ServiceInterface.ProbeTubeCalibrationNormativeArea.TubeNormativeArea,
                         LogicSingleton.ServiceInterface.PlayerControl.GetValidatedDeviceConfiguration().AuricalHitSpeakerDevice != null);
 
