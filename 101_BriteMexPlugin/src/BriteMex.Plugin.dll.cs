@@ -2463,7 +2463,12 @@ namespace BriteMex.Plugin
         Online = Connected,
         // rem-497: the REM control panel (497) shows itself once its device is enabled (connected)
         Enabled = Connected,
-        Disabled = Disconnected
+        Disabled = Disconnected,
+        // rem-476: the transducers the REM test modalities (476) measure with; each is a device
+        // connection (the kernel opens the control panel for a modality accepting Connected)
+        Speaker = Connected,
+        Headphone = Connected,
+        HeadphoneProbe = Connected
     }
 
     /// <summary>

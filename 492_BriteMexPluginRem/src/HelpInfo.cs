@@ -32,6 +32,10 @@ namespace BriteMex.Plugin.Rem
 
         public static string strHelpKeywordRear { get { return "File=0&ContextId=Rear"; } }
 
+        public static string strHelpKeywordRecd { get { return "File=0&ContextId=Recd"; } }
+
+        public static string strHelpKeywordReur { get { return "File=0&ContextId=Reur"; } }
+
         public static string strHelpKeywordReferenceAudiogram { get { return "File=0&ContextId=ReferenceAudiogram"; } }
 
         public static string strHelpKeywordReor { get { return "File=0&ContextId=Reor"; } }

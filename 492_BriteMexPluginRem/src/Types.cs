@@ -1662,16 +1662,16 @@ namespace BriteMex.Plugin.Rem
           if (TM_Types.tmTypeNames == null)
           {
             // Adds the assembly name so that Type.GetType can resolve the type from outside the
-            // calling assembly. Example: "BriteMex.Plugin.Rem.Reur,
-            // BriteMex.Plugin.Rem".
+            // calling assembly (the plug-in's, 476). Example: "BriteMex.Plugin.Rem.Reur,
+            // BriteMex.Plugin.Rem.TestModalities".
             TM_Types.tmTypeNames = new Dictionary<TestModality, string>
                                      {
-                                       { TestModality.Recd, TM_Types.TmTypeNamesShort[TestModality.Recd] + ", BriteMex.Plugin.Rem" },
-                                       { TestModality.Reur, TM_Types.TmTypeNamesShort[TestModality.Reur] + ", BriteMex.Plugin.Rem" },
-                                       { TestModality.Reor, TM_Types.TmTypeNamesShort[TestModality.Reor] + ", BriteMex.Plugin.Rem" },
-                                       { TestModality.Rear, TM_Types.TmTypeNamesShort[TestModality.Rear] + ", BriteMex.Plugin.Rem" },
-                                       { TestModality.NoiseReduction, TM_Types.TmTypeNamesShort[TestModality.NoiseReduction] + ", BriteMex.Plugin.Rem" },
-                                       { TestModality.FreeStyle, TM_Types.TmTypeNamesShort[TestModality.FreeStyle] + ", BriteMex.Plugin.Rem" }
+                                       { TestModality.Recd, TM_Types.TmTypeNamesShort[TestModality.Recd] + ", BriteMex.Plugin.Rem.TestModalities" },
+                                       { TestModality.Reur, TM_Types.TmTypeNamesShort[TestModality.Reur] + ", BriteMex.Plugin.Rem.TestModalities" },
+                                       { TestModality.Reor, TM_Types.TmTypeNamesShort[TestModality.Reor] + ", BriteMex.Plugin.Rem.TestModalities" },
+                                       { TestModality.Rear, TM_Types.TmTypeNamesShort[TestModality.Rear] + ", BriteMex.Plugin.Rem.TestModalities" },
+                                       { TestModality.NoiseReduction, TM_Types.TmTypeNamesShort[TestModality.NoiseReduction] + ", BriteMex.Plugin.Rem.TestModalities" },
+                                       { TestModality.FreeStyle, TM_Types.TmTypeNamesShort[TestModality.FreeStyle] + ", BriteMex.Plugin.Rem.TestModalities" }
             };
           }
           return TM_Types.tmTypeNames;
