@@ -238,5 +238,86 @@ namespace BriteMex.Plugin.Rem.UI.ConfigurationCalibration {
             }
         }
 
+        /// <summary>
+        ///   Looks up a localized string similar to {0} is connected..
+        /// </summary>
+        internal static string strConnected {
+            get {
+                return ResourceManager.GetString("strConnected", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Connecting to {0}....
+        /// </summary>
+        internal static string strConnecting {
+            get {
+                return ResourceManager.GetString("strConnecting", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to HIT box.
+        /// </summary>
+        internal static string strHitBox {
+            get {
+                return ResourceManager.GetString("strHitBox", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to {0} is not connected. Check the device and go back to try again..
+        /// </summary>
+        internal static string strNotConnected {
+            get {
+                return ResourceManager.GetString("strNotConnected", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Always measure the coupler response first.
+        /// </summary>
+        internal static string strRecdAlwaysCouplerMeasurementFirst {
+            get {
+                return ResourceManager.GetString("strRecdAlwaysCouplerMeasurementFirst", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to RECD settings.
+        /// </summary>
+        internal static string strRecdSettings {
+            get {
+                return ResourceManager.GetString("strRecdSettings", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Sound card.
+        /// </summary>
+        internal static string strSoundcard {
+            get {
+                return ResourceManager.GetString("strSoundcard", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to The sound card is not available. Connect it and click Next..
+        /// </summary>
+        internal static string strSoundcardNotAvailable {
+            get {
+                return ResourceManager.GetString("strSoundcardNotAvailable", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Test modalities.
+        /// </summary>
+        internal static string strTestModalities {
+            get {
+                return ResourceManager.GetString("strTestModalities", resourceCulture);
+            }
+        }
+
     }
 }
