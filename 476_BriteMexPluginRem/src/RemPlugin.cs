@@ -17,6 +17,7 @@ namespace BriteMex.Plugin.Rem
     /// service's notifications go up to the kernel; a change of the measurement device's
     /// connection or of the measurement ear is told to the kernel so that it reads them again.
     /// </summary>
+    [PluginMeta(typeof(ResourceStrings), "rem", "remtt")]
     public sealed class RemPlugin : IPlugin
     {
         private ITestModality activeTestModality;
