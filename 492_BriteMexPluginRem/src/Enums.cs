@@ -259,7 +259,12 @@ namespace BriteMex.Plugin.Rem
         InfoError = NoiseReductionSoundDurationTooShort,
         NoValidProbeFoundInTheSelectedEar = InvalidProbes,
         RemFreestyleRecordExistingFileAtStop = SoundFileAlreadyExists,
-        NoReurDataMeasured = 42006
+        NoReurDataMeasured = 42006,
+        // rem-493: the fitting-details dialog's (493) codes: a dialog warning, a compression
+        // threshold outside the rule's range (new)
+        Gui = 42007,
+        UnexpectedCompressionThreshold = 42008,
+        CompressionThrOutOfRange = UnexpectedCompressionThreshold
     }
 
     /// <summary>

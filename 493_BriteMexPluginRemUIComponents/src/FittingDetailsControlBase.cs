@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using Gender = IxbeVel.MeasurementMetaData.Interface.Gender;
 
@@ -118,24 +119,25 @@ namespace BriteMex.Plugin.Rem.UI.Components
             #region Applied Reur construction
             // Applied Reur combo box
             items = new List<object>();
-            // Only the listed REUR values become plain entries. Apr_Extended is handled
+            // Only the listed REUR values become plain entries. PredictedCustom is handled
             // separately, and any other value is left out.
-            foreach (BriteMex.Data.RemHit.Rem200_1.TAppliedReur appliedReur in Enum.GetValues(typeof(BriteMex.Data.RemHit.Rem200_1.TAppliedReur)))
+            foreach (BriteMex.Data.RemHit.Rem200_1.TAppliedReur appliedReur in ((BriteMex.Data.RemHit.Rem200_1.TAppliedReur[])Enum.GetValues(typeof(BriteMex.Data.RemHit.Rem200_1.TAppliedReur))).Distinct())
             {
                 switch (appliedReur)
                 {
-                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Camelot:
-                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_None:
-                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Undefined:
-                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Car2x0:
-                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_REUR:
-                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_REUG:
-                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_User:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Kemar:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Undefined:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.MeasuredReur:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.EnteredReur:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.PredictedDsl:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.PredictedDsl4:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.PredictedNalNl1:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.PredictedNalNl2:
                         items.Add(new DataTypes.AppliedReurType(appliedReur));
                         break;
-                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended:
+                    case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.PredictedCustom:
                         if (ignoreAvailability
-                            && fittingDetailsCommon.AppliedReur.AppliedReur.Equals(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended)
+                            && fittingDetailsCommon.AppliedReur.AppliedReur.Equals(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.PredictedCustom)
                             && string.IsNullOrEmpty(fittingDetailsCommon.AppliedReur.Name))
                         {
                             items.Add(new DataTypes.AppliedReurType(appliedReur));
@@ -151,23 +153,23 @@ namespace BriteMex.Plugin.Rem.UI.Components
             {
                 if (targetRulesCapabilities[targetRuleType].IsAvailable)
                 {
-                    if (targetRuleType.Rule.Equals(DataTypes.TargetRule.Measured) && targetRulesCapabilities[targetRuleType].CanPredictReug)
+                    if (targetRuleType.Rule.Equals(DataTypes.TargetRule.Custom) && targetRulesCapabilities[targetRuleType].CanPredictReug)
                     {
-                        // Each available Measured rule that can predict REUG adds its own
-                        // Apr_Extended entry, told apart by the rule name. For example, two such
-                        // rules give two Apr_Extended entries with different names.
-                        items.Add(new DataTypes.AppliedReurType(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended, targetRuleType.Name));
+                        // Each available Custom rule that can predict REUG adds its own
+                        // PredictedCustom entry, told apart by the rule name. For example, two such
+                        // rules give two PredictedCustom entries with different names.
+                        items.Add(new DataTypes.AppliedReurType(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.PredictedCustom, targetRuleType.Name));
                     }
                 }
             }
 
             CreateComboHelperEx(ref comboHelperAppliedReurType, ref comboBoxAppliedReug, items);
 
-            if(fittingDetailsCommon.AppliedReur.AppliedReur.Equals(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended)
+            if(fittingDetailsCommon.AppliedReur.AppliedReur.Equals(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.PredictedCustom)
                 && string.IsNullOrEmpty(fittingDetailsCommon.AppliedReur.Name)
                 && ignoreAvailability)
             {
-                comboHelperAppliedReurType.UpdateControl(new DataTypes.AppliedReurType(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended));
+                comboHelperAppliedReurType.UpdateControl(new DataTypes.AppliedReurType(BriteMex.Data.RemHit.Rem200_1.TAppliedReur.PredictedCustom));
             }
             else
             {
@@ -183,28 +185,29 @@ namespace BriteMex.Plugin.Rem.UI.Components
             #region Applied Recd construction
             // Applied Recd combo box
             items = new List<object>();
-            // Only the listed RECD values become plain entries. Apr_Undefined is handled
+            // Only the listed RECD values become plain entries. PredictedCustom is handled
             // separately, and any other value is left out.
-            foreach (BriteMex.Data.RemHit.Rem200_3.TAppliedRecd appliedRecd in Enum.GetValues(typeof(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd)))
+            foreach (BriteMex.Data.RemHit.Rem200_3.TAppliedRecd appliedRecd in ((BriteMex.Data.RemHit.Rem200_3.TAppliedRecd[])Enum.GetValues(typeof(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd))).Distinct())
             {
                 switch (appliedRecd)
                 {
-                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Camelot:
-                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Car2x0:
-                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_No:
-                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Yes:
-                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Extended:
-                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_User:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.CustomAverageRECD:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Undefined:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.MeasuredRECD:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.PredictedDsl:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.PredictedDsl4:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.PredictedNalNl1:
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.PredictedNalNl2:
                         items.Add(new DataTypes.AppliedRecdType(appliedRecd));
                         break;
-                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined:
-                        // A nameless Apr_Undefined entry is offered only in the
+                    case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.PredictedCustom:
+                        // A nameless PredictedCustom entry is offered only in the
                         // measurement-session case, when the stored RECD value is itself nameless
-                        // Apr_Undefined. Otherwise Apr_Undefined appears only as named extended
+                        // PredictedCustom. Otherwise PredictedCustom appears only as named extended
                         // entries.
                         if (ignoreAvailability)
                         {
-                            if(fittingDetailsCommon.AppliedRecd.AppliedRecd.Equals(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined))
+                            if(fittingDetailsCommon.AppliedRecd.AppliedRecd.Equals(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.PredictedCustom))
                             {
                                 if (string.IsNullOrEmpty(fittingDetailsCommon.AppliedRecd.Name))
                                 {
@@ -221,24 +224,22 @@ namespace BriteMex.Plugin.Rem.UI.Components
             {
                 if (targetRulesCapabilities[targetRuleType].IsAvailable)
                 {
-                    if (targetRuleType.Rule.Equals(DataTypes.TargetRule.Measured) && targetRulesCapabilities[targetRuleType].CanPredictRecdh)
+                    if (targetRuleType.Rule.Equals(DataTypes.TargetRule.Custom) && targetRulesCapabilities[targetRuleType].CanPredictRecdh)
                     {
-                        // In the RECD list, Apr_Undefined carries the extended values. Each
-                        // available Measured rule that can predict RECD adds an Apr_Undefined
-                        // entry tagged with that rule's name. Apr_Extended here is an ordinary
-                        // fixed choice. FromTAppliedRecd maps Apr_Undefined back to Measured to
-                        // match this.
-                        items.Add(new DataTypes.AppliedRecdType(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined, targetRuleType.Name));
+                        // In the RECD list, PredictedCustom carries the extended values. Each
+                        // available Custom rule that can predict RECD adds an PredictedCustom
+                        // entry tagged with that rule's name.
+                        items.Add(new DataTypes.AppliedRecdType(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.PredictedCustom, targetRuleType.Name));
                     }
                 }
             }
 
             CreateComboHelperEx(ref comboHelperAppliedRecdType, ref comboBoxAppliedRecd, items);
 
-            if(fittingDetailsCommon.AppliedRecd.AppliedRecd.Equals(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined)
+            if(fittingDetailsCommon.AppliedRecd.AppliedRecd.Equals(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.PredictedCustom)
                 && string.IsNullOrEmpty(fittingDetailsCommon.AppliedRecd.Name) && ignoreAvailability)
             {
-                comboHelperAppliedRecdType.UpdateControl(new DataTypes.AppliedRecdType(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined));
+                comboHelperAppliedRecdType.UpdateControl(new DataTypes.AppliedRecdType(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.PredictedCustom));
             }
             else
             {
@@ -272,22 +273,8 @@ namespace BriteMex.Plugin.Rem.UI.Components
             labelCouplerType.Visible = comboBoxCouplerType.Visible = true;
             #endregion
 
-            #region optimize view for the selected target rule
-
-            if (selectedTargetRule.Rule== DataTypes.TargetRule.Type1DB)
-            {
-                comboBoxAppliedRecd.Visible = labelAppliedRecd.Visible = false;
-                comboBoxAppliedReug.Visible = labelAppliedReug.Visible = false;
-
-                comboBoxCouplerType.Location = comboBoxAppliedReug.Location;
-                labelCouplerType.Location = labelAppliedReug.Location;
-            }
-            else
-            {
-                comboBoxAppliedRecd.Visible = labelAppliedRecd.Visible = true;
-                comboBoxAppliedReug.Visible = labelAppliedReug.Visible = true;
-            }
-            #endregion
+            comboBoxAppliedRecd.Visible = labelAppliedRecd.Visible = true;
+            comboBoxAppliedReug.Visible = labelAppliedReug.Visible = true;
 
             #region Gender Combobox
             comboHelperGender = new BriteMex.Utility.ComboBoxHelper<Gender>(comboBoxGender, true);
@@ -295,7 +282,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             // it is locked whenever the settings already hold a defined client gender.
             if (remMeasurementSettings != null)
             {
-                if (remMeasurementSettings.Actors.Client.Gender != Gender.gtUndefined)
+                if (remMeasurementSettings.Actors.Client.Gender != IxbeVel.MeasurementMetaData.Interface.Gender.Unknown)
                 {
                     comboBoxGender.Enabled = false;
                 }
@@ -313,10 +300,6 @@ namespace BriteMex.Plugin.Rem.UI.Components
             // The gender row is hidden unless a derived control overrides GenderVisible.
             labelGender.Visible = comboBoxGender.Visible = GenderVisible;
             #endregion
-
-            #region only show CouplerType when the fitting mode is not monaural
-            comboBoxCouplerType.Visible = labelCouplerType.Visible = fittingDetailsCommon.FittingMode != Rem.Types.FittingMode.Monaural;
-            #endregion
         }
 
         /// <summary>
@@ -324,67 +307,12 @@ namespace BriteMex.Plugin.Rem.UI.Components
         /// </summary>
         protected internal virtual bool GenderVisible => false;
 
-        /// <summary>
-        /// Provides conversion from TAppliedRecd enumerated types to target rule
-        /// </summary>
-        /// <param name="appliedRecd">Applied RECD</param>
-        /// <returns>Target rule mapped value based on the applied RECD</returns>
-        private DataTypes.TargetRule FromTAppliedRecd(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd appliedRecd)
-        {
-            // Maps an applied RECD to the target rule it stands for. Apr_Undefined maps to
-            // Measured because extended RECD entries use it. Any value not listed maps to
-            // Undefined.
-            switch (appliedRecd)
-            {
-                case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Factory_51683: return DataTypes.TargetRule.Undefined;
-                case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Car2x0: return DataTypes.TargetRule.Undefined;
-                case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Camelot: return DataTypes.TargetRule.AMCT;
-                default:
-                    switch (appliedRecd)
-                    {
-                        case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_No: return DataTypes.TargetRule.Undefined;
-                        case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Yes: return DataTypes.TargetRule.REUR;
-                        case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Extended: return DataTypes.TargetRule.REUG;
-                        case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_Undefined: return DataTypes.TargetRule.Measured;
-                        case BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_User: return DataTypes.TargetRule.Clinical;
-                    }
-                    break;
-            }
-
-            return DataTypes.TargetRule.Undefined;
-        }
-
-        /// <summary>
-        /// Provides conversion from TAppliedReur enumerated types to target rule
-        /// </summary>
-        /// <param name="appliedReur">Applied REUR</param>
-        /// <returns>Target rule mapped value based on the applied REUR</returns>
-        private DataTypes.TargetRule FromTappliedReur(BriteMex.Data.RemHit.Rem200_1.TAppliedReur appliedReur)
-        {
-            // Maps an applied REUR to its target rule. Apr_Extended maps to Measured, matching the
-            // extended entries added from Measured rules. Unlisted values map to Undefined.
-            switch (appliedReur)
-            {
-                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Factory_51683: return DataTypes.TargetRule.Undefined;
-                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Car2x0: return DataTypes.TargetRule.Undefined;
-                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Camelot: return DataTypes.TargetRule.AMCT;
-                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_None: return DataTypes.TargetRule.Undefined;
-                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Undefined: return DataTypes.TargetRule.Undefined;
-                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_Extended: return DataTypes.TargetRule.Measured;
-                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_REUR: return DataTypes.TargetRule.REUR;
-                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_REUG: return DataTypes.TargetRule.REUG;
-                case BriteMex.Data.RemHit.Rem200_1.TAppliedReur.Apr_User: return DataTypes.TargetRule.Clinical;
-            }
-
-            return DataTypes.TargetRule.Undefined;
-        }
-
         internal void InitializeBase()
         {
             // This needs fittingDetailsCommon, so call it only on a control built with the
             // parameterized constructor. The parameterless one leaves the field null. RECD-related
-            // selections are shown for every applied RECD except Apr_No.
-            ShowRecdTypeSelections(fittingDetailsCommon.AppliedRecd.AppliedRecd != BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_No);
+            // selections are shown for every applied RECD except Undefined.
+            ShowRecdTypeSelections(fittingDetailsCommon.AppliedRecd.AppliedRecd != BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Undefined);
         }
 
         /// <summary>
@@ -441,7 +369,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
                 AppliedRecdChanged(sender, e);
                 // The visibility update runs only when AppliedRecdChanged has a handler. e.Value
                 // must be an AppliedRecdType, or the cast throws.
-                ShowRecdTypeSelections(((DataTypes.AppliedRecdType)e.Value).AppliedRecd != BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Apr_No);
+                ShowRecdTypeSelections(((DataTypes.AppliedRecdType)e.Value).AppliedRecd != BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.Undefined);
             }
         }
 
@@ -458,7 +386,6 @@ namespace BriteMex.Plugin.Rem.UI.Components
             if (FittingModeChanged != null)
             {
                 FittingModeChanged(sender, e);
-                comboBoxCouplerType.Visible = labelCouplerType.Visible = ((Rem.Types.FittingMode)e.Value) != Rem.Types.FittingMode.Monaural;
             }
         }
 

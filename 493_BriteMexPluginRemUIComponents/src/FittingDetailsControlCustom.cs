@@ -106,7 +106,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
             CreateComboHelper<UseBoneConduction>(ref this.comboHelperUseBoneConduction, ref this.comboBoxUseBoneConduction, null);
             // The stored bool is shown through the two-value enum used by the combo.
-            comboHelperUseBoneConduction.UpdateControl(localFittingDetails.CustomBoneConduction ? UseBoneConduction.Enable : UseBoneConduction.Disable);
+            comboHelperUseBoneConduction.UpdateControl(localFittingDetails.CustomBoneConduction ? UseBoneConduction.Yes : UseBoneConduction.No);
 
             CreateComboHelper<AppliedUcl>(ref this.comboHelperAppliedUcl, ref this.comboBoxAppliedUcl, null);
             comboHelperAppliedUcl.UpdateControl(localFittingDetails.CustomAppliedUcl);
@@ -191,7 +191,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             if (sender is BriteMex.Utility.ComboBoxHelper<UseBoneConduction>)
             {
                 // Any value other than Enable is stored as false.
-                this.localFittingDetails.CustomBoneConduction = ((UseBoneConduction)e.Value == UseBoneConduction.Enable);
+                this.localFittingDetails.CustomBoneConduction = ((UseBoneConduction)e.Value == UseBoneConduction.Yes);
             }
 
             if (sender is BriteMex.Utility.ComboBoxHelper<AppliedUcl>)
@@ -273,95 +273,24 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
         #endregion
 
-        private void comboBoxReugOrientation_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            // This reads the stored orientation, not the combo box text, so the new size must
-            // already be written to localFittingDetails for the snap to follow it.
-            switch (this.localFittingDetails.CustomOrientation)
-            {
-                case (CustomReugOrientation.Small):
-                    // A headphone transducer is snapped to the size: Small to ExcHeadPhone, Medium
-                    // to ModHeadPhone, Large to ConsHeadPhone. Insert or Unknown transducers are
-                    // left as they are, but the combo is refreshed either way.
-                    if (
-                        this.localFittingDetails.CustomTransducer == CustomTransducer.ExcHeadPhone
-                        || this.localFittingDetails.CustomTransducer == CustomTransducer.ModHeadPhone
-                        || this.localFittingDetails.CustomTransducer == CustomTransducer.ConsHeadPhone
-                        )
-                    {
-                        this.localFittingDetails.CustomTransducer = CustomTransducer.ExcHeadPhone;
-                    }
-                    this.comboHelperTransducer.UpdateControl(this.localFittingDetails.CustomTransducer);
-                    break;
-
-                case (CustomReugOrientation.Medium):
-                    if (
-                        this.localFittingDetails.CustomTransducer == CustomTransducer.ExcHeadPhone
-                        || this.localFittingDetails.CustomTransducer == CustomTransducer.ModHeadPhone
-                        || this.localFittingDetails.CustomTransducer == CustomTransducer.ConsHeadPhone
-                        )
-                    {
-                        this.localFittingDetails.CustomTransducer = CustomTransducer.ModHeadPhone;
-                    }
-                    this.comboHelperTransducer.UpdateControl(this.localFittingDetails.CustomTransducer);
-                    break;
-
-                case (CustomReugOrientation.Large):
-                    if (
-                        this.localFittingDetails.CustomTransducer == CustomTransducer.ExcHeadPhone
-                        || this.localFittingDetails.CustomTransducer == CustomTransducer.ModHeadPhone
-                        || this.localFittingDetails.CustomTransducer == CustomTransducer.ConsHeadPhone
-                        )
-                    {
-                        this.localFittingDetails.CustomTransducer = CustomTransducer.ConsHeadPhone;
-                    }
-                    this.comboHelperTransducer.UpdateControl(this.localFittingDetails.CustomTransducer);
-                    break;
-
-                default:
-                    break;
-
-            }
-        }
-
         private void comboBoxTransducer_SelectedIndexChanged(object sender, EventArgs e)
         {
             //Hard coded code.
             this.labelAbrNote.Visible = false;  //Start with hiding the note
-            // This mapping is the inverse of the one in the orientation handler. If one update
-            // re-enters the other handler, it writes back the same value, and the two settle after
-            // one round.
             switch (this.localFittingDetails.CustomTransducer)
             {
-                // Unknown changes nothing but the note.
-                case (CustomTransducer.Unknown):
-                    break;
-
-                // Insert transducers force bone conduction off and lock its combo, so a stored
+                // ABR transducers force bone conduction off and lock its combo, so a stored
                 // true cannot survive this choice.
-                case (CustomTransducer.Insert):
-                case (CustomTransducer.InsertWR):
+                case (CustomTransducer.AbrTip):
+                case (CustomTransducer.AbrMold):
                     this.labelAbrNote.Text = StringResources.strAbrNone;
                     this.labelAbrNote.Visible = true;
                     //Reset Bone Conductor
                     comboBoxUseBoneConduction.Enabled = false;
                     this.localFittingDetails.CustomBoneConduction = false;
-                    comboHelperUseBoneConduction.UpdateControl(localFittingDetails.CustomBoneConduction ? UseBoneConduction.Enable : UseBoneConduction.Disable);
+                    comboHelperUseBoneConduction.UpdateControl(localFittingDetails.CustomBoneConduction ? UseBoneConduction.Yes : UseBoneConduction.No);
                     break;
 
-                case (CustomTransducer.ExcHeadPhone):
-                    this.localFittingDetails.CustomOrientation = CustomReugOrientation.Small;
-                    this.comboHelperReugOrientation.UpdateControl(this.localFittingDetails.CustomOrientation);
-                    break;
-
-                case (CustomTransducer.ModHeadPhone):
-                    this.localFittingDetails.CustomOrientation = CustomReugOrientation.Medium;
-                    this.comboHelperReugOrientation.UpdateControl(this.localFittingDetails.CustomOrientation);
-                    break;
-                case (CustomTransducer.ConsHeadPhone):
-                    this.localFittingDetails.CustomOrientation = CustomReugOrientation.Large;
-                    this.comboHelperReugOrientation.UpdateControl(this.localFittingDetails.CustomOrientation);
-                    break;
                 default:
                     break;
             }

@@ -92,7 +92,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             comboHelperTransducer.UpdateControl(localFittingDetails.DslTransducer);
 
             CreateComboHelper<DataTypes.UseBoneConduction>(ref comboHelperUseBoneConduction, ref comboBoxUseBoneConduction);
-            comboHelperUseBoneConduction.UpdateControl(localFittingDetails.DslBoneConduction ? DataTypes.UseBoneConduction.UseBoneConduction : DataTypes.UseBoneConduction.DoNotUseBoneConduction);
+            comboHelperUseBoneConduction.UpdateControl(localFittingDetails.DslBoneConduction ? DataTypes.UseBoneConduction.Yes : DataTypes.UseBoneConduction.No);
 
             CreateComboHelper<DataTypes.AppliedUcl>(ref comboHelperAppliedUcl, ref comboBoxAppliedUcl);
             comboHelperAppliedUcl.UpdateControl(localFittingDetails.DslAppliedUcl);
@@ -167,7 +167,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
                 // Bone conduction is a bool in the model but a two-value enum in the combo. Here
                 // and in the constructor, UseBoneConduction maps to true and any other value to
                 // false.
-                localFittingDetails.DslBoneConduction = (DataTypes.UseBoneConduction)e.Value == DataTypes.UseBoneConduction.UseBoneConduction ? true : false;
+                localFittingDetails.DslBoneConduction = (DataTypes.UseBoneConduction)e.Value == DataTypes.UseBoneConduction.Yes ? true : false;
             }
 
             if (sender is ComboBoxHelper<DataTypes.AppliedUcl>)
@@ -243,59 +243,14 @@ namespace BriteMex.Plugin.Rem.UI.Components
             localFittingDetails.DslBirthDateTime = this.dateTimePickerBirthDate.Value;
         }
 
-        /// <summary>
-        /// Reads the orientation from the model, not the combo box, so it sees the new choice only
-        /// if the model was updated before this runs. Only the three Reug transducers follow the
-        /// orientation. Any other transducer stays as chosen, though the transducer combo is
-        /// refreshed either way.
-        /// </summary>
-        private void comboBoxReugOrientation_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            switch (localFittingDetails.DslOrientation)
-            {
-                case DataTypes.DslReugOrientation.ReugLeft:
-                    if (localFittingDetails.DslTransducer == DataTypes.DslTransducer.ReugLeft ||
-                        localFittingDetails.DslTransducer == DataTypes.DslTransducer.ReugRight ||
-                        localFittingDetails.DslTransducer == DataTypes.DslTransducer.ReugUnknown)
-                    {
-                        localFittingDetails.DslTransducer = DataTypes.DslTransducer.ReugLeft;
-                    }
-                    comboHelperTransducer.UpdateControl(localFittingDetails.DslTransducer);
-                    break;
-                case DataTypes.DslReugOrientation.ReugRight:
-                    if (localFittingDetails.DslTransducer == DataTypes.DslTransducer.ReugLeft ||
-                        localFittingDetails.DslTransducer == DataTypes.DslTransducer.ReugRight ||
-                        localFittingDetails.DslTransducer == DataTypes.DslTransducer.ReugUnknown)
-                    {
-                        localFittingDetails.DslTransducer = DataTypes.DslTransducer.ReugRight;
-                    }
-                    comboHelperTransducer.UpdateControl(localFittingDetails.DslTransducer);
-                    break;
-                case DataTypes.DslReugOrientation.ReugUnknown:
-                    if (localFittingDetails.DslTransducer == DataTypes.DslTransducer.ReugLeft ||
-                        localFittingDetails.DslTransducer == DataTypes.DslTransducer.ReugRight ||
-                        localFittingDetails.DslTransducer == DataTypes.DslTransducer.ReugUnknown)
-                    {
-                        localFittingDetails.DslTransducer = DataTypes.DslTransducer.ReugUnknown;
-                    }
-                    comboHelperTransducer.UpdateControl(localFittingDetails.DslTransducer);
-                    break;
-            }
-        }
-
-        /// <summary>
-        /// Reverse of the orientation handler: a Reug transducer sets the matching orientation.
-        /// Both directions pair Left, Right and Unknown the same way. If refreshing one combo
-        /// raises the other handler, the values already agree and nothing changes again.
-        /// </summary>
         void comboBoxTransducer_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Hidden up front so the note shows only while Ed4674 or Ed4678 is selected.
+            // Hidden up front so the note shows only while an ABR transducer is selected.
             this.labelAbrNote.Visible = false;
             switch (localFittingDetails.DslTransducer)
             {
-                case DataTypes.DslTransducer.Ed4674:
-                case DataTypes.DslTransducer.Ed4678:
+                case DataTypes.DslTransducer.AbrTip:
+                case DataTypes.DslTransducer.AbrMold:
 
                     this.labelAbrNote.Text = StringResources.strAbrNone;
                     this.labelAbrNote.Visible = true;
@@ -305,19 +260,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
                     // and the model agree.
                     this.comboBoxUseBoneConduction.Enabled = false;
                     localFittingDetails.DslBoneConduction = false;
-                    comboHelperUseBoneConduction.UpdateControl(localFittingDetails.DslBoneConduction ? DataTypes.UseBoneConduction.UseBoneConduction : DataTypes.UseBoneConduction.DoNotUseBoneConduction);
-                    break;
-                case DataTypes.DslTransducer.ReugLeft:
-                    localFittingDetails.DslOrientation = DataTypes.DslReugOrientation.ReugLeft;
-                    comboHelperReugOrientation.UpdateControl(localFittingDetails.DslOrientation);
-                    break;
-                case DataTypes.DslTransducer.ReugRight:
-                    localFittingDetails.DslOrientation = DataTypes.DslReugOrientation.ReugRight;
-                    comboHelperReugOrientation.UpdateControl(localFittingDetails.DslOrientation);
-                    break;
-                case DataTypes.DslTransducer.ReugUnknown:
-                    localFittingDetails.DslOrientation = DataTypes.DslReugOrientation.ReugUnknown;
-                    comboHelperReugOrientation.UpdateControl(localFittingDetails.DslOrientation);
+                    comboHelperUseBoneConduction.UpdateControl(localFittingDetails.DslBoneConduction ? DataTypes.UseBoneConduction.Yes : DataTypes.UseBoneConduction.No);
                     break;
             }
         }

@@ -127,81 +127,11 @@ namespace BriteMex.Plugin.Rem.UI.Components
             localFittingDetails.Dsl4BirthDateTime = dateTimePickerBirthDate.Value;
         }
 
-        private void comboBoxReugOrientation_SelectedIndexChanged(object sender, EventArgs e)
-        {
-            // Reads the stored orientation, not the combo box, so the helper must already have
-            // written the new selection. Only the three DP450 transducers are remapped: Straight
-            // gives RoundPlug, Elbow gives CircularSideplug and Custom gives CircularOption5. Any
-            // other transducer is kept, and the box is refreshed either way.
-            switch (localFittingDetails.Dsl4Orientation)
-            {
-                case Dsl4Orientation.Straight:
-                    {
-                        if ((localFittingDetails.Dsl4Transducer == Dsl4Transducer.DP450RoundPlug)
-                            || (localFittingDetails.Dsl4Transducer == Dsl4Transducer.DP450CircularSideplug)
-                            || (localFittingDetails.Dsl4Transducer == Dsl4Transducer.DP450CircularOption5))
-                        {
-                            localFittingDetails.Dsl4Transducer = Dsl4Transducer.DP450RoundPlug;
-                        }
-                        comboHelperTransducer.UpdateControl(localFittingDetails.Dsl4Transducer);
-                    }
-                    break;
-                case Dsl4Orientation.Elbow:
-                    {
-                        if ((localFittingDetails.Dsl4Transducer == Dsl4Transducer.DP450RoundPlug)
-                            || (localFittingDetails.Dsl4Transducer == Dsl4Transducer.DP450CircularSideplug)
-                            || (localFittingDetails.Dsl4Transducer == Dsl4Transducer.DP450CircularOption5))
-                        {
-                            localFittingDetails.Dsl4Transducer = Dsl4Transducer.DP450CircularSideplug;
-                        }
-                        comboHelperTransducer.UpdateControl(localFittingDetails.Dsl4Transducer);
-                    }
-                    break;
-                case Dsl4Orientation.Custom:
-                    {
-                        if ((localFittingDetails.Dsl4Transducer == Dsl4Transducer.DP450RoundPlug)
-                            || (localFittingDetails.Dsl4Transducer == Dsl4Transducer.DP450CircularSideplug)
-                            || (localFittingDetails.Dsl4Transducer == Dsl4Transducer.DP450CircularOption5))
-                        {
-                            localFittingDetails.Dsl4Transducer = Dsl4Transducer.DP450CircularOption5;
-                        }
-                        comboHelperTransducer.UpdateControl(localFittingDetails.Dsl4Transducer);
-                    }
-                    break;
-            }
-        }
-
         private void comboBoxTransducer_SelectedIndexChanged(object sender, EventArgs e)
         {
             // The note is hidden on every transducer change, whichever value is picked.
             labelAbrNote.Visible = false;
 
-            // This is the inverse of the orientation mapping above: RoundPlug gives Straight,
-            // CircularSideplug gives Elbow and CircularOption5 gives Custom. Because the two maps
-            // agree, a change that passes through both handlers, such as Elbow to CircularSideplug
-            // and back to Elbow, writes the same values again. Other transducers leave the
-            // orientation as it is.
-            switch (localFittingDetails.Dsl4Transducer)
-            {
-                case Dsl4Transducer.DP450RoundPlug:
-                    {
-                        localFittingDetails.Dsl4Orientation = Dsl4Orientation.Straight;
-                        comboHelperReugOrientation.UpdateControl(localFittingDetails.Dsl4Orientation);
-                    }
-                    break;
-                case Dsl4Transducer.DP450CircularSideplug:
-                    {
-                        localFittingDetails.Dsl4Orientation = Dsl4Orientation.Elbow;
-                        comboHelperReugOrientation.UpdateControl(localFittingDetails.Dsl4Orientation);
-                    }
-                    break;
-                case Dsl4Transducer.DP450CircularOption5:
-                    {
-                        localFittingDetails.Dsl4Orientation = Dsl4Orientation.Custom;
-                        comboHelperReugOrientation.UpdateControl(localFittingDetails.Dsl4Orientation);
-                    }
-                    break;
-            }
         }
 
 

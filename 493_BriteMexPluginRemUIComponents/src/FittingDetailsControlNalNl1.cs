@@ -332,13 +332,13 @@ namespace BriteMex.Plugin.Rem.UI.Components
                 case NalNl1HearingAidTypePresentation.ITE:
                     return NalNl1Tubing.None;
 
-                case NalNl1HearingAidTypePresentation.BTE_N13: return NalNl1Tubing.Loops;
-                case NalNl1HearingAidTypePresentation.BTE_Libby3: return NalNl1Tubing.Std13;
-                case NalNl1HearingAidTypePresentation.BTE_Libby4: return NalNl1Tubing.Std;
-                case NalNl1HearingAidTypePresentation.BTE_Cfa2Horn: return NalNl1Tubing.Bore25;
-                case NalNl1HearingAidTypePresentation.BTE_Cfa3SteppedBore: return NalNl1Tubing.Bore30;
-                case NalNl1HearingAidTypePresentation.BTE_6C5: return NalNl1Tubing.Fiveftslim;
-                case NalNl1HearingAidTypePresentation.BTE_6C10: return NalNl1Tubing.Tenftslim;
+                case NalNl1HearingAidTypePresentation.BTE_N13: return NalNl1Tubing.N13;
+                case NalNl1HearingAidTypePresentation.BTE_Libby3: return NalNl1Tubing.Libby3;
+                case NalNl1HearingAidTypePresentation.BTE_Libby4: return NalNl1Tubing.Libby4;
+                case NalNl1HearingAidTypePresentation.BTE_Cfa2Horn: return NalNl1Tubing.Cfa2Horn;
+                case NalNl1HearingAidTypePresentation.BTE_Cfa3SteppedBore: return NalNl1Tubing.Cfa3SteppedBore;
+                case NalNl1HearingAidTypePresentation.BTE_6C5: return NalNl1Tubing._6C5;
+                case NalNl1HearingAidTypePresentation.BTE_6C10: return NalNl1Tubing._6C10;
 
                 default:
                     throw new ArgumentOutOfRangeException(string.Format("'{0}' is not a valid NalNl1HearingAidType", nalNl1HearingAidType));
@@ -365,13 +365,13 @@ namespace BriteMex.Plugin.Rem.UI.Components
                 case NalNl1HearingAidType.BTE:
                     switch (tubing)
                     {
-                        case NalNl1Tubing.Std: return NalNl1HearingAidTypePresentation.BTE_Libby4;
-                        case NalNl1Tubing.Std13: return NalNl1HearingAidTypePresentation.BTE_Libby3;
-                        case NalNl1Tubing.Bore25: return NalNl1HearingAidTypePresentation.BTE_Cfa2Horn;
-                        case NalNl1Tubing.Bore30: return NalNl1HearingAidTypePresentation.BTE_Cfa3SteppedBore;
-                        case NalNl1Tubing.Loops: return NalNl1HearingAidTypePresentation.BTE_N13;
-                        case NalNl1Tubing.Fiveftslim: return NalNl1HearingAidTypePresentation.BTE_6C5;
-                        case NalNl1Tubing.Tenftslim: return NalNl1HearingAidTypePresentation.BTE_6C10;
+                        case NalNl1Tubing.Libby4: return NalNl1HearingAidTypePresentation.BTE_Libby4;
+                        case NalNl1Tubing.Libby3: return NalNl1HearingAidTypePresentation.BTE_Libby3;
+                        case NalNl1Tubing.Cfa2Horn: return NalNl1HearingAidTypePresentation.BTE_Cfa2Horn;
+                        case NalNl1Tubing.Cfa3SteppedBore: return NalNl1HearingAidTypePresentation.BTE_Cfa3SteppedBore;
+                        case NalNl1Tubing.N13: return NalNl1HearingAidTypePresentation.BTE_N13;
+                        case NalNl1Tubing._6C5: return NalNl1HearingAidTypePresentation.BTE_6C5;
+                        case NalNl1Tubing._6C10: return NalNl1HearingAidTypePresentation.BTE_6C10;
                         case NalNl1Tubing.None: return NalNl1HearingAidTypePresentation.BTE_N13;
                         default:
                             throw new ArgumentOutOfRangeException(string.Format("'{0}' is not a valid NalNl1Tubing", tubing));

@@ -331,20 +331,20 @@ namespace BriteMex.Plugin.Rem.UI.Components
             switch (nalNl2HearingAidType)
             {
                 case NalNl2HearingAidTypePresentation.CIC:
-                    return NalNl2HearingAidType.TYPE_CIC;
+                    return NalNl2HearingAidType.CIC;
 
                 case NalNl2HearingAidTypePresentation.ITC:
-                    return NalNl2HearingAidType.TYPE_ITC;
+                    return NalNl2HearingAidType.ITC;
 
                 case NalNl2HearingAidTypePresentation.ITE:
-                    return NalNl2HearingAidType.TYPE_ITE;
+                    return NalNl2HearingAidType.ITE;
 
                 case NalNl2HearingAidTypePresentation.BTE_N13:
                 case NalNl2HearingAidTypePresentation.BTE_Libby3:
                 case NalNl2HearingAidTypePresentation.BTE_Libby4:
                 case NalNl2HearingAidTypePresentation.BTE_ThinTube:
                 case NalNl2HearingAidTypePresentation.BTE_RITC:
-                    return NalNl2HearingAidType.TYPE_BTE_OR_OTE;
+                    return NalNl2HearingAidType.BTE;
                 
                 default:
                     throw new ArgumentOutOfRangeException(string.Format("'{0}' is not a valid NalNl2HearingAidType", nalNl2HearingAidType));
@@ -358,13 +358,13 @@ namespace BriteMex.Plugin.Rem.UI.Components
         {
             switch (nalNl2HearingAidType)
             {
-                case NalNl2HearingAidTypePresentation.CIC:    return NalNl2Tubing.NONE;
-                case NalNl2HearingAidTypePresentation.ITC: return NalNl2Tubing.NONE;
-                case NalNl2HearingAidTypePresentation.ITE: return NalNl2Tubing.NONE;
+                case NalNl2HearingAidTypePresentation.CIC:    return NalNl2Tubing.None;
+                case NalNl2HearingAidTypePresentation.ITC: return NalNl2Tubing.None;
+                case NalNl2HearingAidTypePresentation.ITE: return NalNl2Tubing.None;
                 case NalNl2HearingAidTypePresentation.BTE_N13: return NalNl2Tubing.N13;
-                case NalNl2HearingAidTypePresentation.BTE_Libby3: return NalNl2Tubing.LIBBY_N3;
-                case NalNl2HearingAidTypePresentation.BTE_Libby4: return NalNl2Tubing.LIBBY_N4;
-                case NalNl2HearingAidTypePresentation.BTE_ThinTube: return NalNl2Tubing.THIN1;
+                case NalNl2HearingAidTypePresentation.BTE_Libby3: return NalNl2Tubing.Libby3;
+                case NalNl2HearingAidTypePresentation.BTE_Libby4: return NalNl2Tubing.Libby4;
+                case NalNl2HearingAidTypePresentation.BTE_ThinTube: return NalNl2Tubing.ThinTube;
                 case NalNl2HearingAidTypePresentation.BTE_RITC: return NalNl2Tubing.RITC;
                 default:
                     throw new ArgumentOutOfRangeException(String.Format("'{0}' is not a valid NalNl2HearingAidType", nalNl2HearingAidType));
@@ -379,20 +379,20 @@ namespace BriteMex.Plugin.Rem.UI.Components
         {
             switch (hiType)
             {
-                case NalNl2HearingAidType.TYPE_CIC: return NalNl2HearingAidTypePresentation.CIC;
-                case NalNl2HearingAidType.TYPE_ITC: return NalNl2HearingAidTypePresentation.ITC;
-                case NalNl2HearingAidType.TYPE_ITE: return NalNl2HearingAidTypePresentation.ITE;
-                case NalNl2HearingAidType.TYPE_BTE_OR_OTE:
+                case NalNl2HearingAidType.CIC: return NalNl2HearingAidTypePresentation.CIC;
+                case NalNl2HearingAidType.ITC: return NalNl2HearingAidTypePresentation.ITC;
+                case NalNl2HearingAidType.ITE: return NalNl2HearingAidTypePresentation.ITE;
+                case NalNl2HearingAidType.BTE:
                     switch (tubing)
                     {
-                        case NalNl2Tubing.LIBBY_N4: return NalNl2HearingAidTypePresentation.BTE_Libby4;
-                        case NalNl2Tubing.LIBBY_N3: return NalNl2HearingAidTypePresentation.BTE_Libby3;
+                        case NalNl2Tubing.Libby4: return NalNl2HearingAidTypePresentation.BTE_Libby4;
+                        case NalNl2Tubing.Libby3: return NalNl2HearingAidTypePresentation.BTE_Libby3;
                         case NalNl2Tubing.N13: return NalNl2HearingAidTypePresentation.BTE_N13;
-                        case NalNl2Tubing.THIN1: return NalNl2HearingAidTypePresentation.BTE_ThinTube;
+                        case NalNl2Tubing.ThinTube: return NalNl2HearingAidTypePresentation.BTE_ThinTube;
                         case NalNl2Tubing.RITC: return NalNl2HearingAidTypePresentation.BTE_RITC;
                         // A BTE aid saved with no tubing is shown as the N13 style. Once that
                         // entry is picked, the tubing is written back as N13, not NONE.
-                        case NalNl2Tubing.NONE: return NalNl2HearingAidTypePresentation.BTE_N13;
+                        case NalNl2Tubing.None: return NalNl2HearingAidTypePresentation.BTE_N13;
                         default:
                             throw new ArgumentOutOfRangeException(String.Format("'{0}' is not a valid NalNl2Tubing", tubing));
                     }      

@@ -129,9 +129,9 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
 			_fittingMode = _remMeasurementSettings.FittingDetails.FittingMode;
 			_couplerType = _remMeasurementSettings.FittingDetails.CouplerType;
-			// When the client gender is Both, the gender stored with the fitting details is used
+			// When the client gender is unknown, the gender stored with the fitting details is used
 			// instead.
-			_Gender =  _remMeasurementSettings.Actors.Client.Gender != Gender.Both ? GenderConverter.Convert(_remMeasurementSettings.Actors.Client.Gender) : GenderConverter.Convert(_remMeasurementSettings.FittingDetails.ClientGender);
+			_Gender =  _remMeasurementSettings.Actors.Client.Gender != IxbeVel.MeasurementMetaData.Interface.Gender.Unknown ? GenderConverter.Convert(_remMeasurementSettings.Actors.Client.Gender) : GenderConverter.Convert(_remMeasurementSettings.FittingDetails.ClientGender);
 
 			this.helpNamespace = helpNamespace;
 			CommonConstructor(selectedTargetRule, targetRulesCapabilities, false);
@@ -198,13 +198,13 @@ namespace BriteMex.Plugin.Rem.UI.Components
 				return GetRecdCouplerAdapterFromMs();
 			}
 
-			if (_storage[Ear.Open].Record.CouplerCurveCouplerAdapter != TCouplerAdapter.eUndefined)
+			if (_storage[Ear.Right].Record.CouplerCurveCouplerAdapter != TCouplerAdapter.Unknown)
 			{
-				return _storage[Ear.Open].Record.CouplerCurveCouplerAdapter;
+				return _storage[Ear.Right].Record.CouplerCurveCouplerAdapter;
 			}
-			if (_storage[Ear.ClosedLeft].Record.CouplerCurveCouplerAdapter != TCouplerAdapter.eUndefined)
+			if (_storage[Ear.Left].Record.CouplerCurveCouplerAdapter != TCouplerAdapter.Unknown)
 			{
-				return _storage[Ear.ClosedLeft].Record.CouplerCurveCouplerAdapter;
+				return _storage[Ear.Left].Record.CouplerCurveCouplerAdapter;
 			}
 			return GetRecdCouplerAdapterFromMs();
 		}
@@ -214,7 +214,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 		/// </summary>
 		private TCouplerAdapter GetRecdCouplerAdapterFromMs()
 		{
-			return _remMeasurementSettings is null ? TCouplerAdapter.eUndefined : _remMeasurementSettings.CouplerAdapter;
+			return _remMeasurementSettings is null ? TCouplerAdapter.Unknown : _remMeasurementSettings.CouplerAdapter;
 		}
 
 		/// <summary>
@@ -227,13 +227,13 @@ namespace BriteMex.Plugin.Rem.UI.Components
 				return GetRecdEarpieceFromMs();
 			}
 
-			if (_storage[Ear.Open].Record.Earpiece != TEarpiece.eUndefined)
+			if (_storage[Ear.Right].Record.Earpiece != TEarpiece.Unknown)
 			{
-				return _storage[Ear.Open].Record.Earpiece;
+				return _storage[Ear.Right].Record.Earpiece;
 			}
-			if (_storage[Ear.ClosedLeft].Record.Earpiece != TEarpiece.eUndefined)
+			if (_storage[Ear.Left].Record.Earpiece != TEarpiece.Unknown)
 			{
-				return _storage[Ear.ClosedLeft].Record.Earpiece;
+				return _storage[Ear.Left].Record.Earpiece;
 			}
 			return GetRecdEarpieceFromMs();
 		}
@@ -245,7 +245,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 		{
 			if (_remMeasurementSettings is not null)
 				return _remMeasurementSettings.Earpiece;
-			return TEarpiece.eUndefined;
+			return TEarpiece.Unknown;
 		}
 
 		/// <summary>
@@ -439,12 +439,12 @@ namespace BriteMex.Plugin.Rem.UI.Components
 						Controls.Add(_fittingDetailsControlManual);
 
 						_fittingDetailsControlManual.TargetRule = targetRule; 
-						// A Manual REUR is shown as Original. REcd is always reset to RefEq, and
+						// An entered REUR is shown as measured. REcd is always reset to the DSL prediction, and
 						// mode, coupler and gender come from the form's fields rather than
 						// _fittingDetailsCommon.
-						_fittingDetailsControlManual.AppliedReur = (AppliedReur.AppliedReur==TAppliedReur.Manual) ?   new AppliedReurType(TAppliedReur.Original) : _appliedReur;
+						_fittingDetailsControlManual.AppliedReur = (AppliedReur.AppliedReur==TAppliedReur.EnteredReur) ?   new AppliedReurType(TAppliedReur.MeasuredReur) : _appliedReur;
 
-						_fittingDetailsControlManual.AppliedRecd = new AppliedRecdType(TAppliedRecd.RefEq);
+						_fittingDetailsControlManual.AppliedRecd = new AppliedRecdType(TAppliedRecd.PredictedDsl);
 						_fittingDetailsControlManual.FittingMode = _fittingMode;
 						_fittingDetailsControlManual.CouplerType = _couplerType;
 						_fittingDetailsControlManual.ClientGender = _Gender;
@@ -546,8 +546,8 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
 			if (_currentFittingDetailsControl is not null)
 			{
-				// RECD type choices are shown unless the applied REcd is eCustom.
-				_currentFittingDetailsControl.ShowRecdTypeSelections(AppliedRecd.AppliedRecd != TAppliedRecd.eCustom);
+				// RECD type choices are shown unless the applied REcd is Undefined.
+				_currentFittingDetailsControl.ShowRecdTypeSelections(AppliedRecd.AppliedRecd != TAppliedRecd.Undefined);
 			}
 
 			ResumeLayout(false);
@@ -569,49 +569,49 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
 		/// <summary>
 		/// Chooses the REUR prediction after a rule change. If REUR curves exist for the
-		/// closed-left or open ear and the current panel's REUG combo has a selection, the current
-		/// value is kept. Otherwise only the rule-derived kinds (NacMid, Custom, NoPrediction,
-		/// NalNl1, NalNl2) are replaced; other kinds such as Original are kept. Example: NacMid
-		/// with a switch to NalNl2 that CanPredictReug gives NalNl2, while a rule missing from the
-		/// capabilities gives NacMid.
+		/// left or right ear and the current panel's REUG combo has a selection, the current
+		/// value is kept. Otherwise only the rule-derived kinds (PredictedDsl, PredictedCustom,
+		/// PredictedDsl4, PredictedNalNl1, PredictedNalNl2) are replaced; other kinds such as
+		/// MeasuredReur are kept. Example: PredictedDsl with a switch to NalNl2 that CanPredictReug
+		/// gives PredictedNalNl2, while a rule missing from the capabilities gives PredictedDsl.
 		/// </summary>
 		private AppliedReurType SetAppliedReur(TargetRuleType target, AppliedReurType currentReur)
 		{
 			AppliedReurType temp = currentReur;
 
-			if (_storage[Ear.ClosedLeft].Record[TestType.Reur].Count > 0 || _storage[Ear.Open].Record[TestType.Reur].Count > 0)
+			if (_storage[Ear.Left].Record[TestType.Reur].Count > 0 || _storage[Ear.Right].Record[TestType.Reur].Count > 0)
 			{
 				if (_currentFittingDetailsControl.comboBoxAppliedReug.SelectedIndex != -1)
 					return currentReur;
 			}
 
-			if (currentReur.AppliedReur == TAppliedReur.NacMid || currentReur.AppliedReur == TAppliedReur.Custom || currentReur.AppliedReur == TAppliedReur.NoPrediction || temp.AppliedReur == TAppliedReur.NalNl1 || temp.AppliedReur == TAppliedReur.NalNl2)
+			if (currentReur.AppliedReur == TAppliedReur.PredictedDsl || currentReur.AppliedReur == TAppliedReur.PredictedCustom || currentReur.AppliedReur == TAppliedReur.PredictedDsl4 || temp.AppliedReur == TAppliedReur.PredictedNalNl1 || temp.AppliedReur == TAppliedReur.PredictedNalNl2)
 			{
 				if (_targetRulesCapabilities.ContainsKey(target) && _targetRulesCapabilities[target].CanPredictReug)
 				{
 					switch (target.Rule)
 					{
 						case TargetRule.DSL4:
-							temp = new AppliedReurType(TAppliedReur.NoPrediction);
+							temp = new AppliedReurType(TAppliedReur.PredictedDsl4);
 							break;
 						case TargetRule.Custom:
-							temp = new AppliedReurType(TAppliedReur.Custom, target.Name);
+							temp = new AppliedReurType(TAppliedReur.PredictedCustom, target.Name);
 							break;
 						case TargetRule.DSL:
 						case TargetRule.Manual:
-							temp = new AppliedReurType(TAppliedReur.NacMid);
+							temp = new AppliedReurType(TAppliedReur.PredictedDsl);
 							break;
 						case TargetRule.NalNl1:
-							temp = new AppliedReurType(TAppliedReur.NalNl1);
+							temp = new AppliedReurType(TAppliedReur.PredictedNalNl1);
 							break;
 						case TargetRule.NalNl2:
-							temp = new AppliedReurType(TAppliedReur.NalNl2);
+							temp = new AppliedReurType(TAppliedReur.PredictedNalNl2);
 							break;
 					}
 				}
 				else
 				{
-					temp = new AppliedReurType(TAppliedReur.NacMid);
+					temp = new AppliedReurType(TAppliedReur.PredictedDsl);
 				}
 			}
 
@@ -619,46 +619,46 @@ namespace BriteMex.Plugin.Rem.UI.Components
 		}
 
 		/// <summary>
-		/// Same rules as SetAppliedReur, but for REcd, with RefEq as the fallback. Example:
-		/// NoPrediction with a switch to DSL that CanPredictRecdh gives RefEq.
+		/// Same rules as SetAppliedReur, but for REcd, with PredictedDsl as the fallback.
+		/// Example: PredictedDsl4 with a switch to DSL that CanPredictRecdh gives PredictedDsl.
 		/// </summary>
 		private AppliedRecdType SetAppliedRecd(TargetRuleType target, AppliedRecdType currentRecd)
 		{
 			AppliedRecdType temp = currentRecd;
 
-			if (_storage[Ear.ClosedLeft].Record[TestType.Reur].Count > 0 || _storage[Ear.Open].Record[TestType.Reur].Count > 0)
+			if (_storage[Ear.Left].Record[TestType.Reur].Count > 0 || _storage[Ear.Right].Record[TestType.Reur].Count > 0)
 			{
 				if (_currentFittingDetailsControl.comboBoxAppliedRecd.SelectedIndex != -1)
 					return currentRecd;
 			}
 
-			if (currentRecd.AppliedRecd == TAppliedRecd.RefEq || currentRecd.AppliedRecd == TAppliedRecd.NoPrediction || currentRecd.AppliedRecd == TAppliedRecd.Custom || temp.AppliedRecd == TAppliedRecd.NalNl1 || temp.AppliedRecd == TAppliedRecd.NalNl2)
+			if (currentRecd.AppliedRecd == TAppliedRecd.PredictedDsl || currentRecd.AppliedRecd == TAppliedRecd.PredictedDsl4 || currentRecd.AppliedRecd == TAppliedRecd.PredictedCustom || temp.AppliedRecd == TAppliedRecd.PredictedNalNl1 || temp.AppliedRecd == TAppliedRecd.PredictedNalNl2)
 			{
 				if (_targetRulesCapabilities.ContainsKey(target) && _targetRulesCapabilities[target].CanPredictRecdh)
 				{
 					switch (target.Rule)
 					{
 						case TargetRule.DSL4:
-							temp = new AppliedRecdType(TAppliedRecd.NoPrediction);
+							temp = new AppliedRecdType(TAppliedRecd.PredictedDsl4);
 							break;
 						case TargetRule.Custom:
-							temp = new AppliedRecdType(TAppliedRecd.Custom, target.Name);
+							temp = new AppliedRecdType(TAppliedRecd.PredictedCustom, target.Name);
 							break;
 						case TargetRule.DSL:
 						case TargetRule.Manual:
-							temp = new AppliedRecdType(TAppliedRecd.RefEq);
+							temp = new AppliedRecdType(TAppliedRecd.PredictedDsl);
 							break;
 						case TargetRule.NalNl1:
-							temp = new AppliedRecdType(TAppliedRecd.NalNl1);
+							temp = new AppliedRecdType(TAppliedRecd.PredictedNalNl1);
 							break;
 						case TargetRule.NalNl2:
-							temp = new AppliedRecdType(TAppliedRecd.NalNl2);
+							temp = new AppliedRecdType(TAppliedRecd.PredictedNalNl2);
 							break;
 					}
 				}
 				else
 				{
-					temp = new AppliedRecdType(TAppliedRecd.RefEq);
+					temp = new AppliedRecdType(TAppliedRecd.PredictedDsl);
 				}
 			}
 
@@ -827,27 +827,17 @@ namespace BriteMex.Plugin.Rem.UI.Components
 					detailsChanged = true;
 				}
 
-				// Unless the hearing aid type is Custom, the tubing is reset to the slim-tube
-				// value on every save.
-				if (_remMeasurementSettings.FittingDetails.NalNl1HearingAidType != NalNl1HearingAidType.Custom)
-				{
-					_remMeasurementSettings.FittingDetails.NalNl1Tubing = NalNl1Tubing.SlimTubeMouldsStyle;
-				}
-				if (_remMeasurementSettings.FittingDetails.NalNl2HearingAidType != NalNl2HearingAidType.Custom)
-				{
-					_remMeasurementSettings.FittingDetails.NalNl2Tubing = NalNl2Tubing.SlimTubeMoulds;
-				}
 			}
 			finally
 			{
 				_remMeasurementSettings.FittingDetails.ReleaseEvents();
 				if (fittingModeChanged)
 				{
-					_remMeasurementSettings.FittingDetails.Notify(MeasurementSettingsNotificationID.FittingModeChanged, _fittingMode);
+					_remMeasurementSettings.FittingDetails.Notify(MeasurementSettingsNotificationID.FittingMode, _fittingMode);
 				}
 				if (detailsChanged)
 				{
-					_remMeasurementSettings.FittingDetails.Notify(MeasurementSettingsNotificationID.FittingDetailsChanged, fittingDetails);
+					_remMeasurementSettings.FittingDetails.Notify(MeasurementSettingsNotificationID.FittingDetails, fittingDetails);
 				}
 			}
 		}
@@ -1026,12 +1016,12 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
 			TCouplerAdapter couplerInCurveAdmin = GetCouplerForCurrentTargetRule();
 
-			if (couplerInCurveAdmin != TCouplerAdapter.eUndefined)
+			if (couplerInCurveAdmin != TCouplerAdapter.Unknown)
 				_remMeasurementSettings.CouplerAdapter = couplerInCurveAdmin;
 
 			TEarpiece earpieceInCurveAdmin = GetEarpieceForCurrentTargetRule();
 
-			if (earpieceInCurveAdmin != TEarpiece.eUndefined)
+			if (earpieceInCurveAdmin != TEarpiece.Unknown)
 				_remMeasurementSettings.Earpiece = earpieceInCurveAdmin;
 		}
 
@@ -1059,7 +1049,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 					return EnumUtil.GetTCouplerAdapter(_localFittingDetailsCustom.CustomCouplerAdapter);
 			}
 
-			return TCouplerAdapter.eUndefined;
+			return TCouplerAdapter.Unknown;
 		}
 
 		/// <summary>
@@ -1079,7 +1069,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 					return EnumUtil.GetTearpiece(_localFittingDetailsCustom.CustomEarpiece);
 			}
 
-			return TEarpiece.eUndefined;
+			return TEarpiece.Unknown;
 		}
 
 		private void buttonAdvancedSetting_Click(object sender, EventArgs e)

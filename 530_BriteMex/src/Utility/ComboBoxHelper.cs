@@ -44,5 +44,14 @@ namespace BriteMex.Utility
 			comboBox.SelectedIndex = values.IndexOf(value);
 			updating = false;
 		}
+
+		public void RemoveItem(T value)
+		{
+			int index = values.IndexOf(value);
+			if (index < 0)
+				return;
+			values.RemoveAt(index);
+			comboBox.Items.RemoveAt(index);
+		}
 	}
 }
