@@ -1092,6 +1092,8 @@ namespace BriteMex.Plugin.Rem
       FittingMode_0_2 = 57349,
       BinauralMeasurement = 57350,
       RealEarUnaided = 57351,
+      // rem-500: the RECD player's (500) mode of its DSL buttons (no counterpart)
+      DSL = 57352,
     }
 
     public enum FrequencyWeighting

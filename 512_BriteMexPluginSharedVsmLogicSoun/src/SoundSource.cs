@@ -60,5 +60,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		FromMicrophone = Live,
 		InternalMedia = File,
 		KeyEmulation = 53248,
+		// rem-500: the REM process's (500) title of a sound-preset button (no counterpart)
+		SoundPreset = 57344,
 	}
 }

@@ -217,6 +217,8 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Single = Transient,
 		BeforeAmplification = Transient,
 		AfterAmplification = Continues,
+		// rem-500: the noise-reduction test's label spectrum (500; no counterpart)
+		LABEL = 57344,
 	};
 
 	/// <summary>
