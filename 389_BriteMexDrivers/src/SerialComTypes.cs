@@ -294,5 +294,10 @@ namespace BriteMex.Drivers
         bool SetFwUpgradeMode();
 
         void LaunchFirmwareDialog();
+
+        // rem-500: the new-firmware notice and the upgrade object the REM process (500) takes from it
+        event BriteMex.GuiTools.NewFWAvailableCommonEventHandler NewFirmwareAvailableSync;
+
+        BriteMex.GuiTools.IFwUpgradeServiceInterface FirmwareUpgradeObject();
     }
 }
