@@ -148,18 +148,6 @@ namespace BriteMex.Plugin.Rem.Logic
 
     public enum UclExistence { NoUcl, UclExist }
 
-    /// <summary>What a target rule can do (the service's capability matrix).</summary>
-    public struct TargetRulesCapability
-    {
-        public bool IsAvailable;
-        public bool CanPredictReug;
-        public bool CanPredictRecdh;
-        public bool CanPredictRecdt;
-        public bool CanPredictMle;
-        public bool SupportsVocalEffort;
-        public string TargetName;
-        public NorsaVel.GenericXmlSerializer.SerializableVersion TargetVersion;
-    }
 
     /// <summary>One 9-point data record of the DSL v4.2 library (dsl32v4.dll), in dB.</summary>
     [StructLayout(LayoutKind.Sequential)]
