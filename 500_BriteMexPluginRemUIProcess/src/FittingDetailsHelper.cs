@@ -9,7 +9,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
 {
     public static class FittingDetailsHelper
     {
-        public static void ShowFittingDetails(Storage storage, Configuration configuration, RemBase remBase)
+        public static void ShowFittingDetails(Storage storage, Configuration configuration, Components.RemBase remBase)
         {
             RemMeasurement remMeasurement = configuration.RemMeasurementSettings;
 

@@ -146,7 +146,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                                                                      buttonConfigurations,
                                                                      LogicSingleton.ServiceInterface.Configuration.FreeStyleMeasurementSettings.Favorites.Sounds,
                                                                      LogicSingleton.ServiceInterface.Configuration,
-                                                                     LogicSingleton.ServiceInterface.ApplyVocalEffort());
+                                                                     LogicSingleton.ServiceInterface.ApplyVocalEffort(null));
 
                 // This handler updates localPlayerConfiguration, so a cache change before the
                 // player configuration exists would find it null.
@@ -418,13 +418,13 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     // second.
                     PlayerConfiguration.MeasurementExpando.SetSignalOptions("", "", new TimeSpan(0, 0, -1));
                     break;
-                case PlayState.Undefined:
+                case PlayState.Init:
                     break;
                 default:
                     break;
             }
             // The record button and the merge menu are updated for every state, including
-            // Undefined.
+            // Init.
             PlayerConfiguration.MeasurementExpando.SetRecordButtonState(e.Value);
             PlayerConfiguration.UpdateBottonStateInMergeMenu();
         }
@@ -546,7 +546,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             double soundLevel = buttonConfig.Sound.LevelRMSWithOffset / 10d;
             double rescaleTo = buttonConfig.SoundLeveldB;
             Sound sound = buttonConfig.Sound;
-            if (buttonConfig.SoundSource == SoundSource.Internal)
+            if (buttonConfig.SoundSource == SoundSource.File)
             {
                 // At high resolution the rescaled 161-point curves are stored directly. Any other
                 // resolution computes at 161 points and then reduces the result to 21 points

@@ -360,7 +360,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                         // throws.
                         ICdTrack cdTrack = buttonConfig.CdContent[buttonConfig.CdTrackIndex];
                         double cdTrackDuration = cdTrack.Length.TotalSeconds;
-                        title = EnumTypeConverter.ConvertToString(BriteMex.Plugin.Shared.Vsm.Logic.SoundControl.SoundSource.CompactDisc) + " - " + cdTrack.Title;
+                        title = EnumTypeConverter.ConvertToString(BriteMex.Plugin.Shared.Vsm.Logic.SoundControl.SoundSource.AudioCD) + " - " + cdTrack.Title;
                         // A DurationTime of 0 means "whole track", and any longer value is clamped
                         // to the track length. Seconds are rounded half up, so 12.5 s shows
                         // 00:00:13. Values over int.MaxValue seconds would overflow the cast.

@@ -58,7 +58,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
         void MeasurementExpando_ButtonFunctionChanged(object sender, ButtonFunctionChangedEventArgs e)
         {
-            RemButtonConfig remButtonConfigurations = Configuration.RecdMeasurementSettings.RecdButtonConfig;
+            RecdButtonCollection remButtonConfigurations = Configuration.RecdMeasurementSettings.RecdButtonConfig;
             // Maps the UI button to its index in the RECD button config; throws if the button has
             // no entry in buttonConfigurations.
             int buttonIndex = buttonConfigurations[e.MeasureButton].ButtonIndex;
@@ -70,7 +70,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         /// </summary>
         private void MeasurementExpando_ShowSignalSpectrumChanged(object sender, BriteMex.Plugin.EventArgs<bool> e)
         {
-            Configuration.RecdViewSettings.ShowSignalSpectrum = e.Value;
+            ((ICommonView)Configuration.RecdViewSettings).ShowSignalSpectrum = e.Value;
 
         }
 
@@ -124,11 +124,11 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     MeasurementExpando.SetRecdCouplerAdapter((TCouplerAdapter)e.ValueObject);
                     // The other half of the coupler info is read from the current settings, so
                     // that value must be up to date when the notification is raised.
-                    LogicSingleton.ServiceInterface.UpdateCouplerInfo((TCouplerAdapter)e.ValueObject, Configuration.RemMeasurementSettings.Earpiece, EarStates.Coupler);
+                    LogicSingleton.ServiceInterface.UpdateCouplerInfo((TCouplerAdapter)e.ValueObject, Configuration.RemMeasurementSettings.Earpiece, EarStates.Both);
                     break;
                 case MeasurementSettingsNotificationID.Earpiece:
                     MeasurementExpando.SetRecdEarpiecetype((TEarpiece)e.ValueObject);
-                    LogicSingleton.ServiceInterface.UpdateCouplerInfo(Configuration.RemMeasurementSettings.CouplerAdapter, (TEarpiece)e.ValueObject, EarStates.Coupler);
+                    LogicSingleton.ServiceInterface.UpdateCouplerInfo(Configuration.RemMeasurementSettings.CouplerAdapter, (TEarpiece)e.ValueObject, EarStates.Both);
                     break;
                 case MeasurementSettingsNotificationID.REM_RemMeasurement:
                     RemMeasurement remMeasurement = e.ValueObject as RemMeasurement;
@@ -136,7 +136,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     {
                         MeasurementExpando.SetRecdCouplerAdapter(remMeasurement.CouplerAdapter);
                         MeasurementExpando.SetRecdEarpiecetype(remMeasurement.Earpiece);
-                        LogicSingleton.ServiceInterface.UpdateCouplerInfo(remMeasurement.CouplerAdapter, remMeasurement.Earpiece, EarStates.Coupler);
+                        LogicSingleton.ServiceInterface.UpdateCouplerInfo(remMeasurement.CouplerAdapter, remMeasurement.Earpiece, EarStates.Both);
                     }
                     break;
             } 
@@ -176,9 +176,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             // Button index 0 plays in Manual mode; every other button uses DSL.
             if (buttonConfig.ButtonIndex == 0)
-                return FittingMode.Manual; //For RECD we set manual on S1S3S5 due RECD test is exclusive with DSL
+                return Rem.Types.FittingMode.Manual; //For RECD we set manual on S1S3S5 due RECD test is exclusive with DSL
 
-            return FittingMode.DSL;
+            return Rem.Types.FittingMode.DSL;
         }
 
         public override void Play(PlayState playState, MeasureButton measureButton, List<IButtonConfig> buttonConfigList)

@@ -185,7 +185,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             // soundControl must be assigned before buttonSourceLive is checked below, because that
             // handler calls StopPlaying.
             soundControl = LogicSingleton.ServiceInterface.PlayerControl.SoundControl;
-            soundControl.CurrentContext = Logic.SoundControl.RemSoundControl.Context.Probetube;
+            soundControl.CurrentContext = Logic.SoundControl.RemSoundControl.Context.Temporary;
             this.fittingMode = fittingMode;
 
             InitializeComponent();
@@ -260,8 +260,8 @@ namespace BriteMex.Plugin.Rem.UI.Process
             {
                 case EarStates.Left:
                 case EarStates.Right:
-                    // Only a probe whose extended status is NoAction counts as usable.
-                    if (((Shared.Vsm.Logic.ServiceInterface.ITubeCalibration)LogicSingleton.ServiceInterface).GetProbeCalibration(ear).ProbeStatusExt == ProbeStatusExt.NoAction)
+                    // Only a probe whose extended status is StatusOK counts as usable.
+                    if (((Shared.Vsm.Logic.ServiceInterface.ITubeCalibration)LogicSingleton.ServiceInterface).GetProbeCalibration(ear).ProbeStatusExt == ProbeStatusExt.StatusOK)
                     {
                         return true;
                     }
@@ -307,7 +307,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             // before ptm.
             if (currentState == SoundUtility.PlayState.Paused)
             {
-                if (ptm.SoundSource == SoundControl.SoundSource.Sound)
+                if (ptm.SoundSource == SoundControl.SoundSource.File)
                 {
                     SoundControl_Play();
                 }
@@ -316,7 +316,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
             if (currentState == SoundUtility.PlayState.Stopped)
             {
-                if (ptm.SoundSource == SoundControl.SoundSource.Sound)
+                if (ptm.SoundSource == SoundControl.SoundSource.File)
                 {
                     SoundControl_Play();
                 }
@@ -330,7 +330,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             {
                 if (start)
                 {
-                    if (ptm.SoundSource == SoundControl.SoundSource.Recorder)
+                    if (ptm.SoundSource == SoundControl.SoundSource.Record)
                     {
                         ptm.OnPlaybackStopped += soundControl_PlayingAutoStopped;
                     }
@@ -342,7 +342,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     timerPause.Enabled = false;
                     timerPause.Stop();
 
-                    labelRecording.Visible = (ptm.SoundSource != SoundControl.SoundSource.Recorder);
+                    labelRecording.Visible = (ptm.SoundSource != SoundControl.SoundSource.Record);
 
                     // The ear is locked only on a fresh start. Resuming from pause leaves the
                     // controls as they are.
@@ -361,7 +361,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             {
                 ptm.Pause();
 
-                if (ptm.SoundSource == SoundControl.SoundSource.Sound)
+                if (ptm.SoundSource == SoundControl.SoundSource.File)
                 {
                     soundControl.Pause();
                 }
@@ -397,7 +397,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         private void comboBoxIntensity_SelectedIndexChanged(object sender, System.EventArgs e)
         {
             // Intensity applies only to file playback.
-            if (ptm.SoundSource != SoundControl.SoundSource.Sound)
+            if (ptm.SoundSource != SoundControl.SoundSource.File)
                 return;
 
             SetVolume();
@@ -407,7 +407,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             // For a file source, playback is stopped before the sound control is set up with the
             // new file.
-            if (ptm.SoundSource != SoundControl.SoundSource.Sound)
+            if (ptm.SoundSource != SoundControl.SoundSource.File)
             {
                 return;
             }
@@ -517,7 +517,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 comboBoxEar.Enabled = true;
             }
             
-            ptm.SoundSource = SoundControl.SoundSource.Sound;
+            ptm.SoundSource = SoundControl.SoundSource.File;
         }
 
         private void buttonSourceRec_CheckedChanged(object sender, EventArgs e)
@@ -539,7 +539,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 comboBoxEar.Enabled = false;
             }
 
-            ptm.SoundSource = SoundControl.SoundSource.Recorder;
+            ptm.SoundSource = SoundControl.SoundSource.Record;
         }
 
         private void UpdateRecSourceAvailability()
@@ -592,7 +592,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             {
                 ptm.Stop();
 
-                if (ptm.SoundSource == SoundControl.SoundSource.Recorder)
+                if (ptm.SoundSource == SoundControl.SoundSource.Record)
                 {
                     ptm.OnPlaybackStopped += soundControl_PlayingAutoStopped;
                 }
@@ -795,11 +795,11 @@ namespace BriteMex.Plugin.Rem.UI.Process
             // In coupler fitting the sound goes to both outputs; otherwise it goes to the left or
             // undefined output.
             soundControl.ChangeSetup(
-                SoundControl.SoundSource.Sound,
+                SoundControl.SoundSource.File,
                 (fittingMode == FittingMode.CouplerFitting) ? Shared.Vsm.Types.OutputSelection.Both : Shared.Vsm.Types.OutputSelection.LeftOrUndefined,
                 sound.File,
                 soundControl.CurrentVolume,
-                BriteMex.Plugin.Rem.Types.VolumeType.Soft);
+                0);
         }
 
         void SetVolume()

@@ -91,8 +91,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         }
 
         /// <summary>
-        /// The TargetSelector test type never counts as a measurement. Finding any other record for
-        /// the given ear stops the scan early.
+        /// Finding any record for the given ear stops the scan early.
         /// </summary>
         private static bool FindMeasurements(EarStates ear)
         {
@@ -101,7 +100,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             {
                 // Because found is reassigned on every pass, only the break keeps a true result.
                 // The break must stay directly after this assignment.
-                found = (testType != BriteMex.Plugin.Rem.Data.StateStore.TestType.TargetSelector) && (LogicSingleton.ServiceInterface.Storage[ear == EarStates.Left ? DataTypes.Ear.Left : DataTypes.Ear.Right].Record[testType].Count > 0);
+                found = (LogicSingleton.ServiceInterface.Storage[ear == EarStates.Left ? DataTypes.Ear.Left : DataTypes.Ear.Right].Record[testType].Count > 0);
                 if (found) break;
             }
             return found;
@@ -216,13 +215,13 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 AttachToOnTopWindow();
 
                 // The connection state is requested, pushed to the control panel and recorded, in
-                // that order. The guard skips all three if the state is already OnTop, so a
+                // that order. The guard skips all three if the state is already Connected, so a
                 // repeated show does not send a duplicate request.
-                if (RunTimeState.ControlPanelConnectionState != ConnectionStates.OnTop)
+                if (RunTimeState.ControlPanelConnectionState != ConnectionStates.Connected)
                 {
-                    LogicSingleton.RequestConnectionStateChange(ConnectionStates.OnTop);
-                    LogicSingleton.SetControlPanelConnectionState(ConnectionStates.OnTop);
-                    RunTimeState.ControlPanelConnectionState = ConnectionStates.OnTop;
+                    LogicSingleton.RequestConnectionStateChange(ConnectionStates.Connected);
+                    LogicSingleton.SetControlPanelConnectionState(ConnectionStates.Connected);
+                    RunTimeState.ControlPanelConnectionState = ConnectionStates.Connected;
                 }
 
                 // The control panel flag is set again here after the form is shown, because the

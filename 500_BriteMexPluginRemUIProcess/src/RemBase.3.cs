@@ -310,9 +310,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     remMeasurementSettings.FittingDetails.CustomInputParams = (FittingDetailsCustom)recordEntry.FittingDetails;
                 }
 
-                // A DPG rule also needs the custom rule id. The cast to FittingDetailsCustom
-                // throws if DPG is paired with any other details type.
-                if (TargetRuleConverter.NoahFittingRuleToTargetRule(recordEntry.FittingDetailsPublic.FittingRule).Rule.Equals(TargetRule.DPG))
+                // A custom rule also needs the custom rule id. The cast to FittingDetailsCustom
+                // throws if Custom is paired with any other details type.
+                if (TargetRuleConverter.NoahFittingRuleToTargetRule(recordEntry.FittingDetailsPublic.FittingRule).Rule.Equals(TargetRule.Custom))
                 {
                     remMeasurementSettings.FittingDetails.TargetRule = new TargetRuleType(
                         TargetRuleConverter.NoahFittingRuleToTargetRule(recordEntry.FittingDetailsPublic.FittingRule).Rule,
@@ -375,7 +375,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             // leaves the reference audiogram unchanged.
             if (result == DialogResult.Retry)
             {
-                LogicSingleton.ServiceInterface.CreateNewAction(DataType.Measurement, NewActionDataHandling.New_LoadVnd, true);
+                LogicSingleton.ServiceInterface.CreateNewAction(DataType.REMLeft, NewActionDataHandling.New_LoadVnd, true);
 
                 referenceAudiogramSelection = InitializeReferenceAudiogramSelection();
                 result = referenceAudiogramSelection.ShowDialog(parent);
@@ -711,17 +711,17 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
         private void remBase_MnuToolsAuricalHitCalValidationReport_Click(object sender, EventArgs e)
         {
-            EnvironmentWizardDialog.StartWizard(SupportedDevices.AuricalHit6, RemBaseComponent);
+            EnvironmentWizardDialog.StartWizard(SupportedDevices.AuricalHit, RemBaseComponent);
         }
 
         private void remBase_MnuToolsAuricalHitCalRefMic_Click(object sender, EventArgs e)
         {
-            RefCalibrationWizard.StartWizard(SupportedDevices.AuricalHit6, RemBaseComponent);
+            RefCalibrationWizard.StartWizard(SupportedDevices.AuricalHit, RemBaseComponent);
         }
 
         private void remBase_MnuToolsAuricalHitCalCouplerMic_Click(object sender, EventArgs e)
         {
-            CouplerMicCalibrationWizard.StartWizard(SupportedDevices.AuricalHit6, RemBaseComponent);
+            CouplerMicCalibrationWizard.StartWizard(SupportedDevices.AuricalHit, RemBaseComponent);
         }
         #endregion // Events: Tools, Calibration, Speaker
     }

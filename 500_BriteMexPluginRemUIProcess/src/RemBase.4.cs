@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
     private void remBase_MnuToolsAuricalHitCalNewRefMic_Click(object sender, EventArgs e)
     {
-      MicReplaceWizard.StartWizard(SupportedDevices.AuricalHit, HitBoxMicrophone.Reference, (IWin32Window)this.RemBaseComponent);
+      MicReplaceWizard.StartWizard(SupportedDevices.AuricalHit, HitBoxMicrophone.ReferenceMic, (IWin32Window)this.RemBaseComponent);
     }
 
     private void remBase_MnuToolsAuricalHitCalNewCouplerMic_Click(object sender, EventArgs e)
@@ -239,13 +239,13 @@ namespace BriteMex.Plugin.Rem.UI.Process
     {
       // Gate only the open transition: a panel opening while another modality is current is
       // ignored, but a close always falls through so every instance tears down its connection.
-      if (LogicSingleton.ServiceInterface.RuntimeState.CurrentTestModality != _testModality && e.ConnectionStates == ConnectionStates.Opened)
+      if (LogicSingleton.ServiceInterface.RuntimeState.CurrentTestModality != _testModality && e.ConnectionStates == ConnectionStates.Connected)
       {
         return;
       }
 
       this.RemBaseComponent.GetControlPanel().ControlPanelConnectionState = e.ConnectionStates;
-      if (e.ConnectionStates == ConnectionStates.Opened)
+      if (e.ConnectionStates == ConnectionStates.Connected)
       {
         // The room-calibration prompts apply only to FreeFit in unaided real-ear mode; other
         // devices and modes connect without asking.
@@ -261,7 +261,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
               DoSpeakerCalibration();
             }
           }
-          else if (LogicSingleton.ServiceInterface.CheckSpeakerCalibration() == BriteMex.Plugin.Rem.Logic.Interfaces.CalibrationStatus.WasOk)
+          else if (LogicSingleton.ServiceInterface.CheckSpeakerCalibration() == BriteMex.Plugin.Rem.Logic.Interfaces.CalibrationStatus.Outdated)
           {
             DialogResult result = LogicSingleton.ShowWarningDialog(ErrorCode.SpeakerCalalibrationOverdue, StringResource.SpeakerCalibrationOverdue, MessageBoxButtons.OKCancel);
             if (result == DialogResult.OK)
@@ -353,11 +353,11 @@ namespace BriteMex.Plugin.Rem.UI.Process
             this.PlayerConfiguration.StopRecording();
           }
 
-          // A probe tube calibration still open is ended with a mic-signal result so it does not
+          // A probe tube calibration still open is ended with a not-connected result so it does not
           // wait on hardware that is gone; dialogs that are closing or disposed are skipped.
           if (this.probeTubeCalib != null && !this.probeTubeCalib.Disposing && !this.probeTubeCalib.IsDisposed)
           {
-            this.probeTubeCalib.TubeCalibrationComplete(TubeCalibrationResult.MicsSignal);
+            this.probeTubeCalib.TubeCalibrationComplete(TubeCalibrationResult.NotConnected);
           }
 
           if (this._parkingSensorDialog != null)
@@ -681,9 +681,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
     private void remBase_FittingDetailsButtonClick(object sender, LegendEventArgs<EarStates> e)
     {
       var record = LogicSingleton.ServiceInterface.Storage[Types.ToEar(e.Ear)].Record;
-      // The legend id is looked up among the free-fitting entries; an id that is not found gives
+      // The legend id is looked up among the hearing-aid fitting entries; an id that is not found gives
       // null and nothing is shown.
-      RecordEntry recordEntry = record[TestType.FreeFitting].GetValueOrNull(e.Id);
+      RecordEntry recordEntry = record[TestType.HearingAidFitting].GetValueOrNull(e.Id);
 
       if (recordEntry != null)
       {
