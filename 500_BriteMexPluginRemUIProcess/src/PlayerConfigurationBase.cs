@@ -358,7 +358,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     {
                         // CdTrackIndex is not range-checked here; an index outside CdContent
                         // throws.
-                        ICdTrack cdTrack = buttonConfig.CdContent[buttonConfig.CdTrackIndex];
+                        CdTrack cdTrack = buttonConfig.CdContent[buttonConfig.CdTrackIndex];
                         double cdTrackDuration = cdTrack.Length.TotalSeconds;
                         title = EnumTypeConverter.ConvertToString(BriteMex.Plugin.Shared.Vsm.Logic.SoundControl.SoundSource.AudioCD) + " - " + cdTrack.Title;
                         // A DurationTime of 0 means "whole track", and any longer value is clamped

@@ -771,7 +771,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             PersistedConfiguration pc = LogicSingleton.ServiceInterface.Configuration.PersistedConfiguration;
             PlayerControl pc2 = LogicSingleton.ServiceInterface.PlayerControl;
 
-            DeviceConfiguration deviceConfiguration = pc2.GetValidatedDeviceConfiguration();
+            SoundControl.DeviceConfiguration deviceConfiguration = pc2.GetValidatedDeviceConfiguration();
             var measurementSettings = LogicSingleton.ServiceInterface.Configuration.RemMeasurementSettings;
 
             SpeakerCalibrationOneEar lSpeakerCalib = pc.SpeakerCalibration.SpeakerCalibrationLeft;
