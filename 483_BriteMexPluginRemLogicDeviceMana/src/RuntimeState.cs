@@ -77,6 +77,11 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
     public event ViewEarSelectionChanged viewEarSelectionChanged;
 
     /// <summary>
+    /// Asks the listeners whether the viewed ear has to be overwritten before a change of view.
+    /// </summary>
+    public event ViewEarChangeRequested viewEarChangeRequested;
+
+    /// <summary>
     /// Raised when the host's control panel connection state changes.
     /// </summary>
     public event ConnectionStatesEventHandler ControlPanelConnectionStateChanged;
@@ -333,4 +338,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
     #endregion
   }
+
+  /// <summary>A listener answers whether the viewed ear has to be overwritten before the change of view.</summary>
+  public delegate bool ViewEarChangeRequested(EarStates viewEar, bool viewChangeRequested);
 }

@@ -186,6 +186,15 @@ namespace BriteMex.Plugin.Rem.UI.Components
         public void ShowSignalReferenceSpectrum(BriteMex.Modules.FftCurve.Interface.Curve curve_01, BriteMex.Modules.FftCurve.Interface.Curve curve_70, BriteMex.Modules.FftCurve.Interface.Curve curve_LTASS) { foreach (Graph graph in graphsView.AllGraphs()) graph.ShowSignalReferenceSpectrum(curve_01, curve_70, curve_LTASS); }
         public void UpdateFittingTypeLabel() { foreach (Graph graph in graphsView.AllGraphs()) graph.UpdateFittingTypeLabel(testModality); }
         public void ResetZoom() { foreach (Graph graph in graphsView.AllGraphs()) graph.ResetZoom(); }
+        /// <summary>Only the free-style panel has a VU meter (MeasureGroupFreeStyle); it is set to zero.</summary>
+        /// <summary>Draws the live data of both ears' records as the current curve.</summary>
+        public void UpdateLiveCurves(Storage storage, ViewMode viewMode)
+        {
+            foreach (Ear ear in Types.EarValues)
+                foreach (Graph graph in graphsView.GraphsOf(ear))
+                    graph.UpdateLiveCurves(ItemSets[ear], storage[ear].Record, viewMode);
+        }
+        public void ClearVUMeter() { if (testModality == TestModality.FreeStyle) ControlPanelEx.MeasureExpando.VUMeterValue = 0; }
         public void SuspendRedraw() { foreach (Graph graph in graphsView.AllGraphs()) graph.SuspendRedraw(); }
         public void ResumeRedraw() { foreach (Graph graph in graphsView.AllGraphs()) graph.ResumeRedraw(); }
 

@@ -391,7 +391,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             // owns the wizard when on top mode is active, and otherwise the wizard has no owner.
             if (e.Value != 0)
             {
-                LaunchFirmwareDownloadWizard(new MyWindow(e.Value), e.Value1);
+                LaunchFirmwareDownloadWizard(new WindowWrapper(new IntPtr(e.Value)), e.Value1);
             }
             else
             {

@@ -650,7 +650,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 _parkingSensorDialog.ShowReugMonitorChangedEvent += _parkingSensorDialog_ShowReugMonitorChangedEvent;
 
                 TrackingAnalyst.Instance.TrackFeature("PmmProbeTubeAssistent.DialogOpened");
-                DialogService.ShowDialog(_parkingSensorDialog, RemBaseComponent.Handle);
+                DialogService.ShowDialog(_parkingSensorDialog);
 
                 // The handler is detached before disposal, so the view settings are no longer
                 // written through this dialog afterwards.

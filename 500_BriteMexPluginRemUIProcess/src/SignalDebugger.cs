@@ -443,6 +443,12 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 Close();
             }
 
+            /// <summary>The calibration and measurement buttons are usable only while the sound control does not play.</summary>
+            private void sc_PlayStateChanged(object sender, EventArgs<PlayState> e)
+            {
+                UpdateControls(e.Value != PlayState.Play);
+            }
+
             private void bSpeakerCalib_Click(object sender, EventArgs e)
             {
                 // The mode is set before the event is raised, so the logger is already in

@@ -444,7 +444,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 ResumeRedraw();
             }
         }
-        internal void UpdateLiveCurves(ItemSet itemSet, Data.Storage.Record record, ViewMode viewMode)
+        public void UpdateLiveCurves(ItemSet itemSet, Data.Storage.Record record, ViewMode viewMode)
         {
             SuspendRedraw();
             try
