@@ -31,6 +31,11 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
         internal static string strMediaConfigurationFileNoSounds { get { return resourceManager.GetString("strMediaConfigurationFileNoSounds", Culture); } }
         internal static string strMediaConfigurationFileNotFound { get { return resourceManager.GetString("strMediaConfigurationFileNotFound", Culture); } }
         internal static string strNOAHDescriptionFormatString { get { return resourceManager.GetString("strNOAHDescriptionFormatString", Culture); } }
+        internal static string strAboutDevice { get { return resourceManager.GetString("strAboutDevice", Culture); } }
+        internal static string strAboutDeviceAddress { get { return resourceManager.GetString("strAboutDeviceAddress", Culture); } }
+        internal static string strAboutDeviceName { get { return resourceManager.GetString("strAboutDeviceName", Culture); } }
+        internal static string strAboutDeviceProbe { get { return resourceManager.GetString("strAboutDeviceProbe", Culture); } }
+        internal static string strAboutDeviceSerial { get { return resourceManager.GetString("strAboutDeviceSerial", Culture); } }
         internal static string strNoDeviceSelected { get { return resourceManager.GetString("strNoDeviceSelected", Culture); } }
         internal static string strNoRecording { get { return resourceManager.GetString("strNoRecording", Culture); } }
         internal static string strNoRemDeviceDefined { get { return resourceManager.GetString("strNoRemDeviceDefined", Culture); } }
