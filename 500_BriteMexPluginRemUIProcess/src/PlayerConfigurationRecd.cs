@@ -145,9 +145,8 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
         private void UpdateButtonColors()
         {
-            // The BCREM button always takes the left-ear RecordedRealEar colour, whichever ear is
-            // measured.
-            MeasurementExpando.SetButtonExpandColor(MeasureButton.BCREM, Configuration.RemViewSettings.CurveColors.GetColor(TestType.RecordedRealEar, EarSide.Left));
+            // The BCREM button always takes the RecordedRealEar colour, whichever ear is measured.
+            MeasurementExpando.SetButtonExpandColor(MeasureButton.BCREM, Configuration.RemViewSettings.CurveColors.GetColor(TestType.RecordedRealEar, 0));
         }
 
         public override void InitializeControlPanel()
