@@ -654,9 +654,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
             List<ButtonConfigWithMask> predictTargetArgs = new List<ButtonConfigWithMask>();
             Func<DataTypes.Ear, int, bool> buttonEnableCondition = delegate (DataTypes.Ear earSide, int index)
             {
-                // A preview is enabled for an ear only while no user target is stored at that
-                // index. Target curve N maps to index N-1.
-                return !storage[earSide].Record[BriteMex.Plugin.Rem.Data.StateStore.TestType.UserTarget].ContainsKey(index);
+                // A preview is enabled for an ear only while no REAR measurement is stored at that
+                // index. Target curve N (REAR button N) maps to index N-1.
+                return !storage[earSide].Record[BriteMex.Plugin.Rem.Data.StateStore.TestType.REAR].ContainsKey(index);
             };
             if (overlaySelection.PreviewTargetCurve1)
             {
@@ -707,13 +707,13 @@ namespace BriteMex.Plugin.Rem.UI.Process
         }
 
         /// <summary>
-        /// Returns true if no second user target is stored for the left ear.
+        /// Returns true if no second REAR measurement is stored for the left ear.
         /// </summary>
         /// <param name="storage">The measurement data storage</param>
         private static bool Exists(BriteMex.Plugin.Rem.Data.Storage storage)
         {
             // Key 1 corresponds to the second custom target curve.
-            return !storage[DataTypes.Ear.Left].Record[BriteMex.Plugin.Rem.Data.StateStore.TestType.UserTarget].ContainsKey(1);
+            return !storage[DataTypes.Ear.Left].Record[BriteMex.Plugin.Rem.Data.StateStore.TestType.REAR].ContainsKey(1);
         }
 
         /// <summary>
