@@ -187,6 +187,15 @@ namespace BriteMex.Plugin.Rem.UI.Components
         public void UpdateFittingTypeLabel() { foreach (Graph graph in graphsView.AllGraphs()) graph.UpdateFittingTypeLabel(testModality); }
         public void ResetZoom() { foreach (Graph graph in graphsView.AllGraphs()) graph.ResetZoom(); }
         /// <summary>Only the free-style panel has a VU meter (MeasureGroupFreeStyle); it is set to zero.</summary>
+        /// <summary>Shows each ear's preview targets (keyed by curve id), dashed in the curve colour of their id.</summary>
+        public void ShowPredictedTarget(Dictionary<Ear, Dictionary<int, Storage.RecordEntry>> targets)
+        {
+            foreach (Ear ear in Types.EarValues)
+                foreach (Graph graph in graphsView.GraphsOf(ear))
+                    graph.ShowPredictedTarget(targets[ear].ToDictionary(target => target.Key,
+                        target => Tuple.Create(target.Value, (System.Drawing.Brush)new System.Drawing.SolidBrush(remViewSettings.CurveColors.GetColor(testType, target.Key)))));
+        }
+
         /// <summary>Draws the live data of both ears' records as the current curve.</summary>
         public void UpdateLiveCurves(Storage storage, ViewMode viewMode)
         {

@@ -7,6 +7,8 @@ using System.Windows.Forms;
 using Jalvetro.Framework.DialogService.Interface;
 using IxbeVel.MediaConfiguration;
 using BriteMex.SoundUtility;
+using BriteMex.Modules.FftCurve.Interface;
+using CurveTypes = BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes;
 using BriteMex.Utility;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic;
@@ -161,6 +163,32 @@ namespace BriteMex.Plugin.Rem.UI.Process
         protected static IButtonConfig CloneButtonConfig(IButtonConfig buttonConfig)
         {
             return (IButtonConfig)buttonConfig.Clone();
+        }
+
+        /// <summary>
+        /// The preview targets of the selected custom-target buttons: each button's targets, computed as the service
+        /// computes them when that signal is measured, into record entries of their own, on the ears it may preview.
+        /// </summary>
+        private void ShowPredictedTarget(List<ButtonConfigWithMask> predictTargetArgs)
+        {
+            var service = LogicSingleton.ServiceInterface;
+            FittingDetailsSettings fittingDetails = remMeasurementSettings.FittingDetails;
+            var targets = EarValues.ToDictionary(ear => ear, ear => new Dictionary<int, Storage.RecordEntry>());
+            foreach (ButtonConfigWithMask arg in predictTargetArgs)
+            {
+                IButtonConfig config = arg.Buttonconfig;
+                var entries = EarValues.ToDictionary(ear => ear, ear => new Storage.RecordEntry(config.ButtonIndex,
+                    CurveTypes.Resolution.NoahCurveResolution_145, CurveTypes.Resolution.NoahCurveResolution_145, DateTime.Now));
+                Curve ltass = service.CalculateCurrentReferenceSpectrum(config.Sound.SignalType, config, null, false);
+                var spectra = EarValues.ToDictionary(ear => ear, ear => ltass);
+                service.TargetRules.Calculate(Types.TestModality.Rem, service.AudiogramData[Types.TestModality.Reug], entries[Ear.Left], entries[Ear.Right],
+                    service.DataHandler.GetCurrentSelectedAppliedReugCurves(), service.DataHandler.GetCurrentSelectedAppliedRecdCurves(RecdPurpose.Target, fittingDetails),
+                    config.ButtonIndex, fittingDetails, config.MeasurementEarSelection, service.CalculateCurrentReferenceSpectrumRmsCompensated(config, spectra),
+                    EarValues.ToDictionary(ear => ear, ear => service.ConvertToEquivalentReferenceSpectrumForTarget(ltass)), service.LoudnessScaling);
+                if (arg.LeftEnabled) targets[Ear.Left][config.ButtonIndex] = entries[Ear.Left];
+                if (arg.RightEnabled) targets[Ear.Right][config.ButtonIndex] = entries[Ear.Right];
+            }
+            RemBaseComponent.ShowPredictedTarget(targets);
         }
 
         /// <summary>The REIG and targets of the stored (aided) curves, through the service.</summary>
