@@ -40,6 +40,9 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
 			// rem-489: the REM service interface's (489) names: calibration, other (temporary) measurements
 			Calibration = CalibrationPlayer,
 			OtherMeasurement = Temporary,
+			// rem-500: the probe-tube monitoring's (500) own context, so its playback events stay apart from
+			// the player control's (which plays in Temporary as OtherMeasurement)
+			Probetube = 32769,
 		}
 
 		public class EventSet
