@@ -185,7 +185,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
             // soundControl must be assigned before buttonSourceLive is checked below, because that
             // handler calls StopPlaying.
             soundControl = LogicSingleton.ServiceInterface.PlayerControl.SoundControl;
-            soundControl.CurrentContext = Logic.SoundControl.RemSoundControl.Context.Temporary;
+            soundControl.CurrentContext = Logic.SoundControl.RemSoundControl.Context.Probetube;
             this.fittingMode = fittingMode;
 
             InitializeComponent();
