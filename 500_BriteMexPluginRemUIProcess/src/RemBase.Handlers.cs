@@ -207,11 +207,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         /// <summary>The open-REM (stored EQ) calibration dialog; its Start runs the chirp calibration of the primary speaker.</summary>
         private void HandleOpenREMCalibration()
         {
-            using (openRemCalibrationDialog = new OpenRemCalibration(remMeasurementSettings.FittingDetails.FittingMode, true, false)
-            {
-                HelpNamespace = LogicSingleton.GetHelpNamespace(),
-                HelpKeyword = HelpInfo.strHelpKeywordProbTubeCalibration
-            })
+            using (openRemCalibrationDialog = new OpenRemCalibration(remMeasurementSettings.FittingDetails.FittingMode, true, false) { HelpNamespace = LogicSingleton.GetHelpNamespace() })
             {
                 openRemCalibrationDialog.StartButton_Clicked += (sender, e) => StartChirpCalibration();
                 openRemCalibrationDialog.ShowDialog(RemBaseComponent);
@@ -369,11 +365,11 @@ namespace BriteMex.Plugin.Rem.UI.Process
             }
         }
 
-        /// <summary>Copies all of the ear's curves of the modality to the clipboard.</summary>
+        /// <summary>Copies all of the ear's (or both ears') curves of the modality to the clipboard.</summary>
         private void remBase_CopyAllCurvesToClipboardEvent(object sender, EventArgs<EarStates> e)
         {
-            LogicSingleton.ServiceInterface.CopyCurvesToClipboard(e.Value,
-                LogicSingleton.ServiceInterface.Storage[ToEar(e.Value)].Record[Data.StateStore.Helpers.TM2Test(_testModality)].Keys.ToArray());
+            LogicSingleton.ServiceInterface.CopyCurvesToClipboard(e.Value, EarValues.Where(ear => e.Value == EarStates.Both || ToEarStates(ear) == e.Value)
+                .SelectMany(ear => LogicSingleton.ServiceInterface.Storage[ear].Record[Data.StateStore.Helpers.TM2Test(_testModality)].Keys).Distinct().OrderBy(id => id).ToArray());
         }
 
         /// <summary>The coupler-based fitting item (and RECD button) switches between coupler and real-ear fitting.</summary>
