@@ -100,7 +100,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         }
 
         /// <summary>
-        /// Reset the genuine DoB and initialize InitializedGender to Unspecified.
+        /// Reset the genuine DoB and initialize InitializedGender to UNKNOWN (no gender yet).
         /// </summary>
         /// <param name="initialObject"></param>
         /// <param name="ignoreXmlIgnore"></param>
@@ -109,7 +109,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             // Client-specific state is cleared before base.Initialize, so anything the base sets
             // on these members takes precedence.
             this.GenuineDateOfBirth = null;
-            this.InitializedGender = IxbeVel.MeasurementMetaData.Interface.Gender.Unspecified;
+            this.InitializedGender = IxbeVel.MeasurementMetaData.Interface.Gender.UNKNOWN;
             base.Initialize(initialObject, ignoreXmlIgnore);
         }
 

@@ -999,8 +999,8 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
                     continue;
                 }
 
-                // The next point lies several bands ahead, so the first gathered value is split
-                // evenly across the skipped bands. Only index 0 is extended, so any other points
+                // The next point lies several bands ahead, so the first gathered value is spread
+                // across the skipped bands (a level splits its energy among them, a gain keeps its value). Only index 0 is extended, so any other points
                 // gathered in this band are dropped.
                 int[] couplerExtended = cbExtend(coupler[0], nextPointIndex - crossPoint, preserveEnergy);
                 int[] realEarExtended = cbExtend(realEar[0], nextPointIndex - crossPoint, preserveEnergy);
@@ -1093,7 +1093,8 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 
             // Converts cB to power: (10^(cB/200))^2 equals 10^(cB/100).
             double power = Math.Pow(Math.Pow(10, srcLevel / 10.0 / 20.0), 2);
-            power /= count;
+            if (preserveEnergy)
+                power /= count;
 
             // The cast to int truncates toward zero instead of rounding, unlike To_cB.
             int value = (int)(10 * Math.Log10(Math.Sqrt(power)) * 20);

@@ -39,12 +39,12 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		LiveData = Live,
 		Recd = RECD,
 		Reur = Unaided,
-		// rem-075: the REM Noah converters' (075) names: the aided, occluded, noise-reduction and free-style records; the recorded coupler no counterpart
+		// rem-075: the REM Noah converters' (075) names: the aided, occluded, noise-reduction and free-style records and the recorded coupler, the RECD record (coupler entry 1, real-ear entry 0, as 489 saves it)
 		Rear = Aided,
 		Reor = Occluded,
 		NoiseReduction = HIFeatNR,
 		FreelyStyled = FreeStyle,
-		RecordedCoupler = 36864,
+		RecordedCoupler = RECD,
 		// rem-494: the REM graph's (494) names: the live record, the stored unaided and aided records and the aided fitting; the others have no counterpart (entries on first use)
 		Unknown = Live,
 		RecordedUnaided = Unaided,
@@ -241,7 +241,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Target_GAIN,				// Target GAIN [Menu - Targetfitting]
 		Target_REIG,				// Target REIG [Menu - Targetfitting]
 		UnaidedStimTarget,			// Unaided stimulus target, the last of the target curves
-		MeasMlAP_CP,				// Measured RECD coupler curve of a loud and a quiet entry (504 CurveHelpers.GetRecdCurve)
+		MeasMlAP_CP,				// The measured (probe SPL) curve; in the RECD record the real-ear and coupler entries (504 CurveHelpers.GetRecdCurve subtracts them)
 		// rem-481: curves the REM device manager (481) stores; new entries of each measurement
 		// table (Storage builds one per member, so no aliases here)
 		CurrentGain = 32768,
@@ -266,7 +266,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Percentile95 = ProbePercentileHigh,
 		BeforeSmoothing = 40960,
 		MicSys = 40961,
-		// rem-075: the REM Noah converters' (075) curves: the targets, the aided response, the dynamics percentiles and peaks of probe and reference; the others no counterpart
+		// rem-075: the REM Noah converters' (075) curves: the targets, the aided response, the dynamics percentiles and peaks of probe and reference, the measured SPL (also the RECD entries' real-ear and coupler curves); the others no counterpart
 		SPLTarget161 = Target_SPL,
 		AGTarget161 = Target_GAIN,
 		ITarget161 = Target_REIG,
@@ -278,8 +278,8 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		RefMicDynaPeak = PeakRef,
 		Reur161 = 36864,
 		Reig161 = 36865,
-		Coupler161 = 36866,
-		Recd161 = 36867,
+		Coupler161 = MeasMlAP_CP,
+		Recd161 = MeasMlAP_CP,
 		NoiseReduction = 36868,
 		NRRef = 36869,
 		// rem-494: the REM graph's (494) names: the live range's low and high percentile and the aided response in SPL; the others have no counterpart (curves on first use)

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Serialization;
+using BriteMex.Data.RemHit.Rem200_3;
+using BriteMex.Data.RemHit.Rem200_4;
+using BriteMex.Kernel.Logic.ActionSerializer;
+using BriteMex.Modules.FftCurve.Interface.CurveType;
+using BriteMex.Plugin;
+using BriteMex.Plugin.Rem;
+using BriteMex.Plugin.Rem.Data;
+using BriteMex.Plugin.Rem.Data.Configuration;
+using BriteMex.Plugin.Rem.Data.StateStore;
+using BriteMex.Plugin.Rem.DataTypes;
+using BriteMex.Plugin.Rem.Logic.ServiceInterface;
+using BriteMex.SoundUtility;
+using IxbeVel.MediaConfiguration;
+using IxbeVel.MeasurementMetaData.Interface;
+using NorsaVel.NoahDataTypeCodes;
+using NUnit.Framework;
+using static BriteMex.Plugin.Rem.Types;
+using Gender = IxbeVel.MeasurementMetaData.Interface.Gender;
+
+namespace Rem.Tests
+{
+    /// <summary>
+    /// Job 3: RECD with a coupler, as the RECD screen drives the service interface (489): the coupler
+    /// measurement page fills the service's coupler info and asks it to save the coupler curve, the
+    /// measurement's stop saves the real-ear response (481 leaves the measured SPL in the live entry;
+    /// the stand-in unit connects only with its licence, so that SPL is put there), the applied RECD
+    /// is computed from both; the session is saved (075, 399), opened again and both curves and the
+    /// applied RECD read back.
+    /// </summary>
+    [TestFixture]
+    public class RecdJobTests
+    {
+        static readonly DateTime Measured = new DateTime(2026, 12, 14, 9, 30, 0);
+
+        [Test]
+        public void CouplerResponseAndRecdOfOneEarAreSavedAndOpenedAgain()
+        {
+            ICloneable edited = null;
+            // the kernel's answers: editing granted, a command run on the edited action's data
+            var service = new RemServiceInterface(null, null, delegate(object sender, NotificationEventArgs e)
+            {
+                var begin = e.Notification as BeginEditingNotification;
+                if (begin != null)
+                {
+                    edited = (ICloneable)begin.Actions[0].MeasurementData;
+                    begin.Response(true);
+                }
+                var command = e.Notification as ICommandNotification;
+                if (command != null)
+                    command.Invoke(new[] { (ICloneable)edited.Clone() });
+            }, null, null, null, null);
+            service.RuntimeState.CurrentTestModality = TestModality.Recd;
+            // the REM sound library (.mcf files beside the wave files) is not in the tree: one for the RECD button's pink noise
+            string sounds = Path.Combine(Path.GetTempPath(), "RecdJobSounds");
+            Directory.CreateDirectory(sounds);
+            var library = new MediaConfiguration();
+            library.Sounds.Add(new Sound { File = "Pink Noise.wav", Title = "Pink noise", TestModalityFlag = TestModalityFlag.Recording1 });
+            using (var file = File.Create(Path.Combine(sounds, "Pink Noise.mcf")))
+                new XmlSerializer(typeof(MediaConfiguration)).Serialize(file, library);
+            service.MediaConfigurations.Initialize(new[] { sounds });
+            service.RecdSoundPresenterId[Ear.Left] = "1"; // the probe's calibration number, read on connecting
+            var button = service.Configuration.RecdMeasurementSettings.RecdButtonConfig[0];
+            button.Identifier = service.RecdSoundPresenterId; // the probe presents the RECD stimulus (as 486 sets it)
+
+            // the coupler measurement page's result and its save request
+            var coupler = service.CouplerInfo[EarStates.Left];
+            coupler.CouplerAdapter = TCouplerAdapter.caGRASFColoured;
+            coupler.Earpiece = TEarpiece.epA10MS77;
+            for (int i = 0; i < coupler.CouplerCurve.Length; i++)
+                coupler.CouplerCurve[i] = 700 + 10 * i;
+            coupler.MeasurementTime = new DateTime(2026, 12, 14, 9, 0, 0);
+            service.SaveCouplerCurve(EarStates.Left);
+
+            // the real-ear measurement with the RECD button (third-octave live entry, as Measure sets it up), stopped and saved
+            service.Storage.InitLiveStorage(CurveTypes.Resolution.ThirdOctave, CurveTypes.Resolution.TwelfthOctave);
+            var live = service.Storage[Ear.Left].Record[TestType.Live][0];
+            foreach (CurveTypes.R21 point in Enum.GetValues(typeof(CurveTypes.R21)))
+                live.Measurement[StorageCurveType.Recd161].cB[CurveTypes.FrequencytoR161(CurveTypes.R21toFrequency(point))] = 800 + 15 * (int)point;
+            service.SaveMeasurement(new PlayStateInfo(PlayState.Stop, true, true, button, EarStates.Left,
+                service.Configuration.RemMeasurementSettings.FittingDetails.AppliedReur, new AppliedRecdType(TAppliedRecd.MeasuredRECD), new MeasurementProperties(FittingMode.Manual)));
+
+            // saved as a session and opened again
+            var saved = RemConverters.ToNoah(new BriteMex.Plugin.Rem.Data.StateStore.Action(new ActionData(new ActionId(DataType.REMLeft, Measured), Measured, 200, 8, 9651, 0, Measured, ""),
+                service.Storage[Ear.Left].Record));
+            NoahAction[] read;
+            using (var file = new MemoryStream())
+            {
+                ActionListSerializer.Serialize(new[] { saved }, new Actors("AB", new Client("17", "Doe", "Jane", "1970-01-01", Gender.Female)), Measured, file);
+                var document = new XmlDocument();
+                file.Position = 0;
+                document.Load(file);
+                file.Position = 0;
+                Actors actors;
+                DateTime created;
+                ActionListSerializer.Deserialize(file, document.OuterXml, out actors, out created, out read);
+            }
+            var opened = Storage.Record.FromPluginMeasurementData(RemConverters.FromNoah(read.Single()).MeasurementData);
+
+            int f1000 = (int)CurveTypes.FrequencytoR161(1000), f4000 = (int)CurveTypes.FrequencytoR161(4000);
+            var couplerCurve = opened[TestType.Recd][1].Measurement[StorageCurveType.MeasuredEnteredRecd];
+            var realEar = opened[TestType.Recd][0].Measurement[StorageCurveType.MeasuredEnteredRecd];
+            Assert.AreEqual(700 + 10 * (int)CurveTypes.R21.f1000_Hz, couplerCurve.cB[f1000]);
+            Assert.AreEqual(800 + 15 * (int)CurveTypes.R21.f4000_Hz, realEar.cB[f4000]);
+            Assert.AreEqual(TCouplerAdapter.caGRASFColoured, opened.CouplerCurveCouplerAdapter);
+            // the applied RECD: real ear minus coupler
+            Assert.AreEqual(TAppliedRecd.MeasuredRECD, opened.AppliedRecd.AppliedRecd);
+            Assert.AreEqual(100 + 5 * (int)CurveTypes.R21.f1000_Hz, opened.AppliedRecdCurve.cB[f1000]);
+        }
+    }
+}
