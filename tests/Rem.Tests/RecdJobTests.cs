@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using BriteMex.Data.RemHit.Rem200_3;
 using BriteMex.Data.RemHit.Rem200_4;
 using BriteMex.Kernel.Logic.ActionSerializer;
+using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Modules.FftCurve.Interface.CurveType;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Rem;
@@ -13,7 +14,10 @@ using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
+using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using BriteMex.Plugin.Rem.Logic.ServiceInterface;
+using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
+using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.SoundUtility;
 using IxbeVel.MediaConfiguration;
 using IxbeVel.MeasurementMetaData.Interface;
@@ -110,6 +114,25 @@ namespace Rem.Tests
             // the applied RECD: real ear minus coupler
             Assert.AreEqual(TAppliedRecd.MeasuredRECD, opened.AppliedRecd.AppliedRecd);
             Assert.AreEqual(100 + 5 * (int)CurveTypes.R21.f1000_Hz, opened.AppliedRecdCurve.cB[f1000]);
+        }
+
+        // The harmless mistake the code checks for, a missing audiogram: the aided threshold the REM
+        // graphs (494) draw with the target is the session's audiogram minus the insertion-gain
+        // target (484 AidedThreshold); with no audiogram the check answers no curve, so none is drawn.
+        [Test]
+        public void WithoutAnAudiogramTheTargetsAidedThresholdIsNotDrawn()
+        {
+            var record = new Storage.RecordEntry(0, CurveTypes.Resolution.R161, CurveTypes.Resolution.R161, Measured);
+            foreach (CurveTypes.R21 point in Enum.GetValues(typeof(CurveTypes.R21)))
+                record.Measurement[StorageCurveType.InsertionGain].cB[8 * (int)point] = 200;
+            var audiogram = new AudiogramCurveSet();
+            Func<Curve> aidedThreshold = () => AidedThreshold.GetCurve(audiogram, GraphType.HL, record, new FittingDetailsSettings(), null,
+                StorageCurveType.InsertionGain, Ear.Left, new Curve(CurveTypes.Resolution.R21));
+
+            Assert.IsNull(aidedThreshold());
+
+            audiogram[AudiogramCurveType.HL].SetPoint(1000, 500);
+            Assert.AreEqual(300, aidedThreshold().cB[(int)CurveTypes.R21.f1000_Hz]);
         }
     }
 }
