@@ -33,19 +33,19 @@ namespace Rem.Tests
     /// measurement page fills the service's coupler info and asks it to save the coupler curve, the
     /// measurement's stop saves the real-ear response (481 leaves the measured SPL in the live entry;
     /// the stand-in unit connects only with its licence, so that SPL is put there), the applied RECD
-    /// is computed from both; the session is saved (075, 399), opened again and both curves and the
-    /// applied RECD read back.
+    /// is computed from both; the session is saved (075, 399), opened by a new start of the service
+    /// (its data handler fetches the session's REM action) and both curves and the applied RECD read back.
     /// </summary>
     [TestFixture]
     public class RecdJobTests
     {
         static readonly DateTime Measured = new DateTime(2026, 12, 14, 9, 30, 0);
 
-        [Test]
-        public void CouplerResponseAndRecdOfOneEarAreSavedAndOpenedAgain()
+        /// <summary>The REM service as the plug-in creates it, with the kernel's answers: editing granted, a command run
+        /// on the edited action's data, the session's REM action of the left ear handed over when asked for.</summary>
+        static RemServiceInterface Start(IAction session)
         {
             ICloneable edited = null;
-            // the kernel's answers: editing granted, a command run on the edited action's data
             var service = new RemServiceInterface(null, null, delegate(object sender, NotificationEventArgs e)
             {
                 var begin = e.Notification as BeginEditingNotification;
@@ -57,8 +57,18 @@ namespace Rem.Tests
                 var command = e.Notification as ICommandNotification;
                 if (command != null)
                     command.Invoke(new[] { (ICloneable)edited.Clone() });
+                var actions = e.Notification as GetActionListNotification;
+                if (actions != null && actions.DataType == DataType.REMLeft && session != null)
+                    actions.Response(new[] { session });
             }, null, null, null, null);
             service.RuntimeState.CurrentTestModality = TestModality.Recd;
+            return service;
+        }
+
+        [Test]
+        public void CouplerResponseAndRecdOfOneEarAreSavedAndOpenedAgain()
+        {
+            var service = Start(null);
             // the REM sound library (.mcf files beside the wave files) is not in the tree: one for the RECD button's pink noise
             string sounds = Path.Combine(Path.GetTempPath(), "RecdJobSounds");
             Directory.CreateDirectory(sounds);
@@ -71,7 +81,7 @@ namespace Rem.Tests
             var button = service.Configuration.RecdMeasurementSettings.RecdButtonConfig[0];
             button.Identifier = service.RecdSoundPresenterId; // the probe presents the RECD stimulus (as 486 sets it)
 
-            // the coupler measurement page's result and its save request
+            // the coupler measurement page's result (adapter and earpiece as the service stamps them) and its save request
             var coupler = service.CouplerInfo[EarStates.Left];
             coupler.CouplerAdapter = TCouplerAdapter.caGRASFColoured;
             coupler.Earpiece = TEarpiece.epA10MS77;
@@ -88,7 +98,7 @@ namespace Rem.Tests
             service.SaveMeasurement(new PlayStateInfo(PlayState.Stop, true, true, button, EarStates.Left,
                 service.Configuration.RemMeasurementSettings.FittingDetails.AppliedReur, new AppliedRecdType(TAppliedRecd.MeasuredRECD), new MeasurementProperties(FittingMode.Manual)));
 
-            // saved as a session and opened again
+            // saved as a session file and opened again by a new start of the plug-in
             var saved = RemConverters.ToNoah(new BriteMex.Plugin.Rem.Data.StateStore.Action(new ActionData(new ActionId(DataType.REMLeft, Measured), Measured, 200, 8, 9651, 0, Measured, ""),
                 service.Storage[Ear.Left].Record));
             NoahAction[] read;
@@ -103,13 +113,12 @@ namespace Rem.Tests
                 DateTime created;
                 ActionListSerializer.Deserialize(file, document.OuterXml, out actors, out created, out read);
             }
-            var opened = Storage.Record.FromPluginMeasurementData(RemConverters.FromNoah(read.Single()).MeasurementData);
+            var reopened = Start(RemConverters.FromNoah(read.Single()));
+            var opened = reopened.Storage[Ear.Left].Record;
 
             int f1000 = (int)CurveTypes.FrequencytoR161(1000), f4000 = (int)CurveTypes.FrequencytoR161(4000);
-            var couplerCurve = opened[TestType.Recd][1].Measurement[StorageCurveType.MeasuredEnteredRecd];
-            var realEar = opened[TestType.Recd][0].Measurement[StorageCurveType.MeasuredEnteredRecd];
-            Assert.AreEqual(700 + 10 * (int)CurveTypes.R21.f1000_Hz, couplerCurve.cB[f1000]);
-            Assert.AreEqual(800 + 15 * (int)CurveTypes.R21.f4000_Hz, realEar.cB[f4000]);
+            Assert.AreEqual(700 + 10 * (int)CurveTypes.R21.f1000_Hz, opened[TestType.Recd][1].Measurement[StorageCurveType.MeasuredEnteredRecd].cB[f1000]);
+            Assert.AreEqual(800 + 15 * (int)CurveTypes.R21.f4000_Hz, opened[TestType.Recd][0].Measurement[StorageCurveType.MeasuredEnteredRecd].cB[f4000]);
             Assert.AreEqual(TCouplerAdapter.caGRASFColoured, opened.CouplerCurveCouplerAdapter);
             // the applied RECD: real ear minus coupler
             Assert.AreEqual(TAppliedRecd.MeasuredRECD, opened.AppliedRecd.AppliedRecd);

@@ -71,12 +71,12 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Rem = Aided,
 		MeasureWithOutNoiseReduction = HIFeatNR,
 		Coupler = RecordedCoupler,
-		// rem-489: the REM service interface's (489) other-version records (no counterpart; entries on first use)
+		// rem-489: the REM service interface's (489) other-version records (no counterpart; entries on first use), but for the stored coupler response it reads back (ResponseIp20: the RECD record, whose entry 1 489 saves it in)
 		FrequencyResponseMeasurement = 53248,
 		Headroom = 53249,
 		Reig = 53250,
 		Spectrum = 53251,
-		ResponseIp20 = 53252,
+		ResponseIp20 = RECD,
 		CalibrationRecord = 53253,
 		FM200 = 53254,
 		Waveform = 53255,
@@ -321,7 +321,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		LupeEndOutput = 49181,
 		LinearWithEarCanalSimulator = 49182,
 		TargetForSpeechNoise = 49183,
-		// rem-489: the REM service interface's (489) names: the measured SPL and gain (as 481 stores them), the probe and reference percentiles, the peak, the targets, the measured REIG, the entered RECD (the RECD record's coupler-curve pair); the curves of its other-version records have no counterpart (curves on first use)
+		// rem-489: the REM service interface's (489) names: the measured SPL and gain (as 481 stores them), the probe and reference percentiles, the peak, the targets, the measured REIG, the entered RECD (the RECD record's coupler-curve pair); the stored coupler response it reads back (Passout, the RECD coupler entry's curve); the curves of its other-version records have no counterpart (curves on first use)
 		ProbeMic = Recd161,
 		Gain = Reig161,
 		ProbeMeasuredLow = ProbePercentileLow,
@@ -337,7 +337,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Reug = 53248,
 		RecdSpl = 53249,
 		FreeField = 53250,
-		Passout = 53251,
+		Passout = MeasMlAP_CP,
 		Rec = 53252,
 		cIeg = 53253,
 		cOeg = 53254,
