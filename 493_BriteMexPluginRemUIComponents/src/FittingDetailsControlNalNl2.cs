@@ -383,11 +383,15 @@ namespace BriteMex.Plugin.Rem.UI.Components
                 case NalNl2HearingAidType.ITC: return NalNl2HearingAidTypePresentation.ITC;
                 case NalNl2HearingAidType.ITE: return NalNl2HearingAidTypePresentation.ITE;
                 case NalNl2HearingAidType.BTE:
+                case NalNl2HearingAidType.Open:
                     switch (tubing)
                     {
                         case NalNl2Tubing.Libby4: return NalNl2HearingAidTypePresentation.BTE_Libby4;
                         case NalNl2Tubing.Libby3: return NalNl2HearingAidTypePresentation.BTE_Libby3;
                         case NalNl2Tubing.N13: return NalNl2HearingAidTypePresentation.BTE_N13;
+                        // The very short tube of an open fit has no entry of its own; it is shown
+                        // as the thin tube.
+                        case NalNl2Tubing.VeryShort:
                         case NalNl2Tubing.ThinTube: return NalNl2HearingAidTypePresentation.BTE_ThinTube;
                         case NalNl2Tubing.RITC: return NalNl2HearingAidTypePresentation.BTE_RITC;
                         // A BTE aid saved with no tubing is shown as the N13 style. Once that
