@@ -588,16 +588,6 @@ namespace BriteMex.Plugin.Rem.UI.Process
                     break;
                 case DeviceObjectId.PriorityMode:
                     UpdateShowMonoProbeTextOnGraph();
-                    // Only the Recd screen has a coupler measurement page. This reads the
-                    // runtimeState field directly, so the RunTimeState getter must have run
-                    // earlier, otherwise the field is null.
-                    if (this is Recd && ((Recd)this).couplerMeasurementPage != null)
-                    {
-                        // Update monoProbeIcon on clinical protocol measurement page
-                        ((Recd)this).couplerMeasurementPage.MonoProbe = runtimeState.MonoProbe;
-                        // Show monoProbeIcon on clinical protocol measurement page
-                        ((Recd)this).couplerMeasurementPage.DisableMeasureButtonForNotMonoModeProbe();
-                    }
                     break;
 
                 case DeviceObjectId.PatStarted:
