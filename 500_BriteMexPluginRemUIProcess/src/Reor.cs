@@ -139,11 +139,6 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
     protected internal override void EnableTestModality(bool updateAll)
     {
-      if (this.configuration.RearViewSettings.PresentationMode == Aurality.Stimulus)
-      {
-        this.RunTimeState.ViewEarSelection = EarStates.WitnessSelected;
-      }
-
       base.EnableTestModality(updateAll);
     }
 
