@@ -58,7 +58,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
     public abstract partial class RemBase
     {
         protected readonly TestModality _testModality;
-        protected CommonView commonView;
+        protected ICommonView commonView;
         protected CommonMeasurement commonMeasurement;
         protected readonly ILazyResolve lazyResolver;
         protected EventContainer eventContainer = new EventContainer();
@@ -88,7 +88,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         // the key under which the user's "don't show the parking-sensor introduction again" is kept
         private const string ShowParkingSensorIntroKey = "ShowParkingSensorIntro";
 
-        protected RemBase(TestModality testModality, CommonView commonView, CommonMeasurement commonMeasurement, ILazyResolve lazyResolver)
+        protected RemBase(TestModality testModality, ICommonView commonView, CommonMeasurement commonMeasurement, ILazyResolve lazyResolver)
         {
             this._testModality = testModality;
             this.commonView = commonView;
