@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using IxbeVel.MeasurementMetaData.Interface;
 using NorsaVel.NoahDataTypeCodes;
 using BriteMex.Plugin.Rem.Data.Configuration;
+using BriteMex.Plugin.Rem.Logic.ServiceInterface;
 using BriteMex.Plugin.Rem.UI.Process;
 using static BriteMex.Plugin.Rem.Types;
 
@@ -18,7 +19,7 @@ namespace BriteMex.Plugin.Rem
     /// connection or of the measurement ear is told to the kernel so that it reads them again.
     /// </summary>
     [PluginMeta(typeof(ResourceStrings), "rem", "remtt")]
-    public sealed class RemPlugin : IPlugin
+    public sealed class RemPlugin : IPlugin, IDiDependent
     {
         private ITestModality activeTestModality;
 
@@ -214,6 +215,15 @@ namespace BriteMex.Plugin.Rem
         }
 
         #endregion
+
+        /// <summary>
+        /// The kernel's resolver, through which the test modalities of this assembly resolve their
+        /// services (DiContainerClass).
+        /// </summary>
+        void IDiDependent.SetResolver(IDiResolver resolver)
+        {
+            DiContainerClass.SetResolver(resolver);
+        }
 
         public void Dispose()
         {
