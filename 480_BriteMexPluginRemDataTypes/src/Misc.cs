@@ -2007,6 +2007,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		cIDRNorm = (int)RemHit200.TIDRType.cIDRNorm,
 		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
 		[ComponentModel.Browsable(false)] NormalIDR = cIDRNorm,
+		// rem-476: not chosen yet: the DSL4 parameters start at 0, 477's XML default (the serializer needs it a member)
+		[ComponentModel.Browsable(false)] Undefined = 0,
 	}
 	
 	/// <summary>
@@ -2056,6 +2058,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		In0mm = 53248,
 		In25mm = 53249,
 		PhysicallyStraight = 53250,
+		// rem-476: not chosen yet: the DSL4 parameters start at 0, 477's XML default (the serializer needs it a member)
+		[ComponentModel.Browsable(false)] Undefined = 0,
 	}
     
     /// <summary>
@@ -2152,6 +2156,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
         _65dB = (int)RemHit200.THICompressionThreshold.hict65dB,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         [ComponentModel.Browsable(false)] CompressionThreshold_40dB = _40dB,
+        // rem-476: not chosen yet: the DSL4 parameters start at 0, 477's XML default (the serializer needs it a member)
+        [ComponentModel.Browsable(false)] Undefined = 0,
     }
 
 	/// <summary>
