@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml;
-using System.Xml.Serialization;
 using BriteMex.Data.RemHit.Rem200_3;
 using BriteMex.Data.RemHit.Rem200_4;
 using BriteMex.Kernel.Logic.ActionSerializer;
@@ -19,7 +18,6 @@ using BriteMex.Plugin.Rem.Logic.ServiceInterface;
 using BriteMex.Plugin.Shared.Vsm.Data.StateStore;
 using BriteMex.Plugin.Shared.Vsm.Types;
 using BriteMex.SoundUtility;
-using IxbeVel.MediaConfiguration;
 using IxbeVel.MeasurementMetaData.Interface;
 using NorsaVel.NoahDataTypeCodes;
 using NUnit.Framework;
@@ -69,14 +67,8 @@ namespace Rem.Tests
         public void CouplerResponseAndRecdOfOneEarAreSavedAndOpenedAgain()
         {
             var service = Start(null);
-            // the REM sound library (.mcf files beside the wave files) is not in the tree: one for the RECD button's pink noise
-            string sounds = Path.Combine(Path.GetTempPath(), "RecdJobSounds");
-            Directory.CreateDirectory(sounds);
-            var library = new MediaConfiguration();
-            library.Sounds.Add(new Sound { File = "Pink Noise.wav", Title = "Pink noise", TestModalityFlag = TestModalityFlag.Recording1 });
-            using (var file = File.Create(Path.Combine(sounds, "Pink Noise.mcf")))
-                new XmlSerializer(typeof(MediaConfiguration)).Serialize(file, library);
-            service.MediaConfigurations.Initialize(new[] { sounds });
+            // the RECD button's pink noise comes from the REM sound library shipped with 477 (the installation folder's Pink Noise.mcf)
+            Assert.AreEqual("Pink Noise.wav", service.Configuration.RecdMeasurementSettings.RecdButtonConfig[0].McfId);
             service.RecdSoundPresenterId[Ear.Left] = "1"; // the probe's calibration number, read on connecting
             var button = service.Configuration.RecdMeasurementSettings.RecdButtonConfig[0];
             button.Identifier = service.RecdSoundPresenterId; // the probe presents the RECD stimulus (as 486 sets it)
