@@ -10,6 +10,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
   using BriteMex.Plugin.Rem.DataTypes;
   using static BriteMex.Plugin.Rem.Types;
   using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
+  using BriteMex.Plugin.Shared.Vsm.Types;
 
   /// <summary>
   /// The RECD screen: its view (493) with the RECD control panel, driven by the RECD player
@@ -78,6 +79,14 @@ namespace BriteMex.Plugin.Rem.UI.Process
         this.localPlayerConfiguration.InitializeControlPanel();
       }
       return this.recd;
+    }
+
+    protected override void MeasurementExpando_ButtonClick(object sender, EventArgs<MeasureButton> e)
+    {
+      // The RECD curves are saved with the id of the sound presenter, the device's probes, as the IMC
+      // link (486) gives its RECD button.
+      this.buttonConfigurations[e.Value].Identifier = LogicSingleton.ServiceInterface.RecdSoundPresenterId;
+      base.MeasurementExpando_ButtonClick(sender, e);
     }
 
     protected override void SetCurveVisibility(Ear ear, int curveId, bool visible)
