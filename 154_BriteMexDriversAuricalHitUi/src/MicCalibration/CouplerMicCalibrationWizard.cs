@@ -12,13 +12,11 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 	/// microphones at 1 kHz (coupler mic second); Save stores the deviation of the coupler mic from
 	/// the calibrator level, with the technician's name and the date.
 	/// </summary>
-	public class CouplerMicCalibrationWizard : Form
+	public class CouplerMicCalibrationWizard : CalibrationDialog
 	{
 		public const double CalibratorFrequency = 1000.0;
 
 		public const double CalibratorLevel = 94.0;
-
-		private readonly CalibrationWizard calibrationWizard;
 
 		private readonly Label couplerLevelLabel = new Label();
 
@@ -26,7 +24,7 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 
 		private readonly TextBox technicianTextBox = new TextBox();
 
-		private readonly Button saveButton = new Button();
+		private readonly Button saveButton = CreateButton("Save", 252, 150);
 
 		private double? couplerLevel;
 
@@ -36,30 +34,11 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 		/// </summary>
 		public static void StartWizard(SupportedDevices device, IWin32Window owner)
 		{
-			using (CalibrationWizard wizard = new CalibrationWizard(device))
-			{
-				if (!wizard.Connected)
-				{
-					ExceptionHandler.ShowWarningDialog(StringResource.Warning, StringResource.CalibrationNoConnection, owner);
-					return;
-				}
-				using (CouplerMicCalibrationWizard form = new CouplerMicCalibrationWizard(wizard))
-				{
-					form.ShowDialog(owner);
-				}
-			}
+			ShowOnDevice(device, owner, StringResource.CalibrationNoConnection, wizard => new CouplerMicCalibrationWizard(wizard));
 		}
 
-		private CouplerMicCalibrationWizard(CalibrationWizard wizard)
+		private CouplerMicCalibrationWizard(CalibrationWizard wizard) : base(wizard, StringResource.CouplerMicCalTitle, 190)
 		{
-			calibrationWizard = wizard;
-			Text = StringResource.CouplerMicCalTitle;
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			StartPosition = FormStartPosition.CenterParent;
-			ClientSize = new Size(420, 190);
-
 			Label technicianLabel = new Label
 			{
 				Location = new Point(12, 15),
@@ -73,24 +52,14 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 			statusLabel.Location = new Point(12, 78);
 			statusLabel.Size = new Size(396, 60);
 			statusLabel.Text = StringResource.CalibrationOngoing;
-			saveButton.Location = new Point(252, 150);
-			saveButton.Size = new Size(75, 25);
-			saveButton.Text = "Save";
 			saveButton.Enabled = false;
 			saveButton.Click += saveButton_Click;
-			Button cancelButton = new Button
-			{
-				Location = new Point(333, 150),
-				Size = new Size(75, 25),
-				Text = "Cancel",
-				DialogResult = DialogResult.Cancel
-			};
+			Button cancelButton = CreateButton("Cancel", 333, 150);
+			cancelButton.DialogResult = DialogResult.Cancel;
 			CancelButton = cancelButton;
 			Controls.AddRange(new Control[] { technicianLabel, technicianTextBox, couplerLevelLabel, statusLabel, saveButton, cancelButton });
 			showLevel();
 
-			// The device wizard closes this form when the box is disconnected.
-			calibrationWizard.WizForm = this;
 			calibrationWizard.NewVuMeterValues += calibrationWizard_NewVuMeterValues;
 		}
 
@@ -103,8 +72,6 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 		protected override void OnFormClosed(FormClosedEventArgs e)
 		{
 			calibrationWizard.NewVuMeterValues -= calibrationWizard_NewVuMeterValues;
-			calibrationWizard.StopCalibration();
-			calibrationWizard.WizForm = null;
 			base.OnFormClosed(e);
 		}
 

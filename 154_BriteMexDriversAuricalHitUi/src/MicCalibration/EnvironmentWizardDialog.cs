@@ -15,11 +15,9 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 	/// front 90 and back 70 sweeps and 30 s of background noise; the report gives the swept
 	/// levels and the noise's mean and peak (reference mic) at the octave frequencies.
 	/// </summary>
-	public class EnvironmentWizardDialog : Form
+	public class EnvironmentWizardDialog : CalibrationDialog
 	{
 		private static readonly double[] octaves = { 125, 250, 500, 1000, 2000, 4000, 8000 };
-
-		private readonly CalibrationWizard calibrationWizard;
 
 		private readonly ProgressBar progressBar = new ProgressBar();
 
@@ -33,29 +31,11 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 		/// </summary>
 		public static void StartWizard(SupportedDevices device, IWin32Window owner)
 		{
-			using (CalibrationWizard wizard = new CalibrationWizard(device))
-			{
-				if (!wizard.Connected)
-				{
-					ExceptionHandler.ShowWarningDialog(StringResource.Warning, StringResource.ValidationNoConnection, owner);
-					return;
-				}
-				using (EnvironmentWizardDialog form = new EnvironmentWizardDialog(wizard))
-				{
-					form.ShowDialog(owner);
-				}
-			}
+			ShowOnDevice(device, owner, StringResource.ValidationNoConnection, wizard => new EnvironmentWizardDialog(wizard));
 		}
 
-		private EnvironmentWizardDialog(CalibrationWizard wizard)
+		private EnvironmentWizardDialog(CalibrationWizard wizard) : base(wizard, StringResource.EnvironmentTitle, 360)
 		{
-			calibrationWizard = wizard;
-			Text = StringResource.EnvironmentTitle;
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			StartPosition = FormStartPosition.CenterParent;
-			ClientSize = new Size(420, 360);
 			progressBar.SetBounds(12, 12, 396, 20);
 			statusLabel.SetBounds(12, 40, 396, 20);
 			statusLabel.Text = StringResource.TestOngoing;
@@ -63,12 +43,11 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 			reportTextBox.Multiline = true;
 			reportTextBox.ReadOnly = true;
 			reportTextBox.ScrollBars = ScrollBars.Vertical;
-			Button closeButton = new Button { Location = new Point(333, 325), Size = new Size(75, 25), Text = "Close", DialogResult = DialogResult.Cancel };
+			Button closeButton = CreateButton("Close", 333, 325);
+			closeButton.DialogResult = DialogResult.Cancel;
 			CancelButton = closeButton;
 			Controls.AddRange(new Control[] { progressBar, statusLabel, reportTextBox, closeButton });
 
-			// The device wizard closes this form when the box is disconnected.
-			calibrationWizard.WizForm = this;
 			calibrationWizard.TestPercentDone += calibrationWizard_TestPercentDone;
 			calibrationWizard.Status += calibrationWizard_Status;
 		}
@@ -83,8 +62,6 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 		{
 			calibrationWizard.TestPercentDone -= calibrationWizard_TestPercentDone;
 			calibrationWizard.Status -= calibrationWizard_Status;
-			calibrationWizard.StopCalibration();
-			calibrationWizard.WizForm = null;
 			base.OnFormClosed(e);
 		}
 

@@ -12,19 +12,15 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 	/// levels of both microphones at 1 kHz (ref mic first, channel 1 of the box); Save stores the
 	/// reference offset that makes the ref mic read what the coupler mic reads.
 	/// </summary>
-	public class RefCalibrationWizard : Form
+	public class RefCalibrationWizard : CalibrationDialog
 	{
-		private readonly CalibrationWizard calibrationWizard;
-
 		private readonly Label refLevelLabel = new Label();
 
 		private readonly Label couplerLevelLabel = new Label();
 
 		private readonly Label statusLabel = new Label();
 
-		private readonly Button saveButton = new Button();
-
-		private readonly Button cancelButton = new Button();
+		private readonly Button saveButton = CreateButton("Save", 252, 150);
 
 		private double? refLevel;
 
@@ -40,18 +36,7 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 			{
 				return;
 			}
-			using (CalibrationWizard wizard = new CalibrationWizard(device))
-			{
-				if (!wizard.Connected)
-				{
-					ExceptionHandler.ShowWarningDialog(StringResource.Warning, StringResource.CalibrationNoConnection, owner);
-					return;
-				}
-				using (RefCalibrationWizard form = new RefCalibrationWizard(wizard))
-				{
-					form.ShowDialog(owner);
-				}
-			}
+			ShowOnDevice(device, owner, StringResource.CalibrationNoConnection, wizard => new RefCalibrationWizard(wizard));
 		}
 
 		/// <summary>
@@ -64,16 +49,8 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 			return oldOffset + refLevel - couplerLevel;
 		}
 
-		private RefCalibrationWizard(CalibrationWizard wizard)
+		private RefCalibrationWizard(CalibrationWizard wizard) : base(wizard, StringResource.RefMicCalibrationTitle, 190)
 		{
-			calibrationWizard = wizard;
-			Text = StringResource.RefMicCalibrationTitle;
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			StartPosition = FormStartPosition.CenterParent;
-			ClientSize = new Size(420, 190);
-
 			Label dateLabel = new Label
 			{
 				Location = new Point(12, 12),
@@ -87,21 +64,14 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 			statusLabel.Location = new Point(12, 96);
 			statusLabel.Size = new Size(396, 40);
 			statusLabel.Text = StringResource.CalibrationOngoing;
-			saveButton.Location = new Point(252, 150);
-			saveButton.Size = new Size(75, 25);
-			saveButton.Text = "Save";
 			saveButton.Enabled = false;
 			saveButton.Click += saveButton_Click;
-			cancelButton.Location = new Point(333, 150);
-			cancelButton.Size = new Size(75, 25);
-			cancelButton.Text = "Cancel";
+			Button cancelButton = CreateButton("Cancel", 333, 150);
 			cancelButton.DialogResult = DialogResult.Cancel;
 			CancelButton = cancelButton;
 			Controls.AddRange(new Control[] { dateLabel, refLevelLabel, couplerLevelLabel, statusLabel, saveButton, cancelButton });
 			showLevels();
 
-			// The device wizard closes this form when the box is disconnected.
-			calibrationWizard.WizForm = this;
 			calibrationWizard.NewVuMeterValues += calibrationWizard_NewVuMeterValues;
 			calibrationWizard.Status += calibrationWizard_Status;
 		}
@@ -116,8 +86,6 @@ namespace BriteMex.Drivers.AuricalHit.Ui.MicCalibration
 		{
 			calibrationWizard.NewVuMeterValues -= calibrationWizard_NewVuMeterValues;
 			calibrationWizard.Status -= calibrationWizard_Status;
-			calibrationWizard.StopCalibration();
-			calibrationWizard.WizForm = null;
 			base.OnFormClosed(e);
 		}
 
