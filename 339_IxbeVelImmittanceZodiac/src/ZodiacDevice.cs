@@ -39,7 +39,7 @@ using IxbeVel.Immittance.ConfigurationSettings.Interface;
 namespace IxbeVel.Immittance.Zodiac
 {
     [ExcludeFromCodeCoverage]
-    public class ZodiacDevice : ZodiacDeviceRaw, IZodiacDevice
+    public class ZodiacDevice : ZodiacDeviceRaw, IZodiacDevice, IFwUpgradeableDevice
     {
         public ZodiacDevice(ILogger logger, ITracking tracking, IZodiacSerialPortFactory portFactory, IZodiacUsbUtility usbUtility, IReflexThresholdDefaultValues reflexThresholdDefaultValues, IReflexDecayDefaultValues reflexDecayDefaultValues, IReleaseInfo applicationReleaseInfo)
         {

@@ -15,7 +15,7 @@ namespace BriteMex.Drivers
 {
     [Guid("F27647DD-1197-436D-843F-9754370115E8")]
     [ClassInterface(ClassInterfaceType.None)]
-    public sealed class BTSerial : IBTSerial, ISerialCom, IDeviceScan, IDisposable
+    public sealed class BTSerial : IBTSerial, ISerialCom, IDeviceScan, IDisposable, ILocalBTSerial
     {
         #region Private Members
         private class DongleTypes

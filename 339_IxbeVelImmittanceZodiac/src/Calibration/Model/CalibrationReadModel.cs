@@ -15,7 +15,7 @@ using ValdaVan.Modules.Common.Logger.Interface;
 namespace IxbeVel.Immittance.Zodiac.Calibration.Model
 {
     public class CalibrationReadModel : ReadModel<CalibrationId, string, ICalibrationData>
-                                        , ICalibrationReadModel
+                                        , ICalibrationReadModel, ICalibrationData
                                         , IQueryModel<IEvent<CalibrationId>>
                                         , IQueryModel<OpenForEditUpdatedEvent<CalibrationId>>
                                         , IQueryModel<DataModelUpdatedEvent<CalibrationId, string, ICalibrationData>>
