@@ -8,6 +8,7 @@ namespace BriteMex.Data.JournalEntry100
 {
   [XmlType(Namespace="urn:schemas-jaldera-com:journalentry200")]
   [XmlRoot(Namespace="urn:schemas-jaldera-com:journalentry200")]
+  [BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.JournalEntry, BriteMex.Data.Common.NoahDataPart.Public, 100, 0, 9651)]
   public class JournalEntry
   {
     public JournalEntry() {}

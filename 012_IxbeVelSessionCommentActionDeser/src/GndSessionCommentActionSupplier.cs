@@ -26,9 +26,10 @@ namespace IxbeVel.SessionComment.ActionDeserializer
 
         public IEnumerable<ISolnotiaActionData> GetSuppliedData()
         {
-            // Only session-type actions pass. The filter runs lazily, each time the result is
-            // enumerated.
-            return _actionSupplier.GetActions().Where(x => x.DataType == DataType.Session);
+            // Only session-type actions and the session's journal entries (the kernel saves the
+            // session's note as a JournalEntry action) pass. The filter runs lazily, each time the
+            // result is enumerated.
+            return _actionSupplier.GetActions().Where(x => x.DataType == DataType.Session || x.DataType == DataType.JournalEntry);
         }
     }
 }

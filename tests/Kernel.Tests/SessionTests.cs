@@ -43,7 +43,7 @@ namespace Kernel.Tests
         }
 
         /// <summary>Clicks File &gt; item; a file dialog that opens gets fileName, any other dialog is closed.</summary>
-        static void FileMenu(ContainerForm form, KernelForm kernelForm, string item, string fileName = null)
+        internal static void FileMenu(ContainerForm form, KernelForm kernelForm, string item, string fileName = null)
         {
             var file = kernelForm.MainMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text.Replace("&", "") == "File");
             var timer = new Timer { Interval = 300 };
