@@ -15,7 +15,6 @@ namespace ValdaVan.Modules.Common.ConfigurationRepository
     /// construction.
     /// </summary>
     [RegisterType(typeof(IConfigurationRepository<>))]
-    [RegisterType(typeof(ICommandModelRepository<>))]
     public sealed class ConfigurationRepository<TCategory> : IConfigurationRepository<TCategory>where TCategory:ConfigurationCategory
     {
 
