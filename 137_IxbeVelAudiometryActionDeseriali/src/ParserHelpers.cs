@@ -493,6 +493,10 @@ namespace IxbeVel.Audiometry.ActionDeserializer.Interface
         /// <returns></returns>
         public static QuickSinTestType Convert(TQuickSinTestTypeEnum inputType)
         {
+            // The audiometry plug-in (423 AudioMeasurement) stores QuickSinTestType by its number
+            // (Standard to Practice): those numbers are read back the same way.
+            if (inputType <= (TQuickSinTestTypeEnum)QuickSinTestType.Practice)
+                return (QuickSinTestType)inputType;
             // Unknown stored values throw instead of falling back to a default.
             switch (inputType)
             {

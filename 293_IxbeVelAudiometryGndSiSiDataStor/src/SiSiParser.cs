@@ -55,7 +55,7 @@ namespace IxbeVel.Audiometry.GndSiSiDataStore
             bool channel1IsStimulus = ParserHelpers.Channel1IsStimulus(measCond);
 
             Ear ear = ParserHelpers.GetEar(channel1IsStimulus ? measCond.SignalOutput1 : measCond.SignalOutput2) ==
-                      Ears.Right ? Ear.Left : Ear.Right;
+                      Ears.Right ? Ear.Right : Ear.Left;
 
             Transducer transducer = ParserHelpers.GetTransducer(
                 channel1IsStimulus ? measCond.SignalOutput1 : measCond.SignalOutput2,
