@@ -1,8 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Pmm.CommonPresentation.Interface;
 using IxbeVel.Pmm.Interface;
+using IxbeVel.Pmm.Interface.Hl2Spl;
+using ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface;
+using ValdaVan.Modules.Common.Hl2Spl.UclPredicter.Interface;
+using FittingMode = IxbeVel.Pmm.Interface.FittingMode;
 
 namespace IxbeVel.Pmm.CommonPresentation
 {
@@ -11,7 +16,8 @@ namespace IxbeVel.Pmm.CommonPresentation
     /// precedence.
     /// </summary>
     [RegisterType(typeof (ISimpleUclPredictionProvider))]
-    public class SimpleUclPredictionProvider : ISimpleUclPredictionProvider, IUclPredictionProvider, IGlobalSingletonDependency
+    [RegisterType(typeof (IUclPrediction))]
+    public class SimpleUclPredictionProvider : ISimpleUclPredictionProvider, IUclPredictionProvider, IUclPrediction, IGlobalSingletonDependency
     {
         public IEnumerable<CurvePoint> GetPredictedUcl(IEnumerable<CurvePoint> htlCurve, IEnumerable<CurvePoint> uclCurve, Ear ear, FittingMode fittingMode)
         {
@@ -30,6 +36,22 @@ namespace IxbeVel.Pmm.CommonPresentation
             // With no data at all, returns a single 1 kHz point predicted from a 0 dB threshold,
             // which gives 110.
             return new List<CurvePoint> { PredictUclPoint(new CurvePoint(1000, 0)) };
+        }
+
+        /// <summary>
+        /// The UCL prediction that UclPredictionProvider hands the fitting details to: the same
+        /// rule on the threshold curve, so the fitting details do not change it. Null without a
+        /// threshold curve.
+        /// </summary>
+        ICurve IUclPrediction.GetPredictedUcl(ICurve htlCurve, ICurve uclCurve, Transducer transducer, Coupler coupler, Earpiece earpiece, ReugOrientation orientation, ICurve appliedReugCurve, ValdaVan.Modules.Common.Hl2Spl.TargetRuleTypes.Interface.FittingMode fittingMode, DateTime? dateOfBirth, DateTime? sessionDate)
+        {
+            if (htlCurve == null)
+            {
+                return null;
+            }
+
+            var predicted = GetPredictedUcl(htlCurve.Select(x => new CurvePoint(x.Frequency, x.Level)), uclCurve?.Select(x => new CurvePoint(x.Frequency, x.Level)), Ear.Left, FittingMode.RealEar);
+            return new HlCurve(predicted.Select(x => (IPoint)new ScalePoint(x.Frequency, x.Level)).ToList());
         }
 
         private CurvePoint PredictUclPoint(CurvePoint input)
