@@ -300,7 +300,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTableDynamic
     /// </summary>
     internal sealed class SymbolCalculator
     {
-        private const string InvalidSymbolId = "85";
+        private const string InvalidSymbolId = "85.emf";
         private const string ThresholdLineSymbol = "|";
         private const double SYMBOL_SIZE = 10.0;
         private readonly ISpeechAudiogramSymbolProvider _symbolProvider;
