@@ -19,17 +19,18 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
         DeviceSoundOptions = 5,
         AutoStartHighSensitivityEnabled = 6,
         AvailableProbeToneFrequenciesForToggle = 7,
-        // Members of the version the callers use.
+        // Members of the version the callers use (the settings query model, 320): the same
+        // settings the plug-in's configuration (455) and the device manager (333) send.
         Error,
-        SetAnnualCalibrationSettings,
-        SetDeviceSoundOptions,
-        SetHighSensitivityAutoStart,
-        SetKnownDevices,
-        SetProbeToneFrequenciesToUseList,
-        SetSelectedDevice,
-        SetUseOnlyOtoAir,
+        SetAnnualCalibrationSettings = AnnualCalibrationSettings,
+        SetDeviceSoundOptions = DeviceSoundOptions,
+        SetHighSensitivityAutoStart = AutoStartHighSensitivityEnabled,
+        SetKnownDevices = KnownDevices,
+        SetProbeToneFrequenciesToUseList = AvailableProbeToneFrequenciesForToggle,
+        SetSelectedDevice = SelectedDevice,
+        SetUseOnlyOtoAir = UseOnlyOTOair,
         // Members of the version the callers use (imm2).
-        UseOnlyOtoAirEnabled,
+        UseOnlyOtoAirEnabled = UseOnlyOTOair,
         // Members of the version the callers use (imm455).
         UseOnlyOtoAir = UseOnlyOTOair,
         ProbeToneFrequencyToggleFrequenciesAvailable = AvailableProbeToneFrequenciesForToggle,

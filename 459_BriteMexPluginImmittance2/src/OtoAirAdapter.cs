@@ -22,7 +22,7 @@ namespace BriteMex.Plugin.Immittance2
         private readonly Dictionary<object, IEventSetForScanning> _eventSetsForScanning = new Dictionary<object, IEventSetForScanning>();
         private readonly Dictionary<object, IEventSetForSerialCom> _eventSetsForSerialCom = new Dictionary<object, IEventSetForSerialCom>();
         
-        public OtoAirAdapter(int priority)
+        public OtoAirAdapter(int priority = 10)
         {
             _btSerial = new BTSerial();
             _priority = priority;

@@ -84,7 +84,7 @@ namespace ValdaVan.Modules.Common.BtSerial.Interface
     /// <summary>
     /// All Bluetooth serial providers registered (composition of IBtSerial).
     /// </summary>
-    public interface IBtSerialProvider
+    public interface IBtSerialProvider : Jalvetro.Framework.DI.Interface.Register.IGlobalSingletonDependency
     {
         IEnumerable<IBtSerial> BtSerials { get; }
     }
