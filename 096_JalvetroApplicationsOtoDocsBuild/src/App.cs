@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows;
 using Jalvetro.Framework.Libraries.UnityShell;
 using ValdaVan.Modules.Common.WindowDialogService;
@@ -21,7 +22,9 @@ namespace Jalvetro.Applications.OtoDocs.BuildDependencyCache
 
             try
             {
-                JalvetroUnityContainer.SaveImplementationCache(new List<byte[]> { publicKey });
+                // The viewer's own cache file: the kernel's cache builder (214) writes dependencyCache.bin.
+                var folder = Path.GetDirectoryName(typeof(App).Assembly.Location);
+                OtoDocsStart.SaveDependencyCache(publicKey, folder, Path.Combine(folder, OtoDocsStart.DependencyCacheFileName));
             }
             catch (Exception ex)
             {

@@ -2,26 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using BriteMex.Diagnostics;
-using BriteMex.Kernel.DiContainer;
-using BriteMex.Plugin;
-using IxbeVel.Solnotia.SyraRix.Interface;
+using Jalvetro.Applications.OtoDocs;
 using Jalvetro.Framework.DI.Interface.Initialize;
-using Jalvetro.Framework.DI.Interface.Register;
 using Jalvetro.Framework.Libraries.UnityShell;
 using NUnit.Framework;
-using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 namespace Tests.Shared
 {
     /// <summary>
-    /// Modules as a program starts them: the container over the module assemblies (with the kernel's
-    /// DI container assembly for its lazy resolver, given its resolver as the kernel's service does),
-    /// the domain command processor, then a session file loaded through the Gnd data handler.
-    /// Linked into the module test projects.
+    /// Modules as a program starts them, through the report viewer's start (764 OtoDocsStart): its
+    /// container over the module assemblies (with the kernel's DI container assembly for its lazy
+    /// resolver, given its resolver as the kernel's service does), the logger, tracker and sync
+    /// object, the domain command processor, then a session file loaded through the Gnd data
+    /// handler. Linked into the module test projects.
     /// </summary>
     class ModuleSession : IDisposable
     {
@@ -31,14 +26,9 @@ namespace Tests.Shared
         }
 
         /// <summary>What 401 ServiceInterface hands the lazy resolver: the container itself.</summary>
-        class Resolver : IDiResolver
+        class Resolver : ContainerResolver
         {
-            readonly IContainer _container;
-            public Resolver(IContainer container) { _container = container; }
-            public T Resolve<T>() { return _container.Resolve<T>(); }
-            public object Resolve(Type interfaceType) { return _container.Resolve(interfaceType); }
-            public IEnumerable<T> ResolveComposition<T>() where T : ICompositionDependency { return _container.Resolve<Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve>().ResolveComposition<T>(); }
-            public IEnumerable<object> ResolveComposition(Type type) { return _container.Resolve<Jalvetro.Framework.DI.LazyResolve.Interface.ILazyResolve>().ResolveComposition(type); }
+            public Resolver(IContainer container) : base(container) { }
         }
 
         static readonly string[] Framework =
@@ -47,36 +37,26 @@ namespace Tests.Shared
             "IxbeVel.Solnotia.SyraRix.dll",
         };
 
+        readonly OtoDocsStart _start;
         public readonly JalvetroUnityContainer Container;
 
-        /// <param name="modules">The module assemblies (file names in the output folder) besides the framework's.</param>
+        /// <param name="modules">The module assemblies (file names in the output folder) besides the framework's;
+        /// the session-file viewer's stores among them carry its key (096 OtoDocs.snk).</param>
         public ModuleSession(params string[] modules)
         {
             var dir = TestContext.CurrentContext.TestDirectory;
-            var files = Framework.Concat(modules).Select(x => Path.Combine(dir, x)).ToList();
-            var viewers = files.Where(x => AssemblyName.GetAssemblyName(x).GetPublicKey()?.Length > 0).ToList();
-            Container = new JalvetroUnityContainer(null);
-            Container.Initialize(new NoResources(), files.Except(viewers));
-            // The session-file viewer's stores carry its key (096 OtoDocs.snk): they come in as its
-            // container takes them, with that key accepted (the accepted keys are the container class's).
-            if (viewers.Count > 0)
-            {
-                new JalvetroUnityContainer(viewers.Select(x => AssemblyName.GetAssemblyName(x).GetPublicKey())).Dispose();
-                Container.AddAssemblyFilesToScan(viewers);
-            }
-            Container.AddInstance(OdsTrace.Instance.Logger);
-            ((LazyResolver)Container.Resolve<Jalvetro.Framework.DI.Interface.ILazyResolve>()).SetResolver(new Resolver(Container));
-            Container.Resolve<IDomainCommandProcessor>();
+            _start = new OtoDocsStart(new NoResources(), Framework.Concat(modules).Select(x => Path.Combine(dir, x)));
+            Container = _start.Container;
         }
 
         public void Load(string gndFile)
         {
-            Container.Resolve<ISolnotiaDataHandler>().Load(gndFile);
+            _start.LoadData(gndFile);
         }
 
         public void Dispose()
         {
-            Container.Dispose();
+            _start.Dispose();
         }
 
         const string Plugin = "urn:schemas-jaldera-com:plugin";
