@@ -39,8 +39,8 @@ namespace IxbeVel.Solnotia.GndFileStorage.ToolbarItem
         /// </summary>
         public int SortOrder => 1;
         public string Category => Lang.Category();
-        public string SmallIconUri => @"pack://application:,,,/IxbeVel.Gnd.GndFileStorage;component/Resources/Graph-02_16.png";
-        public string LargeIconUri => @"pack://application:,,,/IxbeVel.Gnd.GndFileStorage;component/Resources/Graph-02_32.png";
+        public string SmallIconUri => @"pack://application:,,,/IxbeVel.Solnotia.GndFileStorage.ToolbarItem;component/Resources/Graph-02_16.png";
+        public string LargeIconUri => @"pack://application:,,,/IxbeVel.Solnotia.GndFileStorage.ToolbarItem;component/Resources/Graph-02_32.png";
 
         public ICommand Command { get; private set; }
 
