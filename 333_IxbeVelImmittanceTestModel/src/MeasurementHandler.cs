@@ -161,6 +161,7 @@ namespace IxbeVel.Immittance.TestModel
 
 			_messenger.Register<StepChangedEvent>(this, HandleEvent);
 			_messenger.Register<TympCurveCompletedEvent>(this, HandleEvent);
+			_messenger.Register<TympCurveAbortedEvent>(this, HandleEvent);
 			_messenger.Register<ReflexCurveCompletedEvent>(this, HandleEvent);
 			_messenger.Register<ReflexCurveAbortedEvent>(this, HandleEvent);
 			_messenger.Register<ETFPCurveCompletedEvent>(this, HandleEvent);
@@ -1247,6 +1248,11 @@ namespace IxbeVel.Immittance.TestModel
 		}
 
 		void HandleEvent(TympCurveCompletedEvent ev)
+		{
+			OnMeasurementStopped();
+		}
+
+		void HandleEvent(TympCurveAbortedEvent ev)
 		{
 			OnMeasurementStopped();
 		}

@@ -60,13 +60,20 @@ namespace IxbeVel.Immittance.DataController.Tymp
         }
 
         /// <summary>
-        /// The sink reports a completed and an aborted sweep alike as stopped; the points measured
-        /// so far make the curve.
+        /// The sink tells a completed sweep from an aborted one; an aborted curve keeps the points
+        /// measured so far.
         /// </summary>
         private void HandleEvent(TympCurveStoppedEvent ev)
         {
             if (!IsFromSender(ev.AggregateId)) return;
-            _messenger.Send(new CompleteTympCurveCommand(new TransactionId(), _modelId, ev.HighSpeedWarning));
+            if (ev.IsComplete)
+            {
+                _messenger.Send(new CompleteTympCurveCommand(new TransactionId(), _modelId, ev.HighSpeedWarning));
+            }
+            else
+            {
+                _messenger.Send(new AbortTympCurveCommand(new TransactionId(), _modelId));
+            }
         }
 
         private void HandleEvent(TympCurvesTestReceivedEvent ev)

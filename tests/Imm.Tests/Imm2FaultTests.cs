@@ -1,9 +1,23 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Numerics;
 using System.Reflection;
+using System.Threading;
 using BriteMex.Diagnostics;
+using BriteMex.Kernel.Logic.Service;
+using BriteMex.Plugin;
+using BriteMex.Plugin.Immittance2;
 using BriteMex.Plugin.Immittance2.DataStorage;
+using IxbeVel.Immittance.DataController.Interface.Tymp;
+using IxbeVel.Immittance.DataModel.Interface.Tymp;
+using IxbeVel.Immittance.DemoDevices;
+using IxbeVel.Immittance.MeasurementSettings.Interface;
+using IxbeVel.Immittance.MeasurementSettings.Interface.ManualTymp;
+using IxbeVel.Immittance.MeasurementSettings.Interface.Tymp;
+using IxbeVel.Immittance.TestModel;
+using IxbeVel.Immittance.TestModel.Interface.Tymp;
+using IxbeVel.Immittance.TestModel.Tymp;
 using IxbeVel.Immittance.DataModel.Interface.ETFP;
 using IxbeVel.Immittance.DataStorage.Interface;
 using IxbeVel.Immittance.Interface;
@@ -47,6 +61,54 @@ namespace Imm.Tests
             Assert.AreEqual(0.2, NumberUtil.Subtract(point, baseline, ComplexOperation.Subtract), 1e-9);
             Assert.AreEqual(-0.2, NumberUtil.Subtract(point, baseline, ComplexOperation.SubtractFromConst), 1e-9);
             Assert.AreEqual(0.4, NumberUtil.Subtract(point, baseline, ComplexOperation.DisplayComponents), 1e-9);
+        }
+
+        /// <summary>
+        /// A tymp sweep stopped on the OTOflex demo (325) reaches the active tymp model through 333's
+        /// tymp sink and the current-tymp adaptor (736) as an aborted curve, not a completed one.
+        /// </summary>
+        [Test]
+        public void AnAbortedTympSweepOnTheDemoOtoflexIsNotStoredAsACompleteCurve()
+        {
+            using (var session = new ModuleSession("BriteMex.Plugin.Immittance2.dll", "IxbeVel.Immittance.DataModel.dll", "IxbeVel.Immittance.DataController.Tymp.dll",
+                "ValdaVan.Modules.Common.EventProcessingPresentation.dll", "ValdaVan.Modules.Common.GuiSyncContext.dll", "IxbeVel.Immittance.MeasurementSettings.dll",
+                "IxbeVel.Immittance.DeviceValues.dll", "IxbeVel.Immittance.TestModel.dll", "IxbeVel.Immittance.ConfigurationSettings.dll"))
+            using (var plugin = new Immittance2Plugin())
+            {
+                session.Container.AddInstance(new WinFormSyncObject());
+                plugin.SendNotification += (s, e) => (e.Notification as BeginEditingNotification)?.Response(true);
+                var messenger = session.Container.Resolve<IMessenger>();
+                var controller = session.Container.Resolve<ITympController>();
+                var measurement = new MeasurementHandlerId();
+                controller.ConnectToModels(measurement);
+                Assert.IsTrue(controller.CreateNewActiveModel(DateTime.Now));
+                var pointsMeasured = new ManualResetEvent(false);
+                var aborted = new ManualResetEvent(false);
+                var completed = 0;
+                messenger.Register<TympPointsMeasuredEvent>(this, e => pointsMeasured.Set());
+                messenger.Register<TympCurveAbortedEvent>(this, e => aborted.Set());
+                messenger.Register<TympCurveCompletedEvent>(this, e => completed++);
+
+                var device = new OtoFlexDemoDevice(OdsTrace.Instance.Logger);
+                // 333's tymp sink, as its measurement handler makes it and joins it to the device.
+                var sinkType = typeof(MeasurementHandler).Assembly.GetType("IxbeVel.Immittance.TestModel.Tymp.TympDataSink");
+                var sink = Activator.CreateInstance(sinkType, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+                    new object[] { measurement, messenger, OdsTrace.Instance.Logger }, null);
+                sinkType.GetMethod("AssociateDevice").Invoke(sink, new object[] { device });
+                var repository = session.Container.Resolve<ISettingsRepository>();
+                device.StartTympMeasurement(TympDeviceSettings.CreateFrom((ITympMeasurementSettings)repository.GetSettings(TympMeasurementSettingsModelId.UniqueId),
+                    (IManualTympMeasurementSettings)repository.GetSettings(ManualTympMeasurementSettingsModelId.UniqueId),
+                    (IGeneralMeasurementSettings)repository.GetSettings(GeneralMeasurementSettingModelId.UniqueId), null, 1));
+
+                Assert.IsTrue(pointsMeasured.WaitOne(TimeSpan.FromSeconds(30)), "the sweep did not start");
+                device.StopTympButKeepPressure();
+
+                Assert.IsTrue(aborted.WaitOne(TimeSpan.FromSeconds(30)), "the curve was not aborted");
+                Assert.AreEqual(0, completed);
+                var test = controller.GetCurrentModel().Tests.Single();
+                Assert.IsFalse(test.IsRunning);
+                Assert.IsNotEmpty(test.Curve);
+            }
         }
 
         [Test]

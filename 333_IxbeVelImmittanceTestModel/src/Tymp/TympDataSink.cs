@@ -96,7 +96,7 @@ namespace IxbeVel.Immittance.TestModel.Tymp
 	    {
             // Restliche Messpunkte senden
 	        SendCurrentCurveAsEvent();
-            _messenger.Send(new TympCurveStoppedEvent(_id, false));
+            _messenger.Send(new TympCurveStoppedEvent(_id, false, false));
 	    }
 
         public void TympCurvesReceived(List<IxbeVel.Immittance.DataModel.Interface.Tymp.ITympTest> tests, DateTime dateOfMeasurement) 
