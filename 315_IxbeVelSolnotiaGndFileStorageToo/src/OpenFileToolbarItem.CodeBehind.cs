@@ -26,7 +26,7 @@ namespace IxbeVel.Solnotia.GndFileStorage.ToolbarItem
     [GenerateLangText("OpenDialogFilter", "GND Files (*.gnd)|*.gnd")]
     [GenerateLangText("ErrorLoadingDataMessageBoxTitle", "Error loading data")]
     [GenerateLangText("ErrorLoadingDataMessageBoxDescription", "Error loading data: {0}")]
-    public class OpenFileToolbarItem : IReportBuilderToolbarButton
+    public class OpenFileToolbarItem : IReportBuilderToolbarButton, IReportBuilderMenuItem
     {
         readonly ISolnotiaDataHandler _noahDataHandler;
         readonly IDialogService _dialogService;

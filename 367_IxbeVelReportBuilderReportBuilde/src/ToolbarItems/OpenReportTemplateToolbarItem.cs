@@ -19,7 +19,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ToolbarItems
 	[GenerateLangText("Category", "File")]
 	[RegisterType(typeof(IReportBuilderToolbarItem))]
 	[RegisterType(typeof(IReportBuilderMenuItem))]
-	public class OpenReportTemplateToolbarItem : IReportBuilderToolbarButton
+	public class OpenReportTemplateToolbarItem : IReportBuilderToolbarButton, IReportBuilderMenuItem
 	{
 		private readonly IReportTemplateCommands _reportTemplateCommands;
 		public string Title

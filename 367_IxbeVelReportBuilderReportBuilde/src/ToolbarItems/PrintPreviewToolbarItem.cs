@@ -19,7 +19,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ToolbarItems
 	[GenerateLangText("Category", "File")]
 	[RegisterType(typeof(IReportBuilderToolbarItem))]
 	[RegisterType(typeof(IReportBuilderMenuItem))]
-	public class PrintPreviewToolbarItem : IReportBuilderToolbarButton
+	public class PrintPreviewToolbarItem : IReportBuilderToolbarButton, IReportBuilderMenuItem
 	{
 		private readonly IDialogService _dialogService;
 		private readonly IPrintPreviewViewModel _viewModel;

@@ -19,7 +19,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ToolbarItems
 	[GenerateLangText("Category", "File")]
 	[RegisterType(typeof(IReportBuilderToolbarItem))]
 	[RegisterType(typeof(IReportBuilderMenuItem))]
-	public class SaveAsReportTemplateMenuItem : IReportBuilderToolbarButton
+	public class SaveAsReportTemplateMenuItem : IReportBuilderToolbarButton, IReportBuilderMenuItem
 	{
 		private readonly IReportTemplateCommands _reportTemplateCommands;
 		public string Title

@@ -18,7 +18,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ToolbarItems
 	[GenerateLangText("Category", "File")]
 	[RegisterType(typeof(IReportBuilderToolbarItem))]
 	[RegisterType(typeof(IReportBuilderMenuItem))]
-	public class SaveReportTemplateToolbarItem : IReportBuilderToolbarButton
+	public class SaveReportTemplateToolbarItem : IReportBuilderToolbarButton, IReportBuilderMenuItem
 	{
 		private readonly IReportTemplateCommands _reportTemplateCommands;
 		public string Title
