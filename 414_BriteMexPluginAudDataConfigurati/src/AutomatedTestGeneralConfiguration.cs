@@ -4,7 +4,8 @@ using BriteMex.Utility;
 namespace BriteMex.Plugin.Aud.Data.Configuration
 {
     /// <summary>
-    /// The automated test flow to run, by its key in the flow loader. Empty: none.
+    /// The automated test flow to run, by its key in the flow loader. Empty: none. Nothing the
+    /// audiometer is set to: its change is the measurement settings' general note.
     /// </summary>
     public class AutomatedTestGeneralConfiguration : ExpandableOption<AudNotificationID>, IAutomatedTestGeneralConfiguration
     {
@@ -12,7 +13,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         private string _automatedTestConfig = AutomatedTestConfigDefault;
 
         public AutomatedTestGeneralConfiguration()
-            : base(AudNotificationID.Unspecified)
+            : base(AudNotificationID.ConfigUpdated)
         {
         }
 

@@ -1381,6 +1381,9 @@ namespace BriteMex.Plugin.Aud.Logic
                 case AudNotificationID.WordListMode:
                 case AudNotificationID.FixedNumberOfPhonemes:
                 case AudNotificationID.AlwaysScorePhonemesNumerically:
+                // manual entry is switched on the audiometer by AudService.ManualEntryUpdate
+                case AudNotificationID.ManualEntry:
+                case AudNotificationID.ManualEntryType:
                     break;
 
                 // Every AudNotificationID value must have its own case, even one that does

@@ -912,10 +912,14 @@ namespace BriteMex.Plugin.Aud.Logic
 
             switch (channel == Channel.Channel1 ? measCond.SignalOutput1.GetRoutingSelection() : measCond.SignalOutput2.GetRoutingSelection())
             {
+                // this version's routings: left is channel 1's, right channel 2's (611 TrailWalker)
+                case RoutingSelection.Left:
                 case RoutingSelection.Route1:
                     return Routing.Ch1;
+                case RoutingSelection.Right:
                 case RoutingSelection.Route2:
                     return Routing.Ch2;
+                case RoutingSelection.Left_and_Right:
                 case RoutingSelection.RouteCombined:
                     return Routing.Ch1Ch2;
             }
@@ -929,12 +933,14 @@ namespace BriteMex.Plugin.Aud.Logic
             // back to Air.
             switch (channel == Channel.Channel1 ? measCond.SignalOutput1.GetTransducer() : measCond.SignalOutput2.GetTransducer())
             {
+                case TransducerSelection.BoneConductor:
                 case TransducerSelection.Bone:
                     return Transducer.Bone;
                 case TransducerSelection.Headphone:
                     return Transducer.Air;
                 case TransducerSelection.InsertEarphone:
                     return Transducer.Air;
+                case TransducerSelection.SoundField:
                 case TransducerSelection.Freefield:
                     return Transducer.Freefield;
                 case TransducerSelection.Extended:
@@ -955,6 +961,8 @@ namespace BriteMex.Plugin.Aud.Logic
         {
             switch (audTestMode)
             {
+                // Tone: this version's pure-tone mode
+                case AudiometerTestMode.Tone:
                 case AudiometerTestMode.PureTone:
                 case AudiometerTestMode.Loudness:
                 case AudiometerTestMode.LoudnessBalance:

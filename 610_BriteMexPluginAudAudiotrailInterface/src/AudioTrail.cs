@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
+using Jalvetro.Framework.DI.Interface.Register;
 
 namespace BriteMex.Plugin.Aud.Audiotrail.Interface
 {
@@ -14,8 +15,9 @@ namespace BriteMex.Plugin.Aud.Audiotrail.Interface
         IList<ITrailMark> Marks { get; }
     }
 
-    /// <summary>The audit trail that the audiometry logic writes its marks to.</summary>
-    public interface IAudioTrail
+    /// <summary>The audit trail that the audiometry logic writes its marks to (one per resolve: each
+    /// audiometry service keeps its own).</summary>
+    public interface IAudioTrail : IDependency
     {
         ITrail Trail { get; }
         void InitializeTrail();
@@ -25,7 +27,7 @@ namespace BriteMex.Plugin.Aud.Audiotrail.Interface
     }
 
     /// <summary>Converts a trail to and from the element it is stored in with the session.</summary>
-    public interface IAudioTrailConverter
+    public interface IAudioTrailConverter : IGlobalSingletonDependency
     {
         ITrail FromContainer(XmlElement container);
         XmlElement ToContainer(ITrail trail);

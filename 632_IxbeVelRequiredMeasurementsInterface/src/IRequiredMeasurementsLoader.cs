@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using BriteMex.Kernel.RequiredMeasurements.Interface;
+using Jalvetro.Framework.DI.Interface.Register;
 
 namespace IxbeVel.RequiredMeasurements.Interface
 {
@@ -7,7 +8,7 @@ namespace IxbeVel.RequiredMeasurements.Interface
     /// The required-measurement configurations (*.rmconfig) of the installation, keyed by file path;
     /// the configuration type is the kernel's (258), which reads the same files.
     /// </summary>
-    public interface IRequiredMeasurementsLoader
+    public interface IRequiredMeasurementsLoader : ISingletonInScopeDependency
     {
         Dictionary<string, ZalrivioRequiredMeasurements> GetRequiredMeasurements();
     }

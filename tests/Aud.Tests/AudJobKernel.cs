@@ -42,12 +42,13 @@ namespace Aud.Tests
         public readonly System.Collections.Generic.List<string> Dialogs = new System.Collections.Generic.List<string>();
         readonly System.Windows.Forms.Timer _closer = new System.Windows.Forms.Timer { Interval = 200 };
 
-        public AudJobKernel()
+        /// <param name="resolver">The kernel's resolver as the plug-in is handed it (IDiDependent.SetResolver); none: the test resolver.</param>
+        public AudJobKernel(IDiResolver resolver = null)
         {
             // The plug-in runs on the kernel window's thread (its synchronizer takes this one, as at a new start).
             System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
             Synchronizer.Nullify();
-            DiContainerClass.SetResolver(new DiResolverStub());
+            DiContainerClass.SetResolver(resolver ?? new DiResolverStub());
             AudKernelAccess.Instance.Connect((s, e) => NotificationEngine.Instance.Execute(e.Notification));
             NotificationEngine.Instance.NotifyKernel += Answer;
             IConfiguration config = new Configuration();
