@@ -503,6 +503,14 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
             // for it.
             switch (scale)
             {
+                case ETFPMso.ETFPPressureScale.Positive:
+                    return et.ETFPPressureScale.ETFPPositive;
+                case ETFPMso.ETFPPressureScale.Negative:
+                    return et.ETFPPressureScale.ETFPNegative;
+                case ETFPMso.ETFPPressureScale.PositiveAndNegativeScale:
+                    return et.ETFPPressureScale.ETFPPositiveAndNegativeScale;
+                case ETFPMso.ETFPPressureScale.ExtendedScale:
+                    return et.ETFPPressureScale.ETFPExtendedScale;
                 case ETFPMso.ETFPPressureScale.Automatic:
                     return et.ETFPPressureScale.Automatic;
                 case ETFPMso.ETFPPressureScale.Manual300Dapa:
@@ -523,10 +531,18 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
         /// <returns>The converted ETFPPressureScale enumeration value.</returns>
         public static ETFPMso.ETFPPressureScale ConvertPressureScaleToDestination(et.ETFPPressureScale scale)
         {
-            // Mirror of ConvertPressureScaleToLocale. Both directions cover the same four scales,
-            // so a round trip keeps the value.
+            // Mirror of ConvertPressureScaleToLocale. Both directions cover the same scales (the
+            // option grid's four and the four of 458's version), so a round trip keeps the value.
             switch (scale)
             {
+                case et.ETFPPressureScale.ETFPPositive:
+                    return ETFPMso.ETFPPressureScale.Positive;
+                case et.ETFPPressureScale.ETFPNegative:
+                    return ETFPMso.ETFPPressureScale.Negative;
+                case et.ETFPPressureScale.ETFPPositiveAndNegativeScale:
+                    return ETFPMso.ETFPPressureScale.PositiveAndNegativeScale;
+                case et.ETFPPressureScale.ETFPExtendedScale:
+                    return ETFPMso.ETFPPressureScale.ExtendedScale;
                 case et.ETFPPressureScale.Automatic:
                     return ETFPMso.ETFPPressureScale.Automatic;
                 case et.ETFPPressureScale.Manual300Dapa:

@@ -53,20 +53,21 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
 
 
         /// <summary>
-        /// Returns the flags as an array in a fixed order: index 0 Acoustic through index 6 Omega.
+        /// Returns the flags as an array in the order of the plug-in's options (455
+        /// ReflexThresholdAlwaysShowFrequencies): 500 Hz, 1, 2, 4 kHz, BBN, LBN, HBN.
         /// The array is sized from the list's count, so fewer than seven entries throws
         /// IndexOutOfRange, and a missing key throws KeyNotFoundException.
         /// </summary>
         private bool[] GetAlwaysShowFrequencies(SortedList<ReflexSignalType, bool> alwaysShowFrequencies)
         {
             var returnValue = new bool[alwaysShowFrequencies.Count];
-            returnValue[0] = alwaysShowFrequencies[ReflexSignalType.Acoustic];
-            returnValue[1] = alwaysShowFrequencies[ReflexSignalType.OlivoCochlear];
-            returnValue[2] = alwaysShowFrequencies[ReflexSignalType.Vibration];
-            returnValue[3] = alwaysShowFrequencies[ReflexSignalType.MiddleLatency];
-            returnValue[4] = alwaysShowFrequencies[ReflexSignalType.Inherent];
-            returnValue[5] = alwaysShowFrequencies[ReflexSignalType.LongLatency];
-            returnValue[6] = alwaysShowFrequencies[ReflexSignalType.Omega];
+            returnValue[0] = alwaysShowFrequencies[ReflexSignalType.Freq500Hz];
+            returnValue[1] = alwaysShowFrequencies[ReflexSignalType.Freq1kHz];
+            returnValue[2] = alwaysShowFrequencies[ReflexSignalType.Freq2kHz];
+            returnValue[3] = alwaysShowFrequencies[ReflexSignalType.Freq4kHz];
+            returnValue[4] = alwaysShowFrequencies[ReflexSignalType.BBN];
+            returnValue[5] = alwaysShowFrequencies[ReflexSignalType.LBN];
+            returnValue[6] = alwaysShowFrequencies[ReflexSignalType.HBN];
             return returnValue;
         }
 

@@ -6,9 +6,19 @@ using BriteMex.DiDependentTypes;
 using BriteMex.Kernel.Logic.Service;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Immittance2;
+using BriteMex.Plugin.Immittance2.Configuration.ETFP;
+using BriteMex.Plugin.Immittance2.Configuration.ManualTymp;
+using BriteMex.Plugin.Immittance2.Configuration.Monitor;
+using BriteMex.Plugin.Immittance2.Configuration.ReflexDecay;
+using BriteMex.Plugin.Immittance2.Configuration.ReflexThreshold;
 using BriteMex.Plugin.Immittance2.Configuration.TympScreening;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Tymp;
+using IxbeVel.Immittance.ViewOptions.Interface.Decay;
+using IxbeVel.Immittance.ViewOptions.Interface.ETFP;
+using IxbeVel.Immittance.ViewOptions.Interface.ManualTymp;
+using IxbeVel.Immittance.ViewOptions.Interface.Monitor;
+using IxbeVel.Immittance.ViewOptions.Interface.Threshold;
 using IxbeVel.Immittance.ViewOptions.Interface.TympScreening;
 using NUnit.Framework;
 using Tests.Shared;
@@ -24,26 +34,81 @@ namespace Imm.Tests
     [TestFixture]
     public class Imm2ViewOptionsTests
     {
+        static ModuleSession Session()
+        {
+            return new ModuleSession("BriteMex.Plugin.Immittance2.dll", "IxbeVel.Immittance.ExternalPort.dll", "ValdaVan.Modules.Common.EventProcessingPresentation.dll",
+                "ValdaVan.Modules.Common.GuiSyncContext.dll", "IxbeVel.Immittance.MeasurementSettings.dll", "IxbeVel.Immittance.DeviceValues.dll", "IxbeVel.Immittance.TestModel.dll",
+                "IxbeVel.Immittance.ConfigurationSettings.dll", "IxbeVel.Immittance.ViewOptions.General.dll", "BriteMex.Plugin.Immittance2.Configuration.ConfigurationProvider.dll");
+        }
+
+        /// <summary>
+        /// The plug-in joined to the session as the kernel joins it; the kernel answers a consumer's
+        /// request with the user settings of the test modalities it asked for (401).
+        /// </summary>
+        static Immittance2Plugin Plugin(ModuleSession session, Dictionary<string, object> chosen)
+        {
+            var plugin = new Immittance2Plugin();
+            session.Container.AddInstance(new WinFormSyncObject());
+            ((IDiDependent)plugin).SetResolver((IDiResolver)Activator.CreateInstance(typeof(ModuleSession).GetNestedType("Resolver", BindingFlags.NonPublic), session.Container));
+            session.Container.Resolve<IExternalConfigurationConsumers>().RequestConfigurationUpdate += (sender, e) =>
+                ((IExternalConfigurationConsumer)sender).UpdateConfigurations(
+                    e.Value.Where(chosen.ContainsKey).Select(x => new KeyValuePair<string, object>(x, chosen[x])), true);
+            return plugin;
+        }
+
+        const string Tm = "BriteMex.Plugin.Immittance2.ImmittanceTestModalities.";
+
         [Test]
         public void TheTympViewOptionsChosenForTheScreenAreTheRepositorysTympViewOptions()
         {
-            using (var session = new ModuleSession("BriteMex.Plugin.Immittance2.dll", "IxbeVel.Immittance.ExternalPort.dll", "ValdaVan.Modules.Common.EventProcessingPresentation.dll",
-                "ValdaVan.Modules.Common.GuiSyncContext.dll", "IxbeVel.Immittance.MeasurementSettings.dll", "IxbeVel.Immittance.DeviceValues.dll", "IxbeVel.Immittance.TestModel.dll",
-                "IxbeVel.Immittance.ConfigurationSettings.dll", "IxbeVel.Immittance.ViewOptions.General.dll", "BriteMex.Plugin.Immittance2.Configuration.ConfigurationProvider.dll"))
-            using (var plugin = new Immittance2Plugin())
+            var chosen = new TympScreeningViewOptions { ShowNormArea = false, VerticalTympScaleNotBaselined = VerticalTympScale.ClosedCavity };
+            using (var session = Session())
+            using (Plugin(session, new Dictionary<string, object> { { Tm + "TympScreeningTm", chosen } }))
             {
-                session.Container.AddInstance(new WinFormSyncObject());
-                ((IDiDependent)plugin).SetResolver((IDiResolver)Activator.CreateInstance(typeof(ModuleSession).GetNestedType("Resolver", BindingFlags.NonPublic), session.Container));
-                var chosen = new TympScreeningViewOptions { ShowNormArea = false, VerticalTympScaleNotBaselined = VerticalTympScale.ClosedCavity };
-                // The kernel answers a consumer's request with the user settings it asked for (401).
-                session.Container.Resolve<IExternalConfigurationConsumers>().RequestConfigurationUpdate += (sender, e) =>
-                    ((IExternalConfigurationConsumer)sender).UpdateConfigurations(
-                        e.Value.Where(x => x == "BriteMex.Plugin.Immittance2.ImmittanceTestModalities.TympScreeningTm").Select(x => new KeyValuePair<string, object>(x, chosen)), true);
 
                 var options = (ITympScreeningViewOptions)session.Container.Resolve<ISettingsRepository>().GetSettings(TympScreeningViewOptionsModelId.UniqueId);
 
                 Assert.AreEqual(false, options.ShowNormArea);
                 Assert.AreEqual(VerticalTympScale.ClosedCavity, options.VerticalTympScaleNotBaselined);
+            }
+        }
+
+        /// <summary>
+        /// The decay, threshold, ETFP, manual tymp and monitor screens' view options (337's models,
+        /// which the screens and the plug-in's options read from the repository) carry what was
+        /// chosen for their test modalities.
+        /// </summary>
+        [Test]
+        public void TheOtherScreensViewOptionsChosenAreTheRepositorysViewOptions()
+        {
+            var decay = new ReflexDecayViewOptions { DeflectionScale = -0.6 };
+            decay.AlwaysShowFrequencies.AlwaysShow500Hz = false;
+            decay.AlwaysShowFrequencies.AlwaysShow1000Hz = true;
+            var threshold = new ReflexThresholdViewOptions { DeflectionScale = -0.3 };
+            threshold.AlwaysShowFrequencies.AlwaysShowBBN = true;
+            var chosen = new Dictionary<string, object>
+            {
+                { Tm + "ReflexDecayTm", decay }, { Tm + "ReflexThresholdTm", threshold },
+                { Tm + "ETFPTm", new ETFPViewOptions { PressureScale = BriteMex.Plugin.Immittance2.Configuration.ETFP.ETFPPressureScale.ETFPNegative } },
+                { Tm + "ManualTympTm", new ManualTympViewOptions { UseBinauralView = false, TympCurvePresentation = TympCurvePresentation.BandG } },
+                { Tm + "MonitoringTm", new MonitorViewOptions { DeflectionScale = 0.3 } },
+            };
+            using (var session = Session())
+            using (Plugin(session, chosen))
+            {
+                var repository = session.Container.Resolve<ISettingsRepository>();
+
+                var decayOptions = (IReflexDecayViewOptions)repository.GetSettings(ReflexDecayViewOptionModelId.UniqueId);
+                Assert.AreEqual(-0.6, decayOptions.DeflectionScale);
+                Assert.AreEqual(new[] { false, true }, new[] { ReflexSignalType.Freq500Hz, ReflexSignalType.Freq1kHz }.Select(x => decayOptions.AlwaysShowDecayFrequencies[x]).ToArray());
+                var thresholdOptions = (IReflexThresholdViewOptions)repository.GetSettings(ReflexThresholdViewOptionModelId.UniqueId);
+                Assert.AreEqual(-0.3, thresholdOptions.DeflectionScale);
+                Assert.IsTrue(thresholdOptions.AlwaysShowThresholdFrequencies[ReflexSignalType.BBN]);
+                Assert.AreEqual(IxbeVel.Immittance.ViewOptions.Interface.ETFP.ETFPPressureScale.Negative, ((IETFPViewOptions)repository.GetSettings(ETFPViewOptionModelId.UniqueId)).PressureScale);
+                var manual = (IManualTympViewOptions)repository.GetSettings(ManualTympViewOptionsModelId.UniqueId);
+                Assert.IsFalse(manual.UseBinauralView);
+                Assert.AreEqual(TympCurvePresentation.BandG, manual.TympCurvePresentation);
+                Assert.AreEqual(0.3, ((IMonitorViewOptions)repository.GetSettings(MonitorViewOptionModelId.UniqueId)).DeflectionScale);
             }
         }
     }

@@ -14,8 +14,9 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.ETFP
         Manual300Dapa = 36865,
         Manual500Dapa = 36866,
         Manual800Dapa = 36867,
-        // Members of the version the presentation (331) uses (imm-331).
-        Symmetric475 = 36868,
-        Symmetric600 = 36869
+        // Members of the version the presentation (331) uses (imm-331): its symmetric scales are
+        // the positive-and-negative and the extended ones.
+        Symmetric475 = PositiveAndNegativeScale,
+        Symmetric600 = ExtendedScale
     }
 }
