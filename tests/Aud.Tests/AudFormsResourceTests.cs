@@ -1,7 +1,4 @@
 using System;
-using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Data.Configuration;
 using BriteMex.Plugin.Aud.Logic;
@@ -13,8 +10,9 @@ namespace Aud.Tests
     /// <summary>
     /// The tone screen's WinForms parts read their layout from their .resx (ComponentResourceManager):
     /// the menu and toolbar 432 creates for the tone modality (MenuTone) and the tone view with its
-    /// boxes, as ToneTestModality builds it. The screen itself hosts the WPF audiometer panel, which
-    /// Mono cannot create, so here the screen hands the view a panel that does nothing.
+    /// boxes, as ToneTestModality builds it. The screen itself (430 ToneTestModality) hosts the WPF
+    /// audiometer panel, which Mono cannot create, so here the view gets a screen that hands it the
+    /// plug-in's WinForms tone panel (430 AudiometerPanelTone) in its place.
     /// </summary>
     [TestFixture, RequiresSTA]
     public class AudFormsResourceTests
@@ -26,10 +24,11 @@ namespace Aud.Tests
             Assert.IsNotNull(menu.Menu);
             Assert.That(menu.ToolBar.Items.Count, Is.GreaterThanOrEqualTo(5));
 
-            IConfiguration config = new Configuration();
-            using (var audiometer = new AudioDevice())
-            using (var split = new ToneViewSplit(null, new UserViewBoxContainerTone(config), null, config, audiometer, new ToneScreen()))
-            using (var combined = new ToneViewCombined(null, new UserViewBoxContainerTone(config), null, config, audiometer, new ToneScreen()))
+            // the plug-in's service (its audiometer and configuration), which the panel reads
+            using (var k = new AudJobKernel())
+            using (var panel = new AudiometerPanelTone(k.Service.Configuration))
+            using (var split = new ToneViewSplit(null, new UserViewBoxContainerTone(k.Service.Configuration), null, k.Service.Configuration, k.Service.Audiometer, new ToneScreen(panel)))
+            using (var combined = new ToneViewCombined(null, new UserViewBoxContainerTone(k.Service.Configuration), null, k.Service.Configuration, k.Service.Audiometer, new ToneScreen(panel)))
             {
                 Assert.That(split.Controls.Count, Is.GreaterThan(0));
                 Assert.That(combined.Controls.Count, Is.GreaterThan(0));
@@ -39,7 +38,8 @@ namespace Aud.Tests
         private sealed class ToneScreen : IToneTestModality
         {
             public IToneView ToneView => null;
-            public IAudiometerPanelTone AudiometerPanel { get; } = (IAudiometerPanelTone)new SilentPanel().GetTransparentProxy();
+            public ToneScreen(IAudiometerPanelTone panel) { AudiometerPanel = panel; }
+            public IAudiometerPanelTone AudiometerPanel { get; }
             public bool ShowMeasurementStatusPanel { get; set; }
             public bool MaskingAssistant { get; set; }
             public FrequencyRange FrequencyRange { get; set; }
@@ -48,18 +48,6 @@ namespace Aud.Tests
             public GraphViewMode SplitView { get; set; }
             public bool ShowMaskingLevel { get; set; }
             public event EventHandler ViewChanged;
-        }
-
-        private sealed class SilentPanel : RealProxy
-        {
-            public SilentPanel() : base(typeof(IAudiometerPanelTone)) { }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                var type = ((MethodInfo)call.MethodBase).ReturnType;
-                return new ReturnMessage(type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null, null, 0, call.LogicalCallContext, call);
-            }
         }
     }
 }
