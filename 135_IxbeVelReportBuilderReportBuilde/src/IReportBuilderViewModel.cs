@@ -1,10 +1,11 @@
 namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
 {
+    using Jalvetro.Framework.DI.Interface.Register;
     /// <summary>
     /// The report editor (pages, elements, selection) shown as the content of the report builder
     /// main window; its view is picked by DataTemplate.
     /// </summary>
-    public interface IReportBuilderViewModel
+    public interface IReportBuilderViewModel : ISingletonInScopeDependency
     {
     }
 }

@@ -8,7 +8,7 @@ using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 namespace IxbeVel.ReportBuilder.ReportBuilder.DomainModel
 {
     [ContractClass(typeof(IReportDocumentServiceContract))]
-    public interface IReportDocumentService
+    public interface IReportDocumentService : IGlobalSingletonDependency
     {
         IReportDocumentModel New(IMultiPageElementCoordinator multiPageCoordinator);
         IReportDocumentModel Delete(ReportDocumentModelId reportId);

@@ -4,7 +4,7 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.DomainModel
 {
-    public interface IReportElementSettingsModel
+    public interface IReportElementSettingsModel : IGlobalSingletonDependency
     {
         void Update(TransactionId transactionId, ReportElementId elementId, ReportElementSettingsVO settings);
     }

@@ -6,7 +6,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions
 {
-    public interface IReportElementProvider
+    public interface IReportElementProvider : ISingletonInScopeDependency
     {
         bool TryCreateReportElement(string elementDefinitionId, out IReportElement reportElement);
         bool PrepareReportElementSettings(ReportElementDefinition elementDefinition, out ReportElementSettingsVO defaultSettings);

@@ -1,3 +1,4 @@
+using Jalvetro.Framework.DI.Interface.Register;
 using System.Collections.Generic;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Definition;
 
@@ -6,7 +7,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions
     /// <summary>
     /// The settings editors that the element settings providers register for an element type.
     /// </summary>
-    public interface IReportElementSettingsEditorRepository
+    public interface IReportElementSettingsEditorRepository : IGlobalSingletonDependency
     {
         IList<IReportElementSettingsEditorOrderDefinition> GetAllRegisteredSettingsEditorsWithOrderNumber(string elementType, out IReportElementSettingsEditorRegistrator EditorRegistrator);
     }

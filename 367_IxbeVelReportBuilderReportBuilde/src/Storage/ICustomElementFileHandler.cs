@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.Storage
 {
-    public interface ICustomElementFileHandler
+    public interface ICustomElementFileHandler : ISingletonInScopeDependency
     {
         IEnumerable<string> GetCustomElements();
         void SaveCustomElement(string filename, string xmlContent);

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.Storage
 {
-    public interface ICustomElementHandler
+    public interface ICustomElementHandler : ISingletonInScopeDependency
     {
         bool TryLoadElement(string e, TransactionId transactionId, ReportPageId pageId, double x, double y, bool addToFlow = false);
         bool SaveElement(IEnumerable<ReportElementId> elements);

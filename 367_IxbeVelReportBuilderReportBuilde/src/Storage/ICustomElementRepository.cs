@@ -4,7 +4,7 @@ using IxbeVel.ReportBuilder.ReportBuilder.Storage.OTODot;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.Storage
 {
-    public interface ICustomElementRepository
+    public interface ICustomElementRepository : ISingletonInScopeDependency
     {
         bool TryGetElement(string elementId, out Element e);
         Dictionary<string, CustomElement> GetAllElements();

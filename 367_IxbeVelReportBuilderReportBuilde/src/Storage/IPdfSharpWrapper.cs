@@ -1,3 +1,4 @@
+using Jalvetro.Framework.DI.Interface.Register;
 using System.IO;
 using NorsaVel.PdfSharp.Xps.PdfSharp.Xps;
 using NorsaVel.PdfSharp.Xps.PdfSharp.Xps.XpsModel;
@@ -9,7 +10,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Storage
     /// The PDFsharp XPS classes the PDF exporter uses, behind an interface so that it can be tested
     /// with a substitute.
     /// </summary>
-    public interface IPdfSharpWrapper
+    public interface IPdfSharpWrapper : IDependency
     {
         XpsDocument CreateXpsDocument(MemoryStream ms);
         XpsConverter CreateXpsConverter(XpsDocument inputXpsDocument, PdfDocument outputPdfDocument);

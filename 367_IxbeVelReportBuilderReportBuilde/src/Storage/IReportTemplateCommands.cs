@@ -3,7 +3,7 @@ using System.Windows.Input;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.Storage
 {
-    public interface IReportTemplateCommands
+    public interface IReportTemplateCommands : ISingletonInScopeDependency
     {
         ICommand NewCommand { get; }
         ICommand SaveCommand { get; }

@@ -5,7 +5,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {
-    public interface IContainerElementSelectionHandler
+    public interface IContainerElementSelectionHandler : ISingletonInScopeDependency
     {
         void SelectElement(ISelectableContainerElementViewModel element);
         void DeselectElement(ISelectableContainerElementViewModel element);

@@ -1,3 +1,4 @@
+using Jalvetro.Framework.DI.Interface.Register;
 using System;
 using IxbeVel.ReportBuilder.ReportBuilder.DomainModel;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
@@ -8,7 +9,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
     /// <summary>
     /// The container view models of the open document, by element id.
     /// </summary>
-    public interface IContainerElementState
+    public interface IContainerElementState : ISingletonInScopeDependency
     {
         IContainerElementViewModel AddElement(string elementType, ReportElementId elementId);
         IContainerElementViewModel AddMultiPageElement(string elementType, ReportElementId elementId, double? inheritedWidth);

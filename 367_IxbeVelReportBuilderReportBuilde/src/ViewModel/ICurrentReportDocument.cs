@@ -4,7 +4,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {
-    public interface ICurrentReportDocument
+    public interface ICurrentReportDocument : ISingletonInScopeDependency
     {
         Guid Id { get; }
         IReportDocumentModel ReportDocument { get; }

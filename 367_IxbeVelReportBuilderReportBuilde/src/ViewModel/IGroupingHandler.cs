@@ -3,7 +3,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {
-    public interface IGroupingHandler
+    public interface IGroupingHandler : IDependency
     {
         ICommand GroupCommand { get; }
         ICommand UngroupCommand { get; }

@@ -1,9 +1,10 @@
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {
+    using Jalvetro.Framework.DI.Interface.Register;
     /// <summary>
     /// The keyboard modifier keys pressed now.
     /// </summary>
-    public interface IModifierKeys
+    public interface IModifierKeys : IGlobalSingletonDependency
     {
         bool IsAltPressed { get; }
         bool IsCtrlPressed { get; }

@@ -3,7 +3,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {
-    public interface IMouseWheelEventArgsParser
+    public interface IMouseWheelEventArgsParser : IGlobalSingletonDependency
     {
         IMouseWheelEventResult ParseWheelEvent(MouseWheelEventArgs eventArgs);
     }

@@ -4,7 +4,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {
-    public interface IPageProvider
+    public interface IPageProvider : ISingletonInScopeDependency
     {
         ReadOnlyObservableCollection<IReportFixedPageViewModel> GetAllPages();
         ReadOnlyObservableCollection<IOverflowPageVM> GetOverflowPages();

@@ -1,3 +1,4 @@
+using Jalvetro.Framework.DI.Interface.Register;
 using System.Windows;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 
@@ -7,7 +8,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
     /// Lays out an element or a container off screen at once, so that its size is known before it
     /// is shown (flow area, cloneable content and multipage elements measure their parts with it).
     /// </summary>
-    public interface IRenderContainerElement
+    public interface IRenderContainerElement : IDependency
     {
         Size RenderElement(IReportElement reportElement);
         Size RenderElement(IReportElement reportElement, double width, double height);

@@ -1,8 +1,9 @@
+using Jalvetro.Framework.DI.Interface.Register;
 using System.Windows;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 {
-    public interface ISnapService
+    public interface ISnapService : ISingletonInScopeDependency
     {
         Point GetSnappedCoordinates(Point originalCoordinates);
         double SnapUp(double yCoordinate);

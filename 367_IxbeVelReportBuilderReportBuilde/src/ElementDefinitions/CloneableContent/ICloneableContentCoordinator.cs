@@ -6,7 +6,7 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.CloneableContent
 {
-    public interface ICloneableContentCoordinator
+    public interface ICloneableContentCoordinator : ISingletonInScopeDependency
     {
         ReadOnlyObservableCollection<IOverflowPageVM> TailOverflowPages { get; }
         bool IsTailElement(IReportElement content);

@@ -20,7 +20,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.DataFieldElemen
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [GenerateLangText("FormatStringDisplayName", "Format")]
     [GenerateLangText("FormatStringDescription", "Formats the datafield according to a specific code. Hint: You can add a label in front of the date by entering it in the field before the {  }")]
-    public class DataFieldElementDefinitionProvider : IReportElementDefinitionProvider
+    public class DataFieldElementDefinitionProvider : IReportElementDefinitionProvider, IReportElementSettingsProvider
     {
         /// <summary>
         /// Shows the bare value with no label. It is also the default handed to the format editor.

@@ -9,7 +9,7 @@ using IxbeVel.ReportBuilder.ReportBuilder.ViewModel;
 namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.FlowAreaElement
 {
     [ContractClass(typeof(IFlowCoordinatorContract))]
-    public interface IFlowCoordinator
+    public interface IFlowCoordinator : ISingletonInScopeDependency
     {
         void RemoveElement(IContainerElementViewModel container);
         bool RemoveElement(ReportElementId elementId);

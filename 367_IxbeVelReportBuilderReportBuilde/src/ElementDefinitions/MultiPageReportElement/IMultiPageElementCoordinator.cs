@@ -1,3 +1,4 @@
+using Jalvetro.Framework.DI.Interface.Register;
 using System;
 using System.Collections.Generic;
 using IxbeVel.ReportBuilder.ReportBuilder.DomainModel;
@@ -9,7 +10,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.MultiPageReport
     /// <summary>
     /// Splits multipage elements into their page children and measures them.
     /// </summary>
-    public interface IMultiPageElementCoordinator
+    public interface IMultiPageElementCoordinator : ISingletonInScopeDependency
     {
         IList<ReportElementId> GetElements(ReportElementId parentId, string elementType, ReportElementSettingsVO settings);
         double GetElementHeight(ReportElementId elementId);

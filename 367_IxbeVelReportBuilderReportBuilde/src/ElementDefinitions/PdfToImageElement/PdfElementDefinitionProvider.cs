@@ -24,7 +24,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.PdfToImageEleme
     [RegisterType(typeof(IMultipageElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementSettingsProvider))]
-    public class PdfElementDefinitionProvider : IMultipageElementDefinitionProvider
+    public class PdfElementDefinitionProvider : IMultipageElementDefinitionProvider, IReportElementSettingsProvider
     {
         public const string ELEMENT_TYPE = "JalvetroReportBuilder.ElementDefinitions.PdfElement";
 

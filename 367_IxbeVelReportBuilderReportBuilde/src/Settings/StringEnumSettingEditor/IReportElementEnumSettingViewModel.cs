@@ -10,7 +10,7 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors;
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.Settings.StringEnumSettingEditor
 {
-    public interface IReportElementEnumSettingViewModel : IReportElementSettingsEditorViewModel
+    public interface IReportElementEnumSettingViewModel : IReportElementSettingsEditorViewModel, IDependency
     {
         void Initialize(string settingKey, string displayName, string description, EnumSettingValueVO defaultValue, params EnumSettingValueVO[] validValues);
         void Initialize(string settingKey, string displayName, string description, EnumSettingValueVO defaultValue, bool isWysWygSetting, params EnumSettingValueVO[] validValues);

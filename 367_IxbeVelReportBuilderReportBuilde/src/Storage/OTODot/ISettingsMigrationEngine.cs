@@ -1,7 +1,8 @@
 
 namespace IxbeVel.ReportBuilder.ReportBuilder.Storage.OTODot
 {
-    public interface ISettingsMigrationEngine
+    using Jalvetro.Framework.DI.Interface.Register;
+    public interface ISettingsMigrationEngine : IDependency
     {
         IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementSettingsVO MigrateSettingsToLatest(IxbeVel.ReportBuilder.ReportBuilderModel.Interface.ReportElementSettingsVO currentSettings);
     }
