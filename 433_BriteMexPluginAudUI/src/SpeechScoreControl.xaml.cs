@@ -550,7 +550,7 @@ namespace BriteMex.Plugin.Aud.UI
     }
 
     /// <summary>
-    /// The path is relative to the working directory. IntToImagePath returns null outside 0 to 9,
+    /// The pictures are this assembly's (Res/*.bmp). IntToImagePath returns null outside 0 to 9,
     /// and the Uri constructor then throws.
     /// </summary>
     private static System.Windows.Controls.Image IntToImage(int i)
@@ -574,52 +574,52 @@ namespace BriteMex.Plugin.Aud.UI
     {
       if (i == 0)
       {
-        return "..\\Res\\zero.bmp";
+        return "/BriteMex.Plugin.Aud.UI.Wpf;component/Res/zero.bmp";
       }
 
       if (i == 1)
       {
-        return "..\\Res\\one.bmp";
+        return "/BriteMex.Plugin.Aud.UI.Wpf;component/Res/one.bmp";
       }
 
       if (i == 2)
       {
-        return "..\\Res\\two.bmp";
+        return "/BriteMex.Plugin.Aud.UI.Wpf;component/Res/two.bmp";
       }
 
       if (i == 3)
       {
-        return "..\\Res\\three.bmp";
+        return "/BriteMex.Plugin.Aud.UI.Wpf;component/Res/three.bmp";
       }
 
       if (i == 4)
       {
-        return "..\\Res\\four.bmp";
+        return "/BriteMex.Plugin.Aud.UI.Wpf;component/Res/four.bmp";
       }
 
       if (i == 5)
       {
-        return "..\\Res\\five.bmp";
+        return "/BriteMex.Plugin.Aud.UI.Wpf;component/Res/five.bmp";
       }
 
       if (i == 6)
       {
-        return "..\\Res\\six.bmp";
+        return "/BriteMex.Plugin.Aud.UI.Wpf;component/Res/six.bmp";
       }
 
       if (i == 7)
       {
-        return "..\\Res\\seven.bmp";
+        return "/BriteMex.Plugin.Aud.UI.Wpf;component/Res/seven.bmp";
       }
 
       if (i == 8)
       {
-        return "..\\Res\\eight.bmp";
+        return "/BriteMex.Plugin.Aud.UI.Wpf;component/Res/eight.bmp";
       }
 
       if (i == 9)
       {
-        return "..\\Res\\nine.bmp";
+        return "/BriteMex.Plugin.Aud.UI.Wpf;component/Res/nine.bmp";
       }
 
       return null;

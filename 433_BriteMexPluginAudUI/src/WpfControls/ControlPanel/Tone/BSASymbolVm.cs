@@ -58,7 +58,7 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone
         private Object GenerateContent()
         {
             var rd = new ResourceDictionary();
-            rd.Source = new Uri("/BriteMex.Plugin.Aud.UI.WpfControls;component/ControlPanel/Res/Pictures.xaml", UriKind.RelativeOrAbsolute);
+            rd.Source = new Uri("/BriteMex.Plugin.Aud.UI.Wpf;component/WpfControls/ControlPanel/Res/Pictures.xaml", UriKind.RelativeOrAbsolute);
 
             // A null id gives no content. An id missing from Pictures.xaml gives the text "?"
             // instead.
