@@ -38,15 +38,7 @@ namespace BriteMex.Plugin.Immittance
 
         private static string GetTopic(string name)
         {
-            try
-            {
-                return ResourceManager.GetString(name, Culture);
-            }
-            catch (MissingManifestResourceException)
-            {
-                // The help resources are not part of this build: no topic.
-                return null;
-            }
+            return ResourceManager.GetString(name, Culture);
         }
     }
 }
