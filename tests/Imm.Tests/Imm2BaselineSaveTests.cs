@@ -23,12 +23,6 @@ namespace Imm.Tests
     [TestFixture]
     public class Imm2BaselineSaveTests
     {
-        class Action : IAction
-        {
-            public ActionData ActionData { get; set; }
-            public IPluginMeasurementData MeasurementData { get; set; }
-        }
-
         [Test]
         public void ATympWithNoBaselineKeepsItsAdmittancesInTheSavedSession()
         {
@@ -39,11 +33,7 @@ namespace Imm.Tests
 
             using (var plugin = new Immittance2Plugin())
             {
-                var saved = plugin.ToNoah(new Action
-                {
-                    ActionData = new ActionData(new ActionId(DataType.DataTypeImmOtoflexLeft, measured), measured, 100, 3, PluginNumber.Immittance2, 0, measured, ""),
-                    MeasurementData = data,
-                });
+                var saved = plugin.ToNoah(new BriteMex.Plugin.Action(new ActionData(new ActionId(DataType.DataTypeImmOtoflexLeft, measured), measured, 100, 3, PluginNumber.Immittance2, 0, measured, ""), data));
                 NoahAction[] read;
                 using (var file = new MemoryStream())
                 {

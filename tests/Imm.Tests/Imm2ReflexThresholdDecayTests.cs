@@ -76,12 +76,6 @@ namespace Imm.Tests
 
         static readonly object this_ = new object();
 
-        class Action : IAction
-        {
-            public ActionData ActionData { get; set; }
-            public IPluginMeasurementData MeasurementData { get; set; }
-        }
-
         /// <summary>
         /// The right ear's test saved to a session file and opened again, as Imm2SessionFileTests does.
         /// </summary>
@@ -89,7 +83,7 @@ namespace Imm.Tests
         {
             var measured = test.MeasurementStart;
             var data = new ImmittanceData(new ITympTest[0], new[] { test }, new IETFPTest[0], DataOrigin.FreshDataForRecording, measured, measured);
-            var saved = plugin.ToNoah(new Action { ActionData = new ActionData(new ActionId(DataType.DataTypeImmOtoflexRight, measured), measured, 100, 3, PluginNumber.Immittance2, 0, measured, ""), MeasurementData = data });
+            var saved = plugin.ToNoah(new BriteMex.Plugin.Action(new ActionData(new ActionId(DataType.DataTypeImmOtoflexRight, measured), measured, 100, 3, PluginNumber.Immittance2, 0, measured, ""), data));
             NoahAction[] read;
             using (var file = new MemoryStream())
             {

@@ -34,12 +34,6 @@ namespace Imm.Tests
     {
         static readonly DateTime Measured = new DateTime(2026, 12, 14, 9, 30, 0);
 
-        class Action : IAction
-        {
-            public ActionData ActionData { get; set; }
-            public IPluginMeasurementData MeasurementData { get; set; }
-        }
-
         [Test]
         public void BothEarsTympsReflexesAndEtfAreSavedAsASessionFileAndOpenedAgain()
         {
@@ -59,11 +53,7 @@ namespace Imm.Tests
 
             using (var plugin = new Immittance2Plugin())
             {
-                var saved = new[] { DataType.DataTypeImmOtoflexLeft, DataType.DataTypeImmOtoflexRight }.Select(type => plugin.ToNoah(new Action
-                {
-                    ActionData = new ActionData(new ActionId(type, Measured), Measured, 100, 3, PluginNumber.Immittance2, 0, Measured, ""),
-                    MeasurementData = data,
-                })).ToArray();
+                var saved = new[] { DataType.DataTypeImmOtoflexLeft, DataType.DataTypeImmOtoflexRight }.Select(type => plugin.ToNoah(new BriteMex.Plugin.Action(new ActionData(new ActionId(type, Measured), Measured, 100, 3, PluginNumber.Immittance2, 0, Measured, ""), data))).ToArray();
 
                 NoahAction[] read;
                 using (var file = new MemoryStream())

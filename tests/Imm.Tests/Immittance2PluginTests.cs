@@ -18,13 +18,6 @@ namespace Imm.Tests
     [TestFixture]
     public class Immittance2PluginTests
     {
-        /// <summary>An immittance action as the kernel hands it to the plug-in.</summary>
-        class Action : IAction
-        {
-            public ActionData ActionData { get; set; }
-            public IPluginMeasurementData MeasurementData { get; set; }
-        }
-
         [Test]
         public void TheRightEarTympanogramIsSavedToNoahAndReadBack()
         {
@@ -42,7 +35,7 @@ namespace Imm.Tests
 
             using (var plugin = new Immittance2Plugin())
             {
-                var noah = plugin.ToNoah(new Action { ActionData = actionData, MeasurementData = data });
+                var noah = plugin.ToNoah(new BriteMex.Plugin.Action(actionData, data));
                 var back = (ImmittanceData)plugin.FromNoah(noah).MeasurementData;
 
                 var tymp = back.TympTests.Single();
