@@ -160,8 +160,7 @@ namespace BriteMex.Plugin.Aud.Logic
 
         /// <summary>
         /// Records a store or delete of a measured point. The point source depends on the test
-        /// mode: TonePoint, SisiPoint, MldPoint or DLIPoint. The speech test (Sisi mode) takes a
-        /// separate path that builds speech marks.
+        /// mode: TonePoint, SisiPoint (SISI and TDT), MldPoint or DLIPoint.
         /// </summary>
         internal void LeaveTrailMark(MeasurementDataChangedEventArgs e)
         {
@@ -200,11 +199,8 @@ namespace BriteMex.Plugin.Aud.Logic
                                        status: Convert(e.TonePoint.Status));
                     break;
 
-                // Sisi test mode is recorded as a speech point, not a tone point.
+                // this version's SISI test reports its points as SISI points (e.SisiPoint), as TDT does
                 case TestMode.Sisi:
-                    LeaveSpeechTrailMark(AudioTrail, e);
-                    break;
-
                 case TestMode.Tdt:
                     LeaveToneTrailMark(AudioTrail,
                                        modification,

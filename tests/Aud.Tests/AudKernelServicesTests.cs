@@ -41,7 +41,8 @@ namespace Aud.Tests
         JalvetroUnityContainer _container;
         IDiResolver _resolver;
 
-        [OneTimeSetUp]
+        // a container per test, as per program start: the loader keeps what it found for the container's life
+        [SetUp]
         public void ScanTheOutputFolderAsTheKernelDoes()
         {
             // As 397 DiContainer.CreateContainer: the kernel's own key over the output folder.
@@ -53,7 +54,7 @@ namespace Aud.Tests
                 BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { _container }, null);
         }
 
-        [OneTimeTearDown]
+        [TearDown]
         public void Dispose()
         {
             _container.Dispose();
@@ -110,6 +111,27 @@ namespace Aud.Tests
                 Assert.AreEqual("1000:NotCompleted", string.Join(" ", hughsonWestlake.Select(p => p.Frequency + ":" + p.HughsonWestLakeState)));
                 Assert.IsFalse(ManualEntryAudioTrailFinder.Validate(RightLeft.Right, marks, 1000, TestMode.Search, Transducer.Air));
                 Assert.IsTrue(ManualEntryAudioTrailFinder.Validate(RightLeft.Right, marks, 4000, TestMode.Search, Transducer.Air));
+            }
+        }
+
+        [Test]
+        public void ASisiResultIsTrailedFromItsSisiPoint()
+        {
+            using (var k = new AudJobKernel(_resolver))
+            {
+                var sisi = new MeasurementSettings(false);
+                sisi.MeasCond.TestMode = AudiometerTestMode.Sisi;
+                sisi.TonePoint.Intensity1 = 500;
+                k.Service.Audiometer.SetMeasurementSettings(sisi);
+                k.Command(TM.SISI, CPCommandID.Routing, RoutingSelection.Right, VirtualChannel.Ch1);
+                k.Command(TM.SISI, CPCommandID.SpecifyFrequencyChange, 1000);
+                k.Command(TM.SISI, CPCommandID.StoreSisi);
+
+                AudioMeasurement read = k.Open(k.Save());
+
+                Assert.AreEqual(1, read.SisiAudiograms[EarStates.Right].Curve.Count);
+                var stored = read.Trail.Marks.OfType<StoreTonePointTrailMark>().Single();
+                Assert.AreEqual(TestMode.Sisi + ":1000", stored.TestMode + ":" + stored.Frequency);
             }
         }
 
