@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.IO;
 using BriteMex.Drivers.AuricalHit;
 using BriteMex.Plugin.Hit.Logic;
+using BriteMex.Plugin.Hit.Logic.Configuration;
 using NUnit.Framework;
 
 namespace OaeHit.Tests
@@ -29,6 +31,21 @@ namespace OaeHit.Tests
             }
 
             Assert.AreEqual(10.0, Algorithms.FindThdPct(curve, 1000), 0.01);
+        }
+
+        /// <summary>
+        /// Job: the free-style broadband test plays its sound from the library of the Sounds folder
+        /// beside the program: the default McfId, 'Pink Noise.wav', is there with its sound file
+        /// (without the library GetSound threw "No sound 'Pink Noise.wav'").
+        /// </summary>
+        [Test]
+        public void BroadbandTestsDefaultSoundIsInTheSoundLibrary()
+        {
+            var parameters = new FreeStyleFftAvgParameters();
+            var sound = parameters.GetSound();
+            Assert.AreEqual("Pink Noise", sound.Title);
+            Assert.IsTrue(File.Exists(sound.SoundFilename), sound.SoundFilename);
+            StringAssert.StartsWith("Pink Noise: ", parameters.ToShortString());
         }
     }
 }

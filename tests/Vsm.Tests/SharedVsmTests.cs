@@ -10,29 +10,17 @@ namespace Vsm.Tests
     [TestFixture]
     public class SharedVsmTests
     {
-        // The player reads each .mcf media configuration through XmlHelper.GetObject, relative to the install folder.
+        // The player reads each .mcf media configuration through XmlHelper.GetObject, relative to the
+        // install folder: here the shipped VSM sound library's entry.
         [Test]
         public void MediaConfigurationIsReadFromTheInstallFolder()
         {
-            const string name = "VsmTests_media.mcf";
-            string path = Path.Combine(Path.GetDirectoryName(InstalledInfo.BaseDirectory), name);
-            File.WriteAllText(path,
-                "<?xml version=\"1.0\"?><MediaConfiguration><Description>Speech</Description><Sounds>" +
-                "<Sound><Title>ISTS</Title><File>ists.wav</File><Duration>60.5</Duration><Level>65</Level></Sound>" +
-                "</Sounds></MediaConfiguration>");
-            try
-            {
-                var media = (MediaConfiguration)XmlHelper.GetObject(name, typeof(MediaConfiguration));
-                Assert.AreEqual("Speech", media.Description);
-                Assert.AreEqual(1, media.Sounds.Count);
-                Assert.AreEqual("ists.wav", media.Sounds[0].File);
-                Assert.AreEqual(65, media.Sounds[0].Level);
-                Assert.IsNull(XmlHelper.GetObject("VsmTests_missing.mcf", typeof(MediaConfiguration)));
-            }
-            finally
-            {
-                File.Delete(path);
-            }
+            var media = (MediaConfiguration)XmlHelper.GetObject(Path.Combine("Soundlib", "VSM", "Pink Noise.mcf"), typeof(MediaConfiguration));
+            Assert.AreEqual("Pink noise", media.Description);
+            Assert.AreEqual(1, media.Sounds.Count);
+            Assert.AreEqual("Pink Noise.wav", media.Sounds[0].File);
+            Assert.AreEqual(SignalType.PinkNoise, media.Sounds[0].SignalType);
+            Assert.IsNull(XmlHelper.GetObject("VsmTests_missing.mcf", typeof(MediaConfiguration)));
         }
 
         // A device scan result is merged by Bluetooth address; only names with an allowed prefix join the list.
