@@ -13,6 +13,7 @@ using IxbeVel.Immittance.DataController.Interface.Patient;
 using IxbeVel.Immittance.DemoDevices;
 using IxbeVel.Immittance.DeviceValues.Interface;
 using IxbeVel.Immittance.OtoFlex.Interface;
+using IxbeVel.Immittance.Presentation.Wizard;
 using IxbeVel.Immittance.TestModel.Interface;
 using Jalvetro.Framework.DI.Interface.Initialize;
 using Jalvetro.Framework.Libraries.UnityShell;
@@ -27,8 +28,8 @@ namespace Imm.Tests
     /// output folder and the resolver 401's service hands the plug-in. Its OtoFlex provider takes the
     /// Bluetooth serial providers (732), the demo provider the patient controller, whose repository
     /// takes the clock (641). The OTOflex the plug-in's configuration knows is made through the OTOflex
-    /// factory, here the program's demo OTOflex (325) behind IOtoFlexDevice, and connects when
-    /// selected as the device selection and the control panel do it.
+    /// factory, here the program's demo OTOflex (325) behind IOtoFlexDevice; chosen on the device
+    /// selection page (331) it becomes the manager's device and connects.
     /// </summary>
     [TestFixture]
     public class Imm2DeviceManagerTests
@@ -78,10 +79,13 @@ namespace Imm.Tests
                 var manager = DiContainerClass.Instance.Resolve<IImmittanceDeviceManager>();
                 DiContainerClass.Instance.Resolve<IDeviceHandler>();
                 Assert.IsNotNull(DiContainerClass.Instance.Resolve<IPatientController>());
-                var device = manager.ImmittanceDevices.Single();
+                // The device selection page the plug-in's event adapter opens (made here: Mono's scan
+                // cannot read 331, whose WPF views do not load), then the control panel's connect command.
+                var selection = new DeviceSelectionVM(manager);
+                var device = selection.Devices.Single();
                 Assert.IsInstanceOf<OtoFlexDemoDevice>(device);
-
-                manager.CurrentDevice = device;
+                selection.SelectedDevice = device;
+                Assert.IsTrue(selection.Finish());
                 manager.CurrentDevice.Connect();
 
                 Assert.IsTrue(device.IsConnected);

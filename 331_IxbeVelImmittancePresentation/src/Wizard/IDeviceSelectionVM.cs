@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Jalvetro.Framework.DI.Interface.Register;
 using IxbeVel.Immittance.Presentation.Interface.Wizard;
 using IxbeVel.Immittance.TestModel.Interface;
 
@@ -6,9 +7,9 @@ namespace IxbeVel.Immittance.Presentation.Wizard
 {
     /// <summary>
     /// The device-selection wizard page (459's event adapter shows it on a device-selection
-    /// request): the immittance devices found, and the one chosen.
+    /// request): the immittance devices found, and the one chosen. Made anew for each request.
     /// </summary>
-    public interface IDeviceSelectionVM : IWizardPage
+    public interface IDeviceSelectionVM : IWizardPage, IDependency
     {
         IEnumerable<IImmittanceDevice> Devices { get; }
         IImmittanceDevice SelectedDevice { get; set; }
