@@ -4,12 +4,13 @@ namespace BriteMex.Plugin
 {
     /// <summary>
     /// Results of an IMC server request (IMCClientCmdEventArgs.lResult): eSuccess when a plug-in
-    /// took the request, eDone when none supports it (no error), eError when it failed.
+    /// took the request (the action handler (398) takes 1 as the protocol accepted), eDone when
+    /// none supports it (no error), eError when it failed.
     /// </summary>
     public enum IMCServerEvent
     {
-        eSuccess = 0,
-        eDone = 1,
+        eSuccess = 1,
+        eDone = 0,
         eError = -1
     }
 

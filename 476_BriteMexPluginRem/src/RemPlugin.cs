@@ -17,9 +17,12 @@ namespace BriteMex.Plugin.Rem
     /// configuration to its configuration, the control panel state to its runtime state. The
     /// service's notifications go up to the kernel; a change of the measurement device's
     /// connection or of the measurement ear is told to the kernel so that it reads them again.
+    /// It is the kernel's IMC server for its REM data types: the protocols its service's IMC
+    /// command handlers serve (protocol 1: 486, IMC2: 487).
     /// </summary>
     [PluginMeta(typeof(ResourceStrings), "rem", "remtt")]
-    public sealed class RemPlugin : IPlugin, IDiDependent
+    [PluginProperty(new[] { DataType.Rem1, DataType.Rem2 }, new[] { (int)TOCProtocol.protocol_1, (int)TOCProtocol.IMC2 })]
+    public sealed class RemPlugin : IPlugin, IDiDependent, IPluginIMC
     {
         private ITestModality activeTestModality;
 
@@ -223,6 +226,15 @@ namespace BriteMex.Plugin.Rem
         void IDiDependent.SetResolver(IDiResolver resolver)
         {
             DiContainerClass.SetResolver(resolver);
+        }
+
+        /// <summary>
+        /// The kernel's IMC handler, once a client has agreed a protocol this plug-in serves: the
+        /// service's command handler for that protocol takes the client's commands.
+        /// </summary>
+        public void SetIMCHandler(IIMCHandlerPlugin imcHandler)
+        {
+            LogicSingleton.ServiceInterface.SetIMCHandler(imcHandler);
         }
 
         public void Dispose()
