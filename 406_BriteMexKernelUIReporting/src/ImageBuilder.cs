@@ -357,6 +357,19 @@ namespace BriteMex.Kernel.UI.Reporting
 				// GDI+ drawing is scaled relative to the screen dpi. At 96 dpi the scale is 3.125,
 				// the same as the WPF path.
 				var scale = ImageDpi / ScreenDpi;
+				if (Type.GetType("Mono.Runtime") != null)
+				{
+					// Mono's GDI+ plays back no recorded metafile: the graph is drawn at 300 dpi
+					// straight into the bitmap.
+					image = new Bitmap((int)(size.Width * scale), (int)(size.Height * scale));
+					((Bitmap)image).SetResolution(ImageDpi, ImageDpi);
+					using (var g = Graphics.FromImage(image))
+					{
+						g.ScaleTransform(scale, scale);
+						DrawControl(graph, g, new Rectangle(Point.Empty, size));
+					}
+					return image;
+				}
 				using (var printerImage = CreatePrinterImage(size))
 				{
 					using (var g = Graphics.FromImage(printerImage))
