@@ -59,7 +59,7 @@ namespace Build.Tests
         public void EveryStringTableAndKeyTheCodeReadsIsInItsAssembly()
         {
             // An ActiveX control's designer-saved state (OcxState) is held by no part of the tree: the control starts from its defaults
-            var missing = Report(suite.ResourceLookups().Where(l => !suite.HasKey(l.Assembly, l.BaseName, l.Key) && !l.Key.EndsWith(".OcxState")),
+            var missing = Report(suite.ResourceLookups().Where(l => l.Key == null ? !suite.HasTable(l.Assembly, l.BaseName) : !suite.HasKey(l.Assembly, l.BaseName, l.Key) && !l.Key.EndsWith(".OcxState")),
                 l => l.Assembly + ": " + l.BaseName + ".resources" + (suite.HasTable(l.Assembly, l.BaseName) ? " lacks key " + l.Key : " is missing"));
             Assert.That(missing.Count, Is.Zero, "String tables and keys the code reads that its assembly lacks:\n" + string.Join("\n", missing));
         }
@@ -197,6 +197,12 @@ namespace Build.Tests
                 {
                     if (!(ins.Operand is MethodReference callee)) continue;
                     var declaring = callee.DeclaringType.FullName;
+                    if (ins.OpCode == OpCodes.Newobj && IsUsed(method))
+                    {
+                        // a table the code creates (a key of null: the table itself)
+                        foreach (var (assembly, baseName) in Tables(method, ins, 0))
+                            yield return new Lookup { Assembly = assembly, BaseName = baseName, Site = Where(method) };
+                    }
                     if ((declaring == "System.Resources.ResourceManager" || declaring == "System.ComponentModel.ComponentResourceManager")
                         && (callee.Name == "GetString" || callee.Name == "GetObject" || callee.Name == "GetStream")
                         && callee.Parameters.Count >= 1 && callee.Parameters[0].ParameterType.FullName == "System.String")
