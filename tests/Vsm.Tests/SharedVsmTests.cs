@@ -23,6 +23,27 @@ namespace Vsm.Tests
             Assert.IsNull(XmlHelper.GetObject("VsmTests_missing.mcf", typeof(MediaConfiguration)));
         }
 
+        // A library .mcf without a title is listed under the invalid-format text and its path
+        // (without the string table the cache's load of the folder stopped there, losing its sounds).
+        [Test]
+        public void UntitledMediaConfigurationIsListedAsInvalid()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "VsmTests_untitled");
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "a.mcf"),
+                    "<MediaConfiguration><Sounds><Sound><File>a.wav</File></Sound></Sounds></MediaConfiguration>");
+                var cache = new MediaConfigurationCache();
+                cache.Initialize(new[] { folder });
+                StringAssert.StartsWith("Invalid media configuration file (", cache.GetSound("a.wav").Title);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         // A device scan result is merged by Bluetooth address; only names with an allowed prefix join the list.
         [Test]
         public void DeviceScanMergeRefreshesKnownDevicesAndFiltersNewOnesByName()

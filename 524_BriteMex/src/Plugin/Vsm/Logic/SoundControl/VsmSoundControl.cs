@@ -482,7 +482,7 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 
                     default			:
                         OdsTrace.Instance.WriteError($"SoundSourceSelection : {(int)this.soundSourceSelection}( = {this.soundSourceSelection.ToString()}) not supported");
-                        throw new System.NotSupportedException(OdsResourceManager.Instance.GetString(OdsResourceManager.Instance.GetString("strSoundSourceSelectionNotSupported")));
+                        throw new System.NotSupportedException(OdsResourceManager.Instance.GetString("strSoundSourceSelectionNotSupported"));
                 }
 
                 // Levels are pushed after the graph exists, because each setter only reaches
