@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -244,7 +243,7 @@ namespace Build.Tests
                     }
                     if (!(ins.Operand is MethodReference callee) || callee.Name != "GetManifestResourceStream"
                         || callee.DeclaringType.FullName != "System.Reflection.Assembly") continue;
-                    var assembly = AssemblyFrom(method, Producer(method, ins, 0), 0);
+                    var assembly = AssemblyFrom(method, Producer(method, ins, 0));
                     if (callee.Parameters.Count == 1)
                     {
                         foreach (var (name, site) in Strings(method, Producer(method, ins, 1), 0).Where(s => IsUsed(s.Item2)))
@@ -395,7 +394,7 @@ namespace Build.Tests
                 type.Scope is AssemblyNameReference reference ? reference.Name : context.Module.Assembly.Name.Name;
 
             /// <summary>The assembly an instruction pushes: typeof(T).Assembly is T's; anything else the code's own.</summary>
-            string AssemblyFrom(MethodDefinition method, Instruction p, int hops)
+            string AssemblyFrom(MethodDefinition method, Instruction p)
             {
                 if (p?.Operand is MethodReference m && m.Name == "get_Assembly")
                 {
@@ -419,7 +418,7 @@ namespace Build.Tests
                     }
                     else if (m.Parameters.Count >= 2 && m.Parameters[0].ParameterType.FullName == "System.String")
                     {
-                        var assembly = AssemblyFrom(method, Producer(method, p, 1), 0);
+                        var assembly = AssemblyFrom(method, Producer(method, p, 1));
                         foreach (var (baseName, _) in Strings(method, Producer(method, p, 0), 2))
                             yield return (assembly, baseName);
                     }
