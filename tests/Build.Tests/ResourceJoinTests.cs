@@ -58,7 +58,7 @@ namespace Build.Tests
         public void EveryStringTableAndKeyTheCodeReadsIsInItsAssembly()
         {
             // An ActiveX control's designer-saved state (OcxState) is held by no part of the tree: the control starts from its defaults
-            var missing = Report(suite.ResourceLookups().Where(l => l.Key == null ? !suite.HasTable(l.Assembly, l.BaseName) : !suite.HasKey(l.Assembly, l.BaseName, l.Key) && !l.Key.EndsWith(".OcxState")),
+            var missing = Report(suite.ResourceLookups().Where(l => l.Key == null ? !suite.HasTable(l.Assembly, l.BaseName) : !suite.HasKey(l.Assembly, l.BaseName, l.Key, l.AnyCase) && !l.Key.EndsWith(".OcxState")),
                 l => l.Assembly + ": " + l.BaseName + ".resources" + (suite.HasTable(l.Assembly, l.BaseName) ? " lacks key " + l.Key : " is missing"));
             Assert.That(missing.Count, Is.Zero, "String tables and keys the code reads that its assembly lacks:\n" + string.Join("\n", missing));
         }
@@ -86,6 +86,7 @@ namespace Build.Tests
         class Lookup
         {
             public string Assembly, BaseName, Key, Site;
+            public bool AnyCase;
         }
 
         /// <summary>The suite's assemblies in the output folder, their resources and the IL facts the checks need.</summary>
@@ -174,8 +175,9 @@ namespace Build.Tests
 
             public bool HasTable(string assembly, string baseName) => tableKeys.ContainsKey(assembly + "|" + baseName + ".resources");
 
-            public bool HasKey(string assembly, string baseName, string key) =>
-                tableKeys.TryGetValue(assembly + "|" + baseName + ".resources", out var keys) && keys.Contains(key);
+            public bool HasKey(string assembly, string baseName, string key, bool anyCase = false) =>
+                tableKeys.TryGetValue(assembly + "|" + baseName + ".resources", out var keys)
+                && (keys.Contains(key) || anyCase && keys.Any(k => string.Equals(k, key, StringComparison.OrdinalIgnoreCase)));
 
             public bool HasManifestResource(string assembly, string name) =>
                 byName.TryGetValue(assembly, out var asm) && asm.MainModule.Resources.Any(r => r.Name == name);
@@ -222,8 +224,12 @@ namespace Build.Tests
                         var prefix = callee.Parameters.Count > 1 ? Strings(method, Producer(method, ins, 1), 0).Select(s => s.Item1).FirstOrDefault() : "Enum";
                         var enumType = Resolve(provider.GenericArguments[0], provider.GenericArguments[0].Resolve);
                         if (res == null || prefix == null || enumType == null) continue;
-                        foreach (var field in enumType.Fields.Where(f => f.IsStatic && f.IsLiteral))
-                            yield return new Lookup { Assembly = AssemblyOf(res, method), BaseName = ClrName(res), Key = prefix + enumType.Name + field.Name, Site = Where(method) };
+                        var names = enumType.Fields.Where(f => f.IsStatic && f.IsLiteral).Select(f => f.Name).ToList();
+                        // the key is built from the value's ToString(), so a name that differs from another only in case
+                        // shares one key with it: a table can hold one of the two spellings
+                        foreach (var name in names)
+                            yield return new Lookup { Assembly = AssemblyOf(res, method), BaseName = ClrName(res), Key = prefix + enumType.Name + name, Site = Where(method),
+                                AnyCase = names.Any(n => n != name && string.Equals(n, name, StringComparison.OrdinalIgnoreCase)) };
                     }
                 }
             }
@@ -477,7 +483,10 @@ namespace Build.Tests
             /// Generated string-table classes (a Designer class or a Lang class: a type holding a static ResourceManager)
             /// are used only where something used calls them (or a view names them, x:Static); all other code counts as used.
             /// </summary>
-            bool IsUsed(MethodDefinition method) => !IsAccessorType(method.DeclaringType) || usedAccessors.Contains(method);
+            bool IsUsed(MethodDefinition method) =>
+                (!IsAccessorType(method.DeclaringType) || usedAccessors.Contains(method))
+                // a private constructor nothing calls (a class of static members) never runs its field initialisers
+                && !(method.IsConstructor && !method.IsStatic && method.IsPrivate && !callSites.ContainsKey(method));
 
             static bool IsAccessorType(TypeDefinition type) =>
                 type.Fields.Any(f => f.IsStatic && f.FieldType.FullName == "System.Resources.ResourceManager")
