@@ -177,7 +177,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
                 // server side and unconnected instances use the local list.
                 if (this.configuration != null && this.clientType != ClientType.Server)
                 {
-                    return GetRemoteProperty<List<Tuple<string, NormativeData>>>(ConfigurationId.DpAvailableNormDataSameLang, NormDataCollectionBase.GetLanguageIx(RuntimeInfo.CurrentLanguageFolderName));
+                    return GetRemoteProperty<List<Tuple<string, NormativeData>>>(ConfigurationId.DpOaeNormData_NormDatas, NormDataCollectionBase.GetLanguageIx(RuntimeInfo.CurrentLanguageFolderName));
                 }
                 else
                 {

@@ -243,7 +243,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
             return !teAcceptanceCriteria.Equals(teAcceptanceCriteriaDefault);
         }
 
-        [GlobalizedProperty("MeasurementMode", Table = GlobalizationHelper.BriteMex_Plugin_Oae_Common_OaeConfiguration_MeasurementOptions, Category = GlobalizationHelper.ButtonConfiguration), PropertyId(ConfigurationId.MeasurementMode), PropertyOrder(10)]
+        [GlobalizedProperty("MeasurementMode", Table = GlobalizationHelper.BriteMex_Plugin_Oae_Common_OaeConfiguration_MeasurementOptions, Category = GlobalizationHelper.ButtonConfiguration), PropertyId(ConfigurationId.Te_MeasurementOptions_ButtonMeasurementMode), PropertyOrder(10)]
         [DefaultValue(measurementModeDefault)]
         public MeasurementMode MeasurementMode
         {

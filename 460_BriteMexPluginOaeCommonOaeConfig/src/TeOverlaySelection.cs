@@ -65,7 +65,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
         [DefaultValue(shadedSpectralResponseCurvesDefault)]
         [TypeConverter(typeof(YesNoConverter))]
         [GlobalizedProperty("ShadedSpectralResponseCurves", Table = "BriteMex.Plugin.Oae.Common.OaeConfiguration.ViewOptions", Category = "Misc")]
-        [PropertyId(ConfigurationId.ShadedSpectralResponseCurves)]
+        [PropertyId(ConfigurationId.OaeOverlayShadedSpectralResponseCurves)]
         [PropertyOrder(0)]
         [DataMember]
         public bool ShadedSpectralResponseCurves

@@ -10,13 +10,16 @@ namespace BriteMex.Plugin.Oae.Logic.ServiceContainer
 {
     /// <summary>
     /// The Windows service "ZalriVio OAE Logic Service": opens the "Oae.Logic" host
-    /// (BusinessLogicServer's IBusinessLogicServer endpoint) while it runs. The logic reaches the
+    /// (BusinessLogicServer's IBusinessLogicServer endpoint) and the "Oae.Configuration" host
+    /// (ConfigurationServer's IConfigurationServer and IKernelConfigurationServer endpoints) while
+    /// it runs. The logic reaches the
     /// data service through its MeasurementDataClient, whose calls go through the ISynchronizer
     /// that DiContainerClass resolves: here a plain one (no GUI thread in a service).
     /// </summary>
     public class LogicService : ServiceBase
     {
         private Host host;
+        private Host configurationHost;
 
         public LogicService()
         {
@@ -30,6 +33,7 @@ namespace BriteMex.Plugin.Oae.Logic.ServiceContainer
                 { typeof(ISynchronizer), new Synchronizer(new CurrentSyncObject()) }
             }));
             host = Creator.CreateHost();
+            configurationHost = Configuration.Creator.CreateHost();
         }
 
         protected override void OnStop()
@@ -38,6 +42,11 @@ namespace BriteMex.Plugin.Oae.Logic.ServiceContainer
             {
                 host.Dispose();
                 host = null;
+            }
+            if (configurationHost != null)
+            {
+                configurationHost.Dispose();
+                configurationHost = null;
             }
         }
 
