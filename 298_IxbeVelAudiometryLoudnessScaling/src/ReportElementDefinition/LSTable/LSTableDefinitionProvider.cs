@@ -34,7 +34,7 @@ namespace IxbeVel.Audiometry.LoudnessScalingPresentation.ReportElementDefinition
     [GenerateLangText("YAxisCaptionSetting_DisplayName", "Y-Axis")]
     [GenerateLangText("XAxisCaptionSetting_DisplayName", "X-Axis")]
 
-    public class LSTableDefinitionProvider : IMultipageElementDefinitionProvider
+    public class LSTableDefinitionProvider : IMultipageElementDefinitionProvider, IReportElementSettingsProvider
     {
         private readonly IObjectFactory<ILSContourGroupViewModel> _lsTableObjectFactory;
         private readonly IObjectFactory<IStringAsEnumSettingEditorDefinition> _enumSettingDefinitionFactory;

@@ -3,6 +3,7 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 using System;
 using System.Collections.ObjectModel;
+using Jalvetro.Framework.DI.Interface.Register;
 
 namespace IxbeVel.Audiometry.MldPresentation.ViewModel.MldGraph
 {
@@ -10,7 +11,7 @@ namespace IxbeVel.Audiometry.MldPresentation.ViewModel.MldGraph
     /// Read-only graph state bound by the view. Sizes and ticks are recomputed by the
     /// implementation whenever data or element size changes.
     /// </summary>
-    public interface IMldGraphViewModel : IHandleDesignModeReportElement, IHandleShowOnlyIfContent
+    public interface IMldGraphViewModel : IHandleDesignModeReportElement, IHandleShowOnlyIfContent, IDependency
     {
         Guid InstanceId { get; }
         /// <summary>

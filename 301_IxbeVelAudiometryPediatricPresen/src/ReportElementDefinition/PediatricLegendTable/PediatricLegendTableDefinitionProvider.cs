@@ -25,7 +25,7 @@ namespace IxbeVel.Audiometry.PediatricPresentation.ReportElementDefinition.Pedia
 	[RegisterType( typeof( IReportElementSettingsProvider ) )]
 	[GenerateLangText( "Audiometry", "Audiometry Other" )]
 	[GenerateLangText( "LegentTableCaption","Pediatric Legend Table" )]
-	public class PediatricLegendTableDefinitionProvider : IReportElementDefinitionProvider
+	public class PediatricLegendTableDefinitionProvider : IReportElementDefinitionProvider, IReportElementSettingsProvider
 	{
 		public PediatricLegendTableDefinitionProvider( IObjectFactory<IPediatricLegendTableViewModel> factory )
 		{

@@ -39,7 +39,7 @@ namespace IxbeVel.Audiometry.PediatricPresentation.ReportElementDefinition.Pedia
 	[GenerateLangText( "TopEar","Top Ear selection" )]
 	[GenerateLangText( "Left","Left" )]
 	[GenerateLangText( "Right","Right" )]
-	public class PediatricTableDefinitionProvider : IMultipageElementDefinitionProvider
+	public class PediatricTableDefinitionProvider : IMultipageElementDefinitionProvider, IReportElementSettingsProvider
 	{
 		/// <summary>
 		/// The factories are kept, not used here; each call to CreateElement or

@@ -27,7 +27,7 @@ namespace IxbeVel.Audiometry.SentenceTestPresentation.ReportElementDefinition.Qu
     [GenerateLangText("LIPRead_Test", "LIPread")]
     [GenerateLangText("TestType_DisplayName", "Test type")]
     [GenerateLangText("TestType_Description", "Select test type.")]
-    public class QuickSinScoreTableDefinitionProvider : IMultipageElementDefinitionProvider
+    public class QuickSinScoreTableDefinitionProvider : IMultipageElementDefinitionProvider, IReportElementSettingsProvider
     {
         private const int ELEMENT_VERSION = 1;
         /// <summary>

@@ -15,7 +15,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ReportElementDefinition.ToneAudiog
     [RegisterType(typeof(IReportElementSettingsProvider))]
     [GenerateLangText("ToneAudiogramLegendTable",                       "Tone Audiogram Legend")]
     [GenerateLangText("ToneAudiogramLegendTableTag_Audiometry",         "Audiometry Tone")]
-    public class ToneAudiogramLegendTableDefinitionProvider : IReportElementDefinitionProvider
+    public class ToneAudiogramLegendTableDefinitionProvider : IReportElementDefinitionProvider, IReportElementSettingsProvider
     {
 
         /// <summary>
