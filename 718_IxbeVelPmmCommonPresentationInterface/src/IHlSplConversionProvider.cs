@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using IxbeVel.Pmm.Interface;
 using ValdaVan.Modules.Common.Hl2Spl.HlSplConverter.Interface;
+using Jalvetro.Framework.DI.Interface.Register;
 
 namespace IxbeVel.Pmm.CommonPresentation.Interface
 {
@@ -8,7 +9,7 @@ namespace IxbeVel.Pmm.CommonPresentation.Interface
     /// Converts Pmm curves between hearing level and eardrum SPL for an ear; null when the
     /// conversion cannot be made.
     /// </summary>
-    public interface IHlSplConversionProvider
+    public interface IHlSplConversionProvider : IGlobalSingletonDependency
     {
         IEnumerable<CurvePoint> Hl2Spl(IEnumerable<CurvePoint> curveToConvert, Ear ear, FittingMode fittingMode, IntermediatePoints createIntermediatePoints);
 
