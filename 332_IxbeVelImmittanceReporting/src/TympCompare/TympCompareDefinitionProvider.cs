@@ -18,7 +18,7 @@ namespace IxbeVel.Immittance.Reporting.TympCompare
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [RegisterType(typeof(IMultipageElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementSettingsProvider))]
-    public class TympCompareDefinitionProvider : IMultipageElementDefinitionProvider
+    public class TympCompareDefinitionProvider : IMultipageElementDefinitionProvider, IReportElementSettingsProvider
     {
         /// <summary>
         /// Creates the report element view models; CreateElement takes one instance per call.

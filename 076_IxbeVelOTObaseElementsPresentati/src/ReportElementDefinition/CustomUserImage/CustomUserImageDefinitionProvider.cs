@@ -17,7 +17,7 @@ namespace IxbeVel.OTObaseElements.Presentation.ReportElementDefinition.CustomUse
     [GenerateLangText("Name", "Custom User Image")]
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementSettingsProvider))]
-    public class CustomUserImageDefinitionProvider : IReportElementDefinitionProvider
+    public class CustomUserImageDefinitionProvider : IReportElementDefinitionProvider, IReportElementSettingsProvider
     {
         /// <summary>
         /// Stored as the element type of saved elements; keep it stable so existing reports still

@@ -28,7 +28,7 @@ namespace IxbeVel.Oae.SePresentation.ReportElementDefinition.SeTable
     [RegisterType(typeof(IMultipageElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementSettingsProvider))]
-    public class SeTableDefinitionProvider : IMultipageElementDefinitionProvider
+    public class SeTableDefinitionProvider : IMultipageElementDefinitionProvider, IReportElementSettingsProvider
     {
         private readonly IObjectFactory<ISeTableViewModel> _factory;
 

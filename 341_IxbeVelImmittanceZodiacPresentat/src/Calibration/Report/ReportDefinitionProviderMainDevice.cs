@@ -63,7 +63,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration.Report
 	/// </summary>
 	[RegisterType(typeof(IReportElementDefinitionProvider))]
 	[RegisterType(typeof(IMultipageElementDefinitionProvider))]
-	public class ReportDefinitionProviderMainDevice : ReportDefinitionProviderBase<CalibrationReportVM>
+	public class ReportDefinitionProviderMainDevice : ReportDefinitionProviderBase<CalibrationReportVM>, IMultipageElementDefinitionProvider
 	{
 		/// <summary>
 		/// This type string is the key the report builder stores and looks up, so changing it makes

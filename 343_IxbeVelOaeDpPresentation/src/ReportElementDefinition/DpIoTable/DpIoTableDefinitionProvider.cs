@@ -28,7 +28,7 @@ namespace IxbeVel.Oae.DpPresentation.ReportElementDefinition.DpIoTable
     [RegisterType(typeof(IMultipageElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementDefinitionProvider))]
     [RegisterType(typeof(IReportElementSettingsProvider))]
-    public class DpIoTableDefinitionProvider : IReportElementSettingsProvider
+    public class DpIoTableDefinitionProvider : IMultipageElementDefinitionProvider, IReportElementSettingsProvider
     {
         /// <summary>
         /// Passed into both the definition and its default settings, so both always carry the same

@@ -32,7 +32,7 @@ namespace IxbeVel.Oae.TePresentation.ReportElementDefinition.TeTable
     [GenerateLangText("CurveColorDescription", "Change the colors that are used for curves")]
     [GenerateLangText("CurveVisibility_DisplayName", "Ear curve visibility")]
     [GenerateLangText("CurveVisibility_Description", "Defines the visibility of ear curve")]
-    public class TeTableDefinitionProvider : IMultipageElementDefinitionProvider
+    public class TeTableDefinitionProvider : IMultipageElementDefinitionProvider, IReportElementSettingsProvider
     {
         /// <summary>
         /// Identifies this element type in saved report settings, so renaming it disconnects

@@ -38,7 +38,7 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyPresentation.ReportElementDefinitio
     [GenerateLangText("TimeDisplayName", "Time Formatting Setting")]
     [GenerateLangText("RightDateTimeDescription", "Format the time on the Right side.")]
     [RegisterType(typeof(IMultipageElementDefinitionProvider))]
-    public class TableDefinitionProvider : IMultipageElementDefinitionProvider
+    public class TableDefinitionProvider : IMultipageElementDefinitionProvider, IReportElementSettingsProvider
     {
         /// <summary>
         /// The four factories are injected so each registration builds a fresh editor definition
