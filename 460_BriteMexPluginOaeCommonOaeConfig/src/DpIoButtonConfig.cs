@@ -55,7 +55,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
      
         #region implements IDpIoButtonConfig members
          
-        [GlobalizedProperty("Title", Table = GlobalizationHelper.BriteMex_Plugin_Oae_Common_OaeConfiguration_MeasurementOptions, Category = GlobalizationHelper.ButtonConfiguration), PropertyId(ConfigurationId.Title), PropertyOrder(1)]
+        [GlobalizedProperty("Title", Table = GlobalizationHelper.BriteMex_Plugin_Oae_Common_OaeConfiguration_MeasurementOptions, Category = GlobalizationHelper.ButtonConfiguration), PropertyId(ConfigurationId.DpIoButtonTitle), PropertyOrder(1)]
         public override String Title
         {
             get
@@ -67,7 +67,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
                 SetPropertyValue(ref localtitle, value, PropertyHelper.GetId<ConfigurationId>(MethodBase.GetCurrentMethod()), MaxTitleLength);
             }
         }
-        [GlobalizedProperty("ActiveInSequence", Table = GlobalizationHelper.BriteMex_Plugin_Oae_Common_OaeConfiguration_MeasurementOptions, Category = GlobalizationHelper.ButtonConfiguration), PropertyId(ConfigurationId.ActiveInSequence), PropertyOrder(0)]
+        [GlobalizedProperty("ActiveInSequence", Table = GlobalizationHelper.BriteMex_Plugin_Oae_Common_OaeConfiguration_MeasurementOptions, Category = GlobalizationHelper.ButtonConfiguration), PropertyId(ConfigurationId.DpIoActiveInSequence), PropertyOrder(0)]
         [DefaultValue(activeInSequenceDefault), TypeConverter(typeof(YesNoConverter))]
         public override Boolean ActiveInSequence
         {

@@ -73,7 +73,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
         [DefaultValue(normativeDataDefault)]
         [TypeConverter(typeof(YesNoConverter))]
         [GlobalizedProperty("NormativeData", Table = "BriteMex.Plugin.Oae.Common.OaeConfiguration.ViewOptions", Category = "Misc")]
-        [PropertyId(ConfigurationId.NormativeData)]
+        [PropertyId(ConfigurationId.NormativeDataOverlayVisible)]
         [PropertyOrder(0)]
         [DataMember]
         public bool NormativeData
@@ -99,7 +99,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
         [DefaultValue(noiseFloorDefault)]
         [TypeConverter(typeof(YesNoConverter))]
         [GlobalizedProperty("NoiseFloor", Table = "BriteMex.Plugin.Oae.Common.OaeConfiguration.ViewOptions", Category = "Misc")]
-        [PropertyId(ConfigurationId.NoiseFloor)]
+        [PropertyId(ConfigurationId.NoiseFloorOverlayVisible)]
         [PropertyOrder(1)]
         [DataMember]
         public bool NoiseFloor
@@ -122,7 +122,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
         [DefaultValue(oneStandardDeviationDefault)]
         [TypeConverter(typeof(YesNoConverter))]
         [GlobalizedProperty("OneStandardDeviation", Table = "BriteMex.Plugin.Oae.Common.OaeConfiguration.ViewOptions", Category = "Misc")]
-        [PropertyId(ConfigurationId.OneStandardDeviation)]
+        [PropertyId(ConfigurationId.OneStandardDeviationOverlayVisible)]
         [PropertyOrder(2)]
         [DataMember]
         public bool OneStandardDeviation
@@ -146,7 +146,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
         [DefaultValue(twoStandardDeviationDefault)]
         [TypeConverter(typeof(YesNoConverter))]
         [GlobalizedProperty("TwoStandardDeviation", Table = "BriteMex.Plugin.Oae.Common.OaeConfiguration.ViewOptions", Category = "Misc")]
-        [PropertyId(ConfigurationId.TwoStandardDeviation)]
+        [PropertyId(ConfigurationId.TwoStandardDeviationOverlayVisible)]
         [PropertyOrder(3)]
         [DataMember]
         public bool TwoStandardDeviation
@@ -168,7 +168,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
         [DefaultValue(internalNoiseLevelDefault)]
         [TypeConverter(typeof(YesNoConverter))]
         [GlobalizedProperty("InternalNoiseLevel", Table = "BriteMex.Plugin.Oae.Common.OaeConfiguration.ViewOptions", Category = "Misc")]
-        [PropertyId(ConfigurationId.InternalNoiseLevel)]
+        [PropertyId(ConfigurationId.InternalNoiseOverlayVisible)]
         [PropertyOrder(4)]
         [DataMember]
         public bool InternalNoiseLevel

@@ -56,7 +56,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
         /// </summary>
         /// <value>The title.</value>
         [GlobalizedProperty("Title", Table = TableName.OaeConf.MeasurementOptions, Category = TableName.OaeConf.ButtonConfiguration)]
-        [PropertyId(ConfigurationId.ButtonTitle)]
+        [PropertyId(ConfigurationId.SeButtonTitle)]
         [PropertyOrder(1)]
         public override string Title
         {
@@ -89,14 +89,14 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
         [DefaultValue(activeInSequenceDefault)]
         [GlobalizedProperty("ActiveInSequence", Table = TableName.OaeConf.MeasurementOptions, Category = TableName.OaeConf.ButtonConfiguration)]
         [TypeConverter(typeof(YesNoConverter))]
-        [PropertyId(ConfigurationId.ButtonActiveInSequence)]
+        [PropertyId(ConfigurationId.SeActiveInSequence)]
         [PropertyOrder(OaeConfigurationConstraints.OrderForDisplayInPropertyGrid.Zero)]
         public override bool ActiveInSequence
         {
             get
             {
                 // Reads through the base helper with the id from this accessor, so the value stays
-                // keyed to ConfigurationId.ButtonActiveInSequence.
+                // keyed to ConfigurationId.SeActiveInSequence.
                 return this.GetPropertyValue(ref this.activeInSequence, PropertyHelper.GetId<ConfigurationId>(MethodInfo.GetCurrentMethod()));
             }
 

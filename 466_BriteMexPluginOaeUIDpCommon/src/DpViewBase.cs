@@ -118,7 +118,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
         }
 
         /// <summary>
-        /// Maps Curve0_Color through Curve5_Color to curve indices 0 through 5. Other configuration
+        /// Maps Curve1Color through Curve6Color to curve indices 0 through 5. Other configuration
         /// ids are ignored. Each ear's view is refreshed once, after all changes in the list have
         /// been applied, and ears without a view are skipped.
         /// </summary>
@@ -132,12 +132,12 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                     {
                         switch (configPropertyInfo.ConfigurationId)
                         {
-                            case ConfigurationId.Curve0_Color: this[ear].UpdateCurveColor(0, (SerializableColor)configPropertyInfo.NewValue); break;
-                            case ConfigurationId.Curve1_Color: this[ear].UpdateCurveColor(1, (SerializableColor)configPropertyInfo.NewValue); break;
-                            case ConfigurationId.Curve2_Color: this[ear].UpdateCurveColor(2, (SerializableColor)configPropertyInfo.NewValue); break;
-                            case ConfigurationId.Curve3_Color: this[ear].UpdateCurveColor(3, (SerializableColor)configPropertyInfo.NewValue); break;
-                            case ConfigurationId.Curve4_Color: this[ear].UpdateCurveColor(4, (SerializableColor)configPropertyInfo.NewValue); break;
-                            case ConfigurationId.Curve5_Color: this[ear].UpdateCurveColor(5, (SerializableColor)configPropertyInfo.NewValue); break;
+                            case ConfigurationId.Curve1Color: this[ear].UpdateCurveColor(0, (SerializableColor)configPropertyInfo.NewValue); break;
+                            case ConfigurationId.Curve2Color: this[ear].UpdateCurveColor(1, (SerializableColor)configPropertyInfo.NewValue); break;
+                            case ConfigurationId.Curve3Color: this[ear].UpdateCurveColor(2, (SerializableColor)configPropertyInfo.NewValue); break;
+                            case ConfigurationId.Curve4Color: this[ear].UpdateCurveColor(3, (SerializableColor)configPropertyInfo.NewValue); break;
+                            case ConfigurationId.Curve5Color: this[ear].UpdateCurveColor(4, (SerializableColor)configPropertyInfo.NewValue); break;
+                            case ConfigurationId.Curve6Color: this[ear].UpdateCurveColor(5, (SerializableColor)configPropertyInfo.NewValue); break;
                         }
                     }
                     this[ear].Refresh(false);

@@ -291,22 +291,22 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                 // its id, or the cast throws.
                 switch (config.ConfigurationId)
                 {
-                    case ConfigurationId.DpIoCommand1Color:
+                    case ConfigurationId.Curve1Color:
                         this.SetbuttonColor(0, (Color)(SerializableColor)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoCommand2Color:
+                    case ConfigurationId.Curve2Color:
                         this.SetbuttonColor(1, (Color)(SerializableColor)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoCommand3Color:
+                    case ConfigurationId.Curve3Color:
                         this.SetbuttonColor(2, (Color)(SerializableColor)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoCommand4Color:
+                    case ConfigurationId.Curve4Color:
                         this.SetbuttonColor(3, (Color)(SerializableColor)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoCommand5Color:
+                    case ConfigurationId.Curve5Color:
                         this.SetbuttonColor(4, (Color)(SerializableColor)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoCommand6Color:
+                    case ConfigurationId.Curve6Color:
                         this.SetbuttonColor(5, (Color)(SerializableColor)config.NewValue);
                         break;
                     case ConfigurationId.DpIoActiveInSequence:
@@ -315,49 +315,49 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                     case ConfigurationId.DpIoButtonTitle:
                         this.SetButtonTitle(index, (string)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoSweepDirection:
+                    case ConfigurationId.MeasurementSweepDirection:
                         this.SetButtonSweepDirection(index, (SweepDirection)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoAndMdpImAbsoluteDpAmplitudeEnable:
+                    case ConfigurationId.incorporateAbsoluteAmplitudeEvaluationDpIo:
                         this.SetButtonAbsoluteDpAmplitudeEnable(index, (bool)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoAndMdpImAbsoluteDpAmplitude:
+                    case ConfigurationId.incorporateAbsoluteAmplitudeDpIo:
                         this.SetButtonAbsoluteDpAmplitude(index, (double)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoSNRatioClassicEnable:
+                    case ConfigurationId.incorporateSNRatioEvaluationDpIo:
                         this.SetButtonSNRatioEnable(index, (bool)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoSNRatioClassic:
+                    case ConfigurationId.incorporateSNRatioDpIo:
                         this.SetButtonSNRatio(index, (double)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoAndMdpImSNRatioStdDevEnable:
+                    case ConfigurationId.incorporateSNRatioStdDevEvaluationDpIo:
                         this.SetButtonSNRatioStdDevEnable(index, (bool)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoAndMdpImSNRatioStdDev:
+                    case ConfigurationId.incorporateSNRatioStdDevDpIo:
                         this.SetButtonSNRatioStdDev(index, (double)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoAndMdpImPassAtFrequencyStopCriteriaEnable:
+                    case ConfigurationId.stopWhenPointAcceptedDpIo:
                         this.SetButtonPassAtFrequencyStopCriteriaEnable(index, (bool)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoAndMdpIm1MaximumLevel:
+                    case ConfigurationId.MeasurementL1Maximum:
                         this.SetButtonL1MaximumLevel(index, (int)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoAndMdpIm1MinimumLevel:
+                    case ConfigurationId.MeasurementL1Minimum:
                         this.SetButtonL1MinimumLevel(index, (int)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoAndMdpIm1Step:
+                    case ConfigurationId.MeasurementL1Step:
                         this.SetButtonL1Step(index, (int)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoAndMdpIm2MaximumLevel:
+                    case ConfigurationId.MeasurementL2Maximum:
                         this.SetButtonL2MaximumLevel(index, (int)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoAndMdpIm2MinimumLevel:
+                    case ConfigurationId.MeasurementL2Minimum:
                         this.SetButtonL2MinimumLevel(index, (int)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoAndMdpIm2Step:
+                    case ConfigurationId.MeasurementL2Step:
                         this.SetButtonL2Step(index, (int)config.NewValue);
                         break;
-                    case ConfigurationId.DpIoF2Frequency:
+                    case ConfigurationId.MeasurementFrequency:
                         this.SetButtonF2Frequency(index, (double)config.NewValue);
                         break;
                 }

@@ -346,17 +346,17 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
             {
                 switch (propertyInfo.ConfigurationId)
                 {
-                    case ConfigurationId.DpIoLeftCurve:
+                    case ConfigurationId.CurveVisibilityLeft:
                         CurveVisibilityLeft = (bool[])propertyInfo.NewValue;
                         UpdateCurveVisibility(Ear.Left, CurveVisibilityLeft);
                         break;
 
-                    case ConfigurationId.DpIoRightCurve:
+                    case ConfigurationId.CurveVisibilityRight:
                         CurveVisibilityRight = (bool[])propertyInfo.NewValue;
                         UpdateCurveVisibility(Ear.Right, CurveVisibilityRight);
                         break;
 
-                    case ConfigurationId.DpViewHistoricalData:
+                    case ConfigurationId.HistoricalDataVisibility:
                         UpdateHistoricalDataVisibility(propertyInfo);
                         // Reading toolBar.Value creates the toolbar if it does not exist yet.
                         toolBar.Value.ToggleHistoricalData = OaeViewOptions.HistoricalDataVisibility;
@@ -374,7 +374,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                 {
                     switch (propertyInfo.ConfigurationId)
                     {
-                        case ConfigurationId.DpIoNormativeData:
+                        case ConfigurationId.NormData:
                             // An empty name keeps the current norm set but still redraws the area.
                             // Find returns null for an unknown name, and reading Item2 from it
                             // throws.

@@ -75,23 +75,23 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                             case ConfigurationId.TwoStandardDeviationOverlayVisible:
                                 this[ear].TwoStandardDeviationOverlayVisible = (bool)item.NewValue;
                                 break;
-                            case ConfigurationId.DpTypePresented:
+                            case ConfigurationId.PresentedDPs:
                                 // This case runs once per ear, so UpdatePresentedDp is called that
                                 // many times for one change.
                                 UpdatePresentedDp((DpType) item.NewValue);
                                 break;
-                            case ConfigurationId.DpIoYAxisMin:
+                            case ConfigurationId.DpOutputScaleMinimum:
                                 // Axis limits go straight to the IO graph, not through the
                                 // view-level YMin/YMax set in Initialize.
                                 this[ear].dpIoGraph.YMin = (int)item.NewValue;
                                 break;
-                            case ConfigurationId.DpIoYAxisMax:
+                            case ConfigurationId.DpOutputScaleMaximum:
                                 this[ear].dpIoGraph.YMax = (int) item.NewValue;
                                 break;
-                            case ConfigurationId.DpIoXAxisMin:
+                            case ConfigurationId.InputScaleMinimum:
                                 this[ear].dpIoGraph.XMin = (int) item.NewValue;
                                 break;
-                            case ConfigurationId.DpIoXAxisMax:
+                            case ConfigurationId.InputScaleMaximum:
                                 this[ear].dpIoGraph.XMax = (int) item.NewValue;
                                 break;
                             // These settings are accepted here but change nothing in this view.

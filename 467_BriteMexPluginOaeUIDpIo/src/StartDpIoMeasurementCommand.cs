@@ -116,7 +116,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
             IDpIoButtonConfig buttonConfig = dpIoMeasurementOptions.DpIoButtonCollection.GetButtonConfig(measureCurveId);
             // General measurement options come from the shared UI properties; if they are missing,
             // those fields keep the defaults of a new setup.
-            IOaeMeasurementOptions measurementOptions = (IOaeMeasurementOptions)oaeMeasurementOptions.GetRemoteObject(ConfigurationId.UiProperties, 0);
+            IOaeMeasurementOptions measurementOptions = (IOaeMeasurementOptions)oaeMeasurementOptions.GetRemoteObject(ConfigurationId.GeneralMeasuremenOptions, 0);
             if (measurementOptions != null)
             {
                 mset.F2F1Ratio = measurementOptions.F2F1Ratio;

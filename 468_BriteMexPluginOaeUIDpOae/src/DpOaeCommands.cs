@@ -132,7 +132,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             IDpOaeButtonConfig buttonConfiguration = this.dpOaeMeasurementOptions.DpOaeButtonCollection.GetButtonConfig(
                 measureCurveId);
            IOaeMeasurementOptions hardwareOptions =
-              (IOaeMeasurementOptions)this.oaeMeasurementOptions.GetRemoteObject(ConfigurationId.HardWareOptionsForAll, 0);
+              (IOaeMeasurementOptions)this.oaeMeasurementOptions.GetRemoteObject(ConfigurationId.GeneralMeasuremenOptions, 0);
             if (hardwareOptions != null)
                 {
                     measurementSetup.F2F1Ratio = hardwareOptions.F2F1Ratio;

@@ -364,91 +364,91 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             {
                 switch (configurationChanged.ConfigurationId)
                 {
-                    case ConfigurationId.Button1Color:
+                    case ConfigurationId.Curve1Color:
                         SetbuttonColor(0, (SerializableColor)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.Button2Color:
+                    case ConfigurationId.Curve2Color:
                         SetbuttonColor(1, (SerializableColor)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.Button3Color:
+                    case ConfigurationId.Curve3Color:
                         SetbuttonColor(2, (SerializableColor)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.Button4Color:
+                    case ConfigurationId.Curve4Color:
                         SetbuttonColor(3, (SerializableColor)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.Button5Color:
+                    case ConfigurationId.Curve5Color:
                         SetbuttonColor(4, (SerializableColor)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.Button6Color:
+                    case ConfigurationId.Curve6Color:
                         SetbuttonColor(5, (SerializableColor)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonTitle:
+                    case ConfigurationId.ME_BUTTON_TITLE:
                         SetButtonTitle(configurationChanged.Index, (string)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonActiveInSequence:
+                    case ConfigurationId.ME_ACTIVE_IN_SEQUENCE:
                         SetbuttonActiveInSequence(configurationChanged.Index, (bool)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonL1:
+                    case ConfigurationId.ME_L1:
                         SetButtonL1Level(configurationChanged.Index, (int)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonL2:
+                    case ConfigurationId.ME_L2:
                         SetButtonL2Level(configurationChanged.Index, (int)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonAbsoluteDpAmplitude:
+                    case ConfigurationId.incorporateAbsoluteAmplitudeDP:
                         SetButtonAbsoluteDpAmplitude(configurationChanged.Index, (double)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonAbsoluteDpAmlitudeEnable:
+                    case ConfigurationId.incorporateAbsoluteAmplitudeEvaluationDP:
                         SetButtonAbsoluteDpAmplitudeEnable(configurationChanged.Index, (bool)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonSNRatio:
+                    case ConfigurationId.incorporateSNRatioDP:
                         SetButtonSNRatio(configurationChanged.Index, (double)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonSNRatioEnable:
+                    case ConfigurationId.incorporateSNRatioEvaluationDP:
                         SetButtonSNRatioEnable(configurationChanged.Index, (bool)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonSNRatioStdDev:
+                    case ConfigurationId.incorporateSNRatioStdDevDP:
                         SetButtonSNRatioStdDev(configurationChanged.Index, (double)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonSNRatioStdDevEnable:
+                    case ConfigurationId.incorporateSNRatioStdDevEvaluationDP:
                         SetButtonSNRatioStdDevEnable(configurationChanged.Index, (bool)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonPercentPassedAllFrequencies:
+                    case ConfigurationId.DpOae_MeasurementOptions_PercentPassedAllFrequencies:
                         SetButtonPercentPassedAllFreq(configurationChanged.Index, (int)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonPercentPassedAllFrequenciesEnable:
+                    case ConfigurationId.DpOae_MeasurementOptions_PercentPassedAllFrequenciesEnabled:
                         SetButtonPercentPassedAllFreqEnable(configurationChanged.Index, (bool)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonPercentPassedEveryOctave:
+                    case ConfigurationId.DpOae_MeasurementOptions_PercentPassedEachOctave:
                         SetButtonPercentPassedEveryOctave(configurationChanged.Index, (int)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonPercentPassedEveryOctaveEnable:
+                    case ConfigurationId.DpOae_MeasurementOptions_PercentPassedEachOctaveEnabled:
                         SetButtonPercentPassedEveryOctaveEnable(configurationChanged.Index, (bool)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonStopAtFrequencyEnable:
+                    case ConfigurationId.stopWhenPointAccepted:
                         SetButtonPassAtFrequencyStopCriteriaEnable(configurationChanged.Index, (bool)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonStopAtPassEnable:
+                    case ConfigurationId.DpOae_MeasurementOptions_StopWhenPassed:
                         SetButtonOverAllPassStopCriteriaEnable(configurationChanged.Index, (bool)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonStopAtNoChanceToPassEnable:
+                    case ConfigurationId.DpOae_MeasurementOptions_StopWhenNoChanceToPass:
                         SetButtonNoChanceToPassStopCriteriaEnable(configurationChanged.Index, (bool)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonMinimumFrequency:
+                    case ConfigurationId.ME_MIN_FREQUENCY:
                         SetButtonStartFrequency(configurationChanged.Index, (double)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonMaximumFrequency:
+                    case ConfigurationId.ME_MAX_FREQUENCY:
                         SetButtonEndFrequency(configurationChanged.Index, (double)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonPointsPerOctave:
+                    case ConfigurationId.ME_POINTS_PER_OCTAVE:
                         SetButtonPointPerOctave(configurationChanged.Index, (PointsPerOctave)configurationChanged.NewValue);
                         break;
                     case ConfigurationId.F2F1Ratio:
                         SetF2F1Ratio((double)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonSweepDirection:
+                    case ConfigurationId.ME_SWEEP_DIRECTION:
                         SetButtonSweepDirection(configurationChanged.Index, (SweepDirection)configurationChanged.NewValue);
                         break;
-                    case ConfigurationId.ButtonUseAdvancedFreqSettings:
+                    case ConfigurationId.ME_USE_ADVANCED_FREQUENCY_SELECTION:
                         SetUseAdvancedFrequencySettings(configurationChanged.Index, (bool)configurationChanged.NewValue);
                         break;
                     default:

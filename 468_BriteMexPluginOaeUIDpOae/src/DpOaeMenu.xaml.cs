@@ -87,31 +87,31 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
 			{
 				switch (item.ConfigurationId)
 				{
-					case ConfigurationId.DpOaeButtonTitle:
+					case ConfigurationId.ME_BUTTON_TITLE:
 						this.SetMeasurementButtonMenuTitle((int)item.Index, (string)item.NewValue);
 						break;
-					case ConfigurationId.DpOaeButtonActiveInSequence:
+					case ConfigurationId.ME_ACTIVE_IN_SEQUENCE:
 						// Index is used directly as the position in the button collection, so it
 						// must be below that collection's count.
 						this.ButtonActiveInSequence[(int)item.Index] = (bool)item.NewValue;
 						this.UpdateStatusMeasureSequenceMenuItem();
 						break;
-					case ConfigurationId.DpOaeNormativeDataOverlayVisibility:
+					case ConfigurationId.DpOaeOverlaySelection_NormativeData:
 						UpdateNormativeDataOverlayMenuItem((bool)item.NewValue);
 						break;
-					case ConfigurationId.DpOaeL1L2OverlayVisibility:
+					case ConfigurationId.DpOaeOverlaySelection_L1L2:
 						UpdateL1L2OverlayMenuItem((bool)item.NewValue);
 						break;
-					case ConfigurationId.DpOaeNoiseFloorOverlayVisibility:
+					case ConfigurationId.DpOaeOverlaySelection_NoiseFloor:
 						UpdateNoiseFloorOverlayMenuItem((bool)item.NewValue);
 						break;
-					case ConfigurationId.DpOaeOneSDAboveNoiseFloorOverlayVisibility:
+					case ConfigurationId.DpOaeOverlaySelection_OneStandardDeviation:
 						UpdateOneStandardDeviationAboveNoiseFloorOverlayMenuItem((bool)item.NewValue);
 						break;
-					case ConfigurationId.DpOaeTwoSDAboveNoiseFloorOverlayVisibility:
+					case ConfigurationId.DpOaeOverlaySelection_TwoStandardDeviation:
 						UpdateTwoStandardDeviationAboveNoiseFloorOverlayMenuItem((bool)item.NewValue);
 						break;
-					case ConfigurationId.DpOaeInternalNoiseLevelOverlayVisibility:
+					case ConfigurationId.DpOaeOverlaySelection_InternalNoiseLevel:
 						UpdateInternalNoiseLevelOverlayMenuItem((bool)item.NewValue);
 						break;
 					case ConfigurationId.HistoricalDataVisibility:
@@ -384,7 +384,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
 
 			// Overlay check marks are read once here. Later changes arrive through
 			// ConfigurationPropertyListChanged.
-			DpOaeViewOptions viewOptionsData = (DpOaeViewOptions)dpOaeViewOptions.GetRemoteObject(ConfigurationId.DpOaeOverlaySelection, 0);
+			DpOaeViewOptions viewOptionsData = (DpOaeViewOptions)dpOaeViewOptions.GetRemoteObject(ConfigurationId.DpOaeViewOptions, 0);
 
 			this.UpdateNormativeDataOverlayMenuItem(viewOptionsData.DpOaeOverlaySelection.NormativeData);
 			this.UpdateL1L2OverlayMenuItem(viewOptionsData.DpOaeOverlaySelection.L1L2);

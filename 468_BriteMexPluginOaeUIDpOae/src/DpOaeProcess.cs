@@ -354,19 +354,19 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 		protected override void configuration_ConfigurationPropertyListChanged(object sender, EventArgs<List<ConfigPropertyInfo>> e) {
 			foreach (ConfigPropertyInfo propertyInfo in e.Value) {
 				switch (propertyInfo.ConfigurationId) {
-					case ConfigurationId.Op45_left_plot_visibility:
+					case ConfigurationId.DpLeftCurveVisibility:
 						CurveVisibilityLeft = (bool[])(propertyInfo.NewValue);
 						UpdateCurveVisibility(Ear.Left, CurveVisibilityLeft);
 						break;
-					case ConfigurationId.Op45_right_plot_visibility:
+					case ConfigurationId.DpRightCurveVisibility:
 						CurveVisibilityRight = (bool[])(propertyInfo.NewValue);
 						UpdateCurveVisibility(Ear.Right, CurveVisibilityRight);
 						break;
-					case ConfigurationId.HistoricalData_Visibility:
+					case ConfigurationId.HistoricalDataVisibility:
 						UpdateHistoricalDataVisibility(propertyInfo);
 						toolBar.Value.ToggleHistoricalData = OaeViewOptions.HistoricalDataVisibility;
 						break;
-					case ConfigurationId.Op45_plot_position:
+					case ConfigurationId.DpPlotPosition:
 						this.DpPlotPosition = (DpPlotPosition)propertyInfo.NewValue;
 						UpdateGraphRange(View, this.DpPlotPosition, OaeViewOptions.PresentedDPs, OaeMeasurementOptions.F2F1Ratio, DpOaeViewOptions.DpOaeOverlaySelection.L1L2, DpOaeViewOptions.DpOutputScaleMaximum);
 						break;
@@ -377,10 +377,10 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 					case ConfigurationId.F2F1Ratio:
 						UpdateGraphRange(View, this.DpPlotPosition, this.PresentedDPs, (double)propertyInfo.NewValue, DpOaeViewOptions.DpOaeOverlaySelection.L1L2, DpOaeViewOptions.DpOutputScaleMaximum);
 						break;
-					case ConfigurationId.DpOverlay_NL2OL2:
+					case ConfigurationId.DpOaeOverlaySelection_L1L2:
 						UpdateGraphRange(View, this.DpPlotPosition, this.PresentedDPs, OaeMeasurementOptions.F2F1Ratio, (bool)propertyInfo.NewValue, DpOaeViewOptions.DpOutputScaleMaximum);
 						break;
-					case ConfigurationId.OutputScaleMaximum_ForNormalMapping:
+					case ConfigurationId.DpOutputMax:
 						UpdateGraphRange(View, this.DpPlotPosition, this.PresentedDPs, OaeMeasurementOptions.F2F1Ratio, DpOaeViewOptions.DpOaeOverlaySelection.L1L2, (int)propertyInfo.NewValue);
 						break;
 					case ConfigurationId.DpSymbolPresentation:
@@ -403,7 +403,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 							break;
                         case ConfigurationId.PresentedDPs:
 						case ConfigurationId.F2F1Ratio:
-                        case ConfigurationId.Op45_plot_position:
+                        case ConfigurationId.DpPlotPosition:
 							// These settings change the frequency axis, so both ears' norm areas
 							// are rebuilt even though only the range was updated above.
 							View.UpdateNormArea(ear, GetNormArea(ear, currentCurves[ear]), false);

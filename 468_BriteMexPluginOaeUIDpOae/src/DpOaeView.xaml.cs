@@ -67,40 +67,40 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
                 if (this[ear] == null)
                     continue;
 
-                // Every changed property is applied once per ear, so PresentedDp and
-                // DataOverlayPosition updates run once for each ear in EarHelper.EarValues.
+                // Every changed property is applied once per ear, so PresentedDPs and
+                // DpPlotPosition updates run once for each ear in EarHelper.EarValues.
                 foreach (ConfigPropertyInfo configPropertyInfo in configurationChangedList)
                 {
                     switch (configPropertyInfo.ConfigurationId)
                     {
-                        case ConfigurationId.NormativeDataOverlay:
+                        case ConfigurationId.DpOaeOverlaySelection_NormativeData:
                             // The unboxing casts throw InvalidCastException if NewValue does not
                             // hold exactly the expected type, for example an int instead of a
                             // bool.
                             this[ear].NormativeDataOverlayVisible = (bool)configPropertyInfo.NewValue;
                             break;
-                        case ConfigurationId.InternalNoiseOverlay:
+                        case ConfigurationId.DpOaeOverlaySelection_InternalNoiseLevel:
                             this[ear].InternalNoiseOverlayVisible = (bool)configPropertyInfo.NewValue;
                             break;
-                        case ConfigurationId.NoiseFloorOverlay:
+                        case ConfigurationId.DpOaeOverlaySelection_NoiseFloor:
                             this[ear].NoiseFloorOverlayVisible = (bool)configPropertyInfo.NewValue;
                             break;
-                        case ConfigurationId.OneStandardDeviationOverlay:
+                        case ConfigurationId.DpOaeOverlaySelection_OneStandardDeviation:
                             this[ear].OneStandardDeviationOverlayVisible = (bool)configPropertyInfo.NewValue;
                             break;
-                        case ConfigurationId.TwoStandardDevsOverlay:
+                        case ConfigurationId.DpOaeOverlaySelection_TwoStandardDeviation:
                             this[ear].TwoStandardDeviationOverlayVisible = (bool)configPropertyInfo.NewValue;
                             break;
-                        case ConfigurationId.L1L2Overlay:
+                        case ConfigurationId.DpOaeOverlaySelection_L1L2:
                             this[ear].L1L2OverlayVisible = (bool)configPropertyInfo.NewValue;
                             break;
-                        case ConfigurationId.PresentedDp:
+                        case ConfigurationId.PresentedDPs:
                             UpdatePresentedDp((DpType)configPropertyInfo.NewValue);
                             break;
-                        case ConfigurationId.DataOverlayPosition:
+                        case ConfigurationId.DpPlotPosition:
                             UpdateDpPlotPosition((DpPlotPosition)configPropertyInfo.NewValue);
                             break;
-                        case ConfigurationId.YLimit:
+                        case ConfigurationId.DpOutputMin:
                             // Only YMin is taken from the configuration; YMax and the X range are
                             // set through UpdateGraphRange.
                             this[ear].dpGramGraph.YMin = (int)configPropertyInfo.NewValue;

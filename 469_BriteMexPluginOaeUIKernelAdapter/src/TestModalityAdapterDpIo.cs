@@ -168,14 +168,14 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             {
                 // As with ViewOptions, the remote settings are merged into the one local instance
                 // before it is returned.
-                RefreshOption(dpIoMeasurementOptions.GetRemoteProperty<DpIoMeasurementOptions>(ConfigurationId.DpIoMeasurementSettings, 0), dpIoMeasurementOptions);
+                RefreshOption(dpIoMeasurementOptions.GetRemoteProperty<DpIoMeasurementOptions>(ConfigurationId.DpIoMeasuremenOptions, 0), dpIoMeasurementOptions);
                 return dpIoMeasurementOptions;
             }
             set
             {
                 // Values of any other type are ignored without error.
                 if (value is DpIoMeasurementOptions)
-                    dpIoMeasurementOptions.SetRemoteProperty(value, ConfigurationId.DpIoMeasurementSettings);
+                    dpIoMeasurementOptions.SetRemoteProperty(value, ConfigurationId.DpIoMeasuremenOptions);
             }
         }
 

@@ -105,7 +105,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             {
                 // Current values are pulled from the remote configuration before the options
                 // object is returned.
-                RefreshOption(dpOaeViewOptions.GetRemoteProperty<DpOaeViewOptions>(ConfigurationId.DpOaeView, 0), dpOaeViewOptions);
+                RefreshOption(dpOaeViewOptions.GetRemoteProperty<DpOaeViewOptions>(ConfigurationId.DpOaeViewOptions, 0), dpOaeViewOptions);
                 return dpOaeViewOptions;
             }
             set
@@ -113,7 +113,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                 // Values of any other type are ignored silently.
                 if (value is DpOaeViewOptions)
                 {
-                    dpOaeViewOptions.SetRemoteProperty(value, ConfigurationId.DpOaeView);
+                    dpOaeViewOptions.SetRemoteProperty(value, ConfigurationId.DpOaeViewOptions);
                 }
             }
         }
@@ -122,14 +122,14 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             get
             {
-                RefreshOption(dpOaeMeasurementOptions.GetRemoteProperty<DpOaeMeasurementOptions>(ConfigurationId.DpOaeMeasurement, 0), dpOaeMeasurementOptions);
+                RefreshOption(dpOaeMeasurementOptions.GetRemoteProperty<DpOaeMeasurementOptions>(ConfigurationId.DpOaeMeasuremenOptions, 0), dpOaeMeasurementOptions);
                 return dpOaeMeasurementOptions;
             }
             set
             {
                 if (value is DpOaeMeasurementOptions)
                 {
-                    dpOaeMeasurementOptions.SetRemoteProperty(value, ConfigurationId.DpOaeMeasurement);
+                    dpOaeMeasurementOptions.SetRemoteProperty(value, ConfigurationId.DpOaeMeasuremenOptions);
                 }
             }
         }

@@ -98,14 +98,14 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         {
             get
             {
-                this.RefreshOption(this.seMeasurementOptions.GetRemoteProperty<SeMeasurementOptions>(ConfigurationId.SeMeasurementOptions, 0), this.seMeasurementOptions);
+                this.RefreshOption(this.seMeasurementOptions.GetRemoteProperty<SeMeasurementOptions>(ConfigurationId.SeMeasuremenOptions, 0), this.seMeasurementOptions);
                 return this.seMeasurementOptions;
             }
             set
             {
                 if (value is SeMeasurementOptions)
                 {
-                    this.seMeasurementOptions.SetRemoteProperty(value,ConfigurationId.SeMeasurementOptions);
+                    this.seMeasurementOptions.SetRemoteProperty(value,ConfigurationId.SeMeasuremenOptions);
                 }
             }
         }

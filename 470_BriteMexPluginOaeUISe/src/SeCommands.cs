@@ -148,7 +148,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
             ISeButtonConfig button = seMeasurementOptions.SeButtonCollection.GetButtonConfig(measureCurveId);
             IOaeMeasurementOptions options =
                 (IOaeMeasurementOptions)
-                    oaeMeasurementOptions.GetRemoteObject(ConfigurationId.ProductSpecific, 0);
+                    oaeMeasurementOptions.GetRemoteObject(ConfigurationId.GeneralMeasuremenOptions, 0);
             if (options != null)
             {
                 sms.ArtifactRejectLevel = options.ArtifactRejectLevel;

@@ -486,22 +486,22 @@ namespace BriteMex.Plugin.Oae.UI.Se
                 // settings use propertyChanged.Index as the button index.
                 switch (propertyChanged.ConfigurationId)
                 {
-                    case ConfigurationId.SeButton1Color:
+                    case ConfigurationId.Curve1Color:
                         SetbuttonColor(0, (System.Drawing.Color) (SerializableColor) propertyChanged.NewValue);
                         break;
-                    case ConfigurationId.SeButton2Color:
+                    case ConfigurationId.Curve2Color:
                         SetbuttonColor(1, (System.Drawing.Color) (SerializableColor) propertyChanged.NewValue);
                         break;
-                    case ConfigurationId.SeButton3Color:
+                    case ConfigurationId.Curve3Color:
                         SetbuttonColor(2, (System.Drawing.Color) (SerializableColor) propertyChanged.NewValue);
                         break;
-                    case ConfigurationId.SeButton4Color:
+                    case ConfigurationId.Curve4Color:
                         SetbuttonColor(3, (System.Drawing.Color) (SerializableColor) propertyChanged.NewValue);
                         break;
-                    case ConfigurationId.SeButton5Color:
+                    case ConfigurationId.Curve5Color:
                         SetbuttonColor(4, (System.Drawing.Color) (SerializableColor) propertyChanged.NewValue);
                         break;
-                    case ConfigurationId.SeButton6Color:
+                    case ConfigurationId.Curve6Color:
                         SetbuttonColor(5, (System.Drawing.Color) (SerializableColor) propertyChanged.NewValue);
                         break;
                     case ConfigurationId.SeButtonTitle:
@@ -510,16 +510,16 @@ namespace BriteMex.Plugin.Oae.UI.Se
                     case ConfigurationId.SeActiveInSequence:
                         SetbuttonActiveInSequence(buttonIndex, (bool) propertyChanged.NewValue);
                         break;
-                    case ConfigurationId.SeSweeps:
+                    case ConfigurationId.SeAcceptedSweepsButton:
                         SetButtonAcceptedSweeps(buttonIndex, (Int32) propertyChanged.NewValue);
                         break;
-                    case ConfigurationId.SeTimeout:
+                    case ConfigurationId.SeTimeoutButton:
                         SetButtonTimeout(buttonIndex, (Int32) propertyChanged.NewValue);
                         break;
-                    case ConfigurationId.SeTimeoutEnabled:
+                    case ConfigurationId.SeTimeoutEnableButton:
                         SetButtonTimeoutEnabled(buttonIndex, (bool) propertyChanged.NewValue);
                         break;
-                    case ConfigurationId.OaeArtifactRejectLevel:
+                    case ConfigurationId.ArtifactRejectLevel:
                         // Updated silently so that applying configuration does not raise
                         // ArtifactRejectLevelChanged and echo the value back.
                         teSeArtifactRejectLevelPanel.UpdateArtifactRejectLevelSilently((double)propertyChanged.NewValue);

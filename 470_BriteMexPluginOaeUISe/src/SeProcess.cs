@@ -503,23 +503,23 @@ namespace BriteMex.Plugin.Oae.UI.Se
             {
                 switch (item.ConfigurationId)
                 {
-                    case ConfigurationId.SeCurveVisibilityLeft:
+                    case ConfigurationId.SEViewCurveVisibilityLeft:
                         // Replaces the cached array with the configuration's array before
                         // redrawing, so later reads of CurveVisibilityLeft return this value
                         // rather than reloading it from the view options.
                         this.CurveVisibilityLeft = (bool[])item.NewValue;
                         this.UpdateCurveVisibility(Ear.Left, this.CurveVisibilityLeft);
                         break;
-                    case ConfigurationId.SeCurveVisibilityRight:
+                    case ConfigurationId.SEViewCurveVisibilityRight:
                         this.CurveVisibilityRight = (bool[])item.NewValue;
                         this.UpdateCurveVisibility(Ear.Right, this.CurveVisibilityRight);
                         break;
-                    case ConfigurationId.SeTemporalViewMode:
+                    case ConfigurationId.SETemporalViewMode:
                         // Reading toolBar.Value creates the toolbar if it does not exist yet.
                         this.toolBar.Value.TemporalViewModeState = (TemporalViewMode)item.NewValue;
                         break;
 
-                    case ConfigurationId.TeArtifactRejectLevel:
+                    case ConfigurationId.ArtifactRejectLevel:
                         // This is a special case in that it can freeze the display and therefore need to be
                         // applied when the device state is actually measuring
                         if (this.DeviceState == DeviceState.Measuring)

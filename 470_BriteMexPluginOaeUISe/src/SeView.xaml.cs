@@ -52,20 +52,20 @@ namespace BriteMex.Plugin.Oae.UI.Se
                     {
                         switch (propertyInfo.ConfigurationId)
                         {
-                            case ConfigurationId.TestView_CurveFillOverlayVisible:
+                            case ConfigurationId.ShadedSpectralResponseCurves:
                                 {
                                     this[ear].CurveFillOverlayVisible = (bool)propertyInfo.NewValue;
                                     break;
                                 }
 
-                            case ConfigurationId.TestView_TemporalViewMode:
+                            case ConfigurationId.SETemporalViewMode:
                                 {
                                     this[ear].TemporalViewMode = (TemporalViewMode)propertyInfo.NewValue;
                                     break;
                                 }
 
                             //SOAE
-                            case ConfigurationId.TestView_SoaeSelectCriteria:
+                            case ConfigurationId.SoaeSelectCriteria:
                                 // The criterion is applied silently here; the single Refresh below
                                 // redraws with it.
                                 this[ear].UpdateSoaeSelectCriteriaSilently((double)propertyInfo.NewValue);

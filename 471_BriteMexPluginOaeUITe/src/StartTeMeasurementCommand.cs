@@ -94,7 +94,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
             var teMeasurementSetup = new TeMeasurementSetup();
 
             ITeButtonConfig buttonConfig = teMeasurementOptions.TeButtonCollection.GetButtonConfig(measureCurveId);
-            var oaeMeasurementOptionConfig = (IOaeMeasurementOptions)oaeMeasurementOptions.GetRemoteObject(ConfigurationId.OaeMeasurementOptions, 0);
+            var oaeMeasurementOptionConfig = (IOaeMeasurementOptions)oaeMeasurementOptions.GetRemoteObject(ConfigurationId.GeneralMeasuremenOptions, 0);
 
             if (oaeMeasurementOptionConfig != null)
             {

@@ -563,61 +563,61 @@ namespace BriteMex.Plugin.Oae.UI.Te
                 // item's Index, which must be 0 to 5.
                 switch (configurationChangedItem.ConfigurationId)
                 {
-                    case ConfigurationId.MeasureButtonColor0:
+                    case ConfigurationId.Curve1Color:
                         // NewValue must be a SerializableColor, convertible to
                         // System.Drawing.Color; a different type throws an InvalidCastException.
                         this.SetbuttonColor(0, (System.Drawing.Color)(SerializableColor)configurationChangedItem.NewValue);
                         break;
-                    case ConfigurationId.MeasureButtonColor1:
+                    case ConfigurationId.Curve2Color:
                         this.SetbuttonColor(1, (System.Drawing.Color)(SerializableColor)configurationChangedItem.NewValue);
                         break;
-                    case ConfigurationId.MeasureButtonColor2:
+                    case ConfigurationId.Curve3Color:
                         this.SetbuttonColor(2, (System.Drawing.Color)(SerializableColor)configurationChangedItem.NewValue);
                         break;
-                    case ConfigurationId.MeasureButtonColor3:
+                    case ConfigurationId.Curve4Color:
                         this.SetbuttonColor(3, (System.Drawing.Color)(SerializableColor)configurationChangedItem.NewValue);
                         break;
-                    case ConfigurationId.MeasureButtonColor4:
+                    case ConfigurationId.Curve5Color:
                         this.SetbuttonColor(4, (System.Drawing.Color)(SerializableColor)configurationChangedItem.NewValue);
                         break;
-                    case ConfigurationId.MeasureButtonColor5:
+                    case ConfigurationId.Curve6Color:
                         this.SetbuttonColor(5, (System.Drawing.Color)(SerializableColor)configurationChangedItem.NewValue);
                         break;
 
-                    case ConfigurationId.MeasureButtonTitle:
+                    case ConfigurationId.MeasurementTitle:
                         this.SetButtonTitle(measureButtonIndex, (string)configurationChangedItem.NewValue);
                         break;
 
-                    case ConfigurationId.MeasureButtonActiveInSequence:
+                    case ConfigurationId.MeasurementActiveInSequence:
                         SetbuttonActiveInSequence(measureButtonIndex, (bool)configurationChangedItem.NewValue);
                         break;
 
-                    case ConfigurationId.MeasureButtonLevel:
+                    case ConfigurationId.MeasurementLevel:
                         this.SetButtonLevel(measureButtonIndex, (int)configurationChangedItem.NewValue);
                         break;
 
-                    case ConfigurationId.MeasureButtonAcceptedSweeps:
+                    case ConfigurationId.MeasurementAcceptedSweeps:
                         this.SetButtonAcceptedSweeps(measureButtonIndex, (int)configurationChangedItem.NewValue);
                         break;
-                    case ConfigurationId.MeasureButtonTimeout:
+                    case ConfigurationId.MeasurementTimeOut:
                         this.SetButtonTimeout(measureButtonIndex, (int)configurationChangedItem.NewValue);
                         break;
-                    case ConfigurationId.MeasureButtonTimeoutEnabled:
+                    case ConfigurationId.MeasurementTimeoutEnabled:
                         this.SetButtonTimeoutEnabled(measureButtonIndex, (bool)configurationChangedItem.NewValue);
                         break;
-                    case ConfigurationId.MeasureButtonAcceptanceCriteria:
+                    case ConfigurationId.MeasurementTeResults:
                         this.SetButtonAcceptanceCriteria(measureButtonIndex, (TeAcceptanceCriteria)configurationChangedItem.NewValue);
                         break;
-                    case ConfigurationId.MeasureButtonModeId:
+                    case ConfigurationId.Te_MeasurementOptions_ButtonMeasurementMode:
                         this.SetButtonMode(measureButtonIndex, (MeasurementMode)configurationChangedItem.NewValue);
                         break;
-                    case ConfigurationId.MeasureButtonStimulusType:
+                    case ConfigurationId.MeasurementStimulusType:
                         this.SetButtonStimulusType(measureButtonIndex, (StimulusType)configurationChangedItem.NewValue);
                         break;
 
                     // Updated silently so applying a stored level does not raise
                     // ArtifactRejectLevelChanged again.
-                    case ConfigurationId.MeasureButtonArtifactRejectLevel:
+                    case ConfigurationId.ArtifactRejectLevel:
                         teSeArtifactRejectLevelPanel.UpdateArtifactRejectLevelSilently((double)configurationChangedItem.NewValue);
                         break;
                 }

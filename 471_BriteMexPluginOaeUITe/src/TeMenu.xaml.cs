@@ -34,7 +34,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
         private Boolean capable;
         /// <summary>
         /// This is filled lazily from the configuration and then kept up to date by
-        /// TeActiveInSequence change notifications.
+        /// MeasurementActiveInSequence change notifications.
         /// </summary>
         private Boolean[] buttonActiveInSequence;
 
@@ -100,14 +100,14 @@ namespace BriteMex.Plugin.Oae.UI.Te
             {
                 switch (configPropertyInfo.ConfigurationId)
                 {
-                    case ConfigurationId.TeButton:
+                    case ConfigurationId.MeasurementTitle:
                         // Index is used directly against measureMenuItems. Only 0 to 5 address
                         // curve items; higher values would retitle the sequence, delete or swap
                         // items.
                         this.SetMeasurementButtonMenuTitle(configPropertyInfo.Index, (String)configPropertyInfo.NewValue);
                         break;
 
-                    case ConfigurationId.TeActiveInSequence:
+                    case ConfigurationId.MeasurementActiveInSequence:
                         // Index must be within the button collection, or this throws.
                         this.ButtonActiveInSequence[configPropertyInfo.Index] = (Boolean)configPropertyInfo.NewValue;
                         this.UpdateStatusMeasureSequenceMenuItem();
@@ -373,7 +373,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
             var binding = new CommandBinding(this.ShadedSpectralResponseOverlayMenuItem.Command, this.OverlayChange);
             this.CommandBindings.Add(binding);
             var teOverlays = 
-                (TeViewOptions)this.teViewOptions.GetRemoteObject(ConfigurationId.TeOverlaySelection, 0);
+                (TeViewOptions)this.teViewOptions.GetRemoteObject(ConfigurationId.TeViewOptions, 0);
             this.UpdateShadedSpectralResponseOverlayMenuItem(teOverlays.TeOverlaySelection.ShadedSpectralResponseCurves);
         }
 

@@ -410,18 +410,18 @@ namespace BriteMex.Plugin.Oae.UI.Te
 			{
 				switch (property.ConfigurationId)
 				{
-					case ConfigurationId.CurveIdVisibilityLeft:
+					case ConfigurationId.TEViewCurveVisibilityLeft:
 					    CurveVisibilityLeft = (bool[])property.NewValue;
 						UpdateCurveVisibility(Ear.Left, CurveVisibilityLeft);
 						break;
-					case ConfigurationId.CurveIdVisibilityRight:
+					case ConfigurationId.TEViewCurveVisibilityRight:
 					    CurveVisibilityRight = (bool[])property.NewValue;
 						UpdateCurveVisibility(Ear.Right, CurveVisibilityRight);
 						break;
-					case ConfigurationId.TeTemporalViewMode:
+					case ConfigurationId.TemporalViewMode:
 						toolBar.Value.TemporalViewModeState = (TemporalViewMode)property.NewValue;
 						break;
-					case ConfigurationId.TeArtifactRejectLevel:
+					case ConfigurationId.ArtifactRejectLevel:
 						// The reject level is only pushed to the logic while the device is idle; a
 						// change during a measurement is not applied here.
 						if (DeviceState == DeviceState.Idle)

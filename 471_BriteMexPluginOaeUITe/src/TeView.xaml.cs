@@ -36,11 +36,11 @@ namespace BriteMex.Plugin.Oae.UI.Te
                     {
                         switch ((ConfigurationId)cInfo.ConfigurationId)
                         {
-                            case ConfigurationId.DISPLAY_CURVEFILLOVERLAYVISIBLE:
+                            case ConfigurationId.OaeOverlayShadedSpectralResponseCurves:
                                 // NewValue must be of the matching type, or the cast throws.
                                 this[ear].CurveFillOverlayVisible = (bool)cInfo.NewValue;
                                 break;
-                            case ConfigurationId.DISPLAY_TEMPORALVIEWMODE:
+                            case ConfigurationId.TemporalViewMode:
                                 this[ear].TemporalViewMode = (TemporalViewMode)cInfo.NewValue;
                                 break;
                             default:

@@ -47,8 +47,8 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         }
 
         /// <summary>
-        /// Configuration ids TeSeColor1 to TeSeColor6 map to curve indices 0 to 5. For example,
-        /// TeSeColor3 recolours curve 2. Ids that are not listed are ignored. Each ear whose view
+        /// Configuration ids Curve1Color to Curve6Color map to curve indices 0 to 5. For example,
+        /// Curve3Color recolours curve 2. Ids that are not listed are ignored. Each ear whose view
         /// exists is refreshed once, after every change in the list has been applied.
         /// </summary>
         public virtual void ConfigurationPropertyListChanged(List<ConfigPropertyInfo> configurationChangedList) {
@@ -56,24 +56,24 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                 if (this[ear] != null) {
                     foreach (var cpi in configurationChangedList) {
                         switch (cpi.ConfigurationId) {
-                            case ConfigurationId.TeSeColor1:
+                            case ConfigurationId.Curve1Color:
                                 // The cast assumes NewValue is a SerializableColor for these ids.
                                 // Any other type throws InvalidCastException.
                                 this[ear].UpdateCurveColor(0, (SerializableColor) cpi.NewValue);
                                 break;
-                            case ConfigurationId.TeSeColor2:
+                            case ConfigurationId.Curve2Color:
                                 this[ear].UpdateCurveColor(1, (SerializableColor) cpi.NewValue);
                                 break;
-                            case ConfigurationId.TeSeColor3:
+                            case ConfigurationId.Curve3Color:
                                 this[ear].UpdateCurveColor(2, (SerializableColor) cpi.NewValue);
                                 break;
-                            case ConfigurationId.TeSeColor4:
+                            case ConfigurationId.Curve4Color:
                                 this[ear].UpdateCurveColor(3, (SerializableColor) cpi.NewValue);
                                 break;
-                            case ConfigurationId.TeSeColor5:
+                            case ConfigurationId.Curve5Color:
                                 this[ear].UpdateCurveColor(4, (SerializableColor) cpi.NewValue);
                                 break;
-                            case ConfigurationId.TeSeColor6:
+                            case ConfigurationId.Curve6Color:
                                 this[ear].UpdateCurveColor(5, (SerializableColor) cpi.NewValue);
                                 break;
                         }

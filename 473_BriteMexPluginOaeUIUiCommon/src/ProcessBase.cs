@@ -1305,17 +1305,17 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
             {
                 switch (propertyInfo.ConfigurationId)
                 {
-                    case ConfigurationId.BinauralStudyComparisonMode:
+                    case ConfigurationId.DualGraphView:
                         // The cast through object is needed because NewValue is typed as object; a
                         // value of another type throws.
                         SetDualGraphView((DualGraphView)(object)propertyInfo.NewValue);
 
                         break;
-                    case ConfigurationId.BinauralStudyMeasurementMode:
+                    case ConfigurationId.ViewMode:
                         SetViewMode((ViewMode)(object)propertyInfo.NewValue);
 
                         break;
-                    case ConfigurationId.SelectedEar:
+                    case ConfigurationId.EarViewMode:
                         SetSelectedEar((Ear)(object)propertyInfo.NewValue);
 
                         break;
