@@ -19,7 +19,7 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 		{
 			this.InitializeComponent();
 
-			LTASSImageSource = "pack://application:,,,/BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;component/Images/buttons_ltas_32x32.png";
+			LTASSImageSource = "pack://application:,,,/BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;component/Resources/Images/buttons_ltas_32x32.png";
 
 			// The XAML bindings for tooltip, image and IsEnabled resolve against this control
 			// itself.
@@ -62,7 +62,7 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
 
 		public static readonly DependencyProperty LTASSImageSourceProperty =
 		  DependencyProperty.Register("LTASSImageSource", typeof(string), typeof(LTASS_ControlGroup),
-		  new UIPropertyMetadata("pack://application:,,,/BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources;component/Images/buttons_ltas_32x32.png"));
+		  new UIPropertyMetadata("pack://application:,,,/BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;component/Resources/Images/buttons_ltas_32x32.png"));
 
 		/// <summary>
 		/// Bound to the button's IsEnabled. It defaults to false, so the button stays disabled
