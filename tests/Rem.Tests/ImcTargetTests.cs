@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Forms;
 using BriteMex.Kernel.Data.Types;
 using BriteMex.Kernel.Logic.PluginManager;
@@ -25,11 +26,19 @@ namespace Rem.Tests
     [TestFixture, RequiresSTA]
     public class ImcTargetTests
     {
+        // the kernel saves its options when it loads the plug-ins: the user's options file is put back
+        string options;
+        byte[] savedOptions;
+
         [TearDown]
         public void ClearLoadedPlugins()
         {
             PluginLoader.ClearPlugins();
             PluginCollection.ClearPlugincollectionInstanse();
+            if (savedOptions != null)
+                File.WriteAllBytes(options, savedOptions);
+            else if (options != null)
+                File.Delete(options);
         }
 
         [Test]
@@ -39,6 +48,8 @@ namespace Rem.Tests
             using (var host = new Form())
             using (var kernel = new ServiceInterface(host) { RunningMode = new RunningMode(true, null) { ImcServer = true } })
             {
+                options = new OptionsPersister().DefaultFilePath;
+                savedOptions = File.Exists(options) ? File.ReadAllBytes(options) : null;
                 kernel.InitializePlugins();
                 var connector = kernel.ActionHandler.Noah4ImcConnector;
 
