@@ -6,7 +6,7 @@ namespace Himsa.IMC2.DataDefinitions
 {
     public enum IMCCommandEnum
     {
-        SetShowModule = 1, GetSignalMeasurementList, GetMeasurementConditions, SetMaxLevel, SetMeasurementConditions, GetAllSupportedMeasurementTypes,
+        SetShowModule = 2, GetSignalMeasurementList, GetMeasurementConditions, SetMaxLevel, SetMeasurementConditions, GetAllSupportedMeasurementTypes,
         GetMeasurementCurve, GetTargetCurve, SetTargetCurve, ClearCurves, SetDisplaySide, SetProbeTubeCalibration, StartMeasurement, StopMeasurement,
         RetrieveMeasurement, SetDescription, SetOpenRemMeasurementMode, InitiateOpenRemCalibration, SetChirpResponse, PrepareSystem
     }
