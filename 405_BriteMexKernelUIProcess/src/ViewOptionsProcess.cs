@@ -98,7 +98,7 @@ namespace BriteMex.Kernel.UI.Process
                 service.Plugins.FindTestModalityByType(activeTestModalityTypeName);
 
             // Is there an active test modality?
-            if(initialTestModality.SettingsReference == null)
+            if(initialTestModality == null || initialTestModality.SettingsReference == null)
             {
                 // No, default to the first settings in the tree
                 frmOptions.SelectNodeByType(activeTestModalityTypeName);

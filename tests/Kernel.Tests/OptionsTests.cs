@@ -3,10 +3,13 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using BriteMex.Kernel.Data.Types;
 using BriteMex.Kernel.Logic.PluginManager;
+using BriteMex.Kernel.Logic.Service;
 using BriteMex.Kernel.UI.Forms;
 using BriteMex.Kernel.UI.Forms.Wizard;
 using BriteMex.Kernel.UI.WpfControls;
+using BriteMex.Utility;
 using NUnit.Framework;
 
 namespace Kernel.Tests
@@ -91,6 +94,41 @@ namespace Kernel.Tests
             Assert.AreEqual("QZ", initials);
             Assert.AreEqual("en-US", language);
             Assert.AreEqual(reports, reportFolder);
+        }
+
+        /// <summary>
+        /// Tools &gt; Options, File &gt; Load factory defaults (answered Yes) loads the factory settings the
+        /// installation puts in the shared data folder (README's start copies them there from the output
+        /// folder) in place of the current settings.
+        /// </summary>
+        [Test]
+        public void LoadFactoryDefaultsLoadsTheInstalledFactorySettings()
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(ServiceInterface.FactoryDefaultsPath));
+            File.Copy(Path.Combine(InstalledInfo.BaseDirectory, "Factory Default Settings.OTOset"), ServiceInterface.FactoryDefaultsPath, true);
+            KernelForm kernelForm;
+            using (var form = StartTests.Start(out kernelForm))
+            {
+                var tools = kernelForm.MainMenu.MenuItems.Cast<MenuItem>().Single(m => m.Text.Replace("&", "") == "Tools");
+                tools.MenuItems.Cast<MenuItem>().Single(m => m.Text.Replace("&", "").StartsWith("Options")).PerformClick();
+                var options = Application.OpenForms.Cast<Form>().Single(f => f.MainMenuStrip != null && f.MainMenuStrip.Items.Count > 0 && f.MainMenuStrip.Items[0].Text.Replace("&", "") == "File");
+
+                // The question whether to replace the current settings: Yes.
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+                        SessionTests.Find<Button>(dialog, b => b.Text.Replace("&", "") == "Yes").PerformClick();
+                };
+                timer.Start();
+                ((ToolStripMenuItem)options.MainMenuStrip.Items[0]).DropDownItems.Cast<ToolStripItem>().Single(i => i.Text == "Load factory defaults").PerformClick();
+                timer.Dispose();
+
+                // The kernel's own entry of the factory settings (a missing file leaves the settings empty).
+                Assert.IsInstanceOf<ValuePair>(ServiceInterface.Instance.UserSettings.GetCachedValue("ZalriVio"));
+                options.Close();
+                form.Close();
+            }
         }
     }
 }

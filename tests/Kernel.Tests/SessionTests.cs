@@ -21,7 +21,7 @@ namespace Kernel.Tests
     [TestFixture, RequiresSTA]
     public class SessionTests
     {
-        static T Find<T>(Control parent, Func<T, bool> match) where T : Control
+        internal static T Find<T>(Control parent, Func<T, bool> match) where T : Control
         {
             foreach (Control c in parent.Controls)
             {
