@@ -2499,9 +2499,11 @@ namespace BriteMex.Kernel.Logic.Service
             //// Create directory name of local file. Create without file name, because the Path.Combine has utility flaws. We need to remove the prefixed directory separators. Notice that they can move back to root directory.
             var localApplicationData = BriteMex.LowLevelUtility.PathUtility.GetRootedDirectoryName(sharedConfigPath);
 
-            //// Force instantiation of all plugins.
+            //// Force instantiation of all plugins (disabled plugins are left out of loading, see InitializePlugins).
             foreach (Plugin p in _plugins)
             {
+                if (p.Disabled)
+                    continue;
                 var pluginInstance = p.Instance;
             }
 

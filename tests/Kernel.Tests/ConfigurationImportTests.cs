@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using System.Xml.Linq;
 using BriteMex.Kernel.Data.Types;
 using BriteMex.Kernel.Logic.PluginManager;
 using BriteMex.Kernel.Logic.Service;
@@ -18,28 +17,20 @@ namespace Kernel.Tests
     [TestFixture, RequiresSTA]
     public class ConfigurationImportTests
     {
-        static readonly string PluginsConfig = Path.Combine(InstalledInfo.BaseDirectory, "plugins.config");
-        string shippedConfig;
-
         [SetUp]
-        public void OnlyTheBuiltPlugins()
+        public void MonoOptions()
         {
-            // The export instantiates every plug-in of plugins.config: here those that are built and that
-            // Mono can create (not those README's Mono start turns off: their screens are WPF or ActiveX).
-            shippedConfig = File.ReadAllText(PluginsConfig);
-            var config = XDocument.Parse(shippedConfig);
-            var monoOff = XDocument.Load(Path.Combine(InstalledInfo.BaseDirectory, "kernel.mono.config")).Root.Descendants().Select(s => s.Value);
-            config.Descendants(config.Root.Name.Namespace + "Plugin")
-                .Where(p => !File.Exists(Path.Combine(InstalledInfo.BaseDirectory, (string)p.Attribute("AssemblyFile"))) || monoOff.Contains((string)p.Attribute("TypeName"))).Remove();
-            config.Save(PluginsConfig);
+            // The export instantiates every plug-in the kernel loads: here those that Mono can create (the user's
+            // options as README's Mono start writes them turn off those whose screens are WPF or ActiveX).
+            StartTests.WriteMonoOptions("");
         }
 
+        /// <summary>The loader's plug-ins are static: the next start loads its own.</summary>
         [TearDown]
-        public void ShippedPlugins()
+        public void ClearLoadedPlugins()
         {
             PluginLoader.ClearPlugins();
             PluginCollection.ClearPlugincollectionInstanse();
-            File.WriteAllText(PluginsConfig, shippedConfig);
         }
 
         static int Import(string arguments, out string output)

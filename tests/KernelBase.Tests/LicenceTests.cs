@@ -17,31 +17,10 @@ namespace KernelBase.Tests
     [TestFixture]
     public class LicenceTests
     {
-        static readonly string ConfigPath = Path.Combine(InstalledInfo.BaseDirectory, "plugins.config");
-        string savedConfig;
-
-        [SetUp]
-        public void KeepShippedConfig()
-        {
-            savedConfig = File.Exists(ConfigPath) ? File.ReadAllText(ConfigPath) : null;
-        }
-
-        [TearDown]
-        public void RestoreShippedConfig()
-        {
-            PluginLoader.ClearPlugins();
-            PluginCollection.ClearPlugincollectionInstanse();
-            if (savedConfig != null)
-                File.WriteAllText(ConfigPath, savedConfig);
-            else
-                File.Delete(ConfigPath);
-        }
-
         [Test]
         public void ALicensedPluginWithoutLicenceLoadsAsExpired()
         {
-            PluginManagerTests.WriteConfig(PluginManagerTests.Entry("LicensedTestPlugin", 3, 1, "REM_L", true));
-            Plugin plugin = PluginLoader.LoadPlugins(new StringCollection()).Plugins.Single();
+            Plugin plugin = PluginManagerTests.Entry("LicensedTestPlugin", 3);
 
             Assert.IsTrue(plugin.LicenseExpired);
             Assert.IsFalse(plugin.IsInstansiated);

@@ -15,84 +15,54 @@ namespace KernelBase.Tests
     [TestFixture]
     public class PluginManagerTests
     {
-        static readonly string ConfigPath = Path.Combine(InstalledInfo.BaseDirectory, "plugins.config");
-        string savedConfig;
-
-        internal static string Entry(string type, int subModuleId, int priority, string dataType, bool withTm, string assembly = "KernelBase.Tests.dll")
+        /// <summary>A plug-in entry as plugins.config has it, of this test assembly (in the output folder).</summary>
+        internal static Plugin Entry(string type, int subModuleId, string assembly = "KernelBase.Tests.dll")
         {
-            return "<Plugin TypeName=\"KernelBase.Tests." + type + "\" AssemblyFile=\"" + assembly + "\" SubModuleId=\"" + subModuleId + "\">"
-                + (withTm ? "<TestModalities><TestModality TypeName=\"KernelBase.Tests." + type + "Tm\" AssemblyFile=\"" + assembly + "\" /></TestModalities>" : "<TestModalities />")
-                + "<CanCreate><DataType>" + dataType + "</DataType></CanCreate><Priority>" + priority + "</Priority><MacroStepTypes /></Plugin>";
-        }
-
-        internal static void WriteConfig(params string[] entries)
-        {
-            File.WriteAllText(ConfigPath, "<PluginConfig xmlns=\"urn:schemas-jaldera-com:plugins\"><Plugins>" + string.Concat(entries) + "</Plugins></PluginConfig>");
-        }
-
-        [SetUp]
-        public void KeepShippedConfig()
-        {
-            savedConfig = File.Exists(ConfigPath) ? File.ReadAllText(ConfigPath) : null;
+            return new Plugin
+            {
+                TypeName = "KernelBase.Tests." + type, AssemblyFile = assembly, SubModuleId = subModuleId,
+                TestModalities = TestModalityCollection.CreateFromIEnumerable(new[] { new TestModality { TypeName = "KernelBase.Tests." + type + "Tm", AssemblyFile = assembly } }),
+            };
         }
 
         [TearDown]
-        public void RestoreShippedConfig()
+        public void ClearLoadedPlugins()
         {
             PluginLoader.ClearPlugins();
             PluginCollection.ClearPlugincollectionInstanse();
-            if (savedConfig != null)
-                File.WriteAllText(ConfigPath, savedConfig);
-            else
-                File.Delete(ConfigPath);
         }
 
+        /// <summary>
+        /// The shipped plugins.config: the plug-ins it names are created, the newer immittance plug-in wins the
+        /// immittance data types (priority 0 before 1) and the loser joins the disabled names, a plug-in the
+        /// options turn off and one with no test modality (the journal) are disabled.
+        /// </summary>
         [Test]
-        public void LoadsThePluginThatPluginsConfigNames()
+        public void TheShippedPluginsConfigIsLoadedWithItsRules()
         {
-            WriteConfig(Entry("TestPlugin", 1, 1, "Audiogram", true));
+            var disabled = new StringCollection { "BriteMex.Plugin.Cam.CamPlugin" };
 
-            PluginConfig config = PluginLoader.LoadPlugins(new StringCollection());
+            PluginCollection plugins = PluginLoader.LoadPlugins(disabled).Plugins;
 
-            Plugin plugin = config.Plugins.Single();
-            Assert.IsInstanceOf<TestPlugin>(plugin.Instance);
-            Assert.AreEqual("KernelBase.Tests.TestPluginTm", plugin.TestModalities.Single().TypeName);
-            Assert.IsFalse(plugin.Disabled);
-        }
-
-        [Test]
-        public void LowerPriorityWinsADataTypeAndDisabledOrEmptyPluginsAreDisabled()
-        {
-            WriteConfig(Entry("OtherTestPlugin", 2, 5, "Audiogram", true),
-                        Entry("TestPlugin", 1, 1, "Audiogram", true),
-                        Entry("LicensedTestPlugin", 3, 1, "REM_L", true),
-                        Entry("EmptyPlugin", 4, 1, "HIT_L", false));
-            var disabled = new StringCollection { "KernelBase.Tests.LicensedTestPlugin" };
-
-            PluginConfig config = PluginLoader.LoadPlugins(disabled);
-
-            Assert.IsTrue(config.Plugins.FindPluginByType("KernelBase.Tests.OtherTestPlugin").Disabled, "loses Audiogram (priority 5 > 1)");
-            Assert.IsFalse(config.Plugins.FindPluginByType("KernelBase.Tests.TestPlugin").Disabled);
-            Assert.IsTrue(config.Plugins.FindPluginByType("KernelBase.Tests.LicensedTestPlugin").Disabled, "disabled in the options");
-            Assert.IsTrue(config.Plugins.FindPluginByType("KernelBase.Tests.EmptyPlugin").Disabled, "no test modality");
-            CollectionAssert.Contains(disabled, "KernelBase.Tests.OtherTestPlugin");
+            Assert.IsInstanceOf<BriteMex.Plugin.IJournalEntry>(plugins.FindPluginByType("BriteMex.Plugin.Journal.JournalPlugin").Instance);
+            Assert.IsTrue(plugins.FindPluginByType("BriteMex.Plugin.Journal.JournalPlugin").Disabled, "no test modality");
+            Assert.IsFalse(plugins.FindPluginByType("BriteMex.Plugin.Immittance2.Immittance2Plugin").Disabled);
+            Assert.IsTrue(plugins.FindPluginByType("BriteMex.Plugin.Immittance.ImmittancePlugin").Disabled, "loses IM3 (priority 1 > 0)");
+            CollectionAssert.Contains(disabled, "BriteMex.Plugin.Immittance.ImmittancePlugin");
+            Assert.IsTrue(plugins.FindPluginByType("BriteMex.Plugin.Cam.CamPlugin").Disabled, "disabled in the options");
         }
 
         [Test]
         public void TwoEntriesForOneSubModuleWithDifferentAssembliesAreRefused()
         {
-            WriteConfig(Entry("TestPlugin", 1, 1, "Audiogram", true),
-                        Entry("TestPlugin", 1, 1, "Audiogram", true, "Other.dll"));
-
-            var error = Assert.Throws<ArgumentException>(() => PluginLoader.LoadPlugins(new StringCollection()));
+            var error = Assert.Throws<ArgumentException>(() => PluginUtil.Merge(new Plugin[0], new[] { Entry("TestPlugin", 1), Entry("TestPlugin", 1, "Other.dll") }));
             StringAssert.Contains("plugins2", error.Message);
         }
 
         [Test]
         public void APluginWhoseAssemblyIsMissingIsDisabledWhenUsed()
         {
-            WriteConfig(Entry("TestPlugin", 1, 1, "Audiogram", true, "Missing.dll"));
-            Plugin plugin = PluginLoader.LoadPlugins(new StringCollection()).Plugins.Single();
+            Plugin plugin = Entry("TestPlugin", 1, "Missing.dll");
 
             Assert.Throws<FileNotFoundException>(() => { var type = plugin.ClassType; });
             Assert.IsTrue(plugin.Disabled);
