@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using BriteMex.Data.Audiogram.AudCommon;
 using BriteMex.DiDependentTypes;
+using BriteMex.Kernel.Logic.ActionHandler;
+using BriteMex.Kernel.Logic.Service;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.Logic;
@@ -20,12 +22,14 @@ namespace ModulesAudiometry.Tests
     [TestFixture]
     public class AudiometryExternalReportingTests
     {
-        /// <summary>An action of the kernel's session as it publishes it to the data consumers.</summary>
-        class KernelAction : IPublishedAction
+        /// <summary>
+        /// An action of the kernel's session as the kernel publishes it to the data consumers (401
+        /// NotificationEngine.UpdateExternalDataConsumers: the action with its owner, published by 398). Its owner,
+        /// the audiometry plug-in, is not created: Mono cannot load it (its evaluation UI is WPF).
+        /// </summary>
+        static IPublishedAction Published(ActionData actionData, IPluginMeasurementData measurement)
         {
-            public ActionData ActionData { get; set; }
-            public IPluginMeasurementData MeasurementData { get; set; }
-            public NoahAction DataInSharedFormat { get { return null; } }
+            return Handler.GetPublishedAction(new ActionWithOwner(new BriteMex.Plugin.Action(actionData, measurement), null));
         }
 
         /// <summary>
@@ -44,11 +48,7 @@ namespace ModulesAudiometry.Tests
             var tone = new ToneAudiogramSortedList();
             tone.MyAdd(((IToneAudiogram)air).MeasCond, air);
             var actionData = new ActionData(new ActionId(DataType.Audiogram, measured), measured, 200, 3, 9651, 1, measured, string.Empty);
-            var action = new KernelAction
-            {
-                ActionData = actionData,
-                MeasurementData = new AudioMeasurement(actionData, deviceInfo, tone, new SpeechMeasurementAll(deviceInfo)),
-            };
+            var action = Published(actionData, new AudioMeasurement(actionData, deviceInfo, tone, new SpeechMeasurementAll(deviceInfo)));
 
             using (var session = new ModuleSession("IxbeVel.Audiometry.ExternalReportingDataProvider.dll", "ValdaVan.Modules.Common.EnvironmentServices.dll"))
             {
@@ -88,7 +88,7 @@ namespace ModulesAudiometry.Tests
             measurement.Curve.Add(new BriteMex.Plugin.Aud.SpeechPoint(400, -32767, 7200, 18, TPointStatus.ps_Unknown, default(AmbientNoiseStatus)));
             speech.SpeechMeasurements.Add(measurement);
             var actionData = new ActionData(new ActionId(DataType.Audiogram, measured), measured, 200, 3, 9651, 1, measured, string.Empty);
-            var action = new KernelAction { ActionData = actionData, MeasurementData = new AudioMeasurement(actionData, deviceInfo, new ToneAudiogramSortedList(), speech) };
+            var action = Published(actionData, new AudioMeasurement(actionData, deviceInfo, new ToneAudiogramSortedList(), speech));
 
             using (var session = new ModuleSession("IxbeVel.Audiometry.ExternalReportingDataProvider.dll", "ValdaVan.Modules.Common.EnvironmentServices.dll"))
             {

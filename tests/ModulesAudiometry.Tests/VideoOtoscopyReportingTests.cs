@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using BriteMex.DiDependentTypes;
+using BriteMex.Kernel.Logic.ActionHandler;
+using BriteMex.Kernel.Logic.Service;
 using BriteMex.Plugin;
+using BriteMex.Plugin.Cam;
 using BriteMex.Plugin.Cam.Common;
 using IxbeVel.MeasurementMetaData.Interface;
 using IxbeVel.VideoOtoscopy.PrineDex.Interface;
@@ -20,14 +23,6 @@ namespace ModulesAudiometry.Tests
     [TestFixture]
     public class VideoOtoscopyReportingTests
     {
-        /// <summary>An action of the kernel's session as it publishes it to the data consumers.</summary>
-        class KernelAction : IPublishedAction
-        {
-            public ActionData ActionData { get; set; }
-            public IPluginMeasurementData MeasurementData { get; set; }
-            public NoahAction DataInSharedFormat { get { return null; } }
-        }
-
         /// <summary>
         /// A picture of the left ear taken with the camera plug-in (758 data, a lettered circle marker
         /// in its drawings) reaches the report's video-otoscopy store (038, DI scan) when the store asks
@@ -43,17 +38,15 @@ namespace ModulesAudiometry.Tests
                 Date = measured, Image = new byte[] { 1, 2, 3 }, Comment = "wax",
                 Drawings = Marker.GetDrawingsFrom(new[] { new Marker(1, new Point(10, 20), MarkerSize.Big, 'A') }),
             });
-            var action = new KernelAction
-            {
-                ActionData = new ActionData(new ActionId(DataType.VideoOtoscopy_L, measured), measured, 0, 0, 9651, 6, measured, string.Empty),
-                MeasurementData = data,
-            };
+            var action = new BriteMex.Plugin.Action(new ActionData(new ActionId(DataType.VideoOtoscopy_L, measured), measured, 0, 0, 9651, 6, measured, string.Empty), data);
 
+            using (var camera = new CamPlugin())
             using (var session = new ModuleSession("IxbeVel.VideoOtoscopy.ExternalReportingDataProvider.dll", "ValdaVan.Modules.Common.EnvironmentServices.dll"))
             {
                 var consumers = session.Container.Resolve<IExternalDataConsumers>();
-                // The kernel answers a consumer's request with the session's actions (401).
-                consumers.RequestDataUpdate += (sender, e) => consumers.UpdateData(new IPublishedAction[] { action });
+                // The kernel answers a consumer's request with the session's actions, each with the plug-in that
+                // owns it, published as 401 NotificationEngine.UpdateExternalDataConsumers publishes them (398).
+                consumers.RequestDataUpdate += (sender, e) => consumers.UpdateData(new[] { Handler.GetPublishedAction(new ActionWithOwner(action, camera)) });
 
                 VideoOtoscopyTest restored = null;
                 session.Container.Resolve<IMessenger>().Register<DataUpdatedInDataStorageCommand<VideoOtoscopyLId, DateTime, VideoOtoscopyTest>>(this, c => restored = c.DataSet);
