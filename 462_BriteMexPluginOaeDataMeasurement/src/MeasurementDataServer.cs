@@ -38,7 +38,6 @@ namespace BriteMex.Plugin.Oae.Data.MeasurementData
     public class MeasurementDataServer : ServerBase, IMeasurementDataServer, IKernelDataServer
     {
         private readonly AllMeasurementData data = new AllMeasurementData();
-        private readonly Dictionary<string, IEventHelper> eventHelpers = new Dictionary<string, IEventHelper>();
         private KernelDataEventHelper kernelEventHelper;
 
         protected override IEventHelper EventHelper
@@ -50,32 +49,24 @@ namespace BriteMex.Plugin.Oae.Data.MeasurementData
 
         public void EnableEvents()
         {
-            string sessionId = OperationContext.Current.SessionId ?? string.Empty;
+            string sessionId = CurrentSessionId;
             DisableEvents();
             if (Helpers.CalledViaEndPoint(typeof(IKernelDataServer)))
             {
                 kernelEventHelper = new KernelDataEventHelper(sessionId, data, OperationContext.Current.GetCallbackChannel<IKernelDataServerCallback>(), this);
-                eventHelpers[sessionId] = kernelEventHelper;
+                AddSessionHelper(kernelEventHelper);
             }
             else
             {
-                eventHelpers[sessionId] = new MeasurementDataEventHelper(sessionId, data, OperationContext.Current.GetCallbackChannel<IMeasurementDataServerCallback>(), this);
+                AddSessionHelper(new MeasurementDataEventHelper(sessionId, data, OperationContext.Current.GetCallbackChannel<IMeasurementDataServerCallback>(), this));
             }
         }
 
         public void DisableEvents()
         {
-            string sessionId = OperationContext.Current.SessionId ?? string.Empty;
-            IEventHelper helper;
-            if (eventHelpers.TryGetValue(sessionId, out helper))
+            if (RemoveSessionHelper() == kernelEventHelper)
             {
-                eventHelpers.Remove(sessionId);
-                if (helper == kernelEventHelper)
-                {
-                    kernelEventHelper = null;
-                }
-
-                ((IDisposable)helper).Dispose();
+                kernelEventHelper = null;
             }
         }
 
@@ -214,12 +205,7 @@ namespace BriteMex.Plugin.Oae.Data.MeasurementData
 
         public void Dispose()
         {
-            foreach (IEventHelper helper in new List<IEventHelper>(eventHelpers.Values))
-            {
-                ((IDisposable)helper).Dispose();
-            }
-
-            eventHelpers.Clear();
+            DisposeSessionHelpers();
             data.Dispose();
         }
     }

@@ -22,7 +22,6 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
     public class BusinessLogicServer : ServerBase, IBusinessLogicServer
     {
         private readonly BusinessLogic logic = new BusinessLogic(new UsbLiteDeviceHandler());
-        private readonly Dictionary<string, IEventHelper> eventHelpers = new Dictionary<string, IEventHelper>();
         private LogicEventHelper lastEventHelper;
 
         protected override IEventHelper EventHelper
@@ -34,25 +33,17 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
 
         public void EnableEvents()
         {
-            string sessionId = OperationContext.Current.SessionId ?? string.Empty;
+            string sessionId = CurrentSessionId;
             DisableEvents();
             lastEventHelper = new LogicEventHelper(sessionId, logic, OperationContext.Current.GetCallbackChannel<IBusinessLogicCallBack>(), this);
-            eventHelpers[sessionId] = lastEventHelper;
+            AddSessionHelper(lastEventHelper);
         }
 
         public void DisableEvents()
         {
-            string sessionId = OperationContext.Current.SessionId ?? string.Empty;
-            IEventHelper helper;
-            if (eventHelpers.TryGetValue(sessionId, out helper))
+            if (RemoveSessionHelper() == lastEventHelper)
             {
-                eventHelpers.Remove(sessionId);
-                if (helper == lastEventHelper)
-                {
-                    lastEventHelper = null;
-                }
-
-                ((IDisposable)helper).Dispose();
+                lastEventHelper = null;
             }
         }
 
@@ -256,12 +247,7 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
 
         public void Dispose()
         {
-            foreach (IEventHelper helper in new List<IEventHelper>(eventHelpers.Values))
-            {
-                ((IDisposable)helper).Dispose();
-            }
-
-            eventHelpers.Clear();
+            DisposeSessionHelpers();
             logic.Dispose();
         }
     }

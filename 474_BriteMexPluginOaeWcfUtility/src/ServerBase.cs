@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.ServiceModel;
 using System.Timers;
 using BriteMex.Diagnostics;
 
@@ -14,6 +16,50 @@ namespace BriteMex.Plugin.Oae.WcfUtility
         }
 
         protected abstract IEventHelper EventHelper { get; }
+
+        /// <summary>
+        /// The event helper of each connected client, by its WCF session (set by the server's EnableEvents).
+        /// </summary>
+        private readonly Dictionary<string, IEventHelper> sessionHelpers = new Dictionary<string, IEventHelper>();
+
+        /// <summary>
+        /// The calling client's session id.
+        /// </summary>
+        protected static string CurrentSessionId
+        {
+            get { return OperationContext.Current.SessionId ?? string.Empty; }
+        }
+
+        protected void AddSessionHelper(IEventHelper helper)
+        {
+            sessionHelpers[CurrentSessionId] = helper;
+        }
+
+        /// <summary>
+        /// Disconnects the calling client: its event helper is removed and disposed; returns it (null when it had none).
+        /// </summary>
+        protected IEventHelper RemoveSessionHelper()
+        {
+            IEventHelper helper;
+            if (!sessionHelpers.TryGetValue(CurrentSessionId, out helper))
+            {
+                return null;
+            }
+
+            sessionHelpers.Remove(CurrentSessionId);
+            ((IDisposable)helper).Dispose();
+            return helper;
+        }
+
+        protected void DisposeSessionHelpers()
+        {
+            foreach (IEventHelper helper in new List<IEventHelper>(sessionHelpers.Values))
+            {
+                ((IDisposable)helper).Dispose();
+            }
+
+            sessionHelpers.Clear();
+        }
 
         public bool Initialized { get; set; }
 

@@ -25,7 +25,6 @@ namespace BriteMex.Plugin.Oae.Logic.Configuration
     {
         private readonly OaeConfiguration configuration;
         private readonly PropertyContainer<ConfigurationId> properties;
-        private readonly Dictionary<string, IEventHelper> eventHelpers = new Dictionary<string, IEventHelper>();
         private IEventHelper lastEventHelper;
 
         public ConfigurationServer()
@@ -51,7 +50,7 @@ namespace BriteMex.Plugin.Oae.Logic.Configuration
         /// </summary>
         public void EnableEvents()
         {
-            string sessionId = OperationContext.Current.SessionId ?? string.Empty;
+            string sessionId = CurrentSessionId;
             DisableEvents();
             if (Helpers.CalledViaEndPoint(typeof(IKernelConfigurationServer)))
             {
@@ -61,22 +60,14 @@ namespace BriteMex.Plugin.Oae.Logic.Configuration
             {
                 lastEventHelper = new ConfigurationEventHelper(sessionId, this, OperationContext.Current.GetCallbackChannel<IConfigurationCallBack>(), this);
             }
-            eventHelpers[sessionId] = lastEventHelper;
+            AddSessionHelper(lastEventHelper);
         }
 
         public void DisableEvents()
         {
-            string sessionId = OperationContext.Current.SessionId ?? string.Empty;
-            IEventHelper helper;
-            if (eventHelpers.TryGetValue(sessionId, out helper))
+            if (RemoveSessionHelper() == lastEventHelper)
             {
-                eventHelpers.Remove(sessionId);
-                if (helper == lastEventHelper)
-                {
-                    lastEventHelper = null;
-                }
-
-                ((IDisposable)helper).Dispose();
+                lastEventHelper = null;
             }
         }
 
@@ -219,12 +210,7 @@ namespace BriteMex.Plugin.Oae.Logic.Configuration
 
         public void Dispose()
         {
-            foreach (IEventHelper helper in new List<IEventHelper>(eventHelpers.Values))
-            {
-                ((IDisposable)helper).Dispose();
-            }
-
-            eventHelpers.Clear();
+            DisposeSessionHelpers();
         }
     }
 
