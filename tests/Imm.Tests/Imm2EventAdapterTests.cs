@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
+using Jalvetro.Applications.OtoDocs;
 using BriteMex.Kernel.Logic.Service;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Immittance2;
@@ -29,7 +29,7 @@ namespace Imm.Tests
                 var requested = new List<string>();
                 plugin.SendNotification += (s, e) => { if (e.Notification is RequestTestmodalityChangeNotification n) requested.Add(n.NewTestModality); };
                 // The resolver the kernel's service hands each plug-in (as ModuleSession's).
-                var resolver = (IDiResolver)Activator.CreateInstance(typeof(ModuleSession).GetNestedType("Resolver", BindingFlags.NonPublic), session.Container);
+                var resolver = new ContainerResolver(session.Container);
                 ((IDiDependent)plugin).SetResolver(resolver);
 
                 session.Container.Resolve<IExternalPort>().ActivateReflexThreshold();

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
+using Jalvetro.Applications.OtoDocs;
 using BriteMex.Kernel.Logic.Service;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Immittance2;
@@ -30,7 +30,7 @@ namespace Imm.Tests
             using (var plugin = new Immittance2Plugin())
             {
                 session.Container.AddInstance(new WinFormSyncObject());
-                ((IDiDependent)plugin).SetResolver((IDiResolver)Activator.CreateInstance(typeof(ModuleSession).GetNestedType("Resolver", BindingFlags.NonPublic), session.Container));
+                ((IDiDependent)plugin).SetResolver(new ContainerResolver(session.Container));
                 var options = new TympScreeningMeasurementSettings(new TympScreeningMeasurementSettingsAdapter());
 
                 // What ReflexButtonPanelVmScreening's toggle command sends for the 500 Hz and the

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
+using Jalvetro.Applications.OtoDocs;
 using BriteMex.DiDependentTypes;
 using BriteMex.Kernel.Logic.Service;
 using BriteMex.Plugin;
@@ -49,7 +49,7 @@ namespace Imm.Tests
         {
             var plugin = new Immittance2Plugin();
             session.Container.AddInstance(new WinFormSyncObject());
-            ((IDiDependent)plugin).SetResolver((IDiResolver)Activator.CreateInstance(typeof(ModuleSession).GetNestedType("Resolver", BindingFlags.NonPublic), session.Container));
+            ((IDiDependent)plugin).SetResolver(new ContainerResolver(session.Container));
             session.Container.Resolve<IExternalConfigurationConsumers>().RequestConfigurationUpdate += (sender, e) =>
                 ((IExternalConfigurationConsumer)sender).UpdateConfigurations(
                     e.Value.Where(chosen.ContainsKey).Select(x => new KeyValuePair<string, object>(x, chosen[x])), true);

@@ -25,12 +25,6 @@ namespace Tests.Shared
             public void Register(Uri resourceDictionaryUri) { }
         }
 
-        /// <summary>What 401 ServiceInterface hands the lazy resolver: the container itself.</summary>
-        class Resolver : ContainerResolver
-        {
-            public Resolver(IContainer container) : base(container) { }
-        }
-
         static readonly string[] Framework =
         {
             "Jalvetro.Framework.DI.dll", "ValdaVan.Modules.Common.EventProcessing.dll", "BriteMex.Kernel.DiContainer.dll",
