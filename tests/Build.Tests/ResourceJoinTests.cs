@@ -28,7 +28,7 @@ namespace Build.Tests
         [OneTimeSetUp]
         public void ReadSuite()
         {
-            suite = suite ?? new Suite(TestContext.CurrentContext.TestDirectory);
+            suite = Suite.Read();
         }
 
         [Test]
@@ -85,15 +85,29 @@ namespace Build.Tests
             missing.GroupBy(item).OrderBy(g => g.Key).Select(g => g.Key + "  (" + g.First().Site + ")").ToList();
 
         /// <summary>A name the code looks up: in which assembly, under which table (for keys), from where.</summary>
-        class Lookup
+        internal class Lookup
         {
             public string Assembly, BaseName, Key, Site;
             public bool AnyCase;
         }
 
         /// <summary>The suite's assemblies in the output folder, their resources and the IL facts the checks need.</summary>
-        class Suite
+        internal class Suite
         {
+            static Suite read;
+
+            /// <summary>The output folder's suite, read once for every fixture.</summary>
+            public static Suite Read() => read = read ?? new Suite(TestContext.CurrentContext.TestDirectory);
+
+            /// <summary>Every identifier the compiled views (BAML) hold: element, member and binding path names.</summary>
+            public HashSet<string> BamlWords { get; private set; }
+
+            /// <summary>The methods that call or read the given method.</summary>
+            public IEnumerable<MethodDefinition> Callers(MethodDefinition callee) =>
+                callSites.TryGetValue(callee, out var sites) ? sites.Select(s => siteOwner[s]) : Enumerable.Empty<MethodDefinition>();
+
+            public AssemblyDefinition Assembly(string name) => byName.TryGetValue(name, out var asm) ? asm : null;
+
             public readonly List<AssemblyDefinition> Assemblies = new List<AssemblyDefinition>();
             readonly Dictionary<string, AssemblyDefinition> byName = new Dictionary<string, AssemblyDefinition>(StringComparer.OrdinalIgnoreCase);
             readonly Dictionary<string, HashSet<string>> tableKeys = new Dictionary<string, HashSet<string>>();
@@ -142,6 +156,7 @@ namespace Build.Tests
                 }
                 // "Type.Member" names the compiled views hold (x:Static)
                 bamlMembers = new HashSet<string>(Regex.Matches(baml.ToString(), @"[A-Za-z_]\w*\.[A-Za-z_]\w*").Cast<Match>().Select(m => m.Value));
+                BamlWords = new HashSet<string>(Regex.Matches(baml.ToString(), @"[A-Za-z_]\w*").Cast<Match>().Select(m => m.Value));
                 IndexCalls();
             }
 
