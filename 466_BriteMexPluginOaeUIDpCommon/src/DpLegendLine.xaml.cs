@@ -218,13 +218,13 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
 
         public static readonly DependencyProperty PointIdxProperty =
                                 DependencyProperty.Register("PointIdx", typeof(int), typeof(DpLegendLineProperties),
-                                new UIPropertyMetadata(null));
+                                new UIPropertyMetadata(0));
         public static readonly DependencyProperty CurveResultProperty =
                                 DependencyProperty.Register("CurveResult", typeof(string), typeof(DpLegendLineProperties),
                                 new UIPropertyMetadata(null));
         public static readonly DependencyProperty DpPlotPositionF1F2Property =
                                 DependencyProperty.Register("DpPlotPositionF1F2", typeof(DpPlotPosition), typeof(DpLegendLineProperties),
-                                new UIPropertyMetadata(null));
+                                new UIPropertyMetadata(default(DpPlotPosition)));
         public static readonly DependencyProperty FrequencySelectionProperty =
                                 DependencyProperty.Register("FrequencySelection", typeof(string), typeof(DpLegendLineProperties),
                                 new UIPropertyMetadata(null));

@@ -18,22 +18,22 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
         /// name. The other overlay flags follow the same pattern.
         /// </summary>
         public static readonly DependencyProperty InternalNoiseLevelCheckedProperty = DependencyProperty.Register(
-            "InternalNoiseLevelChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(null));
+            "InternalNoiseLevelChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(false));
 
         public static readonly DependencyProperty L1L2LevelCheckedProperty = DependencyProperty.Register(
-            "L1L2LevelChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(null));
+            "L1L2LevelChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(false));
 
         public static readonly DependencyProperty NoiseFloorCheckedProperty = DependencyProperty.Register(
-            "NoiseFloorChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(null));
+            "NoiseFloorChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(false));
 
         public static readonly DependencyProperty OneStandardDeviationCheckedProperty = DependencyProperty.Register(
-            "OneStandardDeviationChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(null));
+            "OneStandardDeviationChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(false));
 
         public static readonly DependencyProperty TwoStandardDeviationCheckedProperty = DependencyProperty.Register(
-            "TwoStandardDeviationChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(null));
+            "TwoStandardDeviationChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(false));
 
         public static readonly DependencyProperty NormativeDataCheckedProperty = DependencyProperty.Register(
-            "NormativeDataChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(null));
+            "NormativeDataChecked", typeof(bool), typeof(DpLegendOverlays), new UIPropertyMetadata(false));
 
         /// <summary>
         /// Defaults to DPGram. DpLegendPanel overwrites it whenever its own Id is set.
