@@ -26,10 +26,19 @@ namespace Build.Tests
         static readonly string[][] ImmittanceViews = { };
         static readonly Dictionary<string, string> ImmittanceCommandsLeft = new Dictionary<string, string>();
 
-        static readonly string[] OaeParts = { };
+        static readonly string[] OaeParts =
+        {
+            "343_IxbeVelOaeDpPresentation", "466_BriteMexPluginOaeUIDpCommon", "467_BriteMexPluginOaeUIDpIo", "468_BriteMexPluginOaeUIDpOae",
+            "469_BriteMexPluginOaeUIKernelAdapter", "470_BriteMexPluginOaeUISe", "471_BriteMexPluginOaeUITe", "472_BriteMexPluginOaeUITeSeCommon",
+            "473_BriteMexPluginOaeUIUiCommon",
+        };
         static readonly string[][] OaeViews =
         {
             new[] { "466_BriteMexPluginOaeUIDpCommon", "DpLegendLine.xaml", "BriteMex.Plugin.Oae.UI.DpCommon.DpLegendLineProperties" },
+            new[] { "466_BriteMexPluginOaeUIDpCommon", "DpData.xaml", "BriteMex.Plugin.Oae.UI.DpCommon.DpLegendLineProperties" },
+            new[] { "466_BriteMexPluginOaeUIDpCommon", "DpMeasurementSettings.xaml", "BriteMex.Plugin.Oae.UI.DpCommon.DpLegendLineProperties" },
+            new[] { "466_BriteMexPluginOaeUIDpCommon", "HistoricalDataPanel.xaml", "BriteMex.Plugin.Oae.UI.DpCommon.DpLegendLineProperties" },
+            new[] { "472_BriteMexPluginOaeUITeSeCommon", "TeMeasurementSettings.xaml", "BriteMex.Plugin.Oae.UI.TeSeCommon.TeSeLegendLineProperties" },
         };
         static readonly Dictionary<string, string> OaeCommandsLeft = new Dictionary<string, string>();
 
