@@ -39,6 +39,7 @@ namespace Build.Tests
             new[] { "466_BriteMexPluginOaeUIDpCommon", "DpMeasurementSettings.xaml", "BriteMex.Plugin.Oae.UI.DpCommon.DpLegendLineProperties" },
             new[] { "466_BriteMexPluginOaeUIDpCommon", "HistoricalDataPanel.xaml", "BriteMex.Plugin.Oae.UI.DpCommon.DpLegendLineProperties" },
             new[] { "472_BriteMexPluginOaeUITeSeCommon", "TeMeasurementSettings.xaml", "BriteMex.Plugin.Oae.UI.TeSeCommon.TeSeLegendLineProperties" },
+            new[] { "473_BriteMexPluginOaeUIUiCommon", "ButtonTitleMenuDialog.xaml", "BriteMex.Plugin.Oae.UI.UiCommon.ButtonTitleMenuDialog" },
         };
         static readonly Dictionary<string, string> OaeCommandsLeft = new Dictionary<string, string>();
 
@@ -92,8 +93,15 @@ namespace Build.Tests
             var type = suite.Assemblies.Select(a => a.MainModule.GetType(feeder)).FirstOrDefault(t => t != null);
             Assert.That(type, Is.Not.Null, "feeder " + feeder + " is not in the suite");
             var members = new HashSet<string>();
-            for (var t = type; t != null; t = t.BaseType?.Resolve())
-                members.UnionWith(t.Properties.Select(p => p.Name));
+            try
+            {
+                for (var t = type; t != null; t = t.BaseType?.Resolve())
+                    members.UnionWith(t.Properties.Select(p => p.Name));
+            }
+            catch (AssemblyResolutionException)
+            {
+                // a WPF base (PresentationFramework is not here): the suite's own members are read
+            }
             var source = File.ReadAllText(Path.Combine(Root(), part, "src", xaml));
             var paths = Regex.Matches(source, @"\{Binding(?:\s+Path=|\s+)?(?<p>[A-Za-z_]\w*)|<Binding\b[^>]*\bPath=""(?<p>[A-Za-z_]\w*)|\bPath=(?<p>[A-Za-z_]\w*)")
                 .Cast<Match>().Select(m => m.Groups["p"].Value);
