@@ -6,26 +6,30 @@ namespace BriteMex.Plugin.Aud
     /// </summary>
     public enum ButtonId
     {
-        Stimulate,
-        Store,
         Save,
         Cancel,
-        Instant,
-        StimulusLeftSide,
-        StimulusRightSide,
-        StoreLeftSide,
-        StoreRightSide,
         Channel1StimulusButton,
         Channel2StimulusButton,
         Channel1StoreButton,
         Channel2StoreButton,
         MaskingButton,
-        UpButton,
-        DownButton,
         IncreaseOctaveButton,
         DecreaseOctaveButton,
+        // the test screens' names (430): the tone view names the channels' buttons by their sides
+        // (left is channel 1); DLI, SISI and tinnitus present and store on channel 1, MLD stores on
+        // channel 2 (the MLD store of AudiometerPanelWpfVm); the tinnitus up and down buttons step
+        // the octave
+        Stimulate = Channel1StimulusButton,
+        Store = Channel1StoreButton,
+        Instant = Channel1StimulusButton,
+        StimulusLeftSide = Channel1StimulusButton,
+        StimulusRightSide = Channel2StimulusButton,
+        StoreLeftSide = Channel1StoreButton,
+        StoreRightSide = Channel2StoreButton,
+        UpButton = IncreaseOctaveButton,
+        DownButton = DecreaseOctaveButton,
         ButtonStimulate = Stimulate,
-        ButtonStore = Store,
+        ButtonStore = Channel2StoreButton,
         Stimulate1 = Channel1StimulusButton,
         Stimulate2 = Channel2StimulusButton,
         Store1 = Channel1StoreButton,
@@ -44,26 +48,26 @@ namespace BriteMex.Plugin.Aud
     {
         Click,
         MouseEnter,
-        MouseHover,
         MouseLeave,
         Press,
         Release,
         Clicked = Click,
+        MouseHover = MouseEnter,
         Hover = MouseHover,
         Leave = MouseLeave
     }
 
     /// <summary>
-    /// The mouse events of a button a listener is added for; MouseRelease is the release that
-    /// ends a held press, apart from the up of a click.
+    /// The mouse events of a button a listener is added for: the press (MouseDown) and the release
+    /// (MouseUp) that ends it.
     /// </summary>
     public enum ButtonMouseEventType
     {
         MouseDown,
         MouseUp,
-        MouseRelease,
         MouseClick,
         MouseRightUp,
+        MouseRelease = MouseUp,
         Down = MouseDown,
         Up = MouseUp
     }
@@ -76,12 +80,14 @@ namespace BriteMex.Plugin.Aud
         Left,
         Right,
         Frequency,
-        LeftRightFrequency,
-        SISIFrequency,
-        Tone,
-        FreqBar,
-        LeftSetLevelBar,
-        RightSetLevelBar,
+        // the frequency spinner as Bekesy, MLD and tinnitus name it; the level bars and frequency
+        // bar are the panel's own spinners under their wheel names
+        LeftRightFrequency = Frequency,
+        SISIFrequency = Frequency,
+        Tone = Frequency,
+        FreqBar = Frequency,
+        LeftSetLevelBar = Left,
+        RightSetLevelBar = Right,
         SpinUpDownLeft = Left,
         SpinUpDownRight = Right,
         FrequencySpinner = Frequency,

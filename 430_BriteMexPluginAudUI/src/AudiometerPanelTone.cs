@@ -554,23 +554,18 @@ namespace BriteMex.Plugin.Aud.UI
         {
             switch (id)
             {
-                // the tone view (430 ToneView) names the channels' buttons by their sides: left is channel 1
-                case ButtonId.StoreLeftSide:
                 case ButtonId.Store1:
                     return btStore1;
 
-                case ButtonId.StoreRightSide:
                 case ButtonId.Store2:
                     return btStore2;
                                 
                 case ButtonId.Mask:
                     return btMask;
 
-                case ButtonId.StimulusLeftSide:
                 case ButtonId.Stimulate1:
                     return btStimulate1;
 
-                case ButtonId.StimulusRightSide:
                 case ButtonId.Stimulate2:
                     return btStimulate2;
 

@@ -1470,8 +1470,8 @@ namespace BriteMex.Plugin.Aud.UI
         }
 
         /// <summary>
-        /// Raised for the channel-1 store button's release. It uses the same mouse-button mapping
-        /// as the store commands.
+        /// Raised for the release of either store button. It uses the same mouse-button mapping as
+        /// the store commands.
         /// </summary>
         private void PostStoreCommandExecute(RoutedEventArgs e)
         {
@@ -1761,10 +1761,12 @@ namespace BriteMex.Plugin.Aud.UI
         }
 
         /// <summary>
-        /// Maps a button and mouse event type to its event. For the stimulus buttons, MouseUp
-        /// subscribes to "on" and MouseRelease to "off". For channel-1 store, MouseUp is the store
-        /// itself and MouseRelease is PostStore. Channel-2 store and masking ignore the event type.
-        /// Unmatched combinations add nothing.
+        /// Maps a button and mouse event type to its event. For the stimulus buttons, MouseDown (the
+        /// press) subscribes to "on" and MouseUp (the release) to "off". For channel-1 store,
+        /// MouseDown and MouseClick are the store itself and MouseUp is PostStore. Channel-2 store
+        /// files MouseUp under PostStore too, which the release of either store button raises, and
+        /// any other type under its store. Masking ignores the event type. Unmatched combinations
+        /// add nothing.
         /// </summary>
         public void AddButtonEventListener(System.Windows.Forms.MouseEventHandler listener,
                                            ButtonId buttonId,
@@ -1775,11 +1777,11 @@ namespace BriteMex.Plugin.Aud.UI
                 case ButtonId.Channel1StimulusButton:
                     switch (eventType)
                     {
-                        case ButtonMouseEventType.MouseRelease:
+                        case ButtonMouseEventType.MouseUp:
                             StimulateOffButtonChannel1 += listener;
                             break;
 
-                        case ButtonMouseEventType.MouseUp:
+                        case ButtonMouseEventType.MouseDown:
                             StimulateOnButtonChannel1 += listener;
                             break;
                     }
@@ -1788,11 +1790,11 @@ namespace BriteMex.Plugin.Aud.UI
                 case ButtonId.Channel2StimulusButton:
                     switch (eventType)
                     {
-                        case ButtonMouseEventType.MouseRelease:
+                        case ButtonMouseEventType.MouseUp:
                             StimulateOffButtonChannel2 += listener;
                             break;
 
-                        case ButtonMouseEventType.MouseUp:
+                        case ButtonMouseEventType.MouseDown:
                             StimulateOnButtonChannel2 += listener;
                             break;
                     }
@@ -1801,18 +1803,29 @@ namespace BriteMex.Plugin.Aud.UI
                 case ButtonId.Channel1StoreButton:
                     switch (eventType)
                     {
-                        case ButtonMouseEventType.MouseRelease:
+                        case ButtonMouseEventType.MouseUp:
                             PostStore += listener;
                             break;
 
-                        case ButtonMouseEventType.MouseUp:
+                        case ButtonMouseEventType.MouseDown:
+                        case ButtonMouseEventType.MouseClick:
                             StoreChannel1Mouse += listener;
                             break;
                     }
                     break;
 
                 case ButtonId.Channel2StoreButton:
-                    StoreChannel2Mouse += listener;
+                    if (eventType == ButtonMouseEventType.MouseUp)
+                    {
+                        // The tone view adds one listener for the releases of both store buttons:
+                        // kept once, a release runs it once.
+                        PostStore -= listener;
+                        PostStore += listener;
+                    }
+                    else
+                    {
+                        StoreChannel2Mouse += listener;
+                    }
                     break;
 
                 case ButtonId.MaskingButton:
@@ -1830,11 +1843,11 @@ namespace BriteMex.Plugin.Aud.UI
                 case ButtonId.Channel1StimulusButton:
                     switch (eventType)
                     {
-                        case ButtonMouseEventType.MouseRelease:
+                        case ButtonMouseEventType.MouseUp:
                             StimulateOffButtonChannel1 -= listener;
                             break;
 
-                        case ButtonMouseEventType.MouseUp:
+                        case ButtonMouseEventType.MouseDown:
                             StimulateOnButtonChannel1 -= listener;
                             break;
                     }
@@ -1843,11 +1856,11 @@ namespace BriteMex.Plugin.Aud.UI
                 case ButtonId.Channel2StimulusButton:
                     switch (eventType)
                     {
-                        case ButtonMouseEventType.MouseRelease:
+                        case ButtonMouseEventType.MouseUp:
                             StimulateOffButtonChannel2 -= listener;
                             break;
 
-                        case ButtonMouseEventType.MouseUp:
+                        case ButtonMouseEventType.MouseDown:
                             StimulateOnButtonChannel2 -= listener;
                             break;
                     }
@@ -1856,18 +1869,26 @@ namespace BriteMex.Plugin.Aud.UI
                 case ButtonId.Channel1StoreButton:
                     switch (eventType)
                     {
-                        case ButtonMouseEventType.MouseRelease:
+                        case ButtonMouseEventType.MouseUp:
                             PostStore -= listener;
                             break;
 
-                        case ButtonMouseEventType.MouseUp:
+                        case ButtonMouseEventType.MouseDown:
+                        case ButtonMouseEventType.MouseClick:
                             StoreChannel1Mouse -= listener;
                             break;
                     }
                     break;
 
                 case ButtonId.Channel2StoreButton:
-                    StoreChannel2Mouse -= listener;
+                    if (eventType == ButtonMouseEventType.MouseUp)
+                    {
+                        PostStore -= listener;
+                    }
+                    else
+                    {
+                        StoreChannel2Mouse -= listener;
+                    }
                     break;
 
                 case ButtonId.MaskingButton:
