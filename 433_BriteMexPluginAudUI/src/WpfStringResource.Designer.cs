@@ -946,6 +946,24 @@ namespace BriteMex.Plugin.Aud.UI {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Octave down.
+        /// </summary>
+        public static string strOctaveDown {
+            get {
+                return ResourceManager.GetString("strOctaveDown", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Octave up.
+        /// </summary>
+        public static string strOctaveUp {
+            get {
+                return ResourceManager.GetString("strOctaveUp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to OK.
         /// </summary>
         public static string strOK {
@@ -1056,6 +1074,15 @@ namespace BriteMex.Plugin.Aud.UI {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Stimulus.
+        /// </summary>
+        public static string strStimulus {
+            get {
+                return ResourceManager.GetString("strStimulus", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Stimulus2.
         /// </summary>
         public static string strStimulus2 {
@@ -1070,6 +1097,15 @@ namespace BriteMex.Plugin.Aud.UI {
         public static string strStimulus2Short {
             get {
                 return ResourceManager.GetString("strStimulus2Short", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Store.
+        /// </summary>
+        public static string strStore {
+            get {
+                return ResourceManager.GetString("strStore", resourceCulture);
             }
         }
         
