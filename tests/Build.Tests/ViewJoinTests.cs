@@ -19,7 +19,10 @@ namespace Build.Tests
         // ---- each area: its parts (folders), its views with their feeders, and the commands left unraised, with why ----
 
         static readonly string[] AudiometryParts = { };
-        static readonly string[][] AudiometryViews = { };
+        static readonly string[][] AudiometryViews =
+        {
+            new[] { "433_BriteMexPluginAudUI", "AudiometerPanelWpf.xaml", "BriteMex.Plugin.Aud.UI.AudiometerPanelWpfVm" },
+        };
         static readonly Dictionary<string, string> AudiometryCommandsLeft = new Dictionary<string, string>();
 
         static readonly string[] ImmittanceParts = { };
