@@ -79,5 +79,15 @@ namespace BriteMex.Plugin.Rem.UI.ParkingSensor
         {
             get { return ResourceManager.GetString("ParkingSensorDialogTitle", Culture); }
         }
+
+        internal static string StartParkingSensor
+        {
+            get { return ResourceManager.GetString("StartParkingSensor", Culture); }
+        }
+
+        internal static string StopParkingSensor
+        {
+            get { return ResourceManager.GetString("StopParkingSensor", Culture); }
+        }
     }
 }
