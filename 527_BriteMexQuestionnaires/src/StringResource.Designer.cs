@@ -87,5 +87,40 @@ namespace BriteMex.Questionnaires
     {
       get { return ResourceManager.GetString("NoEvaluation", resourceCulture); }
     }
+
+    internal static string Yes
+    {
+      get { return ResourceManager.GetString("Yes", resourceCulture); }
+    }
+
+    internal static string No
+    {
+      get { return ResourceManager.GetString("No", resourceCulture); }
+    }
+
+    internal static string Right
+    {
+      get { return ResourceManager.GetString("Right", resourceCulture); }
+    }
+
+    internal static string Left
+    {
+      get { return ResourceManager.GetString("Left", resourceCulture); }
+    }
+
+    internal static string Both
+    {
+      get { return ResourceManager.GetString("Both", resourceCulture); }
+    }
+
+    internal static string Skull
+    {
+      get { return ResourceManager.GetString("Skull", resourceCulture); }
+    }
+
+    internal static string Other
+    {
+      get { return ResourceManager.GetString("Other", resourceCulture); }
+    }
   }
 }

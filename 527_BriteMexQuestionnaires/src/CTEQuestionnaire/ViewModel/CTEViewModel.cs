@@ -582,23 +582,37 @@ namespace BriteMex.Questionnaires.CTEQuestionnaire.ViewModel
 namespace BriteMex.Questionnaires.CTEQuestionnaire.ViewModel
 {
     /// <summary>
-    /// The view's data context: the questionnaire's texts and the data shown.
+    /// The view's data context: the questionnaire's texts and the data shown. Both arrive after the view is made
+    /// (InitializeTexts, DataPayload), so the view is told when they change.
     /// </summary>
-    public sealed class CTEViewModel
+    public sealed class CTEViewModel : System.ComponentModel.INotifyPropertyChanged
     {
+        private CTEDataViewModel _dataInView;
+
         public CTEViewModel()
         {
             DataInView = new CTEDataViewModel();
         }
 
+        public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
         public CTETextModel Texts { get; private set; }
 
-        public CTEDataViewModel DataInView { get; set; }
+        public CTEDataViewModel DataInView
+        {
+            get { return _dataInView; }
+            set
+            {
+                _dataInView = value;
+                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(DataInView)));
+            }
+        }
 
         public void SetTexts(CTETextModel texts)
         {
             Texts = texts;
             DataInView.SetTextState(texts);
+            PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(nameof(Texts)));
         }
     }
 }
