@@ -33,9 +33,67 @@ namespace Build.Tests
         };
         static readonly Dictionary<string, string> OaeCommandsLeft = new Dictionary<string, string>();
 
-        static readonly string[] OtherParts = { };
-        static readonly string[][] OtherViews = { };
-        static readonly Dictionary<string, string> OtherCommandsLeft = new Dictionary<string, string>();
+        static readonly string[] OtherParts =
+        {
+            "254_BriteMexPluginRemUIParkingSensor", "367_IxbeVelReportBuilderReportBuilde", "438_BriteMexPluginCamWebCamTm",
+            "440_BriteMexPluginHitHitFreeStyle", "441_BriteMexPluginHitHitTm", "497_BriteMexPluginRemUIControlPanelC",
+            "499_BriteMexPluginRemUIProbeDepthInd", "514_BriteMexPluginSharedVsmUI", "527_BriteMexQuestionnaires",
+            "531_BriteMexWpfGraph", "539_NorvoVex", "542_JaltatecBootstrapper",
+        };
+        static readonly string[][] OtherViews =
+        {
+            new[] { "367_IxbeVelReportBuilderReportBuilde", "ElementDefinitions/PageNumberElement/PageNumberElementView.xaml", "IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.PageNumberElement.PageNumberElementVM" },
+            new[] { "367_IxbeVelReportBuilderReportBuilde", "ElementDefinitions/RtfTextElement/RtfEditorDialogView.xaml", "IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement.RtfEditorDialogViewModel" },
+            new[] { "367_IxbeVelReportBuilderReportBuilde", "ElementDefinitions/RtfTextElement/RtfTextElementView.xaml", "IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement.RtfTextElementViewModel" },
+            new[] { "367_IxbeVelReportBuilderReportBuilde", "View/AboutBox/AboutBoxView.xaml", "IxbeVel.ReportBuilder.ReportBuilder.ViewModel.AboutBox.AboutBoxViewModel" },
+            new[] { "367_IxbeVelReportBuilderReportBuilde", "View/CustomElementSaveDialog.xaml", "IxbeVel.ReportBuilder.ReportBuilder.ViewModel.CustomElementSaveDialogVM" },
+            new[] { "367_IxbeVelReportBuilderReportBuilde", "View/DefinitionListView.xaml", "IxbeVel.ReportBuilder.ReportBuilder.ViewModel.DefinitionListVM" },
+            new[] { "367_IxbeVelReportBuilderReportBuilde", "View/FixedLayoutPageUserControl.xaml", "IxbeVel.ReportBuilder.ReportBuilder.ViewModel.ReportFixedPageViewModel" },
+            new[] { "367_IxbeVelReportBuilderReportBuilde", "View/Settings/ReportSettingsDialogView.xaml", "IxbeVel.ReportBuilder.ReportBuilder.ViewModel.Settings.ReportElementSettingsViewModel" },
+            new[] { "499_BriteMexPluginRemUIProbeDepthInd", "ProbeDepthGraphLeft.xaml", "BriteMex.Plugin.Rem.UI.ProbeDepthIndicator.ProbeDepthGraphLeftVM" },
+            new[] { "499_BriteMexPluginRemUIProbeDepthInd", "ProbeDepthGraphRight.xaml", "BriteMex.Plugin.Rem.UI.ProbeDepthIndicator.ProbeDepthGraphRightVM" },
+            new[] { "527_BriteMexQuestionnaires", "CTEQuestionnaire/View/CTEQuestionnaire.xaml", "BriteMex.Questionnaires.CTEQuestionnaire.ViewModel.CTEViewModel" },
+        };
+        static readonly Dictionary<string, string> OtherCommandsLeft = new Dictionary<string, string>
+        {
+            // 367: raised through the menus the view models build themselves (ContextMenuItems)
+            { "ContainerElementViewModel.OpenProperties", "raised through the element's context menu: the view model puts it in its ContextMenuItems, which ContainerElementView shows" },
+            { "ContainerElementViewModel.RevertToOriginalSizeCommand", "raised through the element's context menu (ContextMenuItems, ContainerElementView)" },
+            { "ContainerElementViewModel.SaveCustomElement", "raised through the element's context menu (ContextMenuItems, ContainerElementView)" },
+            { "DefinitionListVM.DeleteElementCommand", "raised through a custom definition's context menu: the list puts it in the definition's ContextMenuItems, which DefinitionView shows" },
+            { "GroupingHandler.GroupCommand", "read through IGroupingHandler by ContainerElementViewModel, whose context menu (ContextMenuItems) raises it" },
+            { "GroupingHandler.UngroupCommand", "read through IGroupingHandler by ContainerElementViewModel, whose context menu (ContextMenuItems) raises it" },
+            { "ReportBuilderViewModel.GroupCommand", "the grouping handler's own command (_groupingHandler.GroupCommand), raised through the elements' context menu" },
+            { "ReportBuilderViewModel.UngroupCommand", "the grouping handler's own command (_groupingHandler.UngroupCommand), raised through the elements' context menu" },
+            // 367: read through interfaces
+            { "ReportTemplateCommands.NewCommand", "read through IReportTemplateCommands by ReportBuilderViewModel (NewTemplateCommand, which ReportBuilderView answers to New)" },
+            { "ReportTemplateCommands.OpenCommand", "read through IReportTemplateCommands by ReportBuilderViewModel (OpenTemplateCommand) and OpenReportTemplateToolbarItem" },
+            { "ReportTemplateCommands.SaveAsCommand", "read through IReportTemplateCommands by SaveAsReportTemplateMenuItem" },
+            { "ZoomHandler.ZoomWithExpanderCommand", "read through IZoomHandler by ReportBuilderViewModel when the side pane opens (ExpanderOnExpanded)" },
+            { "ZoomHandler.ZoomSliderCommand", "read through IZoomHandler by ReportBuilderView's zoom slider (Slider_OnValueChanged)" },
+            // 367: code-contract classes (their explicit members exist for the contract checker only)
+            { "IGroupingHandlerContract.IxbeVel.ReportBuilder.ReportBuilder.ViewModel.IGroupingHandler.GroupCommand", "code-contract class of IGroupingHandler: nothing calls its members" },
+            { "IGroupingHandlerContract.IxbeVel.ReportBuilder.ReportBuilder.ViewModel.IGroupingHandler.UngroupCommand", "code-contract class of IGroupingHandler: nothing calls its members" },
+            { "IReportTemplateCommandsContract.IxbeVel.ReportBuilder.ReportBuilder.Storage.IReportTemplateCommands.NewCommand", "code-contract class of IReportTemplateCommands: nothing calls its members" },
+            { "IReportTemplateCommandsContract.IxbeVel.ReportBuilder.ReportBuilder.Storage.IReportTemplateCommands.OpenCommand", "code-contract class of IReportTemplateCommands: nothing calls its members" },
+            { "IReportTemplateCommandsContract.IxbeVel.ReportBuilder.ReportBuilder.Storage.IReportTemplateCommands.SaveCommand", "code-contract class of IReportTemplateCommands: nothing calls its members" },
+            { "IReportTemplateCommandsContract.IxbeVel.ReportBuilder.ReportBuilder.Storage.IReportTemplateCommands.SaveAsCommand", "code-contract class of IReportTemplateCommands: nothing calls its members" },
+            { "IReportTemplateCommandsContract.IxbeVel.ReportBuilder.ReportBuilder.Storage.IReportTemplateCommands.ShowHelpCommand", "code-contract class of IReportTemplateCommands: nothing calls its members" },
+            // 367: no control can run them
+            { "ReportBuilderViewModel.NewZoomCommand", "never assigned (null): there is no zoom for a control to start" },
+            { "ZoomHandler.ZoomFitWidthCommand", "divides the observed viewport width (ObservedViewportWidth), which nothing in the tree measures: raised, it would scale the pages to 0" },
+            { "ZoomHandler.ZoomFitPageCommand", "divides the observed viewport size (ObservedViewportWidth/Height), which nothing in the tree measures: raised, it would scale the pages to 0" },
+            { "PrintPreviewViewModel.DirectPrintCommand", "printing without the print dialog: the preview's labels (PrintPreviewViewModel.resx) offer print with the dialog, PDF, zoom and close, none for it" },
+            { "RtfTextElementViewModel.VisibilityChangedCommand", "takes the overflow flag from an IsVisibleChanged event, which no trigger of the tree passes on (Interactivity's EventTrigger takes EventArgs events only); RtfTextElementView shows the overflow from OverflowDecorator.IsOverflowed itself" },
+            // 542
+            { "CommandBindableKeyBinding.BindableCommand", "a KeyBinding whose command a view can bind; no view of the installer declares one" },
+            { "ZalriVioBA.Jaltatec.Bootstrapper.IInstallerEngine.Command", "WiX Burn's launch command (action, display, resume: BootstrapperApplication.Command), no ICommand" },
+            { "MainViewModel.RepairCommand", "never assigned (its comment: no implementation): there is no repair for a control to start" },
+            { "PathPropertyEditorVM.SelectLocationCommand", "its view (EditorViewmodels/PathPropertyEditor) is shown by nothing in the tree" },
+            { "PropertyEditorDesignerVM.AddOption", "its view, PropertyOptionsDesigner (the options of PropertyEditorDesigner), is shown by nothing in the tree" },
+            { "PropertyEditorDesignerVM.RemoveOption", "its view, PropertyOptionsDesigner (the options of PropertyEditorDesigner), is shown by nothing in the tree" },
+            { "SelectionPropertyVM.SelectItemCommand", "a selection editor needs each option's membership in SelectedItems, which no member or converter of the tree gives: the property rows show a selection's value" },
+        };
 
         // ---- the checks ----
 
