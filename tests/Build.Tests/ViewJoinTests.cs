@@ -66,6 +66,16 @@ namespace Build.Tests
             new[] { "499_BriteMexPluginRemUIProbeDepthInd", "ProbeDepthGraphLeft.xaml", "BriteMex.Plugin.Rem.UI.ProbeDepthIndicator.ProbeDepthGraphLeftVM" },
             new[] { "499_BriteMexPluginRemUIProbeDepthInd", "ProbeDepthGraphRight.xaml", "BriteMex.Plugin.Rem.UI.ProbeDepthIndicator.ProbeDepthGraphRightVM" },
             new[] { "527_BriteMexQuestionnaires", "CTEQuestionnaire/View/CTEQuestionnaire.xaml", "BriteMex.Questionnaires.CTEQuestionnaire.ViewModel.CTEViewModel" },
+            new[] { "441_BriteMexPluginHitHitTm", "FreqRespGraph.xaml", "BriteMex.Plugin.Hit.HitTm.FreqRespGraph" },
+            new[] { "441_BriteMexPluginHitHitTm", "FrontBackGraph.xaml", "BriteMex.Plugin.Hit.HitTm.FrontBackGraph" },
+            new[] { "441_BriteMexPluginHitHitTm", "IOGraph.xaml", "BriteMex.Plugin.Hit.HitTm.IOGraph" },
+            new[] { "497_BriteMexPluginRemUIControlPanelC", "ControlPanelFreeStyle.xaml", "BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.ControlPanelFreeStyle" },
+            new[] { "497_BriteMexPluginRemUIControlPanelC", "ControlPanelNoiseReduction.xaml", "BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.ControlPanelNoiseReduction" },
+            new[] { "497_BriteMexPluginRemUIControlPanelC", "ControlPanelRear.xaml", "BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.ControlPanelRear" },
+            new[] { "497_BriteMexPluginRemUIControlPanelC", "ControlPanelReor.xaml", "BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.ControlPanelReor" },
+            new[] { "497_BriteMexPluginRemUIControlPanelC", "ControlPanelReur.xaml", "BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.ControlPanelReur" },
+            new[] { "497_BriteMexPluginRemUIControlPanelC", "Resources/ButtonTitleMenuDialog.xaml", "BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources.ButtonTitleMenuDialog" },
+            new[] { "497_BriteMexPluginRemUIControlPanelC", "Resources/VolumeSlider.xaml", "BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf.Resources.VolumeSlider" },
         };
         static readonly Dictionary<string, string> OtherCommandsLeft = new Dictionary<string, string>
         {
