@@ -160,5 +160,85 @@ namespace IxbeVel.Immittance.Presentation
         internal static string strStimulusEarLeft => ResourceManager.GetString("strStimulusEarLeft", Culture);
 
         internal static string strStimulusEarRight => ResourceManager.GetString("strStimulusEarRight", Culture);
+
+        internal static string MenuFile => ResourceManager.GetString("MenuFile", Culture);
+
+        internal static string MenuEdit => ResourceManager.GetString("MenuEdit", Culture);
+
+        internal static string MenuMeasurement => ResourceManager.GetString("MenuMeasurement", Culture);
+
+        internal static string MenuTools => ResourceManager.GetString("MenuTools", Culture);
+
+        internal static string MenuHelp => ResourceManager.GetString("MenuHelp", Culture);
+
+        internal static string NewBlankImmittance => ResourceManager.GetString("NewBlankImmittance", Culture);
+
+        internal static string ImportConfiguration => ResourceManager.GetString("ImportConfiguration", Culture);
+
+        internal static string ExportConfiguration => ResourceManager.GetString("ExportConfiguration", Culture);
+
+        internal static string RetrieveData => ResourceManager.GetString("RetrieveData", Culture);
+
+        internal static string ProbeCheck => ResourceManager.GetString("ProbeCheck", Culture);
+
+        internal static string AdmittanceCalibration => ResourceManager.GetString("AdmittanceCalibration", Culture);
+
+        internal static string YearlyCalibration => ResourceManager.GetString("YearlyCalibration", Culture);
+
+        internal static string Screendump => ResourceManager.GetString("Screendump", Culture);
+
+        internal static string AboutDevice => ResourceManager.GetString("AboutDevice", Culture);
+
+        internal static string AutoScale => ResourceManager.GetString("AutoScale", Culture);
+
+        internal static string BinauralView => ResourceManager.GetString("BinauralView", Culture);
+
+        internal static string CurvePresentation => ResourceManager.GetString("CurvePresentation", Culture);
+
+        internal static string ConnectDevice => ResourceManager.GetString("ConnectDevice", Culture);
+
+        internal static string TakeControl => ResourceManager.GetString("TakeControl", Culture);
+
+        internal static string DesktopMode => ResourceManager.GetString("DesktopMode", Culture);
+
+        internal static string Connecting => ResourceManager.GetString("Connecting", Culture);
+
+        internal static string SequenceOptions => ResourceManager.GetString("SequenceOptions", Culture);
+
+        internal static string StopSequence => ResourceManager.GetString("StopSequence", Culture);
+
+        internal static string StopPump => ResourceManager.GetString("StopPump", Culture);
+
+        internal static string ResetPressure => ResourceManager.GetString("ResetPressure", Culture);
+
+        internal static string Criterion => ResourceManager.GetString("Criterion", Culture);
+
+        internal static string Verification => ResourceManager.GetString("Verification", Culture);
+
+        internal static string VerificationNone => ResourceManager.GetString("VerificationNone", Culture);
+
+        internal static string VerificationRepeat => ResourceManager.GetString("VerificationRepeat", Culture);
+
+        internal static string VerificationNextLevel => ResourceManager.GetString("VerificationNextLevel", Culture);
+
+        internal static string VerificationNextTwoLevels => ResourceManager.GetString("VerificationNextTwoLevels", Culture);
+
+        internal static string StartLevel => ResourceManager.GetString("StartLevel", Culture);
+
+        internal static string StartLevelNoise => ResourceManager.GetString("StartLevelNoise", Culture);
+
+        internal static string MaxLevel => ResourceManager.GetString("MaxLevel", Culture);
+
+        internal static string _226Hz => ResourceManager.GetString("_226Hz", Culture);
+
+        internal static string _678Hz => ResourceManager.GetString("_678Hz", Culture);
+
+        internal static string _800Hz => ResourceManager.GetString("_800Hz", Culture);
+
+        internal static string Noise => ResourceManager.GetString("Noise", Culture);
+
+        internal static string RemoveFromComparison => ResourceManager.GetString("RemoveFromComparison", Culture);
+
+        internal static string RemoveEarFromComparison => ResourceManager.GetString("RemoveEarFromComparison", Culture);
     }
 }

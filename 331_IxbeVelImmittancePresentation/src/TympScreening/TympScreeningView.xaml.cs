@@ -37,5 +37,17 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
 			}
 		}
 		#endregion Visibility
+
+		/// <summary>
+		/// The result table's list is fitted to the height its border gets.
+		/// </summary>
+		private void TympTableBorder_OnSizeChanged(object sender, SizeChangedEventArgs e)
+		{
+			var vm = DataContext as TympScreeningVm;
+			if (vm != null)
+			{
+				vm.TympResultTableSizeChangedCommand.Execute(e);
+			}
+		}
     }
 }
