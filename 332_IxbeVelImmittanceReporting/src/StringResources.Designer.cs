@@ -176,5 +176,40 @@ namespace IxbeVel.Immittance.Reporting
         {
             get { return ResourceManager.GetString("TympanicWidth", resourceCulture); }
         }
+
+        internal static string Positive
+        {
+            get { return ResourceManager.GetString("Positive", resourceCulture); }
+        }
+
+        internal static string Negative
+        {
+            get { return ResourceManager.GetString("Negative", resourceCulture); }
+        }
+
+        internal static string Decay
+        {
+            get { return ResourceManager.GetString("Decay", resourceCulture); }
+        }
+
+        internal static string Header500Hz
+        {
+            get { return ResourceManager.GetString("Header500Hz", resourceCulture); }
+        }
+
+        internal static string Header1000Hz
+        {
+            get { return ResourceManager.GetString("Header1000Hz", resourceCulture); }
+        }
+
+        internal static string Header2000Hz
+        {
+            get { return ResourceManager.GetString("Header2000Hz", resourceCulture); }
+        }
+
+        internal static string Header4000Hz
+        {
+            get { return ResourceManager.GetString("Header4000Hz", resourceCulture); }
+        }
     }
 }

@@ -42,6 +42,17 @@ namespace IxbeVel.Immittance.UIElements
             }
         }
 
+        /// <summary>
+        /// The curve's menu closing clears its selection.
+        /// </summary>
+        private void RootGrid_OnContextMenuClosing(object sender, ContextMenuEventArgs e)
+        {
+            if (VM != null)
+            {
+                VM.ContextMenuClosingCommand.Execute(null);
+            }
+        }
+
         private ReflexShapeVM VM
         {
             get { return DataContext as ReflexShapeVM; }

@@ -3,6 +3,7 @@ using NorsaVel.MeasureControls;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Shapes;
 
@@ -45,6 +46,17 @@ namespace IxbeVel.Immittance.UIElements
         }
 
         #region IxbeVel.PureTone.UIElement.AudiologicalSymbolCurveShapeControl Members
+
+        /// <summary>
+        /// The curve's menu closing clears its selection.
+        /// </summary>
+        private void Grid_OnContextMenuClosing(object sender, ContextMenuEventArgs e)
+        {
+            if (VM != null)
+            {
+                VM.ContextMenuClosingCommand.Execute(null);
+            }
+        }
 
         private ReflexShapeVM VM { get { return DataContext as ReflexShapeVM; } }
 

@@ -59,6 +59,18 @@ namespace IxbeVel.Immittance.UIElements.Tymp
             get { return (TympGraphVm)DataContext; }
         }
 
+        /// <summary>
+        /// A move of the slider (not the view model's own pressure shown back) sets the pressure.
+        /// </summary>
+        private void TheSlider_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        {
+            var vm = DataContext as ManualTympGraphVM;
+            if (vm != null && vm.ChangePressureCommand != null && e.NewValue != vm.Pressure)
+            {
+                vm.ChangePressureCommand.Execute(e);
+            }
+        }
+
         #region OnMouseDown on graph
 
         /// <summary>
