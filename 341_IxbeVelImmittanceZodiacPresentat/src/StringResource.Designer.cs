@@ -1192,5 +1192,77 @@ namespace IxbeVel.Immittance.Zodiac.Presentation {
                 return ResourceManager.GetString("ZodiacStandalone", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Next signal.
+        /// </summary>
+        internal static string NextSignal {
+            get {
+                return ResourceManager.GetString("NextSignal", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change coupler.
+        /// </summary>
+        internal static string ChangeCoupler {
+            get {
+                return ResourceManager.GetString("ChangeCoupler", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset calibration settings.
+        /// </summary>
+        internal static string ResetCalibrationSettings {
+            get {
+                return ResourceManager.GetString("ResetCalibrationSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export calibration settings....
+        /// </summary>
+        internal static string ExportCalibrationSettings {
+            get {
+                return ResourceManager.GetString("ExportCalibrationSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Import calibration settings....
+        /// </summary>
+        internal static string ImportCalibrationSettings {
+            get {
+                return ResourceManager.GetString("ImportCalibrationSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to View certificate.
+        /// </summary>
+        internal static string ViewCertificate {
+            get {
+                return ResourceManager.GetString("ViewCertificate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Save certificate....
+        /// </summary>
+        internal static string SaveCertificate {
+            get {
+                return ResourceManager.GetString("SaveCertificate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Certificate logo....
+        /// </summary>
+        internal static string CertificateLogo {
+            get {
+                return ResourceManager.GetString("CertificateLogo", resourceCulture);
+            }
+        }
     }
 }

@@ -22,9 +22,94 @@ namespace Build.Tests
         static readonly string[][] AudiometryViews = { };
         static readonly Dictionary<string, string> AudiometryCommandsLeft = new Dictionary<string, string>();
 
-        static readonly string[] ImmittanceParts = { };
-        static readonly string[][] ImmittanceViews = { };
-        static readonly Dictionary<string, string> ImmittanceCommandsLeft = new Dictionary<string, string>();
+        static readonly string[] ImmittanceParts =
+        {
+            "331_IxbeVelImmittancePresentation", "332_IxbeVelImmittanceReporting", "335_IxbeVelImmittanceUIElements",
+            "341_IxbeVelImmittanceZodiacPresentat", "456_BriteMexPluginImmittance2Immitta",
+        };
+        static readonly string[][] ImmittanceViews =
+        {
+            new[] { "331_IxbeVelImmittancePresentation", "Common/ControlPanelInactive.xaml", "IxbeVel.Immittance.Presentation.ControlPanelBaseVM" },
+            new[] { "331_IxbeVelImmittancePresentation", "ETFP/ButtonPanel.xaml", "IxbeVel.Immittance.Presentation.ETFP.ButtonPanelVm" },
+            new[] { "331_IxbeVelImmittancePresentation", "ETFP/ETFPControlPanel.xaml", "IxbeVel.Immittance.Presentation.ETFP.ETFPControlPanelVM" },
+            new[] { "331_IxbeVelImmittancePresentation", "ETFP/ETFPView.xaml", "IxbeVel.Immittance.Presentation.ETFP.ETFPVM" },
+            new[] { "331_IxbeVelImmittancePresentation", "ImmittanceMenu.xaml", "IxbeVel.Immittance.Presentation.ImmittanceMenuAndToolBarVm" },
+            new[] { "331_IxbeVelImmittancePresentation", "ImmittanceToolBar.xaml", "IxbeVel.Immittance.Presentation.ImmittanceMenuAndToolBarVm" },
+            new[] { "331_IxbeVelImmittancePresentation", "ManualTymp/ManualTympControlPanel.xaml", "IxbeVel.Immittance.Presentation.ManualTymp.ManualTympControlPanelVm" },
+            new[] { "331_IxbeVelImmittancePresentation", "ManualTymp/ManualTympView.xaml", "IxbeVel.Immittance.Presentation.ManualTymp.ManualTympVm" },
+            new[] { "331_IxbeVelImmittancePresentation", "Monitoring/MonitorControlPanel.xaml", "IxbeVel.Immittance.Presentation.Monitoring.MonitorControlPanelVM" },
+            new[] { "331_IxbeVelImmittancePresentation", "Reflex/LatencyControlPanel.xaml", "IxbeVel.Immittance.Presentation.Reflex.LatencyControlPanelVm" },
+            new[] { "331_IxbeVelImmittancePresentation", "Reflex/LatencyView.xaml", "IxbeVel.Immittance.Presentation.Reflex.LatencyVM" },
+            new[] { "331_IxbeVelImmittancePresentation", "Reflex/ReflexButtonPanel.xaml", "IxbeVel.Immittance.Presentation.Reflex.ReflexButtonPanelVmScreening" },
+            new[] { "331_IxbeVelImmittancePresentation", "Reflex/ReflexIpsiPanel.xaml", "IxbeVel.Immittance.Presentation.Reflex.ReflexIpsiPanelVm" },
+            new[] { "331_IxbeVelImmittancePresentation", "Reflex/ReflexThresholdControlPanel.xaml", "IxbeVel.Immittance.Presentation.Reflex.ReflexThresholdControlPanelVM" },
+            new[] { "331_IxbeVelImmittancePresentation", "Reflex/ReflexThresholdView.xaml", "IxbeVel.Immittance.Presentation.Reflex.ReflexThresholdVM" },
+            new[] { "331_IxbeVelImmittancePresentation", "SequenceDialog/ReflexDecayOptionsDialog.xaml", "IxbeVel.Immittance.Presentation.SequenceDialog.ReflexDecayOptionsDialogVM" },
+            new[] { "331_IxbeVelImmittancePresentation", "SequenceDialog/ReflexThresholdOptionsDialog.xaml", "IxbeVel.Immittance.Presentation.SequenceDialog.ReflexThresholdOptionsDialogVM" },
+            new[] { "331_IxbeVelImmittancePresentation", "SequencePlayPanel.xaml", "IxbeVel.Immittance.Presentation.SequencePlayPanelVm" },
+            new[] { "331_IxbeVelImmittancePresentation", "TympCompare/TympCompareNavigation.xaml", "IxbeVel.Immittance.Presentation.TympCompare.TympcompareNavigationVM" },
+            new[] { "331_IxbeVelImmittancePresentation", "TympCompare/TympCompareView.xaml", "IxbeVel.Immittance.Presentation.TympCompare.TympCompareVm" },
+            new[] { "331_IxbeVelImmittancePresentation", "TympCompare/TympGraphNavigationElement.xaml", "IxbeVel.Immittance.Presentation.TympCompare.TympGraphCompareElementVM" },
+            new[] { "331_IxbeVelImmittancePresentation", "TympScreening/TympScreeningControlPanel.xaml", "IxbeVel.Immittance.Presentation.TympScreening.TympScreeningControlPanelVm" },
+            new[] { "331_IxbeVelImmittancePresentation", "TympScreening/TympScreeningView.xaml", "IxbeVel.Immittance.Presentation.TympScreening.TympScreeningVm" },
+            new[] { "332_IxbeVelImmittanceReporting", "Decay/DecayTableElement.xaml", "IxbeVel.Immittance.Reporting.Decay.DecayTableElementVM" },
+            new[] { "332_IxbeVelImmittanceReporting", "Decay/DecayTableView.xaml", "IxbeVel.Immittance.Reporting.Decay.DecayTableVM" },
+            new[] { "332_IxbeVelImmittanceReporting", "Etfp/ETFPGraphReportView.xaml", "IxbeVel.Immittance.Reporting.Etfp.ETFPGraphReportVM" },
+            new[] { "332_IxbeVelImmittanceReporting", "Etfp/ETFPOpeningTableView.xaml", "IxbeVel.Immittance.Reporting.Etfp.ETFPOpeningTableVM" },
+            new[] { "332_IxbeVelImmittanceReporting", "ReflexScreening/ScreeningTableView.xaml", "IxbeVel.Immittance.Reporting.ReflexScreening.ScreeningTableVm" },
+            new[] { "332_IxbeVelImmittanceReporting", "ReflexThreshold/ReflexThresholdDeflectionTableView.xaml", "IxbeVel.Immittance.Reporting.ReflexThreshold.ReflexThresholdDeflectionTableVm" },
+            new[] { "332_IxbeVelImmittanceReporting", "ReflexThreshold/ReflexThresholdTableView.xaml", "IxbeVel.Immittance.Reporting.ReflexThreshold.ReflexThresholdTableVm" },
+            new[] { "332_IxbeVelImmittanceReporting", "TympCompare/TympGraphReportViewTc.xaml", "IxbeVel.Immittance.Reporting.TympCompare.TympCompareData" },
+            new[] { "332_IxbeVelImmittanceReporting", "TympGraph/TympGraphReportView.xaml", "IxbeVel.Immittance.Reporting.TympGraph.TympGraphReportVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "Calibration/PressureMonitorGraph.xaml", "IxbeVel.Immittance.UIElements.Calibration.PressureMonitorGraphVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "Decay/decaygraphforreport.xaml", "IxbeVel.Immittance.UIElements.Decay.DecayGraphVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "ETFP/ETFPResultColumn.xaml", "IxbeVel.Immittance.UIElements.ETFP.ETFPResultColumnVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "ETFP/ETFPResultTable.xaml", "IxbeVel.Immittance.UIElements.ETFP.ETFPResultTableVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "ETFP/EtfpGraph.xaml", "IxbeVel.Immittance.UIElements.ETFP.EtfpGraphVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "LiveValueIndicator.xaml", "IxbeVel.Immittance.UIElements.LiveValueIndicatorVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "ReflexLiveGraph.xaml", "IxbeVel.Immittance.UIElements.ReflexLiveGraphVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "ReflexScreeningGraphControl.xaml", "IxbeVel.Immittance.UIElements.ReflexScreeningGraphVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "ReflexScreeningProbeToneGraph.xaml", "IxbeVel.Immittance.UIElements.ReflexScreeningProbeToneGraphVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "ReflexShapeControl.xaml", "IxbeVel.Immittance.UIElements.ReflexShapeVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "ReflexThresholdGraph.xaml", "IxbeVel.Immittance.UIElements.ReflexGraphVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "ReflexThresholdReportDeflectionGraph.xaml", "IxbeVel.Immittance.UIElements.ReflexThresholdReportDeflectionGraphVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "ReflexThresholdResultTable.xaml", "IxbeVel.Immittance.UIElements.ReflexResultTableVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "ReflexThresholdShapeControl.xaml", "IxbeVel.Immittance.UIElements.ReflexThesholdShapeVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "Tymp/ManualTympGraph.xaml", "IxbeVel.Immittance.UIElements.Tymp.ManualTympGraphVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "Tymp/TympGraph.xaml", "IxbeVel.Immittance.UIElements.Tymp.TympGraphVm" },
+            new[] { "335_IxbeVelImmittanceUIElements", "Tymp/TympGraphEx.xaml", "IxbeVel.Immittance.UIElements.Tymp.TympGraphVm" },
+            new[] { "335_IxbeVelImmittanceUIElements", "YMonitoring/YMonGraph.xaml", "IxbeVel.Immittance.UIElements.YMonitoring.YMonGraphVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "YMonitoring/YMonResultTable.xaml", "IxbeVel.Immittance.UIElements.YMonitoring.YMonResultTableVM" },
+            new[] { "335_IxbeVelImmittanceUIElements", "YMonitoring/YMonResultTableColumn.xaml", "IxbeVel.Immittance.UIElements.YMonitoring.YMonResultColumnVM" },
+            new[] { "341_IxbeVelImmittanceZodiacPresentat", "Calibration/MultiPropertyList.xaml", "IxbeVel.Immittance.Zodiac.Presentation.Calibration.MultiPropertyListVM" },
+            new[] { "341_IxbeVelImmittanceZodiacPresentat", "Calibration/Report/CalibrationReportView.xaml", "IxbeVel.Immittance.Zodiac.Presentation.Calibration.Report.CalibrationReportVM" },
+            new[] { "341_IxbeVelImmittanceZodiacPresentat", "Calibration/Report/ProbeCalibrationReportView.xaml", "IxbeVel.Immittance.Zodiac.Presentation.Calibration.Report.ProbeCalibrationVM" },
+            new[] { "341_IxbeVelImmittanceZodiacPresentat", "Calibration/Report/reflexcontracalibrationreportview.xaml", "IxbeVel.Immittance.Zodiac.Presentation.Calibration.Report.ReflexContraCalibrationVM" },
+        };
+        static readonly Dictionary<string, string> ImmittanceCommandsLeft = new Dictionary<string, string>
+        {
+            { "PressureOffsetSelectorVm.PressureOffsetChangedCommand", "takes an up-down picker's ValueChanged (RoutedPropertyChangedEventArgs<object>): no view of the pressure offset selector is in the tree and WPF has no such picker" },
+            { "ProbeToneSelectionVM.ValueChangedCommand", "takes an up-down picker's ValueChanged (RoutedPropertyChangedEventArgs<object>), which WPF lacks; the probe tone drop-down asks through SelectProbeToneCommand" },
+            { "ButtonPanelVm.UpdatePositivePressureCommand", "takes an up-down picker's ValueChanged (RoutedPropertyChangedEventArgs<object>): the ETFP pressure picker is in no view of the tree and WPF has no such picker" },
+            { "ButtonPanelVm.UpdateNegativePressureCommand", "takes an up-down picker's ValueChanged (RoutedPropertyChangedEventArgs<object>): the ETFP pressure picker is in no view of the tree and WPF has no such picker" },
+            { "ReflexIpsiPanelVm.StimulusLevelChangedCommand", "takes a combo box's SelectionChangedEventArgs, raised by an event-to-command trigger, which no part of the tree has; the ipsi panel's layout has no stimulus level list" },
+            { "ReflexIpsiPanelVm.ReflexSignalTypeChangedCommand", "takes a combo box's SelectionChangedEventArgs, raised by an event-to-command trigger, which no part of the tree has; the ipsi panel's layout has no signal type list" },
+            { "TwoPointMarkerShape.ScreenP1DragDeltaCommand", "takes a marker thumb's DragDeltaEventArgs, raised by an event-to-command trigger, which no part of the tree has; no view of the tree has the ETFP markers' thumbs" },
+            { "TwoPointMarkerShape.ScreenP2DragDeltaCommand", "takes a marker thumb's DragDeltaEventArgs, raised by an event-to-command trigger, which no part of the tree has; no view of the tree has the ETFP markers' thumbs" },
+            { "TwoPointMarkerShape.ScreenDragStartedCommand", "takes a marker thumb's DragStartedEventArgs, raised by an event-to-command trigger, which no part of the tree has; no view of the tree has the ETFP markers' thumbs" },
+            { "TwoPointMarkerShape.ScreenDragCompletedCommand", "takes a marker thumb's DragCompletedEventArgs, raised by an event-to-command trigger, which no part of the tree has; no view of the tree has the ETFP markers' thumbs" },
+            { "VerticalMarkerShape.ScreenLineDragDeltaCommand", "takes the TPP line thumb's DragDeltaEventArgs, raised by an event-to-command trigger, which no part of the tree has (the tymp graphs' thumbs only bound the drag in code-behind)" },
+            { "VerticalMarkerShape.ScreenLineDragCompletedCommand", "takes the TPP line thumb's DragCompletedEventArgs, raised by an event-to-command trigger, which no part of the tree has" },
+            { "CalibrationVMBase.TabSelectionChangedCommand", "takes a tab control's SelectionChangedEventArgs: no calibration view of the tree has tabs" },
+            { "CorrectionEntryVM.TextBoxKeyEnterCommand", "takes the correction cell's TextBox on Enter: the correction table's cells are a DataGrid's generated text boxes, which commit through the grid's own edit" },
+            { "LevelAdjustVM`1.FinalReadingGotFocus", "raised when the final reading box gets the focus: no view of the tree has that box (the level table is a generated DataGrid)" },
+            { "LevelAdjustVM`1.FrequencyReadingGotFocus", "raised when the frequency reading box gets the focus: no view of the tree has that box (the level table is a generated DataGrid)" },
+            { "LevelAdjustVM`1.SelectCommand", "its execute does nothing (the row selection is SelectedIndex)" },
+            { "MultiUpdownVM.Value1ChangedCommand", "takes an up-down picker's ValueChanged (RoutedPropertyChangedEventArgs<object>), which WPF lacks" },
+            { "MultiUpdownVM.Value01ChangedCommand", "takes an up-down picker's ValueChanged (RoutedPropertyChangedEventArgs<object>), which WPF lacks" },
+            { "SingleUpdownVM.ValueChangedCommand", "the up-down picker of the pressure gauge readings and time range is in no view of the tree" },
+            { "SingleUpdownVM.EnterCommand", "the up-down picker of the pressure gauge readings and time range is in no view of the tree" },
+        };
 
         static readonly string[] OaeParts = { };
         static readonly string[][] OaeViews =
