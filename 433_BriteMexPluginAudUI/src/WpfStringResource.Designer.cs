@@ -1252,5 +1252,86 @@ namespace BriteMex.Plugin.Aud.UI {
                 return ResourceManager.GetString("ZerodB", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 1 dB step.
+        /// </summary>
+        public static string Step1dB {
+            get {
+                return ResourceManager.GetString("Step1dB", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 5 dB step.
+        /// </summary>
+        public static string Step5dB {
+            get {
+                return ResourceManager.GetString("Step5dB", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Contralateral.
+        /// </summary>
+        public static string Contralateral {
+            get {
+                return ResourceManager.GetString("Contralateral", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Talk forward.
+        /// </summary>
+        public static string TalkForward {
+            get {
+                return ResourceManager.GetString("TalkForward", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Levels.
+        /// </summary>
+        public static string MonitorAndLevels {
+            get {
+                return ResourceManager.GetString("MonitorAndLevels", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Test selector.
+        /// </summary>
+        public static string TestSelector {
+            get {
+                return ResourceManager.GetString("TestSelector", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SNR off.
+        /// </summary>
+        public static string SnrOff {
+            get {
+                return ResourceManager.GetString("SnrOff", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SNR manual.
+        /// </summary>
+        public static string SnrManual {
+            get {
+                return ResourceManager.GetString("SnrManual", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SNR automatic.
+        /// </summary>
+        public static string SnrAutomatic {
+            get {
+                return ResourceManager.GetString("SnrAutomatic", resourceCulture);
+            }
+        }
     }
 }

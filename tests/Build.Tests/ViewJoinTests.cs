@@ -18,9 +18,31 @@ namespace Build.Tests
     {
         // ---- each area: its parts (folders), its views with their feeders, and the commands left unraised, with why ----
 
-        static readonly string[] AudiometryParts = { };
-        static readonly string[][] AudiometryViews = { };
-        static readonly Dictionary<string, string> AudiometryCommandsLeft = new Dictionary<string, string>();
+        static readonly string[] AudiometryParts =
+        {
+            "303_IxbeVelAudiometrySiSiPresentatio", "306_IxbeVelAudiometrySpeechPresentat", "307_IxbeVelAudiometryTinnitusPresent",
+            "312_IxbeVelCommonHelpProvider", "412_BriteMexPluginAudCalibrationCali", "425_BriteMexPluginAudRequiredMeasure",
+            "433_BriteMexPluginAudUI", "434_BriteMexPluginAudUILibrary",
+        };
+        static readonly string[][] AudiometryViews =
+        {
+            new[] { "433_BriteMexPluginAudUI", "ControlPanelToneDragonfly.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+            new[] { "433_BriteMexPluginAudUI", "ControlPanelSpeechDragonfly.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+            new[] { "433_BriteMexPluginAudUI", "DragonflyEarPanel.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+            new[] { "433_BriteMexPluginAudUI", "DragonflySignalSelectionPanel.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+            new[] { "433_BriteMexPluginAudUI", "DragonflyStimulusTransducerPanel.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+            new[] { "433_BriteMexPluginAudUI", "DragonflyTestSelectorPanel.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+        };
+        static readonly Dictionary<string, string> AudiometryCommandsLeft = new Dictionary<string, string>
+        {
+            // the Dragonfly panels' one-button cycles: the layout has no single button for them (the panels show every
+            // choice as its own button, IsCurveSelectionSingleButton and IsStimulusSignalSingleButton are always false)
+            ["ControlPanelDragonflyVm.ToggleCurveSelectionToneCommand"] = "the tone panel has no single curve button (its curves are the three radio buttons)",
+            ["ControlPanelDragonflyVm.ToggleStimulusSignalCommand"] = "no single signal button in the Dragonfly layout (each signal is its own button)",
+            ["ControlPanelDragonflyVm.ToggleMaskingTransducerCommand"] = "no single masking-transducer button in the Dragonfly layout (the masking menu sets it)",
+            ["ControlPanelDragonflyVm.ToggleStimulusTransducerCommand"] = "its cycle (StimulusTransducerCalculator.GetNextEnumValue) throws for insert and bone; each transducer button and bullet sets its own",
+            ["ControlPanelDragonflyVm.SetSnrCommand"] = "takes a double spinner's ValueChanged args through an event-to-command binding; the tree has neither, and the speech layout no SNR field",
+        };
 
         static readonly string[] ImmittanceParts = { };
         static readonly string[][] ImmittanceViews = { };
