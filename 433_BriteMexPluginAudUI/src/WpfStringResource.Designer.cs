@@ -1333,5 +1333,212 @@ namespace BriteMex.Plugin.Aud.UI {
                 return ResourceManager.GetString("SnrAutomatic", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to 2 dB step.
+        /// </summary>
+        public static string Step2dB {
+            get {
+                return ResourceManager.GetString("Step2dB", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to CH1.
+        /// </summary>
+        public static string Channel1 {
+            get {
+                return ResourceManager.GetString("Channel1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to CH2.
+        /// </summary>
+        public static string Channel2 {
+            get {
+                return ResourceManager.GetString("Channel2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Continuous.
+        /// </summary>
+        public static string Continuous {
+            get {
+                return ResourceManager.GetString("Continuous", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Talk back.
+        /// </summary>
+        public static string TalkBack {
+            get {
+                return ResourceManager.GetString("TalkBack", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multi speaker.
+        /// </summary>
+        public static string MultiSpeaker {
+            get {
+                return ResourceManager.GetString("MultiSpeaker", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Shuffle frequencies.
+        /// </summary>
+        public static string HzOrderShuffle {
+            get {
+                return ResourceManager.GetString("HzOrderShuffle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Stim on.
+        /// </summary>
+        public static string StimOn {
+            get {
+                return ResourceManager.GetString("StimOn", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Play one.
+        /// </summary>
+        public static string PlayOne {
+            get {
+                return ResourceManager.GetString("PlayOne", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Play all.
+        /// </summary>
+        public static string PlayMany {
+            get {
+                return ResourceManager.GetString("PlayMany", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fixed frequency.
+        /// </summary>
+        public static string FixedFrequency {
+            get {
+                return ResourceManager.GetString("FixedFrequency", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sweep up.
+        /// </summary>
+        public static string SweepUp {
+            get {
+                return ResourceManager.GetString("SweepUp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sweep down.
+        /// </summary>
+        public static string SweepDown {
+            get {
+                return ResourceManager.GetString("SweepDown", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Steady.
+        /// </summary>
+        public static string Steady {
+            get {
+                return ResourceManager.GetString("Steady", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Switch ears automatically.
+        /// </summary>
+        public static string AutoSwitchEars {
+            get {
+                return ResourceManager.GetString("AutoSwitchEars", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Extended level range.
+        /// </summary>
+        public static string ExtendedLevelRange {
+            get {
+                return ResourceManager.GetString("ExtendedLevelRange", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to S0N0.
+        /// </summary>
+        public static string S0N0 {
+            get {
+                return ResourceManager.GetString("S0N0", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to SπN0.
+        /// </summary>
+        public static string SpiN0 {
+            get {
+                return ResourceManager.GetString("SpiN0", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to S0Nπ.
+        /// </summary>
+        public static string S0Npi {
+            get {
+                return ResourceManager.GetString("S0Npi", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to HF phone.
+        /// </summary>
+        public static string HfPhone {
+            get {
+                return ResourceManager.GetString("HfPhone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Noise.
+        /// </summary>
+        public static string Noise {
+            get {
+                return ResourceManager.GetString("Noise", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Monitor.
+        /// </summary>
+        public static string Monitor {
+            get {
+                return ResourceManager.GetString("Monitor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Apply.
+        /// </summary>
+        public static string Apply {
+            get {
+                return ResourceManager.GetString("Apply", resourceCulture);
+            }
+        }
     }
 }

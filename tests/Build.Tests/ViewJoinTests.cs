@@ -32,6 +32,21 @@ namespace Build.Tests
             new[] { "433_BriteMexPluginAudUI", "DragonflySignalSelectionPanel.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
             new[] { "433_BriteMexPluginAudUI", "DragonflyStimulusTransducerPanel.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
             new[] { "433_BriteMexPluginAudUI", "DragonflyTestSelectorPanel.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Common/StepSizeControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common.StepSizeVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Common/TransducerSettingsT2Control.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common.TransducerSettingsT2Vm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Common/TransducerSettingsControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common.TransducerSettingsVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Common/ManualEntryTestOptionsStandardTestControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone.ToneTestOptionsManualStandardVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Tone/ToneTestOptionsManualAuditoryResponseControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone.ToneTestOptionsManualAuditoryResponseVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Tone/ToneMeasurementTypeControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone.ToneMeasurementTypeVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Tone/ToneQuickSelectSettingsControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone.ToneQuickSelectVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Tone/ToneStimChannelSettingsControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone.ToneStimChannelSettingsVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Speech/SpeechTestOptionsT1.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech.SpeechTestOptionsT1Vm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Speech/TestInputControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech.TestInputControlVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Speech/TransducerTypeSettingsControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech.TransducerTypeSettingsControlVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Bekesy/BekesyChannelSettingsControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Bekesy.BekesyChannelSettingsVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Bekesy/BekesyTestOptionsControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Bekesy.BekesyTestOptionsVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/LoudnessScaling/LoudnessScalingControlPanelT2.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.LoundnessScaling.LoudnessScalingControlPanelT2Vm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Res/ControlPanelTemplates.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common.MonitorLevelVm" },
         };
         static readonly Dictionary<string, string> AudiometryCommandsLeft = new Dictionary<string, string>
         {
@@ -42,6 +57,23 @@ namespace Build.Tests
             ["ControlPanelDragonflyVm.ToggleMaskingTransducerCommand"] = "no single masking-transducer button in the Dragonfly layout (the masking menu sets it)",
             ["ControlPanelDragonflyVm.ToggleStimulusTransducerCommand"] = "its cycle (StimulusTransducerCalculator.GetNextEnumValue) throws for insert and bone; each transducer button and bullet sets its own",
             ["ControlPanelDragonflyVm.SetSnrCommand"] = "takes a double spinner's ValueChanged args through an event-to-command binding; the tree has neither, and the speech layout no SNR field",
+
+            // combo boxes and level knobs whose events carry the value
+            ["SpeechStimChannelSettingsVm.SoundSourceCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
+            ["TestInputControlVm.TestInputCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
+            ["StimulusControlVm.UclOffsetCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
+            ["StimulusControlVm.AidedConditionCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
+            ["TestOptionsManualVmBase.SelectionChangedCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
+            ["SpeechTestOptionsT1Vm.AidedConditionCommand"] = "takes the SelectionChangedEventArgs of its combo box: an event-to-command binding that passes event args, which 433 does not reference",
+            ["SpeakersSettingsVm.SaveAsChangedCommand"] = "takes the SelectionChangedEventArgs of its combo box: an event-to-command binding that passes event args, which 433 does not reference",
+            ["MonitorLevelVm.Channel1ValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["MonitorLevelVm.Channel2ValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["MonitorLevelVm.TalkBackValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["MonitorLevelVm.DesktopMicValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["MonitorLevelVm.HeadsetMicValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["MonitorLevelVm.SourceAValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["MonitorLevelVm.SourceBValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["TestEarPanelControlVm.EarButtonClickCommand"] = "nothing creates TestEarPanelControlVm and no view shows TestEarPanelControl",
         };
 
         static readonly string[] ImmittanceParts = { };
