@@ -26,6 +26,12 @@ namespace Build.Tests
         };
         static readonly string[][] AudiometryViews =
         {
+            new[] { "306_IxbeVelAudiometrySpeechPresentat", "ViewModel/SpeechAudiogramGraph/NormalizedGraphAxisSerieLayerControl.xaml", "IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechAudiogramGraph.NormalizedGraphAxisSerieLayer" },
+            new[] { "306_IxbeVelAudiometrySpeechPresentat", "ViewModel/SpeechAudiogramGraph/OutboundLayer.xaml", "IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechAudiogramGraph.SpeechAudiogramGraphViewModel" },
+            new[] { "425_BriteMexPluginAudRequiredMeasure", "AudTabContent.xaml", "BriteMex.Plugin.Aud.RequiredMeasurements.AudTabContentVm" },
+            new[] { "425_BriteMexPluginAudRequiredMeasure", "ToneControl.xaml", "BriteMex.Plugin.Aud.RequiredMeasurements.ToneControlVm" },
+            new[] { "425_BriteMexPluginAudRequiredMeasure", "SpeechControl.xaml", "BriteMex.Plugin.Aud.RequiredMeasurements.SpeechControlVm" },
+            new[] { "433_BriteMexPluginAudUI", "ANL/WpfANLView.xaml", "BriteMex.Plugin.Aud.UI.AudiometerPanel.WpfANLViewVM" },
             new[] { "433_BriteMexPluginAudUI", "ControlPanelToneDragonfly.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
             new[] { "433_BriteMexPluginAudUI", "ControlPanelSpeechDragonfly.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
             new[] { "433_BriteMexPluginAudUI", "DragonflyEarPanel.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
@@ -74,6 +80,19 @@ namespace Build.Tests
             ["MonitorLevelVm.SourceAValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
             ["MonitorLevelVm.SourceBValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
             ["TestEarPanelControlVm.EarButtonClickCommand"] = "nothing creates TestEarPanelControlVm and no view shows TestEarPanelControl",
+            ["PortableSpeechViewModel.OutputSelectionChangedCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.ConfigurationChangedCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.ToggleCalibrationCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.StopCalibrationCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.AcceptSignalCalibrationCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.IncreaseLevelCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.DecreaseLevelCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.ClosingCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["SpeechRowEntry.SetMode"] = "SpeechRowEntry is a row of the speech result table, which ResultTable builds in code; no view templates the row",
+            ["SpeechRowEntry.TransactionBegin"] = "SpeechRowEntry is a row of the speech result table, which ResultTable builds in code; no view templates the row",
+            ["SpeechRowEntry.TransactionCommit"] = "SpeechRowEntry is a row of the speech result table, which ResultTable builds in code; no view templates the row",
+            ["SpeechRowEntry.TransactionRollback"] = "SpeechRowEntry is a row of the speech result table, which ResultTable builds in code; no view templates the row",
+            ["ANLPlayerVM.DropDownOpendCommand"] = "nothing creates ANLPlayerVM (the ANL view model has no player), and it would need the combo box's DropDownOpened through an event-to-command binding",
         };
 
         static readonly string[] ImmittanceParts = { };
