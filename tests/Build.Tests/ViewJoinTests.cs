@@ -18,12 +18,88 @@ namespace Build.Tests
     {
         // ---- each area: its parts (folders), its views with their feeders, and the commands left unraised, with why ----
 
-        static readonly string[] AudiometryParts = { };
+        static readonly string[] AudiometryParts =
+        {
+            "303_IxbeVelAudiometrySiSiPresentatio", "306_IxbeVelAudiometrySpeechPresentat", "307_IxbeVelAudiometryTinnitusPresent",
+            "312_IxbeVelCommonHelpProvider", "412_BriteMexPluginAudCalibrationCali", "425_BriteMexPluginAudRequiredMeasure",
+            "433_BriteMexPluginAudUI", "434_BriteMexPluginAudUILibrary",
+        };
         static readonly string[][] AudiometryViews =
         {
             new[] { "433_BriteMexPluginAudUI", "AudiometerPanelWpf.xaml", "BriteMex.Plugin.Aud.UI.AudiometerPanelWpfVm" },
+            new[] { "433_BriteMexPluginAudUI", "RadioButtonWithBullets.xaml", "BriteMex.Plugin.Aud.UI.RadioButtonWithBullets" },
+            new[] { "433_BriteMexPluginAudUI", "StengerBox.xaml", "BriteMex.Plugin.Aud.UI.StengerBox" },
+            new[] { "433_BriteMexPluginAudUI", "HyperlinkPanel.xaml", "BriteMex.Plugin.Aud.UI.HyperlinkPanel" },
+            new[] { "433_BriteMexPluginAudUI", "TestSelectorPanel.xaml", "BriteMex.Plugin.Aud.UI.TestSelectorPanel" },
+            new[] { "433_BriteMexPluginAudUI", "VraPanel.xaml", "BriteMex.Plugin.Aud.UI.VraPanel" },
+            new[] { "306_IxbeVelAudiometrySpeechPresentat", "ViewModel/SpeechAudiogramGraph/NormalizedGraphAxisSerieLayerControl.xaml", "IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechAudiogramGraph.NormalizedGraphAxisSerieLayer" },
+            new[] { "306_IxbeVelAudiometrySpeechPresentat", "ViewModel/SpeechAudiogramGraph/OutboundLayer.xaml", "IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechAudiogramGraph.SpeechAudiogramGraphViewModel" },
+            new[] { "425_BriteMexPluginAudRequiredMeasure", "AudTabContent.xaml", "BriteMex.Plugin.Aud.RequiredMeasurements.AudTabContentVm" },
+            new[] { "425_BriteMexPluginAudRequiredMeasure", "ToneControl.xaml", "BriteMex.Plugin.Aud.RequiredMeasurements.ToneControlVm" },
+            new[] { "425_BriteMexPluginAudRequiredMeasure", "SpeechControl.xaml", "BriteMex.Plugin.Aud.RequiredMeasurements.SpeechControlVm" },
+            new[] { "433_BriteMexPluginAudUI", "ANL/WpfANLView.xaml", "BriteMex.Plugin.Aud.UI.AudiometerPanel.WpfANLViewVM" },
+            new[] { "433_BriteMexPluginAudUI", "ControlPanelToneDragonfly.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+            new[] { "433_BriteMexPluginAudUI", "ControlPanelSpeechDragonfly.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+            new[] { "433_BriteMexPluginAudUI", "DragonflyEarPanel.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+            new[] { "433_BriteMexPluginAudUI", "DragonflySignalSelectionPanel.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+            new[] { "433_BriteMexPluginAudUI", "DragonflyStimulusTransducerPanel.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+            new[] { "433_BriteMexPluginAudUI", "DragonflyTestSelectorPanel.xaml", "BriteMex.Plugin.Aud.UI.ControlPanelDragonflyVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Common/StepSizeControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common.StepSizeVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Common/TransducerSettingsT2Control.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common.TransducerSettingsT2Vm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Common/TransducerSettingsControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common.TransducerSettingsVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Common/ManualEntryTestOptionsStandardTestControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone.ToneTestOptionsManualStandardVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Tone/ToneTestOptionsManualAuditoryResponseControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone.ToneTestOptionsManualAuditoryResponseVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Tone/ToneMeasurementTypeControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone.ToneMeasurementTypeVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Tone/ToneQuickSelectSettingsControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone.ToneQuickSelectVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Tone/ToneStimChannelSettingsControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone.ToneStimChannelSettingsVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Speech/SpeechTestOptionsT1.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech.SpeechTestOptionsT1Vm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Speech/TestInputControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech.TestInputControlVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Speech/TransducerTypeSettingsControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Speech.TransducerTypeSettingsControlVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Bekesy/BekesyChannelSettingsControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Bekesy.BekesyChannelSettingsVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Bekesy/BekesyTestOptionsControl.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Bekesy.BekesyTestOptionsVm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/LoudnessScaling/LoudnessScalingControlPanelT2.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.LoundnessScaling.LoudnessScalingControlPanelT2Vm" },
+            new[] { "433_BriteMexPluginAudUI", "WpfControls/ControlPanel/Res/ControlPanelTemplates.xaml", "BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Common.MonitorLevelVm" },
         };
-        static readonly Dictionary<string, string> AudiometryCommandsLeft = new Dictionary<string, string>();
+        static readonly Dictionary<string, string> AudiometryCommandsLeft = new Dictionary<string, string>
+        {
+            // the Dragonfly panels' one-button cycles: the layout has no single button for them (the panels show every
+            // choice as its own button, IsCurveSelectionSingleButton and IsStimulusSignalSingleButton are always false)
+            ["ControlPanelDragonflyVm.ToggleCurveSelectionToneCommand"] = "the tone panel has no single curve button (its curves are the three radio buttons)",
+            ["ControlPanelDragonflyVm.ToggleStimulusSignalCommand"] = "no single signal button in the Dragonfly layout (each signal is its own button)",
+            ["ControlPanelDragonflyVm.ToggleMaskingTransducerCommand"] = "no single masking-transducer button in the Dragonfly layout (the masking menu sets it)",
+            ["ControlPanelDragonflyVm.ToggleStimulusTransducerCommand"] = "its cycle (StimulusTransducerCalculator.GetNextEnumValue) throws for insert and bone; each transducer button and bullet sets its own",
+            ["ControlPanelDragonflyVm.SetSnrCommand"] = "takes a double spinner's ValueChanged args through an event-to-command binding; the tree has neither, and the speech layout no SNR field",
+
+            // combo boxes and level knobs whose events carry the value
+            ["SpeechStimChannelSettingsVm.SoundSourceCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
+            ["TestInputControlVm.TestInputCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
+            ["StimulusControlVm.UclOffsetCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
+            ["StimulusControlVm.AidedConditionCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
+            ["TestOptionsManualVmBase.SelectionChangedCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
+            ["SpeechTestOptionsT1Vm.AidedConditionCommand"] = "takes the SelectionChangedEventArgs of its combo box: an event-to-command binding that passes event args, which 433 does not reference",
+            ["SpeakersSettingsVm.SaveAsChangedCommand"] = "takes the SelectionChangedEventArgs of its combo box: an event-to-command binding that passes event args, which 433 does not reference",
+            ["MonitorLevelVm.Channel1ValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["MonitorLevelVm.Channel2ValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["MonitorLevelVm.TalkBackValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["MonitorLevelVm.DesktopMicValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["MonitorLevelVm.HeadsetMicValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["MonitorLevelVm.SourceAValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["MonitorLevelVm.SourceBValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
+            ["TestEarPanelControlVm.EarButtonClickCommand"] = "nothing creates TestEarPanelControlVm and no view shows TestEarPanelControl",
+            ["PortableSpeechViewModel.OutputSelectionChangedCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.ConfigurationChangedCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.ToggleCalibrationCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.StopCalibrationCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.AcceptSignalCalibrationCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.IncreaseLevelCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.DecreaseLevelCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["PortableSpeechViewModel.ClosingCommand"] = "nothing creates PortableSpeechViewModel or opens the PortableSpeechCalibration window (their creator, WpfControls/PortableSpeechCalibration.xaml.cs, is left out of the build)",
+            ["SpeechRowEntry.SetMode"] = "SpeechRowEntry is a row of the speech result table, which ResultTable builds in code; no view templates the row",
+            ["SpeechRowEntry.TransactionBegin"] = "SpeechRowEntry is a row of the speech result table, which ResultTable builds in code; no view templates the row",
+            ["SpeechRowEntry.TransactionCommit"] = "SpeechRowEntry is a row of the speech result table, which ResultTable builds in code; no view templates the row",
+            ["SpeechRowEntry.TransactionRollback"] = "SpeechRowEntry is a row of the speech result table, which ResultTable builds in code; no view templates the row",
+            ["ANLPlayerVM.DropDownOpendCommand"] = "nothing creates ANLPlayerVM (the ANL view model has no player), and it would need the combo box's DropDownOpened through an event-to-command binding",
+        };
 
         static readonly string[] ImmittanceParts =
         {
