@@ -274,9 +274,9 @@ namespace BriteMex.Plugin.Aud.Logic
         }
 
         /// <summary>
-        /// Masking is switched off on both channels only when the setting is enabled and the active
-        /// modality is a tone threshold test (Hughson-Westlake or free-field audiogram). This
-        /// throws if no test modality is active.
+        /// Masking (channel 2, as the tone screen's store button switches it) is switched off only
+        /// when the setting is enabled and the active modality is a tone threshold test (the tone
+        /// test, Hughson-Westlake, or free-field audiogram). This throws if no test modality is active.
         /// </summary>
         public void TurnMaskingOffOnStore()
         {
@@ -285,7 +285,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 if (this.Configuration.ToneMeasurementSettings.TurnMaskingOffOnStore
                     && (this._activeTestModality.TestModality == TM.HughsonWestlake || this._activeTestModality.TestModality == TM.FreeFieldAudiogram))
                 {
-                    OnCommandRequest(new EventArgs<CPCommandDescriptor>(new CPCommandDescriptor(CPCommandID.SwitchMasking, false, VirtualChannel.Both)));
+                    OnCommandRequest(new EventArgs<CPCommandDescriptor>(new CPCommandDescriptor(CPCommandID.SwitchMasking, false, VirtualChannel.Channel2)));
                 }
             });
         }

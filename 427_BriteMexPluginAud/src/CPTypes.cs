@@ -173,12 +173,12 @@ namespace BriteMex.Plugin.Aud
 
         // Added 2015-10-11 for Oldenburg
         Intensity,
-        // aud-logic: names 423 uses (other version); SetRouting is the routing the ear buttons set
-        ABStoreTPoint = 12288, Ach23_Broadband = 12289, Ach25_Narrowband = 12290, AreSpeechAndNoiseSeparated = 12291, ChangeArrowButtonsDuration = 12292, ChangeMeasurementSetting = 12293, ChangeMicrophoneSelection = 12294, ChangeMikcalDuration = 12295, ChangeMikcalMovingDuration = 12296, ChangeSpeechRecordingType = 12297, ChangeVraDuration = 12298, ClosePC = 12299, CommentCount = 12300, CurrentCdDrive = 12301, DLIMeasureState = 12302, DLPOAEStoreTPoint = 12303, DbDown = 12304, DliStoreTPoint = 12305, Frequency = 12306, Inverse = 12307, LevelStep1 = 12308, LoadDefaultSettings_VraLeft = 12309, LoadDefaultSettings_VraRight = 12310, MasterVolumeUp = 12311, Measurement = 12312, Media = 12313, MldPresentationMode = 12314, MultiSpeaker = 12315, NameChannel = 12316, ProcedureActivate = 12317, QuickSinContPlayback = 12318, QuickSinSelectedTestItem = 12319, RBLDStoreTPoint = 12320, ResetTests = 12321, ResetTestsSpeechAbove = 12322, SISIStorePointAndProceed = 12323, SOAEStoreTPoint = 12324, SPACStepSizeSpecialTest = 12325, SetAidedCondition = 12326, SetDevice = 12327, SetMaskerOnOff = 12328, SetModulationType = 12329, SetProcIsActive = 12330, SetReference = 12331, SetRouting = Routing, SetSignal = 12333, SetSmallCalibrationPlayStopState = 12334, SetTransducer = 12335, ShowHideExternalSpeechDevice = 12336, ShowHideHibernate = 12337, ShowHideMaskerDialog = 12338, ShowHideMikcalDialog = 12339, Signal = 12340, SingelStimulus = 12341, SmallCalibrationAbortStop = 12342, Snr = 12343, SnrMode = 12344, SoundSource = 12345, Space = 12346, SpeechFiveDownTenUpOrLader = 12347, SpeechMethod = 12348, SpeechMinimumResponses = 12349, StartingIntensityBasedOnPta = 12350, StepSize = 12351, StimulusLock = 12352, StoreSpeechPointAndProceed = 12353, SwitchChannel = 12354, THTapeStepSize = 12355, THTapeStepSizeSpecialTest = 12356, THTapeTrack = 12357, ToneFiveDownTenUpOrLader = 12358, WaveListId = 12359,
-        // aud-logic: names 423 uses (other version)
-        SwitchMasking = 12360,
-        // aud-plugin: names 410 uses (other version)
-        R_Masking = 28672, Featherlight = 28673,
+        // aud-logic: names 423 uses (other version); SetRouting is the routing the ear buttons set, SetTransducer, SetAidedCondition and SetSignal the transducer, aided condition and signal buttons and keys set, SetMaskerOnOff the masking channel on/off, DLIMeasureState and DliStoreTPoint the ACP keypad's DLI start/stop and store
+        ABStoreTPoint = 12288, Ach23_Broadband = 12289, Ach25_Narrowband = 12290, AreSpeechAndNoiseSeparated = 12291, ChangeArrowButtonsDuration = 12292, ChangeMeasurementSetting = 12293, ChangeMicrophoneSelection = 12294, ChangeMikcalDuration = 12295, ChangeMikcalMovingDuration = 12296, ChangeSpeechRecordingType = 12297, ChangeVraDuration = 12298, ClosePC = 12299, CommentCount = 12300, CurrentCdDrive = 12301, DLIMeasureState = DliState, DLPOAEStoreTPoint = 12303, DbDown = 12304, DliStoreTPoint = StoreDLIData, Frequency = 12306, Inverse = 12307, LevelStep1 = 12308, LoadDefaultSettings_VraLeft = 12309, LoadDefaultSettings_VraRight = 12310, MasterVolumeUp = 12311, Measurement = 12312, Media = 12313, MldPresentationMode = 12314, MultiSpeaker = 12315, NameChannel = 12316, ProcedureActivate = 12317, QuickSinContPlayback = 12318, QuickSinSelectedTestItem = 12319, RBLDStoreTPoint = 12320, ResetTests = 12321, ResetTestsSpeechAbove = 12322, SISIStorePointAndProceed = 12323, SOAEStoreTPoint = 12324, SPACStepSizeSpecialTest = 12325, SetAidedCondition = AidedCondition, SetDevice = 12327, SetMaskerOnOff = ChannelOnOff, SetModulationType = 12329, SetProcIsActive = 12330, SetReference = 12331, SetRouting = Routing, SetSignal = Stimulus, SetSmallCalibrationPlayStopState = 12334, SetTransducer = Transducer, ShowHideExternalSpeechDevice = 12336, ShowHideHibernate = 12337, ShowHideMaskerDialog = 12338, ShowHideMikcalDialog = 12339, Signal = 12340, SingelStimulus = 12341, SmallCalibrationAbortStop = 12342, Snr = 12343, SnrMode = 12344, SoundSource = 12345, Space = 12346, SpeechFiveDownTenUpOrLader = 12347, SpeechMethod = 12348, SpeechMinimumResponses = 12349, StartingIntensityBasedOnPta = 12350, StepSize = 12351, StimulusLock = 12352, StoreSpeechPointAndProceed = 12353, SwitchChannel = 12354, THTapeStepSize = 12355, THTapeStepSizeSpecialTest = 12356, THTapeTrack = 12357, ToneFiveDownTenUpOrLader = 12358, WaveListId = 12359,
+        // aud-logic: names 423 uses (other version): switching the masking is switching its channel on or off
+        SwitchMasking = ChannelOnOff,
+        // aud-plugin: names 410 uses (other version): masking on/off (its channel on/off); Featherlight has no counterpart
+        R_Masking = ChannelOnOff, Featherlight = 28673,
         // aud-plugin: names 432 dispatches on (410 sends them): the SISI/DLI state commands and the lip-read start/stop
         SisiFlashColorChange = SisiState, DliFlashColorChange = DliState, StartLipRead = 28674, StopLipRead = 28675,
         // aud-ui: names 432 dispatches on and sends for members this enum has (the command class each one builds names the member)
@@ -219,8 +219,11 @@ namespace BriteMex.Plugin.Aud
         SetupContinuousPlaybackState = ContPlayback, MeasurementContinuous = Continuous,
         SetTalkForward = TalkForwardChange, TalkForwardOnOff = TalkForwardChange, ChangeTalkForward = TalkForwardChange,
         Configuration_Set = StorePortableSpeechConfiguration, In_Free_Field_SetCalibrationMode = PlayCalibrationTone, Playing_AdjustVolume = SetCalibrationLevel,
+        // aud-433: the easy panels' ear buttons in multi-speaker mode choose the ear the result is saved as
+        // (the ear state MeasCondHelper.IsLeft/IsRight read there), their masking button switches the masking channel
+        SetEar = MultiSpeakerSaveAsChange, SetEarState = MultiSpeakerSaveAsChange, ChangeMultiSpeakerMode = MultiSpeakerSaveAsChange, ChangeNarrowBandOnoff = ChannelOnOff,
         // aud-433: commands of 433 with no counterpart here (432 builds no command for them yet)
-        SetEar = 22602, SetEarState = 22603, ChangeMultiSpeakerMode = 22604, ChangeNarrowBandOnoff = 22605, DeletePatOfCh1 = 22606, DeletePatOfCh2 = 22607,
+        DeletePatOfCh1 = 22606, DeletePatOfCh2 = 22607,
         GenericMeasurementSettingsChange = 22608, SetAudiogramMode = 22609, SetLevelLock = 22610, TalkForwardDialog = 22611, ToneDecrement = 22612,
         // aud-432b: names 430's tone and MLD views send (other version): undoing the store is deleting the point at the current settings (432 builds DeleteData for both, channel 2 as stimulus for the second); the MLD graph's double click has no counterpart
         UndoStoreData = DeleteData, UndoStoreDataChannel2 = DeleteData2, MldGraphDoubleClick = 28691,
@@ -262,8 +265,8 @@ namespace BriteMex.Plugin.Aud
         Dragon = Dragonfly, IDAGunnar = Demo,
         // names of the version 424 uses
         AC33 = 12288, AC40 = 12289, DGAudioMouse2 = 12290, SKSlush = 12291,
-        // aud-logic: names 423 uses (other version)
-        AI_12CE = 12292, AI_61B = 12293, AccuScreen = 12294, Aud100 = 12295, Aud100A = 12296, Aud200 = 12297, Aurical = 12298, AuricalOld = 12299, Capella = 12300, Imp = 12301, Infinity = 12302, Jaltatec_MADSystem = 12303, Maestro = 12304, Mobile = 12305, Mobile_Ace = 12306, None = 12307, SystemONE = 12308, Tympanometer = 12309, Tympanometer2 = 12310, Tympanometer3 = 12311, Ultra = 12312, Unknown = 12313,
+        // aud-logic: names 423 uses (other version); Aurical is the Sparc (AURICAL Aud, as EnumUtil.AudiometerFromDeviceName maps it), the system the ACP keypad belongs to is the Astera, None is no audiometer
+        AI_12CE = 12292, AI_61B = 12293, AccuScreen = 12294, Aud100 = 12295, Aud100A = 12296, Aud200 = 12297, Aurical = Sparc, AuricalOld = 12299, Capella = 12300, Imp = 12301, Infinity = 12302, Jaltatec_MADSystem = Astera, Maestro = 12304, Mobile = 12305, Mobile_Ace = 12306, None = NoDevice, SystemONE = 12308, Tympanometer = 12309, Tympanometer2 = 12310, Tympanometer3 = 12311, Ultra = 12312, Unknown = 12313,
         // aud-logic: name the logic's test support (095) uses
         Classic1000 = 12314,
         // aud-logic: names the Alligator uploader (411) uses: Astera2 is the Astera; the other device generations it uploads to
@@ -278,19 +281,20 @@ namespace BriteMex.Plugin.Aud
         // aud-ui: names the Itera/Xeta driver (418) uses
         AudirackStandalone = Itera,
         AudirackStandaloneXeta = Xeta,
-        // aud-ui: names the audio device (421) uses
-        Audiosoft = 20483,
-        AudiosoftDemo = 20484,
+        // aud-ui: names the audio device (421) uses: Audiosoft is the Alligator (Astera), the demos are the T1 (Demo),
+        // T2 and Dragonfly demos
+        Audiosoft = Astera,
+        AudiosoftDemo = DragonflyDemo,
         Auricalaud = 20485,
         Auricals = 20486,
-        DemoAudiometer = 20487,
+        DemoAudiometer = Demo,
         GarnotiaA450 = 20488,
         I2Beta = 20489,
         ManualAudiometer = Manual,
         Micado = 20491,
         Simulator = 20492,
         StandAlone = 20493,
-        T2DemoAudiometer = 20494,
+        T2DemoAudiometer = T2Demo,
         Undefined = 20495,
         // aud-ui: name 432 uses
         ITera = Itera,

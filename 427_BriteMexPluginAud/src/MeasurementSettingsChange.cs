@@ -130,8 +130,8 @@ namespace BriteMex.Plugin.Aud
         /// MS: "Frequency- Repeated"
         /// </summary>
         FrequencyDownRepeated,
-        // aud-logic: names 423 uses (other version)
-        Idle = 12288, ManualFreqChangeFirstDown_Frequency = 12289, ManualFreqChangeFirstUp_Frequency = 12290, ManualFreqChangeRepeatDown_Frequency = 12291, ManualFreqChangeRepeatUp_Frequency = 12292, Off = 12293,
+        // aud-logic: names 423 uses (other version); Idle (the Bekesy test's stop) and Off (the VRA's stop) switch the stimulus off
+        Idle = StimulusOffCh1, ManualFreqChangeFirstDown_Frequency = 12289, ManualFreqChangeFirstUp_Frequency = 12290, ManualFreqChangeRepeatDown_Frequency = 12291, ManualFreqChangeRepeatUp_Frequency = 12292, Off = StimulusOffCh1,
         // aud-ui: names the audio device (421) uses
         ABLBDone = 20480,
         ABLBInit = 20481,
@@ -158,12 +158,13 @@ namespace BriteMex.Plugin.Aud
         SweepFreqStepUp = 20502,
         ToneFreqStepDown = 20503,
         ToneFreqStepUp = 20504,
-        // aud-plugin: names 410 uses (other version)
-        EarState = 28672, SwToneOff = 28673, SwWarbleToneOff = 28674, SwNoiseOff = 28675, SwNoiseMaskingOff = 28676,
+        // aud-plugin: names 410 uses (other version): the interrupter keys switch the tone (AltGr) on the stimulus channel
+        // and the noise (Space) on the other one
+        EarState = 28672, SwToneOff = StimulusOffCh1, SwWarbleToneOff = StimulusOffCh1, SwNoiseOff = StimulusOffCh2, SwNoiseMaskingOff = StimulusOffCh2,
         // aud-ui: names 432 sends (1 dB level steps per channel, the DLI arrow keys, the word-list presenter)
         Increase1dBChannel1Intensity = 28677, Decrease1dBChannel1Intensity = 28678, Increase1dBChannel2Intensity = 28679, Decrease1dBChannel2Intensity = 28680, StimulusRightUp = 28681, StimulusLeftDown = 28682, WordListPresenter = 28683,
         // aud-432: the interrupter keys' switch-on counterparts of SwToneOff/SwWarbleToneOff/SwNoiseOff/SwNoiseMaskingOff (410 KeyDownHandler)
-        SwToneOn = 28684, SwWarbleToneOn = 28685, SwNoiseOn = 28686, SwNoiseMaskingOn = 28687,
+        SwToneOn = StimulusOnCh1, SwWarbleToneOn = StimulusOnCh1, SwNoiseOn = StimulusOnCh2, SwNoiseMaskingOn = StimulusOnCh2,
         // aud-432: 430's tone view buttons and spinners, under the changes the audio device (421) carries out: "1"
         // is the stimulus channel and "2" the other one (as in LevelUp1/StimulusOnCh1), the single stimulate
         // button is the stimulus channel; the frequency spinner's small step is the tone frequency step

@@ -27,11 +27,12 @@ namespace BriteMex.Plugin.Aud
         Main = Ch1,
         Delayed = Ch2,
         // names of the version 424 uses
-        One = 12288, Two = 12289,
-        // aud-logic: names 423 uses (other version)
-        Both = 12290, Channel1 = 12291, Channel2 = 12292, L = 12293, Npn = 12294, R = 12295, R4 = 12296, Vc1 = 12297, Vc2 = 12298,
-        // aud-plugin: names 410 uses (other version)
-        CarhartLeft = 28672,
+        One = Ch1, Two = Ch2,
+        // aud-logic: names 423 uses (other version): channel 1 and 2 (also as the speakers' left and right, L and R,
+        // and the configured speakers Vc1 and Vc2); Npn and R4 are the talk-forward speaker; Both has no counterpart
+        Both = 12290, Channel1 = Ch1, Channel2 = Ch2, L = Ch1, Npn = TalkForward, R = Ch2, R4 = TalkForward, Vc1 = Ch1, Vc2 = Ch2,
+        // aud-plugin: names 410 uses (other version): the masking channel
+        CarhartLeft = ChMasking,
         // aud-ui: names 432 uses: the channel carrying the stimulus and the other one (CPCommandBase resolves them), the Bekesy X95 panel channels
         ActiveChannel = ChStimulus, AntiActiveChannel = ChMasking, Top = 28673, Bot = 28674,
         // aud-433: the left ear is channel 1 (as Channel.Left), the name 433's manual entry uses

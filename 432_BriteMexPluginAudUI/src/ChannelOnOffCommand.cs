@@ -14,7 +14,7 @@ namespace BriteMex.Plugin.Aud.UI
         }
 
         /// <summary>
-        /// For any TM other than SpeechInQuiet, the settings come back with nothing set.
+        /// Switches the channel on or off; in speech in quiet only channel 1 can be switched.
         /// </summary>
         protected override MeasurementSettings GetMeasurementSettings()
         {
@@ -26,9 +26,8 @@ namespace BriteMex.Plugin.Aud.UI
                 // Returning null sends nothing, so channel 2 cannot be switched here.
                 if (Channel != Channel.Channel1)
                     return null;
-                MeasurementSettingsHelper.SetDeviceChannelOnOffChanged(settings, TheNewValue, Channel);
             }
-
+            MeasurementSettingsHelper.SetDeviceChannelOnOffChanged(settings, TheNewValue, Channel);
 
             return settings;
         }

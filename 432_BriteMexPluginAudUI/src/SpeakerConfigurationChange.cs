@@ -26,7 +26,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         protected override MeasurementSettings GetMeasurementSettings()
         {
-            var ms = new MeasurementSettings();
+            var ms = new MeasurementSettings(false);
 
             Logic.MeasurementSettingsHelper.SetDeviceSpeakerConfigurationChanged(ms, this.TheNewValue, virtualChannel);
 
