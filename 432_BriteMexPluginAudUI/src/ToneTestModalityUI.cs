@@ -147,6 +147,8 @@ namespace BriteMex.Plugin.Aud.UI
                 var helpKeyword = MyService.Configuration.RuntimeState.DeviceCapabilities.Audiometer.GetTmHelpKeyword(TM.Tone);
                 switch (deviceName)
                 {
+                    case "Xeta":
+                    case "Itera":
                     case "Alligator":
                         if (MyService.Configuration.PluginConfiguration.EasyControlPanelsSetup.Enable == true)
                         {
