@@ -954,6 +954,8 @@ namespace BriteMex.Plugin.Aud
         case TM.MLD:
         case TM.Tinnitus:
         case TM.ANL:
+        case TM.Pediatric:
+        case TM.Generic:
         case TM.NPure1Krampen:
         case TM.Undefined:
           break;
