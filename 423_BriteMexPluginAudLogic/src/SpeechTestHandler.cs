@@ -306,9 +306,53 @@ namespace BriteMex.Plugin.Aud.Logic
             IAudSoundControl soundControl = SoundControl;
             if (soundControl != null)
             {
-                soundControl.Play();
+                soundControl.PlayingAutoStopped -= SoundControl_PlayingAutoStopped;
+                soundControl.PlayingAutoStopped += SoundControl_PlayingAutoStopped;
+                WordDefinition word = CurrentWord;
+                if (word == null)
+                {
+                    soundControl.Play();
+                }
+                else
+                {
+                    // A word list presents its selected line of text; the sound control reports its end.
+                    soundControl.PlayToEndOfStream = true;
+                    soundControl.Play(word.StartPosition, word.Duration);
+                }
             }
             _soundControlState = PauseStopPlay.Play;
+        }
+
+        /// <summary>
+        /// The sound control has played the presented line of text (reported on its timer thread, or
+        /// when it is stopped): the next line is selected and the player waits for the score of the
+        /// line it played (the views play on when it is scored); after the last line it stops and the
+        /// end of the list is reported. Handled after the present work on the main thread, so a stop
+        /// made here or by the user is not taken for the end of a line.
+        /// </summary>
+        private void SoundControl_PlayingAutoStopped(object sender, EventArgs e)
+        {
+            Synchronizer.GetInstance().LazyCall(state =>
+            {
+                if (_soundControlState != PauseStopPlay.Play)
+                {
+                    return;
+                }
+                if (CurrentMaterial == null || !CurrentMaterial.IsWordSelected || CurrentMaterial.IsLastWordSelected)
+                {
+                    Stop();
+                    SelectNextLineOfText();
+                    return;
+                }
+                _soundControlState = PauseStopPlay.Pause;
+                ((IAudSoundControl)sender).Stop();
+                SelectNextLineOfText();
+                var handler = PlayWaitingForUserScore;
+                if (handler != null)
+                {
+                    handler(this, new EventArgs<bool>(true));
+                }
+            });
         }
 
         public void Pause()
