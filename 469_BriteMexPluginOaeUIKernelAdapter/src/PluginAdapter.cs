@@ -22,7 +22,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
     /// </summary>
     [PluginMeta(typeof(Resources.Resources), "oae", "oaett", new[] { "OAE" }, "Oae")]
     [CLSCompliant(false)]
-    public sealed class PluginAdapter : IPlugin
+    public sealed class PluginAdapter : IPlugin, IDiDependent
     {
         /// <summary>
         /// Must equal the plug-in's SubModuleId in plugins.config (the OAE kernel's module id, 9658).
@@ -189,10 +189,21 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             kernelData.Value.NewSession();
         }
 
+        /// <summary>
+        /// The kernel sets Connected while the control panel is shown, NotConnected when it is not;
+        /// the active test modality's process reads the device state only while it is shown.
+        /// </summary>
         public ConnectionStates ConnectionState
         {
             get { return ConnectionStates.NotSupported; }
-            set { }
+            set
+            {
+                var testModality = ActiveTestModality as ITestModalityEx;
+                if (testModality != null)
+                {
+                    testModality.ControlPanelOpen = value == ConnectionStates.Connected;
+                }
+            }
         }
 
         public Device MeasurementDevice
@@ -361,6 +372,15 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
         public EndEditingResult CanEndEditing()
         {
             return EndEditingResult.Ok;
+        }
+
+        /// <summary>
+        /// The kernel's resolver, through which the OAE screens and their service clients resolve
+        /// their services (474 DiContainerClass).
+        /// </summary>
+        void IDiDependent.SetResolver(IDiResolver resolver)
+        {
+            WcfUtility.DiContainerClass.SetResolver(resolver);
         }
 
         #endregion
