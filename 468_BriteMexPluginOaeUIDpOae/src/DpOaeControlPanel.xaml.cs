@@ -961,7 +961,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             // if paused, and resume should be made ...
             if (DeviceState == DeviceState.Paused)
             {
-                commands.Execute(new CommandDescriptor(CommandId.PauseResumeMeasurement));
+                commands.Execute(new CommandDescriptor(CommandId.PauseResumeMeasurement, -1));
             }
             else if (DeviceState == DeviceState.Measuring)
             {

@@ -212,8 +212,6 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
                     // type.
                     return new SwapEarDataCommand(logic, (CurveId)command.Argument);
 
-                // The screens' View menus send OverlayChange with the same (overlay, visible) pair.
-                case CommandId.OverlayChange:
                 case CommandId.OverlaySelectionCommand:
                     return new OverlaySelectionCommand(logic, processProperties, (Tuple<object, bool?>)command.Argument);
                 case CommandId.GetActionsCommand:
