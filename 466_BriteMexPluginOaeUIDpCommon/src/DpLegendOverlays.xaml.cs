@@ -67,8 +67,8 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
         }
 
         /// <summary>
-        /// Sends LegendOverlayChanged with a tuple of the check box's CommandParameter string (for
-        /// example "NoiseFloor") and its new IsChecked state. The cast assumes the command always
+        /// Sends LegendOverlayChanged with a tuple of the check box's CommandParameter (its
+        /// DpOverlays value, as SetOverlaySelection reads it) and its new IsChecked state. The cast assumes the command always
         /// comes from one of the check boxes in this control.
         /// </summary>
         private void ExcecuteOverlayCommand(object sender, ExecutedRoutedEventArgs e)

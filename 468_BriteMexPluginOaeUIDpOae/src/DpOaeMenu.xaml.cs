@@ -435,7 +435,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
 			// The items are not checkable, so IsChecked still holds the current state. Its
 			// negation is sent as the requested new visibility, and the check mark changes only
 			// when the resulting configuration change comes back. The parameter is the item's
-			// ConfigurationId.
+			// overlay (a DpOverlays value, as SetOverlaySelection reads it).
 			this.commands.Execute(new CommandDescriptor(CommandId.UpdateOverlayOption, Tuple.Create(e.Parameter, (bool?)!((MenuItem)e.OriginalSource).IsChecked)));
 
 		}
