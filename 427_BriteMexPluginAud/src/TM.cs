@@ -57,8 +57,9 @@ namespace BriteMex.Plugin.Aud
         // aud-433: names 433 uses with no counterpart here (SDA mode of the monitor levels, the TM5000
         // multi-speaker exception, the owner TM the T2 tone panel gives its monitor levels)
         SDA = 22613, TM5000 = 22614, Left = 22615,
-        // aud-433: test modes 433's audiometer panel sets its buttons for; no counterpart
-        HealthCheck = 22627, Rap = 22628, Play = 22629, Frp = 22630, RecordView = 22631, Ciuntz = 22632, Hint = 22633, Mads = 22634, Sal = 22635, FrequencyRecue = 22636,
+        // aud-433: test modes 433's audiometer panel sets its buttons for: its tone test (present and store on
+        // each channel) and its MLD test (present on channel 1, store on channel 2); the others have no counterpart
+        HealthCheck = 22627, Rap = 22628, Play = 22629, Frp = 22630, RecordView = 22631, Ciuntz = Tone, Hint = 22633, Mads = MLD, Sal = 22635, FrequencyRecue = 22636,
         // aud-432b: name 430's tone-view box container gives the Stenger box (other version), no counterpart
         RightOuter = 28697,
         // aud-433s: name 433's signal and transducer panels use for the tone test

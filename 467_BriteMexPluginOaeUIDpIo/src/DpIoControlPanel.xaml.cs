@@ -43,7 +43,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
         /// <summary>
         /// The <see cref="SelectedEar"/> dependency property.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty SelectedEarProperty = System.Windows.DependencyProperty.Register("SelectedEar", typeof(Ear), typeof(DpIoControlPanel), new UIPropertyMetadata(null));
+        public static readonly System.Windows.DependencyProperty SelectedEarProperty = System.Windows.DependencyProperty.Register("SelectedEar", typeof(Ear), typeof(DpIoControlPanel), new UIPropertyMetadata(default(Ear)));
 
         /// <summary>
         /// The <see cref="ActiveInSequence"/> dependency property.

@@ -68,7 +68,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             }
         }
 
-        public static readonly DependencyProperty SelectedEarProperty = DependencyProperty.Register("SelectedEar", typeof(Ear), typeof(DpOaeControlPanel), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty SelectedEarProperty = DependencyProperty.Register("SelectedEar", typeof(Ear), typeof(DpOaeControlPanel), new UIPropertyMetadata(default(Ear)));
 
         /// <summary>
         /// Get or set which ear that is the current measurement ear

@@ -68,7 +68,7 @@ namespace BriteMex.Plugin.Oae.UI.Se
                                          "SelectedEar",
                                          typeof(Ear),
                                          typeof(SeControlPanel),
-                                         new UIPropertyMetadata(null));
+                                         new UIPropertyMetadata(default(Ear)));
 
         public static readonly DependencyProperty ActiveInSequenceProperty = 
             DependencyProperty.Register(

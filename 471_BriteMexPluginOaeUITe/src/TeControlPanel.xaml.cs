@@ -68,7 +68,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
             get { return (Ear)GetValue(SelectedEarProperty); }
             set { SetValue(SelectedEarProperty, value); }
         }
-        public static readonly DependencyProperty SelectedEarProperty = DependencyProperty.Register("SelectedEar", typeof(Ear), typeof(TeControlPanel), new UIPropertyMetadata(null));
+        public static readonly DependencyProperty SelectedEarProperty = DependencyProperty.Register("SelectedEar", typeof(Ear), typeof(TeControlPanel), new UIPropertyMetadata(default(Ear)));
 
         public bool ActiveInSequence
         {

@@ -77,7 +77,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         }
 
         /// <summary>
-        /// The null default metadata on this and the other double properties below is replaced by
+        /// The default value of this and the other double properties below is replaced by
         /// the constructor values before any read.
         /// </summary>
         public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register
@@ -85,7 +85,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
             "Maximum",
             typeof(double),
             typeof(ContextMenuDialog),
-            new UIPropertyMetadata(null)
+            new UIPropertyMetadata(0.0)
         );
 
         public double Maximum
@@ -99,7 +99,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
             "Minimum",
             typeof(double),
             typeof(ContextMenuDialog),
-            new UIPropertyMetadata(null)
+            new UIPropertyMetadata(0.0)
         );
 
         public double Minimum
@@ -113,7 +113,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
             "IncrementValue",
             typeof(double),
             typeof(ContextMenuDialog),
-            new UIPropertyMetadata(null)
+            new UIPropertyMetadata(0.0)
         );
 
         public double IncrementValue
