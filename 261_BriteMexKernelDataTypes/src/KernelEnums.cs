@@ -111,15 +111,18 @@ namespace BriteMex.Kernel.Data.Types
         CAM,
         HIT,
         OAE,
-        AuditBase,
-        Suite,
-        DataAcquisit,
-        Editor,
-        Start,
-        QaQc,
-        Project,
-        Target,
-        Pyroxene
+
+        // The names the Noah registration program (543) sends: the suite as one module, the suite
+        // when AuditBase is present, and its separate modules, in the installer's module order.
+        AuditBase = Base,
+        Suite = Base,
+        DataAcquisit = AUD,
+        Editor = REM,
+        Start = VSM,
+        QaQc = IMM,
+        Project = CAM,
+        Target = HIT,
+        Pyroxene = OAE
     }
 
     /// <summary>
