@@ -1,3 +1,4 @@
+using System;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
 namespace Jaltatec.Bootstrapper
@@ -7,9 +8,9 @@ namespace Jaltatec.Bootstrapper
     /// </summary>
     internal sealed class EngineLogWrapper
     {
-        private readonly Engine _engine;
+        private readonly Func<Engine> _engine;
 
-        internal EngineLogWrapper(Engine engine)
+        internal EngineLogWrapper(Func<Engine> engine)
         {
             _engine = engine;
         }
@@ -20,8 +21,8 @@ namespace Jaltatec.Bootstrapper
         /// <param name="message">The trace message.</param>
         internal void LogAndTrace(string message)
         {
-            // Writes to the engine log only when an engine was given; the trace write always runs.
-            _engine?.Log(LogLevel.Standard, message);
+            // Writes to the engine log once the bootstrapper has its engine; the trace write always runs.
+            _engine()?.Log(LogLevel.Standard, message);
             System.Diagnostics.Trace.WriteLine(message);
         }
     }

@@ -129,7 +129,12 @@ namespace Jaltatec.Bootstrapper
 
             this.UnityContainer.BuildUp(this);
 
-            this._engineLogWrapper = new EngineLogWrapper(this.Engine);
+            // The custom actions follow the engine's events from here on: the engine raises
+            // Startup (the start actions, e.g. DetectNoah) before Run checks the install conditions.
+            this.UnityContainer.Resolve<BootStrapperCustomActions>();
+
+            // The engine is set only after construction, so the wrapper asks for it when it logs.
+            this._engineLogWrapper = new EngineLogWrapper(() => this.Engine);
         }
 
         private void LoadCustumActionsConfig()
@@ -401,6 +406,7 @@ namespace Jaltatec.Bootstrapper
 
                     // NOBREAK
                 case LaunchType.Install:
+                case LaunchType.InstallSilent:
                     {
                         // Install needs an elevated bundle; otherwise the process starts an
                         // elevated copy of itself and returns without showing UI.
