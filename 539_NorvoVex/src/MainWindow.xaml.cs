@@ -365,9 +365,9 @@ namespace NorvoVex
         private void MenuItemReadMe_Click(object sender, RoutedEventArgs e)
         {
             EQATEC.Analytics.Monitor.AnalyticsMonitorFacade.TrackFeature("LogViewer.ReadMe");
-            // A relative name resolves against the current working directory and opens with the
-            // program the shell associates with it.
-            System.Diagnostics.Process.Start("ReadMe.txt");
+            // The ReadMe ships beside the program; it opens with the program the shell associates
+            // with it.
+            System.Diagnostics.Process.Start(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ReadMe.txt"));
         }
 
         private void MenuItemAbout_Click(object sender, RoutedEventArgs e)
