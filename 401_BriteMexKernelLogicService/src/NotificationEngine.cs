@@ -645,8 +645,10 @@ namespace BriteMex.Kernel.Logic.Service
             var plugins = Plugins;
             if (plugins == null)
                 return;
+            // A plain notification creates the plug-in it is addressed to (the questionnaire table's
+            // QuestionnairePluginNotification exists for that); one with an id only when it asks to.
             var withId = notification as INotificationWithId;
-            bool create = withId != null && withId.CreateIfNotInstantiated;
+            bool create = withId == null || withId.CreateIfNotInstantiated;
             bool found = false;
             foreach (KernelPlugin plugin in plugins.ToList())
             {
