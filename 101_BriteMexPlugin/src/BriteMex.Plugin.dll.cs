@@ -1187,12 +1187,14 @@ namespace BriteMex.Plugin
         PluginAttribute = PluginMetaData,
         ManuallySelectedTestModality = SelectedTestModality,
         isEditingTestProtocol = IsEditing,
+        // The old immittance plug-in's (443) settings root, which it joins with its own folder: the
+        // user settings folder the kernel keeps its plug-ins' folders in.
+        Application = UserSettingsDefaultFilePath,
         /// <summary>My Documents\My Suite.</summary>
         InstalledDataPath = 100,
         GlobalOptionsFilePath,
         ClientListPath,
         FullDialogTypeName,
-        Application,
         AlignUnitActive,
         NpmEnabled,
     }
