@@ -53,6 +53,22 @@ namespace BriteMex.Plugin.Immittance
         }
 
         /// <summary>
+        /// Gets the form view: the threshold view of the view factory.
+        /// </summary>
+        public override Control FormView
+        {
+            get
+            {
+                if (this.thresholdView == null)
+                {
+                    this.thresholdView = this.TestModalityViewFactory.CreateTestModalityView(TestModalityViewFactory.TestModalityTypes.THRESHOLD);
+                    this.thresholdView.MinimumSize = new System.Drawing.Size(640, 480);
+                }
+                return this.thresholdView;
+            }
+        }
+
+        /// <summary>
         /// Gets the control panel view
         /// </summary>
         public override Control ControlPanel
@@ -147,9 +163,6 @@ namespace BriteMex.Plugin.Immittance
         {
             if (thresholdView != null)
                 thresholdView.Dispose();
-
-            // thresholdView is never assigned in this class, so only the control panel is normally
-            // disposed here.
             thresholdView = null;
 
             if (this.controlPanel != null)

@@ -47,9 +47,23 @@ namespace BriteMex.Plugin.Immittance
         {
             // Return the toolstrip specific to the tymp test.
             get {
-                // Passes tympView, which stays null because nothing assigns it; the toolstrip
-                // receives no view.
-                return ((TympToolStrip)this.MenuContainer.GetToolStrip(MenuContainer.ToolStripType.Tymp)).GetToolStrip(this.tympView);
+                return ((TympToolStrip)this.MenuContainer.GetToolStrip(MenuContainer.ToolStripType.Tymp)).GetToolStrip(this.FormView);
+            }
+        }
+
+        /// <summary>
+        /// Gets the form view: the tymp view of the view factory.
+        /// </summary>
+        public override Control FormView
+        {
+            get
+            {
+                if (this.tympView == null)
+                {
+                    this.tympView = this.TestModalityViewFactory.CreateTestModalityView(TestModalityViewFactory.TestModalityTypes.TYMPANOMETRY);
+                    this.tympView.MinimumSize = new System.Drawing.Size(640, 480);
+                }
+                return this.tympView;
             }
         }
 

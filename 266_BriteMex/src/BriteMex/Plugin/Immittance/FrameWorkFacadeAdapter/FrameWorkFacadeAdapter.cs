@@ -110,6 +110,11 @@ namespace BriteMex.Plugin.Immittance.FrameWorkFacadeAdapter
                 return;
             }
             Control view = TestModalityViewFactory.Instance().CreateTestModalityView(ToViewType(this.activeTestModality));
+            // The test modalities hand out the factory's view as their form view: it is its own host.
+            if (view == parent)
+            {
+                return;
+            }
             view.Parent = parent;
             view.Dock = DockStyle.Fill;
             view.Visible = true;
