@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using NorsaVel.NoahDataTypeCodes;
 using IxbeVel.MeasurementMetaData.Interface;
 using BriteMex.Diagnostics;
+using BriteMex.Plugin.Cam.Common;
 using BriteMex.Plugin.Cam.Logic;
 using BriteMex.Plugin.Cam.Logic.Configuration;
 
@@ -21,7 +22,15 @@ namespace BriteMex.Plugin.Cam
         // notifications meant for this plug-in are passed on to other plug-ins again.
         private const int ModuleIdOfMyself = PluginNumber.VideoOtoscopy;
 
+        // The live picture's test modality, which shows the live feed in a floating window for the
+        // other modules' OTOcam buttons.
+        private const string LiveTmTypeName = "BriteMex.Plugin.Cam.WebCamTm.LiveTm";
+
         private readonly DataHandler dataHandler;
+        private bool sessionRead;
+        private ITestModality activeTestModality;
+        private ICameraRemoteControl camera;
+        private int liveFeedPartnerId;
 
         public CamPlugin()
         {
@@ -39,6 +48,7 @@ namespace BriteMex.Plugin.Cam
         /// </summary>
         public void MakeNewSession(bool loadingData)
         {
+            sessionRead = true;
             dataHandler.DeleteAllImagesLocally();
             if (loadingData)
                 dataHandler.GetActionsFromKernel();
@@ -64,20 +74,41 @@ namespace BriteMex.Plugin.Cam
         {
         }
 
-        public ITestModality ActiveTestModality { get; set; }
+        /// <summary>
+        /// A video otoscopy screen is shown. A plug-in made after the session was started or opened
+        /// (the kernel starts sessions only in the plug-ins it has) reads that session's pictures first.
+        /// </summary>
+        public ITestModality ActiveTestModality
+        {
+            get { return activeTestModality; }
+            set
+            {
+                if (value != null && !sessionRead)
+                {
+                    sessionRead = true;
+                    dataHandler.GetActionsFromKernel();
+                }
+                activeTestModality = value;
+            }
+        }
 
         public void Stop()
         {
         }
 
         /// <summary>
-        /// Notifications addressed to this module stop here; all others go out through
-        /// SendNotification.
+        /// Notifications addressed to this module stop here (another module's OTOcam button shows or
+        /// hides the floating live feed); all others go out through SendNotification.
         /// </summary>
         public void Notify(INotification notification)
         {
             if (notification.DestinationModuleId == ModuleIdOfMyself)
+            {
+                var liveFeedRequest = notification as ShowFloatingLiveFeedNotification;
+                if (liveFeedRequest != null)
+                    ShowOrHideFloatingLiveFeed(liveFeedRequest);
                 return;
+            }
 
             if (SendNotification != null)
                 SendNotification(this, new NotificationEventArgs(notification));
@@ -85,6 +116,39 @@ namespace BriteMex.Plugin.Cam
 
         public event NotificationEventHandler PostNotification;
         public event NotificationEventHandler SendNotification;
+
+        /// <summary>
+        /// The live picture's test modality, as the kernel hands it out, shows or hides the live feed
+        /// in its floating window. When that window closes, the module that opened it is told where
+        /// it was (the answer to its request).
+        /// </summary>
+        private void ShowOrHideFloatingLiveFeed(ShowFloatingLiveFeedNotification request)
+        {
+            if (camera == null)
+            {
+                var handout = new HandoutTestModalityInstanceNotification(this, LiveTmTypeName);
+                MyKernelAccess.Instance.Notify(handout);
+                camera = handout.TestModalityInstance as ICameraRemoteControl;
+                if (camera == null)
+                    return;
+                camera.Closed += (sender, e) =>
+                {
+                    if (SendNotification != null)
+                        SendNotification(this, new NotificationEventArgs(new ShowFloatingLiveFeedNotification(liveFeedPartnerId, IntPtr.Zero, e.Value,
+                            ShowFloatingLiveFeedNotification.ActionEnum.CloseWindow, ShowFloatingLiveFeedNotification.ButtonStateEnum.Enabled, true)));
+                };
+            }
+
+            if (request.Action == ShowFloatingLiveFeedNotification.ActionEnum.OpenWindow)
+            {
+                liveFeedPartnerId = request.SourceModuleId;
+                camera.Show(request.WindowPositionAndState, request.Owner);
+            }
+            else
+            {
+                camera.Hide();
+            }
+        }
 
         /// <summary>
         /// Only video otoscopy actions are converted; all other actions give null.
