@@ -302,13 +302,14 @@ namespace NorsaVel.NoahDataTypeCodes
 
         #region Loudness scaling action status (408): the loudness-scaling actions of each ear
         LoudnessScalingActionStatusLeft = LoudnessScaling_L, LoudnessScalingActionStatusRight = LoudnessScaling_R,
-        // names 224 Session.ExternalReportingDataProvider consumes: the session record, and its comment after the codes above
+        // names 224 Session.ExternalReportingDataProvider consumes: the session record, and its comment (the session's
+        // note, the journal's entry)
         SessionId_Session = Session,
-        DataCollectorId_SessionComment = REM_WM+3,
+        DataCollectorId_SessionComment = JournalEntry,
         #endregion
         // aud-logic: names 423 uses (other version)
         // (423 writes and reads its audiogram actions under these names; codes stay below the instance bits)
-        AudioGram = Audiogram, AudiometricData = Audiogram, BekesyAndToneCurves = Audiogram, FreeFieldAudiogram = Audiogram, NoahAction = DataCollectorId_SessionComment+1,
+        AudioGram = Audiogram, AudiometricData = Audiogram, BekesyAndToneCurves = Audiogram, FreeFieldAudiogram = Audiogram, NoahAction = REM_WM+4,
         // names the vsm state store (509) uses (area vsm)
         None = Illegal,
         // names the vsm data handler (180) uses: its audiogram (format 200) and the speech mapping of each ear

@@ -70,9 +70,9 @@ namespace IxbeVel.Session.ExternalReportingDataProvider
                 var existing = _theData.FirstOrDefault( x => x.DataId == action.ActionData.ActionId.DateTime );
                 if( existing != null ) _theData.Remove( existing );
 
-                // The comment is cloned so later changes by the host do not reach the stored copy;
-                // the cast throws if the data is not a cloneable string.
-                _theData.Add( new SessionCommentContainer( (string)( (ICloneable)action.MeasurementData ).Clone(), action.ActionData.ActionId.DateTime ) );
+                // The comment is cloned so later changes by the host do not reach the stored copy; its
+                // text is the clone's (the journal's data gives its note).
+                _theData.Add( new SessionCommentContainer( ( (ICloneable)action.MeasurementData ).Clone().ToString(), action.ActionData.ActionId.DateTime ) );
             }
         }
 

@@ -20,5 +20,11 @@ namespace BriteMex.Plugin.Journal
         {
             return new JournalData(Text);
         }
+
+        /// <summary>The note, as the kernel's report takes the session's comment.</summary>
+        public override string ToString()
+        {
+            return Text;
+        }
     }
 }
