@@ -286,12 +286,12 @@ namespace IxbeVel.Immittance.Interface
     NoTest,
     // Members of the version the callers use (imm2).
     None,
-    T0,
-    S2,
-    R1,
     Immittance,
     // Aliases last, so that the members above keep values of their own.
     R0 = Idle,
+    T0 = Tymp,
+    S2 = TympAndReflex,
+    R1 = ReflexScreening,
     T1 = Tymp,
     ManualT1 = TympManual,
     E1 = ETFP,
@@ -303,7 +303,7 @@ namespace IxbeVel.Immittance.Interface
     Healthcheck = 36868,
     Preview = 36869,
     RecallData = 36870,
-    TympAndReflexScreening = 36871,
+    TympAndReflexScreening = TympAndReflex,
     NoMeasurementType = None,
     TympReflex = TympAndReflex,
     // Members of the version 339 (the Zodiac device) uses.
@@ -398,15 +398,17 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm2).
     Contralateral,
     E226Hz,
-    ProbeTip,
-    ProbeTone,
-    Tymp,
     // Members of the version the callers use (imm2).
     Control,
     ControlManual,
     // Aliases last, so that the members above keep values of their own.
     ScreenerProbe = Screener,
     DiagnosticProbe = Diagnostic,
+    // The test model's (333) names of the probes the devices report: the diagnostic probe tip, the
+    // screener's probe tone.
+    ProbeTip = Diagnostic,
+    ProbeTone = Screener,
+    Tymp = Screener,
     // Members of the version the presentation (331) uses (imm-331).
     ClosedEar = 36864,
     IH = 36865,
