@@ -216,6 +216,9 @@ internal sealed class TympMeasurementSettingsValidator
             case TympMeasurementSettingId.OutOfRangeContinueToNextMeas:
                 // This is only cast, with no list of allowed values, and it falls back to true.
                 return item.Value.SafeCast(true, _log);
+            // The mark the plug-in's options (455) set once they have handed over their settings.
+            case TympMeasurementSettingId.SettingsInitialized:
+                return item.Value.SafeCast(false, _log);
             default:
                 throw new ArgumentOutOfRangeException("ValidateSingleSetting says: I cannot handle this TympMeasurementSettingId: " + item.Key);
         }
@@ -231,30 +234,30 @@ internal sealed class TympMeasurementSettingsValidator
             case TympMeasurementSettingId.SettingUseScreening:
             {
                 // An enabled flag is always kept. A disabled flag is kept as false only when the
-                // new or old measurement type still needs it; otherwise it is dropped.
+                // other one stays in use; otherwise it is dropped, so one of the two is always used.
                 if ((bool)item.Value)
                     return true;
 
-                var useScreeningNew = msInfo.GetNewUseScreening();
-                // An explicit new choice overrides the old measurement type. When the new choice
-                // is off, the flag is dropped.
-                if (useScreeningNew.HasValue)
-                    return !useScreeningNew.Value ? null : (bool?)false;
+                var useTympNew = msInfo.GetNewUseTymp();
+                // An explicit new choice of the other flag overrides the old measurement type.
+                // When that choice is off, the flag is dropped.
+                if (useTympNew.HasValue)
+                    return !useTympNew.Value ? null : (bool?)false;
 
-                // With no new choice, false is kept only when the old measurement type was a
-                // reflex type.
-                return !msInfo.OldMeasurementType.IsReflex() ? null : (bool?)false;
+                // With no new choice of tymp, false is kept only when the old measurement type
+                // was a tymp type.
+                return !msInfo.OldMeasurementType.IsTymp() ? null : (bool?)false;
             }
             case TympMeasurementSettingId.SettingUseTymp:
             {
                 if ((bool)item.Value)
                     return true;
 
-                var useTympNew = msInfo.GetNewUseTymp();
-                if (useTympNew.HasValue)
-                    return !useTympNew.Value ? null : (bool?)false;
+                var useScreeningNew = msInfo.GetNewUseScreening();
+                if (useScreeningNew.HasValue)
+                    return !useScreeningNew.Value ? null : (bool?)false;
 
-                return !msInfo.OldMeasurementType.IsTymp() ? null : (bool?)false;
+                return !msInfo.OldMeasurementType.IsReflex() ? null : (bool?)false;
             }
             default:
                 throw new ArgumentOutOfRangeException("ValidateNonSingleSetting says: I cannot handle this TympMeasurementSettingId: " + item.Key);

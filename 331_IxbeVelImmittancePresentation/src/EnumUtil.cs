@@ -195,7 +195,8 @@ namespace IxbeVel.Immittance.Presentation
 
     /// <summary>
     /// Derives the new tri-state value from the previous measurement type and the tymp toggle: Tymp
-    /// gives null when toggled and true otherwise, TympReflex the reverse, Reflex always false.
+    /// gives null when toggled and true otherwise, reflex screening alone the reverse, TympReflex
+    /// always false.
     /// </summary>
     public static bool? GetNewBool(MeasurementType oldMeasurementType, bool tympToggle)
     {
@@ -204,9 +205,9 @@ namespace IxbeVel.Immittance.Presentation
       {
         case MeasurementType.Tymp:
           return tympToggle ? (bool?)null : true;
-        case MeasurementType.TympReflex:
+        case MeasurementType.ReflexScreening:
           return notToggle ? (bool?)null : true;
-        case MeasurementType.Reflex:
+        case MeasurementType.TympReflex:
           return false;
         default:
           throw new ArgumentOutOfRangeException("Unknown MeasurementType: " + oldMeasurementType);

@@ -29,26 +29,27 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         // Members of the version the callers use.
         None,
         OutOfRangeContinueToNextMeas,
-        SettingDiagnosticMethodEndPressure,
-        SettingDiagnosticMethodMinPressure,
-        SettingDiagnosticMethodStopCriterium,
-        SettingScreeningMethodCdTonepeakDisabled,
-        SettingScreeningMethodEndPressure,
-        SettingScreeningMethodMinPressure,
-        SettingScreeningMethodStopCriterium,
-        SettingStimulusProbeTonePressureSweepDirection,
-        SettingStimulusProbeTonePressureSweepDirectionCommon,
-        SettingStimulusProbeTonePressureSweepSpeed,
-        SettingStimulusProbeTonePressureSweepSpeedCommon,
         SettingStimulusProbeTonePressureSweepUsage,
-        SettingUseScreening,
-        SettingUseTymp,
-        SettingsInitialized,
-        SweepSpeedDiagnostic,
-        SweepSpeedScreener,
-        SwitchOffTympTypeCalculation,
-        TympTypeCalculationDiagnostic,
-        TympTypeCalculationTymp,
+        // The validator's (328) and the query model's (328) names of the settings above.
+        SettingDiagnosticMethodEndPressure = MaximumPressureDiagnostic,
+        SettingDiagnosticMethodMinPressure = MinimumPressureDiagnostic,
+        SettingDiagnosticMethodStopCriterium = StopCriteriumDiagnostic,
+        SettingScreeningMethodCdTonepeakDisabled = TympTypeCalculationEnabledScreener,
+        SettingScreeningMethodEndPressure = MaximumPressureScreener,
+        SettingScreeningMethodMinPressure = MinimumPressureScreener,
+        SettingScreeningMethodStopCriterium = StopCriteriumScreener,
+        SettingStimulusProbeTonePressureSweepDirection = SweepDirectionScreener,
+        SettingStimulusProbeTonePressureSweepDirectionCommon = SweepDirectionDiagnostic,
+        SettingStimulusProbeTonePressureSweepSpeed = PumpSpeedScreener,
+        SettingStimulusProbeTonePressureSweepSpeedCommon = PumpSpeedDiagnostic,
+        SettingUseScreening = UseScreening,
+        SettingUseTymp = UseTymp,
+        SettingsInitialized = InitializedCompleted,
+        SweepSpeedDiagnostic = PumpSpeedDiagnostic,
+        SweepSpeedScreener = PumpSpeedScreener,
+        SwitchOffTympTypeCalculation = TympTypeCalculationEnabledDiagnostic,
+        TympTypeCalculationDiagnostic = TympTypeCalculationEnabledDiagnostic,
+        TympTypeCalculationTymp = TympTypeCalculationEnabledScreener,
         // Members of the version the callers use (imm455).
         SweepDir = SweepDirectionScreener,
         Plus = MaximumPressureScreener,
@@ -74,13 +75,13 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         StopCriteriaSf = StopCriteriumScreener,
         StopCriteriaDf = StopCriteriumDiagnostic,
         // Members of the version the callers use (imm458): the adapter reads RecordVentilation(Df)
-        // from the probes' TympTypeCalculationEnabled; IsReflex/IsNotReflex come from the measurement type.
+        // from the probes' TympTypeCalculationEnabled; IsReflex/IsNotReflex (screening, tymp used) from the measurement type.
         RecordVentilation = TympTypeCalculationEnabledScreener,
         RecordVentilationDf = TympTypeCalculationEnabledDiagnostic,
-        IsReflex = 36864,
-        IsNotReflex = 36865,
+        IsReflex = UseScreening,
+        IsNotReflex = UseTymp,
         // Members of the version the presentation (331) uses (imm-331).
-        UserSelectedReflex = 36866,
-        UserSelectedTymp = 36867
+        UserSelectedReflex = UseScreening,
+        UserSelectedTymp = UseTymp
     }
 }
