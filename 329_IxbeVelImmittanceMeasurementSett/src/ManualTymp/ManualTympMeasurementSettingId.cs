@@ -11,10 +11,11 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.ManualTymp
         ResetPressure,
         DesiredManualTympPressure,
         // Members of the version the callers use.
-        DesiredPressure,
         MeasurementSequence,
         None,
         // Members of the version the callers use (imm455).
         NULL = Unknown,
+        // The presentation's (331) and the validator's name of the pressure the user sets.
+        DesiredPressure = DesiredManualTympPressure,
     }
 }
