@@ -27,11 +27,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         AutoStimulus1000Hz,
         AutoStimulus500Hz,
         DecayPresentationOrder,
-        InitializedFromProvider,
         MeasureReflexDecayOperations,
         NotAssigned,
-        SequencePresentationOrder,
-        SequenceSignalTypes,
         SettingDecayMethodAutoStimulus,
         SettingDecayMethodIncreaseLevelSize,
         SettingDecayMethodInterStimInterval,
@@ -49,6 +46,10 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         SettingDecayMethodStimulusOutput,
         // Members of the version the callers use (imm2).
         DecayStimulusOutput,
+        // The query model's (328) names of the settings the validator takes under the names above.
+        InitializedFromProvider = InitializedCompleted,
+        SequencePresentationOrder = DecayPresentationOrder,
+        SequenceSignalTypes = ReflexDecayAutoStimulus,
         // The level 333's reflex sink writes for each decay curve: the decay's stimulus level.
         StimulusLevel = ManualStimulusLevel,
         // Members of the version the callers use (imm455).

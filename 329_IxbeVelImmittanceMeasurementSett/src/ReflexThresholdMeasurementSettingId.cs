@@ -29,32 +29,33 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         InitializedCompleted,
         // Members of the version the callers use.
         ContraStimulusType,
-        CriterionValue,
         DevicedBump,
-        HighRangeStimulusStartLevel,
-        IncludeContra,
-        IncludeContraHearingLossInSequencer,
-        IncludeIpsi,
-        IncludeIpsiHearingLossInSequencer,
         IncludePulsedBilateralInSequencer,
-        InitializedFromProvider,
-        LowRangeStimulusStartLevel,
         ManualLevel,
         None,
         NotSet,
         ReflexThresholdStimulus,
-        StimulusOutputMultisignal,
         // Members of the version the callers use (imm2).
         ThrStimulusOutput,
+        // The validator's and the settings info's (328) names of the settings above.
+        CriterionValue = ThresholdCriterion,
+        HighRangeStimulusStartLevel = StimulusStartLevel,
+        LowRangeStimulusStartLevel = StimulusStartLevelNoise,
+        IncludeIpsi = IncludeIpsiThresholdInAutoSequence,
+        IncludeContra = IncludeContraThresholdInAutoSequence,
+        IncludeIpsiHearingLossInSequencer = IncludeIpsiThresholdInAutoSequence,
+        IncludeContraHearingLossInSequencer = IncludeContraThresholdInAutoSequence,
+        StimulusOutputMultisignal = ManualStimulusOutput,
+        InitializedFromProvider = InitializedCompleted,
         // Members of the version the callers use (imm455).
         ReflexAutoStimulus = ReflexThresholdAutoStimulus,
         StimulusLevel = ManualStimulusLevel,
-        ContraThresholdInAutoSequenceInitialized = ThrStimulusOutput + 1,
+        ContraThresholdInAutoSequenceInitialized = InitializedCompleted,
         IncludeContraThresholdInAutoSequenceValue = IncludeContraThresholdInAutoSequence,
         IncludeIpsiThresholdInAutoSequenceValue = IncludeIpsiThresholdInAutoSequence,
         ReflexThresholdAutoStimulusValue = ReflexThresholdAutoStimulus,
         SignalTypeValue = ManualSignalType,
-        ThresholdCriterionValue = ContraThresholdInAutoSequenceInitialized + 1,
+        ThresholdCriterionValue = ThrStimulusOutput + 1,
         ThresholdSearchValue = ThresholdSearch,
         TheContraStimulus = ContraStimulus,
         // Members of the version the callers use (imm458): the adapter reads them through
@@ -68,7 +69,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         StimulusStartLevelRt = StimulusStartLevel,
         StimulusStartLevelRtNoise = StimulusStartLevelNoise,
         StimulusMaxLevelRt = StimulusMaxLevel,
-        AutoStimulusLevelNarrow = 36864,
-        AutoStimulusLevelNoise = 36865
+        AutoStimulusLevelNarrow = StimulusStartLevel,
+        AutoStimulusLevelNoise = StimulusStartLevelNoise
     }
 }

@@ -362,8 +362,11 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
             var s = item.Key; // Shorthand
             switch (s)
             {
-                // This setting is never stored, because null is filtered out by the caller.
+                // These settings are never stored, because null is filtered out by the caller. The
+                // decay options dialog (331) sends its chosen tones both as this list and as the
+                // auto stimulus, which is stored.
                 case ReflexDecayMeasurementSettingId.MeasureReflexDecayOperations:
+                case ReflexDecayMeasurementSettingId.SelectedStimulusTypes:
                     return null;
                 case ReflexDecayMeasurementSettingId.PreTime:
                     return ValidatePreTime(item.Value);
@@ -386,6 +389,9 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
                     return ValidateBool(item.Key, item.Value);
                 case ReflexDecayMeasurementSettingId.ReflexDecayAutoStimulus:
                     return ValidateReflexDecayAutoStimulus(item.Value);
+                // The mark the plug-in's options (455) set once they have handed over their settings.
+                case ReflexDecayMeasurementSettingId.InitializedFromProvider:
+                    return item.Value.SafeCast(false, _log);
                 default:
                     throw new ArgumentOutOfRangeException("ValidateSingleSetting says: Unexpected MeasurementSettingId: " + item.Key);
             }

@@ -87,15 +87,12 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
                     case ReflexThresholdMeasurementSettingId.ManualStimulusLevel:
                         _manualStimulusLevel = (double)setting.Value;
                         break;
-                    case ReflexThresholdMeasurementSettingId.StimulusOutputMultisignal:
                     case ReflexThresholdMeasurementSettingId.ManualStimulusOutput:
                         ManualStimulusOutput = (StimulusOutput)setting.Value;
                         break;
-                    case ReflexThresholdMeasurementSettingId.IncludeIpsi:
                     case ReflexThresholdMeasurementSettingId.IncludeIpsiThresholdInAutoSequence:
                         IncludeIpsiThresholdInAutoSequence = (bool)setting.Value;
                         break;
-                    case ReflexThresholdMeasurementSettingId.IncludeContra:
                     case ReflexThresholdMeasurementSettingId.IncludeContraThresholdInAutoSequence:
                         IncludeContraThresholdInAutoSequence = (bool)setting.Value;
                         break;

@@ -357,6 +357,9 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
                     return ValidateThresholdSearch(item.Value);
                 case ReflexThresholdMeasurementSettingId.IncludePulsedBilateralInSequencer:
                     return ValidateBool(ReflexThresholdMeasurementSettingId.IncludePulsedBilateralInSequencer, item.Value);
+                // The mark the plug-in's options (455) set once they have handed over their settings.
+                case ReflexThresholdMeasurementSettingId.InitializedFromProvider:
+                    return ValidationUtil.SafeCast(item.Value, false, _log);
                 default:
                     throw new ArgumentOutOfRangeException("ValidateSingleSetting says: Unexpected MeasurementSettingId: " + item.Key);
             }
