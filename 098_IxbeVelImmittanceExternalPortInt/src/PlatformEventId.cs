@@ -45,7 +45,8 @@ namespace IxbeVel.Immittance.ExternalPort.Interface
         Reflex = ReflexLatencyActivated,
         CheckProbeTones = ETFPActivated,
         TympCompare = TympCompareActivated,
-        // Members of the version the presentation (331) uses (imm-331).
-        LinkPressed = 36864
+        // Members of the version the presentation (331) uses (imm-331): the manual tymp screen's
+        // activation (456 ManualTympTm).
+        LinkPressed = ManualTympActivated
     }
 }
