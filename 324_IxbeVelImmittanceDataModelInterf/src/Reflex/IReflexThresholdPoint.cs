@@ -77,7 +77,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         Searching = 36867,
         SetToNR = 36868,
         Suprathreshold = 36869,
-        Threshold = 36870,
+        Threshold = Found,
         // Members of the version the reports (332) use (imm-331).
         ThresholdFound = Found,
         NoAcousticReflex = ReflexAbsent,
