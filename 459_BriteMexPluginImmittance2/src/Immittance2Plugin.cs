@@ -112,9 +112,14 @@ namespace BriteMex.Plugin.Immittance2
             get { return null; }
         }
 
+        /// <summary>
+        /// The device selection page, as the event adapter opens it on the screens' request: the
+        /// device chosen there becomes the device manager's current device.
+        /// </summary>
         public Control[] GetWizardPages()
         {
-            return null;
+            var viewModel = DiContainerClass.Instance.Resolve<IxbeVel.Immittance.Presentation.Wizard.IDeviceSelectionVM>();
+            return new Control[] { new WpfWizardPage(new IxbeVel.Immittance.Presentation.Wizard.DeviceSelectionView(), viewModel, BriteMex.Utility.Properties.Resources.strSelectDevice) };
         }
 
         public void WizardOpen(bool open)
