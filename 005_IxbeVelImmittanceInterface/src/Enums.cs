@@ -273,22 +273,24 @@ namespace IxbeVel.Immittance.Interface
     AwaitingManualTymp,
     YRecorder,
     ETFP,
-    // Members of the version the callers use.
-    Tpp,
     // Members of the version the callers use (imm).
     Reflex,
     ReflexDiagnostic,
     ReflexSequence,
     Decay,
     ReflexLocator,
-    ManualTest,
-    AutoTest,
-    NoTest,
     // Members of the version the callers use (imm2).
     None,
     Immittance,
     // Aliases last, so that the members above keep values of their own.
     R0 = Idle,
+    // No test running: the online values' (326) type until the device reports one, and the demo
+    // Zodiac's (325) until its first test.
+    Tpp = Idle,
+    NoTest = Idle,
+    // The demo Zodiac's (325) types while its tymp runs, manual or automatic.
+    ManualTest = TympManual,
+    AutoTest = Tymp,
     T0 = Tymp,
     S2 = TympAndReflex,
     R1 = ReflexScreening,
