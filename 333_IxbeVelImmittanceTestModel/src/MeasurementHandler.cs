@@ -341,7 +341,14 @@ namespace IxbeVel.Immittance.TestModel
 			if (!_tympController.EnsureEditableModel(true))
 				return;
 			_tympController.SetMeasurementInfo(_isSequence);
-			if (!_reflexController.EnsureEditableModel(true))
+			// The reflex model belongs to the tymp model's action group (its data id): one made with
+			// a clock reading of its own would open another group, which ends the tymp model's
+			// editing, so a reflex model of another group is replaced by one of the tymp's group.
+			var tympGroup = GetCurrentTymp().Id;
+			var reflexModel = _reflexController.GetCurrentModel();
+			if (reflexModel == null || reflexModel.Id != tympGroup
+				? !_reflexController.CreateNewActiveModel(tympGroup)
+				: !_reflexController.EnsureEditableModel(true))
 				return;
 			_reflexController.SetMeasurementInfo(_isSequence);
 
