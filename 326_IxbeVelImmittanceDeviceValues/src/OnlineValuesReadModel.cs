@@ -218,9 +218,10 @@ namespace IxbeVel.Immittance.DeviceValues
 
         private void UpdateTpp(TympId tympId, bool forceUpdate = false)
         {
-            // Events for a model that is not the controller's current one are ignored. This also
-            // means GetCurrentModel below refers to the same model.
-            if (this._tympController.GetCurrentModelId() != tympId)
+            // Events for a model that is not the controller's current one are ignored, and so is an
+            // ear change while there is no current model yet. This also means GetCurrentModel
+            // below refers to the same model.
+            if (this._tympController.GetCurrentModelId() != tympId || tympId == null)
             {
                 return;
             }
