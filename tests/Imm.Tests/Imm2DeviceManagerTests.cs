@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using BriteMex.Diagnostics;
 using BriteMex.Kernel.DiContainer;
 using BriteMex.Kernel.Logic.Service;
@@ -10,9 +11,15 @@ using BriteMex.Plugin.Immittance2;
 using BriteMex.Plugin.Immittance2.DiContainer;
 using IxbeVel.Immittance.ConfigurationSettings.Interface;
 using IxbeVel.Immittance.DataController.Interface.Patient;
+using IxbeVel.Immittance.DataController.Interface.Tymp;
+using IxbeVel.Immittance.DataModel.Interface.Tymp;
 using IxbeVel.Immittance.DemoDevices;
 using IxbeVel.Immittance.DeviceValues.Interface;
+using IxbeVel.Immittance.ExternalPort.Interface;
+using IxbeVel.Immittance.Interface;
+using IxbeVel.Immittance.MeasurementSettings.Interface.Tymp;
 using IxbeVel.Immittance.OtoFlex.Interface;
+using IxbeVel.Immittance.Presentation.TympScreening;
 using IxbeVel.Immittance.Presentation.Wizard;
 using IxbeVel.Immittance.TestModel.Interface;
 using Jalvetro.Framework.DI.Interface.Initialize;
@@ -20,6 +27,7 @@ using Jalvetro.Framework.Libraries.UnityShell;
 using NUnit.Framework;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
 using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
+using ValdaVan.Modules.Common.EventProcessingPresentation.Interface;
 
 namespace Imm.Tests
 {
@@ -39,8 +47,12 @@ namespace Imm.Tests
             public void Register(Uri resourceDictionaryUri) { }
         }
 
-        [Test]
-        public void TheKnownOtoflexIsOfferedByThePluginsDeviceManagerAndConnects()
+        /// <summary>
+        /// The plug-in's container as the kernel builds it (397's scan of the output folder, 401's
+        /// instances and resolver handed to the plug-in), with the demo OTOflex behind the OTOflex
+        /// interface, and the OTOflex the plug-in's configuration remembers (455 ConfigurationSettings).
+        /// </summary>
+        static JalvetroUnityContainer PluginContainer(Immittance2Plugin plugin)
         {
             // As 397 DiContainer.CreateContainer: the kernel's own key over the output folder.
             var keys = new List<byte[]> { typeof(DiContainer).Assembly.GetName().GetPublicKey() };
@@ -55,41 +67,113 @@ namespace Imm.Tests
             var real = otoflex.Single();
             otoflex[0] = new SimpleRegistrationInfo(real.Interface, new TypeImplementation(typeof(OtoFlexDemoDevice).Assembly.Location, typeof(OtoFlexDemoDevice).FullName));
 
-            using (var container = new JalvetroUnityContainer(keys))
-            using (var plugin = new Immittance2Plugin())
-            {
-                // As 401 ServiceInterface builds the kernel's container and hands its resolver on.
-                container.Initialize(new NoResources(), scan);
-                container.AddInstance(TrackingAnalyst.Instance.InnerTracker);
-                container.AddInstance(OdsTrace.Instance.Logger);
-                container.AddInstance(new WinFormSyncObject());
-                container.Resolve<IDomainCommandProcessor>();
-                var resolver = (IDiResolver)Activator.CreateInstance(typeof(ServiceInterface).Assembly.GetType("BriteMex.Kernel.Logic.Service.ResolverClass"),
-                    BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { container }, null);
-                ((LazyResolver)container.Resolve<Jalvetro.Framework.DI.Interface.ILazyResolve>()).SetResolver(resolver);
-                ((IDiDependent)plugin).SetResolver(resolver);
+            var container = new JalvetroUnityContainer(keys);
+            // As 401 ServiceInterface builds the kernel's container and hands its resolver on.
+            container.Initialize(new NoResources(), scan);
+            container.AddInstance(TrackingAnalyst.Instance.InnerTracker);
+            container.AddInstance(OdsTrace.Instance.Logger);
+            container.AddInstance(new WinFormSyncObject());
+            container.Resolve<IDomainCommandProcessor>();
+            var resolver = (IDiResolver)Activator.CreateInstance(typeof(ServiceInterface).Assembly.GetType("BriteMex.Kernel.Logic.Service.ResolverClass"),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { container }, null);
+            ((LazyResolver)container.Resolve<Jalvetro.Framework.DI.Interface.ILazyResolve>()).SetResolver(resolver);
+            ((IDiDependent)plugin).SetResolver(resolver);
 
+            DiContainerClass.Instance.Resolve<IMessenger>().Send(new SetConfigurationSettingsCommand(new TransactionId(), new Dictionary<ConfigurationSettingId, object>
+                { { ConfigurationSettingId.KnownDevices, new PersistedDeviceList { new PersistedDeviceInfo("OTOflex 100", "DEMO", "1234", "0017E9000001", ImmittanceProvider.OtoFlex) } } }));
+            return container;
+        }
+
+        /// <summary>
+        /// The device selection page (331), as the plug-in's wizard pages (GetWizardPages) and its
+        /// event adapter show it (made here: Mono's scan cannot read 331, whose WPF views do not
+        /// load), finished with the one device offered.
+        /// </summary>
+        static IImmittanceDevice ChooseOnTheWizardPage(IImmittanceDeviceManager manager)
+        {
+            var selection = new DeviceSelectionVM(manager);
+            var device = selection.Devices.Single();
+            selection.SelectedDevice = device;
+            Assert.IsTrue(selection.Finish());
+            return device;
+        }
+
+        [Test]
+        public void TheKnownOtoflexIsOfferedByThePluginsDeviceManagerAndConnects()
+        {
+            using (var plugin = new Immittance2Plugin())
+            using (PluginContainer(plugin))
+            {
                 var messenger = DiContainerClass.Instance.Resolve<IMessenger>();
-                // The OTOflex the plug-in's configuration remembers (455 ConfigurationSettings).
-                messenger.Send(new SetConfigurationSettingsCommand(new TransactionId(), new Dictionary<ConfigurationSettingId, object>
-                    { { ConfigurationSettingId.KnownDevices, new PersistedDeviceList { new PersistedDeviceInfo("OTOflex 100", "DEMO", "1234", "0017E9000001", ImmittanceProvider.OtoFlex) } } }));
                 var connected = new List<bool>();
                 messenger.Register<DeviceConnectionStateChangedEvent>(this, e => connected.Add(e.Connected));
 
                 var manager = DiContainerClass.Instance.Resolve<IImmittanceDeviceManager>();
                 DiContainerClass.Instance.Resolve<IDeviceHandler>();
                 Assert.IsNotNull(DiContainerClass.Instance.Resolve<IPatientController>());
-                // The device selection page the plug-in's event adapter opens (made here: Mono's scan
-                // cannot read 331, whose WPF views do not load), then the control panel's connect command.
-                var selection = new DeviceSelectionVM(manager);
-                var device = selection.Devices.Single();
+                var device = ChooseOnTheWizardPage(manager);
                 Assert.IsInstanceOf<OtoFlexDemoDevice>(device);
-                selection.SelectedDevice = device;
-                Assert.IsTrue(selection.Finish());
+                Assert.AreSame(device, manager.CurrentDevice);
+                // The control panel's connect command.
                 manager.CurrentDevice.Connect();
 
                 Assert.IsTrue(device.IsConnected);
                 CollectionAssert.Contains(connected, true);
+            }
+        }
+
+        /// <summary>
+        /// The tymp screening screen made active (456 TympScreeningTm: the tymp settings, then its
+        /// platform event), the demo OTOflex chosen on the wizard page and connected, and the
+        /// control panel's play button (331 TympButtonPanelVm's PlayButtonVm) pressed: 333's
+        /// measurement handler starts a tymp on the device (tymp alone, the default selection),
+        /// and the curve ends in the tymp model, with no exception dialog on the way.
+        /// </summary>
+        [Test]
+        public void TheControlPanelsPlayButtonMeasuresATympOnTheChosenDeviceAndStoresIt()
+        {
+            var previous = SynchronizationContext.Current;
+            // The plug-in's settings providers are made on the program's UI thread, whose context they keep.
+            SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+            // The exception dialogs of the plug-in's event adapter, handed to the test instead.
+            var errors = new List<Exception>();
+            ExceptionEventHandler error = errors.Add;
+            ExceptionHandler.DispatchDialogs = true;
+            ExceptionHandler.ExceptionReceived += error;
+            try
+            {
+                using (var plugin = new Immittance2Plugin())
+                using (PluginContainer(plugin))
+                {
+                    plugin.SendNotification += (s, e) => (e.Notification as BeginEditingNotification)?.Response(true);
+                    var resolver = DiContainerClass.Instance;
+                    var messenger = resolver.Resolve<IMessenger>();
+                    var completed = new ManualResetEvent(false);
+                    messenger.Register<TympCurveCompletedEvent>(this, e => completed.Set());
+
+                    messenger.Send(new SetActiveMeasurementSettingsCommand(new TransactionId(), TympMeasurementSettingsModelId.UniqueId));
+                    resolver.Resolve<IPlatformClient>().Process(PlatformEventId.Wakeup);
+                    ChooseOnTheWizardPage(resolver.Resolve<IImmittanceDeviceManager>()).Connect();
+                    // Only a Zodiac reports itself controllable, through 333's Zodiac status sink; the
+                    // demo Zodiac (325) is a WPF window Mono cannot make, so its report is sent here.
+                    messenger.Send(new UpdateControllableCommand(new TransactionId(), true));
+                    var panel = new TympButtonPanelVm(resolver.Resolve<IGUIMessenger>(), resolver.Resolve<ISettingsRepository>(), resolver.Resolve<IDeviceDetailsProvider>(),
+                        null, OdsTrace.Instance.Logger, resolver.Resolve<IOnlineValues>());
+
+                    panel.PlayButtonVm.StartMeasurementCommand.Execute(null);
+
+                    Assert.IsTrue(completed.WaitOne(TimeSpan.FromSeconds(60)), "no tymp was measured");
+                    var tymp = resolver.Resolve<ITympController>().GetCurrentModel().Tests.Single();
+                    Assert.IsFalse(tymp.IsRunning);
+                    Assert.IsNotEmpty(tymp.Curve);
+                    CollectionAssert.IsEmpty(errors);
+                }
+            }
+            finally
+            {
+                ExceptionHandler.ExceptionReceived -= error;
+                ExceptionHandler.DispatchDialogs = false;
+                SynchronizationContext.SetSynchronizationContext(previous);
             }
         }
     }
