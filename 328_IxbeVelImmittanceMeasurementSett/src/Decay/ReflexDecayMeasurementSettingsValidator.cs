@@ -389,7 +389,9 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
                     return ValidateBool(item.Key, item.Value);
                 case ReflexDecayMeasurementSettingId.ReflexDecayAutoStimulus:
                     return ValidateReflexDecayAutoStimulus(item.Value);
-                // The mark the plug-in's options (455) set once they have handed over their settings.
+                // The plug-in's options' (455) pump choice, and the mark they set once they have
+                // handed over their settings.
+                case ReflexDecayMeasurementSettingId.PumpDuringStimulus:
                 case ReflexDecayMeasurementSettingId.InitializedFromProvider:
                     return item.Value.SafeCast(false, _log);
                 default:
