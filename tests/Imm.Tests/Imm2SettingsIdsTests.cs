@@ -5,6 +5,7 @@ using BriteMex.Diagnostics;
 using BriteMex.Kernel.Logic.Service;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Immittance2;
+using BriteMex.Plugin.Immittance2.Configuration.ReflexDecay;
 using BriteMex.Plugin.Immittance2.Configuration.TympScreening;
 using BriteMex.Plugin.Immittance2.SettingsAdapters;
 using IxbeVel.Immittance.DeviceValues.Interface;
@@ -182,6 +183,23 @@ namespace Imm.Tests
             var decay = Settings<IReflexDecayMeasurementSettings>(ReflexDecayMeasurementSettingsModelId.UniqueId);
             Assert.IsTrue(decay.IncludeContraDecayInAutoSequence);
             Assert.AreEqual(new[] { ReflexSignalType.Freq1kHz }, decay.GetSignalTypesRd(true));
+        }
+
+        /// <summary>
+        /// The reflex decay options the kernel hands the decay screen at start (456 ReflexDecayTm's
+        /// options page over 458's adapter), the pump running during the stimulus.
+        /// </summary>
+        [Test]
+        public void TheDecayOptionsHandedOverAtStartAreTheSettingsUsed()
+        {
+            var options = new ReflexDecayMeasurementSettings(new ReflexDecayMeasurementSettingsAdapter());
+            var saved = new ReflexDecayMeasurementSettings();
+            saved.PumpDuringStimulus = true;
+
+            options.Initialize(saved);
+
+            CollectionAssert.IsEmpty(_errors);
+            Assert.IsTrue(Settings<IReflexDecayMeasurementSettings>(ReflexDecayMeasurementSettingsModelId.UniqueId).PumpDuringStimulus);
         }
     }
 }
