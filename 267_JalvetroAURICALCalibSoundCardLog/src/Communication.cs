@@ -10,6 +10,8 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic
 {
     /// <summary>
     /// The speaker-mode commands sent to the connected AURICAL (Connection.SparcDevice); speaker n is equalizer FFx n.
+    /// The driver (420) has no command that reads the speaker mode settings back: what was last written is kept in
+    /// the configuration (Kept, saved with it) and read from there.
     /// </summary>
     public static class Communication
     {
@@ -21,6 +23,11 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic
             get { return Connection.SparcDevice; }
         }
 
+        private static PersistedConfiguration Kept
+        {
+            get { return Configuration.PersistedConfiguration; }
+        }
+
         public static void Set_DeviceInSpkMode()
         {
             Device.Execute((IDeviceCommand)Device.GetService(typeof(ISetSpeakerModeCommand)));
@@ -29,6 +36,7 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic
         public static void Disable_Calibration(SpeakerChannel spk)
         {
             Device.Execute(new WriteSpeakerModeEqValidCommand { FFx = (int)spk, valid = false });
+            Kept.EqValid[(int)spk] = false;
         }
 
         public static void Set_EQscaling(SpeakerChannel spk, double scaling_dB)
@@ -54,21 +62,28 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic
             }
             Device.Execute(new WriteSpeakerModeEqDataCommand { FFx = (int)spk });
             Device.Execute(new WriteSpeakerModeEqValidCommand { FFx = (int)spk, valid = true });
+            Kept.EqValid[(int)spk] = true;
         }
 
         public static void Set_CalibDateTime()
         {
-            Device.Execute(new WriteSpeakerModeEqDateCommand { Date = DateTime.Now.ToString(CultureInfo.InvariantCulture) });
+            string date = DateTime.Now.ToString(CultureInfo.InvariantCulture);
+            Device.Execute(new WriteSpeakerModeEqDateCommand { Date = date });
+            Kept.CalibDateTime = date;
         }
 
         public static void Set_MicOffset(double offset_dB)
         {
-            Device.Execute(new WriteSpeakerTalkBackMicOffsetCommand { Offset = (int)Math.Round(offset_dB), Date = DateTime.Now.ToString(CultureInfo.InvariantCulture) });
+            var command = new WriteSpeakerTalkBackMicOffsetCommand { Offset = (int)Math.Round(offset_dB), Date = DateTime.Now.ToString(CultureInfo.InvariantCulture) };
+            Device.Execute(command);
+            Kept.MicOffset = command.Offset;
+            Kept.MicCalibDate = command.Date;
         }
 
         public static void Set_SpkConfigInDevice(SpeakerConfig config)
         {
             Device.Execute(new WriteSpeakerModeOutputConfigCommand { StereoMode = config != SpeakerConfig.spk_PMM_builtIn, LineOut = config == SpeakerConfig.spk_1_2_lineOut });
+            Kept.SpeakerConfig = config;
         }
 
         public static bool ReadLicenseFromDevice(out byte[] license)
@@ -93,30 +108,40 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic
             return Device.Connected ? Device.DeviceInfo.SerialNumber : -1;
         }
 
-        // The driver (420) has no command that reads the speaker mode settings back.
         public static SpeakerConfig Get_SpkConfigFromDevice()
         {
-            throw new NotSupportedException("Reading the speaker configuration: no such command in the driver");
+            return Kept.SpeakerConfig;
         }
 
+        /// <summary>The PMM set-up equalizes speaker 1 (for both outputs), the others speakers 1 and 2.</summary>
         public static EQstatus Get_CalibStateFromDevice()
         {
-            throw new NotSupportedException("Reading the equalizer state: no such command in the driver");
+            bool spk1 = Kept.EqValid[(int)SpeakerChannel.Speaker_1], spk2 = Kept.EqValid[(int)SpeakerChannel.Speaker_2];
+            switch (Kept.SpeakerConfig)
+            {
+                case SpeakerConfig.None:
+                    return EQstatus.None;
+                case SpeakerConfig.spk_PMM_builtIn:
+                    return spk1 ? EQstatus.Spk_PMM_ValidEQ : EQstatus.Spk_PMM_NoEQ;
+                default:
+                    return spk1 ? (spk2 ? EQstatus.Spk_1_2_ValidEQ : EQstatus.Spk_1_ValidEQ_Spk_2_NoEQ)
+                                : (spk2 ? EQstatus.Spk_1_NoEQ_Spk_2_ValidEQ : EQstatus.Spk_1_2_NoEQ);
+            }
         }
 
         public static string Get_CalibDateTime()
         {
-            throw new NotSupportedException("Reading the calibration date: no such command in the driver");
+            return Kept.CalibDateTime;
         }
 
         public static double Get_MicOffset()
         {
-            throw new NotSupportedException("Reading the microphone offset: no such command in the driver");
+            return Kept.MicOffset;
         }
 
         public static string Get_MicCalibDate()
         {
-            throw new NotSupportedException("Reading the microphone calibration date: no such command in the driver");
+            return Kept.MicCalibDate;
         }
 
         /// <summary>The microphone calibration password, kept in the registry; empty before the first calibration.</summary>

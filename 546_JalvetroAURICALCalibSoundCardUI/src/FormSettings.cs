@@ -43,7 +43,7 @@ namespace Jalvetro.AURICALCalibSoundCard.UI
             buttonMicCalib.Click += buttonMicCalib_Click;
             buttonClose.Click += (s, e) => Close();
             Load += (s, e) => _owner.SetState(UIstate.ShowSetting);
-            FormClosed += (s, e) => _owner.SetState(UIstate.MenuSystem);
+            FormClosed += (s, e) => { _owner.SetState(UIstate.MenuSystem); _uilogic.Disconnect(); };
         }
 
         public void ShowMe(FormMain owner, UI_Logic ui_logic)
@@ -55,15 +55,13 @@ namespace Jalvetro.AURICALCalibSoundCard.UI
                 if (FormMain.IsFormAlreadyOpen(typeof(FormSettings)) == null)
                 {
                     checkMic.Checked = Configuration.PersistedConfiguration.IsCorrectMicChecked;
-                    // the device's settings are read only while it is connected
+                    // the window connects the device while it is open; its settings are read once it is connected
+                    _uilogic.ConnectCompleted -= uilogic_ConnectCompleted;
+                    _uilogic.ConnectCompleted += uilogic_ConnectCompleted;
                     if (UI_Logic.IsConnected)
-                    {
-                        SpeakerConfig config = _uilogic.GetSpeakerConfig();
-                        comboSpeakers.SelectedItem = config == SpeakerConfig.None ? null : (object)config;
-                        UpdateEqStatus();
-                        Update_MicOffset(_uilogic.Get_MicOffset());
-                        Update_MicDate(_uilogic.Get_MicDate());
-                    }
+                        ReadDeviceSettings();
+                    else
+                        _uilogic.Connect();
                     ShowDialog(_owner);
                 }
                 else
@@ -77,6 +75,21 @@ namespace Jalvetro.AURICALCalibSoundCard.UI
                 _owner.SetState(UIstate.MenuSystem);
                 _uilogic.ShowErrorMessage(Resources.Msg_SettingsNoShow + "\n\n" + ex.Message);
             }
+        }
+
+        private void uilogic_ConnectCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
+        {
+            if (UI_Logic.IsConnected)
+                ReadDeviceSettings();
+        }
+
+        private void ReadDeviceSettings()
+        {
+            SpeakerConfig config = _uilogic.GetSpeakerConfig();
+            comboSpeakers.SelectedItem = config == SpeakerConfig.None ? null : (object)config;
+            UpdateEqStatus();
+            Update_MicOffset(_uilogic.Get_MicOffset());
+            Update_MicDate(_uilogic.Get_MicDate());
         }
 
         public void Set_MicCalibStatus_picture(MicStatus status)
