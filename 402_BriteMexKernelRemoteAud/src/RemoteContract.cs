@@ -29,7 +29,8 @@ namespace BriteMex.Kernel.RemoteAud
         public RMicrophoneSelection? MicrophoneSelection;
         public short? MicLevelHeadset, MicLevelTable, MicLevelMin, MicLevelMax, StreamingLevelA, StreamingLevelB, LineInLevelA, LineInLevelB,
             PatientResponseSignalLevel;
-        public FrequencyRanges FrequencyRanges;
+        // never null (RmsHelper reads its ranges): a client's new batch carries empty ranges, i.e. none changed
+        public FrequencyRanges FrequencyRanges = new FrequencyRanges();
         public RTransType? TransType1, TransType2;
         public bool? SoundcardMode;
         public short? LevelStep;

@@ -27,8 +27,8 @@ namespace BriteMex.Plugin.Aud
         _HA_2 = Left_and_Right, _SpecialTest = Right,
         // names the configuration uses
         LeftOnly = Left, LeftRight = Left_and_Right,
-        // names of the version 424 uses
-        Contralateral = 12288, Diotic = 12289, Front = 12290, Monaural = 12291,
+        // names of the version 424 uses (Diotic: both ears, as Left_and_Right)
+        Contralateral = 12288, Diotic = Left_and_Right, Front = 12290, Monaural = 12291,
         // aud-logic: names 423 uses (other version)
         Invalid = 12292, Lateral = 12293, Route1 = 12294, Route2 = 12295, RouteCombined = 12296, SpeakerCh1 = 12297, SpeakerCh2 = 12298, SpeakerIT = 12299,
         // aud-433s: other spellings 433 uses for the ears (both ears is Left_and_Right, as Binaural)
