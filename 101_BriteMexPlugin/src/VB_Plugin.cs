@@ -274,13 +274,14 @@ namespace BriteMex.Plugin
 {
 	public enum TrayModeType
 	{
-		Undefined, AuditBasePanel, None, Gentle, ChargeIt, UI, ExternalSave, NoahPlugin, DockledTool,
-		// The command line switch /AuditBase starts the ChargeIt tray mode.
-		AuditBase = ChargeIt,
-        // aud-logic: names 423 uses (other version)
-        SilentMode = 12288,
-        // aud-ui: name 432 uses (other version)
-        ShowTrayIcon = 28672
+		Undefined, AuditBasePanel, None, Gentle, UI, ExternalSave, NoahPlugin, DockledTool,
+		// The command line switch /AuditBase starts the ChargeIt tray mode: the AuditBase panel's, which the remote
+		// audiometer (545) asks for.
+		ChargeIt = AuditBasePanel, AuditBase = ChargeIt,
+        // aud-logic: name 423 uses (other version): the tray mode in which the remote client gets the control panel's keys
+        SilentMode = AuditBasePanel,
+        // aud-ui: name 432 uses (other version): the talk-forward window is hidden while in the tray, as in DockledTool (402)
+        ShowTrayIcon = DockledTool
     }
 }
 

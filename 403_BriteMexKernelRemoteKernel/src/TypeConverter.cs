@@ -16,6 +16,13 @@ namespace BriteMex.Kernel.RemoteKernel
                     return rtm.TrayModeType.Undefined;
                 case ttm.TrayModeType.AuditBasePanel:
                     return rtm.TrayModeType.AuditBasePanel;
+                case ttm.TrayModeType.None:
+                case ttm.TrayModeType.Gentle:
+                case ttm.TrayModeType.UI:
+                case ttm.TrayModeType.ExternalSave:
+                case ttm.TrayModeType.NoahPlugin:
+                case ttm.TrayModeType.DockledTool:
+                    return (rtm.TrayModeType)value;
                 default:
                     throw new ArgumentOutOfRangeException("No such TrayModeType: " + value.ToString());
             }
