@@ -46,5 +46,22 @@ namespace Aud.Tests
             Assert.AreEqual(FileOperation.OpenResult.WrongHash, FileOperation.Open(path, key, out read));
             File.Delete(path);
         }
+
+        /// <summary>
+        /// A file opened in the service window (412 ServiceWindowVM) goes to the uploader (411) for the device the
+        /// window opened (WindowLogic: the Astera, or the AURICAL or A450), which checks the device's sockets for
+        /// its transducers first: here the sockets hold no calibration read from a device.
+        /// </summary>
+        [Test]
+        public void AFileOpenedForTheAsteraOrTheA450IsCheckedAgainstTheirSockets()
+        {
+            var set = new CalibratedTransducerSet(TransducerCategory.TDH39, Position.Right, Position.Left) { ApplicationId = "Calibration" };
+            foreach (var device in new BriteMex.Plugin.Aud.Data.AlligatorDevice[] { new BriteMex.Plugin.Aud.Data.AlligatorDevice(), new BriteMex.Plugin.Aud.Data.SparcAudDevice(true) })
+            {
+                var uploader = new OtoCalUploader(device, set, Position.BC, false);
+
+                Assert.AreEqual(PreUploadCheck.Result.SocketNotCalibrated, uploader.PreUploadCheck.Status);
+            }
+        }
     }
 }
