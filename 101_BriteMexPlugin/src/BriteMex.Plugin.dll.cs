@@ -2292,10 +2292,10 @@ namespace BriteMex.Plugin
         stRight = Right,
         // aud-logic: names 423 uses (other version)
         All = 0x2000, Unchanged = 0x4000, Unknown = Undefined,
-        // aud-ui: names the audio device (421) uses
-        MS21Binaural = 0x8000,
-        MS21LeftEar = 0x400000,
-        MS21RightEar = 0x800000,
+        // aud-ui: names the audio device (421) uses: the ear a multi-speaker result is saved as
+        MS21Binaural = Both,
+        MS21LeftEar = Left,
+        MS21RightEar = Right,
         // Name the vsm simulator (512 MultiFilterWrapper) uses for both ears.
         Stereo = Both,
         // aud-ui: names the patient response gradient (059) uses

@@ -1078,6 +1078,16 @@ namespace BriteMex.Plugin.Aud.Logic
                     deltaMeasurementSettings.DLIPoint.ModSize =
                         MeasurementSettingsHelper.GetPreviousModSize_dB10(measurementSettings.DLIPoint.ModSize);
                     break;
+                // The 1 dB steps (432's ChangeLevel: the MLD view's level spinners) act on the channel
+                // they name, 10 cB at a time.
+                case MeasurementSettingsChange.Increase1dBChannel1Intensity:
+                case MeasurementSettingsChange.Decrease1dBChannel1Intensity:
+                    deltaMeasurementSettings.TonePoint.Intensity1 = (short)(measurementSettings.TonePoint.Intensity1 + (change == MeasurementSettingsChange.Increase1dBChannel1Intensity ? 10 : -10));
+                    break;
+                case MeasurementSettingsChange.Increase1dBChannel2Intensity:
+                case MeasurementSettingsChange.Decrease1dBChannel2Intensity:
+                    deltaMeasurementSettings.TonePoint.Intensity2 = (short)(measurementSettings.TonePoint.Intensity2 + (change == MeasurementSettingsChange.Increase1dBChannel2Intensity ? 10 : -10));
+                    break;
 
                 case MeasurementSettingsChange.ToneFreqStepUp:		//Calibration Tone frequency
                 case MeasurementSettingsChange.ToneFreqStepDown:	//Calibration Tone frequency

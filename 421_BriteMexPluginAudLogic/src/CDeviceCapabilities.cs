@@ -219,8 +219,8 @@ namespace BriteMex.Plugin.Aud.Logic
             {
                 return false;
             }
-            // A transducer that is listed counts only when its status is Headset; any other status
-            // returns false.
+            // A transducer that is listed counts only when its status is Headset (OK, available);
+            // any other status returns false.
             return (_transducerInfoList[transducer].Status == TransducerStatus.Headset);
         }
 

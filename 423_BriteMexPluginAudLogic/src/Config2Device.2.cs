@@ -421,10 +421,20 @@ namespace BriteMex.Plugin.Aud.Logic
             {
                 case TM.AC_A0:
                 case TM.Speech:
+                case TM.QuickSIN:
+                case TM.ANL:
+                case TM.LipRead:
+                case TM.Generic:
                 case TM.FreeSpeech:
                 case TM.Ispeech:
                     SetDeviceTracking(measSettings, configParam);
                     break;
+                case TM.Pediatric:
+                case TM.SISI:
+                case TM.ABLB:
+                case TM.DLI:
+                case TM.Bekesy:
+                case TM.Tinnitus:
                 case TM.Bone:
                 case TM.SDT:
                 case TM.BST:

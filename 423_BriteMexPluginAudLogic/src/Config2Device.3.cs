@@ -244,6 +244,8 @@ namespace BriteMex.Plugin.Aud.Logic
                 case global::BriteMex.Plugin.Aud.TM.LOUD:
                     measSettings.SetDeviceContinuousChanged(false, channel);
                     break;
+                case global::BriteMex.Plugin.Aud.TM.ANL:
+                case global::BriteMex.Plugin.Aud.TM.Generic:
                 case global::BriteMex.Plugin.Aud.TM.NONE:
                 case global::BriteMex.Plugin.Aud.TM.LAST:
                 case global::BriteMex.Plugin.Aud.TM.UNDEFINED:
@@ -377,6 +379,8 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
                 // Tinnitus and loudness scaling are always driven as pulsed by
                 // SetDeviceContinuous, so nothing is stored back for them.
+                case global::BriteMex.Plugin.Aud.TM.ANL:
+                case global::BriteMex.Plugin.Aud.TM.Generic:
                 case global::BriteMex.Plugin.Aud.TM.NONE:
                 case global::BriteMex.Plugin.Aud.TM.TIN:
                 case global::BriteMex.Plugin.Aud.TM.LOUD:

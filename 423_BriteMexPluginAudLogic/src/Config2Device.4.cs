@@ -91,6 +91,10 @@ namespace BriteMex.Plugin.Aud.Logic
                 // and are listed as deliberate no-ops.
                 default:
                     throw new ArgumentOutOfRangeException("activeTM");
+                case TM.LoudnessScaling:
+                case TM.QuickSIN:
+                case TM.ANL:
+                case TM.Generic:
                 case TM.when_not_in_tm:
                 case TM.TIN:
                 case TM.Native_Extension_TM_Code:
@@ -187,6 +191,10 @@ namespace BriteMex.Plugin.Aud.Logic
                 // extension modes are accepted silently.
                 default:
                     throw new ArgumentOutOfRangeException("activeTM");
+                case TM.LoudnessScaling:
+                case TM.QuickSIN:
+                case TM.ANL:
+                case TM.Generic:
                 case TM.when_not_in_tm:
                 case TM.TIN:
                 case TM.Native_Extension_TM_Code:
@@ -425,6 +433,10 @@ namespace BriteMex.Plugin.Aud.Logic
                     MeasurementSettingsHelper.SetDevicePulsedChanged(measSettings,
                     configParam.BekesyMeasurementSettings.Pulsed, activeTM, BriteMex.Plugin.Aud.Channel.Channel2, configParam);
                     break;
+                case TM.LoudnessScaling:
+                case TM.QuickSIN:
+                case TM.ANL:
+                case TM.Generic:
                 case TM.when_not_in_tm:
                 case TM.LRT:
                 case TM.ABL:
@@ -471,6 +483,10 @@ namespace BriteMex.Plugin.Aud.Logic
                     // unchanged value returns without checking the mode.
                     default:
                         throw new ArgumentOutOfRangeException("activeTM");
+                    case TM.LoudnessScaling:
+                    case TM.QuickSIN:
+                    case TM.ANL:
+                    case TM.Generic:
                     case TM.when_not_in_tm:
                     case TM.LRT:
                     case TM.ABL:

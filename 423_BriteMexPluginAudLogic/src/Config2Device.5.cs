@@ -32,6 +32,8 @@ namespace BriteMex.Plugin.Aud.Logic
             switch (activeTM)
             {
                 case TM.Tone:
+                case TM.ANL:
+                case TM.Generic:
                 case TM.Speech:
                     if (channel == Channel.Channel1)
                     {
@@ -169,6 +171,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case TM.Audiometer:
+                case TM.LipRead:
                 case TM.None:
                     // Returning here skips the helper call, so the device keeps its current
                     // transducer and routing.
@@ -240,6 +243,8 @@ namespace BriteMex.Plugin.Aud.Logic
             switch (activeTM)
             {
                 case TM.Tone:
+                case TM.ANL:
+                case TM.Generic:
                 case TM.Speech:
                 case TM.QuickSIN:
                 case TM.BKB_SIN:
@@ -331,6 +336,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 case TM.MLD:
                 // DiotecBone and DiotecAir are set in software only, so that nothing is to be set here.
                 case TM.Audiometer:
+                case TM.LipRead:
                 case TM.None:
                     break;
 
@@ -388,6 +394,9 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case TM.Speech:
+                case TM.ANL:
+                case TM.LipRead:
+                case TM.Generic:
                 case TM.HINT_HSM:
                     if (channel == Channel.Channel1)
                     {
@@ -522,6 +531,9 @@ namespace BriteMex.Plugin.Aud.Logic
                     case TM.HINT_HSM:
                     case TM.Bekesy:
                     case TM.Audiometer:
+                    case TM.ANL:
+                    case TM.LipRead:
+                    case TM.Generic:
                     case TM.None:
                         break;
 
@@ -575,6 +587,9 @@ namespace BriteMex.Plugin.Aud.Logic
                     case TM.Bekesy:
                     case TM.LoudnessScaling:
                     case TM.Tinnitus:
+                    case TM.ANL:
+                    case TM.LipRead:
+                    case TM.Generic:
                     case TM.None:
                         break;
 

@@ -98,6 +98,10 @@ namespace BriteMex.Plugin.Aud.Logic
                     MeasurementSettingsHelper.SetDeviceDLIModSizeChanged(measSettings, activeTm,
                         configParam.DLIMeasurementSettings.Channel2.StepSizeSpecialTest);
                     break;
+                case TM.Speech:
+                case TM.Pediatric:
+                case TM.ANL:
+                case TM.Generic:
                 case TM.Undefined:
                 case TM.AC:
                 case TM.BC:
@@ -149,6 +153,10 @@ namespace BriteMex.Plugin.Aud.Logic
                             configParam.DLIMeasurementSettings.Channel2.StepSizeSpecialTest =
                                 MeasurementSettingsHelper.GetValueModSizeDLI(measSettings);
                     break;
+                case TM.Speech:
+                case TM.Pediatric:
+                case TM.ANL:
+                case TM.Generic:
                 case TM.Undefined:
                 case TM.AC:
                 case TM.BC:
@@ -351,6 +359,10 @@ namespace BriteMex.Plugin.Aud.Logic
             switch (activeTM)
             {
                 case TM.AC:
+                case TM.Speech:
+                case TM.Pediatric:
+                case TM.ANL:
+                case TM.Generic:
                 case TM.BC:
                 case TM.QuickSIN:
                 case TM.AudiometricUR:

@@ -608,8 +608,10 @@ internal partial class Config2Device : IDisposable
     }
 
     /// <summary>
-    /// This maps the active test mode to the mode the device runs. Several plugin modes share Tone
-    /// or Incremental, and an unlisted mode throws.
+    /// This maps the active test mode to the mode the device runs. Several plugin modes share Tone,
+    /// Speech or Incremental, and an unlisted mode throws. The special tests run in the device's
+    /// own SISI, ABLB and DLI modes, the speech-based tests in speech mode, as their audiometer
+    /// panels expect.
     /// </summary>
     private AudiometerTestMode TestModeFromTM(TM activeTM)
     {
@@ -618,11 +620,26 @@ internal partial class Config2Device : IDisposable
             case TM.TMOff:
             case TM.PureToneTest:
             case TM.BekesyTest:
+            case TM.Pediatric:
+            case TM.Tinnitus:
+            case TM.LoudnessScaling:
             case TM.UserDefinedLevelTest:
             case TM.ULDTest:
             case TM.OAETest:
             case TM.Remote:
                 return AudiometerTestMode.Tone;
+            case TM.Speech:
+            case TM.QuickSIN:
+            case TM.ANL:
+            case TM.LipRead:
+            case TM.Generic:
+                return AudiometerTestMode.Speech;
+            case TM.SISI:
+                return AudiometerTestMode.Sisi;
+            case TM.ABLB:
+                return AudiometerTestMode.Ablb;
+            case TM.DLI:
+                return AudiometerTestMode.Dli;
             case TM.HughsonWestlakeTest:
                 return AudiometerTestMode.HughsonWestlake;
             case TM.ImmittanceMeasurement:

@@ -278,7 +278,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 case AudNotificationID.FrequencyResolution:
                     // Resolution is handled through the bundle, not as a single command. The
                     // helper decides from the active mode which values apply.
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDeviceFrequencyResolution(
                         msToDevice,
                         _config,
@@ -1106,7 +1106,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.MonitorSpeaker:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDeviceMonitorSpeaker(msToDevice, _config);
                     break;
 
@@ -1129,7 +1129,7 @@ namespace BriteMex.Plugin.Aud.Logic
 
                 case AudNotificationID.SpeechWordCounterMode:
                 case AudNotificationID.WordCounterMode:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     MeasurementSettingsHelper.SetDeviceWordCounterModeChange(
                         msToDevice,
                         _config.SpeechMeasurementSettings.WordCounterMode);
@@ -1161,14 +1161,14 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.TurnMaskingOffOnStore:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     MeasurementSettingsHelper.SetDeviceTurnMaskingOffOnStore(
                         msToDevice,
                         _config.ToneMeasurementSettings.TurnMaskingOffOnStore);
                     break;
 
                 case AudNotificationID.ResetLevelOnTransducerChange:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     // General behaviour flags like this one are sent in every mode through the
                     // bundle.
                     MeasurementSettingsHelper.SetDeviceResetLevelOnTransducerChange(
@@ -1177,7 +1177,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.TurnOffMaskingWhenChangingEar:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     MeasurementSettingsHelper.SetDeviceTurnOffMaskingWhenChangingEar(
                         msToDevice,
                         _config.GeneralMeasurementSettings.TurnOffMaskingWhenChangingEar);

@@ -1312,6 +1312,12 @@ namespace BriteMex.Plugin.Aud.Logic
 					if (insertPhoneSelection == InsertPhoneSelection.Tubal_IP30) return ep_Right && ep_Left;
 					return ep_Right;
 
+				case TransducerSelection.InsertPhone:
+					return config.IsTransducerAvailable(Transducers.ACInsertRight) && config.IsTransducerAvailable(Transducers.ACInsertLeft);
+
+				case TransducerSelection.HF_Phone:
+					return config.IsTransducerAvailable(Transducers.ACHFPhoneRight) && config.IsTransducerAvailable(Transducers.ACHFPhoneLeft);
+
 				case TransducerSelection.SoundField:
 					var sfSpeaker1 = config.IsTransducerAvailable(Transducers.SfSpeaker1);
 					var sfSpeaker2 = config.IsTransducerAvailable(Transducers.SfSpeaker2);
@@ -1346,6 +1352,7 @@ namespace BriteMex.Plugin.Aud.Logic
 				case TM.LoudnessScaling:
 				case TM.MLD:
 				case TM.Bekesy:
+				case TM.Tinnitus:
 				case TM.Pediatric:
 					if (pulsed) 
 						return TPresentType.pres_Pulsed; 
@@ -1353,6 +1360,10 @@ namespace BriteMex.Plugin.Aud.Logic
 						return TPresentType.pres_Continuous;
 					return TPresentType.pres_PulseInverted; 
 				 
+				case TM.QuickSIN:
+				case TM.ANL:
+				case TM.LipRead:
+				case TM.Generic:
 				case TM.Speech: 
 					return TPresentType.pres_Continuous; 
 				 
@@ -1569,6 +1580,7 @@ namespace BriteMex.Plugin.Aud.Logic
 			switch (activeTM)
 			{
 				case TM.Speech:
+				case TM.LipRead:
 				case TM.TAT:
 				case TM.BEAR:
 				case TM.BSA:
@@ -2532,6 +2544,9 @@ namespace BriteMex.Plugin.Aud.Logic
 					if (channel == Channel.One) signal = config.ToneMeasurementSettings.Channel1.Signal;
 					if (channel == Channel.Two) signal = config.ToneMeasurementSettings.Channel2.Signal;
 					break;
+				case TM.ANL:
+				case TM.LipRead:
+				case TM.Generic:
 				case TM.Speech:
 					if (channel == Channel.One) signal = config.SpeechMeasurementSettings.Channel1.Signal;
 					if (channel == Channel.Two) signal = config.SpeechMeasurementSettings.Channel2.Signal;
@@ -2544,6 +2559,8 @@ namespace BriteMex.Plugin.Aud.Logic
 					if (channel == Channel.One) signal = config.LoudnessScalingMeasurementSettings.Signal;
 					break;
 
+				case TM.QuickSIN:
+				case TM.Tinnitus:
 				case TM.NotInTM:
 				case TM.ABLB:
 				case TM.SISI:

@@ -82,7 +82,6 @@ namespace BriteMex.Plugin.Aud.Logic
                 case TM.FreeField:
                 case TM.LongText:
                 case TM.Bekesy:
-                case TM.WRS:
                 case TM.Tinnitus:
                 case TM.ANL:
                 case TM.Pediatric:

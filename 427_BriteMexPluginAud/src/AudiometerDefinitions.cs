@@ -40,14 +40,14 @@ namespace BriteMex.Plugin.Aud
         ToneMcl,
         Mld,
         Dli,
-        // names the demo and manual devices use
-        Tone = ManualThreshold, FreeField = 13, AudiometerMode = 14,
+        // names the demo and manual devices use; the manual audiometer starts in its AudiometerMode as the demo starts in Tone
+        Tone = ManualThreshold, FreeField = 13, AudiometerMode = ManualThreshold,
 		// name 235's unit-test factory uses
 		Speciale = 15,
         // names of the version 424 uses
         ABLB = 12288, MLD = 12289,
-        // aud-logic: names 423 uses (other version)
-        A_NU = 12290, Air = 12291, AirLeftMasking = 12292, AirRightMasking = 12293, BekesyManual = 12294, BekesySweep = 12295, BekesyTracking = 12296, Bone = 12297, BoneConduction = 12298, ContinuousPlot = 12299, DLI = Dli, DLT = 12301, Free = 12302, HFID = 12303, HFIgnC = 12304, HFU = 12305, HFUgnC = 12306, Hi100Mode = 12307, HighFreqAutoTracking = 12308, HughsonWestlake = 12309, Incremental = 12310, Loudness = 12311, LoudnessBalance = 12312, LoudnessScaling = 12313, MLB = 12314, MPS = 12315, MPS_A_NU = 12316, MPS_L1L2 = 12317, MldTest = 12318, Pulsed = 12319, PureTone = 12320, SISI = Sisi, SpeechAudiometry = 12322, SpeechLeftMasking = 12323, SpeechRightMasking = 12324, Tdt = 12325, TwoTone = 12326, UserResponseControlled = 12327,
+        // aud-logic: names 423 uses (other version); MldTest is the MLD test
+        A_NU = 12290, Air = 12291, AirLeftMasking = 12292, AirRightMasking = 12293, BekesyManual = 12294, BekesySweep = 12295, BekesyTracking = 12296, Bone = 12297, BoneConduction = 12298, ContinuousPlot = 12299, DLI = Dli, DLT = 12301, Free = 12302, HFID = 12303, HFIgnC = 12304, HFU = 12305, HFUgnC = 12306, Hi100Mode = 12307, HighFreqAutoTracking = 12308, HughsonWestlake = 12309, Incremental = 12310, Loudness = 12311, LoudnessBalance = 12312, LoudnessScaling = 12313, MLB = 12314, MPS = 12315, MPS_A_NU = 12316, MPS_L1L2 = 12317, MldTest = Mld, Pulsed = 12319, PureTone = 12320, SISI = Sisi, SpeechAudiometry = 12322, SpeechLeftMasking = 12323, SpeechRightMasking = 12324, Tdt = 12325, TwoTone = 12326, UserResponseControlled = 12327,
         // aud-ui: names the audiometer driver (413) uses
         SisiTest = Sisi,
         DliTest = Dli,

@@ -174,7 +174,13 @@ namespace BriteMex.Plugin.Aud
         // Added 2015-10-11 for Oldenburg
         Intensity,
         // aud-logic: names 423 uses (other version); SetRouting is the routing the ear buttons set, SetTransducer, SetAidedCondition and SetSignal the transducer, aided condition and signal buttons and keys set, SetMaskerOnOff the masking channel on/off, DLIMeasureState and DliStoreTPoint the ACP keypad's DLI start/stop and store
-        ABStoreTPoint = 12288, Ach23_Broadband = 12289, Ach25_Narrowband = 12290, AreSpeechAndNoiseSeparated = 12291, ChangeArrowButtonsDuration = 12292, ChangeMeasurementSetting = 12293, ChangeMicrophoneSelection = 12294, ChangeMikcalDuration = 12295, ChangeMikcalMovingDuration = 12296, ChangeSpeechRecordingType = 12297, ChangeVraDuration = 12298, ClosePC = 12299, CommentCount = 12300, CurrentCdDrive = 12301, DLIMeasureState = DliState, DLPOAEStoreTPoint = 12303, DbDown = 12304, DliStoreTPoint = StoreDLIData, Frequency = 12306, Inverse = 12307, LevelStep1 = 12308, LoadDefaultSettings_VraLeft = 12309, LoadDefaultSettings_VraRight = 12310, MasterVolumeUp = 12311, Measurement = 12312, Media = 12313, MldPresentationMode = 12314, MultiSpeaker = 12315, NameChannel = 12316, ProcedureActivate = 12317, QuickSinContPlayback = 12318, QuickSinSelectedTestItem = 12319, RBLDStoreTPoint = 12320, ResetTests = 12321, ResetTestsSpeechAbove = 12322, SISIStorePointAndProceed = 12323, SOAEStoreTPoint = 12324, SPACStepSizeSpecialTest = 12325, SetAidedCondition = AidedCondition, SetDevice = 12327, SetMaskerOnOff = ChannelOnOff, SetModulationType = 12329, SetProcIsActive = 12330, SetReference = 12331, SetRouting = Routing, SetSignal = Stimulus, SetSmallCalibrationPlayStopState = 12334, SetTransducer = Transducer, ShowHideExternalSpeechDevice = 12336, ShowHideHibernate = 12337, ShowHideMaskerDialog = 12338, ShowHideMikcalDialog = 12339, Signal = 12340, SingelStimulus = 12341, SmallCalibrationAbortStop = 12342, Snr = 12343, SnrMode = 12344, SoundSource = 12345, Space = 12346, SpeechFiveDownTenUpOrLader = 12347, SpeechMethod = 12348, SpeechMinimumResponses = 12349, StartingIntensityBasedOnPta = 12350, StepSize = 12351, StimulusLock = 12352, StoreSpeechPointAndProceed = 12353, SwitchChannel = 12354, THTapeStepSize = 12355, THTapeStepSizeSpecialTest = 12356, THTapeTrack = 12357, ToneFiveDownTenUpOrLader = 12358, WaveListId = 12359,
+        // (and Config2Device's option commands, each the command for the option it sends: Frequency, Measurement, Media, Snr, SnrMode,
+        // WaveListId, SetModulationType (pulsed), Signal, SetDevice (transducer), NameChannel (a channel's speaker), Space (multi-speaker
+        // save-as), StimulusLock, THTapeTrack (tracking), the step sizes, five-up-ten-down, speech method and responses, CD drive, word
+        // count, MLD presentation and QuickSIN playback; SoundSource the Dragonfly panel's sound source); the ACP's store key in
+        // speech, SISI and ABLB (StoreSpeechPointAndProceed, SISIStorePointAndProceed, ABStoreTPoint) and its frequency keys
+        // (ChangeMeasurementSetting, a measurement-setting change as StimulusOnOff carries out)
+        ABStoreTPoint = StoreToneData, Ach23_Broadband = 12289, Ach25_Narrowband = 12290, AreSpeechAndNoiseSeparated = 12291, ChangeArrowButtonsDuration = 12292, ChangeMeasurementSetting = StimulusOnOff, ChangeMicrophoneSelection = 12294, ChangeMikcalDuration = 12295, ChangeMikcalMovingDuration = 12296, ChangeSpeechRecordingType = 12297, ChangeVraDuration = 12298, ClosePC = 12299, CommentCount = TotalWordCount, CurrentCdDrive = CdDrive, DLIMeasureState = DliState, DLPOAEStoreTPoint = 12303, DbDown = 12304, DliStoreTPoint = StoreDLIData, Frequency = ToneFrequencyChange, Inverse = 12307, LevelStep1 = 12308, LoadDefaultSettings_VraLeft = 12309, LoadDefaultSettings_VraRight = 12310, MasterVolumeUp = 12311, Measurement = ToneMeasurementType, Media = SpeechMeasurementType, MldPresentationMode = MLDPresentationModeChange, MultiSpeaker = 12315, NameChannel = SpeakerConfigurationChange, ProcedureActivate = 12317, QuickSinContPlayback = ContPlayback, QuickSinSelectedTestItem = 12319, RBLDStoreTPoint = 12320, ResetTests = 12321, ResetTestsSpeechAbove = 12322, SISIStorePointAndProceed = StoreSisiData, SOAEStoreTPoint = 12324, SPACStepSizeSpecialTest = DLIModSize, SetAidedCondition = AidedCondition, SetDevice = Transducer, SetMaskerOnOff = ChannelOnOff, SetModulationType = Pulse, SetProcIsActive = 12330, SetReference = 12331, SetRouting = Routing, SetSignal = Stimulus, SetSmallCalibrationPlayStopState = 12334, SetTransducer = Transducer, ShowHideExternalSpeechDevice = 12336, ShowHideHibernate = 12337, ShowHideMaskerDialog = 12338, ShowHideMikcalDialog = 12339, Signal = Stimulus, SingelStimulus = 12341, SmallCalibrationAbortStop = 12342, Snr = SpeechMeasurementSNRinDB, SnrMode = SpeechMeasurementSnrMode, SoundSource = SoundSourceSelection, Space = MultiSpeakerSaveAsChange, SpeechFiveDownTenUpOrLader = FiveUpTenDownSpeech, SpeechMethod = SpeechSrtMethod, SpeechMinimumResponses = SpeechRequiredResponses, StartingIntensityBasedOnPta = 12350, StepSize = 12351, StimulusLock = StimLock, StoreSpeechPointAndProceed = StoreSpeechData, SwitchChannel = 12354, THTapeStepSize = StepSize, THTapeStepSizeSpecialTest = dBStepSpecialTest, THTapeTrack = Tracking, ToneFiveDownTenUpOrLader = FiveUpTenDownTone, WaveListId = WordListName,
         // aud-logic: names 423 uses (other version): switching the masking is switching its channel on or off
         SwitchMasking = ChannelOnOff,
         // aud-plugin: names 410 uses (other version): masking on/off (its channel on/off); Featherlight has no counterpart
@@ -222,9 +228,10 @@ namespace BriteMex.Plugin.Aud
         // aud-433: the easy panels' ear buttons in multi-speaker mode choose the ear the result is saved as
         // (the ear state MeasCondHelper.IsLeft/IsRight read there), their masking button switches the masking channel
         SetEar = MultiSpeakerSaveAsChange, SetEarState = MultiSpeakerSaveAsChange, ChangeMultiSpeakerMode = MultiSpeakerSaveAsChange, ChangeNarrowBandOnoff = ChannelOnOff,
-        // aud-433: commands of 433 with no counterpart here (432 builds no command for them yet)
+        // aud-433: commands of 433 with no counterpart here (432 builds no command for them yet); the loudness scaling
+        // panel's GenericMeasurementSettingsChange is the measurement-setting change StimulusOnOff carries out
         DeletePatOfCh1 = 22606, DeletePatOfCh2 = 22607,
-        GenericMeasurementSettingsChange = 22608, SetAudiogramMode = 22609, SetLevelLock = 22610, TalkForwardDialog = 22611, ToneDecrement = 22612,
+        GenericMeasurementSettingsChange = StimulusOnOff, SetAudiogramMode = 22609, SetLevelLock = 22610, TalkForwardDialog = 22611, ToneDecrement = 22612,
         // aud-432b: names 430's tone and MLD views send (other version): undoing the store is deleting the point at the current settings (432 builds DeleteData for both, channel 2 as stimulus for the second); the MLD graph's double click has no counterpart
         UndoStoreData = DeleteData, UndoStoreDataChannel2 = DeleteData2, MldGraphDoubleClick = 28691,
         // aud-430: commands 430's special-test views and monitor form send, under the member whose command 432 builds
@@ -343,8 +350,8 @@ namespace BriteMex.Plugin.Aud
     {
         Mastoid,
         Forehead,
-        // names of the version 424 uses
-        Tone_100 = 12288,
+        // names of the version 424 uses: its first bone conductor is the mastoid one
+        Tone_100 = Mastoid,
         // aud-ui: names the audiometer driver (413) uses
         ForeHead = Forehead,
         // aud-remote: name the remote audiometer (402) uses: the right bone conductor is BC2, the forehead one

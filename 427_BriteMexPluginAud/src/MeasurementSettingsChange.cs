@@ -130,8 +130,9 @@ namespace BriteMex.Plugin.Aud
         /// MS: "Frequency- Repeated"
         /// </summary>
         FrequencyDownRepeated,
-        // aud-logic: names 423 uses (other version); Idle (the Bekesy test's stop) and Off (the VRA's stop) switch the stimulus off
-        Idle = StimulusOffCh1, ManualFreqChangeFirstDown_Frequency = 12289, ManualFreqChangeFirstUp_Frequency = 12290, ManualFreqChangeRepeatDown_Frequency = 12291, ManualFreqChangeRepeatUp_Frequency = 12292, Off = StimulusOffCh1,
+        // aud-logic: names 423 uses (other version); Idle (the Bekesy test's stop) and Off (the VRA's stop) switch the stimulus off,
+        // the ACP's manual frequency keys (first press and held) step the tone frequency
+        Idle = StimulusOffCh1, ManualFreqChangeFirstDown_Frequency = ToneFreqStepDown, ManualFreqChangeFirstUp_Frequency = ToneFreqStepUp, ManualFreqChangeRepeatDown_Frequency = ToneFreqStepDown, ManualFreqChangeRepeatUp_Frequency = ToneFreqStepUp, Off = StimulusOffCh1,
         // aud-ui: names the audio device (421) uses
         ABLBDone = 20480,
         ABLBInit = 20481,
@@ -156,13 +157,15 @@ namespace BriteMex.Plugin.Aud
         StimulusOnCh2 = 20500,
         SweepFreqStepDown = 20501,
         SweepFreqStepUp = 20502,
-        ToneFreqStepDown = 20503,
-        ToneFreqStepUp = 20504,
+        // the tone frequency step is "Frequency-"/"Frequency+" (433's loudness scaling panel sends those)
+        ToneFreqStepDown = FrequencyDown,
+        ToneFreqStepUp = FrequencyUp,
         // aud-plugin: names 410 uses (other version): the interrupter keys switch the tone (AltGr) on the stimulus channel
         // and the noise (Space) on the other one
         EarState = 28672, SwToneOff = StimulusOffCh1, SwWarbleToneOff = StimulusOffCh1, SwNoiseOff = StimulusOffCh2, SwNoiseMaskingOff = StimulusOffCh2,
-        // aud-ui: names 432 sends (1 dB level steps per channel, the DLI arrow keys, the word-list presenter)
-        Increase1dBChannel1Intensity = 28677, Decrease1dBChannel1Intensity = 28678, Increase1dBChannel2Intensity = 28679, Decrease1dBChannel2Intensity = 28680, StimulusRightUp = 28681, StimulusLeftDown = 28682, WordListPresenter = 28683,
+        // aud-ui: names 432 sends (1 dB level steps per channel, the DLI arrow keys: in a running DLI test they step the
+        // modulation size, the word-list presenter)
+        Increase1dBChannel1Intensity = 28677, Decrease1dBChannel1Intensity = 28678, Increase1dBChannel2Intensity = 28679, Decrease1dBChannel2Intensity = 28680, StimulusRightUp = ModSizeStepUpDLI, StimulusLeftDown = ModeSizeStepDownDLI, WordListPresenter = 28683,
         // aud-432: the interrupter keys' switch-on counterparts of SwToneOff/SwWarbleToneOff/SwNoiseOff/SwNoiseMaskingOff (410 KeyDownHandler)
         SwToneOn = StimulusOnCh1, SwWarbleToneOn = StimulusOnCh1, SwNoiseOn = StimulusOnCh2, SwNoiseMaskingOn = StimulusOnCh2,
         // aud-432: 430's tone view buttons and spinners, under the changes the audio device (421) carries out: "1"

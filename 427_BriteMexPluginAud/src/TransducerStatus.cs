@@ -27,7 +27,7 @@ namespace BriteMex.Plugin.Aud
         TransducertypeNotCalibrated = 20481,
         // aud-ui: names the Itera/Xeta driver (418) uses
         NoTransducer = NotPresent,
-        // aud-ui: names the audio device (421) uses
-        Headset = 20482,
+        // aud-ui: names the audio device (421) uses: a transducer it may use (Headset) is one that is available (OK)
+        Headset = OK,
     }
 }

@@ -66,8 +66,9 @@ namespace BriteMex.Plugin.Aud
         Speaker3 = FFSpeaker3, Speaker4 = FFSpeaker4, Speaker5 = FFSpeaker5, Speaker_1 = FFSpeaker1,
         Speaker_2 = FFSpeaker2, Insert_1 = ACInsertLeft, Insert_2 = ACInsertRight, Headphone_1 = ACLFPhoneLeft,
         Headphone_2 = ACLFPhoneRight, BoneTransducer_1 = BCMastoid, BoneTransducer_2 = BCForehead,
-        // names of the version 424 uses
-        BoneConductor100 = 12288, BoneConductor200 = 12289, HpLt = 12290, HpRt = 12291, PhnLt = 12292, PhnRt = 12293, SfSpeaker1 = 12294, SfSpeaker1Right = 12295, SfSpeaker2 = 12296, SfSpeaker2Right = 12297,
+        // names of the version 424 uses: its first and second bone conductor, its phones and its two sound-field
+        // speakers are the mastoid and forehead conductors, the phones and the first two speakers here
+        BoneConductor100 = BCMastoid, BoneConductor200 = BCForehead, HpLt = 12290, HpRt = 12291, PhnLt = ACLFPhoneLeft, PhnRt = ACLFPhoneRight, SfSpeaker1 = FFSpeaker1, SfSpeaker1Right = 12295, SfSpeaker2 = FFSpeaker2, SfSpeaker2Right = 12297,
         // aud-ui: names the audiometer driver (413) uses
         Speaker500 = FFSpeaker1,
         Speaker4000 = FFSpeaker2,
