@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Aud.UI
             {
                 IMeasurementSettings measSettings;
                 service.Audiometer.GetMeasurementSettings(out measSettings);
-                var verifySettings = new MeasurementSettings();
+                var verifySettings = new MeasurementSettings(false);
                 // No lower bound is applied here. A null current level gives a null sum, which
                 // fails the short cast.
                 verifySettings.TonePoint.Intensity1 = (short) (measSettings.TonePoint.Intensity1 - 200);

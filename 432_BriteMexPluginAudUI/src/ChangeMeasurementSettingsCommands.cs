@@ -288,6 +288,8 @@ namespace BriteMex.Plugin.Aud.UI
                     !Audiometer.DeviceCapabilities.CanStoreToneData) &&
                     (measurementSettings.MeasCond.TestMode != AudiometerTestMode.Mld ||
                     !Audiometer.DeviceCapabilities.CanStoreToneData) &&
+                    (measurementSettings.MeasCond.TestMode != AudiometerTestMode.Ablb ||
+                    !Audiometer.DeviceCapabilities.CanStoreToneData) &&
                     (measurementSettings.MeasCond.TestMode != AudiometerTestMode.DLI ||
                     !Audiometer.DeviceCapabilities.CanStoreToneData) &&
                     (measurementSettings.MeasCond.TestMode != AudiometerTestMode.SISI ||

@@ -247,7 +247,7 @@ namespace BriteMex.Plugin.Aud.UI
             if(!MeasCondHelper.IsChannel1Noise(measSettings.MeasCond, measSettings.TonePoint.Intensity1) && !MeasCondHelper.IsChannel2Noise(measSettings.MeasCond, measSettings.TonePoint.Intensity2))
                 return;
 
-            MeasurementSettings newSettings = new MeasurementSettings();
+            MeasurementSettings newSettings = new MeasurementSettings(false);
             //Set new frequency
             newSettings.TonePoint.Freq2 = newSettings.TonePoint.Freq1 = newPoint.Freq1;
 

@@ -23,7 +23,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         protected override MeasurementSettings GetMeasurementSettings()
         {
-            var ms = new MeasurementSettings();
+            var ms = new MeasurementSettings(false);
 
             IMeasurementSettings measSet;
             this.Audiometer.GetMeasurementSettings(out measSet);

@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         protected override MeasurementSettings GetMeasurementSettings()
         {
-            var ms = new MeasurementSettings();
+            var ms = new MeasurementSettings(false);
 
             Logic.MeasurementSettingsHelper.SetDeviceMonitorChannelOnChanged(ms, this.TheNewValue, this.Channel);
 

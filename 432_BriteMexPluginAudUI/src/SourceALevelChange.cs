@@ -67,7 +67,7 @@ namespace BriteMex.Plugin.Aud.UI
                 newValue = maxValue;
             }
 
-            var ms = new MeasurementSettings();
+            var ms = new MeasurementSettings(false);
 
             Logic.MeasurementSettingsHelper.SetDeviceSourceAChanged(ms, newValue);
 
@@ -136,7 +136,7 @@ namespace BriteMex.Plugin.Aud.UI
                 newValue = maxValue;
             }
 
-            var ms = new MeasurementSettings();
+            var ms = new MeasurementSettings(false);
 
             Logic.MeasurementSettingsHelper.SetDeviceSourceBChanged(ms, newValue);
 
@@ -162,7 +162,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         protected override MeasurementSettings GetMeasurementSettings()
         {
-            return new MeasurementSettings
+            return new MeasurementSettings(false)
             {
                 InterCom =
                 {
@@ -188,7 +188,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         protected override MeasurementSettings GetMeasurementSettings(IMeasurementSettings currentMeasSettings)
         {
-            var result = new MeasurementSettings();
+            var result = new MeasurementSettings(false);
 
             // Any selection other than Headset becomes Headset, so a third value always leads back
             // to Headset.
@@ -224,7 +224,7 @@ namespace BriteMex.Plugin.Aud.UI
             // Settings are built only when the level actually changes.
             if (currentVolume != TheNewValue)
             {
-                return new MeasurementSettings
+                return new MeasurementSettings(false)
                 {
                     InterCom =
                     {

@@ -26,7 +26,7 @@ namespace BriteMex.Plugin.Aud.UI
                         ? RoutingSelection.Right
                         : RoutingSelection.Left;
 
-            var ms = new MeasurementSettings
+            var ms = new MeasurementSettings(false)
             {
                 MeasCond =
                 {

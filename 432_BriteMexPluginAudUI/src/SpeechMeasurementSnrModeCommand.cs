@@ -22,11 +22,11 @@ namespace BriteMex.Plugin.Aud.UI
         #endregion
 
         /// <summary>
-        /// Only the SNR mode is filled in; the rest of the settings are left at their defaults.
+        /// Only the SNR mode is filled in; the rest of the settings are left unset, so they stay as they are.
         /// </summary>
         protected override MeasurementSettings GetMeasurementSettings()
         {
-            var result = new MeasurementSettings();
+            var result = new MeasurementSettings(false);
 
             Logic.MeasurementSettingsHelper.SetDeviceSpeechMeasurementSnrModeChanged(result, this.TheNewValue);
 

@@ -46,7 +46,7 @@ namespace BriteMex.Plugin.Aud.UI
                 newValue = maxValue;
             }
 
-            var ms = new MeasurementSettings();
+            var ms = new MeasurementSettings(false);
 
             Logic.MeasurementSettingsHelper.SetDeviceTalkbackChanged(ms, newValue);
 

@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         protected override MeasurementSettings GetMeasurementSettings()
         {
-            var ms = new MeasurementSettings();
+            var ms = new MeasurementSettings(false);
 
             Logic.MeasurementSettingsHelper.SetDeviceTrackingChanged(ms, this.TheNewValue);
 
@@ -44,7 +44,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         protected override MeasurementSettings GetMeasurementSettings(IMeasurementSettings currentMeasSettings)
         {
-            var ms = new MeasurementSettings();
+            var ms = new MeasurementSettings(false);
 
             // Tracking is turned on when level lock is off, and off when it is on.
             Logic.MeasurementSettingsHelper.SetDeviceTrackingChanged(ms, currentMeasSettings.LevelLock == false);

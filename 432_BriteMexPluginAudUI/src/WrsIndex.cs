@@ -22,7 +22,7 @@ namespace BriteMex.Plugin.Aud.UI
         protected override MeasurementSettings GetMeasurementSettings()
         {
             // The index is written as given, with no range check here.
-            return new MeasurementSettings
+            return new MeasurementSettings(false)
             {
                 MeasCond =
                 {
