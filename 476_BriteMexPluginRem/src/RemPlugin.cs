@@ -105,10 +105,18 @@ namespace BriteMex.Plugin.Rem
         {
         }
 
+        /// <summary>
+        /// The kernel's active test modality; the processes follow it through the logic singleton
+        /// (the one shown listens, the one left stops listening; the service saves for it).
+        /// </summary>
         public ITestModality ActiveTestModality
         {
             get { return this.activeTestModality; }
-            set { this.activeTestModality = value; }
+            set
+            {
+                this.activeTestModality = value;
+                LogicSingleton.TestModality = value != null ? ((ITestModalityId)value).TestModalityId : Types.TestModality.None;
+            }
         }
 
         public void Stop()

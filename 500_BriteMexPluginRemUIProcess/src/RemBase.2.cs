@@ -529,21 +529,21 @@ namespace BriteMex.Plugin.Rem.UI.Process
         protected virtual void AddPlayerConfigurationEvents()
         {
             eventContainer.Add(localPlayerConfiguration.MeasurementExpando, "ButtonClick",
-                new EventHandler<EventArgs<MeasureButton>>(MeasurementExpando_ButtonClick));
+                new EventHandler<EventArgs<MeasureButton>>(MeasurementExpando_ButtonClick), true);
 
             eventContainer.Add(localPlayerConfiguration.MeasurementExpando, "MouseEnterButton",
-                new EventHandler<EventArgs<MeasureButton>>(MeasurementExpando_MouseEnterButton));
+                new EventHandler<EventArgs<MeasureButton>>(MeasurementExpando_MouseEnterButton), true);
 
             eventContainer.Add(localPlayerConfiguration.MeasurementExpando, "MouseLeaveButton",
-                new EventHandler<EventArgs<MeasureButton>>(MeasurementExpando_MouseLeaveButton));
+                new EventHandler<EventArgs<MeasureButton>>(MeasurementExpando_MouseLeaveButton), true);
 
             eventContainer.Add(localPlayerConfiguration, "RequestMenuItemsStateUpdate",
                 new EventHandler<EventArgs<Dictionary<MeasureButton, bool>, Dictionary<MeasureButton, bool>>>(
-                    localPlayerConfiguration_RequestMenuItemsStateUpdate));
+                    localPlayerConfiguration_RequestMenuItemsStateUpdate), true);
 
             eventContainer.Add(localPlayerConfiguration, "RequestMenuItemsTitleUpdate",
                 new EventHandler<EventArgs<Dictionary<MeasureButton, IButtonConfig>>>(
-                    localPlayerConfiguration_RequestMenuItemsTitleUpdate));
+                    localPlayerConfiguration_RequestMenuItemsTitleUpdate), true);
         }
 
         /// <summary>

@@ -110,6 +110,8 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             AddEventListeners();
             PlayerConfiguration.EnableTestModality();
+            // its panel's events go with the others when the modality is left (RemoveEventListeners)
+            AddPlayerConfigurationEvents();
             if (updateAll) UpdateOverlaySelection();
         }
 
@@ -278,15 +280,27 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 && (ear != EarStates.Right && ear != EarStates.Both || storage[DataTypes.Ear.Right].REMAction.EditAllowed);
         }
 
-        /// <summary>Takes the modality's view (graphs, legends, menus, control panel) as the one the process works on.</summary>
+        /// <summary>
+        /// Takes the modality's view (graphs, legends, menus, control panel) as the one the process works on,
+        /// with its player configuration; from now on the process listens while its modality is the
+        /// active one (LogicSingleton.TestModality), as it is already when the kernel shows it.
+        /// </summary>
         protected void GetUi(Components.RemBase remBase)
         {
             RemBaseComponent = remBase;
+            LogicSingleton.AddEventListeners += LogicSingleton_AddEventListeners;
+            LogicSingleton.RemoveAllEventListeners += LogicSingleton_RemoveAllEventListeners;
+            if (LogicSingleton.TestModality == _testModality)
+                EnableTestModality(false);
+            else
+                _ = PlayerConfiguration;
         }
 
         /// <summary>Stops listening and releases the timer and dialogs the process holds.</summary>
         public void Dispose()
         {
+            LogicSingleton.AddEventListeners -= LogicSingleton_AddEventListeners;
+            LogicSingleton.RemoveAllEventListeners -= LogicSingleton_RemoveAllEventListeners;
             eventContainer.Dispose();
             btTechnologyUpdateTimer?.Dispose();
             probeTubeCalib?.Dispose();
