@@ -27,6 +27,8 @@ namespace BriteMex.Plugin.Rem.UI.Components
         public event EventHandler remMnuViewPAAEvent;
         public event EventHandler remMnuViewSplEvent;
         public event EventHandler remMnuViewHlEvent;
+        /// <summary>Raised by the on-target view button: the process toggles the on-target view.</summary>
+        public event EventHandler remMnuViewOnTargetViewEvent;
 
         #region EventHandlers 
         public event EventHandler<Plugin.EventArgs<GraphLocation>> DoubleClick;
@@ -90,6 +92,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
             this.mergeMenu.remMnuViewReig.Click += new EventHandler(this.remMnuViewReig_Click);
             this.graphsView.DoubleClick += new EventHandler<Plugin.EventArgs<GraphLocation>>(this.graphsView_DoubleClick);
             this.mergeMenu.remMnuMeasurementCBF.Click += new EventHandler(this.remMnuMeasurementFittingMode_Click);
+            this.toolStripButtonOnTargetView.Click += (s, e) => SafeEventHandler.SafeEventCall(this.remMnuViewOnTargetViewEvent, this);
 
             this.HelpRequested += new System.Windows.Forms.HelpEventHandler(Rear_HelpRequested);
         }

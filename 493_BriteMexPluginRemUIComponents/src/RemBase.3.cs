@@ -18,6 +18,9 @@ namespace BriteMex.Plugin.Rem.UI.Components
             MnuToolsAuricalHitCalNewRefMicEvent, MnuToolsAuricalHitCalNewCouplerMicEvent, remMnuToolsListenAtTheEardrumEvent, remMnuToolsLiveVideoOtoscopyEvent,
             remMnuToolsParkingSensorEvent, remDeviceSelectionEvent, remMnuHelpAboutDeviceEvent, remMnuHelpAboutAuricalHitEvent, OpenRemEvent, MeasurementEar_Click;
 
+        /// <summary>Bound by the process (it then shows the probe-tube calibration in the legends); the legends here have no tube calibration tab to raise it.</summary>
+        public event EventHandler TubeCalibrationTabSelected;
+
         private MenuItem remMnuMeasurementRepeat, remMnuToolsCalibrationOpenRem;
         private readonly ToolStripButton toolStripButtonMeasurementEar = new ToolStripButton("Ear");
 
