@@ -220,6 +220,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
     private void ServiceInterface_measurementStateChanged(MeasurementState newState, MeasurementState oldState)
     {
+      // The parking check runs as a measurement: its dialog's start and stop follow it.
+      _parkingSensorDialog?.SetMeasurementState(newState == MeasurementState.Measuring);
+
       // After data or a recording has played, only the retained feedback info is cleared; curves
       // and overlays are refreshed only while live play is active.
       if (newState == MeasurementState.DataPlayed || newState == MeasurementState.RecordingPlayed)

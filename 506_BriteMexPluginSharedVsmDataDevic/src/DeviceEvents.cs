@@ -21,13 +21,15 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 		RefMicActive,
 		SoundPressureRightActive,
 		SpeakerCalibrationResult,
-		Vsm_Shared_SetSpeakerCalibrationResult,
 		TubeCalibrationResult,
 		LoadTubeCalibration,
-		UpdateTubeCalibration,
 		EndCalibration,
-		PatStarted,
-		PatProgress
+		PatProgress,
+		// the receivers' names of what the senders raise: the speaker calibration wizard's (119) result, the REM
+		// process's (500) probe-tube calibration result and probe button press during the parking check
+		Vsm_Shared_SetSpeakerCalibrationResult = SpeakerCalibrationResult,
+		UpdateTubeCalibration = TubeCalibrationResult,
+		PatStarted = MeasurementButton
 	}
 
 	/// <summary>A device value changed: its id and its new value.</summary>
