@@ -35,6 +35,7 @@ namespace BriteMex.Plugin.Rem
                 null,
                 service_ConnectionStateChanged,
                 service_PlatformUpdateMeasurementEar);
+            LogicSingleton.ServiceInterface.RequestPmmConfigurationWizard += service_RequestPmmConfigurationWizard;
             Trace.WriteLine("< Plugin.Rem.RemPlugin constructed");
         }
 
@@ -68,6 +69,28 @@ namespace BriteMex.Plugin.Rem
         private void service_PlatformUpdateMeasurementEar()
         {
             service_SendNotification(this, new NotificationEventArgs(new EarStateChangedNotification()));
+        }
+
+        /// <summary>
+        /// The IMC link (prepare system, a lost connection) or the no-OTOair dialog asks for the
+        /// configuration wizard: the HIT box page for a coupler fitting, the configuration and calibration
+        /// pages (launched from outside) to calibrate, else the FreeFit pages of the action, owned by the
+        /// window given; the service is told when it is closed.
+        /// </summary>
+        private void service_RequestPmmConfigurationWizard(object sender, EventArgs<int, FittingMode, ConfigurationAction> e)
+        {
+            var wizard = new ConfigurationWizardHandler();
+            var pages = new BriteMex.Utility.ControlCollection();
+            pages.AddRange(e.Value1 == FittingMode.Coupler ? wizard.GetWizardPagesHitBox()
+                : e.Value2 == ConfigurationAction.Calibrate ? wizard.GetWizardPages(true) : wizard.GetWizardPagesFreeFit(e.Value, e.Value2));
+            try
+            {
+                BriteMex.Utility.GenericWizard.ShowDialog(new BriteMex.Utility.WindowWrapper(new IntPtr(e.Value)), pages, ResourceStrings.rem);
+            }
+            finally
+            {
+                LogicSingleton.ServiceInterface.ConfigurationWizardClosed();
+            }
         }
 
         #endregion
