@@ -142,10 +142,11 @@ namespace IxbeVel.MediaConfiguration
         Recording1 = 0x0_000_400,
         Reer2 = 0x0_000_800,
         RemSlidingSpeech = 0x0_001_000,
-        // rem-486: names the IMC command handler (486) uses
+        // rem-486: names the IMC command handler (486) uses: REIR, the REAR sounds; insertion gain has
+        // no counterpart
         Undefined = Unknown,
         InsertionGain = 0x0_002_000,
-        ReIR = 0x0_004_000,
+        ReIR = Rear,
         Recd = 0x0_008_000,
         // rem-500: the REM process's (500) name of the free-style (activatable) sound list
         WarbleTone = Activatable

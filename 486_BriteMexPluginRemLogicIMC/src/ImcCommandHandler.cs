@@ -1433,8 +1433,6 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
                     return IxbeVel.MediaConfiguration.TestModalityFlag.ReIR;
                 case TestModality.Insertion:
                     return IxbeVel.MediaConfiguration.TestModalityFlag.InsertionGain;
-                case TestModality.Rear:
-                    return IxbeVel.MediaConfiguration.TestModalityFlag.Recd;
                 case TestModality.None:
                 case TestModality.Recd:
                 default:

@@ -1409,12 +1409,13 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] Dp = 32768,
       [Browsable(false)] DpToae = 32769,
       [Browsable(false)] ToaeWithCalibration = 32770,
-      // rem-486: names the IMC command handler (486) uses
+      // rem-486: names the IMC command handler (486) uses: REIR, the REAR screen's curves (aided and
+      // insertion gain, SPL, MPO); audiometry, tympanometry and insertion have no counterpart
       None = NotRem,
       Audiometry = 40960,
       Tympanometry = 40961,
       Insertion = 40962,
-      ReIR = 40963,
+      ReIR = Rear,
       // rem-494: the aided-fitting and RECD modalities the REM legend and graph (494) name; Telecoil, Phone and REUG_AO have no counterpart
       [Browsable(false)] REMAidFit = Rear,
       [Browsable(false)] REMRecHP = Recd,

@@ -251,7 +251,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
         /// <summary>
         /// Places and sizes the on top window according to the rectangle of the show module message,
-        /// and writes the resulting bounds back into the message.
+        /// and writes the resulting bounds and the window's handle back into the message.
         /// </summary>
         /// <param name="showModule">contains the requested rectangle and owner window handle</param>
         private void ApplyOnTopImcWindowAppearance(TOCShowModuleEx showModule)
@@ -276,6 +276,8 @@ namespace BriteMex.Plugin.Rem.UI.Process
             showModule.Rect.Bottom = (short)LogicSingleton.OnTopWindow.Bottom;
             showModule.Rect.Left = (short)LogicSingleton.OnTopWindow.Left;
             showModule.Rect.Right = (short)LogicSingleton.OnTopWindow.Right;
+            // and the window itself, which the IMC2 client gets as the server window
+            showModule.ServerWindowHandle = LogicSingleton.OnTopWindow.Handle.ToInt32();
         }
 
         /// <summary>
