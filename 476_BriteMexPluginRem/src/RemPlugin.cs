@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
+using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using IxbeVel.MeasurementMetaData.Interface;
 using NorsaVel.NoahDataTypeCodes;
 using BriteMex.Plugin.Rem.Data.Configuration;
@@ -146,8 +147,23 @@ namespace BriteMex.Plugin.Rem
         {
         }
 
+        /// <summary>
+        /// The VSM plug-in, which shares the devices, tells of a change to the devices it knows: one removed
+        /// (its Bluetooth address), one's new port, name and serial, or its list after a scan (taken whole:
+        /// the sender kept only its own devices).
+        /// </summary>
         public void Notify(INotification notification)
         {
+            var changed = notification as ObjectChangedNotification;
+            if (changed == null)
+                return;
+            var knownDevices = LogicSingleton.ServiceInterface.Configuration.PersistedConfiguration.KnownDevices;
+            if (changed.Action == ObjectChangedNotification.NotificationAction.Removed)
+                knownDevices.Remove(changed.Id);
+            else if (changed.Obj is DeviceInfo)
+                knownDevices.Modify((DeviceInfo)changed.Obj);
+            else if (changed.Obj is DeviceList)
+                knownDevices.Merge((DeviceList)changed.Obj, new[] { string.Empty });
         }
 
         public event NotificationEventHandler PostNotification;

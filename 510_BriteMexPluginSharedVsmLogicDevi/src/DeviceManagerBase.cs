@@ -169,12 +169,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DeviceManager
                 for (int i = 0; i < devices.Length && !abortScan; i++)
                 {
                     found.Add(devices[i]);
+                    // known before the progress tells of it: the services send the known devices with the last one
+                    KnownDevices.Merge(found, FriendlyNameUsedForScanning.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
                     if (OnDeviceScanProgress != null)
                         OnDeviceScanProgress(this, new DeviceScanProgressEventArgs(new DeviceScanProgress(devices[i].ComPort, i + 1, devices.Length)));
                 }
                 if (abortScan)
                     return;
-                KnownDevices.Merge(found, FriendlyNameUsedForScanning.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
                 if (found.Count == 0)
                     OdsTrace.Instance.WriteInfo(StringResource.noDevicesFoundDuringPortScan);
                 foreach (DeviceInfo device in found)

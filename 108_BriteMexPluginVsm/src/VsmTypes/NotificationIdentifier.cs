@@ -5,7 +5,7 @@ namespace BriteMex.Plugin.Vsm.VsmTypes
     /// </summary>
     public enum NotificationIdentifier
     {
-        /// <summary>The selected device or the list of known devices changed.</summary>
-        SelectedDevice = 24576
+        /// <summary>The selected device or the list of known devices changed: told to the REM plug-in (module 9654), which shares the devices.</summary>
+        SelectedDevice = 9654
     }
 }

@@ -336,6 +336,16 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
       get { return "Eagle;FreeFit;"; }
     }
 
+    /// <summary>The devices found, kept in the REM configuration (its device page lists them there).</summary>
+    protected override DeviceList KnownDevices
+    {
+      get
+      {
+        var configuration = deviceDisplayInfo as BriteMex.Plugin.Rem.Data.Configuration.PersistedConfiguration;
+        return configuration != null ? configuration.KnownDevices : base.KnownDevices;
+      }
+    }
+
     protected override string FirmwareFilename
     {
       get { return @"Firmware\k_core2F.bin"; }
