@@ -55,9 +55,11 @@ namespace IxbeVel.Oae.DpModel.Interface
         Dp6 = 5,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         DP1 = Dp1, DP2 = Dp2, DP3 = Dp3, DP4 = Dp4, DP5 = Dp5, DP6 = Dp6,
-        // hit-reporting: names the OAE DP presentation (343) uses, the displayed-DP choice parsed by name; no member holds them (codes from 45056 up)
-        F1 = 45056, F2 = 45057, F2minusF1 = 45058, F1minusF2 = 45059, F2minus2F1 = 45060,
-        F12minusF2 = 45061, F2minus3F1 = 45062, F23minusF2 = 45063,
+        // hit-reporting: names the OAE DP presentation (343) uses, the displayed-DP choice parsed by name: the
+        // products in the order the device reports them (2f1-f2, 2f2-f1, 3f1-2f2, 3f2-2f1, 4f1-3f2, 4f2-3f1);
+        // its overlays' F2 and F1 are the graph's F2minusF1 (the default) and F1minusF2
+        F2minusF1 = Dp1, F1minusF2 = Dp2, F2minus2F1 = Dp3, F12minusF2 = Dp4, F2minus3F1 = Dp5, F23minusF2 = Dp6,
+        F2 = Dp1, F1 = Dp2,
     }
 
     [DataContract]
