@@ -7,10 +7,11 @@ namespace IxbeVel.Oae.Interface
 	{
 		Left,
 		Right,
-		// the TE graph's and table's default report modes (348)
-		Rtf,
-		BodyPlotMode,
-		// hit-reporting: names the OAE DP presentation (343) uses (aliases where the meaning is shown, else codes from 45056 up)
-		LeftEar = Left, RightEar = Right, GeneralView = 45056, Print = 45057,
+		// the TE graph's and table's default report modes (348): the left ear, the view models' fallback
+		Rtf = Left,
+		BodyPlotMode = Left,
+		// hit-reporting: names the OAE DP presentation (343) uses; its graph's and table's default modes
+		// GeneralView and Print are the left ear, as Rtf and BodyPlotMode
+		LeftEar = Left, RightEar = Right, GeneralView = Left, Print = Left,
 	}
 }
