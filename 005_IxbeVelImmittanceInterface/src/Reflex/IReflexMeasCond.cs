@@ -42,8 +42,9 @@ namespace IxbeVel.Immittance.Interface.Reflex
     ContraLateral = Contra,
     Auto = 36865,
     Combined = 36866,
-    Initiating = 36867,
-    TerminatingOpposite = 36868,
+    // the reflex deflection table's rows: the ipsilateral and the contralateral stimuli
+    Initiating = Ipsi,
+    TerminatingOpposite = Contra,
     // Members of the version 339 (the Zodiac device) uses.
     Phone = Ipsi,
     ContraPhone = Contra,

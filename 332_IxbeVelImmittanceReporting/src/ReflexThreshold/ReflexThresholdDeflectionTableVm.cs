@@ -139,7 +139,7 @@ namespace IxbeVel.Immittance.Reporting.ReflexThreshold
 			Row0_2000_Graph = CreateOrUpdateGraph(Row0_2000_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.Frequency2000, _probeTone, StimulusOutput.Initiating));
 			Row0_3000_Graph = CreateOrUpdateGraph(Row0_3000_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.Frequency3000, _probeTone, StimulusOutput.Initiating));
 			Row0_4000_Graph = CreateOrUpdateGraph(Row0_4000_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.Frequency4000, _probeTone, StimulusOutput.Initiating));
-			Row0_Bbn_Graph = CreateOrUpdateGraph(Row0_Bbn_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.BroadBandNoise, _probeTone, StimulusOutput.Initiating));
+			Row0_Bbn_Graph = CreateOrUpdateGraph(Row0_Bbn_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.BBN, _probeTone, StimulusOutput.Initiating));
 			Row0_Lbn_Graph = CreateOrUpdateGraph(Row0_Lbn_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.LowBandNoise, _probeTone, StimulusOutput.Initiating));
 			Row0_Hbn_Graph = CreateOrUpdateGraph(Row0_Hbn_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.HighBandNoise, _probeTone, StimulusOutput.Initiating));
 
@@ -148,7 +148,7 @@ namespace IxbeVel.Immittance.Reporting.ReflexThreshold
 			Row1_2000_Graph = CreateOrUpdateGraph(Row1_2000_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.Frequency2000, _probeTone, StimulusOutput.TerminatingOpposite));
 			Row1_3000_Graph = CreateOrUpdateGraph(Row1_3000_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.Frequency3000, _probeTone, StimulusOutput.TerminatingOpposite));
 			Row1_4000_Graph = CreateOrUpdateGraph(Row1_4000_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.Frequency4000, _probeTone, StimulusOutput.TerminatingOpposite));
-			Row1_Bbn_Graph = CreateOrUpdateGraph(Row1_Bbn_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.BroadBandNoise, _probeTone, StimulusOutput.TerminatingOpposite));
+			Row1_Bbn_Graph = CreateOrUpdateGraph(Row1_Bbn_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.BBN, _probeTone, StimulusOutput.TerminatingOpposite));
 			Row1_Lbn_Graph = CreateOrUpdateGraph(Row1_Lbn_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.LowBandNoise, _probeTone, StimulusOutput.TerminatingOpposite));
 			Row1_Hbn_Graph = CreateOrUpdateGraph(Row1_Hbn_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.HighBandNoise, _probeTone, StimulusOutput.TerminatingOpposite));
 		}
