@@ -130,7 +130,7 @@ namespace BriteMex.Plugin.Immittance2.Libraries.ToFromNoah
         /// </summary>
         private static Ear GetProbeEar(Data.Impedance100_3.ReflexTest test, Ear noahActionEar)
         {
-            return test.StimulusOutput == Data.Impedance100_3.StimulusOutput.In
+            return test.StimulusOutput == Data.Impedance100_3.StimulusOutput.In || test.StimulusOutput == Data.Impedance100_3.StimulusOutput.Ipsi
                 ? noahActionEar
                 : noahActionEar.GetOtherEar();
         }
