@@ -84,7 +84,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         NotApplicable = 36871,
         HighestLevelPresent = 36872,
         LowestLevelAbsent = 36873,
-        NoDeflectionNoResponse = 36874,
+        NoDeflectionNoResponse = ReflexAbsent,
         NotReachable = 36875,
         TestTerminated = 36876,
         ThresholdLimited = 36877,
