@@ -106,8 +106,9 @@ namespace IxbeVel.Audiometry.Interface
             None = NotApplicable,
             FreeField = SoundField,
             InsertPhone = InsertEarphone,
-            // modules-306: the default transducer of the tone data field (311), an insert earphone
-            ER3A = InsertEarphone
+            // modules-306: the default transducer of the tone data field (311), an insert earphone, an air
+            // transducer as the tone parser types every air transducer
+            ER3A = Air
         }
 
         [DataMember]
