@@ -106,6 +106,8 @@ namespace BriteMex.Kernel.Logic.Service
                     reportPath = Path.Combine(reportPath, "Audiometry.otodot");
                     break;
                 case DataType.Immittance:
+                case DataType.ImmittanceLeft:
+                case DataType.ImmittanceRight:
                     reportPath = FastDataViewDirectory;
                     reportPath = Path.Combine(reportPath, "Immittance.otodot");
                     break;
