@@ -28,9 +28,9 @@ namespace IxbeVel.Hit.StandardTestModel.Interface
         DirectionalityRearPart = 6,
         [EnumMember]
         InputOutput = 7,
-        // names the HIT standard-test parser (318) uses
-        [EnumMember] SPL90, [EnumMember] FullOnGain, [EnumMember] RTS, [EnumMember] TeleCoil,
-        [EnumMember] Directionality0deg, [EnumMember] Directionality180deg, [EnumMember] IOCurves,
+        // names the HIT standard-test parser (318) uses for the sweeps above
+        SPL90 = FullOnSPLFreqResp, FullOnGain = FullOnGainFreqResp, RTS = RtsFreqResp, TeleCoil = TelecoilFreqResp,
+        Directionality0deg = DirectionalityFrontPart, Directionality180deg = DirectionalityRearPart, IOCurves = InputOutput,
         // names the HIT presentation (319) uses for the sweeps 318 reads
         OSPL90 = SPL90, ReferenceHigh = SPL90, FOG50 = FullOnGain, ReferenceMid = FullOnGain, RTS60 = RTS, ReferenceLow = RTS,
         TC = TeleCoil, RealShiftHigh = TeleCoil, DIRFRONT = Directionality0deg, DirectionalityTestFront = Directionality0deg,
