@@ -100,7 +100,7 @@ namespace BriteMex.Plugin.Rem
         NoAudioCDInDrive = 32768,
         BufferingProblem = 32769,
         // rem-runtime: the probe-tube calibration legend's (495) failure
-        LegendPanelProbeTubeCalibrationException = 32770,
+        LegendPanelProbeTubeCalibrationException = ProbeTubeCalibrationException,
         
         /// <summary>
         /// This second block starts at 6500, well apart from the first block.
@@ -145,8 +145,8 @@ namespace BriteMex.Plugin.Rem
         RC_PROBE_HIGH_DIFF = RoomCalibrationVuLevelsTooDifferent,
         Rem_StopMissingProbe = RealEarProbesAreMissing,
         RemCalibrationHandler = 32771,
-        CalibrationExceedsMaximumLevel = 32772,
-        CalibrationExceedsMinimumLevel = 32773,
+        CalibrationExceedsMaximumLevel = ChirpCalibrationLevelTooHigh,
+        CalibrationExceedsMinimumLevel = ChirpCalibrationLevelTooLow,
         // rem-481: the warning the probe-tube calibration dialog (496) shows when the graphs cannot
         // be set up (no room calibration)
         ErRemPmmPlotWindowsNotInitialized = 32774,
@@ -160,7 +160,7 @@ namespace BriteMex.Plugin.Rem
         DskProbeTubeCalibration = 40961,
         DskProbeTubeCalibration_Echo = 40962,
         DskProbeTubeCalibration_PnormUniformity = 40963,
-        OpenRemCalibration = 40964,
+        OpenRemCalibration = ChirpCalibrationUnsuccessful,
         OpenRemCalibration_AmbientNoise = 40965,
         OpenRemCalibration_Tubing = 40966,
         OpenRemCalibration_Uneven = 40967,
@@ -286,8 +286,8 @@ namespace BriteMex.Plugin.Rem
         InterfaceException = UnhandledException,
         SoundPresenterMissMatch = RecdSoundPresenterMixed,
         CalibrationNeeded = 40960,
-        OpenRemCalibrationNeeded = 40961,
-        ReurTestModalityNotSupported = 40962,
+        OpenRemCalibrationNeeded = CannotSuppressChirp,
+        ReurTestModalityNotSupported = ConfigurationNotValid,
         // rem-487: names the IMC2 command handler (487) uses
         ErrInvalidParam = 40970
     }
@@ -329,9 +329,9 @@ namespace BriteMex.Plugin.Rem
         MeasurementHitboxSoftwareNotCompatible = 40965,
         MeasurementMicCalibrationBackupMissing = 40966,
         MeasurementProbeCalibrationBackupResetted = 40967,
-        MeasurementProbeRefMicVerificationNeeded = 40968,
+        MeasurementProbeRefMicVerificationNeeded = REMDeviceRefMicCalibrationOverdue,
         MeasurementSpeakerCalibrationVerificationWarning = 40969,
-        MessageOnlyOTOairSupported = 40970,
+        MessageOnlyOTOairSupported = WirelessControllerNotAvailable,
         // rem-487: names the IMC2 command handler (487) uses
         OK = Ready,
         AccessDenied = TestChamberAccessDenied,
@@ -342,19 +342,19 @@ namespace BriteMex.Plugin.Rem
         NoOtoAirAvailable = WirelessControllerNotAvailable,
         RefMicCalibrationExpired = REMDeviceRefMicCalibrationOverdue,
         FailureWhileGainSetupProcess = 40980,
-        FirmwareUpgradeRequired = 40981,
-        NoFunction = 40982,
-        NoWindowCalibration = 40983,
-        NotConfigured = 40984,
-        PortConnectionNeeded = 40985,
+        FirmwareUpgradeRequired = TestChamberFirmwareUpgradeAvailable,
+        NoFunction = TestChamberNotConnected,
+        NoWindowCalibration = SpeakerNotCalibrated,
+        NotConfigured = SoundcardNotSelected,
+        PortConnectionNeeded = SoundcardNotPoweredOn,
         // rem-489: names the REM service interface (489) uses: aliases where this version has the
-        // status of the same meaning; a hit-box state error and a busy sound device have none
+        // status of the same meaning (a hit box not connected, no speaker device)
         Valid = Ready,
         FreeFitDeviceRequired = REMDeviceNotSelected,
         NoFreeFit = REMDeviceNotConnected,
         SoundDevicePowerOffError = SoundcardNotPoweredOn,
-        HitBoxStateError = 42100,
-        SoundDeviceBusyError = 42101
+        HitBoxStateError = TestChamberNotConnected,
+        SoundDeviceBusyError = SoundcardNotSelected
     }
 
     /// <summary>
@@ -399,9 +399,9 @@ namespace BriteMex.Plugin.Rem
         // rem-486: names the IMC command handler (486) uses
         P05 = Lower,
         P95 = Upper,
-        // rem-487: names the IMC2 command handler (487) uses (the 1st and 70th percentile, no counterpart)
-        P1 = 40960,
-        P70 = 40961
+        // rem-487: names the IMC2 command handler (487) uses: its lower (1st) and upper (70th) percentile bands
+        P1 = Lower,
+        P70 = Upper
     }
 
     public enum CurveDataType
@@ -425,7 +425,7 @@ namespace BriteMex.Plugin.Rem
         IO,
         Single,
         // rem-486: names the IMC command handler (486) uses
-        MeasuredData = 40960,
+        MeasuredData = IO,
         RawData = 40961,
         // rem-487: names the IMC2 command handler (487) uses
         IoCurve = IO
@@ -542,7 +542,7 @@ namespace BriteMex.Plugin.Rem
         // rem-486: names the IMC command handler (486) uses: its commands by the numbers of the same commands here, then those with no number here
         tocs_ShowModule = oc_ShowModule,
         tocs_ShowModuleEx = oc_ShowModuleEx,
-        tocs_GetSoundSignalLevel = ic_GetCSignalLevel,
+        tocs_GetSoundSignalLevel = ic_SetSignalLevel,
         tocs_GetSoundSignalFreqRange = ic_GetCSignalFreqRange,
         tocs_SelectCouplerCode = ic_SetCouplerCode,
         tocs_SelectSoundSignal = ic_SetSignalType,
@@ -582,17 +582,17 @@ namespace BriteMex.Plugin.Rem
         tocs_GetSoundSignalBitPatternForTestType = ic_GetSignalTypesEx,
         tocs_GetIntvdeviceAvailableTestTypesMask = ic_GetCMeasurementTypes,
         tocs_HasVocalEffortSupported = ic_ApplyVocalEffort,
-        tocs_GetOffsetValue = 24576,
-        tocs_GetMaxLevelAtTheEardrum = 24577,
+        tocs_GetOffsetValue = ic_SetStimulusOffset,
+        tocs_GetMaxLevelAtTheEardrum = ic_SetMaxLevelAtEardrum,
+        tocs_GetMaxLevel = ic_GetCSignalLevel,
+        tocs_IsTestSignalSupported = ic_GetCSignalName,
+        tocs_Restart2MLTrefMC = ic_Calibration,
+        tocs_SelectView = ic_ShowSide,
         tocs_GetStimulusCorrection = 24578,
-        tocs_GetMaxLevel = 24579,
         tocs_GetMaxModuleDistance = 24580,
         tocs_GetPortsConfiguration = 24581,
-        tocs_IsTestSignalSupported = 24582,
         tocs_NewFFTData = 24583,
-        tocs_Restart2MLTrefMC = 24584,
-        tocs_Restart2RealEar = 24585,
-        tocs_SelectView = 24586
+        tocs_Restart2RealEar = 24585
     }
 
     /// <summary>
@@ -622,7 +622,7 @@ namespace BriteMex.Plugin.Rem
         Visible = 0,
         VisibleWithAutoStart = 1,
         HiddenWithAutoStart = 2,
-        // rem-486: names the IMC command handler (486) uses
-        Hidden = 40960
+        // rem-486: names the IMC command handler (486) uses (its hidden start is the one hidden option)
+        Hidden = HiddenWithAutoStart
     }
 }

@@ -28,7 +28,7 @@ namespace BriteMex.Plugin.Rem
         Failed = Unsuccessful,
         AmbientNoiseTooHigh = 40960,
         DeliverdAcousticOutputUneven = 40961,
-        ProbeTubeCalibrationFailed = 40962,
+        ProbeTubeCalibrationFailed = Unsuccessful,
         TubingResults = 40963,
         // rem-487: names the IMC2 command handler (487) uses
         OK = Success,
