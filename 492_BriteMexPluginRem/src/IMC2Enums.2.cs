@@ -44,7 +44,7 @@ namespace BriteMex.Plugin.Rem
         UTF8,
         ASCII,
         // rem-486: names the IMC command handler (486) uses
-        Windows1252 = 40960
+        Windows1252 = ASCII
     }
     // SPectral resolution in the frequency bands used by IMC for curve calculation and tone generation
     public enum ImcCurveResolution
@@ -57,9 +57,9 @@ namespace BriteMex.Plugin.Rem
         // rem-486: names the IMC command handler (486) uses
         OneThird = One3rdOctave,
         HighResolution = One24thOctave,
-        MediumResolution = 40960,
-        // rem-487: names the IMC2 command handler (487) uses
-        R4E1 = One24thOctave
+        MediumResolution = One3rdOctave,
+        // rem-487: names the IMC2 command handler (487) uses: its 21-point resolution (the one it gives r21 frequencies)
+        R4E1 = One3rdOctave
     }
 
     [Flags]

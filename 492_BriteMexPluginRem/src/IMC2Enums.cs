@@ -58,10 +58,11 @@ namespace BriteMex.Plugin.Rem
         None = 0,
         ThirdOctSweep = 40960,
         Chirp = 40961,
-        ProbeTubeMeasurement = 40962,
-        ProbeTubePlusRecdCorrection = 40963,
-        // rem-487: names the IMC2 command handler (487) uses (signals with no code here)
-        Recd = 40970,
+        // the RECD stimuli: the probe's own (internal) and the client's presenter (external)
+        ProbeTubeMeasurement = ist_InternalRECD,
+        ProbeTubePlusRecdCorrection = ist_ExternalRECD,
+        // rem-487: names the IMC2 command handler (487) uses: the RECD of the client's transducer, then signals with no code here
+        Recd = ist_ExternalRECD,
         BliczkaZ = 40971,
         WhiteNoiseZ = 40972,
         RD60Zurich = 40973,
@@ -182,7 +183,7 @@ namespace BriteMex.Plugin.Rem
         RecdCouplerBinaural = itc_RECD_B_CO,
         ReurUncompensated = 40970,
         ReurUncompensatedRight = 40971,
-        Binaural = 40972,
+        Binaural = itc_REUR_B,
         Binaural2cc = 40973
     }
     // Curve Calculation rule
