@@ -945,12 +945,12 @@ namespace BriteMex.Plugin.Rem
       RoomCalibration,
       SoundcardNotAvailable,
       // rem-481: names the IMC command handlers (486) and the service interface (489) use: no
-      // action, connect, calibrate the room; reconnect, replace the device and verify the
+      // action, connect (and connect again), calibrate the room; replace the device and verify the
       // configuration have no counterpart
       None = NA,
       Connect = Connection,
       Calibrate = RoomCalibration,
-      Reconnect = 32768,
+      Reconnect = Connection,
       Replace = 32769,
       VerifyConfiguration = 32770
     }
@@ -992,9 +992,9 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] Parallel = RightLeft,
       // rem-481: the probe-tube calibration dialog's (496) name for the swapped (right ear first) view
       [Browsable(false)] Switched = RightLeft,
-      // rem-494: the VU meter panel's (494) names (no counterpart)
-      BestLeft = 49152,
-      BestRight = 49153,
+      // rem-494: the VU meter panel's (494) names of the left and the right meter first
+      BestLeft = LeftRight,
+      BestRight = RightLeft,
     }
 
     public enum FeedbackActionRequest
@@ -1176,14 +1176,14 @@ namespace BriteMex.Plugin.Rem
       UclLess15,
       // names the REM configuration (477) uses
       Accurate,
-      // rem-481: the REM device manager's (481) names: no normalising is Off; the others
-      // (normalising to a foreign or tip earpiece) have no counterpart
+      // rem-481: the REM device manager's (481) names: no normalising is Off; the others are the
+      // offsets from Ucl its limit takes (+5, 0, -5, -10, -15 dB)
       NoNormalizing = Off,
-      Foreign1 = 32768,
-      Foreign2 = 32769,
-      Foreign3 = 32770,
-      Tip2 = 32771,
-      Tip3 = 32772,
+      Foreign1 = UclLess5,
+      Foreign2 = Ucl,
+      Foreign3 = UclMore5,
+      Tip2 = UclLess15,
+      Tip3 = UclLess10,
       // rem-489: the REM service interface's (489) names (no counterpart)
       MinusOne = 53248,
     }
@@ -1201,9 +1201,9 @@ namespace BriteMex.Plugin.Rem
       Chirp = 32768,
       // rem-497: the speech-link panel's (497) name of the REM (FreeFit) device
       Rem = FreeFit,
-      // rem-486: names the IMC command handler (486) uses
+      // rem-486: names the IMC command handler (486) uses (its coupler device is the HIT-Box)
       RealEar = FreeFit,
-      DskBinaural = 40960,
+      DskBinaural = HitBox,
       // rem-500: the REM process's (500) name of the REM (FreeFit) device whose configuration it checks
       Sprint = FreeFit
     }
@@ -1228,7 +1228,7 @@ namespace BriteMex.Plugin.Rem
       // rem-486: names the IMC command handler (486) uses
       Idle = Inactive,
       Playing = Measurement,
-      DeviceAdjustment = 40960,
+      DeviceAdjustment = ProbeTubeCalibration,
       // rem-489: the REM service interface's (489) names of measuring and not measuring
       Measuring = Measurement,
       NotMeasuring = Inactive,
@@ -1284,12 +1284,13 @@ namespace BriteMex.Plugin.Rem
       CouplerResponseFromMs,
       CompressionRatio,
       Tinnitus,
-      // names the REM configuration (477) uses
+      // names the REM configuration (477) uses: its fitting-rule predicted and custom average
+      // RECD, and the unusable (unheard) area
       Recorded = 32768,
-      AverageRecd = 32769,
-      EnteredRecd = 32770,
+      AverageRecd = FittingRulePredictedRecd,
+      EnteredRecd = CustomAverageRecd,
       PersonalSpeechBanana = 32771,
-      UnheardArea = 32772,
+      UnheardArea = UnusableArea,
       // rem-494: the names the REM graph (494) keys its overlays by; PureToneTable is the pure-tone audiogram it shows (the referenced audiogram)
       AudiogramReference = ReferencedAudiogram,
       MeasuredCouplerResponse = CouplerResponse,
@@ -1362,8 +1363,8 @@ namespace BriteMex.Plugin.Rem
       HeadSurface,
       UndisturbedField,
       [Browsable(false)] Unspecified = Not_Applicable, // the REM storage's (479) default
-      // names the REM configuration (477) uses
-      Ear = 32768,
+      // names the REM configuration (477) uses: the ear (head surface) level
+      Ear = HeadSurface,
       // rem-486: names the IMC command handler (486) uses
       Off = Not_Applicable,
       // rem-075: the REM Noah converters' (075) names
@@ -1502,10 +1503,11 @@ namespace BriteMex.Plugin.Rem
       // names the REM configuration (477) uses
       Lines = 32768,
       Curves = 32769,
-      // rem-486: names the IMC command handler (486) uses
-      Compensated = 40960,
-      Unchanged = 40961,
-      Uncompensated = 40962,
+      // rem-486: names the IMC command handler (486) uses: the insertion (compensated REIR) gain, the
+      // (uncompensated) gain and the response (SPL) view
+      Compensated = Reig,
+      Unchanged = Response,
+      Uncompensated = Gain,
       // rem-494: the REM graph's (494) names: InSitu and functional are the response (SPL/HL) view, aidedProfile the gain view; the others have no counterpart
       InSitu = Response,
       DualGraphMode = 49152,
