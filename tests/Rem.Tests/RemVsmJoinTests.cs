@@ -113,5 +113,21 @@ namespace Rem.Tests
             VsmLogic.ServiceInterface.RemoveDevice(vsmDevices[0]);
             Assert.AreEqual(0, remDevices.Count);
         }
+
+        // Issue 50: the IMC client sets the stimulus level by the protocol's number (ic_SetSignalLevel; the handler's
+        // name for it had the level capabilities' number), and a signal's properties carry its title in an encoding
+        // the IMC strings know (Windows1252, a value of its own, left the title empty and reading it threw).
+        [Test]
+        public void ImcClientSetsTheLevelAndReadsASignalsTitle()
+        {
+            Imc((TIGCmdNo)TOCmdNo.SetTOCProtocol, (int)TOCProtocol.protocol_1);
+            Assert.AreEqual(650, Imc(TIGCmdNo.ic_SetSignalLevel, 650));
+
+            object data = null;
+            int result = 0;
+            kernel.ActionHandler.Noah4ImcConnector.CommandEx((int)TIGCmdNo.ic_GetSignalProperties, (int)TIGSignalType.ist_Patient, ref data, ref result);
+            var properties = BriteMex.Plugin.Rem.Logic.IMC.IMCCommandHandler.DeSerializeObject<SignalProperties>((byte[])data);
+            Assert.AreEqual("Patient Stimulus", properties.Title.GetString());
+        }
     }
 }
