@@ -43,9 +43,9 @@ namespace BriteMex.Data.RemHit.Rem200_1
         arecustomNAL = PredictedDsl4,
         areCustom = PredictedCustom,
         Unaided = MeasuredReur, // the REM storage's (479) default: the measured unaided response
-        // names the REM configuration (477) uses
+        // names the REM configuration (477) uses: the initial value; the VSL rule's default, named by the rule (as 493 gives a custom rule's PredictedCustom)
         CannotChange = 32768,
-        arVSL = 32769,
+        arVSL = PredictedCustom,
         // rem-481: the open-ear gain kinds the REM device manager (481) handles
         Invalid = 32770,
         LtassCommon = 32771,

@@ -49,10 +49,10 @@ namespace BriteMex.Data.RemHit.Rem200_3
         arecdCustomNAL = PredictedDsl4,
         arecdCustom = PredictedCustom,
         Unspecified = Undefined, // the REM storage's (479) default
-        // names the REM configuration (477) uses
+        // names the REM configuration (477) uses: the initial value; the DSL4 and custom rules' defaults (as 493 gives them)
         CannotChange = 32768,
-        DSL4_0_MAX = 32769,
-        CUSTOM_MAX = 32770,
+        DSL4_0_MAX = PredictedDsl4,
+        CUSTOM_MAX = PredictedCustom,
         // rem-075: the REM Noah converters' (075) names: none given, and the recorded ear impedance they then apply (no counterpart)
         None = Undefined,
         RecordedEarImpedance = 28672,
