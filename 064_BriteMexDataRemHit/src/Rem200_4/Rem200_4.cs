@@ -114,9 +114,9 @@ namespace BriteMex.Data.RemHit.Rem200_4
         Unspecified = Unknown,
         SlimL5 = 12,
         CRic = 13, // the REM configuration's (477) earpiece default
-        // names the REM configuration (477) uses
+        // names the REM configuration (477) uses; None: no earpiece chosen (477 RemMeasurement and 489 read it as UNDEFINED/Et_None)
         UNDEFINED = Unknown,
-        None = 32768,
+        None = Unknown,
         InsertEarLarge = 32769,
         SoundTube = 32770,
         // rem-476: the earpiece of the house-built coupler the REM RECD logic (482) names (no counterpart)

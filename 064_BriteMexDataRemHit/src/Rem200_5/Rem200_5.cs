@@ -8,9 +8,9 @@ namespace BriteMex.Data.RemHit.Rem200_5
         Unknown = 0,
         Internal = 1,
         External = 2,
-        // rem-489: the REM service interface's (489) names: the internal presenter; the fit-25 key emulation no counterpart
+        // rem-489: the REM service interface's (489) names: the internal presenter; the key emulation's (the fitting software presents the sound) the external one
         normal = Internal,
-        fit25 = 28672,
+        fit25 = External,
     }
 
     /// <summary>
