@@ -29,10 +29,11 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		HIFeatNR,
 		FreeStyle,
 		RECD,
-		// rem-481: records the REM device manager (481) writes; new entries of the record table
-		// (Record builds one per member, so no aliases here)
+		// rem-481: records the REM device manager (481) names; EarAfit bounds the record's own
+		// entries (Record builds one per member below it); LeftEar, the ear's earlier open-ear record
+		// its insertion gain subtracts, is the unaided one
 		EarAfit = 32768,
-		LeftEar = 32769,
+		LeftEar = Unaided,
 		SPL = 32770,
 		ongoingSTAS = 32771,
 		// rem-486: names the IMC command handler (486) uses
@@ -45,7 +46,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		NoiseReduction = HIFeatNR,
 		FreelyStyled = FreeStyle,
 		RecordedCoupler = RECD,
-		// rem-494: the REM graph's (494) names: the live record, the stored unaided and aided records and the aided fitting; the others have no counterpart (entries on first use)
+		// rem-494: the REM graph's (494) names: the live record (also the peak overlay's fitting record, as 489 hands the target rules the live entry), the stored unaided and aided records, the aided fitting and the free-style screen's test; the others have no counterpart (entries on first use)
 		Unknown = Live,
 		RecordedUnaided = Unaided,
 		RecordedAided = Aided,
@@ -55,8 +56,8 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Absolute = 49152,
 		Evaluate = 49153,
 		Feddersen = 49154,
-		Fitting = 49155,
-		FreestyleREfreestyleUserREUG = 49156,
+		Fitting = Live,
+		FreestyleREfreestyleUserREUG = FreeStyle,
 		SpeechMap = 49157,
 		SpeechMapping = 49158,
 		TargetSymbol = 49159,
@@ -71,13 +72,13 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Rem = Aided,
 		MeasureWithOutNoiseReduction = HIFeatNR,
 		Coupler = RecordedCoupler,
-		// rem-489: the REM service interface's (489) other-version records (no counterpart; entries on first use), but for the stored coupler response it reads back (ResponseIp20: the RECD record, whose entry 1 489 saves it in)
+		// rem-489: the REM service interface's (489) other-version records (no counterpart; entries on first use), but for the stored coupler response it reads back (ResponseIp20: the RECD record, whose entry 1 489 saves it in), the aided records whose fitting details a RECD type change updates (Reig), and the live entry its sound level meter and probe-tube assistant read while measuring (Spectrum, CalibrationRecord)
 		FrequencyResponseMeasurement = 53248,
 		Headroom = 53249,
-		Reig = 53250,
-		Spectrum = 53251,
+		Reig = Aided,
+		Spectrum = Live,
 		ResponseIp20 = RECD,
-		CalibrationRecord = 53253,
+		CalibrationRecord = Live,
 		FM200 = 53254,
 		Waveform = 53255,
 		// rem-351: the PMM external reporting data's (351) names: the aided (REAR), occluded (REOR), unaided (REUR), noise-reduction and RECD records
@@ -242,21 +243,22 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Target_REIG,				// Target REIG [Menu - Targetfitting]
 		UnaidedStimTarget,			// Unaided stimulus target, the last of the target curves
 		MeasMlAP_CP,				// The measured (probe SPL) curve; in the RECD record the real-ear and coupler entries (504 CurveHelpers.GetRecdCurve subtracts them)
-		// rem-481: curves the REM device manager (481) stores; new entries of each measurement
-		// table (Storage builds one per member, so no aliases here)
+		// rem-481: curves the REM device manager (481) stores (a table's curves on first use);
+		// the falling peak it seeds from the stored MaxSound is FallingPeak, and the output LTASS
+		// it takes the measured level of (Ltass) is the one it writes (ltass)
 		CurrentGain = 32768,
 		CurrentProbe = 32769,
 		FallingPeak = 32770,
 		FallingPeakRef = 32771,
 		Gain2meas = 32772,
 		Ltass = 32773,
-		MaxSound = 32774,
+		MaxSound = FallingPeak,
 		Peak = 32775,
 		PeakRef = 32776,
 		Reference = 32777,
 		SPL2meas = 32778,
 		gain = 32779,
-		ltass = 32780,
+		ltass = Ltass,
 		// names the manual target rule (491) stores its targets under: insertion gain, aided gain, SPL
 		InsertionGain = Target_REIG,
 		AidedGain = Target_GAIN,
@@ -282,15 +284,15 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Recd161 = MeasMlAP_CP,
 		NoiseReduction = 36868,
 		NRRef = 36869,
-		// rem-494: the REM graph's (494) names: the live range's low and high percentile and the aided response in SPL; the others have no counterpart (curves on first use)
+		// rem-494: the REM graph's (494) names: the live range's low and high percentile, the aided response in SPL, the peak overlay's peak and falling peak (as 481 writes them); the others have no counterpart (curves on first use)
 		RangeEar1 = ProbePercentileLow,
 		RangeEar2 = ProbePercentileHigh,
 		AidedSpl = AidedResponse,
 		AidedInsertionGain = 49152,
 		AidedProfile = 49153,
 		AidedThreshold = 49154,
-		FittingFallingPeak = 49155,
-		FittingPeak = 49156,
+		FittingFallingPeak = FallingPeak,
+		FittingPeak = Peak,
 		FlatEarSpl = 49157,
 		HlAutoFuncGainCurve = 49158,
 		InputLevelRECD = 49159,
