@@ -43,6 +43,23 @@ namespace Rem.Tests
         }
 
         [Test]
+        public void ARuleWithoutEarpieceChoiceLeavesTheMeasurementEarpieceAtItsDefault()
+        {
+            var settings = new BriteMex.Plugin.Rem.Data.Configuration.Configuration().RemMeasurementSettings;
+            var rule = settings.FittingDetails.TargetRule;
+            try
+            {
+                settings.FittingDetails.TargetRule = new TargetRuleType(TargetRule.NAL1);
+
+                Assert.AreEqual(TEarpiece.CRic, settings.Earpiece);
+            }
+            finally
+            {
+                settings.FittingDetails.TargetRule = rule;
+            }
+        }
+
+        [Test]
         public void FittingDetailsSavedAsXmlReadBackTheSame()
         {
             var nal = new Fd200_2.FittingDetailsNalNl1();

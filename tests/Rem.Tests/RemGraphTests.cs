@@ -74,5 +74,27 @@ namespace Rem.Tests
                 }
             }
         }
+
+        [Test]
+        public void PeakOverlayFollowsTheLivePeak()
+        {
+            var configuration = new Configuration();
+            var storage = new Storage();
+            storage.InitLiveStorage(CurveTypes.Resolution.R21, CurveTypes.Resolution.R161);
+            var record = storage[Ear.Left].Record;
+            foreach (CurveTypes.R21 point in Enum.GetValues(typeof(CurveTypes.R21)))
+                record[TestType.Live][0].Measurement[StorageCurveType.Peak].cB[point] = 700;
+            var view = configuration.RearViewSettings;
+
+            using (var graph = new Graph(Types.TestModality.Rear, TestType.Rear, Ear.Left, configuration.RemViewSettings, configuration.RemMeasurementSettings,
+                view, configuration.ReadOnly, new AudiogramCurveSet(), new BriteMex.Plugin.Shared.Vsm.Data.Configuration.SeverityBands(10000), new FittingDetailsSettings()))
+            {
+                var items = new ItemSet(configuration.RemViewSettings.CurveColors);
+                graph.SwitchOverlay(Ear.Left, Types.Overlays.PeakCurve, true, items, record);
+
+                // the live update (493 RemBase.UpdateLiveCurves) reads the peaks from the live entry
+                Assert.DoesNotThrow(() => graph.UpdateLiveCurves(items, record, view.ViewMode));
+            }
+        }
     }
 }
