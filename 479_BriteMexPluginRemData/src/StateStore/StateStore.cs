@@ -46,7 +46,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		NoiseReduction = HIFeatNR,
 		FreelyStyled = FreeStyle,
 		RecordedCoupler = RECD,
-		// rem-494: the REM graph's (494) names: the live record (also the peak overlay's fitting record, as 489 hands the target rules the live entry), the stored unaided and aided records, the aided fitting and the free-style screen's test; the others have no counterpart (entries on first use)
+		// rem-494: the REM graph's (494) names: the live record (also the live curve's, the target symbols' and the peak overlay's records, which the graph's live update reads as the target overlay reads the live one; 489 hands the target rules the live entry where 491's fixture uses Fitting), the stored unaided and aided records, the aided fitting and the free-style screen's test; the others have no counterpart (entries on first use)
 		Unknown = Live,
 		RecordedUnaided = Unaided,
 		RecordedAided = Aided,
@@ -58,9 +58,9 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Feddersen = 49154,
 		Fitting = Live,
 		FreestyleREfreestyleUserREUG = FreeStyle,
-		SpeechMap = 49157,
+		SpeechMap = Live,
 		SpeechMapping = 49158,
-		TargetSymbol = 49159,
+		TargetSymbol = Live,
 		// rem-489: the service interface's names: the current (live) entry it stamps before saving, and the REUR/REOR/REAR records
 		Current = Live,
 		REUR = Unaided,
