@@ -96,5 +96,48 @@ namespace Rem.Tests
                 Assert.DoesNotThrow(() => graph.UpdateLiveCurves(items, record, view.ViewMode));
             }
         }
+
+        [Test]
+        public void LiveCurveIsDrawnFromTheLiveEntry()
+        {
+            var configuration = new Configuration();
+            var storage = new Storage();
+            storage.InitLiveStorage(CurveTypes.Resolution.R21, CurveTypes.Resolution.R161);
+            var record = storage[Ear.Left].Record;
+            foreach (CurveTypes.R21 point in Enum.GetValues(typeof(CurveTypes.R21)))
+                record[TestType.Live][0].Measurement[StorageCurveType.Recd161].cB[point] = 700;
+            var view = configuration.RearViewSettings;
+            view.ViewMode = Types.ViewMode.functional;
+
+            using (var graph = new Graph(Types.TestModality.Rear, TestType.Rear, Ear.Left, configuration.RemViewSettings, configuration.RemMeasurementSettings,
+                view, configuration.ReadOnly, new AudiogramCurveSet(), new BriteMex.Plugin.Shared.Vsm.Data.Configuration.SeverityBands(10000), new FittingDetailsSettings()))
+            {
+                graph.Size = new Size(600, 400);
+                graph.GraphCurveType = Types.GraphCurveType.Response;
+                var items = new ItemSet(configuration.RemViewSettings.CurveColors);
+                Func<Bitmap> draw = () =>
+                {
+                    graph.UpdateRange(-200, 1400);
+                    var bitmap = new Bitmap(600, 400);
+                    using (var g = Graphics.FromImage(bitmap))
+                        graph.Draw(new PaintEventArgs(g, new Rectangle(0, 0, bitmap.Width, bitmap.Height)));
+                    return bitmap;
+                };
+                using (Bitmap before = draw())
+                {
+                    // a measurement's live update (493 RemBase.UpdateLiveCurves)
+                    graph.UpdateLiveCurves(items, record, view.ViewMode);
+                    using (Bitmap after = draw())
+                    {
+                        int livePixels = 0;
+                        for (int x = 0; x < 600; x++)
+                            for (int y = 0; y < 400; y++)
+                                if (before.GetPixel(x, y) != after.GetPixel(x, y))
+                                    livePixels++;
+                        Assert.Greater(livePixels, 100, "the live curve");
+                    }
+                }
+            }
+        }
     }
 }
