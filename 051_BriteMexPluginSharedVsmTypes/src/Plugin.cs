@@ -10,23 +10,24 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     {
         Draw,
         Remove,
-        // how the vsm audiogram graph (513) draws a curve: as it is, cleared to zero, only painted
-        // again, or built anew
-        Normal = 24576,
-        ZeroOut = 24577,
-        Paint = 24578,
-        Initialize = 24579,
+        // names the vsm audiogram graph (513) uses: a curve drawn (as it is, painted, or a recorded
+        // curve built anew), or cleared to zero
+        Normal = Draw,
+        ZeroOut = Remove,
+        Paint = Draw,
+        Initialize = Draw,
         // vsm-514: names the vsm views (514/515) use: a curve added, cleared, or drawn again as it is
         Add = Draw,
         Clear = Remove,
         Redraw = Normal,
         // vsm-514: the vsm print objects (538) draw a curve as it is
         Default = Normal,
-        // vsm-523: names the vsm process (526) uses: live curves drawn while running (Draw), and the
-        // zero audiogram's detect and lock steps (no counterpart)
+        // vsm-523: names the vsm process (526) uses: live curves drawn while running or when their
+        // data is ready (Detect), and the zero audiogram cleared on both ears (Lock) before it is
+        // drawn on the ears not measured (Detect)
         Running = Draw,
-        Detect = 24580,
-        Lock = 24581
+        Detect = Draw,
+        Lock = Remove
     }
 
     public enum AudiogramCurveType
@@ -117,12 +118,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Phase1 = LeftRight,
         Diotic = LeftRight,
         Dichotic = RightLeft,
-        // vsm-514: names the vsm configuration (520) uses: only the left channel in the second
-        // graph, and the on-top view's graphs one above the other
-        LeftOnly = 24576,
+        // vsm-514: names the vsm configuration (520) uses: the left channel in the second graph
+        // (the right ear first), and the on-top view's graphs one above the other
+        LeftOnly = RightLeft,
         TopBottom = 24577,
-        // vsm-523: the vsm process (526): a single graph instead of two (no counterpart), and off (the same)
-        Single = 24578,
+        // vsm-523: the vsm process's (526) names of the plain order: the ears on their own sides
+        // and the left ear's button first
+        Single = LeftRight,
         Off = Single
     }
 
@@ -135,8 +137,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Disconnected, Connected, Connecting,
         // vsm-514: name the vsm control panel (514) uses
         NotConnected = Disconnected,
-        // vsm-523: a connect asked for, not started yet (vsm process 526; no counterpart)
-        ConnectRequest = 24576,
+        // vsm-523: a connect asked for and not yet done (vsm process 526)
+        ConnectRequest = Connecting,
         // rem-489: the REM service interface's (489) names (no counterpart)
         DownloadComplete = 53248,
     }
@@ -229,8 +231,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         IL = Spl,
         // vsm-514: name the vsm WPF graph view (515) uses for its HL audiogram
         Normal = Hl,
-        // vsm-514: the vsm speech-mapping and on-top views' (520) graph type
-        Vertical = 32772,
+        // vsm-514: the vsm speech-mapping and on-top views' (520) graph type, the HL one that the
+        // speech-mapping screens (514, 526) start with
+        Vertical = Hl,
         // vsm-514: names the vsm service (523) and process (526) use for the HL and SPL scales
         DbHl = Hl,
         HearingLevelDb = Hl,
@@ -413,9 +416,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // vsm-514: names the vsm speech-mapping process (526) uses
         Mono = Monaural,
         Bin = Binaural,
-        // vsm-523: the simulators' (526) separate graphs (side by side) and their comparison view (no counterpart)
-        Separate = Binaural,
-        Comparison = 24579
+        // vsm-523: the simulators' (526) view of one ear (the Left or Right menu) and their comparison
+        // of both ears (the Left-Right menu)
+        Separate = Monaural,
+        Comparison = Binaural
     }
 
     public delegate void WarningEventHandler(object sender, WarningEventArgs e);
