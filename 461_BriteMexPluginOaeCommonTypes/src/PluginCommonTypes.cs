@@ -649,13 +649,14 @@ namespace BriteMex.Plugin.Oae.Common.Types
         // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
         [System.ComponentModel.Browsable(false)] CdpAdp = 45056, [System.ComponentModel.Browsable(false)] F1 = 45057, [System.ComponentModel.Browsable(false)] Ip1Ip2 = 45058, [System.ComponentModel.Browsable(false)] L1 = 45059, [System.ComponentModel.Browsable(false)] L2 = 45060, [System.ComponentModel.Browsable(false)] ModuleDefault = 45061,
         [System.ComponentModel.Browsable(false)] Ratio = 45062,
-        // Members of the version 339 (the Zodiac device) uses.
-        F1F2 = 45063,
-        F2F1 = 45064,
-        F1F2f1 = 45065,
-        F1F2f2 = 45066,
-        F2F1f1 = 45067,
-        F2F1f2 = 45068,
+        // Members of the version 339 (the Zodiac device) uses: its response analyzer (465) gives
+        // them the frequencies 2F1-F2, 2F2-F1, 3F1-F2, 3F2-F1, 4F1-3F2 and 4F2-3F1, DP1 to DP6
+        F2F1 = Dp1,
+        F1F2 = Dp2,
+        F2F1f1 = Dp3,
+        F1F2f2 = Dp4,
+        F1F2f1 = Dp5,
+        F2F1f2 = Dp6,
     }
 
     #endregion
@@ -751,8 +752,9 @@ namespace BriteMex.Plugin.Oae.Common.Types
         // Members of the version 339 (the Zodiac device) uses.
         Failed = Fail,
         NotTested = Unknown,
-        NotDone = 45057,
-        NoResult = 45058,
+        // a point not done yet, and one still being measured: no result, as the tables and legends read it
+        NotDone = Unknown,
+        NoResult = Unknown,
     }
 
     #endregion
