@@ -38,10 +38,11 @@ namespace BriteMex.Plugin.Vsm.VsmTypes
         Speech = SpeechMapping,
         None = NotCS,
         EnvironmentCalibration = 24576,
-        // vsm-523: names the vsm process (526) uses: the instrument simulator, and audiometry run in
-        // the HIS or by play (no counterpart)
+        // vsm-523: names the vsm process (526) uses: the instrument simulator, and the modalities
+        // whose measurement settings its sound-source choice goes to (the HIS's and the speech
+        // mapping's)
         Instrument = HearingInstrumentSimulator,
-        AudiometryHis = 24577,
-        AudiometryPlay = 24578
+        AudiometryHis = HearingInstrumentSimulator,
+        AudiometryPlay = SpeechMapping
     }
 }
