@@ -69,8 +69,8 @@ namespace BriteMex.SoundCardIO
       // names the HIT driver (387, oae-hit) passes for its spectra
       Hanning, Kaiser, BlackmanHarris74,
       Flattop_3 = FlatTop,
-      // rem-476: window the REM equalizer (490) passes (no counterpart)
-      Hamming11 = 32768,
+      // rem-476: the window the REM equalizer (490) passes for its FIR, the Hamming window
+      Hamming11 = Hamming,
       // the Hann windows the sound-card calibration (267) passes
       Hann10 = Hann, Hann5 = Hann
     }
