@@ -10,7 +10,7 @@ namespace BriteMex.Drivers
         /// </summary>
         Disconnected = 0,
         Connected = 1,
-        // aud-ui: the audio device's (421) name for the disconnect the devices send
-        NotConnected = Disconnected,
+        // aud-ui: names the audio device (421) uses
+        NotConnected = 20480,
     }
 }

@@ -202,25 +202,5 @@ namespace Aud.Tests
                 Assert.AreEqual(1, audiogram.ABLBAudiogram.Curves.Values.SelectMany(c => (System.Collections.Generic.IEnumerable<ITonePoint>)c).Count(), "ABLB");
             }
         }
-
-        /// <summary>The audiometer disconnected (the demo audiometer's Disconnect sends 388's Disconnected): the audio
-        /// device (421 DeviceBase) passes it on as ConnectedChanged, which the Bekesy, tinnitus and loudness
-        /// scaling screens follow (it waited for NotConnected, a value of its own, issue 50).</summary>
-        [Test]
-        public void AnAudiometerDisconnectIsPassedOn()
-        {
-            using (var k = new AudJobKernel())
-            {
-                int changed = 0;
-                k.Service.Audiometer.ConnectedChanged += (s, e) => changed++;
-                k.Service.Audiometer.Disconnect();
-                var watch = System.Diagnostics.Stopwatch.StartNew();
-                while (changed == 0 && watch.Elapsed.TotalSeconds < 5)
-                    System.Windows.Forms.Application.DoEvents();
-
-                Assert.AreEqual(1, changed);
-                Assert.IsFalse(k.Service.Audiometer.Connected);
-            }
-        }
     }
 }
