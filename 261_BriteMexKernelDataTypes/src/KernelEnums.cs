@@ -1,14 +1,17 @@
 namespace BriteMex.Kernel.Data.Types
 {
     /// <summary>
-    /// Who started the kernel: nobody (standalone), Noah, or a service.
+    /// Who started the kernel: nobody (NA: the standalone program), the user without Noah (None:
+    /// the NOAH 4 registration connects when the connect-standalone option is set), or Noah.
     /// </summary>
     public enum Launcher
     {
         NA,
         None,
         Noah,
-        Demon
+
+        // The re-registration after a NOAH 4 patient switch, made as when Noah launched the module.
+        Demon = Noah
     }
 
     /// <summary>
@@ -23,18 +26,24 @@ namespace BriteMex.Kernel.Data.Types
         CloseApplWithoutVerification,
         NoahNewSession,
         NoahClientChanged,
-        SelectedClientChanged,
         HospitalBasePathChanged,
-        PatientChanged,
-        PatientSwitchRequest,
         StopImcServer,
         ApplicationClosing,
         EnvironmentClosing,
         EnvironmentRefresh,
-        Closed,
-        DisconnectRequest,
         Disconnected,
-        ReconnectCompleted
+
+        // The names the action handler and NOAH 4 use for the same notifications: the client
+        // (patient) changed or was updated; NOAH 4 asks before it switches the patient (as NOAH 3
+        // closes to client selection) and before it disconnects the modules (as when another NOAH
+        // module starts), disconnected after an accepted request (the close already granted) and
+        // reconnected on the new patient (a new session for it).
+        SelectedClientChanged = NoahClientChanged,
+        PatientChanged = NoahClientChanged,
+        PatientSwitchRequest = CloseToCS,
+        DisconnectRequest = WMCloseAppl,
+        Closed = CloseApplWithoutVerification,
+        ReconnectCompleted = NoahNewSession
     }
 
     /// <summary>
@@ -75,7 +84,6 @@ namespace BriteMex.Kernel.Data.Types
         AboutDialog,
         Remerge,
         Tray,
-        CmdSelectTest,
         Navigator,
         ControlPanel,
         Previous,
@@ -83,7 +91,8 @@ namespace BriteMex.Kernel.Data.Types
         HelpTopics,
         EnableMenu,
 
-        // The names the menu form (MenuForm) raises for the same commands.
+        // The names the menu form (MenuForm) and the kernel service raise for the same commands.
+        CmdSelectTest = TestSelector,
         ExportConfig = ExportSettings,
         ImportConfig = ImportSettings,
         PrintToPdf = PrintToPDF,

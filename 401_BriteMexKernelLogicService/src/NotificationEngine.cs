@@ -325,7 +325,8 @@ namespace BriteMex.Kernel.Logic.Service
 
         /// <summary>
         /// Registers with NOAH (or finds none) and sets <see cref="RunningMode"/>: standalone unless
-        /// NOAH launched the program and answered; IMC server when NOAH started it in the
+        /// registered with NOAH (launched by it, or connected at a standalone start when the
+        /// options ask for the patient database); IMC server when NOAH started it in the
         /// background. Returns the data types of the action NOAH launched the program with
         /// (context launch), or null.
         /// </summary>
@@ -347,7 +348,7 @@ namespace BriteMex.Kernel.Logic.Service
             }
 
             bool noNoah = info.NoahMainVersion == NoahMainVersion.None || info.NoahMainVersion == NoahMainVersion.Undef;
-            bool standalone = launcher != Launcher.Noah || noNoah;
+            bool standalone = noNoah;
             var runningMode = new RunningMode(standalone, trayControl)
             {
                 NoahMainVersion = info.NoahMainVersion,
