@@ -22,6 +22,7 @@ namespace BriteMex.Kernel.UI.Forms
     public class KernelForm : UserControl
     {
         private readonly IRunningMode runningMode;
+        private readonly IAllUsersKernelConfiguration allUsersKernelConfiguration;
         private readonly MenuForm menuForm;
         private readonly MenuDeactiveForm menuDeactiveForm;
         private MenuState menuState;
@@ -64,6 +65,7 @@ namespace BriteMex.Kernel.UI.Forms
         public KernelForm(IRunningMode runningMode, IAllUsersKernelConfiguration allUsersKernelConfiguration)
         {
             this.runningMode = runningMode;
+            this.allUsersKernelConfiguration = allUsersKernelConfiguration;
             SuspendLayout();
 
             clientLabel = new Label { AutoSize = true, Dock = DockStyle.Left, Padding = new Padding(4, 4, 12, 0) };
@@ -174,9 +176,21 @@ namespace BriteMex.Kernel.UI.Forms
 
         public bool IsAuditBaseButtonEnabled { get; set; }
 
+        /// <summary>
+        /// The kernel's menus with the active test's menu merged in (its items carry the merge
+        /// orders of the kernel menus they join).
+        /// </summary>
         public Menu MainMenu
         {
-            get { return menuForm.Menu; }
+            get
+            {
+                if (testMenu == null)
+                    return menuForm.Menu;
+                var menu = new MainMenu();
+                menu.MergeMenu(menuForm.Menu);
+                menu.MergeMenu(testMenu);
+                return menu;
+            }
         }
 
         public Menu DeactiveMenu
@@ -635,10 +649,12 @@ namespace BriteMex.Kernel.UI.Forms
         #region Menus and commands
 
         /// <summary>
-        /// Brings the menus up to date; returns whether they are enabled.
+        /// Brings the menus up to date (the Reports menu lists the templates selected now, from
+        /// the report folder set now); returns whether they are enabled.
         /// </summary>
         public bool UpdateMenu()
         {
+            menuForm.UpdateReports(allUsersKernelConfiguration == null ? null : allUsersKernelConfiguration.CustomReportFolderPath);
             menuState.NavigatorChecked = taskPaneContent == TaskPaneContent.Navigator;
             menuState.ControlPanelEnabled = controlPanel != null;
             menuState.ControlPanelChecked = taskPaneContent == TaskPaneContent.ControlPanel;

@@ -111,6 +111,16 @@ namespace BriteMex.Kernel.UI.Forms
                 ClientProvider.AlternativeClientInitialCap);
         }
 
+        /// <summary>
+        /// Builds the Reports menu's template items again, after the WYSIWYG item and its separator.
+        /// </summary>
+        internal void UpdateReports(string reportFolderPath)
+        {
+            while (mnuReports.MenuItems.Count > 2)
+                mnuReports.MenuItems.RemoveAt(2);
+            AddReports(reportFolderPath == null ? new List<string>() : new List<string> { reportFolderPath });
+        }
+
         private void AddReports(List<string> reportFolderPaths)
         {
             var selectedReports = 0;
