@@ -171,7 +171,10 @@ namespace BriteMex.Kernel.UI.WpfControls
         {
             var old = CurrentPage;
             if (old != null)
+            {
                 old.Deactivate();
+                old.BtnEnableChanged -= page_BtnEnableChanged;
+            }
             pageHost.Controls.Clear();
             pageIndex = index;
             var page = pages[pageIndex];
@@ -180,7 +183,24 @@ namespace BriteMex.Kernel.UI.WpfControls
             pageTitle.Text = page.Text;
             var wizardPage = CurrentPage;
             if (wizardPage != null)
+            {
+                wizardPage.BtnEnableChanged += page_BtnEnableChanged;
                 wizardPage.Activate();
+            }
+            UpdateButtons();
+        }
+
+        /// <summary>
+        /// The page's state changed (e.g. a device was chosen): Back, Next and Finish follow it.
+        /// </summary>
+        private void page_BtnEnableChanged(object sender, EventArgs e)
+        {
+            UpdateButtons();
+        }
+
+        private void UpdateButtons()
+        {
+            var wizardPage = CurrentPage;
             backButton.Enabled = pageIndex > 0 && (wizardPage == null || wizardPage.PreviousEnabled);
             nextButton.Enabled = pageIndex < pages.Count - 1 && (wizardPage == null || wizardPage.NextEnabled);
             finishButton.Enabled = wizardPage == null || wizardPage.FinishEnabled;
