@@ -64,8 +64,9 @@ namespace Himsa.Noah.Modules
     }
 
     /// <summary>
-    /// A module's connection to the host. This host has no patient database of its own: no patient
-    /// is selected and none can be selected; actions saved during a connection stay in its session.
+    /// A module's connection to the host. This host has no patient database of its own: it holds
+    /// one current patient at most (none until one is set), which a connected module may select;
+    /// actions saved during a connection stay in its session, one of that patient's sessions.
     /// </summary>
     public class ModuleAPI : IDisposable
     {
@@ -78,8 +79,11 @@ namespace Himsa.Noah.Modules
             LanguageId = CultureInfo.CurrentUICulture.LCID;
         }
 
+        /// <summary>The host's current patient, as its user selected it (null: none).</summary>
+        public static Patient SelectedPatient { get; set; }
+
         public EventPublisher EventPublisher { get; private set; }
-        public Patient CurrentPatient { get; private set; }
+        public Patient CurrentPatient { get { return SelectedPatient; } }
         public Session CurrentSession { get; private set; }
         public User CurrentUser { get; private set; }
         public int ModuleAlias { get; set; }
@@ -109,6 +113,8 @@ namespace Himsa.Noah.Modules
             this.callbackHandler = callbackHandler;
             connectedModuleId = id;
             CurrentSession = new Session();
+            if (SelectedPatient != null)
+                SelectedPatient.Sessions.Add(CurrentSession);
             CurrentUser = new User { Initials = string.Empty, Name = Environment.UserName };
         }
 
@@ -130,11 +136,11 @@ namespace Himsa.Noah.Modules
             return new LaunchInfo();
         }
 
-        /// <summary>The host's patient selection; with no patient database there is nothing to select.</summary>
+        /// <summary>The host's patient selection: the current patient, if there is one.</summary>
         public bool SetPatientByInfo(object patientInfo, out int result)
         {
             result = 0;
-            return false;
+            return SelectedPatient != null;
         }
 
         public static NoahProperties GetNoahProperties()
@@ -143,7 +149,7 @@ namespace Himsa.Noah.Modules
             {
                 ClientVersion = FileVersionInfo.GetVersionInfo(typeof(ModuleAPI).Assembly.Location),
                 MaxBigBlobSize = int.MaxValue,
-                ModulesCanSetPatient = false,
+                ModulesCanSetPatient = true,
             };
         }
 
