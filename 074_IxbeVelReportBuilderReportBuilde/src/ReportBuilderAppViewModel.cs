@@ -166,10 +166,14 @@ namespace IxbeVel.ReportBuilder.ReportBuilderApp
             return _reportTemplateHandler.SaveReportTemplate(reportTitle);
         }
 
+        /// <summary>
+        /// The template's title and description go to the storage service, as the Open command
+        /// gives them, so a later Save writes them back.
+        /// </summary>
         public void LoadTemplate(string templateXml)
         {
             ReportDocumentModelId documentModelId;
-            _reportTemplateHandler.LoadReportTemplate(templateXml, out documentModelId);
+            _storageService.SetReportMetadataOnLoad(_reportTemplateHandler.LoadReportTemplate(templateXml, out documentModelId));
         }
 
         /// <summary>

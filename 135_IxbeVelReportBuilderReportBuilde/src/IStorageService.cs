@@ -21,5 +21,11 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
         void Reset();
 
         void SetReportMetadataOnLoad(string reportMetadata);
+
+        /// <summary>
+        /// The file of a template opened otherwise than through TryLoad (named on the command
+        /// line), as TryLoad records the file chosen: a later Save writes to it.
+        /// </summary>
+        void SetFileNameOnLoad(string fileName);
     }
 }

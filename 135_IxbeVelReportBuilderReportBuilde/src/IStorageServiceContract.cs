@@ -24,6 +24,10 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
         {
         }
 
+        public void SetFileNameOnLoad(string fileName)
+        {
+        }
+
         public void Reset()
         {
 

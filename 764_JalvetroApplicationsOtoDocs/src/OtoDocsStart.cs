@@ -7,6 +7,7 @@ using System.Runtime.Serialization;
 using BriteMex.Diagnostics;
 using BriteMex.Kernel.DiContainer;
 using BriteMex.Kernel.Logic.Service;
+using IxbeVel.ReportBuilder.ReportBuilder.Interface;
 using IxbeVel.ReportBuilder.ReportBuilderApp.Interface;
 using IxbeVel.Solnotia.SyraRix.Interface;
 using Jalvetro.Framework.ClientShell.Interface;
@@ -107,7 +108,7 @@ namespace Jalvetro.Applications.OtoDocs
 
         /// <summary>
         /// Opens a file as the viewer's command line names it: a report template (.OTOdot) into the
-        /// main window's report, any other file as a session file.
+        /// main window's report (Save writes to the file), any other file as a session file.
         /// </summary>
         public void Open(string fileName)
         {
@@ -115,6 +116,7 @@ namespace Jalvetro.Applications.OtoDocs
             if (string.Equals(Path.GetExtension(fileName), ".OTOdot", StringComparison.OrdinalIgnoreCase))
             {
                 ((IReportBuilderAppVM)MainWindowViewModel).LoadTemplate(text);
+                Container.Resolve<IStorageService>().SetFileNameOnLoad(fileName);
             }
             else
             {

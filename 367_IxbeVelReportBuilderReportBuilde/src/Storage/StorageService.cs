@@ -90,9 +90,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Storage
                 outputXml = openFileDialog.ReadAllText();
                 // The file name and last folder are recorded only after the text has been read, so
                 // a read that throws leaves the previous state in place.
-                this._currentFile = openFileDialog.FileName;
-                this._configurationInfo.LastTemplateLocation = Path.GetDirectoryName(openFileDialog.FileName);
-                this._messenger.Send(new TemplateFileNameChangedEvent(this._currentFile));
+                this.SetFileNameOnLoad(openFileDialog.FileName);
             }
             else
             {
@@ -186,6 +184,14 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Storage
             }
 
             return initialDirectory;
+        }
+
+        /// <inheritdoc/>
+        public void SetFileNameOnLoad(string fileName)
+        {
+            this._currentFile = fileName;
+            this._configurationInfo.LastTemplateLocation = Path.GetDirectoryName(fileName);
+            this._messenger.Send(new TemplateFileNameChangedEvent(this._currentFile));
         }
 
         /// <inheritdoc/>
