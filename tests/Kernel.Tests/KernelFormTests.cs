@@ -56,6 +56,20 @@ namespace Kernel.Tests
             CollectionAssert.IsEmpty(commands);
         }
 
+        /// <summary>
+        /// The active test's menu (here the tone test's, as 430 builds it), which the process hands the
+        /// kernel window, is merged into the kernel's menus that the container shows.
+        /// </summary>
+        [Test]
+        public void TheActiveTestsMenuJoinsTheKernelMenus()
+        {
+            kernelForm.Menu = new BriteMex.Plugin.Aud.UI.MenuTone().Menu;
+            host.Menu = (MainMenu)kernelForm.MainMenu;
+
+            Assert.IsNotNull(Item("View", "Legend"));
+            Assert.IsNotNull(Item("View", "Task pane"));
+        }
+
         [TestCase("File", "Export configuration", MenuCommand.ExportSettings)]
         [TestCase("File", "Import configuration", MenuCommand.ImportSettings)]
         [TestCase("File", "Print to PDF", MenuCommand.PrintToPDF)]
