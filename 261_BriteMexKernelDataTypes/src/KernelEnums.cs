@@ -1,13 +1,15 @@
 namespace BriteMex.Kernel.Data.Types
 {
     /// <summary>
-    /// Who started the kernel: nobody (NA: the standalone program), the user without Noah (None:
-    /// the NOAH 4 registration connects when the connect-standalone option is set), or Noah.
+    /// Who started the kernel: nobody (the standalone program; the NOAH 4 registration connects
+    /// when the connect-standalone option is set), or Noah.
     /// </summary>
     public enum Launcher
     {
         NA,
-        None,
+
+        // The name the NOAH 4 registration uses for the standalone start.
+        None = NA,
         Noah,
 
         // The re-registration after a NOAH 4 patient switch, made as when Noah launched the module.

@@ -73,8 +73,11 @@ namespace Himsa.Noah.Modules
         private ICallbackHandler callbackHandler;
         private int connectedModuleId;
 
+        /// <summary>A host that was never installed (no module registry) cannot be loaded, as when its assembly is absent.</summary>
         public ModuleAPI()
         {
+            if (!System.IO.File.Exists(ModuleRegistry.FilePath))
+                throw new System.IO.FileNotFoundException("The Noah host is not installed", ModuleRegistry.FilePath);
             EventPublisher = new EventPublisher();
             LanguageId = CultureInfo.CurrentUICulture.LCID;
         }
