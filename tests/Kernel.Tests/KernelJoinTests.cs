@@ -36,6 +36,7 @@ namespace Kernel.Tests
         [TearDown]
         public void NoNoah()
         {
+            Disconnect();
             ModuleAPI.SelectedPatient = null;
             File.Delete(NoahModules);
             File.Delete(NoahInfo);
@@ -136,8 +137,7 @@ namespace Kernel.Tests
 
         /// <summary>
         /// The suite registered with NOAH 4 (543, as installed) and a patient selected in NOAH; the kernel
-        /// started as the NOAH module program (OTO4OMS4.exe, not in the tree) starts it when the user, not
-        /// NOAH, starts it: without a launcher (None), connecting to NOAH as the connect-standalone option
+        /// started as the user starts it (541 Main), connecting to NOAH as the connect-standalone option
         /// (on by default) asks, in a window that has made the in-place menu the kernel waits for in
         /// NOAH 4 mode (KernelMain.InPlaceMenuCreated).
         /// </summary>
@@ -146,7 +146,7 @@ namespace Kernel.Tests
             new PostNoahInstaller(null).Install(InstalledInfo.BaseDirectory, s => { }, new List<OmsModule> { OmsModule.Suite });
             ModuleAPI.SelectedPatient = patient;
             StartTests.WriteMonoOptions("AutoSave=\"false\"");
-            var form = new ContainerForm(Launcher.None, new string[0]);
+            var form = new ContainerForm(Launcher.NA, new string[0]);
             StartTests.Find<KernelMain>(form).InPlaceMenuCreated = true;
             using (StartTests.CloseDialogs(form))
             {
@@ -157,17 +157,35 @@ namespace Kernel.Tests
             return form;
         }
 
-        /// <summary>The callback handler the module gave NOAH when it connected (396 Noah4Support), which NOAH calls.</summary>
-        static ICallbackHandler Noah()
+        /// <summary>The kernel's link to NOAH 4 (396 Noah4Support, one per process): its property <paramref name="name"/>.</summary>
+        static PropertyInfo Noah4Support(string name, out object instance)
         {
             var support = Type.GetType("BriteMex.Kernel.Data.Noah4.Noah4Support, BriteMex.Kernel.Data.Noah4");
-            var instance = support.GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            return (ICallbackHandler)support.GetProperty("CallbackHandler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(instance);
+            instance = support.GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return support.GetProperty(name, BindingFlags.NonPublic | BindingFlags.Instance);
         }
 
-        /// <summary>Connected, the kernel does not run standalone: File > Save stores the session in NOAH, in the patient's session.</summary>
+        /// <summary>The callback handler the module gave NOAH when it connected, which NOAH calls.</summary>
+        static ICallbackHandler Noah()
+        {
+            object instance;
+            return (ICallbackHandler)Noah4Support("CallbackHandler", out instance).GetValue(instance);
+        }
+
+        /// <summary>As when the program's process ends (395 Ark.StaticDispose): the next start connects anew.</summary>
+        static void Disconnect()
+        {
+            object instance;
+            Noah4Support("IsConnected", out instance).SetValue(instance, false);
+        }
+
+        /// <summary>
+        /// Connected, the kernel does not run standalone: File > Save stores the session in NOAH, in the
+        /// patient's session, and the next start on that patient reopens it. (The audiometry plug-in cannot
+        /// be created under Mono; the questionnaire's answers are the session's measurement.)
+        /// </summary>
         [Test]
-        public void AStartWithoutNoahThatConnectsToItSavesTheSessionToThePatient()
+        public void AStartThatConnectsToNoahSavesTheSessionToThePatientAndReopensIt()
         {
             var patient = new Patient { Number = "17", FirstName = "Ada", LastName = "Lind" };
             KernelForm kernelForm;
@@ -179,6 +197,13 @@ namespace Kernel.Tests
                 SessionTests.FileMenu(form, kernelForm, "Save");
 
                 Assert.AreEqual(1, patient.Sessions.SelectMany(s => s.Actions).Count());
+                Close(form);
+            }
+            Disconnect();
+            using (var form = StartWithNoah(out kernelForm, patient))
+            {
+                // The questionnaire plug-in asks the kernel for its actions (KernelAccess.GetAllActions, GetActionListStrategy).
+                Assert.AreEqual(1, ((NotificationEngine)ServiceInterface.Instance).GetActionList(NorsaVel.NoahDataTypeCodes.DataType.QuestionnaireInfo, false, null, false, false).Length);
                 Close(form);
             }
         }
