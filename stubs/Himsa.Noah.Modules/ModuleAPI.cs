@@ -64,22 +64,29 @@ namespace Himsa.Noah.Modules
     }
 
     /// <summary>
-    /// A module's connection to the host. This host has no patient database of its own: no patient
-    /// is selected and none can be selected; actions saved during a connection stay in its session.
+    /// A module's connection to the host. This host has no patient database of its own: it holds
+    /// one current patient at most (none until one is set), which a connected module may select;
+    /// actions saved during a connection stay in its session, one of that patient's sessions.
     /// </summary>
     public class ModuleAPI : IDisposable
     {
         private ICallbackHandler callbackHandler;
         private int connectedModuleId;
 
+        /// <summary>A host that was never installed (no module registry) cannot be loaded, as when its assembly is absent.</summary>
         public ModuleAPI()
         {
+            if (!System.IO.File.Exists(ModuleRegistry.FilePath))
+                throw new System.IO.FileNotFoundException("The Noah host is not installed", ModuleRegistry.FilePath);
             EventPublisher = new EventPublisher();
             LanguageId = CultureInfo.CurrentUICulture.LCID;
         }
 
+        /// <summary>The host's current patient, as its user selected it (null: none).</summary>
+        public static Patient SelectedPatient { get; set; }
+
         public EventPublisher EventPublisher { get; private set; }
-        public Patient CurrentPatient { get; private set; }
+        public Patient CurrentPatient { get { return SelectedPatient; } }
         public Session CurrentSession { get; private set; }
         public User CurrentUser { get; private set; }
         public int ModuleAlias { get; set; }
@@ -109,6 +116,8 @@ namespace Himsa.Noah.Modules
             this.callbackHandler = callbackHandler;
             connectedModuleId = id;
             CurrentSession = new Session();
+            if (SelectedPatient != null)
+                SelectedPatient.Sessions.Add(CurrentSession);
             CurrentUser = new User { Initials = string.Empty, Name = Environment.UserName };
         }
 
@@ -130,11 +139,11 @@ namespace Himsa.Noah.Modules
             return new LaunchInfo();
         }
 
-        /// <summary>The host's patient selection; with no patient database there is nothing to select.</summary>
+        /// <summary>The host's patient selection: the current patient, if there is one.</summary>
         public bool SetPatientByInfo(object patientInfo, out int result)
         {
             result = 0;
-            return false;
+            return SelectedPatient != null;
         }
 
         public static NoahProperties GetNoahProperties()
@@ -143,7 +152,7 @@ namespace Himsa.Noah.Modules
             {
                 ClientVersion = FileVersionInfo.GetVersionInfo(typeof(ModuleAPI).Assembly.Location),
                 MaxBigBlobSize = int.MaxValue,
-                ModulesCanSetPatient = false,
+                ModulesCanSetPatient = true,
             };
         }
 
