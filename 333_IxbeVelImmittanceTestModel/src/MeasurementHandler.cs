@@ -352,9 +352,14 @@ namespace IxbeVel.Immittance.TestModel
 				return;
 			_reflexController.SetMeasurementInfo(_isSequence);
 
-			// The ETFP model is only required when the device already reports E1, so tymp and
-			// reflex starts do not depend on it.
-			if (_activeMeasurementType == MeasurementType.E1 && !_etfpController.EnsureEditableModel(true))
+			// The ETFP model is only required for the ETFP screen's start, so tymp and reflex
+			// starts do not depend on it; like the reflex model it belongs to the tymp model's
+			// action group.
+			var etfpModel = _etfpController.GetCurrentModel();
+			if (_activeTestModality == PlatformEventId.EtfpScreening
+				&& (etfpModel == null || etfpModel.Id != tympGroup
+					? !_etfpController.CreateNewActiveModel(tympGroup)
+					: !_etfpController.EnsureEditableModel(true)))
 				return;
 
 			// Settings are read and the device started on a pool task, so this command returns

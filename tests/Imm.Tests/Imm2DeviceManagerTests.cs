@@ -10,15 +10,20 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Immittance2;
 using BriteMex.Plugin.Immittance2.DiContainer;
 using IxbeVel.Immittance.ConfigurationSettings.Interface;
+using IxbeVel.Immittance.DataController.Interface;
+using IxbeVel.Immittance.DataController.Interface.ETFP;
 using IxbeVel.Immittance.DataController.Interface.Patient;
 using IxbeVel.Immittance.DataController.Interface.Tymp;
+using IxbeVel.Immittance.DataModel.Interface.ETFP;
 using IxbeVel.Immittance.DataModel.Interface.Tymp;
 using IxbeVel.Immittance.DemoDevices;
 using IxbeVel.Immittance.DeviceValues.Interface;
 using IxbeVel.Immittance.ExternalPort.Interface;
 using IxbeVel.Immittance.Interface;
+using IxbeVel.Immittance.MeasurementSettings.Interface;
 using IxbeVel.Immittance.MeasurementSettings.Interface.Tymp;
 using IxbeVel.Immittance.OtoFlex.Interface;
+using IxbeVel.Immittance.Presentation;
 using IxbeVel.Immittance.Presentation.TympScreening;
 using IxbeVel.Immittance.Presentation.Wizard;
 using IxbeVel.Immittance.TestModel.Interface;
@@ -123,14 +128,11 @@ namespace Imm.Tests
         }
 
         /// <summary>
-        /// The tymp screening screen made active (456 TympScreeningTm: the tymp settings, then its
-        /// platform event), the demo OTOflex chosen on the wizard page and connected, and the
-        /// control panel's play button (331 TympButtonPanelVm's PlayButtonVm) pressed: 333's
-        /// measurement handler starts a tymp on the device (tymp alone, the default selection),
-        /// and the curve ends in the tymp model, with no exception dialog on the way.
+        /// The screen made active (activate: as its 456 test modality does), the demo OTOflex chosen
+        /// on the wizard page and connected, then the screen's control panel used (measure), with no
+        /// exception dialog on the way.
         /// </summary>
-        [Test]
-        public void TheControlPanelsPlayButtonMeasuresATympOnTheChosenDeviceAndStoresIt()
+        static void OnTheChosenDevice(Action<IDiResolver, IMessenger> activate, Action<IDiResolver> measure)
         {
             var previous = SynchronizationContext.Current;
             // The plug-in's settings providers are made on the program's UI thread, whose context they keep.
@@ -148,24 +150,12 @@ namespace Imm.Tests
                     plugin.SendNotification += (s, e) => (e.Notification as BeginEditingNotification)?.Response(true);
                     var resolver = DiContainerClass.Instance;
                     var messenger = resolver.Resolve<IMessenger>();
-                    var completed = new ManualResetEvent(false);
-                    messenger.Register<TympCurveCompletedEvent>(this, e => completed.Set());
-
-                    messenger.Send(new SetActiveMeasurementSettingsCommand(new TransactionId(), TympMeasurementSettingsModelId.UniqueId));
-                    resolver.Resolve<IPlatformClient>().Process(PlatformEventId.Wakeup);
+                    activate(resolver, messenger);
                     ChooseOnTheWizardPage(resolver.Resolve<IImmittanceDeviceManager>()).Connect();
                     // Only a Zodiac reports itself controllable, through 333's Zodiac status sink; the
                     // demo Zodiac (325) is a WPF window Mono cannot make, so its report is sent here.
                     messenger.Send(new UpdateControllableCommand(new TransactionId(), true));
-                    var panel = new TympButtonPanelVm(resolver.Resolve<IGUIMessenger>(), resolver.Resolve<ISettingsRepository>(), resolver.Resolve<IDeviceDetailsProvider>(),
-                        null, OdsTrace.Instance.Logger, resolver.Resolve<IOnlineValues>());
-
-                    panel.PlayButtonVm.StartMeasurementCommand.Execute(null);
-
-                    Assert.IsTrue(completed.WaitOne(TimeSpan.FromSeconds(60)), "no tymp was measured");
-                    var tymp = resolver.Resolve<ITympController>().GetCurrentModel().Tests.Single();
-                    Assert.IsFalse(tymp.IsRunning);
-                    Assert.IsNotEmpty(tymp.Curve);
+                    measure(resolver);
                     CollectionAssert.IsEmpty(errors);
                 }
             }
@@ -175,6 +165,66 @@ namespace Imm.Tests
                 ExceptionHandler.DispatchDialogs = false;
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
+        }
+
+        /// <summary>
+        /// The tymp screening screen made active (456 TympScreeningTm: the tymp settings, then its
+        /// platform event), and the control panel's play button (331 TympButtonPanelVm's
+        /// PlayButtonVm) pressed: 333's measurement handler starts a tymp on the device (tymp alone,
+        /// the default selection), and the curve ends in the tymp model.
+        /// </summary>
+        [Test]
+        public void TheControlPanelsPlayButtonMeasuresATympOnTheChosenDeviceAndStoresIt()
+        {
+            var completed = new ManualResetEvent(false);
+            OnTheChosenDevice((resolver, messenger) =>
+            {
+                messenger.Register<TympCurveCompletedEvent>(this, e => completed.Set());
+                messenger.Send(new SetActiveMeasurementSettingsCommand(new TransactionId(), TympMeasurementSettingsModelId.UniqueId));
+                resolver.Resolve<IPlatformClient>().Process(PlatformEventId.Wakeup);
+            }, resolver =>
+            {
+                var panel = new TympButtonPanelVm(resolver.Resolve<IGUIMessenger>(), resolver.Resolve<ISettingsRepository>(), resolver.Resolve<IDeviceDetailsProvider>(),
+                    null, OdsTrace.Instance.Logger, resolver.Resolve<IOnlineValues>());
+
+                panel.PlayButtonVm.StartMeasurementCommand.Execute(null);
+
+                Assert.IsTrue(completed.WaitOne(TimeSpan.FromSeconds(60)), "no tymp was measured");
+                var tymp = resolver.Resolve<ITympController>().GetCurrentModel().Tests.Single();
+                Assert.IsFalse(tymp.IsRunning);
+                Assert.IsNotEmpty(tymp.Curve);
+            });
+        }
+
+        /// <summary>
+        /// The ETFP screen made active (456 ETFPTm: the ETFP settings, then its platform event) and
+        /// its control panel's play button pressed (made as 331 ButtonPanelVm makes it; the panel's
+        /// pressure pickers take WPF's event arguments, which Mono lacks): the start makes the ETFP
+        /// model the device's sweep is stored in (its adaptor drops a sweep with no model), in the
+        /// tymp model's action group, whose editing stays open (a group of its own would end it).
+        /// The demo OTOflex runs no ETFP; the demo's sweep into the model is DemoEtfpTests'.
+        /// </summary>
+        [Test]
+        public void TheEtfpPlayButtonMakesTheEtfpModelInTheTympsGroup()
+        {
+            var made = new ManualResetEvent(false);
+            OnTheChosenDevice((resolver, messenger) =>
+            {
+                messenger.RegisterSpecificType<ActiveModelChangedEvent<ETFPId>>(this, e => made.Set());
+                messenger.Send(new SetActiveMeasurementSettingsCommand(new TransactionId(), ETFPMeasurementSettingsModelId.UniqueId));
+                resolver.Resolve<IPlatformClient>().Process(PlatformEventId.CheckProbeTones);
+            }, resolver =>
+            {
+                var playButton = new PlayButtonVm(resolver.Resolve<IGUIMessenger>(), null, new PlayButtonVmConstructorInfo(PlayButtonStateEnum.STOPPED, false),
+                    OdsTrace.Instance.Logger, resolver.Resolve<IOnlineValues>(), resolver.Resolve<ISettingsRepository>());
+
+                playButton.StartMeasurementCommand.Execute(null);
+
+                Assert.IsTrue(made.WaitOne(TimeSpan.FromSeconds(30)), "no ETFP model was made");
+                var tymp = resolver.Resolve<ITympController>().GetCurrentModel();
+                Assert.AreEqual(tymp.Id, resolver.Resolve<IETFPController>().GetCurrentModel().Id);
+                Assert.IsTrue(tymp.IsOpenForEdit);
+            });
         }
     }
 }
