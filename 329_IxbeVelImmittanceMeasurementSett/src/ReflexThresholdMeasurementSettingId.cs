@@ -55,7 +55,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         IncludeIpsiThresholdInAutoSequenceValue = IncludeIpsiThresholdInAutoSequence,
         ReflexThresholdAutoStimulusValue = ReflexThresholdAutoStimulus,
         SignalTypeValue = ManualSignalType,
-        ThresholdCriterionValue = ThrStimulusOutput + 1,
+        ThresholdCriterionValue = ThresholdCriterion,
         ThresholdSearchValue = ThresholdSearch,
         TheContraStimulus = ContraStimulus,
         // Members of the version the callers use (imm458): the adapter reads them through

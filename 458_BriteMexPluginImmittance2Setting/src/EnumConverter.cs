@@ -234,13 +234,33 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
         }
 
         /// <summary>
-        /// Unknown and BBN have no local counterpart, so both throw along with any unlisted value.
-        /// Callers must filter them out before converting.
+        /// The tones and noises the options offer, and the device signal codes. Unknown and any
+        /// other value throw; callers must filter them out before converting.
         /// </summary>
         public static cq.ReflexSignalType ConvertReflexSignalTypeToLocal(ReflexSignalType reflexSignalType)
         {
             switch (reflexSignalType)
             {
+                case ReflexSignalType.Freq250Hz:
+                    return cq.ReflexSignalType.Freq250Hz;
+                case ReflexSignalType.Freq500Hz:
+                    return cq.ReflexSignalType.Freq500Hz;
+                case ReflexSignalType.Freq1kHz:
+                    return cq.ReflexSignalType.Freq1kHz;
+                case ReflexSignalType.Freq2kHz:
+                    return cq.ReflexSignalType.Freq2kHz;
+                case ReflexSignalType.Freq3kHz:
+                    return cq.ReflexSignalType.Freq3kHz;
+                case ReflexSignalType.Freq4kHz:
+                    return cq.ReflexSignalType.Freq4kHz;
+                case ReflexSignalType.Freq6kHz:
+                    return cq.ReflexSignalType.Freq6kHz;
+                case ReflexSignalType.BBN:
+                    return cq.ReflexSignalType.BBN;
+                case ReflexSignalType.LBN:
+                    return cq.ReflexSignalType.LBN;
+                case ReflexSignalType.HBN:
+                    return cq.ReflexSignalType.HBN;
                 case ReflexSignalType.INS:
                     return cq.ReflexSignalType.EI_RST_INS;
                 case ReflexSignalType.PUL:
@@ -262,20 +282,39 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
                 case ReflexSignalType.SINXSINX:
                     return cq.ReflexSignalType.EI_RST_SINXSINX;
                 case ReflexSignalType.Unknown:
-                case ReflexSignalType.BBN:
                 default:
                     throw new ArgumentOutOfRangeException("Unknown Reflex Signal Type: " + reflexSignalType);
             }
         }
 
         /// <summary>
-        /// Inverse of ConvertReflexSignalTypeToLocal. Any local value outside the ten listed throws
+        /// Inverse of ConvertReflexSignalTypeToLocal. Any local value outside those listed throws
         /// instead of being read as Unknown.
         /// </summary>
         public static ReflexSignalType ConvertReflexSignalTypeToDestination(cq.ReflexSignalType reflexSignalType)
         {
             switch (reflexSignalType)
             {
+                case cq.ReflexSignalType.Freq250Hz:
+                    return ReflexSignalType.Freq250Hz;
+                case cq.ReflexSignalType.Freq500Hz:
+                    return ReflexSignalType.Freq500Hz;
+                case cq.ReflexSignalType.Freq1kHz:
+                    return ReflexSignalType.Freq1kHz;
+                case cq.ReflexSignalType.Freq2kHz:
+                    return ReflexSignalType.Freq2kHz;
+                case cq.ReflexSignalType.Freq3kHz:
+                    return ReflexSignalType.Freq3kHz;
+                case cq.ReflexSignalType.Freq4kHz:
+                    return ReflexSignalType.Freq4kHz;
+                case cq.ReflexSignalType.Freq6kHz:
+                    return ReflexSignalType.Freq6kHz;
+                case cq.ReflexSignalType.BBN:
+                    return ReflexSignalType.BBN;
+                case cq.ReflexSignalType.LBN:
+                    return ReflexSignalType.LBN;
+                case cq.ReflexSignalType.HBN:
+                    return ReflexSignalType.HBN;
                 case cq.ReflexSignalType.EI_RST_INS:
                     return ReflexSignalType.INS;
                 case cq.ReflexSignalType.EI_RST_PUL:

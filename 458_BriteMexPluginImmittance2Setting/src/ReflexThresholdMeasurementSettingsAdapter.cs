@@ -61,10 +61,7 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
                     return _reflexThresholdMeasurementSettings.IncludeContraThresholdInAutoSequence;
                 case ReflexThresholdMeasurementSettingId.ReflexThresholdAutoStimulusValue:
                     return _reflexThresholdMeasurementSettings.ReflexThresholdAutoStimulus;
-                // The ThresholdCriterion id returns ThresholdVerification, while
-                // ThresholdCriterionValue returns ThresholdCriterion. Keep this pairing when
-                // editing either case.
-                case ReflexThresholdMeasurementSettingId.ThresholdCriterion:
+                case ReflexThresholdMeasurementSettingId.ThresholdVerification:
                     return _reflexThresholdMeasurementSettings.ThresholdVerification;
 
                 case ReflexThresholdMeasurementSettingId.ThresholdCriterionValue:
@@ -142,7 +139,8 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
 
         /// <summary>
         /// Maps the plugin's signal type to the module's. Most names differ only in spelling, but
-        /// Stapes maps to Acoustic and LowReflex maps to Omega.
+        /// Stapes maps to Acoustic and LowReflex maps to Omega; the tones, noises and device codes
+        /// convert as EnumConverter converts them.
         /// </summary>
         private ReflexSignalType ConvertToDestinationFormat(Configuration.ReflexSignalType value)
         {
@@ -164,7 +162,7 @@ namespace BriteMex.Plugin.Immittance2.SettingsAdapters
                     return ReflexSignalType.Omega;
 
                 default:
-                    throw new InvalidOperationException("unexpected value");
+                    return EnumConverter.ConvertReflexSignalTypeToDestination(value);
             }
 
         }

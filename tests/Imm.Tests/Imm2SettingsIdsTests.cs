@@ -6,6 +6,7 @@ using BriteMex.Kernel.Logic.Service;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Immittance2;
 using BriteMex.Plugin.Immittance2.Configuration.ReflexDecay;
+using BriteMex.Plugin.Immittance2.Configuration.ReflexThreshold;
 using BriteMex.Plugin.Immittance2.Configuration.TympScreening;
 using BriteMex.Plugin.Immittance2.SettingsAdapters;
 using IxbeVel.Immittance.DeviceValues.Interface;
@@ -161,6 +162,30 @@ namespace Imm.Tests
             Assert.AreEqual(80.0, threshold.GetStimulusStartLevel(false, true));
             Assert.AreEqual(0.05, threshold.ThresholdCriterion);
             Assert.IsTrue(threshold.IncludeContraThresholdInAutoSequence);
+        }
+
+        /// <summary>
+        /// The reflex threshold options the kernel hands the threshold screen at start (456
+        /// ReflexThresholdTm's options page over 458's adapter): a tone, the criterion and the
+        /// verification, then read back by the options page.
+        /// </summary>
+        [Test]
+        public void TheThresholdOptionsHandedOverAtStartAreTheSettingsUsed()
+        {
+            var options = new ReflexThresholdMeasurementSettings(new ReflexThresholdMeasurementSettingsAdapter());
+            var saved = new ReflexThresholdMeasurementSettings();
+            saved.ManualSignalType = BriteMex.Plugin.Immittance2.Configuration.ReflexSignalType.Freq2kHz;
+            saved.ThresholdCriterion = 0.05;
+            saved.ThresholdVerification = ThresholdVerification.AlwaysVerify;
+
+            options.Initialize(saved);
+
+            CollectionAssert.IsEmpty(_errors);
+            var threshold = Settings<IReflexThresholdMeasurementSettings>(ReflexThresholdMeasurementSettingsModelId.UniqueId);
+            Assert.AreEqual(ReflexSignalType.Freq2kHz, ((IReflexMeasurementSettings)threshold).ManualSignalType);
+            Assert.AreEqual(BriteMex.Plugin.Immittance2.Configuration.ReflexSignalType.Freq2kHz, options.ManualSignalType);
+            Assert.AreEqual(0.05, options.ThresholdCriterion);
+            Assert.AreEqual(ThresholdVerification.AlwaysVerify, options.ThresholdVerification);
         }
 
         /// <summary>
