@@ -31,7 +31,6 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         ContraStimulusType,
         DevicedBump,
         IncludePulsedBilateralInSequencer,
-        ManualLevel,
         None,
         NotSet,
         ReflexThresholdStimulus,
@@ -47,6 +46,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         IncludeContraHearingLossInSequencer = IncludeContraThresholdInAutoSequence,
         StimulusOutputMultisignal = ManualStimulusOutput,
         InitializedFromProvider = InitializedCompleted,
+        // The model's (328) name of the manual level it lowers to a new ceiling.
+        ManualLevel = ManualStimulusLevel,
         // Members of the version the callers use (imm455).
         ReflexAutoStimulus = ReflexThresholdAutoStimulus,
         StimulusLevel = ManualStimulusLevel,

@@ -189,6 +189,28 @@ namespace Imm.Tests
         }
 
         /// <summary>
+        /// The threshold screen's signal (331 ReflexIpsiPanelVmThreshold) changed to one whose
+        /// device ceiling is below the manual level: the model lowers the level, and the update event
+        /// the screen reads carries the level the settings hold.
+        /// </summary>
+        [Test]
+        public void TheManualLevelLoweredToTheCeilingReachesTheScreen()
+        {
+            var updates = new List<ReflexThresholdMeasurementSettingsUpdatedEvent>();
+            _session.Container.Resolve<IGUIMessenger>().Register<ReflexThresholdMeasurementSettingsUpdatedEvent>(this, updates.Add);
+            var threshold = Settings<IReflexThresholdMeasurementSettings>(ReflexThresholdMeasurementSettingsModelId.UniqueId);
+            // Broadband noise and the 1 kHz tone have different ceilings in the device details (326).
+            foreach (var signal in new[] { ReflexSignalType.BBN, ReflexSignalType.Freq1kHz })
+                Send(new SetReflexThresholdMeasurementSettingsCommand(new TransactionId(), new Dictionary<ReflexThresholdMeasurementSettingId, object>
+                    { { ReflexThresholdMeasurementSettingId.ManualSignalType, signal } }));
+
+            CollectionAssert.IsEmpty(_errors);
+            var level = threshold.GetStimulusStartLevel(true, false);
+            Assert.LessOrEqual(level, threshold.MaxAllowedStimulusLevel);
+            Assert.AreEqual(level, updates.Last().GetManualStimulusLevel());
+        }
+
+        /// <summary>
         /// The sequence dialog's decay options (331 ReflexDecayOptionsDialogVM): its chosen tone sent
         /// as a list and as the auto stimulus, with the sides and the pause.
         /// </summary>

@@ -51,7 +51,6 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
                 case ReflexThresholdMeasurementSettingId.StimulusStartLevel:
                 case ReflexThresholdMeasurementSettingId.StimulusStartLevelNoise:
                 case ReflexThresholdMeasurementSettingId.StimulusMaxLevel:
-                case ReflexThresholdMeasurementSettingId.ManualLevel:
                 case ReflexThresholdMeasurementSettingId.ManualStimulusLevel:
                 case ReflexThresholdMeasurementSettingId.IncludeIpsi:
                 case ReflexThresholdMeasurementSettingId.IncludeContra:

@@ -108,12 +108,14 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
                     if (_validator.UpdatedMaxAllowedStimulusLevel(preparedSettings, out maxStimulus))
                     {
                         preparedSettings.Add(ReflexThresholdMeasurementSettingId.MaxAllowedStimulusLevel, maxStimulus);
-                        if (_measurementSettingsQueryModel.GetStimulusStartLevel(true) > maxStimulus)
+                        // The manual level in force after this command (its own, else the current
+                        // one) is lowered to the new ceiling.
+                        object newManualLevel;
+                        var manualLevel = preparedSettings.TryGetValue(ReflexThresholdMeasurementSettingId.ManualLevel, out newManualLevel)
+                            ? (double) newManualLevel : _measurementSettingsQueryModel.GetStimulusStartLevel(true);
+                        if (manualLevel > maxStimulus)
                         {
-                            // Add throws if ManualLevel is already present, so this assumes the
-                            // validated set from this command never carries ManualLevel when the
-                            // ceiling changes.
-                            preparedSettings.Add(ReflexThresholdMeasurementSettingId.ManualLevel, (double) maxStimulus);
+                            preparedSettings[ReflexThresholdMeasurementSettingId.ManualLevel] = (double) maxStimulus;
                         }
                     }
                 }

@@ -83,7 +83,6 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
                     case ReflexThresholdMeasurementSettingId.ManualSignalType:
                         ManualSignalType = (ReflexSignalType)setting.Value;
                         break;
-                    case ReflexThresholdMeasurementSettingId.ManualLevel:
                     case ReflexThresholdMeasurementSettingId.ManualStimulusLevel:
                         _manualStimulusLevel = (double)setting.Value;
                         break;
