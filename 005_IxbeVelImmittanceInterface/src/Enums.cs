@@ -792,10 +792,7 @@ namespace IxbeVel.Immittance.Interface
     Positive,
     Negative,
     // Members of the version the callers use.
-    SweepForward,
-    TowardPositive,
-    SweepBackward,
-    UpDows,
+    UpDows = 5,
     // Members of the version the callers use (imm).
     // Members of the version the callers use (imm2).
     // Members of the version the callers use (imm455).
@@ -813,6 +810,11 @@ namespace IxbeVel.Immittance.Interface
     DownwardSweep = Descending,
     UpwardSweep = Ascending,
     PositiveSweep = 7,
+    // The tymp validator's (328) and defaults' names: forward is the usual sweep from positive to negative
+    // pressure (the options' PositiveToNegative), backward the reverse.
+    SweepForward = Descending,
+    SweepBackward = Ascending,
+    TowardPositive = Ascending,
   }
 
   public enum ThresholdSearch

@@ -94,6 +94,7 @@ namespace Imm.Tests
             saved.MeasurementSelection.UseScreening = true;
             saved.TympScreenerProbeMeasurementSettings.PumpSpeed = TympSweepSpeed.TwoHundredDaPS;
             saved.TympScreenerProbeMeasurementSettings.MinimumPressure = BriteMex.Plugin.Immittance2.Configuration.MinimumPressure.Minus300;
+            saved.TympDiagnosticProbeMeasurementSettings.SweepDirection = SweepDirection.Ascending;
 
             options.Initialize(saved);
 
@@ -102,6 +103,9 @@ namespace Imm.Tests
             Assert.AreEqual(MeasurementType.ReflexScreening, tymp.MeasurementType);
             Assert.AreEqual(200, tymp.ScreeningProbeSettings.PumpSpeed);
             Assert.AreEqual(-300, tymp.ScreeningProbeSettings.MinimumPressure);
+            // The screener's default UpwardDown is the validator's usual sweep, positive to negative.
+            Assert.AreEqual(SweepDirection.Descending, tymp.ScreeningProbeSettings.SweepDirection);
+            Assert.AreEqual(SweepDirection.Ascending, tymp.DiagnosticProbeSettings.SweepDirection);
             Assert.IsFalse(options.MeasurementSelection.UseTymp);
             Assert.AreEqual(TympSweepSpeed.TwoHundredDaPS, options.TympScreenerProbeMeasurementSettings.PumpSpeed);
         }
