@@ -1,5 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
+using System.Windows;
 using System.Windows.Controls.Primitives;
 using NorsaVel.GraphLibrary.GraphALaCarte;
 using NorsaVel.MeasureControls;
@@ -9,14 +10,32 @@ namespace IxbeVel.Immittance.UIElements.Decay
     [ExcludeFromCodeCoverage]
     public partial class DecayGraph
     {
+        readonly CommandRunner _graphLoadedCommandRunner;
+
         public DecayGraph()
         {
+            _graphLoadedCommandRunner = new CommandRunner();
             InitializeComponent();
+            DataContextChanged += OnDataContextChanged;
         }
 
         private DecayGraphVM VM
         {
             get { return (DecayGraphVM) DataContext; }
+        }
+
+        /// <summary>
+        /// The graph area's load runs the view model's GraphLoadedCommand (its axis converters), as
+        /// on the report's decay graph; it waits for a view model that comes after it.
+        /// </summary>
+        private void GraphLoaded_Event(object sender, RoutedEventArgs e)
+        {
+            _graphLoadedCommandRunner.ExecuteCommandOrStoreArgument(e, DataContext as DecayGraphVM);
+        }
+
+        private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            _graphLoadedCommandRunner.PossiblyExecuteCommand(DataContext as DecayGraphVM);
         }
 
         /// <summary>
