@@ -251,7 +251,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
         /// <summary>
         /// Places and sizes the on top window according to the rectangle of the show module message,
-        /// and writes the resulting bounds back into the message.
+        /// and writes the resulting bounds and the window's handle back into the message.
         /// </summary>
         /// <param name="showModule">contains the requested rectangle and owner window handle</param>
         private void ApplyOnTopImcWindowAppearance(TOCShowModuleEx showModule)
@@ -276,6 +276,8 @@ namespace BriteMex.Plugin.Rem.UI.Process
             showModule.Rect.Bottom = (short)LogicSingleton.OnTopWindow.Bottom;
             showModule.Rect.Left = (short)LogicSingleton.OnTopWindow.Left;
             showModule.Rect.Right = (short)LogicSingleton.OnTopWindow.Right;
+            // and the window itself, which the IMC2 client gets as the server window
+            showModule.ServerWindowHandle = LogicSingleton.OnTopWindow.Handle.ToInt32();
         }
 
         /// <summary>
@@ -529,21 +531,21 @@ namespace BriteMex.Plugin.Rem.UI.Process
         protected virtual void AddPlayerConfigurationEvents()
         {
             eventContainer.Add(localPlayerConfiguration.MeasurementExpando, "ButtonClick",
-                new EventHandler<EventArgs<MeasureButton>>(MeasurementExpando_ButtonClick));
+                new EventHandler<EventArgs<MeasureButton>>(MeasurementExpando_ButtonClick), true);
 
             eventContainer.Add(localPlayerConfiguration.MeasurementExpando, "MouseEnterButton",
-                new EventHandler<EventArgs<MeasureButton>>(MeasurementExpando_MouseEnterButton));
+                new EventHandler<EventArgs<MeasureButton>>(MeasurementExpando_MouseEnterButton), true);
 
             eventContainer.Add(localPlayerConfiguration.MeasurementExpando, "MouseLeaveButton",
-                new EventHandler<EventArgs<MeasureButton>>(MeasurementExpando_MouseLeaveButton));
+                new EventHandler<EventArgs<MeasureButton>>(MeasurementExpando_MouseLeaveButton), true);
 
             eventContainer.Add(localPlayerConfiguration, "RequestMenuItemsStateUpdate",
                 new EventHandler<EventArgs<Dictionary<MeasureButton, bool>, Dictionary<MeasureButton, bool>>>(
-                    localPlayerConfiguration_RequestMenuItemsStateUpdate));
+                    localPlayerConfiguration_RequestMenuItemsStateUpdate), true);
 
             eventContainer.Add(localPlayerConfiguration, "RequestMenuItemsTitleUpdate",
                 new EventHandler<EventArgs<Dictionary<MeasureButton, IButtonConfig>>>(
-                    localPlayerConfiguration_RequestMenuItemsTitleUpdate));
+                    localPlayerConfiguration_RequestMenuItemsTitleUpdate), true);
         }
 
         /// <summary>
