@@ -51,9 +51,9 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm455).
     DynamicAndStatic,
     // Members of the version the presentation (331) uses (imm-331).
-    Baselined = 36864,
-    NotCompensatedInUI = 36865,
-    SinusoidalWJ = 36866,
+    Baselined = Standard,
+    NotCompensatedInUI = NoCompensation,
+    SinusoidalWJ = ComponentBased,
     // Members of the version the reports (332) use (imm-331).
     OFF = NoCompensation,
     NotBaselined = NoCompensation,
@@ -299,7 +299,7 @@ namespace IxbeVel.Immittance.Interface
     E1 = ETFP,
     // Members of the version the presentation (331) uses (imm-331).
     CalibrateBase = 36864,
-    ETFPLiveMeasurement = 36865,
+    ETFPLiveMeasurement = ETFP,
     EarCanalTest = 36866,
     EarCanalTestClosedProbe = 36867,
     Healthcheck = 36868,
@@ -424,7 +424,7 @@ namespace IxbeVel.Immittance.Interface
     Compact = Screener,
     Distortion = Diagnostic,
     Pressure = Diagnostic,
-    Invalid = 36868,
+    Invalid = PROBE_INVALID,
     EarTip = 36869,
     // Members of the version the presentation (341) uses.
     Otoscreener = Screener,
@@ -634,7 +634,7 @@ namespace IxbeVel.Immittance.Interface
     F4000 = Freq4kHz,
     F6000 = Freq6kHz,
     Invalid = 36903,
-    Wideband = 36904,
+    Wideband = Invalid,
     NBN = 36905,
     NBnoise = 36906,
     NoiseNarrow = 36907,
@@ -745,7 +745,7 @@ namespace IxbeVel.Immittance.Interface
     YRecorder = YMonitoring,
     // Members of the version the reports (332) use (imm-331); AC is their reflex threshold test.
     AC = Threshold,
-    MultipleFrequency = 36865,
+    MultipleFrequency = YMonitoring,
     NormalAndAbnormal = 36866,
     // Members of the version 339 (the Zodiac device) uses.
     ScreeningReflex = Screening,
