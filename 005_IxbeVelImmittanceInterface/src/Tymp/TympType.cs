@@ -51,9 +51,9 @@ namespace IxbeVel.Immittance.Interface.Tymp
     // Members of the version the presentation (331) uses (imm-331).
     AdmittanceOnly = Y,
     B_and_G = BandG,
-    Y_X = 36864,
+    Y_X = Y,
     AdmittanceAndPhase = 36865,
-    SingleCurvePeak = 36866
+    SingleCurvePeak = Y
   }
   public enum TympSweepSpeed
   {
@@ -89,7 +89,7 @@ namespace IxbeVel.Immittance.Interface.Tymp
     SingleSweep = Single,
     WideBand = 36864,
     // Members of the version the reports (332) use (imm-331).
-    Rapid = 36865,
+    Rapid = Single,
     // Members of the version 339 (the Zodiac device) uses.
     Normal = 36866,
     Fast = 36867,

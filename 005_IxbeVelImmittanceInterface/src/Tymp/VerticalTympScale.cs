@@ -13,7 +13,7 @@ namespace IxbeVel.Immittance.Interface.Tymp
     ClosedCavity = 4,
     NotBaselinedDeltaVolume = 5,
     // Members of the version the callers use (imm458).
-    Scale70To34 = 36864,
+    Scale70To34 = NotBaselinedDeltaVolume,
     // Members of the version the presentation (331) uses (imm-331).
     Dpapa = 36865,
     Greatest = 36866,
@@ -22,8 +22,8 @@ namespace IxbeVel.Immittance.Interface.Tymp
     Range3000To6000 = D3,
     Range6000To12000 = D6,
     Range9000To18000 = D9,
-    Standard = 36867,
-    Widened = 36868,
+    Standard = ClosedCavity,
+    Widened = NotBaselinedDeltaVolume,
     // Members of the version the old immittance plug-in's tymp provider (445) uses (imm-old2).
     Scale_PlusMinus_0_6 = 37888,
     Scale_PlusMinus_3_0 = 37889,
