@@ -37,7 +37,7 @@ namespace IxbeVel.Immittance.Interface.Reflex
     Probe = Ipsi,
     Crossed = Contra,
     None = Unknown,
-    Reference = 36864,
+    Reference = Contra,
     // Members of the version the reports (332) use (imm-331).
     ContraLateral = Contra,
     Auto = 36865,
@@ -48,9 +48,9 @@ namespace IxbeVel.Immittance.Interface.Reflex
     // Members of the version 339 (the Zodiac device) uses.
     Phone = Ipsi,
     ContraPhone = Contra,
-    Port1 = 36869,
-    Port2 = 36870,
-    Left_LowFrequency = 36871,
+    Port1 = Ipsi,
+    Port2 = Contra,
+    Left_LowFrequency = Contra,
   }
 
   /// <summary>
