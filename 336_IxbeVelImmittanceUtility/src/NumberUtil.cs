@@ -11,12 +11,12 @@ namespace IxbeVel.Immittance.Utility
         SubtractImaginaryParts,
         SubtractComponentsAndTakeMagnitude,
         // Members of the version the presentation (331) uses (imm-331).
-        ComplianceVolume = 36864,
-        DisplayComponents = 36865,
-        Magnitude = 36866,
+        ComplianceVolume = SubtractMagnitudes,
+        DisplayComponents = SubtractComponentsAndTakeMagnitude,
+        Magnitude = SubtractMagnitudes,
         Phase = 36867,
         // Members of the version the reports (332) use (imm-331).
-        Subtract = 36868,
+        Subtract = SubtractMagnitudes,
         SubtractFromConst = 36869
     }
 
@@ -27,9 +27,6 @@ namespace IxbeVel.Immittance.Utility
             switch (operation)
             {
                 case ComplexOperation.SubtractMagnitudes:
-                case ComplexOperation.Magnitude:
-                case ComplexOperation.ComplianceVolume:
-                case ComplexOperation.Subtract:
                     return c1.Magnitude - c2.Magnitude;
 
                 case ComplexOperation.SubtractFromConst:
@@ -47,7 +44,6 @@ namespace IxbeVel.Immittance.Utility
                 // Magnitude of the difference, not the difference of magnitudes: (3,4) and (0,0)
                 // give 5, as does (0,0) and (3,4).
                 case ComplexOperation.SubtractComponentsAndTakeMagnitude:
-                case ComplexOperation.DisplayComponents:
                     double realPart = c1.Real - c2.Real;
                     double imaginaryPart = c1.Imaginary - c2.Imaginary;
                     Complex complexOfDifference = new Complex(realPart, imaginaryPart);
