@@ -6,6 +6,7 @@ using BriteMex.Kernel.Logic.Service;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Immittance2;
 using BriteMex.Plugin.Immittance2.Configuration.ReflexDecay;
+using BriteMex.Plugin.Immittance2.Configuration.ReflexThreshold;
 using BriteMex.Plugin.Immittance2.Configuration.TympScreening;
 using BriteMex.Plugin.Immittance2.SettingsAdapters;
 using IxbeVel.Immittance.DeviceValues.Interface;
@@ -93,6 +94,7 @@ namespace Imm.Tests
             saved.MeasurementSelection.UseScreening = true;
             saved.TympScreenerProbeMeasurementSettings.PumpSpeed = TympSweepSpeed.TwoHundredDaPS;
             saved.TympScreenerProbeMeasurementSettings.MinimumPressure = BriteMex.Plugin.Immittance2.Configuration.MinimumPressure.Minus300;
+            saved.TympDiagnosticProbeMeasurementSettings.SweepDirection = SweepDirection.Ascending;
 
             options.Initialize(saved);
 
@@ -101,6 +103,9 @@ namespace Imm.Tests
             Assert.AreEqual(MeasurementType.ReflexScreening, tymp.MeasurementType);
             Assert.AreEqual(200, tymp.ScreeningProbeSettings.PumpSpeed);
             Assert.AreEqual(-300, tymp.ScreeningProbeSettings.MinimumPressure);
+            // The screener's default UpwardDown is the validator's usual sweep, positive to negative.
+            Assert.AreEqual(SweepDirection.Descending, tymp.ScreeningProbeSettings.SweepDirection);
+            Assert.AreEqual(SweepDirection.Ascending, tymp.DiagnosticProbeSettings.SweepDirection);
             Assert.IsFalse(options.MeasurementSelection.UseTymp);
             Assert.AreEqual(TympSweepSpeed.TwoHundredDaPS, options.TympScreenerProbeMeasurementSettings.PumpSpeed);
         }
@@ -161,6 +166,52 @@ namespace Imm.Tests
             Assert.AreEqual(80.0, threshold.GetStimulusStartLevel(false, true));
             Assert.AreEqual(0.05, threshold.ThresholdCriterion);
             Assert.IsTrue(threshold.IncludeContraThresholdInAutoSequence);
+        }
+
+        /// <summary>
+        /// The reflex threshold options the kernel hands the threshold screen at start (456
+        /// ReflexThresholdTm's options page over 458's adapter): a tone, the criterion and the
+        /// verification, then read back by the options page.
+        /// </summary>
+        [Test]
+        public void TheThresholdOptionsHandedOverAtStartAreTheSettingsUsed()
+        {
+            var options = new ReflexThresholdMeasurementSettings(new ReflexThresholdMeasurementSettingsAdapter());
+            var saved = new ReflexThresholdMeasurementSettings();
+            saved.ManualSignalType = BriteMex.Plugin.Immittance2.Configuration.ReflexSignalType.Freq2kHz;
+            saved.ThresholdCriterion = 0.05;
+            saved.ThresholdVerification = ThresholdVerification.AlwaysVerify;
+
+            options.Initialize(saved);
+
+            CollectionAssert.IsEmpty(_errors);
+            var threshold = Settings<IReflexThresholdMeasurementSettings>(ReflexThresholdMeasurementSettingsModelId.UniqueId);
+            Assert.AreEqual(ReflexSignalType.Freq2kHz, ((IReflexMeasurementSettings)threshold).ManualSignalType);
+            Assert.AreEqual(BriteMex.Plugin.Immittance2.Configuration.ReflexSignalType.Freq2kHz, options.ManualSignalType);
+            Assert.AreEqual(0.05, options.ThresholdCriterion);
+            Assert.AreEqual(ThresholdVerification.AlwaysVerify, options.ThresholdVerification);
+        }
+
+        /// <summary>
+        /// The threshold screen's signal (331 ReflexIpsiPanelVmThreshold) changed to one whose
+        /// device ceiling is below the manual level: the model lowers the level, and the update event
+        /// the screen reads carries the level the settings hold.
+        /// </summary>
+        [Test]
+        public void TheManualLevelLoweredToTheCeilingReachesTheScreen()
+        {
+            var updates = new List<ReflexThresholdMeasurementSettingsUpdatedEvent>();
+            _session.Container.Resolve<IGUIMessenger>().Register<ReflexThresholdMeasurementSettingsUpdatedEvent>(this, updates.Add);
+            var threshold = Settings<IReflexThresholdMeasurementSettings>(ReflexThresholdMeasurementSettingsModelId.UniqueId);
+            // Broadband noise and the 1 kHz tone have different ceilings in the device details (326).
+            foreach (var signal in new[] { ReflexSignalType.BBN, ReflexSignalType.Freq1kHz })
+                Send(new SetReflexThresholdMeasurementSettingsCommand(new TransactionId(), new Dictionary<ReflexThresholdMeasurementSettingId, object>
+                    { { ReflexThresholdMeasurementSettingId.ManualSignalType, signal } }));
+
+            CollectionAssert.IsEmpty(_errors);
+            var level = threshold.GetStimulusStartLevel(true, false);
+            Assert.LessOrEqual(level, threshold.MaxAllowedStimulusLevel);
+            Assert.AreEqual(level, updates.Last().GetManualStimulusLevel());
         }
 
         /// <summary>
