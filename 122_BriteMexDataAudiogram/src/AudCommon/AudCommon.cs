@@ -404,13 +404,13 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SpeechMic = st_MIC,
 		StenPulsed = 12288,
 		StenCont = 12289,
-		// names 417 (demo and manual devices) uses (codes from 12288 up)
-		CdTrack1 = 12290,
-		CdTrack2 = 12291,
-		Pulsed = 12292,
+		// names 417 (demo and manual devices) uses: either CD track is the CD stream, a pulsed tone the tone
+		CdTrack1 = st_CdStream_Stimulus,
+		CdTrack2 = st_CdStream_Stimulus,
+		Pulsed = st_Tone,
 		SteadyState = st_Tone,
-		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
-		stMask = 12293,
+		// names 235's MeasurementSettingsUnitTestFactory uses (the masking noise as 509's; SAM from 12288 up)
+		stMask = st_NBN,
 		stNone = st_NoSignal,
 		stSAM = 12294,
 		// names the audiometry action deserializer (137) uses
@@ -442,7 +442,7 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SIGNAL_ECHO_BURST_MIDDLE_LEVEL = 16407,
 		SIGNAL_PULSATING_TONE = 16408,
 		SIGNAL_PULSING = 16409,
-		SIGNAL_PURETONE = 16410,
+		SIGNAL_PURETONE = st_Tone,
 		SIGNAL_SHORT = 16411,
 		SIGNAL_BURST = 16412,
 		SIGNAL_LONG = 16413,
@@ -489,8 +489,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
         stSpeech = 22683, LOCAL_LATERALIZATION = 22684,
         // aud-432: the channel-1 signal types 432's input condition command gives (other version): tone, speech file, CD, line in
         tstNonLinguistic = st_Tone, tstLiveVoice = st_FileStream_Stimulus, tstLiveVoiceCD = st_CdStream_Stimulus, tstTalker = st_AUX,
-        // aud-432: the fresh noise 432's tone menu checks the 1 Hz resolution against (other version), no counterpart
-        FreshNoise = 30720,
+        // aud-432: the fresh noise 432's tone menu checks the 1 Hz resolution against (other version): the fresh noise 413 streams
+        FreshNoise = tt_FreshenEnv,
         // aud-remote: names the remote audiometer (402) uses: the streamed (file) source and the line-in source
         CB_STR = st_FileStream_Stimulus, CB_PLAY = st_AUX,
         // aud-remote: names the remote audiometer (402) uses: the continuous tone, the sweep; the AR tag has no counterpart
@@ -615,8 +615,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		MCLRefProc = 4102,
 		EmptyCredit = 4103,
 		ReversedMD = 4104,
-		// names 416 Data.Configuration uses (codes from 12288 up)
-		Word = 12288,
+		// names 416 Data.Configuration uses (the word test is the word recognition score; the others from 12288 up)
+		Word = WordRecognitionScore,
 		UluPhrase = 12289,
 		UluSentence = 12290,
 		UluSentenceInNoise = 12291,
@@ -625,17 +625,17 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		DoubleStairsAuditoryVisual = 12294,
 		SingleStairsWords = 12295,
 		SingleStairsSentences = 12296,
-		// names 414 Data.Configuration uses (codes from 12288 up)
-		SPIN = 12297,
-		// names 417 (demo and manual devices) uses (codes from 12288 up)
+		// names 414 Data.Configuration uses: speech perception in noise
+		SPIN = SpeechInNoise,
+		// names 417 (demo and manual devices) uses (codes from 12288 up; the PB-50 word list is the word recognition score)
 		ManualMeasurement = 12298,
-		PhoneticallyBalanced50WordList = 12299,
+		PhoneticallyBalanced50WordList = WordRecognitionScore,
 		// names the audiometry data stores (288-296, 533-535) use
 		TSpeechSDT = SpeechDetectionThreshold,
 		TSpeechSRT = SpeechRecognisionThreshold,
 		TSpeechMCL = MostComfortableLevel,
 		TSpeechUCL = UncomfortableLevel,
-		TSpeechDiscriminationInNoise = 16384,
+		TSpeechDiscriminationInNoise = WordRecognitionScore,
 		TSpeechMeasurementTypeRESERVED2 = 16385,
         // aud-logic: names 423 uses (other version)
         AdaptiveSitology = 16386, CustomSpeechAudiometry = 16387, HINT_25ipWWW = 16388, Live = 16389, None = 16390, OnlineSpeechList = 16391, Recording = 16392, S2_13Percent = 16393, S3_23Percent = 16394, S4_36Percent = 16395, SRT2 = 16396, Sisi = 16397, SpeechAudiometry = 16398, SpeechInNoise_SRT = 16399, SrtNoise = 16400, Standard = 16401, UC = 16402,
@@ -725,8 +725,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ShortFilled = 24577,
         // aud-logic: names 423 uses (other version)
         PresentButAbsent = 20481,
-        // aud-plugin: names 410 uses (other version)
-        EmptyPoint = 28672,
+        // aud-plugin: names 410 uses (other version): no point to store is the point with no status
+        EmptyPoint = ps_NoStatus,
         // aud-ui: names the symbol providers (059) use (codes from 22528 up)
         OnLimit = 22528, ManualResponse = 22529, NotCalculated = 22530, bSISI = 22531, NotClearableSpeech = 22532, DoERA2Suspected = 22533,
         // aud-ui: names the unusable-area overlay (428) uses
@@ -1253,11 +1253,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ttTDH49 = tt_TDH49,
 		ttTDH50 = tt_TDH50,
 		ttInserts = tt_InsertsER2,
-		ER2 = 20480,
+		ER2 = tt_InsertsER2,
 		IP30 = 20481,
-		BCL = 20482,
+		BCL = tt_B71,
 		EARBUDS = 20483,
-		EARINSERTS = 20484,
+		EARINSERTS = tt_EARTONE3A,
 		PREMIUM95 = 20485,
 		SOUNDFIELDLEFT = 20486,
 		TIPHONEINSERTS = 20487,
@@ -1394,8 +1394,8 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		HeatinfAidFm = 4100,
 		// names 408 LoudnessScaling.DataUtil uses (codes from 8192 up: the loudness scaling outputs and signals)
 		Unknown2 = 8192,
-		// names 416 Data.Configuration uses (codes from 12288 up)
-		THICBinarschwelle = 12288,
+		// names 416 Data.Configuration uses: the threshold condition (2) is unaided
+		THICBinarschwelle = hc_UnAided,
 		// names 235's MeasurementSettingsUnitTestFactory uses (codes from 12288 up)
 		hiCondSinister = 12289,
 		// names the audiometry action deserializer (137) uses
@@ -1479,7 +1479,7 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ShowStandardMessage			= 0,
 		ShowCategory			= 1,
 		NoShow				= 2,
-		// names 414 Data.Configuration uses (codes from 12288 up)
-		None = 12288
+		// names 414 Data.Configuration uses: no trailer
+		None = NoShow
 	}
 }
