@@ -55,8 +55,8 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		Undefined = Empty,
 		PositiveResult = Plus,
 		NegativeResult = Minus,
-        // aud-logic: names 423 uses (other version)
-        Pass = 12288,
+        // aud-logic: names 423 uses (other version): passed, as Passed below ('-')
+        Pass = Minus,
         // aud-432b: names 430's Stenger box, 432's Stenger toggle and 431's print use (other version): no result, '+', '-';
         // passed is a negative Stenger ('-'), not passed a positive one ('+'), which the box, the print and 433 show
         NotAvailable = Empty, NotTested = Empty, Positive = Plus, Negative = Minus, NoResponseSet = Empty, Passed = Minus, NotPassed = Plus,

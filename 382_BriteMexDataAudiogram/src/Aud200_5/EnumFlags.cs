@@ -40,8 +40,8 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 	{
 		Standard = 0,
 		ElectricResponse = 1,
-		// names 414 Data.Configuration uses (codes from 12288 up)
-		Audiometer = 12288,
+		// names 414 Data.Configuration uses: audiometry is the standard entry
+		Audiometer = Standard,
 		ERA = ElectricResponse,
 		// no manual entry: the standard audiogram (HasStandardAudiogram asks for None)
 		Other = Standard,
