@@ -26,11 +26,12 @@ namespace ModulesAudiometry.Tests
         static readonly DateTime Measured = new DateTime(2021, 3, 4, 10, 5, 0);
         static readonly DateTime Evaluated = new DateTime(2021, 3, 4, 10, 0, 0);
 
-        /// <summary>One evaluation: the right ear's tinnitus matched to a 4 kHz pure tone at 45 dB, maskable.</summary>
+        /// <summary>One evaluation: the right ear's tinnitus matched to a 4 kHz pure tone at 45 dB, maskable. The tone is
+        /// stored as the plug-in's tinnitus converter (423, through 427 EnumUtil.GetSignalType) stores it: TSignalType.Tone.</summary>
         static Aud200_12XML.TAudioSession RightTinnitus()
         {
             var evaluation = new Aud200_9.TinnitusEvalData { DateTime = Evaluated, Note = "constant ringing" };
-            evaluation.Right.PitchMatching = new Aud200_9.TinnitusMeasCond { Frequency = 4000, Level_dB = 45, Signal = TSignalType.SIGNAL_PURETONE };
+            evaluation.Right.PitchMatching = new Aud200_9.TinnitusMeasCond { Frequency = 4000, Level_dB = 45, Signal = TSignalType.Tone };
             evaluation.Right.Maskability = Aud200_9.TinnitusMaskability.BeyondLimitHighAndPlausible;
             var session = new Aud200_12XML.TAudioSession();
             session.Tinnitus.EvaluationList.Add(evaluation);
