@@ -53,9 +53,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [Browsable(false)] RemInternal = File,
         [Browsable(false)] Mpo = MPO,
         [Browsable(false)] Recording = Record,
-        // rem-486: names the IMC command handler (486) uses
+        // rem-486: names the IMC command handler (486) uses (its pink noise is played as a file)
         InternalSignal = File,
-        SpeechNoise = 40960,
+        SpeechNoise = File,
         // rem-489: the REM player control's (489) names: CD, recording, external (live) input, sound
         // file and MPO buttons; repeat (of the recording), the prop-mic (HpTt) and the trimming
         // stimulus have no counterpart (new values)

@@ -79,10 +79,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         F2BViewMode_01 = 49152,
         // rem-489: the REM service interface's (489) names (no counterpart)
         ShowStandardTarget = 53248,
-        // rem-500: the REM process's (500) names: the frequency weighting set in the dialog (no
-        // counterpart; its free style handles it beside FrequencyWeighting), the noise reduction's
-        // primary graphs
-        UseFrequencyWeightingInDialog = 57344,
+        // rem-500: the REM process's (500) names: the frequency weighting set in the dialog, the
+        // noise reduction's primary graphs
+        UseFrequencyWeightingInDialog = FrequencyWeighting,
         SetREMGraphTypeNRBinaural = PrimaryGraphs,
     }
 }

@@ -270,13 +270,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
             {
                 switch (e.Id)
                 {
-                    // Both frequency-weighting notifications apply the stored setting first and
-                    // then continue with the base handling.
+                    // A frequency-weighting notification applies the stored setting first and
+                    // then continues with the base handling.
                     case ViewOptionsNotificationID.FrequencyWeighting:
-                        freeStyle.ApplyFrequencyWeigthing(freeStyleViewSettings.UseFrequencyWeighting);
-                        base.commonView_OptionsChangedId(sender, e);
-                        break;
-                    case ViewOptionsNotificationID.UseFrequencyWeightingInDialog:
                         freeStyle.ApplyFrequencyWeigthing(freeStyleViewSettings.UseFrequencyWeighting);
                         base.commonView_OptionsChangedId(sender, e);
                         break;
