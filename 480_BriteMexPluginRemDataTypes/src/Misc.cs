@@ -424,10 +424,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         InsertFoam = InsertEarphone,
         InsertMold = InsertEarphonePlusMold,
         SoundField = Loudspeaker,
-        Tdh = 32768,
+        Tdh = SupraAuralHeadphone,
         InsertHa1 = 32769,
         InsertHa2 = 32770,
-        LsCcIec = 32771,
+        LsCcIec = Loudspeaker,
         VEM3A = 32772,
         // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
         HA4 = 32773,
@@ -485,9 +485,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         PostLingual,
         // names the REM configuration (477) uses
         Female,
-        // names the REM configuration (477) uses
-        Elderly = 32768,
-        Young = 32769,
+        // names the REM configuration (477) uses: the client's age group (15 years and over, under 15)
+        Elderly = Adult,
+        Young = Pediatric,
     }
 
     /// <summary>
@@ -971,10 +971,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Headphone = SupraAuralHeadphone,
         InsertFoam = InsertEarphone,
         InsertMold = InsertEarphonePlusMold,
-        Tdh = 32768,
+        Tdh = SupraAuralHeadphone,
         InsertHa1 = 32769,
         InsertHa2 = 32770,
-        LsCcIec = 32771,
+        LsCcIec = Loudspeaker,
         VEM3A = 32772,
         NAL_Insert_AmphenolSidePorts = 32773,
         // rem-489: the REM service interface's (489) names: the insert earphone; the others no counterpart
@@ -1298,7 +1298,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
         InsertHa1 = 32774,
         InsertHa2 = 32775,
         PhysicianPhone = 32776,
-        Tdh49Headphone = 32777,
+        Tdh49Headphone = Tdh,
         // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
         CCP1 = 32778,
         IER3A = 32779,
@@ -1769,13 +1769,13 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Ls45 = xdLS45,
         Ls90 = xdLS90,
         Domo802EarMoldPhone = 32768,
-        EarMold = 32769,
+        EarMold = xdER3Cust,
         EarMoldPhone = 32770,
-        FoamTip = 32771,
+        FoamTip = xdER3,
         InsertHa1 = 32772,
         InsertHa2 = 32773,
         ResonancePhone = 32774,
-        Tdh39HeadphoneFlat = 32775,
+        Tdh39HeadphoneFlat = xdTDH,
         Tdh41TDH50 = 32776,
 		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
 		IER3A = 32777,

@@ -14,9 +14,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Manual,
         DSL4,
         Custom,
-        // further rule names the REM configuration (477) uses
+        // further rule names the REM configuration (477) uses: Target5 is DSL v4 (its fields' visibility)
         SsplDsl50 = 32768,
-        Target5 = 32769,
+        Target5 = DSL4,
         PUPIL = 32770,
         BoysTown = 32771,
         GN = 32772,
