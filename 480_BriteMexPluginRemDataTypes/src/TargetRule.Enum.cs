@@ -14,8 +14,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Manual,
         DSL4,
         Custom,
-        // further rule names the REM configuration (477) uses: Target5 is DSL v4 (its fields' visibility)
-        SsplDsl50 = 32768,
+        // further rule names the REM configuration (477) uses: SsplDsl50 (its applied RECD default)
+        // and Target5 (its fields) are DSL v4
+        SsplDsl50 = DSL4,
         Target5 = DSL4,
         PUPIL = 32770,
         BoysTown = 32771,

@@ -42,6 +42,18 @@ namespace Rem.Tests
             Assert.AreEqual(DslRecdType.TDH50P_OLIVE6_V2, dsl.DslRecdType);
         }
 
+        // The DSL v4 rule takes the DSL v4 applied RECD default (the REM configuration named the
+        // rule SsplDsl50 there), not DSL v5's predicted one.
+        [Test]
+        public void Dsl4RuleTakesTheDsl4AppliedRecdDefault()
+        {
+            var fittingDetails = new BriteMex.Plugin.Rem.Data.Configuration.FittingDetailsSettings();
+
+            fittingDetails.TargetRule = new TargetRuleType(TargetRule.DSL4);
+
+            Assert.AreEqual(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.DSL4_0_MAX, fittingDetails.AppliedRecd.AppliedRecd);
+        }
+
         [Test]
         public void FittingDetailsSavedAsXmlReadBackTheSame()
         {
