@@ -312,7 +312,9 @@ namespace BriteMex.Plugin.Rem.DataTypes
         #endregion
 
         /// <summary>
-        /// Matching is exact and case-sensitive; any unrecognised or empty text becomes DSL5.
+        /// Matching is exact and case-sensitive. Another name of a rule (WriteXml writes
+        /// Rule.ToString(), which may give one of its other names) reads as that rule; any
+        /// unrecognised or empty text becomes DSL5.
         /// </summary>
         private TargetRule GetRule(string rule)
         {
@@ -333,7 +335,8 @@ namespace BriteMex.Plugin.Rem.DataTypes
                 case "Manual":
                     return TargetRule.Manual;
                 default:
-                    return TargetRule.DSL5;
+                    TargetRule named;
+                    return Enum.TryParse(rule, out named) && Enum.IsDefined(typeof(TargetRule), named) ? named : TargetRule.DSL5;
             }
         }
    }

@@ -54,6 +54,27 @@ namespace Rem.Tests
             Assert.AreEqual(BriteMex.Data.RemHit.Rem200_3.TAppliedRecd.DSL4_0_MAX, fittingDetails.AppliedRecd.AppliedRecd);
         }
 
+        // The configuration stores the target rule by the name ToString() gives, which for DSL v4
+        // is one of its other names: it reads back as DSL v4, not as the DSL v5 fallback.
+        [Test]
+        public void Dsl4RuleSavedAsXmlReadsBackAsDsl4()
+        {
+            var text = new StringWriter();
+            using (var writer = new System.Xml.XmlTextWriter(text))
+            {
+                writer.WriteStartElement("rem", "TargetRule", "BriteMex.Plugin.Rem.Data.Configuration");
+                new TargetRuleType(TargetRule.DSL4).WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            var read = new TargetRuleType(TargetRule.Manual);
+            var reader = System.Xml.XmlReader.Create(new StringReader(text.ToString()));
+            reader.MoveToContent();
+
+            read.ReadXml(reader);
+
+            Assert.AreEqual(TargetRule.DSL4, read.Rule);
+        }
+
         [Test]
         public void FittingDetailsSavedAsXmlReadBackTheSame()
         {
