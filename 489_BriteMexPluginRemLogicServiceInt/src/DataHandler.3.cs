@@ -342,7 +342,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
         }
 
         /// <summary>
-        /// Only the calculated REUG kinds count as predicted and shared between the ears. Measured,
+        /// Only the calculated and predicted REUG kinds count as predicted and shared between the ears. Measured,
         /// custom and Kemar21 kinds are resolved per ear.
         /// </summary>
         private bool ReugIsPredicted()
@@ -354,7 +354,12 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 tAppliedReur == TAppliedReur.Calculated_Ear ||
                 tAppliedReur == TAppliedReur.Calculated_HP ||
                 tAppliedReur == TAppliedReur.Calculated_HP_HPK ||
-                tAppliedReur == TAppliedReur.Calculated_Insert)
+                tAppliedReur == TAppliedReur.Calculated_Insert ||
+                tAppliedReur == TAppliedReur.PredictedDsl || // the target rules' predictions (493 offers these)
+                tAppliedReur == TAppliedReur.PredictedDsl4 ||
+                tAppliedReur == TAppliedReur.PredictedNalNl1 ||
+                tAppliedReur == TAppliedReur.PredictedNalNl2 ||
+                tAppliedReur == TAppliedReur.PredictedCustom)
             {
                 return true;
             }
@@ -414,6 +419,11 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 case TAppliedReur.Calculated_HP:
                 case TAppliedReur.Calculated_HP_HPK:
                 case TAppliedReur.Calculated_Insert:
+                case TAppliedReur.PredictedDsl:
+                case TAppliedReur.PredictedDsl4:
+                case TAppliedReur.PredictedNalNl1:
+                case TAppliedReur.PredictedNalNl2:
+                case TAppliedReur.PredictedCustom:
                     appliedReugCurve = this.TargetRules.GetPredictedReug(this.FittingDetailsFromConfig);
                     break;
 
@@ -471,7 +481,12 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 tAppliedRecd == TAppliedRecd.Calculated_Insert ||
                 tAppliedRecd == TAppliedRecd.Calculated_Child ||
                 tAppliedRecd == TAppliedRecd.Calculated_Adult ||
-                tAppliedRecd == TAppliedRecd.Calculated_EarPhone)
+                tAppliedRecd == TAppliedRecd.Calculated_EarPhone ||
+                tAppliedRecd == TAppliedRecd.PredictedDsl || // the target rules' predictions (493 offers these)
+                tAppliedRecd == TAppliedRecd.PredictedDsl4 ||
+                tAppliedRecd == TAppliedRecd.PredictedNalNl1 ||
+                tAppliedRecd == TAppliedRecd.PredictedNalNl2 ||
+                tAppliedRecd == TAppliedRecd.PredictedCustom)
             {
                 return true;
             }
@@ -568,7 +583,13 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 case TAppliedRecd.Calculated_Child:
                 case TAppliedRecd.Calculated_Adult:
                 case TAppliedRecd.Calculated_EarPhone:
-                    appliedRecdCurve = InsertAppliedRecdToR161Curve(this.TargetRules.GetPredictedRecd(actualSettings, recdPurpose));
+                case TAppliedRecd.PredictedDsl:
+                case TAppliedRecd.PredictedDsl4:
+                case TAppliedRecd.PredictedNalNl1:
+                case TAppliedRecd.PredictedNalNl2:
+                case TAppliedRecd.PredictedCustom:
+                    // a rule that predicts no RECD (Manual, whose default is PredictedDsl) keeps the empty curve
+                    appliedRecdCurve = InsertAppliedRecdToR161Curve(this.TargetRules.GetPredictedRecd(actualSettings, recdPurpose)) ?? this.emptyRECDCurve;
                     break;
 
                 default:

@@ -171,6 +171,15 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     );
                     OdsTrace.Instance.WriteVerbose(string.Format("RECD: SaveAppliedRecd() saves {0} selected PredictedRecd.", ear));
                     break;
+                case TAppliedRecd.PredictedDsl:
+                case TAppliedRecd.PredictedDsl4:
+                case TAppliedRecd.PredictedNalNl1:
+                case TAppliedRecd.PredictedNalNl2:
+                case TAppliedRecd.PredictedCustom:
+                    // the target rules' predictions (493 offers these), in 9 or 21 points; a rule that predicts none (Manual) leaves the empty curve
+                    tmpCurve = InsertAppliedRecdToR161Curve(TargetRules.GetPredictedRecd(configuration.RemMeasurementSettings.FittingDetails, RecdPurpose.Rem)) ?? emptyRecdCurve;
+                    OdsTrace.Instance.WriteVerbose(string.Format("RECD: SaveAppliedRecd() saves {0} selected PredictedRecd.", ear));
+                    break;
                 case TAppliedRecd.Custom:     
                     // Replaces the fresh R161 curve with the configured custom curve instance; the
                     // record and configuration then share one Curve object.
@@ -282,6 +291,11 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 case TAppliedReur.Predicted:
                 case TAppliedReur.PredictedChild:
                 case TAppliedReur.PredictedInfant:
+                case TAppliedReur.PredictedDsl:
+                case TAppliedReur.PredictedDsl4:
+                case TAppliedReur.PredictedNalNl1:
+                case TAppliedReur.PredictedNalNl2:
+                case TAppliedReur.PredictedCustom:
                     // Default and NotSelected are treated like an explicit predicted choice, so
                     // the record never gets the empty curve for them.
                     tmpCurve = TargetRules.GetPredictedReug(configuration.RemMeasurementSettings.FittingDetails);

@@ -1,11 +1,14 @@
 using System.IO;
 using System.Xml.Serialization;
+using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.Data.RemHit.Rem200_2;
 using BriteMex.Data.RemHit.Rem200_4;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Plugin.Rem.Data;
 using BriteMex.Plugin.Rem.Data.StateStore;
+using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.DataTypes;
+using BriteMex.Plugin.Rem.Logic.ServiceInterface;
 using BriteMex.Plugin.Rem.Utility;
 using NUnit.Framework;
 using Resolution = BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution;
@@ -71,6 +74,34 @@ namespace Rem.Tests
             var read = (Fd200_2.FittingDetailsNalNl1)serializer.Deserialize(new StringReader(text.ToString()));
 
             Assert.IsTrue(nal.Equals(read, false));
+        }
+
+        // The fitting-details dialog (493 FittingDetailsForm.SetAppliedReur) gives a Manual rule the REUG kind
+        // PredictedDsl; the REM service applies it on Measure (489 UpdateAppliedReug): the rule's prediction (KEMAR for Manual).
+        [Test]
+        public void APredictedReugChosenInTheFittingDetailsIsAppliedAsTheRulesPrediction()
+        {
+            var service = new RemServiceInterface(null, null, delegate { }, null, null, null, null);
+            Assert.IsNotNull(service.Storage); // the session's REM data fetched: the fitting details taken from its record
+            var fittingDetails = service.Configuration.RemMeasurementSettings.FittingDetails;
+            fittingDetails.TargetRule = new TargetRuleType(TargetRule.Manual);
+            fittingDetails.AppliedReur = new AppliedReurType(TAppliedReur.PredictedDsl);
+
+            service.UpdateAppliedReug();
+
+            Assert.AreEqual(Constants.Kemar21.cB.FftPoints, service.Storage[Ear.Right].Record.AppliedReugCurve.cB.FftPoints);
+        }
+
+        // The REUG kind equal to the rule's default is left out of the saved configuration (477 ShouldSerializeAppliedReur);
+        // reading it back sets the rule (XmlElement Order 0) and no REUG kind, which must then be the rule's default.
+        [Test]
+        public void AReugKindLeftOutOfTheSavedFittingDetailsIsTheRulesDefaultWhenReadBack()
+        {
+            var read = new FittingDetailsSettings();
+            read.TargetRule = new TargetRuleType(TargetRule.NAL2);
+
+            Assert.AreEqual(TAppliedReur.PredictedNalNl2, read.AppliedReur.AppliedReur);
+            Assert.IsFalse(read.ShouldSerializeAppliedReur());
         }
 
         [Test]
