@@ -208,8 +208,10 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                 // should be changed through this property and not through the field.
                 SetAndNotify(ref targetRule, staticRule, MeasurementSettingsNotificationID.FittingDetails);
 
-                // This runs after every rule change. An applied RECD left at CannotChange is
+                // This runs after every rule change. An applied REUR or RECD left at CannotChange is
                 // replaced with the default, while an explicit choice is kept.
+                if (AppliedReur.AppliedReur == Rem200_1.TAppliedReur.CannotChange)
+                    AppliedReur = AppliedReurDefault;
                 if ((AppliedRecd.AppliedRecd == Rem200_3.TAppliedRecd.CannotChange))
                 {
                     // We are in Manual but we need to set value to the Default one
