@@ -53,6 +53,8 @@ namespace BriteMex.Data.VideoOtoscopy_0_0
 
 	[XmlRoot(Namespace = "urn:schemas-jaldera-com:videootoscopy_0_0_9651")]
 	[XmlType(Namespace = "urn:schemas-jaldera-com:videootoscopy_0_0_9651")]
+	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.VideoOTOSkopie_Links, BriteMex.Data.Common.NoahDataPart.Public, 0, 0, 9651)]
+	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.VideoOTOSkopie_Rechts, BriteMex.Data.Common.NoahDataPart.Public, 0, 0, 9651)]
 	public class VideoOtoscopy : IFriendlyConverter
 	{
 		private VarList<VideoOtoscopyImage> images = new VarList<VideoOtoscopyImage>();

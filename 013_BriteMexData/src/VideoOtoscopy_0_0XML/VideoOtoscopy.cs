@@ -34,6 +34,8 @@ namespace BriteMex.Data.VideoOtoscopy_0_0XML
 
 	[XmlRoot(Namespace = "urn:schemas-jaldera-com:VideoOtoscopy0_0XML")]
 	[XmlType(Namespace = "urn:schemas-jaldera-com:VideoOtoscopy0_0XML")]
+	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.VideoOTOSkopie_Links, BriteMex.Data.Common.NoahDataPart.Xml, 0, 0, 9651)]
+	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.VideoOTOSkopie_Rechts, BriteMex.Data.Common.NoahDataPart.Xml, 0, 0, 9651)]
 	public class VideoOtoscopy : IFriendlyConverter
 	{
 		private VarList<VideoOtoscopyImage> images = new VarList<VideoOtoscopyImage>();
