@@ -34,11 +34,15 @@ namespace Himsa.Noah.Modules
     {
     }
 
-    /// <summary>The actions of one session; an added action gets its id and create date from the host.</summary>
+    /// <summary>The actions of one session; an added action gets its id, create date and writing module from the host.</summary>
     public class Actions : NoahObjectCollection<Action>
     {
+        /// <summary>The module connected to the session (manufacturer id high word, module id low word).</summary>
+        internal int ModuleId { get; set; }
+
         public new void Add(Action action)
         {
+            action.ModuleId = ModuleId;
             action.Stored();
             base.Add(action);
         }

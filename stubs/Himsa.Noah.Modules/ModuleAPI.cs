@@ -116,6 +116,7 @@ namespace Himsa.Noah.Modules
             this.callbackHandler = callbackHandler;
             connectedModuleId = id;
             CurrentSession = new Session();
+            CurrentSession.Actions.ModuleId = id;
             if (SelectedPatient != null)
                 SelectedPatient.Sessions.Add(CurrentSession);
             CurrentUser = new User { Initials = string.Empty, Name = Environment.UserName };

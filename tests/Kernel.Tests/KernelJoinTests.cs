@@ -204,6 +204,9 @@ namespace Kernel.Tests
             {
                 // The questionnaire plug-in asks the kernel for its actions (KernelAccess.GetAllActions, GetActionListStrategy).
                 Assert.AreEqual(1, ((NotificationEngine)ServiceInterface.Instance).GetActionList(NorsaVel.NoahDataTypeCodes.DataType.QuestionnaireInfo, false, null, false, false).Length);
+                // ... and reads them back as the module (9651) wrote them: the answers are there.
+                Assert.IsNotNull(ServiceInterface.Instance.Plugins.FindPluginByType(typeof(QuestionnairePlugin).FullName).Instance);
+                Assert.AreEqual("<Answers a='3'/>", QuestionnaireDataHandler.Instance.GetData().Single().QuestionnaireInfo.Payload);
                 Close(form);
             }
         }
