@@ -51,6 +51,9 @@ public class PediatricChannel : ExpandableOption<AudNotificationID>, IPediatricC
         LegalSignalValues.Add(Signal.BroadBandNoise);
         LegalSignalValues.Add(Signal.NarrowBandNoise);
         LegalSignalValues.Add(Signal.FaverStepByStep);
+        // the pure tone and TEN of the pediatric panel, which the audiometer reports back
+        LegalSignalValues.Add(Signal.Tone);
+        LegalSignalValues.Add(Signal.TEN);
         // Offline signal is allowed until UpdateLicense runs and finds Faver disabled.
         LegalSignalValues.Add(Signal.OfflineSignal);
         Channel = Channel.Channel1;

@@ -22,6 +22,13 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             LegalSignalValues.Add(Signal.OnPulsed);
             LegalSignalValues.Add(Signal.Warble);
             LegalSignalValues.Add(Signal.WarbleFast);
+            // this version's stimulus and masking noises (the tone panels' and the converters' choices, the
+            // masking noise type's targets), which the audiometer reports back for the channel
+            LegalSignalValues.Add(Signal.NBN_Stimulus);
+            LegalSignalValues.Add(Signal.NBN_Masking);
+            LegalSignalValues.Add(Signal.WhiteNoise);
+            LegalSignalValues.Add(Signal.SpeechNoise);
+            LegalSignalValues.Add(Signal.TEN);
         }
 
         public override void UpdateLicense()

@@ -28,6 +28,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             LegalSignalValues.Add(Signal.Brown);
             LegalSignalValues.Add(Signal.Blue);
             LegalSignalValues.Add(Signal.Gray);
+            // the default tone, which the audiometer reports back
+            LegalSignalValues.Add(SignalDefault);
         }
 
         private const StepSize levelStepSizeDefault = StepSize.Five;
@@ -94,9 +96,6 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 			}
 			set
 			{
-                // Signal.None is the default but is not in LegalSignalValues, so assigning it back
-                // after construction throws. The default is only reachable through the field
-                // initializer.
                 if (LegalSignalValues.Contains(value))
                 {
                     SetAndNotify(ref signal, value, AudNotificationID._ID_TINNITUS_SIGNAL_TYPE);

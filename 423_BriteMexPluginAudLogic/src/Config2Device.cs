@@ -286,7 +286,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.MaxMinFrequencyResolution:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     // The frequency range goes through the bundle and the active mode, like the
                     // resolution above.
                     SetDeviceFrequencyRanges(
@@ -296,7 +296,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.Level1: //Signal Level Ch.1
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     // The level is sent per channel. The channel argument selects which channel's
                     // level goes into the bundle.
                     SetDeviceLevel(
@@ -307,7 +307,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.Level2: //Signal Level Ch.2
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDeviceLevel(
                         msToDevice,
                         _config,
@@ -316,19 +316,19 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.MicSelection:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDeviceMicrophoneSelection(
                         msToDevice,
                         _config);
                     break;
 
                 case AudNotificationID.TalkToSubject:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDeviceTalkToAssistant(msToDevice, _config);
                     break;
 
                 case AudNotificationID.MonitorTransducer1:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     // Monitoring is set per channel and depends on the active mode, so the same
                     // config change can give different bundles in different modes.
                     SetDeviceMonitoringOn(
@@ -339,7 +339,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.MonitorTransducer2:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDeviceMonitoringOn(
                         Channel.Two,
                         _activeTm,
@@ -348,7 +348,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.MonitorTalkback:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDeviceTalkbackOn(msToDevice, _config);
                     break;
 
@@ -456,6 +456,8 @@ namespace BriteMex.Plugin.Aud.Logic
                         case TM.QuickSIN:
                         case TM.LipRead:
                         case TM.LoudnessScaling:
+                        case TM.ANL:
+                        case TM.Generic:
                         case TM.Measure299:
                         case TM.Calibration:
                             break;
@@ -468,12 +470,12 @@ namespace BriteMex.Plugin.Aud.Logic
 
                 //-----------------Generics--ABLB----------------------------
                 case AudNotificationID.PulseDurationOnTime:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDevicePulsedDurationOnTime(msToDevice, _config);
                     break;
 
                 case AudNotificationID.PulseDurationOffTime:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDevicePulsedDurationOffTime(msToDevice, _config);
                     break;
 
@@ -674,7 +676,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 case AudNotificationID.SpeechFileFolder:
                     // The speech file, drive and track selections are sent with no mode check.
                     OnOptionsCommand(new CPCommandDescriptor(
-                                        CPCommandID.SoundSource,
+                                        CPCommandID.SoundFileSelection,
                                         _config.SpeechMeasurementSettings.FileSelection));
                     break;
 
@@ -776,6 +778,8 @@ namespace BriteMex.Plugin.Aud.Logic
                         case TM.LipRead:
                         case TM.Bekesy:
                         case TM.LoudnessScaling:
+                        case TM.ANL:
+                        case TM.Generic:
                         case TM.Measure299:
                         case TM.Calibration:
                             OnOptionsCommand(new CPCommandDescriptor(CPCommandID.StimulusLock,
@@ -800,7 +804,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 case AudNotificationID.ToneStimDuration:
                     if (_activeTm == TM.Tone)
                     {
-                        msToDevice = new MeasurementSettings();
+                        msToDevice = new MeasurementSettings(false);
                         MeasurementSettingsHelper.SetDeviceStimulusDurationChanged(
                             msToDevice,
                             _config);
@@ -892,12 +896,12 @@ namespace BriteMex.Plugin.Aud.Logic
                 case AudNotificationID.MaskDevice1:
                     // The masking transducer goes through the bundle. The helper reads everything
                     // it needs from config.
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDeviceMaskingTransducer(msToDevice, _config);
                     break;
 
                 case AudNotificationID.MaskDevice2:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDeviceMaskingTransducer(msToDevice, _config);
                     break;
 
@@ -1079,7 +1083,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 // channels. Both calls fill the same bundle, so channel one and channel two reach
                 // the device together and never half-updated.
                 case AudNotificationID.MaskSNR:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDeviceGeneralWarbleParams(msToDevice, _config, Channel.One);
                     SetDeviceGeneralWarbleParams(msToDevice, _config, Channel.Two);
                     break;
@@ -1099,7 +1103,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 case AudNotificationID.PatientResponseSignalLevel:
                     // The patient response level goes through the bundle and is read only from
                     // config, whatever the active mode.
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     SetDevicePatientResponseSignalLevel(
                         msToDevice,
                         _config);
@@ -1120,7 +1124,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.ResetScoreIntensityChange:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     MeasurementSettingsHelper.SetDeviceResetScoreOnIntensityChange(
                         msToDevice,
                         _config.SpeechMeasurementSettings.ResetScoreOnIntensityChange);
@@ -1143,7 +1147,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.SpeechStimulusInputSourceSelection:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     // This writes the stimulus source straight into the bundle's measurement
                     // conditions instead of going through a helper. The bundle is sent after the
                     // switch like the others.
@@ -1152,7 +1156,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     break;
 
                 case AudNotificationID.SeparatedThresholdsForMaskedAndUnmasked:
-                    msToDevice = new MeasurementSettings();
+                    msToDevice = new MeasurementSettings(false);
                     // Whether masked and unmasked thresholds are stored separately is read from
                     // tone settings but sent whatever the active mode is.
                     MeasurementSettingsHelper.SetDeviceStoreModeChange(
@@ -1384,6 +1388,32 @@ namespace BriteMex.Plugin.Aud.Logic
                 // manual entry is switched on the audiometer by AudService.ManualEntryUpdate
                 case AudNotificationID.ManualEntry:
                 case AudNotificationID.ManualEntryType:
+                // 414's notes of settings the audiometer has no part in (the group notes, the arrow keys, ERA,
+                // linked data, result folder, MPANL enclosure, masking noise type, the speech procedure's levels,
+                // the speech conditions) and of the other version's AC presets (the AC transducers and group
+                // its transducer write-back stores: its AcDevice and Transducer cases rebuild the channels
+                // from presets no audiometer of this version reports)
+                case AudNotificationID.Unspecified:
+                case AudNotificationID.Invalid:
+                case AudNotificationID.StimulusLevelArrowKeys:
+                case AudNotificationID.ArrowKeysFollowStimulus:
+                case AudNotificationID.ArrowKeys:
+                case AudNotificationID.EraType:
+                case AudNotificationID.ERAConversion:
+                case AudNotificationID.ClearImportedLinkData:
+                case AudNotificationID.FetchTestResultPath:
+                case AudNotificationID.UsingNoiseReducingEnclosure:
+                case AudNotificationID.GoTo1000Hz20dBonEarChange:
+                case AudNotificationID.MaskingNoiseType:
+                case AudNotificationID.IncrementationLevelFirstWord:
+                case AudNotificationID.AdjustLevelAdaptiveProcedure:
+                case AudNotificationID.LevelAboveSRT:
+                case AudNotificationID.SetLevelToPta:
+                case AudNotificationID.WordlistIntelligibilityTest:
+                case AudNotificationID.SpeechTM_PersistedMeasConds:
+                case AudNotificationID.MEACTransducer:
+                case AudNotificationID.T2ACTransducer:
+                case AudNotificationID.TransducerGroup:
                     break;
 
                 // Every AudNotificationID value must have its own case, even one that does
