@@ -276,8 +276,9 @@ namespace BriteMex.Plugin.Aud
         AI_12CE = 12292, AI_61B = 12293, AccuScreen = 12294, Aud100 = 12295, Aud100A = 12296, Aud200 = 12297, Aurical = Sparc, AuricalOld = 12299, Capella = 12300, Imp = 12301, Infinity = 12302, Jaltatec_MADSystem = Astera, Maestro = 12304, Mobile = 12305, Mobile_Ace = 12306, None = NoDevice, SystemONE = 12308, Tympanometer = 12309, Tympanometer2 = 12310, Tympanometer3 = 12311, Ultra = 12312, Unknown = 12313,
         // aud-logic: name the logic's test support (095) uses
         Classic1000 = 12314,
-        // aud-logic: names the Alligator uploader (411) uses: Astera2 is the Astera; the other device generations it uploads to
-        ASTERA2 = Astera, Helix = 12315, Galaxy = 12316, Allegro = 12317, CYROTIA_GO_X = 12318, CYROTIA_PI_X = 12319,
+        // aud-logic: names the Alligator uploader (411) uses: Astera2 and Helix are the Astera (207's Helix controller), Allegro
+        // and Galaxy the AURICAL (Beagle) and the A450 (Galaxy), the two Cyrotia models its voltage tables share the AURICAL and A450
+        ASTERA2 = Astera, Helix = Astera, Galaxy = Dragonfly, Allegro = Sparc, CYROTIA_GO_X = Sparc, CYROTIA_PI_X = Dragonfly,
         // aud-ui: names the audiometer driver (413) uses
         Dual = 20480,
         Equinox = 20481,
@@ -454,8 +455,10 @@ namespace BriteMex.Plugin.Aud
         Octave = Standard, AltRes = LowStandard,
         // names of the version 424 uses
         TenHz = 12288,
-        // aud-logic: names 423 uses (other version)
-        Char = 12289, Coarse = 12290, OneHundredth = 12291,
+        // aud-logic: names 423 uses (other version): loudness scaling's frequencies (Char) are the low standard ones
+        // its settings step through, the Bekesy fixed-interval snap (Coarse) the standard ones, the Bekesy sweep
+        // (OneHundredth, a step each 2.5 s) the finest octave steps (1 Hz steps would hardly move)
+        Char = LowStandard, Coarse = Standard, OneHundredth = Oct48th,
         // aud-ui: names the audiometer driver (413) uses
         FrequencyResolution1kHz = 20480,
         // aud-ui: names the Itera/Xeta driver (418) uses

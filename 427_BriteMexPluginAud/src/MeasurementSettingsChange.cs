@@ -62,46 +62,6 @@ namespace BriteMex.Plugin.Aud
         MaskingReverseOff,
         
         /// <summary>
-        /// MS: "Channel 1 Level+"
-        /// </summary>
-        Channel1LevelUp,
-        
-        /// <summary>
-        /// MS: "Channel 1 Level-"
-        /// </summary>
-        Channel1LevelDown,
-        
-        /// <summary>
-        /// MS: "Channel 1 ON"
-        /// </summary>
-        Channel1On,
-        
-        /// <summary>
-        /// MS: "Channel 1 OFF"
-        /// </summary>
-        Channel1Off,
-        
-        /// <summary>
-        /// MS: "Channel 2 Level+"
-        /// </summary>
-        Channel2LevelUp,
-        
-        /// <summary>
-        /// MS: "Channel 2 Level-"
-        /// </summary>
-        Channel2LevelDown,
-        
-        /// <summary>
-        /// MS: "Channel 2 ON"
-        /// </summary>
-        Channel2On,
-        
-        /// <summary>
-        /// MS: "Channel 2 OFF"
-        /// </summary>
-        Channel2Off,
-        
-        /// <summary>
         /// MS: "Modulation Signal Size+"
         /// </summary>
         ModSizeUp,
@@ -196,6 +156,11 @@ namespace BriteMex.Plugin.Aud
         HigherFrequency = ToneFreqStepUp, LowerFrequency = ToneFreqStepDown, UPFrequencyLeft = ToneFreqStepUp, UPFrequencyRight = ToneFreqStepUp,
         DWFrequencyLeft = ToneFreqStepDown, DWFrequencyRight = ToneFreqStepDown, IncrementToneFrequency = ToneFreqStepUp, DecrementToneFrequency = ToneFreqStepDown,
         FrequencyIncreaseLargeStepSize = ToneFreqStepUp, FrequencyDecreaseLargeStepSize = ToneFreqStepDown,
-        BekesyStimulusFrequencyIncrease = SweepFreqStepUp, BekesyStimulusFrequencyDecrease = SweepFreqStepDown
+        BekesyStimulusFrequencyIncrease = SweepFreqStepUp, BekesyStimulusFrequencyDecrease = SweepFreqStepDown,
+        // "Channel 1/2 Level+/-" and "Channel 1/2 ON/OFF", the changes the arrow keys (EnumUtil.RightLeftUpDown2MeasurementSettingsChange:
+        // QuickSIN, lip reading, the special tests) and the ACP's channel keys send, channel 1 the stimulus channel (shown left;
+        // both flip them to channel 2 when it is not), under the changes the audio device (421) carries out
+        Channel1LevelUp = LevelUp1, Channel1LevelDown = LevelDown1, Channel1On = StimulusOnCh1, Channel1Off = StimulusOffCh1,
+        Channel2LevelUp = LevelUp2, Channel2LevelDown = LevelDown2, Channel2On = StimulusOnCh2, Channel2Off = StimulusOffCh2
     }
 }
