@@ -64,10 +64,10 @@ namespace BriteMex.Plugin.Aud.UI
             }
 
             bool? licensed = FeatureLicenseControl.IsFeatureEnabled(ControledFeatures.LipRead);
-            // Lip reading is offered only in AC test mode; any other mode shares the external-app
-            // text with an unknown licence and an uncontrollable device, before the licence value
-            // itself is checked.
-            if (licensed == null || testMode != TestMode.AC || !deviceCapabilities.CanBeControlled)
+            // Lip reading is offered only in the speech test mode its screen sets; any other mode
+            // shares the external-app text with an unknown licence and an uncontrollable device,
+            // before the licence value itself is checked.
+            if (licensed == null || testMode != TestMode.Speech || !deviceCapabilities.CanBeControlled)
             {
                 specialText = StringResource.LipRead + StringResource.UnsupportedSpecialTestText;
                 return new SpecialText(specialText, ReasonForSpecialText.ExternalApp);

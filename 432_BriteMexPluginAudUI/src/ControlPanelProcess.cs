@@ -152,6 +152,9 @@ namespace BriteMex.Plugin.Aud.UI
 
             switch (testMode)
             {
+                case AudiometerTestMode.ManualThreshold:
+                case AudiometerTestMode.Speech:
+                case AudiometerTestMode.ToneMcl:
                 case AudiometerTestMode.Uncomfortable:
                 case AudiometerTestMode.Sisi:
                 case AudiometerTestMode.Dli:
