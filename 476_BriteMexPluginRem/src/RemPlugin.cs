@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
+using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using IxbeVel.MeasurementMetaData.Interface;
 using NorsaVel.NoahDataTypeCodes;
 using BriteMex.Plugin.Rem.Data.Configuration;
@@ -35,6 +36,7 @@ namespace BriteMex.Plugin.Rem
                 null,
                 service_ConnectionStateChanged,
                 service_PlatformUpdateMeasurementEar);
+            LogicSingleton.ServiceInterface.RequestPmmConfigurationWizard += service_RequestPmmConfigurationWizard;
             Trace.WriteLine("< Plugin.Rem.RemPlugin constructed");
         }
 
@@ -68,6 +70,28 @@ namespace BriteMex.Plugin.Rem
         private void service_PlatformUpdateMeasurementEar()
         {
             service_SendNotification(this, new NotificationEventArgs(new EarStateChangedNotification()));
+        }
+
+        /// <summary>
+        /// The IMC link (prepare system, a lost connection) or the no-OTOair dialog asks for the
+        /// configuration wizard: the HIT box page for a coupler fitting, the configuration and calibration
+        /// pages (launched from outside) to calibrate, else the FreeFit pages of the action, owned by the
+        /// window given; the service is told when it is closed.
+        /// </summary>
+        private void service_RequestPmmConfigurationWizard(object sender, EventArgs<int, FittingMode, ConfigurationAction> e)
+        {
+            var wizard = new ConfigurationWizardHandler();
+            var pages = new BriteMex.Utility.ControlCollection();
+            pages.AddRange(e.Value1 == FittingMode.Coupler ? wizard.GetWizardPagesHitBox()
+                : e.Value2 == ConfigurationAction.Calibrate ? wizard.GetWizardPages(true) : wizard.GetWizardPagesFreeFit(e.Value, e.Value2));
+            try
+            {
+                BriteMex.Utility.GenericWizard.ShowDialog(new BriteMex.Utility.WindowWrapper(new IntPtr(e.Value)), pages, ResourceStrings.rem);
+            }
+            finally
+            {
+                LogicSingleton.ServiceInterface.ConfigurationWizardClosed();
+            }
         }
 
         #endregion
@@ -105,18 +129,41 @@ namespace BriteMex.Plugin.Rem
         {
         }
 
+        /// <summary>
+        /// The kernel's active test modality; the processes follow it through the logic singleton
+        /// (the one shown listens, the one left stops listening; the service saves for it).
+        /// </summary>
         public ITestModality ActiveTestModality
         {
             get { return this.activeTestModality; }
-            set { this.activeTestModality = value; }
+            set
+            {
+                this.activeTestModality = value;
+                LogicSingleton.TestModality = value != null ? ((ITestModalityId)value).TestModalityId : Types.TestModality.None;
+            }
         }
 
         public void Stop()
         {
         }
 
+        /// <summary>
+        /// The VSM plug-in, which shares the devices, tells of a change to the devices it knows: one removed
+        /// (its Bluetooth address), one's new port, name and serial, or its list after a scan (taken whole:
+        /// the sender kept only its own devices).
+        /// </summary>
         public void Notify(INotification notification)
         {
+            var changed = notification as ObjectChangedNotification;
+            if (changed == null)
+                return;
+            var knownDevices = LogicSingleton.ServiceInterface.Configuration.PersistedConfiguration.KnownDevices;
+            if (changed.Action == ObjectChangedNotification.NotificationAction.Removed)
+                knownDevices.Remove(changed.Id);
+            else if (changed.Obj is DeviceInfo)
+                knownDevices.Modify((DeviceInfo)changed.Obj);
+            else if (changed.Obj is DeviceList)
+                knownDevices.Merge((DeviceList)changed.Obj, new[] { string.Empty });
         }
 
         public event NotificationEventHandler PostNotification;
