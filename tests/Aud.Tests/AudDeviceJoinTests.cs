@@ -40,8 +40,7 @@ namespace Aud.Tests
         /// <summary>A test screen shown (AudService.ActiveTestModality, Config2Device.Activate): the settings
         /// Config2Device builds for the screen's test modality (MeasSettingsFromConfig) put the audiometer in
         /// the screen's test (its TestModeFromTM and the switches it runs threw for every test modality of
-        /// this version). 410's screens cannot be made under Mono, and the audiometer's answer is written back
-        /// into the configuration, whose notes Config2Device does not know yet (416's AudNotificationID).</summary>
+        /// this version). 410's screens cannot be made under Mono.</summary>
         [Test]
         public void AScreensActivationSettingsPutTheAudiometerInItsTest()
         {
@@ -76,6 +75,23 @@ namespace Aud.Tests
                 Start(k, AudiometerTestMode.Tone);
                 k.Service.Configuration.GeneralMeasurementSettings.Frequency = 2000;
 
+                Assert.AreEqual(2000, Current(k).TonePoint.Freq1);
+                CollectionAssert.IsEmpty(k.Dialogs);
+            }
+        }
+
+        /// <summary>A setting of 414 changed in the options (the talk-forward microphone) reaches the audiometer
+        /// through Config2Device under the note its setting raises (MicrophoneSelection: Config2Device threw
+        /// 'Unknown NotificationID' for 414's names), as a one-field change that leaves the tone as it is.</summary>
+        [Test]
+        public void AnOptionsSettingReachesTheAudiometerUnderItsNote()
+        {
+            using (var k = new AudJobKernel())
+            {
+                Start(k, AudiometerTestMode.Tone, ms => ms.TonePoint.Freq1 = 2000);
+                k.Service.Configuration.GeneralMeasurementSettings.MicrophoneSelection = MicrophoneSelection.Headset;
+
+                Assert.AreEqual(MicrophoneSelection.Headset, Current(k).InterCom.MicrophoneSelection);
                 Assert.AreEqual(2000, Current(k).TonePoint.Freq1);
                 CollectionAssert.IsEmpty(k.Dialogs);
             }
