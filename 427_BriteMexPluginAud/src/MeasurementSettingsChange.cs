@@ -106,11 +106,13 @@ namespace BriteMex.Plugin.Aud
         LevelUp2 = 20489,
         LevelUpDeltaSound = 20490,
         LevelUpLinked = 20491,
-        Masked1Off = 20492,
-        Masked1On = 20493,
-        Masked2On = 20494,
-        ModSizeStepUpDLI = 20495,
-        ModeSizeStepDownDLI = 20496,
+        // the stimulus channel's reverse on/off, the masking channel's reverse off (the device's body), the DLI
+        // modulation size steps
+        Masked1Off = StimulusReverseOff,
+        Masked1On = StimulusReverseOn,
+        Masked2On = MaskingReverseOff,
+        ModSizeStepUpDLI = ModSizeUp,
+        ModeSizeStepDownDLI = ModSizeDown,
         StimulusOffCh1 = 20497,
         StimulusOffCh2 = 20498,
         StimulusOnCh1 = 20499,
