@@ -293,10 +293,11 @@ namespace BriteMex.Plugin.Aud
         // T2 and Dragonfly demos
         Audiosoft = Astera,
         AudiosoftDemo = DragonflyDemo,
-        Auricalaud = 20485,
-        Auricals = 20486,
+        // the USB scan's AURICAL Aud and A450 (their device names and USB ids are the Sparc's and the Dragonfly's)
+        Auricalaud = Sparc,
+        Auricals = Sparc,
         DemoAudiometer = Demo,
-        GarnotiaA450 = 20488,
+        GarnotiaA450 = Dragonfly,
         I2Beta = 20489,
         ManualAudiometer = Manual,
         Micado = 20491,
