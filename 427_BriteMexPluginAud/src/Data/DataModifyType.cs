@@ -35,8 +35,8 @@ namespace BriteMex.Plugin.Aud.Data
         AddPulsedAudiogram = 12288, AddToneAudiogram = 12289, ClearHughsonWestlakeTestData = 12290, ClearOperationalData = 12291, Delete = 12292, DeleteAll = 12293, DeleteData = 12294, DeleteDataPoint = 12295, DeletePlotData = 12296, DeleteSpeechCurve = 12297, DeleteTestData = 12298, DeleteToneCurve = 12299, Modify = ModifyPoint, SelectMeasCond = 12301, SetDLIComment = 12302, SetDataPoint = StorePoint, SetMaskingThreshold = 12304, SetSISIComment = 12305, SpeechDataModified = 12306, Store = StorePoint, SwapCurve = 12308,
         // aud-ui: names the audio device (421) uses; Add is its store of a point
         Add = StorePoint,
-        CurveDelete = 20481,
-        MaskingThreshold = 20482,
+        CurveDelete = DeleteCurve,
+        MaskingThreshold = StoreMaskingThreshold,
         SwapData = 20483,
         // aud-ui: name 432 uses for the SISI/DLI comment change
         Comments = ChangeComment,
