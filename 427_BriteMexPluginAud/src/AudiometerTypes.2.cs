@@ -32,8 +32,8 @@ namespace BriteMex.Plugin.Aud
         SweepDown,
         // names the configuration defaults use
         Manual = Fixed,
-        // names of the version 424 uses
-        Steady = 12288,
+        // names of the version 424 uses: the steady (fixed-frequency) tone of the Bekesy channel 2 signal
+        Steady = Fixed,
         // aud-logic: names 423 uses (other version)
         FixedFreqMeas = 12289, ManualMHz = 12290,
         // aud-432: names 432's Bekesy screen uses. BekesyTone is the fixed-frequency test (it is set

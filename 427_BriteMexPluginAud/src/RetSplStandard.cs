@@ -29,7 +29,7 @@ namespace BriteMex.Plugin.Aud
         Iec = IEC,
         Japan = 20480,
         // aud-ui: names the audio device (421) uses
-        Ansi3006 = 20481,
+        Ansi3006 = ANSI,
         Ieee389 = 20482,
         // aud-432b: names 432 uses (other version) for the portable speech RETSPL table, no counterpart
         NotSet = 28672, RetSplHeadSet = 28673, RetSplSpeakerStand = 28674

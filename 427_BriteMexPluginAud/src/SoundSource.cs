@@ -26,8 +26,8 @@ namespace BriteMex.Plugin.Aud
         SoundFile = File,
         // names the demo and manual devices use
         Cd_Track1 = AudioCD, Cd_Track2 = AudioCD, File_OneChannel = File,
-        // names of the version 424 uses
-        Cd = 12288,
+        // names of the version 424 uses: the audio CD (433's speech player's track choice)
+        Cd = AudioCD,
         // aud-logic: names 423 uses (other version)
         Extern = 12289, Signal = 12290,
         // aud-ui: names the audiometer driver (413) uses

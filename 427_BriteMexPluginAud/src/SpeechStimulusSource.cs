@@ -18,8 +18,8 @@ namespace BriteMex.Plugin.Aud
         Default = SourceA,
         // names the configuration defaults use
         Internal = SourceA,
-        // aud-logic: names 423 uses (other version)
-        Lou1 = 12288,
+        // aud-logic: names 423 uses (other version): the default source every test but speech resets to
+        Lou1 = SourceA,
         // aud-433: names 433's speech test input uses
         A = SourceA, B = SourceB,
         // aud-432b: names 432 uses (other version): the word list channels of a speech file, no counterpart
