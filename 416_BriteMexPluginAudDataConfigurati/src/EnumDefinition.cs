@@ -202,8 +202,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         Calibration = 2,
         // names the configuration uses
         On = Active, NotInService = Inactive,
-        // aud-ui: names the audio device (421) uses
-        Off = 20480,
+        // aud-ui: names the audio device (421) uses: portable speech switched off (not in service)
+        Off = Inactive,
         // aud-432b: names 432 uses (other version): calibration known, and not known and not to be stored; no counterpart
         Known = 28672, Unknown_Will_Not_Be_Stored = 28673
     }
