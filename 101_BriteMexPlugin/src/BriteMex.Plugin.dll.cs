@@ -1805,8 +1805,8 @@ namespace BriteMex.Plugin
             /// Represents an idle state. A device is connected but is not measuring.
             /// </summary>
             Running,
-            // aud-plugin: names 410 uses (other version)
-            REMOnlyMeasuringPANL = 28672,
+            // aud-plugin: names 410 uses (other version): the meter measuring (REM sends its ambient noise curves as Running)
+            REMOnlyMeasuringPANL = Running,
             // aud-ui: name 432 uses for the meter opened again (connected, not yet measuring)
             DevicesIsOpen = Running,
             // rem-489: the REM service interface's (489) names: initializing (connecting); a failed and a retried connection no counterpart
