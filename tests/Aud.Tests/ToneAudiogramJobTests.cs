@@ -53,6 +53,27 @@ namespace Aud.Tests
             }
         }
 
+        /// <summary>The tone view's Delete curve (430 ToneView: the chosen curve's conditions and a point of it, to
+        /// the audiometer's DeleteCurve) removes that curve: 421 reported the deletion as CurveDelete, a value of its
+        /// own that 423's AudioMeasurement (DeleteCurve) passed by.</summary>
+        [Test]
+        public void ACurveDeletedInTheToneViewLeavesTheOtherEar()
+        {
+            using (var k = new AudJobKernel())
+            {
+                Present(k, EarStates.Right, 1000, 200);
+                Present(k, EarStates.Left, 1000, 250);
+                var right = k.Open(k.Save()).Tone.AudiogramList.Single(a => a.MeasCond.SignalOutput1 == TSignalOutput.PhoneRight);
+                var point = new TonePoint(right.Curve[0]) { Status = TPointStatus.Normal };
+                k.Service.Audiometer.DeleteCurve(new MeasurementSettings((MeasCond)right.MeasCond, point, null, null, null, null, false));
+
+                AudioMeasurement read = k.Open(k.Save());
+
+                Assert.IsFalse(read.Tone.AudiogramList.Any(a => a.MeasCond.SignalOutput1 == TSignalOutput.PhoneRight && a.Curve.Any()));
+                Assert.AreEqual("1000:250", Points(read, TSignalOutput.PhoneLeft));
+            }
+        }
+
         [Test]
         public void AFrequencyAboveTheEarphonesRangeIsStoredAtTheHighestOne()
         {
