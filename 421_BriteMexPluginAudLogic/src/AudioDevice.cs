@@ -1399,7 +1399,6 @@ namespace BriteMex.Plugin.Aud.Logic
             {
                 case AudiometerTestMode.Tone:
                 case AudiometerTestMode.Masking:
-                case AudiometerTestMode.PureTone:
                 case AudiometerTestMode.Hfa:
                 case AudiometerTestMode.HfaCalibration:
                     if (!DeviceCapabilities.CanStoreToneData)

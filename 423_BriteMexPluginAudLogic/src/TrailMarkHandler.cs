@@ -959,7 +959,6 @@ namespace BriteMex.Plugin.Aud.Logic
             {
                 // Tone: this version's pure-tone mode
                 case AudiometerTestMode.Tone:
-                case AudiometerTestMode.PureTone:
                 case AudiometerTestMode.Loudness:
                 case AudiometerTestMode.LoudnessBalance:
 

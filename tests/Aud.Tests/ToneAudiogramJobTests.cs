@@ -74,6 +74,23 @@ namespace Aud.Tests
             }
         }
 
+        /// <summary>A tone point deleted (432 DeleteTonePoint, the audiometer's DeleteData) is removed: 421 checked the
+        /// tone mode as PureTone and reported Delete, and 423's AudioMeasurement waited for DeleteDataPoint, values of
+        /// their own.</summary>
+        [Test]
+        public void ADeletedTonePointIsRemoved()
+        {
+            using (var k = new AudJobKernel())
+            {
+                Present(k, EarStates.Right, 1000, 200);
+                Present(k, EarStates.Right, 2000, 250);
+                var right = k.Open(k.Save()).Tone.AudiogramList.Single(a => a.MeasCond.SignalOutput1 == TSignalOutput.PhoneRight);
+                k.Service.Audiometer.DeleteData(new MeasurementSettings((MeasCond)right.MeasCond, new TonePoint(right.Curve[0]), null, null, null, null, false));
+
+                Assert.AreEqual("2000:250", Points(k.Open(k.Save()), TSignalOutput.PhoneRight));
+            }
+        }
+
         [Test]
         public void AFrequencyAboveTheEarphonesRangeIsStoredAtTheHighestOne()
         {

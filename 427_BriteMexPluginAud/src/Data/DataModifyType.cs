@@ -31,8 +31,9 @@ namespace BriteMex.Plugin.Aud.Data
         SwapAllCurves,
         // aud-ui: names the Itera/Xeta driver (418) uses
         New = StorePoint,
-        // aud-logic: names 423 uses (other version); Store, SetDataPoint and Modify are its names for a stored and a changed point
-        AddPulsedAudiogram = 12288, AddToneAudiogram = 12289, ClearHughsonWestlakeTestData = 12290, ClearOperationalData = 12291, Delete = 12292, DeleteAll = 12293, DeleteData = 12294, DeleteDataPoint = 12295, DeletePlotData = 12296, DeleteSpeechCurve = 12297, DeleteTestData = 12298, DeleteToneCurve = 12299, Modify = ModifyPoint, SelectMeasCond = 12301, SetDLIComment = 12302, SetDataPoint = StorePoint, SetMaskingThreshold = 12304, SetSISIComment = 12305, SpeechDataModified = 12306, Store = StorePoint, SwapCurve = 12308,
+        // aud-logic: names 423 uses (other version); Store, SetDataPoint and Modify are its names for a stored and a changed point,
+        // Delete and DeleteDataPoint for a deleted one, SetMaskingThreshold for a stored masking threshold
+        AddPulsedAudiogram = 12288, AddToneAudiogram = 12289, ClearHughsonWestlakeTestData = 12290, ClearOperationalData = 12291, Delete = DeletePoint, DeleteAll = 12293, DeleteData = 12294, DeleteDataPoint = DeletePoint, DeletePlotData = 12296, DeleteSpeechCurve = 12297, DeleteTestData = 12298, DeleteToneCurve = 12299, Modify = ModifyPoint, SelectMeasCond = 12301, SetDLIComment = 12302, SetDataPoint = StorePoint, SetMaskingThreshold = StoreMaskingThreshold, SetSISIComment = 12305, SpeechDataModified = 12306, Store = StorePoint, SwapCurve = 12308,
         // aud-ui: names the audio device (421) uses; Add is its store of a point
         Add = StorePoint,
         CurveDelete = DeleteCurve,
