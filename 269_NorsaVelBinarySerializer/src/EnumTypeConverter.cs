@@ -165,6 +165,7 @@ namespace NorsaVel.BinarySerializer
 				_naResourceString = "Not translated: N/A";
 
 			var enumValues = Enum.GetValues(enumType);
+			var enumNames = Enum.GetNames(enumType);
 			_values = new ArrayList(enumValues);
 
 			_resStrings = new StringCollection();
@@ -182,6 +183,13 @@ namespace NorsaVel.BinarySerializer
 					_values.RemoveAt(i);
 					continue;
 				}
+				// Of a value's names (GetNames is in step with GetValues), the text is keyed by the first the resources hold.
+				for (var k = j; k < enumValues.Length && enumValues.GetValue(k).Equals(enumValue); k++)
+					if (resMan.GetString(enumNames[k]) != null)
+					{
+						enumName = enumNames[k];
+						break;
+					}
 
 				if (_hiddenValues != null && _hiddenValues.Contains(enumValue))
 				{

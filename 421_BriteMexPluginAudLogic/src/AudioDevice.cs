@@ -1524,7 +1524,7 @@ namespace BriteMex.Plugin.Aud.Logic
         {
             // With all set, whole curves are swapped. Otherwise only the data at these settings is
             // swapped.
-            DataModifyType dataModifyType = all ? DataModifyType.SwapCurves : DataModifyType.SwapData;
+            DataModifyType dataModifyType = all ? DataModifyType.SwapAllCurves : DataModifyType.SwapCurve;
             AudiometerTestMode testMode = measurementSettings.MeasCond.TestMode;
             if (testMode == AudiometerTestMode.Masking
                 || testMode == AudiometerTestMode.PureTone

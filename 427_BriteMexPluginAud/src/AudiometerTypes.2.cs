@@ -35,7 +35,7 @@ namespace BriteMex.Plugin.Aud
         // names of the version 424 uses: the steady (fixed-frequency) tone of the Bekesy channel 2 signal
         Steady = Fixed,
         // aud-logic: names 423 uses (other version)
-        FixedFreqMeas = 12289, ManualMHz = 12290,
+        FixedFreqMeas = Fixed, ManualMHz = 12290,
         // aud-432: names 432's Bekesy screen uses. BekesyTone is the fixed-frequency test (it is set
         // with ShowFixedTest, which a Fixed start sets); Semi (tracking), UserControl (the choice
         // after leaving the fixed test) and OFF have no counterpart.

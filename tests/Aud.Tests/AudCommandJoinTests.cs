@@ -127,6 +127,18 @@ namespace Aud.Tests
 
         /// <summary>Masking off on store: releasing the S key after a store (410 TestModalityBase.KeyUp: R_Masking on
         /// the masking channel) and releasing the tone screen's store button (430 ToneView: EnableMasking on channel 2).</summary>
+        /// <summary>A value with several names (an alias) is shown with the text of the name the resources hold
+        /// (NorsaVel EnumTypeConverter, as the pediatric conditions, the routing lists and the tinnitus evaluation show
+        /// them): its ToString gave another name, shown as "Not translated".</summary>
+        [Test]
+        public void AliasedValuesShowTheirTexts()
+        {
+            var routing = System.ComponentModel.TypeDescriptor.GetConverter(typeof(RoutingSelection));
+
+            Assert.AreEqual("Left Right", routing.ConvertToString(RoutingSelection.Left) + " " + routing.ConvertToString(RoutingSelection.Right));
+            Assert.AreEqual("Unaided", NorsaVel.BinarySerializer.EnumTypeConverter.ConvertToString(AidedCondition.Unaided));
+        }
+
         [Test]
         public void MaskingIsSwitchedOffOnStore()
         {

@@ -65,6 +65,24 @@ namespace Aud.Tests
             }
         }
 
+        /// <summary>The Bekesy screen shown with the fixed-frequency control (Config2Device's settings for it): the fixed
+        /// test's view and the general frequency resolution, not the sweeps' (FixedFreqMeas, which it compares with, was a
+        /// value of its own).</summary>
+        [Test]
+        public void TheBekesyScreensFixedControlShowsTheFixedTest()
+        {
+            using (var k = new AudJobKernel())
+            {
+                var config = k.Service.Configuration;
+                config.BekesyMeasurementSettings.FreqControl = BekesyFreqControl.Fixed;
+                object config2Device = typeof(AudService).GetProperty("Config2Device", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(k.Service, null);
+                config2Device.GetType().GetMethod("MeasSettingsFromConfig", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(config2Device, new object[] { new MeasurementSettings(false), TM.BEK, k.Service.Audiometer.DeviceCapabilities });
+
+                Assert.IsTrue(config.BekesyViewOptions.ShowFixedTest);
+            }
+        }
+
         /// <summary>An option changed in the options dialog (the general frequency) reaches the audiometer
         /// through Config2Device's command (Frequency) and the screen's process.</summary>
         [Test]

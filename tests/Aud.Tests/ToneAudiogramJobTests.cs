@@ -91,6 +91,29 @@ namespace Aud.Tests
             }
         }
 
+        /// <summary>The tone view's Swap ear data and Swap all ear data (430 ToneView: the chosen curve's conditions and a
+        /// point of it, to the audiometer's SwapCurves) move each ear's curve to the other ear: 421 reported SwapData and
+        /// SwapCurves, and 423's AudioMeasurement swaps on SwapCurve and SwapAllCurves.</summary>
+        [Test]
+        public void SwappedEarDataMovesToTheOtherEar()
+        {
+            using (var k = new AudJobKernel())
+            {
+                Present(k, EarStates.Right, 1000, 200);
+                Present(k, EarStates.Left, 1000, 250);
+                var right = k.Open(k.Save()).Tone.AudiogramList.Single(a => a.MeasCond.SignalOutput1 == TSignalOutput.PhoneRight);
+                var settings = new MeasurementSettings((MeasCond)right.MeasCond, new TonePoint(right.Curve[0]), null, null, null, null, false);
+
+                k.Service.Audiometer.SwapCurves(settings, false);
+                AudioMeasurement swapped = k.Open(k.Save());
+                k.Service.Audiometer.SwapCurves(settings, true);
+                AudioMeasurement swappedBack = k.Open(k.Save());
+
+                Assert.AreEqual("1000:250 1000:200", Points(swapped, TSignalOutput.PhoneRight) + " " + Points(swapped, TSignalOutput.PhoneLeft));
+                Assert.AreEqual("1000:200 1000:250", Points(swappedBack, TSignalOutput.PhoneRight) + " " + Points(swappedBack, TSignalOutput.PhoneLeft));
+            }
+        }
+
         [Test]
         public void AFrequencyAboveTheEarphonesRangeIsStoredAtTheHighestOne()
         {

@@ -2,6 +2,7 @@ using NorsaVel.BinarySerializer;
 
 namespace BriteMex.Data.VideoOtoscopy_0
 {
+	[BriteMex.Data.Common.ActionConverter(NorsaVel.NoahDataTypeCodes.DataType.UniversalFileExtension, BriteMex.Data.Common.NoahDataPart.Public, 0, 0, OldOTOcamData.OldOTOcamDataModuleShortId)]
 	[System.Xml.Serialization.XmlRoot(Namespace = OldOTOcamData.nameSpace)]
 	[System.Xml.Serialization.XmlType(Namespace = OldOTOcamData.nameSpace)]
 	public class OldOTOcamData

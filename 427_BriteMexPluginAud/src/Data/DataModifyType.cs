@@ -38,7 +38,6 @@ namespace BriteMex.Plugin.Aud.Data
         Add = StorePoint,
         CurveDelete = DeleteCurve,
         MaskingThreshold = StoreMaskingThreshold,
-        SwapData = 20483,
         // aud-ui: name 432 uses for the SISI/DLI comment change
         Comments = ChangeComment,
         // aud-433s: names 433's speech views store with: a new speech point, and one that replaces the
