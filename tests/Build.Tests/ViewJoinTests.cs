@@ -71,13 +71,8 @@ namespace Build.Tests
             ["ControlPanelDragonflyVm.SetSnrCommand"] = "takes a double spinner's ValueChanged args through an event-to-command binding; the tree has neither, and the speech layout no SNR field",
 
             // combo boxes and level knobs whose events carry the value
-            ["SpeechStimChannelSettingsVm.SoundSourceCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
-            ["TestInputControlVm.TestInputCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
-            ["StimulusControlVm.UclOffsetCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
-            ["StimulusControlVm.AidedConditionCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
-            ["TestOptionsManualVmBase.SelectionChangedCommand"] = "raised by its combo box's SelectionChanged with the selected item: an event-to-command binding (System.Windows.Interactivity), which 433 does not reference",
-            ["SpeechTestOptionsT1Vm.AidedConditionCommand"] = "takes the SelectionChangedEventArgs of its combo box: an event-to-command binding that passes event args, which 433 does not reference",
-            ["SpeakersSettingsVm.SaveAsChangedCommand"] = "takes the SelectionChangedEventArgs of its combo box: an event-to-command binding that passes event args, which 433 does not reference",
+            ["SpeechTestOptionsT1Vm.AidedConditionCommand"] = "takes the SelectionChangedEventArgs of an aided-condition list, which no view of the tree has (SpeechTestOptionsT1 shows step size, stim lock, tracking and measurement types; the view model offers no items for such a list)",
+            ["SpeakersSettingsVm.SaveAsChangedCommand"] = "takes the SelectionChangedEventArgs of the multi-speaker save-as list (ValidEarStates), which no view of the tree has (the speakers' template shows the multi-speaker box and the socket rows)",
             ["MonitorLevelVm.Channel1ValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
             ["MonitorLevelVm.Channel2ValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
             ["MonitorLevelVm.TalkBackValueChangedCommand"] = "raised with DoubleEventArgs by the ArcTracker level knob; the tree has only its DoubleEventArgs (668), not the control",
