@@ -68,7 +68,7 @@ namespace Build.Tests
             ["ControlPanelDragonflyVm.ToggleStimulusSignalCommand"] = "no single signal button in the Dragonfly layout (each signal is its own button)",
             ["ControlPanelDragonflyVm.ToggleMaskingTransducerCommand"] = "no single masking-transducer button in the Dragonfly layout (the masking menu sets it)",
             ["ControlPanelDragonflyVm.ToggleStimulusTransducerCommand"] = "its cycle (StimulusTransducerCalculator.GetNextEnumValue) throws for insert and bone; each transducer button and bullet sets its own",
-            ["ControlPanelDragonflyVm.SetSnrCommand"] = "takes a double spinner's ValueChanged args through an event-to-command binding; the tree has neither, and the speech layout no SNR field",
+            ["ControlPanelDragonflyVm.SetSnrCommand"] = "takes a double spinner's ValueChanged args; the tree has no such spinner, and the speech layout no SNR field",
 
             // combo boxes and level knobs whose events carry the value
             ["SpeechTestOptionsT1Vm.AidedConditionCommand"] = "takes the SelectionChangedEventArgs of an aided-condition list, which no view of the tree has (SpeechTestOptionsT1 shows step size, stim lock, tracking and measurement types; the view model offers no items for such a list)",
