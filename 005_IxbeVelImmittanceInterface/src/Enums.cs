@@ -49,7 +49,7 @@ namespace IxbeVel.Immittance.Interface
     NoCompensation,
     ComponentBased,
     // Members of the version the callers use (imm455).
-    DynamicAndStatic,
+    DynamicAndStatic = Standard,
     // Members of the version the presentation (331) uses (imm-331).
     Baselined = Standard,
     NotCompensatedInUI = NoCompensation,

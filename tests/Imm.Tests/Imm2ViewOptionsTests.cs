@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using Jalvetro.Applications.OtoDocs;
 using BriteMex.DiDependentTypes;
 using BriteMex.Kernel.Logic.Service;
@@ -14,6 +16,8 @@ using BriteMex.Plugin.Immittance2.Configuration.ReflexThreshold;
 using BriteMex.Plugin.Immittance2.Configuration.TympScreening;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Tymp;
+using IxbeVel.Immittance.Presentation.TympScreening;
+using IxbeVel.Immittance.UIElements;
 using IxbeVel.Immittance.ViewOptions.Interface.Decay;
 using IxbeVel.Immittance.ViewOptions.Interface.ETFP;
 using IxbeVel.Immittance.ViewOptions.Interface.ManualTymp;
@@ -109,6 +113,63 @@ namespace Imm.Tests
                 Assert.IsFalse(manual.UseBinauralView);
                 Assert.AreEqual(TympCurvePresentation.BandG, manual.TympCurvePresentation);
                 Assert.AreEqual(0.3, ((IMonitorViewOptions)repository.GetSettings(MonitorViewOptionModelId.UniqueId)).DeflectionScale);
+            }
+        }
+
+        /// <summary>
+        /// The top of the first Y axis a screen's tymp graph updater (331) gives the graph its view
+        /// model adds (AddTarget: the options' scales and compensation, auto scaling off), as 335
+        /// GetDoubles takes it. Making the updater needs WPF (its graph list), which Mono lacks, so
+        /// an updater whose constructor has not run applies the scale.
+        /// </summary>
+        static double FirstAxisTop(Type updater, ITympScreeningViewOptions options)
+        {
+            var scale = typeof(TympGraphUpdaterBase).GetMethod("GetAppliedScale", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(FormatterServices.GetUninitializedObject(updater), new object[]
+            {
+                options.VerticalTympScaleBaselined ?? DefaultValueConstants.VerticalTympScaleBaselined,
+                options.VerticalTympScaleNotBaselined ?? DefaultValueConstants.VerticalTympScaleNotBaselined,
+                (options.BaselineCompensation ?? DefaultValueConstants.BaselineCompensation).IsInUse(), false, 0.0, 0.0
+            });
+            return (double)typeof(UiEnumUtil).GetMethod("GetTop", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { scale });
+        }
+
+        static ITympScreeningViewOptions TympOptions(ModuleSession session)
+        {
+            return (ITympScreeningViewOptions)session.Container.Resolve<ISettingsRepository>().GetSettings(TympScreeningViewOptionsModelId.UniqueId);
+        }
+
+        /// <summary>
+        /// On a first start the kernel has no tymp view options to give, so the repository's hold
+        /// no baseline compensation: the tymp screen's graph updater (TympScreeningVm's, given the
+        /// repository's options) takes 335's default, 455's DynamicAndStatic, and draws the
+        /// baselined default scale.
+        /// </summary>
+        [Test]
+        public void OnAFirstStartTheTympScreensGraphTakesTheDefaultBaselinedScale()
+        {
+            using (var session = Session())
+            using (Plugin(session, new Dictionary<string, object>()))
+            {
+                Assert.IsNull(TympOptions(session).BaselineCompensation);
+
+                Assert.AreEqual(1.5, FirstAxisTop(typeof(TympScreeningTympGraphUpdater), TympOptions(session)));
+            }
+        }
+
+        /// <summary>
+        /// The Y-monitor screen's tymp graph (MonitorVM's), before any curve, has the greatest scale
+        /// its updater's options give.
+        /// </summary>
+        [Test]
+        public void TheYMonitorsTympGraphOpensOnTheGreatestScale()
+        {
+            using (var session = Session())
+            using (Plugin(session, new Dictionary<string, object>()))
+            {
+                // The options YMonitorTympGraphUpdater's constructor gives its base.
+                var options = (ITympScreeningViewOptions)Activator.CreateInstance(typeof(YMonitorTympGraphUpdater).Assembly.GetType("IxbeVel.Immittance.Presentation.TympScreening.YMonitorTympViewOptionsHelper"), TympOptions(session));
+
+                Assert.AreEqual(9, FirstAxisTop(typeof(YMonitorTympGraphUpdater), options));
             }
         }
     }

@@ -16,7 +16,7 @@ namespace IxbeVel.Immittance.Interface.Tymp
     Scale70To34 = NotBaselinedDeltaVolume,
     // Members of the version the presentation (331) uses (imm-331).
     Dpapa = 36865,
-    Greatest = 36866,
+    Greatest = D9,
     // Members of the version the reports (332) use (imm-331).
     Range1500To3000 = D1_5,
     Range3000To6000 = D3,
