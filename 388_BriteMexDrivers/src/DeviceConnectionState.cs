@@ -11,6 +11,6 @@ namespace BriteMex.Drivers
         Disconnected = 0,
         Connected = 1,
         // aud-ui: names the audio device (421) uses
-        NotConnected = 20480,
+        NotConnected = Disconnected,
     }
 }

@@ -13,7 +13,7 @@ namespace Aud.Tests
 {
     /// <summary>
     /// The audiometry screens' joins to the audiometer under other names (after issue 41): a test screen
-    /// opened (423 Config2Device), an option changed, the intercom, transducer and multi-speaker commands,
+    /// opened (423 Config2Device), the audiometer disconnected, an option changed, the intercom, transducer and multi-speaker commands,
     /// the loudness scaling panel's and the ACP's keys, the MLD level spinners and the DLI arrows, each as
     /// its sender hands it on, on the audiometers of 417 (the manual-entry one unless said).
     /// </summary>
@@ -62,6 +62,24 @@ namespace Aud.Tests
 
                     Assert.AreEqual(screen.Value, ms.MeasCond.TestMode, screen.Key.ToString());
                 }
+            }
+        }
+
+        /// <summary>The demo audiometer disconnected (417 reports Disconnected; 421's audio device forwards
+        /// NotConnected) reaches the listeners a screen's process subscribes (432 ProcessBase.ActivateTM:
+        /// ConnectedChanged, which Service_ConnectedChanged handles), who find it no longer connected. The
+        /// screens themselves host WPF, which Mono cannot create.</summary>
+        [Test]
+        public void ADisconnectReachesTheScreensProcess()
+        {
+            using (var k = new AudJobKernel())
+            using (var screen = new BriteMex.Utility.EventContainer())
+            {
+                var heard = new System.Collections.Generic.List<bool>();
+                screen.Add(k.Service.Audiometer, "ConnectedChanged", new EventHandler((s, e) => heard.Add(k.Service.Audiometer.Connected)));
+                k.Service.Audiometer.Disconnect();
+
+                CollectionAssert.AreEqual(new[] { false }, heard);
             }
         }
 

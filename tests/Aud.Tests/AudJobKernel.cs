@@ -47,6 +47,15 @@ namespace Aud.Tests
         {
             // The plug-in runs on the kernel window's thread (its synchronizer takes this one, as at a new start).
             System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
+            // Mono's context posts to one control of its own, made on the first thread that used Windows Forms (an
+            // earlier fixture's, which pumps no more): made again on this thread, as at a new start.
+            var posted = typeof(System.Windows.Forms.WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static);
+            if (posted != null && ((System.Windows.Forms.Control)posted.GetValue(null)).InvokeRequired)
+            {
+                var control = new System.Windows.Forms.Control();
+                control.CreateControl();
+                posted.SetValue(null, control);
+            }
             Synchronizer.Nullify();
             DiContainerClass.SetResolver(resolver ?? new DiResolverStub());
             AudKernelAccess.Instance.Connect((s, e) => NotificationEngine.Instance.Execute(e.Notification));
