@@ -58,7 +58,7 @@ namespace IxbeVel.Immittance.Interface
     OFF = NoCompensation,
     NotBaselined = NoCompensation,
     COMPONENTCOMPENSATED = ComponentBased,
-    ON = 36867,
+    ON = Standard,
     Automatic = 36868,
     BaselinedIncludingPeak = 36869,
     // Members of the version the old immittance plug-in's tymp provider (445) uses (imm-old2).
