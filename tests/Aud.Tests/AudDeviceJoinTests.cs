@@ -65,9 +65,8 @@ namespace Aud.Tests
             }
         }
 
-        /// <summary>The Bekesy screen shown with the fixed-frequency control (Config2Device's settings for it): the fixed
-        /// test's view and the general frequency resolution, not the sweeps' (FixedFreqMeas, which it compares with, was a
-        /// value of its own).</summary>
+        /// <summary>The Bekesy screen shown with the fixed-frequency control (Config2Device's settings for it) shows the
+        /// fixed test's view (FixedFreqMeas, which it compares with, was a value of its own).</summary>
         [Test]
         public void TheBekesyScreensFixedControlShowsTheFixedTest()
         {

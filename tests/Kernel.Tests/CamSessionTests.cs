@@ -82,7 +82,7 @@ namespace Kernel.Tests
         {
             var folder = Path.Combine(Path.GetTempPath(), "CamSessionTests", "old");
             Directory.CreateDirectory(folder);
-            string file = Path.Combine(folder, "..", "old.gnd");
+            string file = Path.Combine(Path.GetTempPath(), "CamSessionTests", "old.gnd");
             File.Delete(file);
             using (var bitmap = new Bitmap(20, 20))
                 bitmap.Save(Path.Combine(folder, "001L.bmp"), System.Drawing.Imaging.ImageFormat.Bmp);
