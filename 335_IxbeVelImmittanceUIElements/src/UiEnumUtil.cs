@@ -25,11 +25,10 @@ namespace IxbeVel.Immittance.UIElements
                     return 3;
                 case VerticalTympScale.D6:
                     return 6;
-                case VerticalTympScale.D9:
-                    return 9;
                 default:
-                    // The other scales' ranges are not known here.
-                    throw new ArgumentOutOfRangeException(scale.ToString());
+                    // D9, and the scales whose ranges nothing gives (Dpapa): the greatest range, as
+                    // GetScale falls back to D9.
+                    return 9;
             }
         }
 

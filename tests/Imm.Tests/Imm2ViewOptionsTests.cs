@@ -172,5 +172,22 @@ namespace Imm.Tests
                 Assert.AreEqual(9, FirstAxisTop(typeof(YMonitorTympGraphUpdater), options));
             }
         }
+
+        /// <summary>
+        /// The reflex threshold screen's tymp graph, before any tymp is measured, opens on the
+        /// greatest range: its updater's scale, Dpapa, has no range of its own.
+        /// </summary>
+        [Test]
+        public void TheReflexThresholdsTympGraphOpensBeforeATympIsMeasured()
+        {
+            using (var session = Session())
+            using (Plugin(session, new Dictionary<string, object>()))
+            {
+                // The options ThresholdTympGraphUpdater's constructor gives its base.
+                var options = (ITympScreeningViewOptions)Activator.CreateInstance(typeof(ThresholdTympGraphUpdater).Assembly.GetType("IxbeVel.Immittance.Presentation.TympScreening.ThresholdTympViewOptionsHelper"), TympOptions(session));
+
+                Assert.AreEqual(9, FirstAxisTop(typeof(ThresholdTympGraphUpdater), options));
+            }
+        }
     }
 }
