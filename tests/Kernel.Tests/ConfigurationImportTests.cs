@@ -53,15 +53,17 @@ namespace Kernel.Tests
         public void ExportedConfigurationIsImportedByTheTool()
         {
             string package = Path.Combine(Path.GetTempPath(), "kernel-export.otoconfig");
+            string kernelConfig;
+            // As the process starts it: the DI container over the output folder, then the plug-ins; disposed as the
+            // kernel is on closing, which stops its remote-call buses.
             using (var host = new Form())
+            using (var service = new ServiceInterface(host))
             {
-                // As the process starts it: the DI container over the output folder, then the plug-ins.
-                var service = new ServiceInterface(host);
                 service.InitializePlugins();
                 service.LoadPluginOptions(true);
                 service.ExportSettings(package, true);
+                kernelConfig = new OptionsPersister().DefaultFilePath;
             }
-            string kernelConfig = new OptionsPersister().DefaultFilePath;
             File.Delete(kernelConfig);
 
             string output;
