@@ -39,7 +39,7 @@ namespace IxbeVel.Pmm.ReurPresentation
 
         private void ReurStorageReset(StorageResetEvent<T> ev)
         {
-            SetCurrentReurDataSet(_repository.GetLatest().DataSet);
+            SetCurrentReurDataSet(_repository.GetLatest()?.DataSet);
         }
 
         private void SetCurrentReurDataSet(ReurTest reur)
