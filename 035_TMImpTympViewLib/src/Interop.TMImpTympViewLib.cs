@@ -623,6 +623,20 @@ namespace TMImpTympViewLib {
         }
         
         public void Dispose() {
+            lock (this) {
+                if ((this.m_ConnectionPoint != null)) {
+                    if ((this.m_aEventSinkHelpers != null)) {
+                        int count = this.m_aEventSinkHelpers.Count;
+                        for (int index = 0; (index < count); index = (index + 1)) {
+                            _DGenericTMEvents_SinkHelper sinkHelper = ((_DGenericTMEvents_SinkHelper)(this.m_aEventSinkHelpers[index]));
+                            this.m_ConnectionPoint.Unadvise(sinkHelper.m_dwCookie);
+                        }
+                    }
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                    this.m_ConnectionPoint = null;
+                    this.m_aEventSinkHelpers = null;
+                }
+            }
             typeof(object).GetMethod("Finalize", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(this, null);
             System.GC.SuppressFinalize(this);
         }
