@@ -79,6 +79,10 @@ namespace IxbeVel.VideoOtoscopy.ExternalReportingDataProvider
 
         protected override VideoOtoscopyTest ExtractData(VoDataContainer suppliedData)
         {
+            if (suppliedData?.Content == null)
+            {
+                return default(VideoOtoscopyTest);
+            }
             return new VoDataParser(suppliedData.Content, _debug).ParseVideoOtoscopyTest();
         }
 
