@@ -15,9 +15,10 @@ namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Commands
         public TransactionId TransactionId { get; private set; }
 
         /// <summary>
-        /// No DataMember attribute, so the requested sorting is lost when this command is
+        /// The requested row sorting, carried along when this command is
         /// serialized with DataContractSerializer.
         /// </summary>
+        [DataMember]
         public RowSortingType Sorting { get; private set; }
 
         /// <summary>
