@@ -30,13 +30,14 @@ namespace BriteMex.Plugin.Cam.Reporting {
 				var image = DataHandler.Instance.QueryImages(anImage => anImage.Side == SelectedEar).ElementAt(ImageIndex);
 				Image img;
 
-				// The stream is disposed once Image.FromStream returns.
+				// The stream is kept open until the image has been drawn.
 				using (var ms = new MemoryStream (PictureFactory.GetBytesWithMarkersAndTimestampFrom(image))) {
-					img = Image.FromStream(ms);
+					using (img = Image.FromStream(ms)) {
+						// The image is stretched to the clip rectangle, so a partial repaint scales the
+						// whole image into that smaller area.
+						e.Graphics.DrawImage(img, e.ClipRectangle);
+					}
 				}
-				// The image is stretched to the clip rectangle, so a partial repaint scales the
-				// whole image into that smaller area.
-				e.Graphics.DrawImage(img, e.ClipRectangle);
 			} else
 				e.Graphics.FillRectangle(Brushes.Transparent, e.ClipRectangle);
 		}
