@@ -203,9 +203,9 @@ namespace BriteMex.Plugin.Aud.UI {
             }
 
             // Covers both a missing key and a configured entry equal to SymbolAppearance.Empty; a
-            // failed TryGetValue leaves null, so the next check compares null against Empty.
+            // failed lookup of Symbols.Empty also yields SymbolAppearance.Empty.
             if (symApp == SymbolAppearance.Empty) {
-                _symbolDictionary.TryGetValue(Symbols.Empty, out symApp);
+                if (!_symbolDictionary.TryGetValue(Symbols.Empty, out symApp)) symApp = SymbolAppearance.Empty;
 			}
             if (symApp == SymbolAppearance.Empty)
             {
