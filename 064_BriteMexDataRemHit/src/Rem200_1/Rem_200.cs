@@ -232,7 +232,7 @@ namespace BriteMex.Data.RemHit.Rem200_1
 
 			for (int i = this.REAR.Count, j = 0; j < i; j++)
 			{
-				this.RearExtension[i - j - 1].Id = (short) j;
+				this.RearExtension[j].Id = (short) j;
 			}
 		}
 
