@@ -211,10 +211,10 @@ namespace BriteMex.Data.RemHit.Rem200_1XML
 			TFreqMeas tFreqMeasREIR,
 			TDynamicCurve tDynamicCurve)
 		{
-			// REIR takes only the curve and shares the measurement's MeasCond, because the XML
+			// REIR takes only the curve and a copy of the measurement's MeasCond, because the XML
 			// form stores one condition for both.
 			tFreqMeasREIR.FreqCrv = xmlMeasurement.FreqCrvREIR;
-			tFreqMeasREIR.MeasCond = xmlMeasurement.MeasCond;
+			tFreqMeasREIR.MeasCond = xmlMeasurement.MeasCond.Clone();
 			GetNoahMeasurement(xmlMeasurement, tFreqMeas, tDynamicCurve);
 		}
 
