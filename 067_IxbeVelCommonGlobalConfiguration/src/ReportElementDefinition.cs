@@ -13,11 +13,11 @@ namespace IxbeVel.Common.GlobalConfigurationModel
         }
         
         /// <summary>
-        /// Returns a fresh instance with the default LightSteelBlue header.
+        /// Returns a fresh instance with the same header background.
         /// </summary>
         public object Clone()
         {
-            return new ReportElementDefinition();
+            return new ReportElementDefinition { HeaderBackground = HeaderBackground };
         }
     }
 }
