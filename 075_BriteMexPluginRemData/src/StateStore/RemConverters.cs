@@ -373,16 +373,16 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
             // A value of None is stored as Optional.
             record.AppliedReur = remSession.AppliedReur == TAppliedReur.None ? new AppliedReurType(TAppliedReur.Optional) : appliedReurType;
 
-            // This loop uses Capacity instead of Count, and indexes the REAR entry directly. A
-            // valid fitting blob therefore needs a REAR entry with the same key, or the dictionary
-            // throws.
-            int fittingDetailsCount = remSession.FittingRuleSettings.Capacity;
+            // A valid fitting blob is attached to the REAR entry with the same key, and is skipped
+            // when there is no such entry.
+            int fittingDetailsCount = remSession.FittingRuleSettings.Count;
             for (int i = 0; i < fittingDetailsCount; i++)
             {
                 TBlob200 fitting = remSession.FittingRuleSettings[i];
-                if (fitting.IsValid())
+                RecordEntry fittingRear;
+                if (fitting.IsValid() && record[TestType.Rear].TryGetValue(i, out fittingRear))
                 {
-                    record[TestType.Rear][i].FittingDetails = (ICloneable)fitting.Object;
+                    fittingRear.FittingDetails = (ICloneable)fitting.Object;
                 }
             }
 
@@ -1007,9 +1007,9 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 
                 int ii = 0;
                 
-                // ii is advanced but crossPoint is not, so every extended value is written to the
-                // same index. crossPoint is then reassigned after the loop.
-                while (crossPoint < nextPointIndex && ii < couplerExtended.Length)
+                // ii and crossPoint advance together, so each extended value is written to its own
+                // band. crossPoint is then reassigned after the loop.
+                while (crossPoint < nextPointIndex && ii < couplerExtended.Length && crossPoint < curveLength)
                 {
                     int outLevel;
                     int refLevel;
@@ -1019,6 +1019,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
                     UpdateCurves(splCurve, gainCurve, outLevel, refLevel, crossPoint);
 
                     ii++;
+                    crossPoint++;
                 }
 
                 crossPoint = nextPointIndex;
