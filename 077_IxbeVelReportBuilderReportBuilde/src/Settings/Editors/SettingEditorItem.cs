@@ -18,6 +18,11 @@ namespace IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors
         private Action _propertyChangedHandler;
 
         /// <summary>
+        /// False when the item was created without bounds, so no range check applies.
+        /// </summary>
+        private bool _hasRange = true;
+
+        /// <summary>
         /// Parameterless constructor, needed for XML serialization. IsValid stays false until
         /// SettingValue is assigned a changed value.
         /// </summary>
@@ -31,12 +36,13 @@ namespace IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors
         }
 
         /// <summary>
-        /// Min and max both default to default(T). For a value type such as int, any value other
-        /// than the default then fails the range check.
+        /// Min and max both default to default(T), and no range check is applied to the value.
         /// </summary>
         public SettingEditorItem(string settingKey, string settingName, T settingValue, bool isWysWygSetting)
             : this(settingKey, settingName, settingValue, isWysWygSetting, default(T), default(T))
         {
+            _hasRange = false;
+            UpdateIsValid();
         }
 
         public SettingEditorItem(string settingKey,
@@ -137,9 +143,10 @@ namespace IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Settings.Editors
         private void UpdateIsValid()
         {
             // ReferenceEquals boxes value types, so for int or double this test is never true and
-            // the range check always runs. For a reference type such as string, a null value
-            // counts as valid.
-            IsValid = ReferenceEquals(SettingValue, default(T))
+            // the range check runs whenever bounds were given. For a reference type such as
+            // string, a null value counts as valid.
+            IsValid = !_hasRange
+                      || ReferenceEquals(SettingValue, default(T))
                       || (SettingValue.CompareTo(MinValue) >= 0 && SettingValue.CompareTo(MaxValue) <= 0);
         }
     }
