@@ -21,6 +21,7 @@ namespace BriteMex.Data.HIDevice100
             Reserved = string.Empty;
             SerialNo = string.Empty;
             TypeName = string.Empty;
+            BatteryType = -32767;
         }
 
         /// <summary>
@@ -34,8 +35,8 @@ namespace BriteMex.Data.HIDevice100
         public string SerialNo { get; set; }
 
         /// <summary>
-        /// XmlSerializer omits the element when the value equals -32767, but the constructor never
-        /// assigns it, so a new instance holds 0 and is written.
+        /// XmlSerializer omits the element when the value equals -32767, which the constructor
+        /// assigns as the initial value.
         /// </summary>
         [DefaultValue((short)-32767)]
         public short BatteryType { get; set; }
@@ -60,6 +61,11 @@ namespace BriteMex.Data.HIDevice100
             SerialNo = string.Empty;
             EarMoldText = string.Empty;
             TypeName = string.Empty;
+            DeviceCategory = -32767;
+            VentType = -32767;
+            EarMoldForm = -32767;
+            SoundCanalType = -32767;
+            BatteryType = -32767;
         }
 
         [ConstantStringAttribute(41, CharSet.Ansi)]
