@@ -10,16 +10,16 @@ namespace IxbeVel.Hit.Interface
 	public class CurveMeasurement
 	{
 		[DataMember]
-		public double SignalLevel { get; }
+		public double SignalLevel { get; private set; }
 
 		[DataMember]
-		public double SignalFrequency { get; }
+		public double SignalFrequency { get; private set; }
 
 		[DataMember]
-		public bool IsGainMeasurement { get; }
+		public bool IsGainMeasurement { get; private set; }
 
 		[DataMember]
-		public IEnumerable<MeasurementPoint> Curve { get; }
+		public IEnumerable<MeasurementPoint> Curve { get; private set; }
 
 		public CurveMeasurement(double signalLevel, double signalFrequency, bool isGainMeasurement, IEnumerable<MeasurementPoint> curve)
 		{
