@@ -20,12 +20,12 @@ namespace BriteMex.Data.Impedance100_1
   /// </summary>
   public enum TETFPResultIndex : int
   {
-  etfpri_Open = BriteMex.Data.Impedance100_2_XPort.TETFPResultIndex.etfpri_Open,
-  etfpri_Close = BriteMex.Data.Impedance100_2_XPort.TETFPResultIndex.etfpri_Close,
-  etfpri_1 = BriteMex.Data.Impedance100_2_XPort.TETFPResultIndex.etfpri_1,
-  etfpri_2 = BriteMex.Data.Impedance100_2_XPort.TETFPResultIndex.etfpri_2,
-  etfpri_3 = BriteMex.Data.Impedance100_2_XPort.TETFPResultIndex.etfpri_3,
-  etfpri_4 = BriteMex.Data.Impedance100_2_XPort.TETFPResultIndex.etfpri_4,
+  etfpri_Open = (int)BriteMex.Data.Impedance100_2_XPort.TETFPResultIndex.etfpri_Open,
+  etfpri_Close = (int)BriteMex.Data.Impedance100_2_XPort.TETFPResultIndex.etfpri_Close,
+  etfpri_1 = (int)BriteMex.Data.Impedance100_2_XPort.TETFPResultIndex.etfpri_1,
+  etfpri_2 = (int)BriteMex.Data.Impedance100_2_XPort.TETFPResultIndex.etfpri_2,
+  etfpri_3 = (int)BriteMex.Data.Impedance100_2_XPort.TETFPResultIndex.etfpri_3,
+  etfpri_4 = (int)BriteMex.Data.Impedance100_2_XPort.TETFPResultIndex.etfpri_4,
   /// <summary>
   /// Same -32767 marker as the other older-format code tables.
   /// </summary>
