@@ -159,9 +159,9 @@ namespace BriteMex.Data.Impedance100_2_XPort
 			{
 				TReflexTest.FromNoahExt(xPort.ReflexTest[i], noah.NOAHExt.ReflexTestPublicExt[i]);
 			}
-			// Extension reflexes are placed after the existing export list count, so the export
-			// list must have room beyond that count or the indexer is out of range.
-			startIndex = xPort.ReflexTest.Count;
+			// Extension reflexes are placed after the public extension reflexes in the export
+			// list.
+			startIndex = noah.NOAHExt.ReflexTestPublicExt.Count;
 			for (i = 0; i < noah.NOAHExt.ReflexTest.Count; ++i)
 			{
 				TReflexTest.FromNoah(xPort.ReflexTest[startIndex], noah.NOAHExt.ReflexTest[i]);
