@@ -519,13 +519,13 @@ namespace BriteMex.Data.Impedance100_3
                     Open = tpOpen.IsValid()
                         ? new PressureTimePoint()
                         {
-                            Time = Math.Round(0.01 * tpOpen.Time),
+                            Time = Math.Round(0.01 * tpOpen.Time, 4),
                             Pressure = tpOpen.Pressure,
                         } : null,
                     Close = tpClose.IsValid()
                         ? new PressureTimePoint()
                         {
-                            Time = Math.Round(0.01 * tpClose.Time),
+                            Time = Math.Round(0.01 * tpClose.Time, 4),
                             Pressure = tpClose.Pressure,
                         } : null,
                 });
