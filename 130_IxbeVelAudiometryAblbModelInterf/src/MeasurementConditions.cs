@@ -13,10 +13,10 @@ namespace IxbeVel.Audiometry.AblbModel.Interface
         }
 
         [DataMember]
-        public Ear Ear { get; }
+        public Ear Ear { get; private set; }
 
         [DataMember]
-        public Transducer Transducer { get; }
+        public Transducer Transducer { get; private set; }
 
         /// <summary>
         /// Read through Transducer on every access, so it always matches it. It throws if
@@ -26,6 +26,7 @@ namespace IxbeVel.Audiometry.AblbModel.Interface
         public Transducer.TransducerType TransducerType
         {
             get { return Transducer.Type; }
+            private set { }
         }
     }
 }
