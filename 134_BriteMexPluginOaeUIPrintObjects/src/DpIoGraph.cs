@@ -38,8 +38,8 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
         /// </summary>
         private static bool[] curveVisibility;
         /// <summary>
-        /// Shared across instances. SetupGraph replaces it with the selected norm set, and
-        /// GetNormArea always reads this value instead of its own parameter.
+        /// Shared across instances. SetupGraph replaces it with the selected norm set and
+        /// passes it to GetNormArea.
         /// </summary>
         private static BriteMex.Plugin.Oae.Common.Types.NormativeData normData = new Common.Types.NormativeData();
         private string[] optionTypes = new string[1] { "BriteMex.Plugin.Oae.UI.KernelAdapter.PluginAdapter" };
@@ -166,9 +166,9 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             }
             if(DpIoViewOptions.AvailableNormaData.Count > 0)
             {
-                // If no entry matches the selected norm name, Find returns the default tuple,
-                // whose Item2 is null.
-                normData = DpIoViewOptions.AvailableNormaData.Find(a => a.Item1 == DpIoViewOptions.NormData).Item2;
+                // If no entry matches the selected norm name, Find returns null and normData
+                // becomes null, so no norm area is drawn.
+                normData = DpIoViewOptions.AvailableNormaData.Find(a => a.Item1 == DpIoViewOptions.NormData)?.Item2;
                 var normArea = GetNormArea(finalEarPlacement, dpIoData, curveVisibility, normData);
                 graph.UpdateNormArea(normArea);
             }
@@ -327,7 +327,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
             // Get normAreaLimits
             List<NormArea> normArea = new List<NormArea>();
 
-            normArea = NormData.NormAreas;
+            normArea = normData?.NormAreas;
             if (normArea == null)
             {
                 return null;
