@@ -235,13 +235,16 @@ namespace BriteMex.Plugin.Aud.Data.OtherInfoDataHandler
                         }
 
                         // remove old action belonging to current action                        
-                        allActions.RemoveAll(a => a.ActionNumber == currentActionStatus.ActionNumber);
-
-                        foreach (OtherInfoAction otherInfoAction in measurementData.Actions)
+                        if (action.ActionData.ActionId.DateTime == currentActionStatus.DateTime)
                         {
-                            // add new actions
-                            allActions.Remove(otherInfoAction);
-                            allActions.Add(otherInfoAction);
+                            allActions.RemoveAll(a => a.ActionNumber == currentActionStatus.ActionNumber);
+
+                            foreach (OtherInfoAction otherInfoAction in measurementData.Actions)
+                            {
+                                // add new actions
+                                allActions.Remove(otherInfoAction);
+                                allActions.Add(otherInfoAction);
+                            }
                         }
                     }
                 }
@@ -513,8 +516,11 @@ namespace BriteMex.Plugin.Aud.Data.OtherInfoDataHandler
                             }
                         }
 
-                        // Throws on an empty array; the error is traced and rethrown.
-                        OtherInfoOldenburg measurementData = noahActions[0].MeasurementData as OtherInfoOldenburg;
+                        if (noahActions.Length == 0)
+                            currentActionStatus = new OtherInfoStatus(-1, DateTime.Now, FormatDataDescription(string.Empty), ModuleId, ourPluginId, true) { SubActionsRead = true };
+
+                        // Errors are traced and rethrown.
+                        OtherInfoOldenburg measurementData = noahActions.Length > 0 ? noahActions[0].MeasurementData as OtherInfoOldenburg : null;
                         if (measurementData != null)
                         {
                             OtherInfoOldenburg measurementDataToSetData = new OtherInfoOldenburg();
