@@ -67,6 +67,7 @@ namespace BriteMex.Data.RemHit.AuricalHit_0_6 {
 			set { manualMeasConds = value;  }		
 		}
 		public bool ShouldSerializeManualMeasConds() { return manualMeasConds.IsValid(); }
+		public bool ShouldSerializeManualMeasCond() { return ShouldSerializeManualMeasConds(); }
 
 		private TFreqMeasPoint169_10 manualCurve = new TFreqMeasPoint169_10();
 		public TFreqMeasPoint169_10 ManualCurve {
@@ -74,6 +75,7 @@ namespace BriteMex.Data.RemHit.AuricalHit_0_6 {
 			set { manualCurve = value;  }		
 		}
 		public bool ShouldSerializeManualCurves() { return manualCurve.IsValid(); }
+		public bool ShouldSerializeManualCurve() { return ShouldSerializeManualCurves(); }
 		
 		private TRHMeasCond4 kneeMeasCond = new TRHMeasCond4();
 		public TRHMeasCond4 KneeMeasCond {
