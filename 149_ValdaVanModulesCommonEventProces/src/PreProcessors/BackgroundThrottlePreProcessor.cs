@@ -12,7 +12,9 @@ namespace ValdaVan.Modules.Common.EventProcessingPresentation.PreProcessors
 	{
 		private readonly Action<TMessageType> _callback;
 		private readonly IDispatcher _dispatcher;
+		private readonly object _lock = new object();
 		private bool _isThrottling;
+		private bool _hasNewMessage;
 		private TMessageType _mostRecentThrottledMessage;
 		public Action<TMessageType> Process { get; private set; }
 
@@ -25,23 +27,42 @@ namespace ValdaVan.Modules.Common.EventProcessingPresentation.PreProcessors
 
 		private void ProcessInternal(TMessageType msg)
 		{
-			if (_isThrottling)
+			lock (_lock)
 			{
 				_mostRecentThrottledMessage = msg;
-				return;
-			}
+				_hasNewMessage = true;
+				if (_isThrottling)
+				{
+					return;
+				}
 
-			_mostRecentThrottledMessage = msg;
-			_isThrottling = true;
+				_isThrottling = true;
+			}
 			_dispatcher.BeginInvokeBackground(RunInBackground);
 		}
 
 		private void RunInBackground()
 		{
-			_callback(_mostRecentThrottledMessage);
-			// Cleared after the callback, so messages raised during the callback are stored and
-			// not dispatched again.
-			_isThrottling = false;
+			while (true)
+			{
+				TMessageType msg;
+				lock (_lock)
+				{
+					msg = _mostRecentThrottledMessage;
+					_hasNewMessage = false;
+				}
+				_callback(msg);
+				// Cleared after the callback only if no message arrived during it; otherwise the
+				// latest stored message is dispatched next.
+				lock (_lock)
+				{
+					if (!_hasNewMessage)
+					{
+						_isThrottling = false;
+						return;
+					}
+				}
+			}
 		}
 	}
 }
