@@ -8,7 +8,9 @@ namespace ValdaVan.Modules.Common.EventProcessingPresentation.PreProcessors
 		private readonly Action<TMessageType> _callback;
 		private readonly int _minMillisecondsBetweenCalls;
 		private readonly ITiming _timing;
+		private readonly object _sync = new object();
 		private bool _isThrottling;
+		private bool _hasThrottledMessage;
 		private TMessageType _mostRecentThrottledMessage;
 		/// <summary>
 		/// MinValue makes the first message always fire immediately.
@@ -26,46 +28,71 @@ namespace ValdaVan.Modules.Common.EventProcessingPresentation.PreProcessors
 
 		private void ProcessInternal(TMessageType msg)
 		{
-			// Only the latest message during the wait is delivered; earlier ones are lost.
-			if (_isThrottling)
+			lock (_sync)
 			{
-				_mostRecentThrottledMessage = msg;
-				return;
-			}
+				// Only the latest message during the wait is delivered; earlier ones are lost.
+				if (_isThrottling)
+				{
+					_mostRecentThrottledMessage = msg;
+					_hasThrottledMessage = true;
+					return;
+				}
 
-			// Example: interval 500, last fired 200 ms ago, delay is 300 ms.
-			var msSinceLastTimeFired = _timing.UtcNow - _lastFired;
-			if (msSinceLastTimeFired.TotalMilliseconds < _minMillisecondsBetweenCalls)
-			{
-				// Not enough time since the last time it fired, so wait the remainder of time and then do it.
-				_mostRecentThrottledMessage = msg;
-				_isThrottling = true;
-				// The cast truncates the fraction, so the delay may be slightly under the
-				// remaining time.
-				_timing.Delay(
-					DelayedProcess,
-					(int)(_minMillisecondsBetweenCalls - msSinceLastTimeFired.TotalMilliseconds)
-				);
+				// Example: interval 500, last fired 200 ms ago, delay is 300 ms.
+				var msSinceLastTimeFired = _timing.UtcNow - _lastFired;
+				if (msSinceLastTimeFired.TotalMilliseconds < _minMillisecondsBetweenCalls)
+				{
+					// Not enough time since the last time it fired, so wait the remainder of time and then do it.
+					_mostRecentThrottledMessage = msg;
+					_hasThrottledMessage = true;
+					_isThrottling = true;
+					// The cast truncates the fraction, so the delay may be slightly under the
+					// remaining time.
+					_timing.Delay(
+						DelayedProcess,
+						(int)(_minMillisecondsBetweenCalls - msSinceLastTimeFired.TotalMilliseconds)
+					);
+					return;
+				}
 			}
-			else
-			{
-				// enough time has passed since the last time that it fired, so go ahead and go.
-				RunCallback(msg);
-			}
+			// enough time has passed since the last time that it fired, so go ahead and go.
+			RunCallback(msg);
 		}
 
 		private void RunCallback(TMessageType msg)
 		{
 			_callback(msg);
 			// Stamped after the callback, so the interval counts from when the callback finishes.
-			_lastFired = _timing.UtcNow;
+			lock (_sync)
+			{
+				_lastFired = _timing.UtcNow;
+			}
 		}
 
 		private void DelayedProcess()
 		{
-			RunCallback(_mostRecentThrottledMessage);
-			// Cleared after the callback, so messages arriving during it are stored, not run.
-			_isThrottling = false;
+			TMessageType msg;
+			lock (_sync)
+			{
+				msg = _mostRecentThrottledMessage;
+				_mostRecentThrottledMessage = default(TMessageType);
+				_hasThrottledMessage = false;
+			}
+			try
+			{
+				RunCallback(msg);
+			}
+			finally
+			{
+				// Messages arriving during the callback are stored, not run, and delivered after another interval.
+				lock (_sync)
+				{
+					if (_hasThrottledMessage)
+						_timing.Delay(DelayedProcess, _minMillisecondsBetweenCalls);
+					else
+						_isThrottling = false;
+				}
+			}
 		}
 	}
 }
