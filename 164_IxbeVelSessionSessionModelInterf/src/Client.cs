@@ -14,12 +14,14 @@ namespace IxbeVel.Session.SessionModel.Interface
         public string ClientIdentifier
         {
             get;
+            private set;
         }
 
         [DataMember]
         public ClientName ClientName
         {
             get;
+            private set;
         }
 
         /// <summary>
@@ -30,12 +32,14 @@ namespace IxbeVel.Session.SessionModel.Interface
         public DateTime? BirthDate
         {
             get;
+            private set;
         }
 
         [DataMember]
         public string SocialSecurityNumber
         {
             get;
+            private set;
         }
 
         /// <summary>
@@ -46,48 +50,56 @@ namespace IxbeVel.Session.SessionModel.Interface
         public Gender Gender
         {
             get;
+            private set;
         }
 
         [DataMember]
         public ClientAddress Address
         {
             get;
+            private set;
         }
 
         [DataMember]
         public ClientTelephone Telephone
         {
             get;
+            private set;
         }
 
         [DataMember]
         public string Email
         {
             get;
+            private set;
         }
 
         [DataMember]
         public ClientInsurance Insurance
         {
             get;
+            private set;
         }
 
         [DataMember]
         public string Occupation
         {
             get;
+            private set;
         }
 
         [DataMember]
         public string Physician
         {
             get;
+            private set;
         }
 
         [DataMember]
         public string Referral
         {
             get;
+            private set;
         }
 
         /// <summary>
@@ -97,24 +109,28 @@ namespace IxbeVel.Session.SessionModel.Interface
         public DateTime? CreatedDate
         {
             get;
+            private set;
         }
 
         [DataMember]
         public string CreatedBy
         {
             get;
+            private set;
         }
 
         [DataMember]
         public string Other1
         {
             get;
+            private set;
         }
 
         [DataMember]
         public string Other2
         {
             get;
+            private set;
         }
 
         /// <summary>
@@ -125,12 +141,14 @@ namespace IxbeVel.Session.SessionModel.Interface
         public bool IsActive
         {
             get;
+            private set;
         }
 
         [DataMember]
         public Facility Facility
         {
             get;
+            private set;
         }
 
 
