@@ -12,12 +12,14 @@ namespace IxbeVel.Session.SessionModel.Interface
         public string Initials
         {
             get;
+            private set;
         }
 
         [DataMember]
         public string Name
         {
             get;
+            private set;
         }
 
         /// <summary>
