@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 namespace IxbeVel.Session.SessionModel.Interface
 {
     /// <summary>
-    /// Pairs one client with one examiner. The members are held in readonly fields and cannot be
+    /// Pairs one client with one examiner. The members are held in private fields and are not
     /// replaced after construction.
     /// </summary>
     [DataContract]
@@ -16,6 +16,10 @@ namespace IxbeVel.Session.SessionModel.Interface
             {
                 return _client;
             }
+            private set
+            {
+                _client = value;
+            }
         }
 
 
@@ -26,11 +30,15 @@ namespace IxbeVel.Session.SessionModel.Interface
             {
                 return _examiner;
             }
+            private set
+            {
+                _examiner = value;
+            }
         }
 
-        private readonly Examiner _examiner;
+        private Examiner _examiner;
 
-        private readonly Client _client;
+        private Client _client;
 
         /// <summary>
         /// Both arguments are stored without null checks.
