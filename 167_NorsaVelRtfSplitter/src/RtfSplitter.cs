@@ -30,7 +30,10 @@ namespace NorsaVel.RtfSplitter
             _rtfString = rtfString;
             // Line breaks are stripped from the raw string before loading, so the loaded document
             // and the string GetGeneralComment matches against both lack them.
-            RemoveLayoutLineBreaks();
+            if (_rtfString != null)
+            {
+                RemoveLayoutLineBreaks();
+            }
             // On a null or blank string nothing is loaded and _completeDocument stays null, so
             // later calls that walk the document will throw.
             if (!string.IsNullOrWhiteSpace(_rtfString))
@@ -233,16 +236,16 @@ namespace NorsaVel.RtfSplitter
                 int index = textInRun.IndexOf(matchStartTag.Groups[1].Value, searchStartIndex);
                 if (index != -1)
                 {
-                    tag = matchStartTag.Groups[2].Value;
-                    string tempTag = tag;
+                    string tempTag = matchStartTag.Groups[2].Value;
                     if (tagsAlreadyChecked.Any(x => x == tempTag))
                     {
                         // Tags seen earlier are skipped by searching again from a later offset in
                         // the same run.
-                        FindStartTag(textInRun, ref tag, ref selectionStart, current, (index + tag.Length), tagsAlreadyChecked);
+                        FindStartTag(textInRun, ref tag, ref selectionStart, current, (index + tempTag.Length), tagsAlreadyChecked);
                     }
                     else
                     {
+                        tag = tempTag;
                         selectionStart = current.GetPositionAtOffset(index, LogicalDirection.Forward);
                         tagsAlreadyChecked.Add(tempTag);
                     }
@@ -252,7 +255,7 @@ namespace NorsaVel.RtfSplitter
 
         void RemoveLayoutLineBreaks()
         {
-            MatchCollection matches = Regex.Matches(_rtfString, @"(\[([^\[][A-z][^\]])+\])(.*?)\[\/\2\]", RegexOptions.Singleline);
+            MatchCollection matches = Regex.Matches(_rtfString, @"(\[([^\[][A-z][^\]]+)\])(.*?)\[\/\2\]", RegexOptions.Singleline);
             string rtfLineBreak = @"\line ";
             foreach (Match match in matches)
             {
