@@ -256,37 +256,45 @@ namespace IxbeVel.MediaConfiguration
                 return false;
             }
 
+            bool allLoaded = true;
             try
             {
-                // Any exception stops this folder at that file; sounds already added from it stay,
-                // and the rest of the folder is skipped.
+                // A file that fails to load is skipped; the rest of the folder is still loaded,
+                // and the result reports that not every file was read.
                 foreach (string filePath in Directory.GetFiles(fileDirectoryPath, "*.mcf")) 
                 {
-                    XmlSerializer serializer = new XmlSerializer(typeof(MediaConfiguration));
-                    // If deserialization throws, the reader is not closed before the catch.
-                    StreamReader reader = new StreamReader(filePath);
-                    XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
-                    MediaConfiguration mediaConfiguration = (MediaConfiguration)serializer.Deserialize(XmlReader.Create(reader, settings));
-                    reader.Close();
-                    if (mediaConfiguration.Sounds.Count == 1)
+                    try
                     {
-                        mediaConfiguration.Sounds[0].McfId = Path.GetFileName(mediaConfiguration.Sounds[0].File);
-                        string waveFilePath = Path.Combine(Path.GetDirectoryName(filePath), mediaConfiguration.Sounds[0].File);
-                        mediaConfiguration.Sounds[0].SoundFilename = Path.GetFullPath(waveFilePath);
-                        mediaConfiguration.Sounds[0].McfFilename = filePath;
-                        // An empty title is replaced by a visible message with the file path, so
-                        // the entry still sorts and shows in lists.
-                        if (mediaConfiguration.Sounds[0].Title == "")
+                        XmlSerializer serializer = new XmlSerializer(typeof(MediaConfiguration));
+                        // If deserialization throws, the reader is not closed before the catch.
+                        StreamReader reader = new StreamReader(filePath);
+                        XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
+                        MediaConfiguration mediaConfiguration = (MediaConfiguration)serializer.Deserialize(XmlReader.Create(reader, settings));
+                        reader.Close();
+                        if (mediaConfiguration.Sounds.Count == 1)
                         {
-                            mediaConfiguration.Sounds[0].Title = StringResource.strMCFFileFormatInvalid + " (" + filePath + ")";
+                            mediaConfiguration.Sounds[0].McfId = Path.GetFileName(mediaConfiguration.Sounds[0].File);
+                            string waveFilePath = Path.Combine(Path.GetDirectoryName(filePath), mediaConfiguration.Sounds[0].File);
+                            mediaConfiguration.Sounds[0].SoundFilename = Path.GetFullPath(waveFilePath);
+                            mediaConfiguration.Sounds[0].McfFilename = filePath;
+                            // An empty title is replaced by a visible message with the file path, so
+                            // the entry still sorts and shows in lists.
+                            if (mediaConfiguration.Sounds[0].Title == "")
+                            {
+                                mediaConfiguration.Sounds[0].Title = StringResource.strMCFFileFormatInvalid + " (" + filePath + ")";
+                            }
+                            // The first file loaded wins for a given key; a later file naming the same
+                            // sound file is ignored.
+                            if (!soundDictionary.ContainsKey(mediaConfiguration.Sounds[0].McfId))
+                            {
+                                soundList.Add(mediaConfiguration.Sounds[0]);
+                                soundDictionary.Add(mediaConfiguration.Sounds[0].McfId, mediaConfiguration.Sounds[0]);
+                            }
                         }
-                        // The first file loaded wins for a given key; a later file naming the same
-                        // sound file is ignored.
-                        if (!soundDictionary.ContainsKey(mediaConfiguration.Sounds[0].McfId))
-                        {
-                            soundList.Add(mediaConfiguration.Sounds[0]);
-                            soundDictionary.Add(mediaConfiguration.Sounds[0].McfId, mediaConfiguration.Sounds[0]);
-                        }
+                    }
+                    catch (Exception)
+                    {
+                        allLoaded = false;
                     }
                 }
             }
@@ -294,7 +302,7 @@ namespace IxbeVel.MediaConfiguration
             {
                 return false;
             }
-            return true;
+            return allLoaded;
         }
 
         private static int SortByTitle(Sound x, Sound y)
