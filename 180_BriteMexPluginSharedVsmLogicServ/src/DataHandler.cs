@@ -776,7 +776,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface
                     actionDataAudRight = null;
             }
 
-            if (forceLoadSmActions)
+            if (forceLoadSmActions && vsmData != null)
             {
                 forceLoadSmActions = false;
                 FetchSpeechMappingData();
@@ -817,16 +817,14 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface
                 {
                     if (!LocalAudiogramData.Main[EarStates.EarRight].Action.EditAllowed)
                     {
-                        // The right audiogram is exported only if the left one was exported too
-                        // and it is a different action. When both ears share one audiogram it is
+                        // The right audiogram is exported unless it is the same action as the
+                        // left one. When both ears share one audiogram it is
                         // exported once.
-                        if (actionDataAudLeft != null)
+                        if ((actionDataAudLeft == null) ||
+                            (actionDataAudRight.ActionId.DateTime != actionDataAudLeft.ActionId.DateTime))
                         {
-                            if (actionDataAudRight.ActionId.DateTime != actionDataAudLeft.ActionId.DateTime)
-                            {
-                                size++;
-                                newAudRight = new AudConverters.Action(actionDataAudRight, LocalAudiogramData.Main);
-                            }
+                            size++;
+                            newAudRight = new AudConverters.Action(actionDataAudRight, LocalAudiogramData.Main);
                         }
                     }
                 }
@@ -887,7 +885,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface
             IAction newAudLeft = null, newOmLeft = null, newAudRight = null, newOmRight = null;
             ActionData actionDataAudLeft = null, actionDataAudRight = null, actionDataOmLeft = null, actionDataOmRight = null;
 
-            if (forceLoadAudActions)
+            if (forceLoadAudActions && LocalAudiogramData != null)
             {
                 forceLoadAudActions = false;
                 FetchAudiogram();
@@ -899,7 +897,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface
                 actionDataAudRight = (ActionData)LocalAudiogramData.Main[EarStates.EarRight].Action.ActionData.Clone();
             }
 
-            if (forceLoadSmActions)
+            if (forceLoadSmActions && vsmData != null)
             {
                 forceLoadSmActions = false;
                 FetchSpeechMappingData();
@@ -1082,7 +1080,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface
                 case DataType.FftCalibrated:
                     {
                         if (vsmData == null)
+                        {
                             vsmData = new VsmData(readOnlyConfiguration.CurveColors);
+                            forceLoadSmActions = false;
+                            FetchSpeechMappingData();
+                        }
                         // The ear is found by comparing the action's data type with the left ear's
                         // current data type. Any other type goes to the right ear.
                         EarStates editedEar = action.ActionData.ActionId.DataType == vsmData[EarStates.EarLeft].ActionData.ActionId.DataType ?
