@@ -56,7 +56,7 @@ namespace NorsaVel.DeepClone
 		}
 
 		/// <summary>
-		/// Reference types need a public parameterless constructor for Activator.CreateInstance; a
+		/// Reference types other than string need a public parameterless constructor for Activator.CreateInstance; a
 		/// null source throws on GetType.
 		/// </summary>
 		public static object DeepClone(object objSource)
@@ -67,7 +67,7 @@ namespace NorsaVel.DeepClone
 
 			// A boxed value type is reused as the target, so its writable properties are set on
 			// that same box and the source reflects the copy.
-			if (typeSource.IsValueType)
+			if (typeSource.IsValueType || typeSource.Equals(typeof(string)))
 			{
 				// Target object has no values. Just use source values
 				objTarget = objSource;
@@ -93,7 +93,7 @@ namespace NorsaVel.DeepClone
 					ParameterInfo[] indexParameters = propertyInfoLoop.GetIndexParameters();
 
 					// Check to see if the property type is a valuetype or enum (e.g. Int32, double, DateTime, etc) or string
-					if (propertyInfoLoop.PropertyType.IsValueType || propertyInfoLoop.PropertyType.IsEnum || propertyInfoLoop.PropertyType.Equals(typeof(string)))
+					if (indexParameters.Length == 0 && (propertyInfoLoop.PropertyType.IsValueType || propertyInfoLoop.PropertyType.IsEnum || propertyInfoLoop.PropertyType.Equals(typeof(string))))
 					{
 						propertyInfoLoop.SetValue(objTarget, propertyInfoLoop.GetValue(objSource, null), null);
 					}
@@ -102,6 +102,11 @@ namespace NorsaVel.DeepClone
 					else if (propertyInfoLoop.PropertyType.GetInterface("IList") != null)
 					{
 						IList listObjSource = (IList)propertyInfoLoop.GetValue(objSource, null);
+						if (listObjSource == null)
+						{
+							propertyInfoLoop.SetValue(objTarget, null, null);
+							continue;
+						}
 						// The target list is read from the freshly constructed object, so the
 						// type's parameterless constructor must create it; a null list here
 						// throws.
@@ -145,7 +150,15 @@ namespace NorsaVel.DeepClone
 							foreach (object element in (IEnumerable)objSource)
 							{
 								paramArray[0] = i++;
-								propertyInfoLoop.SetValue(objTarget, element, paramArray);
+								// A list made by the parameterless constructor is empty, so its items are added.
+								if (objTarget is IList && ((IList)objTarget).Count < i)
+								{
+									((IList)objTarget).Add(element);
+								}
+								else
+								{
+									propertyInfoLoop.SetValue(objTarget, element, paramArray);
+								}
 							}
 						}
 					}
