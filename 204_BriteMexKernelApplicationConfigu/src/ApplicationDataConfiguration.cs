@@ -44,8 +44,8 @@ namespace BriteMex.Kernel.ApplicationConfiguration
             }
             var languageFolderPath = string.Empty;
             // Tries the full culture name first, such as "de-DE", then the two-letter name, such
-            // as "de"; each attempt also falls back to "en".
-            if (!TryFindLanguageFolder(rootFolder, false, out languageFolderPath))
+            // as "de", then falls back to "en".
+            if (!TryFindExactLanguageFolder(rootFolder, false, out languageFolderPath))
             {
                 TryFindLanguageFolder(rootFolder, true, out languageFolderPath);
             }
@@ -59,6 +59,12 @@ namespace BriteMex.Kernel.ApplicationConfiguration
         }
 
         #region Private methods
+
+        private bool TryFindExactLanguageFolder(string path, bool shortPath, out string folderPath)
+        {
+            folderPath = Path.Combine(path, GetCurrentCultureLanguage(shortPath));
+            return Directory.Exists(folderPath);
+        }
 
         private T Deserialize<T>(string filePath)
         {
@@ -83,7 +89,7 @@ namespace BriteMex.Kernel.ApplicationConfiguration
             // Unlike GetConfigurationOptions, this prefers the two-letter folder over the full
             // culture name, and the root folder is used only when no language or "en" folder
             // exists.
-            if (TryFindLanguageFolder(localizedFolder, true, out rootFolder) || TryFindLanguageFolder(localizedFolder, false, out rootFolder))
+            if (TryFindExactLanguageFolder(localizedFolder, true, out rootFolder) || TryFindLanguageFolder(localizedFolder, false, out rootFolder))
             {
                 return GetFilePath(rootFolder, fileName);
             }
