@@ -96,11 +96,11 @@ namespace BriteMex.Drivers
 			{
 				return false;
 			}
-			// Boxed primitives of the same type with the same hash reach here and still return
-			// false.
+			// Boxed primitives of the same type with the same hash reach here and are compared by
+			// value.
 			if (type.IsPrimitive)
 			{
-				return false;
+				return a.Equals(b);
 			}
 			foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
