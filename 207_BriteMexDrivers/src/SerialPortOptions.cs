@@ -169,15 +169,8 @@ namespace BriteMex.Drivers
 
 		public override int GetHashCode()
 		{
-			// Shifts spread the small enum and int values so that equal settings in different
-			// fields are less likely to cancel out in the XOR.
-			return baudRate.GetHashCode()
-				^ (dataBits.GetHashCode() << 2)
-				^ (handshake.GetHashCode() << 4)
-				^ (parity.GetHashCode() << 6)
-				^ (portName != null ? portName.GetHashCode() : 0)
-				^ (stopBits.GetHashCode() << 8)
-				^ writeTimeout;
+			// Only PortName is hashed, matching Equals.
+			return portName != null ? portName.GetHashCode() : 0;
 		}
 
 		/// <summary>
