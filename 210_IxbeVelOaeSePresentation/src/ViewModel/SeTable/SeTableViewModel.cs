@@ -127,6 +127,11 @@ namespace IxbeVel.Oae.SePresentation.ViewModel.SeTable {
     /// </summary>
     private void SeCurveColorChanged(SeCurveColorUpdatedEvent ev) {
       _colorConfiguration = ev.CurveColors;
+      if (WysWygSettingCurveColorList != null) {
+        foreach (var curve in new List<SeCurve>(WysWygSettingCurveColorList.Keys)) {
+          WysWygSettingCurveColorList[curve] = GetBrushFromWysywygConfiguration(curve);
+        }
+      }
       UpdateData();
       UpdateSettings();
     }
