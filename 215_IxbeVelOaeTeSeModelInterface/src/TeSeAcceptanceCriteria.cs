@@ -42,7 +42,7 @@ namespace IxbeVel.Oae.TeSeModel.Interface
         /// means changing this, both switches and the constructor together.
         /// </summary>
         [DataMember]
-        public int Count { get { return 5; } }
+        public int Count { get { return 5; } private set { } }
 
         /// <summary>
         /// Position 0 is the 1 kHz band, rising to 4 kHz at position 4. Any other index throws
