@@ -43,6 +43,6 @@ namespace IxbeVel.Oae.TeSeModel.Interface
         /// 100 = 64. The sign of Correlation is lost, so -0.8 also gives 64.
         /// </summary>
         [DataMember]
-        public double CoefficientOfDetermination { get { return Correlation * Correlation * 100; } }
+        public double CoefficientOfDetermination { get { return Correlation * Correlation * 100; } private set { } }
     }
 }
