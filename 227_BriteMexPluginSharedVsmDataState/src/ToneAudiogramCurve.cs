@@ -458,7 +458,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
             if (startPoint == null)
             {
                 // The sentinel is chosen so that a later Max or Min in the caller ignores it.
-                return (minimumPeak ? int.MinValue : int.MaxValue);
+                return (minimumPeak ? int.MaxValue : int.MinValue);
             }
 
             int maxMinPeak = startPoint.Level;
@@ -497,9 +497,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
             for (int i = 0; i < frequencies.Length; ++i)
             {
                 int Level = FindLevel(frequencies[i], original);
-                // A missing source level is stored as int.MinValue, which is below short.MinValue,
-                // so TonePoint.Level throws.
-                newCurve.SetPoint(frequencies[i], Level);
+                // A missing source level is returned as int.MinValue, which is below short.MinValue,
+                // so no point is set for that frequency.
+                if (Level != int.MinValue) newCurve.SetPoint(frequencies[i], Level);
             }
             newCurve.DBWeighting = original.DBWeighting;
             return newCurve;
