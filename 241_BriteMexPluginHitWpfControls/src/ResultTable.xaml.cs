@@ -697,9 +697,9 @@ namespace BriteMex.Plugin.Hit.WpfControls
 
 			if (setDefaultValues || e.Id == MeasurementSettingsId.FrontBackRatioSection)
 			{
-				// This uses the Directional flag; the lookup returns the first section whose flags
+				// This uses the FrontBackRatio flag; the lookup returns the first section whose flags
 				// contain it.
-				SetSequenceCheck(HiTestTypes.Directional, Config.Instance.StdTmMeasSettings.FrontBackRatioParameters.RunFrontBackRatioAsDefault);
+				SetSequenceCheck(HiTestTypes.FrontBackRatio, Config.Instance.StdTmMeasSettings.FrontBackRatioParameters.RunFrontBackRatioAsDefault);
 			}
 
 			if (setDefaultValues || e.Id == MeasurementSettingsId.ThdSection)
