@@ -200,16 +200,15 @@ namespace IxbeVel.Oae.TeSeDataParser
 
             IDictionary<TeSeBand, TeSeBandStatistics> teSeBandStatisticsDict = new Dictionary<TeSeBand, TeSeBandStatistics>();
 
-            // Assumes the first five entries are the five bands. Fewer than five entries throws
-            // when indexed, and two entries with the same or unknown frequency throw on the
-            // duplicate dictionary key, since unknown frequencies all map to Undefined.
+            // Reads at most the first five entries as the bands. An entry whose band was already
+            // seen replaces the earlier one; unknown frequencies all map to Undefined.
             if (tebandStatistics8.Count > 0)
             {
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < Math.Min(5, tebandStatistics8.Count); i++)
                 {
                     TeSeBand teSeTSeBand = FromNoahBand(tebandStatistics8[i].Frequency);
                     TeSeBandStatistics teSeBandStatistic = FromNoahBandStatistics(tebandStatistics8[i], tebandStatistics8[i].Frequency);
-                    teSeBandStatisticsDict.Add(teSeTSeBand, teSeBandStatistic);
+                    teSeBandStatisticsDict[teSeTSeBand] = teSeBandStatistic;
                 }
             }
             if(teBandStatistic != null)
