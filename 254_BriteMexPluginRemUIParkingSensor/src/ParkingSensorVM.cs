@@ -177,8 +177,9 @@ namespace BriteMex.Plugin.Rem.UI.ParkingSensor
 			
 			if (_parkingSensor != null)
 			{
-				// Paired with the unsubscribe in stop and Dispose. Start is blocked while a
-				// measurement runs, so each start adds one handler.
+				// Paired with the unsubscribe in stop and Dispose. Any earlier handler is removed
+				// first, so only one handler stays attached.
+				_parkingSensor.ParkingSensorProgress -= ParkingSensorProgressChanged;
 				_parkingSensor.ParkingSensorProgress += ParkingSensorProgressChanged;
 				// Stays disabled until SetMeasurementState reports back from the sensor.
 				StartButtonEnabled = false;
