@@ -86,10 +86,10 @@ namespace IxbeVel.Session.ExternalReportingConfigurationProvider
                 {
                     bool hideAllComments = !ViewOptions.Instance.UseSessionNotesInReports;
                     SetGlobalConfiguration(hideAllComments);
-                    // Returning here ends the whole batch, so any entries after "ZalriVio" in the
-                    // same call, including "SharedKernelConfiguration", are not processed in this
+                    // Moving to the next entry here lets any entries after "ZalriVio" in the
+                    // same call, including "SharedKernelConfiguration", still be processed in this
                     // call.
-                    return;
+                    continue;
                 }
 
                 if (cfg.Key == "SharedKernelConfiguration")
