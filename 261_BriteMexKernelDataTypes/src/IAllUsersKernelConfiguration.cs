@@ -102,8 +102,8 @@ namespace BriteMex.Kernel.Data.Types
         {
             get
             {
-                // In the else branch indexes 0 to 5 are always read, so a non-empty overlay must
-                // hold at least six bands or ArgumentOutOfRangeException is thrown.
+                // In the else branch only those of indexes 0 to 5 that exist in the overlay are
+                // read, so a non-empty overlay may hold fewer than six bands.
                 if (_severityOverlay.SeverityBands.Count == 0)
                 {
 
@@ -120,32 +120,32 @@ namespace BriteMex.Kernel.Data.Types
                 else
                 {
                     //Assign default names if the first six bands Headline is null (used when started after language switch)
-                    if (_severityOverlay[0].Headline == null)
+                    if (_severityOverlay.Count > 0 && _severityOverlay[0].Headline == null)
                     {
                         _severityOverlay[0].SetDefaultHeadline(StringResource.SeverityNormal);
                     }
 
-                    if (_severityOverlay[1].Headline == null)
+                    if (_severityOverlay.Count > 1 && _severityOverlay[1].Headline == null)
                     {
                         _severityOverlay[1].SetDefaultHeadline(StringResource.SeverityMild);
                     }
 
-                    if (_severityOverlay[2].Headline == null)
+                    if (_severityOverlay.Count > 2 && _severityOverlay[2].Headline == null)
                     {
                         _severityOverlay[2].SetDefaultHeadline(StringResource.SeverityModerate);
                     }
 
-                    if (_severityOverlay[3].Headline == null)
+                    if (_severityOverlay.Count > 3 && _severityOverlay[3].Headline == null)
                     {
                         _severityOverlay[3].SetDefaultHeadline(StringResource.SeverityModerateToSevere);
                     }
 
-                    if (_severityOverlay[4].Headline == null)
+                    if (_severityOverlay.Count > 4 && _severityOverlay[4].Headline == null)
                     {
                         _severityOverlay[4].SetDefaultHeadline(StringResource.SeveritySevere);
                     }
 
-                    if (_severityOverlay[5].Headline == null)
+                    if (_severityOverlay.Count > 5 && _severityOverlay[5].Headline == null)
                     {
                         _severityOverlay[5].SetDefaultHeadline(StringResource.SeverityProfound);
                     }
