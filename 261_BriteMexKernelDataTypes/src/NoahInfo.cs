@@ -98,7 +98,7 @@ namespace BriteMex.Kernel.Data.Types
 			}
 			set
 			{
-				InstalledVersionInfo |= Noah3BitMask;
+				if (value) { InstalledVersionInfo |= Noah3BitMask; } else { InstalledVersionInfo &= (short)~Noah3BitMask; }
 			}
 		}
             
@@ -113,7 +113,7 @@ namespace BriteMex.Kernel.Data.Types
 			}
 			set
 			{
-				InstalledVersionInfo |= Noah4BitMask;
+				if (value) { InstalledVersionInfo |= Noah4BitMask; } else { InstalledVersionInfo &= (short)~Noah4BitMask; }
 			}
 		}
 
@@ -128,7 +128,7 @@ namespace BriteMex.Kernel.Data.Types
 			}
 			set
 			{
-				InstalledVersionInfo |= OtoBaseBitMask;
+				if (value) { InstalledVersionInfo |= OtoBaseBitMask; } else { InstalledVersionInfo &= (short)~OtoBaseBitMask; }
 			}
 		}
 		#endregion //Bit masks
