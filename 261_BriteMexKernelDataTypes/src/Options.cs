@@ -76,9 +76,9 @@ namespace BriteMex.Kernel.Data.Types
         /// </summary>
         protected virtual void SetAndDirty<T>(ref T destination, T source)
         {
-            // OptionsDirty is overwritten, not accumulated. It reflects only the latest tracked
-            // assignment, and assigning an equal value sets it back to false.
-            OptionsDirty = destination == null || !destination.Equals(source);
+            // OptionsDirty is accumulated, not overwritten. Assigning an equal value leaves it
+            // as it was.
+            OptionsDirty |= destination == null || !destination.Equals(source);
             destination = source;
         }
 
