@@ -134,8 +134,8 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
             catch
             {
                 // Any failure while querying the device, including a null command from GetService,
-                // surfaces as an incorrect-firmware exception.
-                throw new Exception(Resources.ErrorMsg_IncorrectFW);
+                // is reported as an incorrect firmware version.
+                return false;
             }
         }
 
