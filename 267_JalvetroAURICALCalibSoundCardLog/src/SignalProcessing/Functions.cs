@@ -55,10 +55,10 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
         public const int Fs = 48000; // Sample Frequency
         private const int skipFrames = 2; // Skip first and last 4 frames of the recorded logsweep for a better averaging result.
 
+        private static int _frameLength = 2048;
         public static int FFTresolution = FrameLength / 2;
         public static double[] DEBUGTransferFktSmooth;
 
-        private static int _frameLength = 2048;
         private static int _numOfCoeff = 256;
 
         #region File Operations
@@ -165,9 +165,9 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
             if (!System.IO.File.Exists(filename))
                 throw new Exception($"{Resources.ErrorMsg_FileNotExist} [{filename}]");
 
+            WAVFile ReadSoundFile = new WAVFile();
             try
             {
-                WAVFile ReadSoundFile = new WAVFile();
                 ReadSoundFile.Open(filename, WAVFile.WAVFileMode.READ);
 
 
@@ -191,6 +191,10 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
             catch
             {
                 throw new Exception($"{Resources.ErrorMsg_ErrorLoadFile} [{filename}]");
+            }
+            finally
+            {
+                ReadSoundFile.Close();
             }
 
         }
