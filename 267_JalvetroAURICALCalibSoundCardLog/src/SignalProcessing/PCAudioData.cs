@@ -106,7 +106,8 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
             {
                 List<double> pcm = MakeListFromQueue(pig.Analyzer.PcmDataQueue);
 
-                Get_SPLvalue(pcm);
+                if (pcm.Count >= 72000)
+                    Get_SPLvalue(pcm);
                 OdsTrace.Instance.WriteVerbose("************** PlayNrec is successful! *******************");
 
                 return pcm;
@@ -591,7 +592,7 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
 
                 // This waits up to 1 s for the first FFT frame; if none arrives, the loop below
                 // exits as soon as its own wait times out.
-                testTone_PlayNRec_Data_Ready.WaitOne(1000);
+                bool frameReceived = testTone_PlayNRec_Data_Ready.WaitOne(1000);
 
                 var sw = Stopwatch.StartNew();
                 
@@ -606,6 +607,9 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
                     }
                     System.Windows.Forms.Application.DoEvents();
                 }
+
+                if (!frameReceived && fthd1Ampl.Count == 0)
+                    return double.NaN;
 
                 OdsTrace.Instance.WriteVerbose("*** Amplitude on sound card = " + Math.Round(testTone_fthd1.Amplitude,1));
                 OdsTrace.Instance.WriteVerbose("*** Amplitude on sound card in dB = " + Math.Round(Functions.GainTodBFromFS(testTone_fthd1.Amplitude),1) + " dB");
