@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Windows.Forms;
@@ -462,7 +463,7 @@ namespace Jalvetro.Framework.Libraries.UnityShell
 			{
 				try
 				{
-					if (IsTrustedAssembly(AssemblyName.GetAssemblyName(element)))
+					if (IsTrustedAssembly(AssemblyName.GetAssemblyName(element)) && (!IsRunningSigned() || HasValidStrongNameSignature(element)))
 					{
 						results.Add(element);
 					}
@@ -564,6 +565,14 @@ namespace Jalvetro.Framework.Libraries.UnityShell
 		/// </summary>
 		public void AddAllImplementationForInterface(Type interfaceType)
 		{
+            // A child container without its own map loads through the top-level container, whose
+            // registrations the child sees.
+            if (!IsTopeLevelContainer() && NotRegisteredInterfaces.Count == 0)
+            {
+                GetTopLevelContainer().AddAllImplementationForInterface(interfaceType);
+                return;
+            }
+
             var interfaceName = interfaceType.FullName;
             StringBuilder initializationErrors = new StringBuilder();
 
@@ -841,12 +850,13 @@ namespace Jalvetro.Framework.Libraries.UnityShell
             if (typeof(IGlobalSingletonDependency).IsAssignableFrom(interfaceResolveType) || typeof(ISingletonInScopeDependency).IsAssignableFrom(interfaceResolveType))
                 throw new InvalidOperationException("Parameter override is not allowed when resolving an interface inherited from IGlobalSingletonDependency or SingletonInScopeDependency");
 
-            // Resolves once only to learn the implementing class; that instance is not returned.
-            var interfaceResolveObject = UcResolve(interfaceResolveType);
+            // Reads the registration to learn the implementing class. Only a type without a
+            // registration is resolved for this, and that instance is not returned.
+            var implementationType = GetImplementationType(interfaceResolveType);
 
             // First() is the single public constructor, because Register rejects classes with zero
             // or several public constructors.
-            System.Reflection.ParameterInfo[] parameters = interfaceResolveObject.GetType().GetConstructors().First().GetParameters();
+            System.Reflection.ParameterInfo[] parameters = implementationType.GetConstructors().First().GetParameters();
 
             var parameterOverrides = new List<ParameterOverride>();
 
@@ -856,7 +866,7 @@ namespace Jalvetro.Framework.Libraries.UnityShell
                 // name. An override type that matches no parameter throws.
                 var parameterInfos = parameters.Where(x => x.ParameterType == implementationOverride.InterfaceType);
                 if (parameterInfos.Count() == 0)
-                    throw new InvalidOperationException(string.Format("The implementation of {0} is {1}. This implementation does not take any arguments of type {2} in its constructor", interfaceResolveType, interfaceResolveObject.GetType(), implementationOverride.InterfaceType));
+                    throw new InvalidOperationException(string.Format("The implementation of {0} is {1}. This implementation does not take any arguments of type {2} in its constructor", interfaceResolveType, implementationType, implementationOverride.InterfaceType));
 
                 foreach (var parameterInfo in parameterInfos)
                 {
@@ -865,6 +875,22 @@ namespace Jalvetro.Framework.Libraries.UnityShell
             }
 
             return parameterOverrides;
+        }
+
+        private Type GetImplementationType(Type interfaceType)
+        {
+            AddAllImplementationForInterface(interfaceType);
+            var registration = _uc.Registrations.FirstOrDefault(x => x.RegisteredType == interfaceType && x.Name == null);
+            if (registration == null && interfaceType.IsGenericType)
+            {
+                var genericDefinition = interfaceType.GetGenericTypeDefinition();
+                registration = _uc.Registrations.FirstOrDefault(x => x.RegisteredType == genericDefinition && x.Name == null);
+            }
+            // A factory registration (IRequiresNewScope) maps to the interface itself, so its class
+            // is learnt by resolving as well.
+            if (registration == null || registration.MappedToType.IsAbstract)
+                return UcResolve(interfaceType).GetType();
+            return registration.MappedToType.IsGenericTypeDefinition ? registration.MappedToType.MakeGenericType(interfaceType.GetGenericArguments()) : registration.MappedToType;
         }
 
         /// <summary>
@@ -929,6 +955,10 @@ namespace Jalvetro.Framework.Libraries.UnityShell
 		{
 			if (IsRunningSigned())
 			{
+                if (!HasValidStrongNameSignature(assemblyFile))
+                {
+                    return false;
+                }
                 AssemblyName assemblyName = AssemblyName.GetAssemblyName(assemblyFile);
                 byte[] assemblyPublicKey = assemblyName.GetPublicKey();
 
@@ -982,6 +1012,30 @@ namespace Jalvetro.Framework.Libraries.UnityShell
 		private static bool IsRunningSigned()
 		{
 			return _acceptedPublicKeys != null;
+		}
+
+		[DllImport("mscoree.dll", CharSet = CharSet.Unicode)]
+		private static extern bool StrongNameSignatureVerificationEx(string wszFilePath, bool fForceVerification, ref bool pfWasVerified);
+
+		private static bool HasValidStrongNameSignature(string assemblyFile)
+		{
+			bool wasVerified = false;
+			try
+			{
+				return StrongNameSignatureVerificationEx(assemblyFile, true, ref wasVerified);
+			}
+			catch (DllNotFoundException)
+			{
+				// Mono has no mscoree.dll; its Mono.Security StrongName verifies the signature instead.
+				var publicKey = AssemblyName.GetAssemblyName(assemblyFile).GetPublicKey();
+				var strongNameType = Type.GetType("Mono.Security.StrongName, Mono.Security, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
+				if (publicKey == null || publicKey.Length == 0 || strongNameType == null)
+				{
+					return false;
+				}
+				var strongName = Activator.CreateInstance(strongNameType, publicKey);
+				return (bool)strongNameType.GetMethod("Verify", new[] { typeof(string) }).Invoke(strongName, new object[] { assemblyFile });
+			}
 		}
 
         /// <summary>
