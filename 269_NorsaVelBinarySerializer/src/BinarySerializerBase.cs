@@ -147,6 +147,9 @@ namespace NorsaVel.BinarySerializer
 					}
 					if(newValue && !compression)
 					{
+						//compression was entered once already: the rest stays in the plain stream, as the reader expects
+						if(uncompressedWriterMem != null) return;
+
 						_logHandler.LogVerbose(String.Format("Entered Compression mode after writing of {0} bytes", _writer.BaseStream.Length));
 						uncompressedWriterMem = _writer;
 						_writer = new BinaryWriter(new MemoryStream());
@@ -357,7 +360,7 @@ namespace NorsaVel.BinarySerializer
             PropertyInfo propertyInfo, 
             Type type)
 		{
-            if(type.IsPrimitive) return this.ReflectPrimitive((ValueType) graph);
+            if(type.IsPrimitive || type == typeof(decimal)) return this.ReflectPrimitive((ValueType) graph);
             if(type.IsEnum) return this.ReflectEnum((ValueType) graph);
 
 		    if(graph is IList)
@@ -375,7 +378,7 @@ namespace NorsaVel.BinarySerializer
             if (type.IsClass || type.IsValueType)
 			{
 				this.ReflectObject(graph, type, null);
-                return null;
+                return type.IsValueType && _primitiveStrategy.SetBack ? graph : null;
 			}
 		    throw new ArgumentException(String.Format(
 				CultureInfo.InvariantCulture, "Unexpected type: {0}", type.Name), "graph");
@@ -487,12 +490,12 @@ namespace NorsaVel.BinarySerializer
             ConstantStringAttribute constantStringAttribute = null;
             ToEndOfStreamStringAttribute toEndOfStreamString = null;
 
-            object[] constantAttributes = propertyInfo.GetCustomAttributes(typeof(ConstantStringAttribute), true);
+            object[] constantAttributes = propertyInfo == null ? new object[0] : propertyInfo.GetCustomAttributes(typeof(ConstantStringAttribute), true);
             if (constantAttributes.Length > 0)
 			{
                 constantStringAttribute = constantAttributes[0] as ConstantStringAttribute;
 			}
-            object[] endOfStreamAttributes = propertyInfo.GetCustomAttributes(typeof(ToEndOfStreamStringAttribute), true);
+            object[] endOfStreamAttributes = propertyInfo == null ? new object[0] : propertyInfo.GetCustomAttributes(typeof(ToEndOfStreamStringAttribute), true);
             if (endOfStreamAttributes.Length > 0)
             {
                 toEndOfStreamString = endOfStreamAttributes[0] as ToEndOfStreamStringAttribute;
