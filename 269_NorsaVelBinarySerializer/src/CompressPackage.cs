@@ -94,7 +94,17 @@ namespace NorsaVel.BinarySerializer
 				case ActionType.CompressFile:
 					using (Package zipFile = Package.Open(CompressFileName, FileMode.OpenOrCreate))
 					{
-						CreateZipPackage(zipFile, CompressLocation);
+						if (files == null)
+						{
+							CreateZipPackage(zipFile, CompressLocation);
+						}
+						else
+						{
+							foreach (string file in files)
+							{
+								CreateZipPackage(zipFile, file);
+							}
+						}
 						break;
 					}
 				case ActionType.UnCompress:
