@@ -24,10 +24,10 @@ namespace NorsaVel.BinarySerializer
 		}
 		public int Add(object value)
 		{
-			set(Count, value);
-			// Count is read after the append, so this returns the new length, one past the added
-			// item's index.
-			return Count;
+			int index = Count;
+			set(index, value);
+			// Count is read before the append, so this returns the added item's index.
+			return index;
 		}
 		public virtual void Clear()
 		{
