@@ -84,8 +84,8 @@ namespace NorsaVel.ConfigurationModel
         /// <summary>
         /// Order matters. The read model and stream are registered locally before subscribing, so
         /// any events the server sends right after RegisterRemoteStream find a stream in _streams.
-        /// If the remote call fails, the local entries stay in place and a second request for the
-        /// id will not subscribe again.
+        /// If the remote call fails, the local entries are removed so a later request for the
+        /// id subscribes again.
         /// </summary>
         TIReadModel CreateReadModel(TModelId modelId)
         {
@@ -101,7 +101,16 @@ namespace NorsaVel.ConfigurationModel
             // The server will call HandleRemoteStreamEvents back on this process's receive queue.
             var receiver = new RemoteStreamReceiver<TModelId>(modelId, _eventReceiveQueue, _modelRepositoryIfType, nameof(HandleRemoteStreamEvents));
 
-            Call<Void>(nameof(RegisterRemoteStream), receiver);
+            try
+            {
+                Call<Void>(nameof(RegisterRemoteStream), receiver);
+            }
+            catch
+            {
+                _readModels.Remove(modelId);
+                _streams.Remove(modelId);
+                throw;
+            }
 
             return readModel;
         }
