@@ -140,9 +140,15 @@ namespace NorsaVel.DataModel
 		
         public void Destroy(TModelId id)
         {
-			// Goes to the local repository directly, so with a proxy the field is null and this
-			// throws NullReferenceException.
-			_eventHandlerImpl.Destroy(id);
+			// Goes to the chosen implementation, local or proxy.
+			if (_eventHandlerImpl != null)
+			{
+				_eventHandlerImpl.Destroy(id);
+			}
+			else
+			{
+				((ModelRepositoryProxy<TModelId, TDataId, TICmdModel, TIReadModel, TIDataItem>)_implementation).Destroy(id);
+			}
         }
 
         private readonly Dictionary<TModelId, TICmdModel> _models = new Dictionary<TModelId, TICmdModel>();

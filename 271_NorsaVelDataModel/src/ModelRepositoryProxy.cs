@@ -249,6 +249,15 @@ namespace NorsaVel.DataModel
             return Call<bool>("EndEditing", id);
         }
 
+        /// <summary>
+        /// Drops the local read model and stream of the id, so a later request rebuilds them.
+        /// </summary>
+        public void Destroy(TModelId id)
+        {
+            _readModels.Remove(id);
+            _streams.Remove(id);
+        }
+
         public IDictionary<TDataId, TModelId> GetDescriptors()
         {
            // Every call replaces the cache with the server's current descriptors.
