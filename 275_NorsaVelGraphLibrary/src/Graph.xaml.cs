@@ -506,6 +506,15 @@ namespace NorsaVel.GraphLibrary
             var g = sender as Graph;
             if (g != null)
             {
+                var oldLayers = e.OldValue as IEnumerable<IExternalLayer>;
+                if (oldLayers != null)
+                {
+                    foreach (var oldLayer in oldLayers)
+                    {
+                        g.MainGrid.Children.Remove((UIElement)oldLayer);
+                    }
+                }
+
                 foreach (var externalLayer in g.ExternalLayersCollection)
                 {
                     // Each external layer is cast to UIElement and added to MainGrid before its
