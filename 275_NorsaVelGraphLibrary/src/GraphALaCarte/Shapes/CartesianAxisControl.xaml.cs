@@ -709,11 +709,11 @@ namespace NorsaVel.GraphLibrary.GraphALaCarte.Shapes
             if(d < 0)
             {
                 // The sign is written out as Minus because a hyphen is not valid in a WPF Name.
-                var stringValue = (-d).ToString(CultureInfo.InvariantCulture).Replace(".", "c");
+                var stringValue = (-d).ToString(CultureInfo.InvariantCulture).Replace(".", "c").Replace("-", "m").Replace("+", "p");
                 return "Minus" + stringValue;
             }
 
-            return d.ToString(CultureInfo.InvariantCulture).Replace(".","c");
+            return d.ToString(CultureInfo.InvariantCulture).Replace(".","c").Replace("-", "m").Replace("+", "p");
         }
 
 
