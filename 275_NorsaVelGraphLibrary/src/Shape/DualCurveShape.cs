@@ -130,7 +130,7 @@ namespace NorsaVel.GraphLibrary.Shape
             var polygon = new StreamGeometry();
             using (var polygonContext = polygon.Open())
             {
-                polygonContext.BeginFigure(polygonPointsLow[0], true, false);
+                polygonContext.BeginFigure(polygonPointsLow[0], true, true);
                 polygonContext.PolyLineTo(polygonPointsLow, isStroked, isSmoothJoin);
                 polygonContext.Close();
             }
