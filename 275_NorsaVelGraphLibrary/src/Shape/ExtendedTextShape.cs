@@ -119,7 +119,10 @@ namespace NorsaVel.GraphLibrary.Shape
         {
             var x = point.ViewX + Math.Cos(angle) * offset;
             var y = point.ViewY + Math.Sin(angle) * offset;
-            var newPoint = new GraphSymbolPoint(x, y, point.Symbol);
+            var newPoint = new GraphSymbolPoint(x, y, point.Symbol)
+            {
+                SymbolSize = point.SymbolSize,
+            };
             return newPoint;
         }
 
