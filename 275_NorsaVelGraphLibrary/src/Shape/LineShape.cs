@@ -130,7 +130,7 @@ namespace NorsaVel.GraphLibrary.Shape
             private set
             {
                 bool changed = SetValue("BackgroundBrush", value);
-                if (changed)
+                if (changed && value != null)
                 {
                     this.BackgroundBrush.Freeze();
                 }
@@ -238,7 +238,7 @@ namespace NorsaVel.GraphLibrary.Shape
         public void SetFormatting(Brush borderBrush, double borderThickness, double symbolSize, Brush polygonBackground,
             DoubleCollection lineDashArray = null)
         {
-            // This overload never assigns symbolSize, so SymbolSize keeps its previous value.
+            this.SymbolSize = symbolSize;
             this.LineBrush = borderBrush;
             this.LineThickness = borderThickness;
             this.BackgroundBrush = polygonBackground;
@@ -313,13 +313,25 @@ namespace NorsaVel.GraphLibrary.Shape
                     size = symbolExtended.Size;
                 }
 
-                // The vertical offset is also measured through the X converter, using the y value,
+                // The vertical offset is measured through the Y converter, using the y value,
                 // in the same way as the horizontal one.
                 horOffset = double.IsNaN(symbolExtended.HorOffSet) ? 0 : this.GetPixelOffset(item.X, symbolExtended.HorOffSet);
-                verOffset = double.IsNaN(symbolExtended.VerOffSet) ? 0 : this.GetPixelOffset(item.Y, symbolExtended.VerOffSet);
+                verOffset = double.IsNaN(symbolExtended.VerOffSet) ? 0 : this.GetVerticalPixelOffset(item.Y, symbolExtended.VerOffSet);
             }
 
             return new GraphSymbolPoint(viewX, viewY, item, size, horOffset, verOffset);
+        }
+
+        private double GetVerticalPixelOffset(double y, double offset)
+        {
+            if (offset == 0)
+            {
+                return 0;
+            }
+
+            double yTop = y + (y * Math.Abs(offset));
+            double result = this.YConverter.ConvertToView(yTop) - this.YConverter.ConvertToView(y);
+            return offset < 0 ? result * -1 : result;
         }
 
         private double GetPixelOffset(double x, double offset)
@@ -362,9 +374,13 @@ namespace NorsaVel.GraphLibrary.Shape
                 double viewxBefore;
                 double viewxAfter;
                 // The first symbol reaches halfway toward the second one. For example, view x
-                // values of 10 and 30 give the span 10 to 20. This needs at least two symbols, or
-                // the index goes out of range.
-                if (i == 0)
+                // values of 10 and 30 give the span 10 to 20. A single symbol is a single point.
+                if (symbols.Count == 1)
+                {
+                    viewxBefore = viewx;
+                    viewxAfter = viewx;
+                }
+                else if (i == 0)
                 {
                     var previousItem = symbols[i + 1];
                     double predecessorViewx = this.XConverter.ConvertToView(previousItem.X);
