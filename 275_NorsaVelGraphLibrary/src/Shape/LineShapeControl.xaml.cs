@@ -76,6 +76,7 @@ namespace NorsaVel.GraphLibrary.Shape {
       LineClippingAmount = 2;
       _centerConverter = (CenterXAndYConverter) this.FindResource("centerConv");
       Unloaded += LineShapeControl_Unloaded;
+      Loaded += (s, e) => UpdateSymbols();
     }
 
 
