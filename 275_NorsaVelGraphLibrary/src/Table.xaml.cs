@@ -508,7 +508,7 @@ namespace NorsaVel.GraphLibrary
         }
 
         /// <summary>
-        /// X tick changes only clear the existing x tick lines.
+        /// X tick changes only redraw the x tick lines.
         /// </summary>
         public static void XAxisTicksChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
@@ -572,6 +572,8 @@ namespace NorsaVel.GraphLibrary
             // The y axis is always linear; only its direction follows IsYAxisInversed.
             _yConverter = new LinearGraphConverter(GraphArea.ActualHeight, YAxisMin, YAxisMax, IsYAxisInversed, "No debug string");
             SetConvertersOnAllLayers();
+            UpdateXAxis();
+            UpdateYAxis();
         }
 
         private void UpdateXAxis()
@@ -580,6 +582,16 @@ namespace NorsaVel.GraphLibrary
             {
                 PART_XAxisArea.Children.Clear();
             }
+
+            if (PART_XAxisArea == null)
+            {
+                return;
+            }
+
+            SetupXAxisTicks(XAxisMajorTicks, 0.0, GraphArea.ActualWidth, XAxisMajorTickStyle, null,
+                XAxisMajorTickLabelTemplate, XAxisMajorTickLabelTemplateSelector);
+            SetupXAxisTicks(XAxisMinorTicks, 0.0, GraphArea.ActualWidth, XAxisMinorTickStyle, null,
+                XAxisMinorTickLabelTemplate, XAxisMinorTickLabelTemplateSelector);
         }
 
         /// <summary>
@@ -672,12 +684,12 @@ namespace NorsaVel.GraphLibrary
         }
 
         /// <summary>
-        /// Only Add and Reset push converters; removed, moved or replaced items need none, and new
+        /// Only Add, Replace and Reset push converters; removed or moved items need none, and new
         /// layers start unscaled until they get them.
         /// </summary>
         private void Layers_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == NotifyCollectionChangedAction.Add)
+            if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace)
             {
                 // Items that are not IGraphLayer are silently skipped.
                 foreach (var layer in e.NewItems.OfType<IGraphLayer>())
