@@ -109,9 +109,9 @@ namespace NorsaVel.NumLib.FFT
         /// </summary>
         public static double[] FFTI(Complex[] f, bool normalize = false, int? l = null)
         {
-            // The default assumes f holds about L/2+1 bins. For example, 513 bins give 513/2·4 =
+            // The default assumes f holds about L/2+1 bins. For example, 513 bins give (513−1)·2 =
             // 1024.
-            var L = l ?? f.Length / 2 * 4;
+            var L = l ?? (f.Length - 1) * 2;
             // An implied length one above a power of two is also sent to the radix-2 path. An
             // explicit l never takes that route.
             if (Functions.IsPowerOfTwo(L) || (Functions.IsPowerOfTwo(L - 1) && !l.HasValue))
@@ -165,7 +165,7 @@ namespace NorsaVel.NumLib.FFT
         /// <returns></returns>
         public static double[] FFTMagnitudeI(double[] f, bool normalize, bool timeZeroInMiddle, int? l = null)
         {
-            var L = l ?? f.Length / 2 * 4;
+            var L = l ?? (f.Length - 1) * 2;
             if (Functions.IsPowerOfTwo(L) || (Functions.IsPowerOfTwo(L - 1) && !l.HasValue))
             {
                 return NumericalRecipesFft.FFTMagnitudeI(f, normalize, timeZeroInMiddle);
