@@ -11,7 +11,7 @@ namespace NorsaVel.NumLib.ISOFrequencies
     {
         /// <summary>
         /// Cache of per-bin band weight tables, keyed by resolution, FFT size and series. It is a
-        /// plain Dictionary with no lock, so concurrent first calls for a new key can race on Add.
+        /// plain Dictionary, so every access to it is made under a lock on the dictionary itself.
         /// </summary>
         private static Dictionary<CIsoRConvertId, FrequencyConvertValues[]> isoRConvertCache = new Dictionary<CIsoRConvertId, FrequencyConvertValues[]>(new CIsoRConvertIdComparer());
 
@@ -88,7 +88,10 @@ namespace NorsaVel.NumLib.ISOFrequencies
         /// </summary>
         private static void ensureKeyInIsoRConvertCache(CIsoRConvertId key)
         {
-            if (isoRConvertCache.ContainsKey(key)) return;
+            lock (isoRConvertCache)
+            {
+                if (isoRConvertCache.ContainsKey(key)) return;
+            }
             int localFftSize = key.FftSize;
             double localFrequencyResolution = key.FrequencyResolution;
             // Band edges are the centre frequency divided or multiplied by this factor. They
@@ -181,9 +184,9 @@ namespace NorsaVel.NumLib.ISOFrequencies
                         endIndex = j;
                     }
                 }
-                // A run that reaches the last band never sets endIndex, so that bin gets no
-                // weights here, unlike the custom table, which falls back to endIndex =
-                // startIndex.
+                // A run that reaches the last band never sets endIndex, so it is taken to end at
+                // the last band.
+                if (startIndex != null && endIndex == null) endIndex = localIsoRCount - 1;
                 if (startIndex != null && endIndex != null)
                 {
                     double[] values = new double[endIndex.Value - startIndex.Value + 1];
@@ -207,7 +210,10 @@ namespace NorsaVel.NumLib.ISOFrequencies
                 }
             }
 
-            isoRConvertCache.Add(key, aValue);
+            lock (isoRConvertCache)
+            {
+                if (!isoRConvertCache.ContainsKey(key)) isoRConvertCache.Add(key, aValue);
+            }
         }
 
         /// <summary>
@@ -252,7 +258,8 @@ namespace NorsaVel.NumLib.ISOFrequencies
             CIsoRConvertId cacheKey = new CIsoRConvertId(frequencyResolution, localFftSize, isoRSeries);
             // The table depends only on the key, so it must exist before the cached array is read.
             ensureKeyInIsoRConvertCache(cacheKey);
-            FrequencyConvertValues[] freqconvertvalues = isoRConvertCache[cacheKey];
+            FrequencyConvertValues[] freqconvertvalues;
+            lock (isoRConvertCache) freqconvertvalues = isoRConvertCache[cacheKey];
 
             // we will loop from i == 1 because there will be a problem when i == 0
             for (int i = 1; i < localFftSize; i++)
@@ -406,7 +413,8 @@ namespace NorsaVel.NumLib.ISOFrequencies
 
             CIsoRConvertId cacheKey = new CIsoRConvertId(frequencyResolution, localFftSize, isoRSeries);
             ensureKeyInIsoRConvertCache(cacheKey);
-            FrequencyConvertValues[] freqconvertvalues = isoRConvertCache[cacheKey];
+            FrequencyConvertValues[] freqconvertvalues;
+            lock (isoRConvertCache) freqconvertvalues = isoRConvertCache[cacheKey];
 
             // we will loop from i == 1 because there will be a problem when i == 0
             for (int i = 1; i < localFftSize; i++)
