@@ -43,9 +43,7 @@ namespace NorsaVel.PcmFile.LibSndFile
             { 
                 if (_handle != IntPtr.Zero)
                 {
-                    while (FreeLibrary(_handle))
-                    {
-                    }
+                    FreeLibrary(_handle);
                     _handle = IntPtr.Zero;
                     File.Delete(_tempDllPath);
                     Directory.Delete(Path.GetDirectoryName(_tempDllPath));
@@ -138,12 +136,22 @@ namespace NorsaVel.PcmFile.LibSndFile
         internal static extern long sf_write_double(IntPtr sndfilePtr, [In] double[] buffer, long frames);
 
         // int 	sf_command (SNDFILE *sndfile, int command, void *data, int datesize)
-        [DllImport("libsndfile-1.dll", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern long sf_command(IntPtr sndfilePtr, SFC command, ref double data, int datasize);
+        [DllImport("libsndfile-1.dll", EntryPoint = "sf_command", CallingConvention = CallingConvention.Cdecl)]
+        private static extern int sf_command_native(IntPtr sndfilePtr, SFC command, ref double data, int datasize);
+
+        internal static long sf_command(IntPtr sndfilePtr, SFC command, ref double data, int datasize)
+        {
+            return sf_command_native(sndfilePtr, command, ref data, datasize);
+        }
 
         // const char * 	sf_version_string (void)
-        [DllImport("libsndfile-1.dll", CallingConvention = CallingConvention.Cdecl)]
-        internal static extern string sf_version_string();
+        [DllImport("libsndfile-1.dll", EntryPoint = "sf_version_string", CallingConvention = CallingConvention.Cdecl)]
+        private static extern IntPtr sf_version_string_native();
+
+        internal static string sf_version_string()
+        {
+            return Marshal.PtrToStringAnsi(sf_version_string_native());
+        }
 
         // sf_count_t 	sf_seek (SNDFILE *sndfile, sf_count_t frames, int whence)
         [DllImport("libsndfile-1.dll", CallingConvention = CallingConvention.Cdecl)]
