@@ -384,6 +384,8 @@ namespace NorsaVel.PcmFile
                     return 24;
                 case SF_FORMAT.SF_FORMAT_PCM_32:
                     return 32;
+                case SF_FORMAT.SF_FORMAT_FLOAT:
+                    return 32;
                 default:
                     throw new ArgumentException("SignedFormatToBits says: unknown bits for: " + format.ToString("F"));
             }

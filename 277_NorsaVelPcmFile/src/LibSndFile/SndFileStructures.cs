@@ -27,6 +27,7 @@ namespace NorsaVel.PcmFile.LibSndFile.Structures
         SF_FORMAT_PCM_16 = 0x0002,
         SF_FORMAT_PCM_24 = 0x0003,
         SF_FORMAT_PCM_32 = 0x0004,
-        SF_FORMAT_PCM_U8 = 0x0005
+        SF_FORMAT_PCM_U8 = 0x0005,
+        SF_FORMAT_FLOAT = 0x0006
     } // SF_FORMAT
 }
