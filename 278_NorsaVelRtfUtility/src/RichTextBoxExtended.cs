@@ -61,6 +61,8 @@ namespace NorsaVel.RtfUtility
                 {
                     // Forward insertion position keeps the new Run next to the caret instead of at
                     // a non-insertable spot.
+                    if (!Selection.IsEmpty)
+                        Selection.Text = string.Empty;
                     TextPointer caretPos = CaretPosition.GetInsertionPosition(LogicalDirection.Forward);
                     SolidColorBrush color = this.CurrentFontColor;
                     Run r = new Run(e.Text, caretPos);
