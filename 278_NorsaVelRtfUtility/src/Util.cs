@@ -48,9 +48,11 @@ namespace NorsaVel.RtfUtility
 
             using (MemoryStream buffer = new MemoryStream())
             {
-                // Content is loaded from the buffer's current position, which follows both writes.
+                // Content is loaded from where the package write began, after the XAML text.
                 XamlWriter.Save(textRange, buffer);
+                long packageStart = buffer.Position;
                 textRange.Save(buffer, DataFormats.XamlPackage);
+                buffer.Position = packageStart;
                 TextRange r1 = new TextRange(doc.ContentStart, doc.ContentEnd);
                 r1.Load(buffer, DataFormats.XamlPackage);
                 return r1;
