@@ -65,14 +65,14 @@ public static class CavityUtils
         }
 
 
-        // Unlike the branches above, this test is case sensitive on the untouched label.
-        if (text.StartsWith("gnommho_"))
+        // Like the branches above, this test ignores case on the untouched label.
+        if (text.StartsWith("gnommho_", StringComparison.InvariantCultureIgnoreCase))
         {
             var strsplits = fstelement.Replace("gnommho_", "").Replace("mmho", "");
             return new ConstantCavity(double.Parse(strsplits, CultureInfo.InvariantCulture));
         }
 
-        if (text.StartsWith("gnoohm_"))
+        if (text.StartsWith("gnoohm_", StringComparison.InvariantCultureIgnoreCase))
         {
             var strsplits = fstelement.Replace("gnoohm_", "").Replace("ohm", "");
             var val = double.Parse(strsplits, CultureInfo.InvariantCulture);
@@ -81,7 +81,7 @@ public static class CavityUtils
             return new ConstantCavity(1000.0 / val);
         }
 
-        if (text.StartsWith("gnopipe_"))
+        if (text.StartsWith("gnopipe_", StringComparison.InvariantCultureIgnoreCase) || text.StartsWith("gnotube_", StringComparison.InvariantCultureIgnoreCase))
         {
             // The first number is the length and the second the diameter, for example
             // "gnopipe_20_4mm" gives 20 mm and 4 mm.
@@ -94,7 +94,7 @@ public static class CavityUtils
             }
         }
 
-        if (text.StartsWith("gnoadjmmho_"))
+        if (text.StartsWith("gnoadjmmho_", StringComparison.InvariantCultureIgnoreCase))
         {
             var splits = fstelement.Replace("gnoadjmmho_", "").Split(_splits, StringSplitOptions.RemoveEmptyEntries);
             if (splits.Length >= 4)
