@@ -76,8 +76,8 @@ public class PipeCavity : CalibrationCavityBase, ICalibrationCavity
         var steps = new List<double> { 0.05, 0.01 };
         foreach (var step in steps)
         {
-            var low = _length_cm - 10.0 * step;
-            var high = _length_cm + 10.0 * step;
+            var low = minLength - 10.0 * step;
+            var high = minLength + 10.0 * step;
             _length_cm = low;
             while (_length_cm <= high)
             {
