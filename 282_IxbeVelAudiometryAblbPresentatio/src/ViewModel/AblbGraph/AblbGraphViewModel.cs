@@ -254,6 +254,7 @@ namespace IxbeVel.Audiometry.AblbPresentation.ViewModel.AblbGraph
 
             AddCartesianAxis();
             OverrideGraphSize();
+            VerifyConditionalDisplay();
         }
 
         /// <summary>
@@ -379,6 +380,7 @@ namespace IxbeVel.Audiometry.AblbPresentation.ViewModel.AblbGraph
             XAxisMajorTicks = new ObservableCollection<DynamicTick>(secondTick);
             AddCartesianAxis();
             OverrideGraphSize();
+            VerifyConditionalDisplay();
         }
 
         /// <summary>
