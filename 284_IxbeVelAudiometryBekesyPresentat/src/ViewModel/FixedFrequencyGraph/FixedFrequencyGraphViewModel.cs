@@ -258,6 +258,7 @@ namespace IxbeVel.Audiometry.BekesyPresentation.ViewModel.FixedFrequencyGraph
             Series.Clear();
 
             AddCartesianAxis();
+            VerifyConditionalDisplay();
 
             // Must match the list InitializeGraph used, otherwise curves land in slots with
             // different labels.
@@ -294,6 +295,7 @@ namespace IxbeVel.Audiometry.BekesyPresentation.ViewModel.FixedFrequencyGraph
 
                     var symbol = GetCurveSeriesLayer(symbols, measurement.Condition.TargetEar, measurement.Condition.Signal);
                     Series.Add(symbol);
+                    VerifyConditionalDisplay();
                 }
             }            
         }
