@@ -96,11 +96,11 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         /// </returns>
         private static MldPoint ParsePoint(IMldPoint item, IDebug debug)
         {
-            // Freq1 is passed for both frequency arguments, so both frequencies of a report point
-            // always hold the same value; both intensities are converted to dB.
+            // Each frequency of a report point is paired with its own intensity; both intensities
+            // are converted to dB.
             return new MldPoint(item.Freq1,
                                 new Intensity(ParserHelper.GetIntensityInDb(item.Intensity1), Intensity.IntensityUnit.Db),
-                                item.Freq1, 
+                                item.Freq2, 
                                 new Intensity(ParserHelper.GetIntensityInDb(item.Intensity2),Intensity.IntensityUnit.Db),
                                 ParsePresentationMode(item.MldPresentationMode, debug)
                                 );
