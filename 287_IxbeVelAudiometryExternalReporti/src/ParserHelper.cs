@@ -139,12 +139,14 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         case TSignalOutput.SignalOutRightFreeField:
         case TSignalOutput.SignalOutRightInsertEarphone:
         case TSignalOutput.SignalOutRightEarphoneUnmasked:
+        case TSignalOutput.SignalOutRightInsertEarphoneUnmasked:
           return Ears.Right;
         case TSignalOutput.SignalOutLeftBoneConductor:
         case TSignalOutput.SignalOutLeftEarphone:
         case TSignalOutput.SignalOutLeftFreeField:
         case TSignalOutput.SignalOutLeftInsertEarphone:
         case TSignalOutput.SignalOutLeftEarphoneUnmasked:
+        case TSignalOutput.SignalOutLeftInsertEarphoneUnmasked:
           return Ears.Left;
         case TSignalOutput.SignalOutMonoBoneConductor:
         case TSignalOutput.SignalOutMonoEarphone:
