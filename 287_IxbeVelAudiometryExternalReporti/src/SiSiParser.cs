@@ -22,14 +22,15 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
             // Null means no SiSi data at all, as distinct from an empty list.
             if (sisiAudiograms == null) return null;
 
-            // A pair is built as soon as either ear has data, and both ears are always included.
+            // A list is built as soon as either ear has data, and every ear that is present is included.
             if (sisiAudiograms[EarStates.Left]?.IsEmpty == false || sisiAudiograms[EarStates.Right]?.IsEmpty == false)
             {
-                return new List<SiSiMeasurement>
-                {
-                    new SiSiMeasurement(ParseSiSiMeasurementConditions(sisiAudiograms[EarStates.Left].MeasCond,Ear.Left), CurveParser(sisiAudiograms[EarStates.Left].Curve)),
-                    new SiSiMeasurement(ParseSiSiMeasurementConditions(sisiAudiograms[EarStates.Right].MeasCond,Ear.Right), CurveParser(sisiAudiograms[EarStates.Right].Curve))
-                };
+                var measurements = new List<SiSiMeasurement>();
+                if (sisiAudiograms[EarStates.Left] != null)
+                    measurements.Add(new SiSiMeasurement(ParseSiSiMeasurementConditions(sisiAudiograms[EarStates.Left].MeasCond,Ear.Left), CurveParser(sisiAudiograms[EarStates.Left].Curve)));
+                if (sisiAudiograms[EarStates.Right] != null)
+                    measurements.Add(new SiSiMeasurement(ParseSiSiMeasurementConditions(sisiAudiograms[EarStates.Right].MeasCond,Ear.Right), CurveParser(sisiAudiograms[EarStates.Right].Curve)));
+                return measurements;
             }
             return null;
 
