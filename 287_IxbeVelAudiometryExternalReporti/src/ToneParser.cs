@@ -120,10 +120,11 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
 
         private static TonePoint CreateTonePoint(IMeasCond measCond, ITonePoint point, bool channel1IsStimulus) {
             // Secondary intensity and masking threshold always use channel 1's weighting,
-            // whichever channel is the stimulus. Masking uses channel 2's weighting.
+            // whichever channel is the stimulus. Signal and masking use the weighting of the
+            // channel they are read from.
             return new TonePoint(GetResponse(point.Status), point.Freq1,
-                GetSignalIntensity(point, measCond.dBWeighting1, channel1IsStimulus), point.Freq2,
-                GetMaskingIntensity(point, measCond.dBWeighting2, channel1IsStimulus), GetResponse(point.StatusSecondary),
+                GetSignalIntensity(point, channel1IsStimulus ? measCond.dBWeighting1 : measCond.dBWeighting2, channel1IsStimulus), point.Freq2,
+                GetMaskingIntensity(point, channel1IsStimulus ? measCond.dBWeighting2 : measCond.dBWeighting1, channel1IsStimulus), GetResponse(point.StatusSecondary),
                 GetIntensity(point.IntensitySecondary, measCond.dBWeighting1), GetIntensity(point.MaskingThreshold, measCond.dBWeighting1),
                 ParserHelper.CreateAmbientNoise(point.AmbientNoiseStatus)
             );
