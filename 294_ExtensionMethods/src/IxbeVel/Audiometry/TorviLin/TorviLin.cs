@@ -210,8 +210,8 @@ namespace IxbeVel.Audiometry.TorviLin
       }
 
       return new SpeechPoint(
-        GetSignalIntensity( speechPoint , measCond.dBWeighting1 , channel1IsStimulus ) ,
-        GetMaskingIntensity( speechPoint , measCond.dBWeighting2 , channel1IsStimulus ) ,
+        GetSignalIntensity( speechPoint , channel1IsStimulus ? measCond.dBWeighting1 : measCond.dBWeighting2 , channel1IsStimulus ) ,
+        GetMaskingIntensity( speechPoint , channel1IsStimulus ? measCond.dBWeighting2 : measCond.dBWeighting1 , channel1IsStimulus ) ,
         GetSpeechPointResponse( speechPoint.Status ) ,
         ParserHelpers.ParsePct100( speechPoint.ScorePct ) ,
         (int) speechPoint.Words ,
