@@ -111,7 +111,7 @@ namespace IxbeVel.Audiometry.Interface
             ER3A = Air
         }
 
-        [DataMember]
+        [IgnoreDataMember]
         protected override bool Immutable => true;
     }
 }
