@@ -91,7 +91,7 @@ namespace IxbeVel.Audiometry.LoudnessScalingPresentation.ViewModel
             // Solves a*t^2 + b*t + (x_15 - x) = 0 for t. A negative radicand yields NaN.
             double r = Math.Sqrt( ( x - x0 ) / a + ( b * b / ( 4 * a * a ) ) );
 
-            double t = ( -b / ( 2 * a ) ) - r;
+            double t = ( -b / ( 2 * a ) ) + Math.Sign( a ) * r;
             return 15.0 + t * step;
         }
 
