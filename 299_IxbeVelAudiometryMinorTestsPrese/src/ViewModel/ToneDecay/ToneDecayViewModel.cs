@@ -312,6 +312,7 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.ToneDecay
             {
                 HeaderBackground = new SolidColorBrush(model.GlobalConfiguration.ReportElement.HeaderBackground);
             }
+            ParseShowIFContentSettings(settings);
             UpdateData();
         }
 
