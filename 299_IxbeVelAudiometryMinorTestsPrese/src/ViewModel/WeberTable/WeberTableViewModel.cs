@@ -51,7 +51,7 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.WeberTable
         /// A new image is built on every read, so binding to it repeatedly loads the file each
         /// time.
         /// </summary>
-        public System.Windows.Media.Imaging.BitmapImage WeberCenterPointImage { get { return new System.Windows.Media.Imaging.BitmapImage(new Uri(@"IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.WeberTable/Symbols/UpArrow.emf")); } }
+        public System.Windows.Media.Imaging.BitmapImage WeberCenterPointImage { get { return new System.Windows.Media.Imaging.BitmapImage(new Uri(@"IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.WeberTable/Symbols/UpArrow.emf", UriKind.Relative)); } }
 
         public object WeberPoint
         {
