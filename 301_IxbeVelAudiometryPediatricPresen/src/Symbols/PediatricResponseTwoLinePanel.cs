@@ -42,7 +42,7 @@ namespace IxbeVel.Audiometry.PediatricPresentation.Symbols
             while (idxSplit > 1)
             {
                 var widthOfElementAtSplit = sizes[idxSplit].Width;
-                if (widthOfAllChildren - widthOfElementAtSplit > widthOfFirstLine +
+                if (widthOfAllChildren - widthOfElementAtSplit < widthOfFirstLine +
                     widthOfElementAtSplit)
                     break;
                 widthOfFirstLine += widthOfElementAtSplit;
