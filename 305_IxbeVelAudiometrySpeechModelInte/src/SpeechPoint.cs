@@ -10,15 +10,23 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 	[DataContract]
 	public enum Response
 	{
+		[EnumMember]
 		Normal,
+		[EnumMember]
 		NoResponse,
+		[EnumMember]
 		CouldNotTest,
+		[EnumMember]
 		DidNotTest,
+		[EnumMember]
 		AlwaysResponse,
 
 		// The responses of the audiometer data
+		[EnumMember]
 		TooUncomfortable,
+		[EnumMember]
 		Problem,
+		[EnumMember]
 		NotSet,
 		// modules-306: names the speech presentation (306) gives: the pairs it shows as response text (NN/Literal, NoUnmaskedResponse/SoundDephNotReached, Masking/Beyond) are the two that have one (CNT, DNT); NR and AmbientNoiseEvaluation set the no-response indicator; FAR/CLOSE stand where NoResponse/NoResponse_Sat stand in the other table; NoResponse_Sat and Hl have no counterpart
 		Present = Normal,
@@ -58,6 +66,7 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 				// MaskingApplied to tell the cases apart.
 				return _maskingIntensity == null ? new Intensity() : _maskingIntensity;
 			}
+			private set { }
 		}
 
 		[DataMember]
@@ -66,6 +75,7 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 			// Masking counts as applied only when a masking intensity was passed to the
 			// constructor, even if its level is zero.
 			get { return _maskingIntensity != null; }
+			private set { }
 		}
 
 		[DataMember]
@@ -88,6 +98,7 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		{
 			// Always MetricA; there is no way to set another method.
 			get { return SpeechPointMethod.MetricA; }
+			private set { }
 		}
 
 		public SpeechPoint(){}
