@@ -6,11 +6,11 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 	[DataContract]
 	public enum SpeechTestType
 	{
-		SpeechDetectionThreshold,
-		SpeechRecognisionThreshold,
-		MostComfortableLevel,
-		UncomfortableLevel,
-		WordRecognitionScore,
+		[EnumMember] SpeechDetectionThreshold,
+		[EnumMember] SpeechRecognisionThreshold,
+		[EnumMember] MostComfortableLevel,
+		[EnumMember] UncomfortableLevel,
+		[EnumMember] WordRecognitionScore,
 
 		// The names of the audiometer data
 		SDT = SpeechDetectionThreshold,
@@ -39,17 +39,17 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 	[DataContract]
 	public enum StimulusSource
 	{
-		Unknown,
-		Live,
-		LineIn,
-		Cd,
-		File,
+		[EnumMember] Unknown,
+		[EnumMember] Live,
+		[EnumMember] LineIn,
+		[EnumMember] Cd,
+		[EnumMember] File,
 
 		// The sources of the audiometer data
-		Speech,
-		VariSpeechNoise,
-		VariSpeechNoiseHL,
-		Silence,
+		[EnumMember] Speech,
+		[EnumMember] VariSpeechNoise,
+		[EnumMember] VariSpeechNoiseHL,
+		[EnumMember] Silence,
 		NotSet = Unknown,
 		// modules-306: names the speech presentation (306) gives; TestProcedure (its symbol-sample conditions) has no counterpart
 		CD = Cd,
