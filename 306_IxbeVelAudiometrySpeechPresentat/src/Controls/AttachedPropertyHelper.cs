@@ -47,7 +47,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.Controls
             {
                 DisplayIndexItem displayIndexItem = new DisplayIndexItem();
                 displayIndexItem.DisplayIndex = e.Column.DisplayIndex;
-                displayIndexItem.Header = e.Column.Header.ToString();
+                displayIndexItem.Header = e.Column.Header != null ? e.Column.Header.ToString() : null;
                 // Use the tag to inform the outside
                 grid.SetValue(FrameworkElement.TagProperty, displayIndexItem);
             }
