@@ -161,6 +161,11 @@ namespace IxbeVel.Audiometry.SpeechPresentation.Controls
             // order.
             this.Items.SortDescriptions.Clear();
 
+            if (this.ColumnInfo == null)
+            {
+                return;
+            }
+
             foreach (var columnInfo in this.ColumnInfo)
             {
                 var columnInfo1 = columnInfo;
@@ -182,6 +187,11 @@ namespace IxbeVel.Audiometry.SpeechPresentation.Controls
         {
             // The flag stays set until the loop ends; an exception here would leave it set and
             // block later updates.
+            if (this.ColumnInfo == null)
+            {
+                return;
+            }
+
             updatingColumnInfo = true;
             foreach (var columnInfo in this.ColumnInfo)
             {
