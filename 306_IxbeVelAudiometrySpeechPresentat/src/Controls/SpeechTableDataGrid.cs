@@ -30,7 +30,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.Controls
         /// </summary>
         protected override void OnItemsSourceChanged(IEnumerable oldValue, IEnumerable newValue)
         {
-            var observableCollection = ItemsSource as INotifyCollectionChanged;
+            var observableCollection = oldValue as INotifyCollectionChanged;
             if (observableCollection != null)
             {
                 observableCollection.CollectionChanged -= SpeechTableCollectionChanged; ;
@@ -91,10 +91,10 @@ namespace IxbeVel.Audiometry.SpeechPresentation.Controls
                 {
                     column.DisplayIndex = newItemAtCurrentPosition.DisplayId;
 
-                    if (newItemAtCurrentPosition.HeaderLink != null)
+                    if (newItemAtCurrentPosition.HeaderLink is Uri headerUri)
                     {
                         var image = new FrameworkElementFactory(typeof(Image));
-                        image.SetValue(Image.SourceProperty, new BitmapImage((Uri)newItemAtCurrentPosition.HeaderLink));
+                        image.SetValue(Image.SourceProperty, new BitmapImage(headerUri));
                         image.SetValue(MarginProperty, new Thickness(5, 3, 5, 3));
                         var dataTemplate =
                             new DataTemplate
@@ -152,9 +152,9 @@ namespace IxbeVel.Audiometry.SpeechPresentation.Controls
                 else
                 {
                     dataGrid.UpdateLayout();
-                    // Uses the measured pixel width as the star factor; with only one star column
-                    // any positive factor fills the rest.
-                    lastColumn.Width = new DataGridLength(lastColumn.ActualWidth, DataGridLengthUnitType.Star);
+                    // Uses a star factor of 1, matching the other star columns, so it fills the
+                    // rest alongside them.
+                    lastColumn.Width = new DataGridLength(1, DataGridLengthUnitType.Star);
                 }
             }
         }
