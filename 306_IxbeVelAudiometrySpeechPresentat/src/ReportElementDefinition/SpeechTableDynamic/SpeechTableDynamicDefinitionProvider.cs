@@ -236,9 +236,9 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ReportElementDefinition.SpeechTa
             var settingForSpeechTableRows = CreateDefaultRows();
             settingForSpeechTableRows.EditableColumnCollection = visibleColumns;
 
-            // The same key gets a boolean and a complex XML setting; the boolean is set to false.
+            // The show-only-if-content boolean is set to false; the rows configuration is a complex XML setting.
             return new ReportElementSettingsVO(ElementType, ElementVersion)
-                .SetBooleanSetting("SpeechTableWyswygSettingMode", false)
+                .SetBooleanSetting(SettingKey, false)
                 .SetComplexXmlSetting("SpeechTableWyswygSettingMode", settingForSpeechTableRows);
         }
 
