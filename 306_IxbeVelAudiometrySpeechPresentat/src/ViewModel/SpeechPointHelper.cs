@@ -67,7 +67,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel
 
         public Brush AmbientNoiseStatusColor { get; private set; }
 
-        public Visibility NrIndicator { get; private set; }
+        public Visibility NrIndicator { get; private set; } = Visibility.Hidden;
 
         private Brush GetAmbientNoiseStatusColor(SpeechPoint speechPoint, IDictionary<AmbientNoiseEvaluation, Brush> ambientNoiseColorTranslation)
         {
