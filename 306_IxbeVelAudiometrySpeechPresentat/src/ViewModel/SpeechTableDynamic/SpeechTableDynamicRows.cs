@@ -170,12 +170,12 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTableDynamic
         }
 
         /// <summary>
-        /// A non-binaural test with no special signals is labelled with both ears, since it is
+        /// A binaural test with no special signals is labelled with both ears, since it is
         /// matched by that combined label.
         /// </summary>
         internal string GetEarString()
         {
-            if (_theTest.Conditions.TargetEar != Ears.BE
+            if (_theTest.Conditions.TargetEar == Ears.BE
                 && _speechPoint.SpecialSignalsApplied == SpecialSignals.None)
             {
                 return string.Format(EAR_STRING_FORMAT, Common.GetEarString(Ears.L), Common.GetEarString(Ears.R));
@@ -220,7 +220,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTableDynamic
         /// </summary>
         internal Brush GetColor()
         {
-            if (_theTest.Conditions.TargetEar != Ears.BE
+            if (_theTest.Conditions.TargetEar == Ears.BE
                 && _speechPoint.SpecialSignalsApplied == SpecialSignals.None)
             {
                 return Brushes.Black;
