@@ -212,7 +212,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTableDynamic
                 {
                     SetValue("IsPrintMode", value);
                     // Changing print mode re-evaluates whether the element should be hidden. Row
-                    // changes do not trigger this, so the hidden state is only recalculated here.
+                    // updates also recalculate the hidden state in FinishUpdateData.
                     VerifyConditionalDisplay();
                 }
             }
@@ -509,6 +509,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTableDynamic
                 // the element sizes itself to the new row count.
                 _messenger.Send(new DynamicSizeElementDataUpdatedEvent(this));
                 Height = double.NaN;
+                VerifyConditionalDisplay();
             }
 
             private void SortData()
@@ -537,9 +538,9 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTableDynamic
                 }
 
                 // Looks the index column up by its header text, so this relies on the "#" resource
-                // string. If no header carries that name, rowIndex is null and the HeaderLink
-                // assignments below throw.
-                var rowIndex = DynamicColumnHeaders.FirstOrDefault(d => d.Name == "#");
+                // string. If no header carries that name, a detached item receives the HeaderLink
+                // assignments below.
+                var rowIndex = DynamicColumnHeaders.FirstOrDefault(d => d.Name == "#") ?? new HeaderItem();
 
                 switch (sortingType)
                 {
