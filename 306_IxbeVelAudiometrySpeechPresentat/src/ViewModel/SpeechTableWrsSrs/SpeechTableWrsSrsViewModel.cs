@@ -388,15 +388,17 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTableWrsSrs
             UpdateEarWiseData(Ears.Left, aid, tablesList);
             UpdateEarWiseData(Ears.Both, aid, tablesList);
 
-            // Notes take every word recognition test of the aid condition regardless of ear, so
-            // table n gets the note of the n-th test across all ears, which need not be the test
-            // shown in its rows.
+            // Notes take every word recognition test of the aid condition; table n gets the note
+            // of the first test shown in its rows, looked up in right, left, binaural order.
             var orderList = GetSortedSpeechTestForNote(SpeechTestType.WordRecognition, aid);
-            for (int i = 0; i < orderList.Count; i++)
+            for (int i = 0; i < tablesList.Count; i++)
             {
-                if (tablesList.Count > i)
+                var test = orderList.Where(x => x.Conditions.TargetEar == Ears.Right).ElementAtOrDefault(i)
+                           ?? orderList.Where(x => x.Conditions.TargetEar == Ears.Left).ElementAtOrDefault(i)
+                           ?? orderList.Where(x => x.Conditions.TargetEar == Ears.Both).ElementAtOrDefault(i);
+                if (test != null)
                 {
-                    tablesList[i].Note = GetTestNotest(orderList[i]);
+                    tablesList[i].Note = GetTestNotest(test);
                 }
             }
         }
@@ -445,9 +447,9 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTableWrsSrs
                     var speechPoint = GetSpeechPointAtMaxIntensity(test);
                     score.WRS = new SpeechPointHelper(speechPoint, ear == Ears.Both, _ambientNoiseColorTranslation);
 
-                    // speechPoint is null when the test has no points, and this dereference then
-                    // throws; tests in the list are expected to carry at least one point.
-                    if (speechPoint.Response == Response.Masking || speechPoint.Response == Response.Beyond)
+                    // speechPoint is null when the test has no points; such a test falls to the
+                    // signal-to-noise branch below.
+                    if (speechPoint != null && (speechPoint.Response == Response.Masking || speechPoint.Response == Response.Beyond))
                     {
                         // A masked or beyond-limit response replaces the signal-to-noise value
                         // with the response marker, so the SNR column shows that marker instead of
