@@ -413,12 +413,11 @@ namespace IxbeVel.Audiometry.TinnitusPresentation.ViewModel.TinnitusEvaluationTa
                 if (l.Value != null)
                 {
                     ITinnitusReadModel tinnitusModel = _tinnitusRepository.GetReadModel(l.Value);
-                    if ((tinnitusModel != null) && (tinnitusModel.DataSet != null))
+                    if ((tinnitusModel != null) && (tinnitusModel.DataSet != null) && (tinnitusModel.DataSet.TinnitusTest != null))
                     {
                         IOrderedEnumerable<TinnitusEvalData> sorted = tinnitusModel.DataSet.TinnitusTest.EvaluationList.OrderByDescending(x => x.testdate);
-                        // This reads the configuration without a null check, so it relies on the
-                        // configuration having loaded.
-                        if (_tinnitusConfiguration.SelectedTinnitusTestTimeStamp.HasValue)
+                        // Without a loaded configuration, the newest evaluation is shown.
+                        if (_tinnitusConfiguration != null && _tinnitusConfiguration.SelectedTinnitusTestTimeStamp.HasValue)
                         {                            
                             // An exact timestamp match is required; if no evaluation matches, the
                             // table ends up empty.
