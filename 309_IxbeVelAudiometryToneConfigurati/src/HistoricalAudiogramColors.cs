@@ -9,7 +9,7 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface
     /// Ordered list of line styles for earlier charts; the order of entries in Default is the order
     /// they are handed out.
     /// </summary>
-    [DataContract]
+    [CollectionDataContract]
     public class HistoricAudiogramColors : List<Audiogram>, ICloneable
     {
         public HistoricAudiogramColors()
@@ -42,12 +42,13 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface
         }
 
         /// <summary>
-        /// Returns the built-in defaults, not a copy of this list, so any added, removed or edited
-        /// entries are lost in the clone.
+        /// Returns a new list holding the same entries as this list, in the same order.
         /// </summary>
         public object Clone()
         {
-            return HistoricAudiogramColors.Default();
+            var clone = new HistoricAudiogramColors();
+            clone.AddRange(this);
+            return clone;
         }
     }
 
