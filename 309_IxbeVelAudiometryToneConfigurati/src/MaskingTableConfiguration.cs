@@ -17,10 +17,10 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface
         }
 
         [DataMember]
-        public bool? ShowAcMaskingTable { get; }
+        public bool? ShowAcMaskingTable { get; private set; }
 
         [DataMember]
-        public bool? ShowBcMaskingTable { get; }
+        public bool? ShowBcMaskingTable { get; private set; }
 
         /// <summary>
         /// Members are nullable booleans, so a new instance with the same values is a complete
