@@ -8,7 +8,7 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface
    /// Ordered list of condition and appearance pairs; unlike a dictionary it accepts duplicate
    /// conditions.
    /// </summary>
-   [DataContract]
+   [CollectionDataContract]
    public class ToneSymbolDefinition : List<KeyValuePair<ToneSymbolCondition, SymbolAppearance>>
    {
       /// <summary>
