@@ -62,7 +62,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.AudMethod
         }
 
         /// <summary>
-        /// Setting the mode is where the hide decision is taken, so visibility reflects the
+        /// Setting the mode re-evaluates the hide decision, so visibility reflects the
         /// AudMethod text at the moment print or design mode is switched.
         /// </summary>
         public bool IsPrintMode
@@ -133,6 +133,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.AudMethod
             {
                 AudMethod = TranslateToneAudiogramType(_currentAudiogramController.CurrentAudiogram.Audiogram.AudMethod);
             }
+            VerifyConditionalDisplay();
         }
 
         private string GetToneAudiogramTypeString(ToneAudiogramType stimulusSource)
@@ -201,6 +202,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.AudMethod
             // Runs before the update is triggered so the show-if-content flag is current when the
             // data is refreshed.
             ParseShowIFContentSettings(settings);
+            VerifyConditionalDisplay();
 
             var showBorder = settings.GetBooleanSetting(AUD_SHOW_BORDER_SETTING_KEY);
 
