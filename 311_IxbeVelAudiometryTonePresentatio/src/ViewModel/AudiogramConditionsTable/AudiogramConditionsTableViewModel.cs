@@ -328,6 +328,13 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.AudiogramConditionsTable
                     // rows keep their colours.
                     if (audiogram == null)
                     {
+                        if (!isFirst)
+                        {
+                            historyIx++;
+                        }
+
+                        audIx++;
+                        isFirst = false;
                         continue;
                     }
 
