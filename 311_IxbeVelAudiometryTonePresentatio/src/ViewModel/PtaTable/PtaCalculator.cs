@@ -20,11 +20,11 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.PtaTable
                 // Frequencies without a multiplier get factor 0 and add nothing to the sum or the
                 // weight.
                 double factor = FindFactor(threshold.Frequency, ptaFrequencyMultipliers);
-                if (factor != 0)
+                if (factor != 0 && IsValidIntensity(threshold.Intensity))
                 {
                     sumOfEnabledFrequenciesFactors = sumOfEnabledFrequenciesFactors + factor;
+                    factorAmplThresholdProduct += threshold.Intensity.Level * factor;
                 }
-                factorAmplThresholdProduct += threshold.Intensity.Level * factor;
             }
             // Weighted mean: levels 20 and 40 with factors 1 and 1 give 60 / 2 = 30.
             var pta = (factorAmplThresholdProduct / sumOfEnabledFrequenciesFactors);
