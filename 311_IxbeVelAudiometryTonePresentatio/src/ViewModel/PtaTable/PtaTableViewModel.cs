@@ -374,6 +374,8 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.PtaTable
                 _tone = _currentAudiogramController.CurrentAudiogram.Audiogram;
                 UpdatePtaData();
             }
+
+            VerifyConditionalDisplay();
         }
 
         private void ClearValue()
