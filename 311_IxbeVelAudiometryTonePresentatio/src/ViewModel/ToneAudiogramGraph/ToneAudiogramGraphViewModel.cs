@@ -1603,8 +1603,8 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
 
         private ToneTest GetTestForMaskingTableLine(Tone toneAudiogram, Ears earByMaskingTablePlacement, TransducerType transducer, Aid condition)
         {
-            // Aid is compared by reference here, so an Aid created elsewhere with the same number
-            // may not match. Tests with no points are skipped.
+            // Aid's == (EquatableObject) compares the numbers, and a null aid matches only unaided
+            // tests. Tests with no points are skipped.
             return toneAudiogram.Tests.FirstOrDefault(x => x.Conditions.TargetEar == earByMaskingTablePlacement && x.Conditions.TransducerType == transducer && (x.Conditions.Aid == condition) && (x.Points.Any()));
         }
 
@@ -1980,6 +1980,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
 
             if (preferredTransducer.HasValue)
             {
+                _includeAllTrasducer = false;
                 switch (preferredTransducer.Value)
                 {
                     case AudiogramTransducerType.AC:
@@ -2002,6 +2003,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ToneAudiogramGraph
             }
             if (preferredConditions.HasValue)
             {
+                _includeAllConditions = false;
                 switch (preferredConditions.Value)
                 {
                     case AudiogramAidedCondition.Aided1:
