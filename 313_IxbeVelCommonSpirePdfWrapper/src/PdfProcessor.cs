@@ -112,12 +112,13 @@ namespace IxbeVel.Common.SpirePdfWrapper
             pageCount = spireDocument.Pages.Count;
 
             var tempPath = Path.GetTempPath();
+            var filePrefix = ImageConstant + Guid.NewGuid().ToString("N");
             for (int i = 0; i < pageCount; i++)
             {
                 Image imageObject = null;
                 using (imageObject = spireDocument.SaveAsImage(i, PdfImageType.Bitmap))
                 {
-                    imageObject.Save(String.Format(tempPath + ImageConstant + "{0}.jpg", i), ImageFormat.Jpeg);
+                    imageObject.Save(String.Format(tempPath + filePrefix + "{0}.jpg", i), ImageFormat.Jpeg);
                 }
                 imageObject.Dispose();
             }
@@ -125,9 +126,9 @@ namespace IxbeVel.Common.SpirePdfWrapper
             var pdf2ImageList = new List<BitmapImage>();
             for (int i = 0; i < pageCount; i++)
             {
-                // Must build the same name as the save loop: prefix, zero-based page index,
-                // ".jpg", e.g. page 2 gives "ZalriVioReportsPdfToImage2.jpg".
-                var fileName = string.Format(ImageConstant + i + ".jpg");
+                // Must build the same name as the save loop: prefix unique to this call,
+                // zero-based page index, ".jpg".
+                var fileName = string.Format(filePrefix + i + ".jpg");
 
                 var pageFilePath = string.Format(tempPath + fileName);
 
@@ -148,15 +149,16 @@ namespace IxbeVel.Common.SpirePdfWrapper
             pageCount = spireDocument.Pages.Count;
 
             var tempPath = Path.GetTempPath();
-            // All pages are written to disk before any is read back. Files share one fixed prefix
-            // plus page index, so two conversions running at once in the same temp folder write to
-            // the same names.
+            var filePrefix = ImageConstant + Guid.NewGuid().ToString("N");
+            // All pages are written to disk before any is read back. Files share a prefix that is
+            // unique to this call plus page index, so two conversions running at once in the same
+            // temp folder write to different names.
             for (int i = 0; i < pageCount; i++)
             {
                 Image imageObject = null;
                 using (imageObject = spireDocument.SaveAsImage(i, PdfImageType.Bitmap, dpiX, dpiY))
                 {
-                    imageObject.Save(String.Format(tempPath + ImageConstant + "{0}.jpg", i), ImageFormat.Jpeg);
+                    imageObject.Save(String.Format(tempPath + filePrefix + "{0}.jpg", i), ImageFormat.Jpeg);
                 }
                 imageObject.Dispose();
             }
@@ -164,7 +166,7 @@ namespace IxbeVel.Common.SpirePdfWrapper
             var pdf2ImageList = new List<BitmapImage>();
             for (int i = 0; i < pageCount; i++)
             {
-                var fileName = string.Format(ImageConstant + i + ".jpg");
+                var fileName = string.Format(filePrefix + i + ".jpg");
 
                 var pageFilePath = string.Format(tempPath + fileName);
 
