@@ -281,6 +281,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.FreeStyleResultTable
                 return;
             }
                 AddFreeStyleResultData(freeStyleTestSet);
+            EnsureElementConditionalVisibility();
 
             _messenger.Send(new DynamicSizeElementDataUpdatedEvent(this));
             Height = double.NaN;
