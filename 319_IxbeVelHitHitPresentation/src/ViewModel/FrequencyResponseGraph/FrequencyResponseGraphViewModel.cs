@@ -88,8 +88,8 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.FrequencyResponseGraph
         }
 
         /// <summary>
-        /// The stored configuration is used when it carries an offset or an SPL axis. When it
-        /// carries neither, the template settings are read instead.
+        /// The stored configuration is used when it carries an SPL axis. When it is missing or
+        /// carries no SPL axis, the template settings are read instead.
         /// </summary>
         protected override void ReadWysiwygConfiguration()
         {
@@ -97,7 +97,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.FrequencyResponseGraph
                 _configurationRepository
                     .GetConfiguration(StandardTestConfigurationId.UniqueId)
                     as IStandardTestConfiguration;
-            if (configuration != null && (!configuration.GainOffset.HasValue && (configuration.SplAxis == null)))
+            if (configuration == null || configuration.SplAxis == null)
             {
                 ReadTemplateSettings();
                 return;
