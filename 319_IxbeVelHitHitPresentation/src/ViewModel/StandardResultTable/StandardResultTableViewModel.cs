@@ -361,6 +361,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.StandardResultTable
             // This refreshes the table right after the settings change.
             _viewModelUpdater.TriggerUpdate<StandardTestLId>();
             _viewModelUpdater.TriggerUpdate<StandardTestRId>();
+            EnsureElementConditionalVisibility();
 
         }
 
@@ -403,12 +404,14 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.StandardResultTable
 
             if (currentTestSet == null)
             {
+                EnsureElementConditionalVisibility();
                 return;
             }
 
             UpdateHeaderText(currentTestSet);
 
             UpdateUIData(currentTestSet);
+            EnsureElementConditionalVisibility();
         }
 
         private void FlushUiData()
