@@ -89,9 +89,9 @@ namespace IxbeVel.Immittance.ConfigurationSettings
         /// </summary>
         public void Reset()
         {
-            // KnownDevices is only ever set from an update, so this assumes one has already
-            // replaced the null it starts with.
-            KnownDevices.Clear();
+            // KnownDevices is only ever set from an update, so it may still hold the null it
+            // starts with.
+            if (KnownDevices != null) KnownDevices.Clear();
             SelectedDevice = null;
             AnnualCalibrationSettings = null;
             // Reset leaves OtoAir-only on, not off, so a fresh state limits the devices shown.
