@@ -111,13 +111,13 @@ namespace IxbeVel.Immittance.DataModel.ETFP
 
         public void Process(AbortETFPCurveCommand cmd)
         {
-            // The in-progress flag is cleared even when the aggregate id does not match, so a
-            // mismatched abort still stops later points for this model from being accepted.
+            // The in-progress flag is cleared only when the aggregate id matches, so an abort
+            // for another model leaves a running curve here untouched.
             if (this.GetEditingAllowed())
             {
-                this._isCurrentCurveBeingMeasured = false;
                 if (cmd.AggregateId == this.Id)
                 {
+                    this._isCurrentCurveBeingMeasured = false;
                     var ev = new ETFPCurveAbortedEvent(this.DefaultReadModel.ModelId);
                     this.Stream.Push(cmd.TransactionId, ev);
                 }
@@ -138,12 +138,17 @@ namespace IxbeVel.Immittance.DataModel.ETFP
 
 
         /// <summary>
-        /// Unlike the other handlers, delete does not compare cmd.AggregateId, so it acts on any
-        /// delete command routed here.
+        /// Like the other handlers, delete compares cmd.AggregateId and ignores delete commands
+        /// meant for another model.
         /// </summary>
         public void Process(DeleteETFPCurveCommand cmd)
         {
             if (!this.GetEditingAllowed())
+            {
+                return;
+            }
+
+            if (cmd.AggregateId != this.Id)
             {
                 return;
             }
