@@ -163,8 +163,8 @@ namespace IxbeVel.Immittance.DataModel.ETFP
 
 
         /// <summary>
-        /// Unlike the other handlers, this one does not take LockObject and does not go through
-        /// AddTest. The whole data set is replaced, so received tests are not deduplicated by ear.
+        /// Unlike the other handlers, this one does not go through AddTest. The whole data set is
+        /// replaced, so received tests are not deduplicated by ear.
         /// </summary>
         public void Process(ETFPCurvesDataReceivedEvent ev)
         {
@@ -173,13 +173,16 @@ namespace IxbeVel.Immittance.DataModel.ETFP
                 return;
             }
 
-            this.DataSet.Clear();
-
-            this.DateOfMeasurement = ev.DateOfMeasurement;
-
-            foreach (ImmutableETFPTest t in ev.Tests)
+            lock (this.LockObject)
             {
-                this.DataSet.Add(new ETFPTest(t));
+                this.DataSet.Clear();
+
+                this.DateOfMeasurement = ev.DateOfMeasurement;
+
+                foreach (ImmutableETFPTest t in ev.Tests)
+                {
+                    this.DataSet.Add(new ETFPTest(t));
+                }
             }
             
         }
