@@ -92,7 +92,7 @@ namespace IxbeVel.Immittance.DataModel.Reflex
                     // ignored.
                     var test = GetTest(ev.TestId, true);
                     DataSet.Remove(test as ReflexTest);
-                    // Thresholds are only marked stale for single-curve deletes.
+                    // Thresholds are marked stale after the curve is removed.
                     _reflexThresholdsNeedsUpdate = true;
                 }
                 // A TestId of -1 removes every curve of the event's reflex type. Other
@@ -100,6 +100,7 @@ namespace IxbeVel.Immittance.DataModel.Reflex
                 if (ev.TestId == -1)
                 {
                     DataSet.RemoveAll(t => t.ReflexType == ev.ReflexType);
+                    _reflexThresholdsNeedsUpdate = true;
                 }
             }
         }
