@@ -39,10 +39,10 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
             }
             else
             {
-                // Without a baseline, magnitude is the raw admittance and phase stays in radians,
-                // not degrees.
+                // Without a baseline, magnitude is the raw admittance and phase is converted
+                // to degrees.
                 this.Deflection = atp.Admittance.Magnitude;
-                this.DeflectionPhase = atp.Admittance.Phase;
+                this.DeflectionPhase = atp.Admittance.Phase * _radToDeg;
             }
         }
 
