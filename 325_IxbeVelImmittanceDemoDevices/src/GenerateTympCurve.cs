@@ -243,7 +243,7 @@ namespace IxbeVel.Immittance.DemoDevices
                 {
                     // Keeps two points before the first one above half the peak, counting from the
                     // end, since the negative sweep runs the list backwards.
-                    backSetup = i - 2;
+                    backSetup = Math.Max(i - 2, 0);
                     break;
                 }
             }
