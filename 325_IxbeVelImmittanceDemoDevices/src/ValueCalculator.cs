@@ -117,7 +117,7 @@ namespace IxbeVel.Immittance.DemoDevices
             }
             if ((peakPoint.Admittance.Magnitude - ecv.Magnitude) > _normHighAdmittance)
             {
-                return TympType.TypeB;
+                return TympType.TypeAd;
             }
             if ((peakPoint.Admittance.Magnitude - ecv.Magnitude) > _normLowAdmittance)
             {
@@ -134,7 +134,7 @@ namespace IxbeVel.Immittance.DemoDevices
             {
                 if ((peakPoint.Admittance.Magnitude - ecv.Magnitude) > pressureDif)
                 {
-                    return TympType.TypeAd;
+                    return TympType.TypeAs;
                 }
             }
             
