@@ -274,9 +274,8 @@ namespace IxbeVel.Immittance.DemoDevices
         {
             string currentProcess = Process.GetCurrentProcess().ProcessName;
             Logger.WriteVerbose("ShouldWeShowControlWindow says: currentProcess.ProcessName = " + currentProcess);
-            // Case-sensitive match on the process name; a host whose name holds "oto" in lower
-            // case gets no window.
-            return currentProcess.Contains("OTO");
+            // Case-insensitive match on the process name.
+            return currentProcess.IndexOf("OTO", StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
         /// <summary>
