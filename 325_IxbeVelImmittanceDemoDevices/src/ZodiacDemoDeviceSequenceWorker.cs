@@ -19,6 +19,7 @@ namespace IxbeVel.Immittance.DemoDevices
         private Thread _sequenceThread;
         private IList<IDeviceSettings> _sequenceMeasurements;
         private bool _sequenceStopRequested;
+        [ThreadStatic] private static bool _runAborted;
         private bool _isSequence;
         private AutoResetEvent _sequenceStepCompletedSignal;
 
@@ -95,8 +96,9 @@ namespace IxbeVel.Immittance.DemoDevices
             _owner.LogVerbose("SequenceWorker started");
             _sequenceDataSink.StatusChanged(_isSequence ? SequenceStateEnum.Start : SequenceStateEnum.StepStart);
             PerformMeasurements();
-            _sequenceDataSink.StatusChanged(_isSequence ? SequenceStateEnum.Complete : SequenceStateEnum.StepComplete);
-            _sequenceThread = null;
+            if (!_runAborted)
+                _sequenceDataSink.StatusChanged(_isSequence ? SequenceStateEnum.Complete : SequenceStateEnum.StepComplete);
+            Interlocked.CompareExchange(ref _sequenceThread, null, Thread.CurrentThread);
             _currentMeasurementType = null;
             _owner.LogVerbose("SequenceWorker Completed");
         }
@@ -152,14 +154,16 @@ namespace IxbeVel.Immittance.DemoDevices
                 // ends the run.
                 if (!_sequenceStepCompletedSignal.WaitOne(600000))
                 {
+                    _runAborted = true;
                     _sequenceDataSink.StatusChanged(SequenceStateEnum.Abort); // was terminated
                     _owner.LogVerbose("SequenceWorker Aborted");
                     return; // Aborted
                 }
                 // A stop request wakes the wait like a normal completion, so it is checked after
                 // every step.
-                if (_sequenceStopRequested)
+                if (_sequenceStopRequested || _sequenceThread != Thread.CurrentThread)
                 {
+                    _runAborted = true;
                     _sequenceDataSink.StatusChanged(SequenceStateEnum.Abort); // was terminated
                     _owner.LogVerbose("SequenceWorker Aborted");
                     _sequenceStopRequested = false;
