@@ -229,7 +229,7 @@ namespace IxbeVel.Immittance.DeviceValues
             // The latest test for the selected ear, skipping SearchTpp sweeps. The result is null
             // when no such test exists.
             var newTest = this._tympController.GetCurrentModel()
-                .Tests.Where(
+                ?.Tests.Where(
                     t => 
                         t.Ear == this._generalMs.Ear
                         && t.SweepSpeed != TympSweepSpeed.SearchTpp)
@@ -279,9 +279,9 @@ namespace IxbeVel.Immittance.DeviceValues
             {
                 lock (this._lockObject)
                 {
-                    // AsReadOnly wraps the list instead of copying it. Callers see later inserts
-                    // and removals on the same list until Process replaces it.
-                    return this._admittanceTimePoints.AsReadOnly();
+                    // A copy is taken under the lock, so callers see a stable snapshot that later
+                    // inserts and removals do not change.
+                    return this._admittanceTimePoints.ToList().AsReadOnly();
                 }
             }
         }
@@ -306,8 +306,9 @@ namespace IxbeVel.Immittance.DeviceValues
                 lock (this._lockObject)
                 {
                     // A new list is assigned rather than cleared. Views handed out earlier keep
-                    // the old points. _totalTime and _previous are not touched here.
+                    // the old points. _totalTime restarts at 0; _previous is not touched here.
                     this._admittanceTimePoints = new List<AdmittanceTimePoint>();
+                    this._totalTime = 0;
                 }
             }
 
