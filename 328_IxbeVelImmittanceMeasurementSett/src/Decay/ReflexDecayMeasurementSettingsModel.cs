@@ -116,9 +116,12 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
                     {
                         // create event and push it out...
                         validatedSettings.Add(ReflexDecayMeasurementSettingId.MaxAllowedStimulusLevel, newMaxAllowedStimulusLevel);
-                        if (_measurementSettingsQueryModel.ManualStimulusLevel > newMaxAllowedStimulusLevel)
+                        double manualLevel = validatedSettings.ContainsKey(ReflexDecayMeasurementSettingId.ManualStimulusLevel)
+                            ? Convert.ToDouble(validatedSettings[ReflexDecayMeasurementSettingId.ManualStimulusLevel])
+                            : _measurementSettingsQueryModel.ManualStimulusLevel;
+                        if (manualLevel > newMaxAllowedStimulusLevel)
                         {
-                            validatedSettings.Add(ReflexDecayMeasurementSettingId.ManualStimulusLevel, (double)newMaxAllowedStimulusLevel);
+                            validatedSettings[ReflexDecayMeasurementSettingId.ManualStimulusLevel] = (double)newMaxAllowedStimulusLevel;
                         }
                     }
                 }
