@@ -37,7 +37,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.ETFP
             // Defaults come from validating a null for every setting id, so each setting starts at
             // its default value from ETFPDefaultValues.
             var defaultSettings = new ETFPMeasurementSettingsResetEvent(_validator.CreateDefaultSettings());
-            _stream.Initialize(TympMeasurementSettingsModelId.UniqueId, new IEvent<SettingsModelId>[] { defaultSettings }, defaultSettings);
+            _stream.Initialize(ETFPMeasurementSettingsModelId.UniqueId, new IEvent<SettingsModelId>[] { defaultSettings }, defaultSettings);
 
             _messenger = messenger;
 
