@@ -306,12 +306,10 @@ namespace IxbeVel.Immittance.MeasurementSettings.Screening
                 return null;
             }
 
-            const double invalidValue = 80;
-
-            // Null returns 80 as a double, while a non-null value is cast to int and clamped; the
-            // two paths give different types.
+            // Null returns the configured default, while a non-null value is cast to int and
+            // clamped.
             return newValueObject == null
-                ? (object)invalidValue
+                ? (object)_defaultValues.GetMaxNumberOfPresentationsDefault()
                 : ValidationUtil.EnsureRange(
                     ValidationUtil.SafeCast<int>(newValueObject, _defaultValues.GetMaxNumberOfPresentationsDefault(),
                         _log),
