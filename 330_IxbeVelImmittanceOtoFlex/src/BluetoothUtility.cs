@@ -81,6 +81,7 @@ namespace IxbeVel.Immittance.OtoFlex
 			foreach (var provider in _orderedList)
 			{
 				CurrentProvider = provider;
+				_scanErrorCodes[_currentProviderIndex] = ScanErrorCode.NoFail;
 				provider.DeviceScan("OTOflex ", action == ScanAction.AddRepair, new int[] { 0x0110 });
 
 				// The code above blocks the thread until the deviceScan ends.
