@@ -90,9 +90,10 @@ namespace IxbeVel.Immittance.OtoFlex
 				case OtoFlexTestType.ReflexAutoDecay:
 				case OtoFlexTestType.ReflexManualDecay:
 					return ReflexType.Decay;
-				case OtoFlexTestType.ReflexLatency:
 				case OtoFlexTestType.ReflexMonitoring:
-				// Latency and monitoring have no matching ReflexType, so they are rejected
+					return ReflexType.Monitoring;
+				case OtoFlexTestType.ReflexLatency:
+				// Latency has no matching ReflexType, so it is rejected
 				// together with unknown values.
 				default:
 					throw new ArgumentOutOfRangeException("otoFlexTestType");
