@@ -188,6 +188,11 @@ namespace IxbeVel.Immittance.OtoFlex
             ExecuteCommand(new SetOtoFlexObjectCommand(OtoFlexObjectId.Ear, (int)ReflexDeviceSettings.Ear));
             ExecuteCommand(new SetOtoFlexObjectCommand(OtoFlexObjectId.MeasIndex, 1));
             ExecuteCommand(new SetOtoFlexObjectCommand(OtoFlexObjectId.TestType, (int)OTOFlexConverter.ReflexTypeToTestType(_currentReflexType, settings.UseManualSettings)));
+            ExecuteCommand(new SetDeviceSettingsCommand(
+                _tympDeviceSettings,
+                _reflexScreeningDeviceSettings,
+                _reflexThresholdDeviceSettings,
+                _reflexDecayDeviceSettings));
             ExecuteCommand(new SetOtoFlexObjectCommand(OtoFlexObjectId.RunningState, (int)OtoFlexRunningState.Run));
         }
 
@@ -456,7 +461,7 @@ namespace IxbeVel.Immittance.OtoFlex
                                                 IxbeVel.Immittance.Interface.Reflex.ReflexMeasCond reflexMeasCond = OtoFlexPayloadHelper.ExtractInfo(element, ref idx);
                                                 _currentSignalType = reflexMeasCond.StimulusType;
 
-                                                _reflexDataSink.ReflexCurveStarted(Ear.Right,
+                                                _reflexDataSink.ReflexCurveStarted(ReflexDeviceSettings.Ear,
                                                                                    ProbeType.ControlManual, reflexMeasCond);
 
                                                 break;
@@ -569,9 +574,9 @@ namespace IxbeVel.Immittance.OtoFlex
                                                         // on. It still uses up an index.
                                                         if (timeMsec != -32767)
                                                         {
-                                                            // This keeps the sample with the smallest magnitude
+                                                            // This keeps the sample with the largest magnitude
                                                             // seen so far in this curve.
-                                                            if (admittance.Magnitude < _maxDeflection.Magnitude)
+                                                            if (admittance.Magnitude > _maxDeflection.Magnitude)
                                                                 _maxDeflection = new Complex(admittance.Real, admittance.Imaginary);
                                                             reflexpoints.Add(new AdmittanceTimePoint(timeSec, admittance));
                                                         }
@@ -883,8 +888,8 @@ namespace IxbeVel.Immittance.OtoFlex
 
             // Get packet
             byte[] packet = new byte[payloadSize + 10];
-            // This dequeues exactly one packet. Extra bytes from the next packet stay queued, but
-            // they are only parsed when more bytes arrive.
+            // This dequeues exactly one packet. Extra bytes from the next packet stay queued and
+            // are parsed after this packet is handled.
             for (int i = 0; i < payloadSize + 10; i++)
             {
                 _receiveBuffer.TryDequeue(out packet[i]);
@@ -940,6 +945,8 @@ namespace IxbeVel.Immittance.OtoFlex
                 default:
                     throw new Exception("Unexpected packet type: " + temp[7]);
             }
+
+            InterpretPacket(new byte[0]);
         }
 
         private void SerialComEventSet_PortClosed(bool obj)
