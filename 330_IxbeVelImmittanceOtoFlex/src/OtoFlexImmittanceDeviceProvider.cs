@@ -126,9 +126,12 @@ namespace IxbeVel.Immittance.OtoFlex
         /// </summary>
         public IEnumerable<IImmittanceDevice> GetImmittanceDevices()
         {
-            // Returns the live dictionary values rather than a copy, so devices added later by a
-            // scan show up in it.
-            return _devices.Values;
+            // Returns a copy of the dictionary values taken under the lock, so a scan adding a
+            // device does not disturb a caller enumerating the result.
+            lock (_devices)
+            {
+                return _devices.Values.ToList();
+            }
         }
 
         /// <summary>
@@ -254,9 +257,12 @@ namespace IxbeVel.Immittance.OtoFlex
                 // Uses the same key rule as the saved devices, so a rediscovered saved device is
                 // not added twice.
                 var key = string.IsNullOrEmpty(newDevice.DeviceInfo.MACAddress) ? newDevice.DeviceInfo.ComPort : newDevice.DeviceInfo.MACAddress;
-                if (!_devices.ContainsKey(key))
+                lock (_devices)
                 {
-                    _devices.Add(key, newDevice);
+                    if (!_devices.ContainsKey(key))
+                    {
+                        _devices.Add(key, newDevice);
+                    }
                 }
             }
         }
