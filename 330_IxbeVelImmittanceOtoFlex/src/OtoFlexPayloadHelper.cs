@@ -58,7 +58,7 @@ namespace IxbeVel.Immittance.OtoFlex
             }
 
             long value = (((int)buffer[index]) * 65536 + ((int)buffer[index + 1]) * 256 + ((int)buffer[index + 2])
-                            + ((int)buffer[index + 5]) * 16777216 );
+                            + ((long)buffer[index + 5]) * 16777216 );
 
             index += 6;
 
