@@ -42,7 +42,7 @@ namespace IxbeVel.Immittance.Presentation
 
             // Both events rebuild the list. Dispose unregisters them so the messenger no longer
             // calls back into a discarded view model.
-            if (_messenger != null)
+            if (_messenger != null && _deviceDetailsProvider != null)
             {
                 _messenger.Register<DeviceConnectionStateChangedEvent>(this, HandleEvent);
                 _messenger.Register<HardwareInfoUpdatedEvent>(this, HandleEvent);
