@@ -27,9 +27,13 @@ namespace IxbeVel.Immittance.Presentation.Converters
       Ear ear = (Ear)value;
       switch (ear)
       {
-        // Unspecified throws even when ShowBlackForUnspecified is set; black is only returned for
-        // values outside the named cases.
+        // Unspecified throws unless ShowBlackForUnspecified is set; black is also returned for
+        // values outside the named cases when it is set.
         case Ear.Unspecified:
+          if (ShowBlackForUnspecified)
+          {
+            return Brushes.Black;
+          }
           throw new ArgumentOutOfRangeException("I can't handle Ear.Unspecified.");
         case Ear.Left:
           return Brushes.Blue;
