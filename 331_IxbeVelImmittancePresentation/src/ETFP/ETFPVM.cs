@@ -266,7 +266,7 @@ namespace IxbeVel.Immittance.Presentation.ETFP
             // Otherwise test is null when that ear has no test, and that null is still passed to
             // the updaters below.
             var readModel = _etfpController.GetCurrentModel();
-            var test = readModel.Tests.SingleOrDefault(t => t.Ear == SelectedEar);
+            var test = readModel != null ? readModel.Tests.SingleOrDefault(t => t.Ear == SelectedEar) : null;
 
             if (readModel != null && test != null)
             {
