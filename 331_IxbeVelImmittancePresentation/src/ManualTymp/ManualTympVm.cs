@@ -302,10 +302,10 @@ namespace IxbeVel.Immittance.Presentation.ManualTymp
                 // The confirmed value updates both the graph and the baseline, so the echo of this
                 // setting does not trigger another send.
                 TympGraphVmInManualTymp.Pressure = _previousPressure = desiredPressure.Value;
-                // && binds tighter than ||. Normal status needs the screen to be active, but
-                // Sealed or NotInsertedInEar sends the pressure command even when it is inactive.
-                if (IsManualTympActive && _onlineValues.ProbeStatus == ProbeStatus.Normal ||
-                    (_onlineValues.ProbeStatus == ProbeStatus.Sealed || _onlineValues.ProbeStatus == ProbeStatus.NotInsertedInEar))
+                // The pressure command is sent only while the screen is active and the status is
+                // Normal, Sealed or NotInsertedInEar.
+                if (IsManualTympActive && (_onlineValues.ProbeStatus == ProbeStatus.Normal ||
+                    (_onlineValues.ProbeStatus == ProbeStatus.Sealed || _onlineValues.ProbeStatus == ProbeStatus.NotInsertedInEar)))
                 {
                     _messenger.Send(new UpdatePressureCommand(new TransactionId(), MeasurementHandlerId.UniqueId,
                         desiredPressure.Value, true));
