@@ -103,10 +103,10 @@ namespace IxbeVel.Immittance.Presentation
                 if (_onlineValues.ProbeStatus == ProbeStatus.SweepingPressureResetPressure
                     || _onlineValues.ProbeStatus == ProbeStatus.ManualTymOpposite)
                 {
-                    // The offset is read back from the settings object, not from NewValue, so if
-                    // the settings command has not been applied yet this still uses the old
-                    // offset. Example: CurrentTpp -50 with offset 5 gives a target of -45.
-                    var pressure = _onlineValues.CurrentTpp + _generalMeasurementSettings.PressureOffset;
+                    // The offset is taken from NewValue, not read back from the settings object, so
+                    // the target uses the new offset even before the settings command is applied.
+                    // Example: CurrentTpp -50 with offset 5 gives a target of -45.
+                    var pressure = _onlineValues.CurrentTpp + (double)eventArgs.NewValue;
                     _messenger.Send(new UpdatePressureCommand(new TransactionId(), MeasurementHandlerId.UniqueId, pressure,
                         true));
                 }
