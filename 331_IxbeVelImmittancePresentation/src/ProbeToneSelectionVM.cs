@@ -134,6 +134,7 @@ namespace IxbeVel.Immittance.Presentation
         {
             UpdateProbeToneAvailability();
             EnableOrDisableFrequencies();
+            _stepListView.Refresh();
             UpdateProbeTone();
         }
 
@@ -141,6 +142,7 @@ namespace IxbeVel.Immittance.Presentation
         {
             UpdateProbeToneAvailability();
             EnableOrDisableFrequencies();
+            _stepListView.Refresh();
             UpdateProbeTone();
         }
 
