@@ -473,6 +473,10 @@ namespace IxbeVel.Immittance.Presentation.Reflex
         {
             // select the delivered object
             UpdateReflexModel(reflexId);
+            if (_currentReflex == null)
+            {
+                return;
+            }
 
             // get the decay test results to information for the graphs and separate table
             var decayTests = _currentReflex.ReflexTests.GetMatchingTests(t => t.ReflexType == ReflexType.Decay);
@@ -619,19 +623,19 @@ namespace IxbeVel.Immittance.Presentation.Reflex
                 ClearDeflectionsMarkers();
                 return;
             }
-            // Marker values are in post-stimulus time, but the model stores half-deflection from
-            // the stimulus. The upper clamp therefore adds PreTime to the graph's XMax. For
-            // example, with XMax 10 and PreTime 0.5, maxTime is 10.5.
-            var maxTime = decayGraph.XMax + test.PreTime; // We need to store half-deflection from stimulus, however we are showing half-deflection in post-stimulus time range
+            // Marker values and the stored half-deflection time are both in post-stimulus time
+            // (the graph draws the marker at the stored value), so the clamp uses the graph's own
+            // bounds. For example, with XMax 10, maxTime is 10.
+            var maxTime = decayGraph.XMax;
             var minTime = decayGraph.XMin > 0 ? decayGraph.XMin : 0;
             double stimBeginTime = int.MinValue;
 
             var stimBeginMarker = decayGraph.MarkerShapes.FirstOrDefault(f => f is StimBeginShape) as StimBeginShape;
             if(stimBeginMarker != null)
             {
-                stimBeginTime = stimBeginMarker.Value + test.PreTime; // We need to store half-deflection from stimulus, however we are showing half-deflection in post-stimulus time range
+                stimBeginTime = stimBeginMarker.Value;
                 // The half-deflection time may not precede stimulus onset. The lower clamp is the
-                // shifted stim-begin value, or 0 if that value is negative.
+                // stim-begin value, or 0 if that value is negative.
                 minTime = (stimBeginTime >= 0)? stimBeginTime : 0; // stimBeginTime must be positive, otherwise the half-deflection time should be set after stimulus beginning - we do not allow the half-deflection time to be set before stimulus beginning
             }
 
