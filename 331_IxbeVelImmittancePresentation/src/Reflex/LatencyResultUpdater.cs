@@ -94,6 +94,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
             // Groups come as (probe tone, ear, tests); a group only fills a table if the matching
             // sub-table exists after trimming.
             var testsGroupedByProbeToneAndEar = ((IReflexTests)new ReflexTests(newTests)).GetPartitionByProbeToneFrequencyAndEar();
+            System.Array.ForEach(ResultsTable.ProbeSignalResults.ToArray(), subtable => subtable.ClearResults());
             foreach (var keyValuePair in testsGroupedByProbeToneAndEar)
             {
                 var probeToneFreq = keyValuePair.Item1;
