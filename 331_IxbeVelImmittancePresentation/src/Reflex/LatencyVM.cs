@@ -416,13 +416,11 @@ namespace IxbeVel.Immittance.Presentation.Reflex
             if (ev.ReflexType != ReflexType.LatencyCurve)
                 return;
 
-            // The live-graph labels come from the last stored latency test for the ear, if there
-            // is one, and are left unchanged when there is none.
-            if (ReflexLatencyTestToShow != null)
+            // The live-graph labels come from the measurement conditions of the curve being started.
             {
-                ProbeToneFrequencyInLiveGraph = (double)ReflexLatencyTestToShow.ProbeToneFrequency;
-                StimulusOutputInLiveGraph = ReflexLatencyTestToShow.StimulusOutput;
-                ReflexSignalTypeInLiveGraph = EnumUtil.ReflexSignalTypeToString(ReflexLatencyTestToShow.StimulusType);
+                ProbeToneFrequencyInLiveGraph = (double)ev.ReflexMeasCond.ProbeToneFrequency;
+                StimulusOutputInLiveGraph = ev.ReflexMeasCond.StimulusOutput;
+                ReflexSignalTypeInLiveGraph = EnumUtil.ReflexSignalTypeToString(ev.ReflexMeasCond.StimulusType);
             }
 
             // IsMeasuring is set to false on completion or abort of a latency curve, never on
