@@ -237,6 +237,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
                 runningTime += (test.PreTime + test.StimTime + test.PostTime);
                 if (null != currentGraph && runningTime > currentGraph.XMax)
                 {
+                    currentGraph.RemoveFromTail(index.ShapeIndex);
                     // A page is reused if one exists at this index; otherwise a new one is
                     // created. A new page gets the criteria lines right away, because
                     // UpdateReflexCriteria only touched the pages that existed when it ran.
