@@ -70,8 +70,12 @@ namespace IxbeVel.Immittance.Presentation.Reflex
         [ExcludeFromCodeCoverage]
         private void ReflexSignalTypeChangedCommandExecute(SelectionChangedEventArgs e)
         {
-            // Only the first added item is read. A selection change with no added item would throw
-            // here.
+            // Only the first added item is read. A selection change with no added item sends
+            // nothing.
+            if (e.AddedItems.Count == 0)
+            {
+                return;
+            }
             ReflexSignalType signalType = ((KeyValuePair<ReflexSignalType, string>)e.AddedItems[0]).Key;
             var dict = new Dictionary<ReflexDecayMeasurementSettingId, object> { { ReflexDecayMeasurementSettingId.ManualSignalType, signalType} };
             SetReflexDecayMeasurementSettingsCommand command = new SetReflexDecayMeasurementSettingsCommand(new TransactionId(), dict);
