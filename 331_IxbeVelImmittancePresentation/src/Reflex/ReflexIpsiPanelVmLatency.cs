@@ -122,7 +122,11 @@ namespace IxbeVel.Immittance.Presentation.Reflex
         [ExcludeFromCodeCoverage]
         private void ReflexSignalTypeChangedCommandExecute(SelectionChangedEventArgs e)
         {
-            // Only the first added item is read. An empty selection change would throw here.
+            // Only the first added item is read. An empty selection change sends nothing.
+            if (e.AddedItems.Count == 0)
+            {
+                return;
+            }
             ReflexSignalType signalType = ((KeyValuePair <ReflexSignalType, string>)e.AddedItems[0]).Key;
             var dict = new Dictionary<ReflexLatencyMeasurementSettingId, object> { { ReflexLatencyMeasurementSettingId.ManualSignalType, signalType } };
             SetReflexLatencyMeasurementSettingsCommand command = new SetReflexLatencyMeasurementSettingsCommand(new TransactionId(), dict);
