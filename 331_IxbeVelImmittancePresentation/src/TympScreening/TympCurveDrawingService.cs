@@ -55,7 +55,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
             // The dash array depends on the thickness, so thickness is worked out first; a null
             // dash array means a solid line, which picks the solid alpha table.
             DoubleCollection dashArray = quantity.GetDashArray(lineThickness);
-            Brush brush = GetBrush(curveNumber, isIncluded, isVisible, dashArray == null, isReflex);
+            Brush brush = GetBrush(curveNumber, isIncluded, isVisible, dashArray != null, isReflex);
             curveShape.SetFormatting(brush, lineThickness, 0, dashArray);
             curveShape.SetLine(valuePoints);
 
