@@ -457,7 +457,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
         private TympGraphVm GetViewModelWithMostTympCurves()
         {
             // Callers must add at least one view model first. SetHorizontalScaleOnGraph, reached
-            // through UpdateCurves, throws here when the list is empty.
+            // through UpdateCurves, skips this call when the list is empty.
             var count = _viewModels.Count();
             if (count == 0)
             {
@@ -1029,6 +1029,11 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
 
         private void SetHorizontalScaleOnGraph()
         {
+            if (_viewModels.Count == 0)
+            {
+                return;
+            }
+
             PressureScaleCalculator pressureCalculator = new PressureScaleCalculator(GetViewModelWithMostTympCurves(), _tympScreeningVo);
             bool useDefaultPressureScale = pressureCalculator.GetPressureScale();
             SetPressureScale(useDefaultPressureScale);
