@@ -102,6 +102,7 @@ namespace IxbeVel.Immittance.Reporting.Etfp
             //TestID and ETFP ID are the same in this case
             if (etfp == null || etfp.Tests == null)
             {
+                FillShape(null);
                 return;
             }
             // SingleOrDefault throws if more than one test has the same ear.
