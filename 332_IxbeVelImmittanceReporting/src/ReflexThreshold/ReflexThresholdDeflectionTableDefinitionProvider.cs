@@ -96,8 +96,8 @@ namespace IxbeVel.Immittance.Reporting.ReflexThreshold
         {
             return new List<EnumSettingValueVO>
             {
-                new EnumSettingValueVO(Ear.Right.ToString(), Properties.Resource.SideLeft),
-                new EnumSettingValueVO(Ear.Left.ToString(), Properties.Resource.SideRight)
+                new EnumSettingValueVO(Ear.Right.ToString(), Properties.Resource.SideRight),
+                new EnumSettingValueVO(Ear.Left.ToString(), Properties.Resource.SideLeft)
             };
         }
 
