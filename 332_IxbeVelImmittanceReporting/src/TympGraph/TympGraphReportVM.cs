@@ -185,7 +185,7 @@ namespace IxbeVel.Immittance.Reporting.TympGraph
             SetNormArea(probeToneFrequency);
 
             //Determine vertical scale and update
-            GraphVM.ShowNormArea = _showNormArea && _baselineCompensation == BaselineCompensation.Baselined;
+            GraphVM.ShowNormArea = _showNormArea && _baselineCompensation == BaselineCompensation.Baselined && _currentNormArea?.NormPolygonPoints != null;
             DoubleCollection verticalScale;
             if (_autoScale)
             {
