@@ -75,6 +75,15 @@ namespace Framework.Tests
         }
 
         [Test]
+        public void AChildContainerResolvesATypeTheParentHasNotResolvedYet()
+        {
+            var container = ContainerFromCache(null);
+            var child = (JalvetroUnityContainer)container.CreateChildContainer();
+
+            Assert.IsNotNull(child.TryResolve<IRestartService>());
+        }
+
+        [Test]
         public void OnlyAssembliesWithAnAcceptedKeyAreRegistered()
         {
             var container = ContainerFromCache(new List<byte[]> { new byte[] { 1, 2, 3 } });
