@@ -148,7 +148,16 @@ namespace NorsaVel.DataModel
             var receiver = new RemoteStreamReceiver<TModelId>(modelId, _eventReceiveQueue, _modelRepositoryIfType, "HandleRemoteStreamEvents");
             // The server pushes this model's events back to the event receive queue, calling
             // HandleRemoteStreamEvents.
-            Call<Void>("RegisterRemoteStream", receiver);
+            try
+            {
+                Call<Void>("RegisterRemoteStream", receiver);
+            }
+            catch
+            {
+                _readModels.Remove(modelId);
+                _streams.Remove(modelId);
+                throw;
+            }
             return returnValue;
         }
 
