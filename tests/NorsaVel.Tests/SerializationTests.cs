@@ -52,6 +52,42 @@ namespace NorsaVel.Tests
         public TestPoint Best { get; set; }
     }
 
+    [Compression(Compression.No)]
+    public class TestPlainPart
+    {
+        public int Value { get; set; }
+    }
+
+    [Compression(Compression.Yes)]
+    public class TestZippedPart
+    {
+        public int Value { get; set; }
+    }
+
+    /// <summary>A compressed record whose parts switch compression off and on again.</summary>
+    [Compression(Compression.Yes)]
+    public class TestMixedRecord
+    {
+        public int First { get; set; }
+        public TestPlainPart Plain { get; set; } = new TestPlainPart();
+        public TestZippedPart Zipped { get; set; } = new TestZippedPart();
+        public TestPlainPart PlainAgain { get; set; } = new TestPlainPart();
+        public int Last { get; set; }
+    }
+
+    public struct TestRange
+    {
+        public double Low { get; set; }
+        public double High { get; set; }
+    }
+
+    public class TestCalibration
+    {
+        public decimal Gain { get; set; }
+        public TestRange Range { get; set; }
+        public string[] Transducers { get; set; } = new string[2];
+    }
+
     [TestFixture]
     public class SerializationTests
     {
@@ -124,6 +160,34 @@ namespace NorsaVel.Tests
         {
             Assert.Throws<ArgumentException>(() =>
                 new BinarySerializerBase().Serialize(new MemoryStream(), new UntypedRecord { Value = 3 }, typeof(UntypedRecord)));
+        }
+
+        [Test]
+        public void ARecordWhoseCompressionGoesOffAndOnAgainRoundTrips()
+        {
+            var record = new TestMixedRecord { First = 1, Last = 5 };
+            record.Plain.Value = 2;
+            record.Zipped.Value = 3;
+            record.PlainAgain.Value = 4;
+
+            var back = (TestMixedRecord)RoundTrip(record, typeof(TestMixedRecord));
+
+            Assert.AreEqual(new[] { 1, 2, 3, 4, 5 }, new[] { back.First, back.Plain.Value, back.Zipped.Value, back.PlainAgain.Value, back.Last });
+        }
+
+        [Test]
+        public void DecimalStructAndStringArrayPropertiesRoundTrip()
+        {
+            var calibration = new TestCalibration { Gain = 12.5m, Range = new TestRange { Low = -10, High = 120 } };
+            calibration.Transducers[0] = "TDH39";
+            calibration.Transducers[1] = "B71";
+
+            var back = (TestCalibration)RoundTrip(calibration, typeof(TestCalibration));
+
+            Assert.AreEqual(12.5m, back.Gain);
+            Assert.AreEqual(-10, back.Range.Low);
+            Assert.AreEqual(120, back.Range.High);
+            Assert.AreEqual(new[] { "TDH39", "B71" }, back.Transducers);
         }
 
         [Test]
