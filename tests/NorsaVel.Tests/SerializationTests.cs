@@ -191,6 +191,15 @@ namespace NorsaVel.Tests
         }
 
         [Test]
+        public void AddingToAVarListReturnsTheItemsIndex()
+        {
+            System.Collections.IList points = new VarList<TestPoint>();
+
+            Assert.AreEqual(0, points.Add(new TestPoint()));
+            Assert.AreEqual(1, points.Add(new TestPoint()));
+        }
+
+        [Test]
         public void DeepCloneCopiesListsAndNestedObjects()
         {
             var source = new Listed { Name = "curve", Best = new TestPoint { Frequency = 2000, Level = 10 } };
