@@ -88,6 +88,11 @@ namespace NorsaVel.Tests
         public string[] Transducers { get; set; } = new string[2];
     }
 
+    public class TestNotes
+    {
+        public List<string> Lines { get; set; } = new List<string>();
+    }
+
     [TestFixture]
     public class SerializationTests
     {
@@ -197,6 +202,18 @@ namespace NorsaVel.Tests
 
             Assert.AreEqual(0, points.Add(new TestPoint()));
             Assert.AreEqual(1, points.Add(new TestPoint()));
+        }
+
+        [Test]
+        public void DeepCloneCopiesStringListsAndNullLists()
+        {
+            var notes = new TestNotes();
+            notes.Lines.Add("left ear first");
+            var clone = (TestNotes)Clone.DeepClone(notes);
+            Assert.AreEqual(new[] { "left ear first" }, clone.Lines);
+
+            var listed = (Listed)Clone.DeepClone(new Listed { Name = "empty", Points = null });
+            Assert.IsNull(listed.Points);
         }
 
         [Test]
