@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BriteMex.Plugin.Aud.Data.Configuration;
@@ -40,6 +41,16 @@ namespace Aud.Tests
                 CtrlCursor.Show(view);
                 Assert.AreEqual(Cursors.Default, view.Cursor);
             }
+        }
+
+        [Test]
+        public void ReadingTheReferenceChirpLeavesTheFileFree()
+        {
+            var file = Functions.GetFileFrom_CalibrationSounds("RT_Chirp_2048_100-16k.wav");
+            Functions.ReadWavFile(file);
+
+            // no handle of the read is left open on the file
+            using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None)) { }
         }
 
         [Test]
