@@ -217,6 +217,16 @@ namespace NorsaVel.Tests
         }
 
         [Test]
+        public void DeepCloneCopiesAListOfNumbers()
+        {
+            var levels = (VarList<double>)new[] { 20.0, 35.0 };
+
+            var clone = (VarList<double>)Clone.DeepClone(levels);
+
+            Assert.AreEqual(new[] { 20.0, 35.0 }, clone.ToArray());
+        }
+
+        [Test]
         public void DeepCloneCopiesListsAndNestedObjects()
         {
             var source = new Listed { Name = "curve", Best = new TestPoint { Frequency = 2000, Level = 10 } };
