@@ -558,13 +558,13 @@ namespace BriteMex.Plugin.Rem.UI.ProbeDepthIndicator.Shapes
             if (d < 0)
             {
                 // The invariant culture keeps "." as the decimal separator so the Replace works
-                // under any locale. Output in exponent form such as "1E-05" still contains "-",
-                // which Name does not accept.
-                var value = (-d).ToString(System.Globalization.CultureInfo.InvariantCulture).Replace(".", "c");
+                // under any locale. Output in exponent form such as "1E-05" has its sign written
+                // as "m" or "p", because Name does not accept "-" or "+".
+                var value = (-d).ToString(System.Globalization.CultureInfo.InvariantCulture).Replace(".", "c").Replace("-", "m").Replace("+", "p");
                 return "Minus" + value;
             }
 
-            return d.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace(".", "c");
+            return d.ToString(System.Globalization.CultureInfo.InvariantCulture).Replace(".", "c").Replace("-", "m").Replace("+", "p");
         }
 
         #endregion
