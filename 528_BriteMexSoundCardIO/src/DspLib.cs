@@ -515,9 +515,12 @@ namespace BriteMex.SoundCardIO
     /// </summary>
     private static void ensureKeyInIsoRConvertCache(CIsoRConvertId key)
     {
-      if (isoRConvertCache.ContainsKey(key))
+      lock (isoRConvertCache)
       {
-        return;
+        if (isoRConvertCache.ContainsKey(key))
+        {
+          return;
+        }
       }
       int fftL = key.FftSize;
       double frequencyResolution = key.FrequencyResolution;
@@ -596,8 +599,9 @@ namespace BriteMex.SoundCardIO
           }
         }
 
-        // A table entry is kept only when a band beyond the touched ones was found. The stored
-        // range covers index through outsideIndex inclusive.
+        // A run that reaches the last band has no band beyond it, so it ends at the last band.
+        // The stored range covers index through outsideIndex inclusive.
+        if (index.HasValue && !outsideIndex.HasValue) outsideIndex = isorLength - 1;
         if (index.HasValue && outsideIndex.HasValue)
         {
           double[] a = new double[outsideIndex.Value - index.Value + 1];
@@ -609,7 +613,10 @@ namespace BriteMex.SoundCardIO
           vals[nfft] = new FrequencyConvertValues() { index = 0, values = new double[0] };
         }
       }
-      isoRConvertCache.Add(key, vals);
+      lock (isoRConvertCache)
+      {
+        if (!isoRConvertCache.ContainsKey(key)) isoRConvertCache.Add(key, vals);
+      }
       OdsTrace.Instance.WriteVerbose("DspLib.ensureKeyInIsoRConvertCache cached values for key: " + key);
     }
 
@@ -646,7 +653,8 @@ namespace BriteMex.SoundCardIO
       // separate cached tables.
       CIsoRConvertId key = new CIsoRConvertId(frequencyResolution, fftL, isoRSeries);
       ensureKeyInIsoRConvertCache(key);
-      FrequencyConvertValues[] vals = isoRConvertCache[key];
+      FrequencyConvertValues[] vals;
+      lock (isoRConvertCache) vals = isoRConvertCache[key];
 
       for (int nfft = 1; nfft < fftL; nfft++)
       {
