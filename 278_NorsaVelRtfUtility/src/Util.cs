@@ -71,7 +71,9 @@ namespace NorsaVel.RtfUtility
                 using (MemoryStream buffer = new MemoryStream())
                 {
                     XamlWriter.Save(r1, buffer);
+                    long packageStart = buffer.Position;
                     r1.Save(buffer, DataFormats.XamlPackage);
+                    buffer.Position = packageStart;
                     TextRange r2 = new TextRange(to.ContentEnd, to.ContentEnd);
                     r2.Load(buffer, DataFormats.XamlPackage);
                 }
@@ -89,7 +91,9 @@ namespace NorsaVel.RtfUtility
                 using (MemoryStream buffer = new MemoryStream())
                 {
                     XamlWriter.Save(r1, buffer);
+                    long packageStart = buffer.Position;
                     r1.Save(buffer, DataFormats.XamlPackage);
+                    buffer.Position = packageStart;
                     TextRange r2 = appendAtEnd ? new TextRange(to.ContentEnd, to.ContentEnd) : new TextRange(to.ContentStart, to.ContentStart);
                     r2.Load(buffer, DataFormats.XamlPackage);
                 }
