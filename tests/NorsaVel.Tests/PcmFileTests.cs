@@ -69,6 +69,39 @@ namespace NorsaVel.Tests
         }
 
         [Test]
+        public void AThirtyTwoBitFloatWavFileIsRead()
+        {
+            // A mono 32-bit IEEE float WAV file (format tag 3), as other recorders write it.
+            var file = Path.Combine(folder, "float.wav");
+            var samples = new float[] { 0.5f, -0.25f, 0.75f, -1.0f };
+            using (var writer = new BinaryWriter(File.Create(file)))
+            {
+                writer.Write("RIFF".ToCharArray());
+                writer.Write(36 + 4 * samples.Length);
+                writer.Write("WAVEfmt ".ToCharArray());
+                writer.Write(16);
+                writer.Write((short)3);
+                writer.Write((short)1);
+                writer.Write(48000);
+                writer.Write(48000 * 4);
+                writer.Write((short)4);
+                writer.Write((short)32);
+                writer.Write("data".ToCharArray());
+                writer.Write(4 * samples.Length);
+                foreach (var sample in samples)
+                {
+                    writer.Write(sample);
+                }
+            }
+
+            var read = Methods.Read(file);
+
+            Assert.AreEqual(32, read.Bits);
+            Assert.AreEqual(48000, read.Samplerate);
+            CollectionAssert.AreEqual(samples.Select(v => (double)v).ToArray(), read.Data);
+        }
+
+        [Test]
         public void OnlyEightSixteenTwentyFourAndThirtyTwoBitsAreWritten()
         {
             Assert.Throws<ArgumentException>(() => Methods.WriteWav(Tone(10, 0.1), Path.Combine(folder, "x.wav"), 48000, 12));
