@@ -97,6 +97,21 @@ namespace NorsaVel.Tests
         }
 
         [Test]
+        public void InverseTransformWithoutALengthRestoresAnEvenLength()
+        {
+            // Length 6 gives the 4 bins 0..3; the implied inverse length is then 6.
+            var x = new double[] { 0.5, -0.25, 1.0, 0.75, -1.0, 0.125 };
+
+            var back = Transform.FFTI(Transform.FFT(x, false), true);
+
+            Assert.AreEqual(x.Length, back.Length);
+            for (int i = 0; i < x.Length; i++)
+            {
+                Assert.AreEqual(x[i], back[i], 1e-12);
+            }
+        }
+
+        [Test]
         public void UpSamplingKeepsABandLimitedTone()
         {
             var tone = new PureToneSignal(1000, Samplerate);
