@@ -3,6 +3,7 @@ using System.Linq;
 using System.Numerics;
 using NorsaVel.NumLib;
 using NorsaVel.NumLib.FFT;
+using NorsaVel.NumLib.ISOFrequencies;
 using NorsaVel.SignalProcessing;
 using NorsaVel.SignalProcessing.Signals;
 using NUnit.Framework;
@@ -109,6 +110,18 @@ namespace NorsaVel.Tests
             {
                 Assert.AreEqual(x[i], back[i], 1e-12);
             }
+        }
+
+        [Test]
+        public void TheTopThirdOctaveBandGetsTheEnergyOfItsBins()
+        {
+            // A flat spectrum reaching past the last band (100 kHz, edges about 89 to 112 kHz).
+            var flat = Enumerable.Repeat(1.0, 1200).ToArray();
+
+            var bands = Utils.ConvertToIsoR(flat, 100, IsoRSeries.IsoR10, false);
+
+            // Its power is about its width in bins, (112 - 89) kHz / 100 Hz.
+            Assert.AreEqual(Math.Sqrt(230), bands[bands.Length - 1], 0.5);
         }
 
         [Test]
