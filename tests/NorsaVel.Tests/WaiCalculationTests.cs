@@ -68,6 +68,22 @@ namespace NorsaVel.Tests
         }
 
         [Test]
+        public void AnUpperCaseConductanceLabelGivesItsCavity()
+        {
+            var cavity = CavityUtils.CalibrationCavityFromString("GNOOHM_500");
+
+            Assert.IsNotNull(cavity);
+            Assert.AreEqual(new Complex(2.0, 0), cavity.Y(1000));
+        }
+
+        [Test]
+        public void ATubeLabelGivesAPipeCavity()
+        {
+            Assert.IsTrue(CavityUtils.IsCalibrationCavity("gnotube_20_4mm"));
+            Assert.IsInstanceOf<PipeCavity>(CavityUtils.CalibrationCavityFromString("gnotube_20_4mm"));
+        }
+
+        [Test]
         public void AMeasurementOnOtherFrequenciesIsRefused()
         {
             var calibrator = new AdmittanceCalibrator(Frequencies);
