@@ -84,6 +84,24 @@ namespace NorsaVel.Tests
         }
 
         [Test]
+        public void APipeFitFindsTheLengthOfThePipe()
+        {
+            // The probe measures a 30 mm pipe below its first resonance; the fit starts from the
+            // 32.3 mm written on it.
+            var frequencies = new double[] { 226, 500, 1000, 1500, 2000 };
+            var pipe = new PipeCavity(30, 4);
+            var h = frequencies.Select(f => Probe(f).Item1 / (pipe.Y(f) / Probe(f).Item2 + 1)).ToArray();
+            var fitted = new PipeCavity(32.3, 4, frequencies, h);
+
+            fitted.FitParametersTo(frequencies.Select(Probe).ToArray());
+
+            foreach (var f in frequencies)
+            {
+                Assert.AreEqual(pipe.Y(f).Imaginary, fitted.Y(f).Imaginary, 1e-6 * pipe.Y(f).Magnitude);
+            }
+        }
+
+        [Test]
         public void AMeasurementOnOtherFrequenciesIsRefused()
         {
             var calibrator = new AdmittanceCalibrator(Frequencies);
