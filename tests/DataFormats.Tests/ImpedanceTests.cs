@@ -58,5 +58,27 @@ namespace DataFormats.Tests
             Assert.AreEqual(-15, converted.TympTests[0].Tpp);
             Assert.AreEqual(226, converted.TympTests[0].ProbeToneFrequency);
         }
+
+        [Test]
+        public void Impedance100_2Record_KeepsTheTubeOpeningTimesInHundredthsOfASecond()
+        {
+            var session = new ImpedanceSession();
+            session.ETFPTests.Add(new ETFPTest
+            {
+                Curve = new List<PressureTimePoint> { new PressureTimePoint(0, -200), new PressureTimePoint(2.5, -150), new PressureTimePoint(5, -100) },
+                TubeOpenings = new List<TubeOpening> { new TubeOpening(new PressureTimePoint(2.5, -150), new PressureTimePoint(3.25, -120)) }
+            });
+            // The 100_2 record other programs read (times in hundredths of a second), as 128 writes it.
+            var xPort = new BriteMex.Data.Impedance100_2_XPort.TImpedanceSession();
+            ConvertTo.To_Impedance100_2_XPort(session, xPort);
+            var record = new BriteMex.Data.Impedance100_2.TImpedanceSession();
+            BriteMex.Data.Impedance100_2_XPort.TImpedanceSession.ToNoah(record, xPort);
+
+            var read = Records.Read<BriteMex.Data.Impedance100_2.TImpedanceSession>(Records.Bytes(record));
+            ImpedanceSession converted = ConvertFrom.ToImpedanceSession(read);
+
+            Assert.AreEqual(2.5, converted.ETFPTests[0].TubeOpenings[0].Open.Time);
+            Assert.AreEqual(3.25, converted.ETFPTests[0].TubeOpenings[0].Close.Time);
+        }
     }
 }
