@@ -112,5 +112,16 @@ namespace Imm.Tests
                 Assert.AreEqual(moved.Admittance.Magnitude - first, test.OriginalDerivedValues.StaticAdmittance, 1e-9);
             }
         }
+
+        [Test]
+        public void TheDemoNegativeSweepToZeroAdmittanceRunsDownToAPeakAtTheMinimumPressure()
+        {
+            // The demo's curve with its middle-ear pressure (the peak) at the sweep's minimum pressure.
+            var curve = GenerateTympCurve.GetFromMep(-400).GetNewTympCurve(-400, 200, SweepDirection.Negative, TympMeasurementStopCriteria.YEqualsZero, 200);
+
+            var points = curve.GetAdmittancePressurePoints();
+            Assert.AreEqual(200, points.First().Pressure);
+            Assert.Less(points.Last().Pressure, -390);
+        }
     }
 }
