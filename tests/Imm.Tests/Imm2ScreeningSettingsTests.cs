@@ -32,5 +32,27 @@ namespace Imm.Tests
                 Assert.AreEqual(90, settings.GetScreeningStartLevel(ReflexSignalType.Sine1000_Screen));
             }
         }
+
+        [Test]
+        public void AMaxNumberOfPresentationsSentWithoutAValueGoesBackToTheDefault()
+        {
+            using (var session = new ModuleSession("IxbeVel.Immittance.MeasurementSettings.dll", "IxbeVel.Immittance.DeviceValues.dll", "IxbeVel.Immittance.TestModel.dll", "IxbeVel.Immittance.ConfigurationSettings.dll"))
+            {
+                var settings = (IReflexScreeningMeasurementSettings)session.Container.Resolve<ISettingsRepository>().GetSettings(ReflexScreeningMeasurementSettingsModelId.UniqueId);
+                var messenger = session.Container.Resolve<IMessenger>();
+
+                messenger.Send(new SetReflexScreeningMeasurementSettingsCommand(new TransactionId(), new Dictionary<ReflexScreeningMeasurementSettingId, object>
+                {
+                    { ReflexScreeningMeasurementSettingId.MaxNumberOfPresentations, 2 },
+                }));
+                Assert.AreEqual(2, settings.MaxNumberOfPresentations);
+
+                messenger.Send(new SetReflexScreeningMeasurementSettingsCommand(new TransactionId(), new Dictionary<ReflexScreeningMeasurementSettingId, object>
+                {
+                    { ReflexScreeningMeasurementSettingId.MaxNumberOfPresentations, null },
+                }));
+                Assert.AreEqual(3, settings.MaxNumberOfPresentations);
+            }
+        }
     }
 }
