@@ -73,5 +73,27 @@ namespace Imm.Tests
                 Assert.AreEqual(sink.Openings.Select(o => o.Time), test.TubeOpenings.Select(o => o.Time));
             }
         }
+
+        [Test]
+        public void AnAbortForAnotherEtfpModelLeavesTheCurveBeingMeasuredHere()
+        {
+            using (var session = new ModuleSession("IxbeVel.Immittance.DataModel.dll"))
+            {
+                var id = new ETFPId();
+                var stream = session.Container.Resolve<IEventStream<ETFPId>>();
+                stream.Initialize(id, new IEvent<ETFPId>[0], new ResetEvent<ETFPId>(id));
+                var model = new ETFPCmdModel(id, stream, session.Container.Resolve<IMessenger>(), OdsTrace.Instance.Logger);
+                var transaction = new TransactionId();
+                model.Process(new OpenForEditCommand<ETFPId>(transaction, id, true));
+                model.Process(new InitializeETFPCurveCommand(transaction, id, new TestBaseData(Ear.Right), 50, SweepDirection.Positive, 400, -400));
+
+                model.Process(new AbortETFPCurveCommand(new TransactionId(), new ETFPId()));
+                var points = new List<PressureTimePoint> { new PressureTimePoint(-400, 0), new PressureTimePoint(-350, 1) };
+                model.Process(new AddETFPPointsCommand(transaction, id, points));
+                model.Process(new CompleteETFPCurveCommand(transaction, id, new List<ETFPTubeOpening>()));
+
+                Assert.AreEqual(points, model.DefaultReadModel.Tests.Single().Curve.ToList());
+            }
+        }
     }
 }
