@@ -18,6 +18,7 @@ using IxbeVel.Immittance.DemoDevices;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Reflex;
 using IxbeVel.Immittance.MeasurementSettings.Interface;
+using IxbeVel.Immittance.Presentation.Reflex;
 using IxbeVel.Immittance.TestModel;
 using IxbeVel.Immittance.TestModel.Interface;
 using IxbeVel.Immittance.TestModel.Interface.Reflex;
@@ -156,6 +157,26 @@ namespace Imm.Tests
                 Assert.AreEqual(90.0, back.StimulusLevel);
                 Assert.AreEqual(test.Curve.Count(), back.Curve.Count());
             }
+        }
+
+        /// <summary>
+        /// The reflex latency screen's result table (331 LatencyResultUpdater, as LatencyVM hands it
+        /// the model's tests): when the right ear's test at a probe tone is deleted while the left ear
+        /// keeps its own there, the right ear's sub-table no longer shows the deleted result.
+        /// </summary>
+        [Test]
+        public void TheLatencyTableDropsTheResultOfAnEarWhoseTestIsDeleted()
+        {
+            var right = new ReflexTest(1, Ear.Right, ReflexType.Latency) { StimulusType = ReflexSignalType.Freq1kHz, StimulusOutput = StimulusOutput.Ipsi, ProbeToneFrequency = 226, HalfDeflectionTime = 0.2 };
+            var left = new ReflexTest(2, Ear.Left, ReflexType.Latency) { StimulusType = ReflexSignalType.Freq1kHz, StimulusOutput = StimulusOutput.Ipsi, ProbeToneFrequency = 226, HalfDeflectionTime = 0.3 };
+            var updater = new LatencyResultUpdater();
+            updater.UpdateReflexResults(new List<IReflexTest> { right, left });
+            Assert.IsTrue(updater.ResultsTable.ProbeSignalResults.Single(t => t.IsRed).Results.Single().IsIpsiMeasured);
+
+            updater.UpdateReflexResults(new List<IReflexTest> { left });
+
+            Assert.IsFalse(updater.ResultsTable.ProbeSignalResults.Single(t => t.IsRed).Results.Any(r => r.IsIpsiMeasured));
+            Assert.IsTrue(updater.ResultsTable.ProbeSignalResults.Single(t => !t.IsRed).Results.Single().IsIpsiMeasured);
         }
     }
 }
