@@ -125,6 +125,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
                 return;
             }
             
+            Array.ForEach(ResultsTable.ProbeSignalResults.ToArray(), subtable => subtable.ClearResults());
             foreach (var group in ((IReflexTests)new ReflexTests(decayTests)).GetPartitionByProbeToneFrequencyAndEar())
             {
                 var probeToneFreq = group.Item1;
