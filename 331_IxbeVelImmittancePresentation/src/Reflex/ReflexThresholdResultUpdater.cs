@@ -257,6 +257,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
             if (tests == null || !tests.Any())
                 return;
 
+            Array.ForEach(ResultsTable.ProbeSignalResults.ToArray(), subtable => subtable.ClearResults());
             foreach (var tuple in ((IReflexTests)new ReflexTests(tests)).GetPartitionByProbeToneFrequencyAndEar())
             {
                 var probeFreq = tuple.Item1;
