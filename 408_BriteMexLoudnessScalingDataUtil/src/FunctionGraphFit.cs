@@ -192,7 +192,7 @@ namespace BriteMex.LoudnessScaling.DataUtil
             {
                 // quadratic case
                 var root = Math.Sqrt((x - p0) / a + p2 * p2 / (4.0 * a * a));
-                var t = -p2 / (2.0 * a) - root;
+                var t = -p2 / (2.0 * a) + Math.Sign(a) * root;
                 return p1 + p3 * t;
             }
             else
