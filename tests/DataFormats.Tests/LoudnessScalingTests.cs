@@ -48,6 +48,23 @@ namespace DataFormats.Tests
             }
         }
 
+        /// <summary>
+        /// A fit whose upper slope is flatter than its lower one (0.5 CU/dB up to 25 CU, 0.2 CU/dB
+        /// above) follows the points through its bend: 25 CU at 67.5 dB, not a value outside 15..35.
+        /// </summary>
+        [Test]
+        public void LoudnessScalingFit_WithAFlatterUpperSlope_RunsThroughItsPointsBetween15And35()
+        {
+            var function = new BriteMex.LoudnessScaling.DataUtil.LoudnessScalingFunction { Frequency = 1000 };
+            foreach (var p in new[] { new short[] { 200, 5 }, new short[] { 400, 15 }, new short[] { 519, 20 }, new short[] { 675, 25 }, new short[] { 869, 30 }, new short[] { 1100, 35 }, new short[] { 1600, 45 } })
+                function.Data.Add(new BriteMex.LoudnessScaling.DataUtil.LoudnessScalingPoint(p[0], p[1]));
+
+            var fit = function.DataFit;
+
+            Assert.Less(fit.m_hi, fit.m_lo);
+            Assert.AreEqual(25.0, fit.F(67.5), 1.0);
+        }
+
         [Test]
         public void LoudnessScaling100Record_ConvertsTo110_1_DroppingPointsAfterAGap()
         {
