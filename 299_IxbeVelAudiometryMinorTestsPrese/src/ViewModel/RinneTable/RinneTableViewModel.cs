@@ -144,8 +144,7 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.RinneTable
         }
 
         /// <summary>
-        /// The settings argument is not stored here; ShowIfContent is only read once
-        /// SettingsUpdated runs, so until then it keeps its default value.
+        /// The settings argument is not stored here; only ShowIfContent is read from it.
         /// </summary>
         public void Initialize(ReportElementSettingsVO settings)
         {
@@ -162,6 +161,7 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.RinneTable
                 _logger.WriteError("Global configuration model is null");
             }
 
+            ParseShowIFContentSettings(settings);
             UpdateData();
         }
 
