@@ -241,6 +241,7 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.StengerTable
                 // The header then keeps its default background; the error is only logged.
                 _logger.WriteError("Global gonfiguration model is null");
             }
+            ParseShowIFContentSettings(settings);
             UpdateData();
         }
 
