@@ -135,7 +135,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
             var specialSignalApplied = GetSpecialSignalsApplied(measCond);
             // The last argument is always NaN here. Word count is cast from the stored type to
             // int.
-            return new SpeechPoint(GetSignalIntensity(point, measCond.dBWeighting1, channel1IsStimulus), GetMaskingIntensity(point, measCond.dBWeighting2, channel1IsStimulus), response, GetScorePct(point.ScorePercentage), (int)point.Words, specialSignalApplied, ParserHelper.CreateAmbientNoise(point.AmbientNoiseStatus), double.NaN);
+            return new SpeechPoint(GetSignalIntensity(point, channel1IsStimulus ? measCond.dBWeighting1 : measCond.dBWeighting2, channel1IsStimulus), GetMaskingIntensity(point, channel1IsStimulus ? measCond.dBWeighting2 : measCond.dBWeighting1, channel1IsStimulus), response, GetScorePct(point.ScorePercentage), (int)point.Words, specialSignalApplied, ParserHelper.CreateAmbientNoise(point.AmbientNoiseStatus), double.NaN);
         }
 
         private static double GetScorePct(short pct) {
@@ -188,8 +188,8 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
             Intensity.IntensityUnit unit =
                 (weighting == BriteMex.Data.Audiogram.AudCommon.TdBWeighting.DbSl) ? Intensity.IntensityUnit.HlRelative : Intensity.IntensityUnit.Absolute;
 
-            // The stimulus level comes from the stimulus channel, converted by ParserHelper.
-            // Channel 1's weighting sets the unit either way.
+            // The stimulus level comes from the stimulus channel, converted by ParserHelper; the
+            // weighting passed in is that channel's.
             return new Intensity(channel1IsStimulus ? ParserHelper.GetIntensityInDb(speechPoint.Intensity1) : ParserHelper.GetIntensityInDb(speechPoint.Intensity2), unit);
         }
 
