@@ -76,12 +76,12 @@ namespace IxbeVel.Audiometry.GndSiSiDataStore
             {
                 TSiSiPoint curvePoint = curvePoints[index];
 
-                // Signal is weighted with dBWeighting1 and masking with dBWeighting2. Frequency,
+                // Signal and masking use the weighting of the channel they are read from. Frequency,
                 // modulation size, hits and increments are copied unchanged.
                 points.Add(new SiSiPoint(
                     curvePoint.Freq1,
-                    ParserHelpers.GetSignalIntensity(curvePoint, measCond.dBWeighting1, channel1IsStimulus),
-                    ParserHelpers.GetMaskingIntensity(curvePoint, measCond.dBWeighting2, channel1IsStimulus),
+                    ParserHelpers.GetSignalIntensity(curvePoint, channel1IsStimulus ? measCond.dBWeighting1 : measCond.dBWeighting2, channel1IsStimulus),
+                    ParserHelpers.GetMaskingIntensity(curvePoint, channel1IsStimulus ? measCond.dBWeighting2 : measCond.dBWeighting1, channel1IsStimulus),
                     curvePoint.ModSize,
                     curvePoint.NOFHits,
                     curvePoint.NOFIncrements
