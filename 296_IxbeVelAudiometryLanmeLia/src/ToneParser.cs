@@ -330,9 +330,9 @@ namespace IxbeVel.Audiometry.LanmeLia
             return new TonePoint(
                 GetResponse(point.Status),
                 point.Freq1,
-                GetSignalIntensity(point, measCond.dBWeighting1, channel1IsStimulus),
+                GetSignalIntensity(point, channel1IsStimulus ? measCond.dBWeighting1 : measCond.dBWeighting2, channel1IsStimulus),
                 point.Freq2,
-                GetMaskingIntensity(point, measCond.dBWeighting2, channel1IsStimulus),
+                GetMaskingIntensity(point, channel1IsStimulus ? measCond.dBWeighting2 : measCond.dBWeighting1, channel1IsStimulus),
                 GetResponse(point.SecondaryStatus),
                 GetIntensity(point.IntensitySecondary, measCond.dBWeighting1),
                 GetIntensity(point.MaskingThreshold, measCond.dBWeighting1),
@@ -348,9 +348,9 @@ namespace IxbeVel.Audiometry.LanmeLia
             return new TonePoint(
                 GetResponse(point.Status),
                 point.Freq1,
-                 ParserHelpers.GetSignalIntensity(point, measCond.dBWeighting1, channel1IsStimulus),
+                 ParserHelpers.GetSignalIntensity(point, channel1IsStimulus ? measCond.dBWeighting1 : measCond.dBWeighting2, channel1IsStimulus),
                 point.Freq2,
-                ParserHelpers.GetMaskingIntensity(point, measCond.dBWeighting2, channel1IsStimulus),
+                ParserHelpers.GetMaskingIntensity(point, channel1IsStimulus ? measCond.dBWeighting2 : measCond.dBWeighting1, channel1IsStimulus),
                 Response.Absent,
                 Intensity.InHL(double.NaN),
                 Intensity.InHL(double.NaN),
