@@ -74,9 +74,9 @@ namespace IxbeVel.Audiometry.DorriRix
             
             return new MldPoint(
                 mldpoint.Freq1,
-                GetSignalIntensity(mldpoint, measCond.dBWeighting1, channel1IsStimulus),
+                GetSignalIntensity(mldpoint, channel1IsStimulus ? measCond.dBWeighting1 : measCond.dBWeighting2, channel1IsStimulus),
                 mldpoint.Freq2,
-                GetMaskingIntensity(mldpoint, measCond.dBWeighting2, channel1IsStimulus),
+                GetMaskingIntensity(mldpoint, channel1IsStimulus ? measCond.dBWeighting2 : measCond.dBWeighting1, channel1IsStimulus),
                 GetMldPresentationMode(mldpoint.MldPresentationMode)
             );
         }
