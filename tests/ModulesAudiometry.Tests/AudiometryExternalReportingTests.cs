@@ -74,6 +74,45 @@ namespace ModulesAudiometry.Tests
         }
 
         /// <summary>
+        /// The report's tone store restores the single tone test of a tone audiogram of the session.
+        /// </summary>
+        IxbeVel.Audiometry.ToneModel.Interface.Tests.ToneTest RestoredToneTest(ToneAudiogramData audiogram, DateTime measured)
+        {
+            var deviceInfo = new DeviceInfo("Demo", "0", measured);
+            var tone = new ToneAudiogramSortedList();
+            tone.MyAdd(((IToneAudiogram)audiogram).MeasCond, audiogram);
+            var actionData = new ActionData(new ActionId(DataType.Audiogram, measured), measured, 200, 3, 9651, 1, measured, string.Empty);
+            var action = Published(actionData, new AudioMeasurement(actionData, deviceInfo, tone, new SpeechMeasurementAll(deviceInfo)));
+
+            using (var session = new ModuleSession("IxbeVel.Audiometry.ExternalReportingDataProvider.dll", "ValdaVan.Modules.Common.EnvironmentServices.dll"))
+            {
+                var consumers = session.Container.Resolve<IExternalDataConsumers>();
+                consumers.RequestDataUpdate += (sender, e) => consumers.UpdateData(new IPublishedAction[] { action });
+
+                Tone restored = null;
+                session.Container.Resolve<IMessenger>().Register<DataUpdatedInDataStorageCommand<ToneId, DateTime, Tone>>(this, c => restored = c.DataSet);
+                var storage = session.Container.Resolve<IToneDataStorage>();
+                storage.Restore(storage.GetDescriptors().Single().Value);
+                return restored.Tests.Single();
+            }
+        }
+
+        /// <summary>
+        /// A tone audiogram of the right ear on the unmasked insert earphone reaches the report's tone
+        /// store as a right-ear test.
+        /// </summary>
+        [Test]
+        public void AToneAudiogramOnTheUnmaskedInsertEarphoneReachesTheReportsToneStoreWithItsEar()
+        {
+            var air = new ToneAudiogramData(ToneMeasurementType.THR, TSignalOutput.SignalOutRightInsertEarphoneUnmasked);
+            air.Curve.MyAdd(1000, new TonePoint(1000, 0, 250, -32767, TPointStatus.ps_Unknown, false));
+
+            var test = RestoredToneTest(air, new DateTime(2022, 5, 6, 10, 50, 0));
+
+            Assert.AreEqual(IxbeVel.Audiometry.Interface.Ears.Right, test.Conditions.TargetEar);
+        }
+
+        /// <summary>
         /// A word recognition score of the session (72 % at 40 dB) reaches the report's speech store
         /// as a word recognition test with its point.
         /// </summary>
