@@ -113,6 +113,29 @@ namespace ModulesAudiometry.Tests
         }
 
         /// <summary>
+        /// A tone audiogram whose tone is on channel 2 (channel 1 has no output), with channel 2 in
+        /// dB SL and channel 1 in dB HL, reaches the report's tone store with the tone's level in
+        /// channel 2's unit.
+        /// </summary>
+        [Test]
+        public void AToneOnChannel2ReachesTheReportsToneStoreInChannel2sUnit()
+        {
+            var air = new ToneAudiogramData(ToneMeasurementType.THR, TSignalOutput.SignalOutNone);
+            air.MeasCond.SignalOutput2 = TSignalOutput.PhoneRight;
+            air.MeasCond.TransType2 = TTransType.tt_TDH39;
+            air.MeasCond.SignalType2 = TSignalType.PureTone;
+            air.MeasCond.dBWeighting1 = TdBWeighting.HL;
+            air.MeasCond.dBWeighting2 = TdBWeighting.DbSl;
+            air.Curve.MyAdd(1000, new TonePoint(1000, 0, -32767, 250, TPointStatus.ps_Unknown, false));
+
+            var test = RestoredToneTest(air, new DateTime(2022, 5, 6, 10, 55, 0));
+
+            var point = test.Points.Single();
+            Assert.AreEqual(25.0, point.Intensity.Level);
+            Assert.AreEqual(IxbeVel.Audiometry.Interface.Intensity.IntensityUnit.HlRelative, point.Intensity.Unit);
+        }
+
+        /// <summary>
         /// A word recognition score of the session (72 % at 40 dB) reaches the report's speech store
         /// as a word recognition test with its point.
         /// </summary>
