@@ -64,17 +64,18 @@ namespace IxbeVel.Audiometry.Interface
         TargetMale_SnrOneToFive_Online = 49152, TargetMale_SnrFiveToZero_Online = 49153, TargetMale_SnrZeroToM5_Online = 49154, TargetMale_SnrOneToFive_Offline = 49155, TargetMale_SnrFiveToZero_Offline = 49156, TargetMale_SnrZeroToM5_Offline = 49157
     }
 
-    /// <summary>
-    /// No EnumMember marks, unlike Aided and Ears.
-    /// </summary>
     [DataContract]
     public enum SpecialSignals
     {
+        [EnumMember]
         BothChannelStimulus,
+        [EnumMember]
         BothChannelsMasking,
 
         // What the other channel played during a speech-in-noise point
+        [EnumMember]
         Silence,
+        [EnumMember]
         RandomNoise,
         // modules-306: names the speech presentation (306) gives; no counterpart
         None = 49212,
@@ -91,8 +92,11 @@ namespace IxbeVel.Audiometry.Interface
     [DataContract]
     public enum SpeechPointMethod
     {
+        [EnumMember]
         Standard,
+        [EnumMember]
         Spiq,
+        [EnumMember]
         Spin,
         MetricA = Standard,
         // modules-306: names the speech presentation (306) gives (speech in quiet / in noise)
