@@ -240,6 +240,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.CompactSpeechLegendTab
             // Runs even with no current audiogram, giving MAX_ROWS empty rows.
             AddDefaultRows();
             AutoFitRowHeight = true;
+            VerifyConditionalDisplay();
         }
 
         /// <summary>
