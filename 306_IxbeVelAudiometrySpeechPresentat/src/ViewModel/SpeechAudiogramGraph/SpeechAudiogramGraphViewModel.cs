@@ -495,6 +495,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechAudiogramGraph {
       }
 
       OverrideGraphSize();
+      VerifyConditionalDisplay();
     }
 
     /// <summary>
