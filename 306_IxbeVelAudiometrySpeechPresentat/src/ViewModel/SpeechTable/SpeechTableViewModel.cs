@@ -199,6 +199,8 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTable
                 SpeechTableRows.Aided = GetSpeechData(Ears.Binaural, new Aid(1));
                 FillNotes(SpeechTableRows);
             }
+
+            VerifyConditionalDisplay();
         }
 
         private SpeechTableRowItem GetSpeechData(Ears ear)
