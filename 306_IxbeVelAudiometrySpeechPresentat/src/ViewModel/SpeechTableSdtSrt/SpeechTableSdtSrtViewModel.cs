@@ -80,9 +80,8 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTableSdtSrt
 		public bool IsPrintMode
 		{
 			get { return GetValue<bool>("IsPrintMode"); }
-			// Entering or leaving print mode re-evaluates HideElement. Changing ShowIfContent or
-			// the data does not, so the switch to print mode must come after settings and data are
-			// loaded.
+			// Entering or leaving print mode re-evaluates HideElement, as does each data update.
+			// Changing ShowIfContent alone does not.
 			private set { SetValue("IsPrintMode", value); VerifyConditionalDisplay(); }
 		}
 
@@ -278,6 +277,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTableSdtSrt
 				SpeechTableRows.Binaural = GetSpeechData(Ears.Binaural);
 			}
 
+			VerifyConditionalDisplay();
 		}
 
 
