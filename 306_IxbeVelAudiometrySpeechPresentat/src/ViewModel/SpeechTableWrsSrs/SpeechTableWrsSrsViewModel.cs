@@ -311,6 +311,8 @@ namespace IxbeVel.Audiometry.SpeechPresentation.ViewModel.SpeechTableWrsSrs
             {
                 FillWordRecognitionScore(_aidSelected, tablesList);
             }
+
+            VerifyConditionalDisplay();
         }
 
         private List<SpeechTest> GetSortedSpeechTestForWordRecognition(SpeechTestType testType, Ears ear,
