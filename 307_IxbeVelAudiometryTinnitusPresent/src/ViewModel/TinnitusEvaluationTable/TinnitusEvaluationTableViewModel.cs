@@ -447,6 +447,7 @@ namespace IxbeVel.Audiometry.TinnitusPresentation.ViewModel.TinnitusEvaluationTa
             // enabled.
             TinnitusEvalutionTableData = tinnitusEvalData != null ? 
                 new TinnitusEvalutionTableData(tinnitusEvalData, _emfSymbolProvider) : null;
+            VerifyConditionalDisplay();
         }
 
         private ITinnitusReadModel GetLatest()
