@@ -190,6 +190,7 @@ namespace IxbeVel.Audiometry.TonePresentation.ViewModel.ReliabilityTable
 			{
 				ReliabilityValue = string.Empty;
 			}
+			VerifyConditionalDisplay();
 		}
 
 
