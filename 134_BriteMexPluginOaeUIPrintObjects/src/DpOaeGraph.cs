@@ -272,7 +272,7 @@ namespace BriteMex.Plugin.Oae.UI.PrintObjects
                     dpoaeGraphLocation,
                     this.dpOaeData,
                     visible,
-                    this.DpOaeViewOptions.AvailableNormaData.Find(t => t.Item1.Equals(this.DpOaeViewOptions.NormData)).Item2,
+                    this.DpOaeViewOptions.AvailableNormaData.Find(t => t.Item1.Equals(this.DpOaeViewOptions.NormData))?.Item2,
                     double.NaN,
                     double.NaN);
 
