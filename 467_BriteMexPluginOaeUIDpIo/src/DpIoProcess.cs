@@ -375,12 +375,11 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
                     switch (propertyInfo.ConfigurationId)
                     {
                         case ConfigurationId.NormData:
-                            // An empty name keeps the current norm set but still redraws the area.
-                            // Find returns null for an unknown name, and reading Item2 from it
-                            // throws.
+                            // An empty or unknown name keeps the current norm set but still redraws
+                            // the area.
                             if (!string.IsNullOrEmpty(propertyInfo.NewValue.ToString()))
                             {
-                                normData = DpIoViewOptions.AvailableNormaData.Find(t => t.Item1.Equals(propertyInfo.NewValue.ToString())).Item2;
+                                normData = DpIoViewOptions.AvailableNormaData.Find(t => t.Item1.Equals(propertyInfo.NewValue.ToString()))?.Item2 ?? normData;
                             }
                             View.UpdateNormArea(e1, GetNormArea(e1, currentCurves[e1]));
                             break;
