@@ -398,7 +398,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 							// An empty norm data name keeps the current normData; only the area is
 							// refreshed.
 							if (!String.IsNullOrEmpty(propertyInfo.NewValue.ToString()))
-								normData = DpOaeViewOptions.AvailableNormaData.Find(t => t.Item1.Equals(propertyInfo.NewValue.ToString())).Item2;
+								normData = DpOaeViewOptions.AvailableNormaData.Find(t => t.Item1.Equals(propertyInfo.NewValue.ToString()))?.Item2 ?? normData;
 							View.UpdateNormArea(ear, GetNormArea(ear, currentCurves[ear]), false);
 							break;
                         case ConfigurationId.PresentedDPs:
