@@ -44,6 +44,30 @@ namespace Vsm.Tests
             }
         }
 
+        // A library .mcf that cannot be read is skipped; the other files of the folder are still listed
+        // (the load of the folder stopped at the broken file, losing the sounds of the files after it).
+        [Test]
+        public void UnreadableMediaConfigurationDoesNotHideTheRestOfTheFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "VsmTests_broken");
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "a.mcf"), "<MediaConfiguration><Sounds>");
+                var names = new[] { "b", "c", "d", "e", "f", "g", "h", "i", "j", "k" };
+                foreach (var name in names)
+                    File.WriteAllText(Path.Combine(folder, name + ".mcf"),
+                        "<MediaConfiguration><Sounds><Sound><File>" + name + ".wav</File><Title>" + name + "</Title></Sound></Sounds></MediaConfiguration>");
+                var cache = new MediaConfigurationCache();
+                cache.Initialize(new[] { folder });
+                Assert.AreEqual(names.Length, cache.GetSounds(Category.Undefined).Count);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         // A device scan result is merged by Bluetooth address; only names with an allowed prefix join the list.
         [Test]
         public void DeviceScanMergeRefreshesKnownDevicesAndFiltersNewOnesByName()
