@@ -85,10 +85,10 @@ namespace IxbeVel.Oae.TeSeModel.Interface
     [DataContract]
     public enum TeSeStimulusCorrection
     {
-        Unknown = 0,
-        CouplerCorrected = 1,
-        CavityCorrected = 2,
-        InSituTeSe = 3,
+        [EnumMember] Unknown = 0,
+        [EnumMember] CouplerCorrected = 1,
+        [EnumMember] CavityCorrected = 2,
+        [EnumMember] InSituTeSe = 3,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         None = Unknown, Calculated = 45056, Calibration = 45057, DS = 45058, ECE = 45059,
         Etymotic = 45060, SL = 45061,
@@ -119,9 +119,9 @@ namespace IxbeVel.Oae.TeSeModel.Interface
     [DataContract]
     public enum StimulusType
     {
-        Unknown = 0,
-        Click = 1,
-        PureTone = 2,
+        [EnumMember] Unknown = 0,
+        [EnumMember] Click = 1,
+        [EnumMember] PureTone = 2,
         // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         ClickWave = Click, Tonal = PureTone, LinearSwept = 45056,
     }
