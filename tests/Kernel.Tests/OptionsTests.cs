@@ -130,5 +130,18 @@ namespace Kernel.Tests
                 form.Close();
             }
         }
+
+        /// <summary>
+        /// An option changed, then another assigned the value it already has (as the options form
+        /// writes each field back): the change is still there to be saved.
+        /// </summary>
+        [Test]
+        public void AnOptionSetToItsOwnValueKeepsAnEarlierChange()
+        {
+            var options = new Options();
+            options.AutoSave = !options.AutoSave;
+            options.ShowClientDetails = options.ShowClientDetails;
+            Assert.IsTrue(options.OptionsDirty);
+        }
     }
 }
