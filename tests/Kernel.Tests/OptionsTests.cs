@@ -143,5 +143,20 @@ namespace Kernel.Tests
             options.ShowClientDetails = options.ShowClientDetails;
             Assert.IsTrue(options.OptionsDirty);
         }
+
+        /// <summary>
+        /// A kernel configuration whose severity overlay holds fewer than the six default bands is read
+        /// through the plug-ins' interface, its bands given the default headlines.
+        /// </summary>
+        [Test]
+        public void ASeverityOverlayOfFewerThanSixBandsIsRead()
+        {
+            var configuration = new TheAllUsersKernelConfiguration();
+            configuration.SeverityOverlay.Add(new SeverityBand { LowerBoundary = -100, UpperBoundary = 250 });
+            configuration.SeverityOverlay.Add(new SeverityBand { LowerBoundary = 250, UpperBoundary = 400 });
+            var overlay = ((BriteMex.Plugin.IAllUsersKernelConfiguration)configuration).SeverityOverlay;
+            Assert.AreEqual(2, overlay.Count);
+            Assert.IsNotNull(overlay[1].Headline);
+        }
     }
 }
