@@ -253,5 +253,15 @@ namespace Aud.Tests
                 Assert.AreEqual(1, audiogram.ABLBAudiogram.Curves.Values.SelectMany(c => (System.Collections.Generic.IEnumerable<ITonePoint>)c).Count(), "ABLB");
             }
         }
+
+        /// <summary>The configured audiometer's options and the copy handed to the audiometer (423
+        /// AudService clones them, and compares them on an options change) are equal.</summary>
+        [Test]
+        public void DeviceOptionsEqualTheirCopy()
+        {
+            var options = new BriteMex.Drivers.DeviceOptions("T1 Demo", 1234);
+            Assert.IsTrue(options == options.Clone());
+            Assert.IsTrue(options.Equals(options.Clone()));
+        }
     }
 }
