@@ -11,10 +11,10 @@ namespace IxbeVel.Hit.FreeStyleModel.Interface
     public class FreeStyleTest : CurveMeasurement
     {
         [DataMember]
-        public FreeStyleTestSetup MeasurementSetup { get; }
+        public FreeStyleTestSetup MeasurementSetup { get; private set; }
 
         [DataMember]
-        public string Comment { get; }
+        public string Comment { get; private set; }
 
         /// <summary>
         /// The arguments are stored as given, with no null check, so the setup and the comment may
