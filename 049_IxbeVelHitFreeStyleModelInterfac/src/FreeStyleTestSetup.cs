@@ -12,28 +12,28 @@ namespace IxbeVel.Hit.FreeStyleModel.Interface
     public class FreeStyleTestSetup
     {
         [DataMember]
-        public FreeStyleTestType TestType { get; }
+        public FreeStyleTestType TestType { get; private set; }
 
         [DataMember]
-        public CouplerType CouplerType { get; }
+        public CouplerType CouplerType { get; private set; }
 
         [DataMember]
-        public HitBoxTransducer HitBoxTransducer { get; }
+        public HitBoxTransducer HitBoxTransducer { get; private set; }
 
         [DataMember]
-        public string StimulusFileName { get; }
+        public string StimulusFileName { get; private set; }
 
         [DataMember]
-        public string StimulusTitle { get; }
+        public string StimulusTitle { get; private set; }
 
         [DataMember]
-        public double Duration { get; }
+        public double Duration { get; private set; }
 
         /// <summary>
         /// A WPF Color, so this type depends on PresentationCore.
         /// </summary>
         [DataMember]
-        public Color PreferredCurveColor { get; }
+        public Color PreferredCurveColor { get; private set; }
 
         /// <summary>
         /// No value is validated; null file names or titles and any duration are accepted as
