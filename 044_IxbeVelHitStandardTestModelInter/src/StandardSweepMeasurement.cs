@@ -13,7 +13,7 @@ namespace IxbeVel.Hit.StandardTestModel.Interface
     public class StandardSweepMeasurement : CurveMeasurement
     {
         [DataMember]
-        public StandardSweepTestType SweepType { get; }
+        public StandardSweepTestType SweepType { get; private set; }
 
         public StandardSweepMeasurement(double signalLevel, double signalFrequency, bool isGainMeasurement, IEnumerable<MeasurementPoint> curve, StandardSweepTestType sweepType) : 
             base(signalLevel, signalFrequency, isGainMeasurement, curve)
