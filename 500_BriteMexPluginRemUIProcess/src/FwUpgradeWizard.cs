@@ -148,9 +148,14 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             get
             {
-                // Each read tries to connect and stores the outcome; when already connected
+                // Each read tries to connect and stores a new connection; when already connected
                 // Connect returns false, so a second read reports false.
-                return connected = Connect();
+                bool result = Connect();
+                if (result)
+                {
+                    connected = true;
+                }
+                return result;
             }
             set
             {
@@ -308,9 +313,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
             if (deviceObjectId == DeviceObjectId.BatteryLow)
             {
-                    // A BatteryLow value of zero disconnects, warns and then sets batteryLow to
+                    // A nonzero BatteryLow value disconnects, warns and then sets batteryLow to
                     // true.
-                    if ((int)e.DeviceObject == 0)
+                    if ((int)e.DeviceObject != 0)
                     {
                         this.RemoveEventListeners();
                         this.Disconnect();
