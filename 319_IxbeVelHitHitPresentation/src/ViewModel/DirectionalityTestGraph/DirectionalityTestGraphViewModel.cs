@@ -204,6 +204,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.DirectionalityTestGraph
             var standardSweepMeasurements = GetCurrentTestMeasurements();
 
             CreateAndAddDirectionalityCurve(standardSweepMeasurements);
+            EnsureElementConditionalVisibility();
         }
 
         private void CreateAndAddDirectionalityCurve(IEnumerable<StandardSweepMeasurement> standardSweepMeasurements)
