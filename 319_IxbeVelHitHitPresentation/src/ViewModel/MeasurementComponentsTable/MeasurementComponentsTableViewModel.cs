@@ -344,6 +344,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.MeasurementComponentsTable
             {
                 AuricalHitCoupler = string.Empty;
             }
+            EnsureElementConditionalVisibility();
         }
 
         private void UpdateInstrumenDetails(string type, string serialNo, string battery, string coupler, string hitSrNo, string micSrNo)
