@@ -37,6 +37,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.IOGraph
             // Axes are set before Series exists, so nothing here may read Series.
             InitializeGraphAxes();
             Series = new ObservableCollection<IGraphLayer>();
+            Series.CollectionChanged += (sender, e) => EnsureElementConditionalVisibility();
         }
 
         private void InitializeGraphAxes()
