@@ -138,6 +138,7 @@ namespace IxbeVel.Hit.HitPresentation.ViewModel.FrequencyResponseGraphBase
             InstanceId = Guid.NewGuid();
 
             Series = new ObservableCollection<IGraphLayer>();
+            Series.CollectionChanged += (sender, e) => EnsureElementConditionalVisibility();
             OutBoundExtendedSeries = new ObservableCollection<IGraphLayer>();
         }
 
