@@ -3,6 +3,8 @@ using NUnit.Framework;
 using BriteMex.Data.Common;
 using BriteMex.Data.RemHit.RemHit200;
 using IxbeVel.XmlActionSerializer.Interface;
+using Rem200_1 = BriteMex.Data.RemHit.Rem200_1;
+using Rem200_1XML = BriteMex.Data.RemHit.Rem200_1XML;
 using Rem200_3 = BriteMex.Data.RemHit.Rem200_3;
 using Rem200_7XML = BriteMex.Data.RemHit.Rem200_7XML;
 using Rem200_8 = BriteMex.Data.RemHit.Rem200_8;
@@ -66,6 +68,28 @@ namespace DataFormats.Tests
             Assert.AreEqual(700, upgraded.REOR.FreqCrv[0].Output);
             Assert.AreEqual(TCouplerType.ct_2cc, upgraded.RecdCouplerType);
             Assert.IsNull(upgraded.XmlData);
+        }
+
+        [Test]
+        public void Rem200_1XmlSession_WithAnRear_ReadsTheCouplerFlagOfRearAndReirOnce()
+        {
+            var xml = new Rem200_1XML.RemSession();
+            var rear = xml.REAR[0];
+            rear.Id = 0;
+            rear.MeasCond.ManufCode = TManufCode.mfc_GNJaltatec;
+            rear.MeasCond.Measurement = TMeasurement.meas_AidedResp;
+            rear.MeasCond.SignalLevel = 650;
+            rear.MeasCond.UseRECoupler = TNoahBool.False;
+            rear.FreqCrv[0].Freq = 250;
+            rear.FreqCrv[0].Output = 900;
+            rear.FreqCrvREIR[0].Freq = 250;
+            rear.FreqCrvREIR[0].Output = 200;
+
+            Rem200_1.RemSession binary = Records.FromXml<Rem200_1XML.RemSession>(Records.Xml(xml));
+
+            Assert.AreEqual(TNoahBool.True, binary.REAR[0].MeasCond.UseRECoupler);
+            Assert.AreEqual(TNoahBool.True, binary.REIR[0].MeasCond.UseRECoupler);
+            Assert.AreEqual(200, binary.REIR[0].FreqCrv[0].Output);
         }
     }
 }
