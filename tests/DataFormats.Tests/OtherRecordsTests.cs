@@ -56,6 +56,20 @@ namespace DataFormats.Tests
         }
 
         [Test]
+        public void HIDevice_WithUnsetCodes_ReadsBackEqualAsXml()
+        {
+            var device = new HIDevice { TypeName = "BTE 312", DeviceCategory = -32767, VentType = -32767, EarMoldForm = -32767, SoundCanalType = -32767, BatteryType = -32767 };
+            var remote = new RemoteControl { TypeName = "RC-1", BatteryType = -32767 };
+
+            var back = Records.FromXml<HIDevice>(Records.Xml(device));
+            var remoteBack = Records.FromXml<RemoteControl>(Records.Xml(remote));
+
+            Assert.AreEqual("BTE 312", back.TypeName);
+            Assert.AreEqual(new short[] { -32767, -32767, -32767, -32767, -32767 }, new[] { back.DeviceCategory, back.VentType, back.EarMoldForm, back.SoundCanalType, back.BatteryType });
+            Assert.AreEqual(-32767, remoteBack.BatteryType);
+        }
+
+        [Test]
         public void SpeechMapping_ReadsBackEqual_AsRecordAndAsXml()
         {
             var session = new SpeechMappinOcclusion();
