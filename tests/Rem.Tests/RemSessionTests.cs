@@ -101,5 +101,28 @@ namespace Rem.Tests
                 Assert.AreEqual(rear.Measurement[StorageCurveType.Reig161].cB.FftPoints, opened[TestType.Rear][rear.ID].Measurement[StorageCurveType.Reig161].cB.FftPoints, "{0} REIG", ear);
             }
         }
+
+        [Test]
+        public void SessionWithAFittingBlobBesideAMissingRearIsOpened()
+        {
+            var session = new BriteMex.Data.RemHit.Rem200_8.RemSession();
+            var rear = session.REAR[0];
+            rear.MeasCond.ManufCode = BriteMex.Data.Common.TManufCode.mfc_GNJaltatec;
+            rear.MeasCond.Measurement = BriteMex.Data.RemHit.RemHit200.TMeasurement.meas_AidedResp;
+            rear.MeasCond.SignalLevel = 650;
+            rear.MeasCond.UseRECoupler = BriteMex.Data.RemHit.RemHit200.TNoahBool.False;
+            rear.FreqCrv[0].Freq = 1000;
+            rear.FreqCrv[0].Output = 900;
+            session.RearExtension[0].Timestamp.DateAndTime = Measured;
+            // The fitting of the first REAR, and one left at index 1, whose REAR is not in the session.
+            session.FittingRuleSettings[0] = new BriteMex.Data.RemHit.Rem200_2.TBlob200 { Object = new BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2() };
+            session.FittingRuleSettings[1] = new BriteMex.Data.RemHit.Rem200_2.TBlob200 { Object = new BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2() };
+
+            var action = RemConverters.FromNoah(new NoahAction(new ActionData(new ActionId(DataType.REMLeft, Measured), Measured, 200, 7, 9651, 0, Measured, ""), session));
+            var opened = Storage.Record.FromPluginMeasurementData(action.MeasurementData);
+
+            Assert.AreEqual(new[] { 0 }, opened[TestType.Rear].Keys.ToArray());
+            Assert.IsInstanceOf<BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2>(opened[TestType.Rear][0].FittingDetails);
+        }
     }
 }
