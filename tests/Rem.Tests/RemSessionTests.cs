@@ -124,5 +124,28 @@ namespace Rem.Tests
             Assert.AreEqual(new[] { 0 }, opened[TestType.Rear].Keys.ToArray());
             Assert.IsInstanceOf<BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2>(opened[TestType.Rear][0].FittingDetails);
         }
+
+        [Test]
+        public void Format200SessionKeepsEachRearAtItsOwnIdWhenOpened()
+        {
+            var session = new BriteMex.Data.RemHit.Rem200.RemSession();
+            foreach (var level in new short[] { 650, 800 })
+            {
+                var rear = session.REAR[level == 650 ? 0 : 1];
+                rear.MeasCond.ManufCode = BriteMex.Data.Common.TManufCode.mfc_GNJaltatec;
+                rear.MeasCond.Measurement = BriteMex.Data.RemHit.RemHit200.TMeasurement.meas_AidedResp;
+                rear.MeasCond.SignalLevel = level;
+                rear.MeasCond.UseRECoupler = BriteMex.Data.RemHit.RemHit200.TNoahBool.False;
+                rear.FreqCrv[0].Freq = 1000;
+                rear.FreqCrv[0].Output = 900;
+            }
+
+            var action = RemConverters.FromNoah(new NoahAction(new ActionData(new ActionId(DataType.REMLeft, Measured), Measured, 200, 0, 9651, 0, Measured, ""), session));
+            var opened = Storage.Record.FromPluginMeasurementData(action.MeasurementData);
+
+            // Saving puts each REAR into the session slot its ID names.
+            Assert.AreEqual(new[] { 0, 1 }, opened[TestType.Rear].Values.Select(entry => entry.ID).ToArray());
+            Assert.AreEqual(650, opened[TestType.Rear][0].PresentedLevel);
+        }
     }
 }
