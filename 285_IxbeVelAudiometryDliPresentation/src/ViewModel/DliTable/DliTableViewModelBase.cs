@@ -74,6 +74,7 @@ namespace IxbeVel.Audiometry.DliPresentation.ViewModel.DliTable
         private void DliDataChanged(EventBase<DliId> ev)
         {
             UpdateData();
+            EnsureElementVisibility();
         }
 
         protected virtual void ParseSettings()
