@@ -90,9 +90,8 @@ namespace IxbeVel.Audiometry.DliPresentation.ViewModel.DliCommentTable
         {
             DisplayEarMode = Extensions.ParseEnumSetting<EarMode>(EAR_SETTING_KEY, _settings);
             HeaderText = _settings.GetTranslatableSetting(HEADER_TEXT_KEY);
-            // ShowIfContent is a plain property with no change notification, and visibility is
-            // only re-evaluated when IsPrintMode is set, so a settings change alone does not
-            // update HideElement.
+            // ShowIfContent is a plain property with no change notification; visibility is
+            // re-evaluated by the UpdateData call that follows.
             ShowIfContent = Convert.ToBoolean(_settings.GetBooleanSetting(SHOW_ONLY_IF_CONTENT_KEY));
         }
 
@@ -109,6 +108,8 @@ namespace IxbeVel.Audiometry.DliPresentation.ViewModel.DliCommentTable
                     _currentDliController.CurrentDliData.DataSet.CommentRight,
                     _currentDliController.CurrentDliData.DataSet.CommentLeft);
             }
+
+            EnsureElementConditionalVisibility();
         }
 
         private void UpdateDataItems(string rightComment, string leftComment)
@@ -153,8 +154,8 @@ namespace IxbeVel.Audiometry.DliPresentation.ViewModel.DliCommentTable
             private set
             {
                 SetValue(value);
-                // Hiding is decided only at the moment the mode switches, so data that changes
-                // while in print mode does not change HideElement until the mode is set again.
+                // Hiding is re-evaluated when the mode switches and after each data update, so
+                // data that changes while in print mode also updates HideElement.
                 EnsureElementConditionalVisibility();
             }
         }
