@@ -76,8 +76,8 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.RinneTable
         public string DisplayName => Lang.RinneTable_Name();
 
         /// <summary>
-        /// Setting this re-evaluates HideElement, so the hide decision is only refreshed on a mode
-        /// switch, not when the data or ShowIfContent change.
+        /// Setting this re-evaluates HideElement; UpdateData re-evaluates it too, so data or
+        /// ShowIfContent changes after a mode switch are also reflected.
         /// </summary>
         public bool IsPrintMode
         {
@@ -141,6 +141,7 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.RinneTable
                 RinneRight = GetSymbol(_controller.CurrentMinorTests.Rinne.Right);
             }
 
+            VerifyConditionalDisplay();
         }
 
         /// <summary>
