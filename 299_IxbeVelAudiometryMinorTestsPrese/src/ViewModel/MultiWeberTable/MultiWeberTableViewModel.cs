@@ -154,6 +154,8 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.MultiWeberTable
             {
                 ClearData();
             }
+
+            VerifyConditionalDisplay();
         }
 
         private void ClearData()
@@ -177,8 +179,8 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.MultiWeberTable
             private set
             {
                 SetValue(nameof(IsPrintMode), value);
-                // HideElement is recomputed only here, from _containsData as it was after the last
-                // UpdateData.
+                // HideElement is recomputed here and at the end of UpdateData, from _containsData
+                // as it was after the last UpdateData.
                 VerifyConditionalDisplay();
             }
         }
