@@ -93,8 +93,8 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.StengerTable
             private set
             {
                 SetValue("IsPrintMode", value);
-                // HideElement is computed from the current StengerSpeech and StengerTone strings,
-                // so the data must be loaded before print mode is entered.
+                // HideElement is computed from the current StengerSpeech and StengerTone strings;
+                // UpdateData recomputes it when the data is loaded after print mode is entered.
                 VerifyConditionalDisplay();
             }
         }
@@ -227,6 +227,8 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.StengerTable
                 StengerSpeech = GetSymbol(_controller.CurrentMinorTests.Stenger.Speech);
                 StengerTone = GetSymbol(_controller.CurrentMinorTests.Stenger.Tone);
             }
+
+            VerifyConditionalDisplay();
         }
 
         public void Initialize(ReportElementSettingsVO settings)
@@ -255,7 +257,7 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.StengerTable
             // Kept, but nothing shown here reads it back.
             _settings = settings;
             ParseShowIFContentSettings(settings);
-            // The data is reloaded, but HideElement is not recomputed until the next mode switch.
+            // The data is reloaded and HideElement is recomputed with it.
             UpdateData();
         }
 
