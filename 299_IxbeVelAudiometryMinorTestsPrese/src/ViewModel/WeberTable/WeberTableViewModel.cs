@@ -156,18 +156,25 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.WeberTable
             this.WeberPoint = null;
 
             if (_currentMinorTestsController.CurrentMinorTests == null)
+            {
+                this.VerifyConditionalDisplay();
                 return;
+            }
 
             if (_currentMinorTestsController.CurrentMinorTests.Weber == null)
+            {
+                this.VerifyConditionalDisplay();
                 return;
+            }
 
             this.WeberPoint = _weberSymbolProvider.GetSymbol(_currentMinorTestsController.CurrentMinorTests.Weber.Result);
+            this.VerifyConditionalDisplay();
         }
 
         /// <summary>
         /// HideElement is true only when printing with ShowIfContent on and no symbol (null or
-        /// empty string, e.g. for EMPTY). It is recomputed only when IsPrintMode is set, so a later
-        /// symbol or setting change in print mode keeps the old value until the mode is set again.
+        /// empty string, e.g. for EMPTY). It is recomputed when IsPrintMode is set and after each
+        /// UpdateData, so a later symbol or setting change in print mode is reflected.
         /// </summary>
         private void VerifyConditionalDisplay()
         {
