@@ -208,8 +208,8 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.ToneDecay
         }
 
         /// <summary>
-        /// The setter re-evaluates HideElement, so switching mode is the point where print
-        /// visibility is decided.
+        /// The setter re-evaluates HideElement, as does UpdateData, so print visibility follows
+        /// both mode switches and data updates.
         /// </summary>
         public Boolean IsPrintMode
         {
@@ -386,6 +386,8 @@ namespace IxbeVel.Audiometry.MinorTestsPresentation.ViewModel.ToneDecay
                     Left2K = GetResult(result);
                 }
             }
+
+            VerifyConditionalDisplay();
         }
 
         #region Switch mode
