@@ -228,6 +228,7 @@ namespace IxbeVel.Audiometry.MldPresentation.ViewModel.MldGraph
             if (mldData == null || !MldHasData(mldData))
             {
                 InitializeEmptyMldGraph();
+                VerifyConditionalDisplay();
                 return;
             }
 
@@ -251,6 +252,7 @@ namespace IxbeVel.Audiometry.MldPresentation.ViewModel.MldGraph
 
             // The aspect ratio depends on _frequencyCount, so sizing must come after the loop.
             OverrideGraphSize();
+            VerifyConditionalDisplay();
         }
 
         private bool MldHasData(Mld mldData)
