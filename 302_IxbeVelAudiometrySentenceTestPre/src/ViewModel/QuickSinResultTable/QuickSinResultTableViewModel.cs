@@ -85,7 +85,7 @@ namespace IxbeVel.Audiometry.SentenceTestPresentation.ViewModel.QuickSinResultTa
 
         /// <summary>
         /// Changing this does not re-evaluate HideElement on its own; the new value takes effect at
-        /// the next print or design mode switch.
+        /// the next print or design mode switch or data update.
         /// </summary>
         public bool ShowIfContent
         {
@@ -282,6 +282,7 @@ namespace IxbeVel.Audiometry.SentenceTestPresentation.ViewModel.QuickSinResultTa
             }
 
             _messenger.Send(new DynamicSizeElementDataUpdatedEvent(this));
+            VerifyConditionalDisplay();
         }
 
 		       
