@@ -48,8 +48,8 @@ namespace IxbeVel.Audiometry.SentenceTestPresentation.ViewModel.LipReadResultTab
         public bool IsPrintMode
         {
             get { return GetValue<bool>("IsPrintMode"); }
-            // Hiding is re-evaluated only here, on a mode switch; changes to ShowIfContent or to
-            // the collection do not recompute HideElement by themselves.
+            // Hiding is re-evaluated here, on a mode switch, and after each UpdateData; changes to
+            // ShowIfContent or to the collection do not recompute HideElement by themselves.
             private set { SetValue("IsPrintMode", value); VerifyConditionalDisplay(); }
         }
 
@@ -151,6 +151,7 @@ namespace IxbeVel.Audiometry.SentenceTestPresentation.ViewModel.LipReadResultTab
             // This is sent even when nothing was loaded, so the designer can resize the element to
             // its new row count.
             _messenger.Send(new DynamicSizeElementDataUpdatedEvent(this));
+            VerifyConditionalDisplay();
         }
 
         public Guid InstanceId
