@@ -45,8 +45,7 @@ namespace IxbeVel.Audiometry.SiSiPresentation.ViewModel.SiSiTable
             private set
             {
                 SetValue("IsPrintMode", value);
-                // Visibility is recomputed only when the mode changes, not when the data is
-                // refreshed.
+                // Visibility is recomputed when the mode changes and when the data is refreshed.
                 EnsureElementVisibility();
             }
         }
@@ -124,6 +123,7 @@ namespace IxbeVel.Audiometry.SiSiPresentation.ViewModel.SiSiTable
             if (measurements == null)
             {
                 SisiTableData.Clear();
+                EnsureElementVisibility();
                 return;
             }
 
@@ -132,6 +132,7 @@ namespace IxbeVel.Audiometry.SiSiPresentation.ViewModel.SiSiTable
             // Tells the report layout that this element's content, and possibly its size, changed.
             // This is only sent when there was data to show.
             _messenger.Send(new DynamicSizeElementDataUpdatedEvent(this));
+            EnsureElementVisibility();
         }
 
         /// <summary>
