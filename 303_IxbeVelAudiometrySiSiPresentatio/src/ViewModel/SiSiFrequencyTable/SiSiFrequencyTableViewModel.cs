@@ -144,6 +144,7 @@ namespace IxbeVel.Audiometry.SiSiPresentation.ViewModel.SiSiFrequencyTable
             // labels must keep this order.
             AddMeasurementToTable(leftMeasurements, firstRow);
             AddMeasurementToTable(rightMeasurements, secondRow);
+            EnsureElementVisibility();
         }
 
         private void AddMeasurementToTable(System.Collections.Generic.IEnumerable<SiSiMeasurement> measurements, int rowIndex)
@@ -249,8 +250,8 @@ namespace IxbeVel.Audiometry.SiSiPresentation.ViewModel.SiSiFrequencyTable
 
         /// <summary>
         /// Hiding applies only in print mode with ShowIfContent on, and only when every cell is
-        /// NaN. It is worked out only when the print mode is set, so later data changes leave
-        /// HideElement as it was.
+        /// NaN. It is worked out when the print mode is set and after each data update, so later
+        /// data changes also update HideElement.
         /// </summary>
         private void EnsureElementVisibility()
         {
