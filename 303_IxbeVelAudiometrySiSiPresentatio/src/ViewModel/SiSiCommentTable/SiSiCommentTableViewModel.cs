@@ -134,6 +134,8 @@ namespace IxbeVel.Audiometry.SiSiPresentation.ViewModel.SiSiCommentTable
                     InitializeDefaultDataItem(_controller.CurrentSisiData.DataSet.CommentRight, _controller.CurrentSisiData.DataSet.CommentLeft);
                 }
             }   
+
+            EnsureElementConditionalVisibility();
         }
 
         private void InitializeDefaultDataItem(string rightComment, string leftComment)
@@ -156,8 +158,8 @@ namespace IxbeVel.Audiometry.SiSiPresentation.ViewModel.SiSiCommentTable
         }
 
         /// <summary>
-        /// This runs only when the print mode is set, so later changes to data or settings do not
-        /// update HideElement.
+        /// This runs when the print mode is set and after each UpdateData, so later changes to data
+        /// or settings also update HideElement.
         /// </summary>
         private void EnsureElementConditionalVisibility()
         {
