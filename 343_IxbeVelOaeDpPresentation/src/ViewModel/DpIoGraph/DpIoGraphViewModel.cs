@@ -675,6 +675,8 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpIoGraph
                     }
                     break;
             }
+
+            VerifyConditionalDisplay();
         }
 
         /// <summary>
