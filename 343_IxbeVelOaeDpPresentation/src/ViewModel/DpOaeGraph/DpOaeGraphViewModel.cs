@@ -235,7 +235,7 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpOaeGraph
 		{
 			get { return GetValue<bool>(); }
 			// Switching print mode re-evaluates whether the element is hidden, based on the tests
-			// loaded at that moment.
+			// loaded at that moment; UpdateData re-evaluates it when the tests change.
 			private set { SetValue(value); VerifyConditionalDisplay(); }
 		}
 		
@@ -601,6 +601,8 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpOaeGraph
                     }
                     break;
             }
+
+            VerifyConditionalDisplay();
         }
 
         private void AddNormativeOverlay()
