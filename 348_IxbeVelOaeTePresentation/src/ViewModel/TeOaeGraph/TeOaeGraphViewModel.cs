@@ -498,6 +498,7 @@ namespace IxbeVel.Oae.TePresentation.ViewModel.TeOaeGraph
             }
             // Overlays are rebuilt from Tests only after Tests has been reassigned above.
             GetAndAddOverlaysToSeries();
+            VerifyConditionalDisplay();
         }
 
         private void ResolveController()
