@@ -685,6 +685,7 @@ namespace IxbeVel.Pmm.CommonPresentation.ViewModel.UserComments
                     break;
             }
             _messenger.Send(new DynamicSizeElementDataUpdatedEvent(this));
+            VerifyConditionalDisplay();
         }
 
         private void UpdateFreestyleComments()
@@ -883,8 +884,8 @@ namespace IxbeVel.Pmm.CommonPresentation.ViewModel.UserComments
 
         /// <summary>
         /// The element is hidden only in print mode, only with ShowIfContent set, and only when
-        /// there is no data. This runs only when the print mode is set, so a data change during
-        /// print mode does not re-evaluate it.
+        /// there is no data. This runs when the print mode is set and after each UpdateData, so a
+        /// data change during print mode re-evaluates it too.
         /// </summary>
         private void VerifyConditionalDisplay()
         {
