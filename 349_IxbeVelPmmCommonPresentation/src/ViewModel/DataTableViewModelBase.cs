@@ -258,6 +258,7 @@ namespace IxbeVel.Pmm.CommonPresentation.ViewModel
       // ParseSettings must therefore run before this.
       InitializeDataTableItemCollectionWithDefaultData();
       UpdateUI(GetCurrentEarMeasurements());
+      EnsureElementConditionalVisibility();
     }
 
     protected void UpdateUI(IEnumerable<Measurement> testData)
