@@ -604,6 +604,7 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ViewModel.FreeStyleGraph
             {
                 AddErrorMessage(_errorMessage);
             }
+            EnsureElementConditionalVisibility();
         }
 
         /// <summary>
