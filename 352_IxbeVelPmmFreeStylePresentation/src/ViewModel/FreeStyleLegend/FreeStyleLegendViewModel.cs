@@ -137,6 +137,7 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ViewModel.FreeStyleLegend
         {
             UpdateHeaderText();
             AddFreeStyleData(GetCurrentTest());
+            EnsureElementConditionalVisibility();
         }
 
         private FreeStyleTest GetCurrentTest()
