@@ -203,6 +203,7 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ViewModel.GainDifferenceGraph
             var currentTest = GetCurrentFreeStyleMeasurementTest();
             if (currentTest == null)
             {
+                EnsureElementConditionalVisibility();
                 return;
             }
 
@@ -217,6 +218,7 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ViewModel.GainDifferenceGraph
             {
                 Series.Add(layer);
             }
+            EnsureElementConditionalVisibility();
         }
 
         private void ClearSeriesData()
