@@ -428,6 +428,7 @@ namespace IxbeVel.Pmm.NoiseReductionPresentation.ViewModel.NoiseReductionGainDif
             // no measurements in the current fitting mode. Either way only the baseline remains.
             if (convertedData == null || !convertedData.Any())
             {
+                EnsureElementConditionalVisibility();
                 return;
             }
 
@@ -435,6 +436,7 @@ namespace IxbeVel.Pmm.NoiseReductionPresentation.ViewModel.NoiseReductionGainDif
             {
                 Series.Add(series);
             }
+            EnsureElementConditionalVisibility();
         }
 
         /// <summary>
