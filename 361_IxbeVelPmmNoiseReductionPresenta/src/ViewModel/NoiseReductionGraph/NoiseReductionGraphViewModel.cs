@@ -570,6 +570,7 @@ namespace IxbeVel.Pmm.NoiseReductionPresentation.ViewModel.NoiseReductionGraph
             // previous values.
             if (test == null)
             {
+                EnsureElementConditionalVisibility();
                 return;
             }
 
@@ -584,6 +585,7 @@ namespace IxbeVel.Pmm.NoiseReductionPresentation.ViewModel.NoiseReductionGraph
             // or overlay overwrites _errorMessage. It is drawn once, after all layers.
             AddErrorMessage(_errorMessage);
             SetGraphCaption();
+            EnsureElementConditionalVisibility();
         }
 
         private void AddErrorMessage(string message)
