@@ -283,6 +283,7 @@ namespace IxbeVel.Pmm.NoiseReductionPresentation.ViewModel.NoiseReductionLegend
             // would otherwise pile up on every update.
             NRLegendRowItems.Clear();
             AddLegendData(GetCurrentTest());
+            EnsureElementConditionalVisibility();
         }
 
         protected override void EnsureElementConditionalVisibility()
