@@ -224,6 +224,7 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.OnTargetGraph
             Series.Clear();
             AddCartesionLine();
             AddMeasurementCurve();
+            EnsureElementConditionalVisibility();
         }
 
         protected override void EnsureElementConditionalVisibility()
