@@ -233,6 +233,7 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.OnTargetTable
             // single property change.
             var collection = this.AddTargetTableDataValues();
             this.TargetTableDataCollection = new ObservableCollection<TargetTableDataRowItem>(collection);
+            this.EnsureElementConditionalVisibility();
         }
 
         protected override void EnsureElementConditionalVisibility()
