@@ -235,6 +235,7 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.RearLegend
             // The collection is replaced rather than changed in place, so the view gets one
             // property change instead of one event per row.
             RemLegends = new ObservableCollection<LegendRowItem>(legendRows);
+            EnsureElementConditionalVisibility();
         }
 
         /// <summary>
