@@ -359,11 +359,13 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.RemDataTable
             var currentTest = GetCurrentTest();
             if (currentTest == null)
             {
+                EnsureElementConditionalVisibility();
                 return;
             }
             AddMeasurements(currentTest);
             AddReferenceAudiogramData(currentTest.ReferencedAudiogramDataId);
             AddAppliedRECDData(currentTest);
+            EnsureElementConditionalVisibility();
         }
 
         protected override void EnsureElementConditionalVisibility()
