@@ -236,6 +236,7 @@ namespace IxbeVel.Pmm.RecdPresentation.ViewModel.CouplerDifferenceGraph
             // With no data for the selected ear only the zero line stays.
             if (measData == null || measData.Curve == null)
             {
+                EnsureElementConditionalVisibility();
                 return;
             }
 
@@ -246,6 +247,7 @@ namespace IxbeVel.Pmm.RecdPresentation.ViewModel.CouplerDifferenceGraph
             recdShape.SetFormatting(new SolidColorBrush(_recdCurveColor.Value), 1, 8);
             recdShape.SetLine(measData.Curve.Select(GetCouplerDifferencePoint));
             Series.Add(recdShape);
+            EnsureElementConditionalVisibility();
         }
 
         private void AddCartesionLine()
