@@ -314,10 +314,15 @@ namespace IxbeVel.Pmm.RecdPresentation.ViewModel.EarResponseGraph
             RecdMeasurement measurement = GetMeasData();
 
             // With no measurement or no curve, nothing is drawn, so Series.Count stays 0.
-            if (measurement?.Curve == null) return;
+            if (measurement?.Curve == null)
+            {
+                EnsureElementConditionalVisibility();
+                return;
+            }
 
             AddMeasurementCurve(measurement);
             AddCouplerOverlay(measurement);
+            EnsureElementConditionalVisibility();
         }
 
         private void AddMeasurementCurve(RecdMeasurement measurement)
