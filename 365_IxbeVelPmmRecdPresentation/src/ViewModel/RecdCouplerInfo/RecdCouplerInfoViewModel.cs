@@ -147,6 +147,7 @@ namespace IxbeVel.Pmm.RecdPresentation.ViewModel.RecdCouplerInfo
                 recdType = string.Format("{0} {1}", _recdCouplerAdapterEnumResourceProvider.GetString(_recdControllerLeft.CurrentRecdData.RecdCouplerAdapter), _recdEarPieceAdapterEnumResourceProvider.GetString(_recdControllerLeft.CurrentRecdData.RecdEarpiece));
             }
             RecdInfoDataColumn.Add(new RecdInfoDataColumn(date, type, recdType));
+            EnsureElementConditionalVisibility();
         }
         /// <summary>
         /// In print mode with show-if-content on, the element is hidden only when both rows have an
