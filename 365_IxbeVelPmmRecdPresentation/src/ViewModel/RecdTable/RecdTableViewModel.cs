@@ -125,6 +125,7 @@ namespace IxbeVel.Pmm.RecdPresentation.ViewModel.RecdTable
             // then shows the empty eleven-row table.
             var measurements = GetMeasurements();
             AddMeasuredRecdData(measurements);
+            EnsureElementConditionalVisibility();
         }
 
         private void AddMeasuredRecdData(IEnumerable<RecdMeasurement> measurments)
