@@ -102,7 +102,10 @@ namespace IxbeVel.Immittance.Reporting.Decay
             // With no current model the tables keep whatever they showed last rather than being
             // cleared.
             if (reflex == null)
+            {
+                EnsureShowIfContentVisiblity();
                 return;
+            }
 
             IReflexTest reflexTestOne = null, reflexTestTwo = null;
 
@@ -140,6 +143,7 @@ namespace IxbeVel.Immittance.Reporting.Decay
             // rather than keeping its previous test.
             TableElement1.Update(reflexTestOne);
             TableElement2.Update(reflexTestTwo);
+            EnsureShowIfContentVisiblity();
         }
 
         public DecayTableElementVM TableElement1
@@ -174,9 +178,8 @@ namespace IxbeVel.Immittance.Reporting.Decay
             set
             {
                 SetValue(value);
-                // Visibility is worked out again only when print mode is set. A later change to
-                // the data or to ShowIfContent does not update HideElement until IsPrintMode is
-                // assigned again.
+                // Visibility is worked out again when print mode is set and after each UpdateData,
+                // so a later change to the data or to ShowIfContent also updates HideElement.
                 EnsureShowIfContentVisiblity();
             }
         }
