@@ -103,11 +103,13 @@ namespace IxbeVel.Immittance.Reporting.Etfp
             if (etfp == null || etfp.Tests == null)
             {
                 FillShape(null);
+                EnsureShowIfContentVisiblity();
                 return;
             }
             // SingleOrDefault throws if more than one test has the same ear.
             var test = etfp.Tests.SingleOrDefault(t => t.Ear == Ear);
             FillShape(test);
+            EnsureShowIfContentVisiblity();
         }
 
         [ExcludeFromCodeCoverage]
@@ -238,8 +240,8 @@ namespace IxbeVel.Immittance.Reporting.Etfp
             set
             {
                 base.SetValue(value);
-                // Visibility is re-evaluated on each mode switch. Changing ShowIfContent alone
-                // does not trigger it.
+                // Visibility is re-evaluated on each mode switch and after each UpdateCurves, so
+                // a data or settings update also triggers it.
                 EnsureShowIfContentVisiblity();
             }
         }
