@@ -101,6 +101,7 @@ namespace IxbeVel.Immittance.Reporting.Etfp
             if (etfp == null)
             {
                 FormatAllNotMeasured();
+                EnsureShowIfContentVisiblity();
                 return;
             }
             // SingleOrDefault throws if the model holds more than one test for the same ear.
@@ -108,6 +109,7 @@ namespace IxbeVel.Immittance.Reporting.Etfp
             if (etfpTest == null)
             {
                 FormatAllNotMeasured();
+                EnsureShowIfContentVisiblity();
                 return;
             }
             // Openings are split by pressure direction and sorted by time, so the first opening in
@@ -160,6 +162,7 @@ namespace IxbeVel.Immittance.Reporting.Etfp
                 negativeOpenings.Count > 3 ? negativeOpenings[3] : null,
                 s => Neg5 = s,
                 s => Neg6 = s);
+            EnsureShowIfContentVisiblity();
         }
 
         public string NotMesured { get; set; }
@@ -344,8 +347,8 @@ namespace IxbeVel.Immittance.Reporting.Etfp
         }
 
         /// <summary>
-        /// Recomputed only when IsPrintMode is set; not raised as a property change and not
-        /// refreshed when the data or the ShowIfContent setting changes.
+        /// Recomputed when IsPrintMode is set and after each UpdateValues, so also when the data or
+        /// the ShowIfContent setting changes; not raised as a property change.
         /// </summary>
         public bool HideElement { get; private set; }
         public bool ShowIfContent { get { return GetValue<bool>("ShowIfContent"); } private set { SetValue("ShowIfContent", value); } }
