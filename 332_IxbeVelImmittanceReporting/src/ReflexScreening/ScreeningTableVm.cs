@@ -93,8 +93,8 @@ namespace IxbeVel.Immittance.Reporting.ReflexScreening
 
         /// <summary>
         /// Missing boolean settings mean off: no decay rows and no hiding when empty. Visibility is
-        /// only recomputed when IsPrintMode is set, so changing ShowOnlyIfContent here does not
-        /// change HideElement by itself.
+        /// recomputed when IsPrintMode is set and after the table is refilled, so changing
+        /// ShowOnlyIfContent here updates HideElement when a model exists.
         /// </summary>
         public void SettingsUpdated(ReportElementSettingsVO settings)
         {
@@ -163,6 +163,7 @@ namespace IxbeVel.Immittance.Reporting.ReflexScreening
 
             DecayContraLeft500 = GetDecayText(rightTests, StimulusOutput.Contra, ReflexSignalType.Frequency0500Hz);
             DecayContraLeft1000 = GetDecayText(rightTests, StimulusOutput.Contra, ReflexSignalType.Frequency1000Hz);
+            EnsureShowIfContentVisiblity();
         }
 
         #endregion
@@ -438,8 +439,8 @@ namespace IxbeVel.Immittance.Reporting.ReflexScreening
         public Guid InstanceId { get; private set; }
 
         /// <summary>
-        /// Setting this, through the design and print mode switches, is the only point where
-        /// HideElement is recomputed.
+        /// Setting this, through the design and print mode switches, recomputes HideElement, as
+        /// does each refill of the table.
         /// </summary>
         public bool IsPrintMode
         {
