@@ -151,6 +151,7 @@ namespace IxbeVel.Immittance.Reporting.ReflexThreshold
 			Row1_Bbn_Graph = CreateOrUpdateGraph(Row1_Bbn_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.BBN, _probeTone, StimulusOutput.TerminatingOpposite));
 			Row1_Lbn_Graph = CreateOrUpdateGraph(Row1_Lbn_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.LowBandNoise, _probeTone, StimulusOutput.TerminatingOpposite));
 			Row1_Hbn_Graph = CreateOrUpdateGraph(Row1_Hbn_Graph, _presentationService.GetThresholdForPresentation(reflex.Tests, leftRight, ReflexType, ReflexSignalType.HighBandNoise, _probeTone, StimulusOutput.TerminatingOpposite));
+			EnsureShowIfContentVisiblity();
 		}
 		private ReflexThresholdReportDeflectionGraphVM CreateOrUpdateGraph(ReflexThresholdReportDeflectionGraphVM graph,
 			List<IReflexTest> tests, StimulusOutput stimulusOutput, ReflexSignalType reflexSignalType)
@@ -421,8 +422,8 @@ namespace IxbeVel.Immittance.Reporting.ReflexThreshold
 		}
 
 		/// <summary>
-		/// This is called only from the IsPrintMode setter, so HideElement is recomputed only when
-		/// the print or design mode is set, not when settings or data change.
+		/// This is called from the IsPrintMode setter and after FillThresholdValues, so HideElement
+		/// is recomputed when the print or design mode is set and when settings or data change.
 		/// </summary>
 		private void EnsureShowIfContentVisiblity()
 		{
