@@ -86,8 +86,8 @@ namespace IxbeVel.Immittance.Reporting.ReflexThreshold
 			ProbeToneText = StringResources.ProbeToneColon + " " + _probeTone + " " + StringResources.Hz;
 
 			DecayShow = settings.GetBooleanSetting("ShowDecayKey") ?? false;
-			// A change here does not recompute HideElement. That only happens when IsPrintMode is
-			// set.
+			// A change here recomputes HideElement when FillValues runs below, that is when a
+			// current model exists. Setting IsPrintMode recomputes it as well.
 			ShowIfContent = settings.GetBooleanSetting("ShowOnlyIfContent") ?? false;
 
 			var reflex = _reflexController.GetCurrentModel();
@@ -104,6 +104,7 @@ namespace IxbeVel.Immittance.Reporting.ReflexThreshold
 			// and probe tone.
 			FillThresholdValues(reflex);
 			FillDecayValues(reflex);
+			EnsureShowIfContentVisiblity();
 		}
 
 		private void FillThresholdValues(IReflexReadModel reflex)
@@ -232,7 +233,7 @@ namespace IxbeVel.Immittance.Reporting.ReflexThreshold
 		public bool IsPrintMode
 		{
 			get { return GetValue<bool>("IsPrintMode"); }
-			// Setting this recomputes HideElement, and it is the only place HideElement changes.
+			// Setting this recomputes HideElement, as does each FillValues.
 			set { SetValue("IsPrintMode", value); EnsureShowIfContentVisiblity(); }
 		}
 		public bool HideElement { get; private set; }
