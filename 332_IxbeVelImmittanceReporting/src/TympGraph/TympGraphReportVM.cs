@@ -144,6 +144,7 @@ namespace IxbeVel.Immittance.Reporting.TympGraph
             GraphVM.Shapes.Clear();
             if (tymp == null || tymp.Tests == null)
             {
+                EnsureShowIfContentVisiblity();
                 return;
             }
 
@@ -239,6 +240,7 @@ namespace IxbeVel.Immittance.Reporting.TympGraph
             }
 
             AddCurveLabelsLayer(curvePeakMarkerSymbols);
+            EnsureShowIfContentVisiblity();
         }
 
         private Complex ExtractBaselineForGraph(ITympTest test)
