@@ -196,6 +196,7 @@ namespace IxbeVel.Immittance.Reporting.TympTable
 
             if (tymp == null)
             {
+                EnsureShowIfContentVisiblity();
                 return;
             }
 
@@ -224,6 +225,7 @@ namespace IxbeVel.Immittance.Reporting.TympTable
 
             // NaN lets the element size itself to its content after the row count changes.
             Height = double.NaN;
+            EnsureShowIfContentVisiblity();
         }
 
         private void CalculateMeasurementUnits(ITympReadModel tympData)
