@@ -175,6 +175,7 @@ namespace IxbeVel.Immittance.Reporting.TympTable
                 _columns[cnt].LineBrush = GetSideColorBrush(eachResult.Ear, cnt);
                 cnt++;
             }
+            EnsureShowIfContentVisiblity();
         }
 
         private void ClearColumnsValue()
@@ -227,8 +228,8 @@ namespace IxbeVel.Immittance.Reporting.TympTable
             set
             {
                 SetValue(value);
-                // Visibility is only recomputed when the print mode changes, so later data or side
-                // changes do not update HideElement until the mode is set again.
+                // Visibility is recomputed when the print mode changes and after each table
+                // update, so later data or side changes also update HideElement.
                 EnsureShowIfContentVisiblity();
             }
         }
