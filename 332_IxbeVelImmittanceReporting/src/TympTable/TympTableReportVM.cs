@@ -141,6 +141,7 @@ namespace IxbeVel.Immittance.Reporting.TympTable
             var testToPrint = tymp.Tests.Where(t => t.Included && t.Ear.Equals(Ear)).LastOrDefault();
             if (testToPrint == null)
             {
+                EnsureShowIfContentVisiblity();
                 return;
             }
 
@@ -153,6 +154,7 @@ namespace IxbeVel.Immittance.Reporting.TympTable
             EcvString = formatter.GetEarCanalVolume();
             TwString = formatter.GetTympanicWidth();
             TympTypeString = formatter.GetTympType();
+            EnsureShowIfContentVisiblity();
         }
 
         private void CalculateMeasurementUnits(ITympReadModel tympData)
@@ -254,8 +256,8 @@ namespace IxbeVel.Immittance.Reporting.TympTable
             set
             {
                 SetValue(nameof(IsPrintMode), value);
-                // Visibility is only re-evaluated when the print mode changes, not when data or
-                // settings change.
+                // Visibility is re-evaluated when the print mode changes and after each table
+                // update, so also when data or settings change.
                 EnsureShowIfContentVisiblity();
             }
         }
