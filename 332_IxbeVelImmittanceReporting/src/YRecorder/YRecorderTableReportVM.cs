@@ -423,7 +423,7 @@ namespace IxbeVel.Immittance.Reporting.YRecorder
 					HideElement = true;
 					return;
 				}
-				HideElement = IsTestNullOrEmpty(reflex.Tests);
+				HideElement = !IsTestNullOrEmpty(reflex.Tests);
 			}
 			else
 			{
