@@ -217,13 +217,13 @@ namespace IxbeVel.Immittance.TestModel
 		public void Process(SetActiveMeasurementSettingsCommand cmd)
 		{
 			// The stop command reads the previously stored settings id. If no settings were ever
-			// set while a measurement is active, that id is null and the call fails.
+			// set while a measurement is active, there is no such id and the stop goes without one.
 			if (ShouldWeStop())
 			{
 				var stopMeasurementCommand = new StopMeasurementCommand(
 					cmd.TransactionId,
 					_id,
-					_measurementSettingsModelIdHandler.GetId());
+					_measurementSettingsModelIdHandler?.GetId());
 				Process(stopMeasurementCommand);
 			}
 
