@@ -17,11 +17,11 @@ namespace IxbeVel.Immittance.UIElements.Converters {
 				else
 					return "-";
 			}
-			// A string parameter overwrites Format for good on a shared instance.
-			if (parameter is string) Format = parameter as String;
+			// A string parameter overrides Format for this call only.
+			var format = parameter is string ? parameter as String : Format;
 			// Formats with the thread's current culture. The culture argument passed to Convert is
 			// ignored.
-			if (!string.IsNullOrWhiteSpace(Format)) return d.ToString(Format);
+			if (!string.IsNullOrWhiteSpace(format)) return d.ToString(format);
 			return d.ToString();
 		}
 
