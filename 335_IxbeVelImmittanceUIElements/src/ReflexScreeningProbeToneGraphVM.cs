@@ -17,8 +17,8 @@ namespace IxbeVel.Immittance.UIElements
         }
 
         /// <summary>
-        /// The control stays collapsed while it has no graphs. Only the first collection is
-        /// observed, so a collection assigned by SortGraphs does not update Visibility.
+        /// The control stays collapsed while it has no graphs. The current collection is
+        /// observed, including a collection assigned by SortGraphs.
         /// </summary>
         private void Graphs_CollectionChanged( object sender, NotifyCollectionChangedEventArgs e )
         {
@@ -83,7 +83,11 @@ namespace IxbeVel.Immittance.UIElements
                     sortedEnum.MoveNext();
                 }
                 if (elementChanged)
+                {
+                    Graphs.CollectionChanged -= Graphs_CollectionChanged;
                     Graphs = new ObservableCollection<ReflexScreeningGraphVM>( sorted );
+                    Graphs.CollectionChanged += Graphs_CollectionChanged;
+                }
             }
         }
 
