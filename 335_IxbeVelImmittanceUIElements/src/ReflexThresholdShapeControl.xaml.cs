@@ -65,6 +65,10 @@ namespace IxbeVel.Immittance.UIElements
             if (VM == null)
                 return;
 
+            // A missing marker leaves the slot order unknown, so the markers are rebuilt from scratch.
+            if (VM.StimBeginScreen.X <= 0 || VM.StimEndScreen.X <= 0)
+                markerCanvas.Children.Clear();
+
             // No markers are drawn until the curve has points.
             if (VM.ScreenPoints.Count == 0)
                 return;
