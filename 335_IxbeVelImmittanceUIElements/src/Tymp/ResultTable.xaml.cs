@@ -337,8 +337,8 @@ namespace IxbeVel.Immittance.UIElements.Tymp
                 entry.IsBold = false;
             }
 
-            // A value of 0 is left as it is and goes on to GetRow, which matches blank rows.
-            if (curveNumber.HasValue && curveNumber.Value > 0 && !ResultsEntries.Any(r => r.CurveNumber == curveNumber.Value))
+            // A value of 0 is kept only when a blank row exists, and then matches the first blank row.
+            if (curveNumber.HasValue && curveNumber.Value >= 0 && !ResultsEntries.Any(r => r.CurveNumber == curveNumber.Value))
             {
                 curveNumber = null;
             }
@@ -364,7 +364,7 @@ namespace IxbeVel.Immittance.UIElements.Tymp
                 return;
             }
 
-            var rowToSelect = GetRow(curveNumber.Value);
+            var rowToSelect = ResultsEntries.FirstOrDefault(r => r.CurveNumber == curveNumber.Value);
             if (rowToSelect != null)
             {
                 rowToSelect.IsSelected = true;
