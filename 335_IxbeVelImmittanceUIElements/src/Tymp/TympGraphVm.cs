@@ -62,7 +62,7 @@ namespace IxbeVel.Immittance.UIElements.Tymp
             };
             YMin = 0;
             YMax = 1;
-            XAxisTicks = new DoubleCollection( defaultXAxis );
+            XAxisTicks = new DoubleCollection( useDefaultPressureScale ? defaultXAxis : extentedXAxis );
             SetHeaderText( "" );
         }
 
