@@ -71,9 +71,12 @@ namespace IxbeVel.Immittance.Utility
                 }
 
                 WriteLine(string.Format(
-                    "FFF Level={0}, uniqueId={1}. Compare failed (1). Type: " + typeA.Name + ", Expected: " + a + ", but was: " + b,
+                    "FFF Level={0}, uniqueId={1}. Compare failed (1). Type: {2}, Expected: {3}, but was: {4}",
                     level,
-                    uniqueId));
+                    uniqueId,
+                    typeA.Name,
+                    a,
+                    b));
                 return false;
             }
 
@@ -92,9 +95,12 @@ namespace IxbeVel.Immittance.Utility
                     // Every IComparable, including strings and numbers, is a leaf compared with
                     // Equals; its properties are never visited.
                     WriteLine(string.Format(
-                        "FFF Level={0}, uniqueId={1}. Compare failed (2). Type: " + objectType.Name + ", Expected: " + a + ", but was: " + b,
+                        "FFF Level={0}, uniqueId={1}. Compare failed (2). Type: {2}, Expected: {3}, but was: {4}",
                         level,
-                        uniqueId));
+                        uniqueId,
+                        objectType.Name,
+                        a,
+                        b));
                     return false;
                 }
 
@@ -109,7 +115,7 @@ namespace IxbeVel.Immittance.Utility
             }
 
             // Get all instance properties
-            PropertyInfo[] properties = objectType.GetProperties(BindingFlags.Instance);
+            PropertyInfo[] properties = objectType.GetProperties(BindingFlags.Instance | BindingFlags.Public);
 
             // Loop through all the (leaf) properties and compare their values
             foreach (PropertyInfo pi in properties)
