@@ -140,11 +140,11 @@ namespace IxbeVel.Immittance.Utility
 
             double start = includeLower ? lower : lower + stepSize;
 
-            // Repeated adding collects floating-point error, so the last point can be missed when
-            // it should land exactly on upper. A zero or negative step never ends.
-            for (var position = start; position <= upper; position += stepSize)
+            // Each point is computed from its index, with a small tolerance so the last point is
+            // kept when it should land exactly on upper. A zero or negative step never ends.
+            for (var index = 0; start + (index * stepSize) <= upper + (stepSize * 1e-9); index++)
             {
-                interval.Add(position);
+                interval.Add(start + (index * stepSize));
             }
 
             return interval;
