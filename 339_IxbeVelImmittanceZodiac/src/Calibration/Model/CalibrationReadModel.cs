@@ -237,14 +237,14 @@ namespace IxbeVel.Immittance.Zodiac.Calibration.Model
                     SupraContraPhone = CurrentContraReflexPhone;
                 }
                 
-                // Only MicCorr is refreshed here. Target SPL is left as it was until corrections
-                // or HL next change.
+                // MicCorr is refreshed here and target SPL is recomputed to include it.
                 MicrophoneCorrectionCalc mCorrCalc = new MicrophoneCorrectionCalc(
                     MicrophoneCorrection(CurrentContraReflexPhone.Details.Type == ContraPhoneType.Insert));
                 foreach (CalibrationReflexLevel l in CurrentContraReflexPhone.Levels.Levels)
                 {
                     l.MicCorr = mCorrCalc.GetCorrection(l.Signal);
                 }
+                CurrentContraReflexPhone.Levels.UpdateTargetSPL();
             }
         }
 
