@@ -6,8 +6,8 @@ namespace IxbeVel.Immittance.Zodiac.Commands
 	#region ETFP_Command
 
 	/// <summary>
-	/// Parameters are sent with culture-default ToString, so a decimal comma locale changes the
-	/// pressure and interval text.
+	/// Pressure and interval are sent with invariant-culture ToString, so the locale does not change
+	/// their text.
 	/// </summary>
 	internal class ETFP_Command  : ArgsReplyCommand
 	{
@@ -18,7 +18,7 @@ namespace IxbeVel.Immittance.Zodiac.Commands
 			: base(
 				new System.Collections.Generic.List<string>
 				{
-					"ETFP", type.ToString(), ear.ToFwString(), pressure.ToString(), pumpSpeed.ToString(), measurementInterval.ToString()
+					"ETFP", type.ToString(), ear.ToFwString(), pressure.ToString(System.Globalization.CultureInfo.InvariantCulture), pumpSpeed.ToString(), measurementInterval.ToString(System.Globalization.CultureInfo.InvariantCulture)
 				},
 				"ACK", 0, 2000)
 		{}
