@@ -64,7 +64,7 @@ namespace IxbeVel.Immittance.Zodiac.Commands
 				base(new System.Collections.Generic.List<string>
 				{
 					"SEQUENCE", ptFrequency_Hz.ToString(),doTymp.ToString(),startPressure_daPa.ToString(),stopPressure_daPa.ToString(),pumpspeed.ToString(),stopCriterion.ToString(),
-						doReflexScreening.ToString(),maxNumberOfPresentations.ToString(),"0.04",startLevel500Hz.ToString(),
+						doReflexScreening.ToString(),maxNumberOfPresentations.ToString(),thresholdScreeningCriterion.ToString().Replace(',', '.'),startLevel500Hz.ToString(),
 						startLevel1000Hz.ToString(),startLevel2000Hz.ToString(),startLevel4000Hz.ToString(),startLevelNoise.ToString(),
 						doReflexThresholdIpsi,doReflexThresholdContra.ToString(),thresholdCriterion.ToString().Replace(',', '.'),thresholdVerification.ToString(),preTimeThreshold_ms.ToString(),
 					stimTimeThreshold_ms.ToString(),postTimeThreshold_ms.ToString(),targetPressureOffsetThreshold.ToString(),pauseTimeThreshold_ms.ToString(),startLevel_dBHL.ToString(),
