@@ -1,3 +1,4 @@
+using System.Globalization;
 using NorsaVel.Devices.ZodiacRaw.Commands;
 using IxbeVel.Immittance.Interface;
 
@@ -8,15 +9,15 @@ namespace IxbeVel.Immittance.Zodiac.Commands
 	internal class TYMPMAN_Command : ArgsReplyCommand
 	{
 		/// <summary>
-		/// Doubles use culture-default ToString, so frequency and pressure depend on the current
-		/// culture.
+		/// Doubles are sent as invariant-culture whole numbers, so frequency and pressure do not
+		/// depend on the current culture.
 		/// </summary>
 		public TYMPMAN_Command(Ear ear, int fwCurveNumber, double ptFrequency_Hz, double pressure_daPa, int pumpSpeed, int baselineCompensation)
 			: base(
 				new System.Collections.Generic.List<string>
 				{
 					"TYMPMAN", ear.ToFwString(), fwCurveNumber.ToString(),
-					ptFrequency_Hz.ToString(), pressure_daPa.ToString(), pumpSpeed.ToString(), baselineCompensation.ToString()
+					ptFrequency_Hz.ToString("F0", CultureInfo.InvariantCulture), pressure_daPa.ToString("F0", CultureInfo.InvariantCulture), pumpSpeed.ToString(), baselineCompensation.ToString()
 				},
 				"ACKTYMPMAN", 1, 2000)
 		{ }
