@@ -367,10 +367,12 @@ namespace IxbeVel.Immittance.Zodiac.Handlers
 						{
 							_pressureCalData.Add(_pressureGaugeReading.Value, pressureTuple.Item1);
 							// The points are parked in the cache for PressureCalibrationSave.
-							// PressureWorkerStop clears _pressureCalRunning, which ends the loop.
+							// Clearing _pressureCalRunning ends the loop.
 							Cache.PressureCalDataToBeStored[Dev.ActiveProbe] = _pressureCalData;
+							_pressureCalRunning = false;
+							Dev.ExecuteTextAck("TSTPMPSETAIRRELVALVE 0");
+							Dev.ExecuteTextAck("TSTPMPGOTOCPOS");
 							CalibrationEnded(CalibrationInfo.PressureSensorCalibrationEnded);
-							PressureWorkerStop();
 						}
 					}
 				}
@@ -406,7 +408,7 @@ namespace IxbeVel.Immittance.Zodiac.Handlers
 			// Port is 1-based here. Port 1 takes ADC1, and any other port takes ADC2.
 			int port = (probetype == ProbeType.Screener ? Dev.DeviceInformation.QuickCheckProbe.Port : Dev.DeviceInformation.DiagnosticProbe.Port) + 1;
 			double peakAdcWithZeroPressure = port == 1 ? eadc.ADC1 : eadc.ADC2;
-			PRESSURECAL_Command pressurecal = new PRESSURECAL_Command(Dev.ActiveProbe, storage, peakAdcWithZeroPressure, port);
+			PRESSURECAL_Command pressurecal = new PRESSURECAL_Command(probetype, storage, peakAdcWithZeroPressure, port);
 			PROBEINFO_Command probeinfo = new PROBEINFO_Command(probetype.ToFwString(), operatorid, DateTime.Now);
 		    if (!Dev.ExecuteCommand(pressurecal) || !Dev.ExecuteCommand(probeinfo))
 		    {
@@ -699,6 +701,7 @@ namespace IxbeVel.Immittance.Zodiac.Handlers
 			if (!Dev.WaitForIdleState(1 * 1000))
 			{
 				SendError(new Exception("StartProbeCheck WaitForIdleState"));
+				_calibrationType = CalibrationType.None;
 				return;
 			}
 
