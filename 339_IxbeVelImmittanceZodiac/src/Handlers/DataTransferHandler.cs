@@ -124,7 +124,7 @@ namespace IxbeVel.Immittance.Zodiac.Handlers
         private double _totalTime;
         private double _yMonitorSampleInterval;     // in sec
         private ILogger _logger;
-        private Stopwatch _timeOut;
+        private volatile Stopwatch _timeOut;
         private ManualResetEvent _dataTransferEndSignal;
       
         public DataTransferHandler(ZodiacDevice dev, ILogger logger) : base(dev, logger)
@@ -163,14 +163,15 @@ namespace IxbeVel.Immittance.Zodiac.Handlers
             // until 1000 ms pass without any handler calling Restart on it; each received record
             // resets the window, so the limit is per gap between records, not for the whole
             // transfer.
+            Stopwatch timeOut;
             do
             {
-
-            } while (_timeOut != null && _timeOut.ElapsedMilliseconds < 1000);
+                timeOut = _timeOut;
+            } while (timeOut != null && timeOut.ElapsedMilliseconds < 1000);
 
             // Still non-null with 1000 ms elapsed means no DATATRANSFEREND arrived after the last
             // record; the collected tests are then discarded and nothing reaches the sinks.
-            if (_timeOut != null && _timeOut.ElapsedMilliseconds >= 1000)
+            if (timeOut != null)
             {
                 SendError(new TimeoutException("Datatransfer aborted, data not received. Try again."));
                 return;
