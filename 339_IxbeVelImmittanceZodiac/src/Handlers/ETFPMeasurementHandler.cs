@@ -56,7 +56,7 @@ namespace IxbeVel.Immittance.Zodiac.Handlers
 		        // already ETFP send the command without notifying the sink.
 		        if (Dev.MeasurementType != MeasurementType.ETFP)
 		        {
-			        _etfpDataSink.ETFPCurveStarted(settings.Ear, settings.SweepSpeed, settings.SweepDirection, settings.PositivePressure, settings.PositivePressure);
+			        _etfpDataSink.ETFPCurveStarted(settings.Ear, settings.SweepSpeed, settings.SweepDirection, settings.PositivePressure, settings.NegativePressure);
 			        Dev.MeasurementType = MeasurementType.ETFP;
 		        }
 	        }
