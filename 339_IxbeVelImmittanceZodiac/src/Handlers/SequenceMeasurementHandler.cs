@@ -63,6 +63,7 @@ namespace IxbeVel.Immittance.Zodiac.Handlers
             // without null checks.
             if (!Dev.IsConnected || _sequenceDataSink == null || !Dev.ReadyForMeasurement)
             {
+                SequenceIsRunning = false;
                 return false;
             }
 
@@ -280,6 +281,7 @@ namespace IxbeVel.Immittance.Zodiac.Handlers
             }
 
             // A rejected command undoes the Started call above.
+            SequenceIsRunning = false;
             Dev.Stopped();
             return false;
         }
@@ -350,11 +352,11 @@ namespace IxbeVel.Immittance.Zodiac.Handlers
             var measurementType = FwConvertTypes.ToMeasurementType(tokens[0]);
             var reflexSignalType = FwConvertTypes.ToReflexSignalType(tokens[1]);
             var elicitingFrequency = FwConvert.ToDouble(tokens[2]);
-            // Only decay, ipsi threshold and ipsi screening types are matched. Contralateral types
-            // get null settings and are ignored.
+            // Decay, threshold and screening types are matched, ipsi or contralateral; any other
+            // type gets null settings and is ignored.
             var deviceSettings = measurementType == MeasurementType.ReflexDecay ? _reflexDecayDeviceSettings :
-                measurementType == MeasurementType.ReflexIpsiThreshold ? _reflexThresholdDeviceSettings :
-                measurementType == MeasurementType.ReflexIpsiScreening ? _reflexScreeningDeviceSettings : null;
+                measurementType == MeasurementType.ReflexIpsiThreshold || measurementType == MeasurementType.ReflexContralateralThreshold ? _reflexThresholdDeviceSettings :
+                measurementType == MeasurementType.ReflexIpsiScreening || measurementType == MeasurementType.ReflexContralateralScreening ? _reflexScreeningDeviceSettings : null;
 
             if (deviceSettings != null)
             {
