@@ -123,10 +123,10 @@ namespace IxbeVel.Immittance.Zodiac
 
                 // look for the response
                 dev.LookoutForEvent(CMD_READ_GUID);
-                // If the device refuses the read, the method returns at once and writes no file.
+                // If the device refuses the read, the method throws and writes no file.
                 if ( ! dev.ExecuteTextAck($"READFGUIDTODDR {guid}", defaultTimeOut))
                 {
-                    return;
+                    throw new Exception("ExportConfiguration failed: READFGUIDTODDR");
                 }
 
                 string ret;
