@@ -92,6 +92,7 @@ namespace IxbeVel.Immittance.Zodiac
         private Version _firmwareFileVersionUplPgm;
         private int _firmwareUpgradeMajorStep;
         private ManualResetEvent _connectedSignal;
+        private Exception _connectedException;
         private FirmwareUploadStatusRaw _firmwareUploadStatus;
         private readonly IReleaseInfo _applicationReleaseInfo;
         private MeasurementType _measurementType = MeasurementType.Tymp;
@@ -271,7 +272,7 @@ namespace IxbeVel.Immittance.Zodiac
         {
             ResetAllStates();
             // Abort sends ABORT, stops every handler and calls _statusSink.MeasurementAborted()
-            // without first checking that a sink exists.
+            // when a sink exists.
             Abort();
             if (_statusSink != null)
             {
@@ -290,7 +291,10 @@ namespace IxbeVel.Immittance.Zodiac
             _reflexMeasurementHandler.StopMeasurement();
             _calibrationHandler.AbortCalibration();
             _etfpMeasurementHandler.StopMeasurement();
-            _statusSink.MeasurementAborted();
+            if (_statusSink != null)
+            {
+                _statusSink.MeasurementAborted();
+            }
             Stopped();
         }
 
@@ -1543,8 +1547,9 @@ namespace IxbeVel.Immittance.Zodiac
         public bool FirmwareUpdateCompatible()
         {
             var eFwupdatemethodCommand = new EFWUPDATEMETHOD_Command();
-            // The command is read without being executed here, so Method is whatever value the
-            // command holds after construction. Methods 0 and 1 count as compatible.
+            // The device is asked for its update method. As in UpdateDeviceInformation the query
+            // may fail; Method then keeps 0. Methods 0 and 1 count as compatible.
+            ExecuteCommand(eFwupdatemethodCommand, false);
             switch (eFwupdatemethodCommand.Method)
             {
                 case 0:
@@ -1618,7 +1623,8 @@ namespace IxbeVel.Immittance.Zodiac
                 _connectedSignal = new ManualResetEvent(false);
                 // Connected() runs on a worker task so this thread can keep posting progress while
                 // the device starts up; ConnctedAsyncWrapper sets _connectedSignal once
-                // Connected() returns.
+                // Connected() returns or throws.
+                _connectedException = null;
                 Task.Factory.StartNew(ConnctedAsyncWrapper);
                 var sw = Stopwatch.StartNew();
                 // Waits up to 30 s for the reconnect started on a worker task, checking the signal
@@ -1627,6 +1633,10 @@ namespace IxbeVel.Immittance.Zodiac
                 while (sw.ElapsedMilliseconds < 30*1000 && !_connectedSignal.WaitOne(1000))
                 {
                     FirmwareUploadStatus(FirmwareUploadStatusRaw.Unknown, (int)(100 * sw.ElapsedMilliseconds / (60 * 300)));
+                }
+                if (_connectedException != null)
+                {
+                    throw new Exception(ToString(_firmwareUpgradeMajorStep, FirmwareUploadStatusRaw.Failed), _connectedException);
                 }
                 if (IsConnected)
                 {
@@ -1646,8 +1656,18 @@ namespace IxbeVel.Immittance.Zodiac
 
         void ConnctedAsyncWrapper()
         {
-            Connected();
-            _connectedSignal.Set();
+            try
+            {
+                Connected();
+            }
+            catch (Exception e)
+            {
+                _connectedException = e;
+            }
+            finally
+            {
+                _connectedSignal.Set();
+            }
         }
 
         protected override void FirmwareUploadStatus(FirmwareUploadStatusRaw status, int step)
