@@ -6,10 +6,10 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
 	{
 		public static bool IsEnded(CalibrationInfo info)
 		{
-			// Ended states are the values 10 to 16 and 18 to 24; 17 and anything outside those
-			// ranges are not treated as ended.
+			// Ended states are the values 10 to 24; anything outside that
+			// range is not treated as ended.
 			int value = (int)info;
-			return (value >= 10 && value <= 16) ||
+			return (value >= 10 && value <= 16) || value == 17 ||
 				   (value >= 18 && value <= 24);
 		}
 	}
