@@ -37,8 +37,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
             // arrives; setting ActiveProbe here already sends SetActiveProbeCommand.
             UpdateHardwareInfo();
             // ThisCalIdChanged is static, so every instance subscribes and an ID typed in one view
-            // reaches all of them; the subscription is never removed, so instances stay referenced
-            // by the event.
+            // reaches all of them; the subscription is removed in Dispose.
             ThisCalIdChanged += CalibrationVMBase_ThisCalIdChanged;
 
             TabSelectionChangedCommand = new DelegateCommand<SelectionChangedEventArgs>(TabSelectionChangedCommandExecute);
@@ -226,10 +225,11 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
         protected virtual void OnProbeChanged() { }
 
         /// <summary>
-        /// Unregisters messenger handlers only; the static ThisCalIdChanged subscription remains.
+        /// Unregisters messenger handlers and the static ThisCalIdChanged subscription.
         /// </summary>
         public virtual void Dispose()
         {
+            ThisCalIdChanged -= CalibrationVMBase_ThisCalIdChanged;
             if (Messenger != null)
                 Messenger.Unregister(this);
         }
