@@ -738,7 +738,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
       ManualResetEvent savingDoneSignal = new ManualResetEvent(false);
 
       this.ShowSavingProgress = true;
-      Task.Run(() =>
+      Task saveTask = Task.Run(() =>
           {
             try
             {
@@ -768,8 +768,9 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
 
       Application.Current.MainWindow.Cursor = null;
 
-      this.ShowSaveDialog = false;
       this.ShowSavingProgress = false;
+      saveTask.GetAwaiter().GetResult();
+      this.ShowSaveDialog = false;
     }
 
     public void NextSignalCommandExecute()
