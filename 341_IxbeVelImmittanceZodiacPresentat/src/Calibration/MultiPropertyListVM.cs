@@ -75,9 +75,12 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
         /// <param name="list"></param>
         public void InitializeTable(IEnumerable<MultiPropertyListEntryVM> list)
         {
-            // Table has a plain auto-property with no change notification, so a binding sees the
-            // new collection only if it re-reads Table.
-            Table = new ObservableCollection<MultiPropertyListEntryVM>(list.Select(e => Copy(e)));
+            // Table has a plain auto-property with no change notification, so the same collection
+            // is refilled in place and a binding sees the rows change.
+            var rows = list.Select(e => Copy(e)).ToList();
+            Table.Clear();
+            foreach (var row in rows)
+                Table.Add(row);
         }
 
         #region properties
