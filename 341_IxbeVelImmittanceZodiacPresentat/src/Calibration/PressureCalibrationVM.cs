@@ -452,7 +452,7 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Calibration
             List<CalibrationPressurePoint> probePoints =
                 new List<CalibrationPressurePoint>
                 {
-                    new CalibrationPressurePoint(0, DeviceAvg0, 0),
+                    new CalibrationPressurePoint(0, ProbeAvg0, 0),
                     new CalibrationPressurePoint(-600, ProbeAvgM600, PressureGaugeM600VM.Value),
                     new CalibrationPressurePoint(-300, ProbeAvgM300, PressureGaugeM300VM.Value),
                     new CalibrationPressurePoint(200, ProbeAvg200, PressureGauge200VM.Value),
