@@ -106,8 +106,8 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Screendump
         }
 
         /// <summary>
-        /// Runs on a worker task. If the device returns null, SetBitmap never runs, so the window
-        /// stays unclosable with the wait cursor.
+        /// Runs on a worker task. If the device returns null, SetBitmap still runs and releases the
+        /// window without an image.
         /// </summary>
         private void GetBitmap()
         {
@@ -117,16 +117,18 @@ namespace IxbeVel.Immittance.Zodiac.Presentation.Screendump
             {
                 // Freezing lets the bitmap made on this thread be read on the UI thread.
                 _bitmap.Freeze();
-                _win.Dispatcher.BeginInvoke((Action)SetBitmap);
             }
+
+            _win.Dispatcher.BeginInvoke((Action)SetBitmap);
         }
 
         private void SetBitmap()
         {
             // Runs on the UI thread via the dispatcher; only here is the window released for
             // closing and the cursor restored.
-            Bitmap = _bitmap.Clone();
-            BitmapReady = true;
+            var bitmap = _bitmap;
+            Bitmap = bitmap != null ? bitmap.Clone() : null;
+            BitmapReady = bitmap != null;
 
             _win.Closing -= CloseWindow;
             _win.Cursor = null;
