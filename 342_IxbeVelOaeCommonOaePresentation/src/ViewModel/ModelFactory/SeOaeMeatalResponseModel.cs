@@ -73,7 +73,7 @@ namespace IxbeVel.Oae.CommonOaePresentation.ViewModel.ModelFactory
 
             // Both ears' sets must be present even though only one is read for the given view
             // mode.
-            if (_seConfiguration != null && ((IConfigurationModel<ViewSettingsCategory>)_seConfiguration).Configuration != null && _seConfiguration.SeConfiguration.CurveVisibilityLeft != null && _seConfiguration.SeConfiguration.CurveVisibilityRight != null)
+            if (_seConfiguration != null && ((IConfigurationModel<ViewSettingsCategory>)_seConfiguration).Configuration != null && _seConfiguration.SeConfiguration != null && _seConfiguration.SeConfiguration.CurveVisibilityLeft != null && _seConfiguration.SeConfiguration.CurveVisibilityRight != null)
             {
                 SeConfigurationModel.Interface.ISeCurveVisibility visibility = null;
                 // A view mode other than Left or Right leaves visibility null and yields an empty
