@@ -79,9 +79,12 @@ namespace IxbeVel.Oae.DpPresentation.Symbols
                 {
                     stringTemplate = element.FindResource("SymbolResultUnknownDataTemplate") as DataTemplate;
                 }
+                else
+                {
+                    stringTemplate = null;
+                }
 
-                // Unmatched types return the template cached from the previous call, because the
-                // field persists between calls, and return null on the first call.
+                // Unmatched types return null.
                 return stringTemplate;
             }
             return base.SelectTemplate(item, container);
