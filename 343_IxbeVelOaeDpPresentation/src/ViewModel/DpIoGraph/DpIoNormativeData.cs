@@ -130,8 +130,9 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpIoGraph
                     // would throw here; check with IsNormativeOverlayValidForMeasurement first.
                     GetDpIoNormData(normative.NormAreas, dpIoMeasurementSetup.TestFrequency).ToList().ForEach(x =>
                     {
-                        // The LevelPoint constructor takes (stimulus, dp), but the helper passes
-                        // DpLevel first, so StimulusLevel holds the DP level here.
+                        // The LevelPoint constructor takes (stimulus, dp). The adapter stores the
+                        // stimulus level in DpLevel and the two DP bounds in L1 and L2, so the helper
+                        // passes DpLevel first and StimulusLevel holds the stimulus level here.
                         normativePoints.Add(new DpSymbol(x.StimulusLevel, x.DpLevel, null));
                     });
                 }
@@ -273,12 +274,12 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpIoGraph
 
         /// <summary>
         /// Takes frequencies only from the first equal-level area, so frequencies present only in
-        /// later areas are ignored. If no area has Level1 equal to Level2, First throws, and the
-        /// load catch block logs it.
+        /// later areas are ignored. If no area has Level1 equal to Level2, no frequencies are
+        /// returned.
         /// </summary>
         static IEnumerable<double> GetAllFrequencies(IEnumerable<DpIoNormArea> normAreas)
         {
-            IEnumerable<double> frequencies = normAreas.First().Points.Select(point => point.InputLevel).Distinct();
+            IEnumerable<double> frequencies = normAreas.Take(1).SelectMany(area => area.Points).Select(point => point.InputLevel).Distinct();
             return frequencies;
         }
 
