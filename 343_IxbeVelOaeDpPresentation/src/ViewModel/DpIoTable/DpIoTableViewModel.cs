@@ -660,6 +660,11 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpIoTable
             // All points of one test must share one rounded F2 and one rounded geometric mean. A
             // test with two distinct frequencies, such as 1000 and 2000, raises
             // NotSupportedException.
+            if (dpTest.DpPoints == null || !dpTest.DpPoints.Any())
+            {
+                return;
+            }
+
             bool onlyOneFrequency = dpTest.DpPoints.Select(a => Math.Round(a.F2, 0)).Distinct().Count() < 2;
             bool onlyOneGm = dpTest.DpPoints.Select(a => Math.Round(Math.Sqrt(a.F1 * a.F2), 0)).Distinct().Count() < 2;
             if (!onlyOneFrequency || !onlyOneGm)
