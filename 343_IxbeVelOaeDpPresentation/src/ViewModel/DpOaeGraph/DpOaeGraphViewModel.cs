@@ -399,6 +399,7 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpOaeGraph
             // deviation bands are placed by plot position.
             _dpPlotPosition = ev.PlotPosition;
             UpdatePolygonalOverlayConfiguration();
+            UpdateGraphAxes();
 
             UpdateData();
         }
@@ -411,7 +412,9 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpOaeGraph
             }
 
             _overlayConfiguration = ev.OverlayConfiguration;
+            L1L2Enabled = _overlayConfiguration.L1OrL2;
             UpdatePolygonalOverlayConfiguration();
+            UpdateGraphAxes();
 
             UpdateData();
         }
@@ -443,6 +446,7 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpOaeGraph
             }
 
             UpdatePolygonalOverlayConfiguration();
+            UpdateGraphAxes();
 
             UpdateData();
         }
