@@ -48,6 +48,7 @@ namespace IxbeVel.Pmm.CommonPresentation
             for (int i = 0; i < measurements.Count - 1; i++) 
             {
                 var firstMeasurement = measurements[i];
+                if (firstMeasurement.CurveId % 2 != 0) continue;
                 var secondMeasurement = measurements.FirstOrDefault(x => x.CurveId == firstMeasurement.CurveId + 1);
 
                 // Without a partner curve no line is drawn and the index advances by one only.
