@@ -279,9 +279,9 @@ namespace IxbeVel.Pmm.CommonPresentation.Overlays
             // keyMidIndex 80 that is indices 76 to 83.
             for (var index = keyMidIndex - 4; index < keyMidIndex + 4; index++)
             {
-                // Indices from 161 up are skipped, leaving trailing slots at 0.0. Only the upper
-                // bound is checked.
-                if (index < 161)
+                // Indices from 161 up are skipped, leaving trailing slots at 0.0. Negative
+                // indices are skipped as well.
+                if (index >= 0 && index < 161)
                 {
                     destinationArray[desIndex] = srcCB[index];
                     desIndex++;
