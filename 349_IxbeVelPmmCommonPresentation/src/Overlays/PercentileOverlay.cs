@@ -78,11 +78,11 @@ namespace IxbeVel.Pmm.CommonPresentation.Overlays
             List<ISymbol> lowPoints = new List<ISymbol>();
 		    List<ISymbol> highPoints = new List<ISymbol>();
 
-		    // The band follows the low points' frequencies. If a low frequency has no high point
-		    // with exactly the same value, First throws InvalidOperationException, so both
-		    // conversions must keep the same frequencies.
+		    // The band follows the low points' frequencies. A low frequency with no high point
+		    // of exactly the same value is skipped.
 		    foreach (CurvePoint pointLow in curvePointsLow)
 		    {
+                if (!curvePointsHigh.Any(x => x.Frequency == pointLow.Frequency)) continue;
                 // Assume a high point has the same frequency as the low point
                 CurvePoint pointHigh = curvePointsHigh.First(x => x.Frequency == pointLow.Frequency);
 
@@ -116,6 +116,7 @@ namespace IxbeVel.Pmm.CommonPresentation.Overlays
 
 		    foreach (CurvePoint pointLow in curvePointsLow)
 		    {
+		        if (!curvePointsHigh.Any(x => x.Frequency == pointLow.Frequency)) continue;
 		        // Assume a high point has the same frequency as the low point
 		        CurvePoint pointHigh = curvePointsHigh.First(x => x.Frequency == pointLow.Frequency);
 
