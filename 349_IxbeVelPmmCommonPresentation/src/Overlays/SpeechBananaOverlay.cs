@@ -115,14 +115,18 @@ namespace IxbeVel.Pmm.CommonPresentation.Overlays
                     // Empty array check
                     if (frequencies != null && frequencies.Any())
                     {
+                        result.Add(arrayCurves[i]);
+
                         // The levels interpolated for all frequencies
                         foreach (var freq in frequencies)
                         {
                             // Interpolates against the whole curve, not just this pair. The pair's
-                            // own end points are not added, only the audiometric frequencies
+                            // own end points are added around the audiometric frequencies
                             // strictly between them.
                             result.Add(new CurvePoint(freq, PmmUtility.Interpolate(freq, arrayCurves)));
                         }
+
+                        result.Add(arrayCurves[i + 1]);
                     }
                     else
                     {
@@ -140,6 +144,8 @@ namespace IxbeVel.Pmm.CommonPresentation.Overlays
                     // Empty array check
                     if (frequencies != null && frequencies.Any())
                     {
+                        result.Add(arrayCurves[i]);
+
                         // The levels interpolated for all frequencies
                         foreach (var freq in frequencies)
                         {
@@ -147,6 +153,8 @@ namespace IxbeVel.Pmm.CommonPresentation.Overlays
                             // ascending frequency order, matching the ascending case.
                             result.Add(new CurvePoint(freq, PmmUtility.Interpolate(freq, arrayCurves.ToArray().Reverse())));
                         }
+
+                        result.Add(arrayCurves[i + 1]);
                     }
                     else
                     {
