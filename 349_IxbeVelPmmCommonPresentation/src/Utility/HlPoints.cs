@@ -10,7 +10,9 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
     {
         public object Clone()
         {
-            return new HlPoints();
+            var clone = new HlPoints();
+            clone.AddRange(this);
+            return clone;
         }
     }
 }
