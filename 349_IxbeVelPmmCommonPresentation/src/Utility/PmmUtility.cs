@@ -578,9 +578,9 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
                 .SkipWhile(p => p.Frequency <= frequency)
                 .FirstOrDefault();
 
-            // CurvePoint is compared with Equals(null) on each neighbour, and the fallback result
+            // Each neighbour is used only when the curve has a point on that side, and the fallback result
             // is NaN when no pair can be used.
-            if (!lowerPoint.Equals(null) && !upperPoint.Equals(null))
+            if (points.Any(p => p.Frequency < frequency) && points.Any(p => p.Frequency > frequency))
             {
                 return FindInterpolationForPoint(frequency, lowerPoint, upperPoint);
             }
