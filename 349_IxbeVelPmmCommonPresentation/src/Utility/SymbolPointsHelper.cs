@@ -10,7 +10,9 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
     {
         public object Clone()
         {
-            return new SymbolPointsHelper();
+            var clone = new SymbolPointsHelper();
+            clone.AddRange(this);
+            return clone;
         }
     }
 }
