@@ -668,7 +668,7 @@ namespace IxbeVel.Pmm.CommonPresentation.ViewModel
     /// </summary>
     private MeasurementPoint GetMeasurementPointAtFrequency(Measurement measurement, int freq)
     {
-      if (measurement == null)
+      if (measurement == null || measurement.Curve == null)
       {
         return null;
       }
