@@ -56,14 +56,14 @@ namespace IxbeVel.Pmm.CommonPresentation.ViewModel.UserComments
         }
 
         /// <summary>
-        /// Assumes UniformGridLoaded has already run; if items change before the panel loads,
-        /// _uniformGrid is still null.
+        /// If items change before the panel loads, _uniformGrid is still null and the rows
+        /// are set by UniformGridLoaded instead.
         /// </summary>
         void UserCommentsView_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             var itemCollection = sender as ItemCollection;
 
-            if (itemCollection == null)
+            if (itemCollection == null || _uniformGrid == null)
             {
                 return;
             }
