@@ -45,7 +45,7 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
             DateTime? recdCouplerDate = ((_source != null) ? new DateTime?(_source.CouplerCurveMeasurementDate) : null);
             IEnumerable<RecdMeasurementPointHelper> curve = GetCurve();
             var recdMeasurementPoints = new List<RecdMeasurementPoint>();
-            foreach (var item in curve)
+            foreach (var item in curve ?? new List<RecdMeasurementPointHelper>())
             {
                 recdMeasurementPoints.Add(new RecdMeasurementPoint(item.Frequency, item.CouplerValue, item.RealEarValue));
             }
