@@ -22,7 +22,10 @@ namespace IxbeVel.Pmm.FreeStylePresentation {
             }
             // Returns ten times the level in dB, truncated. For example, two points at 60 dB after
             // correction give 10*log10(2e6) ≈ 63.01 dB, so the result is 630. With no usable
-            // points the log is negative infinity and the cast result is undefined.
+            // points the result is NaN.
+            if (sum == 0) {
+                return double.NaN;
+            }
             return (int) (100*Math.Log10(sum));
         }
     }
