@@ -1039,8 +1039,9 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ReportElementDefinition.FreeStyleGra
 
     private EnumSettingValueVO GetDefaultGainRangeValue()
     {
-      // Built with isAutomatic false, so it formats as "0...0 dB" rather than the automatic text.
-      return GetEnumSettingForRange(0, 0);
+      // Built with isAutomatic true, so it formats as the automatic text, the same as
+      // RearGraphGainRange in the default settings.
+      return GetEnumSettingForRange(0, 0, true);
     }
 
     // The option's value and its label are the same formatted string, and the bounds ride along in
@@ -1048,7 +1049,7 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ReportElementDefinition.FreeStyleGra
     // same way.
     private EnumSettingValueVO GetEnumSettingForRange(int lower, int upper, bool isAutomatic = false)
     {
-      var data = new RangeData {HigherValue = upper, LowerValue = lower};
+      var data = new RangeData {HigherValue = upper, LowerValue = lower, IsAutomatic = isAutomatic};
       return new EnumSettingValueVO(GetRangeString(lower, upper, isAutomatic), GetRangeString(lower, upper, isAutomatic), data);
     }
 
