@@ -34,7 +34,10 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ViewModel.FreeStyleLegend {
             if (newItems == null) {
                 return;
             }
-            // Can only run after Loaded, and by then the grid has been set in UniformGridLoaded.
+            // The grid may not be loaded yet; UniformGridLoaded sets the rows once it is.
+            if (_uniformGrid == null) {
+                return;
+            }
             _uniformGrid.Rows = newItems.Count;
         }
     }
