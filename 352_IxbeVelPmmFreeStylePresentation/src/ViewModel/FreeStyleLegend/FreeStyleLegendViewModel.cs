@@ -277,12 +277,15 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ViewModel.FreeStyleLegend
 
         private void UpdateThreeRowsData(List<FreeStyleMeasurement> curveList)
         {
-            // Pairs are read at even positions: after a pair is filled the extra i++ skips its
-            // second curve. Stopping at Count - 1 keeps at least one more curve after the current
-            // one in the list.
-            for (int i = 0; i < curveList.Count - 1; i++)
+            // A pair starts only at a curve with an even id. A curve with an odd id is read only
+            // as the partner of the curve before it, wherever it sits in the list.
+            for (int i = 0; i < curveList.Count; i++)
             {
                 var current = curveList[i];
+                if (current.CurveId % 2 != 0)
+                {
+                    continue;
+                }
                 // The partner is looked up by id, not by position, so a pair still forms when the
                 // list order does not match the id order. A curve whose id + 1 is missing gets no
                 // row.
@@ -310,7 +313,6 @@ namespace IxbeVel.Pmm.FreeStylePresentation.ViewModel.FreeStyleLegend
                     {
                         FreeStyLegendRowItems[index] = new LegendRowItem($"{current.CurveId + 1}-{next.CurveId + 1}", difference, new CameraSymbolViewModel(Brushes.Transparent), new CameraSymbolViewModel(Brushes.Transparent));
                     }
-                    i++;
                 }
             }
         }
