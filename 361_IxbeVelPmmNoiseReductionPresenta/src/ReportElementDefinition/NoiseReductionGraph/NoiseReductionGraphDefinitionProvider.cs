@@ -457,7 +457,7 @@ namespace IxbeVel.Pmm.NoiseReductionPresentation.ReportElementDefinition.NoiseRe
 
         private EnumSettingValueVO GetDefaultGainRangeValue()
         {
-            return GetEnumSettingForRange(0, 0);
+            return new EnumSettingValueVO(GetRangeString(0, 0, true), GetRangeString(0, 0, true), GetDefaultRange(0, 0, true));
         }
 
         /// <summary>
