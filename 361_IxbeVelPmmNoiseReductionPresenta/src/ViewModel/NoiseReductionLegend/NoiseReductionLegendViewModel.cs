@@ -318,11 +318,15 @@ namespace IxbeVel.Pmm.NoiseReductionPresentation.ViewModel.NoiseReductionLegend
             }
 
             var measurements = currentTest.Measurements.Where(x => x.Conditions.FittingMode == CurrentFittingMode).ToList();
-            // Stops one short of the end because each pair needs a following curve; an empty or
-            // single-item list adds nothing.
-            for (int i = 0; i < measurements.Count - 1; i++)
+            // Every entry is visited because the list may be unordered; only even curve ids start
+            // a pair, and an empty or single-item list adds nothing.
+            for (int i = 0; i < measurements.Count; i++)
             {
                 var current = measurements[i];
+                if (current.CurveId % 2 != 0)
+                {
+                    continue;
+                }
                 // The partner is looked up by CurveId + 1 across the whole filtered list rather
                 // than by position, so measurements may arrive in any order, but a curve whose
                 // next id is absent yields no row.
@@ -355,10 +359,12 @@ namespace IxbeVel.Pmm.NoiseReductionPresentation.ViewModel.NoiseReductionLegend
                         NRLegendRowItems[index] = new LegendRowItem(string.Format("{0}-{1}", current.CurveId + 1, after.CurveId + 1), calculatedDifference, new CameraSymbolViewModel(Brushes.Transparent), new CameraSymbolViewModel(Brushes.Transparent));
                     }
 
-                    // Skips the partner entry on the assumption that it directly follows current
-                    // in the list; if the list is out of order, a later pair can still be found
-                    // from its own first curve.
-                    i++;
+                    // Skips the partner entry when it directly follows current in the list;
+                    // otherwise the partner is passed over by the even-id check above.
+                    if (i + 1 < measurements.Count && measurements[i + 1] == after)
+                    {
+                        i++;
+                    }
                 }
             }
         }
