@@ -256,8 +256,8 @@ namespace IxbeVel.Pmm.RearPresentation
 
         private EnumSettingValueVO GetDefaultScaleValue()
         {
-            // Returns the ViewModes.Right name and its ViewModes resource label.
-            return new EnumSettingValueVO(ViewModes.Right.ToString(), _targetTypeResourceProvider.GetString(ViewModes.Right));
+            // Returns the first listed scale option, Equal, with its raw enum name as label.
+            return new EnumSettingValueVO(Scale.Equal.ToString(), Scale.Equal.ToString());
         }
 
         public IReportElementSettingsEditorDefinition GetCurveStyleReportElementSetting(string settingKey)
