@@ -44,11 +44,16 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.RearLegend
 
         /// <summary>
         /// _uniformGrid is set only when the panel has loaded; a change to the list before that
-        /// would throw here.
+        /// is skipped here, as UniformGridLoaded sets the rows from the count when it loads.
         /// </summary>
         private void View_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (!(sender is ItemCollection collection))
+            {
+                return;
+            }
+
+            if (_uniformGrid == null)
             {
                 return;
             }
