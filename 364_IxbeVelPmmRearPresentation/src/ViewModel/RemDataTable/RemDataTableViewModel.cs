@@ -424,8 +424,10 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.RemDataTable
                 // Each curve id owns two adjacent rows: the target at CurveId*2 and the measured
                 // curve right after it. For example, CurveId 3 fills rows 6 and 7.
                 var curveIdIndex = rearMeasurement.CurveId * 2;
-                UpdateRemDataRowCollection(targetPoints, curveIdIndex);
-                UpdateRemDataRowCollection(measurementPoints, curveIdIndex + 1);
+                if (targetPoints != null)
+                    UpdateRemDataRowCollection(targetPoints, curveIdIndex);
+                if (measurementPoints != null)
+                    UpdateRemDataRowCollection(measurementPoints, curveIdIndex + 1);
                 UpdateCurveColors(rearMeasurement.CurveId);
             }
         }
@@ -473,7 +475,7 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.RemDataTable
                     break;
             }
             var target = ToCurvePoints(targetPoints);
-            return GetSpecificCurvePoints(target);
+            return target == null ? null : GetSpecificCurvePoints(target);
         }
 
         private List<MeasurementPoint> GetUnaidedMeasurementPoints(RearTest currentRearTest)
