@@ -311,10 +311,12 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Controls.Resizing
             if (horizontalDelta == 0 && horizontalResize == HorizontalResize.None)
             {
                 seedChange = verticalDelta;
+                verticalChangeIsBigger = true;
             }
             else if (verticalDelta == 0 && verticalResize == VerticalResize.None)
             {
                 seedChange = horizontalDelta;
+                verticalChangeIsBigger = false;
             }
             
             if (verticalChangeIsBigger)
