@@ -1911,11 +1911,11 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.DomainModel
                         {
                             var currentPage = _state.GetPageById(currentParent.PageId);
 
-                            // The lower bound is x itself, so negative coordinates are kept and
+                            // There is no lower bound, so negative coordinates are kept and
                             // only the upper page edge limits the value. For example, x = 900 on a
                             // 793.7 wide page becomes 793.7.
-                            x = Clamp(x, x, currentPage.Width, width);
-                            y = Clamp(y, y, currentPage.Height, height);
+                            x = Clamp(x, double.NegativeInfinity, currentPage.Width, width);
+                            y = Clamp(y, double.NegativeInfinity, currentPage.Height, height);
                             break;
                         }
                     case State.ParentType.Layout:
