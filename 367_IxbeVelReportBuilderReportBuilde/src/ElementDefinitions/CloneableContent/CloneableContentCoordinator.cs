@@ -287,9 +287,9 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.CloneableConten
                 // if rendering directly process the overflows outside
                 if (_isInRendering)
                 {
-                    // While rendering directly, overflow is handled at once and the IsOverFlown
-                    // flag is not checked.
-                    RePopulateCloneableContent(viewModel.ElementId, (ICloneableContent)viewModel.Content);
+                    // While rendering directly, the event is handled at once instead of being
+                    // queued.
+                    ProcessOverflowEvent(e);
 
                     return;
                 }
