@@ -159,6 +159,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.ImageElement.Se
                 case AddFileType.Store:
                     {
                         var byteData = ReadByteData();
+                        if (byteData == null)
+                            break;
                         _settings.SetByteArraySetting("IMAGEBYTES", byteData);
                         _settings.SetStringSetting("FilePath", null);
                         break;
@@ -167,8 +169,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.ImageElement.Se
         }
 
         /// <summary>
-        /// Any read failure, such as a missing file, an empty path or no access, yields null, and
-        /// null is then stored as the image bytes.
+        /// Any read failure, such as a missing file, an empty path or no access, yields null. In
+        /// DynamicStore null is then stored as the image bytes; Store keeps the existing bytes and path.
         /// </summary>
         private byte[] ReadByteData()
         {
