@@ -151,12 +151,19 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.MultiPageReport
             if (_multipageReportElements.TryGetValue(elementId, out reportElement))
             {
                 var size = _renderContainerElement.RenderElement(reportElement);
-                // Renders again while the height is zero but the element is shown. Elements
+                // Renders again while the height is zero but the element is shown, until the
+                // rendered size stops changing. Elements
                 // without IHandleShowOnlyIfContent count as hidden, so a zero height is accepted
                 // for them at once.
+                var previousSize = size;
                 while(size.Height.Equals(0.0) && IsElementVisible(reportElement))
                 {
                     size = _renderContainerElement.RenderElement(reportElement);
+                    if (size.Equals(previousSize))
+                    {
+                        break;
+                    }
+                    previousSize = size;
                 }
                 return size.Height;
             }
@@ -178,9 +185,15 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.MultiPageReport
                 else
                 {
                     size = _renderContainerElement.RenderElement(reportElement);
+                    var previousSize = size;
                     while (size.Height.Equals(0.0) && IsElementVisible(reportElement))
                     {
                         size = _renderContainerElement.RenderElement(reportElement);
+                        if (size.Equals(previousSize))
+                        {
+                            break;
+                        }
+                        previousSize = size;
                     }
                 }
                 return size.Height;
