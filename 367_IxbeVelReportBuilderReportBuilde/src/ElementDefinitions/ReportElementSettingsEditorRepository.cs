@@ -25,14 +25,13 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions
             var registrator = (ReportElementSettingsEditorRegistrator)null;
             EditorRegistrator = null;
 
-            // Each matching provider gets a fresh registrator that replaces the previous one, so
-            // when several providers share an element type only the last one's editors are
-            // returned.
+            // Every matching provider registers into the same registrator, so when several
+            // providers share an element type the editors of all of them are returned.
             foreach (var provider in _reportElementSettingsProviders)
             {
                 if (provider.ElementType == elementType)
                 {
-                    registrator = new ReportElementSettingsEditorRegistrator(provider.ElementType);
+                    registrator = registrator ?? new ReportElementSettingsEditorRegistrator(provider.ElementType);
                     provider.RegisterSettingsEditors(registrator);
                 }
             }
@@ -63,7 +62,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions
             {
                 if (provider.ElementType == elementType)
                 {
-                    registrator = new ReportElementSettingsEditorRegistrator(provider.ElementType);
+                    registrator = registrator ?? new ReportElementSettingsEditorRegistrator(provider.ElementType);
                     provider.RegisterSettingsEditors(registrator);
                 }
             }
