@@ -24,6 +24,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
                     AffectsParentMeasure = true
                 });
 
+        private static bool _writingFromDocument;
+
         public static string GetDocumentRTFText(DependencyObject obj)
         {
             var value = obj.GetValue(DocumentRTFTextProperty);
@@ -38,6 +40,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
         public static void OnDocumentRTFTextChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             // Property changes attach a change handler; the default parameter value does not.
+            if (_writingFromDocument)
+                return;
             UpdateRichTextBoxAppearance(obj, true);
         }
 
@@ -77,12 +81,20 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
                 using (var stream = new System.IO.MemoryStream())
                 {
                     // Saving as RTF and writing it back calls OnDocumentRTFTextChanged again,
-                    // which rebuilds the document and adds a new handler.
+                    // which leaves the current document in place while this write is running.
                     range.Save(stream, DataFormats.Rtf);
                     stream.Position = 0;
                     using (var reader = new System.IO.StreamReader(stream))
                     {
-                        SetDocumentRTFText(richTextBox, reader.ReadToEnd());
+                        _writingFromDocument = true;
+                        try
+                        {
+                            SetDocumentRTFText(richTextBox, reader.ReadToEnd());
+                        }
+                        finally
+                        {
+                            _writingFromDocument = false;
+                        }
                     }
                 }
             };
