@@ -178,7 +178,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
         /// <summary>
         /// Lays the element out off screen by wrapping it in a ContentPresenter inside a
         /// UserControl so the data template from the registered resources is applied; the returned
-        /// Size is always the default, zero by zero.
+        /// Size is the control's desired size after layout.
         /// </summary>
         public Size RenderSize(double savedWidth, double savedHeight)
         {
@@ -207,6 +207,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
             // temporary control.
             uc.Arrange(new Rect(uc.DesiredSize)) ;
             uc.UpdateLayout();
+            result = uc.DesiredSize;
             uc.Content = null;
 
             return result;
