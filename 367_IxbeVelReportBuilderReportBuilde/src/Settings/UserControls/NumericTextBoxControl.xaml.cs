@@ -10,13 +10,13 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Settings.UserControls
 	public partial class NumericTextBoxControl : UserControl
 	{
 		/// <summary>
-		/// Metadata default is null for value-type properties such as double, bool and Dock.
+		/// Metadata default is the type's default value for value-type properties such as double, bool and Dock.
 		/// </summary>
-		public static readonly DependencyProperty MinValueProperty = DependencyProperty.Register("MinValue", typeof(double), typeof(NumericTextBoxControl), new UIPropertyMetadata(null));
-		public static readonly DependencyProperty MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(double), typeof(NumericTextBoxControl), new UIPropertyMetadata(null));
+		public static readonly DependencyProperty MinValueProperty = DependencyProperty.Register("MinValue", typeof(double), typeof(NumericTextBoxControl), new UIPropertyMetadata(0.0));
+		public static readonly DependencyProperty MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(double), typeof(NumericTextBoxControl), new UIPropertyMetadata(0.0));
 		public static readonly DependencyProperty TextBoxValueProperty = DependencyProperty.Register("TextBoxValue", typeof(string), typeof(NumericTextBoxControl), new UIPropertyMetadata(null));
-		public static readonly DependencyProperty IsValidProperty = DependencyProperty.Register("IsValid", typeof(bool), typeof(NumericTextBoxControl), new UIPropertyMetadata(null));
-		public static readonly DependencyProperty ErrorDockProperty = DependencyProperty.Register("DockError", typeof(Dock), typeof(NumericTextBoxControl), new UIPropertyMetadata(null));
+		public static readonly DependencyProperty IsValidProperty = DependencyProperty.Register("IsValid", typeof(bool), typeof(NumericTextBoxControl), new UIPropertyMetadata(false));
+		public static readonly DependencyProperty ErrorDockProperty = DependencyProperty.Register("DockError", typeof(Dock), typeof(NumericTextBoxControl), new UIPropertyMetadata(default(Dock)));
 
 		public double MinValue
 		{
