@@ -153,6 +153,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Storage.OTODot
         {
             SetElementToFixedSize(model, transactionId, element, elementId);
             SetMargin(model, transactionId, element, elementId);
+            RotateElement(model, transactionId, element, elementId);
             AddSubElements(transactionId, model, elementId, element);
         }
 
@@ -203,7 +204,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Storage.OTODot
         }
 
         /// <summary>
-        /// No code shown calls this method, so a saved Angle has no effect on load.
+        /// This runs on every element, so a missing Angle loads as zero rotation.
         /// </summary>
         private void RotateElement(IReportDocumentModel model, TransactionId transactionId, Element e, ReportElementId elementId)
         {
