@@ -79,9 +79,10 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
                     element.Deselect();
                 }
 
-                // The new primary is an arbitrary remaining member because HashSet has no order,
-                // or null when the set is empty.
-                SelectedElement = _selectedElements.FirstOrDefault();
+                // When the primary is removed, the new primary is an arbitrary remaining member
+                // because HashSet has no order, or null when the set is empty.
+                if (Equals(SelectedElement, element))
+                    SelectedElement = _selectedElements.FirstOrDefault();
             }
         }
 
