@@ -1069,6 +1069,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
                 // these settings. This avoids replacing a panel the user is editing.
                 if (_localSettingsViewModel != null && !_localSettingsViewModel.SettingsApplied && !_isTailElement)
                 {
+                    _localSettingsViewModel.UnregisterListeners();
                     _localSettingsViewModel = _elementSettingsViewModelObjectFactory.CreateInstance();
                     _localSettingsViewModel.Initialize(_model.Id);
 
@@ -1092,6 +1093,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
 
                 if (_localSettingsViewModel != null)
                 {
+                    _localSettingsViewModel.UnregisterListeners();
                     _localSettingsViewModel = _elementSettingsViewModelObjectFactory.CreateInstance();
                     _localSettingsViewModel.Initialize(_model.Id);
 
