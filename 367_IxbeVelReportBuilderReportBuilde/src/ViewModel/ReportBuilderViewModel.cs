@@ -1734,12 +1734,11 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
                 return;
             }
 
-            // The current page is moved to the first page before removal, while the collection
-            // still holds an item. If the removed page is itself first, CurrentPage is set to it
-            // and then it is removed.
+            // The current page is moved to the first remaining page before removal. If no other
+            // page remains, CurrentPage becomes null.
             if (CurrentPage == pageFound)
             {
-                ResetCurrentPage(_documentPages.Collection.First());
+                ResetCurrentPage(_documentPages.Collection.FirstOrDefault(p => p != pageFound));
             }
 
             _documentPages.Remove(pageFound);
@@ -2041,6 +2040,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
             var transactionId = new TransactionId();
             foreach (var container in selection)
             {
+                var newX = container.X + xOffset;
                 _currentReportDocument.ReportDocument.MoveElement(
                     transactionId,
                     container.ElementId,
@@ -2053,7 +2053,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
                 {
                     // The children follow the parent's new position on the current page.
                     _currentReportDocument.ReportDocument.MoveMultiPageChildren(transactionId, container.ElementId,
-                        CurrentPage.PageId, container.X, yOffset);
+                        CurrentPage.PageId, newX, yOffset);
                 }
             }
 
