@@ -407,7 +407,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel.Settings
             FontSize = fontSize;
             SelectedFontColor = fontColor;
             // If the stored rotation matches no entry, SelectedAngle keeps its previous value,
-            // which may be null.
+            // which may be the empty value (null ValueKey).
             SetTextRotation(textRotation);
             SetFontStyle(fontSyleString);
             SetHorizontalTextAlignment(horizontalTextAlignment);
@@ -482,15 +482,15 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel.Settings
             }
             else
             {
-                // Reached when at least one baseline value is set; any baseline still null makes
-                // its Equals call throw, and so does a null SelectedAngle.
-                IsAltered = !(_unalteredFontFamily.Equals(SelectedFontFamily)
+                // Reached when at least one baseline value is set; a baseline still null compares
+                // as different from any non-null current value.
+                IsAltered = !(string.Equals(_unalteredFontFamily, SelectedFontFamily)
                             && _unalteredFontSize.Equals(FontSize)
-                            && _unalteredFontStyle.Equals(SelectedFontStyle.ToString())
+                            && string.Equals(_unalteredFontStyle, SelectedFontStyle.ToString())
                             && _unalteredFontColor.Equals(SelectedFontColor)
-                            && _unalteredHorizontalTextAlignment.Equals(GetHorizontalTextAlignment())
-                            && _unalteredVerticalTextAlignment.Equals(GetVerticalTextAlignment())
-                            && _unalteredTextRotation.Equals(SelectedAngle.ValueKey));
+                            && string.Equals(_unalteredHorizontalTextAlignment, GetHorizontalTextAlignment())
+                            && string.Equals(_unalteredVerticalTextAlignment, GetVerticalTextAlignment())
+                            && string.Equals(_unalteredTextRotation, SelectedAngle.ValueKey));
             }
 
             // Update listeners hear only about edits that are both changed and valid.
