@@ -257,6 +257,7 @@ namespace IxbeVel.SessionComment.SessionCommentPresentation.ViewModel.CommentsEl
             }
             containerControl.Arrange(new Rect(containerControl.DesiredSize));
             containerControl.UpdateLayout();
+            desiredSize = containerControl.DesiredSize;
             // Detaches this view model from the temporary presenter so the throwaway control does
             // not keep it as content.
             containerControl.Content = null;
