@@ -134,7 +134,7 @@ namespace IxbeVel.SessionComment.SessionCommentPresentation.ViewModel.CommentsEl
                             // Paragraph and Section are not supported by TextRange
                             // Shows InvalidOperationException Message='Range content is invalid.' Source='System.Windows.Documents'
                             textRange.Save(rtfMemoryStream, DataFormats.Rtf);
-                            RichTextBoxHelper.SetDocumentRTFText(richTextBox, rtfStreamWriter.ToString());
+                            RichTextBoxHelper.SetDocumentRTFText(richTextBox, System.Text.Encoding.UTF8.GetString(rtfMemoryStream.ToArray()));
                         }
                     }
                 }
