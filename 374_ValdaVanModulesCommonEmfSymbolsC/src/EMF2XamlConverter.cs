@@ -33,10 +33,10 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
 			resizeCanvas.Width = context.canvas.Width - 2 * wadj;
 			context.canvas.SetValue(Canvas.LeftProperty, -wadj - 2);
 
-			// Height trim also uses the width-based margin, so non-square symbols are cropped
-			// unevenly.
-			resizeCanvas.Height = context.canvas.Height - 2 * wadj;
-			context.canvas.SetValue(Canvas.TopProperty, -wadj - 2);
+			// Height trim uses its own height-based margin.
+			double hadj = context.canvas.Height * 0.20;
+			resizeCanvas.Height = context.canvas.Height - 2 * hadj;
+			context.canvas.SetValue(Canvas.TopProperty, -hadj - 2);
 
 			resizeCanvas.Children.Add(context.canvas);
 
