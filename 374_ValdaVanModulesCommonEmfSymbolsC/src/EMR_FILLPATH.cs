@@ -16,9 +16,9 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
     /// <param name="context">The context.</param>
     public override void Interpret(Context context)
     {
-      // An "as"-style null check is not used here: a non-solid brush makes the cast throw, while a
-      // null brush falls through to the plain assignment.
-      var solid = (SolidColorBrush)context.brush;
+      // An "as"-style null check is used here: a non-solid brush, like a null brush, falls through
+      // to the plain assignment.
+      var solid = context.brush as SolidColorBrush;
       // Fills in the marker colour get the same foreground binding as marked strokes, so the whole
       // symbol takes on the text colour.
       if (solid != null && solid.Color == context.symbolColor)
