@@ -4,8 +4,8 @@ using System.Windows.Media;
 namespace ValdaVan.Modules.Common.EmfSymbols.Convert
 {
 	/// <summary>
-	/// Only moves the start of the first figure, so a move after segments have been added shifts
-	/// where the whole figure begins.
+	/// Moves the start of the current figure, or starts a new figure when the current one
+	/// already holds segments.
 	/// </summary>
 	public class EMR_MOVETOEX : EMR_BasePoint
 	{
@@ -13,7 +13,12 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
 		{
 			ReadIn(context.EMFBinaryReader);
 			Point pt = new Point(point.x * context.scale.Width, point.y * context.scale.Height);
-			((PathGeometry)context.currentPath.Data).Figures[0].StartPoint = pt;			
+			PathGeometry geometry = (PathGeometry)context.currentPath.Data;
+			PathFigure last = geometry.Figures[geometry.Figures.Count - 1];
+			if (last.Segments.Count > 0)
+				geometry.Figures.Add(new PathFigure { StartPoint = pt });
+			else
+				last.StartPoint = pt;
 		}
 	}
 
