@@ -67,6 +67,7 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
 			myPath.StrokeThickness = context.pen.Thickness;
 
 			var pathFigure = ((PathGeometry)myPath.Data).Figures[0];
+			pathFigure.IsFilled = false;
 			pathFigure.Segments.Add(myBezierSegment);
 			context.canvas.Children.Add(myPath);
 		}
