@@ -25,8 +25,10 @@ namespace ValdaVan.Modules.Common.EventProcessing.DomainModeling
                 // type are ignored.
                 _repository = lazyResolver.Resolve<ICommandModelRepository<T_ID>>();
             }
-            catch
-            {}
+            catch (System.Exception e)
+            {
+                Trace.TraceError($"Command model repository for {typeof(T_ID)} could not be resolved: {e}");
+            }
         }
 
         public void Handle(IDomainCommand cmd)
