@@ -96,30 +96,41 @@ namespace ValdaVan.Modules.Common.EventProcessing
             // Without a remote-call client the registration is silently dropped.
             if (_remoteCallClient != null)
             {
-                if (!_remoteReceivers.ContainsKey(typeof(TMessage)))
+                lock (_remoteReceivers)
                 {
-                    _remoteReceivers.Add(typeof(TMessage), new List<RemoteReceiver>());
+                    if (!_remoteReceivers.ContainsKey(typeof(TMessage)))
+                    {
+                        _remoteReceivers.Add(typeof(TMessage), new List<RemoteReceiver>());
 
-                    // Only the first registration per type hooks the hub, so each message is
-                    // forwarded once per receiver, not once per registration call.
-                    Action<TMessage> action = RemoteMessageHandler;
+                        // Only the first registration per type hooks the hub, so each message is
+                        // forwarded once per receiver, not once per registration call.
+                        Action<TMessage> action = RemoteMessageHandler;
 
-                    // Register messenger handler
-                    _hub.Register<TMessage>(this, true, action);
+                        // Register messenger handler
+                        _hub.Register<TMessage>(this, true, action);
+                    }
+
+                    // register remote receiver
+                    _remoteReceivers[typeof(TMessage)].Add(new RemoteReceiver(remoteQueue, interfaceType, methodName));
                 }
-
-                // register remote receiver
-                _remoteReceivers[typeof(TMessage)].Add(new RemoteReceiver(remoteQueue, interfaceType, methodName));
             }
         }
         private void RemoteMessageHandler<TMessage>(TMessage message)
         {
-            if (_remoteReceivers.ContainsKey(typeof(TMessage)))
+            List<RemoteReceiver> receivers = null;
+            lock (_remoteReceivers)
+            {
+                if (_remoteReceivers.ContainsKey(typeof(TMessage)))
+                {
+                    receivers = new List<RemoteReceiver>(_remoteReceivers[typeof(TMessage)]);
+                }
+            }
+            if (receivers != null)
             {
                 // Remote calls run in parallel and synchronously; Send returns only after every
-                // receiver's call completes. Adding receivers while this runs mutates the list
-                // being iterated.
-                System.Threading.Tasks.Parallel.ForEach(_remoteReceivers[typeof(TMessage)], remoteReceiver =>
+                // receiver's call completes. Receivers added while this runs are not included in
+                // the snapshot being iterated.
+                System.Threading.Tasks.Parallel.ForEach(receivers, remoteReceiver =>
                 {
                     var x = _remoteCallClient?.CallSync(remoteReceiver.RemoteQueue, remoteReceiver.InterfaceType, remoteReceiver.MethodName, message).RemoteCallStatus;
                 }
