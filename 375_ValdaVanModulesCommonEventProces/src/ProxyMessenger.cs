@@ -6,6 +6,7 @@ using ValdaVan.Modules.Common.RemoteCall.RebusServer.Interface;
 using ValdaVan.Modules.Common.RemoteMessageConfiguration.Interface;
 using ValdaVan.Modules.Common.RemoteCall.Interface;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace ValdaVan.Modules.Common.EventProcessing
@@ -19,6 +20,7 @@ namespace ValdaVan.Modules.Common.EventProcessing
         private IRemoteMessageConfiguration _remoteMessageConfiguration;
         private string _targetQueue;
         private GalaSoft.MvvmLight.Messaging.Messenger _hub;
+        private readonly HashSet<Type> _remoteRegisteredTypes = new HashSet<Type>();
 
         public ProxyMessenger(ILazyResolve lazyResolver)
         {
@@ -74,9 +76,17 @@ namespace ValdaVan.Modules.Common.EventProcessing
         {
             _hub.Register<TMessage>(recipient, true, action);
 
+            lock (_remoteRegisteredTypes)
+            {
+                if (!_remoteRegisteredTypes.Add(typeof(TMessage)))
+                {
+                    return;
+                }
+            }
+
             // Asks the remote messenger to call RegisterFromProxy<TMessage>, naming this process's
-            // queue and ReceiveFromRealImpl as the callback. Each Register call adds one more
-            // remote receiver, so two registrations of one type make each message arrive twice.
+            // queue and ReceiveFromRealImpl as the callback. Only the first Register call for a
+            // message type adds a remote receiver; local recipients share it through the hub.
             RemoteCallArgument remoteCallArgument = new RemoteCallArgument(
                     typeof(IInternalRealMessenger), 
                     "RegisterFromProxy",
