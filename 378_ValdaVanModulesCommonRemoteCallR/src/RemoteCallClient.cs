@@ -41,16 +41,17 @@ namespace ValdaVan.Modules.Common.RemoteCall.RebusClient
 
         public RemoteResponse CallSync(string targetQueue, RemoteCallArgument remoteCallArgument)
         {
-            // The lock only guards the increment; the identifier is read again outside the lock,
-            // so concurrent calls can pass the same value.
+            // The identifier is incremented and read under the lock, so each call gets its own value.
+            int identifier;
             lock (_syncLock)
             {
                 _identifier++;
+                identifier = _identifier;
             }
 
             // The call runs through the synchronizer, which decides on which thread the blocking
             // wait happens.
-            return _synchronizer.ExecuteOutgoingFunc(InnerCallSync, targetQueue, new InternalRemoteCallArgument(_identifier, remoteCallArgument));
+            return _synchronizer.ExecuteOutgoingFunc(InnerCallSync, targetQueue, new InternalRemoteCallArgument(identifier, remoteCallArgument));
         }
 
         private InternalRemoteResponse InnerCallSync(string targetQueue, InternalRemoteCallArgument remoteCallArgument)
@@ -124,10 +125,25 @@ namespace ValdaVan.Modules.Common.RemoteCall.RebusClient
         {
             try
             {
-                // This handler is never removed and fires for every reply from any call, so the
-                // callback can run many times and for unrelated calls.
-                _rebusRemoteCallClient.ResponseReceived += (obj, e) => { responseCallBack.Invoke(e); };
-                _rebusRemoteCallClient.Send(targetQueue, remoteCallArgument);
+                // The handler reacts only to the reply for this call and removes itself when it arrives.
+                int identifier;
+                lock (_syncLock)
+                {
+                    _identifier++;
+                    identifier = _identifier;
+                }
+
+                EventHandler<InternalRemoteResponse> handler = null;
+                handler = (obj, e) =>
+                {
+                    if (e.CallIdentifier == identifier)
+                    {
+                        _rebusRemoteCallClient.ResponseReceived -= handler;
+                        responseCallBack.Invoke(e);
+                    }
+                };
+                _rebusRemoteCallClient.ResponseReceived += handler;
+                _rebusRemoteCallClient.Send(targetQueue, new InternalRemoteCallArgument(identifier, remoteCallArgument));
             }
             catch (Exception e)
             {
