@@ -156,16 +156,16 @@ namespace ValdaVan.Modules.Common.RemoteCall.RebusServer
 
             var methodParameters = baseMethod.GetParameters();
 
-            var resultingTypeArguments = new List<Type>();
-            int idx = 0;
+            var resultingTypeArguments = new Type[baseMethod.GetGenericArguments().Length];
             for (int i = 0; i < argumentTypes.Length; i++)
             {
                 if (methodParameters[i].ParameterType.IsGenericParameter)
                 {
+                    var pos = methodParameters[i].ParameterType.GenericParameterPosition;
                     if (argumentTypes[i] != null)
-                        resultingTypeArguments.Add(argumentTypes[i]);
-                    else
-                        resultingTypeArguments.Add(genericMethodTypes[idx++]);
+                        resultingTypeArguments[pos] = argumentTypes[i];
+                    else if (resultingTypeArguments[pos] == null)
+                        resultingTypeArguments[pos] = genericMethodTypes[pos];
                 }
             }
             var typeargs = resultingTypeArguments.ToArray();
@@ -223,7 +223,7 @@ namespace ValdaVan.Modules.Common.RemoteCall.RebusServer
                         break;
                     }
                 }
-                if (matchesExactly)
+                if (matchesExactly && areMatching)
                 {
                     return method;
                 }
