@@ -242,6 +242,13 @@ namespace BriteMex.BaseGraph
             throw new ArgumentOutOfRangeException("Logarithms must be positive");
         }
         logarithmic = value; 
+        if(logarithmic && minimum > 0 && maximum > 0)
+        {
+          logMinUnzoomed = Math.Log( minimum );
+          logMaxUnzoomed = Math.Log( maximum );
+          logMinReference = logMinUnzoomed;
+          logMaxReference = logMaxUnzoomed;
+        }
         this.RecalculateScale();
       }
     }
