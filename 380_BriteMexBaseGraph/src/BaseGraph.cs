@@ -210,10 +210,9 @@ namespace BriteMex.BaseGraph
 		{																					 
 			storedMousePosition = Control.MousePosition;
 
-			// Mouse positions are converted to the parent's client coordinates to match what
-			// PanAndZoom passes to Axis.Pan.
-			xAxis.ZoomReferencePosition = xAxis.ToGraph(this.Parent.PointToClient(storedMousePosition).X);
-			yAxis.ZoomReferencePosition = yAxis.ToGraph(this.Parent.PointToClient(storedMousePosition).Y);
+			// The zoom anchor uses the control's client coordinates, matching the axis screen bounds.
+			xAxis.ZoomReferencePosition = xAxis.ToGraph(this.PointToClient(storedMousePosition).X);
+			yAxis.ZoomReferencePosition = yAxis.ToGraph(this.PointToClient(storedMousePosition).Y);
 		}
 
 		protected override void OnDrawVolatile(System.Drawing.Graphics g)
@@ -293,8 +292,8 @@ namespace BriteMex.BaseGraph
 		private bool CurrentMousePositionWithinGraph()
 		{
 			bool inGraph = false;
-			int nMouseMovedX = this.Parent.PointToClient(MousePosition).X;
-			int nMouseMovedY = this.Parent.PointToClient(MousePosition).Y;
+			int nMouseMovedX = this.PointToClient(MousePosition).X;
+			int nMouseMovedY = this.PointToClient(MousePosition).Y;
 
 			// The bounds are strict, so a mouse exactly on the plot border counts as outside.
 			if((nMouseMovedX) > (this.xAxis.MinimumScreenValue) && 
@@ -657,9 +656,9 @@ namespace BriteMex.BaseGraph
 					// zoom steps keep the same anchor point under the mouse.
 					if (this.zoomfactor == 1 && value > 1)
 					{
-						// Uses the parent's client coordinates, so this needs Parent to be set.
-						this.xAxis.ZoomReferencePosition = this.xAxis.ToGraph(this.Parent.PointToClient(MousePosition).X);
-						this.yAxis.ZoomReferencePosition = this.yAxis.ToGraph(this.Parent.PointToClient(MousePosition).Y);					
+						// Uses the control's client coordinates, matching the axis screen bounds.
+						this.xAxis.ZoomReferencePosition = this.xAxis.ToGraph(this.PointToClient(MousePosition).X);
+						this.yAxis.ZoomReferencePosition = this.yAxis.ToGraph(this.PointToClient(MousePosition).Y);					
 					}
 				}
 				// Stores the value first and then clamps it to [1, zoomFactorMax]. Callers may
@@ -697,13 +696,13 @@ namespace BriteMex.BaseGraph
 		{
 			get{return this.zoomable;}
 			set{
-				this.zoomable = value; 
-				// Turning zoom off forces the factor back to 1. Because zoomable is already false,
-				// the axis zoom is not updated by the setter.
+				// Turning zoom off forces the factor back to 1. The factor is reset before zoomable
+				// is cleared, so the setter still updates the axis zoom.
 				if(!value)
 				{
 					Zoomfactor = 1;
 				}
+				this.zoomable = value; 
 			}
 		}
 
@@ -1068,7 +1067,7 @@ namespace BriteMex.BaseGraph
 			}
 			set
 			{
-				value = this.PrintInProgress;
+				this.PrintInProgress = value;
 			}
 		}
 
