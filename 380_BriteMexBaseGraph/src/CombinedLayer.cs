@@ -203,7 +203,7 @@ namespace BriteMex.BaseGraph
 				// Draw Ycoor tickmarks
 				tickmarkTextFormat.LineAlignment = StringAlignment.Center;
 				// Far alignment right-justifies the left-side labels against the axis.
-				// Alternate-position labels on the right keep this alignment as well.
+				// Alternate-position labels on the right use near alignment instead.
 				tickmarkTextFormat.Alignment = StringAlignment.Far;
 				foreach (TickMark tm in baseGraph.yAxis.TickMarks)
 				{
@@ -224,12 +224,14 @@ namespace BriteMex.BaseGraph
 							Point tickmarkTextPoint;
 							if (tm.AlternatePosition)
 							{
+								tickmarkTextFormat.Alignment = StringAlignment.Near;
 								tickmarkTextPoint = new Point(
 									baseGraph.xAxis.MaximumScreenValue + baseGraph._tickmarkTextMargin + linewidth,
 									th_y);
 							}
 							else
 							{
+								tickmarkTextFormat.Alignment = StringAlignment.Far;
 								tickmarkTextPoint = new Point(
 									baseGraph.xAxis.MinimumScreenValue - baseGraph._tickmarkTextMargin - linewidth,
 									th_y);
