@@ -290,7 +290,10 @@ namespace BriteMex.BaseGraph
 			{
 				// The hit area comes from GetImageScreenRectangle, which reads ImageSize as points
 				// at the screen resolution. It is not the dot-sized rect the Draw methods use.
-				rangePath.AddRectangle(this.GetImageScreenRectangle(screenPoint, Graphics.FromHdc(IntPtr.Zero)));
+				using (var screenGraphics = Graphics.FromHwnd(IntPtr.Zero))
+				{
+					rangePath.AddRectangle(this.GetImageScreenRectangle(screenPoint, screenGraphics));
+				}
 
 				//-----------------------------
 				// Judge whether it is within the area
