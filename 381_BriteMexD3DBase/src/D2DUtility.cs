@@ -240,8 +240,8 @@ namespace BriteMex.D3DBase
                         var g = Graphics.FromHdc(gdiTarget.GetDC(DCInitializeMode.Clear));
                         // White is passed as the colour key, so white pixels in the source become
                         // transparent.
-                        var scaledImage = ScaleBitmap(sourceImage, destRect.Height, Color.Transparent, Color.FromKnownColor(KnownColor.White));
-                        g.DrawImage(scaledImage, destRect);
+                        using (var scaledImage = ScaleBitmap(sourceImage, destRect.Height, Color.Transparent, Color.FromKnownColor(KnownColor.White)))
+                            g.DrawImage(scaledImage, destRect);
 
                         gdiTarget.ReleaseDC();
                         target.EndDraw();
