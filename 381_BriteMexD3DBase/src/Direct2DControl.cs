@@ -121,12 +121,12 @@ namespace BriteMex.D3DBase
                     graphics = pea.Graphics;
                 else
                     graphics = Graphics.FromHwnd(myControl.Handle);
-                // The HDC stays held until ReleaseHdc in the finally block; the Graphics is
-                // released there whether it came from the paint event or from the window handle.
+                // The HDC stays held until ReleaseHdc in the finally block; a Graphics made from
+                // the window handle is disposed there too, one from the paint event is not.
                 IntPtr hdc = graphics.GetHdc();
                 // The shared target must be bound to this control's DC before every draw, because
                 // other controls may have bound it to theirs.
-                D2DFactories.OnScreenRender.BindDC(hdc, new Rect(myControl.Left, myControl.Top, myControl.Right, myControl.Bottom));
+                D2DFactories.OnScreenRender.BindDC(hdc, new Rect(0, 0, myControl.ClientSize.Width, myControl.ClientSize.Height));
 
                 D2DFactories.OnScreenRender.BeginDraw();
                 using (D2DBitmap d2dBitmap = this.offScreenRender.GetBitmap())
@@ -146,6 +146,8 @@ namespace BriteMex.D3DBase
                 }
                 if (graphics != null)
                     graphics.ReleaseHdc();
+                if (pea == null && graphics != null)
+                    graphics.Dispose();
             }
         }
 
