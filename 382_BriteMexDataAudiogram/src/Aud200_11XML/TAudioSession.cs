@@ -301,9 +301,9 @@ namespace BriteMex.Data.Audiogram.Aud200_11XML
 
         public virtual bool ShouldSerializeToneAvgCalcValues()
         {
-            // Tone averages are written only when all four ear values are defined. If even one is
-            // Undefined, none are written.
-            return (_toneAvgCalcValues.LeftEar1 != AudCommon.TToneAvg.Undefined) && (_toneAvgCalcValues.LeftEar2 != AudCommon.TToneAvg.Undefined) && (_toneAvgCalcValues.RightEar1 != AudCommon.TToneAvg.Undefined) && (_toneAvgCalcValues.RightEar2 != AudCommon.TToneAvg.Undefined);
+            // Tone averages are written when any of the four ear values is defined. Only when all
+            // are Undefined is the element left out.
+            return (_toneAvgCalcValues.LeftEar1 != AudCommon.TToneAvg.Undefined) || (_toneAvgCalcValues.LeftEar2 != AudCommon.TToneAvg.Undefined) || (_toneAvgCalcValues.RightEar1 != AudCommon.TToneAvg.Undefined) || (_toneAvgCalcValues.RightEar2 != AudCommon.TToneAvg.Undefined);
         }
 
 
