@@ -300,14 +300,14 @@ namespace BriteMex.Data.Audiogram.Aud200_12XML
         }
 
         /// <summary>
-        /// Written only when all four ear averages are set. A single tavNone drops the whole
-        /// section.
+        /// Written when any of the four ear averages is set. Only when all four are tavNone is
+        /// the section dropped.
         /// </summary>
         public virtual bool ShouldSerializeToneAvgCalcValues()
         {
-            return _toneAvgCalcValues.LeftEar1 != TToneAvg.tavNone &&
-                   _toneAvgCalcValues.LeftEar2 != TToneAvg.tavNone &&
-                   _toneAvgCalcValues.RightEar1 != TToneAvg.tavNone &&
+            return _toneAvgCalcValues.LeftEar1 != TToneAvg.tavNone ||
+                   _toneAvgCalcValues.LeftEar2 != TToneAvg.tavNone ||
+                   _toneAvgCalcValues.RightEar1 != TToneAvg.tavNone ||
                    _toneAvgCalcValues.RightEar2 != TToneAvg.tavNone;
         }
 
