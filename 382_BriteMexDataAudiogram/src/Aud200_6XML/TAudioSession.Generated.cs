@@ -203,12 +203,12 @@ namespace BriteMex.Data.Audiogram.Aud200_6XML
 		}
 		virtual public bool ShouldSerializeToneAvgCalcValues()
 		{
-			// All four ear selections must be set. If even one is None, the whole element is left
-			// out.
+			// The element is written when any one ear selection is set, and left out only when
+			// all four are None.
 			return
-				_toneAvgCalcValues.LeftEar1 != TToneAvg.None &&
-				_toneAvgCalcValues.LeftEar2 != TToneAvg.None &&
-				_toneAvgCalcValues.RightEar1 != TToneAvg.None &&
+				_toneAvgCalcValues.LeftEar1 != TToneAvg.None ||
+				_toneAvgCalcValues.LeftEar2 != TToneAvg.None ||
+				_toneAvgCalcValues.RightEar1 != TToneAvg.None ||
 				_toneAvgCalcValues.RightEar2 != TToneAvg.None;
 		}
 
