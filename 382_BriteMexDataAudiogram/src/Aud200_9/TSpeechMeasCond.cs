@@ -73,7 +73,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9
         {
             // A condition counts as valid when any field differs from its default, so a condition
             // with only defaults reads as unset.
-            return base.IsValid() || Description != string.Empty ||
+            return base.IsValid() || !string.IsNullOrEmpty(Description) ||
                 SNR != Helper.NaValShort || index != Helper.NaValShort ||
                 SpeechMeasurementType != SpeechMeasurementType.High50 ||
                 SignalType1Ext != TSignalType.Undefined || SignalType2Ext != TSignalType.Undefined;
