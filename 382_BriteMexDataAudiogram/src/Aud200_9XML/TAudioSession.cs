@@ -294,14 +294,14 @@ namespace BriteMex.Data.Audiogram.Aud200_9XML {
 
 
         /// <summary>
-        /// Average settings are written only when all four ear selections differ from Off. If any
-        /// one is Off, the whole element is omitted.
+        /// Average settings are written when any one of the four ear selections differs from Off.
+        /// If all four are Off, the whole element is omitted.
         /// </summary>
         public virtual bool ShouldSerializeToneAvgCalcValues() {
             return ((_toneAvgCalcValues.LeftEar1 != TToneAvg.Off)
-                    && (_toneAvgCalcValues.LeftEar2 != TToneAvg.Off)
-                    && (_toneAvgCalcValues.RightEar1 != TToneAvg.Off)
-                    && (_toneAvgCalcValues.RightEar2 != TToneAvg.Off));
+                    || (_toneAvgCalcValues.LeftEar2 != TToneAvg.Off)
+                    || (_toneAvgCalcValues.RightEar1 != TToneAvg.Off)
+                    || (_toneAvgCalcValues.RightEar2 != TToneAvg.Off));
         }
 
 
