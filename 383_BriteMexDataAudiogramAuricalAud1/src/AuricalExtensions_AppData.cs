@@ -200,10 +200,10 @@ namespace BriteMex.Data.Audiogram.Aurical_Aud100_8
 			#region ear==all stuff
 			// "fix" ear==all audiograms
 			{
-				// Only indexes present in both lists are walked. The matching entry is then looked
+				// Every all-ear curve is walked. The matching entry is then looked
 				// up by measurement condition, so its index in the unmasked list can differ from
 				// thrIndex.
-				int minCount = Math.Min(result.ToneTHRAudiogramAll.Count, auricalPublic.toneNoMaskTHRAudiogram.Count);
+				int minCount = result.ToneTHRAudiogramAll.Count;
 				for (int thrIndex = 0; thrIndex < minCount; ++thrIndex)
 				{
 					TToneTHRAudiogram allThr = result.ToneTHRAudiogramAll[thrIndex];
