@@ -266,6 +266,7 @@ namespace BriteMex.Diagnostics
                                         // Read only after the dialog has closed, while the
                                         // checkbox is still undisposed.
                                         dontShow = cb.Checked;
+                                        GC.KeepAlive(hookProc);
                                     }
                                 }
                             }
