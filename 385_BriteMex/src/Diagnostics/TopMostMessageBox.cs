@@ -37,7 +37,7 @@ namespace BriteMex.Diagnostics
             // other windows.
             TopMostForm.TopMost = true;
 
-            DialogResult result =  MessageBox.Show(TopMostForm, message, caption, buttons, messageBoxIcon);
+            DialogResult result =  MessageBox.Show(TopMostForm, message, caption, buttons, messageBoxIcon, defaultButton);
             // Disposed only after the box closes, because the box needs its owner until then.
             TopMostForm.Dispose();
 
