@@ -46,7 +46,7 @@ namespace BriteMex.Diagnostics
                 
                 // Check if there is a reference in memory to use
                 
-                if (keysWeakRef == null || (keysWeak = keysWeakRef.Target as WarningKeyCollection) == null)
+                if (keysWeakRef == null || (keysWeak = keysWeakRef.Target as WarningKeyCollection) == null || keysWeak.disposed)
                 {
                     keysWeak = new WarningKeyCollection();
                     
@@ -94,6 +94,7 @@ namespace BriteMex.Diagnostics
             {
                 // FileMode.Create truncates any existing file, so the whole list is rewritten each
                 // time.
+                Directory.CreateDirectory(DefaultPrivatePath);
                 using (Stream outputFile = new FileStream(fileName, FileMode.Create))
                 using (BinaryWriter writer = new BinaryWriter(outputFile))
                 {
