@@ -182,8 +182,6 @@ namespace BriteMex.Drivers
                 // restarts only if the heart beat is still enabled.
                 HeartBeatTimer.Enabled = false;
                 SendHeartBeat();
-				if (HeartBeatEnabled)
-					HeartBeatTimer.Enabled = true;
             }
             catch (Exception ex)
             {   
@@ -193,6 +191,8 @@ namespace BriteMex.Drivers
             finally
             {
                 InsideTimer--;
+				if (HeartBeatEnabled)
+					HeartBeatTimer.Enabled = true;
             }
 		}
 
@@ -356,8 +356,8 @@ namespace BriteMex.Drivers
             ConnectCompleted += onCompleted;
 
             ConnectAsync();
-            // Blocks until OnConnectCompleted sets the event; if it returns early, for example
-            // during disposal, this call waits with no timeout.
+            // Blocks until the connect completion handler sets the event; this call waits with
+            // no timeout.
             connectionComplete.WaitOne();
 
             ConnectCompleted -= onCompleted;
@@ -583,7 +583,12 @@ namespace BriteMex.Drivers
 		protected void Port_ConnectCompleted(object sender, AsyncCompletedEventArgs e)
 		{
 			if(disposing)
+			{
+				// A derived DisposeReceiveBuffer may already have closed and dropped the event.
+				if(connectionComplete != null)
+					connectionComplete.Set();
 				return;
+			}
 			try
 			{
 				OnConnectCompleted(e);
@@ -591,6 +596,11 @@ namespace BriteMex.Drivers
 			catch(Exception ex)
 			{
 				OnErrorReceived(new DeviceException(AlligatorDeviceBaseErrors.ConnectError + ex.Message, ex), true);
+			}
+			finally
+			{
+				if(connectionComplete != null)
+					connectionComplete.Set();
 			}
 		}
 
@@ -1098,8 +1108,9 @@ namespace BriteMex.Drivers
             {
                 // Waits up to RetryLimit * 1000 ms, e.g. 10 * 1000 = 10000 ms, so a retry in
                 // progress is not reported as a disconnect.
-                if (_executeSignal != null)
-                    return _executeSignal.WaitOne(RetryLimit * 1000) && PortConnected && deviceConnected;
+                ManualResetEvent executeSignal = _executeSignal;
+                if (executeSignal != null)
+                    return executeSignal.WaitOne(RetryLimit * 1000) && PortConnected && deviceConnected;
                 
                 return PortConnected && deviceConnected;
 			}
