@@ -53,7 +53,7 @@ namespace BriteMex.Drivers.AuricalHit
             ValidationMode = false;
             // The context is only captured when constructed on a thread that has one;
             // StartFftSpectra later marshals to it from threads without one, and if none was
-            // captured that marshal call has no target.
+            // captured it runs on the calling thread.
             if (System.Threading.SynchronizationContext.Current != null)
                 SetSynchronizationContextToCurrent();
         }
@@ -373,7 +373,11 @@ namespace BriteMex.Drivers.AuricalHit
         {
             if (eqFilePlayer == null)
             {
-                DSDev.EnumerateRenderDevices();
+                if (GetRenderDev() == null)
+                {
+                    logInfo("Render soundcard is not present");
+                    return;
+                }
                 DSDevice dsdev = DSDev.GetRenderDevice(SoundCardFriendlyName, SoundCardUsbId);
                 if (dsdev == null)
                 {
@@ -663,7 +667,7 @@ namespace BriteMex.Drivers.AuricalHit
         /// </summary>
         public void StartFftSpectra(double windowLengthRequest, DspLib.TimeWindowType windowType, bool autoAdjustCouplerGain, MicrophoneGainStep? initialCouplerGainStep)
         {
-            if (System.Threading.SynchronizationContext.Current == null)
+            if (System.Threading.SynchronizationContext.Current == null && synchronizationContext != null)
             {
                 FftSpectraParams arg = new FftSpectraParams { WindowLengthRequest = windowLengthRequest, WindowType = windowType, AutoAdjustCouplerGain = autoAdjustCouplerGain, InitialCouplerGainStep = initialCouplerGainStep };
                 synchronizationContext.Send(StartFftSpectraObj, arg);
@@ -734,7 +738,7 @@ namespace BriteMex.Drivers.AuricalHit
             pcmInputGraph.Analyzer.FftEvent -= analyzer_fftAction;
             pcmInputGraph.DisposeSynced();
             pcmInputGraph = null;
-            sendStatusChanged(DeviceStatus.Done);
+            sendStatusChanged(abortRequest ? DeviceStatus.Aborted : DeviceStatus.Done);
             logVerbose("StopFftSpectra End");
         }
 
@@ -747,7 +751,6 @@ namespace BriteMex.Drivers.AuricalHit
             if (abortRequest || stopRequest)
             {
                 StopFftSpectra();
-                sendStatusChanged(abortRequest ? DeviceStatus.Aborted : DeviceStatus.Done);
                 return;
             }
 
