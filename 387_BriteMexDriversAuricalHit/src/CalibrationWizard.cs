@@ -417,8 +417,8 @@ public class CalibrationWizard : IDisposable
 		{
 			couplerMicCalFreqIndex++;
 		}
-		// The spectrum is requested as R10 while the index is searched in the R80 table.
-		deviceHandler.StartFftSpectra(IsoRSeries.IsoR10, 500.0, TimeWindowType.Flattop_3);
+		// The spectrum is requested as R80, the same table the index is searched in.
+		deviceHandler.StartFftSpectra(IsoRSeries.IsoR80, 500.0, TimeWindowType.Flattop_3);
 	}
 
 	public void StartRefMicCalibration()
@@ -430,7 +430,7 @@ public class CalibrationWizard : IDisposable
 		{
 			refMicCalFreqIndex++;
 		}
-		deviceHandler.StartFftSpectra(IsoRSeries.IsoR10, 500.0, TimeWindowType.Flattop_3);
+		deviceHandler.StartFftSpectra(IsoRSeries.IsoR80, 500.0, TimeWindowType.Flattop_3);
 		((IAuricalHitFftSpectra)deviceHandler.IDevice).StartOutputTone(HitBoxTransducer.FrontSpeaker, 1000.0, -16.0);
 	}
 
