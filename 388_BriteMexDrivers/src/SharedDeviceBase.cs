@@ -50,8 +50,8 @@ namespace BriteMex.Drivers
         /// </summary>
         protected virtual bool OnPleaseReleaseYourPort()
         {
-            // Returning true means the owner agrees to give up the port; RequestPort takes
-            // ownership even when this returns false.
+            // Returning true means the owner agrees to give up the port; RequestPort does not
+            // take ownership when this returns false.
             return true;
         }
 
@@ -187,9 +187,10 @@ namespace BriteMex.Drivers
                 lock (PortMutex)
                 {
                     SharedDeviceBase<TPort, TPortOptions> currentOwner = GetCurrentOwner();
-                    // The current owner is only told to release when it agrees; otherwise it is
-                    // not notified, yet still loses the port.
-                    if (currentOwner != null && currentOwner.OnPleaseReleaseYourPort()) currentOwner.OnReleaseYourPortNow();
+                    // The current owner is only told to release when it agrees; otherwise it
+                    // keeps the port and the request fails.
+                    if (currentOwner != null && !currentOwner.OnPleaseReleaseYourPort()) return false;
+                    if (currentOwner != null) currentOwner.OnReleaseYourPortNow();
                     takeOwnership();
                     OnPortAccess();
                 }
