@@ -1281,7 +1281,7 @@ namespace BriteMex.Drivers
         /// </summary>
         public void LaunchFirmwareDialog()
         {
-            if (this.NewFirmwareAvailableSync != null)
+            if (this.NewFirmwareAvailableSync != null && this.FirmwareUpgradeObject() != null)
             {
                 OdsTrace.Instance.WriteVerbose(String.Format("OTOair dongle firmware dialog launched. Current Firmware: {0} Firmware On Disk: {1}",
                     BTSerial.firmwareVersion, this.FirmwareUpgradeObject().FirmwareVersionOnDisk));
