@@ -305,6 +305,8 @@ namespace BriteMex.Drivers.OtoAir2
                 status = _myFtdiDevice.SetDTR(true);
                 if (status.Equals(FTDI.FT_STATUS.FT_OK))
                 {
+                    StopEventQueueThread();
+                    StopPortReaderThread();
                     if (StartReceivingThreads() != Dongle_Status.Success)
                        return Dongle_Status.ReceiveThreads_Not_Started;
                 }
@@ -709,8 +711,10 @@ namespace BriteMex.Drivers.OtoAir2
                             string_Str = FwStringParser.TrimCommand(string_Str);
                             bool isExecuteReply = false;
                             bool isExecuteSubReply = false;
+                            ICommand executeCommand;
                             lock (_executeCommandMutex)
                             {
+                                executeCommand = _executeCommand;
                                 // Both checks run under the same lock that ProcessCommand uses to
                                 // set and clear _executeCommand, so a reply is matched against a
                                 // consistent command.
@@ -722,20 +726,23 @@ namespace BriteMex.Drivers.OtoAir2
                             // anything else goes to the event queue as an asynchronous event.
                             if (isExecuteReply)
                             {
-                                OdsTrace.Instance.WriteVerbose($"{LOGGING_STATEMENT_PREFIX}Received '{string_Str}', Response from '{FwStringParser.TrimCommand(_executeCommand.FwCommand)}'");
+                                OdsTrace.Instance.WriteVerbose($"{LOGGING_STATEMENT_PREFIX}Received '{string_Str}', Response from '{FwStringParser.TrimCommand(executeCommand.FwCommand)}'");
                                 _executeReply = string_Str;
                                 _executeReplyReceivedSignal.Set();
                             }
-                            else if (isExecuteSubReply && (_executeCommand != null) && ((_executeCommand is SEARCH_Command) == true))
+                            else if (isExecuteSubReply && (executeCommand != null) && ((executeCommand is SEARCH_Command) == true))
                             {
                                 OdsTrace.Instance.WriteVerbose($"{LOGGING_STATEMENT_PREFIX}Received (SubReply) '{string_Str}'");
-                                string[] args = FwStringParser.GetReplyArgs(string_Str, ((SEARCH_Command)_executeCommand).SubReplyPrefix);
-                                // A sub-reply without exactly two arguments throws, and nothing in
-                                // this loop catches it, so it ends the reader thread.
+                                string[] args = FwStringParser.GetReplyArgs(string_Str, ((SEARCH_Command)executeCommand).SubReplyPrefix);
+                                // A sub-reply without exactly two arguments is logged and ends
+                                // the reader thread.
                                 if (args.Length == 2)
                                     Handle_SEARCH(args);
                                 else
-                                    throw new Exception();
+                                {
+                                    OdsTrace.Instance.WriteError($"{LOGGING_STATEMENT_PREFIX}Unexpected sub-reply '{string_Str}'. Port reader stopping.");
+                                    _stopPortReaderThread = true;
+                                }
                             }
                             else
                             {
