@@ -288,15 +288,16 @@ namespace BriteMex.Drivers.OtoAir2
 			{
 				_firmwareUpgradeThread = new Thread(Upgrade);
 				_firmwareUpgradeThread.Start();
-				// The whole run, including the loader tool, must finish within 40 s. After that
-				// the worker is aborted, and because the timeout throws inside the try, the catch
-				// below reports it as a failure.
-				if (!_firmwareUpgradeThread.Join(40000))
+				// The run must finish within 40 s unless the loader tool is still flashing, which is
+				// then awaited to its end. Otherwise the worker is aborted, and because the timeout
+				// throws inside the try, the catch below reports it as a failure.
+				if (!_firmwareUpgradeThread.Join(40000) && _firmwareUpgradeProcess == null)
 				{
 					_firmwareUpgradeThread.Abort();
 					_firmwareUpgradeThread = null;
 					throw new InvalidOperationException("Firmware upgrade timed out.");
 				}
+				_firmwareUpgradeThread.Join();
 				_firmwareUpgradeThread = null;
 			}
 			catch (Exception)
@@ -384,6 +385,17 @@ namespace BriteMex.Drivers.OtoAir2
 						}
 					}
 				}
+				else
+				{
+					if (UpgradeFirmwareProgressSync != null)
+					{
+						UpgradeFirmwareProgressSync(this, new UpgradeFirmwareProgressEventArgs(1, 1, string.Format(StringResource.strDongleUpgradeFailed, BTSerial.OTOairDongle, "Preparation failed")));
+					}
+				}
+			}
+			catch (ThreadAbortException)
+			{
+				// A timed-out run is reported by InitializeUpgrade.
 			}
 			catch (Exception ex)
 			{
