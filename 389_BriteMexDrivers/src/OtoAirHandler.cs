@@ -189,8 +189,8 @@ namespace BriteMex.Drivers
 
         public Dongle_Status Scan_Usb(int vid, int pid, out IEnumerable<UsbEntry> entries, int max, ref int count)
         {
-            // Fixed at 20 entries while the library is told max, so max must not exceed 20.
-            t_btslib_usb_entry[] interEntries = new t_btslib_usb_entry[20];
+            // At least 20 entries, and never fewer than the max the library is told.
+            t_btslib_usb_entry[] interEntries = new t_btslib_usb_entry[Math.Max(20, max)];
             ushort interEntryCount = 0;
            
             BTSLIB_RETURN_CODE retval = BTDongleDLL.btslib_scan_usb((ushort)vid, (ushort)pid, interEntries, (ushort)max, ref interEntryCount);
