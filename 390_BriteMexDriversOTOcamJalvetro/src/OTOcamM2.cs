@@ -102,7 +102,7 @@ namespace BriteMex.Drivers.OTOcamJalvetro
 		/// </summary>
 		List<string> Hz50Contries = new List<string>
 		{
-			"AF","AF","DZ","AD","AO","AR","AM","AU","AT","AZ","AZ","BH","BH","BD","BB","BY","BE","BJ","BT","BT","BQ","BW","IO","BG","BF","BF","BI","KH","CM","CA","CV","CF","TD","TD","CL","CN","KM","CG","CG","CK","CI","HR","CW","CY","CZ","DK","DJ","DM","EG","GQ","ER","EE","ET","FO","ET","FJ","FI","FR","GF","GM","GA","GM","GE","DE","GH","GI","GR","GL","GD","GP","GN","GW","HK","HU","IS","IN","ID","ID","IQ","IE","IM","IL","IT","JM","JO","KZ","KE","KI","KW","KG","LA","LV","LB","LS","LR","LY","LT","LI","LU","MO","MO","MG","MG","MW","MY","MV","ML","MT","MQ","MR","MU","FM","MC","MN","ME","MA","MZ","NA","NR","NP","NL","NC","NZ","NE","NG","NO","OM","PK","PG","PY","PL","PT","QA","RE","RO","RO","RW","LK","PM","LK","WS","ST","SN","RS","SC","SL","SG","SK","SI","SO","ZA","ES","LK","SD","SZ","SE","CH","CH","TJ","TJ","TH","TL","TG","TO","TN","TR","TM","UG","UA","AE","GB","UY","UZ","VU","VN","YE","ZM","ZW","CV","JP","NF"
+			"AF","AF","DZ","AD","AO","AR","AM","AU","AT","AZ","AZ","BH","BH","BD","BB","BY","BE","BJ","BT","BT","BQ","BW","IO","BG","BF","BF","BI","KH","CM","CV","CF","TD","TD","CL","CN","KM","CG","CG","CK","CI","HR","CW","CY","CZ","DK","DJ","DM","EG","GQ","ER","EE","ET","FO","ET","FJ","FI","FR","GF","GM","GA","GM","GE","DE","GH","GI","GR","GL","GD","GP","GN","GW","HK","HU","IS","IN","ID","ID","IQ","IE","IM","IL","IT","JM","JO","KZ","KE","KI","KW","KG","LA","LV","LB","LS","LR","LY","LT","LI","LU","MO","MO","MG","MG","MW","MY","MV","ML","MT","MQ","MR","MU","FM","MC","MN","ME","MA","MZ","NA","NR","NP","NL","NC","NZ","NE","NG","NO","OM","PK","PG","PY","PL","PT","QA","RE","RO","RO","RW","LK","PM","LK","WS","ST","SN","RS","SC","SL","SG","SK","SI","SO","ZA","ES","LK","SD","SZ","SE","CH","CH","TJ","TJ","TH","TL","TG","TO","TN","TR","TM","UG","UA","AE","GB","UY","UZ","VU","VN","YE","ZM","ZW","CV","JP","NF"
 		};
 
 		/// <summary>
@@ -698,7 +698,8 @@ namespace BriteMex.Drivers.OTOcamJalvetro
 		int fwProgressTotal = 100;
 
 		/// <summary>
-		/// Runs steps 1 to 7 in order. An exception in any step ends the loop quietly. A second
+		/// Runs steps 1 to 7 in order. An exception in steps 1 to 5 is passed to the caller; from
+		/// step 6 on, where the camera reboots, it ends the loop quietly. A second
 		/// failed step throws. A failure at step 4 resumes from step 2, so update mode is not
 		/// entered again. Any other failing step is retried.
 		/// </summary>
@@ -722,7 +723,10 @@ namespace BriteMex.Drivers.OTOcamJalvetro
 				}
 				catch
 				{
-					// Assume timeout recieving expected answer because OTOcam reset or something
+					// Before the reboot command a failure is passed on; from step 6 on assume timeout
+					// recieving expected answer because OTOcam reset or something
+					if( step < 6 )
+						throw;
 					break;
 				}
 
