@@ -1178,9 +1178,11 @@ namespace BriteMex.Drivers.GarmeLia
 </AVDeviceDB>
 ";
 
+        private static readonly XmlSerializer cachedDbSerializer = new XmlSerializer(typeof(GarnotiaAVDeviceDB), new XmlRootAttribute("AVDeviceDB"));
+
         /// <summary>
         /// Builds a new database object from the embedded catalogue on every call. Callers get
-        /// their own instance, and nothing is cached here.
+        /// their own instance, and only the serializer is reused between calls.
         /// </summary>
         static public AVDeviceDB CreateDB()
         {
@@ -1190,7 +1192,7 @@ namespace BriteMex.Drivers.GarmeLia
             // The root name is given explicitly so that the AVDeviceDB element in the text maps
             // onto GarnotiaAVDeviceDB. Without it the serializer would expect a root element named
             // after that type, and deserialization would fail.
-            XmlSerializer dbSerializer = new XmlSerializer(typeof(GarnotiaAVDeviceDB), new XmlRootAttribute("AVDeviceDB"));
+            XmlSerializer dbSerializer = cachedDbSerializer;
             // Malformed XML or an unknown xsi:type makes Deserialize throw rather than return. The
             // as-cast gives null only if the object read is not an GarnotiaAVDeviceDB. The result
             // must be assignable to AVDeviceDB for this line to compile.
