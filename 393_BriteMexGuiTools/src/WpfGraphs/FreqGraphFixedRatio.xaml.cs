@@ -131,8 +131,8 @@ namespace BriteMex.GuiTools.WpfGraphs
         }
 
         /// <summary>
-        /// NaN means not yet computed; AspectRatio fills it on first use and never recomputes, even
-        /// after ReInitialize changes the range.
+        /// NaN means not yet computed; AspectRatio fills it on first use, and ReInitialize resets
+        /// it so the new range is used.
         /// </summary>
         private double aspectRatio = double.NaN;
 
@@ -162,6 +162,7 @@ namespace BriteMex.GuiTools.WpfGraphs
         public void ReInitialize(double xmin, double xmax, double ymin, double ymax, double y2offset)
         {
             wpfGraph.Clear();
+            this.aspectRatio = double.NaN;
             // Redefine axis transformations as new range may be different
             Initialize(xmin, xmax, ymin, ymax, y2offset, overrideMeasure);
         }
