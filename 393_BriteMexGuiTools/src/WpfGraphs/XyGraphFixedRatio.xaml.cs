@@ -109,6 +109,7 @@ namespace BriteMex.GuiTools.WpfGraphs
         public void ReInitialize(double xmin, double xmax, double ymin, double ymax, double ticksInterval, double minorTicksInterval)
         {
             wpfGraph.Clear();
+            this.aspectRatio = double.NaN;
             InitializeXyGraphFixedRatio(xmin, xmax, ymin, ymax, ticksInterval, minorTicksInterval);
         }
 
@@ -271,7 +272,7 @@ namespace BriteMex.GuiTools.WpfGraphs
                 if (double.IsNaN(this.aspectRatio))
                 {
                     // Width per height in data units, e.g. X 0..100 and Y 0..50 padded to 102 and
-                    // 52 gives about 1.96; it is computed once.
+                    // 52 gives about 1.96; it is computed once per initialization.
                     this.aspectRatio = Math.Abs(primaryTransformer.XMax - primaryTransformer.XMin) / Math.Abs(primaryTransformer.YMax - primaryTransformer.YMin);
                 }
 
