@@ -111,16 +111,16 @@ namespace BriteMex.Kernel.Data.Noah3
             if (session == null)
                 return null;
 
-            // Action ids carry their creation time, so only the session created on that day can
-            // hold the action.
-            if (actionId.DateTime.Date != session.CreateDate.Date)
-                return null;
-
             ActionId newActionId;
             // Internal ids are translated to the Noah id when one was saved; otherwise the id is
             // assumed to be Noah's already.
             if (!savedIds.TryGetValue(actionId, out newActionId))
                 newActionId = actionId;
+
+            // Action ids carry their creation time, so only the session created on that day can
+            // hold the action.
+            if (newActionId.DateTime.Date != session.CreateDate.Date)
+                return null;
 
             foreach (ModuleServer.Action action in session.Actions)
             {
@@ -155,6 +155,7 @@ namespace BriteMex.Kernel.Data.Noah3
                         if (id.Key.DataType == dataType)
                         {
                             var action = FindAction(id.Value);
+                            cachedActionData.Clear();
                             var actionData = action != null ? ActionDataFromNoahAction(action) : null;
                             // Skips actions already in the list with the same data type and
                             // last-modified time, so repeated calls do not add duplicates.
