@@ -50,8 +50,8 @@ namespace BriteMex.Kernel.Data.Noah3
 
             try
             {
-                // Runs once per instance; a later Install reuses the server and protocol objects
-                // created here.
+                // Runs once per instance; a later Install reuses the server created here, while
+                // each module parse starts with fresh protocol objects.
                 if (_oMis == null)
                 {
                     // Create the module installation server
@@ -214,6 +214,8 @@ namespace BriteMex.Kernel.Data.Noah3
         {
             oMod = new ModuleClass();
             oMod.Show = visible;
+            _oProtocols = new ProtocolsClass();
+            _oProtocol1 = new ProtocolClass();
             InifileParser ip = new InifileParser();
             // Single-value keys and comma-separated data type lines are routed to separate
             // handlers.
