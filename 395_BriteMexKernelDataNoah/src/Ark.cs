@@ -33,6 +33,8 @@ namespace BriteMex.Kernel.Data.Noah
 
         private static CommandExecuter commandExecuter;
 
+        private CommandExecuter ownCommandExecuter;
+
         #endregion Data
 
         #region Properties (15)
@@ -73,7 +75,7 @@ namespace BriteMex.Kernel.Data.Noah
 		{
             // The executer is static, so each new instance replaces the one that Execute and
             // SafeToClose checks rely on.
-            commandExecuter = new CommandExecuter();
+            commandExecuter = ownCommandExecuter = new CommandExecuter();
 			try
 			{
 				// The forms are created once, so the Closing and IMC handlers are attached only to
@@ -276,8 +278,11 @@ namespace BriteMex.Kernel.Data.Noah
 
             if (disposing)
             {
-                // Disposes the executer shared by all instances and by Execute.
-                commandExecuter.Dispose();
+                // Disposes this instance's executer only once a newer instance has replaced it;
+                // the shared one is released by StaticDispose at process exit.
+                if (ownCommandExecuter != null && !Object.ReferenceEquals(ownCommandExecuter, commandExecuter))
+                    ownCommandExecuter.Dispose();
+                ownCommandExecuter = null;
             }
             
         }
