@@ -29,8 +29,7 @@ namespace BriteMex.Kernel.Data.Noah4
             {
                 OdsTrace.Instance.WriteInfo("GetActionListCommand.Execute BEGIN");
                 // Keys are the data type codes, so the list comes back ordered by code;
-                // SortedList.Add throws on a duplicate key, so two matching actions with the same
-                // code in range fail the whole command.
+                // a later matching action with the same code in range replaces an earlier one.
                 SortedList actionList = new SortedList();
 
                 // With no current patient (an unregistered client), only the current session is
@@ -98,9 +97,9 @@ namespace BriteMex.Kernel.Data.Noah4
                         }
                         else
                         {
-                            // Throws ArgumentException if an action with the same data type code
-                            // was already added from this or an earlier session.
-                            actionList.Add(index, Noah4Support.FromNoah(action));
+                            // Replaces an action with the same data type code that was already
+                            // added from this or an earlier session.
+                            actionList[index] = Noah4Support.FromNoah(action);
                         }
                     }
                 }
