@@ -272,12 +272,6 @@ namespace BriteMex.Kernel.Data.Noah4
             {
                 return null;
             }
-            // Cheap date check first so whole sessions are skipped without walking their actions.
-            if (actionId.DateTime.Date != session.CreateDate.Date)
-            {
-                return null;
-            }
-
             ActionId correspondingNoahId;
             // Ids issued before saving map to the create time the database gave the stored action;
             // unknown ids are looked up as given.
@@ -285,10 +279,18 @@ namespace BriteMex.Kernel.Data.Noah4
             {
                 correspondingNoahId = actionId;
             }
+            // Cheap date check first so whole sessions are skipped without walking their actions.
+            if (correspondingNoahId.DateTime.Date != session.CreateDate.Date)
+            {
+                return null;
+            }
             foreach (Himsa.Noah.Modules.Action action in session.Actions)
             {
+                DateTime pseudoCreateTime;
                 if (action.DataType.Code == (int)correspondingNoahId.DataType &&
-                    action.CreateDate == correspondingNoahId.DateTime)
+                    (action.CreateDate == correspondingNoahId.DateTime ||
+                     (_pseudoCreateTimes.TryGetValue(action.Id, out pseudoCreateTime) &&
+                      pseudoCreateTime == correspondingNoahId.DateTime)))
                 {
                     return action;
                 }
@@ -325,8 +327,8 @@ namespace BriteMex.Kernel.Data.Noah4
                                 x => x.ActionData.ActionId.DataType == actionData.ActionId.DataType && 
                                     x.ActionData.LastModifiedDate == actionData.LastModifiedDate ) )
                             {
-                                // Uses the current count as key, so it can clash with a
-                                // data-type-code key already in the list and make Add throw.
+                                // The list's keys are insertion positions (GetActionListCommand), so
+                                // the current count is the next free key.
                                 int index = actionList.Count;
                                 actionList.Add( index, Noah4Support.FromNoah( action ) );
                             }
@@ -516,7 +518,14 @@ namespace BriteMex.Kernel.Data.Noah4
         /// <returns>If succesfull: instance of ModuleAPI, otherwise: null</returns>
         internal static Himsa.Noah.Modules.ModuleAPI UseNOAH4()
         {
-            return new Himsa.Noah.Modules.ModuleAPI();
+            try
+            {
+                return new Himsa.Noah.Modules.ModuleAPI();
+            }
+            catch ( Exception )
+            {
+                return null;
+            }
         }
 
         /// <summary>
