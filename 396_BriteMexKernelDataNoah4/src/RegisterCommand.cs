@@ -284,8 +284,9 @@ namespace BriteMex.Kernel.Data.Noah4
                                 case 1: //Run in standalone mode
                                     doRetry = false;
                                     // Choosing standalone after connecting drops the connection,
-                                    // so IsConnected stays true while the API is disconnected.
+                                    // and IsConnected is cleared to match.
                                     moduleAPI.Disconnect();
+                                    Noah4Support.Instance.IsConnected = false;
                                     return;
                                 case 2: //Cancel
                                     throw new OperationCanceledException();
