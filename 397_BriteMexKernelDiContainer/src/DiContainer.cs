@@ -271,7 +271,11 @@ namespace BriteMex.Kernel.DiContainer
 			// Requests collected during the reset are raised as one distinct set. For example,
 			// requests for A,B and B,C become a single request for A,B,C.
 			if (_pendingUpdateRequests.Any())
-				RequestUpdate(this, new Plugin.EventArgs<IEnumerable<DataType>>(_pendingUpdateRequests.Distinct()));
+			{
+				var pendingRequests = _pendingUpdateRequests.Distinct().ToList();
+				_pendingUpdateRequests.Clear();
+				RequestUpdate(this, new Plugin.EventArgs<IEnumerable<DataType>>(pendingRequests));
+			}
 		}
 
 		void IExternalDataConsumers.RegisterConsumer(IExternalDataConsumer dataConsumer)
