@@ -404,7 +404,7 @@ namespace BriteMex.Kernel.Logic.ActionHandler
 
         private void RemoveFromActionTable(DataType dt)
         {
-            _actionTable.Remove(dt);
+            ActionTable.Remove(dt);
             OdsTrace.Instance.WriteVerbose("RemoveFromActionTable says: New count = " + ActionTable.Count);
         }
 
@@ -1268,7 +1268,7 @@ namespace BriteMex.Kernel.Logic.ActionHandler
             // Only a public part that fits the size allowed by the connected database version is
             // sent. A larger one produces a trace warning and a dialog, is not saved, and makes
             // the result false.
-            if (noahBinaryAction.PublicData.Length <= noahBlobSize)
+            if (noahBinaryAction.PublicData == null || noahBinaryAction.PublicData.Length <= noahBlobSize)
             {
                 // The instance information is stripped from the header before saving.
                 noahBinaryAction.ActionData = noahBinaryAction.ActionData.WithoutInstance();
