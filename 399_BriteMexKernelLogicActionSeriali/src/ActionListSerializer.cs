@@ -106,6 +106,8 @@ namespace BriteMex.Kernel.Logic.ActionSerializer
 				// Malformed XML ends the loop but keeps the actions already read; any other
 				// failure goes to the recovery path.
 				OdsTrace.Instance.WriteWarning(xmle.Message);
+				noahActions = noahActionsAsList.ToArray();
+				return;
 			}
 			catch (Exception exception)
 			{
