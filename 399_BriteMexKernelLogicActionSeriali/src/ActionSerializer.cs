@@ -172,12 +172,17 @@ namespace BriteMex.Kernel.Logic.ActionSerializer
 				NoahAction noahAction = null;
 				// XML content is kept as text; other content is converted to a typed object.
 				// Private data is never restored.
-				if (NoahDataTypeLoader.GetDataInfo(actionData, NoahDataPart.Public).Content == ContentType.Xml)
+				DataInfo publicDataInfo = NoahDataTypeLoader.GetDataInfo(actionData, NoahDataPart.Public);
+				if (publicDataInfo == null)
+					noahAction = null;
+				else if (publicDataInfo.Content == ContentType.Xml)
 					noahAction = new NoahAction(actionData, new XmlMeasurementData(publicDataString), null);
 				else
 					noahAction = Deserialize(actionData, privateDataReader);
 								
 				reader.MoveToContent();
+				while (reader.NodeType != XmlNodeType.EndElement && !reader.EOF)
+					reader.Skip();
 				// An empty Private element has no end tag to consume, so the tag name is checked
 				// first.
 				if (reader.Name == PrivateTag)
