@@ -168,8 +168,11 @@ namespace BriteMex.Kernel.Logic.PluginManager
 
         public static void ClearPlugins()
         {
-            // Not taken under getPluginsLock; the next GetPlugins call rereads the config files.
-            plugins = null;
+            // Taken under getPluginsLock; the next GetPlugins call rereads the config files.
+            lock (getPluginsLock)
+            {
+                plugins = null;
+            }
         }
 
         private static readonly object getPluginsLock = new object();
@@ -185,11 +188,11 @@ namespace BriteMex.Kernel.Logic.PluginManager
                         GetConfigFilePaths().Select(GetPluginConfig)
                     );
                 }
-            }
 
-            // Returned outside the lock, so a concurrent ClearPlugins cannot change the reference
-            // already read.
-            return plugins;
+                // Returned inside the lock, so a concurrent ClearPlugins cannot change the reference
+                // before it is read.
+                return plugins;
+            }
         }
 
         private static IEnumerable<Plugin> MergePluginConfigs(
