@@ -499,11 +499,12 @@ namespace BriteMex.Kernel.Logic.PluginManager
             finally
             {
                 // Runs in finally so the marker is added even when applying the loaded values
-                // throws. AddToConfigCache uses Dictionary.Add, so a second Load on the same
-                // instance throws here unless a full prune has cleared the cache first.
+                // throws. A partial prune may leave the marker from an earlier Load, in which
+                // case it is updated in place instead of added again.
                 if (UseLoadCompleteMarker)
                 {
-                    AddToConfigCache(loadCompleteMarker, null);
+                    if (_configCache.ContainsKey(loadCompleteMarker)) UpdateConfigCache(loadCompleteMarker, null);
+                    else AddToConfigCache(loadCompleteMarker, null);
                 }
             }
 
