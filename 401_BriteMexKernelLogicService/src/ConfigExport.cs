@@ -73,7 +73,8 @@ namespace BriteMex.Kernel.Logic.Service
 				var obj = item.Load();
 				var tmpFileName = Path.Combine(tmpFolder, Path.GetFileName(Path.GetTempFileName()));
 				var clone = (ICloneable)obj;
-				var xmlOverrides = HandleOptionalProperties(clone.Clone(), exportOptionalValues);
+				obj = clone.Clone();
+				var xmlOverrides = HandleOptionalProperties(obj, exportOptionalValues);
 				item.Save(tmpFileName, obj, xmlOverrides);
 				var tmpFile2Name = Path.Combine(tmpFolder, Path.GetFileName(Path.GetTempFileName()));
 				using (Stream orgFile = new FileStream(tmpFileName, FileMode.Open, FileAccess.Read))
@@ -419,7 +420,8 @@ namespace BriteMex.Kernel.Logic.Service
 							}
 							overr.XmlDefaultValue = null;
 						}
-						xmlOverrides.Add(obj.GetType(), pi.Name, overr);
+						if (xmlOverrides[obj.GetType(), pi.Name] == null)
+							xmlOverrides.Add(obj.GetType(), pi.Name, overr);
 					}
 					else
 					{
