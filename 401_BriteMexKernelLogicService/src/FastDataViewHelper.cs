@@ -42,8 +42,7 @@ namespace BriteMex.Kernel.Logic.Service
         /// <summary>
         /// Builds one PDF per action, in action order, from the in-memory stream the provider
         /// returns. A type without a template adds a null entry to keep positions aligned. A failed
-        /// render adds nothing, so after a failure the list is shorter than the input and later
-        /// entries shift to earlier indexes.
+        /// render also adds a null entry, so the list always matches the input in length and order.
         /// </summary>
         public static List<byte[]> SetFastDataViews(NoahAction[] editingActions)
         {
@@ -58,13 +57,14 @@ namespace BriteMex.Kernel.Logic.Service
                     try
                     {
                         // The cast assumes the provider returns a MemoryStream. Any other stream
-                        // type makes the cast null, the ToArray call throws, and the catch drops
-                        // the entry.
+                        // type makes the cast null, the ToArray call throws, and the catch adds
+                        // a null entry.
                         reportData = (ServiceInterface.Instance.ExternalReportingProvider.PrintToPdfStream(reportTemplate) as MemoryStream).ToArray();
                         result.Add(reportData);
                     }
                     catch (Exception)
                     {
+                        result.Add(null);
                     }
                 }
                 else
