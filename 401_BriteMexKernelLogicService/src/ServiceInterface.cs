@@ -1094,12 +1094,17 @@ namespace BriteMex.Kernel.Logic.Service
                         OdsTrace.Instance.WriteError("BriteMex.Kernel.Logic.Service.ServiceInterface.LoadStartupSettings FAIL - " + ex.Message + "\n" + ex.StackTrace);
                         // After an XML error, the version is checked again. The backup is loaded
                         // only when the version is incompatible. In the compatible case the method
-                        // still returns true without having loaded anything.
+                        // returns false, so LoadSettings tries the backup and the other fallbacks.
                         if (!this.VerifyVersionCompatible("load"))
                         {
                             this.UserSettings.Load(this.UserSettingBackupConfigFile);
                             StrLoad = "backup";
                             OdsTrace.Instance.WriteError("BriteMex.Kernel.Logic.Service.ServiceInterface.LoadStartupSettings FAIL - " + "Load the file " + this.UserSettingBackupConfigFile);
+                        }
+                        else
+                        {
+                            StrLoad = "backup";
+                            return false;
                         }
                     }
                 }
