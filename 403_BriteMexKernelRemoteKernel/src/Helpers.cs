@@ -108,6 +108,11 @@ namespace BriteMex.Kernel.RemoteKernel
 							return res;
 						}
 					}
+					else if (fileName1[index] != fileName2[index])
+					{
+						notReady = false;
+						return fileName1[index].CompareTo(fileName2[index]);
+					}
 					// After equal digit runs the index moves one character at a time. The
 					// following digits then compare equal again until the run ends.
 					++index;
