@@ -38,7 +38,9 @@ namespace BriteMex.Kernel.RemoteKernel
     {
         public ActionDataEx(ActionData ad)
             : base(ad.ActionId, ad.ActionGroup, ad.Format, ad.FormatExt, ad.ModuleId, ad.DeviceType, ad.LastModifiedDate, ad.Description, ad.ReferencedActions)
-        { }
+        {
+            WriteProtected = ad.WriteProtected;
+        }
 
         public ActionDataEx(RemoteActionData rad)
         {
