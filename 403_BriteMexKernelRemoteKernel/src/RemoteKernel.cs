@@ -1073,7 +1073,7 @@ namespace BriteMex.Kernel.RemoteKernel
         {
             GetGlobalValueNotification notification = new GetGlobalValueNotification(gv);
             service.SendNotification(notification);
-            if (!System.IO.Directory.Exists(notification.Value.ToString()))
+            if (notification.Value == null || !System.IO.Directory.Exists(notification.Value.ToString()))
                 return null;
             // Subdirectories are searched too, and userTestName is used as a search pattern. When
             // several files match, the first one returned by GetFiles is taken.
