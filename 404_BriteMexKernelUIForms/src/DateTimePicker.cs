@@ -31,8 +31,9 @@ namespace BriteMex.Kernel.UI.Forms {
         /// empty; the handler removes itself so it runs once.
         /// </summary>
         private void DateTimePicker_LostFocus( object sender, EventArgs e ) {
+            this.LostFocus -= new EventHandler( this.DateTimePicker_LostFocus );
+            this.DropDown -= new EventHandler( this.DateTimePicker_DropDown );
             if ( this.Value == DateTime.Today ) {
-                this.LostFocus -= new EventHandler( this.DateTimePicker_LostFocus );
                 if ( !this.dropped ) {
                     this.Value = DateTime.MinValue;
                 }
@@ -57,6 +58,7 @@ namespace BriteMex.Kernel.UI.Forms {
                 this.isGettingFocus = true;
                 try {
                     if ( this.Value == DateTime.MinValue ) {
+                        this.dropped = false;
                         this.DropDown += new EventHandler( DateTimePicker_DropDown );
                         this.LostFocus += new EventHandler( DateTimePicker_LostFocus );
                         this.Value = System.DateTime.Today;
@@ -108,7 +110,6 @@ namespace BriteMex.Kernel.UI.Forms {
         }
 
         protected override void OnCloseUp( EventArgs eventargs ) {
-            this.dropped = false;
             // Closing the calendar with no mouse button held leaves the empty state, restoring the
             // saved format.
             if ( Control.MouseButtons == MouseButtons.None && this.bIsNull ) {
