@@ -431,6 +431,7 @@ namespace BriteMex.Kernel.UI.Forms
 			this._cbCustomReportFolderPath.ImageList = null;
 			this._cbCustomReportFolderPath.Name = "_cbCustomReportFolderPath";
 			this._cbCustomReportFolderPath.Leave += new System.EventHandler(this._cbCustomReportFolderPath_Leave);
+			this._cbCustomReportFolderPath.TextChanged += new System.EventHandler(this.cbCustomReportFolderPath_TextChanged);
 			// 
 			// _label6
 			// 
@@ -760,6 +761,8 @@ namespace BriteMex.Kernel.UI.Forms
                 _sharedFolderPath = text;
 
 				//Update the configuration path
+				if (String.Compare(_sharedFolderPath, _oldSharedFolderPath, true) == 0)
+					return;
 				try
 				{
 					// File.Copy without overwrite throws if the target exists, so any config file
@@ -895,7 +898,10 @@ namespace BriteMex.Kernel.UI.Forms
 					    // As for the shared folder, TextChanged is detached while item 0 is
 					    // rewritten with the stripped default path.
 					    _cbCustomReportFolderPath.TextChanged -= cbCustomReportFolderPath_TextChanged;
-					    _customReportFolderPath = ExcludeDefaultMarkFromtPath(selectedItem.Text);
+					    string defaultPath = ExcludeDefaultMarkFromtPath(selectedItem.Text);
+					    if (_customReportFolderPath != defaultPath)
+						    MenuUpdateRequired = true;
+					    _customReportFolderPath = defaultPath;
 
 					    selectedItem = (ComboBoxImageItem) _cbCustomReportFolderPath.Items[0];
 					    selectedItem.Text = _customReportFolderPath;
