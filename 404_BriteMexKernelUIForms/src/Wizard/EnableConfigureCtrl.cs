@@ -51,10 +51,9 @@ namespace BriteMex.Kernel.UI.Forms.Wizard
         protected override bool ProcessDialogChar(char charCode)
         {
             string mnemonic = charCode.ToString().ToUpper();
-            // The mnemonic is taken to be the second character of Text, so Text must have at least
-            // two characters. For example, "&Tone" gives index 1 = 'T', and that key raises
-            // Configure rather than toggling the checkbox.
-            if (this.Text.ToUpper()[1] == mnemonic[0])
+            // The mnemonic is the character that follows '&' in Text. For example, "&Tone" gives
+            // 'T', and that key raises Configure rather than toggling the checkbox.
+            if (Control.IsMnemonic(charCode, this.Text))
             {
                 OnConfigure();
                 // Returning true marks the key as handled, so the base class does not process it
