@@ -101,7 +101,10 @@ namespace BriteMex.Kernel.UI.Forms.Wizard
                     if (EnsureNoOpenActionsForDisabledPlugin(control, control.Text.Replace("&", ""), ctrl.Text.Replace("&", "")))
                         control.Checked = false; // disable marked plugins
                     else
+                    {
                         ctrl.Checked = false; // cancel enable
+                        break;
+                    }
                 }
             }
             else
