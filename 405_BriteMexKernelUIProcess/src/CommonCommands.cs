@@ -432,7 +432,8 @@ namespace BriteMex.Kernel.UI.Process
             try
             {
                 OdsTrace.Instance.WriteVerbose("ConfigurationWizardCommand.AsyncSave BEGIN");
-                Thread.CurrentThread.Name = "ConfigurationWizardCommand.AsyncSave";
+                if (Thread.CurrentThread.Name == null)
+                    Thread.CurrentThread.Name = "ConfigurationWizardCommand.AsyncSave";
                 Service.Configuration.Save(Service.Configuration.DefaultFilePath);
                 Service.SaveKernelOptions();
                 OdsTrace.Instance.WriteVerbose("ConfigurationWizardCommand.AsyncSave END (Success)");
