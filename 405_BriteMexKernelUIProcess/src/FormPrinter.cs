@@ -117,8 +117,8 @@ namespace BriteMex.Kernel.UI.Process
       }
       else
       {
-        Image image = CaptureWindow(ctrl);
-        pe.Graphics.DrawImage(image, rect);
+        using (Image image = CaptureWindow(ctrl))
+          pe.Graphics.DrawImage(image, rect);
       }
 
       #endregion Draw self
