@@ -294,6 +294,8 @@ namespace BriteMex.Kernel.UI.Process
 
         public bool UpdateKernelFormMenu()
         {
+            if (process == null)
+                return false;
             return ((KernelForm) process.KernelControl).UpdateMenu();
         }
 
@@ -466,8 +468,8 @@ namespace BriteMex.Kernel.UI.Process
 
         public bool NoahWheelHandler(int x, int y, int delta) 
         {
-            // Assumes process is not null; on the duplicate-session path this would fail.
-            var kernelForm = process.Form as KernelForm;
+            // On the duplicate-session path process is null and the wheel is not handled.
+            var kernelForm = process == null ? null : process.Form as KernelForm;
             if (kernelForm == null)
                 return false;
             return kernelForm.NoahWheelHandler(x, y, delta);
@@ -475,7 +477,7 @@ namespace BriteMex.Kernel.UI.Process
 
         public bool PreTranslateMessage(IntPtr hwnd, int message, int wParam, int lParam)
         {
-            var kernelForm = process.Form as KernelForm;
+            var kernelForm = process == null ? null : process.Form as KernelForm;
             if (kernelForm == null)
                 return false;
             return kernelForm.PreTranslateMessage(hwnd, message, wParam, lParam);
