@@ -142,7 +142,7 @@ namespace BriteMex.Kernel.UI.Process
 
       Menu = newMenu;
 
-      if (oldMenu != null)
+      if (oldMenu != null && oldMenu != mnuMain)
         oldMenu.Dispose();
     }
 
@@ -153,7 +153,7 @@ namespace BriteMex.Kernel.UI.Process
       newMenu.MergeMenu(kernelMain.KernelMenuDeactive);
       Menu = newMenu;
 
-      if (oldMenu != null)
+      if (oldMenu != null && oldMenu != mnuMain)
         oldMenu.Dispose();
     }
 
