@@ -278,13 +278,12 @@ namespace BriteMex.Kernel.UI.Process
         }
 
         /// <summary>
-        /// Save and Save As both open the save dialog. Only Save clears the dirty flag, and it does
-        /// so even if the dialog was cancelled.
+        /// Save and Save As both open the save dialog. The dirty flag is cleared only when a file
+        /// is actually saved.
         /// </summary>
         protected override void OnSaveFile()
         {
             SaveAs();
-            service.Options.OptionsDirty = false;
             UpdateTitle();
         }
 
@@ -460,7 +459,8 @@ namespace BriteMex.Kernel.UI.Process
                 }
                 // Default name is the part of OptionsName after the last backslash; the whole
                 // string when none.
-                UserTestName = (service.Options.OptionsName.Substring(service.Options.OptionsName.LastIndexOf("\\") + 1));
+                string optionsName = service.Options.OptionsName ?? string.Empty;
+                UserTestName = (optionsName.Substring(optionsName.LastIndexOf("\\") + 1));
                 string initialPath = service.AllUsersKernelConfiguration.SharedFolderPath;
                 if (!Directory.Exists(initialPath))
                     initialPath = service.MeasurementData.BackUpSharedFolderFilePath;
@@ -548,7 +548,8 @@ namespace BriteMex.Kernel.UI.Process
             try
             {
                 OdsTrace.Instance.WriteVerbose("OptionFormEx._AsyncSaveOptions BEGIN");
-                Thread.CurrentThread.Name = "AsyncSaveOptions thread";
+                if (Thread.CurrentThread.Name == null)
+                    Thread.CurrentThread.Name = "AsyncSaveOptions thread";
                 object[] array = (object[])args;
                 string fileName = (string)array[0];
                 List<string> filter = (List<string>)array[1];
