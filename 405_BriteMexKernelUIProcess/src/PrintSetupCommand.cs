@@ -24,7 +24,7 @@ namespace BriteMex.Kernel.UI.Process
                 return;
             }
 
-            if (Process.SelectReport(true, ref report))
+            if (Process.SelectReport(true, ref report) && report != null)
             {
                 report.ShowPrintDialog();
             }
