@@ -138,10 +138,12 @@ namespace BriteMex.Kernel.UI.Process
         {
             if (printableView != null)
             {
-                Graphics g = printableView.CreateGraphics();
-                Metafile mf = GetMetafile(g);
-                GetBitmap(g);
-                e.Graphics.DrawImage(mf, e.MarginBounds);
+                using (Graphics g = printableView.CreateGraphics())
+                using (Metafile mf = GetMetafile(g))
+                using (GetBitmap(g))
+                {
+                    e.Graphics.DrawImage(mf, e.MarginBounds);
+                }
                 e.HasMorePages = false;
             }
         }
