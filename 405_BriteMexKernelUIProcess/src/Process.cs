@@ -1589,12 +1589,14 @@ namespace BriteMex.Kernel.UI.Process
             if (_disposing)
                 return;
 
+            var ownsOptionsFlag = false;
             try
             {
                 var typeName = command.GetType().Name;
 
                 if (typeName == ReflectedCommandNames.OptionsCommand)
                 {
+                    ownsOptionsFlag = !runningOptionsCommand;
                     runningOptionsCommand = true;
                 }
                 // If we are currently executing OptionsCommand, we must not S.A.R.I.
@@ -1629,9 +1631,9 @@ namespace BriteMex.Kernel.UI.Process
             }
             finally
             {
-                // Cleared after every command, including the skipped refresh, because the early
-                // return also passes through finally.
-                runningOptionsCommand = false;
+                // Cleared only by the call that set it, so nested commands leave it in place.
+                if (ownsOptionsFlag)
+                    runningOptionsCommand = false;
             }
         }
 
