@@ -71,9 +71,18 @@ namespace BriteMex.Kernel.UI.Reporting
 					if (!File.Exists(localFileName))
 					{
 						EnsurePath();
-						using (Stream remoteStream = (Stream)base.GetEntity(absoluteUri, role, ofObjectToReturn))
+						try
 						{
-							DownloadFile(remoteStream, localFileName);
+							using (Stream remoteStream = (Stream)base.GetEntity(absoluteUri, role, ofObjectToReturn))
+							{
+								DownloadFile(remoteStream, localFileName);
+							}
+						}
+						catch
+						{
+							if (File.Exists(localFileName))
+								File.Delete(localFileName);
+							throw;
 						}
 					}
 				}
