@@ -679,8 +679,8 @@ namespace BriteMex.Kernel.UI.Reporting
 			IPersister configOptions)
 		{
 			object cachedPrintElement;
-			// A null provider name makes TryGetValue throw ArgumentNullException. That happens
-			// when the key has no dot.
+			// A null provider name gives no provider. That happens when the key has no dot.
+			if (valueProviderName == null) return null;
 			printElementCache.TryGetValue(valueProviderName, out cachedPrintElement);
 
 			IKeyValueProvider valueProvider = cachedPrintElement as IKeyValueProvider;
