@@ -336,7 +336,7 @@ namespace BriteMex.Kernel.UI.Reporting
 				var scale = ImageDpi / 96f;
 				var bitmap = new System.Windows.Media.Imaging.RenderTargetBitmap(
 					(int)(size.Width * scale), (int)(size.Height * scale),
-					ImageDpi, ImageDpi, System.Windows.Media.PixelFormats.Pbgra32);
+					96d, 96d, System.Windows.Media.PixelFormats.Pbgra32);
 				graph.InitializeControl(size.Width, size.Height);
 				// The scale transform makes the layout at tag size fill the larger bitmap. It is
 				// cleared afterwards, because the view instance is cached and reused.
@@ -347,6 +347,7 @@ namespace BriteMex.Kernel.UI.Reporting
 				var stream = new MemoryStream();
 				encoder.Save(stream);
 				var image = Image.FromStream(stream);
+				((Bitmap)image).SetResolution(ImageDpi, ImageDpi);
 				graph.PrintView.RenderTransform = null;
 				return image;
 			}
