@@ -127,6 +127,8 @@ namespace BriteMex.Kernel.UI.Reporting {
 				return false;
 
 			foreach(XmlNode nd in ndList) {
+				if(nd.ParentNode == null)
+					continue;
 				string labelText = GetLabelText(nd, printElementCache, actionCache, userSettings, configOptions, actionResolver);
 
 				XmlNode parentNode = nd.ParentNode;
