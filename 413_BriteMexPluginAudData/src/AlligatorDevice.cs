@@ -856,10 +856,9 @@ namespace BriteMex.Plugin.Aud.Data
             {
                 var setVuMeterSubscriptonCommand = new SetVuMeterSubscriptonCommand();
                 setVuMeterSubscriptonCommand.Event_freq = 25;
-                // TalkForwardOn is read through .Value here, which throws if it is null. The
-                // condition above can be true for the other reasons while TalkForwardOn is still
-                // unset.
-                setVuMeterSubscriptonCommand.TalkForwardOn = tokenHandler.sharedMembers.InterCom.TalkForwardOn.Value;
+                // An unset TalkForwardOn is sent as off. The condition above can be true for the
+                // other reasons while TalkForwardOn is still unset.
+                setVuMeterSubscriptonCommand.TalkForwardOn = tokenHandler.sharedMembers.InterCom.TalkForwardOn == true;
                 Execute(setVuMeterSubscriptonCommand);
             }
             tokenHandler.sharedMembers.heartBeatTimeout = false;
@@ -1750,8 +1749,11 @@ namespace BriteMex.Plugin.Aud.Data
                 // stream instances stopped.
                 AlligatorSharedMembers.fakeOffset1 = 0;
                 AlligatorSharedMembers.fakeOffset2 = 0;
-                _audSoundControl.StopInstance("DriverStream1");
-                _audSoundControl.StopInstance("DriverStream2");
+                if (_audSoundControl != null)
+                {
+                    _audSoundControl.StopInstance("DriverStream1");
+                    _audSoundControl.StopInstance("DriverStream2");
+                }
             }
             else
             {
@@ -2142,12 +2144,15 @@ namespace BriteMex.Plugin.Aud.Data
         /// </summary>
         private void ApplyDelayedStreamingSettings(MeasurementSettingsEventArgs e)
         {
-            _delayedStreamingSettingsToApply = true;
-            _delayedStreamingSettingsEventArgs = e;
-            if (_delayedStreamingSettingsThread == null)
+            lock (_delayedStreamingLock)
             {
-                _delayedStreamingSettingsThread = new Thread(DelayedStreamingSettings) { IsBackground = true, Name = "AlligatorDevice ApplyDelayedStreamingSettings" };
-                _delayedStreamingSettingsThread.Start();
+                _delayedStreamingSettingsToApply = true;
+                _delayedStreamingSettingsEventArgs = e;
+                if (_delayedStreamingSettingsThread == null)
+                {
+                    _delayedStreamingSettingsThread = new Thread(DelayedStreamingSettings) { IsBackground = true, Name = "AlligatorDevice ApplyDelayedStreamingSettings" };
+                    _delayedStreamingSettingsThread.Start();
+                }
             }
         }
 
@@ -2192,8 +2197,11 @@ namespace BriteMex.Plugin.Aud.Data
                 {
                     // The flag is cleared before the settings are taken. A change arriving during
                     // this pass sets it again, and the loop runs once more.
-                    _delayedStreamingSettingsToApply = false;
-                    e = _delayedStreamingSettingsEventArgs;
+                    lock (_delayedStreamingLock)
+                    {
+                        _delayedStreamingSettingsToApply = false;
+                        e = _delayedStreamingSettingsEventArgs;
+                    }
                     cnt++;
                     var mustChannel1BeSetOn = (e.Full.Channel1On || (e.Full.StimLock && e.Full.Channel2On)) ^ e.Full.Channel1Reverse;
                     var mustChannel2BeSetOn = (e.Full.Channel2On || (e.Full.StimLock && e.Full.Channel1On)) ^ e.Full.Channel2Reverse;
@@ -2277,8 +2285,6 @@ namespace BriteMex.Plugin.Aud.Data
                     }
                 }
 
-                _delayedStreamingSettingsThread = null;
-
                 if (fakeoffset1.HasValue || fakeoffset2.HasValue) // do recalibration
                 {
                     // Restore current level after stream start
@@ -2326,13 +2332,24 @@ namespace BriteMex.Plugin.Aud.Data
                         }
                     }
                 }
-                _delayedStreamingSettingsApplying = false;
+                lock (_delayedStreamingLock)
+                {
+                    _delayedStreamingSettingsApplying = false;
+                    _delayedStreamingSettingsThread = null;
+                    if (_delayedStreamingSettingsToApply)
+                    {
+                        ApplyDelayedStreamingSettings(_delayedStreamingSettingsEventArgs);
+                    }
+                }
             }
             catch (Exception exc)
             {
                 OdsTrace.Instance.WriteError("DelayedStreamingSettings Exception: " + exc.Message);
-                _delayedStreamingSettingsApplying = false;
-                _delayedStreamingSettingsThread = null;
+                lock (_delayedStreamingLock)
+                {
+                    _delayedStreamingSettingsApplying = false;
+                    _delayedStreamingSettingsThread = null;
+                }
             }
         }
 
@@ -2360,6 +2377,7 @@ namespace BriteMex.Plugin.Aud.Data
         private TSignalType _currentSignalType;
         private MeasurementSettingsEventArgs _delayedStreamingSettingsEventArgs;
         private Thread _delayedStreamingSettingsThread;
+        private readonly object _delayedStreamingLock = new object();
         private bool _delayedStreamingSettingsToApply;
         private bool _delayedStreamingSettingsApplying;
         private Stopwatch _delayedStreamingPlayStarted;
