@@ -123,9 +123,9 @@ namespace BriteMex.Plugin.Aud.Data
                 if (error.Status == TransducerErrorStatus.Changed || error.Status == TransducerErrorStatus.NoErrors) { return; }
             }
 
-            // With no ErrorReceived subscriber, every error returns here before the serious check,
-            // so even a serious error is not thrown.
-            if (ErrorReceived == null) { return; }
+            // With no ErrorReceived subscriber, errors that are not serious return here; serious
+            // errors are still thrown.
+            if (ErrorReceived == null && !error.IsSerious) { return; }
             string message = GetErrorMessage(error);
             if (error.IsSerious)
             {
@@ -230,9 +230,8 @@ namespace BriteMex.Plugin.Aud.Data
                 var validationResult = GetValidator().Validate(TheAlligatorSharedMembers.AlligatorMeasurementSettings, ms);
                 HandleErrorsIfPresent(validationResult.TransducerErrors, validationResult.FullMs);
 
-                // This return is reached only when the serious error was not thrown, which happens
-                // when nothing subscribes to ErrorReceived. The settings are then left as they
-                // were.
+                // This return is reached only if a serious error was not thrown. The settings are
+                // then left as they were.
                 if (validationResult.TransducerErrors.Any(e => e.IsSerious))
                 {
                     return;
