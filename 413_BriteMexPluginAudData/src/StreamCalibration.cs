@@ -182,7 +182,7 @@ namespace BriteMex.Plugin.Aud.Data
                 int fIdx = AlligatorSharedMembers.AllowedFreq.ToList().IndexOf((Int16)allowedFreqs[idx]);
                 toneSplOffsets[idx] = 0.1 * sharedMembers.toneSplOffset[(int)socket, fIdx];
                 toneHlOffsets[idx] = 0.1 * sharedMembers.toneHlOffset[(int)socket, fIdx];
-                bbeqGains[idx] = StreamCalibration.FixedBBEqualizing(stimulusTransducer, fIdx);
+                bbeqGains[idx] = sharedMembers.SupportsStreamingWithNoEq ? 0 : StreamCalibration.FixedBBEqualizing(stimulusTransducer, fIdx);
             }
 
             double toneBB_SplOffset = 0.0; // effective offset for BB + tone
@@ -221,7 +221,7 @@ namespace BriteMex.Plugin.Aud.Data
                 // and the array access throws.
                 int fIdx = AlligatorSharedMembers.AllowedFreq.ToList().IndexOf((Int16)frequency);
                 toneSplOffset_out = 0.1 * sharedMembers.toneSplOffset[(int)socket, fIdx];
-                toneBB_SplOffset = toneSplOffset_out + StreamCalibration.FixedBBEqualizing(stimulusTransducer, fIdx);
+                toneBB_SplOffset = toneSplOffset_out + (sharedMembers.SupportsStreamingWithNoEq ? 0 : StreamCalibration.FixedBBEqualizing(stimulusTransducer, fIdx));
                 toneHlOffset_out = 0.1 * sharedMembers.toneHlOffset[(int)socket, fIdx];
             }
 
