@@ -252,9 +252,9 @@ namespace BriteMex.Data.Audiogram.Aud200_4XML
 
 		public virtual bool ShouldSerializeToneAvgCalcValues()
 		{
-			// The averages are written only when all four values are non-zero; a single zero drops
-			// the whole block.
-			return toneAvgCalcValues.LeftEar1 != 0 && toneAvgCalcValues.LeftEar2 != 0 && toneAvgCalcValues.RightEar1 != 0 && toneAvgCalcValues.RightEar2 != 0;
+			// The averages are written when any of the four values is non-zero; only when all four
+			// are zero is the block left out.
+			return toneAvgCalcValues.LeftEar1 != 0 || toneAvgCalcValues.LeftEar2 != 0 || toneAvgCalcValues.RightEar1 != 0 || toneAvgCalcValues.RightEar2 != 0;
 		}
 
 		public virtual TNOAHDateAndTime DateOfEvaluation
