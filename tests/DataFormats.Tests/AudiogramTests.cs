@@ -57,6 +57,19 @@ namespace DataFormats.Tests
         }
 
         [Test]
+        public void Aud200_13Session_ToneAveragesOfOneEar_ReadBackFromItsXml()
+        {
+            var session = new Aud200_13.TAudioSession();
+            session.ToneAvgCalcValues.LeftEar1 = TToneAvg.pta_500 | TToneAvg.pta_1000 | TToneAvg.pta_2000;
+            session.XmlData = Records.Xml(((IFriendlyConverter)session).Convert());
+
+            Aud200_12.TAudioSession fromXml = Records.FromXml<Aud200_12XML.TAudioSession>(session.XmlData);
+
+            Assert.AreEqual(TToneAvg.pta_500 | TToneAvg.pta_1000 | TToneAvg.pta_2000, fromXml.ToneAvgCalcValues.LeftEar1);
+            Assert.AreEqual(TToneAvg.pta_None, fromXml.ToneAvgCalcValues.RightEar1);
+        }
+
+        [Test]
         public void Aud100Record_ConvertsTo200_13()
         {
             var old = new Aud100.TAudioSession();
