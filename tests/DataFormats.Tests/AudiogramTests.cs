@@ -146,5 +146,30 @@ namespace DataFormats.Tests
             Assert.AreEqual(Aud200_2.RinneResult.BC, converted.Rinne.Left);
             Assert.AreEqual(0x01, privateRead.PrivateSpeech.Out);
         }
+
+        [Test]
+        public void AuricalLinkExport_UnmaskedCurveOfALaterThreshold_GoesIntoItsExtension()
+        {
+            var session = new Aurical.TAudioSession();
+            Fill(session.ToneTHRAudiogram[0].MeasCond);
+            session.ToneTHRAudiogram[0].Curve.Add(Point(1000, 350));
+            Fill(session.ToneTHRAudiogram[1].MeasCond);
+            session.ToneTHRAudiogram[1].MeasCond.SignalOutput1 = TSignalOutput.so_ACR;
+            session.ToneTHRAudiogram[1].Curve.Add(Point(1000, 400));
+            var noMask = new Aurical.ToneNoMaskTHRAudiogram();
+            var unmaskedRight = new Aud100.TToneTHRAudiogram();
+            Fill(unmaskedRight.MeasCond);
+            unmaskedRight.MeasCond.SignalOutput1 = TSignalOutput.so_ACR;
+            unmaskedRight.Curve.Add(new TTonePoint { Freq1 = 1000, Intensity1 = 300, Intensity2 = 550, Status = TPointStatus.ps_NoResponse });
+            noMask.ToneTHRAudiograms.Add(unmaskedRight);
+
+            Aud200_2.TAudioSession converted = Aurical.TAudioSession.ToFormat200_2(new Aurical.TAudioSession(session, noMask), null);
+
+            Assert.AreEqual(2, converted.ToneTHRAudiogramAll.Count);
+            Assert.IsNotNull(converted.ToneTHRAudiogramExtension);
+            Aud200_2.TToneSecondaryPoint secondary = converted.ToneTHRAudiogramExtension[1].SecondaryCurve[0];
+            Assert.AreEqual(300, secondary.Intensity);
+            Assert.AreEqual(550, secondary.MaskingThreshold);
+        }
     }
 }
