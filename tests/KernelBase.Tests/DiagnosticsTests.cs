@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using BriteMex.Diagnostics;
 using NUnit.Framework;
@@ -88,6 +89,34 @@ namespace KernelBase.Tests
                 timer.Dispose();
                 ExceptionHandler.EnableWarning(key);
             }
+        }
+
+        /// <summary>
+        /// A silenced key is kept once the key list is let go: the list saves itself to the user's
+        /// application data, making its folder where it does not exist yet (a new user).
+        /// </summary>
+        [Test]
+        public void ASilencedKeyIsSavedWhenTheKeyListIsLetGo()
+        {
+            const string key = "kernel-base-test-saved";
+            DisableAndLetGo(key);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            try
+            {
+                Assert.IsTrue(ExceptionHandler.IsWarningDisabled(key));
+            }
+            finally
+            {
+                ExceptionHandler.EnableWarning(key);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void DisableAndLetGo(string key)
+        {
+            ExceptionHandler.DisableWarning(key);
         }
     }
 }
