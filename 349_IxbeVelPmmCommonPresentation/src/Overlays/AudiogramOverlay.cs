@@ -159,11 +159,13 @@ namespace IxbeVel.Pmm.CommonPresentation.Overlays
         class SymbolPointsHelper : List<SymbolPoint>, ISymbolPoints
         {
             /// <summary>
-            /// Clone returns a new empty instance; the points are not copied.
+            /// Clone returns a new instance holding the same points.
             /// </summary>
             public object Clone()
             {
-                return new SymbolPointsHelper();
+                var clone = new SymbolPointsHelper();
+                clone.AddRange(this);
+                return clone;
             }
         }
         
