@@ -16,8 +16,8 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.RemDataTable
 		{
 			_uniformGrid = (UniformGrid)sender;
 			// Setting Rows to the item count gives each item its own row. The grid is assigned
-			// here, so a collection change arriving before this handler runs would hit a null
-			// field.
+			// here; a collection change arriving before this handler runs is skipped, as the
+			// rows are set here from the count.
 			_uniformGrid.Rows = DataItemsControl.Items.Count;
 		}
 		private void ItemsControlLoaded(object sender, RoutedEventArgs e)
@@ -34,7 +34,7 @@ namespace IxbeVel.Pmm.RearPresentation.ViewModel.RemDataTable
 		void View_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
 			var itemCollection = sender as ItemCollection;
-			if (itemCollection == null)
+			if (itemCollection == null || _uniformGrid == null)
 			{
 				return;
 			}
