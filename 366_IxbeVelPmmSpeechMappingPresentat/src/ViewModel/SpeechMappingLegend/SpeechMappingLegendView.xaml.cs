@@ -43,7 +43,7 @@ namespace IxbeVel.Pmm.SpeechMappingPresentation.ViewModel.SpeechMappingLegend
             // Only an ItemCollection sender carries a count; any other sender leaves the rows
             // unchanged.
             var itemCollection = sender as ItemCollection;
-            if (itemCollection == null)
+            if (itemCollection == null || _uniformGrid == null)
             {
                 return;
             }
