@@ -133,8 +133,8 @@ namespace IxbeVel.Pmm.RearPresentation
 
         private EnumSettingValueVO GetDefaultGainRangeValue()
         {
-            // Formats as "0...0 dB": lower and upper bound are both 0.
-            return GetEnumSettingForRange(0, 0);
+            // Automatic, the same as RearGraphGainRange in the default settings.
+            return GetEnumSettingForRange(0, 0, true);
         }
 
         private EnumSettingValueVO GetDefaultHlRangeValue()
@@ -190,15 +190,15 @@ namespace IxbeVel.Pmm.RearPresentation
         }
 
         /// <summary>
-        /// isAutomatic only changes the formatted string. It is not copied into RangeData, whose
-        /// IsAutomatic is left unset. None of the callers shown here pass true.
+        /// isAutomatic selects the formatted string and is copied into RangeData.
         /// </summary>
         private EnumSettingValueVO GetEnumSettingForRange(int lower, int upper, bool isAutomatic = false)
         {
             var defaultValue = new RangeData
             {
                 HigherValue = upper,
-                LowerValue = lower
+                LowerValue = lower,
+                IsAutomatic = isAutomatic
             };
             // The formatted range is passed as both the value and the label, the same way
             // ConvertToEnumSettings builds the listed options.
