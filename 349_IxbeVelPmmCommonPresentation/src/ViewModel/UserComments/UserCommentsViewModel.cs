@@ -748,6 +748,11 @@ namespace IxbeVel.Pmm.CommonPresentation.ViewModel.UserComments
             for (int i = 0; i < data.Count; i++)
             {
                 var currentData = data[i];
+                // Only an even CurveId starts a pair; an odd one is only ever the base curve.
+                if (currentData.CurveId % 2 != 0)
+                {
+                    continue;
+                }
                 // The pair is found by CurveId and not by list position, so a gap in the ids
                 // leaves that curve without a pair. Because the list is already filtered by
                 // fitting mode, both curves of a pair come from the same mode.
