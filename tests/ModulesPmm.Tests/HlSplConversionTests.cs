@@ -37,5 +37,16 @@ namespace ModulesPmm.Tests
 
             Assert.AreEqual(new double[] { 110, 125 }, ucl.Select(x => x.Level).ToArray());
         }
+
+        [Test]
+        public void NoLevelIsInterpolatedOutsideTheCurvesFrequencies()
+        {
+            // A data table asks for 6000 Hz of a curve measured up to 4000 Hz: the cell stays empty.
+            var curve = new[] { new CurvePoint(1000, 20), new CurvePoint(4000, 40) };
+
+            Assert.IsNaN(IxbeVel.Pmm.CommonPresentation.Utility.PmmUtility.Interpolate(6000, curve));
+            Assert.IsNaN(IxbeVel.Pmm.CommonPresentation.Utility.PmmUtility.Interpolate(500, curve));
+            Assert.AreEqual(30, IxbeVel.Pmm.CommonPresentation.Utility.PmmUtility.Interpolate(2000, curve), 1e-9);
+        }
     }
 }
