@@ -123,5 +123,35 @@ namespace KernelBase.Tests
             Assert.AreEqual("<Answers a='3'/>", answers.Payload);
             Assert.AreEqual("Tfi.txt", answers.Attributes[0]);
         }
+
+        /// <summary>
+        /// Fault: an action whose format (below 100) has no converter made the whole session file
+        /// fail to load (399 ActionSerializer.Deserialize read Content of a null DataInfo); it is
+        /// dropped and the other actions are read.
+        /// </summary>
+        [Test]
+        public void AnActionWithoutConverterIsDroppedAndTheSessionReadBack()
+        {
+            DateTime created = new DateTime(2026, 3, 4, 10, 11, 12);
+            var actors = new Actors("AB", new Client("17", "Doe", "Jane", "1970-01-01", Gender.Female));
+            var old = new NoahAction(new ActionData(new ActionId(DataType.Audiogram, created), created, 1, 0, AudModule, 0, created, "Tone audiogram", null),
+                new Thresholds { Levels = new[] { 10, 20 } });
+
+            var document = new XmlDocument();
+            Actors readActors;
+            DateTime readDate;
+            NoahAction[] read;
+            using (var stream = new MemoryStream())
+            {
+                ActionListSerializer.Serialize(new[] { old, Questionnaire(created.AddMinutes(1)) }, actors, created, stream);
+                stream.Position = 0;
+                document.Load(stream);
+                stream.Position = 0;
+                ActionListSerializer.Deserialize(stream, document.OuterXml, out readActors, out readDate, out read);
+            }
+
+            Assert.AreEqual("Jane", readActors.Client.FirstName);
+            Assert.AreEqual("<Answers a='3'/>", ((BriteMex.Data.Questionnaire_0_0.QuestionnaireInfo)read.Single().PublicData).Payload);
+        }
     }
 }
