@@ -153,5 +153,34 @@ namespace KernelBase.Tests
             Assert.AreEqual("Jane", readActors.Client.FirstName);
             Assert.AreEqual("<Answers a='3'/>", ((BriteMex.Data.Questionnaire_0_0.QuestionnaireInfo)read.Single().PublicData).Payload);
         }
+
+        /// <summary>
+        /// Fault: a session file cut off inside an action (a backup the program did not finish
+        /// writing) threw on the reader left broken by the XML error (399 ActionListSerializer.Deserialize)
+        /// instead of keeping the actions read before the break.
+        /// </summary>
+        [Test]
+        public void ASessionFileCutOffKeepsTheActionsBeforeTheBreak()
+        {
+            DateTime created = new DateTime(2026, 3, 4, 10, 11, 12);
+            var actors = new Actors("AB", new Client("17", "Doe", "Jane", "1970-01-01", Gender.Female));
+            string xml;
+            using (var stream = new MemoryStream())
+            {
+                ActionListSerializer.Serialize(new[] { Questionnaire(created), Questionnaire(created.AddMinutes(1)) }, actors, created, stream);
+                xml = System.Text.Encoding.UTF8.GetString(stream.ToArray()).TrimStart('\uFEFF');
+            }
+            string cut = xml.Substring(0, xml.LastIndexOf("<Payload", StringComparison.Ordinal));
+
+            Actors readActors;
+            DateTime readDate;
+            NoahAction[] read;
+            using (var stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(cut)))
+            {
+                ActionListSerializer.Deserialize(stream, cut, out readActors, out readDate, out read);
+            }
+
+            Assert.AreEqual(created, read.Single().ActionData.ActionId.DateTime);
+        }
     }
 }
