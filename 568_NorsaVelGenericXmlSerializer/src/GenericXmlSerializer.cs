@@ -25,7 +25,17 @@ namespace NorsaVel.GenericXmlSerializer
         {
             if (obj == null)
                 return;
-            GetSerializer(obj.GetType(), null).Serialize(writer, obj);
+            if (writer.WriteState != WriteState.Start)
+            {
+                GetSerializer(obj.GetType(), null).Serialize(writer, obj);
+                return;
+            }
+            // XmlSerializer starts a writer that has written nothing yet with a declaration, which
+            // must not stand inside the element that the text is later written into.
+            var text = new StringBuilder();
+            using (var element = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
+                GetSerializer(obj.GetType(), null).Serialize(element, obj);
+            writer.WriteNode(XmlReader.Create(new StringReader(text.ToString())), false);
         }
 
         /// <summary>
