@@ -182,5 +182,29 @@ namespace KernelBase.Tests
 
             Assert.AreEqual(created, read.Single().ActionData.ActionId.DateTime);
         }
+
+        /// <summary>
+        /// Fault: private data (as 423 AudService keeps with an audiogram) was written with an XML
+        /// declaration inside its Private element, so the saved session was no XML file any more.
+        /// </summary>
+        [Test]
+        public void PrivateDataIsWrittenAsAnElementOfTheSession()
+        {
+            DateTime created = new DateTime(2026, 3, 4, 10, 11, 12);
+            var actors = new Actors("AB", new Client("17", "Doe", "Jane", "1970-01-01", Gender.Female));
+            var audiogram = new NoahAction(Header(AudModule, created), new Thresholds { Levels = new[] { 10, 20 } }, new Thresholds { Levels = new[] { 30 } });
+
+            var document = new XmlDocument();
+            using (var stream = new MemoryStream())
+            {
+                ActionListSerializer.Serialize(new[] { audiogram }, actors, created, stream);
+                stream.Position = 0;
+                document.Load(stream);
+            }
+
+            var names = new XmlNamespaceManager(document.NameTable);
+            names.AddNamespace("z", "urn:schemas-jaldera-com:ZalriVio");
+            Assert.AreEqual("30", document.SelectSingleNode("/z:Session/z:Action/z:Private", names).InnerText);
+        }
     }
 }
