@@ -977,7 +977,7 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpIoGraph
             // The XML setting is used only when the provider has no entry by that name and no
             // normative data is held yet. The provider's result is kept only if that condition
             // fails.
-            if (!string.IsNullOrEmpty(_normativeDataSelection) && _normativeData == null)
+            if (normativeDataOverlay == null && !string.IsNullOrEmpty(_normativeDataSelection) && _normativeData == null)
             {
                 normativeDataOverlay = _settings.GetComplexXmlSetting<NormativeData>(DP_IO_GRAPH_NORMATIVE_DATA_SELECTION_SETTING_KEY);
             }
