@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml.Serialization;
+using BriteMex.Diagnostics;
+using BriteMex.Kernel.ApplicationConfiguration;
 using BriteMex.Kernel.Logic.ActionSerializer;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Hit.Common;
@@ -17,6 +20,7 @@ using IxbeVel.MeasurementMetaData.Interface;
 using IxbeVel.Oae.DpModel.Interface.Common;
 using IxbeVel.Oae.DpModel.Interface.DpGram;
 using IxbeVel.Oae.DpPresentation.ReportElementDefinition.DpTable;
+using IxbeVel.Oae.DpPresentation.ViewModel.DpIoGraph;
 using IxbeVel.Oae.Interface;
 using IxbeVel.Oae.TePresentation.ReportElementDefinition.TeTable;
 using NorsaVel.NoahDataTypeCodes;
@@ -112,6 +116,41 @@ namespace OaeHit.Tests
             Assert.AreEqual(OaeViewMode.Left, mode);
             Assert.IsTrue(Enum.TryParse(teTable.GetStringSetting("TeTableViewMode"), out mode));
             Assert.AreEqual(OaeViewMode.Left, mode);
+        }
+
+        /// <summary>
+        /// Job: the DP-IO graph's norm sets (343 DpIoNormativeProvider) as the program loads them from
+        /// its DpIoNormData folder through the kernel's configuration (204). A set with only
+        /// unequal L1/L2 areas gives no frequencies, and the other sets still load (the adapter's
+        /// First threw on it, which lost that set and ended the loading of the sets after it).
+        /// </summary>
+        [Test]
+        public void ANormSetWithoutEqualLevelAreasLeavesTheOtherNormSetsLoaded()
+        {
+            var folder = Path.Combine(InstalledInfo.BaseDirectory, "DpIoNormData");
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var serializer = new XmlSerializer(typeof(DpIoNormativeData));
+                var unequal = new DpIoNormativeData { Name = "Unequal", NormAreas = new List<DpIoNormArea> { new DpIoNormArea { Level1 = 65, Level2 = 55,
+                    Points = new List<DpIoFrequencyPoint> { new DpIoFrequencyPoint { InputLevel = 2000, Level = -5 }, new DpIoFrequencyPoint { InputLevel = 2000, Level = 10 } } } } };
+                var equal = new DpIoNormativeData { Name = "Equal", NormAreas = new List<DpIoNormArea> { new DpIoNormArea { Level1 = 60, Level2 = 60,
+                    Points = new List<DpIoFrequencyPoint> { new DpIoFrequencyPoint { InputLevel = 2000, Level = -5 }, new DpIoFrequencyPoint { InputLevel = 2000, Level = 10 } } } } };
+                foreach (var set in new[] { unequal, equal })
+                    using (var stream = File.Create(Path.Combine(folder, set.Name + ".xml")))
+                        serializer.Serialize(stream, set);
+
+                // Made as the DI container makes it (its scan of 343 needs WPF, which Mono lacks).
+                var provider = new DpIoNormativeProvider(new ApplicationDataConfiguration(), OdsTrace.Instance.Logger);
+
+                CollectionAssert.AreEquivalent(new[] { "Unequal", "Equal" }, provider.GetNormDataOptions().Select(x => x.Name));
+                CollectionAssert.IsEmpty(provider.GetNormativeDataByName("Unequal").NormAreas);
+                Assert.AreEqual(2000, provider.GetNormativeDataByName("Equal").NormAreas.Single().Frequency);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         /// <summary>
