@@ -44,8 +44,9 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         SettingDecayMethodSignalType,
         SettingDecayMethodStimTime,
         SettingDecayMethodStimulusOutput,
-        // Members of the version the callers use (imm2).
-        DecayStimulusOutput,
+        // Members of the version the callers use (imm2): 333 sets the decay's stimulus output to Off
+        // under this name when no contra phone is attached.
+        DecayStimulusOutput = ManualStimulusOutput,
         // The query model's (328) names of the settings the validator takes under the names above.
         InitializedFromProvider = InitializedCompleted,
         SequencePresentationOrder = DecayPresentationOrder,

@@ -34,8 +34,9 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         None,
         NotSet,
         ReflexThresholdStimulus,
-        // Members of the version the callers use (imm2).
-        ThrStimulusOutput,
+        // Members of the version the callers use (imm2): 333 sets the threshold's stimulus output
+        // to Off under this name when no contra phone is attached.
+        ThrStimulusOutput = ManualStimulusOutput,
         // The validator's and the settings info's (328) names of the settings above.
         CriterionValue = ThresholdCriterion,
         HighRangeStimulusStartLevel = StimulusStartLevel,
