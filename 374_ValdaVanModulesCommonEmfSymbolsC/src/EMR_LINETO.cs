@@ -15,7 +15,8 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
 			Point pt = new Point(point.x * context.scale.Width, point.y * context.scale.Height);
 			myLineSegment.Point = pt;
 
-			((PathGeometry)context.currentPath.Data).Figures[0].Segments.Add(myLineSegment);
+			var figures = ((PathGeometry)context.currentPath.Data).Figures;
+			figures[figures.Count - 1].Segments.Add(myLineSegment);
 		}
 	}
 
