@@ -22,7 +22,8 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
 			}
 			myLineSegment.Points = myPointCollection;
 
-			((PathGeometry)context.currentPath.Data).Figures[0].Segments.Add(myLineSegment);
+			var figures = ((PathGeometry)context.currentPath.Data).Figures;
+			figures[figures.Count - 1].Segments.Add(myLineSegment);
 		}
 	}
 }
