@@ -24,7 +24,8 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
 			}
 			myBezierSegment.Points = myPointCollection;
 
-			((PathGeometry)context.currentPath.Data).Figures[0].Segments.Add(myBezierSegment);
+			var figures = ((PathGeometry)context.currentPath.Data).Figures;
+			figures[figures.Count - 1].Segments.Add(myBezierSegment);
 
 		}
 	}
