@@ -14,7 +14,8 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
     /// <param name="context">The context.</param>
     public override void Interpret(Context context)
     {
-      ((PathGeometry)context.currentPath.Data).Figures[0].IsClosed = true;
+      var figures = ((PathGeometry)context.currentPath.Data).Figures;
+      figures[figures.Count - 1].IsClosed = true;
     }
   }
 }
