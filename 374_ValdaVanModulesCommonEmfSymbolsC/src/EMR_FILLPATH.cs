@@ -34,8 +34,11 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
         context.currentPath.Fill = context.brush;
       }
 
-      ((PathGeometry)context.currentPath.Data).Figures[0].IsFilled = true;
-      ((PathGeometry)context.currentPath.Data).Figures[0].IsClosed = true;
+      foreach (var figure in ((PathGeometry)context.currentPath.Data).Figures)
+      {
+        figure.IsFilled = true;
+        figure.IsClosed = true;
+      }
     }
   }
 }
