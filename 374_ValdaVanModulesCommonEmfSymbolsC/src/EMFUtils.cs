@@ -14,8 +14,8 @@ namespace ValdaVan.Modules.Common.EmfSymbols.Convert
     /// <returns>A Path</returns>
     public static Path CreatePath()
     {
-      // The path is built with exactly one figure holding an empty segment collection; the close
-      // and fill records use Figures[0], so this single figure must exist.
+      // The path is built with one figure holding an empty segment collection; the segment and
+      // close records use the last figure, so at least this one must exist.
       var path = new Path();
       var ps = new PathSegmentCollection();
       var pf = new PathFigure();
