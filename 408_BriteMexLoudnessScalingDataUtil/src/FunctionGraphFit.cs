@@ -186,9 +186,9 @@ namespace BriteMex.LoudnessScaling.DataUtil
             // a is the second difference of the x control points x_15, x_c, x_35. It is zero when
             // x_c is the midpoint, and then the curve is a straight line.
             var a = v.x_15 - 2.0 * v.x_c + v.x_35;
-            // Exact zero test here, unlike the 1e-10 tolerance in BezInverse, so nearly collinear
-            // control points still take the quadratic branch.
-            if(a!=0)
+            // Same 1e-10 tolerance as in BezInverse, so nearly collinear control points take the
+            // linear branch.
+            if(!a.AreApproxEqual(0,1e-10))
             {
                 // quadratic case
                 var root = Math.Sqrt((x - p0) / a + p2 * p2 / (4.0 * a * a));
