@@ -28,10 +28,10 @@ namespace BriteMex.Plugin.Aud.UI
         /// </summary>
         private void DateTimePicker_LostFocus(object sender, EventArgs e)
         {
+            LostFocus -= new System.EventHandler(DateTimePicker_LostFocus);
+            DropDown -= new System.EventHandler(DateTimePicker_DropDown);
             if (this.Value == DateTime.Today)
             {
-                LostFocus -= new System.EventHandler(DateTimePicker_LostFocus);
-
                 // Keep the DateTimePicker's selection empty if the user didn't pick a date.
                 if (!dropped)
                     this.Value = DateTime.MinValue;
@@ -61,6 +61,7 @@ namespace BriteMex.Plugin.Aud.UI
                 {
                     if (this.Value == DateTime.MinValue)
                     {
+                        dropped = false;
                         DropDown += new System.EventHandler(DateTimePicker_DropDown);
 
                         LostFocus += new System.EventHandler(DateTimePicker_LostFocus);
@@ -120,8 +121,6 @@ namespace BriteMex.Plugin.Aud.UI
 
         protected override void OnCloseUp(System.EventArgs eventargs)
         {
-            dropped = false;
-
             // Restores the saved format when the calendar closes with no mouse button held while
             // the field is flagged empty.
             if (Control.MouseButtons == 0 && this.bIsNull == true)
