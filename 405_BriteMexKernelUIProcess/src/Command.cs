@@ -233,7 +233,8 @@ namespace BriteMex.Kernel.UI.Process {
           try {
             ClientDetailsCommand.IsRunning = true;
             OdsTrace.Instance.WriteInfo("NewSessionCommand.Invoke.delegate BEGIN");
-            Thread.CurrentThread.Name = "NewSessionCommand.Invoke.delegate";
+            if (Thread.CurrentThread.Name == null)
+              Thread.CurrentThread.Name = "NewSessionCommand.Invoke.delegate";
             this.KernelForm.Invoke(new ThreadStart(() => { this.Process.ExecuteCommand(new ClientDetailsCommand()); }));
             OdsTrace.Instance.WriteInfo("NewSessionCommand.Invoke.delegate END (succeess)");
 
@@ -369,7 +370,8 @@ namespace BriteMex.Kernel.UI.Process {
         ThreadPool.QueueUserWorkItem(delegate {
           try {
             OdsTrace.Instance.WriteInfo("NewSessionCommand.Invoke.delegate BEGIN");
-            Thread.CurrentThread.Name = "NewSessionCommand.Invoke.delegate";
+            if (Thread.CurrentThread.Name == null)
+              Thread.CurrentThread.Name = "NewSessionCommand.Invoke.delegate";
             this.KernelForm.Invoke(new ThreadStart(() => { this.Process.ExecuteCommand(new ClientDetailsCommand()); }));
             OdsTrace.Instance.WriteInfo("NewSessionCommand.Invoke.delegate END (succeess)");
 
@@ -383,7 +385,8 @@ namespace BriteMex.Kernel.UI.Process {
         ThreadPool.QueueUserWorkItem(delegate {
           try {
             OdsTrace.Instance.WriteInfo("NewSessionCommand.Invoke.delegate OptionsCommand BEGIN");
-            Thread.CurrentThread.Name = "NewSessionCommand.Invoke.delegate";
+            if (Thread.CurrentThread.Name == null)
+              Thread.CurrentThread.Name = "NewSessionCommand.Invoke.delegate";
             this.KernelForm.Invoke(new ThreadStart(() => { this.Process.ExecuteCommand(new OptionsCommand()); }));
             OdsTrace.Instance.WriteInfo("NewSessionCommand.Invoke.delegate OptionsCommand END (succeess)");
 
