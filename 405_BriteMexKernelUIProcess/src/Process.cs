@@ -2058,7 +2058,8 @@ namespace BriteMex.Kernel.UI.Process
                     // Display some progress
                     ThreadPool.QueueUserWorkItem((e) =>
                     {
-                        System.Threading.Thread.CurrentThread.Name = "Kernel.UI.Process.Process.progress";
+                        if (System.Threading.Thread.CurrentThread.Name == null)
+                            System.Threading.Thread.CurrentThread.Name = "Kernel.UI.Process.Process.progress";
 
                         try
                         {
