@@ -359,8 +359,9 @@ namespace BriteMex.Plugin.Aud.Logic
         private void AsyncScanPort(object device)
         {
             // Pool threads keep this name after the work item, and a thread's name can be set only
-            // once, so a reused pool thread may throw here.
-            Thread.CurrentThread.Name = "AsyncScanPort ";
+            // once, so a reused pool thread keeps the name it has.
+            if (Thread.CurrentThread.Name == null)
+                Thread.CurrentThread.Name = "AsyncScanPort ";
             if (_stillScanning)
             {
                 OdsTrace.Instance.WriteVerbose("Scan thread #" +
