@@ -974,7 +974,8 @@ namespace BriteMex.Plugin.Aud.Data
             Exception connectError = null;
             try
             {
-               Thread.CurrentThread.Name = "ConnectAsyncWorker " + Port.Options;
+               if (Thread.CurrentThread.Name == null)
+                  Thread.CurrentThread.Name = "ConnectAsyncWorker " + Port.Options;
                Connect();
             }
             catch (Exception ex)
