@@ -604,7 +604,8 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
 
 		private void MeasureTe()
 		{
-			Thread.CurrentThread.Name = "TestDevice_MeasureTe";
+			if (Thread.CurrentThread.Name == null)
+				Thread.CurrentThread.Name = "TestDevice_MeasureTe";
 
 			// The loop polls every 10 ms. Sweeps due while paused are not dropped: the deadline
 			// only advances one interval per sweep, so after a pause sweeps catch up one per poll.
