@@ -32,7 +32,7 @@ namespace BriteMex.Kernel.UI.Process
                         
             // PDF export needs no printer, so the printer check used by the other print commands
             // is not done.
-            if (Process.SelectReport(true, ref report))
+            if (Process.SelectReport(true, ref report) && report != null)
             {
                 try
                 {
