@@ -33,7 +33,7 @@ namespace BriteMex.Kernel.UI.Process
                 return;
             }
 
-            if (Process.SelectReport(false, ref report))
+            if (Process.SelectReport(false, ref report) && report != null)
             {
                 report.Print();
             }
