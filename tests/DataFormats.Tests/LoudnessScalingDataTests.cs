@@ -30,5 +30,15 @@ namespace DataFormats.Tests
             copy.LoudnessScalingFunctions.FromArray(new[] { Function(2000), Function(500) });
             Assert.AreNotEqual(left, copy);
         }
+
+        [Test]
+        public void ATwoPointFitFollowsItsStraightLineBetween15And35Percent()
+        {
+            // The line through both points; its 15..35% section is drawn by the Bezier, whose second
+            // difference rounds to a tiny nonzero value here.
+            var fit = new FunctionGraphFit(new[] { new System.Windows.Point(1, 23), new System.Windows.Point(52, 44) });
+
+            Assert.AreEqual(23 + 21.0 / 51 * (20 - 1), fit.F(20), 1e-6);
+        }
     }
 }
