@@ -134,5 +134,30 @@ namespace Kernel.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// An XML value template whose paragraph holds two values: the first fills the paragraph (its
+        /// provider is missing here, so with nothing) and the second, removed with it, is passed over.
+        /// </summary>
+        [Test]
+        public void AnElementWithTwoValuesIsFilledOnce()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "TwoValues.xml");
+            File.WriteAllText(file, "<html xmlns:oto=\"urn:schemas-ZalriVio-com:xml-values\"><body><p>"
+                + "<oto:GNOvalue KeyValueName=\"No.Such.Provider\"/> and <oto:GNOvalue KeyValueName=\"No.Such.Provider\"/>"
+                + "</p></body></html>");
+            try
+            {
+                var template = new Template(file, null);
+                ActionResolve resolver = (plugin, cache) => new IAction[0];
+
+                Assert.IsTrue(template.ProcessXMLFile(new Dictionary<string, object>(), new Dictionary<string, IAction[]>(), null, null, resolver));
+                Assert.AreEqual("", XDocument.Load(template.EvaluatedTemplateFile).Descendants("p").Single().Value);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
