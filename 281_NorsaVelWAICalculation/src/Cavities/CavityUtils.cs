@@ -90,7 +90,7 @@ public static class CavityUtils
             {
                 var lengMM = double.Parse(splits[0], CultureInfo.InvariantCulture);
                 var diamMM = double.Parse(splits[1], CultureInfo.InvariantCulture);
-                return new PipeCavity(diamMM, lengMM);
+                return new PipeCavity(lengMM, diamMM);
             }
         }
 
