@@ -84,6 +84,14 @@ namespace NorsaVel.Tests
         }
 
         [Test]
+        public void ATubeLabelGivesTheLengthFirstAndThenTheDiameter()
+        {
+            var cavity = CavityUtils.CalibrationCavityFromString("gnopipe_20_4mm");
+
+            Assert.AreEqual(new PipeCavity(20, 4).Y(1000), cavity.Y(1000));
+        }
+
+        [Test]
         public void APipeFitFindsTheLengthOfThePipe()
         {
             // The probe measures a 30 mm pipe below its first resonance; the fit starts from the
