@@ -9,8 +9,7 @@ namespace IxbeVel.Immittance.Zodiac.Interface.Calibration
 			// Ended states are the values 10 to 24, and the abort and the end of a pressure
 			// test that the device's version names after them.
 			int value = (int)info;
-			return (value >= 10 && value <= 16) || value == 17 ||
-				   (value >= 18 && value <= 24) ||
+			return (value >= 10 && value <= 24) ||
 				   info == CalibrationInfo.Aborted || info == CalibrationInfo.PressureTestEnded;
 		}
 	}
