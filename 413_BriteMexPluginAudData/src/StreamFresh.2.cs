@@ -139,8 +139,7 @@ namespace BriteMex.Plugin.Aud.Data
         }
 
         /// <summary>
-        /// A frequency not in the list yields "FRESH_noise\.wav" rather than null, so the caller's
-        /// null check never stops it.
+        /// A frequency not in the list yields null.
         /// </summary>
         public static string FilePath(int frequency)
         {
@@ -162,6 +161,9 @@ namespace BriteMex.Plugin.Aud.Data
                 case 10000:
                     tenFile += "FRESH_" + frequency;
                     break;
+
+                default:
+                    return null;
             }
 
             tenFile += ".wav";
