@@ -339,7 +339,7 @@ namespace BriteMex.Plugin.Aud.Data
                 if (status == (int)TransducerStatus.Ok)
                 {
                     sharedMembers.transducerCalibDate[socket_id] = calibrationData;
-                    if (!DateTime.TryParseExact(calibrationData, "dd-MM-yyyy HH:mm:ss", null, DateTimeStyles.None, out calbrationDate))
+                    if (!DateTime.TryParseExact(calibrationData, "dd-MM-yyyy HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out calbrationDate))
                     {
                         OdsTrace.Instance.WriteWarning("Bad calibration date handle as too old");
                     }
