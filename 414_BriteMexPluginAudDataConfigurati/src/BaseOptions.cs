@@ -168,11 +168,11 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             // If the object values differ we have a dirty situation and should notify people.
             // The != operator compares pointers (references) and not values. USE .Equals exclusively.
 
-            var isDifferenceDetected = !(destination.Equals(source));
+            var isDifferenceDetected = !object.Equals(destination, source);
 
             // The value is assigned even when Equals reports no difference; only the notification
-            // depends on it. A null destination throws on Equals here, unlike the overload that
-            // takes an ID.
+            // depends on it. Null values are compared without calling Equals on them, as in the
+            // overload that takes an ID.
             destination = source;
             if (isDifferenceDetected)
             {
