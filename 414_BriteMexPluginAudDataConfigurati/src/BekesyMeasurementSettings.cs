@@ -26,13 +26,13 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             set { SetAndNotify(ref pulsed, value, AudNotificationID.Pulsed); }
         }
         /// <summary>
-        /// Interface view of Pulsed. Unlike the public property, this setter writes the field
-        /// directly, so no AudNotificationID.Pulsed notification is raised.
+        /// Interface view of Pulsed. The setter goes through the public property, so the
+        /// AudNotificationID.Pulsed notification is raised.
         /// </summary>
         bool IBekesyMeasurementSettings.Pulsed
         {
             get { return pulsed; }
-            set { pulsed = value; }
+            set { Pulsed = value; }
         }
         #endregion
 
