@@ -198,12 +198,6 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// </summary>
         private static readonly char[] separators = " ".ToCharArray();
 
-        /// <summary>
-        /// One static instance is returned by every successful ConvertFrom call, so callers copy
-        /// from it with Initialize rather than keeping it.
-        /// </summary>
-        private static readonly FrequencyRangeSelection retObj = new FrequencyRangeSelection();
-
         public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
         {
             if (destinationType == typeof (string) && value is FrequencyRangeSelection)
@@ -256,12 +250,14 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 
             if (ok)
             {
-                // MinValue is set first, so it is clamped against the previous maximum; the result
-                // depends on what retObj held before.
-                retObj.MinValue = minFreq;
-                retObj.MaxValue = maxFreq;
+                // Each call returns a new range, so a DefaultValue parsed earlier keeps its value.
+                // MinValue is set first, so it is checked against the default maximum of the new
+                // range.
+                var range = new FrequencyRangeSelection();
+                range.MinValue = minFreq;
+                range.MaxValue = maxFreq;
 
-                return retObj;
+                return range;
             }
 
             return base.ConvertFrom(context, culture, value);
