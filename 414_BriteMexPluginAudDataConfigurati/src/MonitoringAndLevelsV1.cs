@@ -241,13 +241,18 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
     }
 
     /// <summary>
-    /// The setter replaces the object without moving the subscription from the constructor, so
-    /// events from an assigned instance are not relayed by this class.
+    /// The setter replaces the object and moves the subscription from the constructor, so
+    /// events from an assigned instance are relayed by this class.
     /// </summary>
     public SourceABLevel FileSourceLevels
     {
       get { return fileSourceLevels; }
-      set { fileSourceLevels = value; }
+      set
+      {
+        if (fileSourceLevels != null) fileSourceLevels.OptionsChanged -= new EventHandler(fileSourceLevels_OptionsChanged);
+        fileSourceLevels = value;
+        if (fileSourceLevels != null) fileSourceLevels.OptionsChanged += new EventHandler(fileSourceLevels_OptionsChanged);
+      }
     }
 
     ISourceABLevel IMonitoringAndLevels.FileSourceLevels
@@ -258,7 +263,12 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
     public SourceABLevel CDSourceLevels
     {
       get { return cdSourceLevels; }
-      set { cdSourceLevels = value; }
+      set
+      {
+        if (cdSourceLevels != null) cdSourceLevels.OptionsChanged -= new EventHandler(cdSourceLevels_OptionsChanged);
+        cdSourceLevels = value;
+        if (cdSourceLevels != null) cdSourceLevels.OptionsChanged += new EventHandler(cdSourceLevels_OptionsChanged);
+      }
     }
 
     ISourceABLevel IMonitoringAndLevels.CDSourceLevels
@@ -269,7 +279,12 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
     public SourceABLevel LineInSourceLevels
     {
       get { return lineInSourceLevels; }
-      set { lineInSourceLevels = value; }
+      set
+      {
+        if (lineInSourceLevels != null) lineInSourceLevels.OptionsChanged -= new EventHandler(lineInSourceLevels_OptionsChanged);
+        lineInSourceLevels = value;
+        if (lineInSourceLevels != null) lineInSourceLevels.OptionsChanged += new EventHandler(lineInSourceLevels_OptionsChanged);
+      }
     }
 
     ISourceABLevel IMonitoringAndLevels.LineInSourceLevels
