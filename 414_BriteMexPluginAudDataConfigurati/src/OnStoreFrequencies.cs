@@ -127,7 +127,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             get
             { return Get(1000); }
             set
-            { Set(1000, true); }
+            { Set(1000, value); }
         }
         [TypeConverter(typeof(OnOffConverter))]
         [DefaultValue(default1500)]
