@@ -937,10 +937,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// </summary>
 	    public void ResetTalkForwardLevel()
 	    {
-            // This works on the static instance, not on this object; if the static instance is
-            // another object or has not been created yet, this call changes the wrong object or
-            // creates one.
-            pluginConfiguration.MonitoringAndLevels.TalkForwardLevel = pluginConfiguration.MonitoringAndLevels.InitialTalkForwardLevel; 	
+            // This works on this object's own monitoring and levels settings.
+            this.MonitoringAndLevels.TalkForwardLevel = this.MonitoringAndLevels.InitialTalkForwardLevel; 	
         }
     }
 	/// <summary>
