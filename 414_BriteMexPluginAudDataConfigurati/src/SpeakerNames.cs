@@ -43,15 +43,15 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 
             set
             {
-                // The localized Undefined text typed or chosen in the UI is stored as the constant
+                // The localized FrontLeft text typed or chosen in the UI is stored as the constant
                 // default, so the saved value does not depend on the language. A null value throws
                 // NullReferenceException at the Length check below.
-                if (value == StringResource.Undefined)
+                if (value == StringResource.FrontLeft)
                 {
                     value = Socket1Default;
                 }
 
-                // The length is checked after the mapping above, so the localized Undefined text
+                // The length is checked after the mapping above, so the localized FrontLeft text
                 // passes whatever its own length.
                 if (CheckRange(value.Length, 1, MaxCharNameLength))
                 {
@@ -72,7 +72,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
 
             set
             {
-                if (value == StringResource.Undefined)
+                if (value == StringResource.FrontRight)
                 {
                     value = Socket2Default;
                 }
