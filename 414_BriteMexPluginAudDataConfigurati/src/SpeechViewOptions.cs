@@ -107,7 +107,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         [TypeConverter(typeof(OnOffConverter))]
         [DefaultValue(ShowNormDataRulerDefault)]
         [GlobalizedProperty("ShowNormDataRuler", Table = "BriteMex.Plugin.Aud.Data.Configuration.ViewOptions")]
-        [Editor(typeof(NormDataFileNameEditor), typeof(UITypeEditor))]
+        [Editor(typeof(UITypeEditor), typeof(UITypeEditor))]
         public bool ShowNormDataRuler
         {
             get
