@@ -21,8 +21,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             // lists the handler would watch.
             SetToDefault();
 
-            // The handler is attached only to the list created here; a list assigned later through
-            // TransducerList is not subscribed by this code.
+            // The handler is attached here to the list created here; a list assigned later through
+            // TransducerList is subscribed by its setter.
             transducerList.OptionChanged += OnOptionChanged;
         }
 
@@ -127,12 +127,16 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
             }
             set
             {
+                transducerList.OptionChanged -= OnOptionChanged;
+
                 // Null or empty falls back to the defaults object itself, so edits would then
                 // change the defaults too.
                 if (value == null || value.Count == 0)
                     transducerList = defaultTransducers;
                 else
                     transducerList = value;
+
+                transducerList.OptionChanged += OnOptionChanged;
 
                 // Every assignment raises OptionChanged, even when the same list is set again.
                 CommitChanges();
