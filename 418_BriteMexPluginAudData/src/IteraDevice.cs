@@ -283,7 +283,7 @@ namespace BriteMex.Plugin.Aud.Data
          try
          {
             _measurementSettingChangedTimer.Enabled = false;
-            _insideTimerTick++;
+            Interlocked.Increment(ref _insideTimerTick);
             // Until the XMIT command is acknowledged, settings are only partial, so nothing is
             // reported yet.
             if (!_xmitHasBeenAcknowledged)
@@ -316,7 +316,7 @@ namespace BriteMex.Plugin.Aud.Data
          finally
          {
             // Runs even on the early returns above, so the overlap count stays balanced.
-            _insideTimerTick--;
+            Interlocked.Decrement(ref _insideTimerTick);
          }
       }
       /// <summary>
@@ -926,6 +926,7 @@ namespace BriteMex.Plugin.Aud.Data
       {
          OdsTrace.Instance.WriteVerbose(MethodBase.GetCurrentMethod().Name);
          Port.Context = this;
+         Port.ContextEvents.ConnectedChanged -= Port_ConnectedChanged;
          Port.ContextEvents.ConnectedChanged += Port_ConnectedChanged;
          _tokenHandler.sharedMembers.brand = Brands.Unknown;
          _tokenHandler.sharedMembers.testId = AudiometerTestMode.Idle;
