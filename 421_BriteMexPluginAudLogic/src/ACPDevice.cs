@@ -237,6 +237,11 @@ namespace BriteMex.Plugin.Aud.Logic {
 				}));
 				// The disconnect watch is attached only after a successful connect and removed
 				// again on disconnect, which keeps it to a single subscription.
+				if(!Connected) {
+					OnConnectCompleted(e);
+					ConnectTimer.Enabled = true;
+					return;
+				}
 				Device.ConnectedChanged += device_ConnectedChanged;
 				OnConnectCompleted(e);
 			}
@@ -244,6 +249,10 @@ namespace BriteMex.Plugin.Aud.Logic {
 				AsyncCompletedEventArgs newArgs = new AsyncCompletedEventArgs(ex, e.Cancelled, e.UserState);
 				Disconnect();
 				OnConnectCompleted(newArgs);
+				// A firmware below the minimum is not retried: each retry would offer the upgrade
+				// again. Other failures retry like a failed connect.
+				if(ex.Message != ResourceStrings.MinimumVersion)
+					ConnectTimer.Enabled = true;
 			}
 		}
 		private void device_ConnectedChanged(DeviceConnectionState state) {
