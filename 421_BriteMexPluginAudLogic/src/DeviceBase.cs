@@ -185,7 +185,7 @@ namespace BriteMex.Plugin.Aud.Logic
             if (!_initialized)
             {
                 // The flag is set before the handler is added, so the synchronizer's
-                // `ErrorReceived` is forwarded at most once for the life of this object.
+                // `ErrorReceived` has at most one forwarding handler at a time.
                 _initialized = true;
 
                 this.deviceEvents.Add(
@@ -276,6 +276,11 @@ namespace BriteMex.Plugin.Aud.Logic
         protected virtual void AddEventHandlers()
         {
             this.deviceEvents.RemoveAll();
+            if (_initialized)
+            {
+                _initialized = false;
+                this.VerifyErrorHandlerInitialized();
+            }
 
             this.AddEventHandler("ConnectedChanged", new Action<DeviceConnectionState>(this.device_ConnectedChanged));
 
@@ -500,7 +505,7 @@ namespace BriteMex.Plugin.Aud.Logic
             }
 
             // The flag is raised before any other check, so a second call made during an attempt
-            // returns at once. It is cleared on completion or when `BeforeConnect` cancels.
+            // returns at once. It is cleared on completion, on failure or when `BeforeConnect` cancels.
             this._connecting = true;
 
             if (this.Disposing)
@@ -519,20 +524,32 @@ namespace BriteMex.Plugin.Aud.Logic
                 return;
             }
 
-            if (configuration != null)
+            try
             {
-                this.Configuration = configuration;
-            }
+                if (configuration != null)
+                {
+                    this.Configuration = configuration;
+                }
 
-            if (this.Device == null)
+                if (this.Device == null)
+                {
+                    this.CreateDevice(new DeviceOptions("T1 Demo", 0));
+                }
+
+                // The handler detaches itself when it runs, so each attempt produces one completion
+                // callback.
+                this.Device.ConnectCompleted += this.Device_ConnectCompleted;
+                this.Device.ConnectAsync();
+            }
+            catch
             {
-                this.CreateDevice(new DeviceOptions("Manual", 1));
+                if (this.Device != null)
+                {
+                    this.Device.ConnectCompleted -= this.Device_ConnectCompleted;
+                }
+                this._connecting = false;
+                throw;
             }
-
-            // The handler detaches itself when it runs, so each attempt produces one completion
-            // callback.
-            this.Device.ConnectCompleted += this.Device_ConnectCompleted;
-            this.Device.ConnectAsync();
         }
 
         private void Device_ConnectCompleted(object sender, AsyncCompletedEventArgs e)
