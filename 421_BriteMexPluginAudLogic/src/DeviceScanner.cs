@@ -44,6 +44,9 @@ namespace BriteMex.Plugin.Aud.Logic
         // Thread running the asynchronous scan
         private Thread asyncScanThread;
 
+        // Set to 1 once the completion event of the current asynchronous scan has been raised
+        private int scanCompletedRaised;
+
         // Synchronization event used to signal when
         // the scan has been completed
         private readonly AutoResetEvent scanComplete = new AutoResetEvent(false);
@@ -309,6 +312,18 @@ namespace BriteMex.Plugin.Aud.Logic
                 {
                     OdsTrace.Instance.WriteError("Scan thread #" +
                         Thread.CurrentThread.ManagedThreadId.ToString(CultureInfo.InvariantCulture) + " ERROR! " + ex.Message);
+                    lock (foundPortOptions.SyncRoot)
+                    {
+                        if (stillScanning == true)
+                        {
+                            queueLength--;
+                            if (queueLength == 0)
+                            {
+                                stillScanning = false;
+                                scanComplete.Set();
+                            }
+                        }
+                    }
                 }
                 OdsTrace.Instance.WriteVerbose("Scan thread #" +
                     Thread.CurrentThread.ManagedThreadId.ToString(CultureInfo.InvariantCulture) + " end");
@@ -502,6 +517,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 throw new InvalidOperationException(ResourceStrings.AlreadyScanning);
             }
 
+            scanCompletedRaised = 0;
             asyncScanThread = new Thread(InternalScanAsync);
             asyncScanThread.Name = "DeviceScanner";
             asyncScanThread.Start();
@@ -526,8 +542,11 @@ namespace BriteMex.Plugin.Aud.Logic
             // scan.
             asyncScanThread = null;
 
-            OnScanCompleted(new ScanAsyncCompletedEventArgs(
-                results, error, false, null));
+            if (Interlocked.Exchange(ref scanCompletedRaised, 1) == 0)
+            {
+                OnScanCompleted(new ScanAsyncCompletedEventArgs(
+                    results, error, false, null));
+            }
         }
 
         /// <summary>
@@ -547,9 +566,12 @@ namespace BriteMex.Plugin.Aud.Logic
             stillScanning = false;
             scanComplete.Set();
             
-            // The cancelled event is raised here and the scan thread raises its own completion as
-            // well, so handlers can receive two ScanCompleted events.
-            OnScanCompleted(new ScanAsyncCompletedEventArgs(null, null, true, null));
+            // The cancelled event is raised here, and the scan thread then skips its own
+            // completion, so handlers receive a single ScanCompleted event.
+            if (Interlocked.Exchange(ref scanCompletedRaised, 1) == 0)
+            {
+                OnScanCompleted(new ScanAsyncCompletedEventArgs(null, null, true, null));
+            }
         }
 
         internal void OnScanCompleted(ScanAsyncCompletedEventArgs e)
