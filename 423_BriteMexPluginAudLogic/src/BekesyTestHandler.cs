@@ -523,8 +523,8 @@ namespace BriteMex.Plugin.Aud.Logic
                         // fixed-interval mode only until maxPointsStoredPerFixedFrequency points
                         // exist at this frequency, so a value of 6 keeps at most 6 per frequency.
                         newPoint = this.newPatientResponderState &&
-                                   pointsStoredAtCurrentFreq < this.maxPointsStoredPerFixedFrequency
-                                   || this.frequencyUpdateMethod != FrequencyUpdateMethod.FrequencyInFixedIntervals;
+                                   (pointsStoredAtCurrentFreq < this.maxPointsStoredPerFixedFrequency
+                                   || this.frequencyUpdateMethod != FrequencyUpdateMethod.FrequencyInFixedIntervals);
 
                         // Set even when no point is stored, so in sweep modes a button change also
                         // lets UpdateFrequency step to the next frequency at the next level event.
@@ -609,6 +609,13 @@ namespace BriteMex.Plugin.Aud.Logic
                 try
                 {
                     OdsTrace.Instance.WriteError("BekesyTestHandler - BekesyTestRunnerThread sequence ends with error: " + ex);
+                    if (!this.aborting)
+                    {
+                        this.aborting = true;
+                        AudService.Instance.Audiometer.ChangeMeasurementSetting(MeasurementSettingsChange.Idle);
+                        BekesyDataHandler.Instance.StoreBekesyData(this.frequencyUpdateMethod, this.audiogramSource, maxPointsStoredPerFixedFrequency);
+                        this.CurrentState = BekesyTestState.Idle;
+                    }
                     this.OnErrorReceived(ex);
                 }
                 catch
