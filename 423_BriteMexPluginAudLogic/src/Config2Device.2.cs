@@ -576,6 +576,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     && activeTM != TM.MLD
                     && activeTM != TM.DL
                     && activeTM != TM.LDL
+                    && activeTM != TM.SDT
                     && !_config.GeneralMeasurementSettings.ManualEntry)
                 {
                     SetConfigSpeakerConfiguration(deltaMeasSettings, _config);
