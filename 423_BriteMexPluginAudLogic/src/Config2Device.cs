@@ -611,7 +611,7 @@ namespace BriteMex.Plugin.Aud.Logic
                     {
                         OnOptionsCommand(new CPCommandDescriptor(CPCommandID.Routing,
                                                             _config.ABLBMeasurementSettings.Channel1.Routing,
-                                                            Channel.Two));
+                                                            Channel.One));
                     }
 
                     break;
