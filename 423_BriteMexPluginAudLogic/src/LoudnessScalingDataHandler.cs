@@ -1406,13 +1406,12 @@ namespace BriteMex.Plugin.Aud.Logic
                             // several actions.
                             loudnessScalingData.SetSubType(j);
 
-                            // Collisions are checked against dataDict, not against the dictionary
-                            // being built here, so two new actions with the same time in dict make
-                            // Add throw.
-                            if (dataDict.ContainsKey(loudnessScalingData.ActionStatus.DateTime))
+                            // Collisions are checked against the dictionary being built here, and
+                            // the key is moved forward one tick at a time until it is unused.
+                            if (dict.ContainsKey(loudnessScalingData.ActionStatus.DateTime))
                             {
                                 DateTime key = loudnessScalingData.ActionStatus.DateTime;
-                                while (dataDict.ContainsKey(key))
+                                while (dict.ContainsKey(key))
                                 {
                                     key = key.AddTicks(1);
                                 }
