@@ -145,7 +145,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 case TPointStatus.AtHearingDevice:
                     return false;
                 case TPointStatus.AtMaskingDjusted:
-                    return true;
+                    return false;
                 case TPointStatus.AtMeasured:
                     return false;
                 case TPointStatus.AtInputLimiting:
