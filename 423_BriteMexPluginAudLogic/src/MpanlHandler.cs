@@ -694,12 +694,14 @@ namespace BriteMex.Plugin.Aud.Logic
         }
 
         /// <summary>
-        /// The configuration subscription and both timers are left in place here. The watchdog
-        /// keeps firing after Dispose.
+        /// The configuration subscription and both timers are released here.
         /// </summary>
         public void Dispose()
         {
             _audiometer.MeasurementSettingsChanged -= _audiometer_MeasurementSettingsChanged;
+            _configuration.GeneralMeasurementSettings.IdentifiedOptionChanged -= GeneralMeasurementSettings_IdentifiedOptionChanged;
+            _measurementSurveilanceTimer.Dispose();
+            _stimulusOffDelayTimer.Dispose();
         }
 
         // Constants
