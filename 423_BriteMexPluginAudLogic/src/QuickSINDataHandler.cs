@@ -122,13 +122,12 @@ namespace BriteMex.Plugin.Aud.Logic
         }
 
         /// <summary>
-        /// testNumber is one-based: the delegate writes to QuickSinList[testNumber - 1].
+        /// testNumber is matched against the stored TestNumber, not used as a list position.
         /// </summary>
         public void UpdateComment(int testNumber, string newComment, string descriptionOfUpdate)
         {
-            // Only numbers above the list count are rejected here; with three tests, 4 returns
-            // early and 3 goes ahead.
-            if (testNumber > AudService.Instance.Audiogram.QuickSinList.Count)
+            // Numbers that no stored test carries are rejected here.
+            if (!DoesTestNumberContainData(testNumber))
             {
                 return;
             }
@@ -183,8 +182,8 @@ namespace BriteMex.Plugin.Aud.Logic
             {
                 throw new ArgumentException("QuickSINDataHandler.Update_Destination_With_Comment says: I expected a StringAndInt source, but I got this: " + measurementDataSource.GetType());
             }
-            // Maps the one-based test number to a list index, so test 1 is element 0.
-            destination.QuickSinList[source.TheInt - 1].Comment = source.TheString;
+            // Finds the test whose TestNumber matches the given number.
+            destination.QuickSinList.First(quickSinTestData => quickSinTestData.TestNumber == source.TheInt).Comment = source.TheString;
         }
 
         private static void Delete_QuickSINTestData_From_Destination(ICloneable measurementDataDestination, ICloneable measurementDataSource)
