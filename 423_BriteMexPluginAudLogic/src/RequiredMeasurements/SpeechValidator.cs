@@ -186,9 +186,9 @@ namespace BriteMex.Plugin.Aud.Logic.RequiredMeasurements
         {
             // Exceeded wins over every other status, so it is checked first. A measured point
             // counts here if its transducer has the wrong model or serial number. It also counts
-            // if it lacks the combination of masking too low or too high together with a non-None
+            // if it has the combination of masking too low or too high together with a non-None
             // level status and a non-None word-list status.
-            if (speechResult.Any(y => y.MeasuredStatus == ThresholdMeasuredStatus.Measured && (!((y.MaskingStatus == ThresholdMaskingStatus.MaskingLevelTooLow || y.MaskingStatus == ThresholdMaskingStatus.MaskingLevelTooHigh) && y.LevelStatus != SpeechLevelStatus.None && y.WordlistTypeStatus != SpeechWordlistTypeStatus.None) || y.TransducerStatus == ThresholdTransducerStatus.WrongModel || y.TransducerStatus == ThresholdTransducerStatus.WrongSerialNo)))
+            if (speechResult.Any(y => y.MeasuredStatus == ThresholdMeasuredStatus.Measured && (((y.MaskingStatus == ThresholdMaskingStatus.MaskingLevelTooLow || y.MaskingStatus == ThresholdMaskingStatus.MaskingLevelTooHigh) && y.LevelStatus != SpeechLevelStatus.None && y.WordlistTypeStatus != SpeechWordlistTypeStatus.None) || y.TransducerStatus == ThresholdTransducerStatus.WrongModel || y.TransducerStatus == ThresholdTransducerStatus.WrongSerialNo)))
             {
                 return RequirementStatus.Exceeded;
             }
