@@ -26,7 +26,7 @@ namespace BriteMex.Plugin.Aud.Logic
         {
             // Recreating the device only on a type change keeps an existing connection alive
             // across repeated starts.
-            if (_currentType != newDevice)
+            if (_currentType != newDevice || _norveriaDevice == null)
             {
                 _currentType = newDevice;
                 // The old device must be disposed before a new one is made so two drivers never
@@ -47,7 +47,7 @@ namespace BriteMex.Plugin.Aud.Logic
                         break;
                     default:
                         // For an unlisted device type _norveriaDevice stays null, and Start then
-                        // dereferences it without a check.
+                        // treats it as not connected.
                         _norveriaDevice = null;
                         break;
                 }
@@ -124,8 +124,8 @@ namespace BriteMex.Plugin.Aud.Logic
             // The previous reward is stopped without switching off the audiometer stimulus, so a
             // new reward can follow the same tone.
             Stop(stopAudiometerStimulus: false);
-            var connected = _norveriaDevice.IsConnected;
-            if (!connected)
+            var connected = _norveriaDevice != null && _norveriaDevice.IsConnected;
+            if (!connected && _norveriaDevice != null)
             {
                 connected = _norveriaDevice.Connect();
             }
@@ -139,7 +139,7 @@ namespace BriteMex.Plugin.Aud.Logic
 
             // Relies on VraLocation and NorveriaDevice.Location sharing the same numeric values.
             var visualLocation = (NorveriaDevice.Location)location;
-            if (_norveriaDevice.IsConnected)
+            if (_norveriaDevice != null && _norveriaDevice.IsConnected)
             {
                 _norveriaDevice.Start(
                     norveriaGetFunction(effect),
@@ -156,7 +156,7 @@ namespace BriteMex.Plugin.Aud.Logic
                 // Cleared before the device and handlers are called, so a Stop reached again from
                 // an error or disconnect event sees IsActive false and returns.
                 activeVra = null;
-                if (_norveriaDevice.IsConnected) _norveriaDevice.Stop();
+                if (_norveriaDevice != null && _norveriaDevice.IsConnected) _norveriaDevice.Stop();
                 if (Stopped != null) Stopped();
 
                 if (stopAudiometerStimulus) AudService.Instance.Audiometer.ChangeMeasurementSetting(MeasurementSettingsChange.Off);
