@@ -845,9 +845,9 @@ namespace BriteMex.Plugin.Aud.Logic
 			if (signal1 == Signal.Microphone && signal2 == Signal.Line) return SparcSpeechSignal.Microphone_Multichannel;
 			if (signal1 == Signal.Line && signal2 == Signal.Microphone) return SparcSpeechSignal.Multichannel_Microphone;
 			if (signal1 == Signal.Line && signal2 == Signal.Line) return SparcSpeechSignal.LeftRight_Diotic_Multichannel;
-			// Noise on both channels reports the multichannel variant, because no noise pair
-			// exists in this direction; SetDeviceSparcSignalChanged maps Noise_Noise to noise.
-			if (signal1 == Signal.Noise && signal2 == Signal.Noise) return SparcSpeechSignal.LeftRight_Diotic_Multichannel;
+			// Noise on both channels reports the noise pair; SetDeviceSparcSignalChanged maps
+			// Noise_Noise back to noise.
+			if (signal1 == Signal.Noise && signal2 == Signal.Noise) return SparcSpeechSignal.Noise_Noise;
 			return SparcSpeechSignal.LeftRight_Diotic_File;
 		}
 
