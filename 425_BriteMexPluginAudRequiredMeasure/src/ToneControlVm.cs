@@ -51,14 +51,13 @@ namespace BriteMex.Plugin.Aud.RequiredMeasurements
                 UclRequirementsMet = requirements.UclRequirementsMet;
             }
 
-            // The merged list is always rebuilt, even for null sets. It uses the raw DTO lists, so
-            // a set skipped above still contributes nothing here, while the per-set collections
-            // may keep older values.
+            // The merged list is always rebuilt, even for null sets. It uses the per-set
+            // collections, so a set skipped above still contributes the values it keeps.
             var sumTotalFreq = GetAllFrequencies(
-                requirements.RequiredAcFrequencies,
-                requirements.RequiredBcFrequencies,
-                requirements.RequiredMclFrequencies,
-                requirements.RequiredUclFrequencies);
+                MyAcFrequencies != null ? MyAcFrequencies.ToList() : null,
+                MyBcFrequencies != null ? MyBcFrequencies.ToList() : null,
+                MyMclFrequencies != null ? MyMclFrequencies.ToList() : null,
+                MyUclFrequencies != null ? MyUclFrequencies.ToList() : null);
             MyFrequencies = new ObservableCollection<int>(sumTotalFreq);
         }
 
