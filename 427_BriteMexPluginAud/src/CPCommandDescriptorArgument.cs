@@ -1,7 +1,9 @@
+using System.Collections.Generic;
+
 namespace BriteMex.Plugin.Aud
 {
     /// <summary>
-    /// A pair of arguments compared by a combined hash.
+    /// A pair of arguments, equal when both arguments are equal.
     /// </summary>
     public sealed class CPCommandDescriptorArgument<T>
     {
@@ -22,9 +24,9 @@ namespace BriteMex.Plugin.Aud
             CPCommandDescriptorArgument<T> other = obj as CPCommandDescriptorArgument<T>;
             if (other == null)
                 return false;
-            // Equality rests only on the hash, so two different pairs with the same hash count as
-            // equal.
-            return this.GetHashCode() == other.GetHashCode();
+            // Equality compares both arguments pairwise.
+            return EqualityComparer<T>.Default.Equals(Argument1, other.Argument1)
+                && EqualityComparer<T>.Default.Equals(Argument2, other.Argument2);
         }
 
         public override int GetHashCode()
