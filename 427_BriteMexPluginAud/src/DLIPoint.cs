@@ -259,12 +259,12 @@ namespace BriteMex.Plugin.Aud
 
         public static explicit operator DLIPoint(TDLIPoint point)
         {
-            // Intensity2 is not copied from the stored point. It keeps the -32767 sentinel set by
-            // the parameterless constructor.
+            // All four fields are copied from the stored point.
             return new DLIPoint
             {
                 Freq1 = point.Freq1,
                 Intensity1 = point.Intensity1,
+                Intensity2 = point.Intensity2,
                 ModSize = point.ModSize
             };
         }
