@@ -408,9 +408,9 @@ namespace BriteMex.Plugin.Aud
             SpeechMeasurementSnrMode = iMeasCond.SpeechMeasurementSnrMode;
             SoundSourceSelection = iMeasCond.SoundSourceSelection;
             SpeechStimulusSourceSelection = iMeasCond.SpeechStimulusSourceSelection;
-            // Not copied from the source, so the default is used even when the source differs.
-            SeparateSpeechAndNoise = SeparateSpeechAndNoiseDefault;
-            ContPlayback = ContPlaybackDefault;
+            // Copied from the source like the other settings.
+            SeparateSpeechAndNoise = iMeasCond.SeparateSpeechAndNoise;
+            ContPlayback = iMeasCond.ContPlayback;
             IncludeBoneConduction = iMeasCond.IncludeBoneConduction;
             InteroctaveFrequencies = iMeasCond.InteroctaveFrequencies;
             _dBWeighting1 = iMeasCond.dBWeighting1;
@@ -1747,7 +1747,7 @@ namespace BriteMex.Plugin.Aud
         private static int MinValueOfEnum(Type type)
         {
             // make sure the members of the enum have values that are sorted in ascending order.
-            int first = (int) Enum.GetValues(typeof (AudiometerTestMode)).GetValue(0);
+            int first = (int) Enum.GetValues(type).GetValue(0);
             return first;
         }
 
