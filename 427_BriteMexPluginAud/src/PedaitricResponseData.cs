@@ -89,9 +89,9 @@ namespace BriteMex.Plugin.Aud
                 }
             }
 
-            // Clusters come out in dictionary order, not sorted by level, and the query is
+            // Clusters come out sorted by level, and the query is
             // deferred until enumerated.
-            return levelDict.Select(kv => new PediatricSpeechResponseCluster(kv.Key, kv.Value));
+            return levelDict.OrderBy(kv => kv.Key).Select(kv => new PediatricSpeechResponseCluster(kv.Key, kv.Value));
         }
         
         /// <summary>
@@ -124,9 +124,9 @@ namespace BriteMex.Plugin.Aud
                 }
             }
 
-            // Order follows dictionary enumeration; the lists are shared with the clusters, not
+            // Sorted by frequency, then level; the lists are shared with the clusters, not
             // copied.
-            return levelDict.Select(kv => new PediatricAudiogramResponseCluster(kv.Key, kv.Value));
+            return levelDict.OrderBy(kv => kv.Key.Frequency).ThenBy(kv => kv.Key.Level_dB).Select(kv => new PediatricAudiogramResponseCluster(kv.Key, kv.Value));
         }
 
         /// <summary>
