@@ -70,7 +70,10 @@ namespace BriteMex.Plugin.Aud
                     rawSentenceList = (VarList<SentenceDataTime>)this.RawSentenceList.Clone(),
                     SeparatedWaveFile = this.SeparatedWaveFile,
                     StandardWaveFile = this.StandardWaveFile,
-                    IsPracticeList = this.IsPracticeList
+                    IsPracticeList = this.IsPracticeList,
+                    HfeWaveFile = this.HfeWaveFile,
+                    HfeLpWaveFile = this.HfeLpWaveFile,
+                    Version = this.Version
                 };
 
 		    return obj;
