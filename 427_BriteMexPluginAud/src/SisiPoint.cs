@@ -284,8 +284,8 @@ namespace BriteMex.Plugin.Aud
 
         public static explicit operator SisiPoint(TSiSiPoint point)
         {
-            // Intensity2 is not carried over and falls to the -32767 default.
-            return new SisiPoint(point.Freq1, point.Intensity1, point.ModSize, point.NOFHits, point.NOFIncrements);
+            // Intensity2 is carried over from the source point.
+            return new SisiPoint(point.Freq1, point.Intensity1, point.Intensity2, point.ModSize, point.NOFHits, point.NOFIncrements);
         }
 
         /// <summary>
