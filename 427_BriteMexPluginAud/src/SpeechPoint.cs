@@ -350,10 +350,10 @@ namespace BriteMex.Plugin.Aud
                 // Only Spin and Spiq runs are checked; every other method counts as valid.
                 if (_method == SpeechPointMethod.Spin || _method == SpeechPointMethod.Spiq)
                 {
-                    // The first reversal must lie past index 0, and at least RequiredResponses
+                    // A first reversal must exist, and at least RequiredResponses
                     // points must follow it, e.g. first reversal at 2 with 4 required needs 6 or
                     // more points.
-                    if (IndexOfFirstPositiveScore() > 0
+                    if (IndexOfFirstPositiveScore() >= 0
                         && IndexOfFirstPositiveScore() + _requiredResponses.Value <= _adaptivePointList.Count)
                     {
                         // Steps are counted from the first reversal: a step down or flat counts as
