@@ -169,12 +169,12 @@ namespace BriteMex.Plugin.Aud.UI
                 {
                     foreach( TonePoint tp in pair.Value )
                     {
+                        bool bothInRange = true;
                         for( int i = 0; i < 2; ++i )
                         {
                             float yPos = owner.GetIntensity( tp, i, false );
-                            // Points outside the Y range are not drawn. Their screenPoints entry
-                            // keeps its value from the previous point, so the connecting line
-                            // still uses that stale end.
+                            // Points outside the Y range are not drawn, and no connecting line
+                            // is drawn for that tone point.
                             if( ( yPos < yMax ) && ( yPos > yMin ) )
                             {
                                 screenPoints[i] = transformer.ToScreen( new PointF( xPos[i], yPos ) );
@@ -182,8 +182,11 @@ namespace BriteMex.Plugin.Aud.UI
 
                                 symbol[i].Draw( drawObject, screenPoints[i] );
                             }
+                            else
+                                bothInRange = false;
                         }
-                        ConnectLeftAndRightSymbol( drawObject, transformer, screenPoints[0], screenPoints[1] );
+                        if( bothInRange )
+                            ConnectLeftAndRightSymbol( drawObject, transformer, screenPoints[0], screenPoints[1] );
                     }
                 }
             }
