@@ -281,6 +281,7 @@ namespace BriteMex.Plugin.Aud.UI
     {
       if (_unusableAreas != null)
         _unusableAreas.Show = false;
+      SafeDispose(_unusableAreas);
       _unusableAreas = null;
       _htlCurve = htlCurve;
       _uclCurve = uclCurve;
