@@ -260,6 +260,8 @@ namespace BriteMex.Plugin.Aud.UI
             continue;
           if (p.Status == TPointStatus.EquipmentMalfunctionPoint)
             continue;
+          if (p.Intensity1 == -32767)
+            continue;
           Add(p.Status == TPointStatus.NoResponsePoint ? new UnusableAreaPoint(p.Freq1, NoResponseThr) : p);
         }
       }
