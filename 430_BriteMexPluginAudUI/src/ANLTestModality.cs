@@ -261,6 +261,10 @@ namespace BriteMex.Plugin.Aud.UI {
 
 
         protected override void Dispose(bool disposing) {
+            if (disposing && _audiometer != null) {
+                _audiometer.ConnectedChanged -= audiometer_ConnectedChanged;
+                _audiometer.MeasurementSettingsChanged -= audiometer_MeasurementSettingsChanged;
+            }
             if (disposing && (components != null)) {
                 components.Dispose();
             }
