@@ -271,9 +271,8 @@ namespace BriteMex.Plugin.Aud.UI {
 		/// </summary>
 		protected virtual void onDeltaCliks(int deltaClicks) {
 			if (LinkValueAndClick) {
-				// Each click moves the value by a whole unit, not by ClickStep; with the default
-				// 0..1 range one click jumps straight to a bound after clamping.
-				Value = Value + deltaClicks;
+				// Each click moves the value by ClickStep.
+				Value = Value + deltaClicks * clickStep;
 				Invalidate();
 			}
 
