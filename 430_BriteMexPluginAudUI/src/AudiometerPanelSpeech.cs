@@ -140,11 +140,13 @@ namespace BriteMex.Plugin.Aud.UI
 		public void SpeechScore(string value)
 		{
 			Score = value;
+			UpdateSpeechInfoString();
 		}
 
 		public void SpeechWordsScore(string value)
 		{
 			WordsScore = value;
+			UpdateSpeechInfoString();
 		}
 
 		public string SpeechCountString
@@ -184,6 +186,7 @@ namespace BriteMex.Plugin.Aud.UI
 		public void SpeechCount(string value)
 		{
 			SpeechCountString = value;
+			UpdateSpeechInfoString();
 		}
 
 		public void VuMeter(float dBLeft, float dBRight)
