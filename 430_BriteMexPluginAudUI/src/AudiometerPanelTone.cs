@@ -13,6 +13,7 @@ namespace BriteMex.Plugin.Aud.UI
     {
         private IConfiguration _config;
         private bool twoChannels;
+        private bool controlsVisible = true;
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Label midUnitLabel;
@@ -241,7 +242,7 @@ namespace BriteMex.Plugin.Aud.UI
                 if (twoChannels == value)
                     return;
                 twoChannels = value;
-                UpdateVisibilities(value);
+                UpdateVisibilities(controlsVisible);
             }
         }
 
@@ -257,6 +258,7 @@ namespace BriteMex.Plugin.Aud.UI
         protected override void UpdateVisibilities(bool visible)
         {
             base.UpdateVisibilities(visible);
+            controlsVisible = visible;
             // Changing this flips the branch OnLayout takes, so the positions of the response
             // panel and the frequency group move with it.
             spinUpDownFrq.Visible = visible;
