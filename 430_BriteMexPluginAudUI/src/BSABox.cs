@@ -14,6 +14,9 @@ namespace BriteMex.Plugin.Aud.UI
     {
         #region Construction and destruction
 
+        private bool connected_ = false;
+        private bool frequencySupported_ = true;
+
         /// <summary>
         /// Default class constructor 
         /// </summary>
@@ -47,9 +50,10 @@ namespace BriteMex.Plugin.Aud.UI
         {
             if (MeasurementSettingsHelper.NewValueFrequency(deltaMeasSettings))            
             {
-                // Enabled only when the tone frequency is one of
+                // Enabled only when connected and the tone frequency is one of
                 // MaskingTableFrequencies.FullValues. IndexOf gives -1 when it is absent.
-                this.BSAButton.Enabled = System.Array.IndexOf<short>(MaskingTableFrequencies.FullValues, measSettings.TonePoint.Freq1) >= 0;
+                frequencySupported_ = System.Array.IndexOf<short>(MaskingTableFrequencies.FullValues, measSettings.TonePoint.Freq1) >= 0;
+                this.BSAButton.Enabled = connected_ && frequencySupported_;
             }
 
         }
@@ -59,9 +63,9 @@ namespace BriteMex.Plugin.Aud.UI
         /// </summary>
         public override void UpdateControl(IConfiguration config)
         {
-            // Enables on connection alone. Whichever of the two updates runs last decides the
-            // button state.
-            this.BSAButton.Enabled = (config.RuntimeState.ConnectionState == ConnectionState.Connected);
+            // Enabled only when connected and the last known tone frequency is supported.
+            connected_ = (config.RuntimeState.ConnectionState == ConnectionState.Connected);
+            this.BSAButton.Enabled = connected_ && frequencySupported_;
         }
                 
         #endregion Public methods
