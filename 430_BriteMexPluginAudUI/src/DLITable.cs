@@ -234,7 +234,8 @@ namespace BriteMex.Plugin.Aud.UI
 
             if (prevCount < 1 && prevCount != 0)
             {
-                clearDliValue(index);
+                for (var i = index; i < index - prevCount; i++)
+                    clearDliValue(i);
                 UpdateGradientPanel();
             }
 
