@@ -251,7 +251,10 @@ namespace BriteMex.Plugin.Aud.UI
                     {
                         // Stored in tenths: 12 dB becomes 120, so table values range from -990 to
                         // 990.
-                        eraConversionTableABR[frequency] = numTxtBox.IntValue * 10;
+                        if (!eraConversionTableABR.ContainsKey(frequency) || cBTodB(eraConversionTableABR[frequency]) != numTxtBox.IntValue)
+                        {
+                            eraConversionTableABR[frequency] = numTxtBox.IntValue * 10;
+                        }
                         errorLabel.Text = "";
                         ((NumericTextBox)sender).ForeColor = Color.Black;
                         return;
@@ -301,7 +304,10 @@ namespace BriteMex.Plugin.Aud.UI
                 {
                     if (numTxtBox.IntValue >= -99 && numTxtBox.IntValue < 100)
                     {
-                        eraConversionTableASSR[frequency] = numTxtBox.IntValue * 10;
+                        if (!eraConversionTableASSR.ContainsKey(frequency) || cBTodB(eraConversionTableASSR[frequency]) != numTxtBox.IntValue)
+                        {
+                            eraConversionTableASSR[frequency] = numTxtBox.IntValue * 10;
+                        }
                         errorLabel.Text = "";
                         ((NumericTextBox)sender).ForeColor = Color.Black;
                         return;
