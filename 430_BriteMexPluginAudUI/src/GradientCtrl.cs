@@ -102,7 +102,7 @@ namespace BriteMex.Plugin.Aud.UI
         {
             // A zero-size control is not painted, because LinearGradientBrush rejects an empty
             // rectangle.
-            if (this.ClientRectangle.IsEmpty || this.Size.Width <= 0)
+            if (this.ClientRectangle.IsEmpty || this.Size.Width <= 0 || this.Size.Height <= 0)
             {
                 return;
             }
