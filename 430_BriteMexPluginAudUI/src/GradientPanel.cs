@@ -82,6 +82,11 @@ namespace BriteMex.Plugin.Aud.UI
             set
             {
                 topColor = value;
+                if (bmpCache != null)
+                {
+                    bmpCache.Dispose();
+                    bmpCache = null;
+                }
                 // Clearing the brush makes the next render build one with the new colour.
                 myBrush = null;
                 Invalidate();
@@ -97,6 +102,11 @@ namespace BriteMex.Plugin.Aud.UI
             set
             {
                 bottomColor = value;
+                if (bmpCache != null)
+                {
+                    bmpCache.Dispose();
+                    bmpCache = null;
+                }
                 myBrush = null;
                 Invalidate();
             }
