@@ -127,8 +127,8 @@ namespace BriteMex.Plugin.Aud.UI
             // and a right half of 56.
             int leftFilled = this.Width / 2;
             int rightFilled = this.Width % 2;
-            Rectangle clientRectLeft = new Rectangle(0, this.Location.Y, leftFilled, this.Height);
-            Rectangle clientRectRight = new Rectangle(leftFilled, this.Location.Y, leftFilled + rightFilled, this.Height);
+            Rectangle clientRectLeft = new Rectangle(0, 0, leftFilled, this.Height);
+            Rectangle clientRectRight = new Rectangle(leftFilled, 0, leftFilled + rightFilled, this.Height);
             if (this.ClientRectangle.Width > 0)
                 if (this.ClientRectangle.Height > 0)
                 {
