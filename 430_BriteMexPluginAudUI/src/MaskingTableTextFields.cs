@@ -570,6 +570,9 @@ namespace BriteMex.Plugin.Aud.UI
 
             frequencyRange = frequencyRangeParam;
 
+            // Entries of frequencies outside the current range are dropped.
+            tickMarkPositions.RemoveAll(v => Array.IndexOf(MaskingTableFrequencies, (short) Convert.ToInt64(v.Frequency)) < 0);
+
             var firstPos = 0;
 
             // Runs before UpdatePositions so the measured field width is in place when Location is
@@ -582,13 +585,17 @@ namespace BriteMex.Plugin.Aud.UI
             else
                 Height = editTextBox.Height + 3;
 
-            //init the bitmap if not done already
-            if (tableBmp == null)
+            //init the bitmap if not done already or if the size changed
+            if (tableBmp == null || tableBmp.Width != Width || tableBmp.Height != Height)
+            {
+                if (tableBmp != null)
+                    tableBmp.Dispose();
                 tableBmp = new Bitmap(Width, Height);
+            }
 
             //create graphics
             var graph = Graphics.FromImage(tableBmp);
-            // tableBmp is created only on the first call, at that call's size; later calls draw
+            // tableBmp is recreated whenever the control size changes; otherwise later calls draw
             // into the same bitmap.
             CleanUpBitmap(graph);
 
