@@ -113,9 +113,8 @@ namespace BriteMex.Plugin.Aud.UI
             {
                 _mask = 0;
             }
-            // Only a radio click changes _type, so an ear button's tag ("left", "bin", "right")
-            // becomes the type just like a test-type tag.
-            if (sender is RadioButton)
+            // Only a click on a test-type radio changes _type; the ear buttons leave it as it is.
+            if (sender is RadioButton && ((RadioButton)sender).Parent == groupBox1)
             {
                 _type = ((RadioButton)sender).Tag.ToString();
             }
