@@ -13,10 +13,11 @@ namespace BriteMex.Plugin.Aud.UI
 				if ((keyData & Keys.KeyCode) == Keys.Down)
 				{
 					DroppedDown = true;
+					return true;
 				}
-				// Every Alt combination is reported as handled, so none reaches the base handler
-				// or the form's menus. Only Alt+Down opens the list.
-				return true;
+				// Other Alt combinations reach the base handler
+				// and the form's menus. Only Alt+Down opens the list.
+				return base.ProcessCmdKey(ref m, keyData);
 			}
 			else
 			{
