@@ -101,9 +101,12 @@ namespace BriteMex.Plugin.Aud.UI
                     Marshal.Copy(fontBuffer, 0, fontDataPtr, length);
                     pvtFontCollection.AddMemoryFont(fontDataPtr, length);
                 }
-                finally
+                catch
                 {
+                    // The buffer stays allocated while the collection may use it; it is freed only
+                    // when loading fails.
                     Marshal.FreeHGlobal(fontDataPtr);
+                    throw;
                 }
                 fontStream.Close();
 
