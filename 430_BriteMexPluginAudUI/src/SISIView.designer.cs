@@ -579,8 +579,9 @@ namespace BriteMex.Plugin.Aud.UI
 		}
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing && (this.components != null))
+			if (disposing)
 			{
+				_audiometer.ConnectedChanged -= audiometer_ConnectedChanged;
 				_testModality.AudiometerPanel.RemoveSpinUpDownEventListener(SpinUpDownFreqency_IncreaseEvent, SpinUpDownId.Frequency, true);
 				_testModality.AudiometerPanel.RemoveSpinUpDownEventListener(SpinUpDownFreqency_DecreaseEvent, SpinUpDownId.Frequency, false);
 				_testModality.AudiometerPanel.RemoveButtonEventListener(this.ButtonStore_Click, ButtonId.Store, ButtonEventType.Clicked);
@@ -589,7 +590,10 @@ namespace BriteMex.Plugin.Aud.UI
 				this.sisiTableRed.SiSiPointDelete -= new SiSiPointDeleteHandler(sisiTableRed_SiSiPointDelete);
 				this.sisiTableBlue.SISICurveDelete -= new SISICurveDeleteHandler(sisiTableBlue_SISICurveDelete);
 				this.sisiTableRed.SISICurveDelete -= new SISICurveDeleteHandler(sisiTableRed_SISICurveDelete);
-				this.components.Dispose();
+				if (this.components != null)
+				{
+					this.components.Dispose();
+				}
 			}
 			base.Dispose(disposing);
 		}
