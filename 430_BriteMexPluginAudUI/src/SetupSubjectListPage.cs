@@ -420,12 +420,8 @@ namespace BriteMex.Plugin.Aud.UI
             // Select all the items that have been tested.
             foreach (ListViewItem item in listView1.Items)
             {
-                // Marks the tested rows as selected, so RemoveSelected also removes any rows the
-                // user had already selected.
-                if (((ClientTest)item.Tag).Tested == true)
-                {
-                    item.Selected = true;
-                }
+                // Selects only the tested rows, so RemoveSelected removes just those rows.
+                item.Selected = ((ClientTest)item.Tag).Tested == true;
             }
 
             // Call RemoveSelected
