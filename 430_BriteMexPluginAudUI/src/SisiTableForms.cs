@@ -190,11 +190,15 @@ namespace BriteMex.Plugin.Aud.UI
                 indx++;
             }
 
-            // When the count shrank, this hides the row directly after the last filled one and
-            // shrinks the panel.
+            // When the count shrank, this hides the previously filled rows after the last filled
+            // one and shrinks the panel.
             if (npointsAdded < 1 && npointsAdded != 0)
             {
-                this.clearSisiValue(indx);
+                for (int x = indx; x < this._lastSisiCount; x++)
+                {
+                    this.clearSisiValue(x);
+                }
+
                 this.UpdateGradientPanel();
             }
 
