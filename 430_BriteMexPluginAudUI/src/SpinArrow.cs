@@ -88,6 +88,7 @@ namespace BriteMex.Plugin.Aud.UI
             Color tColor = MixOpacity(Color.White, arrowColor, 128);
             LinearGradientBrush brush = new LinearGradientBrush(rect, tColor, arrowColor, rotation);
             this.DrawArrow(g, brush, rect);
+            brush.Dispose();
 
             // here's the optical behaviour for smaller spinners much too thin
             const float changeRatio = -1.0F;
