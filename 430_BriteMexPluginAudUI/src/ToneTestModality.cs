@@ -153,6 +153,8 @@ namespace BriteMex.Plugin.Aud.UI
                 _toneView = null;
             }
 
+            _config.PluginConfiguration.ERAConversion.ERAChanged -= ERAConversion_ERAChanged;
+
             _audiometer = null;
 
             if (_boxContainer != null)
