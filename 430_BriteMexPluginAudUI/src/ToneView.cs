@@ -138,7 +138,8 @@ namespace BriteMex.Plugin.Aud.UI
                 TestModality.AudiometerPanel.AddSpinUpDownEventListener(this.SpinUpDownFreqency_DecreaseEvent, SpinUpDownId.FrequencySpinner, false);
 
 
-                setSpinDirection(_generalMeasurementSettings.StimulusLevelArrowKeys);
+                if (_generalMeasurementSettings != null)
+                    setSpinDirection(_generalMeasurementSettings.StimulusLevelArrowKeys);
 
                 TestModality.AudiometerPanel.AddButtonEventListener(this.ButtonStore_MouseDown1, ButtonId.StoreLeftSide, ButtonMouseEventType.MouseDown);
                 TestModality.AudiometerPanel.AddButtonEventListener(this.ButtonStore_MouseUp, ButtonId.StoreLeftSide, ButtonMouseEventType.MouseUp);
@@ -273,8 +274,8 @@ namespace BriteMex.Plugin.Aud.UI
             }
             else
             {
-                ms.TonePoint.Intensity2 = masking;
-                ms.TonePoint.Intensity1 = level;
+                ms.TonePoint.Intensity2 = level;
+                ms.TonePoint.Intensity1 = masking;
 
                 MeasurementSettings.CorrectFreqAndLevel(ms);
 
