@@ -99,8 +99,8 @@ namespace BriteMex.Plugin.Aud.UI
         /// <summary>
         /// Resolution order: a Tag containing a dot replaces the name with its last segment, e.g.
         /// "A.B.Print" gives "Print". A name that matches a CPCommandID member raises a descriptor.
-        /// A Tag equal to the WarmUp dialog ID raises a dialog command. Anything else is raised as
-        /// the Tag string.
+        /// A Tag equal to the WarmUp dialog ID raises a dialog command. A CPCommandID Tag raises a
+        /// descriptor for that command. Anything else is raised as the Tag string.
         /// </summary>
         private void ClickHandler(String senderName, Object senderTag)
         {
@@ -124,6 +124,10 @@ namespace BriteMex.Plugin.Aud.UI
                 DialogOnOffControlCommand commandDescriptor = new DialogOnOffControlCommand(BriteMex.Plugin.Aud.DialogID.WarmUp, true, null);
                 OnCommand(commandDescriptor);
             }
+            else if (senderTag is CPCommandID)
+            {
+                OnCommand(new CPCommandDescriptor((CPCommandID)senderTag, senderTag, null));
+            }
             else
             {
                 string command = (string)senderTag;
@@ -142,7 +146,7 @@ namespace BriteMex.Plugin.Aud.UI
                 if (item is ToolStripDropDownButton)
                 {
                     ToolStripDropDownButton dropDownButton = item as ToolStripDropDownButton;
-                    foreach (ToolStripDropDownItem dropDownItem in dropDownButton.DropDownItems)
+                    foreach (ToolStripItem dropDownItem in dropDownButton.DropDownItems)
                     {
                         string dropDownItemTag = (string)dropDownItem.Tag;
                         if (!string.IsNullOrEmpty(dropDownItemTag))
