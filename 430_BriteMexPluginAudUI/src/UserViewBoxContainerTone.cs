@@ -829,10 +829,10 @@ namespace BriteMex.Plugin.Aud.UI
         Size clientSize,
         bool forceUpdate)
     {
-      // Lays out again only on a resize, a change in box count or a forced update, and never for
-      // an empty list.
+      // Lays out again only on a resize, a change in box count or a forced update, and for an
+      // empty list only when the box count changed.
       if ((((this.ClientSize != clientSize) || (this.NumberOfBoxesChanged))
-                || forceUpdate) && (this.UserViewList.Count > 0))
+                || forceUpdate) && ((this.UserViewList.Count > 0) || this.NumberOfBoxesChanged))
       {
         // Clears both panels only when boxes were added or removed so removed boxes drop out; on a
         // plain resize boxes stay and only move.
