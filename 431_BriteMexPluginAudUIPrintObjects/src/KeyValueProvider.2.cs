@@ -132,16 +132,16 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
                 case ValueKeys.SISI_MeasurementConditions:
                     string sEarState = GetAttribute("EarStates");
                     var earState = GetEnum<EarStates>(sEarState);
-                    // This reads _audioMeasurement, not the audioMeasurementModel fetched above.
+                    // This reads the audioMeasurementModel fetched above, not _audioMeasurement.
                     // At this point the field still holds whatever an earlier call stored before
                     // its fallback. It was not assigned from this call's lookup.
-                    value = getTransducerInfo(_audioMeasurement.SisiAudiograms[earState]);
+                    value = getTransducerInfo(audioMeasurementModel.SisiAudiograms[earState]);
                     break;
 
                 case ValueKeys.DLI_MeasurementConditions:
                     string m_sEarState = GetAttribute("EarStates");
                     var m_earState = GetEnum<EarStates>(m_sEarState);
-                    value = getTransducerInfo(_audioMeasurement.DLIAudiograms[m_earState]);
+                    value = getTransducerInfo(audioMeasurementModel.DLIAudiograms[m_earState]);
                     break;
                   
                 case ValueKeys.ST_SisiComment:
