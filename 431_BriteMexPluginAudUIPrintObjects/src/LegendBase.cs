@@ -93,11 +93,13 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
-            var toneAudiogram = new ToneTestLegendBox(pluginConfiguration);
-            IPrintable toneAudiogramPrint = toneAudiogram;
-            if (toneAudiogramPrint != null)
+            using (var toneAudiogram = new ToneTestLegendBox(pluginConfiguration))
             {
-                DrawToBitmap(e, toneAudiogramPrint, toneAudiogram);
+                IPrintable toneAudiogramPrint = toneAudiogram;
+                if (toneAudiogramPrint != null)
+                {
+                    DrawToBitmap(e, toneAudiogramPrint, toneAudiogram);
+                }
             }
         }
 
@@ -110,15 +112,16 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
 
             var source = new Rectangle(0, 0, legend.Width, legend.Height);
             var uiExtent = new Rectangle(0, 0, pe.ClipRectangle.Width, pe.ClipRectangle.Height);
-            Graphics g = CreateGraphics();
-            Bitmap toneBitmap = new Bitmap(source.Width, source.Height, g);
+            using (Graphics g = CreateGraphics())
+            using (Bitmap toneBitmap = new Bitmap(source.Width, source.Height, g))
+            {
+                // The legend is painted with the caller's arguments before it is captured into the
+                // bitmap.
+                legend.Draw(pe);
 
-            // The legend is painted with the caller's arguments before it is captured into the
-            // bitmap.
-            legend.Draw(pe);
-
-            legend.DrawToBitmap(toneBitmap, source);
-            pe.Graphics.DrawImage(toneBitmap, source);
+                legend.DrawToBitmap(toneBitmap, source);
+                pe.Graphics.DrawImage(toneBitmap, source);
+            }
         }
     }
 }
