@@ -85,7 +85,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
             graphUpdater = SpeechUpdater.SetAsTheUpdaterFor(wpfSpeechGraph, fontSize);
 
             // adjust for the normal curve and ruler:
-            if (ViewOptions is ISpeechViewOptions && (ViewOptions as ISpeechViewOptions).ShowNormDataRuler)
+            if (addNormCurve && ViewOptions is ISpeechViewOptions && (ViewOptions as ISpeechViewOptions).ShowNormDataRuler)
             {
                 var graph = wpfSpeechGraph;
                 // Norm curves and the ruler are rebuilt from scratch on each call, so repeated
@@ -188,6 +188,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
             int margY = (int)(e.ClipRectangle.Height - _wpfSpeechGraph.ActualHeight) / 2;
 
             e.Graphics.DrawImage(image, new System.Drawing.Point(margX, margY));
+            image.Dispose();
         }
 
         protected override void SetValue(string[,] attributes)
