@@ -79,10 +79,11 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
                     formGraphics.DrawLine(new Pen(System.Drawing.Color.Gray, 2), SpeechLegend.initPostX, posY - 1, SpeechLegend.initPostX + 5 * colSpace + descriptionWidth, posY - 1);
                 }
 
+                noRows = 0;
                 DrawColumns(formGraphics, ref posX, ref posY, ref noRows);
 
                 // DrawSymbols sets noRows to MaxRows and pads its own rows, so after it runs this
-                // is zero. When DrawColumns returns early, noRows keeps its previous value.
+                // is zero. When DrawColumns returns early, noRows stays zero and all rows are padded.
                 emptyrows = MaxRows - noRows;
 
                 DrawEmptyColumns(formGraphics, ref posX, ref posY, descriptionWidth, emptyrows);
@@ -127,7 +128,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
                 {
                     return;
                 }
-                var filtered = sets.Where(m => m.Type == SpeechMeasurementType.Maskers).ToList();
+                var filtered = sets.Where(m => m.Type != SpeechMeasurementType.Maskers).ToList();
                 this.DrawSymbols(filtered, g, ref posX, ref posY, ref noRows);
             }
         }
