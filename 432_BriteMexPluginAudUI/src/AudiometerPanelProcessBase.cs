@@ -308,7 +308,16 @@ namespace BriteMex.Plugin.Aud.UI
     private void UpdateSignalOutput(IMeasurementSettings measurementSettings, IConfiguration config)
     {
       var measCond = measurementSettings.MeasCond;
-      var tonePoint = measurementSettings.TonePoint;
+      var levelPoint = new TonePoint(measurementSettings.TonePoint);
+
+      // In speech mode the levels come from the speech point, not the tone point.
+      if (measCond.TestMode == AudiometerTestMode.Speech)
+      {
+        levelPoint.Intensity1 = measurementSettings.SpeechPoint.Intensity1;
+        levelPoint.Intensity2 = measurementSettings.SpeechPoint.Intensity2;
+      }
+
+      ITonePoint tonePoint = levelPoint;
 
       var intensity1String = GetIntensityString(tonePoint.Intensity1);
       var intensity2String = GetIntensityString(tonePoint.Intensity2);
