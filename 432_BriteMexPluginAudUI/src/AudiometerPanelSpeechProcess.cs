@@ -37,18 +37,19 @@ namespace BriteMex.Plugin.Aud.UI
                     scorePercentage = (short)(10000 - measurementSettings.SpeechPoint.Score);
 
                 short aux;
+                var scoreForCount = measurementSettings.SpeechPoint.Score == -32767 ? 10000 : measurementSettings.SpeechPoint.Score;
                 var isInCustomMaterialTest = SPA.Logic.SpeechTestHandler.Instance.CurrentMaterial != null;
                 // With a custom counter or custom material, scored words are taken from the words
                 // presented so far; otherwise from the list total.
                 if (measurementSettings.WordCounterMode == WordCounterMode.Custom || isInCustomMaterialTest)
                 {
                     //Calculate score to be displayed in the presentation (scored words).
-                    aux = (short)((measurementSettings.CurrentWordCount * (100 - measurementSettings.SpeechPoint.Score / 100) + 50) / 100);
+                    aux = (short)((measurementSettings.CurrentWordCount * (100 - scoreForCount / 100) + 50) / 100);
                 }
                 else
                 {
                     //Calculate score to be displayed in the presentation (scored words).
-                    aux = (short)((measurementSettings.TotalWordCount * (100 - measurementSettings.SpeechPoint.Score / 100) + 50) / 100);
+                    aux = (short)((measurementSettings.TotalWordCount * (100 - scoreForCount / 100) + 50) / 100);
                 }
 
                 var label = SpeechHelpers.SpeechCountToString(aux, measurementSettings.CurrentWordCount, measurementSettings.TotalWordCount, measurementSettings.WordCounterMode, scoreCountermode, isInCustomMaterialTest, SPA.Logic.SpeechTestHandler.Instance.AreItemsIdentified, deviceCanBeControlled);
