@@ -129,10 +129,11 @@ namespace BriteMex.Plugin.Aud.UI
 		{
 			get
 			{
-				// The cast throws if the list holds anything that is not a VsmTonePoint.
+				// Entries that are not a VsmTonePoint are skipped.
 				foreach (object o in this.List)
 				{
-					if (((VsmTonePoint) o).Visible)
+					VsmTonePoint tonePoint = o as VsmTonePoint;
+					if (tonePoint != null && tonePoint.Visible)
 					{
 						return true;
 					}
