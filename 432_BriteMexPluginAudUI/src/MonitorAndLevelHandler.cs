@@ -150,6 +150,7 @@ namespace BriteMex.Plugin.Aud.UI
             // Keeps the runtime state in line with a dialog closed by the user rather than through
             // DialogShown.
             _lastconfig.RuntimeState.MonitorAndLevelDialogOpen = false;
+            form = null;
         }
 
         private void form_Command(object sender, EventArgs<CPCommandDescriptor> e)
