@@ -1728,7 +1728,7 @@ namespace BriteMex.Plugin.Aud.UI
         {
             ISeverityOverlay overlay = (ISeverityOverlay)sender;
 
-            languageSpecific.SeverityOverlay.UpdateWithDataFromKernel(overlay);
+            LanguageSpecificSettings.SeverityOverlay.UpdateWithDataFromKernel(overlay);
 
             UpdateOverlays();
         }
