@@ -294,11 +294,14 @@ namespace BriteMex.Plugin.Aud.UI
                     TF.micLevelTracker.Value = fms.InterCom.MicLevelTable / 10.0f;
                 }
 
-                // Needs UpdateControls to have run first: _lastconfig is read here without a null
-                // check.
-                IMonitoringAndLevels monAndLevel  = this._lastconfig.PluginConfiguration.MonitoringAndLevels;
-                TF.talkBackLevelTracker.Minimum = monAndLevel.Talkback.MinValue;
-                TF.talkBackLevelTracker.Maximum = monAndLevel.Talkback.MaxValue;
+                // The talkback range is taken from _lastconfig only once UpdateControls has
+                // supplied it.
+                if (this._lastconfig != null)
+                {
+                    IMonitoringAndLevels monAndLevel  = this._lastconfig.PluginConfiguration.MonitoringAndLevels;
+                    TF.talkBackLevelTracker.Minimum = monAndLevel.Talkback.MinValue;
+                    TF.talkBackLevelTracker.Maximum = monAndLevel.Talkback.MaxValue;
+                }
 
                 // The full settings are cast to the delta type, so this call succeeds only if the
                 // object also implements that interface.
