@@ -94,9 +94,16 @@ namespace BriteMex.Plugin.Aud.UI
                     this._menu = null;
                 }
 
+                // Remove this screen's Command subscriptions from the shared handlers
+                if (this.TalkForwardDialog != null)
+                    this.TalkForwardDialog.Command -= new CommandEventHandler(this.MenuTool_Command);
+                if (this.MonitorAndLevelHandler != null)
+                    this.MonitorAndLevelHandler.Command -= new EventHandler<EventArgs>(this.MenuTool_Command);
+                if (this.SoundLevelMeterHandler != null)
+                    this.SoundLevelMeterHandler.Command -= new EventHandler(this.MenuTool_Command);
+
                 // This disposes the shared talk-forward singleton for every screen, and the next
-                // access builds a new one. This screen's Command subscription is not removed
-                // first.
+                // access builds a new one. This screen's Command subscription is removed first.
                 TalkForwardHandler.Instance = null;
             }
             
