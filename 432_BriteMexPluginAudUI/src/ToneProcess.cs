@@ -106,12 +106,8 @@ namespace BriteMex.Plugin.Aud.UI
             base.UI_OptionsChanged(sender, e);
 
             //set manual interface colors
-            if (Configuration.GeneralMeasurementSettings.ManualEntry == false)
-            {
-                return;
-            }
             IMeasurementSettings measurementSettingsNow;
-            if (_toneTestModalityUi != null)
+            if (Configuration.GeneralMeasurementSettings.ManualEntry && _toneTestModalityUi != null)
             {
                 var specialText = Configuration.GeneralMeasurementSettings.ManualEntryType == ManualEntryType.EarphoneManualEntryMode ? StringResource.ManualEntryEpMode : StringResource.ManualEntryMode;
                 _toneTestModalityUi.ToneTestModality.AudiometerPanel.SetSpecialText(new
