@@ -35,9 +35,9 @@ namespace BriteMex.Plugin.Aud.UI {
             // If the device plays speech from file, select the word list source
             // that matches the stimulus and update the settings of the device accordingly.
             if (currentSettings.MeasCond.SoundSourceSelection == SoundSource.File) {
-                // Any stimulus other than binaural plays from word list channel 1; binaural plays
+                // Any stimulus other than contralateral plays from word list channel 1; contralateral plays
                 // from channel 2.
-                SpeechStimulusSource newWordSource = this.TheNewValue.Stimulus != EarStates.Binaural ? 
+                SpeechStimulusSource newWordSource = this.TheNewValue.Stimulus != EarStates.Contralateral ? 
                     SpeechStimulusSource.WordListChannel1 : SpeechStimulusSource.WordListChannel2;
 
                 outputSettings.MeasCond.SpeechStimulusSourceSelection = newWordSource;
@@ -68,16 +68,15 @@ namespace BriteMex.Plugin.Aud.UI {
                 return outputSettings;
             }
 
-            // With masking not ipsilateral, only channel 2 decides whether channel 1 must be
+            // With masking not ipsilateral, only channel 2 decides whether channel 2 must be
             // switched to the allowed word signal.
             Signal maskSignal = MeasurementSettingsHelper.GetValueSignal(currentSettings, Channel.Channel2);
             // If masking was on, but no noise is selected, or we see no noise on channel 2, make sure we select
             // a NAT word list noise.
             if (maskSignal == forbiddenSignal || maskSignal == Signal.NoiseOn || maskSignal == Signal.NoiseOff) {
-                // The allowed signal is written to channel 1, not channel 2, even though channel 2
-                // was tested.
+                // The allowed signal is written to channel 2, the channel that was tested.
                 MeasurementSettingsHelper.
-                    SetDeviceSignalChanged(outputSettings, allowedSignal, Config.SpeechMeasurementSettings.SoundSourceSelection, Channel.Channel1, TM.Speech, this.Config, Audiometer);
+                    SetDeviceSignalChanged(outputSettings, allowedSignal, Config.SpeechMeasurementSettings.SoundSourceSelection, Channel.Channel2, TM.Speech, this.Config, Audiometer);
                 return outputSettings;
             }
 
