@@ -65,26 +65,26 @@ internal class BooleanInputConverter : IMultiValueConverter
     /// </summary>
     public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture) {
         //Apply the NOT operation on Arg 1?
-        bool b1 = (bool)values[0] != NegateArg1;
+        bool b1 = (values[0] is bool v1 && v1) != NegateArg1;
         // With a single input the raw bool is returned, not TrueValue or FalseValue, so a
-        // one-binding setup ignores those two properties. Every input must be a bool; an unset or
-        // null value makes the cast throw.
+        // one-binding setup ignores those two properties. An input that is not a bool, such as an
+        // unset or null value, counts as false before negation.
         if(values.Length == 1)
             return b1;
         //Apply the NOT operation on Arg 2?
-        bool b2 = (bool)values[1] != NegateArg2;
+        bool b2 = (values[1] is bool v2 && v2) != NegateArg2;
         // Inputs fold left to right: ((a op12 b) op23 c) op34 d. Example with And, Or and a,b,c =
         // true,false,true gives (true And false) Or true = true.
         bool b12 = Apply(b1, b2, Op12);
         if(values.Length == 2)
             return b12 ? TrueValue : FalseValue;
         //Apply the NOT operation on Arg 3?
-        bool b3 = (bool)values[2] != NegateArg3;
+        bool b3 = (values[2] is bool v3 && v3) != NegateArg3;
         bool b123 = Apply(b12, b3, Op23);
         if(values.Length == 3)
             return b123 ? TrueValue : FalseValue;
         //Apply the NOT operation on Arg 4?
-        bool b4 = (bool)values[3] != NegateArg4;
+        bool b4 = (values[3] is bool v4 && v4) != NegateArg4;
         // Any inputs past the fourth are ignored.
         bool b1234 = Apply(b123, b4, Op34);
         return b1234 ? TrueValue : FalseValue;
