@@ -190,8 +190,9 @@ namespace BriteMex.Plugin.Aud.UI
                     ? Channel.Ch2
                     : Channel.Ch1;
 
-                // The aided condition is read from Condition1 no matter which channel carries the
-                // stimulus.
+                // The aided condition is one setting for both channels (the device setter writes
+                // Condition1 and Condition2 alike), so Condition1 serves whichever channel carries
+                // the stimulus.
                 AidedCondition aidedCondition = EnumUtil.AidedConditionFromTHICondition(ViewModel.MeasurementSettings.MeasCond.Condition1);
                 // These values are saved before any command is sent, so the checks after the
                 // switch can spot a change into bone or sound field caused by this click.
@@ -608,9 +609,11 @@ namespace BriteMex.Plugin.Aud.UI
         {
             earPanel.UpdateControl(configParam);
             multiSpeakerPanel.UpdateControl(configParam);
-            // Only the view model gets the new speech setup. The panel keeps its own copy from the
-            // constructor.
-            ViewModel.PanelSetup = configParam.PluginConfiguration.EasyControlPanelsSetup.SpeechSetup;
+            // The panel and the view model both take the new speech setup, with its empty lists
+            // filled as in the constructor.
+            PanelSetup = configParam.PluginConfiguration.EasyControlPanelsSetup.SpeechSetup;
+            PanelSetup.FillEmptyLists();
+            ViewModel.PanelSetup = PanelSetup;
         }
 
         #endregion
