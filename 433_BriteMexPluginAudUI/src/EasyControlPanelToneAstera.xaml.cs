@@ -510,9 +510,11 @@ namespace BriteMex.Plugin.Aud.UI
         {
             earPanel.UpdateControl(configParam);
             multiSpeakerPanel.UpdateControl(configParam);
-            // Only the view model gets the new ToneSetup. The PanelSetup field, which
-            // UpdateControl reads, keeps the setup from construction.
-            ViewModel.PanelSetup = configParam.PluginConfiguration.EasyControlPanelsSetup.ToneSetup;
+            // The PanelSetup field, which UpdateControl reads, and the view model both get the
+            // new ToneSetup.
+            PanelSetup = configParam.PluginConfiguration.EasyControlPanelsSetup.ToneSetup;
+            PanelSetup.FillEmptyLists();
+            ViewModel.PanelSetup = PanelSetup;
         }
 
         public override void HandleNotification(NotificationId notificationId)
