@@ -34,7 +34,7 @@ namespace BriteMex.Plugin.Aud.UI {
                     || double.IsInfinity(constraint.Height) )
                 {
                     retVal.Width = constraint.Width;
-                    retVal.Height = constraint.Width / aspectRatio;
+                    retVal.Height = aspectRatio > 0 ? constraint.Width / aspectRatio : maxHeight;
 
                     // The graphs might change size when 'bigger', so we measure 
                     // them again after enlarging them:
