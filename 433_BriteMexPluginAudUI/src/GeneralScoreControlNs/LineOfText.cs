@@ -334,6 +334,8 @@ namespace BriteMex.Plugin.Aud.UI.GeneralScoreControlNs
             // Per-item lines ignore newState and phonemeCount. NoAutoScoring leaves the items
             // untouched yet still returns true.
             this.ScoreAllItems(autoScoreMode);
+            if (autoScoreMode != AutoScoreMode.NoAutoScoring)
+                this.ScoreState = ScoreState.InWordMode;
             return true;
         }
 
@@ -349,6 +351,7 @@ namespace BriteMex.Plugin.Aud.UI.GeneralScoreControlNs
             }
 
             // Each item resets only if it is scorable.
+            this.ScoreState = ScoreState.NotScored;
             this.ClearItemScores();
         }
 
@@ -697,7 +700,7 @@ namespace BriteMex.Plugin.Aud.UI.GeneralScoreControlNs
 
             // The line state is set before any item is added, so the ScoreState setter has nothing
             // to push down. Item states come from ScorableItems and ScoredItems below.
-            lineOfText.IsScorable = false;
+            lineOfText.IsScorable = sentenceData.IsScoredAsAUnit || !sentenceData.AreItemsIdentified;
             lineOfText.IsScorableWithPhonemes = false;
             lineOfText.ScoredPhonemeCount = null;
             lineOfText.WordDefinitionText = sentenceData.Sentence;
