@@ -106,9 +106,9 @@ namespace BriteMex.Plugin.Aud.UI.LipRead
 
             // Extra rows only exist above the eighth, e.g. 12 rows and 9 tests removes indexes 11
             // down to 9.
-            if (lipReadList.Count >= HighestIndexAlwaysShown + 1 && lipReadList.Count < TableItems.Count)
+            if (TableItems.Count > HighestIndexAlwaysShown + 1 && lipReadList.Count < TableItems.Count)
             {
-                PruneTableItems(lipReadList.Count);
+                PruneTableItems(Math.Max(lipReadList.Count, HighestIndexAlwaysShown + 1));
             }
 
             // After growing and pruning, a list of eight or more tests must match the row count
@@ -127,7 +127,7 @@ namespace BriteMex.Plugin.Aud.UI.LipRead
 
         /// <summary>
         /// Removes every index from the end down to lowestIndexToBeRemoved inclusive. The caller
-        /// passes the test count, the first index without a test.
+        /// passes the first index without a test, never below the first extra row.
         /// </summary>
         private void PruneTableItems(Int32 lowestIndexToBeRemoved)
         {
