@@ -184,7 +184,7 @@ namespace BriteMex.Plugin.Aud.UI
 			var foundList = SentenceLists.FirstOrDefault(lotList => lotList.Index == listIndex);
 			if (foundList != null)
 			{
-				lineOfText = foundList.FirstOrDefault(lot => lot.Index == lineOfTextIndex);
+				lineOfText = foundList.FirstOrDefault(lot => lot.Index == lineOfTextIndex) ?? lineOfText;
 			}
 			return lineOfText;
 		}
