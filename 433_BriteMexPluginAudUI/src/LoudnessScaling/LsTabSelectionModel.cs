@@ -435,8 +435,8 @@ namespace BriteMex.Plugin.Aud.UI.LoudnessScaling
             }
             LoudnessScalingData lsData = LoudnessScalingValueHandler.Instance.QuerySingleLsData(otherSideActionId.Value);
 
-            // Assumes a record exists for every action id passed in.
-            return lsData.Method == LoudnessScalingMethod.Manual;
+            // An action id with no stored record counts as no data here.
+            return lsData != null && lsData.Method == LoudnessScalingMethod.Manual;
         }
 
         //
