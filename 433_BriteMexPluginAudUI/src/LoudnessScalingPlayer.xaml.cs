@@ -63,7 +63,7 @@ namespace BriteMex.Plugin.Aud.UI
         #region Property definitions
         //State dependency property
         private static readonly DependencyProperty StateProperty =
-            DependencyProperty.Register("LoudnessScalingState", typeof(ILoudnessScalingPlayerState), typeof(LoudnessScalingPlayer));
+            DependencyProperty.Register("State", typeof(ILoudnessScalingPlayerState), typeof(LoudnessScalingPlayer));
         //Test frequencies enabled dependency property
         private static readonly DependencyProperty AreTestFrequenciesEnabledProperty =
             DependencyProperty.Register("AreTestFrequenciesEnabled", typeof(bool), typeof(LoudnessScalingPlayer));
