@@ -136,8 +136,11 @@ namespace BriteMex.Plugin.Aud.UI
 
     private void AllowScore(object sender, EventArgs e)
     {
-      // This dereferences theResponder before any null check, so these handlers expect the
-      // responder to exist when they fire.
+      // These handlers return at once when no responder exists, such as after a stop event.
+      if (theResponder == null)
+      {
+        return;
+      }
       if (!theResponder.Dispatcher.CheckAccess())
       {
         theResponder.Dispatcher.BeginInvoke(
@@ -176,6 +179,10 @@ namespace BriteMex.Plugin.Aud.UI
 
     private void DisallowScore(object sender, EventArgs e)
     {
+      if (theResponder == null)
+      {
+        return;
+      }
       if (!theResponder.Dispatcher.CheckAccess())
       {
         theResponder.Dispatcher.BeginInvoke(
@@ -214,6 +221,10 @@ namespace BriteMex.Plugin.Aud.UI
 
     private void OnScoreAndContinue(object sender, EventArgs e)
     {
+      if (theResponder == null)
+      {
+        return;
+      }
       if (!theResponder.Dispatcher.CheckAccess())
       {
         theResponder.Dispatcher.BeginInvoke(new Action(OnScoreAndContinue_NoThreading),
