@@ -40,7 +40,10 @@ namespace BriteMex.Plugin.Aud.UI
       var audiometer = AudService.Instance.Audiometer;
       if (audiometer == null || !audiometer.Connected) return;
 
-      myTabView.Clear();
+      if (!myTabView.Dispatcher.CheckAccess())
+        myTabView.Dispatcher.BeginInvoke(new Action(() => myTabView.Clear()), null);
+      else
+        myTabView.Clear();
       audiometer.GetMeasurementSettings(out IMeasurementSettings ms);
       // The same settings object is passed for both arguments, so it must also implement
       // IDeltaMeasurementSettings or the cast throws.
