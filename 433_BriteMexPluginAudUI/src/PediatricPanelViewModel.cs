@@ -258,7 +258,7 @@ namespace BriteMex.Plugin.Aud.UI
                 // A command goes out only when the requested state differs from the current one.
                 if (value == StimulusOn)
                     return;
-                bool reverse = !value ^ measurementSettings.IsChannelReverse(StimulusChannel);
+                bool reverse = measurementSettings.IsChannelReverse(StimulusChannel);
                 OnCommand(CPCommandID.ChannelOn, value ^ reverse, StimulusChannel);
             }
         }
@@ -270,7 +270,7 @@ namespace BriteMex.Plugin.Aud.UI
             {
                 if (value == MaskingOn)
                     return;
-                bool reverse = !value ^ measurementSettings.IsChannelReverse(MaskingChannel);
+                bool reverse = measurementSettings.IsChannelReverse(MaskingChannel);
                 OnCommand(CPCommandID.ChannelOn, value ^ reverse, MaskingChannel);
             }
         }
