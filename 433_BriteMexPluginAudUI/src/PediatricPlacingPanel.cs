@@ -30,7 +30,7 @@ namespace BriteMex.Plugin.Aud.UI
             if (!double.IsInfinity(constraint.Width) && (requiredWidth > constraint.Width || double.IsInfinity(constraint.Height)))
             {
                 panelDesiredSize.Width = constraint.Width;
-                panelDesiredSize.Height = constraint.Width / aspectRatio;
+                panelDesiredSize.Height = aspectRatio > 0 ? constraint.Width / aspectRatio : 0;
 
                  //Resize both
                 foreach (UIElement child in this.Children)
