@@ -100,10 +100,10 @@ namespace BriteMex.Plugin.Aud.UI.Speech
                     correctIntensity1 = hlLevel.Value;
                 correctIntensity2 = Constants.ValueNotSet;
             }
-            // Stored intensities are in tenths of a dB; the integer division drops the tenths
-            // before widening, so 655 becomes 65, not 65.5. A missing level becomes NaN instead of
+            // Stored intensities are in tenths of a dB; the floating-point division keeps the
+            // tenths, so 655 becomes 65.5. A missing level becomes NaN instead of
             // a number.
-            double level1 = correctIntensity1 != Constants.ValueNotSet ? correctIntensity1 / 10 : double.NaN;
+            double level1 = correctIntensity1 != Constants.ValueNotSet ? correctIntensity1 / 10.0 : double.NaN;
             switch (sp.Status)
             {
                 case AudCommon.TPointStatus.Nreached:
@@ -138,7 +138,7 @@ namespace BriteMex.Plugin.Aud.UI.Speech
                 sRE.IsLeftdBLevelVisible = correctIntensity1 != Constants.ValueNotSet;
                 sRE.IsLeftLevelMaskingVisible = MeasCondHelper.IsChannel1Noise(mc, correctIntensity1);
 
-                double level2 = correctIntensity2 != Constants.ValueNotSet ? correctIntensity2 / 10 : double.NaN;
+                double level2 = correctIntensity2 != Constants.ValueNotSet ? correctIntensity2 / 10.0 : double.NaN;
                 sRE.RightdBLevel = level2;
                 sRE.RightColumnEar = SpeechTypeConverters.CnvSide.Convert(MeasCondHelper.GetSide(mc.SignalOutput2));
                 sRE.IsRightdBLevelVisible = correctIntensity2 != Constants.ValueNotSet;
