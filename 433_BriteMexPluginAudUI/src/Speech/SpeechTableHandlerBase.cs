@@ -595,10 +595,12 @@ namespace BriteMex.Plugin.Aud.UI.Speech
                 preDefRow.ApplyMeascondToResult(measCond);
             }
 
-            // The Select index counts only predefined rows without a measurement, so it matches
-            // positions in the full collection only while such rows come first.
-            var indexForeignKeys = rowEntries.QueryRows(rowEntry => rowEntry.IsPredefined && !rowEntry.IsMeasurement)
-                                                 .Select((rowEntry, index) => new { Index = index, ForeignKey = rowEntry.IdPredefined_fk })
+            // The index is taken over the full collection before filtering, so it matches the
+            // position used when removing a row.
+            var indexForeignKeys = rowEntries.Rows
+                                                 .Select((rowEntry, index) => new { Index = index, RowEntry = rowEntry })
+                                                 .Where(item => item.RowEntry.IsPredefined && !item.RowEntry.IsMeasurement)
+                                                 .Select(item => new { Index = item.Index, ForeignKey = item.RowEntry.IdPredefined_fk })
                                                  .ToList();
 
             var extraIndexForeignKeys = from indexForeignKey in indexForeignKeys
