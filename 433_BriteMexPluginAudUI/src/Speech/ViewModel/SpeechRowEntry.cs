@@ -170,6 +170,7 @@ namespace BriteMex.Plugin.Aud.UI.Speech.ViewModel
 
 
 				case KeyboardTargetPropertyId.WordScore:
+					WordScore = newValue;
 					break;
 			}
 		}
