@@ -261,6 +261,7 @@ namespace BriteMex.Plugin.Aud.UI
                 // In scores mode the dock width is split into quarters, minus the 2-pixel margin
                 // on each side of a button. At 200 pixels, 200 / 4 - 4 = 46 pixels each.
                 buttonSquareSize = (this.playDock.ActualWidth / 4) - 4;
+                if (buttonSquareSize < 0) { buttonSquareSize = 0; }
                 this.BtPause.Width = this.BtStop.Width = this.BtPlay.Width = this.PlusButton.Width = this.MinusButton.Width = buttonSquareSize;
             }
             else
