@@ -520,7 +520,7 @@ namespace BriteMex.Plugin.Aud.UI
             var selectedItemFileOrDirectory = selectedPathForWordListSelector;
             // With no existing selection and no material, the first material entry is loaded so
             // the player is not left empty.
-            if (!File.Exists(selectedLeafName) && SpeechTestHandler.Instance.CurrentMaterial == null)
+            if (!File.Exists(selectedLeafName) && string.IsNullOrEmpty(selectedPathForWordListSelector) && SpeechTestHandler.Instance.CurrentMaterial == null)
             {
                 // load first word list found
                 var firstDirectory = wordLists.FirstOrDefault(item => item.Type == SpeechPlayerItemType.SpeechMaterial);
