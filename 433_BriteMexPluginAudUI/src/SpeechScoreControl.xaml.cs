@@ -74,7 +74,7 @@ namespace BriteMex.Plugin.Aud.UI
     {
       // Both the Correct button and the top-line menu items land here, so the whole top line is
       // scored in one call and no single item is passed.
-      viewModel.ScoreTopLine(ScoreState.Unheard, null);
+      viewModel.ScoreTopLine(ScoreState.Correct, null);
     }
 
     #region Bottom Line
