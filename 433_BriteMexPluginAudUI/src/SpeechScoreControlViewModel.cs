@@ -358,7 +358,7 @@ namespace BriteMex.Plugin.Aud.UI {
             int? lineOfTextItemIndex = lotItem.IsIndividuallyScorable == false ? (int?)null : lotItem.Index;
             switch (lotItem.ScoreState) {
             case ScoreState.Minus:
-                SpeechTestHandler.Instance.ScoreMinus(lineOfTextIndex, lineOfTextItemIndex);
+                SpeechTestHandler.Instance.ScorePlus(lineOfTextIndex, lineOfTextItemIndex);
                 break;
 
             case ScoreState.Plus:
@@ -455,7 +455,7 @@ namespace BriteMex.Plugin.Aud.UI {
                                            Config.SpeechMeasurementSettings.FixedNumberOfPhonemes, SpeechTestHandler.Instance.AreItemsIdentified);
                 LineOfTextLists = new ObservableCollection<LineOfTextList> { MyLineOfTextList };
             } else {
-                MyLineOfTextList.Clear();
+                Clear();
                 LineOfTextLists.Clear();
             }
             OnScoreChanged();
@@ -560,6 +560,9 @@ namespace BriteMex.Plugin.Aud.UI {
             if (scoringTopLine && (IsTopLineTheLastLine || SpeechTestHandler.Instance.LotCountHasBeenReached)) {
                 SpeechTestHandler.Instance.Stop();
                 SpeechTestHandler.Instance.PossiblyDisableLotCounter();
+                if (scoreCountIncreased) {
+                    SpeechTestHandler.Instance.OnScoreCountIncreased();
+                }
                 return;
             } else {
                 if (scoringTopLine && MyState.WaitingForUserScore && IsTopLineTheLastLine == false && SpeechTestHandler.Instance.LotCountHasBeenReached == false) {
