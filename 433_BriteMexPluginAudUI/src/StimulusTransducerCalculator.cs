@@ -22,6 +22,16 @@ namespace BriteMex.Plugin.Aud.UI
         private readonly bool _showingSpeakerButtonAided1Now;
         private readonly bool _showingSpeakerButtonAided2Now;
 
+        private static readonly TransducerSelectionWithAided[] CycleEntries =
+        {
+            TransducerSelectionWithAided.PhoneInvalidAided,
+            TransducerSelectionWithAided.AirLeftInvalidAided,
+            TransducerSelectionWithAided.AirRightInvalidAided,
+            TransducerSelectionWithAided.SpeakerSrc0Air,
+            TransducerSelectionWithAided.SpeakerSrc1Air,
+            TransducerSelectionWithAided.SpeakerSrc2Air
+        };
+
         internal StimulusTransducerCalculator(IConfiguration config, TransducerSelectionWithAided currentTransducer, bool showingPhoneButtonNow, bool showingSpeakerButtonUnaidedNow, bool showingSpeakerButtonAided1Now, List<TransducerSelectionWithAided> possibleTransducers)
         {
             _config = config;
@@ -40,9 +50,9 @@ namespace BriteMex.Plugin.Aud.UI
         internal Tuple<TransducerSelection, AidedCondition> GetNext(TransducerSelectionWithAided transducer)
         {
             // Recursion can only end if the list still has an entry reachable in the cycle that
-            // passes both checks. Each rejection removes one entry, but if remaining entries are
-            // not in the cycle, recursion never ends.
-            if (!_possibleTransducers.Any())
+            // passes both checks. Each rejection removes one entry, and once no remaining entry is
+            // in the cycle, an exception is thrown.
+            if (!_possibleTransducers.Any(t => CycleEntries.Contains(t)))
             {
                 throw new Exception("No stimulus transducers found");
             }
