@@ -63,7 +63,7 @@ namespace BriteMex.Plugin.Aud.UI
                     // At runtime an existing file path is loaded as an absolute URI; anything else
                     // is treated as a relative URI.
                     if (File.Exists(ImageSource))
-                        image.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(ImageSource));
+                        image.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(Path.GetFullPath(ImageSource)));
                     else
                         image.Source = new System.Windows.Media.Imaging.BitmapImage(new System.Uri(ImageSource, System.UriKind.Relative));
                 }
