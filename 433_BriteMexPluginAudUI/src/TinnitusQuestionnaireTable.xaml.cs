@@ -47,6 +47,7 @@ namespace BriteMex.Plugin.Aud.UI
             }
 
             Loaded += TinnitusQuestionnaireTable_Loaded;
+            Unloaded += TinnitusQuestionnaireTable_Unloaded;
         }
 
         #endregion Constructors
@@ -68,12 +69,20 @@ namespace BriteMex.Plugin.Aud.UI
 
             updateNewButtons();
 
-            // These subscriptions are added on every Loaded and never removed, so each reload adds
-            // another handler.
+            // These subscriptions are added on every Loaded and removed on Unloaded, so each
+            // reload keeps a single handler.
+            QuestionnaireDataHandler.Instance.DataChanged -= DataHandler_DataChanged;
+            QuestionnaireDataHandler.Instance.UserTryingToEditOldData -= DataHandler_UserTryingToEditOldData;
             QuestionnaireDataHandler.Instance.DataChanged += DataHandler_DataChanged;
             QuestionnaireDataHandler.Instance.UserTryingToEditOldData += DataHandler_UserTryingToEditOldData;
 
             DataHandler_DataChanged();
+        }
+
+        private void TinnitusQuestionnaireTable_Unloaded(object sender, RoutedEventArgs e)
+        {
+            QuestionnaireDataHandler.Instance.DataChanged -= DataHandler_DataChanged;
+            QuestionnaireDataHandler.Instance.UserTryingToEditOldData -= DataHandler_UserTryingToEditOldData;
         }
 
         private void DataHandler_UserTryingToEditOldData()
