@@ -941,6 +941,7 @@ namespace BriteMex.Plugin.Aud.UI
 				// not fire for this connection.
 				if (audiometer.Connected)
 					audiometer_ConnectCompleted(null, null);
+				audiometer.ConnectCompleted -= audiometer_ConnectCompleted;
 				audiometer.ConnectCompleted += audiometer_ConnectCompleted;
 			}
 		}
@@ -952,6 +953,9 @@ namespace BriteMex.Plugin.Aud.UI
 				return;
 			if (Audiometer == null || !Audiometer.Connected)
 				return;
+			AudSoundControl.Presenting -= AudSoundControl_Presenting;
+			AudSoundControl.PlayStateChanged -= AudSoundControl_PlayStateChanged;
+			AudSoundControl.RemainingTimeChanged -= AudSoundControl_RemainingTimeChanged;
 			AudSoundControl.Presenting += AudSoundControl_Presenting;
 			AudSoundControl.PlayStateChanged += AudSoundControl_PlayStateChanged;
 			AudSoundControl.RemainingTimeChanged += AudSoundControl_RemainingTimeChanged;
