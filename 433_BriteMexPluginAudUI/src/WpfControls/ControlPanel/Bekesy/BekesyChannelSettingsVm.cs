@@ -100,8 +100,8 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Bekesy
             switch (state)
             {
                 case BekesyTestState.Idle:
-                    SetPlayOneButtonState(null);
-                    SetPlayManyButtonState(null);
+                    SetPlayOneButtonState(true);
+                    SetPlayManyButtonState(true);
                     break;
                 case BekesyTestState.PlayingOne:
                     SetPlayOneButtonState(null);
