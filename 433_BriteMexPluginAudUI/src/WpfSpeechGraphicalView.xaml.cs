@@ -561,10 +561,10 @@ namespace BriteMex.Plugin.Aud.UI
             point.LevelEnabled = true;
             // -32767 marks an absent intensity and is shown as NaN; stored intensities are in
             // tenths of a dB.
-            point.Level = sp.Intensity1 != -32767 ? sp.Intensity1 / 10 : double.NaN;
+            point.Level = sp.Intensity1 != -32767 ? sp.Intensity1 / 10.0 : double.NaN;
 
             point.Level2Enabled = (sp.Intensity2 != -32767);
-            point.Level2 = point.Level2Enabled ? sp.Intensity2 / 10 : double.NaN;
+            point.Level2 = point.Level2Enabled ? sp.Intensity2 / 10.0 : double.NaN;
             
             // Score, word score and the NR, CNT and DNT inserts apply only to the two score-based
             // measurement types.
@@ -627,6 +627,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         private void speechGraph1_ContextMenuClosingManualEntry(object sender, RoutedEventArgs e)
         {
+            speechGraph1.ContextMenu.Closed -= speechGraph1_ContextMenuClosingManualEntry;
             SpeechGraphContextMenuModel model = SpeechGraphContextMenuViewModel;
             IMeasurementSettings meas1;
             SpeechTestHandler.Instance.Audiometer.GetMeasurementSettings(out meas1);
@@ -714,7 +715,7 @@ namespace BriteMex.Plugin.Aud.UI
                         
                     // On DC750 a missing measurement or point falls back to the current device
                     // settings.
-                    if(deviceIsDCX750 && speechPoint != null)
+                    if(deviceIsDCX750 && speechPoint == null)
                     {
                         if (measurement == null)
                         {
