@@ -86,11 +86,11 @@ namespace BriteMex.Plugin.Aud.UILibrary.Graph
 
 			foreach (double d in AxisValues.Keys)
 			{
-				// Labels exactly at YMin or YMax, or outside that range, are skipped even though
-				// the X transform is used for position.
-				if (d < transformer.YMax && d > transformer.YMin)
+				canvasTempPointX = transformer.P1_2Canvas(d) - zero + canvasStartpoint.X;
+				// Labels whose X position falls on or outside the left and right edges of the
+				// curve area are skipped.
+				if (canvasTempPointX < transformer.CurveRect.Right && canvasTempPointX > transformer.CurveRect.Left)
 				{
-					canvasTempPointX = transformer.P1_2Canvas(d) - zero + canvasStartpoint.X;
 
 		
 
