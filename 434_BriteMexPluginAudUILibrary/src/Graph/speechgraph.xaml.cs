@@ -62,7 +62,7 @@ namespace BriteMex.Plugin.Aud.UILibrary.Graph
             Point mousePosition = e.GetPosition(wpfGraph);
             // Clicks outside the plotted rectangle are left unhandled so they reach other
             // handlers; inside it the event is marked handled.
-            if (!_primaryTransformer.CurveRect.Contains(mousePosition))
+            if (_primaryTransformer == null || !_primaryTransformer.CurveRect.Contains(mousePosition))
             {
                 return;
             }
@@ -611,6 +611,9 @@ namespace BriteMex.Plugin.Aud.UILibrary.Graph
                 mp.Y - oldMousePosition.Y > mouseMoveHysteresis || oldMousePosition.Y - mp.Y > mouseMoveHysteresis)
             {
                 WpfGraph.WpfGraph graph = sender as WpfGraph.WpfGraph;
+
+                if (_primaryTransformer == null)
+                    return;
 
                 double x = _primaryTransformer.Canvas2_P1(e.GetPosition(graph).X);
                 double y = _primaryTransformer.Canvas2_P2(e.GetPosition(graph).Y);
