@@ -27,13 +27,13 @@ namespace BriteMex.Plugin.Aud.UILibrary {
             var marginDeltaLeft = 2.0;
             var marginDeltaRight = 3.0 - AxisThickness.Right;
             wpfGraph.AxisThickness = new Thickness(AxisThickness.Left + marginDeltaLeft, 
-                                                   AxisThickness.Bottom, 
+                                                   AxisThickness.Top, 
                                                    AxisThickness.Right + marginDeltaRight, 
-                                                   AxisThickness.Top);
+                                                   AxisThickness.Bottom);
             gradient.Margin = new Thickness(gradientMargin.Left + marginDeltaLeft, 
-                                            gradientMargin.Bottom, 
+                                            gradientMargin.Top, 
                                             gradientMargin.Right + marginDeltaRight, 
-                                            gradientMargin.Top);
+                                            gradientMargin.Bottom);
         }
 
 		protected override void SetupGraph() {
@@ -45,6 +45,7 @@ namespace BriteMex.Plugin.Aud.UILibrary {
 			base.SetupGraph();
 
 			pediatricResponseShape = new PediatricResponseShape(PrimaryTransformer);
+			pediatricResponseShape.SymbolSize = base.SymbolSize;
 
 			// The shape goes in at position 2 of the layer's shape list instead of being appended.
 			GraphLayer.InsertIntoShapes(2, pediatricResponseShape);
@@ -54,8 +55,8 @@ namespace BriteMex.Plugin.Aud.UILibrary {
 			get { return base.SymbolSize; }
 			set {
                 base.SymbolSize = value;
-                // The response shape exists only after setup, so a size set earlier does not reach
-                // it.
+                // The response shape exists only after setup, so a size set earlier is passed on
+                // to it by SetupGraph.
                 if (pediatricResponseShape!=null) {
                     pediatricResponseShape.SymbolSize = value;
                 }
