@@ -32,8 +32,8 @@ namespace BriteMex.Plugin.Aud.UILibrary
             // axis.
             double shift = 3 - aT.Left;
             double right = 8;
-            this.wpfGraph.AxisThickness = new Thickness(aT.Left + shift, aT.Bottom, aT.Right + right, aT.Top);
-            this.gradient.Margin = new Thickness(grT.Left + shift, grT.Bottom, grT.Right + right, grT.Top);
+            this.wpfGraph.AxisThickness = new Thickness(aT.Left + shift, aT.Top, aT.Right + right, aT.Bottom);
+            this.gradient.Margin = new Thickness(grT.Left + shift, grT.Top, grT.Right + right, grT.Bottom);
         }
 
         public double PseudoFrequency
