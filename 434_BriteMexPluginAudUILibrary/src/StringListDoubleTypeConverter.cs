@@ -33,12 +33,12 @@ namespace BriteMex.Plugin.Aud.UILibrary {
 			if (value == null) { throw GetConvertFromException(value); }
 
 			// Text is split on commas only, and each piece goes through Double.Parse with the
-			// current culture. An empty piece, as in "1,,2", or text that is not a number throws
+			// invariant culture. An empty piece, as in "1,,2", or text that is not a number throws
 			// FormatException. Null input throws before the split.
 			String[] split = ((String)value).Split(new char[] { ',' });
             Doublelist resultlist = new Doublelist();
 			foreach(var x in split) {
-			    resultlist.Add(Double.Parse(x));
+			    resultlist.Add(Double.Parse(x, CultureInfo.InvariantCulture));
 			}
 
             return resultlist;
@@ -57,7 +57,7 @@ namespace BriteMex.Plugin.Aud.UILibrary {
                     builder.Append(",");
                 }
                 first = false;
-		        builder.Append(x.ToString());
+		        builder.Append(x.ToString(CultureInfo.InvariantCulture));
 		    }
             return builder.ToString();
 		}
