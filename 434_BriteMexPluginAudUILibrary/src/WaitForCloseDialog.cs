@@ -50,15 +50,20 @@ namespace BriteMex.Plugin.Aud.UILibrary
         public static void ShowIt(IWin32Window kernelWindow)
         {
 
-            if (wfcd != null)
+            WaitForCloseDialog dialog;
+            lock (lockObject1)
             {
-                throw new InvalidOperationException("Dialog already shown");
+                if (wfcd != null)
+                {
+                    throw new InvalidOperationException("Dialog already shown");
+                }
+
+                wfcd = new WaitForCloseDialog(kernelWindow);
+                dialog = wfcd;
             }
 
-            wfcd = new WaitForCloseDialog(kernelWindow);
-
             // Not use on TopMost
-            wfcd.JalvetroShowDialogNonTopMost(kernelWindow);
+            dialog.JalvetroShowDialogNonTopMost(kernelWindow);
 
         }
 
@@ -180,8 +185,11 @@ namespace BriteMex.Plugin.Aud.UILibrary
             {
                 // ActualHeight and ActualWidth are only known once the window is loaded, which is
                 // why the centring is deferred to Loaded.
-                Top = y + (height - ActualHeight)/2;
-                Left = x + (width - ActualWidth)/2;
+                var fromDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
+                var origin = fromDevice.Transform(new System.Windows.Point(x, y));
+                var size = fromDevice.Transform(new System.Windows.Vector(width, height));
+                Top = origin.Y + (size.Y - ActualHeight)/2;
+                Left = origin.X + (size.X - ActualWidth)/2;
                 };
         }
     }
