@@ -260,6 +260,7 @@ namespace BriteMex.Plugin.Aud.UILibrary
                2);
             PrimaryTransformer.YInverse = true;
 
+            secondaryTransformer = null;
             if (YSecondaryOffset != null)
             {
                 // Subtracting the offset from both ends shifts the secondary dB scale by that
