@@ -220,7 +220,8 @@ namespace BriteMex.Plugin.Aud.UILibrary
                     mouseCrossVisible = value;
                     // Forced so the cross appears or disappears at once, even when the mouse has
                     // not moved.
-                    MouseUpdate(true);
+                    if (mouseMoveLayer != null)
+                        MouseUpdate(true);
                 }
             }
         }
