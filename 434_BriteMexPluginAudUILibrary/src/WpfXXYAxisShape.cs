@@ -333,7 +333,8 @@ namespace BriteMex.Plugin.Aud.UILibrary
         #endregion
 
         /// <summary>
-        /// Uses a public Clone method when the type has one; otherwise builds a new instance
+        /// Uses a public Clone method when the type has one; a boxed value type is returned as is;
+        /// otherwise builds a new instance
         /// through the parameterless constructor, which must exist, and copies every writable
         /// public property shallowly. A null argument throws here.
         /// </summary>
@@ -343,6 +344,9 @@ namespace BriteMex.Plugin.Aud.UILibrary
             var clone = t.GetMethod("Clone");
             if (clone != null)
                 return clone.Invoke(o, null);
+
+            if (t.IsValueType)
+                return o;
 
             Object newObject = Activator.CreateInstance(t);
 
