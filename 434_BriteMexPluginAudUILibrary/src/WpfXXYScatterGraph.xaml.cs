@@ -353,9 +353,12 @@ namespace BriteMex.Plugin.Aud.UILibrary
         {
             // The click position is taken relative to this control, not to the graph canvas,
             // before conversion to data coordinates.
-            Point point = PrimaryTransformer.Canvas2Data(e.GetPosition(this));
-            if (ClickAtLogicalPoint != null)
-                ClickAtLogicalPoint(point);
+            if (PrimaryTransformer != null)
+            {
+                Point point = PrimaryTransformer.Canvas2Data(e.GetPosition(this));
+                if (ClickAtLogicalPoint != null)
+                    ClickAtLogicalPoint(point);
+            }
 
             base.OnMouseLeftButtonDown(e);
         }
