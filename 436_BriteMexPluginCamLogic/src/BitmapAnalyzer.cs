@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.InteropServices;
 
 namespace BriteMex.Plugin.Cam.Logic
 {
@@ -96,6 +97,15 @@ namespace BriteMex.Plugin.Cam.Logic
             var rectangle = new Rectangle(firstColumn, firstRow, width, height);
             return bitmap.Clone(rectangle, bitmap.PixelFormat);
         }
-        private static Image GetImageFrom(Bitmap bitmap) { return Image.FromHbitmap(bitmap.GetHbitmap()); }
+        private static Image GetImageFrom(Bitmap bitmap)
+        {
+            var hbitmap = bitmap.GetHbitmap();
+            try { return Image.FromHbitmap(hbitmap); }
+            // Only Windows hands out a GDI handle here that DeleteObject frees; Mono's gdi32 has no
+            // DeleteObject.
+            finally { if (Environment.OSVersion.Platform == PlatformID.Win32NT) DeleteObject(hbitmap); }
+        }
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
     } // class
 } // namespace
