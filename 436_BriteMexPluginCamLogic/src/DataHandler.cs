@@ -503,7 +503,7 @@ namespace BriteMex.Plugin.Cam.Logic
 
         private static void FixOldAction(EarStates side, IAction oldOTOcamAction)
         {
-            if (oldOTOcamAction == null)
+            if (oldOTOcamAction == null || oldOTOcamAction.MeasurementData == null)
                 return;
 
             VideoOtoscopyData vo = (VideoOtoscopyData) oldOTOcamAction.MeasurementData;
