@@ -82,6 +82,10 @@ namespace BriteMex.Plugin.Cam.WebCamControls
             var bitmapImage = (BitmapImage)image.Source;
 
             var drawingVisual = DrawEverythingOn(bitmapImage, adorners, dateOfCapture, timeOfCapture, rightOrLeft, LeftXcoordinate, RightXcoordinate);
+            if (drawingVisual == null)
+            {
+                return;
+            }
 
             // The render target uses the pixel size at 96 DPI, so one drawing unit is one pixel
             // and marker coordinates line up.
