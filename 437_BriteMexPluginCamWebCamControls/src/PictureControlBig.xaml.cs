@@ -89,6 +89,7 @@ namespace BriteMex.Plugin.Cam.WebCamControls
             }
 
             CurrentMarkerId = null;
+            theContextMenu.Visibility = Visibility.Visible;
 
             removeAllMarkersMenuItem.IsEnabled = PictureState.HasMarker;
             removeMarkerMenuItem.Visibility = Visibility.Hidden;
