@@ -438,8 +438,9 @@ namespace BriteMex.Plugin.Cam.WebCamTm
             Image imageBig = this.PossiblyMakePictureBig(SelectedPictureControl, this.bigPictureControl);
             if (imageBig != null)
             {
-                // A second subscription on top of the one MakePictureBig may already have added
-                // when the picture is marked for edit.
+                // Removed first so it is not added on top of the one MakePictureBig may already
+                // have added when the picture is marked for edit.
+                imageBig.MouseLeftButtonDown -= PictureState.PossiblyAddMarker;
                 imageBig.MouseLeftButtonDown += PictureState.PossiblyAddMarker;
             }
         }
@@ -509,6 +510,11 @@ namespace BriteMex.Plugin.Cam.WebCamTm
         private Image MakePictureBig(PictureControlSmall pictureControl)
         {
             Image image = pictureControl.GetImageFromPictureControl();
+            if (image == null)
+            {
+                return null;
+            }
+
             // A new Image sharing the source is created because a WPF element can have only one
             // parent; the small control keeps its own Image.
             Image imageBig = new Image
