@@ -67,8 +67,9 @@ namespace BriteMex.Plugin.Cam.WebCamTm
 			// The guard flag keeps this subscription to one, because floating-window creation
 			// calls it as well.
 			ListenToPropertyChangedEvent();
-            // Subscribed on every Loaded with no matching unsubscribe, so a control loaded again
-            // handles each upgrade request once per load.
+            // Removed before being added, so a control loaded again still handles each upgrade
+            // request only once.
+            OTOcamMonitor.Instance.FirmwareUpgrade -= Instance_FirmwareUpgrade;
             OTOcamMonitor.Instance.FirmwareUpgrade += Instance_FirmwareUpgrade;
 			OTOcamMonitor.Instance.Init();
 			liveToolbarAndMenu.HelpAboutOTOcamVisible = OTOcamMonitor.Instance.CamConnectionState == OTOcamConnectionState.Connected;
