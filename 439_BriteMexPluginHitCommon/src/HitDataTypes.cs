@@ -42,7 +42,7 @@ namespace BriteMex.Plugin.Hit.Common
         FreeStyleTeleSweep = 268435456,
         FreeStyleFftAvg = 536870912,
         FreeStyleSingleTone = 1073741824,
-        FreeStyleInputOutput = Int32.MinValue,
+        FreeStyleInputOutput = 2147483648,
         FreeStyleLive = 4294967296,
         // optimal maximum gain (OSPL90 SPA output minus the RTS gain and level)
         OptMaxGainMin6 = 8589934592,
