@@ -46,8 +46,8 @@ namespace BriteMex.Plugin.Hit.HitFreeStyle
                 // Too narrow: the first child shrinks to leave the second its MinWidth, and the
                 // height follows the ratio, e.g. width 800, MinWidth 200 and ratio 0.6 give height
                 // 1000 capped at the constraint.
-                double availableWidth = constraint.Width - secondElement.MinWidth;
-                double newHeight = Math.Min((double)(availableWidth / ratio), constraint.Height);
+                double availableWidth = Math.Max(0.0, constraint.Width - secondElement.MinWidth);
+                double newHeight = (availableWidth > 0.0) ? Math.Min((double)(availableWidth / ratio), constraint.Height) : 0.0;
                 firstElement.Measure(new Size(availableWidth, newHeight));
                 desiredSize = firstElement.DesiredSize;
                 double remainingWidth = constraint.Width - desiredSize.Width;
