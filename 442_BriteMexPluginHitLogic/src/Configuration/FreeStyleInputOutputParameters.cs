@@ -23,9 +23,9 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
 			StartLevel = 50;
 			StopLevel = 90;
 			Frequency = StandardIoFrequency._1000_Hz;
-			// The constructor sets StepSize to 5, while the field and DefaultValue say 2, so a new
-			// instance always serializes its step size.
-			StepSize = 5;
+			// The constructor sets StepSize to 2, matching the field and DefaultValue, so a step
+			// size left out of the serialized data loads as the value that was saved.
+			StepSize = 2;
 		}
 
 		private const string stringTable = "BriteMex.Plugin.Hit.Logic.Configuration.InputOutputParametersStrings";
