@@ -109,6 +109,7 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
                     return;
                 }
                 this.hiTestType = value;
+                this.curveBrush = null;
                 this.Notify(MeasurementSettingsId.FreeStyleSetup, this);
             } 
 		}
