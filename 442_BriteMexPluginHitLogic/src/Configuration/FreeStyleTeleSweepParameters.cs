@@ -44,10 +44,10 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
 		private PointsPerOctave freqsPerOctave = PointsPerOctave._12;
 
 		/// <summary>
-		/// DefaultValue says 200 while the field starts at 125, so a fresh instance never equals
-		/// its declared default and its start frequency is always serialized.
+		/// DefaultValue matches the field's starting value of 125, so a start frequency equal
+		/// to that default is omitted when serialized and restored on reload.
 		/// </summary>
-		[TypeConverter( typeof( int ) ), DefaultValue( 200 ), GlobalizedProperty( nameof( StartFrequency ), Table = stringTable )]
+		[TypeConverter( typeof( int ) ), DefaultValue( 125 ), GlobalizedProperty( nameof( StartFrequency ), Table = stringTable )]
 		public int StartFrequency
 		{
 			get
