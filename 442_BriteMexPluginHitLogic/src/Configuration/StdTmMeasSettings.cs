@@ -41,8 +41,7 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
 
         /// <summary>
         /// Every child that has an event handler attached here passes its change notifications up
-        /// through this object. telecoilMaslParameters gets no handler, so its own changes are not
-        /// passed on.
+        /// through this object.
         /// </summary>
         public StdTmMeasSettings()
         {
@@ -55,6 +54,7 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
             fbParameters.OptionsChangedId += child_OptionsChangedId;
             thdParameters.OptionsChangedId += child_OptionsChangedId;
             telecoilParameters.OptionsChangedId += child_OptionsChangedId;
+            telecoilMaslParameters.OptionsChangedId += child_OptionsChangedId;
             einParameters.OptionsChangedId += child_OptionsChangedId;
             batteryDrainParameters.OptionsChangedId += child_OptionsChangedId;
             attackParameters.OptionsChangedId += child_OptionsChangedId;
@@ -82,10 +82,8 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
                 // reset to defaults.
                 if (value == this.hitStandard) return;
                 base.SetAndNotify(ref hitStandard, value, MeasurementSettingsId.HitStandard);
-                // The reset runs on Config.Instance.StdTmMeasSettings, not on this object. If this
-                // object is a clone or was created during deserialization, its own parameters keep
-                // their values.
-                Config.Instance.StdTmMeasSettings.Update(value);
+                // The reset runs on this object's own parameters.
+                this.Update(value);
             }
         }
 
@@ -404,8 +402,8 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
         }
 
         /// <summary>
-        /// Clone(this) comes from the base class. A clone does not reset its own parameters when
-        /// its HitStandard changes; see the HitStandard setter.
+        /// Clone(this) comes from the base class. A clone resets its own parameters when its
+        /// HitStandard changes; see the HitStandard setter.
         /// </summary>
         public override Object Clone()
         {
