@@ -273,6 +273,7 @@ namespace BriteMex.Plugin.Hit.Logic.Data
             DirectionalityAdaptation = source.DirectionalityAdaptation;
 			HitBoxCouplerMicSerialNumber = source.HitBoxCouplerMicSerialNumber;
 			ReferenceTestGain = source.ReferenceTestGain;
+			SpaOfOspl90ForRts = source.SpaOfOspl90ForRts;
 			Battery = source.Battery;
 			Coupler = source.Coupler;
 
