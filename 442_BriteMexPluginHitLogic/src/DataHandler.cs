@@ -2169,12 +2169,15 @@ namespace BriteMex.Plugin.Hit.Logic
                                     freqSweep => freqSweep.HitDataType == HitDataTypes.FrontSweep && freqSweep.Side == side).ToList();
                             logFrontErrorIfPresent(freqMeasurements);
                             // A directionality result needs exactly one front sweep for this side.
-                            // The call before this one throws on any other count, so Single here
-                            // cannot fail silently.
-                            FrequencyMeasurement curveFromResult = freqMeasurements.Single().Subtract(Instance.currentFrequencyMeasurement);
+                            // The call before this one logs any other count, and no result is
+                            // made then.
+                            if (freqMeasurements.Count == 1)
+                            {
+                                FrequencyMeasurement curveFromResult = freqMeasurements.Single().Subtract(Instance.currentFrequencyMeasurement);
 
-                            findDerivedFrequencyValues(curveFromResult, Instance.currentMeasurementSide, hitData.MeasCond.SpaFrequencies, hitData.DirectionalityAdaptation);
-                            singleValuesChanged = true;
+                                findDerivedFrequencyValues(curveFromResult, Instance.currentMeasurementSide, hitData.MeasCond.SpaFrequencies, hitData.DirectionalityAdaptation);
+                                singleValuesChanged = true;
+                            }
                         }
                         break;
 
@@ -2359,6 +2362,16 @@ namespace BriteMex.Plugin.Hit.Logic
                             Value = hitData.TelecoilMasl.Output
                         });
                     }
+                    if (!CommonConstants.IsNotANumber(hitData.SpaOfOspl90ForRts))
+                    {
+                        persistedSingleValues.Add(new SingleValueMeasurement
+                        {
+                            Side = side,
+                            HitDataType = HitDataTypes.REAR_TRANSMISSION_SUBSTITUTION,
+                            Value = hitData.SpaOfOspl90ForRts,
+                            SignalLevel = 90
+                        });
+                    }
 
                     foreach (FrequencyMeasurement meas in hitData.FrequencyMeasurements)
                     {
@@ -2383,7 +2396,7 @@ namespace BriteMex.Plugin.Hit.Logic
                 int numberOfFrontFreqSweeps = frontFreqSweeps.Count();
                 if (numberOfFrontFreqSweeps != 1)
                 {
-                    throw new ApplicationException(
+                    ((TraceBase)OdsTrace.Instance).WriteError(
                         "DataHandler says: I expected 1 front frequency sweep. The actual number was " +
                         numberOfFrontFreqSweeps + ".");
                 }
