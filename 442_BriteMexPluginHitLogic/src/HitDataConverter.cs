@@ -468,23 +468,23 @@ using System.Collections.Generic;
 
     internal static short ToDb10(double dB)
     {
-      // 65.3 dB is stored as 653. The cast to short truncates toward zero, and values beyond about
+      // 65.3 dB is stored as 653. The scaled value is rounded to the nearest step, and values beyond about
       // ±3276.7 dB wrap around on overflow instead of failing.
-      return (short)(CommonConstants.IsNotANumber(dB) ? notANumberTUInt16 : dB * 10.0);
+      return (short)(CommonConstants.IsNotANumber(dB) ? notANumberTUInt16 : Math.Round(dB * 10.0));
     }
 
 
     internal static short ToPct100(double pct)
     {
-      // 1.25 % is stored as 125. Fractions smaller than 0.01 % are truncated.
-      return (short)(CommonConstants.IsNotANumber(pct) ? notANumberTUInt16 : pct * 100.0);
+      // 1.25 % is stored as 125. Fractions smaller than 0.01 % are rounded.
+      return (short)(CommonConstants.IsNotANumber(pct) ? notANumberTUInt16 : Math.Round(pct * 100.0));
     }
 
 
     internal static short ToMa100(double mA)
     {
-      // 0.87 mA is stored as 87. Fractions smaller than 0.01 mA are truncated.
-      return (short)(CommonConstants.IsNotANumber(mA) ? notANumberTUInt16 : mA * 100.0);
+      // 0.87 mA is stored as 87. Fractions smaller than 0.01 mA are rounded.
+      return (short)(CommonConstants.IsNotANumber(mA) ? notANumberTUInt16 : Math.Round(mA * 100.0));
     }
 
 
