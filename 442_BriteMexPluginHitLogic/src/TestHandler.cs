@@ -579,8 +579,8 @@ namespace BriteMex.Plugin.Hit.Logic
 
         private void ConnectThread(object thisObject)
         {
-            // A fire that overlaps one already running returns at once. The first fire stops the
-            // timer, so connection is attempted once and the timer is not rearmed.
+            // A fire that overlaps one already running returns at once. Each fire pauses the
+            // timer while it runs and rearms it afterwards, so connection is retried.
             lock (this.timer)
             {
                 if (this.insideConnectThread)
@@ -607,7 +607,11 @@ namespace BriteMex.Plugin.Hit.Logic
             }
             finally
             {
-                this.insideConnectThread = false;
+                lock (this.timer)
+                {
+                    this.insideConnectThread = false;
+                    this.timer.Change(500, 500);
+                }
             }
         }
 
@@ -1742,7 +1746,7 @@ namespace BriteMex.Plugin.Hit.Logic
 
                     case HiTestTypes.SpaOfOspl90ForRts:
                         DataHandler.Instance.BeginTest(handler.testRunEarState, this.testRunHitStandard, HiTestTypes.SpaOfOspl90ForRts,
-                                                       this.testRunOsplParameters.SignalLevel, new double[] { 1000, 1600, 2500 }, NoValue, 0, null);
+                                                       RtsAdjustmentLevel, new double[] { 1000, 1600, 2500 }, NoValue, 0, null);
                         device.StartSweepAvg(90,
                                              Converter.ToHitBoxTransducer(handler.CurrentHiTestType),
                                              new List<double> { 1000, 1600, 2500 },
