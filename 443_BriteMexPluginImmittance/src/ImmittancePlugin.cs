@@ -200,9 +200,10 @@ namespace BriteMex.Plugin.Immittance
             GetGlobalValueNotification n = new GetGlobalValueNotification(GlobalValue.Application, null);
             this.Service.NotificationEngine.Execute(n);
             string path = (string)n.Value;
-            // The combined path is not assigned, so the returned path is the application value
-            // unchanged.
-            Path.Combine(path, ResourceStrings.ImmittanceOTOflex);
+            // The returned path is the plugin subfolder of the application value. It is created
+            // if missing, because the legacy import writes its files into it.
+            path = Path.Combine(path, ResourceStrings.ImmittanceOTOflex);
+            Directory.CreateDirectory(path);
             return path;
         }
 
