@@ -422,6 +422,14 @@ namespace BriteMex.Plugin.Aud.Logic
                     OdsTrace.Instance.WriteError("Scan thread #" +
                         Thread.CurrentThread.ManagedThreadId.ToString(CultureInfo.InvariantCulture) +
                         " ERROR! " + ex.Message);
+                    lock (_foundPortOptions.SyncRoot)
+                    {
+                        if (_stillScanning && --_queueLength == 0)
+                        {
+                            _stillScanning = false;
+                            _scanComplete.Set();
+                        }
+                    }
                 }
                 OdsTrace.Instance.WriteVerbose("Scan thread #" +
                     Thread.CurrentThread.ManagedThreadId.ToString(CultureInfo.InvariantCulture) +
