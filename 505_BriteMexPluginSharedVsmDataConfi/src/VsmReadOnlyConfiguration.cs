@@ -1126,8 +1126,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.Configuration
 	public abstract class BaseCurve :  CollectionBase, IToneAudiogramCurve
 	{
 		/// <summary>
-		/// Casts every entry to TonePoint; if the list holds items of another type, such as this
-		/// file's Point, the cast throws instead of returning false.
+		/// Entries that are not a TonePoint, such as this file's Point, are skipped.
 		/// </summary>
 		bool IToneAudiogramCurve.AnyVisiblePoints
 		{
@@ -1135,7 +1134,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.Configuration
 			{
 				foreach (Object o in base.List)
 				{
-					if (((BriteMex.Plugin.Shared.Vsm.Data.StateStore.TonePoint)o).Visible)
+					BriteMex.Plugin.Shared.Vsm.Data.StateStore.TonePoint tonePoint = o as BriteMex.Plugin.Shared.Vsm.Data.StateStore.TonePoint;
+					if (tonePoint != null && tonePoint.Visible)
 					{
 						return true;
 					}
