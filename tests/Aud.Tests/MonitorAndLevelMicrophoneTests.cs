@@ -25,5 +25,26 @@ namespace Aud.Tests
                     Assert.IsNotNull(form);
             }
         }
+
+        /// <summary>The window closed with its close button opens again when it is asked for.</summary>
+        [Test]
+        public void TheWindowClosedByTheUserOpensAgain()
+        {
+            using (var k = new AudJobKernel())
+            {
+                IMeasurementSettings settings;
+                k.Service.Audiometer.GetMeasurementSettings(out settings);
+                var handler = MonitorAndLevelHandler.Instance;
+                handler.UpdateControls(k.Service.Configuration);
+                handler.UpdateControls(settings, new MeasurementSettings(settings));
+                handler.DialogShown = true;
+                System.Linq.Enumerable.Single(System.Linq.Enumerable.OfType<MonitorAndLevelForm>(System.Windows.Forms.Application.OpenForms)).Close();
+
+                handler.DialogShown = true;
+
+                Assert.IsTrue(handler.DialogShown);
+                handler.DialogShown = false;
+            }
+        }
     }
 }
