@@ -121,7 +121,7 @@ namespace BriteMex.Plugin.Aud.UI
             {
                 if (this.Size.Width > 0)
                 {
-                    if (this.Size.Width > 0)
+                    if (this.Size.Height > 0)
                     {
                         if (myBrush == null)
                         {
