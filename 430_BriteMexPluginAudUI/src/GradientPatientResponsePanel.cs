@@ -118,6 +118,7 @@ namespace BriteMex.Plugin.Aud.UI
                         toColor,
                         mode);
                     graphics.FillRectangle(myBrush, this.ClientRectangle);
+                    myBrush.Dispose();
                 }
         }
 
@@ -140,9 +141,11 @@ namespace BriteMex.Plugin.Aud.UI
                         toColor,
                         mode);
                     graphics.FillRectangle(myBrush, clientRectLeft);
+                    myBrush.Dispose();
 
                     myBrush = new LinearGradientBrush(clientRectRight, calculator.ColorToTheRight, toColor, mode);
                     graphics.FillRectangle(myBrush, clientRectRight);
+                    myBrush.Dispose();
                 }
         }
 
