@@ -332,6 +332,7 @@ namespace BriteMex.Plugin.Aud.UI
         {
             if (disposing)
             {
+                ((IMeasurementDevice)audiometer).ConnectedChanged -= audiometer_ConnectedChanged;
                 if (components != null)
                 {
                     components.Dispose();
