@@ -19,6 +19,7 @@ namespace BriteMex.Plugin.Aud.UI
 
         private ABLBView ablbView;
         private IConfiguration config;
+        private readonly IAudioDevice audiometer;
         private string helpNamespace;
         private string helpKeyword;
 
@@ -48,7 +49,8 @@ namespace BriteMex.Plugin.Aud.UI
 
             // The audiometer keeps a reference to this handler, so the warning text follows every
             // settings change for as long as it stays subscribed.
-            service.Audiometer.MeasurementSettingsChanged += audiometer_MeasurementSettingsChanged;
+            audiometer = service.Audiometer;
+            audiometer.MeasurementSettingsChanged += audiometer_MeasurementSettingsChanged;
 
             testModalityHelpProvider = new TestModalityHelpProvider(this, TM.ABLB, service.Audiometer);
             // Runs last so the child controls it is given already exist.
@@ -203,6 +205,7 @@ namespace BriteMex.Plugin.Aud.UI
         {
             if (disposing)
             {
+                audiometer.MeasurementSettingsChanged -= audiometer_MeasurementSettingsChanged;
                 if (components != null)
                 {
                     components.Dispose();
