@@ -18,6 +18,7 @@ namespace BriteMex.Plugin.Aud.UI
         public readonly IAudiometerPanelLipRead AudiometerPanel;
         private WPFHostView<WpfLipReadView> _lipReadView;
         private readonly TestModalityHelpProvider testModalityHelpProvider;
+        private readonly IAudioDevice _audiometer;
         private IContainer components;
         private WpfHost<AudiometerPanelWpf> containsAudiometerPanel;
         private Panel containsView;
@@ -30,6 +31,7 @@ namespace BriteMex.Plugin.Aud.UI
             InitializeComponent();
             AutoScrollMinSize = DpiTools.Instance.GetDpiScaledMinScrollSize();
             _lipReadView = new WPFHostView<WpfLipReadView>(audiometer, config) { Dock = DockStyle.Fill };
+            _audiometer = audiometer;
             audiometer.MeasurementSettingsChanged += new EventHandler<MeasurementSettingsEventArgs>(audiometer_MeasurementSettingsChanged);
             testModalityHelpProvider = new TestModalityHelpProvider(this, TM.LIPREAD, audiometer);
             testModalityHelpProvider.SetHelp(Controls);
@@ -88,6 +90,10 @@ namespace BriteMex.Plugin.Aud.UI
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                _audiometer.MeasurementSettingsChanged -= audiometer_MeasurementSettingsChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
