@@ -19,6 +19,7 @@ namespace BriteMex.Plugin.Aud.UI
         public readonly IAudiometerPanelQuickSIN AudiometerPanel;
         private WPFHostView<WPFQuickSINView> _quickSINView;
         private readonly TestModalityHelpProvider testModalityHelpProvider;
+        private readonly IAudioDevice _audiometer;
         private IContainer components;
         private WpfHost<AudiometerPanelWpf> containsAudiometerPanel;
         private Panel containsView;
@@ -31,6 +32,7 @@ namespace BriteMex.Plugin.Aud.UI
             InitializeComponent();
             AutoScrollMinSize = DpiTools.Instance.GetDpiScaledMinScrollSize();
             _quickSINView = new WPFHostView<WPFQuickSINView>(audiometer, config) { Dock = DockStyle.Fill };
+            _audiometer = audiometer;
             audiometer.MeasurementSettingsChanged += new EventHandler<MeasurementSettingsEventArgs>(audiometer_MeasurementSettingsChanged);
             testModalityHelpProvider = new TestModalityHelpProvider(this, TM.QuickSIN, audiometer);
             testModalityHelpProvider.SetHelp(Controls);
@@ -110,6 +112,10 @@ namespace BriteMex.Plugin.Aud.UI
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                _audiometer.MeasurementSettingsChanged -= audiometer_MeasurementSettingsChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
