@@ -20,6 +20,7 @@ namespace BriteMex.Plugin.Aud.UI
         public readonly IAudiometerPanelSpeech AudiometerPanel;
         private readonly WPFHostView<WpfSpeechView> _speechView;
         private readonly TestModalityHelpProvider testModalityHelpProvider;
+        private readonly IAudioDevice _audiometer;
         private IContainer components;
         private WpfHost<AudiometerPanelWpf> containsAudiometerPanel;
         private Panel containsView;
@@ -32,6 +33,7 @@ namespace BriteMex.Plugin.Aud.UI
             // The view's commands (store, play, ...) leave through this control's Command event.
             _speechView.Command += (sender, e) => OnCommand(e);
             _speechView.CommandRequest += (sender, e) => OnCommand(e);
+            _audiometer = audiometer;
             audiometer.MeasurementSettingsChanged += audiometer_MeasurementSettingsChanged;
             testModalityHelpProvider = new TestModalityHelpProvider(this, TM.Speech, audiometer);
             testModalityHelpProvider.SetHelp(Controls);
@@ -100,6 +102,10 @@ namespace BriteMex.Plugin.Aud.UI
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                _audiometer.MeasurementSettingsChanged -= audiometer_MeasurementSettingsChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
