@@ -13,6 +13,10 @@ namespace BriteMex.Plugin.Aud.UI
         /// <param name="disposing">マネージ リソースを破棄する場合は true を指定し、その他の場合は false を指定します。</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                audiometer.MeasurementSettingsChanged -= audiometer_MeasurementSettingsChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

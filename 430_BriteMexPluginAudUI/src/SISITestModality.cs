@@ -15,6 +15,7 @@ namespace BriteMex.Plugin.Aud.UI
         private readonly SISIView sisiView;
         private readonly IAudiometerPanelSISI audiometerPanelSISI;
         private readonly TestModalityHelpProvider testModalityHelpProvider;
+        private readonly IAudioDevice audiometer;
 
         public SISITestModality(IAudioDevice audiometer, ISISIMeasurementSettings sisiMeasurementSettings, IToneSymbolProvider symbolProvider, IConfiguration config)
         {
@@ -36,6 +37,7 @@ namespace BriteMex.Plugin.Aud.UI
             // Forwarded with the view as sender, unlike CommandRequest, which is re-raised with
             // this control as sender.
             this.sisiView.Command += (s, args) => this.Command(s, args);
+            this.audiometer = audiometer;
             audiometer.MeasurementSettingsChanged += audiometer_MeasurementSettingsChanged;
             // Kept after all Controls.Add calls so the collection passed to SetHelp already holds
             // both panels.
