@@ -301,6 +301,7 @@ namespace BriteMex.Plugin.Aud.UILibrary.Graph
 
             _primaryTransformer = new WpfXYTransformer(nxmin, nxmax, nymin, nymax) { YInverse = false };
 
+            _secondaryTransformer = null;
             if (YSecondaryOffset != null)
             {
                 if (YAxisSecondaryValues != null)
