@@ -608,7 +608,8 @@ namespace BriteMex.WpfGraph
 		}
 
 		/// <summary>
-		/// Uses a public Clone method when the type has one. Otherwise it needs a public
+		/// Uses a public Clone method when the type has one; a boxed value type is returned as
+		/// is. Otherwise it needs a public
 		/// parameterless constructor, which Activator.CreateInstance throws without, and it copies
 		/// writable public properties shallowly.
 		/// </summary>
@@ -619,6 +620,10 @@ namespace BriteMex.WpfGraph
 			if (m != null)
 			{
 				return m.Invoke(o, null);
+			}
+			if (t.IsValueType)
+			{
+				return o;
 			}
 			Object clone = Activator.CreateInstance(t);
 			var properties = t.GetProperties();
