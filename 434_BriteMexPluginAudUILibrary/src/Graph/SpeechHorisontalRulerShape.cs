@@ -172,7 +172,8 @@ namespace BriteMex.Plugin.Aud.UILibrary.Graph
 		}
 
 		/// <summary>
-		/// Calls a public Clone method if there is one. Otherwise it needs a parameterless
+		/// Calls a public Clone method if there is one; a boxed value type is returned as is.
+		/// Otherwise it needs a parameterless
 		/// constructor and copies only the writable public properties, so this is a shallow copy.
 		/// </summary>
 		object CloneObject(object o)
@@ -182,6 +183,10 @@ namespace BriteMex.Plugin.Aud.UILibrary.Graph
 			if (mi != null)
 			{
 				return mi.Invoke(o, null);
+			}
+			else if (t.IsValueType)
+			{
+				return o;
 			}
 			else
 			{
