@@ -181,6 +181,10 @@ namespace BriteMex.Plugin.Cam.WebCamControls
             var layer = AdornerLayer.GetAdornerLayer(Picture);
 
             DrawingVisual drawingVisual = ClipboardUtil.DrawEverythingOn(bitmapImage, layer, DateOfCapture, TimeOfCapture, PictureState.RightOrLeft, 0, ClipboardUtil.RightXcoordinate);
+            if (drawingVisual == null)
+            {
+                return;
+            }
 
             var renderTargetBitmap = new RenderTargetBitmap(
                 bitmapImage.PixelWidth,
