@@ -5,6 +5,7 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Cam;
 using BriteMex.Plugin.Cam.Common;
 using BriteMex.Plugin.Cam.Logic;
+using IxbeVel.MeasurementMetaData.Interface;
 using NorsaVel.NoahDataTypeCodes;
 using NUnit.Framework;
 
@@ -96,6 +97,31 @@ namespace Cam.Tests
 
             Assert.AreEqual(1, warnings);
             Assert.IsFalse(DataHandler.Instance.IsEditing(EarStates.L));
+        }
+
+        static void AnswerWithAnOldSessionWithoutData(object sender, NotificationEventArgs e)
+        {
+            var list = e.Notification as GetActionListNotification;
+            if (list == null || list.DataType != DataType.UniversalFileExtension)
+                return;
+            var time = new DateTime(2009, 3, 2, 9, 0, 0);
+            var actionData = new ActionData(new ActionId(DataType.UniversalFileExtension, time), time, 0, 0, BriteMex.Data.VideoOtoscopy_0.OldOTOcamData.OldOTOcamDataModuleShortId, 0, time, "", null);
+            list.Response(new IAction[] {new BriteMex.Plugin.Action(actionData, null)});
+        }
+
+        [Test]
+        public void AnOldSessionWithoutDataCountsAsNoSession()
+        {
+            var plugin = new CamPlugin();
+            plugin.SendNotification += AnswerWithAnOldSessionWithoutData;
+            try
+            {
+                Assert.IsFalse(DataHandler.Instance.GetActionsFromKernel());
+            }
+            finally
+            {
+                plugin.SendNotification -= AnswerWithAnOldSessionWithoutData;
+            }
         }
     }
 }
