@@ -504,11 +504,14 @@ namespace BriteMex.Plugin.Aud.UILibrary
           protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
           {
               // Converts the click to data units (frequency, dB) through the primary transformer.
-              // It throws if no setup has run yet.
-              Point p = PrimaryTransformer.Canvas2Data(e.GetPosition(this));
+              // Before setup has run there is none, and the click is not passed on.
+              if (PrimaryTransformer != null)
+              {
+                  Point p = PrimaryTransformer.Canvas2Data(e.GetPosition(this));
 
-              if(ClickAtLogicalPoint != null)
-                  ClickAtLogicalPoint(p);
+                  if(ClickAtLogicalPoint != null)
+                      ClickAtLogicalPoint(p);
+              }
               
               base.OnMouseLeftButtonDown(e);
           }
