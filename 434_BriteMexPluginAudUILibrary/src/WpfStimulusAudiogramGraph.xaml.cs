@@ -114,7 +114,8 @@ namespace BriteMex.Plugin.Aud.UILibrary
 
         void wpfGraph_MouseUpdate(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            MouseUpdate();
+            if (mouseMoveLayer != null)
+                MouseUpdate();
         }
 
 
