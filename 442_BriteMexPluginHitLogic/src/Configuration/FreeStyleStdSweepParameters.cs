@@ -40,11 +40,11 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
         }
 
         /// <summary>
-        /// The DefaultValue of 200 differs from the field's starting value of 125, so a designer or
-        /// serializer that relies on DefaultValue treats 125 as a changed value.
+        /// DefaultValue matches the field's starting value of 125, so a start frequency equal
+        /// to that default is omitted when serialized and restored on reload.
         /// </summary>
         [TypeConverter(typeof(int))]
-        [DefaultValue(200)]
+        [DefaultValue(125)]
         [GlobalizedProperty("StartFrequency", Table = stringTable)]
         public int StartFrequency
         {
