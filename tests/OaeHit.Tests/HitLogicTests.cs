@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Xml.Serialization;
 using BriteMex.Drivers.AuricalHit;
 using BriteMex.Plugin.Hit.Logic;
 using BriteMex.Plugin.Hit.Logic.Configuration;
@@ -46,6 +47,26 @@ namespace OaeHit.Tests
             Assert.AreEqual("Pink Noise", sound.Title);
             Assert.IsTrue(File.Exists(sound.SoundFilename), sound.SoundFilename);
             StringAssert.StartsWith("Pink Noise: ", parameters.ToShortString());
+        }
+
+        /// <summary>Saves settings as XML (as the program keeps them) and loads them again.</summary>
+        static T SavedAndLoaded<T>(T settings)
+        {
+            var serializer = new XmlSerializer(typeof(T));
+            var text = new StringWriter();
+            serializer.Serialize(text, settings);
+            return (T)serializer.Deserialize(new StringReader(text.ToString()));
+        }
+
+        /// <summary>
+        /// Job: a free-style input/output setup with step size 2 is saved and loaded again: it keeps
+        /// step size 2 (2 is the default, so it is not written, and the loaded setup starts at 2).
+        /// </summary>
+        [Test]
+        public void FreeStyleInputOutputStepSizeTwoSurvivesSaveAndLoad()
+        {
+            var parameters = new FreeStyleInputOutputParameters { StepSize = 2 };
+            Assert.AreEqual(2, SavedAndLoaded(parameters).StepSize);
         }
     }
 }
