@@ -68,5 +68,18 @@ namespace OaeHit.Tests
             var parameters = new FreeStyleInputOutputParameters { StepSize = 2 };
             Assert.AreEqual(2, SavedAndLoaded(parameters).StepSize);
         }
+
+        /// <summary>
+        /// Job: free-style telecoil and standard sweeps from 200 Hz are saved and loaded again: they
+        /// still start at 200 Hz, not at the 125 Hz that a new sweep starts at.
+        /// </summary>
+        [Test]
+        public void FreeStyleSweepsFrom200HzSurviveSaveAndLoad()
+        {
+            var teleSweep = new FreeStyleTeleSweepParameters { StartFrequency = 200 };
+            Assert.AreEqual(200, SavedAndLoaded(teleSweep).StartFrequency);
+            var stdSweep = new FreeStyleStdSweepParameters { StartFrequency = 200 };
+            Assert.AreEqual(200, SavedAndLoaded(stdSweep).StartFrequency);
+        }
     }
 }
