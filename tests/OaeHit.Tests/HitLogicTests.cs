@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml.Serialization;
 using BriteMex.Drivers.AuricalHit;
 using BriteMex.Plugin.Hit.Logic;
+using BriteMex.Plugin.Hit.Common;
 using BriteMex.Plugin.Hit.Logic.Configuration;
 using NUnit.Framework;
 
@@ -80,6 +81,26 @@ namespace OaeHit.Tests
             Assert.AreEqual(200, SavedAndLoaded(teleSweep).StartFrequency);
             var stdSweep = new FreeStyleStdSweepParameters { StartFrequency = 200 };
             Assert.AreEqual(200, SavedAndLoaded(stdSweep).StartFrequency);
+        }
+
+        /// <summary>
+        /// Job: the settings screen edits its own standard test settings: picking IEC there puts the
+        /// IEC defaults into those settings (the OSPL90 sweep runs again by default), and turning the
+        /// telecoil MASL run on or off there is passed on to their listeners.
+        /// </summary>
+        [Test]
+        public void StandardTestSettingsTakeTheirOwnStandardsDefaultsAndPassOnMaslChanges()
+        {
+            var settings = new StdTmMeasSettings();
+            settings.OsplFreqRespParameters.RunAsDefault = false;
+            settings.HitStandard = SupportedHitStandard.Iec;
+            Assert.IsTrue(settings.OsplFreqRespParameters.RunAsDefault);
+            settings.HitStandard = SupportedHitStandard.Ansi;
+
+            int changes = 0;
+            settings.OptionsChangedId += (sender, e) => changes++;
+            settings.TelecoilMaslParameters.RunTelecoilForMaslAsDefault = !settings.TelecoilMaslParameters.RunTelecoilForMaslAsDefault;
+            Assert.AreEqual(1, changes);
         }
     }
 }
