@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
@@ -5,6 +6,7 @@ using BriteMex.Drivers.AuricalHit;
 using BriteMex.Plugin.Hit.Logic;
 using BriteMex.Plugin.Hit.Common;
 using BriteMex.Plugin.Hit.Logic.Configuration;
+using BriteMex.Plugin.Hit.Logic.Data;
 using NUnit.Framework;
 
 namespace OaeHit.Tests
@@ -101,6 +103,17 @@ namespace OaeHit.Tests
             settings.OptionsChangedId += (sender, e) => changes++;
             settings.TelecoilMaslParameters.RunTelecoilForMaslAsDefault = !settings.TelecoilMaslParameters.RunTelecoilForMaslAsDefault;
             Assert.AreEqual(1, changes);
+        }
+
+        /// <summary>
+        /// Job: the copy of a side's HIT data that a finished test saves keeps the SPA of the OSPL90
+        /// measured for the RTS.
+        /// </summary>
+        [Test]
+        public void CopyOfTheHitDataKeepsTheSpaOfOspl90ForRts()
+        {
+            var hitData = new HitData(9651, new DateTime(2026, 3, 4, 9, 0, 0)) { SpaOfOspl90ForRts = 112.5 };
+            Assert.AreEqual(112.5, ((HitData)hitData.Clone()).SpaOfOspl90ForRts);
         }
     }
 }
