@@ -2,6 +2,7 @@ using System;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Hit;
 using BriteMex.Plugin.Hit.Logic.Data;
+using BriteMex.Data.RemHit.Hit200_2;
 using IxbeVel.MeasurementMetaData.Interface;
 using NorsaVel.NoahDataTypeCodes;
 using NUnit.Framework;
@@ -33,6 +34,21 @@ namespace OaeHit.Tests
             using (var plugin = new HitPlugin())
             {
                 Assert.IsNull(plugin.ToNoah(new Action(ActionDataOf(DataType.Audiogram), new HiData())));
+            }
+        }
+
+        /// <summary>
+        /// Job: a battery current of 0.29 mA goes to Noah as 29 hundredths of a mA (0.29 * 100 is
+        /// 28.999..., which a cast alone cuts to 28).
+        /// </summary>
+        [Test]
+        public void BatteryCurrentGoesToNoahInWholeHundredthsOfAMilliampere()
+        {
+            var hitData = new HitData(9651, new DateTime(2026, 3, 4, 9, 0, 0)) { BatteryCurrent = 0.29 };
+            using (var plugin = new HitPlugin())
+            {
+                NoahAction noah = plugin.ToNoah(new Action(ActionDataOf(DataType.NOAH_DATATYPECODE_HIT_DATA_LEFT_EAR), hitData));
+                Assert.AreEqual(29, ((HitSession)noah.PublicData).Battery[0].BatCrv[0].Current);
             }
         }
     }
