@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Xml.Serialization;
 using BriteMex.Plugin.Aud;
@@ -80,6 +81,23 @@ namespace Aud.Tests
             persisted.PluginConfiguration = Load(typeof(PluginConfiguration), xml);
 
             Assert.AreEqual(expected, ((IConfiguration)configuration).PluginConfiguration.LookPatientInTheEye);
+        }
+
+        [Test]
+        public void OnStoreFrequencyTurnedOffIsSavedAndLoaded()
+        {
+            var persisted = (IPersistConfiguration)configuration;
+            var tone = (ToneMeasurementSettings)persisted.ToneMeasurementSettings;
+            tone.FrequencyShift.TestTypeThrMcl.OnStoreFrequenciesBC.Frequency1000 = false;
+            string xml = Save(tone);
+
+            ((IDisposable)configuration).Dispose();
+            configuration = new Configuration();
+            persisted = (IPersistConfiguration)configuration;
+            persisted.ToneMeasurementSettings = Load(typeof(ToneMeasurementSettings), xml);
+
+            tone = (ToneMeasurementSettings)persisted.ToneMeasurementSettings;
+            Assert.IsFalse(tone.FrequencyShift.TestTypeThrMcl.OnStoreFrequenciesBC.Frequency1000);
         }
     }
 }
