@@ -99,5 +99,19 @@ namespace Aud.Tests
             tone = (ToneMeasurementSettings)persisted.ToneMeasurementSettings;
             Assert.IsFalse(tone.FrequencyShift.TestTypeThrMcl.OnStoreFrequenciesBC.Frequency1000);
         }
+
+        [Test]
+        public void FrequencyRangeEnteredInGridLeavesTheDefaultsAlone()
+        {
+            var phone = TypeDescriptor.GetProperties(typeof(FrequencyRanges))["Phone"];
+            var defaultRange = (FrequencyRangeSelection)((DefaultValueAttribute)phone.Attributes[typeof(DefaultValueAttribute)]).Value;
+            var ranges = ((GeneralMeasurementSettings)((IPersistConfiguration)configuration).GeneralMeasurementSettings).FrequencyRanges;
+
+            ranges.Phone = (FrequencyRangeSelection)phone.Converter.ConvertFrom("250 .. 8000 Hz");
+
+            Assert.AreEqual(250, ranges.Phone.MinValue);
+            Assert.AreEqual(125, defaultRange.MinValue);
+            Assert.AreEqual(20000, defaultRange.MaxValue);
+        }
     }
 }
