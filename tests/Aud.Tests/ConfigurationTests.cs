@@ -113,5 +113,18 @@ namespace Aud.Tests
             Assert.AreEqual(125, defaultRange.MinValue);
             Assert.AreEqual(20000, defaultRange.MaxValue);
         }
+
+        [Test]
+        public void SpeakerNameUndefinedIsKeptForFrontSockets()
+        {
+            var names = ((GeneralViewOptions)((IPersistConfiguration)configuration).GeneralViewOptions).SpeakerNames;
+            var undefined = names.Socket3;
+
+            names.Socket1 = undefined;
+            names.Socket2 = undefined;
+
+            Assert.AreEqual(undefined, names.Socket1);
+            Assert.AreEqual(undefined, names.Socket2);
+        }
     }
 }
