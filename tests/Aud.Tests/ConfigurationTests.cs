@@ -126,5 +126,17 @@ namespace Aud.Tests
             Assert.AreEqual(undefined, names.Socket1);
             Assert.AreEqual(undefined, names.Socket2);
         }
+
+        [Test]
+        public void BekesyPulsedSetThroughConfigurationNotifies()
+        {
+            var bekesy = ((IConfiguration)configuration).BekesyMeasurementSettings;
+            var notified = false;
+            ((BekesyMeasurementSettings)bekesy).OptionsChanged += (sender, e) => notified = true;
+
+            bekesy.Pulsed = !bekesy.Pulsed;
+
+            Assert.IsTrue(notified);
+        }
     }
 }
