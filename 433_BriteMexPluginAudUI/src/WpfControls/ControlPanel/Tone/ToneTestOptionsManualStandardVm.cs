@@ -34,10 +34,10 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone
 
         public override void UpdateViews(IAudioMeasurement audiogram)
         {
-            // The Apply state is not recomputed here, so it stays as of the last UpdateControl or
-            // Apply until the configuration is next updated.
+            // The Apply state is recomputed here against the new measurement.
             _audioMeasurement = audiogram;
             SetCurrentSelection();
+            _isApplyEnabled = CheckIfApplyEnabled();
         }
 
         public override void UpdateControl(Suite.Plugin.Aud.Data.Configuration.IConfiguration config)
