@@ -410,7 +410,9 @@ namespace BriteMex.Plugin.Aud.UI
 			multiSpeakerPanel.UpdateControl(configParam);
 
 			// Trigger change events.
-			ViewModel.PanelSetup = configParam.PluginConfiguration.EasyControlPanelsSetup.PediatricSetup;
+			PanelSetup = configParam.PluginConfiguration.EasyControlPanelsSetup.PediatricSetup;
+			PanelSetup.FillEmptyLists();
+			ViewModel.PanelSetup = PanelSetup;
 
 			vraPanel.Visibility = configParam.PluginConfiguration.PediatricConfiguration.IsVraDeviceAnimatronic ? Visibility.Visible : Visibility.Collapsed;
 		}
