@@ -69,6 +69,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
             graph.UpdateLayout();
             var bitmap = WpfHelper.GetImage(graph, 1.0);
             e.Graphics.DrawImage(bitmap, e.ClipRectangle);
+            bitmap.Dispose();
         }
 
         public override string OptionsType
