@@ -50,6 +50,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
             graph.UpdateLayout();
             var bitmap = WpfHelper.GetImage(graph, 1.0);
             e.Graphics.DrawImage(bitmap, e.ClipRectangle);
+            bitmap.Dispose();
         }
 #region Local Data Settting
 
