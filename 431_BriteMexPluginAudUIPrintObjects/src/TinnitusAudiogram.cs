@@ -60,6 +60,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
             graph.UpdateLayout();
             var bitmap = graph.GetImage(1.0);
             e.Graphics.DrawImage(bitmap, e.ClipRectangle);
+            bitmap.Dispose();
         }
 
         void Graph_LayoutUpdated(object sender, EventArgs e)
