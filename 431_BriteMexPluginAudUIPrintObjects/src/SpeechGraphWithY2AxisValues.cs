@@ -95,6 +95,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
             int deltaY = (int)((e.ClipRectangle.Height - wpfSpeechGraph.ActualHeight) / 2);
 
             e.Graphics.DrawImage(graphBitmap, new System.Drawing.Point(deltaX, deltaY));
+            graphBitmap.Dispose();
         }
 
         protected override void SetValue(string[,] attributes)
