@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Windows.Forms;
 using BriteMex.Plugin.Aud;
 using BriteMex.Plugin.Aud.UI;
 using NUnit.Framework;
@@ -38,7 +40,7 @@ namespace Aud.Tests
                 handler.UpdateControls(k.Service.Configuration);
                 handler.UpdateControls(settings, new MeasurementSettings(settings));
                 handler.DialogShown = true;
-                System.Linq.Enumerable.Single(System.Linq.Enumerable.OfType<MonitorAndLevelForm>(System.Windows.Forms.Application.OpenForms)).Close();
+                Application.OpenForms.OfType<MonitorAndLevelForm>().Single().Close();
 
                 handler.DialogShown = true;
 

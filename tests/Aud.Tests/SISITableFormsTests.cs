@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using BriteMex.Plugin.Aud;
@@ -38,7 +39,7 @@ namespace Aud.Tests
             return sisi;
         }
 
-        private static System.Collections.Generic.IEnumerable<SISIValue> Rows(Control parent)
+        private static IEnumerable<SISIValue> Rows(Control parent)
         {
             foreach (Control c in parent.Controls)
             {
