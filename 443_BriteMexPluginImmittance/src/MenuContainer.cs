@@ -172,10 +172,12 @@ namespace BriteMex.Plugin.Immittance
             thresholdToolStrip1 = null;
             etfpToolStrip1 = null;
             decayToolStrip1 = null;
-			// Only DataChanged is removed; the ConnectionStateChanged handler stays attached to
-			// the service.
+			// Both service handlers are removed so the service no longer references this form.
 			if (disposing && (this.localService != null))
+			{
 				this.localService.DataChanged -= new EventHandler(this.DataChanged);
+				this.localService.ConnectionStateChanged -= this.localService_ConnectionStateChanged;
+			}
 			this.localService = null;
             base.Dispose(disposing);
         }
