@@ -87,15 +87,27 @@ namespace BriteMex.Plugin.Immittance.ImmittanceSettings
         }
 
         /// <summary>
-        /// Takes the same signature as the call inside it.
+        /// Reports the state last put: first time until PutWindowState has been called, then the
+        /// stored rectangle and maximized flag. The state is kept in memory only.
         /// </summary>
         public virtual void GetWindowState(out bool firstFlag, out tagRECT rect, out bool secondFlag)
         {
-            GetWindowState( out firstFlag, out rect, out secondFlag );
+            firstFlag = !myWindowStatePut;
+            rect = myWindowRect;
+            secondFlag = myWindowMaximized;
         }
         public virtual void PutWindowState( tagRECT rect, bool firstFlag )
         {
-            PutWindowState(rect, firstFlag);
+            myWindowRect = rect;
+            myWindowMaximized = firstFlag;
+            myWindowStatePut = true;
         }
+
+        [NonSerialized]
+        private tagRECT myWindowRect;
+        [NonSerialized]
+        private bool myWindowMaximized;
+        [NonSerialized]
+        private bool myWindowStatePut;
     }
 }
