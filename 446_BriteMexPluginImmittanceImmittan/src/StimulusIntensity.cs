@@ -133,6 +133,11 @@ namespace BriteMex.Plugin.Immittance.ImmittanceSettings
 			{
 				if (ValidateFromSerieOfShorts(IncrementMin, IncrementMax, IncrementInc, value))
 				{
+					if (myIncement != value)
+					{
+						IsDirty = true;
+					}
+
 					myIncement = value;
 				}
 			}
@@ -333,6 +338,11 @@ namespace BriteMex.Plugin.Immittance.ImmittanceSettings
             {
                 if (ValidateFromSerieOfShorts(StartLevelMinValue, StartLevelMaxValue, 1, value))
                 {
+                    if (myStartLevel != value)
+                    {
+                        IsDirty = true;
+                    }
+
                     myStartLevel = value;
                 }
             }
