@@ -36,10 +36,10 @@ namespace BriteMex.Plugin.Immittance.ImmittanceSettings
         private HHImpDef.t_ReflexManual myManual = DefaultReflexManual;
         private StimulusTypesSelectionDecay myStimulusTypes = new StimulusTypesSelectionDecay();
         /// <summary>
-        /// Left at the enum's zero value, while the property declares ESTO_IPSI_CTR as its default,
-        /// so a fresh instance need not equal the declared default.
+        /// Starts at ESTO_IPSI_CTR, the default the property declares, so a fresh instance equals
+        /// the declared default.
         /// </summary>
-        private HHImpDef.e_StimOutput myStimulusSide;
+        private HHImpDef.e_StimOutput myStimulusSide = HHImpDef.e_StimOutput.ESTO_IPSI_CTR;
 
         private bool myDisposed;
 
