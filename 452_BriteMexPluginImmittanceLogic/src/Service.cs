@@ -508,17 +508,22 @@ namespace BriteMex.Plugin.Immittance.Logic
                                     // background thread, so kernel updates caused by it are not
                                     // mistaken for edits made by another plugin.
                                     ++this.thisIsOurOwnChange;
-
-                                    waitForMeasurementToCompleteCommandInvoker.SendNotification();
-                                    // The decrement is clamped at zero, so an unbalanced decrement
-                                    // elsewhere cannot push the counter negative.
-                                    if (this.thisIsOurOwnChange > 0)
+                                    try
                                     {
-                                        --this.thisIsOurOwnChange;
+                                        waitForMeasurementToCompleteCommandInvoker.SendNotification();
                                     }
-                                    else
+                                    finally
                                     {
-                                        this.thisIsOurOwnChange = 0;
+                                        // The decrement is clamped at zero, so an unbalanced decrement
+                                        // elsewhere cannot push the counter negative.
+                                        if (this.thisIsOurOwnChange > 0)
+                                        {
+                                            --this.thisIsOurOwnChange;
+                                        }
+                                        else
+                                        {
+                                            this.thisIsOurOwnChange = 0;
+                                        }
                                     }
                                     OdsTrace.Instance.WriteInfo("WaitForMeasurementToCompleteThread END");
                                 }
