@@ -487,8 +487,7 @@ namespace BriteMex.Plugin.Immittance.UI.OTOflexFirmwarelUpgrade {
             string binBootLoaderVersion = null;
             bool readstatus, bl2BNew;
             FilePathName = "bootloader2B.bin";
-            string fullPath = this.rootPath;
-            fullPath += FilePathName;
+            string fullPath = Path.Combine(this.rootPath, FilePathName);
 
             readstatus = true;
             // Get the device information
@@ -673,6 +672,7 @@ namespace BriteMex.Plugin.Immittance.UI.OTOflexFirmwarelUpgrade {
             comboBoxSelectFirmware.Enabled = false;
             buttonCancel.Enabled = false;
             closeAllowed = false;
+            this.aborting = false;
             int SelectedIndex = comboBoxSelectFirmware.SelectedIndex;
             // KernelIndex maps each combo position back to a slot in KernelFileName, because
             // FillComboBox only lists the files that KernelOK accepts.
@@ -680,8 +680,7 @@ namespace BriteMex.Plugin.Immittance.UI.OTOflexFirmwarelUpgrade {
             string downloadFilename = Path.GetFileName(kernelPathName);
 
 
-            string BackupPathName = rootPath;
-            BackupPathName += "k_core_backupS.bin";
+            string BackupPathName = Path.Combine(rootPath, "k_core_backupS.bin");
             string backupFilename = "k_core_backupS.bin";
 
             string result_label = string.Empty;
@@ -699,6 +698,7 @@ namespace BriteMex.Plugin.Immittance.UI.OTOflexFirmwarelUpgrade {
                     }
                     catch (COMException err) {
                         ShowErrorString(err.Message);
+                        this.FillComboBox();
                         return;
                     }
 
@@ -887,7 +887,7 @@ namespace BriteMex.Plugin.Immittance.UI.OTOflexFirmwarelUpgrade {
 
                         // Default to bootloader being the same as K_core 
                         // (or something about to be placed into the OTOflex).
-                        if (KernelOK(bootLoaderVersion, binaryName)) {
+                        if (KernelOK(binaryName, timeStamp)) {
                             selectedIndex++;
 
                             //Want it to default to the latest...
