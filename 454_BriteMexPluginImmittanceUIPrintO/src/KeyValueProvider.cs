@@ -881,8 +881,8 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
             int firstReflexIndex = -1;
             int secondReflexIndex = -1;
 
-            // The loop bound is Count - 1, so the last element of ReflexTest is never examined.
-            for (int i = 0; i < tImpedanceSession.ReflexTest.Count - 1; i++)
+            // Every element of ReflexTest is examined, the last one included.
+            for (int i = 0; i < tImpedanceSession.ReflexTest.Count; i++)
             {
                 if (tImpedanceSession.ReflexTest[i].IsValid() &&
                     tImpedanceSession.ReflexTest[i].ImpMeasCond.TestType == TRflxTestType.Decay)
@@ -1464,27 +1464,24 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
         }
 
         /// <summary>
-        /// Fills actionDate as a side effect of GetImpedanceData, which sets it only when an ear's
-        /// session is first loaded. A session already cached leaves actionDate as it was, which can
-        /// be a value from the other ear.
+        /// Takes each ear's date from its own session, cached or not, so a date never comes from
+        /// the other ear.
         /// </summary>
         private string GetActionDate(EarStates side)
         {
             switch (side)
             {
                 case EarStates.ES_LEFT:
-                    GetImpedanceData(side);
-                    break;
-
                 case EarStates.ES_RT:
-                    GetImpedanceData(side);
+                    TImpedanceSession session = GetImpedanceData(side);
+                    actionDate = session != null ? FindDateTime(session) : DateTime.MinValue;
                     break;
 
                 case EarStates.ES_BOTH:
-                    GetImpedanceData(EarStates.ES_LEFT);
-                    DateTime leftActionDate = actionDate;
-                    GetImpedanceData(EarStates.ES_RT);
-                    DateTime rightActionDate = actionDate;
+                    TImpedanceSession leftSession = GetImpedanceData(EarStates.ES_LEFT);
+                    DateTime leftActionDate = leftSession != null ? FindDateTime(leftSession) : DateTime.MinValue;
+                    TImpedanceSession rightSession = GetImpedanceData(EarStates.ES_RT);
+                    DateTime rightActionDate = rightSession != null ? FindDateTime(rightSession) : DateTime.MinValue;
                     // With both ears, the earlier date is used unless the left date is missing.
                     // Otherwise the right date is used, even when the right date is missing.
                     if (leftActionDate < rightActionDate && leftActionDate != DateTime.MinValue)
