@@ -23,18 +23,16 @@ namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening
         private const TympCurvePresentation TympCurvePresentationDefault = TympCurvePresentation.CurveWithErrors;
 
         /// <summary>
-        /// This field has no initializer, so until the store supplies a value it holds the enum's
-        /// zero value, not TympCurvePresentationDefault.
+        /// This field starts at TympCurvePresentationDefault until the store supplies a value.
         /// </summary>
-        private TympCurvePresentation _tympCurvePresentation;
+        private TympCurvePresentation _tympCurvePresentation = TympCurvePresentationDefault;
 
         private const VerticalTympScale VerticalTympScaleBaselinedDefault = VerticalTympScale.ClosedCavity;
 
         /// <summary>
-        /// This field has no initializer, so until the store supplies a value it holds the enum's
-        /// zero value, not VerticalTympScaleBaselinedDefault.
+        /// This field starts at VerticalTympScaleBaselinedDefault until the store supplies a value.
         /// </summary>
-        private VerticalTympScale _verticalTympScaleBaselined;
+        private VerticalTympScale _verticalTympScaleBaselined = VerticalTympScaleBaselinedDefault;
 
         private const VerticalTympScale VerticalTympScaleNotBaselinedDefault =
             VerticalTympScale.NotBaselinedDeltaVolume;
@@ -150,7 +148,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening
         public TympCurvePresentation TympCurvePresentation
         {
             // The getter returns the stored value, or the field as it stands, which at the start
-            // is the enum's zero value and not the declared default.
+            // is the declared default.
             get
             {
                 var id = PropertyHelper.GetId<TympScreeningViewOptionId>(MethodInfo.GetCurrentMethod());
@@ -187,7 +185,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening
         public VerticalTympScale VerticalTympScaleBaselined
         { 
             // The getter also falls back to the field, and until the first write or stored value
-            // that is the enum's zero value.
+            // that is the declared default.
             get
             {
                 var id = PropertyHelper.GetId<TympScreeningViewOptionId>(MethodInfo.GetCurrentMethod());
