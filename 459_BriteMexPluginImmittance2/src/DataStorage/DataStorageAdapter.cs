@@ -274,7 +274,12 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
         /// <param name="modelId">The ActionGroup id to restore</param>
         void NorsaVel.DataStorage.Interface.IDataStorage<TId, DateTime>.Restore(TId modelId)
         {
-            CreateContent(modelId);
+            // Content is rebuilt from the stored action group (so updates from the kernel reach the
+            // model), unless the cache holds content not yet committed or there is no stored group.
+            if (!_dataContent.ContainsKey(modelId) || (!PendingUpdate && _actionCache.ContainsKey(modelId)))
+            {
+                CreateContent(modelId);
+            }
             var modelDataContainer = _dataContent[modelId];
 
             var data = new TIDataItem();
