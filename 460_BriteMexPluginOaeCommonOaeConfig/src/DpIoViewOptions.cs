@@ -17,7 +17,7 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration {
 
   public TMVisibility ( IConfigurationBase configuration, ClientType clientType, Action<List<ConfigPropertyInfo>> notificationHandler ) : base( configuration, clientType, notificationHandler ) {}
   
-  private bool isVisible;
+  private bool isVisible = isVisibleDefault;
   private const bool isVisibleDefault = true;
 
   [DefaultValue( isVisibleDefault )]
