@@ -38,9 +38,9 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
                 {
                     for (int i = 0; i < availableNormaData.Count; i++)
                     {
-                        // Add throws on a repeated name or key, so two entries sharing a display
-                        // name break the list.
-                        valuesLocal.Add(availableNormaData[i].Item2.Name, availableNormaData[i].Item1);
+                        // Add throws on a repeated key; entries sharing a display name map that
+                        // name to the last such entry's key.
+                        valuesLocal[availableNormaData[i].Item2.Name] = availableNormaData[i].Item1;
                         resStringsLocal.Add(availableNormaData[i].Item1, availableNormaData[i].Item2.Name);
                     }
                 }
