@@ -171,9 +171,9 @@ namespace BriteMex.Plugin.Oae.Common.OaeConfiguration
                 {
                     destination = newValue;
 
-                    // Only ClientReadLocal reports the change here. The cast below throws
-                    // InvalidOperationException if configurationId is null.
-                    if (clientType == ClientType.ClientReadLocal)
+                    // Only ClientReadLocal reports the change here, and only when a
+                    // configurationId is given.
+                    if (clientType == ClientType.ClientReadLocal && configurationId != null)
                     {
                         int index = (this is IIndexable) ? ((IIndexable)this).Index : 0;
 
