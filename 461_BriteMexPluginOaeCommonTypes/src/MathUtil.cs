@@ -646,7 +646,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
             // that i + n/2 stays in range. Spectra of up to 10 bins return null.
             int end = (int)Math.Ceiling(upperFrequency/data.FrequencyResolution);
             int count;
-            if (n / 2 + end <= data.SignalSpectrum.Length)
+            if (n + end <= data.SignalSpectrum.Length)
             {
                 count = n / 2 + end;
             }            
@@ -659,9 +659,10 @@ namespace BriteMex.Plugin.Oae.Common.Types
                 return null;
             }
 
-            // The average is started on bins begin - 5 to begin + 4. With a lower frequency under
-            // about 10 bins, begin - n/2 is negative and the first read leaves the array.
-            int begin = (int)Math.Ceiling(lowerFrequency/data.FrequencyResolution) - n/2;
+            // The average is started on bins begin - 5 to begin + 4. begin is half a window below
+            // the lower-frequency bin, raised to at least n/2 so that the first read stays inside
+            // the array.
+            int begin = Math.Max((int)Math.Ceiling(lowerFrequency/data.FrequencyResolution) - n/2, n/2);
             double avgOfFour;
             for (int i = begin - n / 2; i < begin + n / 2; i++)
             {
