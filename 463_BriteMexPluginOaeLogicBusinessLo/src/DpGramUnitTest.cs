@@ -464,6 +464,7 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
                     // DpGramToString builds each curve's text, and the pieces are joined in
                     // curve-id order, so the logged summary lists curve 0 first.
                     DpTest = DpTest + DpGramToString(dps[dpGramIndex]);
+                    Assert.AreEqual(DpGramToString(dpGrams[dpGramIndex]), DpGramToString(dps[dpGramIndex]));
                 }
 
                 OdsTrace.Instance.WriteVerbose("BriteMex.Plugin.Oae.Logic.BusinessLogic.DpGramUnitTest - Dp Gram : " + DpTest + "\n");
@@ -472,6 +473,7 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
             {
                 OdsTrace.Instance.WriteError("BriteMex.Plugin.Oae.Logic.BusinessLogic.DpGramUnitTest - Dp Gram : " + ex.StackTrace);
                 KillARunningProcess();
+                throw;
             }
             finally
             {
@@ -555,6 +557,10 @@ namespace BriteMex.Plugin.Oae.Logic.BusinessLogic
                     {
                         // The stack trace is logged together with the service name, so the log
                         // shows which of the listed services failed to start.
+                        OdsTrace.Instance.WriteError("BriteMex.Plugin.Oae.Logic.BusinessLogic.DpGramUnitTest - Dp Gram : Could not start the service - " + serviceNameRunning + "\n" + ex.StackTrace);
+                    }
+                    catch (System.ServiceProcess.TimeoutException ex)
+                    {
                         OdsTrace.Instance.WriteError("BriteMex.Plugin.Oae.Logic.BusinessLogic.DpGramUnitTest - Dp Gram : Could not start the service - " + serviceNameRunning + "\n" + ex.StackTrace);
                     }
                 }
