@@ -744,10 +744,10 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
                 // Presence polling stays off for the whole measurement. EndMeasurement turns it
                 // back on in its finally block.
                 this.usbLiteDeviceHandler.PollDevicePresence = false;
-                // The start thread waits for Starting together with the Dp type, so it does not
-                // act until the next line has run too.
-                this.MeasurementState = MeasurementState.Starting;
+                // The Dp type is set before Starting, so a start thread that sees Starting also
+                // sees the Dp type.
                 this.activeMeasurementType = ActiveMeasurementType.Dp;
+                this.MeasurementState = MeasurementState.Starting;
             }
             catch (Exception)
             {
@@ -1011,9 +1011,9 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
                     else
                     {
                         Thread.Sleep(100);
-                        // Any StopPending seen here is turned straight to Idle without
-                        // EndMeasurement, so no MeasurementEnded event is raised for it.
-                        if (this.MeasurementState == MeasurementState.StopPending)
+                        // A StopPending seen here while DP is active is turned straight to Idle
+                        // without EndMeasurement, so no MeasurementEnded event is raised for it.
+                        if (this.MeasurementState == MeasurementState.StopPending && this.activeMeasurementType == ActiveMeasurementType.Dp)
                         {
                             this.MeasurementState = MeasurementState.Idle;
                         }
@@ -1265,7 +1265,7 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
                     else
                     {
                         Thread.Sleep(100);
-                        if (this.MeasurementState == MeasurementState.StopPending)
+                        if (this.MeasurementState == MeasurementState.StopPending && this.activeMeasurementType == ActiveMeasurementType.TeSe)
                         {
                             this.MeasurementState = MeasurementState.Idle;
                         }
@@ -2566,7 +2566,7 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
                                 if (dpResult.DpPoints[dpResult.DpPointIndex].AcceptedSweepCount > 0)
                                 {
                                     // SweepsPerBlock is set it will not ne 0
-                                    this.sweepInfo.SweepCountBlock[dpResult.DpPointIndex].CurrentBlock = (dpResult.DpPoints[dpResult.DpPointIndex].AcceptedSweepCount - this.liveDpCurve.MeasurementSetup.SweepsPerBlock) / this.liveDpCurve.MeasurementSetup.SweepsPerBlock;
+                                    this.sweepInfo.SweepCountBlock[dpResult.DpPointIndex].CurrentBlock = (dpResult.DpPoints[dpResult.DpPointIndex].AcceptedSweepCount - 1) / this.liveDpCurve.MeasurementSetup.SweepsPerBlock;
                                 }
 
                                 DpFrequencySpectrum dpFrequencySpectrum = new DpFrequencySpectrum();
@@ -2749,7 +2749,7 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
         {
             int startIndexPoint = this.IndexOfFrequency(overallLowerFrequency);
             int stopIndexPoint = this.IndexOfFrequency(overallUpperFrequency);
-            double sumSignalStrength = EnergyAverage(liveTeSeOaeData.SignalSpectrum, 0, stopIndexPoint);
+            double sumSignalStrength = EnergyAverage(liveTeSeOaeData.SignalSpectrum, startIndexPoint, stopIndexPoint);
             double sumNoiseStrength = EnergyAverage(liveTeSeOaeData.NoiseSpectrum, startIndexPoint, stopIndexPoint);
             // Levels are summed in linear energy and converted back to dB, and SNR is signal dB
             // minus noise dB. An empty bin range sums to 0, which Math.Log10 turns into -Infinity.
