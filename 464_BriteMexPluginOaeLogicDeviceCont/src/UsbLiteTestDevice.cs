@@ -687,12 +687,13 @@ namespace BriteMex.Plugin.Oae.Logic.DeviceControl
 
 		private void UpdateTeResult(TeResult result)
 		{
-			// Before the first accepted sweep the count is 0, so every average becomes NaN or
-			// infinity.
-			Average(result.Buffer1, teRuntime.Buffer1Sum, teRuntime.acceptedSweeps);
-			Average(result.Buffer2, teRuntime.Buffer2Sum, teRuntime.acceptedSweeps);
-			Average(result.Signal, teRuntime.SignalSum, teRuntime.acceptedSweeps);
-			Average(result.Noise, teRuntime.NoiseSum, teRuntime.acceptedSweeps);
+			// Before the first accepted sweep the sums are still empty, so the count used for
+			// averaging is at least 1.
+			int averageCnt = Math.Max(teRuntime.acceptedSweeps, 1);
+			Average(result.Buffer1, teRuntime.Buffer1Sum, averageCnt);
+			Average(result.Buffer2, teRuntime.Buffer2Sum, averageCnt);
+			Average(result.Signal, teRuntime.SignalSum, averageCnt);
+			Average(result.Noise, teRuntime.NoiseSum, averageCnt);
 
 			result.AcceptedSweepCnt = teRuntime.acceptedSweeps;
 			result.RejectedSweepCnt = teRuntime.rejectedSweeps;
