@@ -445,7 +445,7 @@ namespace BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice
                 int dptypebin = NorsaVel.NumLib.Functions.RoundToInt(dptypef / fftRes, MidpointRounding.AwayFromZero);
                 DpSubPoint sp = new DpSubPoint();
                 // Bin is relative to the shrunk display window, while dptypebin counts from 0 Hz.
-                sp.Bin = dptypebin + binOffset;
+                sp.Bin = dptypebin - binOffset;
                 sp.Freq = dptypef;
                 sp.NearBins = new double[14];
                 // The 14 near bins run from the DP bin minus 7 up to the DP bin plus 6, so the DP
