@@ -679,7 +679,7 @@ namespace BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice
             OaeCommmon.OaeDataType type = _ongoing != null ? _ongoing.DataType : OaeCommmon.OaeDataType.DpGram;
             LogVerbose($"MeasurementEnded({type}): {status}");
             MeasurementEnded?.Invoke(this, new EventArgs<OaeCommmon.MeasurementStatus, OaeCommmon.OaeDataType>(status, type));
-            DeviceState = OaeCommmon.DeviceState.Available;
+            DeviceState = IsConnected ? OaeCommmon.DeviceState.Available : OaeCommmon.DeviceState.Disconnect;
         }
 
         #region DpGram
@@ -962,6 +962,8 @@ namespace BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice
                 SignalFlag.WaitAny(_ongoing.SeMeasurementSetup.TimeoutEnabled ? _ongoing.SeMeasurementSetup.Timeout * 1000 : 10 * 60 * 1000, _acceptedSignal, _abortSignal);
 
                 StreamingControl.Stop();
+                bool isAborted = _abortSignal.Flag;
+                OaeCommmon.MeasurementStatus abortStatus = _abortSignal.Data;
 
                 if (!MakeProbeFit(false))
                 {
@@ -969,7 +971,7 @@ namespace BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice
                     return;
                 }
 
-                EndOngoingMeasurement(OaeCommmon.MeasurementStatus.Accepted);
+                EndOngoingMeasurement(isAborted ? abortStatus : OaeCommmon.MeasurementStatus.Accepted);
                 LogVerbose("RunOngoingSeMeasurement(", _ongoing.DataType.ToString(), ") ended");
             }
             catch (Exception ex)
@@ -1059,6 +1061,8 @@ namespace BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice
 
                 SignalFlag.WaitAny(_ongoing.TeMeasurementSetup.TimeoutEnabled ? _ongoing.TeMeasurementSetup.Timeout * 1000 : 10 * 60 * 1000, _acceptedSignal, _abortSignal);
                 StreamingControl.Stop();
+                bool isAborted = _abortSignal.Flag;
+                OaeCommmon.MeasurementStatus abortStatus = _abortSignal.Data;
 
                 if (!MakeProbeFit(false))
                 {
@@ -1066,7 +1070,7 @@ namespace BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice
                     return;
                 }
 
-                EndOngoingMeasurement(OaeCommmon.MeasurementStatus.Accepted);
+                EndOngoingMeasurement(isAborted ? abortStatus : OaeCommmon.MeasurementStatus.Accepted);
                 LogVerbose("RunOngoingTeMeasurement(", _ongoing.DataType.ToString(), ") ended");
             }
             catch (Exception ex)
