@@ -57,9 +57,12 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             processProperties.SelectedEarForOngoingMeasurement = pointId.Ear;
             processProperties.SelectedCurveIdForOngoingMeasurement = pointId.CurveId;
 
-            // A refused edit shows a warning, and execution still goes on to the remeasure.
+            // A refused edit shows a warning, and the command stops without remeasuring.
             if ( ! logic.OpenForEdit( processProperties.DataType, processProperties.SelectedEarForOngoingMeasurement, false ) )
+            {
                 ExceptionHandler.ShowWarningDialogWpf( StringResources.strRemeasureReadonly );
+                return new CommandResponse( false ) { Cancelled = true };
+            }
 
             processProperties.SetSelectedCurveAndPoint( pointId, true );
             processProperties.PrepareForStartMeasurement( processProperties.SelectedEarForOngoingMeasurement, pointId.CurveId, true );
