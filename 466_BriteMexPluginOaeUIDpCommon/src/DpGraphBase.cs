@@ -109,6 +109,11 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                     SetSelectedDpCurveAndPoint(curveSelection.Item1, curveSelection.Item2, curveSelection.Item3);
                     curveSelection = null;
                 }
+                if (historicalCurveSelection != null)
+                {
+                    SetSelectedHistoricalDpCurveAndPoint(historicalCurveSelection.Item1, historicalCurveSelection.Item2, historicalCurveSelection.Item3);
+                    historicalCurveSelection = null;
+                }
 
                 Refresh(false);
             }
@@ -199,7 +204,9 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             {
                 //Try historical curve also, only if present
                 if (historicalCurveData.Count > 0 
-                    && selectedHistoricalCurve != null)
+                    && selectedHistoricalCurve != null
+                    && currentHistoricalDpCurves.ContainsKey(selectedHistoricalCurve)
+                    && GetHistoricalCurveData(historicalCurveData, selectedHistoricalCurve) != null)
                 {
                     if (Graph.Transformers.Count > 0)
                     {
@@ -688,9 +695,9 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
         /// <param name="pointId"></param>
         private void DrawCrossVertical(int curveId, int pointId)
         {
-            // pointId must be a relative index into the plotted points. There is no upper bound
-            // check here, so callers must pass one within Points.Count.
-            if (pointId == -1 || curveId == -1 || curveData[curveId].Points.Count < 1)
+            // pointId must be a relative index into the plotted points. An index at or past
+            // Points.Count draws nothing.
+            if (pointId == -1 || curveId == -1 || curveData[curveId].Points.Count <= pointId)
                 return;
 
             DrawCrossVerticalX(curveData[curveId].Points[pointId].X);
@@ -742,7 +749,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
         /// <param name="pointId"></param>
         private void DrawCrossHorizontal(int curveId, int pointId)
         {
-            if (pointId == -1 || curveId == -1 || curveData[curveId].Points.Count < 1)
+            if (pointId == -1 || curveId == -1 || curveData[curveId].Points.Count <= pointId)
                 return;
 
             DrawCrossHorizontal(curveData[curveId].Points[pointId].Y);
@@ -1511,7 +1518,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                 }
 
                 //Actual value
-                return PrimaryTransformer.YMin - yMarginy;
+                return PrimaryTransformer.YMin + yMarginy;
             }
             set
             {
@@ -1523,7 +1530,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                 }
 
                 //Set new value
-                if (PrimaryTransformer.YMin - yMargin != value)
+                if (PrimaryTransformer.YMin + yMargin != value)
                 {
                     if (PrimaryTransformer != null)
                     {
