@@ -16,6 +16,8 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
     {
         private bool _result;
 
+        private static readonly object StripeTag = new object();
+
         private Point ScrPoint { get; set; }
 
         /// <summary>
@@ -78,6 +80,15 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
         private void commonMeasSettingsGrid_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             var grid = (Grid)sender;
+            for (int i = grid.Children.Count - 1; i >= 0; i--)
+            {
+                var oldBorder = grid.Children[i] as Border;
+                if (oldBorder != null && oldBorder.Tag == StripeTag)
+                {
+                    grid.Children.RemoveAt(i);
+                }
+            }
+
             for (int counter = 0; counter < grid.ColumnDefinitions.Count; counter++)
             {
                 int you = 0;
@@ -86,8 +97,8 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                     if (Math.Round(grid.RowDefinitions[iii].ActualHeight, 1) > 0)
                     {
                         var EvenBorder = new Border();
-                        // Each size change adds new borders without removing the old ones, so the
-                        // child count grows with every resize.
+                        // Tagged so the next size change removes it before adding new stripes.
+                        EvenBorder.Tag = StripeTag;
                         grid.Children.Add(EvenBorder);
                         if (you % 2 != 0)
                         {
