@@ -208,7 +208,7 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
         /// <returns>new valid point index, or -1 when no point is valid</returns>
         protected override int GetValidPointInCurve(DpCurve dpCurve, int pointIndex, bool reverse)
         {
-            if (dpCurve == null)
+            if (dpCurve == null || dpCurve.DpPoints.Count == 0)
             {
                 return -1;
             }
