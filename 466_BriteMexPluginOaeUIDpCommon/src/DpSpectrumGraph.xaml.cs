@@ -468,8 +468,8 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
 
         private void DrawCurve(FrequencySpectrum frequencySpectrum, DpPoint dpPoint, int curveIx, WpfDataSeries curveData, DpType presentedDp)
         {
-            // A null or empty spectrum clears the current curve and its text. Because of this, the
-            // historical path can also clear the current curve.
+            // A null or empty spectrum clears the series being drawn. For the current curve, its
+            // text is cleared as well.
             if (frequencySpectrum != null && frequencySpectrum.NoOfBins > 0)
             {
                 // Set curve stroke
@@ -527,13 +527,23 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
                     Dirty = true;
                     // Stored so that SetCurvesAndOverlaysVisibility can tell whether the shown
                     // curve has been unchecked.
-                    currentCurveIndex = curveIx;
+                    if (curveData == this.curveData)
+                    {
+                        currentCurveIndex = curveIx;
+                    }
                 }
             }
             else
             {
                 // No frequency spectrum available => Clear the graph.
-                ClearGraph();
+                if (curveData == this.curveData)
+                {
+                    ClearGraph();
+                }
+                else
+                {
+                    ClearGraphHistorical();
+                }
             }
         }
 
@@ -577,10 +587,13 @@ namespace BriteMex.Plugin.Oae.UI.DpCommon
             Brush brush = new SolidColorBrush(Color.FromRgb(color.R, color.G, color.B));
             // Keeps the current opacity. This needs curveData.Stroke to be already set, which the
             // constructor does not do.
-            brush.Opacity = curveData.Stroke.Opacity;
-            curveData.Stroke = brush;
-            curveData.SymbolBrush = brush;
-            Dirty = true;
+            if (curveId == currentCurveIndex)
+            {
+                brush.Opacity = curveData.Stroke.Opacity;
+                curveData.Stroke = brush;
+                curveData.SymbolBrush = brush;
+                Dirty = true;
+            }
         }
 
         public void ResetZoom()
