@@ -35,7 +35,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
         public DpIoProcess()
         {
             normData = new NormativeData();
-            currentLevel = new Dictionary<Ear, double>();  
+            currentLevel = new Dictionary<Ear, double> { { Ear.Left, 0 }, { Ear.Right, 0 } };
             // Create the lazy GUI intializers
             view = new Lazy<DpIoView>(() => { return CreateView(); });
             controlPanel = new Lazy<DpIoControlPanel>(() => { return CreateControlPanel(); });
