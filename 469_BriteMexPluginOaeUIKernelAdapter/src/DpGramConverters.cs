@@ -411,7 +411,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             // Always reads 48 entries, matching the export.
             for (var i = 0; i < 48; i++)
             {
-                setup.AdvancedFrequencySelection[i] = NoahConvert.FromDouble(noahDpGramMeasurementSetup.AdvancedFrequencySelection[i]);
+                setup.AdvancedFrequencySelection[i] = NoahConvert.ToDouble(noahDpGramMeasurementSetup.AdvancedFrequencySelection[i]);
             }
 
             setup.PercentPassedAllFrequencies = (int)Math.Round(NoahConvert.FromPct100(noahDpGramMeasurementSetup.PercentagePassedAllFrequencies));
