@@ -78,13 +78,17 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             {
                 // A ProtocolException surfacing through reflection means the current channel is
                 // unusable; dropping it lets the next Server access build a fresh one. Only one
-                // retry is made, and a second failure propagates. Any other inner exception is
-                // swallowed here, so NewSession returns without a session started.
+                // retry is made, and a second failure propagates. Any other exception is
+                // rethrown to the caller.
                 if (exc.InnerException is ProtocolException)
                 {
                     OdsTrace.Instance.WriteError(string.Format("New Session Caught Exception {0}. Trying one more time ...", exc.Message));
                     DeleteServer();
                     Synchronizer.ExecuteOutgoingAction(Server.NewSession, false);
+                }
+                else
+                {
+                    throw;
                 }
             }
         }
