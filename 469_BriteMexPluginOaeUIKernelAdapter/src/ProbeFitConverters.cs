@@ -246,9 +246,9 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             // volume and frequency data stay at their defaults.
             meatalResponse.Stimuluslevel = session.Level.FromDb10();
 
-            // The loop writes TimeSpectrum, but the count is bounded by the FrequencySpectrum
+            // The loop writes TimeSpectrum, and the count is bounded by the TimeSpectrum
             // length.
-            int count = Math.Min(session.Sample.Capacity, meatalResponse.FrequencySpectrum.Length);
+            int count = Math.Min(session.Sample.Capacity, meatalResponse.TimeSpectrum.Length);
             // Multiplying by 1000 inverts the division in ToNoahProbeFitCurvePublic. For example,
             // 0.02 becomes 20.
             meatalResponse.TimeResolution = session.SamplePeriod * 1000;
