@@ -51,8 +51,8 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
       var lengthToConvert = Math.Min(teBuffer.Length, noahBuffer.Capacity);
       for (var i = 0; i < lengthToConvert; i++)
       {
-        // The conversion truncates toward zero without rescaling, so -3.7 is stored as -3.
-        noahBuffer[i] = (short) teBuffer[i];
+        // The value is stored in tenths of a dB, matching the conversion used on import.
+        noahBuffer[i] = (short) NoahConvert.ToDb10(teBuffer[i]);
       }
     }
     private static void ToNoahSeMeasurementSetup(SeMeasurementSetup seMeasurementSetup, BriteMex.Data.Oae.SOae200.TSOAECurve noahSeCurveSet, BriteMex.Data.Oae.SOae200_1.TSOAECurveExt noahSeCurveSetExt)
