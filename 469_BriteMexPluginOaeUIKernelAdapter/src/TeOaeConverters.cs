@@ -251,9 +251,9 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             FromNoahBandStatistics(noahTeCurveExt.OverAllStatistics, curve.Statistics[TeSeBand.Overall]);
             TeSeCommonConverters.FromNoahTeSeCommonCurveSet(curve, noahTeCurveExt);
 
-            // Every creator reachable here comes from FromNoah, which never assigns Creator.Noah.
-            // So imported data always gets a title and recomputed statistics.
-            if (creator != Creator.Noah) //Data to be imported
+            // Sessions created by this application keep their stored title, statistics and spectra.
+            // Imported data gets a title and recomputed statistics.
+            if (creator != Creator.ZalriVio) //Data to be imported
             {
                 if(creator == Creator.Capella)
                     curve.MeasurementSetup.Title = Resources.Resources.strImportedData;
