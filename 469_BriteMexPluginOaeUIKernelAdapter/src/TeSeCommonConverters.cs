@@ -21,7 +21,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
       noahSetup.CalibrationDate = setup.CalibrationDate;
       noahSetup.MaxLevelCorrection = (short)setup.MaxLevelCorrection;
       noahSetup.MeasurementTitle = setup.Title;
-      // ArtifactRejectLevel is truncated to short and is not read back by
+      // ArtifactRejectLevel is truncated to short and is read back by
       // FromNoahTeSeCommonMeasurementSetup.
       noahSetup.ArtifactRejectLevel = (short)setup.ArtifactRejectLevel;
       noahSetup.NoOfAcceptedSweeps = (short)setup.NoOfAcceptedSweeps;
@@ -135,6 +135,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
 
       setup.MaxLevelCorrection = noahSetup.MaxLevelCorrection;
       setup.Title = noahSetup.MeasurementTitle;
+      setup.ArtifactRejectLevel = noahSetup.ArtifactRejectLevel;
 
       setup.NoOfAcceptedSweeps = noahSetup.NoOfAcceptedSweeps;
       setup.SweepRate = NoahConvert.FromTenths(noahSetup.SweepRate);
