@@ -160,9 +160,9 @@ namespace BriteMex.Plugin.Oae.UI.Se
             //specific SE settings                    
             if (button != null)
             {
-                // This reads options even though only button is checked, so it depends on options
-                // being non-null when a button exists.
-                sms.StimulusDuration = options.ClickDuration;
+                // The click duration comes from options, so it keeps its default when options are missing.
+                if (options != null)
+                    sms.StimulusDuration = options.ClickDuration;
                 sms.Timeout = button.Timeout;
                 sms.TimeoutEnabled = button.TimeoutEnabled;
                 sms.StimulusLevel = button.Level;
