@@ -425,11 +425,11 @@ namespace BriteMex.Plugin.Oae.UI.Se
                     StringResources.strMeatalContaminationAdviseLowerSynchLevel + "\n\n" +
                     StringResources.strMeatalContaminationKeepData, Guid.Empty, MessageBoxButton.YesNo);
 
-                // Answering No rewrites the status to Finished while keeping the data type, so the
-                // base handler treats the run as a normal end. Answering Yes leaves
+                // Answering Yes rewrites the status to Finished while keeping the data type, so the
+                // base handler treats the run as a normal end. Answering No leaves
                 // MetalContamination in place. The reassigned args object is new and the caller's
                 // instance is not modified.
-                if (result == MessageBoxResult.No)
+                if (result == MessageBoxResult.Yes)
                 {
                     e = new EventArgs<MeasurementStatus, OaeDataType>(MeasurementStatus.Completed, e.Value1);
                 }
