@@ -121,10 +121,12 @@ namespace BriteMex.Plugin.Oae.UI.Te
                 // A click has no single frequency, so 0 is sent; tones use the button's pure-tone
                 // frequency.
                 teMeasurementSetup.Frequency = buttonConfig.StimulusType == StimulusType.Click ? 0 : buttonConfig.PureToneFrequency;
-                // For clicks the duration comes from the general options, so this line relies on
-                // oaeMeasurementOptionConfig being non-null whenever the button uses a click
-                // stimulus.
-                teMeasurementSetup.StimulusDuration = buttonConfig.StimulusType == StimulusType.Click ? oaeMeasurementOptionConfig.ClickDuration : buttonConfig.PureToneDuration;
+                // For clicks the duration comes from the general options; when those are not
+                // available the default duration of the setup is kept.
+                if (buttonConfig.StimulusType != StimulusType.Click || oaeMeasurementOptionConfig != null)
+                {
+                    teMeasurementSetup.StimulusDuration = buttonConfig.StimulusType == StimulusType.Click ? oaeMeasurementOptionConfig.ClickDuration : buttonConfig.PureToneDuration;
+                }
                 teMeasurementSetup.StimulusType = buttonConfig.StimulusType;
                 teMeasurementSetup.Timeout = buttonConfig.Timeout;
                 teMeasurementSetup.TimeoutEnabled = buttonConfig.TimeoutEnabled;
