@@ -276,6 +276,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
 
                 case DeviceState.Idle:
                     this.EnableMeasureMenuItems(true);
+                    this.EnableDeleteAndSwapMenuItems(this.measuredCurveId.CurveIx == InvalidDataInfo.CurveIx ? false : true);
                     this.helpAboutDevice.IsEnabled = true;
                     break;
 
@@ -283,6 +284,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
                     // While measuring, only the active curve's item stays enabled so it can act as
                     // Stop. With measuringCurveId = 2, only item 2 is enabled.
                     this.EnableMeasureMenuItems(false, measuringCurveId);
+                    this.EnableDeleteAndSwapMenuItems(false);
                     this.helpAboutDevice.IsEnabled = false;
                     break;
 
