@@ -452,11 +452,14 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         /// </summary>
         public void ClearGraphHistorical()
         {
-            // Only the first historical series is cleared here; Visible and the second series keep
-            // their state.
+            // Both historical series are cleared here; Visible keeps its state.
             if (historicalCurve1Data != null && historicalCurve1Data.Points.Count > 0)
             {
                 historicalCurve1Data.Points.Clear();
+            }
+            if (historicalCurve2Data != null && historicalCurve2Data.Points.Count > 0)
+            {
+                historicalCurve2Data.Points.Clear();
             }
             Dirty = true;
         }
