@@ -357,10 +357,12 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         {
             // A curve is matched by time stamp and index together. The session node is found by
             // the same time stamp, so the curve's session must already be in the list.
-            allSummariesOverview.First(a => a.OaeDataType.Equals(oaeDataType)).
+            var curve = allSummariesOverview.First(a => a.OaeDataType.Equals(oaeDataType)).
                     AllSummaryOverviewOneOaeDataType.First(a => a.Ear.Equals(selectedEar)).
                     SummaryOverviewOneEar.FirstOrDefault(a => a.HeaderSummary.Equals(historicalCurveId.TimeStamp)).DpCurvesSummary.FirstOrDefault(
-               b => b.CurveId.CurveIx.Equals(historicalCurveId.CurveIx) && b.CurveId.TimeStamp.Equals(historicalCurveId.TimeStamp)).FontWeight = fontWeight;
+               b => b.CurveId.CurveIx.Equals(historicalCurveId.CurveIx) && b.CurveId.TimeStamp.Equals(historicalCurveId.TimeStamp));
+            if (curve != null)
+                curve.FontWeight = fontWeight;
         }
 
         private void TreeView_Collapsed(object sender, RoutedEventArgs e)
