@@ -149,6 +149,12 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
                     this.curveSelection = null;
                 }
 
+                if (this.historicalCurveSelection != null)
+                {
+                    this.SetSelectedHistoricalCurveAndPoint(this.historicalCurveSelection.Item1, this.historicalCurveSelection.Item2);
+                    this.historicalCurveSelection = null;
+                }
+
                 this.Refresh();
             }
 
@@ -347,11 +353,8 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
             {
                 this.endLiveCurveData[i].Visible = curveVisibility[i];
                 this.initialCurveData[i].Visible = curveVisibility[i];
-                // Dirty is set only while the control is visible.
-                if (this.IsVisible)
-                {
-                    this.Dirty = true;
-                }
+                // Dirty is set even while hidden, so the change is drawn once the control is shown.
+                this.Dirty = true;
             }
         }
 
@@ -414,9 +417,9 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
             }
 
 
-            // The historical value follows after " / " and is looked up by the selected id, which
-            // must have an entry in correlationHistorical.
-            if (selectedHistoricalCurve != null)
+            // The historical value follows after " / " and is looked up by the selected id; it is
+            // left out when correlationHistorical has no entry for that id.
+            if (selectedHistoricalCurve != null && this.correlationHistorical.ContainsKey(this.selectedHistoricalCurve))
             {
                 corr = corr.Append(" / ");
                 corr = corr.AppendFormat("{0,4:0.00}", this.correlationHistorical[this.selectedHistoricalCurve]);
