@@ -1431,6 +1431,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         protected void SetSelectedHistoricalCurveAndPointOnView(TView view, Ear ear, HistoricalPointId pointId, bool setCurveInForeground = true)
         {
             int pointIndex = pointId.PointIndex;
+            var previousHistoricalCurveId = SelectedHistoricalCurveId[ear];
             SelectedHistoricalCurveId[ear] = pointId.HistoricalCurveId;
             var historicalPointIndex = pointId.PointIndex;
 
@@ -1439,7 +1440,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
             // for it.
             if (pointId.HistoricalCurveId.DataType != OaeDataType.Undefined)
             {
-                if (pointId.HistoricalCurveId != SelectedHistoricalCurveId[ear])
+                if (pointId.HistoricalCurveId != previousHistoricalCurveId)
                 {
                     TCurve historicalDpCurve = GetHistoricalCurve(ear, pointId.HistoricalCurveId);
 
@@ -1579,8 +1580,9 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
 
             UpdateViewWithHistoricalData();
 
-            // Called on both branches; a null selectedCurve throws here.
-            SetSelectedCurveAndPoint(new PointId(SelectedCurveId[selectedCurve.Item1.Ear], SelectedPointIndex[selectedCurve.Item1.Ear], selectedCurve.Item1.Ear), true);
+            // Called on both branches; without a selection the selected ear is used.
+            Ear selectionEar = selectedCurve != null ? selectedCurve.Item1.Ear : SelectedEar;
+            SetSelectedCurveAndPoint(new PointId(SelectedCurveId[selectionEar], SelectedPointIndex[selectionEar], selectionEar), true);
         }
 
         /// <summary>
