@@ -7,7 +7,7 @@ namespace BriteMex.Plugin.Oae.WcfUtility
         public DefaultClientBinding(string name)
             : base(name)
         {
-              MaxBufferSize = 1024 * 1024 * 1 + 1;
+              MaxBufferSize = 256 * 1024;
               MaxReceivedMessageSize = 256 * 1024;
         }
     }
