@@ -8,6 +8,7 @@ namespace BriteMex.Plugin.Oae.WcfUtility
             : base(null)
         {
             MaxReceivedMessageSize = 1024 * 1024 * 1 + 1 * 2;
+            MaxBufferSize = (int)MaxReceivedMessageSize;
         }
     }
 }
