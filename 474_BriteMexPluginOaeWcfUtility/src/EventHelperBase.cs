@@ -168,8 +168,6 @@ namespace BriteMex.Plugin.Oae.WcfUtility
                 {
                     throw;
                 }
-
-                throw e;
             }
         }
 
@@ -185,8 +183,6 @@ namespace BriteMex.Plugin.Oae.WcfUtility
                 {
                     throw;
                 }
-
-                throw e;
             }
         }
 
