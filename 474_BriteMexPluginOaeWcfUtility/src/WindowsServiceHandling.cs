@@ -16,10 +16,12 @@ namespace BriteMex.Plugin.Oae.WcfUtility
         public static bool StartService(string serviceName, int timeoutMilliseconds)
         {
             ServiceController service;
+            ServiceControllerStatus status;
 
             try
             {
                 service = new ServiceController(serviceName);
+                status = service.Status;
             }
             catch (Exception e)
             {
@@ -27,7 +29,7 @@ namespace BriteMex.Plugin.Oae.WcfUtility
                 return false;
             }
 
-            if (service.Status == ServiceControllerStatus.Stopped)
+            if (status == ServiceControllerStatus.Stopped)
             {
                 try
                 {
