@@ -153,7 +153,7 @@ namespace BriteMex.Plugin.Questionnaire
                 return EditStatus.Failed;
             }
 
-            lock (_data)
+            lock (dataLock)
             {
                 // An unknown key gets a new empty entry, and it is added to the repo only if the
                 // kernel agrees to the edit.
