@@ -596,8 +596,8 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             Category = "ButtonConfiguration")]
         public virtual int CdTrackIndex
         {
-            // Clamps the stored index into the tracks of the current CD on every read, and falls
-            // back to 0 when there is no CD. This write happens without a notification.
+            // Clamps the stored index into the tracks of the current CD on every read, without a
+            // notification. With no CD it reads 0 and leaves the stored index alone.
             get
             {
                 //Update tracks
@@ -608,7 +608,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                     if (numberOfTracks > 0)
                         cdTrackIndex = numberOfTracks - 1;
                     else
-                        cdTrackIndex = 0;
+                        return 0;
                 return cdTrackIndex;
             }
             set
