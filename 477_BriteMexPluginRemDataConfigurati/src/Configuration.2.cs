@@ -547,9 +547,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         void SeverityOverlay_SeverityOverlayDataChanged(object sender, EventArgs e)
         {
             // The bands are rebuilt from scratch rather than merged, so removed overlay entries
-            // disappear. Clear fails if SeverityBands has never been read, because severityBands
-            // is only created there.
-            severityBands.Clear();
+            // disappear. Clearing goes through SeverityBands, so the list is created first if
+            // it has never been read.
+            SeverityBands.Clear();
             for (int i = 0; i < this.SeverityOverlay.Count; i++)
             {
                 severityBands.Add(new BriteMex.Plugin.Shared.Vsm.Data.Configuration.SeverityBand(SeverityOverlay[i].LowerBoundary, SeverityOverlay[i].UpperBoundary, 10000,
@@ -678,12 +678,12 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         public void Dispose()
         {
-            // Handlers are removed by matching delegate. The delegate built here targets the
-            // event's handlers rather than SeverityOverlay_SeverityOverlayDataChanged, so the
-            // subscription added in SeverityOverlay does not match it.
-            if (severityOverlay != null && SeverityOverlayConfigurationChanged != null)
+            // Handlers are removed by matching delegate. The delegate built here targets
+            // SeverityOverlay_SeverityOverlayDataChanged, so it matches the subscription added
+            // in SeverityOverlay.
+            if (severityOverlay != null)
             {
-                severityOverlay.SeverityOverlayDataChanged -= new EventHandler(SeverityOverlayConfigurationChanged);
+                severityOverlay.SeverityOverlayDataChanged -= new EventHandler(SeverityOverlay_SeverityOverlayDataChanged);
             }
 
             // Clearing the shared static instances affects every Configuration in the process, not
