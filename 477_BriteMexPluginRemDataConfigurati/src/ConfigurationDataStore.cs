@@ -146,10 +146,11 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 			get { return noiseReductionButtonCollection; }
 			set 
 			{ 
-				// The replacement collection is stored without subscribing to its
-				// OptionsChangedId. The handler added in the constructor stays attached to the
-				// first collection only.
+				// The handler moves from the previous collection to the replacement, so button
+				// edits keep reaching listeners of the measurement.
+				noiseReductionButtonCollection.OptionsChangedId -= noiseReductionButtonCollection_OptionsChangedId;
 				noiseReductionButtonCollection = value; 
+				noiseReductionButtonCollection.OptionsChangedId += noiseReductionButtonCollection_OptionsChangedId;
 				// A collection assigned from outside, for example by deserialization, may carry
 				// its own interval. Copying this object's interval into it keeps the two equal,
 				// whatever order the two properties are set in.
