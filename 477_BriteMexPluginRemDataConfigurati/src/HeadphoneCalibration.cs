@@ -77,7 +77,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         {
             get
             {
-                return HeadPhoneCalibrationLeft.IsCalibrated && HeadPhoneCalibrationLeft.IsCalibrated;
+                return HeadPhoneCalibrationLeft.IsCalibrated && HeadPhoneCalibrationRight.IsCalibrated;
             }
             set
             {
@@ -86,7 +86,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                     throw new ArgumentOutOfRangeException ("IsCalibrated cannot be set true");
 
                 HeadPhoneCalibrationLeft.IsCalibrated = value;
-                HeadPhoneCalibrationLeft.IsCalibrated = value;
+                HeadPhoneCalibrationRight.IsCalibrated = value;
             }
         }
     }
