@@ -105,9 +105,10 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
             set
             {
-                // Replacing a button here does not update buttonCollection, so the new object is
-                // missed by enumeration and by AdaptationInterval.
+                // Replacing a button here also updates buttonCollection, so the new object is
+                // seen by enumeration and by AdaptationInterval.
                 noiseReductionButton1 = value;
+                buttonCollection[0] = value;
                 noiseReductionButton1.SetDefaultTitle(StringResource.NoiseReduction, 0);
             }
         }
@@ -123,6 +124,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             set
             {
                 noiseReductionButton2 = value;
+                buttonCollection[1] = value;
                 noiseReductionButton2.SetDefaultTitle(StringResource.NoiseReduction, 1);
             }
         }
@@ -137,6 +139,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             set
             {
                 noiseReductionButton3 = value;
+                buttonCollection[2] = value;
                 noiseReductionButton3.SetDefaultTitle(StringResource.NoiseReduction, 2);
             }
         }
@@ -147,7 +150,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         }
 
         /// <summary>
-        /// Enumerates the list built in the constructor, not the current named fields.
+        /// Enumerates the list, which holds the current named fields.
         /// </summary>
         public IEnumerator<NoiseReductionButtonConfig> GetEnumerator()
         {
