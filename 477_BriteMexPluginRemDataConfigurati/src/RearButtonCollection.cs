@@ -99,9 +99,11 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
             set
             {
-                 // A replaced button keeps whatever mpoConfig it was built with, not the
-                 // collection's shared one; only the title is reset to match this slot.
-                 rearButton1 = value;
+                 // The value's stored settings are copied into the existing button, so it keeps
+                 // the collection's shared mpoConfig and its index; the title is then reset to
+                 // match this slot. XmlIgnore members are not copied: a loaded button has no
+                 // mpoConfig to read them from.
+                 rearButton1.Initialize(value);
                  rearButton1.SetDefaultTitle(StringResource.REAR, 0);
             }
         }
@@ -116,7 +118,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
             set
             {
-                rearButton2 = value;
+                rearButton2.Initialize(value);
                 rearButton2.SetDefaultTitle(StringResource.REAR, 1);
             }
         }
@@ -130,7 +132,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
             set
             {
-                rearButton3 = value;
+                rearButton3.Initialize(value);
                 rearButton3.SetDefaultTitle(StringResource.REAR, 2);
             }
         }
@@ -144,7 +146,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
             set
             {
-                rearButton4 = value;
+                rearButton4.Initialize(value);
                 rearButton4.SetDefaultTitle(StringResource.REAR, 3);
             }
         }
@@ -157,7 +159,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             }
             set
             {
-                rearButton5 = value;
+                rearButton5.Initialize(value);
                 rearButton5.SetDefaultTitle(StringResource.REAR, 4);
             }
         }
