@@ -511,18 +511,17 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                     // new client by ref together with the list of changed fields.
                     Client client = value.Client;
                     actors = value;
-                    // An empty birth date clears GenuineDateOfBirth and sets BirthDate to
-                    // DateTime's default. The per-formula birth dates keep their earlier values.
-                    if (string.IsNullOrEmpty(actors.Client.BirthDate))
+                    // An empty birth date, or one that DateTime.TryParse cannot read, clears
+                    // GenuineDateOfBirth and sets BirthDate to DateTime's default. The per-formula
+                    // birth dates keep their earlier values.
+                    DateTime parsedDoB;
+                    if (string.IsNullOrEmpty(actors.Client.BirthDate) || !DateTime.TryParse(actors.Client.BirthDate, out parsedDoB))
                     {
                         fittingDetails.GenuineDateOfBirth = null;
                         fittingDetails.BirthDate = new DateTime(); ;
                     }
                     else
                     {
-                        // Here DateTime.Parse is not guarded, so a birth date string it cannot
-                        // read throws out of the setter after actors has already been replaced.
-                        DateTime parsedDoB = DateTime.Parse(actors.Client.BirthDate);
                         // A parsed birth date is copied into every formula-specific birth date so
                         // they all start from the client's date.
                         fittingDetails.GenuineDateOfBirth = parsedDoB;
