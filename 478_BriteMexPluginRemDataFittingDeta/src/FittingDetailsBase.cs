@@ -61,11 +61,11 @@ namespace BriteMex.Plugin.Rem.Data.FittingDetails_200_2
         public bool Equals(object obj, bool ignoreXmlIgnore)
         {
             // The type check here runs the other way from Initialize: obj must be this type or
-            // derived from it, and a null obj throws NullReferenceException.
-            if (obj.GetType() == GetType() || obj.GetType().IsSubclassOf(GetType()) )
+            // derived from it, and a null obj or one of another type is not equal.
+            if (obj != null && (obj.GetType() == GetType() || obj.GetType().IsSubclassOf(GetType())) )
                 return BaseOptionTools.CompareElements(this, obj, GetType(), ignoreXmlIgnore);
             else
-                throw new ArgumentException(string.Format("Initialize object must be called with an object of type {0}", GetType()));
+                return false;
         }
 
         /// <summary>
