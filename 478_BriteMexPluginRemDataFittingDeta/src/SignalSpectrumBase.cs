@@ -126,10 +126,10 @@ namespace BriteMex.Plugin.Rem.Data.FittingDetails_200_2
 
         public bool Equals(object obj, bool ignoreXmlIgnore)
         {
-            if (obj.GetType() == GetType() || obj.GetType().IsSubclassOf(GetType()))
+            if (obj != null && (obj.GetType() == GetType() || obj.GetType().IsSubclassOf(GetType())))
                 return BaseOptionTools.CompareElements(this, obj, GetType(), ignoreXmlIgnore);
             else
-                throw new ArgumentException(string.Format("Initialize object must be called with an object of type {0}", GetType()));
+                return false;
         }
 
         public override bool Equals(object obj)
