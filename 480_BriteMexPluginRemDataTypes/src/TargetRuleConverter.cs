@@ -305,9 +305,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         {
             // The rem prefix must already be bound to a namespace on the writer.
             writer.WriteElementString("rem:Rule", Rule.ToString());
-            // Writes the display name worked out from Rule, not the stored Name, so the name of a
-            // custom rule is not written out.
-            writer.WriteElementString("rem:Name", GetDisplayName(Rule));
+            // Writes the stored Name of a custom rule that has one; otherwise the display name
+            // worked out from Rule.
+            writer.WriteElementString("rem:Name",
+                (Rule == TargetRule.Custom && !string.IsNullOrEmpty(Name)) ? Name : GetDisplayName(Rule));
         }
         #endregion
 
