@@ -112,6 +112,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
             finished = false;
             tooSoft = false;
             tooLoud = false;
+            cancelled = false;
 
             // The reference spectrum is stored in cB; all comparisons in this class are done in
             // dB.
