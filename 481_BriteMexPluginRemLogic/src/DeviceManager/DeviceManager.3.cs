@@ -127,6 +127,9 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 
                 _data[ear].peak161.InitializeCurve(_data[ear].peakCalculator161.Peak);
                 _data[ear].fallingPeak161.InitializeCurve(_data[ear].peakCalculator161.FallingPeak);
+
+                fftCurvePeakSpl[ear] = _data[ear].peak161;
+                fftCurveFallingPeakSpl[ear] = _data[ear].fallingPeak161;
             }
 
             if (this.measurementResolution == Resolution.R21 && _data[ear].probe21.Valid)
@@ -135,6 +138,9 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 
                 _data[ear].peak21.InitializeCurve(_data[ear].peakCalculator21.Peak);
                 _data[ear].fallingPeak21.InitializeCurve(_data[ear].peakCalculator21.FallingPeak);
+
+                FftCurvePeakSpl21[ear] = _data[ear].peak21;
+                FftCurveFallingPeakSpl21[ear] = _data[ear].fallingPeak21;
             }
         }
 
