@@ -31,11 +31,16 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         {
             if (((BaseFftCurve)_data[ear].probe161).Valid && ((BaseFftCurve)_data[ear].ref161).Valid)
             {
-                // Subtracts LTASS reference from LTASS probe without checking for the -32767
-                // invalid marker, so invalid bins are not propagated here.
+                // Subtracts LTASS reference from LTASS probe; a bin holding the -32767
+                // invalid marker on either side propagates the marker.
                 for(int i=0; i < ((BaseFftCurve)_data[ear].gain161).Length; i++)
                 {
-                    ((BaseFftCurve)_data[ear].gain161)[i] = _data[ear].ltassProbe161.cB[i] - _data[ear].ltassRef161.cB[i];
+                    bool eitherIsInvalid = _data[ear].ltassProbe161.cB[i] == -32767 ||
+                                           _data[ear].ltassRef161.cB[i] == -32767;
+
+                    ((BaseFftCurve)_data[ear].gain161)[i] = eitherIsInvalid
+                        ? -32767
+                        : (_data[ear].ltassProbe161.cB[i] - _data[ear].ltassRef161.cB[i]);
                 }
             }
         }
