@@ -412,9 +412,8 @@ using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 			System.Array.Copy(_data[curveEar].ref161.FftPoints,
 			                  _data[invertedEar].ref161.FftPoints,
 			                  _data[curveEar].ref161.Length);
-			// The copied reference's Valid flag is taken from the probe curve, not the reference
-			// curve.
-			_data[invertedEar].ref161.Valid = _data[curveEar].probe161.Valid;
+			// The copied reference's Valid flag is taken from the reference curve.
+			_data[invertedEar].ref161.Valid = _data[curveEar].ref161.Valid;
 			System.Array.Copy(_data[curveEar].probe161.FftPoints,
 			                  _data[invertedEar].probe161.FftPoints,
 			                  _data[curveEar].probe161.Length);
