@@ -52,6 +52,8 @@ namespace BriteMex.Plugin.Rem.Logic
 			fft.VuFilter = VuFilter.Smooth;
 
 			QueryPerformanceCounter(out tick_start);
+			tick_signal = 0;
+			LF_diff_cB = 0;
 			ProbeStatus status = this.dc.StartMeasurementFFT(fft, DeviceGainSetting.Soft);
 			currentState = OcclusionMeasurementState.Measure;
 			this.activity = Activity.Running;
@@ -140,7 +142,7 @@ namespace BriteMex.Plugin.Rem.Logic
 			}
 			else
 			{
-				if (currentState != OcclusionMeasurementState.Measure)
+				if (currentState != OcclusionMeasurementState.Measure || tick_signal == 0)
 				{
 					newState = OcclusionMeasurementState.Measure;
 					QueryPerformanceCounter(out tick_signal);
