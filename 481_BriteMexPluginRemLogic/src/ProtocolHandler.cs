@@ -233,7 +233,7 @@ namespace BriteMex.Plugin.Rem.Logic
       }
 
       // Bands 9 to 19 each sum eight bins starting at 68, so they consume bins 68 to 155; the last
-      // band starts at 132, overlapping the bins of bands 17 to 19.
+      // band reads the remaining bins 156 to 160.
       for (i = 9, srcIndex = 68; i <= 19; i++)
       {
         for (j = 0, sum = 0; j < 8; j++, srcIndex++)
@@ -247,7 +247,7 @@ namespace BriteMex.Plugin.Rem.Logic
         dst_cB_[i] = (int)(Math.Log(sum) * 43.42944819032518 + 0.5);
       }
 
-      for (j = 0, sum = 0, srcIndex = 132; j < 5; j++, srcIndex++)
+      for (j = 0, sum = 0, srcIndex = 156; j < 5; j++, srcIndex++)
       {
         sum += Math.Exp(0.02302585092994046 * src_cB_[srcIndex]);
       }
