@@ -195,6 +195,7 @@ namespace BriteMex.Plugin.Rem.Logic
                                 + "Left: {0:F1} dB Right: {1:F1} dB, Difference: {2:F1} dB", sampleData.Vu, otherSampleData.Vu, Math.Abs(sampleData.Vu - otherSampleData.Vu)));
                             errorCode = ErrorCode.RC_PROBE_HIGH_DIFF;
                             EndCalibration(true);
+                            return;
                         }
 
                         scProgress = SCProgress.MicTest;
@@ -268,6 +269,7 @@ namespace BriteMex.Plugin.Rem.Logic
                             + " Diff[L/R]: " + System.Math.Abs(micTest[Ear.Left].vu - micTest[Ear.Left].newvu)
                                 + " / " + System.Math.Abs(micTest[Ear.Right].vu - micTest[Ear.Right].newvu));
                         EndCalibration(true);
+                        return;
                     }
                     else
                     {
