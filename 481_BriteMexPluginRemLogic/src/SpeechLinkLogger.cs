@@ -128,6 +128,7 @@ namespace BriteMex.Plugin.Rem.Logic
             // restarts the countdown and results are reported only after packets stop arriving.
             if (this.endingTimer != null && this.endingTimer.Enabled)
             {
+                this.endingTimer.Stop();
                 this.endingTimer.Start();
             }
 
