@@ -156,6 +156,7 @@ namespace BriteMex.Plugin.Rem.Logic
                 {
                     System.Diagnostics.Trace.WriteLine("CSVLogger: Unable to create log file: " + filePath);
                     enabled = false;
+                    counter = -1;
                 }
             }
         }
