@@ -84,7 +84,8 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
                 }
             }
 
-            // This conversion is applied to every point, including those set to -32767 just above.
+            // This conversion is applied to every point; HL2SPL gives the -32767 missing marker
+            // back unchanged, so missing points stay missing.
             if (viewModeScale == GraphType.IL)
             {
                 for (int i = 0; i < patCurve.cB.Length; i++)
@@ -160,6 +161,11 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
                 {
                     tempCurve.SetPoint(point.Frequency, point.Level, point.NoResponse, point.MaskingLevel);
                 }
+            }
+
+            if (tempCurve.Count == 0)
+            {
+                return null;
             }
 
             // Every grid point is re-examined for each audiogram point, and later writes win. The
