@@ -74,6 +74,10 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
 			{
 				useValidPointCurve = true;
 			}
+			else
+			{
+				useValidPointCurve = false;
+			}
 		}
 
 		public void DisableValidPointCurve()
