@@ -55,8 +55,8 @@ namespace BriteMex.Plugin.Rem.Logic
         private double closureGainThreshold = -20;
 
         /// <summary>
-        /// Mean of log10(frequency) over the feedback range. It is computed only in
-        /// SetupFeedbackDetection, so it stays 0 until that method has been called.
+        /// Mean of log10(frequency) over the feedback range. It is computed in Initialize and
+        /// in SetupFeedbackDetection.
         /// </summary>
         private double feedbackFreqAvg = 0;
 
@@ -95,13 +95,13 @@ namespace BriteMex.Plugin.Rem.Logic
         internal class Data
         {
             /// <summary>
-            /// Stores the caller's array references rather than copies. The gain slot is one of the
-            /// three rotating arrays in gains, so later UpdateList calls overwrite it.
+            /// Copies the caller's arrays into this slot, so later UpdateList calls do not change
+            /// a stored sample.
             /// </summary>
             internal void Update(double[] gain, bool[] flags)
             {
-                this.gain = gain;
-                this.flags = flags;
+                Array.Copy(gain, this.gain, this.gain.Length);
+                Array.Copy(flags, this.flags, this.flags.Length);
                 valid = true;
             }
             internal void Clear()
@@ -198,7 +198,9 @@ namespace BriteMex.Plugin.Rem.Logic
             avgGainCurve = new double[R24L];
             diffGainCurve = new double[R24L];
             differentiation = new double[R24L];
+            CalcFreqData(feedbackRangeLower, feedbackRangeUpper, out feedbackFreqAvg);
 
+            StoreLog();
             if (useCsvLogger)
             {
                 // With a null configuration CSVLogger forces logging on, writing to a "logs"
@@ -269,7 +271,8 @@ namespace BriteMex.Plugin.Rem.Logic
             closureGainRangeUpper = Freq2Idx(GainRangeUpper);
             SwapIfNeeded(ref closureFlagRangeLower, ref closureFlagRangeUpper);
             SwapIfNeeded(ref closureGainRangeLower, ref closureGainRangeUpper);
-
+            closureFlagRate = FlagRate;
+            closureGainThreshold = GainThreshold;
         }
         public void SetMPOMeasurement(bool mpo)
         {
