@@ -2692,9 +2692,8 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
 
             if (curveIoLeft != null)
             {
-                // The loop length is taken from Input, so Input must be non-null whenever a
-                // CurveIo reaches here.
-                for (int i = 0; i < curveIoLeft.Input.cB.Length; i++)
+                // The loop length is taken from Input, or from Output when Input is absent.
+                for (int i = 0; i < (curveIoLeft.Input != null ? curveIoLeft.Input : curveIoLeft.Output).cB.Length; i++)
                 {
                     int inputValue = curveIoLeft.Input != null ? curveIoLeft.Input.cB[i] : unchecked((short)-32767);
                     int outputValue = curveIoLeft.Output != null ? curveIoLeft.Output.cB[i] : unchecked((short)-32767);
@@ -2703,7 +2702,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
                     if (inputValue != unchecked((short)-32767) || outputValue != unchecked((short)-32767))
                     {
                         TIGPoint point = new TIGPoint();
-                        point.Freq = GetFrequency(i, curveIoLeft.Input.Resolution);
+                        point.Freq = GetFrequency(i, (curveIoLeft.Input != null ? curveIoLeft.Input : curveIoLeft.Output).Resolution);
                         point.Input = (short)inputValue;
                         point.Output = (short)outputValue;
                         pointList.Add(point);
@@ -2714,7 +2713,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
 
             if (curveIoRight != null)
             {
-                for (int i = 0; i < curveIoRight.Input.cB.Length; i++)
+                for (int i = 0; i < (curveIoRight.Input != null ? curveIoRight.Input : curveIoRight.Output).cB.Length; i++)
                 {
                     int inputValue = curveIoRight.Input != null ? curveIoRight.Input.cB[i] : unchecked((short)-32767);
                     int outputValue = curveIoRight.Output != null ? curveIoRight.Output.cB[i] : unchecked((short)-32767);
@@ -2722,7 +2721,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
                     if (inputValue != unchecked((short)-32767) || outputValue != unchecked((short)-32767))
                     {
                         TIGPoint point = new TIGPoint();
-                        point.Freq = GetFrequency(i, curveIoRight.Input.Resolution);
+                        point.Freq = GetFrequency(i, (curveIoRight.Input != null ? curveIoRight.Input : curveIoRight.Output).Resolution);
                         point.Input = (short)inputValue;
                         point.Output = (short)outputValue;
                         pointList.Add(point);
