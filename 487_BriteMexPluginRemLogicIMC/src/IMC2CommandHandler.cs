@@ -524,7 +524,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
       if (this.imcMeasurementMode == IMCCommandHandler.ImcMeasurementMode.Probe)
         SynchronizationContext.Current.Post((SendOrPostCallback) (x => this.tubeCalibration.StopCalibration()), (object) null);
       else if (stopParam == 0 || stopParam == 1)
-        this.playerControl.Play(PlayState.Play);
+        this.playerControl.Play(PlayState.Stop);
     }
 
     /// <summary>
