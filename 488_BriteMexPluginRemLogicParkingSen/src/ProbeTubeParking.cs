@@ -63,7 +63,7 @@ namespace BriteMex.Plugin.Rem.Logic.ParkingSensor
             proposedPushInDistance = Math.Min(proposedPushInDistance, 20f);
 
             // probe tube status
-            if (probeTubeParkingReliability < 0.6)
+            if (probeTubeParkingReliability / 100 < 0.6)
             {
                 probeTubeStatus = ProbeTubePositioningStatus.UnableToDetect;
             }
