@@ -201,7 +201,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
       if (SendNotification != null)
       {
-        ChangeRemNotification info = new ChangeRemNotification(storage, TestType.Recd, ear, RemCurveOperation.SaveMeasuredRecd, playStateInfo, this, couplerInfo);
+        ChangeRemNotification info = new ChangeRemNotification(storage, TestType.Recd, editEars, RemCurveOperation.SaveMeasuredRecd, playStateInfo, this, couplerInfo);
         this.Notify(info);
       }
       else
@@ -221,7 +221,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
       if (SendNotification != null)
       {
-        ChangeRemNotification info = new ChangeRemNotification(storage, TestType.Recd, ear, RemCurveOperation.SaveEnteredRecd, playStateInfo, this, enteredRecd);
+        ChangeRemNotification info = new ChangeRemNotification(storage, TestType.Recd, editEars, RemCurveOperation.SaveEnteredRecd, playStateInfo, this, enteredRecd);
         this.Notify(info);
       }
       else
