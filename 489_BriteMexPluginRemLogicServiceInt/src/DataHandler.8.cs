@@ -62,10 +62,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 return;
             }
 
-            // The incoming ear selection is overwritten here, so both ears are always processed
-            // once the checks above pass; the single-ear branches below never run as the code
-            // stands.
-            affectedEars = EarStates.BinauralEars;
+            // The ear selection left by the checks above decides which ears are processed below.
 
             // Slots are visited by index from 0 up to the maximum entry count; an index with no
             // stored entry for an ear leaves that ear's entry null and it is skipped for that
@@ -497,7 +494,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
                     if (fittingDetails.Dsl4Transducer == Dsl4Transducer.TDH39)
                     {
-                        return true;
+                        return false;
                     }
 
                     break;
