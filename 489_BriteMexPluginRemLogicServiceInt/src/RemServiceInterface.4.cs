@@ -55,8 +55,8 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     { Ear.Left, new SignalInfo() },
                     { Ear.Right, new SignalInfo() }
                 };
-                // Declared outside the loop so the open-REM recalculation further down reuses the
-                // value from the last ear enumerated, not a per-ear correction.
+                // Declared outside the loop; the open-REM recalculation further down selects its
+                // own per-ear correction.
                 int[] chirpCorrection = null;
                 foreach (Ear ear in Enum.GetValues(typeof(Ear)))
                 {
@@ -136,7 +136,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                     {
                         foreach (Ear ear in Enum.GetValues(typeof(Ear)))
                         {
-                            signalInfos[ear].Ltass = CalculateCurrentReferenceSpectrum(signalType, buttonConfig, chirpCorrection, true);
+                            signalInfos[ear].Ltass = CalculateCurrentReferenceSpectrum(signalType, buttonConfig, buttonConfig.MeasurementEarSelection == EarStates.Binaural ? PlayerControl.ChirpSpectrumCorrection[ear] : null, true);
                             signalInfos[ear].Percentile_01 = new Curve(new CBCurve((int[])buttonConfig.Sound.CurvePercentile161_01.Clone()));
                             CurveHelpers.Add(signalInfos[ear].Percentile_01, CurveHelpers.Subtract(signalInfos[ear].Ltass, buttonConfig.Sound.CurveLTASS161));
                             signalInfos[ear].Percentile_70 = new Curve(new CBCurve((int[])buttonConfig.Sound.CurvePercentile161_70.Clone()));
