@@ -52,13 +52,12 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface {
                         RequestNoOtoairFoundDialog(this, e);
                         // The retry below is recursive, so each further missing-dongle failure
                         // shows the dialog again until the user picks something other than Yes or
-                        // No. This call still returns false after the dialog, whatever the retry
-                        // did.
+                        // No. After a Yes or No this call returns whatever the retry returned.
                         if (e.dialogResult == DialogResult.Yes || e.dialogResult == DialogResult.No) {
                             if (e.dialogResult == DialogResult.Yes) {
                                 configuration.PersistedConfiguration.UseOnlyOTOairVolatile = false;
                             }
-                            RetainFreeFitConnectionWithRetry(ownerWindow);
+                            return RetainFreeFitConnectionWithRetry(ownerWindow);
                         }
                         return false;
                     }
