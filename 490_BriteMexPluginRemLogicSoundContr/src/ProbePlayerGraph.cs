@@ -118,8 +118,10 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
             // The sound is presented to the ear or ears given in the constructor, at a fixed 70.
             render.Present(presentationEar, 70);
 
-            // A handler is attached on every Run. It is detached only in Stop, so calling Run
-            // twice without a Stop attaches it twice, and the result is handled twice.
+            // Any handler left from an earlier Run is detached first, so only one stays attached
+            // and the result is handled once.
+            render.SoundPresented -=
+                new EventHandler<SoundPresentedArg>(render_SoundPresented);
             render.SoundPresented +=
                 new EventHandler<SoundPresentedArg>(render_SoundPresented);
 
