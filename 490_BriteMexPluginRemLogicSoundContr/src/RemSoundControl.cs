@@ -622,7 +622,7 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
         {
             // Leaving the Recording source deletes the recording before the new setup. Unlike the
             // SoundSourceSelection setter, the file is gone even if setup then fails.
-            if (soundSourceSelection == SoundSource.Recording)
+            if (soundSourceSelection == SoundSource.Recording && soundSource != SoundSource.Recording)
             {
                 FileRecorderGraph.CleanUp(recordingFile);
             }
