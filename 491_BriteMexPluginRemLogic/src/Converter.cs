@@ -569,14 +569,15 @@ namespace BriteMex.Plugin.Rem.Logic
 			{
 				if (htlCurve[maxIndex].Visible) break;
 			}
+			if (minIndex > maxIndex) return false;
 
 			//Fill from minIndex and maxIndex
 			for (int i = 0; i < outputCurve.Count; i++)
 			{
 				// These two tests are independent, so a frequency above the last visible point
 				// overwrites any earlier assignment. If no point is visible, minIndex equals Count
-				// and maxIndex is -1, and both indexers are out of range. The AnyVisiblePoints
-				// check at the top is what keeps this from running in that case.
+				// and maxIndex is -1, and both indexers are out of range. The minIndex and maxIndex
+				// check above is what keeps this from running in that case.
 				if (outputCurve.Frequencies[i] < htlCurve[minIndex].Frequency)
 				{
 					outputCurve[i] = htlCurve[minIndex].Level;
