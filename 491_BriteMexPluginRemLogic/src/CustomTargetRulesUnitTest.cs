@@ -1386,7 +1386,7 @@ namespace BriteMex.Plugin.Rem.Logic
             for (int i = 0; i < dataTest.Count; i++)
             {
                 // Compare np IDENTIFICATION, AND MEAS OPTIONS data
-                if (i <= 1 || i >= 9)
+                if (i <= 1 || i >= 8)
                 {
                     // Positions the rule did not write are missing from the dictionary, because
                     // the reader drops them, so they are skipped rather than failed.
