@@ -1208,8 +1208,8 @@ namespace BriteMex.Plugin.Rem.Logic
                                     Marshal.Copy(targetGainsBuffer, tmpTarget_cB_, 0, tmpTarget_cB_.Length);
 
                                     // In InSight mode, the scratch curve is rebuilt from call 2's
-                                    // raw values. target is filled only where tmpTarget[ear] has
-                                    // an i-th point.
+                                    // raw values. target is filled only where the raw value is
+                                    // defined.
                                     if (fittingMode == Types.FittingMode.InSight && measuredReurAvailable[ear])
                                     {
                                         tmpTarget[ear].ClearCurve();
@@ -1218,7 +1218,7 @@ namespace BriteMex.Plugin.Rem.Logic
                                             if (tmpTarget_cB_[(uint)ear + i * (UInt32)earCount] != DslUndefined)
                                             {
                                                 tmpTarget[ear].SetPoint(Dsl21[i], tmpTarget_cB_[(uint)ear + i * earCount]);
-                                                target[i] = tmpTarget[ear][i].Level;
+                                                target[i] = tmpTarget_cB_[(uint)ear + i * earCount];
                                             }
                                         }
 
