@@ -774,19 +774,19 @@ namespace BriteMex.Plugin.Rem.Logic
                                 if (appliedRecdCurves != null && !Utility.CurveHelpers.IsCurveEmpty(Recd9Measured_dB_[ear], 999))
                                 {
                                     SetRECDindiv9(Recd9Measured_dB_[ear]);                                    
-                                    // For these RECD types, a 19-point value of 999 at index 8
+                                    // For these RECD types, a 9-point value of 999 at index 8
                                     // means that bin was not measured. So the 9-point RECD is
                                     // loaded again with its top bin copied from the bin below. The
                                     // 11-element buffer is larger than the 9 points D9Init and
                                     // D9AddD9 touch, so slots 9 and 10 stay 0.
                                     if ((fittingDetails.NalNl1RECDType == NalNl1RECDType.ElementInBoth ||
                                          fittingDetails.NalNl1RECDType == NalNl1RECDType.ElementInHA) 
-                                         && Recd19Measured_dB_[ear][8] == 999)
+                                         && Recd9Measured_dB_[ear][8] == 999)
                                     {
                                         // Mirror the highest bin of the 9 point RECD from the one below it when none was measured
                                         double[] cleanedUp9_dB_ = new double[11];
                                         D9Init(ref cleanedUp9_dB_, 0);
-                                        D9AddD9(Recd19Measured_dB_[ear], ref cleanedUp9_dB_);
+                                        D9AddD9(Recd9Measured_dB_[ear], ref cleanedUp9_dB_);
                                         cleanedUp9_dB_[8] = cleanedUp9_dB_[7];
                                         SetRECDindiv9(cleanedUp9_dB_);
                                     }
@@ -1461,9 +1461,9 @@ namespace BriteMex.Plugin.Rem.Logic
             GetREDDindiv9(originalRedd, 0);
 
             // This is a birth date exactly 18 years before today, so the predicted REUG is for an
-            // adult. On 29 February the DateTime constructor throws unless the target year is also
+            // adult. On 29 February the date falls back to 28 February when the target year is not
             // a leap year.
-            originalDetails.NalNl1BirthDate = new DateTime(DateTime.Now.Year - 18, DateTime.Now.Month, DateTime.Now.Day);
+            originalDetails.NalNl1BirthDate = DateTime.Now.Date.AddYears(-18);
             originalDetails.NalNl1ClientType = ClientType.Adult;
             double[] adultReug = GetPredictedReug9(originalDetails);
             double[] adultRedd = new double[9];
