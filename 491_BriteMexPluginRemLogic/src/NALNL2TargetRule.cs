@@ -727,7 +727,7 @@ namespace BriteMex.Plugin.Rem.Logic
 
 									CompressionThreshold_NL2(comp, (int)nal_nl2_bandwidth, target, (int)fittingDetails.NalNl2CompressionThreshold,
 										(int)fittingDetails.NalNl2HearingAidType, (int)fittingDetails.NalNl2Orientation,
-										(int)fittingDetails.NalNl2ReferencePosition, centerFreq);
+										(int)fittingDetails.NalNl2ReferencePosition, calcChannels19);
 									AidedThreshold_NL2(Speech_o_Gram, ac9, bc9, comp, 0, acOther9,
 										(int)fittingDetails.NalNl2Fitting, (int)fittingDetails.NalNl2Limiting,
 										(int)fittingDetails.NalNl2NumberOfChannels, (int)fittingDetails.NalNl2Orientation,
