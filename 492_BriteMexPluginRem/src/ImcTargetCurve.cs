@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Globalization;
 using Himsa.IMC2.DataDefinitions;
 
 using NorsaVel.BinarySerializer;
@@ -33,8 +34,8 @@ namespace BriteMex.Plugin.Rem
             if ((int)targetCurve.IGCalcRule >= 100 ||
                 (Int16)targetCurve.IGCalcRule == noahUndefined)
             {
-                // A null CalcRuleName is not equal to "", so it is passed on as the rule name.
-                if (targetCurve.CalcRuleName != "")
+                // A null or empty CalcRuleName falls back to the undefined rule text.
+                if (!string.IsNullOrEmpty(targetCurve.CalcRuleName))
                 {
                     this.RuleName = targetCurve.CalcRuleName;
                 }
@@ -69,18 +70,18 @@ namespace BriteMex.Plugin.Rem
             this.CurveTypeCode = targetType;
             this.CouplerType = this.ConvertToNoahCoouplerType(targetCurve.TargetConditions.CouplerType);
             this.VentDiameter = 0;
-            if (Decimal.TryParse(targetCurve.TargetConditions.VentDiam, out value))
+            if (Decimal.TryParse(targetCurve.TargetConditions.VentDiam, NumberStyles.Number, CultureInfo.InvariantCulture, out value))
             {
                 // The cast drops the fractional part, e.g. "2.7" becomes 2.
                 this.VentDiameter = (Int16)value;
             }
             this.VentLength = 0;
-            if (Decimal.TryParse(targetCurve.TargetConditions.VentLength, out value))
+            if (Decimal.TryParse(targetCurve.TargetConditions.VentLength, NumberStyles.Number, CultureInfo.InvariantCulture, out value))
             {
                 this.VentLength = (Int16)value;
             }
             this.ResidualGain = 0;
-            if (Decimal.TryParse(targetCurve.TargetConditions.ResGain, out value))
+            if (Decimal.TryParse(targetCurve.TargetConditions.ResGain, NumberStyles.Number, CultureInfo.InvariantCulture, out value))
             {
                 this.ResidualGain = (Int16)value;
             }
