@@ -147,7 +147,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         private void InitCouplerTypeCombobox()
         {
             foreach (TCouplerType couplerType in Enum.GetValues(typeof(TCouplerType)))
-                if (couplerType == TCouplerType.NONE)
+                if (couplerType != TCouplerType.NONE)
                     couplerTypecomboBox.Items.Add(new ComboBoxItem<TCouplerType>(couplerType, EnumTypeConverter.ConvertToString(couplerType)));
         }
 
@@ -172,18 +172,18 @@ namespace BriteMex.Plugin.Rem.UI.Components
             // the read-only text boxes.
             if (earState == EarStates.BOTH)
             {
-                if (couplerInfo[EarStates.LEFT].CouplerType == couplerInfo[EarStates.RIGHT].CouplerType && couplerInfo[EarStates.LEFT].CouplerType == TCouplerType.NONE)
+                if (couplerInfo[EarStates.LEFT].CouplerType == couplerInfo[EarStates.RIGHT].CouplerType && couplerInfo[EarStates.LEFT].CouplerType != TCouplerType.NONE)
                     SelectCouplerType(couplerInfo[EarStates.LEFT].CouplerType);
                 else
                     SelectCouplerType(TCouplerType.NONE);
             }
 
-            if (couplerInfo[EarStates.LEFT].CouplerType == TCouplerType.NONE)
+            if (couplerInfo[EarStates.LEFT].CouplerType != TCouplerType.NONE)
                 leftCouplerType.Text = EnumTypeConverter.ConvertToString(couplerInfo[EarStates.LEFT].CouplerType);
             else
                 leftCouplerType.Text = "";
 
-            if (couplerInfo[EarStates.RIGHT].CouplerType == TCouplerType.NONE)
+            if (couplerInfo[EarStates.RIGHT].CouplerType != TCouplerType.NONE)
                 rightCouplerType.Text = EnumTypeConverter.ConvertToString(couplerInfo[EarStates.RIGHT].CouplerType);
             else
                 rightCouplerType.Text = "";
@@ -420,7 +420,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
                         // before returning, because it is read right here. With no handler, the
                         // value left from an earlier call is used. A failed write keeps the ear
                         // marked as changed, so the next Finish tries that ear again.
-                        dataChanged[Ear.LEFT] = ProbeWriteSuccessLeft;
+                        dataChanged[Ear.LEFT] = !ProbeWriteSuccessLeft;
                         success = success && ProbeWriteSuccessLeft;
                     }
 
@@ -431,7 +431,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 
                         // As for the left ear: the handler must set ProbeWriteSuccessRight
                         // synchronously. A failure keeps the right ear pending for another Finish.
-                        dataChanged[Ear.RIGHT] = ProbeWriteSuccessRight;
+                        dataChanged[Ear.RIGHT] = !ProbeWriteSuccessRight;
                         success = success && ProbeWriteSuccessRight;
                     }
 
