@@ -115,6 +115,8 @@ namespace BriteMex.Plugin.Rem.UI.Components
             CreateComboHelper<DataTypes.DslReugOrientation>(ref comboHelperReugOrientation, ref comboBoxReugOrientation);
             comboHelperReugOrientation.UpdateControl(localFittingDetails.DslOrientation);
 
+            // Attached after the combo helpers so the model already holds the new choice.
+            this.comboBoxTransducer.SelectedIndexChanged += comboBoxTransducer_SelectedIndexChanged;
          
             // Called last, once every combo helper exists and shows the model's values.
             InitializeBase();
