@@ -26,6 +26,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
         private ComboBoxHelper<Dsl4HICompressionThreshold> comboHelperCompressionThreshold;
         private ComboBoxHelper<AppliedRedd> comboHelperAppliedRedd;
         private ComboBoxHelper<Dsl4Orientation> comboHelperReugOrientation;
+        private ComboBoxHelper<Dsl4RecdType> comboHelperRecdType;
 
         /// <summary>
         /// This constructor leaves localFittingDetails and the combo helpers unset, so the handlers
@@ -76,6 +77,12 @@ namespace BriteMex.Plugin.Rem.UI.Components
             comboHelperAppliedRedd.UpdateControl(localFittingDetails.Dsl4AppliedRedd);
             this.CreateComboHelper(ref comboHelperReugOrientation, ref comboBoxReugOrientation, null);
             comboHelperReugOrientation.UpdateControl(localFittingDetails.Dsl4Orientation);
+            this.CreateComboHelper(ref comboHelperRecdType, ref comboBoxRecdType, null);
+            comboHelperRecdType.UpdateControl(localFittingDetails.Dsl4RecdType);
+
+            // Subscribed after the helpers, so each helper stores the new selection first and
+            // loading the stored values does not raise this handler.
+            comboBoxTransducer.SelectedIndexChanged += comboBoxTransducer_SelectedIndexChanged;
         }
 
         internal override void comboHelper_Checked(object sender, BriteMex.Plugin.EventArgs<Object> e)
