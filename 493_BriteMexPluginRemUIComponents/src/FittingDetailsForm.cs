@@ -969,11 +969,13 @@ namespace BriteMex.Plugin.Rem.UI.Components
 		{
 			if (!_targetRulesCapabilities.ContainsKey(_selectedTargetRule))
 			{
+				DialogResult = DialogResult.None;
 				return;
 			}
 
 			if (!_targetRulesCapabilities[_selectedTargetRule].IsAvailable)
 			{
+				DialogResult = DialogResult.None;
 				return;
 			}
 
@@ -1043,7 +1045,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 					return EnumUtil.GetTCouplerAdapter(_localFittingDetailsNalNl2.NalNl2Coupler);
 
 				case TargetRule.Manual:
-					return EnumUtil.GetCoupler(_localFittingDetailsDsl.DslRecdType);
+					return _localFittingDetailsDsl is null ? TCouplerAdapter.Unknown : EnumUtil.GetCoupler(_localFittingDetailsDsl.DslRecdType);
 
 				case TargetRule.Custom:
 					return EnumUtil.GetTCouplerAdapter(_localFittingDetailsCustom.CustomCouplerAdapter);
@@ -1062,7 +1064,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 				case TargetRule.DSL:
 					return EnumUtil.GetEarpiece(_localFittingDetailsDsl.DslRecdType);
 				case TargetRule.Manual:
-					return EnumUtil.GetEarpiece(_localFittingDetailsDsl.DslRecdType);
+					return _localFittingDetailsDsl is null ? TEarpiece.Unknown : EnumUtil.GetEarpiece(_localFittingDetailsDsl.DslRecdType);
 				case TargetRule.NalNl2:
 					return EnumUtil.GetTearpiece(_localFittingDetailsNalNl2.NalNl2Earpiece);
 				case TargetRule.Custom:
