@@ -606,6 +606,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
                         StringResources.strCannotMixRecdTypes,
                         this,
                         MessageBoxButtons.OK);
+                    this.DialogResult = System.Windows.Forms.DialogResult.None;
                     return;
                 }
             }
