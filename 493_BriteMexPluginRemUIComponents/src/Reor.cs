@@ -230,10 +230,10 @@ namespace BriteMex.Plugin.Rem.UI.Components
 		protected override void TestModalityDependentViewModeButtons(bool onTopMode) {
             
 				// check buttons
-			this.mergeMenu.remMnuViewGain.Checked = (bool)(this.reorViewSettings.ViewMode == ViewMode.Response);
-			this.mergeMenu.remMnuViewResponse.Checked = (bool)(this.reorViewSettings.ViewMode == ViewMode.Gain);
-			this.mergeMenu.remMnuViewSpl.Checked = (bool)(this.reorViewSettings.ViewModeScale == GraphType.HL);
-			this.mergeMenu.remMnuViewHl.Checked = (bool)(this.reorViewSettings.ViewModeScale == GraphType.SPL);
+			this.mergeMenu.remMnuViewGain.Checked = (bool)(this.reorViewSettings.ViewMode == ViewMode.Gain);
+			this.mergeMenu.remMnuViewResponse.Checked = (bool)(this.reorViewSettings.ViewMode == ViewMode.Response);
+			this.mergeMenu.remMnuViewSpl.Checked = (bool)(this.reorViewSettings.ViewModeScale == GraphType.SPL);
+			this.mergeMenu.remMnuViewHl.Checked = (bool)(this.reorViewSettings.ViewModeScale == GraphType.HL);
 
 			// A ViewMode other than Response or Gain leaves the button's text, image and tooltip
 			// as they were.
