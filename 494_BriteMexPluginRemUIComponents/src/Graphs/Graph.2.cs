@@ -874,7 +874,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 case FeedbackDetectionBehavior.StopMeasurementOnly:
                     if (FeedBackActionRequest != null)
                     {
-                        FeedBackActionRequest(this, new EventArgs<FeedbackActionRequest>(FeedbackActionRequest.Resume));
+                        FeedBackActionRequest(this, new EventArgs<FeedbackActionRequest>(FeedbackActionRequest.Stop));
                     }
                     break;
                 case FeedbackDetectionBehavior.ShowWarningOnly:
