@@ -62,8 +62,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 
             internal int BroadbandCorrection
             {
-                get => _broadbandCorrection;
-                set => _broadbandCorrection = value;
+                get => broadbandCorrection;
+                set => broadbandCorrection = value;
             }
 
             internal CompressionRatioResolution CompressionRatioResolution
