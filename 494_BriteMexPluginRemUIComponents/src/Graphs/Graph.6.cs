@@ -306,7 +306,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 			protected CurveStyle shapeStyle;
 			protected RemView remViewSettings;
 			Pen pen;
-			Color color;
+			protected Color color;
 			/// <summary>
 			/// Passed to AidedThreshold.GetCurve in HL view mode.
 			/// </summary>
@@ -360,6 +360,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 					_activeShape.Remove();
 					// Unlike Percentile, the live shape is also disposed here.
 					_activeShape.Dispose();
+					_activeShape = null;
+					color = Color.Empty;
 				}
 
 				ClearRecordedShapes();
@@ -490,8 +492,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 				// Clones the item's pen so the shape has its own pen object and does not share the
 				// one held by the item.
 				Pen newPen = (Pen)item.AveragePen.Clone();
-				(recShape as SmoothCurveShape).Pen = newPen;
-				(recShape as SmoothCurveShape).BasePenWidth = newPen.Width;
+				(recShape as CurveShape).Pen = newPen;
+				(recShape as CurveShape).BasePenWidth = newPen.Width;
 			}
 
 			public override void Dispose()
@@ -728,6 +730,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 				{
 					_activeShape.Remove();
 					_activeShape.Dispose();
+					_activeShape = null;
+					color = Color.Empty;
 				}
 
 				ClearRecordedShapes();
