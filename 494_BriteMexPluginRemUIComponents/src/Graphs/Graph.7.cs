@@ -755,9 +755,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     Hl2Spl.SPL2HL(this.curve_01, curve_low, this.parent.Ear);
                 }
 
-                // The range takes its minimum from the high curve and its maximum from the low
-                // curve.
-                this.SetMinimumMaximum(curve_high.cB.Min, curve_low.cB.Max);
+                // The range takes its minimum and maximum across both curves.
+                this.SetMinimumMaximum(Math.Min(curve_high.cB.Min, curve_low.cB.Min), Math.Max(curve_high.cB.Max, curve_low.cB.Max));
                 // The curves are passed high first, then low, in that order.
                 this.shape.Update(curve_high, curve_low);
                 this.shape.Insert();
@@ -813,8 +812,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 // over only through these fields.
                 set
                 {
-                    this.__shape = value;
                     this.DisposeLinePointSymbol();
+                    this.__shape = value;
                     this.__shape.Tag = new ShapeTag(this._curveShapeType, this._layerid, this._basePenWidth);
                 }
             }
