@@ -145,6 +145,15 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                     shape.Remove();
                 }
 
+                // Only the views that GetMeasuredCurve handles are drawn, so its default throw is
+                // not reached from here.
+                if (ViewSettings.ViewMode != ViewMode.Comfort
+                    && ViewSettings.ViewMode != ViewMode.Threshold
+                    && ViewSettings.ViewMode != ViewMode.Flat)
+                {
+                    return;
+                }
+
                 // Only exactly one unaided recording is drawn. With zero or several, the overlay
                 // stays empty.
                 if (hasCurves.GetCurveCount(TestType.RecordedUnaided) != 1)
@@ -236,7 +245,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 
                 // Flat view shows the RETSP curve, converted to HL when the scale is HL. Threshold
                 // and comfort views show the SPL curve. Any other view throws, and UpdateOverlay
-                // here does not check the view first, so the exception reaches its caller.
+                // here checks the view first, so it does not call this for other views.
                 switch (ViewSettings.ViewMode)
                 {
                     case ViewMode.Flat:
@@ -355,8 +364,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 // A clone gives the shape its own pen, so changing or disposing it never touches
                 // item.AveragePen.
                 Pen tempPen = (Pen)item.AveragePen.Clone();
-                ((SmoothCurveShape)recShape).Pen = tempPen;
-                ((SmoothCurveShape)recShape).BasePenWidth = tempPen.Width;
+                ((CurveShape)recShape).Pen = tempPen;
+                recShape.BasePenWidth = tempPen.Width;
             }
 
             public override void Dispose()
