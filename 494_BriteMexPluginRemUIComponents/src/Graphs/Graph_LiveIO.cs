@@ -470,7 +470,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 				// The result is the difference between the base average curve and the measured
 				// curve for this view mode. If either is null, res is returned with no data.
 				Modules.FftCurve.Interface.Curve baseCurve = base.GetCurve(recordEntry, usedREUG, viewMode);
-				Modules.FftCurve.Interface.Curve res = new Modules.FftCurve.Interface.Curve(baseCurve.Resolution);
+				Modules.FftCurve.Interface.Curve res = new Modules.FftCurve.Interface.Curve((baseCurve != null) ? baseCurve.Resolution : CT.Resolution.R_21);
 				try
 				{
 
