@@ -460,9 +460,9 @@ namespace BriteMex.Plugin.Rem.UI.Components
 								LegendPanel.SetSnapshotMode(legendId, Item.Snapshot);
 								LegendPanel.SelectCurve(legendId, Item.IsChecked);
 								LegendPanel.SetFittingMode(legendId, Item.FittingMode);
-								// This branch passes the line index to CheckFittingModeMixed. The
-								// non-AidFit branch passes the item ID.
-								LegendPanel.SetFittingModeMixed(legendId, CheckFittingModeMixed(legendId, _itemSet.Items));
+								// This branch passes the item ID to CheckFittingModeMixed, like
+								// the non-AidFit branch.
+								LegendPanel.SetFittingModeMixed(legendId, CheckFittingModeMixed(Item.ID, _itemSet.Items));
 							}
 						}
 					}
