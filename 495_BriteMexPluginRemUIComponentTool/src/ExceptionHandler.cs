@@ -112,7 +112,7 @@ namespace BriteMex.Plugin.Rem.UI.ComponentTools
                 case MessageBoxButtons.OK:
                     return DialogResult.OK;
                 case MessageBoxButtons.OKCancel:
-                    return DialogResult.OK;
+                    return DialogResult.Cancel;
                 case MessageBoxButtons.RetryCancel:
                     return DialogResult.Cancel;
                 case MessageBoxButtons.YesNo:
