@@ -121,6 +121,12 @@ namespace BriteMex.Plugin.Rem.UI.ComponentTools {
             SuspendLayout();
             for (int i = 0; i < numberOfLegendLines; i++) {
                 ClearLegendLine(i);
+                legends[i].CurveSelectionChanged -= new EventHandler<EventArgsId<int>>(LegendPanel_CurveSelectionChanged);
+                legends[i].CommentButtonClick -= new EventHandler<Plugin.EventArgs<int>>(LegendPanel_CommentButtonClick);
+                legends[i].FittingDetailsButtonClick -= new EventHandler<Plugin.EventArgs<int>>(LegendPanel_FittingDetailsButtonClick);
+                legends[i].LegendLineClick -= new EventHandler<Plugin.EventArgs<int>>(LegendPanel_LegendLineClick);
+                Controls.Remove(legends[i]);
+                legends[i].Dispose();
             }
 
             // The new rows are built with default settings, so ShowFittingDetailsButton must be
