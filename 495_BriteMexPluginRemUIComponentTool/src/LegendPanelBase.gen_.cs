@@ -33,6 +33,7 @@ namespace BriteMex.Plugin.Rem.UI.ComponentTools
     private void InitializeComponent()
     {
       this.SuspendLayout();
+      this.ResumeLayout(false);
     }
 
     #endregion
