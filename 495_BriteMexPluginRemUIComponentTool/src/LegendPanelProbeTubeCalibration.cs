@@ -226,7 +226,7 @@ namespace BriteMex.Plugin.Rem.UI.ComponentTools
                 var tubeCalibrationRefLevel = 0;
                 // Only the left branch checks the graph for null; the LiveFft getters run Init,
                 // which creates both graphs.
-                if (level != null && tubeCalibrationGraphLeft != null)
+                if (level != null && LiveFftLeftCurve != null && tubeCalibrationGraphLeft != null)
                 {
                     if (LiveFftLeftCurve != null)
                     {
