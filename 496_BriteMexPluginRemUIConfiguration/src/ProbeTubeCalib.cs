@@ -134,7 +134,10 @@ namespace BriteMex.Plugin.Rem.UI.ConfigurationCalibration
             finally
             {
                 // Unhooks the handler so the device no longer calls into a disposed form.
-                iTubeCalib.DataReady -= iTubeCalib_DataReady;
+                if (iTubeCalib != null)
+                {
+                    iTubeCalib.DataReady -= iTubeCalib_DataReady;
+                }
                 if (referenceLevelLeftGraph != null)
                 {
                     referenceLevelLeftGraph.Dispose();
@@ -433,7 +436,10 @@ namespace BriteMex.Plugin.Rem.UI.ConfigurationCalibration
                 }
                 else
                 {
-                    liveFftLeftCurve.Points.Clear();
+                    if (liveFftLeftCurve != null)
+                    {
+                        liveFftLeftCurve.Points.Clear();
+                    }
                     referenceLevelLeftLabel.Text = String.Format(ResourceStrings.ReferenceLevel, "--");
                 }
 
@@ -464,7 +470,10 @@ namespace BriteMex.Plugin.Rem.UI.ConfigurationCalibration
                 }
                 else
                 {
-                    liveFftRightCurve.Points.Clear();
+                    if (liveFftRightCurve != null)
+                    {
+                        liveFftRightCurve.Points.Clear();
+                    }
                     referenceLevelRightLabel.Text = String.Format(ResourceStrings.ReferenceLevel, "--");
                 }
 
