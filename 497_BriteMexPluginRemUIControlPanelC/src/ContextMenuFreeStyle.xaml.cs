@@ -84,6 +84,10 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
         }
 
         public ContextMenuFreeStyle() : base() {
+            InitializeMenu();
+        }
+
+        private void InitializeMenu() {
             InitializeComponent();
             var internalConfiguration = new ItemConfig("", true, true)			 { ButtonFunction = ButtonFunction.RemInternal, HeaderContent = StringResource.InternalSignal };
             var mpoConfiguration = new ItemConfig("", true, false) 				 { ButtonFunction = ButtonFunction.Mpo, HeaderContent = StringResource.MPO };
@@ -129,6 +133,7 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
             base(includeMPO, includeChangeTitle)
         {
             this.includeSnapShot = includeSnapShot;
+            InitializeMenu();
             // Applies the snapshot visibility directly. A later change to
             // SnapshotMenuItemVisibility would override this value.
             Init();
@@ -405,18 +410,24 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
                 toolStripMenuItem.Header          = StringResource.AllSignalTypes;
                 toolStripMenuItem.Click += signalTypeMenuItem_Click;
             }
-            // The list is cleared before copying, so repeated calls rebuild the children rather
-            // than duplicate them.
-            toolStripMenuItem.Items.Clear();
-            foreach (var child in signalTypeMenuItem.Items)
+            // The children are moved out of the XAML item, so later calls keep the list already
+            // built rather than duplicate it.
+            var children = signalTypeMenuItem.Items.Cast<object>().ToList();
+            if (children.Count > 0)
             {
-                toolStripMenuItem.Items.Add(child);
+                toolStripMenuItem.Items.Clear();
+                signalTypeMenuItem.Items.Clear();
+                foreach (var child in children)
+                {
+                    toolStripMenuItem.Items.Add(child);
+                }
             }
         }
 
         private void UpdateFavoritSignalType(string text, object tag, bool isCustom)
         {
             bool add = true;
+            bool allSignalsShown = favoriteSignalTypeContextMenuStrip.Items.Contains(allSignalsToolStripMenuItem);
             // The all-signal-types item is taken out first and re-added at the end, so it always
             // stays last after any new favourite.
             favoriteSignalTypeContextMenuStrip.Items.Remove(allSignalsToolStripMenuItem);
@@ -459,8 +470,9 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf
                 return; // It is already in the list      
             }
 
-            // The all-signal-types entry is appended only when the added type is custom.
-            if (isCustom)
+            // The all-signal-types entry is appended when the added type is custom, or restored
+            // when it was already shown.
+            if (isCustom || allSignalsShown)
             {
                 EnsureAllSignalsToolStripMenuItems(ref allSignalsToolStripMenuItem);
                 favoriteSignalTypeContextMenuStrip.Items.Add(allSignalsToolStripMenuItem);
