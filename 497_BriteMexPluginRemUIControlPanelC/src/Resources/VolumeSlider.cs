@@ -110,8 +110,7 @@ public partial class VolumeSlider : MeasureControl, IVolumeSlider
       typeof(VolumeSlider), new UIPropertyMetadata(imageOff));
 
    /// <summary>
-   /// Clamped position used by Value and Increment; Value writes it to ValueProperty, Increment
-   /// changes only this field.
+   /// Clamped position used by Value and Increment; both write it to ValueProperty.
    /// </summary>
    internal double val;
    private double maximum;
@@ -155,6 +154,7 @@ public partial class VolumeSlider : MeasureControl, IVolumeSlider
 
          increment = value;
          val += value;
+         this.SetValue(ValueProperty, this.val);
          this.UpdateLayout();
       }
    }
@@ -277,13 +277,13 @@ public partial class VolumeSlider : MeasureControl, IVolumeSlider
       this.Maximum = maxVal;
       this.Minimum = minVal;
       // Setting val first gives a zero offset in follow mode, so the Value setter returns without
-      // writing ValueProperty.
+      // writing ValueProperty; it is written directly below.
       this.val = startVal;
       this.Value = startVal;
+      this.SetValue(ValueProperty, this.val);
       this.neutral = neutralVal;
-      // Writes only the field, so the Step dependency property keeps its old value and
-      // IncrementValue uses that.
-      this.step = stepVal;
+      // Writes the field and the Step dependency property that IncrementValue uses.
+      this.Step = stepVal;
       this.sticky = isSticky;
 
       this.calculateStickyValues();
