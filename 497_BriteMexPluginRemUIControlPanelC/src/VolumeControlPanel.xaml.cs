@@ -44,9 +44,9 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf {
             volumeSliderMaster.PositionChange += new EventHandler(volumeSliderMaster_PositionChange);
             volumeSliderMicSensitivity.PositionChange += new EventHandler(volumeSliderMicSensitivity_PositionChange);
 
-            // Setting IsChecked from code does not raise Click, so this changes the checkbox only.
-            // The sliders' Follow flags keep the value written on line 73.
-            checkBoxLeftRight.IsChecked = true;
+            // Setting IsChecked from code does not raise Click, so the VolumeFollow setter is used
+            // to update the checkbox and the sliders' Follow flags together.
+            this.VolumeFollow = true;
 
             // Both groups start disabled and collapsed. They appear only once the host sets
             // VolumeMasterEnabled or VolumeEnabled to true.
@@ -275,8 +275,10 @@ namespace BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf {
                                         double startValRight,
                                         double neutralVal, double stepVal, bool isSticky
                                      ) {
-            // Only the single-speaker slider is configured here, with startValRight as its start
-            // value.
+            // The left and right sliders get their own start values. The single-speaker slider
+            // uses startValRight as its start value.
+            this.volumeSliderLeft.Set(minVal, maxVal, startValLeft, neutralVal, stepVal, isSticky);
+            this.volumeSliderRight.Set(minVal, maxVal, startValRight, neutralVal, stepVal, isSticky);
             this.volumeSliderMaster.Set(minVal, maxVal, startValRight, neutralVal, stepVal, isSticky);
             return true;
         }
