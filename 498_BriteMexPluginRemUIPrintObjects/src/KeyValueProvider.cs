@@ -1579,8 +1579,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
             RecordEntries recordEntries = GetMeasurementData(testType, earState);
             RecordEntry record = null;
 
-            // Indices 6 and above have no record of their own. record stays null, and any path
-            // below that reads record then throws.
+            // Indices 6 and above have no record of their own, so they give no value.
             if (curveIndex < 6)
             {
                 if (recordEntries != null)
@@ -1596,6 +1595,11 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
                 {
                     return null;
                 }
+            }
+
+            if (record == null)
+            {
+                return null;
             }
 
             if (fittingMode.HasValue)
