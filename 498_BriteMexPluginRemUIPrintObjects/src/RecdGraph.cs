@@ -192,25 +192,25 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
 			}
 
 			// Create measured data overlay.
-			if (this.AutoScale == EarStates.Left || this.AutoScale == EarStates.Both)
+			if (this.SelectedEar == EarStates.Left || this.AutoScale == EarStates.Both)
 			{
-				// These blocks test AutoScale alone, but the graphs were created when SelectedEar
-				// matched; they look up the same ear only when AutoScale is Left, Right or Both.
+				// These blocks use the same ear condition the graphs were created with, so the
+				// lookups find their keys.
 				SwitchResponseOverlays(Ear.Left, remInfo[EarStates.Left], groupItemSets[EarStates.Left], responseGraphs[EarStates.Left]);
 			}
-			if (this.AutoScale == EarStates.Right || this.AutoScale == EarStates.Both)
+			if (this.SelectedEar == EarStates.Right || this.AutoScale == EarStates.Both)
 			{
 				SwitchResponseOverlays(Ear.Right, remInfo[EarStates.Right], groupItemSets[EarStates.Right], responseGraphs[EarStates.Right]);
 			}
 
 			// Setup and update Graphs for left, right, or both ears.
 			DateTime mostRecentRecordEntryTimeStamp = (mostRecentRecordEntry != null) ? mostRecentRecordEntry.Timestamp : DateTime.MinValue;
-			if (this.AutoScale == EarStates.Left || this.AutoScale == EarStates.Both)
+			if (this.SelectedEar == EarStates.Left || this.AutoScale == EarStates.Both)
 			{
 				this.UpdateCurves(remInfo[EarStates.Left], groupItemSets[EarStates.Left], responseGraphs[EarStates.Left], DataTypes.Ear.Left, mostRecentRecordEntryTimeStamp);
 				this.UpdateCurves(remInfo[EarStates.Left], groupItemSets[EarStates.Left], recdGraphs[EarStates.Left], DataTypes.Ear.Left, mostRecentRecordEntryTimeStamp);
             }
-			if (this.AutoScale == EarStates.Right || this.AutoScale == EarStates.Both)
+			if (this.SelectedEar == EarStates.Right || this.AutoScale == EarStates.Both)
 			{
 				this.UpdateCurves(remInfo[EarStates.Right], groupItemSets[EarStates.Right], responseGraphs[EarStates.Right], DataTypes.Ear.Right, mostRecentRecordEntryTimeStamp);
 				this.UpdateCurves(remInfo[EarStates.Right], groupItemSets[EarStates.Right], recdGraphs[EarStates.Right], DataTypes.Ear.Right, mostRecentRecordEntryTimeStamp);
@@ -221,12 +221,12 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
 			// Every response graph shares one range so stacked ears use the same scale.
 			var minMaxGraph = UpdateGraphRange(responseGraphs);
 
-			if (this.AutoScale == EarStates.Left || this.AutoScale == EarStates.Both)
+			if (this.SelectedEar == EarStates.Left || this.AutoScale == EarStates.Both)
 			{
 				responseGraphs[EarStates.Left].UpdateRange(((MinMax)minMaxGraph).Min, ((MinMax)minMaxGraph).Max);
 				recdGraphs[EarStates.Left].UpdateRange(((MinMax)minMaxRECD).Min, ((MinMax)minMaxRECD).Max);
 			}
-			if (this.AutoScale == EarStates.Right || this.AutoScale == EarStates.Both)
+			if (this.SelectedEar == EarStates.Right || this.AutoScale == EarStates.Both)
 			{
 				responseGraphs[EarStates.Right].UpdateRange(((MinMax)minMaxGraph).Min, ((MinMax)minMaxGraph).Max);
 				recdGraphs[EarStates.Right].UpdateRange(((MinMax)minMaxRECD).Min, ((MinMax)minMaxRECD).Max);
@@ -253,13 +253,13 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
 			}
 
 			// Cleanup
-			if (this.AutoScale == EarStates.Left || this.AutoScale == EarStates.Both)
+			if (this.SelectedEar == EarStates.Left || this.AutoScale == EarStates.Both)
 			{
 				responseGraphs[EarStates.Left].Dispose();
 				recdGraphs[EarStates.Left].Dispose();
 			}
 
-			if (this.AutoScale == EarStates.Right || this.AutoScale == EarStates.Both)
+			if (this.SelectedEar == EarStates.Right || this.AutoScale == EarStates.Both)
 			{
 				responseGraphs[EarStates.Right].Dispose();
 				recdGraphs[EarStates.Right].Dispose();
