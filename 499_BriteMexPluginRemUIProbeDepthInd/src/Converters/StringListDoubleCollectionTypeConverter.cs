@@ -45,10 +45,12 @@ namespace BriteMex.Plugin.Rem.UI.ProbeDepthIndicator.Converters
 
             if (value is string)
             {
-                // An empty string gives a single empty entry, which double.Parse rejects with a
-                // FormatException, as does any blank between commas.
+                // An empty string gives an empty collection; double.Parse rejects any blank
+                // between commas with a FormatException.
                 var valuesStrings = ((string) value).Split(',');
                 var doubleCollection = new DoubleCollection();
+                if (((string) value).Length == 0)
+                    return doubleCollection;
                 foreach (var s in valuesStrings)
                     doubleCollection.Add(double.Parse(s, CultureInfo.InvariantCulture));
                 return doubleCollection;
@@ -70,7 +72,7 @@ namespace BriteMex.Plugin.Rem.UI.ProbeDepthIndicator.Converters
             {
                 if (value == null)
                 {
-                    // Null writes as an empty string, which ConvertFrom cannot read back.
+                    // Null writes as an empty string, which ConvertFrom reads back as an empty collection.
                     return String.Empty;
                 }
                 var doubleCollection = (IEnumerable<double>) value;
