@@ -53,6 +53,7 @@ namespace BriteMex.Plugin.Rem.UI.ProbeDepthIndicator.Shapes
             {
                 SetValue(value);
                 CalcElementScreenSize();
+                ResetPoint();
             }
         }
 
