@@ -61,7 +61,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         protected internal override void EnableTestModality(bool updateAll)
         {
             // Diotic presentation always shows both ears.
-            if (configuration.RearViewSettings.PresentationMode == Aurality.Diotic)
+            if (configuration.FreeStyleViewSettings.PresentationMode == Aurality.Diotic)
             {
                 RunTimeState.ViewEarSelection = EarStates.Stereo;
             }
