@@ -274,9 +274,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             if (e.Value.PlayState == BriteMex.SoundUtility.PlayState.Play)
             {
-                // A new one-shot timer is created on each Play; StopTimer only runs on other
-                // states, so a second Play without a stop in between replaces the field and leaves
-                // the earlier timer running.
+                // A new one-shot timer is created on each Play; any earlier timer is stopped
+                // first, so a second Play without a stop in between does not leave it running.
+                this.StopTimer();
                 this.timer = new Timer();
                 this.timer.Interval = 1000;
                 this.timer.Start();
