@@ -439,21 +439,20 @@ namespace BriteMex.Plugin.Rem.UI.Process
         }
         public virtual void SetVocalEffortOnContextMenues(bool enabled)
         {
-            // The flag is inverted before it is passed on, so enabled=true turns the context-menu
-            // vocal effort off.
-            MeasurementExpando.SetVocalEffortOnContextMenues(!enabled);
+            // The flag is passed on as given, so enabled=true turns the context-menu
+            // vocal effort on.
+            MeasurementExpando.SetVocalEffortOnContextMenues(enabled);
         }
         public virtual void SetControlPanelInDisconnectedMode()
         {
             if (buttonState != null)
             {
-                for (var button = 0; button < buttonState.Count; button++)
+                foreach (var button in new List<ControlPanelComponentsWpf.MeasureButton>(buttonState.Keys))
                 {
-                    // This casts the loop counter to MeasureButton, so it assumes the keys are
-                    // exactly the enum values 0..Count-1. Other key sets throw
-                    // KeyNotFoundException. Only buttonState changes; the panel is not refreshed
+                    // Every key present in buttonState is cleared, whatever its enum value.
+                    // Only buttonState changes; the panel is not refreshed
                     // here.
-                    buttonState[(ControlPanelComponentsWpf.MeasureButton)button] = false;
+                    buttonState[button] = false;
                 }
             }
         }
@@ -461,9 +460,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
         {
             if (buttonState != null)
             {
-                for (var button = 0; button < buttonState.Count; button++)
+                foreach (var button in new List<ControlPanelComponentsWpf.MeasureButton>(buttonState.Keys))
                 {
-                    buttonState[(ControlPanelComponentsWpf.MeasureButton)button] = true;
+                    buttonState[button] = true;
                 }
             }
         }
