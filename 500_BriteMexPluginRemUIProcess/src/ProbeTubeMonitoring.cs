@@ -355,6 +355,11 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 else
                 {
                     ptm.Stop();
+
+                    if (soundControl.State != SoundUtility.PlayState.Stopped)
+                    {
+                        SoundControl_Stop();
+                    }
                 }
             }
             else
@@ -779,6 +784,8 @@ namespace BriteMex.Plugin.Rem.UI.Process
             SoundUtility.Volume lcalibOffset = new SoundUtility.Volume(lSpeakerCalib.CalibrationOffset, rSpeakerCalib.CalibrationOffset);
 
             // SelectedItem must be a FileListBoxItem. The Empty placeholder yields a null File.
+            if (comboBoxTitle.SelectedItem == null)
+                return;
             String fileName = ((Signal.FileListBoxItem)comboBoxTitle.SelectedItem).File;
 
             // currentSignalType and currentSoundLevelRMS must be refreshed before SetVolume,
