@@ -57,7 +57,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
         /// </summary>
         private bool check_OegChange(EarStates viewEar, bool viewChangeRequested)
         {
-            bool leftOK = false, rightOK = false;
+            bool leftOK = true, rightOK = true;
             bool leftMissed = false, rightMissed = false;
 
             // A single stored REUR record for an ear is enough to count that ear as measured.
