@@ -329,7 +329,10 @@ namespace BriteMex.Plugin.Rem.UI.Process
             }
 
             LogicSingleton.ClientModifiedDetails.Clear();
-            this.localPlayerConfiguration.UpdateBottonStateInMergeMenu();
+            if (this.localPlayerConfiguration != null)
+            {
+              this.localPlayerConfiguration.UpdateBottonStateInMergeMenu();
+            }
           }
           break;
 
