@@ -229,6 +229,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 eqTimer = new System.Timers.Timer(50.0);
                 eqTimer.Enabled = false;
                 eqTimer.AutoReset = false;
+                eqTimer.SynchronizingObject = this;
                 eqTimer.Elapsed += eqTimer_Elapsed;
             }
 
