@@ -191,7 +191,7 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 if ((status |= rsel.CustomAverageRecd) && rsel.CustomAverageRecd != this.customAverageRecd)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.CustomAverageRecd", tmFriendlyName));
 
-                if ((status |= rsel.FittingRulePredictedRecd) && rsel.FittingRulePredictedRecd != this.fittingRulePredictedRecd)
+                if ((status |= rsel.FittingRulePredictedRecd) && rsel.FittingRulePredictedRecd && !this.fittingRulePredictedRecd)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.FittingRulePredictedRecd", tmFriendlyName));
 
                 // NoOverlays is reported only when nothing is on and the previous call had
@@ -216,69 +216,69 @@ namespace BriteMex.Plugin.Rem.UI.Process
                 if ((status |= sel.Tinnitus) && sel.Tinnitus != this.tinnitus)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.Tinnitus", tmFriendlyName));
 
-                if ((status |= sel.PersonalSpeechBanana) && sel.PersonalSpeechBanana != this.personalSpeechBanana)
+                if ((status |= sel.PersonalSpeechBanana) && sel.PersonalSpeechBanana && !this.personalSpeechBanana)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.PersonalSpeechBanana", tmFriendlyName));
 
-                if ((status |= sel.Pictures) && sel.Pictures != this.pictures)
+                if ((status |= sel.Pictures) && sel.Pictures && !this.pictures)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.Pictures", tmFriendlyName));
 
-                if ((status |= sel.Severity) && sel.Severity != this.severity)
+                if ((status |= sel.Severity) && sel.Severity && !this.severity)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.Severity", tmFriendlyName));
 
-                if ((status |= sel.SpeechBanana) && sel.SpeechBanana != this.speechBanana)
+                if ((status |= sel.SpeechBanana) && sel.SpeechBanana && !this.speechBanana)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.SpeechBanana", tmFriendlyName));
 
-                if ((status |= sel.SpeechLetters) && sel.SpeechLetters != this.speechLetters)
+                if ((status |= sel.SpeechLetters) && sel.SpeechLetters && !this.speechLetters)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.SpeechLetters", tmFriendlyName));
 
-                if ((status |= sel.UnheardArea) && sel.UnheardArea != this.unheardArea)
+                if ((status |= sel.UnheardArea) && sel.UnheardArea && !this.unheardArea)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.UnheardArea", tmFriendlyName));
 
-                if ((status |= sel.MeasuredReorReog) && sel.MeasuredReorReog != this.measuredReorReog)
+                if ((status |= sel.MeasuredReorReog) && sel.MeasuredReorReog && !this.measuredReorReog)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.MeasuredReorReog", tmFriendlyName));
 
-                if ((status |= sel.MeasuredReurReug) && sel.MeasuredReurReug != this.measuredReurReug)
+                if ((status |= sel.MeasuredReurReug) && sel.MeasuredReurReug && !this.measuredReurReug)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.MeasuredReurReug", tmFriendlyName));
 
-                if ((status |= sel.PeakCurve) && sel.PeakCurve != this.peakCurve)
+                if ((status |= sel.PeakCurve) && sel.PeakCurve && !this.peakCurve)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.PeakCurve", tmFriendlyName));
 
                 // The reported feature names here and for CompressionRatio are built from these
                 // literal strings, so changing them changes the names the statistics receive.
-                if ((status |= sel.ReferenceCurve) && sel.ReferenceCurve != this.referenceCurve)
+                if ((status |= sel.ReferenceCurve) && sel.ReferenceCurve && !this.referenceCurve)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.ReferencekCurve", tmFriendlyName));
 
-                if ((status |= sel.Percentile) && sel.Percentile != this.percentile)
+                if ((status |= sel.Percentile) && sel.Percentile && !this.percentile)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.Percentile", tmFriendlyName));
 
-                if ((status |= sel.CompressionRatio) && sel.CompressionRatio != this.compressionRatio)
+                if ((status |= sel.CompressionRatio) && sel.CompressionRatio && !this.compressionRatio)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.CompressionRatio ", tmFriendlyName));
 
-                if ((status |= sel.ReferencedAudiogram) && sel.ReferencedAudiogram != this.referencedAudiogram)
+                if ((status |= sel.ReferencedAudiogram) && sel.ReferencedAudiogram && !this.referencedAudiogram)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.ReferencedAudiogram", tmFriendlyName));
 
-                if ((status |= sel.TargetAidedAudiogram) && sel.TargetAidedAudiogram != this.targetAidedAudiogram)
+                if ((status |= sel.TargetAidedAudiogram) && sel.TargetAidedAudiogram && !this.targetAidedAudiogram)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.TargetAidedAudiogram", tmFriendlyName));
 
-                if ((status |= sel.TargetCurve) && sel.TargetCurve != this.targetCurve)
+                if ((status |= sel.TargetCurve) && sel.TargetCurve && !this.targetCurve)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.TargetCurve", tmFriendlyName));
 
-                if ((status |= sel.PreviewTargetCurve1) && sel.PreviewTargetCurve1 != this.previewTargetCurve1)
+                if ((status |= sel.PreviewTargetCurve1) && sel.PreviewTargetCurve1 && !this.previewTargetCurve1)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.PreviewTargetCurve1", tmFriendlyName));
 
-                if ((status |= sel.PreviewTargetCurve2) && sel.PreviewTargetCurve2 != this.previewTargetCurve2)
+                if ((status |= sel.PreviewTargetCurve2) && sel.PreviewTargetCurve2 && !this.previewTargetCurve2)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.PreviewTargetCurve2", tmFriendlyName));
 
-                if ((status |= sel.PreviewTargetCurve3) && sel.PreviewTargetCurve3 != this.previewTargetCurve3)
+                if ((status |= sel.PreviewTargetCurve3) && sel.PreviewTargetCurve3 && !this.previewTargetCurve3)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.PreviewTargetCurve3", tmFriendlyName));
 
-                if ((status |= sel.PreviewTargetCurve4) && sel.PreviewTargetCurve4 != this.previewTargetCurve4)
+                if ((status |= sel.PreviewTargetCurve4) && sel.PreviewTargetCurve4 && !this.previewTargetCurve4)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.PreviewTargetCurve4", tmFriendlyName));
 
-                if ((status |= sel.PreviewTargetCurve5) && sel.PreviewTargetCurve5 != this.previewTargetCurve5)
+                if ((status |= sel.PreviewTargetCurve5) && sel.PreviewTargetCurve5 && !this.previewTargetCurve5)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.PreviewTargetCurve5", tmFriendlyName));
 
-                if ((status |= sel.UsedReug) && sel.UsedReug != this.usedReug)
+                if ((status |= sel.UsedReug) && sel.UsedReug && !this.usedReug)
                     TrackingAnalyst.Instance.TrackFeature(string.Format("PmmOverlay{0}.UsedReug", tmFriendlyName));
 
                 if (!status)
