@@ -766,7 +766,7 @@ namespace BriteMex.Plugin.Rem.Utility
         public static void R21_R161(IntVector21 source, IntVector161 destination)
         {
             // interpolate first values.
-            for (int j = 0; j < source.Count - 2; j++)
+            for (int j = 0; j < source.Count - 1; j++)
             {
                 int p = j * 8;
                 int a = source[j];
@@ -789,7 +789,10 @@ namespace BriteMex.Plugin.Rem.Utility
 
         public static void GetPositionsForCRValues(int[] src_cB_, int[] dst_cB_)
         {
-            dst_cB_ = Enumerable.Repeat<int>(-32767, 21).ToArray();
+            for (int i = 0; i < dst_cB_.Length; i++)
+            {
+                dst_cB_[i] = -32767;
+            }
             foreach (var kvp in CurveType.CurveTypes.r21Values)
             {
                 if (CurveType.CurveTypes.r161Values.ContainsValue(kvp.Value))
@@ -1221,11 +1224,18 @@ namespace BriteMex.Plugin.Rem.Utility
                     }
                 }
             }
-            // FindIndex returns -1 when every value is missing. In that case no element lies
-            // before the first index or after the last, so every value goes through
-            // InterpolatePoints.
+            // FindIndex returns -1 when every value is missing. In that case the missing values
+            // are copied to the output as they are.
             int firstIndexOfNotEmptyValueInCurve161 = listTemp.FindIndex(t => t != -32767);
             int lastIndexOfNotEmptyValueInCurve161 = listTemp.FindLastIndex(t => t != -32767);
+            if (firstIndexOfNotEmptyValueInCurve161 < 0)
+            {
+                for (int j = 0; j < listTemp.Count; j++)
+                {
+                    tempReugCurve24[j] = listTemp[j];
+                }
+                return;
+            }
             for (int j = 0; j < listTemp.Count; j++)
             {
                 // Values before the first present point copy that point, and values after the last
