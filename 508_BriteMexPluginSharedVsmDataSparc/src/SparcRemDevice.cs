@@ -174,7 +174,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.SparcRemDevice
 		{
 			// Subscriptions
 			tokenHandler.SoundMutedStatusChanged -= tokenHandler_SoundMutedStatusChanged;
-			base.CreateReceiveBuffer();
+			base.DisposeReceiveBuffer();
 		}
 
 		private void tokenHandler_VuData(object sender, VuDataEventArgs e)
