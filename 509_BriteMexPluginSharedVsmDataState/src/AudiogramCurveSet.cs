@@ -522,8 +522,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         {
             // MemberwiseClone keeps the event handlers, the action and the tinnitus list and
             // delegate, so the copy shares them with the source. predictedAidedHtlCurve is not
-            // cloned either. The cloned curves carry their own subscriptions, not this set's
-            // handlers.
+            // cloned either. The cloned Htl, Ucl and predicted Ucl curves are wired to the copy's
+            // own handlers.
             AudiogramCurveSet retVal = (AudiogramCurveSet)this.MemberwiseClone();
             retVal.htlCurve = (ExtrapolatedToneAudiogramCurve)htlCurve.Clone();
             retVal.uclCurve = (ExtrapolatedToneAudiogramCurve)uclCurve.Clone();
@@ -531,6 +531,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
             retVal.bcUclCurve = (ExtrapolatedToneAudiogramCurve)bcUclCurve.Clone();
             retVal.predictedUclCurve = (ExtrapolatedToneAudiogramCurve)predictedUclCurve.Clone();
             retVal.timestamp = this.timestamp;
+            retVal.htlCurve.AudiogramCurveChanged += new AudiogramCurveChangedEventHandler(retVal.HtlAudiogramChangedHandler);
+            retVal.htlCurve.InvisiblePointMoved += new AudiogramCurveChangedEventHandler(retVal.htlCurve_InvisiblePointMoved);
+            retVal.htlCurve.AudiogramCurveChanged += new AudiogramCurveChangedEventHandler(retVal.OnAudiogramCurveChanged);
+            retVal.uclCurve.AudiogramCurveChanged += new AudiogramCurveChangedEventHandler(retVal.OnAudiogramCurveChanged);
+            retVal.predictedUclCurve.AudiogramCurveChanged += new AudiogramCurveChangedEventHandler(retVal.OnAudiogramCurveChanged);
             return retVal;
         }
 
