@@ -195,11 +195,14 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         public object Clone()
         {
             // The copy shares the source's event subscribers through MemberwiseClone. The cloned
-            // ears still carry their own handlers as cloned by AudiogramCurveSet.Clone, not this
-            // copy's OnAudiogramCurveSetChanged.
+            // ears are moved from the source's OnAudiogramCurveSetChanged to this copy's.
             AudiogramCurveSetPair retVal = (AudiogramCurveSetPair)this.MemberwiseClone();
             retVal.left = (AudiogramCurveSet)left.Clone();
             retVal.right = (AudiogramCurveSet)right.Clone();
+            retVal.left.AudiogramCurveSetChanged -= new System.EventHandler(this.OnAudiogramCurveSetChanged);
+            retVal.right.AudiogramCurveSetChanged -= new System.EventHandler(this.OnAudiogramCurveSetChanged);
+            retVal.left.AudiogramCurveSetChanged += new System.EventHandler(retVal.OnAudiogramCurveSetChanged);
+            retVal.right.AudiogramCurveSetChanged += new System.EventHandler(retVal.OnAudiogramCurveSetChanged);
             return retVal;
         }
 
