@@ -24,6 +24,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
             if (fftPoints == 21)
             {
                 fftReferenceCurve = new FftCurve21();
+                resultCurve = new FftCurve21();
             }
             else if (fftPoints == 161)
             {
