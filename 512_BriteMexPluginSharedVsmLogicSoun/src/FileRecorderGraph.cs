@@ -19,6 +19,8 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
         private bool disposed;
         
         double mixerLevel;
+
+        int bufferTime;
         
         DSDevice audioCapturer;
         MSVidCtlLib.IBaseFilter captureFilter;
@@ -70,6 +72,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
             : base(simulatorControl, null, null, new MixerControl.MixerPreferences())
         {
             this.destinationFile = destinationFile;
+            this.bufferTime = bufferTime;
             // The capturer is opened here and reopened on every Capture call, so the filter
             // created below is replaced once Run or Pause is called.
             audioCapturer = LowLevelBaseGraph.GetCapturer(captureId);
@@ -259,11 +262,22 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
             audioCapturer = LowLevelBaseGraph.GetCapturer(audioCapturer);
             inputMixer = this.GetInputMixer(audioCapturer);
 
+            LowLevelBaseGraph.SafeRelease(capturePin);
+            capturePin = null;
+            LowLevelBaseGraph.SafeRelease(mixer);
+            mixer = null;
+
             if (captureFilter != null)
             {
+                graphBuilder.RemoveFilter(captureFilter);
                 LowLevelBaseGraph.SafeRelease(captureFilter);
             }
             captureFilter = LowLevelBaseGraph.CreateAndAddFilter(graphBuilder, audioCapturer);
+            wrapper.SetAudioProperties(captureFilter, bufferTime);
+
+            capturePin = LowLevelBaseGraph.GetInput(captureFilter, audioCapturer.CapturePinIndex);
+            mixer = (DirectShowTLB.IAMAudioInputMixer)capturePin;
+            ConnectFilters(captureFilter, 0, simFilter, 0, false);
             MixerControl.SetupInputMixerToCapture(inputMixer);
 
             if (on)
