@@ -617,6 +617,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI {
                 // This check repeats the outer condition, so it is always true at this point.
                 if (showPopup) {
                     string reloadAudiogramMenuText = OdsResourceManager.Instance.GetString("strReloadAudiogram");
+                    contextMenu1.MenuItems[0].Visible = true;
                     contextMenu1.MenuItems[0].Enabled = true;
                     contextMenu1.MenuItems[0].Text = reloadAudiogramMenuText;
                     contextMenu1.MenuItems[1].Visible = false;
