@@ -48,9 +48,9 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
 
                 if (action == Action.Normal && curve.Count > 0) {
                     int numberOfPoints = NumberOfPointsUpToFrequency(curve, 8000);
-                    bool frequencyFound = FindFrequency(curve, 8000);
+                    bool frequencyFound = FindFrequency(curve, 8000) || numberOfPoints == curve.Count;
                     if (!frequencyFound) numberOfPoints++;
-                    PointF[] pointFArray = new PointF[GetNumberOfVisiblePoints(curve, numberOfPoints)];
+                    PointF[] pointFArray = new PointF[GetNumberOfVisiblePoints(curve, NumberOfPointsUpToFrequency(curve, 8000))];
                     PointF[] pointF2Array = new PointF[numberOfPoints];
                     float symbolSize = GetAudiogramSymbolSize(((Control)baseGraph1).Width);
 
@@ -130,7 +130,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
 
             try {
                 int numberOfPoints = NumberOfPointsUpToFrequency(curve, 8000);
-                bool frequencyFound = FindFrequency(curve, 8000);
+                bool frequencyFound = FindFrequency(curve, 8000) || numberOfPoints == curve.Count;
                 if (!frequencyFound) numberOfPoints++;
                 PointF[] pointFArray = new PointF[numberOfPoints];
 
@@ -191,7 +191,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
 
                 if (curve.Count > 0) {
                     int numberOfPoints = NumberOfPointsUpToFrequency(curve, 8000);
-                    bool frequencyFound = FindFrequency(curve, 8000);
+                    bool frequencyFound = FindFrequency(curve, 8000) || numberOfPoints == curve.Count;
                     if (!frequencyFound) numberOfPoints++;
                     PointF[] pointFArray = new PointF[numberOfPoints + 2];
 
