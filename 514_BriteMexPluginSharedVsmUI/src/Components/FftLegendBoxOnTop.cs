@@ -56,6 +56,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.Components
 			if ( disposing )
 			{
 				// Returns the borrowed legend before the form's own components are disposed.
+				fftLegendBox.SizeChanged -= new EventHandler(fftLegendBox_SizeChanged);
 				controlHandler.ReleaseControl();
 
 				if (components != null) 
