@@ -114,14 +114,14 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.Components {
 
 		private void InitializeVuMeters(bool visible) {			
 			// Places each meter over the plot area of its graph, using GraphLeft and GraphWidth,
-			// and copies the graph's visibility. The visible argument is not read.
+			// and shows it only when the visible argument is true and the graph is visible.
 			this.vuMeterControl1.Left   = this.audiogramGraph1.Left + this.audiogramGraph1.GraphLeft;
 			this.vuMeterControl1.Width  = this.audiogramGraph1.GraphWidth;
-			this.vuMeterControl1.Visible  = this.audiogramGraph1.Visible;
+			this.vuMeterControl1.Visible  = visible && this.audiogramGraph1.Visible;
 
 			this.vuMeterControl2.Width     = this.audiogramGraph2.GraphWidth;
 			this.vuMeterControl2.Left      = this.audiogramGraph2.Left + this.audiogramGraph2.GraphLeft;
-			this.vuMeterControl2.Visible   = this.audiogramGraph2.Visible;			
+			this.vuMeterControl2.Visible   = visible && this.audiogramGraph2.Visible;			
 		}
 		/// <summary>Clean up any resources being used.</summary>
 		protected override void Dispose( bool disposing ) {
@@ -388,10 +388,10 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.Components {
 		}
 
 		void IGraphView.InvalidateAudiogramGraph(EarStates side) {
-			// Guards against re-entrant calls. CompareExchange writes 0 only when inside is
-			// already 1, so the call proceeds when inside reads 0 and is skipped when another call
+			// Guards against re-entrant calls. CompareExchange writes 1 only when inside is
+			// 0, so the call proceeds when inside reads 0 and is skipped when another call
 			// holds it at 1. The finally block resets inside to 0 once the redraw returns.
-			if(Interlocked.CompareExchange(ref inside, 0, 1) == 0 ) {
+			if(Interlocked.CompareExchange(ref inside, 1, 0) == 0 ) {
 				try {
 					AsynchInvalidateAudiogramGraph(side);
 				} finally {
@@ -938,9 +938,8 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.Components {
 			get {
 				if (this.currentViewMode == ViewMode.Full) {
 					// Full mode doubles the horizontal margins of one graph and leaves the top and
-					// bottom margins as they are. This branch reads Margin, while the other branch
-					// reads Margins.
-					Padding padding = audiogramGraph1.Margin;
+					// bottom margins as they are. Both branches read Margins.
+					Padding padding = audiogramGraph1.Margins;
 					padding.Left  = padding.Left * 2;
 					padding.Right = padding.Right * 2;
 					return padding;
