@@ -124,10 +124,9 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
         private bool debugOn = false;
 
         /// <summary>
-        /// Stays zero until ScaleControl runs, so TextBoxWidth divides by zero and yields an
-        /// unusable width when read before scaling.
+        /// Stays at one, the 96 DPI factor, until ScaleControl runs.
         /// </summary>
-        private System.Drawing.SizeF scaleFactor;
+        private System.Drawing.SizeF scaleFactor = new System.Drawing.SizeF(1F, 1F);
         #endregion
 
         #region Events
@@ -415,6 +414,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
             buttons.Add(buttonLeft);
             panel1.Controls.Add(buttonLeft);
             buttonLeft.Click += new EventHandler(Button_Click);
+            buttonLeft.DeleteKey_Click += new EventHandler(DeleteKey_Click);
 
 
             LegendButton buttonRight = new LegendButton();
@@ -440,6 +440,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
             buttons.Add(buttonRight);
             panel1.Controls.Add(buttonRight);
             buttonRight.Click += new EventHandler(Button_Click);
+            buttonRight.DeleteKey_Click += new EventHandler(DeleteKey_Click);
         }
 
         /// <summary>
@@ -889,8 +890,8 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
     public class LegendButton : System.Windows.Forms.Button
     {
         /// <summary>
-        /// Raised on the Delete key only when a handler is attached; FftLegendBox attaches none in
-        /// its own code.
+        /// Raised on the Delete key only when a handler is attached; FftLegendBox attaches one to
+        /// each button it creates.
         /// </summary>
         public event System.EventHandler DeleteKey_Click;
 
