@@ -1636,18 +1636,14 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
         }
 
         /// <summary>
-        /// Passes the flag to the recorded average and peak curves when it is set.
+        /// Hides the recorded average and peak curves when the flag is set, and shows them again
+        /// when it is cleared.
         /// </summary>
         /// <param name="hideCurves">flag for the recorded curves.</param>
         public void HideRecordedCurves(bool hideCurves)
         {
-            // Only true is forwarded, and it is passed on as the value for both recorded curve
-            // kinds; false does nothing.
-            if (hideCurves)
-            {
-                this.ViewModel.ShowHideRecordedAverageCurves(hideCurves);
-                this.ViewModel.ShowHideRecordedPeakCurves(hideCurves);
-            }
+            this.ViewModel.ShowHideRecordedAverageCurves(!hideCurves);
+            this.ViewModel.ShowHideRecordedPeakCurves(!hideCurves);
         }
     }
 }
