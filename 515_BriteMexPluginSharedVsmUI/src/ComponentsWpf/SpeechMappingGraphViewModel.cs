@@ -182,8 +182,8 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
 
         /// <summary>
         /// Keeps points at or below 8000 that are visible, and remembers the index of the first
-        /// point that was skipped. If the curve has no exact 8000 point, a level at 8000 is
-        /// interpolated between that skipped point and the one before it, so the stairs end exactly
+        /// point above 8000. If the curve has no exact 8000 point, a level at 8000 is
+        /// interpolated between that point and the one before it, so the stairs end exactly
         /// at the 8000 edge. That step needs a point above 8000 with at least one point before it.
         /// </summary>
         private IList<ISymbol> CreateZeroAudiogramSymbols(IToneAudiogramCurve curve)
@@ -200,7 +200,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
                     // y scale.
                     symbols.Add(new SpeechMappingSymbol(curve[i].Frequency, curve[i].Level / 10, null));
                 }
-                else
+                else if (curve[i].Frequency > 8000)
                 {
                     if (first)
                     {
@@ -210,12 +210,12 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
                 }
             }
 
-            // The synthetic 8000 point is inserted at the index of the first skipped point, which
-            // keeps the list in frequency order.
+            // The synthetic 8000 point is appended after the kept points, which keeps the list in
+            // frequency order.
             if (!found8K)
             {
                 var eightKLevel = ToneAudiogramCurve.InterpolateLevel(8000, curve[startFreq - 1], curve[startFreq]);
-                symbols.Insert(startFreq, new SpeechMappingSymbol(8000, eightKLevel / 10, null));
+                symbols.Add(new SpeechMappingSymbol(8000, eightKLevel / 10, null));
             }
 
             return symbols;
@@ -748,10 +748,10 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
 
         public void RemoveLiveStairCurve()
         {
-            if (_graphLayersLookup.TryGetValue(LayerType.LiveStairCurve, out var layer))
+            if (_graphLayersLookup.TryGetValue(LayerType.LiveFallingPeakCurve, out var layer))
             {
                 Layers.Remove(layer);
-                _graphLayersLookup.Remove(LayerType.LiveStairCurve);
+                _graphLayersLookup.Remove(LayerType.LiveFallingPeakCurve);
             }
         }
 
@@ -845,10 +845,10 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
 
         public void RemoveLiveSawtoothCurve()
         {
-            if (_graphLayersLookup.TryGetValue(LayerType.LiveSawtoothCurve, out var layer))
+            if (_graphLayersLookup.TryGetValue(LayerType.LiveFallingPeakCurve, out var layer))
             {
                 Layers.Remove(layer);
-                _graphLayersLookup.Remove(LayerType.LiveSawtoothCurve);
+                _graphLayersLookup.Remove(LayerType.LiveFallingPeakCurve);
             }
         }
 
@@ -947,6 +947,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
             }
 
             Layers.RemoveRange(tempLayers);
+            Layers.RemoveRange(layers);
             Layers.AddRange(layers);
         }
 
@@ -1114,6 +1115,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
             TryAddShape(LayerType.SpeechBanana, _graphLayersLookup, tempLayers);
             TryAddShape(LayerType.SpeechLetters, _graphLayersLookup, tempLayers);
             TryAddShape(LayerType.NormalAudiogram, _graphLayersLookup, tempLayers);
+            TryAddShape(LayerType.ZeroAudiogramCurve, _graphLayersLookup, tempLayers);
             TryAddShape(LayerType.SeverityHeadline, _graphLayersLookup, tempLayers);
             TryAddShape(LayerType.CartesianLine, _graphLayersLookup, tempLayers);
             tempLayers.AddRange(_severityLayersLookup.Values);
