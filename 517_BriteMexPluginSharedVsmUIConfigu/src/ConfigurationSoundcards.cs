@@ -400,6 +400,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ConfigurationSoundcards
                 this.deviceConfiguration.SecondarySpeakerDevice = secondarySpeakerDevice;
             }
             // set meaningful speaker config
+            if (this.deviceConfiguration.SpeakerDevice != null)
             if (((int)this.deviceConfiguration.SpeakerDevice.SelectedSpeakerChannels & (int)DSSpeakerChannel.RightChannel) == (int)DSSpeakerChannel.RightChannel &&
                 ((int)this.deviceConfiguration.SpeakerDevice.SelectedSpeakerChannels & (int)DSSpeakerChannel.LeftChannel) == (int)DSSpeakerChannel.LeftChannel) 
             {
