@@ -42,7 +42,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents
 			get { return radioButtonSimulatedHIS.Checked; }
 			set
 			{
-				radioButtonSimulatedHIS.Checked = !value;
+				radioButtonSimulatedHIS.Checked = value;
 				SetRadioButtonTabOrder();
 			}
 		}
