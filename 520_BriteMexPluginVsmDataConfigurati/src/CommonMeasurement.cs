@@ -99,6 +99,10 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration
                 {
                     fullName = System.IO.Path.Combine(dll, defPath);
                 }
+                else
+                {
+                    fullName = defPath;
+                }
                 if (System.IO.File.Exists(fullName))
                 {
                     return fullName;
@@ -107,12 +111,16 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration
 
             string defaultSoundPath = null;
             string fullPath = null;
-            if (fullName == null && readOnlyConfiguration != null)
+            if (readOnlyConfiguration != null)
             {
                 defaultSoundPath = readOnlyConfiguration.LanguageSpecific.DefaultSoundPath;
                 if (!System.IO.Path.IsPathRooted(defaultSoundPath))
                 {
                     fullPath = System.IO.Path.Combine(dll, defaultSoundPath);
+                }
+                else
+                {
+                    fullPath = defaultSoundPath;
                 }
                 if (fullPath != null && System.IO.Directory.Exists(fullPath))
                 {
@@ -260,8 +268,8 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration
                     value = Path.GetFullPath(value);
                 }
 
-                // Only existing files are stored; a changed value raises FileSelectionChanged and
-                // then Changed.
+                // Only existing files, or an empty name that clears the selection, are stored; a
+                // changed value raises FileSelectionChanged and then Changed.
                 if (File.Exists(value))
                 {
                     if (fileSelection != value)
@@ -306,6 +314,15 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration
                             else
                                 throw ex;
                         }
+                    }
+                    else if (fileSelection != value)
+                    {
+                        this.fileSelection = value;
+                        if (FileSelectionChanged != null)
+                        {
+                            this.FileSelectionChanged(this, new StringEventArgs(value));
+                        }
+                        OnSettingsChanged();
                     }
                 }
             }
