@@ -393,6 +393,7 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration {
 
 		private void hisViewSettings_Changed(object sender, EventArgs e) {
             OnHisViewSettingsChanged();
+            OnOptionsChanged();
         }
 
 		private void OnHisViewSettingsChanged() {
