@@ -568,7 +568,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
 		protected override int GetNearestPointIndex(DpCurve targetDpCurve, double sourceFrequency, bool reverse) {
 			// Steps from sourceFrequency to the next point above it, or below it when reverse is
 			// set, wrapping at the ends.
-			if (targetDpCurve == null) { return -1; }
+			if (targetDpCurve == null || targetDpCurve.DpPoints.Count == 0) { return -1; }
 			double logFrequency = Math.Log(sourceFrequency);
 
             double diff = double.MaxValue;
@@ -652,6 +652,9 @@ namespace BriteMex.Plugin.Oae.UI.DpOae {
         protected override void SelectNextPoint(bool reverse) {
 			// A stored frequency of 0 means no position yet for this ear, so it is seeded from the
 			// selected point.
+			if (!currentFrequency.ContainsKey(SelectedEar)) {
+				currentFrequency[SelectedEar] = 0;
+			}
 			if (currentFrequency[SelectedEar] == 0 && SelectedPointIndex[SelectedEar] != -1) {
 				currentFrequency[SelectedEar] = GraphCommon.GetPresentationFrequency(CurrentCurve.DpPoints[SelectedPointIndex[SelectedEar]], DpPlotPosition, PresentedDPs);
 			}
