@@ -77,7 +77,7 @@ namespace BriteMex.Plugin.Immittance.ImmittanceSettings
         private StimulusIntensity myStimulusIntensity = new StimulusIntensity(10, 85, 2);
 
         /// <summary> Stimulus side </summary>
-        private HHImpDef.e_StimOutput myStimulusSide = 0;
+        private HHImpDef.e_StimOutput myStimulusSide = HHImpDef.e_StimOutput.eSO_CurrentSide;
 
         /// <summary> To detect redundant calls </summary>
         private bool myDisposed;
