@@ -78,6 +78,24 @@ namespace Imm.Tests
         }
 
         /// <summary>
+        /// Tymp view options whose curve presentation and baselined scale the user never changed
+        /// give the screens their declared defaults, not the enums' first members.
+        /// </summary>
+        [Test]
+        public void TheTympViewOptionsLeftAtTheirDefaultsGiveTheDefaultPresentationAndScale()
+        {
+            var chosen = new TympScreeningViewOptions { ShowNormArea = false };
+            using (var session = Session())
+            using (Plugin(session, new Dictionary<string, object> { { Tm + "TympScreeningTm", chosen } }))
+            {
+                var options = TympOptions(session);
+
+                Assert.AreEqual(TympCurvePresentation.CurveWithErrors, options.TympCurvePresentation);
+                Assert.AreEqual(VerticalTympScale.ClosedCavity, options.VerticalTympScaleBaselined);
+            }
+        }
+
+        /// <summary>
         /// The decay, threshold, ETFP, manual tymp and monitor screens' view options (337's models,
         /// which the screens and the plug-in's options read from the repository) carry what was
         /// chosen for their test modalities.
