@@ -31,10 +31,9 @@ namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening
         private const TympMeasurementStopCriteria StopCriteriumDefault = TympMeasurementStopCriteria.AimOrTipOut;
 
         /// <summary>
-        /// This field has no initializer, so until the store supplies a value it holds the enum's
-        /// zero value, not StopCriteriumDefault.
+        /// This field starts at StopCriteriumDefault until the store supplies a value.
         /// </summary>
-        private TympMeasurementStopCriteria _stopCriterium;
+        private TympMeasurementStopCriteria _stopCriterium = StopCriteriumDefault;
 
         private const bool TympTypeCalculationEnabledDefault = true;
 
@@ -191,7 +190,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening
         public TympMeasurementStopCriteria StopCriterium
         {
             // The getter falls back to the field, which until the first store value or write is
-            // the enum's zero value and not the declared default.
+            // the declared default.
             get
             {
                 _stopCriterium = GetPropertyValue(_stopCriterium,
