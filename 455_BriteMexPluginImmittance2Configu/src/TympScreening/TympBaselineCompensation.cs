@@ -42,11 +42,11 @@ namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening
             set { SetPropertyValue(ref _baselineCompensation, value, MethodBase.GetCurrentMethod().GetId<TympScreeningViewOptionId>()); }
         }
         /// <summary>
-        /// Both properties start from their enum's zero value, not from the const defaults, until a
-        /// value is read from or written to the configuration.
+        /// Both properties start from their const defaults until a value is read from or written
+        /// to the configuration.
         /// </summary>
         private const BaselineCompensation BaselineCompensationDefault = BaselineCompensation.DynamicAndStatic;
-        private BaselineCompensation _baselineCompensation;
+        private BaselineCompensation _baselineCompensation = BaselineCompensationDefault;
         #endregion
 
         #region BaselineReference
@@ -71,7 +71,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration.TympScreening
             set { SetPropertyValue(ref _baselineReference, value, MethodBase.GetCurrentMethod().GetId<TympScreeningViewOptionId>()); }
         }
         private const BaselineReference BaselineReferenceDefault = BaselineReference.BaselineAttenuation;
-        private BaselineReference _baselineReference;
+        private BaselineReference _baselineReference = BaselineReferenceDefault;
         #endregion
         public TympBaselineCompensation() : base() { }
 
