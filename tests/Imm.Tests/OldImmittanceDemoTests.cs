@@ -94,5 +94,35 @@ namespace Imm.Tests
                 Service.Dispose();
             }
         }
+
+        /// <summary>
+        /// A report with both ears' tymps measured on different days: once both ears' values have
+        /// been printed, each ear's date key gives that ear's date and the combined key the earlier.
+        /// </summary>
+        [Test]
+        public void TheDateKeysGiveEachEarsOwnDateAndTheEarlierForBothEars()
+        {
+            var left = new DateTime(2026, 3, 2);
+            var right = new DateTime(2026, 5, 7);
+            Func<DataType, DateTime, IAction> action = (type, day) =>
+            {
+                var session = new BriteMex.Data.Impedance100_2_XPort.TImpedanceSession();
+                session.TympTest[0].MeasCond.ProbeFreq = 226;
+                session.TympTest[0].MeasInfo.TestID = 1;
+                session.TympTest[0].MeasInfo.TimeStamp.DateAndTime = day;
+                return new BriteMex.Plugin.Immittance.Data.ImpedanceAction(new ActionData(new ActionId(type, day), day, 100, 2, 0, 0, day, ""), session);
+            };
+            var printObjects = Assembly.LoadFrom(Path.Combine(TestContext.CurrentContext.TestDirectory, "BriteMex.Plugin.Immittance.UI.PrintObjects.dll"));
+            var provider = (IKeyValueProvider)printObjects.CreateInstance("BriteMex.Plugin.Immittance.UI.PrintObjects.KeyValueProvider");
+            provider.Data = new[] { action(DataType.ImpedanceLeft, left), action(DataType.ImpedanceRight, right) };
+            Func<string, string> value = key => provider.GetValue(new[,] { { "Key", key } });
+
+            value("TY_ProbeTone1Left");
+            value("TY_ProbeTone1Right");
+
+            Assert.AreEqual(left.ToShortDateString(), value("TY_ActionDateLeft"));
+            Assert.AreEqual(right.ToShortDateString(), value("TY_ActionDateRight"));
+            Assert.AreEqual(left.ToShortDateString(), value("TY_ActionDate"));
+        }
     }
 }
