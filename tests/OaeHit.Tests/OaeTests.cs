@@ -207,6 +207,42 @@ namespace OaeHit.Tests
         }
 
         /// <summary>
+        /// Job: a slow TE (one sweep a second) on the simulated device; the live data shown before
+        /// the first accepted sweep holds numbers, not NaN.
+        /// </summary>
+        [Test]
+        public void TeOnTheTestDeviceShowsNumbersBeforeTheFirstSweep()
+        {
+            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
+            {
+                var ended = new ManualResetEvent(false);
+                device.MeasurementEnded += (s, e) => ended.Set();
+                int updatesBeforeFirstSweep = 0, updatesWithNaN = 0;
+                device.LiveTeSeDataChanged += (s, e) =>
+                {
+                    if (e.Value.AcceptedSweeps != 0)
+                        return;
+                    updatesBeforeFirstSweep++;
+                    if (e.Value.SignalSpectrum.Any(double.IsNaN) || e.Value.NoiseSpectrum.Any(double.IsNaN))
+                        updatesWithNaN++;
+                };
+                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
+
+                var setup = new TeMeasurementSetup
+                {
+                    NoOfAcceptedSweeps = 2, StimulusLevel = 80, SweepRate = 1.0, StimulusDuration = 80,
+                    ArtifactRejectLevel = 40.0, NonLinearStimulus = true,
+                    MeasurementRefreshRate = new OaeMeasurementOptions().MeasurementRefreshRate,
+                };
+                Assert.AreEqual(0, device.StartTeMeasurement(setup, false));
+                Assert.IsTrue(ended.WaitOne(30000), "measurement did not end");
+
+                Assert.Greater(updatesBeforeFirstSweep, 0);
+                Assert.AreEqual(0, updatesWithNaN);
+            }
+        }
+
+        /// <summary>
         /// Job: the OAE configuration as the options dialog builds it; a new configuration holds the
         /// six DP-gram buttons with the options' defaults (65/55 dB, 65 % per octave).
         /// </summary>
