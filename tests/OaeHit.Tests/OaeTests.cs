@@ -243,6 +243,36 @@ namespace OaeHit.Tests
         }
 
         /// <summary>
+        /// Job: a TE on the simulated device; its overall emission strength is the energy of the
+        /// shown signal spectrum over the overall range, 500 to 5500 Hz.
+        /// </summary>
+        [Test]
+        public void TeOnTheTestDeviceSumsTheOverallStrengthFrom500Hz()
+        {
+            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
+            {
+                var ended = new ManualResetEvent(false);
+                device.MeasurementEnded += (s, e) => ended.Set();
+                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
+
+                var setup = new TeMeasurementSetup
+                {
+                    NoOfAcceptedSweeps = 40, StimulusLevel = 80, SweepRate = 20.0, StimulusDuration = 80,
+                    ArtifactRejectLevel = 40.0, NonLinearStimulus = true,
+                    MeasurementRefreshRate = new OaeMeasurementOptions().MeasurementRefreshRate,
+                };
+                Assert.AreEqual(0, device.StartTeMeasurement(setup, false));
+                Assert.IsTrue(ended.WaitOne(30000), "measurement did not end");
+
+                TeSeOaeData data = device.GetTeSeData();
+                double energy = 0;
+                for (int i = (int)(500 / data.FrequencyResolution); i < (int)(5500 / data.FrequencyResolution); i++)
+                    energy += Math.Pow(10, data.SignalSpectrum[i] / 10);
+                Assert.AreEqual(10 * Math.Log10(energy), data.Statistics[TeSeBand.Overall].EmissionStrength, 1e-6);
+            }
+        }
+
+        /// <summary>
         /// Job: the OAE configuration as the options dialog builds it; a new configuration holds the
         /// six DP-gram buttons with the options' defaults (65/55 dB, 65 % per octave).
         /// </summary>
