@@ -273,6 +273,22 @@ namespace OaeHit.Tests
         }
 
         /// <summary>
+        /// Job: the SOAE peak search (461 MathUtil) over the whole spectrum, from 0 Hz up to a
+        /// frequency a few bins below its end; it finds both peaks.
+        /// </summary>
+        [Test]
+        public void SoaePeaksAreFoundFrom0HzToTheSpectrumEnd()
+        {
+            var data = new TeSeOaeData();
+            for (int i = 0; i < data.NoiseSpectrum.Length; i++)
+                data.NoiseSpectrum[i] = -20;
+            data.SignalSpectrum[40] = 20;
+            data.SignalSpectrum[200] = 20;
+
+            CollectionAssert.AreEqual(new[] { 40, 200 }, MathUtil.CalculateSOAEPeaks(data, 6, 0, 9700));
+        }
+
+        /// <summary>
         /// Job: the OAE configuration as the options dialog builds it; a new configuration holds the
         /// six DP-gram buttons with the options' defaults (65/55 dB, 65 % per octave).
         /// </summary>
