@@ -8,6 +8,7 @@ using BriteMex.Plugin.Oae.Common.Types;
 using BriteMex.Plugin.Oae.Logic.Configuration;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Oae.Logic.DeviceControl;
+using BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice;
 using BriteMex.Plugin.Oae.UI.KernelAdapter;
 using IxbeVel.MeasurementMetaData.Interface;
 using NorsaVel.NoahDataTypeCodes;
@@ -286,6 +287,24 @@ namespace OaeHit.Tests
             data.SignalSpectrum[200] = 20;
 
             CollectionAssert.AreEqual(new[] { 40, 200 }, MathUtil.CalculateSOAEPeaks(data, 6, 0, 9700));
+        }
+
+        /// <summary>
+        /// Job: a DP point analysed for the Zodiac OAE device (465 ResponseAnalyzer); the bin given
+        /// for the 2F1-F2 product marks that product in the point's spectrum.
+        /// </summary>
+        [Test]
+        public void ZodiacDpSubPointBinMarksTheDpInThePointSpectrum()
+        {
+            const double resolution = 10, f1 = 1640, f2 = 2000;
+            const int binOffset = 100;
+            double[] fft = Enumerable.Repeat(1e-6, 1000).ToArray();
+            fft[128] = 1e-2;
+
+            FrequencySpectrum spectrum = ResponseAnalyzer.GetFrequencySpectrum(fft, resolution, binOffset, 300);
+            var dp = ResponseAnalyzer.DpSubPoints(fft, resolution, fft, resolution, binOffset, f1, f2).Single(p => p.Freq == 2 * f1 - f2);
+
+            Assert.AreEqual(spectrum.Amplitudes.Max(), spectrum.Amplitudes[dp.Bin]);
         }
 
         /// <summary>
