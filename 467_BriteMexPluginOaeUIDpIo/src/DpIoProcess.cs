@@ -530,12 +530,11 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
         }
         /// <summary>
         /// Finds the point on the target curve at or past sourceLevel in the chosen direction, then
-        /// hands it to GetValidPointInCurve. The wrap-around branches index DpPoints[0] and the
-        /// last element, so they expect a non-empty curve.
+        /// hands it to GetValidPointInCurve. A missing or empty curve gives -1.
         /// </summary>
         protected override int GetNearestPointIndex(DpCurve targetDpCurve, double sourceLevel, bool reverse)
         {
-            if (targetDpCurve == null)
+            if (targetDpCurve == null || targetDpCurve.DpPoints.Count == 0)
             {
                 return -1;
             }
