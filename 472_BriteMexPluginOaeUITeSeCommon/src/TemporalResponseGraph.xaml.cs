@@ -577,7 +577,8 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
             SetLiveCurvesVisibility(liveCurve);
             double resultantSizePascal = 0;
             // Both buffers must be non-empty before anything is plotted; missing data or an empty
-            // buffer clears the whole graph through ClearGraph instead.
+            // buffer clears the series being drawn instead: ClearGraph for a current curve,
+            // ClearGraphHistorical for a historical one.
             if (teSeOaeData != null && teSeOaeData.Data != null && teSeOaeData.Data.BufferA.Length > 0 && teSeOaeData.Data.BufferB.Length > 0)
             {
                 // A curve index of -1 marks the historical call path, which draws both traces
@@ -640,15 +641,22 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
 
                     Dirty = true;
                     // Remembered so that SetCurvesAndOverlaysVisibility can clear the graph when
-                    // this curve is hidden.
-                    currentCurveIndex = curveIx;
+                    // this curve is hidden. A historical draw (-1) keeps the current curve's index.
+                    if (curveIx != -1)
+                    {
+                        currentCurveIndex = curveIx;
+                    }
 
                     return;
                 }
             }
-            else
+            else if (curveIx != -1)
             {
                 ClearGraph();
+            }
+            else
+            {
+                ClearGraphHistorical();
             }
         }
         /// <summary>
@@ -689,15 +697,19 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
         {
             // The color is stored by curve id, so later draws of that index pick up the new color.
             localColorCollection[curveId] = color;
-            Brush brush = new SolidColorBrush(Color.FromRgb((byte)color.R, (byte)color.G, (byte)color.B));
-            brush.Opacity = curve1Data.Stroke.Opacity;
-            curve1Data.Stroke = brush;
-            curve1Data.SymbolBrush = brush;
+            // The shown traces are recolored only when they belong to that curve.
+            if (curveId == currentCurveIndex)
+            {
+                Brush brush = new SolidColorBrush(Color.FromRgb((byte)color.R, (byte)color.G, (byte)color.B));
+                brush.Opacity = curve1Data.Stroke.Opacity;
+                curve1Data.Stroke = brush;
+                curve1Data.SymbolBrush = brush;
 
-            brush.Opacity = curve2Data.Stroke.Opacity;
-            curve2Data.Stroke = brush;
-            curve2Data.SymbolBrush = brush;
-            Dirty = true;
+                brush.Opacity = curve2Data.Stroke.Opacity;
+                curve2Data.Stroke = brush;
+                curve2Data.SymbolBrush = brush;
+                Dirty = true;
+            }
         }
         /// <summary>
         /// Update a stored graph of data
