@@ -178,6 +178,42 @@ namespace OaeHit.Tests
         }
 
         /// <summary>
+        /// Job: the OAE plug-in (469) writes a TE test measured on the simulated device to its Noah
+        /// session and reads it back; its own session keeps its title and band statistics.
+        /// </summary>
+        [Test]
+        public void TeOnTheTestDeviceGoesToNoahAndBackThroughThePlugin()
+        {
+            TeSeOaeData measured;
+            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
+            {
+                var ended = new ManualResetEvent(false);
+                device.MeasurementEnded += (s, e) => ended.Set();
+                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
+                var setup = new TeMeasurementSetup
+                {
+                    NoOfAcceptedSweeps = 40, StimulusLevel = 80, SweepRate = 20.0, StimulusDuration = 80,
+                    ArtifactRejectLevel = 40.0, NonLinearStimulus = true,
+                    MeasurementRefreshRate = new OaeMeasurementOptions().MeasurementRefreshRate,
+                };
+                Assert.AreEqual(0, device.StartTeMeasurement(setup, false));
+                Assert.IsTrue(ended.WaitOne(30000), "measurement did not end");
+                measured = device.GetTeSeData();
+            }
+            measured.MeasurementSetup.Title = "TE 1";
+
+            var container = new CurveContainer<TeSeOaeData>();
+            container[0] = measured;
+            var actionData = new ActionData(new ActionId(DataType.TEOAE_L), DateTime.Now, 200, 2, 9658, 0, DateTime.Now, "");
+            var plugin = new PluginAdapter();
+            NoahAction noah = plugin.ToNoah(new BriteMex.Plugin.Action(actionData, container));
+            TeSeOaeData read = ((CurveContainer<TeSeOaeData>)plugin.FromNoah(noah).MeasurementData)[0];
+
+            Assert.AreEqual("TE 1", read.MeasurementSetup.Title);
+            Assert.AreEqual(measured.Statistics[TeSeBand.f2kHz].SNRatio, read.Statistics[TeSeBand.f2kHz].SNRatio, 0.1);
+        }
+
+        /// <summary>
         /// Job: an SE (spontaneous OAE) test on the simulated device; it ends Completed and is
         /// reported as SOAE data.
         /// </summary>
