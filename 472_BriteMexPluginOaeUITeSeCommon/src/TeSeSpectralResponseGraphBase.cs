@@ -117,6 +117,11 @@ namespace BriteMex.Plugin.Oae.UI.TeSeCommon
                     SetSelectedCurveAndPoint(curveSelection.Item1, curveSelection.Item2, curveSelection.Item3);
                     curveSelection = null;
                 }
+                if (historicalCurveSelection != null)
+                {
+                    SetSelectedHistoricalCurveAndPoint(historicalCurveSelection.Item1, historicalCurveSelection.Item2, historicalCurveSelection.Item3);
+                    historicalCurveSelection = null;
+                }
                 Refresh();
             }
             Dirty = true;
