@@ -663,7 +663,7 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
 			{
 				// The old recording file is removed only after the new setup has succeeded. If
 				// setup throws, the previous source is restored and the file is kept.
-				bool tryDelete = (soundSourceSelection == SoundSource.Recording);
+				bool tryDelete = (soundSourceSelection == SoundSource.Recording && value != SoundSource.Recording);
                 SoundSource oldSelection = soundSourceSelection;
 
 				soundSourceSelection = value;
