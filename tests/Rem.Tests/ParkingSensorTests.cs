@@ -42,5 +42,14 @@ namespace Rem.Tests
 
             Assert.AreEqual(ProbeTubePositioningStatus.UnableToDetect, e.Status);
         }
+
+        [Test]
+        public void AReliabilityBelowSixtyPercentIsUnableToDetect()
+        {
+            // white noise 5 dB below the stimulus level: the reliability (0..100) is about 4
+            var e = Feed(HelperMethods.GetWhiteNoiseSpectrum(60), 0);
+
+            Assert.AreEqual(ProbeTubePositioningStatus.UnableToDetect, e.Status);
+        }
     }
 }
