@@ -43,5 +43,22 @@ namespace Rem.Tests
             curve.cB[CurveTypes.R21.f2000_Hz] = 500;
             Assert.AreEqual(600, rms.GetValue(curve, SpectrumType.Peak));
         }
+
+        // 1/3-octave conversion (481): the top band sums the last five of the 161 bins (156 to
+        // 160), scaled up to eight bins (+9 dB).
+        [Test]
+        public void TopThirdOctaveBandIsTakenFromTheLastFiveBins()
+        {
+            var src = new int[161];
+            for (int i = 0; i < 156; i++)
+                src[i] = 300;
+            for (int i = 156; i < 161; i++)
+                src[i] = 500;
+            var dst = new int[21];
+
+            ProtocolHandler.Convert161To21Resolution(src, dst);
+
+            Assert.AreEqual(590, dst[20]);
+        }
     }
 }
