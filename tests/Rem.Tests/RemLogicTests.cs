@@ -60,5 +60,21 @@ namespace Rem.Tests
 
             Assert.AreEqual(590, dst[20]);
         }
+
+        // Peak tracking (484): once the valid-point curve is taken away again (null), every point
+        // is tracked.
+        [Test]
+        public void PeaksAreTrackedOnAllPointsAfterTheValidPointCurveIsTakenAway()
+        {
+            var peak = new FftPeak();
+            peak.EnableValidPointCurve(new FftCurve());
+            peak.EnableValidPointCurve(null);
+            var average = new FftCurve();
+            average[80] = 650;
+
+            peak.NewAverageCurve(average);
+
+            Assert.AreEqual(650, peak.Peak[80]);
+        }
     }
 }
