@@ -248,13 +248,12 @@ namespace BriteMex.Plugin.Rem.UI.Components
         /// </summary>
         protected override void TestModalityDependentViewModeButtons(bool onTopMode)
         {
-            // Each check marks the opposite of the current setting. Gain is checked while the view
-            // is Response, and Hl is checked while the scale is Linear. The PAA and REIG checks
-            // are left as they are.
-            mergeMenu.remMnuViewGain.Checked = freeStyleViewSettings.ViewMode == ViewMode.Response;
-            mergeMenu.remMnuViewResponse.Checked = freeStyleViewSettings.ViewMode == ViewMode.Gain;
-            mergeMenu.remMnuViewSpl.Checked = freeStyleViewSettings.ViewModeScale == GraphType.Hl;
-            mergeMenu.remMnuViewHl.Checked = freeStyleViewSettings.ViewModeScale == GraphType.Linear;
+            // Each check marks the current setting; Linear is the Spl scale, as in the scale
+            // events above. The PAA and REIG checks are left as they are.
+            mergeMenu.remMnuViewGain.Checked = freeStyleViewSettings.ViewMode == ViewMode.Gain;
+            mergeMenu.remMnuViewResponse.Checked = freeStyleViewSettings.ViewMode == ViewMode.Response;
+            mergeMenu.remMnuViewSpl.Checked = freeStyleViewSettings.ViewModeScale == GraphType.Linear;
+            mergeMenu.remMnuViewHl.Checked = freeStyleViewSettings.ViewModeScale == GraphType.Hl;
 
             switch (freeStyleViewSettings.ViewMode)
             {
