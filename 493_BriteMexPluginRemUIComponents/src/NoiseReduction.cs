@@ -235,16 +235,15 @@ namespace BriteMex.Plugin.Rem.UI.Components
         }
 
         /// <summary>
-        /// Each menu check marks the opposite of the current setting. Gain is checked while the
-        /// view is Response, and Spl is checked while the scale is Logaritmic. The button text
-        /// likewise names the other view, for example strNrGain while showing Response.
+        /// Each menu check marks the current setting; Linear is the Spl scale. The button text
+        /// names the other view, for example strNrGain while showing Response.
         /// </summary>
         protected override void TestModalityDependentViewModeButtons(bool onTopMode)
         {
-            mergeMenu.remMnuViewGain.Checked = noiseReductionViewSettings.ViewMode == ViewMode.Response;
-            mergeMenu.remMnuViewResponse.Checked = noiseReductionViewSettings.ViewMode == ViewMode.Gain;
-            mergeMenu.remMnuViewSpl.Checked = noiseReductionViewSettings.ViewModeScale == GraphType.Hl;
-            mergeMenu.remMnuViewHl.Checked = noiseReductionViewSettings.ViewModeScale == GraphType.Linear;
+            mergeMenu.remMnuViewGain.Checked = noiseReductionViewSettings.ViewMode == ViewMode.Gain;
+            mergeMenu.remMnuViewResponse.Checked = noiseReductionViewSettings.ViewMode == ViewMode.Response;
+            mergeMenu.remMnuViewSpl.Checked = noiseReductionViewSettings.ViewModeScale == GraphType.Linear;
+            mergeMenu.remMnuViewHl.Checked = noiseReductionViewSettings.ViewModeScale == GraphType.Hl;
 
             switch (noiseReductionViewSettings.ViewMode)
             {
