@@ -27,5 +27,19 @@ namespace Rem.Tests
                 Assert.IsTrue(panel.Controls.OfType<LegendLine>().All(l => l.SiiText == string.Empty));
             }
         }
+
+        // Clearing the legend replaces its rows: the panel keeps one row per curve.
+        [Test]
+        public void ClearingTheLegendKeepsOneRowPerCurve()
+        {
+            var configuration = new Configuration();
+            using (var panel = new LegendPanel(TestType.Unaided, 6, configuration.RemViewSettings.CurveColors, Color.LightGray, 40))
+            {
+                panel.ClearLegend();
+                panel.ClearLegend();
+
+                Assert.AreEqual(6, panel.Controls.OfType<LegendLine>().Count());
+            }
+        }
     }
 }
