@@ -53,6 +53,67 @@ namespace Rem.Tests
             }
         }
 
+        /// <summary>
+        /// Job: on the DSL v4 page the RECD type box offers the RECD types.
+        /// </summary>
+        [Test, RequiresSTA]
+        public void Dsl4PageOffersTheRecdTypes()
+        {
+            using (var form = OpenDialog(new TargetRuleType(TargetRule.DSL4), true))
+            {
+                var page = form.Controls.OfType<FittingDetailsControlDsl4>().Single();
+
+                Assert.AreEqual(System.Enum.GetValues(typeof(Dsl4RecdType)).Cast<object>().Distinct().Count(), Items(page, "comboBoxRecdType").Count);
+            }
+        }
+
+        /// <summary>
+        /// Job: picking an ABR transducer on the DSL page rules out bone conduction.
+        /// </summary>
+        [Test, RequiresSTA]
+        public void AbrTransducerOnTheDslPageTurnsBoneConductionOff()
+        {
+            using (var form = OpenDialog(new TargetRuleType(TargetRule.DSL5), true))
+            {
+                var page = form.Controls.OfType<FittingDetailsControlDsl>().Single();
+                var transducer = (ComboBox)page.Controls.Find("comboBoxTransducer", true).Single();
+
+                transducer.SelectedIndex = System.Enum.GetValues(typeof(DslTransducer)).Cast<object>().Distinct().ToList().IndexOf(DslTransducer.AbrTip);
+
+                Assert.IsFalse(page.Controls.Find("comboBoxUseBoneConduction", true).Single().Enabled);
+            }
+        }
+
+        /// <summary>
+        /// Job: OK with a rule that is not available saves nothing and leaves the dialog open.
+        /// </summary>
+        [Test, RequiresSTA]
+        public void OkWithAnUnavailableRuleDoesNotCloseTheDialogWithOk()
+        {
+            using (var form = OpenDialog(new TargetRuleType(TargetRule.DSL5), false))
+            {
+                var ok = (Button)form.Controls.Find("buttonOk", true).Single();
+                typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(ok, new object[] { System.EventArgs.Empty });
+
+                Assert.AreEqual(DialogResult.None, form.DialogResult);
+            }
+        }
+
+        private static FittingDetailsForm OpenDialog(TargetRuleType rule, bool available)
+        {
+            var configuration = new Configuration();
+            var settings = configuration.RemMeasurementSettings;
+            settings.Actors = new Actors("ab", new Client("1", "Doe", "Jane", "1950-01-01", IxbeVel.MeasurementMetaData.Interface.Gender.Female));
+            settings.FittingDetails.TargetRule = rule;
+            var capabilities = new Dictionary<TargetRuleType, TargetRulesCapability>
+            {
+                { rule, new TargetRulesCapability { IsAvailable = available } },
+            };
+            var details = settings.FittingDetails;
+            var array = new FittingDetailsBase[] { details.DslInputParams, details.Dsl4InputParams, details.NalNl1InputParams, details.NalNl2InputParams, details.ManualInputParams, details.CustomInputParams };
+            return new FittingDetailsForm(ref array, configuration, details, details.TargetRule, new Storage(), capabilities, string.Empty);
+        }
+
         private static List<string> Items(Control page, string name)
         {
             return ((ComboBox)page.Controls.Find(name, true).Single()).Items.Cast<string>().ToList();
