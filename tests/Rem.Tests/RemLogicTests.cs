@@ -1,3 +1,5 @@
+using System;
+using System.Windows.Forms;
 using BriteMex.Data.RemHit.Rem200_4;
 using BriteMex.Modules.FftCurve.Interface;
 using BriteMex.Modules.FftCurve.Interface.CurveType;
@@ -5,6 +7,9 @@ using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.Logic;
 using BriteMex.Plugin.Rem.Logic.DspLibrary;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
+using BriteMex.Plugin.Rem.UI.ComponentTools;
+using BriteMex.Plugin.Rem;
+using static BriteMex.Plugin.Rem.Types;
 using NUnit.Framework;
 
 namespace Rem.Tests
@@ -75,6 +80,23 @@ namespace Rem.Tests
             peak.NewAverageCurve(average);
 
             Assert.AreEqual(650, peak.Peak[80]);
+        }
+
+        // A REM warning that a listener suppresses (495, as the IMC command handler does) answers
+        // as the user's least committing choice: Cancel for OK/Cancel.
+        [Test]
+        public void SuppressedOkCancelWarningAnswersCancel()
+        {
+            EventHandler<BriteMex.Plugin.EventArgs<ErrorOccurred>> suppress = (s, e) => e.Value.ShowErrorDialog = false;
+            ExceptionHandler.ErrorOccurred += suppress;
+            try
+            {
+                Assert.AreEqual(DialogResult.Cancel, ExceptionHandler.ShowWarningDialog(ErrorCode.InfoError, "warning", MessageBoxButtons.OKCancel));
+            }
+            finally
+            {
+                ExceptionHandler.ErrorOccurred -= suppress;
+            }
         }
     }
 }
