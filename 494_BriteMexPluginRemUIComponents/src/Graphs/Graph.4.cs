@@ -127,8 +127,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 
             protected override void UpdateCustomItemStatus(Item item, ref Graph.Shape recShape)
             {
-                ((SmoothCurveShape)recShape).Pen = (Pen)item.ReferencePen.Clone();
-                ((SmoothCurveShape)recShape).BasePenWidth = item.ReferencePen.Width;
+                ((CurveShape)recShape).Pen = (Pen)item.ReferencePen.Clone();
+                ((CurveShape)recShape).BasePenWidth = item.ReferencePen.Width;
             }
 
             public override void Dispose()
@@ -824,8 +824,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 // RECD shapes use the item's average pen, where reference shapes use the reference
                 // pen.
                 Pen recPen = (Pen)item.AveragePen.Clone();
-                ((SmoothCurveShape)recShape).Pen = recPen;
-                ((SmoothCurveShape)recShape).BasePenWidth = recPen.Width;
+                ((CurveShape)recShape).Pen = recPen;
+                ((CurveShape)recShape).BasePenWidth = recPen.Width;
             }
 
             public override void Dispose()
