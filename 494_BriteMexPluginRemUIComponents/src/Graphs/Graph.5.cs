@@ -383,8 +383,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 // A cloned pen, so a later change or dispose of the shape's pen leaves the item's
                 // pen untouched.
                 Pen avgPen = (Pen) item.AveragePen.Clone();
-                ((SmoothCurveShape) recShape).Pen = avgPen;
-                ((SmoothCurveShape) recShape).BasePenWidth = avgPen.Width;
+                ((CurveShape) recShape).Pen = avgPen;
+                ((CurveShape) recShape).BasePenWidth = avgPen.Width;
             }
 
             public override void Dispose()
@@ -791,8 +791,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 
             protected override void UpdateCustomItemStatus(Item item, ref Shape recShape)
             {
-                ((SmoothCurveShape) recShape).Pen = (Pen) item.PeakPen.Clone();
-                ((SmoothCurveShape) recShape).BasePenWidth = ((Pen) item.PeakPen.Clone()).Width;
+                ((CurveShape) recShape).Pen = (Pen) item.PeakPen.Clone();
+                ((CurveShape) recShape).BasePenWidth = ((Pen) item.PeakPen.Clone()).Width;
             }
 
             #region Methods
