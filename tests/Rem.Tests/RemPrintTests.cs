@@ -52,5 +52,18 @@ namespace Rem.Tests
             // the table row takes the colour the curve is drawn in
             Assert.AreEqual(System.Drawing.ColorTranslator.ToHtml(remView.CurveColors.GetColor(TestType.Aided, 0)), value("CurveColor", "Right"));
         }
+
+        [Test]
+        public void RmsOfACurveWithoutARecordOfItsOwnIsLeftEmpty()
+        {
+            var printObjects = Assembly.LoadFrom(Path.Combine(TestContext.CurrentContext.TestDirectory, "BriteMex.Plugin.Rem.UI.PrintObjects.dll"));
+            var provider = (IKeyValueProvider)printObjects.CreateInstance("BriteMex.Plugin.Rem.UI.PrintObjects.KeyValueProvider");
+            ((IViewOptionEx)provider).ViewOptions = new object[] { null, null, null, new RemView { FittingMode = Types.FittingMode.RealEar } };
+            provider.Data = new IAction[0];
+
+            // curve indices from 6 on have no record of their own: the RMS cell stays empty
+            Assert.AreEqual("", provider.GetValue(new[,] { { "Key", "RMS" }, { "EarStates", "Left" }, { "TestType", "Aided" },
+                { "CurveIndex", "6" }, { "TargetType", "IG" } }));
+        }
     }
 }
