@@ -1,5 +1,8 @@
 using System;
+using System.Linq;
 using BriteMex.Plugin.Rem.Data.Configuration;
+using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
+using BriteMex.Plugin.Rem.UI.Process;
 using NUnit.Framework;
 
 namespace Rem.Tests
@@ -25,6 +28,22 @@ namespace Rem.Tests
             var button = new FreeStylePlayButtonConfig();
 
             Assert.Throws<ArgumentOutOfRangeException>(() => button.ButtonFunction = ButtonFunction.SnapShot);
+        }
+
+        [Test]
+        public void DisconnectingTurnsOffEveryConfiguredButtonAndAddsNone()
+        {
+            var buttons = new[] { MeasureButton.Button1, MeasureButton.Button2, MeasureButton.Button3,
+                MeasureButton.Button4, MeasureButton.Button5, MeasureButton.Button6 }
+                .ToDictionary(b => b, b => (IButtonConfig)new FreeStyleButtonConfig());
+            var player = new PlayerConfigurationBase(null, buttons);
+            foreach (var button in buttons.Keys)
+                player.buttonState[button] = true;
+
+            player.SetControlPanelInDisconnectedMode();
+
+            CollectionAssert.AreEquivalent(buttons.Keys, player.buttonState.Keys);
+            Assert.IsFalse(player.buttonState.Values.Any(on => on));
         }
     }
 }
