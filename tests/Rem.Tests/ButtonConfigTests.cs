@@ -31,14 +31,17 @@ namespace Rem.Tests
         }
 
         [Test]
-        public void DisconnectingTurnsOffEveryConfiguredButtonAndAddsNone()
+        public void ConnectingAndDisconnectingSwitchEveryConfiguredButtonAndAddNone()
         {
             var buttons = new[] { MeasureButton.Button1, MeasureButton.Button2, MeasureButton.Button3,
                 MeasureButton.Button4, MeasureButton.Button5, MeasureButton.Button6 }
                 .ToDictionary(b => b, b => (IButtonConfig)new FreeStyleButtonConfig());
             var player = new PlayerConfigurationBase(null, buttons);
-            foreach (var button in buttons.Keys)
-                player.buttonState[button] = true;
+
+            player.SetControlPanelInConnectedMode();
+
+            CollectionAssert.AreEquivalent(buttons.Keys, player.buttonState.Keys);
+            Assert.IsTrue(player.buttonState.Values.All(on => on));
 
             player.SetControlPanelInDisconnectedMode();
 
