@@ -62,7 +62,7 @@ namespace IxbeVel.Immittance.UIElements.Shapes
 		public double ElementSize
 		{
 			get { return GetValue<double>(); }
-			set { SetValue(value); this.CalcElementScreenSize(); }
+			set { SetValue(value); this.CalcElementScreenSize(); this.ResetPoint(); }
 		}
 
 		public double ScreenElementWidth
