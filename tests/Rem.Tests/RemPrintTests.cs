@@ -65,5 +65,26 @@ namespace Rem.Tests
             Assert.AreEqual("", provider.GetValue(new[,] { { "Key", "RMS" }, { "EarStates", "Left" }, { "TestType", "Aided" },
                 { "CurveIndex", "6" }, { "TargetType", "IG" } }));
         }
+
+        [Test]
+        public void RecdGraphDrawsTheSelectedEarWhenAutoScaleNamesTheOtherEar()
+        {
+            var printObjects = Assembly.LoadFrom(Path.Combine(TestContext.CurrentContext.TestDirectory, "BriteMex.Plugin.Rem.UI.PrintObjects.dll"));
+            var graph = (BriteMex.Plugin.Rem.UI.PrintObjects.REMBaseGraph)printObjects.CreateInstance("BriteMex.Plugin.Rem.UI.PrintObjects.RecdGraph");
+            graph.SetAttributes(new[,] { { "EarStates", "Right" }, { "AutoScale", "Left" }, { "TestType", "Aided" } });
+            ((IViewOptionEx)graph).ViewOptions = new object[] { new BriteMex.Kernel.Data.Types.TheAllUsersKernelConfiguration(), null };
+            graph.Data = new IAction[0];
+            var recdView = new RecdView();
+            ((ICommonView)recdView).Range.GainRange = Types.ViewRange.Automatic;
+            graph.ViewOptions = recdView;
+
+            // the report's RECD page for the right ear, scaled as the left: the right ear's graphs are drawn
+            using (var bitmap = new System.Drawing.Bitmap(400, 600))
+            {
+                using (var canvas = System.Drawing.Graphics.FromImage(bitmap))
+                    graph.Draw(new System.Windows.Forms.PaintEventArgs(canvas, new System.Drawing.Rectangle(0, 0, 400, 600)));
+                Assert.IsTrue(Enumerable.Range(0, 400).Any(x => Enumerable.Range(0, 600).Any(y => bitmap.GetPixel(x, y).A != 0)));
+            }
+        }
     }
 }
