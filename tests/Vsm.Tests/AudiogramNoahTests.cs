@@ -35,5 +35,26 @@ namespace Vsm.Tests
             Assert.IsNull(left.GetTonePoint(2000));
             Assert.IsFalse(read[EarStates.Left][AudiogramCurveType.Ucl].AnyVisiblePoints);
         }
+
+        // Edits work on a copy of the audiogram (the kernel's command runs on a clone of the edited
+        // data): a threshold set on the copy updates the copy's predicted discomfort level and is
+        // reported by the copy, not by the original.
+        [Test]
+        public void ThresholdSetOnACopyIsPredictedAndReportedByTheCopy()
+        {
+            var pair = new AudiogramCurveSetPair();
+            var copy = (AudiogramCurveSetPair)pair.Clone();
+            int pairEvents = 0, copyEvents = 0;
+            pair.AudiogramCurveSetPairChanged += delegate { pairEvents++; };
+            copy.AudiogramCurveSetPairChanged += delegate { copyEvents++; };
+
+            copy[EarStates.Left][AudiogramCurveType.Htl].SetPoint(1000, 600);
+
+            ITonePoint predicted = copy[EarStates.Left][AudiogramCurveType.PredictedUcl].GetTonePoint(1000);
+            Assert.IsNotNull(predicted);
+            Assert.AreEqual(1200, predicted.Level);
+            Assert.AreEqual(0, pairEvents);
+            Assert.That(copyEvents, Is.GreaterThan(0));
+        }
     }
 }
