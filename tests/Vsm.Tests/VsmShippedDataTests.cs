@@ -44,5 +44,20 @@ namespace Vsm.Tests
             var media = (MediaConfiguration)XmlHelper.GetObject(mcf, typeof(MediaConfiguration));
             Assert.IsTrue(File.Exists(Path.Combine(Path.GetDirectoryName(mcf), media.Sounds[0].File)));
         }
+
+        // Job: the user clears the chosen sound (an empty name); the measurement plays the default
+        // sound again, not the sound chosen before.
+        [Test]
+        public void ClearedSoundSelectionFallsBackToTheDefaultSound()
+        {
+            var settings = new Configuration().SpeechMappingMeasurementSettings;
+            string defaultSound = settings.FileSelection;
+            string chosen = Path.ChangeExtension(defaultSound, ".wav");
+            settings.FileSelection = chosen;
+            Assert.AreEqual(chosen, settings.FileSelection);
+
+            settings.FileSelection = string.Empty;
+            Assert.AreEqual(defaultSound, settings.FileSelection);
+        }
     }
 }
