@@ -32,5 +32,23 @@ namespace Vsm.Tests
                 plugin.Dispose();
             }
         }
+
+        // An edit of the hearing instrument simulator's view settings reaches the kernel as an
+        // options change, as the other views' edits do, so the kernel saves it.
+        [Test]
+        public void HisViewEditReachesTheKernelAsAnOptionsChange()
+        {
+            var configuration = new BriteMex.Plugin.Vsm.Data.Configuration.Configuration();
+            int optionsChanged = 0;
+            configuration.SendNotification += delegate(object sender, NotificationEventArgs e)
+            {
+                if (e.Notification is OptionsChangedNotification)
+                    optionsChanged++;
+            };
+
+            configuration.HisViewSettings.ShowPredictedAidedAudiogram = !configuration.HisViewSettings.ShowPredictedAidedAudiogram;
+
+            Assert.AreEqual(1, optionsChanged);
+        }
     }
 }
