@@ -184,7 +184,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
         /// Keeps points at or below 8000 that are visible, and remembers the index of the first
         /// point above 8000. If the curve has no exact 8000 point, a level at 8000 is
         /// interpolated between that point and the one before it, so the stairs end exactly
-        /// at the 8000 edge. That step needs a point above 8000 with at least one point before it.
+        /// at the 8000 edge. That step is skipped when no point lies above 8000.
         /// </summary>
         private IList<ISymbol> CreateZeroAudiogramSymbols(IToneAudiogramCurve curve)
         {
@@ -212,7 +212,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
 
             // The synthetic 8000 point is appended after the kept points, which keeps the list in
             // frequency order.
-            if (!found8K)
+            if (!found8K && !first)
             {
                 var eightKLevel = ToneAudiogramCurve.InterpolateLevel(8000, curve[startFreq - 1], curve[startFreq]);
                 symbols.Add(new SpeechMappingSymbol(8000, eightKLevel / 10, null));
@@ -271,7 +271,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ComponentsWpf
                 }
             }
 
-            if (!found8K)
+            if (!found8K && !first)
             {
                 var eightKLevel = ToneAudiogramCurve.InterpolateLevel(8000, curve[startFreq - 1], curve[startFreq]);
                 symbols.Insert(startFreq, new SpeechMappingSymbol(8000, eightKLevel / 10, null));
