@@ -48,5 +48,15 @@ namespace Rem.Tests
             CollectionAssert.AreEquivalent(buttons.Keys, player.buttonState.Keys);
             Assert.IsFalse(player.buttonState.Values.Any(on => on));
         }
+
+        [Test]
+        public void ReadingTheTrackIndexWithoutACdKeepsTheSavedTrack()
+        {
+            var button = new FreeStyleButtonConfig();
+            button.PersistedTrackIndex = 3;
+
+            Assert.AreEqual(0, button.CdTrackIndex);
+            Assert.AreEqual(3, button.PersistedTrackIndex);
+        }
     }
 }
