@@ -139,5 +139,25 @@ namespace Rem.Tests
                 }
             }
         }
+
+        [Test]
+        public void SeverityBandsFollowTheKernelOverlayBeforeTheGraphFirstReadsThem()
+        {
+            var configuration = new Configuration();
+            var overlay = new BriteMex.Kernel.Data.Types.SeverityOverlay();
+            configuration.SendNotification += (s, e) =>
+            {
+                var request = e.Notification as GetGlobalValueNotification;
+                if (request != null && request.Key == GlobalValue.SeverityOverlay)
+                    request.Value = overlay;
+            };
+            Assert.AreSame(overlay, configuration.SeverityOverlay);
+
+            // the kernel's options dialog adds a band and tells its listeners
+            overlay.Add(new BriteMex.Kernel.Data.Types.SeverityBand(20, 40, Color.Green, "Mild"));
+            overlay.OnSeverityOverlayDataChanged();
+
+            Assert.AreEqual(1, configuration.SeverityBands.Count);
+        }
     }
 }
