@@ -350,7 +350,7 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration
         /// </summary>
         public bool IsCalibrated
         {
-            get { return headPhoneCalibrationLeft.IsCalibrated && headPhoneCalibrationLeft.IsCalibrated; }
+            get { return headPhoneCalibrationLeft.IsCalibrated && headPhoneCalibrationRight.IsCalibrated; }
             set 
             {
                 // Only clearing is allowed. A channel becomes calibrated only through its own
@@ -359,7 +359,7 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration
                     throw new ArgumentOutOfRangeException("IsCalibrated cannot be set true");
                 //These if statements should never be used, but...
                 headPhoneCalibrationLeft.IsCalibrated = value;
-                headPhoneCalibrationLeft.IsCalibrated = value;
+                headPhoneCalibrationRight.IsCalibrated = value;
             }
         }
     }
