@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
 using BriteMex.Data.RemHit.Rem200_1;
@@ -14,6 +15,7 @@ using NUnit.Framework;
 using Resolution = BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.Resolution;
 using Fd200_2 = BriteMex.Plugin.Rem.Data.FittingDetails_200_2;
 using Fd200_5 = BriteMex.Plugin.Rem.Data.FittingDetails_200_5;
+using Mmd = IxbeVel.MeasurementMetaData.Interface;
 
 namespace Rem.Tests
 {
@@ -92,6 +94,30 @@ namespace Rem.Tests
             finally
             {
                 settings.FittingDetails.TargetRule = rule;
+            }
+        }
+
+        [Test]
+        public void AClientWhoseBirthDateCannotBeReadIsStillTakenOver()
+        {
+            var settings = new BriteMex.Plugin.Rem.Data.Configuration.Configuration().RemMeasurementSettings;
+            var before = new Mmd.Actors("ab", new Mmd.Client("1", "Doe", "Jane", "1950-01-01", Mmd.Gender.Female));
+            var changed = new List<ClientDetails>();
+            ClientChanged handler = (ref Mmd.Client client, List<ClientDetails> details) => changed.AddRange(details);
+            settings.ClientChanged += handler;
+            try
+            {
+                settings.Actors = before;
+                changed.Clear();
+                settings.Actors = new Mmd.Actors("ab", new Mmd.Client("2", "Roe", "Rick", "31.31.1960", Mmd.Gender.Male));
+
+                CollectionAssert.Contains(changed, ClientDetails.BirthDate);
+                Assert.AreNotEqual(new System.DateTime(1950, 1, 1), settings.FittingDetails.BirthDate, "the previous client's birth date");
+            }
+            finally
+            {
+                settings.ClientChanged -= handler;
+                settings.Actors = before;
             }
         }
 
