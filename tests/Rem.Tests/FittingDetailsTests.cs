@@ -187,5 +187,19 @@ namespace Rem.Tests
             Assert.AreEqual(8, output[0]);
             Assert.AreEqual(152, output[18]);
         }
+
+        [Test]
+        public void A21PointVectorIsInterpolatedTo161PointsUpToTheLastPoint()
+        {
+            var source = new IntVector21();
+            for (int i = 0; i < 21; i++)
+                source[i] = 80 * i;
+            var destination = new IntVector161();
+
+            CurveHelpers.R21_R161(source, destination);
+
+            for (int i = 0; i < 161; i++)
+                Assert.AreEqual(10 * i, destination[i], "point " + i);
+        }
     }
 }
