@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Xml.Serialization;
 using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.UI.ControlPanelComponentsWpf;
 using BriteMex.Plugin.Rem.UI.Process;
@@ -57,6 +59,21 @@ namespace Rem.Tests
 
             Assert.AreEqual(0, button.CdTrackIndex);
             Assert.AreEqual(3, button.PersistedTrackIndex);
+        }
+
+        [Test]
+        public void AnMpoRearButtonSavedAsXmlReadsBackWithTheSharedMpoSettings()
+        {
+            var rear = new RearButtonCollection();
+            rear.RearButton2.ButtonFunctionType = ButtonFunctionType.MPO;
+            var serializer = new XmlSerializer(typeof(RearButtonCollection));
+            var text = new StringWriter();
+            serializer.Serialize(text, rear);
+
+            var read = (RearButtonCollection)serializer.Deserialize(new StringReader(text.ToString()));
+
+            Assert.AreEqual(ButtonFunctionType.MPO, read.RearButton2.ButtonFunctionType);
+            Assert.AreEqual(read.MpoConfig.McfId, ((IButtonConfig)read.RearButton2).McfId);
         }
     }
 }
