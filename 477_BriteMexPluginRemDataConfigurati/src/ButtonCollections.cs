@@ -133,11 +133,12 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         public FreeStylePlayButtonConfig FreeStylePlayButton
         {
             get { return freeStylePlayButton; }
-            // A setter can receive a deserialized or cloned object, so the default title is
-            // applied again on every assignment.
+            // A setter can receive a deserialized or cloned object. Its stored settings are
+            // copied into the existing button, which keeps the collection's shared mpoConfig, and
+            // the default title is applied again on every assignment.
             set
             {
-                freeStylePlayButton = value;
+                freeStylePlayButton.Initialize(value);
                 freeStylePlayButton.SetDefaultTitle(StringResource.FreeStylePlayButtonName);
             }
         }
@@ -146,11 +147,12 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         public FreeStyleButtonConfig FreeStyleButton1
         {
             get { return freeStyleButton1; }
-            // Every numbered setter reapplies the default title with its slot index, 0 to 5. The
-            // value must not be null, or the title call throws.
+            // Every numbered setter copies the value's stored settings into its button, like the
+            // play button's, and reapplies the default title with its slot index, 0 to 5. The
+            // value must not be null, or the copy throws.
             set
             {
-                freeStyleButton1 = value;
+                freeStyleButton1.Initialize(value);
                 freeStyleButton1.SetDefaultTitle(StringResource.FreeStyle, 0);
             }
         }
@@ -161,7 +163,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             get { return freeStyleButton2; }
             set
             {
-                freeStyleButton2 = value;
+                freeStyleButton2.Initialize(value);
                 freeStyleButton2.SetDefaultTitle(StringResource.FreeStyle, 1);
             }
         }
@@ -172,7 +174,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             get { return freeStyleButton3; }
             set
             {
-                freeStyleButton3 = value;
+                freeStyleButton3.Initialize(value);
                 freeStyleButton3.SetDefaultTitle(StringResource.FreeStyle, 2);
             }
         }
@@ -183,7 +185,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             get { return freeStyleButton4; }
             set
             {
-                freeStyleButton4 = value;
+                freeStyleButton4.Initialize(value);
                 freeStyleButton4.SetDefaultTitle(StringResource.FreeStyle, 3);
             }
         }
@@ -194,7 +196,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             get { return freeStyleButton5; }
             set
             {
-                freeStyleButton5 = value;
+                freeStyleButton5.Initialize(value);
                 freeStyleButton5.SetDefaultTitle(StringResource.FreeStyle, 4);
             }
         }
@@ -205,7 +207,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
             get { return freeStyleButton6; }
             set
             {
-                freeStyleButton6 = value;
+                freeStyleButton6.Initialize(value);
                 freeStyleButton6.SetDefaultTitle(StringResource.FreeStyle, 5);
             }
         }
