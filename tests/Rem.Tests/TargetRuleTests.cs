@@ -1,3 +1,5 @@
+using System.IO;
+using System.Xml;
 using BriteMex.Data.RemHit.RemHit200;
 using BriteMex.Plugin.Rem.DataTypes;
 using NUnit.Framework;
@@ -24,6 +26,25 @@ namespace Rem.Tests
 
             Assert.AreEqual(TFittingRule.frMan, stored);
             Assert.AreEqual(TargetRule.Manual, TargetRuleConverter.NoahFittingRuleToTargetRule(stored).Rule);
+        }
+
+        [Test]
+        public void ACustomRuleSavedAsXmlReadsBackWithItsName()
+        {
+            var text = new StringWriter();
+            using (var writer = new XmlTextWriter(text))
+            {
+                writer.WriteStartElement("rem", "TargetRule", "BriteMex.Plugin.Rem.Data.Configuration");
+                new TargetRuleType(TargetRule.Custom, "Clinic rule").WriteXml(writer);
+                writer.WriteEndElement();
+            }
+            var read = new TargetRuleType(TargetRule.DSL5);
+            var reader = XmlReader.Create(new StringReader(text.ToString()));
+            reader.MoveToContent();
+
+            read.ReadXml(reader);
+
+            Assert.AreEqual(new TargetRuleType(TargetRule.Custom, "Clinic rule"), read);
         }
     }
 }
