@@ -1664,12 +1664,9 @@ namespace BriteMex.Plugin.Immittance.Logic
         private void SetNativeActors(IxbeVel.MeasurementMetaData.Interface.Actors actors)
         {
             DateTime dateOfBirth = new DateTime();
-            // An empty birth date is sent as MinValue. A non-empty one must parse with
-            // DateTime.Parse, or a FormatException is thrown.
-            if (!String.IsNullOrEmpty(actors.Client.BirthDate))
-            {
-                dateOfBirth = DateTime.Parse(actors.Client.BirthDate);
-            } else
+            // An empty birth date, or one that DateTime.TryParse cannot read, is sent as
+            // MinValue.
+            if (String.IsNullOrEmpty(actors.Client.BirthDate) || !DateTime.TryParse(actors.Client.BirthDate, out dateOfBirth))
             {
                 dateOfBirth = DateTime.MinValue;
             }
