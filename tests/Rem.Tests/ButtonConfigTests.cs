@@ -33,7 +33,7 @@ namespace Rem.Tests
         }
 
         [Test]
-        public void ConnectingAndDisconnectingSwitchEveryConfiguredButtonAndAddNone()
+        public void ConnectingAndDisconnectingSwitchEveryConfiguredButtonAndNoOther()
         {
             var buttons = new[] { MeasureButton.Button1, MeasureButton.Button2, MeasureButton.Button3,
                 MeasureButton.Button4, MeasureButton.Button5, MeasureButton.Button6 }
