@@ -148,7 +148,8 @@ namespace OaeHit.Tests
         /// <summary>
         /// Job: a TE (transient-evoked OAE) test on the simulated device, refreshed at the
         /// configuration's default rate (2 per second); it counts the accepted sweeps up to the
-        /// setup's number, reports the five bands from 1 to 4 kHz and ends Completed.
+        /// setup's number, reports the five bands from 1 to 4 kHz and the overall strength, and ends
+        /// Completed.
         /// </summary>
         [Test]
         public void TeOnTheTestDeviceAveragesTheSweepsAndReportsTheBands()
@@ -174,6 +175,12 @@ namespace OaeHit.Tests
                 Assert.AreEqual(40, data.AcceptedSweeps);
                 Assert.AreEqual(1000, data.Statistics[TeSeBand.f1kHz].Frequency, 100);
                 Assert.AreEqual(4000, data.Statistics[TeSeBand.f4kHz].Frequency, 400);
+                // The overall emission strength is the energy of the signal spectrum over the
+                // overall range, 500 to 5500 Hz.
+                double energy = 0;
+                for (int i = (int)(500 / data.FrequencyResolution); i < (int)(5500 / data.FrequencyResolution); i++)
+                    energy += Math.Pow(10, data.SignalSpectrum[i] / 10);
+                Assert.AreEqual(10 * Math.Log10(energy), data.Statistics[TeSeBand.Overall].EmissionStrength, 1e-6);
             }
         }
 
@@ -276,36 +283,6 @@ namespace OaeHit.Tests
 
                 Assert.Greater(updatesBeforeFirstSweep, 0);
                 Assert.AreEqual(0, updatesWithNaN);
-            }
-        }
-
-        /// <summary>
-        /// Job: a TE on the simulated device; its overall emission strength is the energy of the
-        /// shown signal spectrum over the overall range, 500 to 5500 Hz.
-        /// </summary>
-        [Test]
-        public void TeOnTheTestDeviceSumsTheOverallStrengthFrom500Hz()
-        {
-            using (var device = new UsbLiteDeviceControl(new UsbLiteDeviceHandler()))
-            {
-                var ended = new ManualResetEvent(false);
-                device.MeasurementEnded += (s, e) => ended.Set();
-                Assert.IsTrue(WaitFor(() => device.DeviceState == DeviceState.Idle, 20000), "device state " + device.DeviceState);
-
-                var setup = new TeMeasurementSetup
-                {
-                    NoOfAcceptedSweeps = 40, StimulusLevel = 80, SweepRate = 20.0, StimulusDuration = 80,
-                    ArtifactRejectLevel = 40.0, NonLinearStimulus = true,
-                    MeasurementRefreshRate = new OaeMeasurementOptions().MeasurementRefreshRate,
-                };
-                Assert.AreEqual(0, device.StartTeMeasurement(setup, false));
-                Assert.IsTrue(ended.WaitOne(30000), "measurement did not end");
-
-                TeSeOaeData data = device.GetTeSeData();
-                double energy = 0;
-                for (int i = (int)(500 / data.FrequencyResolution); i < (int)(5500 / data.FrequencyResolution); i++)
-                    energy += Math.Pow(10, data.SignalSpectrum[i] / 10);
-                Assert.AreEqual(10 * Math.Log10(energy), data.Statistics[TeSeBand.Overall].EmissionStrength, 1e-6);
             }
         }
 
