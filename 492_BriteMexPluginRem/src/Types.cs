@@ -1580,10 +1580,11 @@ namespace BriteMex.Plugin.Rem
       dB_40_130,
       dB_50_140,
       dB_60_150,
-      // names the REM configuration (477) uses
-      large,
-      medium,
-      zero,
+      // names the REM configuration (477) uses for its default ranges, the defaults the REM report
+      // settings (352) give: SPL 0 to 140 dB, HL -10 to 120 dB, gain automatic
+      large = dB_0_140,
+      medium = dB_m10_120,
+      zero = Automatic,
       // names the REM configuration (477) uses
       SPLRange0to120 = 32768,
 

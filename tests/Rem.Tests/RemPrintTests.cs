@@ -75,7 +75,6 @@ namespace Rem.Tests
             ((IViewOptionEx)graph).ViewOptions = new object[] { new BriteMex.Kernel.Data.Types.TheAllUsersKernelConfiguration(), null };
             graph.Data = new IAction[0];
             var recdView = new RecdView();
-            ((ICommonView)recdView).Range.GainRange = Types.ViewRange.Automatic;
             graph.ViewOptions = recdView;
 
             // the report's RECD page for the right ear, scaled as the left: the right ear's graphs are drawn
