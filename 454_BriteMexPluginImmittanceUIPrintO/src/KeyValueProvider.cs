@@ -1478,10 +1478,10 @@ namespace BriteMex.Plugin.Immittance.UI.PrintObjects
                     break;
 
                 case EarStates.ES_BOTH:
-                    TImpedanceSession leftSession = GetImpedanceData(EarStates.ES_LEFT);
-                    DateTime leftActionDate = leftSession != null ? FindDateTime(leftSession) : DateTime.MinValue;
-                    TImpedanceSession rightSession = GetImpedanceData(EarStates.ES_RT);
-                    DateTime rightActionDate = rightSession != null ? FindDateTime(rightSession) : DateTime.MinValue;
+                    GetActionDate(EarStates.ES_LEFT);
+                    DateTime leftActionDate = actionDate;
+                    GetActionDate(EarStates.ES_RT);
+                    DateTime rightActionDate = actionDate;
                     // With both ears, the earlier date is used unless the left date is missing.
                     // Otherwise the right date is used, even when the right date is missing.
                     if (leftActionDate < rightActionDate && leftActionDate != DateTime.MinValue)
