@@ -57,7 +57,15 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration {
 		[TypeConverter(typeof(HisAdvancedMeasurementConverter))]
 		public HisAdvancedMeasurement HisAdvancedMeasurement {
 			get { return hisAdvancedMeasurement; }
-			set { hisAdvancedMeasurement = value; }
+			set {
+				if (hisAdvancedMeasurement != null) {
+					hisAdvancedMeasurement.SimulationTimesChanged -= new EventHandler(hisAdvancedMeasurement_SimulationTimesChanged);
+				}
+				hisAdvancedMeasurement = value;
+				if (hisAdvancedMeasurement != null) {
+					hisAdvancedMeasurement.SimulationTimesChanged += new EventHandler(hisAdvancedMeasurement_SimulationTimesChanged);
+				}
+			}
 		}
 
 		[TypeConverter(typeof(OutputSelectionConverter))]	
@@ -140,14 +148,30 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration {
 		[TypeConverter(typeof(SimulationTimesConverter))]
 		public AttackTimes AttackTimes {
 			get { return attackTimes; }
-			set { attackTimes = value; }
+			set {
+				if (attackTimes != null) {
+					attackTimes.SimulationTimesChanged -= new EventHandler(attackReleaseTimes_SimulationTimesChanged);
+				}
+				attackTimes = value;
+				if (attackTimes != null) {
+					attackTimes.SimulationTimesChanged += new EventHandler(attackReleaseTimes_SimulationTimesChanged);
+				}
+			}
 		}
 
 		[GlobalizedProperty("ReleaseTimes", Table="BriteMex.Plugin.Vsm.Data.Configuration.MeasurementOptions")]
 		[TypeConverter(typeof(SimulationTimesConverter))]
 		public ReleaseTimes ReleaseTimes {
 			get { return releaseTimes; }
-			set { releaseTimes = value; }
+			set {
+				if (releaseTimes != null) {
+					releaseTimes.SimulationTimesChanged -= new EventHandler(attackReleaseTimes_SimulationTimesChanged);
+				}
+				releaseTimes = value;
+				if (releaseTimes != null) {
+					releaseTimes.SimulationTimesChanged += new EventHandler(attackReleaseTimes_SimulationTimesChanged);
+				}
+			}
 		}
 
 		#endregion	
