@@ -354,14 +354,13 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
             soundControl.VuAdjust = vsmConfig.AdvancedSettings.VuAdjust;
             soundControl.ControlUnusedMixerLines = vsmConfig.AdvancedSettings.ControlUnusedMixerLines;
             // Calibration becomes invalid when the selected device's name differs from the stored
-            // one, so a different device is never used with old offsets. This dereferences
-            // deviceConfiguration.HeadphoneDevice and SpeakerDevice, which the validation may have
-            // left null.
-            if (configuration.Devices == null || configuration.Devices.HeadphoneDevice == null || configuration.Devices.HeadphoneDevice.FriendlyName != deviceConfiguration.HeadphoneDevice.FriendlyName)
+            // one, so a different device is never used with old offsets. A device missing from the
+            // new configuration also counts as a change.
+            if (configuration.Devices == null || configuration.Devices.HeadphoneDevice == null || deviceConfiguration.HeadphoneDevice == null || configuration.Devices.HeadphoneDevice.FriendlyName != deviceConfiguration.HeadphoneDevice.FriendlyName)
             {
                 configuration.HeadphoneCalibration.IsCalibrated = false;
             }
-            if (configuration.Devices == null || configuration.Devices.SpeakerDevice == null || configuration.Devices.SpeakerDevice.FriendlyName != deviceConfiguration.SpeakerDevice.FriendlyName)
+            if (configuration.Devices == null || configuration.Devices.SpeakerDevice == null || deviceConfiguration.SpeakerDevice == null || configuration.Devices.SpeakerDevice.FriendlyName != deviceConfiguration.SpeakerDevice.FriendlyName)
             {
                 configuration.SpeakerCalibration.IsCalibrated = false;
             }
@@ -865,6 +864,21 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
                 hisConfig.CdContentChanged -= config_CdContentChanged;
                 speechConfig.GetCdContentMethod = null;
                 speechConfig.CdContentChanged -= config_CdContentChanged;
+                RemoveEventHandlers();
+                vsmConfig.CurrentVolumeChanged -= vsmConfig_CurrentVolumeChanged;
+                vsmConfig.SingleSpeakerVolumeChanged -= this.vsmConfig_SingleSpeakerVolumeChanged;
+                vsmConfig.MicrophoneSensitivityChanged -= this.vsmConfig_MicrophoneSensitivityChanged;
+                vsmConfig.CurrentCdDriveChanged -= this.vsmConfig_CurrentCdDriveChanged;
+                vsmConfig.SimulationDelayChanged -= this.vsmConfig_SimulationDelayChanged;
+                vsmConfig.LiveDelayChanged -= this.vsmConfig_LiveDelayChanged;
+                vsmConfig.ThroughputDelayChanged -= this.vsmConfig_ThroughputDelayChanged;
+                vsmConfig.FftAdjustChanged -= this.vsmConfig_FftAdjustChanged;
+                vsmConfig.VuAdjustChanged -= this.vsmConfig_VuAdjustChanged;
+                vsmConfig.ControlUnusedMixerLinesChanged -= this.vsmConfig_ControlUnusedMixerLinesChanged;
+                vsmConfig.ClientChanged -= this.vsmConfig_ClientChanged;
+                vsmConfig.SoundAttenuationChangedCd -= this.vsmConfig_SoundAttenuationCdChanged;
+                runtimeState.TestModalityChanged -= this.runtimeState_TestModalityChanged;
+                runtimeState.EarSelectionChanged -= this.runtimeState_EarSelectionChanged;
 
                 configuration = null;
                 runtimeState = null;
@@ -1359,7 +1373,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
             double[] result_compressionRatioO = nalCalculatorRight.CompressionRatio;
             double[] result_targetCurveO = nalCalculatorRight.TargetCurve;
             // The layout is fixed at 3 crossover frequencies and 4 compression channels. Attack
-            // and release times are copied only to the left side.
+            // and release times are copied to both sides.
             for (int n = 0; n < 3; n++)
             {
                 instrumentSettings.left.CrossOverFrequency[n] = result_crossOverFrequency[n];
@@ -1373,6 +1387,8 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
                 instrumentSettings.right.Compression[n].CompressionRatio = result_compressionRatioO[n];
                 instrumentSettings.left.Reaction[n].attack = hisConfig.HisAdvancedMeasurement.AttackTimes[n];
                 instrumentSettings.left.Reaction[n].release = hisConfig.HisAdvancedMeasurement.ReleaseTimes[n];
+                instrumentSettings.right.Reaction[n].attack = hisConfig.HisAdvancedMeasurement.AttackTimes[n];
+                instrumentSettings.right.Reaction[n].release = hisConfig.HisAdvancedMeasurement.ReleaseTimes[n];
             }
             // The gain length follows the left target curve, so the right curve has to be at least
             // as long.
