@@ -69,6 +69,7 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 		private Queue fftQueue = new Queue();
 		private Pool fftPool = new Pool();
 		private Queue vuQueue = new Queue();
+		private object filterLock = new object();
 
         private object fftAndVuReentrant = new object();
         
@@ -167,13 +168,13 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 			this.speakerMixerPreferences.ControlUnusedMixerLines = this.ControlUnusedMixerLines;
 			this.headphoneMixerPreferences.ControlUnusedMixerLines = this.ControlUnusedMixerLines;
 			// When the microphone and the renderer share a device, the microphone input line is
-			// muted on that mixer to avoid feedback. This assumes speakerRenderer and
-			// headphoneRenderer are non-null whenever a microphone exists.
-			if (this.microphoneCapturer != null && String.Compare(this.microphoneCapturer.FriendlyName, this.speakerRenderer.FriendlyName, true) == 0)
+			// muted on that mixer to avoid feedback. A renderer that is not configured is
+			// skipped.
+			if (this.microphoneCapturer != null && this.speakerRenderer != null && String.Compare(this.microphoneCapturer.FriendlyName, this.speakerRenderer.FriendlyName, true) == 0)
 			{
 				this.speakerMixerPreferences.InputsToMute = new List<string>(new string[] {deviceConfiguration.MicrophonePin.FriendlyName});
 			}
-			if (this.microphoneCapturer != null && String.Compare(this.microphoneCapturer.FriendlyName, this.headphoneRenderer.FriendlyName, true) == 0)
+			if (this.microphoneCapturer != null && this.headphoneRenderer != null && String.Compare(this.microphoneCapturer.FriendlyName, this.headphoneRenderer.FriendlyName, true) == 0)
 			{
 				this.headphoneMixerPreferences.InputsToMute = new List<string>(new string[] {deviceConfiguration.MicrophonePin.FriendlyName});
 			}
@@ -204,10 +205,14 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 				// Terminate and join FFT and VU threads
 				//
 				StopFft();
-				// Timers are stopped before disposed is set and before the graphs are cleared, so
-				// callbacks no longer reach simulatorGraph or ciADFilter once they are released.
 				StopVu();
-				disposed = true;
+				// A callback still running reads ciADFilter under filterLock, so disposed is set
+				// under it: later callbacks return before they reach ciADFilter once it is released.
+				// Waiting for the callbacks instead could deadlock, as they Invoke on the UI thread.
+				lock (this.filterLock)
+				{
+					disposed = true;
+				}
 
 				// dispose of audiograph
 				this.ClearGraphs();
@@ -318,7 +323,7 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 			}
 
 			// Track not exists / not audio track
-            if(this.cdTrackIndex > this.audioCD.GetNumAudioTracks())
+            if(this.cdTrackIndex < 0 || this.cdTrackIndex >= this.audioCD.GetNumAudioTracks())
 			{
 				OdsTrace.Instance.WriteError("Selected track does not exist when attempting to play");
 				if (!silent)
@@ -336,6 +341,12 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 			// graphs lazily in Play or TalkOver through SetupGraphsForReal.
 			if (soundSourceSelection != SoundSource.Recorded)
 			{
+				// A paused graph is dropped, so Play builds one with the changed setup instead of
+				// resuming the old one.
+				if (this.IsPausedByUser())
+				{
+					ClearGraphs();
+				}
 				return;
 			}
 
@@ -1049,7 +1060,13 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 
 		public void Play()
 		{
-			this.SetupGraphsForReal();
+			// A graph the user paused resumes where it stopped; a setup change while paused has
+			// already dropped it (SetupGraphs). The recorder is rebuilt from recordingLength.
+			if (!this.IsPausedByUser()
+				|| (this.soundSourceSelection == SoundSource.Recorded && this.recordMode == RecordMode.Record))
+			{
+				this.SetupGraphsForReal();
+			}
 			OdsTrace.Instance.WriteVerbose("Entered Play");
 
 			// Checked after setup has run. While recording plays back, RecordingExists reads the
@@ -1103,6 +1120,12 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 			}
 		}
 
+
+		// Paused by Pause, not by the mute of a talk-over.
+		private bool IsPausedByUser()
+		{
+			return this.simulatorGraph != null && this.simulatorGraph.State == PlayState.Paused && this.localPlayState == PlayState.Paused;
+		}
 
 		public void Stop()
 		{
@@ -1360,6 +1383,7 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 					case EarStates.Both:
 						this.simulationEarSelection = value;
 						this.SetOutputCompensationHls();
+						this.SetupMultiChannelMixer(this.simulationMode);
 						if(this.audiogram != null )
 						{
 							this.ciADFilter.SetAudiogram(this.audiogram, this.simulationEarSelection);
@@ -1780,7 +1804,10 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 			liveFftData.AverageCurveLeft = new FftCurve();
 			liveFftData.AverageCurveRight = new FftCurve();
 
-			fftQueue.Clear();
+			lock (this.fftQueue)
+			{
+				fftQueue.Clear();
+			}
 			// A due time of 0 makes the first UpdateFft run at once on a thread-pool thread,
 			// possibly before this method returns.
 			fftTimer = new Timer(new TimerCallback(UpdateFft), null, 0, fftRate);
@@ -1793,7 +1820,10 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 				fftTimer.Dispose();
 			}
 			fftTimer = null;
-			fftQueue.Clear();
+			lock (this.fftQueue)
+			{
+				fftQueue.Clear();
+			}
 		}
 
 		internal class FftSpectra
@@ -1807,19 +1837,25 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 			ArrayList pool = new ArrayList();
 			public FftSpectra Pull()
 			{
-				if (this.pool.Count == 0)
+				lock (this.pool)
 				{
-					this.debugCnt += 1;
-					return new FftSpectra();
+					if (this.pool.Count == 0)
+					{
+						this.debugCnt += 1;
+						return new FftSpectra();
+					}
+					FftSpectra firstElement = (FftSpectra)this.pool[0];
+					this.pool.RemoveAt(0);
+					return firstElement;
 				}
-				FftSpectra firstElement = (FftSpectra)this.pool[0];
-				this.pool.RemoveAt(0);
-				return firstElement;
 			}
 
 			public void Return(FftSpectra fftSpectra)
 			{
-				this.pool.Add(fftSpectra);
+				lock (this.pool)
+				{
+					this.pool.Add(fftSpectra);
+				}
 			}
 
 			private int debugCnt = 0;
@@ -1833,33 +1869,52 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 				return;
 			}
 			FftSpectra freshFft = this.fftPool.Pull();
-			if(liveFftInterface != null && ciADFilter.GetNewFft(freshFft.left,freshFft.right)) 
+			// ciADFilter is read under filterLock, which Dispose takes before releasing it.
+			lock (this.filterLock)
 			{
-				// QUICKFIX FOR FFT PAUSE
-				freshFft.left.CalibrationOffset = this.simulatedFft == true ? -TonePoint.IntLevel(ciADFilter.OutputBoostLeft) : 0;
-				freshFft.right.CalibrationOffset = this.simulatedFft == true ? -TonePoint.IntLevel(ciADFilter.OutputBoostRight) : 0;
-				// Enqueueing stops once the queue holds fftAdjust + 1 entries, so the queue cannot
-				// grow while delivery is held back (paused or stopped). A spectrum that is not
-				// enqueued is also not returned to the pool, so the pool creates a new one on a
-				// later Pull.
-				if (!(debugValidationConstants.DontSignalFft) && fftQueue.Count <= fftAdjust) {
-					fftQueue.Enqueue(freshFft);
-				}
-				if (this.localPlayState == PlayState.Paused && recordMode == RecordMode.Play) 
+				if (this.disposed)
 				{
-					OdsTrace.Instance.WriteVerbose($"Queuing up during pause. Queue Count = {fftQueue.Count}");
+					return;
 				}
-			} 
-			else 
-			{
-				OdsTrace.Instance.WriteVerbose("FFT not ready");
+				if(liveFftInterface != null && ciADFilter.GetNewFft(freshFft.left,freshFft.right)) 
+				{
+					// QUICKFIX FOR FFT PAUSE
+					freshFft.left.CalibrationOffset = this.simulatedFft == true ? -TonePoint.IntLevel(ciADFilter.OutputBoostLeft) : 0;
+					freshFft.right.CalibrationOffset = this.simulatedFft == true ? -TonePoint.IntLevel(ciADFilter.OutputBoostRight) : 0;
+					// Enqueueing stops once the queue holds fftAdjust + 1 entries, so the queue cannot
+					// grow while delivery is held back (paused or stopped). A spectrum that is not
+					// enqueued is also not returned to the pool, so the pool creates a new one on a
+					// later Pull.
+					lock (this.fftQueue)
+					{
+						if (!(debugValidationConstants.DontSignalFft) && fftQueue.Count <= fftAdjust) {
+							fftQueue.Enqueue(freshFft);
+						}
+					}
+					if (this.localPlayState == PlayState.Paused && recordMode == RecordMode.Play) 
+					{
+						OdsTrace.Instance.WriteVerbose($"Queuing up during pause. Queue Count = {fftQueue.Count}");
+					}
+				} 
+				else 
+				{
+					OdsTrace.Instance.WriteVerbose("FFT not ready");
+				}
 			}
 			// Delivery waits until more than fftAdjust spectra are queued. With fftAdjust = 3 and
 			// FftRate = 50 ms, the display lags capture by roughly 200 ms, which lines the picture
 			// up with the delayed audio.
 			if (DeliverFftAndVu() && fftQueue.Count > fftAdjust) 
 			{
-				FftSpectra oldFftSpectra = (FftSpectra)fftQueue.Dequeue();
+				FftSpectra oldFftSpectra;
+				lock (this.fftQueue)
+				{
+					if (fftQueue.Count == 0)
+					{
+						return;
+					}
+					oldFftSpectra = (FftSpectra)fftQueue.Dequeue();
+				}
 				if (fftQueue.Count > fftAdjust) 
 				{
 					OdsTrace.Instance.WriteVerbose($"Queing off during run. Queue Count = {fftQueue.Count}");
@@ -1941,14 +1996,21 @@ namespace BriteMex.Plugin.Vsm.Logic.SoundControl
 
 			// All conditions must hold before anything is queued. If either VU read fails, neither
 			// reading is queued, so input and output always stay paired.
-			if ((this.outputVuInterface != null || this.inputVuInterface != null) &&  
-				ciADFilter.GetNewInputVu(vuValues.Input) && 
-				ciADFilter.GetNewOutputVu(vuValues.Output) &&
-				!debugValidationConstants.DontSignalVu && vuQueue.Count <= vuAdjust) {
-				// QUICKFIX FOR VU PAUSE
-				vuValues.Output.VuLeft  -= TonePoint.IntLevel(ciADFilter.OutputBoostLeft);
-				vuValues.Output.VuRight -= TonePoint.IntLevel(ciADFilter.OutputBoostRight);
-				vuQueue.Enqueue(vuValues);
+			lock (this.filterLock)
+			{
+				if (this.disposed)
+				{
+					return;
+				}
+				if ((this.outputVuInterface != null || this.inputVuInterface != null) &&  
+					ciADFilter.GetNewInputVu(vuValues.Input) && 
+					ciADFilter.GetNewOutputVu(vuValues.Output) &&
+					!debugValidationConstants.DontSignalVu && vuQueue.Count <= vuAdjust) {
+					// QUICKFIX FOR VU PAUSE
+					vuValues.Output.VuLeft  -= TonePoint.IntLevel(ciADFilter.OutputBoostLeft);
+					vuValues.Output.VuRight -= TonePoint.IntLevel(ciADFilter.OutputBoostRight);
+					vuQueue.Enqueue(vuValues);
+				}
 			}
 			// As with FFT, delivery lags by vuAdjust + 1 ticks of 64 ms. With vuAdjust = 1 that is
 			// about 128 ms.
