@@ -42,7 +42,7 @@ namespace BriteMex.Questionnaires
     }
 
     /// <summary>
-    /// This constructor does not hook Closed, so the questionnaire is not detached from its panel
+    /// This constructor hooks Closed, so the questionnaire is detached from its panel
     /// when the window closes.
     /// </summary>
     public ShowWindow(FrameworkElement questionnaire, Actors actors, string title, DateTime date)
@@ -55,6 +55,7 @@ namespace BriteMex.Questionnaires
       docElement = QuestionnaireUtils.FixedDocumentFactory(questionnaire, header);
 
       Loaded += OnLoaded;
+      Closed += OnClosed;
     }
 
     private void OnClosed(object sender, EventArgs e)
