@@ -528,7 +528,7 @@ namespace BriteMex.SoundCardIO
       ReadOnlyCollection<double> isor = IsoRFmFrequencies(key.IsoR);
       int isorLength = isor.Count;
       FrequencyConvertValues[] vals = new FrequencyConvertValues[fftL];
-      double[] areasInt = new double[fftL];
+      double[] areasInt = new double[isorLength];
       for (int nfft = 1; nfft < fftL; nfft++)
       {
         int? index = null;
