@@ -386,9 +386,10 @@ namespace BriteMex.SoundUtility
 				nLine = 1;
 			}
 
-			// Unlike SetGain, there is no null check here, so this throws when the mixer interface
-			// could not be retrieved.
-			multiChannelMixer.SetToDefault( nLine );
+			// As in SetGain, nothing is done here when the mixer interface could not be
+			// retrieved.
+			if (multiChannelMixer != null)
+				multiChannelMixer.SetToDefault( nLine );
 		}
 
 		private void SetupMultiChannelMixer()
