@@ -158,20 +158,23 @@ namespace BriteMex.SoundUtility
 			{
 				if (SoundcardUsers.ContainsKey(audioRenderer.MixerName))
 				{
-					// The mixer and default device are restored only when the last graph leaves,
-					// checked before unregistering it; unregistering a graph that was never
-					// registered while one other remains would still trigger the restore.
-					if (SoundcardUsers[audioRenderer.MixerName].GraphCount == 1)
+					// The mixer and default device are restored only when the last registered graph
+					// leaves; unregistering a graph that was never registered leaves the count as it is.
+					int graphCountBefore = SoundcardUsers[audioRenderer.MixerName].GraphCount;
+
+					SoundcardUsers[audioRenderer.MixerName].UnregisterGraph(graph);
+
+					if (graphCountBefore == 1 && SoundcardUsers[audioRenderer.MixerName].GraphCount == 0)
 					{
 						MixerControl.RestoreOutputMixerStatus(SoundcardUsers[audioRenderer.MixerName].Mixer);
 
-						if (Environment.OSVersion.Version.Major > 5)
+						// The default device is restored by the mixer whose first graph switched it away
+						// (its saved mixer holds that graph's device), whichever endpoint of it leaves last.
+						if (Environment.OSVersion.Version.Major > 5 && SoundcardUsers[audioRenderer.MixerName].Mixer.Vista.MmDevice.Id == _restoreDefaultAudioDeviceId)
 						{
 							RestoreDefaultAudioEndpoint();
 						}
 					}
-
-					SoundcardUsers[audioRenderer.MixerName].UnregisterGraph(graph);
 				}
 			}
 			catch (Exception x)
@@ -256,7 +259,7 @@ namespace BriteMex.SoundUtility
 				// as the state.
 				_synchronizationContext.Send(x => PolicyConfigClient.SetDefaultEndpoint((string)x, ERole.eMultimedia), string.Copy(selectedDevice));
 			}
-			else
+			else if (_defaultAudioDeviceId != _temporaryDefaultAudioDeviceId)
 			{
 				// Playback on a non-default device leaves the default untouched, and a null here
 				// makes RestoreDefaultAudioEndpoint do nothing.
@@ -437,8 +440,10 @@ namespace BriteMex.SoundUtility
 			{
 				MMDevice currentDefaultDevice = GetDefaultAudioEndpointDevice(ERole.eMultimedia);
 
-				// This throws when there is no default device; it is not null-checked as in the
-				// switch method.
+				// Without a default device the restore stays pending for a later call.
+				if (currentDefaultDevice is null)
+					return;
+
 				OdsTrace.Instance.WriteVerbose(string.Format("SoundcardHandler.RestoreDefaultSoundcardFromSilent() Default soundcard is: {0}", currentDefaultDevice.FriendlyName));
 
 				// Enumerate audio endpoints
