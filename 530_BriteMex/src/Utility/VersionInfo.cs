@@ -56,7 +56,7 @@ namespace BriteMex.Utility
 		/// <returns>True if they are equal.</returns>
 		public static bool operator == (VersionInfo x, VersionInfo y)
 		{
-			return object.ReferenceEquals(x.CDImage, y.CDImage);
+			return object.Equals(x.CDImage, y.CDImage);
 		}
 
 		/// <summary>
