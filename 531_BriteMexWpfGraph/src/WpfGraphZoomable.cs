@@ -102,7 +102,7 @@ namespace BriteMex.WpfGraph
                     }
                     return;
                 }
-                if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
+                if (zoomable && (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl)))
                 {
                     // Only the first zoom step away from the unzoomed state is tracked, not every
                     // increment.
