@@ -96,9 +96,10 @@ namespace IxbeVel.Audiometry.WeltaBex
 
         private Transducer ParseTransducer(BekesyCurve measurement)
         {
-            // The transducer is always taken from channel 2, whichever channel carries the
-            // stimulus.
-            return ParserHelpers.GetTransducer(measurement.SignalOutput2, measurement.TransType2, string.Empty);
+            // The transducer is taken from whichever channel carries the stimulus, as for the ear.
+            return Channel1IsStimulus(measurement)
+                ? ParserHelpers.GetTransducer(measurement.SignalOutput1, measurement.TransType1, string.Empty)
+                : ParserHelpers.GetTransducer(measurement.SignalOutput2, measurement.TransType2, string.Empty);
         }
 
         private FrequencyUpdateMethod ParseFrequencyUpdateMethod(BekesyCurve measurement)
