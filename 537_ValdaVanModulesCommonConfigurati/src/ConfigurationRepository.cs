@@ -106,15 +106,24 @@ namespace ValdaVan.Modules.Common.ConfigurationRepository
         {
             if (_configurationModels.ContainsKey(modelId))
             {
-                if (_unInitializedConfigurationProviders.ContainsKey(modelId))
+                IConfigurationProvider provider;
+                bool initializeRequested = false;
+                lock (this)
                 {
-                    var expectsSetting = _configurationModels[modelId] as IExpectsConfigurationProvider;
-                    if (_unInitializedConfigurationProviders[modelId].Initialized == false)
+                    if (_unInitializedConfigurationProviders.TryGetValue(modelId, out provider) && provider.Initialized == false)
                     {
                         // Initialize runs only while the provider reports Initialized as false.
                         // Completion is signalled through the model's InitializedFromProvider,
                         // which may be set later, hence the wait below.
-                        _unInitializedConfigurationProviders[modelId].Initialize();
+                        provider.Initialize();
+                        initializeRequested = true;
+                    }
+                }
+                if (provider != null)
+                {
+                    var expectsSetting = _configurationModels[modelId] as IExpectsConfigurationProvider;
+                    if (initializeRequested)
+                    {
 
                         if (immediatelyInitialized)
                         {
@@ -158,7 +167,7 @@ namespace ValdaVan.Modules.Common.ConfigurationRepository
                     }
 
                     //once I am initialized i should remove this setting provider
-                    if (_unInitializedConfigurationProviders.ContainsKey(modelId))
+                    if (provider != null)
                     {
                         // The provider is dropped only after the model confirms initialization.
                         // Until then it stays stored, so later calls check it again.
