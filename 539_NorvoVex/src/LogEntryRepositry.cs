@@ -114,7 +114,7 @@ namespace NorvoVex
                 {
                     stream.Seek(lastFilePosition, SeekOrigin.Begin);
                 }
-                // Captured before reading, so the next call starts at the length seen now.
+                // Set again after reading, so the next call starts where this read ended.
                 var newFilePosition = stream.Length;
 
                 string fileData = null;
@@ -123,6 +123,7 @@ namespace NorvoVex
                     // The log is a run of event elements with no single root, so a root is wrapped
                     // around it for the XML reader.
                     fileData = string.Format("<logfile>{0}</logfile>", sr.ReadToEnd());
+                    newFilePosition = stream.Position;
                 }
 
                 using (StringReader reader = new StringReader(fileData))
@@ -131,8 +132,10 @@ namespace NorvoVex
                     {
                         // Stops the reader from fetching external DTDs or entities.
                         xmlReader1.XmlResolver = null;
-                        while (xmlReader1.Read())
+                        bool skipRead = false;
+                        while (skipRead || xmlReader1.Read())
                         {
+                            skipRead = false;
                             // A bad event is reported (when uiAccess is set) and skipped. Reading
                             // goes on with the next one.
                             try
@@ -151,6 +154,8 @@ namespace NorvoVex
                                 le.Asm = xmlReader1.GetAttribute("asm");
                                 le.Process = xmlReader1.GetAttribute("process");
                                 le.Message = xmlReader1.ReadElementContentAsString();
+                                // The reader already sits on the node after this event.
+                                skipRead = true;
                                 this.logEntries.Add(le);
 
                             }
