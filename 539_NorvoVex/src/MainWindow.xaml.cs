@@ -236,13 +236,13 @@ namespace NorvoVex
 
             // Clicks on anything other than a column header are ignored.
             GridViewColumnHeader header = e.OriginalSource as GridViewColumnHeader;
-            if (header != null)
+            if (header != null && header.Column != null)
             {
                 Binding binding = header.Column.DisplayMemberBinding as Binding;
                 // Read from this window, so the command has to be attached to the window, not to
                 // the list.
                 ICommand sortCommand = GetSortCommand(this);
-                if (sortCommand != null)
+                if (sortCommand != null && binding != null)
                 {
                     // invoke the sort command with the path to the property
                     // for the column that was actually clicked.
