@@ -96,7 +96,7 @@ namespace NorvoVex.ViewModel
         /// </summary>
         private void UpdateFilters()
         {
-            if (logEntries != null)
+            if (logEntryRepository != null)
             {
                 IEnumerable<LogEntry> logEntryCollection = ApplyFilterAndSort(this.logEntryRepository.LogEntries);
                 logEntries = new ObservableCollection<LogEntry>(logEntryCollection);
@@ -118,7 +118,7 @@ namespace NorvoVex.ViewModel
                         break;
                 }
                 // With an empty repository the lists are left as they were, not emptied.
-                if (logEntryRepository.LogEntries.Count == 0)
+                if (logEntryRepository == null || logEntryRepository.LogEntries.Count == 0)
                 {
                     return;
                 }
@@ -340,6 +340,8 @@ namespace NorvoVex.ViewModel
         /// </summary>
         private void FillList()
         {
+            if (logEntryRepository == null)
+                return;
             IEnumerable<LogEntry> temp = ApplyFilterAndSort(logEntryRepository.LogEntries);
             logEntries = new ObservableCollection<LogEntry>(temp);
             RaisePropertyChanged("LogEntries");
@@ -600,9 +602,9 @@ namespace NorvoVex.ViewModel
             if (searchUp)
             {
                 int value = Indexes.LastOrDefault( a => a < selectedIndex );
-                // With selectedIndex 0 no match lies above, the default 0 equals it, and the
-                // search wraps to the last match (matches 3 and 8 give 8).
-                if (value == selectedIndex)
+                // When no match lies above selectedIndex, the search wraps to the last match
+                // (matches 3 and 8 with 2 selected give 8).
+                if (!Indexes.Any( a => a < selectedIndex ))
                 {
                     value = Indexes.LastOrDefault();
                 }
