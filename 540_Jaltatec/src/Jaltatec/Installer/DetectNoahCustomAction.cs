@@ -78,7 +78,7 @@ namespace Jaltatec.Installer {
         public string PackageId { get; set; }
         
         public ActionResult Execute(Session session) {
-            return DetectNoah(session);
+            return Execute(new CustomActionSession(session));
         }
 
         public BootStrapperPhase OnBegin { get; set; } = BootStrapperPhase.OnStartup;
