@@ -14,9 +14,9 @@ namespace BriteMex.Kernel.Adapters.StandaloneAdapter
         [Test]
         public void ExeTest()
         {
-            // CodeBase is a file URI; dropping the scheme prefix leaves a local path to start as
+            // CodeBase is a file URI; converting it to a local path gives the path to start as
             // the program.
-            string path = Assembly.GetExecutingAssembly().CodeBase.Replace(@"file:///",string.Empty);
+            string path = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
             Process proc = new Process
             {
                 EnableRaisingEvents = false,
@@ -26,7 +26,10 @@ namespace BriteMex.Kernel.Adapters.StandaloneAdapter
 
             // The program is given five seconds to start up before it is killed.
             Thread.Sleep(5 * 1000);
-            proc.Kill();
+            if (!proc.HasExited)
+            {
+                proc.Kill();
+            }
 
             Assert.IsTrue(proc.HasExited);
             // A killed process may report an exit code that fails this check, so it holds only if
