@@ -24,7 +24,7 @@ namespace Jaltatec.Bootstrapper
                                      on package.Attribute("Package")?.Value equals payload.Attribute("Package")?.Value
                                      select package;
 
-            ValidateInstallOptions(applicationDataElement, packagesProperties);
+            ValidateInstallOptions(applicationDataElement, packagesProperties.Distinct());
         }
 
         private static void ValidateInstallOptions(XElement rootElement, IEnumerable<XElement> validPackages)
@@ -37,8 +37,7 @@ namespace Jaltatec.Bootstrapper
 
             foreach (var variablename in installOptionVariableNames)
             {
-                // SingleOrDefault throws when two packages map to the same variable name,
-                // including a package duplicated by the join above.
+                // SingleOrDefault throws when two packages map to the same variable name.
                 var match = validPackages.SingleOrDefault(package => "INSTALL_" + ZalriVioBA.PackageNameToValidXmlElementName(package.Attribute("Package")?.Value, false).ToUpper() == variablename);
                 if (match == null)
                 {
