@@ -85,7 +85,11 @@ namespace Jaltatec.Bootstrapper
 
             events.ExecutePackageBegin += (sender, args) =>
             {
-                OnBegin(BootStrapperPhase.Execute, args.PackageId);
+                var result = OnBegin(BootStrapperPhase.Execute, args.PackageId);
+                if (result == ActionResult.Failure || result == ActionResult.UserExit)
+                {
+                    args.Result = Result.Cancel;
+                }
             };
 
             events.ExecutePackageComplete += (sender, args) =>
