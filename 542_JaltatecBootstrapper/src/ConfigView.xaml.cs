@@ -46,8 +46,8 @@ namespace Jaltatec.Bootstrapper
     }
 
     /// <summary>
-    /// Command is set from the property setter only, so a value applied through data binding, which
-    /// bypasses the CLR setter, does not reach Command.
+    /// Command is set from a property-changed callback, so a value applied through data binding, which
+    /// bypasses the CLR setter, also reaches Command.
     /// </summary>
     public class CommandBindableKeyBinding : KeyBinding
     {
@@ -55,12 +55,17 @@ namespace Jaltatec.Bootstrapper
             "BindableCommand",
             typeof(ICommand),
             typeof(CommandBindableKeyBinding),
-            new PropertyMetadata(null));
+            new PropertyMetadata(null, OnBindableCommandChanged));
 
         public ICommand BindableCommand
         {
             get { return (ICommand)GetValue(BindableCommandProperty); }
             set { SetValue(BindableCommandProperty, value); Command = value; }
+        }
+
+        private static void OnBindableCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            ((CommandBindableKeyBinding)d).Command = (ICommand)e.NewValue;
         }
     }
 }
