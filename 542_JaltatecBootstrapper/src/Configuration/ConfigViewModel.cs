@@ -132,7 +132,7 @@ namespace Jaltatec.Bootstrapper.Configuration
                 return;
             }
 
-            var sourceDirectory = Path.GetDirectoryName(InstallConfigFilename);
+            var sourceDirectory = Path.GetDirectoryName(InstallConfigFilename) ?? ".";
             var destinationDirectory = _folderDialogService.SelectedPath;
 
             // A destination equal to the source folder would make every copy overwrite its own
@@ -482,10 +482,14 @@ namespace Jaltatec.Bootstrapper.Configuration
             try
             {
                 _fileloader.Save(fullConfigfilePath, packageData);
-                // Re-running Initialize after a save validates the application data again and
-                // reloads Modules from InstallConfigFilename. The selection is reset to the first
-                // module.
-                this.Initialize();
+                // Re-running Initialize after a save to the current config file validates the
+                // application data again and reloads Modules from InstallConfigFilename. The
+                // selection is reset to the first module. A save to another file leaves Modules as
+                // they are.
+                if (filename == null || filename == this.InstallConfigFilename)
+                {
+                    this.Initialize();
+                }
             }
             catch (IOException xc)
             {
@@ -508,10 +512,10 @@ namespace Jaltatec.Bootstrapper.Configuration
 
             if (!string.IsNullOrEmpty(fullfilename))
             {
-                this.SaveConfigHandler(fullfilename);
-                // The filename is set only after saving. The reload inside the save therefore
-                // still reads the previous InstallConfigFilename.
+                // The filename is set before saving, so the reload inside the save reads the new
+                // file.
                 InstallConfigFilename = fullfilename;
+                this.SaveConfigHandler(fullfilename);
             }
         }
 
