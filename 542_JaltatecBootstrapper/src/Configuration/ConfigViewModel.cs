@@ -185,10 +185,11 @@ namespace Jaltatec.Bootstrapper.Configuration
                 var module = modulePair.Item1;
                 var referencedPackage = modulePair.Item2;
 
-                // A path containing ".." lies outside the source folder and cannot be copied to
-                // the same relative place. It is flattened into ThirdParty under its file name, so
-                // two such packages with the same file name would land on one target.
-                if (module.MsiModule.Contains(".."))
+                // A path containing ".." or an absolute one (a package on another drive) lies
+                // outside the source folder and cannot be copied to the same relative place. It is
+                // flattened into ThirdParty under its file name, so two such packages with the same
+                // file name would land on one target.
+                if (module.MsiModule.Contains("..") || Path.IsPathRooted(module.MsiModule))
                 {
                     if (!Directory.Exists(destinationDirectory + "\\ThirdParty"))
                     {

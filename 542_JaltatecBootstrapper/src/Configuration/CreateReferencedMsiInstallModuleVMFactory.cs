@@ -193,7 +193,10 @@ namespace Jaltatec.Bootstrapper.Configuration
             // The base URI must end with a separator. Otherwise MakeRelativeUri treats its last
             // segment as a file and drops it.
             Uri relRoot = new Uri(_applicationDataProvider.FormatString("[WixBundleSourceProcessFolder]"));
-            return Uri.UnescapeDataString(relRoot.MakeRelativeUri(fullPath).ToString().Replace('/', Path.DirectorySeparatorChar));
+            Uri relativeUri = relRoot.MakeRelativeUri(fullPath);
+            if (relativeUri.IsAbsoluteUri)
+                return fullPath.LocalPath;
+            return Uri.UnescapeDataString(relativeUri.ToString().Replace('/', Path.DirectorySeparatorChar));
         }
     }
 }
