@@ -129,7 +129,7 @@ namespace Jaltatec.Bootstrapper.Configuration.Editors
             // Null or empty input gives null, not an empty string.
             if (string.IsNullOrEmpty(values)) return null;
             Regex r = new Regex("(?<=\\[)(?<varname>(?!_)[A-Z0-9_.]+)(?=])");
-            return r.Replace(values, "[" + PackageId.ToUpper() + "_${varname}]");
+            return r.Replace(values, PackageId.ToUpper() + "_${varname}");
         }
     }
 }
