@@ -15,6 +15,7 @@ namespace Jaltatec.Bootstrapper.Configuration
     public class FileCopyHelper
     {
         private readonly Func<IDialog<CopyProgressWindow, CopyProgressWindowVM>> _progressWindowFactory;
+        private readonly MessageBoxFactory _messageBoxFactory;
 
         private List<KeyValuePair<string, string>> _actions;
         private BackgroundWorker _backgroundWorker;
@@ -27,6 +28,7 @@ namespace Jaltatec.Bootstrapper.Configuration
         {
             _actions = new List<KeyValuePair<string, string>>();
             _progressWindowFactory = progressWindowFactory;
+            _messageBoxFactory = messageBoxFactory;
         }
 
         public void ResetFileCopyHelper()
@@ -58,6 +60,19 @@ namespace Jaltatec.Bootstrapper.Configuration
 
             _backgroundWorker = new BackgroundWorker { WorkerSupportsCancellation = true };
             _backgroundWorker.DoWork += (sender, args) => DoExecute();
+            _backgroundWorker.RunWorkerCompleted += (sender, args) =>
+            {
+                // A failed copy closes the progress window and is reported, as ConfigViewModel
+                // reports its save errors.
+                if (args.Error != null)
+                {
+                    if (!_copyProgressWindowVM.WasCanceled)
+                    {
+                        _dialog.Window?.Close();
+                    }
+                    _messageBoxFactory.Show(args.Error.Message);
+                }
+            };
             _backgroundWorker.RunWorkerAsync(null);
         }
 
@@ -89,18 +104,10 @@ namespace Jaltatec.Bootstrapper.Configuration
                         Directory.CreateDirectory(directory);
                     }
 
-                    // If the existing destination cannot be deleted, the file is skipped without
-                    // any report, and its bytes never count toward the progress.
+                    // If the existing destination cannot be deleted, the copy stops with that error.
                     if (File.Exists(action.destination))
                     {
-                        try
-                        {
-                            File.Delete(action.destination);
-                        }
-                        catch (IOException)
-                        {
-                            continue;
-                        }
+                        File.Delete(action.destination);
                     }
 
                     using (var fileDestStream = File.Create(action.destination))
@@ -125,11 +132,11 @@ namespace Jaltatec.Bootstrapper.Configuration
                     }
                 }
 
-                // After a cancel, the remaining files are still visited: each is opened and
-                // created, and then deleted again.
+                // After a cancel, the partly copied file is deleted and no further files are visited.
                 if (_copyProgressWindowVM.WasCanceled)
                 {
                     File.Delete(action.destination);
+                    break;
                 }
             }
 
