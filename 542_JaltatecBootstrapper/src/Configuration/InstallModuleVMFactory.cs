@@ -96,11 +96,11 @@ namespace Jaltatec.Bootstrapper.Configuration
                 foreach (var pia in postInstallActions)
                 {
                     // Executables given relative to a "PostInstallActions" folder are made
-                    // absolute against the current working directory, not the bundle folder, so
-                    // the result depends on where the process was started.
+                    // absolute against the bundle folder, so the result does not depend on where
+                    // the process was started.
                     if (pia.Executable.StartsWith("PostInstallActions", System.StringComparison.OrdinalIgnoreCase))
                     {
-                        pia.Executable = System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), pia.Executable);
+                        pia.Executable = System.IO.Path.Combine(_applicationDataProvider.FormatString("[WixBundleSourceProcessFolder]"), pia.Executable);
                     }
                 }
 
