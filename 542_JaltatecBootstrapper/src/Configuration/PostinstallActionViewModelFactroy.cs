@@ -48,7 +48,7 @@ namespace Jaltatec.Bootstrapper.Configuration
             SetExecutableCommand = new RelayCommand(SetExecutableHandler);
             // Each new instance gets a random hash, so two separately created actions are almost
             // never equal even with identical fields.
-            _hashCode = new Random().Next(int.MinValue, int.MaxValue);
+            _hashCode = Guid.NewGuid().GetHashCode();
         }
 
         /// <summary>
@@ -62,6 +62,7 @@ namespace Jaltatec.Bootstrapper.Configuration
             IsEnabled = clone.IsEnabled;
             Executable = clone.Executable;
             Arguments = clone.Arguments;
+            SetExecutableCommand = new RelayCommand(SetExecutableHandler);
             _hashCode = clone.GetHashCode();
         }
 
