@@ -62,10 +62,10 @@ namespace Jaltatec.Bootstrapper.Configuration
             // Check if there is any pre-suggestions
             if (_propertyDefaultSuggestions.ContainsKey(propertyName))
             {
-                // The suggestion instance is shared, not copied: every call for the same name
-                // returns the same object and overwrites its PackageId, PropertyName, Default and
-                // DefaultExample, so an earlier caller sees the new values.
-                result = _propertyDefaultSuggestions[propertyName];
+                // Each call takes the suggestion from a freshly built table, so every caller
+                // gets its own object and its PackageId, PropertyName, Default and
+                // DefaultExample are not seen by other callers.
+                result = new PropertyDesignerVMFactory()._propertyDefaultSuggestions[propertyName];
             }
             else
             {
