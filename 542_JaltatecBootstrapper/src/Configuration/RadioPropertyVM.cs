@@ -85,8 +85,8 @@ namespace Jaltatec.Bootstrapper.Configuration
         #region Methods
 
         /// <summary>
-        /// Compares base state plus the selected value. Throws if this instance has no selected
-        /// item.
+        /// Compares base state plus the selected value; a missing selection compares as a null
+        /// value.
         /// </summary>
         public override bool Equals(Object obj)
         {
@@ -97,7 +97,7 @@ namespace Jaltatec.Bootstrapper.Configuration
 
             RadioPropertyVM rpvmObj = (RadioPropertyVM)obj;
             return base.Equals(obj) &&
-                   SelectedItem.Value == rpvmObj.Value;
+                   Value == rpvmObj.Value;
         }
 
         #region cloning
