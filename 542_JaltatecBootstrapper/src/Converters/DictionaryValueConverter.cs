@@ -50,13 +50,13 @@ namespace Jaltatec.Bootstrapper.Converters
 
         public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // Matches by reference equality on boxed objects, so equal values held in separate
-            // boxes do not match. The first matching entry wins when several keys share a value.
-            var result = Values.FirstOrDefault(kvp => kvp.Value == value);
+            // Matches by value equality, so equal values held in separate boxes also match.
+            // The first matching entry wins when several keys share a value.
+            var result = Values.FirstOrDefault(kvp => Equals(kvp.Value, value));
 
             // The default pair has a null Value, so a null input matches it and returns a null
             // key.
-            if (result.Value == value)
+            if (Equals(result.Value, value))
                 return result.Key;
             else
                 return DependencyProperty.UnsetValue;
