@@ -8,8 +8,8 @@ namespace Jaltatec.Bootstrapper
 	using WindowInteropHelper = System.Windows.Interop.WindowInteropHelper;
 
 	/// <summary>
-	/// Creates the window only once and then reuses it, so its DataContext stays the first model;
-	/// later model arguments are ignored.
+	/// Creates the window once and reuses it until it is closed, so its DataContext stays the model
+	/// it was created with; later model arguments are ignored while it exists.
 	/// </summary>
 	public class DialogBase<TView, TViewModel> : IDialog<TView, TViewModel>
 		where TView : Window, new()
@@ -26,6 +26,7 @@ namespace Jaltatec.Bootstrapper
 				// used here.
 				this.Window.Owner = Application.Current.MainWindow;
 				this.Window.DataContext = model;
+				this.Window.Closed += (sender, e) => this.Window = null;
 			}
 
 			return this.Window.ShowDialog();
@@ -38,9 +39,11 @@ namespace Jaltatec.Bootstrapper
 				this.Window = new TView();
 				this.Window.Owner = Application.Current.MainWindow;
 				this.Window.DataContext = model;
+				this.Window.Closed += (sender, e) => this.Window = null;
 			}
 
 			WindowInteropHelper owners = new WindowInteropHelper(this.Window) { Owner = owner };
+			this.Window.Show();
 		}
 	}
 }
