@@ -26,6 +26,9 @@ namespace Jaltatec.Bootstrapper.Mainview
         /// </summary>
         protected CompiledPackageVM(CompiledPackageVM copy, IEnumerable<PropertyBaseVM> properties, IFileHelper fileHelper, Configuration.PostinstallActionViewModelFactroy postinstallActionViewModelFactroy) : base(copy, fileHelper, postinstallActionViewModelFactroy)
         {
+            this._properties = properties;
+            this._fileHelper = fileHelper;
+            this._postinstallActionViewModelFactroy = postinstallActionViewModelFactroy;
         }
         #region Clone
 
