@@ -26,11 +26,14 @@ namespace Jaltatec.Bootstrapper.Mainview
         }
 
         /// <summary>
-        /// The properties argument is passed on to CompiledPackageVM, which ignores it. The clone's
-        /// lists come from copying the source.
+        /// The properties argument is passed on to CompiledPackageVM, which only keeps it for Clone.
+        /// The clone's lists come from copying the source.
         /// </summary>
         protected CompiledPrereqPackageVM(CompiledPrereqPackageVM copy, IEnumerable<PropertyBaseVM> properties, IFileHelper fileHelper, Configuration.PostinstallActionViewModelFactroy postinstallActionViewModelFactroy) : base(copy, properties, fileHelper, postinstallActionViewModelFactroy)
         {
+            this._properties = properties;
+            this._fileHelper = fileHelper;
+            this._postinstallActionViewModelFactroy = postinstallActionViewModelFactroy;
         }
         #region Clone
 
