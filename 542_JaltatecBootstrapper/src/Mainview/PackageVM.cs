@@ -47,7 +47,7 @@ namespace Jaltatec.Bootstrapper.Mainview
             this._fileHelper = fileHelper;
             // Each new instance gets a random hash code, so two separately built packages almost
             // never compare equal. Only a clone copies the code of its source.
-            _hashCode = (new Random()).Next(Int32.MinValue, Int32.MaxValue);
+            _hashCode = Guid.NewGuid().GetHashCode();
         }
 
        
@@ -349,6 +349,8 @@ namespace Jaltatec.Bootstrapper.Mainview
         /// </summary>
         protected PackageVM(PackageVM clone, IFileHelper fileHelper, Configuration.PostinstallActionViewModelFactroy postinstallActionViewModelFactroy) : base(postinstallActionViewModelFactroy)
         {
+            this._postinstallActionViewModelFactroy = postinstallActionViewModelFactroy;
+            this._fileHelper = fileHelper;
             RelatedOperation = clone.RelatedOperation;
             InstalledVersionNumber = clone.InstalledVersionNumber;
             State = clone.State;
