@@ -104,10 +104,11 @@ namespace Jaltatec.Bootstrapper.Mainview
 
             var success = false;
             // InstallProduct returns whether a restart is needed and reports success through the
-            // out parameter. Success is reported as status 0 and failure as -1.
+            // out parameter. Failure is reported as status -1 and as recommendation -1
+            // (Result.Error), which OnExecutePackageComplete in MainViewModel reads.
             var isRestartNeeded = _installProcessHelper.InstallProduct(this, sourceFolder, out success);
 
-            ExecutePackageComplete?.Invoke(this, new ExecutePackageCompleteEventArgs(PackageId, 0, isRestartNeeded?ApplyRestart.RestartRequired:ApplyRestart.None, success ? 0 : -1));
+            ExecutePackageComplete?.Invoke(this, new ExecutePackageCompleteEventArgs(PackageId, success ? 0 : -1, isRestartNeeded?ApplyRestart.RestartRequired:ApplyRestart.None, success ? 0 : -1));
         }
 
         /// <summary>
