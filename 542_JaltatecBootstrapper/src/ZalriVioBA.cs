@@ -235,18 +235,9 @@ namespace Jaltatec.Bootstrapper
         /// <inheritdoc/>
         public void SetVariable(string variableName, string value)
         {
-            // The list of secure names is read once, the first time a string variable is set after
-            // SecureCustomProperties exists, and then cached.
-            if (this._secureVariableNames == null && this.Engine.StringVariables.Contains("SecureCustomProperties"))
-            {
-                // The list is split on commas with no trimming, so "A,B" gives "A" and "B", while
-                // "A, B" gives " B", which does not equal "B".
-                this._secureVariableNames = this.Engine.FormatString("[SecureCustomProperties]").Split(',');
-            }
-
             // Names in the secure list go only into SecureStringVariables and never reach the
             // verbose log in SetEngineStringVariable.
-            if (this._secureVariableNames != null && this._secureVariableNames.Contains(variableName))
+            if (this.IsSecureVariableName(variableName))
             {
                 SecureString securePassword = new SecureString();
 
@@ -458,6 +449,7 @@ namespace Jaltatec.Bootstrapper
 
             if (window == null)
             {
+                this.Engine.Quit(0);
                 return;
             }
             
@@ -592,7 +584,7 @@ namespace Jaltatec.Bootstrapper
             var startInfo = new ProcessStartInfo() { Verb = "runas", FileName = executablePath };
             // The original arguments are passed on with the marker appended; an embedded run also
             // gets "/s " in front. For example, "/quiet" becomes "/quiet /RelaunchedElevated".
-            startInfo.Arguments = (this.Command.Display == Display.Embedded ? "/s " : string.Empty) + string.Join(" ", this.Command.GetCommandLineArgs()) + " /RelaunchedElevated";
+            startInfo.Arguments = (this.Command.Display == Display.Embedded ? "/s " : string.Empty) + string.Join(" ", this.Command.GetCommandLineArgs().Select(QuoteArgument)) + " /RelaunchedElevated";
 
             try
             {
@@ -608,6 +600,18 @@ namespace Jaltatec.Bootstrapper
                 this.Engine.Log(LogLevel.Error, "Error: User didn't accept UAC dialog, or the dialog timed out (2 min timeout). Shutting down installer.");
                 this.Engine.Quit(-1);
             }
+        }
+
+        private static string QuoteArgument(string argument)
+        {
+            if (argument.Length > 0 && argument.IndexOfAny(new[] { ' ', '\t', '"' }) < 0)
+            {
+                return argument;
+            }
+
+            string escaped = Regex.Replace(argument, @"(\\*)""", @"$1$1\""");
+            escaped = Regex.Replace(escaped, @"(\\+)$", "$1$1");
+            return "\"" + escaped + "\"";
         }
 
         /// <summary>
@@ -653,7 +657,7 @@ namespace Jaltatec.Bootstrapper
         private void WorkerOnDoWork(object o, DoWorkEventArgs doWorkEventArgs)
         {
             var isElevated = false;
-            var currentDispatcher = Dispatcher.CurrentDispatcher;
+            var currentDispatcher = BootstrapperDispatcher;
             do
             {
                 // IsElevated is read through the dispatcher at ApplicationIdle priority.
@@ -748,7 +752,7 @@ namespace Jaltatec.Bootstrapper
         {
             var commandLineArgs = this.Command.GetCommandLineArgs();
 
-            var log = GetCommandLineLog(commandLineArgs);
+            var log = GetCommandLineLog(commandLineArgs.Select(this.MaskSecureArgument).ToArray());
 
             this._engineLogWrapper.LogAndTrace(log);
 
@@ -761,7 +765,7 @@ namespace Jaltatec.Bootstrapper
                 var match = regex.Match(argument);
                 if (match.Success)
                 {
-                    this.Engine.StringVariables[match.Groups["Name"].Value] = match.Groups["Value"].Value;
+                    this.SetVariable(match.Groups["Name"].Value, match.Groups["Value"].Value);
                 }
             }
 
@@ -798,6 +802,26 @@ namespace Jaltatec.Bootstrapper
             // The cast relies on the first ten LaunchType values matching the engine's
             // LaunchAction values in the same order.
             return (LaunchType)this.Command.Action;
+        }
+
+        private string MaskSecureArgument(string argument)
+        {
+            var match = new Regex(@"(?<! )(?<Name>\w+\d*)+=(?<Value>.*)").Match(argument);
+            return match.Success && this.IsSecureVariableName(match.Groups["Name"].Value) ? argument.Substring(0, match.Groups["Value"].Index) + "*****" : argument;
+        }
+
+        private bool IsSecureVariableName(string variableName)
+        {
+            // The list of secure names is read once, the first time it is needed after
+            // SecureCustomProperties exists, and then cached.
+            if (this._secureVariableNames == null && this.Engine.StringVariables.Contains("SecureCustomProperties"))
+            {
+                // The list is split on commas with no trimming, so "A,B" gives "A" and "B", while
+                // "A, B" gives " B", which does not equal "B".
+                this._secureVariableNames = this.Engine.FormatString("[SecureCustomProperties]").Split(',');
+            }
+
+            return this._secureVariableNames != null && this._secureVariableNames.Contains(variableName);
         }
 
         private static string GetCommandLineLog(string[] commandLineArgs)
