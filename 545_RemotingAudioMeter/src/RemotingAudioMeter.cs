@@ -90,17 +90,17 @@ namespace RemotingAudioMeter
         {
             execAssembly = Assembly.GetExecutingAssembly();
             asmPath = Path.GetDirectoryName(execAssembly.Location);
+            // Assembly resolution is hooked before the constructor touches the referenced
+            // Jalvetro assemblies below. A referenced assembly that cannot be found by the
+            // default probing is then loaded from this DLL's own folder.
+            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
+            AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(CurrentDomain_AssemblyResolve);
             rms = new CRemoteMeasSettings();
             // Initial setup is applied here only when both the suite and the device are already
             // reachable. Later connections go through the change handlers below.
             if (ZalriVioConnected)
                 if (DeviceConnected)
                     ApplyInitialSetup();
-            // Assembly resolution is hooked only after the constructor has already touched the
-            // referenced Jalvetro assemblies above. A referenced assembly that cannot be found by the
-            // default probing is then loaded from this DLL's own folder.
-            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
-            AppDomain.CurrentDomain.AssemblyResolve += new ResolveEventHandler(CurrentDomain_AssemblyResolve);
 
             SingletonRemote.Instance.ZalriVioConnectionChanged += new ZalriVioConnectedChangedHandler(Instance_ZalriVioConnectionChanged);
 
@@ -159,10 +159,10 @@ namespace RemotingAudioMeter
         {
 
             bool fConnected = SingletonRemote.Instance.RemoteAud.Connected;
-            // This gates on the suite event's subscriber, not the device event. If the host has
-            // not hooked ZalriVioConnectionChangedEvent, neither the reset nor the device
-            // notification happens.
-            if (ZalriVioConnectionChangedEvent != null)
+            // This gates on the device event's subscriber. If the host has not hooked
+            // DeviceConnectionChangedEvent, neither the reset nor the device notification
+            // happens.
+            if (DeviceConnectionChangedEvent != null)
             {
                 // Every device connection change, including a disconnect, resends the silent
                 // initial settings.
