@@ -218,7 +218,7 @@ namespace RemotingAudioMeter
                     }
      
                     BinaryServerFormatterSinkProvider provider = new BinaryServerFormatterSinkProvider();
-                    provider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
+                    provider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
                     BinaryClientFormatterSinkProvider provider2 = new BinaryClientFormatterSinkProvider();
                     Hashtable props = new Hashtable();
                     props["name"] = "ipc";
