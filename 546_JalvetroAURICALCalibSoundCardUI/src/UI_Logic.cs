@@ -201,7 +201,7 @@ namespace Jalvetro.AURICALCalibSoundCard.UI
 
             // -- THEN HOMOGENIZE THE TWO CALIBRATIONS CURVES --
             Application.DoEvents();
-            if ((!CalibSoundCard_Logic.IsAborted) && SignalAnalyse.EqSpk_1.Valid)
+            if ((!CalibSoundCard_Logic.IsAborted) && (SignalAnalyse.EqSpk_1.Valid || SignalAnalyse.EqSpk_2.Valid))
             {
                 if (SignalAnalyse.EqSpk_1.Valid && SignalAnalyse.EqSpk_2.Valid)
                 {
