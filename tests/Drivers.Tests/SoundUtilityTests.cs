@@ -32,6 +32,20 @@ namespace Drivers.Tests
         }
 
         /// <summary>
+        /// A 512-point spectrum at 48 kHz has fewer bins (256) than the 80-per-decade series has bands
+        /// up to 24 kHz; its power still ends up whole in the bands.
+        /// </summary>
+        [Test]
+        public void AShortSpectrumsPowerIsKeptInTheIsoR80Bands()
+        {
+            var spectrum = Enumerable.Repeat(1.0, 256).ToArray();
+
+            var bands = DspLib.ConvertToIsoR(spectrum, 48000.0 / 512, DspLib.IsoRSeries.IsoR80, false);
+
+            Assert.AreEqual(255, bands.Sum(b => b * b), 0.01);
+        }
+
+        /// <summary>
         /// DirectShow takes one volume and a balance in 1/100 dB: the louder side gives the
         /// volume, the other side the balance, each side clamped to -100..0 dB.
         /// </summary>
