@@ -109,6 +109,16 @@ namespace Installer.Tests
         }
 
         [Test]
+        public void EventsWrittenWithoutLineBreaksAreAllRead()
+        {
+            File.WriteAllText(logFile, Log.Replace("\r\n", ""));
+
+            var repository = new LogEntryRepositry(new[] { logFile }, null);
+
+            CollectionAssert.AreEqual(new[] { "Started measurement", "Device not found", "Measurement STARTED again" }, Messages(repository.LogEntries));
+        }
+
+        [Test]
         public void AnEventThatDoesNotParseIsSkipped()
         {
             File.WriteAllText(logFile, Log.Replace("tid=\"2\"", "tid=\"two\""));
