@@ -30,7 +30,7 @@ namespace Jaltatec.Bootstrapper.Mainview
         #region Clone
 
         /// <summary>
-        /// The properties argument is not used. The copy takes its collections from the source by
+        /// The properties argument is only stored for Clone. The copy takes its collections from the source by
         /// cloning them.
         /// </summary>
         protected ReferencedPrereqPackageVM(
@@ -39,7 +39,11 @@ namespace Jaltatec.Bootstrapper.Mainview
             IFileHelper fileHelper, 
             Configuration.PostinstallActionViewModelFactroy postinstallActionViewModelFactroy) 
             : base(copy, fileHelper, postinstallActionViewModelFactroy)
-        { }
+        {
+            this._properties = properties;
+            this._fileHelper = fileHelper;
+            this._postinstallActionViewModelFactroy = postinstallActionViewModelFactroy;
+        }
 
         /// <summary>
         /// Return a copy of this instance.
