@@ -130,6 +130,17 @@ namespace Installer.Tests
         }
 
         [Test]
+        public void AnInstallOptionOfAPackageWithTwoPayloadsValidates()
+        {
+            File.WriteAllText(dataFile, Data.Replace("</BootstrapperApplicationData>",
+                "<WixPayloadProperties Package=\"ZalriVio\" Name=\"ZalriVio.cab\" />" +
+                "<WixStdbaOverridableVariable Name=\"INSTALL_ZALRIVIO\" />" +
+                "</BootstrapperApplicationData>"));
+
+            Assert.DoesNotThrow(() => container.Resolve<ApplicationDataValidator>().Validate(container.Resolve<IApplicationDataProvider>().ApplicationData));
+        }
+
+        [Test]
         public void ValuesChangedInTheConfigurationEditorAreReadBackFromTheSavedConfiguration()
         {
             var loader = container.Resolve<ProductLoader>();
