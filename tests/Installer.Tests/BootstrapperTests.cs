@@ -141,6 +141,17 @@ namespace Installer.Tests
         }
 
         [Test]
+        public void APostInstallActionOfTheMediumRunsFromTheBundleFolder()
+        {
+            File.WriteAllText(dataFile, Data.Replace("tools\\register.exe", "PostInstallActions\\register.exe"));
+            engine.Variables["WixBundleSourceProcessFolder"] = folder + Path.DirectorySeparatorChar;
+
+            var suite = container.Resolve<ProductLoader>().Load(Path.Combine(folder, "none.installconfig"), true).ToList()[1];
+
+            Assert.AreEqual(Path.Combine(folder + Path.DirectorySeparatorChar, "PostInstallActions\\register.exe"), suite.PostinstallActions.Single().Executable);
+        }
+
+        [Test]
         public void ValuesChangedInTheConfigurationEditorAreReadBackFromTheSavedConfiguration()
         {
             var loader = container.Resolve<ProductLoader>();
