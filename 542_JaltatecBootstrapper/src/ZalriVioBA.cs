@@ -752,14 +752,15 @@ namespace Jaltatec.Bootstrapper
         {
             var commandLineArgs = this.Command.GetCommandLineArgs();
 
-            var log = GetCommandLineLog(commandLineArgs.Select(this.MaskSecureArgument).ToArray());
-
-            this._engineLogWrapper.LogAndTrace(log);
-
             // Every Name=Value argument becomes an engine string variable; for example
             // "INSTALLFOLDER=C:\App" sets INSTALLFOLDER to "C:\App". This runs for every launch
             // type.
             var regex = new Regex(@"(?<! )(?<Name>\w+\d*)+=(?<Value>.*)");
+
+            var log = GetCommandLineLog(commandLineArgs.Select(argument => this.MaskSecureArgument(regex.Match(argument), argument)).ToArray());
+
+            this._engineLogWrapper.LogAndTrace(log);
+
             foreach (var argument in commandLineArgs)
             {
                 var match = regex.Match(argument);
@@ -804,9 +805,8 @@ namespace Jaltatec.Bootstrapper
             return (LaunchType)this.Command.Action;
         }
 
-        private string MaskSecureArgument(string argument)
+        private string MaskSecureArgument(Match match, string argument)
         {
-            var match = new Regex(@"(?<! )(?<Name>\w+\d*)+=(?<Value>.*)").Match(argument);
             return match.Success && this.IsSecureVariableName(match.Groups["Name"].Value) ? argument.Substring(0, match.Groups["Value"].Index) + "*****" : argument;
         }
 
