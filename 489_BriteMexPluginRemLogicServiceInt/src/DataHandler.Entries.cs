@@ -31,7 +31,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
     public static FittingDetailsSettings GetFittingDetailsSettingsForMostRecentCurve(Storage storage)
     {
       FittingDetailsSettings fittingDetails = new FittingDetailsSettings();
-      Storage.RecordEntry recordEntry = BriteMex.Plugin.Rem.Utility.CurveHelpers.GetMostRecentRecordEntry(storage[Ear.Left].Record, storage[Ear.Right].Record, (TestType)2);
+      Storage.RecordEntry recordEntry = BriteMex.Plugin.Rem.Utility.CurveHelpers.GetMostRecentRecordEntry(storage[Ear.Left].Record, storage[Ear.Right].Record, TestType.Aided);
 
       // An entry with a MinValue timestamp counts as no measurement, so the result is null rather
       // than empty settings.
@@ -48,7 +48,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
       {
         // The ear for AppliedRecd and AppliedReur is picked by whether the left record holds any
         // entries of this test type, not by which ear the most recent entry came from.
-        if (storage[Ear.Left].Record[(TestType)2].Count > 0)
+        if (storage[Ear.Left].Record[TestType.Aided].Count > 0)
         {
           SetGeneralFittingDetails(storage, Ear.Left, fittingDetails);
         }
@@ -75,51 +75,49 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
       {
         if (recordEntry.FittingDetails is BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsDsl)
         {
-          fittingDetails.DslInputParams = (FittingDetailsDsl)(object)recordEntry.FittingDetails;
+          fittingDetails.DslInputParams = (FittingDetailsDsl)recordEntry.FittingDetails;
           fittingDetails.FittingMode = recordEntry.FittingMode;
-          // Birth date and gender are read through the FittingDetails_200_2 types. The stored
-          // object is cast through object to reach them.
-          fittingDetails.BirthDate = ((BriteMex.Plugin.Rem.Data.FittingDetails_200_2.FittingDetailsDsl)(FittingDetailsDsl)(object)recordEntry.FittingDetails).DslBirthDateTime;
-          fittingDetails.TargetRule = new TargetRuleType((TargetRule)0);
-          fittingDetails.ClientGender = FittingDetailsTypeConverter.ToPluginGender(((BriteMex.Plugin.Rem.Data.FittingDetails_200_2.FittingDetailsDsl)(FittingDetailsDsl)(object)recordEntry.FittingDetails).DslGender);
+          fittingDetails.BirthDate = ((FittingDetailsDsl)recordEntry.FittingDetails).DslBirthDateTime;
+          fittingDetails.TargetRule = new TargetRuleType(TargetRule.DSL5);
+          fittingDetails.ClientGender = FittingDetailsTypeConverter.ToPluginGender(((FittingDetailsDsl)recordEntry.FittingDetails).DslGender);
         }
         else if (recordEntry.FittingDetails is BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsDsl4)
         {
-          fittingDetails.Dsl4InputParams = (FittingDetailsDsl4)(object)recordEntry.FittingDetails;
+          fittingDetails.Dsl4InputParams = (FittingDetailsDsl4)recordEntry.FittingDetails;
           fittingDetails.FittingMode = recordEntry.FittingMode;
-          fittingDetails.BirthDate = ((BriteMex.Plugin.Rem.Data.FittingDetails_200_2.FittingDetailsDsl4)(FittingDetailsDsl4)(object)recordEntry.FittingDetails).Dsl4BirthDateTime;
-          fittingDetails.TargetRule = new TargetRuleType((TargetRule)5);
+          fittingDetails.BirthDate = ((FittingDetailsDsl4)recordEntry.FittingDetails).Dsl4BirthDateTime;
+          fittingDetails.TargetRule = new TargetRuleType(TargetRule.DSL4);
         }
         else if (recordEntry.FittingDetails is BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl1)
         {
-          fittingDetails.NalNl1InputParams = (FittingDetailsNalNl1)(object)recordEntry.FittingDetails;
+          fittingDetails.NalNl1InputParams = (FittingDetailsNalNl1)recordEntry.FittingDetails;
           fittingDetails.FittingMode = recordEntry.FittingMode;
-          fittingDetails.BirthDate = ((BriteMex.Plugin.Rem.Data.FittingDetails_200_2.FittingDetailsNalNl1)(FittingDetailsNalNl1)(object)recordEntry.FittingDetails).NalNl1BirthDateTime;
-          fittingDetails.TargetRule = new TargetRuleType((TargetRule)1);
-          fittingDetails.ClientGender = FittingDetailsTypeConverter.ToPluginGender(((BriteMex.Plugin.Rem.Data.FittingDetails_200_2.FittingDetailsNalNl1)(FittingDetailsNalNl1)(object)recordEntry.FittingDetails).NalNl1Gender);
+          fittingDetails.BirthDate = ((FittingDetailsNalNl1)recordEntry.FittingDetails).NalNl1BirthDateTime;
+          fittingDetails.TargetRule = new TargetRuleType(TargetRule.NAL1);
+          fittingDetails.ClientGender = FittingDetailsTypeConverter.ToPluginGender(((FittingDetailsNalNl1)recordEntry.FittingDetails).NalNl1Gender);
         }
         else if (recordEntry.FittingDetails is BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2)
         {
-          fittingDetails.NalNl2InputParams = (FittingDetailsNalNl2)(object)recordEntry.FittingDetails;
+          fittingDetails.NalNl2InputParams = (FittingDetailsNalNl2)recordEntry.FittingDetails;
           fittingDetails.FittingMode = recordEntry.FittingMode;
-          fittingDetails.BirthDate = ((BriteMex.Plugin.Rem.Data.FittingDetails_200_2.FittingDetailsNalNl2)(FittingDetailsNalNl2)(object)recordEntry.FittingDetails).NalNl2BirthDateTime;
-          fittingDetails.TargetRule = new TargetRuleType((TargetRule)2);
-          fittingDetails.ClientGender = FittingDetailsTypeConverter.ToPluginGender(((BriteMex.Plugin.Rem.Data.FittingDetails_200_2.FittingDetailsNalNl2)(FittingDetailsNalNl2)(object)recordEntry.FittingDetails).NalNl2Gender);
+          fittingDetails.BirthDate = ((FittingDetailsNalNl2)recordEntry.FittingDetails).NalNl2BirthDateTime;
+          fittingDetails.TargetRule = new TargetRuleType(TargetRule.NAL2);
+          fittingDetails.ClientGender = FittingDetailsTypeConverter.ToPluginGender(((FittingDetailsNalNl2)recordEntry.FittingDetails).NalNl2Gender);
         }
         else if (recordEntry.FittingDetails is BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsManual)
         {
-          fittingDetails.ManualInputParams = (FittingDetailsManual)(object)recordEntry.FittingDetails;
+          fittingDetails.ManualInputParams = (FittingDetailsManual)recordEntry.FittingDetails;
           fittingDetails.FittingMode = recordEntry.FittingMode;
-          fittingDetails.TargetRule = new TargetRuleType((TargetRule)4);
+          fittingDetails.TargetRule = new TargetRuleType(TargetRule.Manual);
         }
         else if (recordEntry.FittingDetails is BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsCustom)
         {
-          fittingDetails.CustomInputParams = (FittingDetailsCustom)(object)recordEntry.FittingDetails;
+          fittingDetails.CustomInputParams = (FittingDetailsCustom)recordEntry.FittingDetails;
           fittingDetails.FittingMode = recordEntry.FittingMode;
-          fittingDetails.BirthDate = ((FittingDetailsCustom)(object)recordEntry.FittingDetails).CustomBirthDateTime;
+          fittingDetails.BirthDate = ((FittingDetailsCustom)recordEntry.FittingDetails).CustomBirthDateTime;
           // Only the custom rule carries an extra rule id into TargetRuleType.
-          fittingDetails.TargetRule = new TargetRuleType((TargetRule)6, ((FittingDetailsCustom)(object)recordEntry.FittingDetails).CustomRuleId);
-          fittingDetails.ClientGender = FittingDetailsTypeConverter.ToPluginGender(((FittingDetailsCustom)(object)recordEntry.FittingDetails).CustomGender);
+          fittingDetails.TargetRule = new TargetRuleType(TargetRule.Custom, ((FittingDetailsCustom)recordEntry.FittingDetails).CustomRuleId);
+          fittingDetails.ClientGender = FittingDetailsTypeConverter.ToPluginGender(((FittingDetailsCustom)recordEntry.FittingDetails).CustomGender);
         }
         else
         {

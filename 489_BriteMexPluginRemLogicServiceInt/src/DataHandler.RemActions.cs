@@ -161,7 +161,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface {
 			storage.ClearAllMeasurementRecords(ear, dataHandling == NewActionDataHandling.KeepREUGandRECD);
 
 			// Manual targets are cleared for this ear whenever measurement records are cleared.
-			configuration.RemMeasurementSettings.FittingDetails.ClearManualTargets((Ear)EarFlags2EarIdx(ear));
+			configuration.RemMeasurementSettings.FittingDetails.ClearManualTargets(EarFlags2Ear(ear));
 		}
 
 		public Dictionary<TargetRuleType, Logic.TargetRule> GetAvailableCustomTargetRule() {
