@@ -46,17 +46,17 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [Browsable(false)]
         RECD,
 
-        // rem-497: the control panel's (497) names: the standard measurement with the internal
+        // the control panel's (497) names: the standard measurement with the internal
         // signal (the default, a sound file), MPO, and recording
         [Browsable(false)] Standard = File,
         [Browsable(false)] InternalReferenceSignal = File,
         [Browsable(false)] RemInternal = File,
         [Browsable(false)] Mpo = MPO,
         [Browsable(false)] Recording = Record,
-        // rem-486: names the IMC command handler (486) uses (its pink noise is played as a file)
+        // names the IMC command handler (486) uses (its pink noise is played as a file)
         InternalSignal = File,
         SpeechNoise = File,
-        // rem-489: the REM player control's (489) names: CD, recording, external (live) input, sound
+        // the REM player control's (489) names: CD, recording, external (live) input, sound
         // file and MPO buttons; repeat (of the recording), the prop-mic (HpTt) and the trimming
         // stimulus have no counterpart (new values)
         [Browsable(false)] CdReproductionOnOff = AudioCD,
@@ -68,7 +68,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [Browsable(false)] Repeat = 53248,
         [Browsable(false)] HpTt = 53249,
         [Browsable(false)] TrimmingStimulus = 53250,
-        // rem-500: the REM process's (500) names: the free-style user-file button takes a snapshot;
+        // the REM process's (500) names: the free-style user-file button takes a snapshot;
         // no function, sound preset, open-REM calibration, signal options, loop recording and chirp
         // have no counterpart (new values)
         [Browsable(false)] None = 57344,

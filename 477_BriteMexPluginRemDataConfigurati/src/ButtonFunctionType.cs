@@ -11,7 +11,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         /// <summary>SnapShot speech mapping measurement (trigos search mode).</summary>
         SnapShot,
-        // rem-500: the REM process's (500) fitting and judge buttons (no counterpart)
+        // the REM process's (500) fitting and judge buttons (no counterpart)
         Fitting = 57344,
         Judge = 57345
     }

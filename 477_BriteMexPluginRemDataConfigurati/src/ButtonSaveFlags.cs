@@ -23,7 +23,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         /// <summary>Monitors and retains level RMS Spectrum Max values - Maximum Amplitude Spectrum (MAS)</summary>
         SaveOnAutostopAndPeak = 0x10,
-        // rem-489: the REM service interface's (489) names (its SaveFlags): save on sound end (autostop) and manual save (stop) of the frequency (LTASS), time (STASS) and UTTFOT (peak) spectra
+        // the REM service interface's (489) names (its SaveFlags): save on sound end (autostop) and manual save (stop) of the frequency (LTASS), time (STASS) and UTTFOT (peak) spectra
         OnSoundEndSaveFreq = SaveOnAutostopAndLTASS,
         OnSoundEndSaveTime = SaveOnAutostopAndSTASS,
         OnSoundEndSaveUTTFOT = SaveOnAutostopAndPeak,

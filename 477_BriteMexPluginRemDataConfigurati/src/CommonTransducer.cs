@@ -20,7 +20,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         /// <summary>Sound Field - 90 degree loudspeaker setup</summary>
         Ls90,
-        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+        // the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
         Generic = 53248,
         ER3C = 53249,
         DD45 = 53250,

@@ -19,7 +19,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         // report-367b: the resolutions the Pmm reporting configuration (350) parses; no counterpart
         Integer = 49152,
         HalfDecimal = 49153,
-        // rem-494: the REM graph's (494) resolutions: the octave labels (21-to-7 reference curves,
+        // the REM graph's (494) resolutions: the octave labels (21-to-7 reference curves,
         // one label in three); the T-bar has no counterpart
         RIXToR21 = OneOctave,
         TBar = 49665,

@@ -15,9 +15,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         /// <summary>Each octave shall be displayed with 24 points</summary>
         Show24PointsPerOctave,
-        // rem-489: the REM service interface's (489) names: the high (24 points per octave) resolution
+        // the REM service interface's (489) names: the high (24 points per octave) resolution
         High = Show24PointsPerOctave,
-        // rem-500: the REM process's (500) name of the high resolution
+        // the REM process's (500) name of the high resolution
         High_161 = Show24PointsPerOctave,
     }
 }

@@ -19,7 +19,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         // report-367b: the name the Pmm reporting configuration (350) gives the straight (step)
         // style, as the Pmm CurveStyle does
         Linear = Step,
-        // rem-494: the REM graph's (494) names of the step and smooth styles; Dotted and HybridCurveStyle have no counterpart
+        // the REM graph's (494) names of the step and smooth styles; Dotted and HybridCurveStyle have no counterpart
         Steps = Step,
         Line = Step,
         Spline = Smooth,

@@ -132,9 +132,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// <summary>rem-runtime: colour of the normative area of the probe-tube calibration graph (495)</summary>
         TubeCalibrationGraph = 32768,
 
-        /// <summary>rem-481: the probe-tube calibration dialog's (496) name for the same normative-area colour</summary>
+        /// <summary>the probe-tube calibration dialog's (496) name for the same normative-area colour</summary>
         POLYGON_TUBECALIBRATIONFRAME = TubeCalibrationGraph,
-        // rem-494: the colour names the REM graph (494) reads
+        // the colour names the REM graph (494) reads
         SeverityHeadline = SeverityHeadlines,
         SpeechBananaBorder = SpeechBanana,
         SpeechBananaRegion = SpeechBananaFill,

@@ -110,12 +110,12 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
 
         /// <summary>To describe the measurement earpiece to be used to maintain emphasis and not to make guesses</summary>
         Earpiece = 35,
-        // rem-489: the REM service interface's (489) names (no counterpart)
+        // the REM service interface's (489) names (no counterpart)
         All = 53248,
         BoneConductorOutputSelection = 53249,
         PhonakGainModel = 53250,
         PhonakPrescriptionFormula = 53251,
-        // rem-500: the REM process's (500) names (no counterpart; this version notifies single settings,
+        // the REM process's (500) names (no counterpart; this version notifies single settings,
         // never a whole measurement settings object; no moving average or microphone gain setting)
         REM_RemMeasurement = 57344,
         ReorSettings = 57345,

@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// <summary>Routing chosen automatically (counts as front routing).</summary>
         Auto,
 
-        // rem-497: the free-style context menu's (497) names of a front or rear routing
+        // the free-style context menu's (497) names of a front or rear routing
         Front = FrontRear,
         Rear = RearFront
     }

@@ -77,9 +77,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         RearOverlaySelection = OverlaySelection,
         RecdOverlaySelection = OverlaySelection,
         F2BViewMode_01 = 49152,
-        // rem-489: the REM service interface's (489) names (no counterpart)
+        // the REM service interface's (489) names (no counterpart)
         ShowStandardTarget = 53248,
-        // rem-500: the REM process's (500) names: the frequency weighting set in the dialog, the
+        // the REM process's (500) names: the frequency weighting set in the dialog, the
         // noise reduction's primary graphs
         UseFrequencyWeightingInDialog = FrequencyWeighting,
         SetREMGraphTypeNRBinaural = PrimaryGraphs,
