@@ -8,7 +8,7 @@ using static BriteMex.Plugin.Rem.Types;
 namespace BriteMex.Plugin.Rem.Logic
 {
     /// <summary>
-    /// Probe-tube monitoring (rem-481, written from IProbeTubeMonitoring and its callers): the
+    /// Probe-tube monitoring (written from IProbeTubeMonitoring and its callers): the
     /// probe microphone of one ear (the HIT-Box coupler microphone on a coupler fitting) is
     /// streamed by the device to the monitoring output, live, or a recording of it is played
     /// back. Opened, the handler starts and stops that stream on the device; a live run leaves

@@ -5,7 +5,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 {
     /// <summary>
     /// The RECD coupler responses kept in the FreeFit probes, as the service interface reaches
-    /// them through the device manager (rem-481, written from the callers in 481 and 489).
+    /// them through the device manager (written from the callers in 481 and 489).
     /// </summary>
     public partial class DeviceManager
     {

@@ -6,7 +6,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
 {
     /// <summary>
     /// The probe calibration, device objects and connection kind as the REM service interface (489)
-    /// reaches them through the device manager (rem-489, written from its callers, as the VSM device
+    /// reaches them through the device manager (written from its callers, as the VSM device
     /// manager (523) has them on the same base).
     /// </summary>
     public partial class DeviceManager

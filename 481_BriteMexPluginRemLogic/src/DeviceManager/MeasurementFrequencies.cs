@@ -14,7 +14,7 @@ namespace BriteMex.Plugin.Rem.Logic.DeviceManager
         Audiometric,
         ThirdOctave,
         AarhusPhone,
-        // rem-489: the REM service interface's (489) names: the standard (all) frequencies; calibration no counterpart
+        // the REM service interface's (489) names: the standard (all) frequencies; calibration no counterpart
         Standard = All,
         Calibration = 53248,
     }
