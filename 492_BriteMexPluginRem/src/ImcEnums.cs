@@ -23,14 +23,14 @@ namespace BriteMex.Plugin.Rem
         LevelTooHigh,               // Level too high, decrease speaker level 
         Unstable,                   // Unable to achieve stable response (repeat problem)
         Unsuccessful,                // Unable to calibrate (the ref mic that is tested with will not work)
-        // rem-486: names the IMC command handler (486) uses
+        // names the IMC command handler (486) uses
         PerformedSuccessfully = Success,
         Failed = Unsuccessful,
         AmbientNoiseTooHigh = 40960,
         DeliverdAcousticOutputUneven = 40961,
         ProbeTubeCalibrationFailed = Unsuccessful,
         TubingResults = 40963,
-        // rem-487: names the IMC2 command handler (487) uses
+        // names the IMC2 command handler (487) uses
         OK = Success,
         CalibrationAborted = Cancelled,
         VolumeTooLow = LevelTooLow,
@@ -43,7 +43,7 @@ namespace BriteMex.Plugin.Rem
         Unicode = 0,
         UTF8,
         ASCII,
-        // rem-486: names the IMC command handler (486) uses
+        // names the IMC command handler (486) uses
         Windows1252 = ASCII
     }
     // SPectral resolution in the frequency bands used by IMC for curve calculation and tone generation
@@ -54,11 +54,11 @@ namespace BriteMex.Plugin.Rem
         /// </summary>
         One3rdOctave = 1,
         One24thOctave,
-        // rem-486: names the IMC command handler (486) uses
+        // names the IMC command handler (486) uses
         OneThird = One3rdOctave,
         HighResolution = One24thOctave,
         MediumResolution = One3rdOctave,
-        // rem-487: names the IMC2 command handler (487) uses: its 21-point resolution (the one it gives r21 frequencies)
+        // names the IMC2 command handler (487) uses: its 21-point resolution (the one it gives r21 frequencies)
         R4E1 = One3rdOctave
     }
 
@@ -73,10 +73,10 @@ namespace BriteMex.Plugin.Rem
         /// here.
         /// </summary>
         All = int.MaxValue,
-        // rem-486: names the IMC command handler (486) uses
+        // names the IMC command handler (486) uses
         Chirp = ChirpCalibration,
         SpeakerCalibration = 1 << 2,
-        // rem-487: names the IMC2 command handler (487) uses
+        // names the IMC2 command handler (487) uses
         SpeakerChirpWarnings = 1 << 3
     }
 }

@@ -53,9 +53,8 @@ namespace BriteMex.Plugin.Rem
         {
             // High byte goes in bits 24..31, e.g. High 100, Low 40, Resolution 1, Controlled 1
             // gives 0x64280101. A high byte of 128 or more makes the result negative.
-            int result = (HighSignalLevel << 24) + (LowSignalLevel << 16) +
+            return (HighSignalLevel << 24) + (LowSignalLevel << 16) +
                 (Resolution << 8) + Controlled;
-            return result;
         }
         /// <summary>
         /// Convert inetegr to TSignalLevel
@@ -133,9 +132,8 @@ namespace BriteMex.Plugin.Rem
         {
             // LowSignalFreq must stay below 32768, or it overwrites the control bit. Example: low
             // 125, high 8000, controlled gives 0x1F4080FD.
-            int result = (HighSignalFreq << 16) + (Convert.ToInt16(Controlled) << 15) +
+            return (HighSignalFreq << 16) + (Convert.ToInt16(Controlled) << 15) +
                 LowSignalFreq;
-            return result;
         }
         /// <summary>
         /// Convert inetegr to TSignalLevel
