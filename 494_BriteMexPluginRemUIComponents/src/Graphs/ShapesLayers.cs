@@ -2,7 +2,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 {
     public partial class Graph
     {
-        /// <summary>The layers of the coordinate cross (Graph.3 names them so).</summary>
+        /// <summary>The layers of the coordinate cross (Graph.MouseAndProperties.cs names them so).</summary>
         private enum CoordShapesLayer : uint
         {
             VerticalLine = CoordinateCross.LayerId.Vertical,
@@ -12,7 +12,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             HorizontalLineOrigin = CoordinateCross.LayerId.HorizontalOrigin,
         }
 
-        /// <summary>The layers of the information labels (Graph.3 names them so).</summary>
+        /// <summary>The layers of the information labels (Graph.MouseAndProperties.cs names them so).</summary>
         private enum InfoShapesLayer : uint
         {
             FittingType = Layers.ID.CentralLabel,
