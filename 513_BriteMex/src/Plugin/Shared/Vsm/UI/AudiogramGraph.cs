@@ -117,7 +117,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
 		private bool mouseMoved;
 
 		// Colors: dBStartLevel, colorLeft, colorRight and colorInactive are declared with their
-		// start values in AudiogramGraph.7.cs.
+		// start values in AudiogramGraph.Properties.cs.
 		/// <summary>
 		/// These pens copy the static colors when the instance is built, so assigning colorLeft,
 		/// colorRight or colorInactive later leaves existing pens unchanged.
