@@ -24,11 +24,11 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             /// whose Brush, tag, volatility and smoothing are fixed here. The base line width is
             /// passed as 1 because a filled band has no outline pen.
             /// </summary>
-            internal RangeShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid, Brush brush, ICommonView viewSettings, int broadbandCorrection, Smoothing smoothing, bool volatileCurve) : base(shapeType, layers, id, layerid, (float)1, viewSettings)
+            internal RangeShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid, Brush brush, ICommonView viewSettings, int broadbandCorrection, Smoothing smoothing, bool volatileCurve) : base(shapeType, layers, id, layerid, 1, viewSettings)
             {
                 FillPolygonShape fillPolygonShape = new FillPolygonShape();
                 fillPolygonShape.Brush = brush;
-                fillPolygonShape.Tag = new ShapeTag(shapeType, layerid, (float)0);
+                fillPolygonShape.Tag = new ShapeTag(shapeType, layerid, 0);
                 fillPolygonShape.Volatile = volatileCurve;
                 fillPolygonShape.SmoothingMethod = smoothing;
                 // Subclasses cast _shape back to FillPolygonShape, so it must stay that type for
