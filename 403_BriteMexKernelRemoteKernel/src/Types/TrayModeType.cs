@@ -9,7 +9,7 @@ namespace BriteMex.Kernel.RemoteKernel.Types
         AuditBasePanel = 1,
         // the kernel's other tray modes (the plug-in's numbers); a Noah start runs with None
         None = 2, Gentle = 3, UI = 4, ExternalSave = 5, NoahPlugin = 6, DockledTool = 7,
-        // aud-remote: name the remote audiometer client (545) compares with
+        // name the remote audiometer client (545) compares with
         eTrayModeTypeAB = AuditBasePanel
     }
 }
