@@ -7,7 +7,7 @@ namespace BriteMex.Plugin.Aud.Data
         ExitCalibration         = 0,
         EnterCalibration        = 1,
         WriteNewPassword        = 2,
-        // aud-logic: names the Alligator uploader (411) uses
+        // names the Alligator uploader (411) uses
         AC237CalibModeOn = EnterCalibration, AC237CalibModeOff = ExitCalibration,
     }
    
@@ -94,7 +94,7 @@ namespace BriteMex.Plugin.Aud.Data
         ForceMonoInsert         = 14,
         AkrxReplyEnable         = 15,
         LevelLock               = 16,
-        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        // names the Sparc/Dragonfly driver (420) uses
         AirBoneClick = 17,
         RefMicOut = 18,
         SigBypDspOn = 19,

@@ -37,7 +37,7 @@ namespace BriteMex.Plugin.Aud.Data
         FreeField               = 4,
         FreeFieldMulti          = 5,
         BoneForehead            = 6,
-        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        // names the Sparc/Dragonfly driver (420) uses
         Left = ACHighFreq,
         Right = ACLowFreq,
         Transducer3 = Insert,
