@@ -7,7 +7,7 @@ namespace BriteMex.Plugin.Aud.Logic
         Missing, Skipped, Unheard, Plus, Minus, Number, PhonemicallyAccepted, PhonemicallyRejected,
         ScoredToCorrect, ScoredToWrong, InWordMode, InPhonemeMode,
 
-        // aud-423sp: 433's score control names (other version). A line not yet scored that a
+        // 433's score control names (other version). A line not yet scored that a
         // toggle makes Plus (its comment: Minus -> Plus -> Undefined -> Plus);
         Undefined_Plus = Undefined,
         // the undefined start of a line scored by number of phonemes (neither live speech nor word counting);
