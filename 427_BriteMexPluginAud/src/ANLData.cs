@@ -51,7 +51,7 @@ namespace BriteMex.Plugin.Aud
         UnAided, // 0
         Aided1,  // 1
         Aided2, // 2
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Aided = 12288, Unaided = UnAided
     }
 
@@ -63,7 +63,7 @@ namespace BriteMex.Plugin.Aud
         AC, // = 0, = same as tone AC, SF, BC
         BC,
         SF,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Headset = 12288
     }
     //Replaces Condition2 and selections in Dialog
@@ -75,7 +75,7 @@ namespace BriteMex.Plugin.Aud
         Left = 2,
         Right = 4,
         Binaural = 8,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Both = 12288
     }
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace BriteMex.Plugin.Aud
 {
-    // aud-logic: the ANL results of a session (423 AudioMeasurement keeps them, the XML session stores them)
+    // the ANL results of a session (423 AudioMeasurement keeps them, the XML session stores them)
 
     /// <summary>One acceptable noise level measurement: the most comfortable levels and the background noise level.</summary>
     public class ANLDataModel : IANLDataModel

@@ -1,6 +1,6 @@
 namespace BriteMex.Plugin.Aud
 {
-    // aud-logic: the ambient noise curves that the MPANL handler (423) computes and the processes (432) show
+    // the ambient noise curves that the MPANL handler (423) computes and the processes (432) show
 
     /// <summary>
     /// The maximum permissible ambient noise level per third-octave band (dB), one value per

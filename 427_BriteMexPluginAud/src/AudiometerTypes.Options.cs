@@ -12,15 +12,15 @@ namespace BriteMex.Plugin.Aud
         UpGraphCursor,
         // names the configuration defaults use
         LevelKnob = UpIncrease, Null = UpIncrease, StimulusLevel = UpIncrease,
-        // aud-ui: names 432 uses; ChangeLevelOnArrowKey gives their values (Same = 0, Mirror = 1)
+        // names 432 uses; ChangeLevelOnArrowKey gives their values (Same = 0, Mirror = 1)
         Same = UpIncrease, Mirror = UpGraphCursor,
-        // aud-432b: names 430's tone view uses (other version): normal and reversed arrow keys, as Same/Mirror
+        // names 430's tone view uses (other version): normal and reversed arrow keys, as Same/Mirror
         Normal = UpIncrease, Reverse = UpGraphCursor,
-        // aud-433s: name 433's loudness scaling panel uses
+        // name 433's loudness scaling panel uses
         UP_INCREASES = UpIncrease,
-        // aud-430: names 430's ANL, Bekesy and tinnitus panels use for the unreversed keys (the reversed one is every other value)
+        // names 430's ANL, Bekesy and tinnitus panels use for the unreversed keys (the reversed one is every other value)
         Regular = UpIncrease, LeftAndRight = UpIncrease, UpDown = UpIncrease,
-        // aud-432: name 432's special tests read for the up key raising the level
+        // name 432's special tests read for the up key raising the level
         increaseLevel = UpIncrease
     }
 
@@ -34,9 +34,9 @@ namespace BriteMex.Plugin.Aud
         Manual = Fixed,
         // names of the version 424 uses: the steady (fixed-frequency) tone of the Bekesy channel 2 signal
         Steady = Fixed,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         FixedFreqMeas = Fixed, ManualMHz = 12290,
-        // aud-432: names 432's Bekesy screen uses. BekesyTone is the fixed-frequency test (it is set
+        // names 432's Bekesy screen uses. BekesyTone is the fixed-frequency test (it is set
         // with ShowFixedTest, which a Fixed start sets); Semi (tracking), UserControl (the choice
         // after leaving the fixed test) and OFF have no counterpart.
         BekesyTone = Fixed, Semi = 28672, UserControl = 28673, OFF = 28674
@@ -60,7 +60,7 @@ namespace BriteMex.Plugin.Aud
     {
         InsertFoamTip,
         InsertEarMould,
-        // aud-432b: names 432 uses (other version), no counterpart
+        // names 432 uses (other version), no counterpart
         IP20 = 28672
     }
 
@@ -72,13 +72,13 @@ namespace BriteMex.Plugin.Aud
         Aided2,
         // names the configuration defaults use
         Unknown = Unaided,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Aided = 12288, Manifest = 12289, On = 12290,
-        // aud-433s2: names 433's panels use (other version): the two aided speaker conditions; the headset and BCP conditions have no counterpart
+        // names 433's panels use (other version): the two aided speaker conditions; the headset and BCP conditions have no counterpart
         SpeakerAided = Aided1, SpeakerAided2 = Aided2, Headset1 = 22725, Headset2 = 22726, BCP = 22727,
-        // aud-431: names 431's speech print objects use
+        // names 431's speech print objects use
         NotSet = Unaided, UnAided = Unaided, AidedCondition1 = Aided1, AidedCondition2 = Aided2,
-        // modules-287: names the audiometry external reporting (287) uses (other version): no counterpart
+        // names the audiometry external reporting (287) uses (other version): no counterpart
         SoundActivatedAid = 45056
     }
 
@@ -99,9 +99,9 @@ namespace BriteMex.Plugin.Aud
         Unaided,
         Aided1,
         Aided2,
-        // aud-433: the spelling the ANL result table (433) uses
+        // the spelling the ANL result table (433) uses
         UnAided = Unaided,
-        // aud-432b: names 430's tone view filters the compared curves with (other version): all and unaided as the compare box's list; any aided and assistive listening device have no counterpart
+        // names 430's tone view filters the compared curves with (other version): all and unaided as the compare box's list; any aided and assistive listening device have no counterpart
         UnAidedAndAided = All, UnAidedOnly = Unaided, AidedOnly = 28672, AssistiveListeningDeviceOnly = 28673
     }
 
@@ -110,7 +110,7 @@ namespace BriteMex.Plugin.Aud
     {
         Horizontal,
         Vertical,
-        // aud-ui2: names the tone views and their box container (430) use. The vertical panel of
+        // names the tone views and their box container (430) use. The vertical panel of
         // boxes stands at the right (east) of the graphs, the horizontal one at the bottom (south).
         Right = Vertical,
         East = Vertical,
@@ -128,17 +128,17 @@ namespace BriteMex.Plugin.Aud
         Normal,
         Full,
         ZoomedHigh,
-        // aud-plugin: names 432 uses (other version)
+        // names 432 uses (other version)
         FULL = Full, NORMAL = Normal, ZOOMED_HIGH = ZoomedHigh, Wide = Full,
-        // aud-ui: name the audiogram graph (428) uses
+        // name the audiogram graph (428) uses
         HighF = ZoomedHigh,
-        // aud-ui: names 432's tone screen uses: FullRange shows no point above 8000 Hz and NarrowHighRange none below, both widen to ExtendedRange
+        // names 432's tone screen uses: FullRange shows no point above 8000 Hz and NarrowHighRange none below, both widen to ExtendedRange
         FullRange = Normal, NarrowHighRange = ZoomedHigh, ExtendedRange = Full,
-        // aud-432b: names 430's tone view uses (other version): its Extended range clamps points below 8000 Hz and takes the zoomed-high masking table, its Standard range the full table
+        // names 430's tone view uses (other version): its Extended range clamps points below 8000 Hz and takes the zoomed-high masking table, its Standard range the full table
         Extended = ZoomedHigh, Standard = Full,
-        // aud-430: the MLD view's fixed range (20 to 16000 Hz, the full range)
+        // the MLD view's fixed range (20 to 16000 Hz, the full range)
         FROM_20_TO_16000Hz = Full,
-        // aud-431: names 431's print audiograms use (other version): up to 8 kHz the normal range, up to 12 or 16 kHz the
+        // names 431's print audiograms use (other version): up to 8 kHz the normal range, up to 12 or 16 kHz the
         // full one, the high range zoomed; the octave layout shows the normal range
         F250F8K = Normal, F250F12K = Full, F250F16K = Full, High = ZoomedHigh, Octave = Normal
     }
@@ -151,9 +151,9 @@ namespace BriteMex.Plugin.Aud
         Butterfly,
         // names the configuration defaults use
         Off = None,
-        // aud-ui: name 432 uses
+        // name 432 uses
         NoShift = None,
-        // aud-432b: names 432 uses (other version), no counterpart
+        // names 432 uses (other version), no counterpart
         MoveHighestFrContinue = 28672
     }
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -164,7 +164,7 @@ namespace BriteMex.Plugin.Aud
         IncorrectsOnly,
         // names the configuration defaults use
         Transparent = Ignore,
-        // aud-433: names 433's score controls use. The members say what the user marks: with CorrectsOnly
+        // names 433's score controls use. The members say what the user marks: with CorrectsOnly
         // the rest is scored wrong (LetAllBeWrong: the phoneme count starts at 0), with IncorrectsOnly the
         // rest is scored correct (RightExceptAFewWrongOnes, AutoScoreCorrect: it starts at all phonemes)
         None = Ignore, NoAutoScoring = Ignore, LetAllBeWrong = CorrectsOnly, RightExceptAFewWrongOnes = IncorrectsOnly, AutoScoreCorrect = IncorrectsOnly
@@ -175,15 +175,15 @@ namespace BriteMex.Plugin.Aud
     {
         SplitView,
         CombinedView,
-        // aud-plugin: names 432 uses (other version)
+        // names 432 uses (other version)
         CombinedGraph = CombinedView, StackedPanels = SplitView,
-        // aud-432: names 430's tone menu uses
+        // names 430's tone menu uses
         SPLIT = SplitView, COMBINED = CombinedView,
-        // aud-432: names 430's masking tables use: the two-row table (both ears) of the combined graph, the
+        // names 430's masking tables use: the two-row table (both ears) of the combined graph, the
         // one-row table of each split graph; the combined tone view makes its masking, threshold and ABR
         // conversion tables with Threshold/Conversion, the split view with Split
         Bilateral = CombinedView, Monaural = SplitView, Split = SplitView, Threshold = CombinedView, Conversion = CombinedView,
-        // aud-430: name 430's tone modality uses for the split view
+        // name 430's tone modality uses for the split view
         Separate = SplitView
     }
 

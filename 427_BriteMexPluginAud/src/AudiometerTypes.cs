@@ -18,13 +18,13 @@ namespace BriteMex.Plugin.Aud
         No_TestRunning,
         No_NotSupportedAudiometer,
         No_ManualEntryNotSupported,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Aud100And200CanBeControlled = 12288, DeviceCanNotBeControlled = 12289, DeviceNotConnected = 12290, Ok = 12291, OtherTestIsRunning = 12292,
-        // aud-plugin: names 432 uses (other version)
+        // names 432 uses (other version)
         Supported = Yes,
-        // aud-ui: names 432 uses (other version)
+        // names 432 uses (other version)
         DPOAENotSupported = 28672, TestmodeNotSupported = 28673,
-        // aud-433: the name 433's control panel accepts
+        // the name 433's control panel accepts
         Full = Yes
     }
     /// <summary>
@@ -39,7 +39,7 @@ namespace BriteMex.Plugin.Aud
         No_NoLicense,
         No_NoConnection,
         No_NotSupported,
-        // aud-433s: names 433's loudness scaling panel uses: connected (enabled) or not; the LS licence missing
+        // names 433's loudness scaling panel uses: connected (enabled) or not; the LS licence missing
         // (the controller passes ConnectedBelongsToAnotherVendorDisabled when the licence does not allow LS);
         // manual entry; a device that cannot run the test (pure tone or routing only: MODE, "not supported")
         Connected = Yes, Disconnected = No_NoConnection, LICENSE = No_NoLicense, ConnectedBelongsToAnotherVendorDisabled = No_NoLicense,

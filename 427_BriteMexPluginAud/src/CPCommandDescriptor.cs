@@ -25,7 +25,7 @@ namespace BriteMex.Plugin.Aud
             Succeeded = false;
         }
 
-        // aud-logic: commands that address no channel (423 Config2Device, 432 processes)
+        // commands that address no channel (423 Config2Device, 432 processes)
         public CPCommandDescriptor(CPCommandID commandID, object argument)
             : this(commandID, argument, (VirtualChannel?)null)
         {

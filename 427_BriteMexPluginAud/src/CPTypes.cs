@@ -173,7 +173,7 @@ namespace BriteMex.Plugin.Aud
 
         // Added 2015-10-11 for Oldenburg
         Intensity,
-        // aud-logic: names 423 uses (other version); SetRouting is the routing the ear buttons set, SetTransducer, SetAidedCondition and SetSignal the transducer, aided condition and signal buttons and keys set, SetMaskerOnOff the masking channel on/off, DLIMeasureState and DliStoreTPoint the ACP keypad's DLI start/stop and store
+        // names 423 uses (other version); SetRouting is the routing the ear buttons set, SetTransducer, SetAidedCondition and SetSignal the transducer, aided condition and signal buttons and keys set, SetMaskerOnOff the masking channel on/off, DLIMeasureState and DliStoreTPoint the ACP keypad's DLI start/stop and store
         // (and Config2Device's option commands, each the command for the option it sends: Frequency, Measurement, Media, Snr, SnrMode,
         // WaveListId, SetModulationType (pulsed), Signal, SetDevice (transducer), NameChannel (a channel's speaker), Space (multi-speaker
         // save-as), StimulusLock, THTapeTrack (tracking), the step sizes, five-up-ten-down, speech method and responses, CD drive, word
@@ -181,27 +181,27 @@ namespace BriteMex.Plugin.Aud
         // speech, SISI and ABLB (StoreSpeechPointAndProceed, SISIStorePointAndProceed, ABStoreTPoint) and its frequency keys
         // (ChangeMeasurementSetting, a measurement-setting change as StimulusOnOff carries out)
         ABStoreTPoint = StoreToneData, Ach23_Broadband = 12289, Ach25_Narrowband = 12290, AreSpeechAndNoiseSeparated = 12291, ChangeArrowButtonsDuration = 12292, ChangeMeasurementSetting = StimulusOnOff, ChangeMicrophoneSelection = 12294, ChangeMikcalDuration = 12295, ChangeMikcalMovingDuration = 12296, ChangeSpeechRecordingType = 12297, ChangeVraDuration = 12298, ClosePC = 12299, CommentCount = TotalWordCount, CurrentCdDrive = CdDrive, DLIMeasureState = DliState, DLPOAEStoreTPoint = 12303, DbDown = 12304, DliStoreTPoint = StoreDLIData, Frequency = ToneFrequencyChange, Inverse = 12307, LevelStep1 = 12308, LoadDefaultSettings_VraLeft = 12309, LoadDefaultSettings_VraRight = 12310, MasterVolumeUp = 12311, Measurement = ToneMeasurementType, Media = SpeechMeasurementType, MldPresentationMode = MLDPresentationModeChange, MultiSpeaker = 12315, NameChannel = SpeakerConfigurationChange, ProcedureActivate = 12317, QuickSinContPlayback = ContPlayback, QuickSinSelectedTestItem = 12319, RBLDStoreTPoint = 12320, ResetTests = 12321, ResetTestsSpeechAbove = 12322, SISIStorePointAndProceed = StoreSisiData, SOAEStoreTPoint = 12324, SPACStepSizeSpecialTest = DLIModSize, SetAidedCondition = AidedCondition, SetDevice = Transducer, SetMaskerOnOff = ChannelOnOff, SetModulationType = Pulse, SetProcIsActive = 12330, SetReference = 12331, SetRouting = Routing, SetSignal = Stimulus, SetSmallCalibrationPlayStopState = 12334, SetTransducer = Transducer, ShowHideExternalSpeechDevice = 12336, ShowHideHibernate = 12337, ShowHideMaskerDialog = 12338, ShowHideMikcalDialog = 12339, Signal = Stimulus, SingelStimulus = 12341, SmallCalibrationAbortStop = 12342, Snr = SpeechMeasurementSNRinDB, SnrMode = SpeechMeasurementSnrMode, SoundSource = SoundSourceSelection, Space = MultiSpeakerSaveAsChange, SpeechFiveDownTenUpOrLader = FiveUpTenDownSpeech, SpeechMethod = SpeechSrtMethod, SpeechMinimumResponses = SpeechRequiredResponses, StartingIntensityBasedOnPta = 12350, StepSize = 12351, StimulusLock = StimLock, StoreSpeechPointAndProceed = StoreSpeechData, SwitchChannel = 12354, THTapeStepSize = StepSize, THTapeStepSizeSpecialTest = dBStepSpecialTest, THTapeTrack = Tracking, ToneFiveDownTenUpOrLader = FiveUpTenDownTone, WaveListId = WordListName,
-        // aud-logic: names 423 uses (other version): switching the masking is switching its channel on or off
+        // names 423 uses (other version): switching the masking is switching its channel on or off
         SwitchMasking = ChannelOnOff,
-        // aud-plugin: names 410 uses (other version): masking on/off (its channel on/off); Featherlight has no counterpart
+        // names 410 uses (other version): masking on/off (its channel on/off); Featherlight has no counterpart
         R_Masking = ChannelOnOff, Featherlight = 28673,
-        // aud-plugin: names 432 dispatches on (410 sends them): the SISI/DLI state commands and the lip-read start/stop
+        // names 432 dispatches on (410 sends them): the SISI/DLI state commands and the lip-read start/stop
         SisiFlashColorChange = SisiState, DliFlashColorChange = DliState, StartLipRead = 28674, StopLipRead = 28675,
-        // aud-ui: names 432 dispatches on and sends for members this enum has (the command class each one builds names the member)
+        // names 432 dispatches on and sends for members this enum has (the command class each one builds names the member)
         TransducerSelection = Transducer, SpecifyFrequencyChange = ToneFrequencyChange, ACTransducerSelection = ACTransducer, SelectedERATransducer = ERATypeCommand, ERATransducerChange = ERATransducerSelectionCommand, ERAConversionSelectionChange = ERAConversionSelectionCommand, InputConditionChange = InputConditionSelection, FieldChanged = SpeechFieldChanged, SnrInDBChange = SpeechMeasurementSNRinDB, SNRModeSelection = SpeechMeasurementSnrMode, Stepsize_Special = dBStepSpecialTest, ModulationSizeDLI = DLIModSize, IntensityChange = Intensity, MicrophoneChange = MicrophoneSelectionChange, MonitorChannelOn = MonitorOnChange, MonitoringChange = MonitorLevelChange, TalkbackChange = TalkbackOnChange, ToggleTalkback = ToggleTalkBack, HeadsetMicvolumeChange = HeadsetMicLevelChange, DesktopMicVolumeChange = DesktopMicLevelChange, SourceAChange = SourceALevelChange, SourceBChange = SourceBLevelChange, SetTalkForwardLevel = TalkForwardSetOutputLevel, SetTalkbackLevel = TalkbackLevelChange, ToggleAllowToneStimulation = AllowToneStim, UseMultiSpeakerToggle = UseMultiSpeakerChange, MultiSpeakerSaveAs = MultiSpeakerSaveAsChange, SpeakerConfigSelection = SpeakerConfigurationChange, SFExpertChoice = SoundFileSelection, SFSoundSource = SoundSourceSelection, SFCDDrive = CdDrive, SFCDTrackIndex = CdTrackIndex, SiSiScore = SisiScoreCounterChange, ArrowKeyFunction = ChangeLevelOnArrowKey, ToolbarScore = TotalWordCount, PlayFlashColorChange = PlayState, StoreToneTrackPrimary = StoreToneData, StoreToneTrackSecondary = StoreToneData2, StoreABR = StoreABRData, StoreSisi = StoreSisiData, StoreDLI = StoreDLIData, StoreMLD = StoreMLDData, MldPointSelectionChange = MLDDataChange, MldPresentationModeChange = MLDPresentationModeChange, DeleteCurve = DeleteData, DeleteBothCurves = DeleteData2, DeleteMLDCurve = DeleteMldCurve, AidStatus = ToggleAided, PulseToggle = TogglePulse, StimulusOnOffChange = StimulusOnOff, CalibrationValuesChange = CalibrationValues, ToneQuickSelectCheckChange = ToneQuickSelectChange, QuickSinTestTypeSelectionChange = QuickSinTestTypeSelection, PlayCalibration = PlayCalibrationTone, CalibrationLevelChange = SetCalibrationLevel, StoreMeasurementSettings = MeasurementSettingsStore, SetupAudioForPortableSpeech = SetupAudiometerForPortableSpeech, ChangeSrtDesignation = SrtDesignation, WordSettings = WordSettingsChange,
-        // aud-432: the SISI player panel (430) sends its start/stop state and its counter buttons as the SISI
+        // the SISI player panel (430) sends its start/stop state and its counter buttons as the SISI
         // state and score commands 432 dispatches
         SetMeasurementState = SisiState, SetCounter = SiSiScore,
-        // aud-432: commands 430's tone and MLD views send, under the member whose command 432 builds for the same
+        // commands 430's tone and MLD views send, under the member whose command 432 builds for the same
         // argument: store (point status; channel 2 as stimulus), store ABR (ABRCommand), masking on/off of a channel
         // (bool), delete the MLD curve of a frequency (short), make the clicked MLD point the current one (MldPoint)
         StoreData = StoreToneData, StoreDataChannel2 = StoreToneData2, StoreAbrData = StoreABRData, EnableMasking = ChannelOnOff,
         DeleteAllMldPointsAtFreq = DeleteMldCurve, MoveMldPoint = MLDDataChange,
-        // aud-432: the tone view's frequency step (a MeasurementSettingsChange argument), 432's FrequencyChange
+        // the tone view's frequency step (a MeasurementSettingsChange argument), 432's FrequencyChange
         MeasStepFreq = FrequencyChange,
-        // aud-ui: commands 432's processes send or handle themselves that have no member here
+        // commands 432's processes send or handle themselves that have no member here
         AbsoluteThresdholdMode = 28676, InitAndBrodcast = 28677, ActivateSoundFieldMode = 28678, HearingLossSimulation = 28679, NewSession = 28680, Play = 28681, StopAndRewindSentence = 28682, DisplayPlayState = 28683, ClearAndRestart = 28684, Store = 28685, SetPlayStateLipRead = 28686, OpenMediaFile = 28687, SetMeasurementDial_BothEars = 28688, ButtonList = 28689, SetMicLevel = 28690,
-        // aud-433: names 433's panels and views send. Aliases go to the member whose command 432's
+        // names 433's panels and views send. Aliases go to the member whose command 432's
         // dispatcher builds for the same argument: signal -> Stimulus, routing -> Routing, transducer ->
         // Transducer, channel on/off (masking on) -> ChannelOnOff, pulsed bool -> Pulse, ...
         AIDED_CONDITION = AidedCondition, SetRecorderAidedCondition = AidedCondition, SetAidedCondition_MeasCond = AidedCondition, ChangeCondition = AidedCondition,
@@ -225,16 +225,16 @@ namespace BriteMex.Plugin.Aud
         SetupContinuousPlaybackState = ContPlayback, MeasurementContinuous = Continuous,
         SetTalkForward = TalkForwardChange, TalkForwardOnOff = TalkForwardChange, ChangeTalkForward = TalkForwardChange,
         Configuration_Set = StorePortableSpeechConfiguration, In_Free_Field_SetCalibrationMode = PlayCalibrationTone, Playing_AdjustVolume = SetCalibrationLevel,
-        // aud-433: the easy panels' ear buttons in multi-speaker mode choose the ear the result is saved as
+        // the easy panels' ear buttons in multi-speaker mode choose the ear the result is saved as
         // (the ear state MeasCondHelper.IsLeft/IsRight read there), their masking button switches the masking channel
         SetEar = MultiSpeakerSaveAsChange, SetEarState = MultiSpeakerSaveAsChange, ChangeMultiSpeakerMode = MultiSpeakerSaveAsChange, ChangeNarrowBandOnoff = ChannelOnOff,
-        // aud-433: commands of 433 with no counterpart here (432 builds no command for them yet); the loudness scaling
+        // commands of 433 with no counterpart here (432 builds no command for them yet); the loudness scaling
         // panel's GenericMeasurementSettingsChange is the measurement-setting change StimulusOnOff carries out
         DeletePatOfCh1 = 22606, DeletePatOfCh2 = 22607,
         GenericMeasurementSettingsChange = StimulusOnOff, SetAudiogramMode = 22609, SetLevelLock = 22610, TalkForwardDialog = 22611, ToneDecrement = 22612,
-        // aud-432b: names 430's tone and MLD views send (other version): undoing the store is deleting the point at the current settings (432 builds DeleteData for both, channel 2 as stimulus for the second); the MLD graph's double click has no counterpart
+        // names 430's tone and MLD views send (other version): undoing the store is deleting the point at the current settings (432 builds DeleteData for both, channel 2 as stimulus for the second); the MLD graph's double click has no counterpart
         UndoStoreData = DeleteData, UndoStoreDataChannel2 = DeleteData2, MldGraphDoubleClick = 28691,
-        // aud-430: commands 430's special-test views and monitor form send, under the member whose command 432 builds
+        // commands 430's special-test views and monitor form send, under the member whose command 432 builds
         // for the same argument: the MLD level spinners (bool up, channel) the arrow-key level step, the stimulate
         // button (a MeasurementSettingsChange) the stimulus on/off, the MLD frequency spinner the frequency step, the
         // DLI timer's state the DLI state, the store buttons the SISI/DLI/MLD store, the ANL store the speech store
@@ -272,24 +272,24 @@ namespace BriteMex.Plugin.Aud
         Dragon = Dragonfly, IDAGunnar = Demo,
         // names of the version 424 uses
         AC33 = 12288, AC40 = 12289, DGAudioMouse2 = 12290, SKSlush = 12291,
-        // aud-logic: names 423 uses (other version); Aurical is the Sparc (AURICAL Aud, as EnumUtil.AudiometerFromDeviceName maps it), the system the ACP keypad belongs to is the Astera, None is no audiometer
+        // names 423 uses (other version); Aurical is the Sparc (AURICAL Aud, as EnumUtil.AudiometerFromDeviceName maps it), the system the ACP keypad belongs to is the Astera, None is no audiometer
         AI_12CE = 12292, AI_61B = 12293, AccuScreen = 12294, Aud100 = 12295, Aud100A = 12296, Aud200 = 12297, Aurical = Sparc, AuricalOld = 12299, Capella = 12300, Imp = 12301, Infinity = 12302, Jaltatec_MADSystem = Astera, Maestro = 12304, Mobile = 12305, Mobile_Ace = 12306, None = NoDevice, SystemONE = 12308, Tympanometer = 12309, Tympanometer2 = 12310, Tympanometer3 = 12311, Ultra = 12312, Unknown = 12313,
-        // aud-logic: name the logic's test support (095) uses
+        // name the logic's test support (095) uses
         Classic1000 = 12314,
-        // aud-logic: names the Alligator uploader (411) uses: Astera2 and Helix are the Astera (207's Helix controller), Allegro
+        // names the Alligator uploader (411) uses: Astera2 and Helix are the Astera (207's Helix controller), Allegro
         // and Galaxy the AURICAL (Beagle) and the A450 (Galaxy), the two Cyrotia models its voltage tables share the AURICAL and A450
         ASTERA2 = Astera, Helix = Astera, Galaxy = Dragonfly, Allegro = Sparc, CYROTIA_GO_X = Sparc, CYROTIA_PI_X = Dragonfly,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         Dual = 20480,
         Equinox = 20481,
         Otometer = 20482,
-        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        // names the Sparc/Dragonfly driver (420) uses
         CYROTIA_DRAGONFLY_A450 = Dragonfly,
         CYROTIA_DRAGONFLY_CLASSIC = Sparc,
-        // aud-ui: names the Itera/Xeta driver (418) uses
+        // names the Itera/Xeta driver (418) uses
         AudirackStandalone = Itera,
         AudirackStandaloneXeta = Xeta,
-        // aud-ui: names the audio device (421) uses: Audiosoft is the Alligator (Astera), the demos are the T1 (Demo),
+        // names the audio device (421) uses: Audiosoft is the Alligator (Astera), the demos are the T1 (Demo),
         // T2 and Dragonfly demos
         Audiosoft = Astera,
         AudiosoftDemo = DragonflyDemo,
@@ -305,23 +305,23 @@ namespace BriteMex.Plugin.Aud
         StandAlone = 20493,
         T2DemoAudiometer = T2Demo,
         Undefined = 20495,
-        // aud-ui: name 432 uses
+        // name 432 uses
         ITera = Itera,
-        // aud-432: device models 430's menus and 432's panels and talk forward tell apart that this product
+        // device models 430's menus and 432's panels and talk forward tell apart that this product
         // does not drive (no counterpart; no device reports them)
         MUSTANG_EXTERN = 28672, MUSTANG_INTERN = 28673, OFFLINE = 28674, STEET = 28675, Hat500 = 28676, NoSpeech = 28677,
         MildAudio_V20_Speech = 28678, MildAudio_V20_Lite_Speech = 28679, Aurical2 = 28680, Madsen3033 = 28681, Maico2810 = 28682,
         A1 = 28683, AudioScan = 28684, AudioScanIPlus2S2 = 28685, AudioScanRA = 28686, AudioScanVerifierSystem = 28687,
         Diva = 28688, DivaX = 28689, Fox = 28690,
-        // aud-433: the second-generation Itera and Astera (USB or not) that 433's monitor levels name
+        // the second-generation Itera and Astera (USB or not) that 433's monitor levels name
         Cyrotia_Itera_II = Itera, Cyrotia_Itera_II_USB = Itera, Cyrotia_Astera_II = Astera, Cyrotia_Astera_II_USB = Astera,
-        // aud-433: names 433's audiometer panel compares with
+        // names 433's audiometer panel compares with
         unknown = Unknown, bioaural = 22637,
-        // aud-433s: audiometer models 433's speech, pediatric and loudness scaling views compare with, which no
+        // audiometer models 433's speech, pediatric and loudness scaling views compare with, which no
         // device here reports (no counterpart)
         DC750 = 22639, Telema = 22640, Diagnostic = 22641, BioMonP = 22642, BaseErsBcb = 22643,
         InteracousticsPureToneAudiometer = 22644, Generisk = 22645,
-        // aud-430: audiometer models 430's monitor form labels, which no device here reports (no counterpart)
+        // audiometer models 430's monitor form labels, which no device here reports (no counterpart)
         AC40V2 = 30720, OB922 = 30721, OB922V2 = 30722
     }
     public enum BasicAudiometerType
@@ -338,13 +338,13 @@ namespace BriteMex.Plugin.Aud
     {
         LeftRight,
         RightLeft,
-        // aud-ui2: names the tone views and panels (430) use. BothEars is the right ear drawn on
+        // names the tone views and panels (430) use. BothEars is the right ear drawn on
         // the left (as EnumUtil.Bool2BinauralMode gives for looking the patient in the eye),
         // LookAtTheLeftPatientsEye the left ear on the left; Independent is the panels' own mode.
         BothEars = RightLeft,
         LookAtTheLeftPatientsEye = LeftRight,
         Independent = 22528,
-        // aud-433: the mode 433's audiometer panel reports (different signals in each ear); no counterpart
+        // the mode 433's audiometer panel reports (different signals in each ear); no counterpart
         DichoticBinaural = 22621
     }
     [TypeConverter(typeof(LocalEnumTypeConverter))]
@@ -354,9 +354,9 @@ namespace BriteMex.Plugin.Aud
         Forehead,
         // names of the version 424 uses: its first bone conductor is the mastoid one
         Tone_100 = Mastoid,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         ForeHead = Forehead,
-        // aud-remote: name the remote audiometer (402) uses: the right bone conductor is BC2, the forehead one
+        // name the remote audiometer (402) uses: the right bone conductor is BC2, the forehead one
         Right = Forehead
     };
 
@@ -365,7 +365,7 @@ namespace BriteMex.Plugin.Aud
         And,
         Or,
         ExclusiveOr,
-        // aud-433s: name 433's boolean input converter uses
+        // name 433's boolean input converter uses
         Xor = ExclusiveOr
     }
     public enum BoxType
@@ -373,7 +373,7 @@ namespace BriteMex.Plugin.Aud
         A,
         B,
         C,
-        // aud-432: names 430's view boxes use. BoxA/BoxB/BoxC are the three layout sizes the tone
+        // names 430's view boxes use. BoxA/BoxB/BoxC are the three layout sizes the tone
         // box container counts; the other box kinds have no counterpart (UserViewBox.CompareTo sorts
         // boxes by this value, so these come after the layout sizes, in this order).
         BoxA = A, BoxB = B, BoxC = C,
@@ -384,9 +384,9 @@ namespace BriteMex.Plugin.Aud
     {
         Speech,
         SpeechWeightedNoise,
-        // aud-432b: names 432's portable speech calibration uses (other version): its two free-field calibrations, the file signal and the speech-shaped noise
+        // names 432's portable speech calibration uses (other version): its two free-field calibrations, the file signal and the speech-shaped noise
         NrsCal = Speech, SsnCal = SpeechWeightedNoise,
-        // aud-433s: names 433's portable speech calibration uses (the speech signal, the speech weighted noise)
+        // names 433's portable speech calibration uses (the speech signal, the speech weighted noise)
         Signal = Speech, Weightned_Noise = SpeechWeightedNoise
     }
     /// <summary>
@@ -420,7 +420,7 @@ namespace BriteMex.Plugin.Aud
         FreeFieldOutput1,
         FreeFieldOutput2,
         FreeFieldOutput3,
-        // aud-ui: names the audio device (421) uses
+        // names the audio device (421) uses
         HearingAidTest = 20480,
     }
 
@@ -431,7 +431,7 @@ namespace BriteMex.Plugin.Aud
         FixedFrequencyPulsed,
         // names the configuration defaults use
         Pulsed = FixedFrequencyPulsed,
-        // aud-433: name 433's Bekesy test options use
+        // name 433's Bekesy test options use
         Steady = FixedFrequencySteady
     };
 
@@ -456,28 +456,28 @@ namespace BriteMex.Plugin.Aud
         Octave = Standard, AltRes = LowStandard,
         // names of the version 424 uses
         TenHz = 12288,
-        // aud-logic: names 423 uses (other version): loudness scaling's frequencies (Char) are the low standard ones
+        // names 423 uses (other version): loudness scaling's frequencies (Char) are the low standard ones
         // its settings step through, the Bekesy fixed-interval snap (Coarse) the standard ones, the Bekesy sweep
         // (OneHundredth, a step each 2.5 s) the finest octave steps (1 Hz steps would hardly move)
         Char = LowStandard, Coarse = Standard, OneHundredth = Oct48th,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         FrequencyResolution1kHz = 20480,
-        // aud-ui: names the Itera/Xeta driver (418) uses
+        // names the Itera/Xeta driver (418) uses
         Interpolated = 20481,
-        // aud-ui: names the audio device (421) uses
+        // names the audio device (421) uses
         DiscreteSweepIn1and3rdA = 20482,
         DiscreteSweepInand4pA = 20483,
         and4pA = 20484,
-        // aud-ui: names 432 uses
+        // names 432 uses
         STANDARD = Standard, _1_OCTAVE_PLUS_6 = Oct6th, _1_OCTAVE_PLUS_12 = Oct12th, _1_OCTAVE_PLUS_24 = Oct24th, _1_OCTAVE_PLUS_48 = Oct48th, _1_HZ = Hertz,
-        // aud-432: names 430's tone and special-test menus use for the resolution items (standard, 1/6 ... 1/48
+        // names 430's tone and special-test menus use for the resolution items (standard, 1/6 ... 1/48
         // octave, 1 Hz); the two standard variants that check the standard item have no counterpart
         StandardFrequencies = Standard, Octave6Frequencies = Oct6th, Octave12Frequencies = Oct12th, Octave24Frequencies = Oct24th, Octave48Frequencies = Oct48th, OneHzFrequencies = Hertz,
         Octave6 = Oct6th, Octave12 = Oct12th, Octave24 = Oct24th, Octave48 = Oct48th, SdlResolution1Hz = Hertz,
         StandardFrequenciesWithMelody = 28672, StandardExtra = 28673,
-        // aud-433: the resolution 433's Bekesy sweep sets to place a clicked frequency freely (1 Hz steps)
+        // the resolution 433's Bekesy sweep sets to place a clicked frequency freely (1 Hz steps)
         Free = Hertz,
-        // aud-430: the finest octave resolution 430's tinnitus octave buttons step down to
+        // the finest octave resolution 430's tinnitus octave buttons step down to
         Oct = Oct48th
     }
 
@@ -485,11 +485,11 @@ namespace BriteMex.Plugin.Aud
     {
         SpeakerOutput,
         Lineout,
-        // aud-ui: names the audio device (421) uses. They were new codes (20480/20481), so the configured
+        // names the audio device (421) uses. They were new codes (20480/20481), so the configured
         // output (Lineout or SpeakerOutput) never matched them and 421 routed to neither; now aliases.
         LineOut = Lineout,
         Speaker = SpeakerOutput,
-        // aud-433s: names 433's portable speech calibration uses (speaker 1 is the speaker output)
+        // names 433's portable speech calibration uses (speaker 1 is the speaker output)
         LineOutput = Lineout, Speaker_Nr_1 = SpeakerOutput
     }
 }

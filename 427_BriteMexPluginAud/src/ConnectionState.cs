@@ -10,14 +10,14 @@ namespace BriteMex.Plugin.Aud
         Connected,
         Connecting,
         Initialized,
-        // aud-ui: names the audio device (421) uses
+        // names the audio device (421) uses
         NoConnection = Disconnected,
         NotConnected = Disconnected,
-        // aud-plugin: names 432 uses (other version) (ConnectCommand: Busy while connecting, Idle when the connect is given up)
+        // names 432 uses (other version) (ConnectCommand: Busy while connecting, Idle when the connect is given up)
         CONNECTED = Connected, Online = Connected, Offline = Disconnected, Busy = Connecting, Idle = Disconnected,
-        // aud-432: names 430's boxes enable their buttons on (the audiometer is connected)
+        // names 430's boxes enable their buttons on (the audiometer is connected)
         PortOpened = Connected, OK = Connected, Active = Connected,
-        // aud-432b: name 430's tone view uses (other version)
+        // name 430's tone view uses (other version)
         DISCONNECTED = Disconnected
     }
 }

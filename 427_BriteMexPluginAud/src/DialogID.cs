@@ -8,13 +8,13 @@ namespace BriteMex.Plugin.Aud
     public enum DialogID
     {
         TestSelector,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Masker = 12288,
-        // aud-ui: name 432 uses for "no dialog"
+        // name 432 uses for "no dialog"
         Undefined = 28672,
-        // aud-432: the warm-up dialog 430's menus open (no counterpart)
+        // the warm-up dialog 430's menus open (no counterpart)
         WarmUp = 28673,
-        // aud-433s2: names 433's panels use (other version): the test selector dialog; the easy panel and tone test selection dialogs have no counterpart
+        // names 433's panels use (other version): the test selector dialog; the easy panel and tone test selection dialogs have no counterpart
         TestSelectorDialog = TestSelector, EasyPanel = 22728, ToneTestSelection = 22729
     }
 }

@@ -37,16 +37,16 @@ namespace BriteMex.Plugin.Aud
         Short = TimerOn,
         // names the demo and manual devices use
         Words = TimerOn, CUVA = 3,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         OnePresentation = 20480,
-        // aud-ui: names the Itera/Xeta driver (418) uses
+        // names the Itera/Xeta driver (418) uses
         RandomSelect = 20481,
         Rehabilitation = 20482,
-        // aud-432b: names 432 uses (other version), no counterpart
+        // names 432 uses (other version), no counterpart
         FixedSpeech = 28672,
-        // aud-433s2: name 433's score control uses (other version): no counterpart
+        // name 433's score control uses (other version): no counterpart
         None = 22734,
-        // aud-432: name 432's speech defaults use for random word selection
+        // name 432's speech defaults use for random word selection
         Random = RandomSelect
     }
 
@@ -64,9 +64,9 @@ namespace BriteMex.Plugin.Aud
         Points = 2,
         // names of the version 424 uses
         Items = WordScoring, Phonemes = PhonemeScoring,
-        // aud-433s: names 433's speech player and score controls use for the two counting modes
+        // names 433's speech player and score controls use for the two counting modes
         ModeScores = WordScoring, ModePhonemes = PhonemeScoring, Word = WordScoring, Phoneme = PhonemeScoring,
-        // aud-433s2: name 433's speech player uses (other version): no counterpart
+        // name 433's speech player uses (other version): no counterpart
         NumberOfKnownPhonemes = 22735
     }
 
@@ -88,14 +88,14 @@ namespace BriteMex.Plugin.Aud
         Points = 3,
         // names of the version 424 uses
         FromIncorrectResponses = 12288, FromWordList = 12289,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         WithoutWords = 20480,
-        // aud-ui: names the Itera/Xeta driver (418) uses
+        // names the Itera/Xeta driver (418) uses
         Ascending = 20481,
         OnlyWord = 20482,
-        // aud-433s: names 433's score counting uses: what the user marks (the wrong words, the correct words) or a number
+        // names 433's score counting uses: what the user marks (the wrong words, the correct words) or a number
         Wrong = IncorrectsOnly, Correct = CorrectsOnly, Number = Points,
-        // aud-432: the custom counter mode 432's speech panel checks (other version), no counterpart
+        // the custom counter mode 432's speech panel checks (other version), no counterpart
         Custom = 30720
     }
 
@@ -110,11 +110,11 @@ namespace BriteMex.Plugin.Aud
         PlayEntireWordList,
         // names the demo and manual devices use
         Continuous = PlayEntireWordList, Auto = PlaySingleWord,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Normal = 12288,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         Off = 20480,
-        // aud-ui: names the Itera/Xeta driver (418) uses
+        // names the Itera/Xeta driver (418) uses
         OnlyOnce = PlaySingleWord,
         Unknown = 20481,
     }

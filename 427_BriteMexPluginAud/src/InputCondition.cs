@@ -7,7 +7,7 @@ namespace BriteMex.Plugin.Aud
         Live,
         /// <summary>Prerecorded.</summary>
         PreRecorded,
-        // aud-432: the tone input 432's input condition command checks (other version), no counterpart
+        // the tone input 432's input condition command checks (other version), no counterpart
         Tone = 30720
     }
 }

@@ -16,11 +16,11 @@ namespace BriteMex.Plugin.Aud
         UpperArmStandard = Binaural,
         // names of the version 424 uses
         TDH = 12288, Tubal_IP30 = 12289,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Stereo = 12290,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         Mono = Monaural,
-        // aud-ui: names the Itera/Xeta driver (418) uses
+        // names the Itera/Xeta driver (418) uses
         Insert = 20480,
         MonoInsert = 20481,
     }

@@ -17,7 +17,7 @@ namespace BriteMex.Plugin.Aud
         /// Masking/speech masking is applied binaurally, that is, ipsilaterally AND contralaterally
         /// </summary>
         Binaural,
-        // aud-433s: names 433's pediatric view uses
+        // names 433's pediatric view uses
         Ipsilateral = Ipsi, ContraLateral = Contra
     }
 }

@@ -7,7 +7,7 @@ namespace BriteMex.Plugin.Aud
         Fixed,
         /// <summary>Relative.</summary>
         Relative,
-        // aud-432b: names 432 uses (other version): the level given with the change (not a relative step)
+        // names 432 uses (other version): the level given with the change (not a relative step)
         Specified = Fixed
     }
 }

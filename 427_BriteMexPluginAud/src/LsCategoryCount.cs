@@ -13,7 +13,7 @@ namespace BriteMex.Plugin.Aud
         Eleven,
         // names the configuration defaults use
         Ten = Eleven,
-        // aud-433: names the loudness-scaling responder (433) uses. LS50 and Eleven7x1 are the
+        // names the loudness-scaling responder (433) uses. LS50 and Eleven7x1 are the
         // 11-button layout, Seven9x1 the 7-button one; Three (the responder's first count, before a
         // test sets its own) has no counterpart.
         LS50 = Eleven,

@@ -18,7 +18,7 @@ namespace BriteMex.Plugin.Aud
         White = WN,
         // names the tone settings use
         Narrowband = NBN, Speechspectrum = SN, WhiteNoise = WN,
-        // aud-433: names 433's tone stimulus settings use
+        // names 433's tone stimulus settings use
         NbmOctave = NBN, Wn = WN, Ten = TEN,
         SpeechNoise = SN, GWN = WN
     }

@@ -90,10 +90,10 @@ namespace BriteMex.Plugin.Aud
         /// MS: "Frequency- Repeated"
         /// </summary>
         FrequencyDownRepeated,
-        // aud-logic: names 423 uses (other version); Idle (the Bekesy test's stop) and Off (the VRA's stop) switch the stimulus off,
+        // names 423 uses (other version); Idle (the Bekesy test's stop) and Off (the VRA's stop) switch the stimulus off,
         // the ACP's manual frequency keys (first press and held) step the tone frequency
         Idle = StimulusOffCh1, ManualFreqChangeFirstDown_Frequency = ToneFreqStepDown, ManualFreqChangeFirstUp_Frequency = ToneFreqStepUp, ManualFreqChangeRepeatDown_Frequency = ToneFreqStepDown, ManualFreqChangeRepeatUp_Frequency = ToneFreqStepUp, Off = StimulusOffCh1,
-        // aud-ui: names the audio device (421) uses
+        // names the audio device (421) uses
         ABLBDone = 20480,
         ABLBInit = 20481,
         ABLBInverse = 20482,
@@ -122,30 +122,30 @@ namespace BriteMex.Plugin.Aud
         // the tone frequency step is "Frequency-"/"Frequency+" (433's loudness scaling panel sends those)
         ToneFreqStepDown = FrequencyDown,
         ToneFreqStepUp = FrequencyUp,
-        // aud-plugin: names 410 uses (other version): the interrupter keys switch the tone (AltGr) on the stimulus channel
+        // names 410 uses (other version): the interrupter keys switch the tone (AltGr) on the stimulus channel
         // and the noise (Space) on the other one
         EarState = 28672, SwToneOff = StimulusOffCh1, SwWarbleToneOff = StimulusOffCh1, SwNoiseOff = StimulusOffCh2, SwNoiseMaskingOff = StimulusOffCh2,
-        // aud-ui: names 432 sends (1 dB level steps per channel, the DLI arrow keys: in a running DLI test they step the
+        // names 432 sends (1 dB level steps per channel, the DLI arrow keys: in a running DLI test they step the
         // modulation size, the word-list presenter)
         Increase1dBChannel1Intensity = 28677, Decrease1dBChannel1Intensity = 28678, Increase1dBChannel2Intensity = 28679, Decrease1dBChannel2Intensity = 28680, StimulusRightUp = ModSizeStepUpDLI, StimulusLeftDown = ModeSizeStepDownDLI, WordListPresenter = 28683,
-        // aud-432: the interrupter keys' switch-on counterparts of SwToneOff/SwWarbleToneOff/SwNoiseOff/SwNoiseMaskingOff (410 KeyDownHandler)
+        // the interrupter keys' switch-on counterparts of SwToneOff/SwWarbleToneOff/SwNoiseOff/SwNoiseMaskingOff (410 KeyDownHandler)
         SwToneOn = StimulusOnCh1, SwWarbleToneOn = StimulusOnCh1, SwNoiseOn = StimulusOnCh2, SwNoiseMaskingOn = StimulusOnCh2,
-        // aud-432: 430's tone view buttons and spinners, under the changes the audio device (421) carries out: "1"
+        // 430's tone view buttons and spinners, under the changes the audio device (421) carries out: "1"
         // is the stimulus channel and "2" the other one (as in LevelUp1/StimulusOnCh1), the single stimulate
         // button is the stimulus channel; the frequency spinner's small step is the tone frequency step
         StimulationOn = StimulusOnCh1, StimulationOff = StimulusOffCh1, StimulationOn1 = StimulusOnCh1, StimulationOff1 = StimulusOffCh1,
         StimulationOn2 = StimulusOnCh2, StimulationOff2 = StimulusOffCh2,
         StimulationIncreaseLevel1 = LevelUp1, StimulationDecreaseLevel1 = LevelDown1, StimulationIncreaseLevel2 = LevelUp2, StimulationDecreaseLevel2 = LevelDown2,
         FrequencyIncreaseStepSize = ToneFreqStepUp, FrequencyDecreaseStepSize = ToneFreqStepDown,
-        // aud-433q: 433's QuickSIN view switches the audiometer to QuickSIN playing at a test's start (no counterpart;
+        // 433's QuickSIN view switches the audiometer to QuickSIN playing at a test's start (no counterpart;
         // like WordListPresenter, the audio device (421) passes it by)
         QuickSin = 22800,
-        // aud-433s: 433's loudness scaling panel and pediatric view, under the same changes: the present button
+        // 433's loudness scaling panel and pediatric view, under the same changes: the present button
         // pressed/released is the stimulus on/off, the level buttons the stimulus level, the frequency buttons the
         // tone frequency step
         PresentDown = StimulusOnCh1, PresentUp = StimulusOffCh1, StimLevelUp = LevelUp1, StimLevelDown = LevelDown1,
         Freq1Increment = ToneFreqStepUp, Freq1Decrement = ToneFreqStepDown,
-        // aud-430: 430's special-test panels and views, under the same changes: the stimulus and masking level
+        // 430's special-test panels and views, under the same changes: the stimulus and masking level
         // buttons (ANL: speech and noise) are the stimulus and other channel's level, the stimulate button (silence
         // mode, DLI/MLD press and release) the stimulus on/off, the frequency spinners (held or not) the tone
         // frequency step, the Bekesy frequency buttons the sweep frequency step

@@ -23,27 +23,27 @@ namespace BriteMex.Plugin.Aud
         IDLE = Stop, Off = Stop, PLAYING = Run,
         // names of the version 424 uses
         Continuous = 12288, Idle = 12289,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Play = 12290, Pretone = 12291, Testing = 12292,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         Finished = 20480,
         PresentingPreviousData = 20481,
-        // aud-ui: names the Itera/Xeta driver (418) uses
+        // names the Itera/Xeta driver (418) uses
         NotInitialized = 20482,
-        // aud-ui: names the audio device (421) uses
+        // names the audio device (421) uses
         Start = 20483,
-        // aud-ui: names 432 uses: Playing as the demo devices' PLAYING; the QuickSIN and survey states (other version)
+        // names 432 uses: Playing as the demo devices' PLAYING; the QuickSIN and survey states (other version)
         Playing = Run, QuickSinMuted = 28672, QuickSinPaused = 28673, Surveying = 28674,
-        // aud-432: names 432's control panel, DLI and lip-read processes use (Inactive clears TestRunning, as Stop)
+        // names 432's control panel, DLI and lip-read processes use (Inactive clears TestRunning, as Stop)
         Inactive = Stop, Paused = Pause, Running = Run,
-        // aud-432: the state 430's SISI player starts a measurement with (its stop sends Idle)
+        // the state 430's SISI player starts a measurement with (its stop sends Idle)
         Measure = Run,
         // aud-433s, aud-433q: name 433's views use for the stopped state
         Stopped = Stop,
-        // aud-433s: name 433's views use for the stopped state; the lip-reading view's states: Closed (no test
+        // name 433's views use for the stopped state; the lip-reading view's states: Closed (no test
         // underway, the state it starts in) and Setting (a test underway between two sentences, as a pause)
         Closed = Stop, Setting = Pause,
-        // aud-430: the DLI timer's states: stimulus and recording (running), recording only (paused)
+        // the DLI timer's states: stimulus and recording (running), recording only (paused)
         StimulusAndRecord = Run, OnlyRecord = Pause
     }
 }

@@ -13,9 +13,9 @@ namespace BriteMex.Plugin.Aud
         Graphical,
         // names the configuration defaults use
         GraphView = Graphical,
-        // aud-433s2: name 433 uses (other version): no counterpart
+        // name 433 uses (other version): no counterpart
         Tested = 22737,
-        // aud-remote: name the remote audiometer (402) uses: no counterpart
+        // name the remote audiometer (402) uses: no counterpart
         Accumulative = 22760
     }
 }

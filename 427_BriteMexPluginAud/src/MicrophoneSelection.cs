@@ -15,11 +15,11 @@ namespace BriteMex.Plugin.Aud
         ActivePatient = Table,
         // names of the version 424 uses: the desktop microphone is the table one
         Desktop = Table,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Faster = 12289, Slower = 12290,
-        // aud-433: names 433's monitor levels use
+        // names 433's monitor levels use
         HeadsetMicrophone = Headset, DesktopMicrophone = Desktop,
-        // aud-432b: names 432 uses (other version): the headset microphone switched on, as its caller says
+        // names 432 uses (other version): the headset microphone switched on, as its caller says
         MicrophoneOn = Headset
     };
 }

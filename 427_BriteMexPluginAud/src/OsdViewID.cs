@@ -34,9 +34,9 @@ namespace BriteMex.Plugin.Aud
         /// Mic Level
         /// </summary>
         MicLevel,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         HL_Left = 12288, HL_Right = 12289, Mic = 12290, PC = 12291, Routing = 12292,
-        // aud-plugin: names 432 uses (other version)
+        // names 432 uses (other version)
         Undefined = None, Monitor0 = MonitorChannel1, Monitor1 = MonitorChannel2, MicrophoneSensitivity = MicLevel
     };
 

@@ -10,9 +10,9 @@ namespace BriteMex.Plugin.Aud
         Degree_0,
         Degree_45,
         Degree_90,
-        // aud-432b: names 432 uses (other version) for the portable speech RETSPL table (keys of one dictionary, so distinct), no counterpart
+        // names 432 uses (other version) for the portable speech RETSPL table (keys of one dictionary, so distinct), no counterpart
         Adult = 28672, Child = 28673, Infant = 28674,
-        // aud-433s: names 433's multi-speaker panel uses
+        // names 433's multi-speaker panel uses
         Degree0 = Degree_0, Degree45 = Degree_45, Degree90 = Degree_90
     }
 }

@@ -17,11 +17,11 @@ namespace BriteMex.Plugin.Aud
         Dual,
         // names the configuration defaults use
         ResponderPushButton = Single,
-        // aud-432: name 430's tone panel uses
+        // name 430's tone panel uses
         PushButton = Single,
-        // aud-432: no responder (one gradient for any response) and the DLI panel's dynamic response; no counterpart
+        // no responder (one gradient for any response) and the DLI panel's dynamic response; no counterpart
         Off = 28672, DynamicResponse = 28673,
-        // aud-433: no responder in use (433's patient-response gradient), as Off
+        // no responder in use (433's patient-response gradient), as Off
         Disabled = Off
     };
 

@@ -11,11 +11,11 @@ namespace BriteMex.Plugin.Aud
         Positive,
         Negative,
         Uncertain,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         DeletePoint = 12288, StorePresentatedNoResponse = 12289, StorePresentatedResponse = 12290,
-        // aud-433s2: names 433's pediatric player buttons use (other version): heard, maybe heard, not heard
+        // names 433's pediatric player buttons use (other version): heard, maybe heard, not heard
         Heard = Positive, MaybeHeard = Uncertain, NotHeard = Negative,
-        // modules-287: names the audiometry external reporting (287) uses (other version)
+        // names the audiometry external reporting (287) uses (other version)
         rtAccepted = Positive, rtRejected = Negative, rtPostponed = Uncertain
     }
 }

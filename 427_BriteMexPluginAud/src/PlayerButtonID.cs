@@ -74,9 +74,9 @@ namespace BriteMex.Plugin.Aud
         Eight,
         Nine,
         UpdateScore,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Abort = 12288, NextStimulus = 12289, PrevWord = 12290,
-        // aud-432: 430's SISI player and word list (Start is Play); the counter-up button adds a hit, which 432's
+        // 430's SISI player and word list (Start is Play); the counter-up button adds a hit, which 432's
         // SISI score command handles as Playback5; the others have no counterpart
         Start = Play, CounterUp = 28672, Playback5 = CounterUp, CounterReset = 28673, Pause = 28674,
         LevelLimitsActiveSymbol = 28675, WordListForLiveVoice = 28676

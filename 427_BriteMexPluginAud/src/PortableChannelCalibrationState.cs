@@ -11,7 +11,7 @@ namespace BriteMex.Plugin.Aud
         Expired,
         /// <summary>One of the channels has been muted.</summary>
         Muted,
-        // aud-433s: names 433's portable speech calibration uses: a good (successful) calibration is Valid, an
+        // names 433's portable speech calibration uses: a good (successful) calibration is Valid, an
         // expired one Expired, none or unknown Undefined; a failed calibration has no counterpart
         GoodCalibration = Valid, Success = Valid, ExpiredCalibration = Expired, NoCalibration = Undefined, Unknown = Undefined,
         Failure = 22638

@@ -27,11 +27,11 @@ namespace BriteMex.Plugin.Aud
         QUICK_SIN_HIGH_FREQUENCY_EMPHASIS_LOW_PASS = HFELP, QUICK_SIN_PRACTICE = Practice,
         // names of the version 424 uses
         SNRInQuietBabble = 12288, SNRInQuietWN = 12289,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         QuickSIN = 12290, SplitListQuickSINLowPredictability = 12291,
-        // aud-432b: names 432 uses (other version) (AZBio), no counterpart
+        // names 432 uses (other version) (AZBio), no counterpart
         MultiTalkerLeft = 28672, MultiTalkerRight = 28673,
-        // modules-287: names the audiometry external reporting (287) uses (other version): no counterpart
+        // names the audiometry external reporting (287) uses (other version): no counterpart
         TargetMale_SnrOneToFive_Online = 45056, TargetMale_SnrFiveToZero_Online = 45057, TargetMale_SnrZeroToM5_Online = 45058, TargetMale_SnrOneToFive_Offline = 45059, TargetMale_SnrFiveToZero_Offline = 45060, TargetMale_SnrZeroToM5_Offline = 45061
     }
 }

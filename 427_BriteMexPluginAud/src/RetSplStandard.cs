@@ -24,14 +24,14 @@ namespace BriteMex.Plugin.Aud
         Custom,
         // names the demo and manual devices use
         TransSpeciTrueRetspl = 3,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         Ansi = ANSI,
         Iec = IEC,
         Japan = 20480,
-        // aud-ui: names the audio device (421) uses
+        // names the audio device (421) uses
         Ansi3006 = ANSI,
         Ieee389 = 20482,
-        // aud-432b: names 432 uses (other version) for the portable speech RETSPL table, no counterpart
+        // names 432 uses (other version) for the portable speech RETSPL table, no counterpart
         NotSet = 28672, RetSplHeadSet = 28673, RetSplSpeakerStand = 28674
     }
 }

@@ -15,9 +15,9 @@ namespace BriteMex.Plugin.Aud
         ShowNotRecognisedScore,
         // names the configuration defaults use
         Percentage = ShowRecognisedScore,
-        // aud-plugin: names 432 uses (other version)
+        // names 432 uses (other version)
         Percent = Percentage,
-        // aud-431: name 431's speech score uses for the not-recognised score
+        // name 431's speech score uses for the not-recognised score
         Misses = ShowNotRecognisedScore
     }
 }

@@ -21,13 +21,13 @@ namespace BriteMex.Plugin.Aud
         IgnoreSNR = Off,
 		// name 235's unit-test factory uses
 		SNR_Speech_Noise = 3,
-        // aud-ui: names the Itera/Xeta driver (418) uses
+        // names the Itera/Xeta driver (418) uses
         Database = 20480,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         DOWN = 12288, NoNoise = 12289, UP = 12290,
-        // aud-433s2: names 433's speech tables and views use (other version): in quiet is no SNR; the others have no counterpart
+        // names 433's speech tables and views use (other version): in quiet is no SNR; the others have no counterpart
         Quiet = Off, Constant = 22717, Averaged = 22718, SRT = 22719, TextAudiometry = 22720,
-        // aud-431: names 431's speech print objects use for no SNR
+        // names 431's speech print objects use for no SNR
         None = Off, NonSnr = Off
     }
 }

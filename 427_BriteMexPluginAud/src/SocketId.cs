@@ -42,7 +42,7 @@ namespace BriteMex.Plugin.Aud
         FFSpeaker4      = 12,
 
         FFSpeaker5      = 13,
-        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        // names the Sparc/Dragonfly driver (420) uses
         NoiseBam = 20480,
         PortableSpeech = 14,
         PortableSpeechNbn = 15,
@@ -50,11 +50,11 @@ namespace BriteMex.Plugin.Aud
         ReceptorMastoid = 20484,
         Stimulus = 20485,
         TalkforwardDm = 20486,
-        // aud-ui: names the audio device (421) uses
+        // names the audio device (421) uses
         Undefined = 0,
         eCalibratedLineOutput = 16,
         eFieldCalibratedSpeakerPhones = 17,
-        // aud-logic: socket numbers the Alligator uploader (411) uses
+        // socket numbers the Alligator uploader (411) uses
         P1 = ACHFPhoneLeft, P2 = ACLFPhoneLeft, P3 = ACInsertLeft, P4 = ACHFPhoneRight, P5 = ACLFPhoneRight, P6 = ACInsertRight, P7 = BCMastoid, P8 = BCForehead,
     };
 }

@@ -28,17 +28,17 @@ namespace BriteMex.Plugin.Aud
         Cd_Track1 = AudioCD, Cd_Track2 = AudioCD, File_OneChannel = File,
         // names of the version 424 uses: the audio CD (433's speech player's track choice)
         Cd = AudioCD,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Extern = 12289, Signal = 12290,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         AudioCd = AudioCD,
-        // aud-ui: names 432 uses for members this enum has
+        // names 432 uses for members this enum has
         CD = AudioCD, FILE = File, LINEIN = LineIn,
-        // aud-432b: names 432 uses (other version), no counterpart
+        // names 432 uses (other version), no counterpart
         Internal = 28672,
-        // aud-433s2: names 433's speech player uses (other version): no counterpart
+        // names 433's speech player uses (other version): no counterpart
         HeadPhone = 22730, LiveSpeech = 22731,
-        // aud-430: names 430's monitor form uses for the CD, sound file and line-in sources
+        // names 430's monitor form uses for the CD, sound file and line-in sources
         CDIMPORTSFS = AudioCD, WAV = File, LINEINSFS = LineIn
     }
 }

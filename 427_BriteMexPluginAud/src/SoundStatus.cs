@@ -26,9 +26,9 @@ namespace BriteMex.Plugin.Aud
         SoundOnSisiHigh,
         // names the demo and manual devices use
         Off = SoundOff, On = SoundOn, OnWaitingForFreeFieldReflexTestResult = 6,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         MaskerOn = 12288, SoundStopped = 12289, StimAndMaskerOn = 12290, StimOn = 12291,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         Muted = SoundMutedSignOn,
         NotAvailable = SoundMutedSignOff,
         AmModulated = 20480,
@@ -36,16 +36,16 @@ namespace BriteMex.Plugin.Aud
         Error = 20482,
         SisiIncremented = SoundOnSisiHigh,
         SisiMaxIncrements = 20483,
-        // aud-ui: name 432 uses (no audiometer to give a status)
+        // name 432 uses (no audiometer to give a status)
         Offline = 28672,
-        // aud-432: names 430's audiometer panel uses: Silent (no stimulus), presenting stimulus or
+        // names 430's audiometer panel uses: Silent (no stimulus), presenting stimulus or
         // masking, the SISI increment (StimulusImpulse); the patient response and the level warning
         // have no counterpart
         Silent = SoundOff, PresentingStimulus = SoundOn, PresentingMasking = MaskerOn, StimulusImpulse = SoundOnSisiHigh,
         PatientResponse = 28673, SoundWarning = 28674,
-        // aud-433s: name 433's loudness scaling panel uses for a sounding stimulus
+        // name 433's loudness scaling panel uses for a sounding stimulus
         Sounding = SoundOn,
-        // aud-remote: name the remote audiometer (402) uses
+        // name the remote audiometer (402) uses
         None = SoundOff
     }
 }

@@ -20,7 +20,7 @@ namespace BriteMex.Plugin.Aud
         Socket5 = 0x10,
         // names the configuration uses
         Speaker1 = FrontLeft, Speaker2 = FrontRight, Speaker3 = Socket3,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         Speaker4 = Socket4,
         Speaker5 = Socket5,
         Spkr1 = FrontLeft,
@@ -28,7 +28,7 @@ namespace BriteMex.Plugin.Aud
         Spkr3 = Socket3,
         Spkr4 = Socket4,
         Spkr5 = Socket5,
-        // aud-433s: the speaker numbers 433's multi-speaker panel uses
+        // the speaker numbers 433's multi-speaker panel uses
         Sp1 = FrontLeft, Sp2 = FrontRight, Sp3 = Socket3, Sp4 = Socket4, Sp5 = Socket5
     };
 

@@ -17,9 +17,9 @@ namespace BriteMex.Plugin.Aud
 
         /// <summary>Player opened file changed</summary>
         PlayerOpenFileChange,
-        // aud-ui: names 432 dispatches on (the player button and open-file commands)
+        // names 432 dispatches on (the player button and open-file commands)
         PlayerCommand = PlayerButton, OpenFile = PlayerOpenFileChange,
-        // aud-433s2: name 433's speech player uses (other version): no counterpart
+        // name 433's speech player uses (other version): no counterpart
         SetMaterial = 22736
     }
 }

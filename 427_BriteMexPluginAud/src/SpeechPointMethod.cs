@@ -14,12 +14,12 @@ namespace BriteMex.Plugin.Aud
         Hint = Spin,
         // names the configuration defaults use
         SPIQ = Spiq,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Madison = 12288, RightESideOnly = 12289, TenPercentGuide = 12290,
-        // aud-433s: names 433's speech views use: the score by presentation level (the audiogram), by SNR
+        // names 433's speech views use: the score by presentation level (the audiogram), by SNR
         // (SPIN, in noise) and with no noise (SPIQ, in quiet)
         presented = Standard, snr = Spin, none = Spiq,
-        // aud-433s2: names 433's speech graph labels use (other version): no counterpart
+        // names 433's speech graph labels use (other version): no counterpart
         Quick = 22732, Narrow = 22733
     }
 }

@@ -18,13 +18,13 @@ namespace BriteMex.Plugin.Aud
         Default = SourceA,
         // names the configuration defaults use
         Internal = SourceA,
-        // aud-logic: names 423 uses (other version): the default source every test but speech resets to
+        // names 423 uses (other version): the default source every test but speech resets to
         Lou1 = SourceA,
-        // aud-433: names 433's speech test input uses
+        // names 433's speech test input uses
         A = SourceA, B = SourceB,
-        // aud-432b: names 432 uses (other version): the word list channels of a speech file, no counterpart
+        // names 432 uses (other version): the word list channels of a speech file, no counterpart
         WordListChannel1 = 28672, WordListChannel2 = 28673,
-        // aud-432: the main CD input 432's speech defaults select (the first source)
+        // the main CD input 432's speech defaults select (the first source)
         MainCd = SourceA
     };
 }

@@ -20,9 +20,9 @@ namespace BriteMex.Plugin.Aud
         Ok = OK, Valid = OK, Confirmed = OK, Pass = OK,
         Deviating = Warning,
         Failed = Error, Fail = Error,
-        // aud-logic: names 423 test data uses
+        // names 423 test data uses
         NotOk = Error, Warning2 = Warning,
-        // modules-287: names the audiometry external reporting (287) uses (other version)
+        // names the audiometry external reporting (287) uses (other version)
         Undefined = Unknown
     }
 }

@@ -17,9 +17,9 @@ namespace BriteMex.Plugin.Aud
         Five = db5, Step5dB = db5, _5 = db5,
         // names of the version 424 uses
         One = 12288, Two = 12289,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         StepFiveUpTenDown = 12290, dB10 = 12291, dB2 = db2, dB5 = db5,
-        // aud-433s: names 433's step size controls use
+        // names 433's step size controls use
         OneDb = db1, TwoDb = db2, FiveDb = db5
     };
 }

@@ -34,9 +34,9 @@ namespace BriteMex.Plugin.Aud
         _10s,
         // names the configuration defaults use
         Varies = Manual,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Normal = 12288,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         Continuous = 20480,
     }
 }

@@ -8,7 +8,7 @@ namespace BriteMex.Plugin.Aud
 
         /// <summary>Masking</summary>
         Masking,
-        // aud-plugin: names 432 uses (other version)
+        // names 432 uses (other version)
         Unmasked = Stimulus, Masked = Masking
     }
 }

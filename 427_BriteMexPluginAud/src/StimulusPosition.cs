@@ -23,9 +23,9 @@ namespace BriteMex.Plugin.Aud
         RightUpperArm = FollowGraphsAndTables,
         // names the configuration uses
         Audiometer = FollowGraphsAndTables, Configuration = FixToLeft, Reverse = FixToRight,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Normal = 12288, Tonotopical = 12289,
-        // aud-433: names 433's flipping-of-controls dialog uses
+        // names 433's flipping-of-controls dialog uses
         Follow = FollowGraphsAndTables, FixedToLeft = FixToLeft, FixedToRight = FixToRight
     }
 }

@@ -1944,7 +1944,7 @@ namespace BriteMex.Plugin.Aud
             }
         }
 
-        // aud-logic: a binaural presentation over the outputs themselves, not a sound field multi-speaker one (423 speech validation)
+        // a binaural presentation over the outputs themselves, not a sound field multi-speaker one (423 speech validation)
         public static bool IsTrueBinaural(this IMeasCond measCond)
         {
             return !measCond.UseMultiSpeaker && IsBinaural(measCond);
@@ -1990,7 +1990,7 @@ namespace BriteMex.Plugin.Aud
             return true;
         }
 
-        // aud-ui: masking set up by the condition alone (059 speech symbols): the channel opposite
+        // masking set up by the condition alone (059 speech symbols): the channel opposite
         // the stimulus carries noise at any set level
         public static bool IsMaskingOn(this IMeasCond measCond)
         {

@@ -15,9 +15,9 @@ namespace BriteMex.Plugin.Aud
         MCL,
         /// <summary> UCL</summary>
         UCL,
-        // aud-432b: names 430's tone view filters the compared curves with (other version), one to one with the compare box's list (All, AC, BC, SF) and MCL/UCL
+        // names 430's tone view filters the compared curves with (other version), one to one with the compare box's list (All, AC, BC, SF) and MCL/UCL
         Both = All, AirOnly = AC, BoneOnly = BC, FreeField = SF, MclOnly = MCL, UclOnly = UCL,
-        // aud-431: names 431's tone compare legend uses
+        // names 431's tone compare legend uses
         AirConduction = AC, BoneConduction = BC, SoundField = SF, MostComfortableLevel = MCL, UnComfortableLevel = UCL
     }
 }

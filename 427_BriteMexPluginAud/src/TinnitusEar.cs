@@ -19,7 +19,7 @@ namespace BriteMex.Plugin.Aud
         /// Both Ears
         /// </summary>
         Both,
-        // aud-logic: the name 423 uses (other version) for both ears
+        // the name 423 uses (other version) for both ears
         Binaural = Both
     }
 

@@ -49,12 +49,12 @@ namespace BriteMex.Plugin.Aud
         /// InhibitionCharacteristic
         /// </summary>
         InhibitionCharacteristic,
-        // aud-logic: names 423 uses (other version); InhibChar is the inhibition characteristic (423's
+        // names 423 uses (other version); InhibChar is the inhibition characteristic (423's
         // TinnitusHelper shows the InhibChar value under it), so it is an alias, not a field of its own
         InhibChar = InhibitionCharacteristic,
-        // aud-433s: names 433's tinnitus evaluation grid uses for the same fields
+        // names 433's tinnitus evaluation grid uses for the same fields
         PitchMatch = PitchMatching, LoudnessMatch = LoudnessMatching, InhibitionCharactersitics = InhibitionCharacteristic,
-        // aud-431: names 431's report values use for the matched pitch and loudness
+        // names 431's report values use for the matched pitch and loudness
         PitchMatchingResult = PitchMatching, LoudnessMatchingResult = LoudnessMatching
     }
 }

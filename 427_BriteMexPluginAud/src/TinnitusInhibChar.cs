@@ -24,7 +24,7 @@ namespace BriteMex.Plugin.Aud
         /// Absent
         /// </summary>
         Absent,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         NoValue = 12289, NotInhibitedMasker = 12291, CompleteInhibition = Complete, NotInhibited = Absent, PartInhibition = Partial
     }
 }

@@ -24,7 +24,7 @@ namespace BriteMex.Plugin.Aud
         /// Exacerbation
         /// </summary>
         Exacerbation,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         NoValue = 12289, OnsetAndOffset = 12290, CompletelySuppressed = Complete, PartlySuppressed = Partial, Unmaskable = None
     }
 }

@@ -39,36 +39,36 @@ namespace BriteMex.Plugin.Aud
         BoneConduction = THR, ManualMeasurement = Manual,
 		// name 422 ToneMeasurements uses for the threshold curves of the masking table
 		Continuous = THR,
-        // aud-logic: names 423 uses (other version); Search is its threshold measurement
+        // names 423 uses (other version); Search is its threshold measurement
         AC = 12288, Air = 12289, BekesyManual = 12290, BekesyPT = 12291, BekesySweep = 12292, Mcl = MCL, NoMask = 12294, Normal = 12295, Pulsed = 12296, PureTone = 12297, QuickHearingCheck = 12298, Search = THR, Speech = 12300, Ucl = UCL, Uncomfortable = 12302,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         FreeField = 20480,
-        // aud-ui: names the Itera/Xeta driver (418) uses
+        // names the Itera/Xeta driver (418) uses
         ThresholdAudiometry = THR,
         LevelAudiometry = UCL,
         MaskingLevel = MCL,
-        // aud-ui: names the tone symbol provider (059) uses (codes from 22528 up)
+        // names the tone symbol provider (059) uses (codes from 22528 up)
         CSM = 22528, CSMwithUCL = 22529,
-        // aud-ui: names 432 uses for threshold, MCL and UCL
+        // names 432 uses for threshold, MCL and UCL
         AtThreshold = THR, MostComfortableLevel = MCL, UncomfortableLevel = UCL,
-        // aud-432b: names 432 uses (other version): the amplitude of stored ABR points, no counterpart
+        // names 432 uses (other version): the amplitude of stored ABR points, no counterpart
         Amplitude = 28672,
-        // aud-433s: lower-case names 433's tone panels use
+        // lower-case names 433's tone panels use
         threshold = THR, mcl = MCL, ucl = UCL,
-        // aud-432b: name 430's tone view uses (other version) for the UCL curves (shown with the UCL-only filter, taken as the UCL of the unusable area)
+        // name 430's tone view uses (other version) for the UCL curves (shown with the UCL-only filter, taken as the UCL of the unusable area)
         Loudness = UCL,
-        // aud-433s2: names 433's easy and Dragonfly panels use (other version): no counterpart
+        // names 433's easy and Dragonfly panels use (other version): no counterpart
         Sdt = 22739, SISI = 22740, FlowControl = 22741,
-        // aud-430: names 430's SISI and DLI views use: the SISI curve, the air threshold curve
+        // names 430's SISI and DLI views use: the SISI curve, the air threshold curve
         Sisi = SISI, LiminarAir = THR,
-        // aud-432: names 432's processes use (other version): the stand-alone threshold its PTA counts; the seesaw-masked
+        // names 432's processes use (other version): the stand-alone threshold its PTA counts; the seesaw-masked
         // curve of the masking assistant has no counterpart
         StandAlone = THR, SeesawMasked = 30720,
-        // aud-431: name 431's PTA/SII report values use for the threshold audiogram
+        // name 431's PTA/SII report values use for the threshold audiogram
         Audiogram = THR,
-        // aud-remote: names the remote audiometer (402) uses; discrete and continued have no counterpart
+        // names the remote audiometer (402) uses; discrete and continued have no counterpart
         Unknown = Unspecified, HTL = THR, Discrete = 22760, Continued = 22761,
-        // modules-287: names the audiometry external reporting (287) uses (other version): threshold (HL), UCL, loudness-matched MCL
+        // names the audiometry external reporting (287) uses (other version): threshold (HL), UCL, loudness-matched MCL
         Hl = THR, Ul = UCL, Lmcl = MCL
     };
 

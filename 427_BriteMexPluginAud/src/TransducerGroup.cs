@@ -35,7 +35,7 @@ namespace BriteMex.Plugin.Aud
         Air = AC, Bone = BC, Speaker = SF,
         // names of the version 424 uses
         ER3A = 12288, HDA_200 = 12289,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Noah = 12290, TP1TP2 = 12291, TP3 = 12292
     };
 
@@ -61,7 +61,7 @@ namespace BriteMex.Plugin.Aud
         /// FreeFieldSpeaker5
         /// </summary>
         SF,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Noah = 12288, TP3 = 12289
     }
 }

@@ -21,13 +21,13 @@ namespace BriteMex.Plugin.Aud
         OK,
         // names the demo and manual devices use
         Connected = OK, Ok = OK,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         PortableCalibration = 20480,
-        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        // names the Sparc/Dragonfly driver (420) uses
         TransducertypeNotCalibrated = 20481,
-        // aud-ui: names the Itera/Xeta driver (418) uses
+        // names the Itera/Xeta driver (418) uses
         NoTransducer = NotPresent,
-        // aud-ui: names the audio device (421) uses: a transducer it may use (Headset) is one that is available (OK)
+        // names the audio device (421) uses: a transducer it may use (Headset) is one that is available (OK)
         Headset = OK,
     }
 }

@@ -69,7 +69,7 @@ namespace BriteMex.Plugin.Aud
         // names of the version 424 uses: its first and second bone conductor, its phones and its two sound-field
         // speakers are the mastoid and forehead conductors, the phones and the first two speakers here
         BoneConductor100 = BCMastoid, BoneConductor200 = BCForehead, HpLt = 12290, HpRt = 12291, PhnLt = ACLFPhoneLeft, PhnRt = ACLFPhoneRight, SfSpeaker1 = FFSpeaker1, SfSpeaker1Right = 12295, SfSpeaker2 = FFSpeaker2, SfSpeaker2Right = 12297,
-        // aud-ui: names the audiometer driver (413) uses
+        // names the audiometer driver (413) uses
         Speaker500 = FFSpeaker1,
         Speaker4000 = FFSpeaker2,
         Speaker6000 = FFSpeaker3,
@@ -77,17 +77,17 @@ namespace BriteMex.Plugin.Aud
         Speaker14000 = FFSpeaker5,
         TransducerId0 = FFSpeaker1,
         TransducerId4 = FFSpeaker5,
-        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        // names the Sparc/Dragonfly driver (420) uses
         S2 = FFSpeaker2,
-        // aud-ui: names the Itera/Xeta driver (418) uses
+        // names the Itera/Xeta driver (418) uses
         AirPhone = ACLFPhoneLeft,
         RightInsert = ACInsertRight,
-        // aud-ui: names the audio device (421) uses
+        // names the audio device (421) uses
         CalibratedLineOutput = (int)SocketId.eCalibratedLineOutput,
         FieldCalibratedSpeakerPhones = (int)SocketId.eFieldCalibratedSpeakerPhones,
-        // aud-433: the extended speaker options 433's transducer settings ask for; no socket here
+        // the extended speaker options 433's transducer settings ask for; no socket here
         EXTENDED_SPEAKER_ARRAY = 22616, EXTENDED_CLOSE_FAR_SPEAKERS = 22617, EXTENDED_CLOSE_SPEAKER_ARRAY = 22618, EXTENDED_CLOSE_SPEAKER_OPTION = 22619, EXTENDED_SPEAKER_OPTION = 22620,
-        // aud-remote: names the remote audiometer (402) uses: phones, HF phones and inserts per ear, bone conductors 1 (mastoid) and 2 (forehead), the sound-field lines
+        // names the remote audiometer (402) uses: phones, HF phones and inserts per ear, bone conductors 1 (mastoid) and 2 (forehead), the sound-field lines
         Left = ACLFPhoneLeft, Right = ACLFPhoneRight, LeftHF = ACHFPhoneLeft, RightHF = ACHFPhoneRight, LeftInsert = ACInsertLeft, BC1 = BCMastoid, BC2 = BCForehead, Ff_Line_1 = FFSpeaker1, Ff_Line_2 = FFSpeaker2
     }
 }

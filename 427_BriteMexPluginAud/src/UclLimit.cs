@@ -34,7 +34,7 @@ namespace BriteMex.Plugin.Aud
         Plus30dB,
         // names the configuration defaults use
         NormalHearing = ZeroDB,
-        // aud-433: names 433's loudness-scaling stimulus control uses
+        // names 433's loudness-scaling stimulus control uses
         LagMinus30 = Minus30dB, LagMinus20 = Minus20dB, LagMinus10 = Minus10dB, LagMinus5 = Minus5dB, ZERO = ZeroDB,
         Plus5 = Plus5dB, Plus10 = Plus10dB, Plus20 = Plus20dB, Plus30 = Plus30dB
     }

@@ -28,16 +28,16 @@ namespace BriteMex.Plugin.Aud
         Delayed = Ch2,
         // names of the version 424 uses
         One = Ch1, Two = Ch2,
-        // aud-logic: names 423 uses (other version): channel 1 and 2 (also as the speakers' left and right, L and R,
+        // names 423 uses (other version): channel 1 and 2 (also as the speakers' left and right, L and R,
         // and the configured speakers Vc1 and Vc2); Npn and R4 are the talk-forward speaker; Both has no counterpart
         Both = 12290, Channel1 = Ch1, Channel2 = Ch2, L = Ch1, Npn = TalkForward, R = Ch2, R4 = TalkForward, Vc1 = Ch1, Vc2 = Ch2,
-        // aud-plugin: names 410 uses (other version): the masking channel
+        // names 410 uses (other version): the masking channel
         CarhartLeft = ChMasking,
-        // aud-ui: names 432 uses: the channel carrying the stimulus and the other one (CPCommandBase resolves them), the Bekesy X95 panel channels
+        // names 432 uses: the channel carrying the stimulus and the other one (CPCommandBase resolves them), the Bekesy X95 panel channels
         ActiveChannel = ChStimulus, AntiActiveChannel = ChMasking, Top = 28673, Bot = 28674,
-        // aud-433: the left ear is channel 1 (as Channel.Left), the name 433's manual entry uses
+        // the left ear is channel 1 (as Channel.Left), the name 433's manual entry uses
         Left = Ch1,
-        // aud-433s: other spellings 433 uses; talking over to the patient is the talk forward channel
+        // other spellings 433 uses; talking over to the patient is the talk forward channel
         ch1 = Ch1, ch2 = Ch2, talkOver = TalkForward
     }
 }

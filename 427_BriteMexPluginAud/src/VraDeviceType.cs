@@ -36,9 +36,9 @@ namespace BriteMex.Plugin.Aud
         SylviaLeftFw02, SylviaRightFw01,
         // name the pediatric configuration uses for Animatronic
         Fish = Animatronic,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         NorveriaIR7000_Generic = 12288, NorveriaIR7000_SystemBVM = 12289, NorveriaVDS1500_Generic = 12290, Otodynamics_XM5000_AdSib = 12291, Otodynamics_XM5000_Rainbow = 12292,
-        // aud-433s2: name 433 uses (other version)
+        // name 433 uses (other version)
         VDS1500 = NorveriaVDS1500
     }
 }

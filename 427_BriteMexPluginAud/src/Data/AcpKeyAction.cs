@@ -13,7 +13,7 @@ namespace BriteMex.Plugin.Aud.Data
 
         /// <summary>Key repeated</summary>
         Repeat,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Down = 12288, Up = 12289
     }
 }

@@ -16,9 +16,9 @@ namespace BriteMex.Plugin.Aud.Data
 
         /// <summary>LED group off</summary>
         GroupOff,
-        // aud-logic: names 423 uses (other version)
+        // names 423 uses (other version)
         Blink = 12288, LEDOff = 12289, SwitchOff = 12290, SwitchOn = 12291,
-        // aud-ui: names the audio device (421) uses; Flash is the flashing LED (its number goes to the keypad)
+        // names the audio device (421) uses; Flash is the flashing LED (its number goes to the keypad)
         Flash = Flashing,
         RadioOn = 20481,
     }

@@ -29,18 +29,18 @@ namespace BriteMex.Plugin.Aud.Data
 
         /// <summary>Swap Whole Curve</summary>
         SwapAllCurves,
-        // aud-ui: names the Itera/Xeta driver (418) uses
+        // names the Itera/Xeta driver (418) uses
         New = StorePoint,
-        // aud-logic: names 423 uses (other version); Store, SetDataPoint and Modify are its names for a stored and a changed point,
+        // names 423 uses (other version); Store, SetDataPoint and Modify are its names for a stored and a changed point,
         // Delete and DeleteDataPoint for a deleted one, SetMaskingThreshold for a stored masking threshold
         AddPulsedAudiogram = 12288, AddToneAudiogram = 12289, ClearHughsonWestlakeTestData = 12290, ClearOperationalData = 12291, Delete = DeletePoint, DeleteAll = 12293, DeleteData = 12294, DeleteDataPoint = DeletePoint, DeletePlotData = 12296, DeleteSpeechCurve = 12297, DeleteTestData = 12298, DeleteToneCurve = 12299, Modify = ModifyPoint, SelectMeasCond = 12301, SetDLIComment = 12302, SetDataPoint = StorePoint, SetMaskingThreshold = StoreMaskingThreshold, SetSISIComment = 12305, SpeechDataModified = 12306, Store = StorePoint, SwapCurve = 12308,
-        // aud-ui: names the audio device (421) uses; Add is its store of a point
+        // names the audio device (421) uses; Add is its store of a point
         Add = StorePoint,
         CurveDelete = DeleteCurve,
         MaskingThreshold = StoreMaskingThreshold,
-        // aud-ui: name 432 uses for the SISI/DLI comment change
+        // name 432 uses for the SISI/DLI comment change
         Comments = ChangeComment,
-        // aud-433s: names 433's speech views store with: a new speech point, and one that replaces the
+        // names 433's speech views store with: a new speech point, and one that replaces the
         // point of the measurement with the same index (as 423's SpeechDataHandler stores with StorePoint/ModifyPoint)
         Create = StorePoint, Overwrite = ModifyPoint
     }
