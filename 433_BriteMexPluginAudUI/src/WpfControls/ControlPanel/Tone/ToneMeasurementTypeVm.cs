@@ -59,8 +59,7 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone
             // settings updates leave it as it is.
             if (MeasurementSettingsHelper.NewValueToneMeasurementType(deltaMeasSettings) == true)
             {
-                ToneMeasurementType newValue = MeasurementSettingsHelper.GetValueToneMeasurementType(deltaMeasSettings);
-                this.SelectedToneMeasurementType = newValue;
+                this.SelectedToneMeasurementType = MeasurementSettingsHelper.GetValueToneMeasurementType(deltaMeasSettings);
             }
         }
 
@@ -71,9 +70,7 @@ namespace BriteMex.Plugin.Aud.UI.WpfControls.ControlPanel.Tone
         /// </summary>
         private void ToneMeasurementTypeClickedCommandExecuted(ToneMeasurementType value)
         {
-            EventArgs<CPCommandDescriptor> eventArgs = new EventArgs<CPCommandDescriptor>(new CPCommandDescriptor(CPCommandID.ToneMeasurementType, value));
-
-            RaiseCommand(eventArgs);
+            RaiseCommand(new EventArgs<CPCommandDescriptor>(new CPCommandDescriptor(CPCommandID.ToneMeasurementType, value)));
         }           
     }
 }
