@@ -7,7 +7,7 @@ using NUnit.Framework;
 namespace Aud.Tests
 {
     /// <summary>
-    /// Issue 41: the commands, keys and device types the test screens send under their other names,
+    /// The commands, keys and device types the test screens send under their other names,
     /// run as the screens' processes run them (432's AudiometerControlCommands for the active test),
     /// on the manual-entry audiometer: each now reaches the command that changes the audiometer.
     /// </summary>

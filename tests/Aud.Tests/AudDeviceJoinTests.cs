@@ -12,7 +12,7 @@ using NUnit.Framework;
 namespace Aud.Tests
 {
     /// <summary>
-    /// The audiometry screens' joins to the audiometer under other names (after issue 41): a test screen
+    /// The audiometry screens' joins to the audiometer under other names: a test screen
     /// opened (423 Config2Device), the audiometer disconnected, an option changed, the intercom, transducer and multi-speaker commands,
     /// the loudness scaling panel's and the ACP's keys, the MLD level spinners and the DLI arrows, each as
     /// its sender hands it on, on the audiometers of 417 (the manual-entry one unless said).

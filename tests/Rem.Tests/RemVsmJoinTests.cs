@@ -114,7 +114,7 @@ namespace Rem.Tests
             Assert.AreEqual(0, remDevices.Count);
         }
 
-        // Issue 50: the IMC client sets the stimulus level by the protocol's number (ic_SetSignalLevel; the handler's
+        // The IMC client sets the stimulus level by the protocol's number (ic_SetSignalLevel; the handler's
         // name for it had the level capabilities' number), and a signal's properties carry its title in an encoding
         // the IMC strings know (Windows1252, a value of its own, left the title empty and reading it threw).
         [Test]
