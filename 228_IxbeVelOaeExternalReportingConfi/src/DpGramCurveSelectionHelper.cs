@@ -20,7 +20,7 @@ namespace IxbeVel.Oae.ExternalReportingConfigurationProvider
         {
             // Only the first entry per ear is used. An ear with no entry is stored as null, and
             // both queries then return false for that ear.
-            // Mend: the plug-in's Ear (461) names its ears Left and Right (its members are
+            // The plug-in's Ear (461) names its ears Left and Right (its members are
             // iterated as the list of ears, so no other names are added to it).
             _selectedHistoricalCurves[Interface.Ear.LeftEar] = selectedHistoricalCurves.FirstOrDefault(x => x.Ear == Ear.Left);
             _selectedHistoricalCurves[Interface.Ear.RightEar] = selectedHistoricalCurves.FirstOrDefault(x => x.Ear == Ear.Right);

@@ -16,7 +16,7 @@ namespace IxbeVel.Hit.ExternalReportingDataProvider
     /// </summary>
     public static class FreeStyleDataParser
     {
-        // Mend: a free-style I/O setup holds HiTestTypes.FreeStyleInputOutput (442), not the
+        // A free-style I/O setup holds HiTestTypes.FreeStyleInputOutput (442), not the
         // standard test's InputOutput that these switches named, so its curve was never read.
         public static FreeStyleTestSet ParseFreeStyleData(HitData source,Ear ear, IDebug debug)
         {

@@ -77,7 +77,7 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         {
             switch (pointsPerOctave)
             {
-                // Mend: the plug-in's PointsPerOctave (461) names one, two and four points Fr_1, Two
+                // The plug-in's PointsPerOctave (461) names one, two and four points Fr_1, Two
                 // and Fr_4 and has no zero, quarter, half or eight; its members are listed in the
                 // DP setup's combo box, so no other names are added to it.
                 case BriteMex.Plugin.Oae.Common.Types.PointsPerOctave.Fr_1: return PointsPerOctave.One;

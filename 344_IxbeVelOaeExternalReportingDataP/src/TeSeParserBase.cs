@@ -148,7 +148,7 @@ namespace IxbeVel.Oae.ExternalReportingDataProvider
         /// </summary>
         private static TeSeBand ParseBand(TeBand band)
         {
-            // Mend: the plug-in's bands (461) are named f1kHz ... Overall and Unknown; other names are
+            // The plug-in's bands (461) are named f1kHz ... Overall and Unknown; other names are
             // not added to them, as their members are iterated as the list of bands.
             switch (band)
             {

@@ -82,7 +82,7 @@ namespace BriteMex.Plugin.Hit.Common
             }
         }
 
-        // Mend: HiTestTypes now also holds other names of the same tests and combined members, and
+        // HiTestTypes now also holds other names of the same tests and combined members, and
         // Enum.GetValues returns each of them, so one test counted several times (StartSingleTest
         // threw on a single test) and ran several times. The loops below take each single test once.
         private static readonly HiTestTypes[] SingleTestTypes = ((HiTestTypes[])Enum.GetValues(typeof(HiTestTypes)))

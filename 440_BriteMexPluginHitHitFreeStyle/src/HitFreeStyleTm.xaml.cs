@@ -25,7 +25,7 @@ namespace BriteMex.Plugin.Hit.HitFreeStyle
     {
         private FreestyleModel freestyleModel;
         private bool disableHiDataUpdate;
-        // Mend: the control-panel form and model fields (another version's, never created here:
+        // The control-panel form and model fields (another version's, never created here:
         // this module offers no control panel) are left out with their two null-guarded uses.
 
         #region private methods
