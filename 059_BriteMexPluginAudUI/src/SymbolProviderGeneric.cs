@@ -99,8 +99,7 @@ namespace BriteMex.Plugin.Aud.UI {
                 if (symApp == SymbolAppearance.Empty) {
 					return null;
                 }
-                System.Drawing.Image ret = symApp.CreateImage();
-				return ret;
+                return symApp.CreateImage();
 			} catch (Exception) {
 				return null;
 			}
@@ -140,8 +139,7 @@ namespace BriteMex.Plugin.Aud.UI {
                         return null;
                     }
                 }
-                System.Drawing.Image ret = symApp.CreateImage(color);
-				return ret;
+                return symApp.CreateImage(color);
 			} catch (Exception) {
 				return null;
 			}
@@ -251,7 +249,7 @@ namespace BriteMex.Plugin.Aud.UI {
         protected static readonly Dictionary<ToneShape.PointStatus, Dictionary<long, UIElement>> wpfSymbolCache = new Dictionary<ToneShape.PointStatus, Dictionary<long, UIElement>>();
 
         public static void ClearWpfSymbolCache() {
-            foreach (ToneShape.PointStatus psFlag in ((ToneShape.PointStatus[])(Enum.GetValues(typeof(ToneShape.PointStatus))))) {
+            foreach (ToneShape.PointStatus psFlag in Enum.GetValues(typeof(ToneShape.PointStatus))) {
                 if (wpfSymbolCache.ContainsKey(psFlag)) {
                     wpfSymbolCache[psFlag].Clear();
                 }
@@ -313,13 +311,12 @@ namespace BriteMex.Plugin.Aud.UI {
             string path = sa.GetFilePath();
             UIElement ret;
 
-			byte[] transparentColor2 = { (byte)0, (byte)0, (byte)0, (byte)0 }; 
             // Only connected points get a filled background in their status colour; all other
             // statuses use a fully transparent background.
             if (status == ToneShape.PointStatus.Connected) {
                 ret = emf2Xaml.Interpret(path, col, transparentColor, MetaFileHelper.AddBackgroundToCanvas, ToneShape.GetMediaColorFromStatus(status, false, true));
             } else {
-				ret = emf2Xaml.Interpret(path, col, transparentColor, null, System.Windows.Media.Color.FromArgb(transparentColor2[0], transparentColor2[1], transparentColor2[2], transparentColor2[3]));
+				ret = emf2Xaml.Interpret(path, col, transparentColor, null, System.Windows.Media.Color.FromArgb(0, 0, 0, 0));
             }
             // Failed conversions are not cached, so they are retried on every call.
             if (ret != null) {
