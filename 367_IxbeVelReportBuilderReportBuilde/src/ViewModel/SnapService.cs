@@ -53,10 +53,9 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel
         /// </summary>
         public Point GetSnappedCoordinates(Point originalCoordinates)
         {
-            var y = FindClosestSnapPoint(originalCoordinates.X, _xSnapPoints, _pageWidth);
-            var x = FindClosestSnapPoint(originalCoordinates.Y, _ySnapPoints, _pageHeight);
-            var p = new Point(y, x);
-            return p;
+            var x = FindClosestSnapPoint(originalCoordinates.X, _xSnapPoints, _pageWidth);
+            var y = FindClosestSnapPoint(originalCoordinates.Y, _ySnapPoints, _pageHeight);
+            return new Point(x, y);
         }
 
         public double SnapUp(double yCoordinate)
