@@ -103,8 +103,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.RtfTextElement
         private static FlowDocument GetFlowDocument(string rtfText)
         {
             var converter = new FlowDocumentToRtfConverter();
-            var doc = (FlowDocument) converter.Convert(rtfText, typeof (FlowDocument), null, null);
-            return doc;
+            return (FlowDocument) converter.Convert(rtfText, typeof (FlowDocument), null, null);
         }
     }
 

@@ -44,8 +44,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Settings.TextFormatSettings
         /// </summary>
         public IReportElementSettingsEditorViewModel GetSettingEditor()
         {
-            var viewModel = new ReportElementTextFormatSettingViewModel();
-            return viewModel;
+            return new ReportElementTextFormatSettingViewModel();
         }
 
         public void RegisterSettingsEditors(IReportElementSettingsEditorRegistrator editorDefinitionRegistrator)

@@ -448,8 +448,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel.Print
 
         private FixedDocument CreateNewDocument(Size documentSize)
         {
-            FixedDocument document = new FixedDocument {DocumentPaginator = {PageSize = documentSize } };
-            return document;
+            return new FixedDocument {DocumentPaginator = {PageSize = documentSize } };
         }
 
         private void AddPageToDocument(FixedDocument document, UserControl page, Size documentSize, int totalPagesCount)
