@@ -9,7 +9,7 @@ namespace IxbeVel.Immittance.Interface
     mmho0_03,
     mmho0_04,
     mmho0_05,
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     Admittance,
   }
 
@@ -33,9 +33,9 @@ namespace IxbeVel.Immittance.Interface
     Cc,
     Ml,
     Cm3,
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     Mmhos = Mmho,
-    // Members of the version the reports (332) use (imm-331).
+    // Members of the version the reports (332) use.
     mmho = Mmho,
     ml = Ml,
     Acoustic = 36864,
@@ -48,20 +48,20 @@ namespace IxbeVel.Immittance.Interface
     Standard,
     NoCompensation,
     ComponentBased,
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     DynamicAndStatic = Standard,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     Baselined = Standard,
     NotCompensatedInUI = NoCompensation,
     SinusoidalWJ = ComponentBased,
-    // Members of the version the reports (332) use (imm-331).
+    // Members of the version the reports (332) use.
     OFF = NoCompensation,
     NotBaselined = NoCompensation,
     COMPONENTCOMPENSATED = ComponentBased,
     ON = Standard,
     Automatic = 36868,
     BaselinedIncludingPeak = 36869,
-    // Members of the version the old immittance plug-in's tymp provider (445) uses (imm-old2).
+    // Members of the version the old immittance plug-in's tymp provider (445) uses.
     BaselineCompensationNone = NoCompensation,
     NumericBaselineCompensationOn = 37888,
     LocationBaselineCompensationOn = 37889
@@ -71,13 +71,13 @@ namespace IxbeVel.Immittance.Interface
   {
     PositiveTail,
     NegativeTail,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     FirstPoint,
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     BaselineAttenuation,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     NotBaselined = 36864,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     ReferToRedundantGraph = 36865
   };
 
@@ -112,12 +112,12 @@ namespace IxbeVel.Immittance.Interface
     NotSet,
     Three,
     ZeroPointFiveDbStepSize,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     TwoDb = Db2,
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     Step2 = Db2,
     UseCustomSizes = ZeroPointFiveDbStepSize + 1,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     OneDb = Db1,
     FiveDb = Db5
   };
@@ -135,18 +135,18 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use (imm).
     RightEar = Right,
     LeftEar = Left,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     Undefined = Unspecified,
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     UnknownEar = Unspecified,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     LEFT = Left,
     RIGHT = Right,
     NONE = Unspecified,
     None = Unspecified,
     NoEar = Unspecified,
     Unknown = Unspecified,
-    // Members of the version the reports (332) use (imm-331).
+    // Members of the version the reports (332) use.
     BinauralLateral = Both,
     NotSet = Unspecified
   }
@@ -176,9 +176,9 @@ namespace IxbeVel.Immittance.Interface
     YMonitoring,
     ETFP,
     Latency,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     Reflex,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     None = 36864
   }
 
@@ -228,7 +228,7 @@ namespace IxbeVel.Immittance.Interface
     Left,
     Right,
     Both,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     left = Left,
     right = Right
   }
@@ -279,7 +279,7 @@ namespace IxbeVel.Immittance.Interface
     ReflexSequence,
     Decay,
     ReflexLocator,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     None,
     Immittance,
     // Aliases last, so that the members above keep values of their own.
@@ -297,7 +297,7 @@ namespace IxbeVel.Immittance.Interface
     T1 = Tymp,
     ManualT1 = TympManual,
     E1 = ETFP,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     CalibrateBase = 36864,
     ETFPLiveMeasurement = ETFP,
     EarCanalTest = 36866,
@@ -334,7 +334,7 @@ namespace IxbeVel.Immittance.Interface
     Stop,
     ReflexSequencePause,
     ReflexSequencePaused,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     Stopped = 36864,
     AutoSequencePlay = 36865,
     Disabled = 36866,
@@ -372,7 +372,7 @@ namespace IxbeVel.Immittance.Interface
     Plus45,
     Plus50,
     // Members of the version the callers use.
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     PressureOffset10 = Plus10,
   }
 
@@ -397,10 +397,10 @@ namespace IxbeVel.Immittance.Interface
     Probe226Hz,
     Probe678Hz,
     Probe1000Hz,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     Contralateral,
     E226Hz,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     Control,
     ControlManual,
     // Aliases last, so that the members above keep values of their own.
@@ -411,7 +411,7 @@ namespace IxbeVel.Immittance.Interface
     ProbeTip = Diagnostic,
     ProbeTone = Screener,
     Tymp = Screener,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     ClosedEar = 36864,
     IH = 36865,
     INTERNAL = 36866,
@@ -520,19 +520,19 @@ namespace IxbeVel.Immittance.Interface
     Wideband200Hz4000Hz,
     Wideband500Hz3000Hz,
     Wideband1000Hz4000Hz,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     ContraWb,
     Ipsi1000,
     Ipsi2000,
     Ipsi4000,
     Ipsi500,
     Sweep2k,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     Contra,
     ContraToneStim,
     Ipsi1kHz,
     IpsilateralToneStim,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     WhiteNoise,
     RecruitmentMeasurement,
     // Aliases last, so that the members above keep values of their own.
@@ -575,7 +575,7 @@ namespace IxbeVel.Immittance.Interface
     Inherent = 36881,
     LongLatency = 36882,
     Omega = 36883,
-    // Members of the version the presentation (331) uses (imm-331); its threshold, decay and latency
+    // Members of the version the presentation (331) uses; its threshold, decay and latency
     // panels offer the device's tones under these names (beside Broadband, HiBand, LoBand).
     Narrow500Hz = Freq500Hz,
     Narrow1000Hz = Freq1kHz,
@@ -602,7 +602,7 @@ namespace IxbeVel.Immittance.Interface
     SpecialFarnoiseNoiseLowcutsoft = 36893,
     TriPip2kHz = 36894,
     TriPip4kHz = 36895,
-    // Members of the version the reports (332) use (imm-331).
+    // Members of the version the reports (332) use.
     Frequency0500Hz = Freq500Hz,
     Frequency1000Hz = Freq1kHz,
     Frequency2000Hz = Freq2kHz,
@@ -724,15 +724,15 @@ namespace IxbeVel.Immittance.Interface
     ContinuousIpsi,
     PureTone,
     Tone6dB,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     ReflexDecay,
     ReflexLatency,
     ReflexMonitoring,
     TympScreening,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     Manual,
-    // Members of the version the callers use (imm2).
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
+    // Members of the version the callers use.
     AcousticReflexDecay,
     AcousticReflexGrowth,
     StapediusMuscleReflex,
@@ -740,10 +740,10 @@ namespace IxbeVel.Immittance.Interface
     // Aliases last, so that the members above keep values of their own.
     Monitor = YMonitoring,
     Monitoring = YMonitoring,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     LatencyCurve = Latency,
     YRecorder = YMonitoring,
-    // Members of the version the reports (332) use (imm-331); AC is their reflex threshold test.
+    // Members of the version the reports (332) use; AC is their reflex threshold test.
     AC = Threshold,
     MultipleFrequency = YMonitoring,
     NormalAndAbnormal = 36866,
@@ -762,10 +762,10 @@ namespace IxbeVel.Immittance.Interface
     Aborted,
     Completed,
     QuickCheckSeqenceOrThresholdSearchCompleted,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     Paused,
     Running,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     Error = 36866,
     // The demo device's (325) names and the presentation's (331) names of the states above.
     Abort = Aborted,
@@ -794,8 +794,8 @@ namespace IxbeVel.Immittance.Interface
     // Members of the version the callers use.
     UpDows = 5,
     // Members of the version the callers use (imm).
-    // Members of the version the callers use (imm2).
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
+    // Members of the version the callers use.
     None = UpDows + 1,
     // Aliases last, so that the members above keep values of their own.
     Descending = Negative,
@@ -804,7 +804,7 @@ namespace IxbeVel.Immittance.Interface
     NegativePressureFirst = Ascending,
     PositiveToNegative = Descending,
     UpwardDown = UpDows,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     Increasing = Ascending,
     // Members of the version 339 (the Zodiac device) uses.
     DownwardSweep = Descending,
@@ -825,9 +825,9 @@ namespace IxbeVel.Immittance.Interface
     Regular,
     ThresholdSearchBracket,
     Two_Of_Three_Average,
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     SearchDown,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     Auto = Automatic
   }
 
@@ -850,13 +850,13 @@ namespace IxbeVel.Immittance.Interface
     AutoThresholdLogic_v1,
     AutoThreshold_Logic_v1_5,
     RepeatPositiveResponse,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     PulsedFullOnWhenNoReflex,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     ThresholdVerificationAuto,
     ThresholdVerificationClick,
     ThresholdVerificationDialog,
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     Bracket34,
     // Members of the version 339 (the Zodiac device) uses.
     ProductiveItemError = 20,
@@ -887,7 +887,7 @@ namespace IxbeVel.Immittance.Interface
 
     /// <summary>ZO_ModePowerSaving - for sleep</summary>
     PowerSave = 5,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     DPgram,
     OtoAcoustic,
     // Members of the version 339 (the Zodiac device) uses.

@@ -8,7 +8,7 @@ namespace IxbeVel.Audiometry.TonePresentation.Interface
         All,
         Bekesy,
 
-        // report-367b: the names the tone audiogram graph (311) uses; the Bekesy graph's default
+        // The names the tone audiogram graph (311) uses; the Bekesy graph's default
         // filter shows only the audiograms of its own method.
         ShowAllAudiograms = All,
         ShowOnlySelectedAudiogram = Bekesy,

@@ -9,7 +9,7 @@ namespace IxbeVel.Audiometry.TonePresentation.Interface
         OccupiedByNotOffset,
         OccupiedByOffset,
 
-        // report-367b: the names the tone audiogram graph (311) gives the same states (a point
+        // The names the tone audiogram graph (311) gives the same states (a point
         // over one with an offset is relocated, over one without it stays); the legend's NoSpace
         // has no counterpart.
         Normal = Empty,

@@ -8,10 +8,10 @@ namespace IxbeVel.Audiometry.TonePresentation.Interface
         Normal,
         Bc,
 
-        // modules-audiometry: the name the Bekesy presentation (284) uses
+        // The name the Bekesy presentation (284) uses
         None = Normal,
 
-        // report-367b: the name the tone audiogram graph (311) gives a bone conduction point
+        // The name the tone audiogram graph (311) gives a bone conduction point
         BoneVibrator = Bc
     }
 }

@@ -10,7 +10,7 @@ namespace IxbeVel.Audiometry.TonePresentation.Interface
         Binaural,
         Combined,
 
-        // report-367b: the names the tone audiogram graph (311) uses. Its view model draws one ear
+        // The names the tone audiogram graph (311) uses. Its view model draws one ear
         // for the monaural modes, both ears on one graph captioned "Binaural" for the overlaid
         // mode, and both ears side by side (its default) for the combined one, which is also the
         // default of the view mode editor; the element defaults (XXYY, FULL) and the pediatric

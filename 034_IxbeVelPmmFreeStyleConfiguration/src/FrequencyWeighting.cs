@@ -8,7 +8,7 @@ namespace IxbeVel.Pmm.FreeStyleConfigurationModel.Interface
 		None,
 		AWeighting,
 
-        // modules-pmm: the names the Pmm presentations (349) use
+        // The names the Pmm presentations (349) use
         Off = None,
         NoFrequencyWeighting = None,
         UnWeighted = None,
@@ -18,11 +18,11 @@ namespace IxbeVel.Pmm.FreeStyleConfigurationModel.Interface
         AFilter = AWeighting,
         FrequencyWeighting = AWeighting,
 
-        // report-367b: the names the Pmm reporting configuration (350) sends: Linear, the
+        // The names the Pmm reporting configuration (350) sends: Linear, the
         // unweighted level; Octave has no counterpart
         Linear = None,
         Octave = 49152,
-        // modules-352: the names the free-style presentation (352) gives; Enhanced has no counterpart
+        // The names the free-style presentation (352) gives; Enhanced has no counterpart
         A = AWeighting,
         AWeighted = AWeighting,
         Enhanced = 49200

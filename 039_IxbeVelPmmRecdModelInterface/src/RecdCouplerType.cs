@@ -28,7 +28,7 @@ namespace IxbeVel.Pmm.RecdModel.Interface
         D3 = ct_User1,
         D5 = ct_User2,
         Fl = ct_User3,
-        // rem-351: the PMM external reporting data's (351) names of the coupler types, in the order its RECD parser pairs them with the PMM RECD model's (the same order as the members above); _nr = unknown
+        // The PMM external reporting data's (351) names of the coupler types, in the order its RECD parser pairs them with the PMM RECD model's (the same order as the members above); _nr = unknown
         _nr = Unknown,
         _2AC = ct_None,
         _2BA = ct_RealEar,

@@ -51,7 +51,7 @@ namespace IxbeVel.Pmm.RecdModel.Interface
         Unknown,
         HA1,
         HA2,
-        // rem-351: the PMM external reporting data's (351) names, in the order its RECD parser pairs them with the PMM RECD model's (unknown, HA1, HA2)
+        // The PMM external reporting data's (351) names, in the order its RECD parser pairs them with the PMM RECD model's (unknown, HA1, HA2)
         _WP = Unknown,
         _IS = HA1,
         _DS = HA2,
@@ -63,7 +63,7 @@ namespace IxbeVel.Pmm.RecdModel.Interface
         Tip,
         Mold,
         EarpieceNotSet = Unknown,
-        // rem-351: the PMM external reporting data's (351) names, in the order its RECD parser pairs them with the PMM RECD model's (unknown, tip, mold)
+        // The PMM external reporting data's (351) names, in the order its RECD parser pairs them with the PMM RECD model's (unknown, tip, mold)
         _any = Unknown,
         _Cerumshield = Tip,
         _1_13 = Mold,

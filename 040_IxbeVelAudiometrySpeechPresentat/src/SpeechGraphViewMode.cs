@@ -24,7 +24,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.Interface
         /// kombiniert anzeigen
         /// </summary>
         Combined,
-        // modules-306: names the speech presentation (306) gives (Both shows every curve, Bone its third
+        // Names the speech presentation (306) gives (Both shows every curve, Bone its third
         // curve, the one the report element's Binaural choice shows)
         Both = Combined,
         Bone = Binaural

@@ -24,12 +24,12 @@ namespace IxbeVel.Pmm.Interface
         L = Left,
 
         R = Right,
-        // modules-352: both ears, as the free-style graph (352) defaults to; no counterpart
+        // both ears, as the free-style graph (352) defaults to; no counterpart
         LeftAndRight = 49200,
-        // modules-352: the names the REAR presentation (364) gives
+        // The names the REAR presentation (364) gives
         LEFT = Left,
         RIGHT = Right,
-        // modules-352: no ear, as the REAR presentation (364) names it; no counterpart
+        // no ear, as the REAR presentation (364) names it; no counterpart
         None = 49201
     }
 
@@ -66,7 +66,7 @@ namespace IxbeVel.Pmm.Interface
 
 
 
-        // modules-pmm: the names the Pmm presentations (349) use
+        // The names the Pmm presentations (349) use
         NAL,
         // Aliases last, so that the members above keep values of their own.
         REUR = RealEar,
@@ -76,10 +76,10 @@ namespace IxbeVel.Pmm.Interface
         CCoupler2cc = Coupler,
         Direct = RealEar,
 
-        // report-367b: the modes the Pmm reporting configuration (350) gives; no counterpart
+        // The modes the Pmm reporting configuration (350) gives; no counterpart
         Spl = 49152,
         HearingLoss = 49153,
-        // modules-352: the modes the free-style presentation (352) names; Ear (real ear), Ear2cc
+        // The modes the free-style presentation (352) names; Ear (real ear), Ear2cc
         // (2cc coupler) and NAL_NL2 are modes above, the rest have no counterpart
         Ear = RealEar,
         Ear2cc = Coupler,
@@ -88,7 +88,7 @@ namespace IxbeVel.Pmm.Interface
         FreeField = 49201,
         Wdrc = 49202,
         FreeFitting = 49203,
-        // modules-352: the names the REAR presentation (364) gives (REARSignalRouting is labelled
+        // The names the REAR presentation (364) gives (REARSignalRouting is labelled
         // real ear); Maximum has no counterpart
         Rear = RealEar,
         RedEarDefault = RealEar,
@@ -97,12 +97,12 @@ namespace IxbeVel.Pmm.Interface
         Fm2Cc = Coupler,
         FitWith2Ccoupler = Coupler,
         Maximum = 49204,
-        // modules-306: the noise-reduction presentation (361): Monaural carries the coupler caption,
+        // The noise-reduction presentation (361): Monaural carries the coupler caption,
         // Coupler2cc the "(2cc)" text; Default is its fallback when the setting does not parse
         Monaural = Coupler,
         Coupler2cc = Coupler,
         Default = Unknown,
-        // rem-351: the PMM external reporting data's (351) names: the real-ear and the acoustic (coupler) fitting
+        // The PMM external reporting data's (351) names: the real-ear and the acoustic (coupler) fitting
         Real = RealEar,
         Acoustic = Coupler,
     }
@@ -132,7 +132,7 @@ namespace IxbeVel.Pmm.Interface
         [EnumMember]
         InsertionGain,
 
-        // modules-pmm: the names the Pmm presentations (349, 352, 361, 364, 365) use
+        // The names the Pmm presentations (349, 352, 361, 364, 365) use
         Ar = AidedResponse,
         Ag = AidedGain,
         Ig = InsertionGain,
@@ -143,11 +143,11 @@ namespace IxbeVel.Pmm.Interface
         Response = AidedResponse,
         StaticFitting = AidedResponse,
         Gain = AidedGain,
-        // modules-352: the views the free-style presentation (352) offers; no counterpart
+        // The views the free-style presentation (352) offers; no counterpart
         Audiogram = 49200,
         Rtr = 49201,
         Hearing = 49202,
-        // modules-352: the names the REAR presentation (364) gives the response, gain and insertion
+        // The names the REAR presentation (364) gives the response, gain and insertion
         // gain views
         ResponseType = AidedResponse,
         GainType = AidedGain,
@@ -169,7 +169,7 @@ namespace IxbeVel.Pmm.Interface
         FTG = 49206,
         ICP = 49207,
         ICTS = 49208,
-        // modules-306: the noise-reduction presentation (361): Pure is its response view (caption
+        // The noise-reduction presentation (361): Pure is its response view (caption
         // "Response", opposite Gain); the data table's view modes and the graph's default have no counterpart
         Pure = AidedResponse,
         AudibilityCalculator = 49209,

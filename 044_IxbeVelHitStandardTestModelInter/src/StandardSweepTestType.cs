@@ -36,7 +36,7 @@ namespace IxbeVel.Hit.StandardTestModel.Interface
         TC = TeleCoil, RealShiftHigh = TeleCoil, DIRFRONT = Directionality0deg, DirectionalityTestFront = Directionality0deg,
         RealShiftMid = Directionality0deg, DIRREAR = Directionality180deg, DirectionalityTestRear = Directionality180deg,
         BerkeleyShift = Directionality180deg, IO = IOCurves, SplOut = IOCurves, Ltass = IOCurves,
-        // hit-reporting: names the HIT external reporting data provider (316) uses: the telecoil
+        // Names the HIT external reporting data provider (316) uses: the telecoil
         // response, the input/output curve; the others have no member (codes from 45056 up)
         TelecoilFrequencyResponse = TelecoilFreqResp, InputOutputCurve = InputOutput,
         [EnumMember] SwitchPointTest = 45056, [EnumMember] MultiPurpositTestSystemFrequencyResponse = 45057,

@@ -28,7 +28,7 @@ namespace IxbeVel.Hit.StandardTestModel.Interface
         [EnumMember] PrescriptionDuringFitting, [EnumMember] PrescriptionDuringProgramming,
         // names the HIT presentation (319) uses
         None = Unknown, Other = Undefined,
-        // hit-reporting: names the HIT external reporting data provider (316) uses; Free is the
+        // Names the HIT external reporting data provider (316) uses; Free is the
         // custom standard, the others have no member (codes from 45056 up)
         Free = Custom, [EnumMember] EN45032 = 45056, [EnumMember] ASA3214 = 45057, [EnumMember] Proprietary = 45058,
         [EnumMember] IEC60118_0 = 45059, [EnumMember] IEC60118_7 = 45060, [EnumMember] ANSI = 45061

@@ -21,7 +21,7 @@ namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface
         Cd = 3,
         [EnumMember]
         File = 4,
-        // modules-306: names the speech presentation (306) gives; ImportantKeywords has no counterpart
+        // Names the speech presentation (306) gives; ImportantKeywords has no counterpart
         CD = Cd,
         ImportantKeywords = 49212
     }

@@ -32,7 +32,7 @@ namespace IxbeVel.Hit.FreeStyleModel.Interface
         [EnumMember] Curve, [EnumMember] Tone, [EnumMember] Speech, [EnumMember] Ntr, [EnumMember] Mpo,
         // names the HIT presentation (319) uses
         Broadband = FftAverage, IOCurveVsFrequency = InputOutput,
-        // hit-reporting: names the HIT external reporting data provider (316) uses
+        // Names the HIT external reporting data provider (316) uses
         None = Unknown, PureTone = SingleTone
     }
 }

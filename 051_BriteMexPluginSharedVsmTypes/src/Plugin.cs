@@ -16,13 +16,13 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         ZeroOut = Remove,
         Paint = Draw,
         Initialize = Draw,
-        // vsm-514: names the vsm views (514/515) use: a curve added, cleared, or drawn again as it is
+        // Names the vsm views (514/515) use: a curve added, cleared, or drawn again as it is
         Add = Draw,
         Clear = Remove,
         Redraw = Normal,
-        // vsm-514: the vsm print objects (538) draw a curve as it is
+        // The vsm print objects (538) draw a curve as it is
         Default = Normal,
-        // vsm-523: names the vsm process (526) uses: live curves drawn while running or when their
+        // Names the vsm process (526) uses: live curves drawn while running or when their
         // data is ready (Detect), and the zero audiogram cleared on both ears (Lock) before it is
         // drawn on the ears not measured (Detect)
         Running = Draw,
@@ -59,9 +59,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Uncomfortable = Ucl,
         UCL = Ucl,
         PredUCL = PredictedUcl,
-        // rem-476: name the REM DSP library (484) uses for the air-conduction threshold
+        // Name the REM DSP library (484) uses for the air-conduction threshold
         ToneAudiogram = Htl,
-        // vsm-514: names the vsm views (514/515) use: the air-conduction threshold, the thresholds
+        // Names the vsm views (514/515) use: the air-conduction threshold, the thresholds
         // of the left and right ear (drawn with the unheard area at the top), a type the views pass
         // where none applies, and the hearing instrument's maximum output (drawn without symbols)
         Air = Htl,
@@ -69,12 +69,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Right = Htl,
         Other = 24577,
         MaxOutput = 24578,
-        // vsm-514: names the vsm print objects (538) use: the threshold, the measured UCL, and the
+        // Names the vsm print objects (538) use: the threshold, the measured UCL, and the
         // predicted UCL drawn when no UCL was measured
         UnmaskedManual_Edited = Htl,
         Masked = Ucl,
         SelectiveUnmasked = PredictedUcl,
-        // vsm-514: names the vsm service (523) and process (526) use: the threshold, the measured and the
+        // Names the vsm service (523) and process (526) use: the threshold, the measured and the
         // predicted UCL, the predicted aided threshold
         AirCond = Htl,
         HearingThreshold = Htl,
@@ -82,24 +82,24 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Ucl1 = Ucl,
         UclPredicted = PredictedUcl,
         PredictedMeasuredPredAid = PredictedAidedHtl,
-        // vsm-523: the vsm player control (523) takes PredictedMcl1 where no UCL was measured (the
+        // The vsm player control (523) takes PredictedMcl1 where no UCL was measured (the
         // predicted UCL); External curves (no counterpart) cannot be edited
         PredictedMcl1 = PredictedUcl,
         External = 24579,
-        // vsm-523: the simulators' (526) normal curve, the hearing threshold
+        // The simulators' (526) normal curve, the hearing threshold
         Normal = Htl,
-        // rem-494: the REM graph's (494) names of the (unaided) threshold; UCL25 and UCL38 have no counterpart
+        // The REM graph's (494) names of the (unaided) threshold; UCL25 and UCL38 have no counterpart
         HL = Htl,
         Unaided = Htl,
         UCL25 = 49152,
         UCL38 = 49153,
-        // rem-498: the REM print objects' (498) names of the threshold and UCL, measured and predicted
+        // The REM print objects' (498) names of the threshold and UCL, measured and predicted
         HearingLevel = Htl,
         measuredHTL = Htl,
         UncomfortableLevel = Ucl,
         measuredUCL = Ucl,
         predictedUCL = PredictedUcl,
-        // rem-489: the REM service interface's (489) names: thresholds, measured and predicted UCL; the wide-band curves no counterpart
+        // The REM service interface's (489) names: thresholds, measured and predicted UCL; the wide-band curves no counterpart
         Measured = Htl,
         ToneThresholds = Htl,
         UCLMeasured = Ucl,
@@ -112,17 +112,17 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     {
         LeftRight,
         RightLeft,
-        // vsm-514: names the vsm views (514/515) use: the left ear in the left graph (no mirroring,
+        // Names the vsm views (514/515) use: the left ear in the left graph (no mirroring,
         // the left legend button first), and the right ear first
         NormalMode = LeftRight,
         Phase1 = LeftRight,
         Diotic = LeftRight,
         Dichotic = RightLeft,
-        // vsm-514: names the vsm configuration (520) uses: the left channel in the second graph
+        // Names the vsm configuration (520) uses: the left channel in the second graph
         // (the right ear first), and the on-top view's graphs one above the other
         LeftOnly = RightLeft,
         TopBottom = 24577,
-        // vsm-523: the vsm process's (526) names of the plain order: the ears on their own sides
+        // The vsm process's (526) names of the plain order: the ears on their own sides
         // and the left ear's button first
         Single = LeftRight,
         Off = Single
@@ -135,11 +135,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     public enum ConnectionState
     {
         Disconnected, Connected, Connecting,
-        // vsm-514: name the vsm control panel (514) uses
+        // Name the vsm control panel (514) uses
         NotConnected = Disconnected,
-        // vsm-523: a connect asked for and not yet done (vsm process 526)
+        // A connect asked for and not yet done (vsm process 526)
         ConnectRequest = Connecting,
-        // rem-489: the REM service interface's (489) names (no counterpart)
+        // The REM service interface's (489) names (no counterpart)
         DownloadComplete = 53248,
     }
 
@@ -163,12 +163,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Pins,
         // the live curve as a sawtooth line (vsm audiogram graph 513)
         Sawtooth = 24576,
-        // vsm-514: names the vsm WPF graph (515) uses: the live sawtooth curve and the stair (bar) curve
+        // Names the vsm WPF graph (515) uses: the live sawtooth curve and the stair (bar) curve
         Live = Sawtooth,
         Stairs = Bars,
-        // vsm-514: the vsm print objects' (538) band levels, drawn as bars
+        // The vsm print objects' (538) band levels, drawn as bars
         BandPressureLevel = Bars,
-        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        // Names the VSM reporting configuration provider (259) gives; no counterpart
         Ratio = 49212,
         RawData = 49213
     }
@@ -184,20 +184,20 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // names the vsm audiogram graph (513) uses: third-octave bands and the fine FFT grid
         _3rd_Octave = Show3PointsPerOctave,
         _1_48_Octave = Show24PointsPerOctave,
-        // vsm-514: names the vsm views (514/515) use: the fine FFT grid (also drawn linearly), the
+        // Names the vsm views (514/515) use: the fine FFT grid (also drawn linearly), the
         // third-octave bands, and the WPF view's initial value, which the view settings replace
         FreqResHigh = Show24PointsPerOctave,
         Linear = Show24PointsPerOctave,
         ThirdOctave = Show3PointsPerOctave,
         Normal = 24576,
-        // vsm-514: the vsm configuration's (520) default resolution of the curve views
+        // The vsm configuration's (520) default resolution of the curve views
         _f16 = 24577,
-        // vsm-514: name the vsm print objects (538) use
+        // Name the vsm print objects (538) use
         OneThirdOctave = Show3PointsPerOctave,
-        // vsm-523: resolutions the vsm process (526) names with no counterpart: one octave, half an octave
+        // resolutions the vsm process (526) names with no counterpart: one octave, half an octave
         Octave1 = 24578,
         FftResolution0_5 = 24579,
-        // modules-306: names the VSM reporting configuration provider (259) gives (coarse: 3 points per octave, fine: 24)
+        // Names the VSM reporting configuration provider (259) gives (coarse: 3 points per octave, fine: 24)
         Coarse = Show3PointsPerOctave,
         Fine = Show24PointsPerOctave
     };
@@ -227,35 +227,35 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Simple = 32770,
         // name the REM delta and RECD views (477) use: a linear scale
         Linear = 32771,
-        // rem-476: name the REM DSP library (484) uses for the SPL view of the audiogram
+        // Name the REM DSP library (484) uses for the SPL view of the audiogram
         IL = Spl,
-        // vsm-514: name the vsm WPF graph view (515) uses for its HL audiogram
+        // Name the vsm WPF graph view (515) uses for its HL audiogram
         Normal = Hl,
-        // vsm-514: the vsm speech-mapping and on-top views' (520) graph type, the HL one that the
+        // The vsm speech-mapping and on-top views' (520) graph type, the HL one that the
         // speech-mapping screens (514, 526) start with
         Vertical = Hl,
-        // vsm-514: names the vsm service (523) and process (526) use for the HL and SPL scales
+        // Names the vsm service (523) and process (526) use for the HL and SPL scales
         DbHl = Hl,
         HearingLevelDb = Hl,
         DbSpl = Spl,
         SPLdB = Spl,
-        // vsm-514: the vsm printed speech map (538), in SPL
+        // The vsm printed speech map (538), in SPL
         SpeechMap = Spl,
-        // report-367b: the view mode scales the Pmm reporting configuration (350) receives; no
+        // The view mode scales the Pmm reporting configuration (350) receives; no
         // counterpart
         Absolute = 49152,
         RelativeToNalNl2 = 49153,
-        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        // Names the VSM reporting configuration provider (259) gives; no counterpart
         Logarithmic = 49212,
-        // rem-494: the REM graph's (494) names of the HL and SPL scales; EL, SpectrumGraph and normal_projection have no counterpart
+        // The REM graph's (494) names of the HL and SPL scales; EL, SpectrumGraph and normal_projection have no counterpart
         DbHL = Hl,
         DbSPL = Spl,
         EL = 49216,
         SpectrumGraph = 49217,
         normal_projection = 49218,
-        // rem-498: the REM print objects' (498) name (no counterpart)
+        // The REM print objects' (498) name (no counterpart)
         Horizontal = 49219,
-        // rem-500: the REM process's (500) names of the noise reduction's SPL and HL scales
+        // The REM process's (500) names of the noise reduction's SPL and HL scales
         SplLin = Spl,
         FittingLin = Hl,
     }
@@ -321,12 +321,12 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // names the vsm audiogram graph (513) uses: its recorded peak and average curves
         SpeechMapping = Peak,
         SpeechMappingTask = Average,
-        // vsm-514: names the vsm WPF graph (515) uses: the recorded peak-hold and short-term average curves
+        // Names the vsm WPF graph (515) uses: the recorded peak-hold and short-term average curves
         FftPeakHold = Peak,
         ShortTermAveraging = Average,
-        // vsm-514: the vsm printed speech map's (538) recorded curves, the speech-mapping peaks
+        // The vsm printed speech map's (538) recorded curves, the speech-mapping peaks
         Unmasked = Peak,
-        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        // Names the VSM reporting configuration provider (259) gives; no counterpart
         RatioResult = 49212,
         AbsoluteLevels = 49213
     }
@@ -338,9 +338,9 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         HitBox,
         // name the vsm sound control (524) uses
         Speakers = Speaker,
-        // rem-476: name the REM sound control (490) uses
+        // Name the REM sound control (490) uses
         Hitbox = HitBox,
-        // vsm-514: names the vsm configuration (520) uses: the speaker, the receiver (ear phone),
+        // Names the vsm configuration (520) uses: the speaker, the receiver (ear phone),
         // both at once, no output, output to a file, and the local output it starts with
         ThroughSpeaker = Speaker,
         ThroughReceiver = Headphone,
@@ -349,23 +349,23 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         None = 24577,
         File = 24578,
         Local = 24579,
-        // vsm-514: name the vsm simulator views (525) use for the speaker output (no voice through
+        // Name the vsm simulator views (525) use for the speaker output (no voice through
         // the ear phone; the single-speaker setting then decides the ears offered)
         NoVoice = Speaker,
-        // vsm-514: names the vsm service (523) and process (526) use for the head phones
+        // Names the vsm service (523) and process (526) use for the head phones
         Headset = Headphone,
         Phones = Headphone,
-        // vsm-523: the single speaker's left output (vsm process 526; no counterpart)
+        // The single speaker's left output (vsm process 526; no counterpart)
         OutLeft = 24580,
-        // rem-481: names the REM calibrations (481) use for the ear phone (the device's receiver)
+        // Names the REM calibrations (481) use for the ear phone (the device's receiver)
         Hp = Headphone,
         Receiver = Headphone,
-        // rem-489: the REM service interface's (489) names: the primary (speaker) and DSP outputs; the FFT-type outputs no counterpart
+        // The REM service interface's (489) names: the primary (speaker) and DSP outputs; the FFT-type outputs no counterpart
         Primary = Speaker,
         Dsp = Speaker,
         LTASS = 53248,
         RawFft = 53249,
-        // rem-500: the REM process's (500) left (or undefined) output: the single speaker's left output
+        // The REM process's (500) left (or undefined) output: the single speaker's left output
         LeftOrUndefined = OutLeft,
     }
 
@@ -376,15 +376,15 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         // names the vsm sound control (524) uses
         Play = Playback,
         Record = Recording,
-        // vsm-514: where the vsm runtime state (520) records the microphone: through the ear phone
+        // where the vsm runtime state (520) records the microphone: through the ear phone
         // or the device
         EarPhone = 24576,
         Device = 24577,
-        // vsm-514: name the vsm service (523) uses
+        // Name the vsm service (523) uses
         Playing = Playback,
-        // vsm-523: the static speech mapping's recording (vsm process 526; no counterpart)
+        // The static speech mapping's recording (vsm process 526; no counterpart)
         StaticSpeechMapping = 24578,
-        // rem-481: the REM calibration (481) records nothing while it plays its stimulus
+        // The REM calibration (481) records nothing while it plays its stimulus
         Off = 32768
     }
 
@@ -394,7 +394,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
     {
         Monaural = 0,
         Binaural,
-        // vsm-514: names the vsm views (514/515) use: both graphs side by side (the default of each
+        // Names the vsm views (514/515) use: both graphs side by side (the default of each
         // view, the narrower legend) or the measured ear's graph alone (the wider legend)
         Full = Binaural,
         SideBySide = Binaural,
@@ -404,19 +404,19 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         Single = Monaural,
         Compact = Monaural,
         Medium = Monaural,
-        // vsm-514: names the vsm configuration (520) uses: the views' default (both graphs), the
+        // Names the vsm configuration (520) uses: the views' default (both graphs), the
         // hearing loss simulator's hearing and unheard views, and the occlusion view's raw curves
         View = Binaural,
         Hearing = 24576,
         Unhearing = 24577,
         Raw = 24578,
-        // vsm-514: spellings the vsm simulator views (525) use
+        // spellings the vsm simulator views (525) use
         Monural = Monaural,
         binaural = Binaural,
-        // vsm-514: names the vsm speech-mapping process (526) uses
+        // Names the vsm speech-mapping process (526) uses
         Mono = Monaural,
         Bin = Binaural,
-        // vsm-523: the simulators' (526) view of one ear (the Left or Right menu) and their comparison
+        // The simulators' (526) view of one ear (the Left or Right menu) and their comparison
         // of both ears (the Left-Right menu)
         Separate = Monaural,
         Comparison = Binaural

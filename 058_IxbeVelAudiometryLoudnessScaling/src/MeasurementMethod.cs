@@ -26,7 +26,7 @@ namespace IxbeVel.Audiometry.LoudnessScalingModel.Interface
 		[EnumMember]
 		NonAdaptiveManual,
 
-		// modules-audiometry: the automatic runs the loudness scaling presentation (298) names
+		// The automatic runs the loudness scaling presentation (298) names
 		[EnumMember]
 		AdaptiveAuto,
 		[EnumMember]

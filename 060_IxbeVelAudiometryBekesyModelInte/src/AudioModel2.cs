@@ -134,7 +134,7 @@ namespace IxbeVel.Audiometry.BekesyModel.Interface
         Manual = DecreasingSweep,
         Logarithmic = Fixed,
 
-        // modules-audiometry: the name the Bekesy presentation (284) uses for fixed-frequency tracking
+        // The name the Bekesy presentation (284) uses for fixed-frequency tracking
         Bekesy = Fixed
     }
 
@@ -148,7 +148,7 @@ namespace IxbeVel.Audiometry.BekesyModel.Interface
         Steady = 2,
         Continuous = Steady,
 
-        // modules-audiometry: the names the Bekesy presentation (284) uses
+        // The names the Bekesy presentation (284) uses
         Wbn,
         BekesyContinious = Steady
     }

@@ -15,7 +15,7 @@ namespace IxbeVel.VideoOtoscopy.Interface
         [EnumMember]
         Both,
 
-        // modules-audiometry: the name the camera image table editor (372) gives both ears
+        // The name the camera image table editor (372) gives both ears
         Default = Both
     }
 }

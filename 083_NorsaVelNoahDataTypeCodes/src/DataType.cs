@@ -307,42 +307,42 @@ namespace NorsaVel.NoahDataTypeCodes
         SessionId_Session = Session,
         DataCollectorId_SessionComment = JournalEntry,
         #endregion
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         // (423 writes and reads its audiogram actions under these names; codes stay below the instance bits)
         AudioGram = Audiogram, AudiometricData = Audiogram, BekesyAndToneCurves = Audiogram, FreeFieldAudiogram = Audiogram, NoahAction = REM_WM+4,
         // names the vsm state store (509) uses (area vsm)
         None = Illegal,
         // names the vsm data handler (180) uses: its audiogram (format 200) and the speech mapping of each ear
         ExcincInputAndOutput = Audiogram, FftUncalibrated = SpeechMappingLeft, FftCalibrated = SpeechMappingRight,
-        // aud-plugin: names 410 uses (other version)
+        // Names 410 uses (other version)
         App200_ToneTest = Audiogram,
         // names the video otoscopy data handler (436) uses: its left and right data, and the other-measurement
         // type the old camera software saved its sessions under (OldOTOcamData, othermeasurement_0_0_9609)
         VideoOTOSkopie_Links = VideoOtoscopy_L, VideoOTOSkopie_Rechts = VideoOtoscopy_R, UniversalFileExtension = OtherMeasurement_L,
         // names the Immittance2 plug-in (459) uses for its left and right ear immittance actions (imm458)
         DataTypeImmOtoflexLeft = ImmittanceLeft, DataTypeImmOtoflexRight = ImmittanceRight, ImpedanceSessionRightEar = ImmittanceRight,
-        // hit-reporting: names the OAE external reporting data provider (344) consumes: DP-gram and DP I/O of the left (In) and right (Out) ear, TE/SE OAE results, and the probe fit (meatal) paired with each
+        // Names the OAE external reporting data provider (344) consumes: DP-gram and DP I/O of the left (In) and right (Out) ear, TE/SE OAE results, and the probe fit (meatal) paired with each
         DpGramLevelIn = DPGram_L, DpGramLevelOut = DPGram_R, DpIoLevelIn = DPIOOAE_L,
         DpIoLevelOut = DPIOOAE_R, ResultTeoaeLeft = TEOAE_L, ResultTeoaeRight = TEOAE_R,
         ResultSeoaeLeft = SOAE_L, ResultSeoaeRight = SOAE_R, ResultMeatalLeft = ProbeFitOAE_L,
         ResultMeatalRight = ProbeFitOAE_R,
-        // vsm-514: names the vsm print objects (538) use: the audiogram and the speech mapping of each ear
+        // Names the vsm print objects (538) use: the audiogram and the speech mapping of each ear
         MeasurementResult = Audiogram, MeasurementData1ForDisplay = SpeechMappingLeft, MeasurementData2ForDisplay = SpeechMappingRight,
         FftSpeechMappingRecordingLeft = SpeechMappingLeft, FftSpeechMappingRecordingRight = SpeechMappingRight,
-        // vsm-514: names the vsm report data provider (373) uses: the speech mapping of the left and the
+        // Names the vsm report data provider (373) uses: the speech mapping of the left and the
         // right ear, and the audiogram it refers to
         CdthrMeas = SpeechMappingLeft, CdsMeas = SpeechMappingRight, ActhOldMeasDataHl = Audiogram,
-        // imm-old: the immittance of each ear as the old immittance facade (266) names it
+        // The immittance of each ear as the old immittance facade (266) names it
         NooImpedanceLeft = Impedance_L, NooImpedanceRight = Impedance_R,
-        // vsm-523: the vsm service's (523) reference audiogram
+        // The vsm service's (523) reference audiogram
         AudiogramData = Audiogram,
-        // vsm-523: the speech maps of the left and the right ear (vsm process 526)
+        // The speech maps of the left and the right ear (vsm process 526)
         SpeechMap_L = SpeechMappingLeft, SpeechMap_R = SpeechMappingRight,
-        // vsm-523: the new (normal) audiogram the vsm simulators (526) create for the reference
+        // The new (normal) audiogram the vsm simulators (526) create for the reference
         AudiogramNormal = Audiogram,
-        // imm-old2: the old immittance logic (452): its impedance actions and the related audiogram (format 200)
+        // The old immittance logic (452): its impedance actions and the related audiogram (format 200)
         ImpedanceLeft = Impedance_L, ImpedanceRight = Impedance_R, AudiogramAction200 = Audiogram,
-        // rem-498: the REM print objects' (498) names: the REM measurement of each ear, the audiogram
+        // The REM print objects' (498) names: the REM measurement of each ear, the audiogram
         RemTargetLeft = REM_L,
         RemTargetRight = REM_R,
         RemActionMeasLeft = REM_L,
@@ -350,7 +350,7 @@ namespace NorsaVel.NoahDataTypeCodes
         MeasurementLeft = REM_L,
         MeasurementRight = REM_R,
         MeasuredAudiogram = Audiogram,
-        // rem-489: names the REM service interface (489) uses: the REM action of each ear, its FFT
+        // Names the REM service interface (489) uses: the REM action of each ear, its FFT
         // records per ear, the audiogram and the loudness-scaling results it reads; the analysis,
         // module and SWC-communication types have no counterpart (new codes after NoahAction)
         Rem1 = REM_L,
@@ -369,9 +369,9 @@ namespace NorsaVel.NoahDataTypeCodes
         Modul = NoahAction + 2,
         LeftSwccomm = NoahAction + 3,
         RightSwccomm = NoahAction + 4,
-        // modules-287: names the audiometry external reporting (287) uses (other version): the audiogram and the two loudness scaling records
+        // Names the audiometry external reporting (287) uses (other version): the audiogram and the two loudness scaling records
         Aud = Audiogram, ActionDataItemAudiogram = Audiogram, Avt1AbribLId = LoudnessScaling_L, Avt1AbribRId = LoudnessScaling_R,
-        // rem-351: the PMM external reporting data's (351) names: the REM action of each ear
+        // The PMM external reporting data's (351) names: the REM action of each ear
         TabletopRecordingLeft = REM_L,
         TabletopRecordingRight = REM_R,
     }

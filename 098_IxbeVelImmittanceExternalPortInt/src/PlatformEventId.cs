@@ -17,7 +17,7 @@ namespace IxbeVel.Immittance.ExternalPort.Interface
         TympCompareActivated,
         ImmittanceDeactivated,
         ImmittanceActivated,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         AuralComfortRegistrationActivated,
         ProbeCheckActivated,
         SoftwareScreenActivated,
@@ -45,7 +45,7 @@ namespace IxbeVel.Immittance.ExternalPort.Interface
         Reflex = ReflexLatencyActivated,
         CheckProbeTones = ETFPActivated,
         TympCompare = TympCompareActivated,
-        // Members of the version the presentation (331) uses (imm-331): the manual tymp screen's
+        // Members of the version the presentation (331) uses: the manual tymp screen's
         // activation (456 ManualTympTm).
         LinkPressed = ManualTympActivated
     }

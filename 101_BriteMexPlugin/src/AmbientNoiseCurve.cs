@@ -183,7 +183,7 @@ namespace BriteMex.Plugin
             f5000,
             f6300,
             f8000,
-            // aud-logic: names 423's MPANL tables use
+            // Names 423's MPANL tables use
             _250 = f250, _500 = f500,
         };
         #endregion

@@ -1416,10 +1416,10 @@ namespace BriteMex.Plugin
             /// </summary>
             Delete,
 
-            // vsm-523: the names the vsm service (523) uses
+            // The names the vsm service (523) uses
             Changed = Modify,
             Removed = Delete,
-            // rem-489: the REM service interface's (489) names: update
+            // The REM service interface's (489) names: update
             Update = Modify,
             Updated = Modify,
         }
@@ -1595,9 +1595,9 @@ namespace BriteMex.Plugin
             /// Request for closing a window
             /// </summary>
             CloseWindow,
-            // aud-ui: names 432 uses (a new window is opened, the window is deleted on close)
+            // Names 432 uses (a new window is opened, the window is deleted on close)
             NewWindow = OpenWindow, DeleteWindow = CloseWindow,
-            // rem-489: the REM service interface's (489) names: show and hide the floating live feed
+            // The REM service interface's (489) names: show and hide the floating live feed
             Show = OpenWindow,
             Hide = CloseWindow,
         }
@@ -1805,11 +1805,11 @@ namespace BriteMex.Plugin
             /// Represents an idle state. A device is connected but is not measuring.
             /// </summary>
             Running,
-            // aud-plugin: names 410 uses (other version): the meter measuring (REM sends its ambient noise curves as Running)
+            // Names 410 uses (other version): the meter measuring (REM sends its ambient noise curves as Running)
             REMOnlyMeasuringPANL = Running,
-            // aud-ui: name 432 uses for the meter opened again (connected, not yet measuring)
+            // Name 432 uses for the meter opened again (connected, not yet measuring)
             DevicesIsOpen = Running,
-            // rem-489: the REM service interface's (489) names: initializing (connecting); a failed and a retried connection no counterpart
+            // The REM service interface's (489) names: initializing (connecting); a failed and a retried connection no counterpart
             Initializing = Connecting,
             Connection_failed = 53248,
             Connection_retried = 53249,
@@ -2292,15 +2292,15 @@ namespace BriteMex.Plugin
         // names the vsm audiogram graph (513) uses
         stLeft = Left,
         stRight = Right,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         All = 0x2000, Unchanged = 0x4000, Unknown = Undefined,
-        // aud-ui: names the audio device (421) uses: the ear a multi-speaker result is saved as
+        // Names the audio device (421) uses: the ear a multi-speaker result is saved as
         MS21Binaural = Both,
         MS21LeftEar = Left,
         MS21RightEar = Right,
         // Name the vsm simulator (512 MultiFilterWrapper) uses for both ears.
         Stereo = Both,
-        // aud-ui: names the patient response gradient (059) uses
+        // Names the patient response gradient (059) uses
         Empty = None, Bone = 0x1000000,
         // Short names the video otoscopy data handler (436) uses.
         L = Left,
@@ -2317,55 +2317,55 @@ namespace BriteMex.Plugin
         EI_EM_UNKNOWN = Undefined,
         EI_EM_LEFTEAR = Left,
         EI_EM_RIGHTEAR = Right,
-        // aud-432: names 432 uses. LeftAndRight is Left_and_Right (as LeftAndRigth); the speech word
+        // Names 432 uses. LeftAndRight is Left_and_Right (as LeftAndRigth); the speech word
         // settings' relative ears are the REM sides Contra and Ipsi; the talk forward's first ear has no counterpart.
         LeftAndRight = Left_and_Right,
         Contralateral = Contra,
         Ipsilateral = Ipsi,
         RecordA = 0x8000000,
-        // aud-432: routings 430's audiometer panel colours (432 passes Left, Right or Both)
+        // routings 430's audiometer panel colours (432 passes Left, Right or Both)
         MonauralLeftEarPhone = Left,
         MonauralRightEarPhone = Right,
         BinauralEarPhone = Both,
         // The ear states the Immittance2 test modalities (456) accept: either ear, as Left | Right (imm458).
         RightAndLeftEars = Left | Right,
-        // rem-476: names the REM DSP library (484) reads an ear's audiogram (with its timestamp) by
+        // Names the REM DSP library (484) reads an ear's audiogram (with its timestamp) by
         LeftTimestamped = Left,
         RightTimestamped = Right,
-        // rem-476: the three room-calibration sides of the REM equalizer (490): the ear opposite
+        // The three room-calibration sides of the REM equalizer (490): the ear opposite
         // the probe, the probe's ear and the linear phone (new bits)
         Contra = 0x80000,
         Ipsi = 0x100000,
         LinearPhone = 0x200000,
-        // vsm-514: name the vsm graph view (514) uses for a graph that shows no ear
+        // Name the vsm graph view (514) uses for a graph that shows no ear
         NoEars = None,
-        // vsm-514: names the vsm runtime state (520) uses in its valid-ear sets: no ear (the
+        // Names the vsm runtime state (520) uses in its valid-ear sets: no ear (the
         // simulators' off state, tried last) and both ears (tried first)
         RightDelayed = None,
         MappingTarget = Both,
-        // hit-reporting: the HIT printouts' (252) default ear when no EarStates attribute is
+        // The HIT printouts' (252) default ear when no EarStates attribute is
         // given; no ear of the data has it (a bit of its own)
         S1 = 0x10000000,
-        // rem-runtime: the probe-tube legend's (495) binaural view (both ear panels)
+        // The probe-tube legend's (495) binaural view (both ear panels)
         BinauralEarRight = Both,
-        // vsm-514: names the vsm print objects (538) use
+        // Names the vsm print objects (538) use
         Left_Enabled = Left,
         Right_Enabled = Right,
-        // vsm-514: names the vsm service (523) uses
+        // Names the vsm service (523) uses
         esLeft = Left,
         esRight = Right,
-        // aud-433b: names the audiometer panel (433) uses for an ear under masking (the REM masked curves' bits)
+        // Names the audiometer panel (433) uses for an ear under masking (the REM masked curves' bits)
         LeftEarMasked = LeftMasked,
         RightEarMasked = RightMasked,
-        // imm-old: the two OTOflex ear states the old immittance facade (266) names besides Left and
+        // The two OTOflex ear states the old immittance facade (266) names besides Left and
         // Right: right ear with the probe on the right (2L1R) and left ear with the probe on the left (2R1L); bits of their own
         Rightand2L1R = 0x2000000,
         Leftand2R1L = 0x4000000,
-        // aud-432b: 430's tone view marks no stimulus/masking ear with Nowhere (= None, no ear)
+        // 430's tone view marks no stimulus/masking ear with Nowhere (= None, no ear)
         Nowhere = None,
-        // vsm-523: the speech map's (526) binaural measurement of both ears
+        // The speech map's (526) binaural measurement of both ears
         BinauralLR = Both,
-        // rem-481: names the REM device manager (481) uses: the active ear, the probes found,
+        // Names the REM device manager (481) uses: the active ear, the probes found,
         // "none"; Worst is checked like both ears (each ear's calibration is looked at)
         LeftEarActive = Left,
         RightEarActive = Right,
@@ -2376,20 +2376,20 @@ namespace BriteMex.Plugin
         NoProbe = None,
         none = None,
         Worst = Both,
-        // rem-481: the two diffuse-field channels the REM VU data reports as valid (new bits)
+        // The two diffuse-field channels the REM VU data reports as valid (new bits)
         Diffuse1 = 0x20000000,
         Diffuse2 = 0x40000000,
-        // aud-433s2: names 433 uses (other version): the ambient-noise sum of both ears, the both-ears speech button, no sound, unspecified
+        // Names 433 uses (other version): the ambient-noise sum of both ears, the both-ears speech button, no sound, unspecified
         Sum = Combined, BinauralSpeech = Both, NoSound = None, Unspecified = Undefined,
-        // imm-old: names the old immittance print objects (454) use for the left, right and both ears
+        // Names the old immittance print objects (454) use for the left, right and both ears
         ES_LEFT = Left, ES_RT = Right, ES_BOTH = Both,
-        // rem-498: the REM print objects' (498) names
+        // The REM print objects' (498) names
         Right_Ear = Right,
         Both_Ear = Both,
         noEar = None,
-        // modules-287: names the audiometry external reporting (287) uses (other version): the ears, none, all
+        // Names the audiometry external reporting (287) uses (other version): the ears, none, all
         StateRight = Right, StateLeft = Left, StateNone = None, StateBoth = Both, StateAll = All,
-        // rem-489: the REM service interface's (489) names: all ear states, both ears (also the binaural loudspeaker-corrected measurement), the left/right ear of the current binaural test, neither, invalid (undefined)
+        // The REM service interface's (489) names: all ear states, both ears (also the binaural loudspeaker-corrected measurement), the left/right ear of the current binaural test, neither, invalid (undefined)
         AllEarStates = All,
         BinauralEars = Both,
         BinauralLsCorrected = Both,
@@ -2444,29 +2444,29 @@ namespace BriteMex.Plugin
         /// The name the kernel's process uses for Disconnected.
         /// </summary>
         NotConnected = Disconnected,
-        // aud-plugin: names 410 uses (other version)
+        // Names 410 uses (other version)
         CommunicationLost = 0x40,
-        // vsm-514: the vsm control panel's (514) state before any device state is known
+        // The vsm control panel's (514) state before any device state is known
         NotAvailable = None,
-        // vsm-514: the vsm runtime state's (520) initial device state
+        // The vsm runtime state's (520) initial device state
         FullySupported = 24576,
-        // vsm-523: the vsm process (526) asks for a connection on (connected) or off
+        // The vsm process (526) asks for a connection on (connected) or off
         On = Connected,
         Off = Disconnected,
-        // vsm-523: the states the vsm test modalities (150) accept with their device adapter:
+        // The states the vsm test modalities (150) accept with their device adapter:
         // connected or not (the kernel opens the control panel for a modality accepting Connected)
         BruelKjaerAndSpecialAdapter = Connected | Disconnected,
-        // imm-old2: the names the old immittance settings (446) use
+        // The names the old immittance settings (446) use
         eConnected = Connected,
         eDisconnected = Disconnected,
-        // imm-old2: the old immittance plug-in's device dialog (113) asks for the disconnection in progress (an unused bit)
+        // The old immittance plug-in's device dialog (113) asks for the disconnection in progress (an unused bit)
         Disconnecting = 0x80,
-        // imm-443: the old immittance plug-in (443) reads measurement settings only with the device online
+        // The old immittance plug-in (443) reads measurement settings only with the device online
         Online = Connected,
-        // rem-497: the REM control panel (497) shows itself once its device is enabled (connected)
+        // The REM control panel (497) shows itself once its device is enabled (connected)
         Enabled = Connected,
         Disabled = Disconnected,
-        // rem-476: the transducers the REM test modalities (476) measure with; each is a device
+        // The transducers the REM test modalities (476) measure with; each is a device
         // connection (the kernel opens the control panel for a modality accepting Connected)
         Speaker = Connected,
         Headphone = Connected,
@@ -2538,15 +2538,15 @@ namespace BriteMex.Plugin
         /// Another name for Ok.
         /// </summary>
         Yes = Ok,
-        // aud-ui: name 432 uses when there is nothing to keep editing open
+        // Name 432 uses when there is nothing to keep editing open
         AllowEndEditing = Ok,
-        // aud-433b: names the Bekesy and QuickSIN views (433) use: editing may end, with nothing
+        // Names the Bekesy and QuickSIN views (433) use: editing may end, with nothing
         // stored / after the edits were stored
         Success = Ok,
         Success_Edits_Saved = DataStored,
-        // aud-433s2: names 433 uses (other version): editing may end
+        // Names 433 uses (other version): editing may end
         Accept = Ok, Allowed = Ok,
-        // imm-443: the old immittance plug-in (443): editing may end, EditingEnded follows
+        // The old immittance plug-in (443): editing may end, EditingEnded follows
         CancelEvaluation = Ok
     }
 
@@ -2590,7 +2590,7 @@ namespace BriteMex.Plugin
         /// </summary>
         High = Full,
 
-        // imm-old2: the states the old immittance logic (452) reports from the OTOflex battery/charger
+        // The states the old immittance logic (452) reports from the OTOflex battery/charger
         /// <summary>The battery is low but not empty (BS_NormalLow).</summary>
         Medium = Half,
 
@@ -2651,7 +2651,7 @@ namespace BriteMex.Plugin
         /// This is sent to all kernel extenders when the kernel have handled an exception while trying to update the plugins.
         /// </summary>
         UpdateAfterError,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         AutoSweepSummaryId = 12288, AutoSweepUserId = 12289, DeviceAvailabilityChanged = 12290, FrequencyCalibrationChanged = 12291, Load = LoadData, MasterVolumeMode = 12293, Open = OpenForEditing, Save = SaveData, TwoCcOnLevelChanged = 12296, UnCalibratedMode = 12297
     }
 

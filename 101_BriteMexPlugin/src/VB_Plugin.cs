@@ -23,9 +23,9 @@ namespace BriteMex.Plugin
 namespace BriteMex.Plugin
 {
 	public enum MeasuredAmbientNoiseStatus { BelowNoiseFloor, Valid,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         AboveExif = Valid, BelowExif = BelowNoiseFloor,
-        // rem-489: the REM service interface's (489) names: above (valid) and below the threshold of hearing (noise floor)
+        // The REM service interface's (489) names: above (valid) and below the threshold of hearing (noise floor)
         AboveThresholdOfHearing = Valid,
         BelowThresholdOfHearing = BelowNoiseFloor,
     }
@@ -85,13 +85,13 @@ namespace BriteMex.Plugin
 		/// <summary>The kernel window's task pane content was hidden or shown.</summary>
 		TaskPaneContentHidden = UserTest_Enable_LockOpen + 1,
 		TaskPaneContentVisible,
-		// aud-433s2: names 433 uses (other version): the lock and task-pane notifications and the test selector opened/closed;
+		// Names 433 uses (other version): the lock and task-pane notifications and the test selector opened/closed;
 		// the others have no counterpart
 		Locked = UserTestsAreLocked, Unlocked = UserTestsAreUnlocked, TaskPaneHidden = TaskPaneContentHidden, TaskPaneShown = TaskPaneContentVisible,
 		ShowTestSelector = TestSelectorIsOpen, OpenTestSelectorPanel = TestSelectorIsOpen, TestSelectorDialogOpened = TestSelectorIsOpen,
 		CloseTestSelector = TestSelectorIsClosed, CloseTestSelectorPanel = TestSelectorIsClosed, TestSelectorDialogClosed = TestSelectorIsClosed,
 		HideTestSelector = 22687, BecameE4Handset = 22688, ContextMenuClosed = 22689, SearcherAbortedPanel = 22690, AudiometerMeasurementStopped = 22691, DialogOpened = 22692, DialogClosed = 22693,
-		// rem-489: the REM service interface's (489) names: the known-devices notification (the id it sends the known devices under, 9652)
+		// The REM service interface's (489) names: the known-devices notification (the id it sends the known devices under, 9652)
 		PmmKnownDevices = 9652,
 	}
 }
@@ -227,7 +227,7 @@ namespace BriteMex.Plugin
 	/// Undefined is -1 so that protocol numbers can match their zero-based integer values.
 	/// </summary>
 	public enum TOCProtocol { Undefined = -1, protocol_0 = 0, protocol_1 = 1, protocol_2 = 2, Unknown = Undefined,
-		// rem-489: the REM service interface's (489) name of the IMC2 protocol (no counterpart)
+		// The REM service interface's (489) name of the IMC2 protocol (no counterpart)
 		IMC2 = 53248 }
 }
 
@@ -244,7 +244,7 @@ namespace BriteMex.Plugin
 		ocer_NotSupported = 4,
 		ocer_Communication = 5,
 		ocer_Other = 6,
-		// rem-486: names the IMC command handler (486) uses
+		// Names the IMC command handler (486) uses
 		Ok = ocer_OK,
 		Success = ocer_OK,
 		PendingCommand = ocer_Running,
@@ -252,7 +252,7 @@ namespace BriteMex.Plugin
 		InvalidParameter = ocer_NotSupported,
 		Error = ocer_Other,
 		DontShowAgain = 40960,
-		// rem-487: names the IMC2 command handler (487) uses
+		// Names the IMC2 command handler (487) uses
 		MeasurementInProgress = ocer_Running
 	}
 }
@@ -278,9 +278,9 @@ namespace BriteMex.Plugin
 		// The command line switch /AuditBase starts the ChargeIt tray mode: the AuditBase panel's, which the remote
 		// audiometer (545) asks for.
 		ChargeIt = AuditBasePanel, AuditBase = ChargeIt,
-        // aud-logic: name 423 uses (other version): the tray mode in which the remote client gets the control panel's keys
+        // Name 423 uses (other version): the tray mode in which the remote client gets the control panel's keys
         SilentMode = AuditBasePanel,
-        // aud-ui: name 432 uses (other version): the talk-forward window is hidden while in the tray, as in DockledTool (402)
+        // Name 432 uses (other version): the talk-forward window is hidden while in the tray, as in DockledTool (402)
         ShowTrayIcon = DockledTool
     }
 }
@@ -295,6 +295,6 @@ namespace BriteMex.Plugin
 namespace BriteMex.Plugin
 {
 	public enum YesNo { Yes, No,
-		// imm-443: the old immittance test modalities' (443) answer to no question
+		// The old immittance test modalities' (443) answer to no question
 		None = 37892 }
 }

@@ -92,12 +92,12 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
 		UnusableArea,
 		UsedUG,
 
-        // modules-pmm: the names the Pmm presentations (349) use
+        // The names the Pmm presentations (349) use
         ReferenceCurveRetm = ReferenceCurve,
         PercentileRetmFull = Percentile,
         PercentilePercOnly = Percentile,
 
-        // report-367b: the names the Pmm reporting configuration (350) and the REAR presentation
+        // The names the Pmm reporting configuration (350) and the REAR presentation
         // (364) give the same overlays
         PersonalSpeechBanana = SpeechBanana,
         ReferencedAudiogram = ReferenceAudiogram,
@@ -106,10 +106,10 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         MeasuredReurReug = MeasuredURUG,
         UsedReug = UsedUG,
         TargetSymbols = TargetCurveSymbols,
-        // modules-352: the names the free-style presentation (352) gives
+        // The names the free-style presentation (352) gives
         CustomisedOverlay = Customized,
         Picture = Pictures,
-        // modules-352: the names the REAR presentation (364) gives
+        // The names the REAR presentation (364) gives
         ReferenceCurves = ReferenceCurve,
         Percentiles = Percentile,
         PeakCurves = PeakCurve,
@@ -120,7 +120,7 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         CurveSymbols = TargetCurveSymbols,
         Individual = Customized,
         REUG = UsedUG,
-        // modules-306: the noise-reduction presentation (361) (its customized setting maps to CarrierStimuli)
+        // The noise-reduction presentation (361) (its customized setting maps to CarrierStimuli)
         CarrierStimuli = Customized,
         PictureAxis = Pictures,
         SeverityAreas = Severity
@@ -133,15 +133,15 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         Linear = Step,
         Line = Step,
 
-        // modules-pmm: the names the Pmm presentations (349) use
+        // The names the Pmm presentations (349) use
         Polyline = Smooth,
         Curve = Smooth,
         Catalog = Smooth,
         StraightLine = Step,
         Spline = Smooth,
-        // modules-352: the on-target graph's default style (364); no counterpart
+        // The on-target graph's default style (364); no counterpart
         Solid = 49200,
-        // modules-306: the noise-reduction graph (361) draws CurveSpline as a spline; its default
+        // The noise-reduction graph (361) draws CurveSpline as a spline; its default
         // Continuous has no counterpart
         CurveSpline = Smooth,
         Continuous = 49209
@@ -153,15 +153,15 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         SPL,
         Gain,
 
-        // modules-pmm: the names the Pmm presentations (349) use
+        // The names the Pmm presentations (349) use
         GAIN = Gain,
         PostDampingCorrections = HL,
         UclScaleDisplay = SPL,
         Correction = Gain,
-        // modules-352: the names the free-style presentation (352) gives
+        // The names the free-style presentation (352) gives
         Hl = HL,
         Spl = SPL,
-        // modules-306: the range editors of the noise-reduction graph (361)
+        // The range editors of the noise-reduction graph (361)
         GainRange = Gain,
         HLRange = HL,
         SplRange = SPL
@@ -173,18 +173,18 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         ThreeBandsPerOctave,
         TwentyFourBandsPerOctave,
 
-        // modules-pmm: the names the Pmm presentations (349) use
+        // The names the Pmm presentations (349) use
         One = OneOctave,
         OneThird = ThreeBandsPerOctave,
 
-        // report-367b: the resolutions the Pmm reporting configuration (350) sets; no counterpart
+        // The resolutions the Pmm reporting configuration (350) sets; no counterpart
         Integer = 49152,
         HalfDecimal = 49153,
-        // modules-352: the name the free-style presentation (352) gives
+        // The name the free-style presentation (352) gives
         OneThirdOctave = ThreeBandsPerOctave,
-        // modules-352: the REAR graph's default (364); no counterpart
+        // The REAR graph's default (364); no counterpart
         Measured = 49200,
-        // modules-306: names the VSM reporting configuration provider (259) gives (one third octave); a twelfth of an octave has no counterpart
+        // Names the VSM reporting configuration provider (259) gives (one third octave); a twelfth of an octave has no counterpart
         _1Third = ThreeBandsPerOctave,
         _1Twelfth = 49212
     }
@@ -196,7 +196,7 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         /// </summary>
         HL = 0, SPL,
         Linear = HL,
-        // modules-pmm: the names the Pmm presentations (349, 352, 361, 364, 365) use
+        // The names the Pmm presentations (349, 352, 361, 364, 365) use
         Hl = HL,
         DbHL = HL,
         Intensity = HL,
@@ -204,17 +204,17 @@ namespace IxbeVel.Pmm.PmmConfigurationModel.Interface
         DbSpl = SPL,
         dBSpl = SPL,
 
-        // report-367b: the scales the Pmm reporting configuration (350) sets; no counterpart
+        // The scales the Pmm reporting configuration (350) sets; no counterpart
         RefineHearingLossAp = 49152,
         ChangeInHearingLossVsNalNl2 = 49153,
-        // modules-352: the scales the free-style presentation (352) defaults to; no counterpart
+        // The scales the free-style presentation (352) defaults to; no counterpart
         Scale_30dB = 49200,
         Rearfield = 49201,
-        // modules-352: the scales the REAR presentation (364) offers; no counterpart
+        // The scales the REAR presentation (364) offers; no counterpart
         Auto = 49202,
         Equal = 49203,
         Ait = 49204,
-        // modules-306: the noise-reduction presentation (361): HTL is its HL caption; the scales its
+        // The noise-reduction presentation (361): HTL is its HL caption; the scales its
         // editor offers and its graph's default have no counterpart
         HTL = HL,
         Normalized = 49209,

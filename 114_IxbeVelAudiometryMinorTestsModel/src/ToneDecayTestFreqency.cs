@@ -19,7 +19,7 @@ namespace IxbeVel.Audiometry.MinorTestsModel.Interface
         _1_KHZ = Frequency1Khz,
         _2_KHZ = Frequency2Khz,
 
-        // modules-audiometry: the names the minor tests presentation (299) uses
+        // The names the minor tests presentation (299) uses
         halfK = Frequency05Khz,
         oneK = Frequency1Khz,
         twoK = Frequency2Khz,

@@ -27,7 +27,7 @@ namespace IxbeVel.Audiometry.MinorTestsModel.Interface
         Fails = Positive,
         PassUnmasked = Negative,
 
-        // modules-audiometry: the name the minor tests presentation (299) uses
+        // The name the minor tests presentation (299) uses
         None = Empty,
         PassMaskingAlways = 100,
         PassMaskingBelow,

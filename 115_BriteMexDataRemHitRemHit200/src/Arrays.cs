@@ -11,7 +11,7 @@ public enum TSignalOutput
 	/// Not-used marker is -32767, which fits in a 16-bit value.
 	/// </summary>
 	so_NU = Int16.MinValue + 1,
-	// rem-075: the output the REM Noah converters (075) write (no counterpart)
+	// The output the REM Noah converters (075) write (no counterpart)
 	Output3 = 28672,
 };
 
@@ -23,7 +23,7 @@ public enum TSignalType
 	/// </summary>
 	st_SpeechNoise, st_Patient, st_User1, st_User2, st_User3, st_Speech = 9, st_SpeechLike,
 	st_NU = Int16.MinValue + 1,
-	// rem-075: the REM Noah converters' (075) names: undefined, white/pink and speech-weighted noise; the others no counterpart
+	// The REM Noah converters' (075) names: undefined, white/pink and speech-weighted noise; the others no counterpart
 	Undefined = st_NU,
 	WhiteNoise = st_WhiteNoise,
 	PinkNoise = st_PinkNoise,

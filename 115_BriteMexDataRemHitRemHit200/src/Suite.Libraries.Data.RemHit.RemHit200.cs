@@ -1246,7 +1246,7 @@ namespace BriteMex.Data.RemHit.RemHit200
         ct_NU = -32767,
         Unspecified = ct_NU, // the REM storage's (479) default
         _2cc = ct_2cc, // names Hit200_1/_2 and Rem200 use
-        EarSimulator = ct_711, // names the HIT plug-in (439, oae-hit) uses
+        EarSimulator = ct_711, // names the HIT plug-in (439) uses
         Unknown = ct_NU,
         NotDefined = ct_NU,
         CannotChange = ct_None, // names the REM configuration (477) uses: the coupler type nothing can change
@@ -1279,7 +1279,7 @@ namespace BriteMex.Data.RemHit.RemHit200
         HiCouplerTypeUnknown = ct_NU, HcoupA5 = 110, FreedomLenze = 111, GenericCoupler = 112, Plexmold = 113, Cobra6Hc = 114, Cobra6Cc = 115, Cobra42Cc = 116,
         // name the REM configuration (477) uses: the 2cc coupler without band filter
         ct2ccCouplerNoFilter = 32768,
-        // rem-476: names the REM TCC/ear-simulator conversion (484) uses: the TCC coupler (no
+        // Names the REM TCC/ear-simulator conversion (484) uses: the TCC coupler (no
         // counterpart), and the IEC 60711 ear simulator
         TCHATCCHP = 32769,
         StandardIEC60711HP = ct_711,
@@ -1287,18 +1287,18 @@ namespace BriteMex.Data.RemHit.RemHit200
         _IHC_CC = 32770,
         // names the REM control panel's fitting-mode group (497) uses
         CouplerType_Undefined = ct_NU, CouplerType_711 = ct_711, CouplerType_2cc = ct_2cc,
-        // rem-075: the REM Noah converters' (075) names: no coupler; the couplers of the other layout (no counterpart)
+        // The REM Noah converters' (075) names: no coupler; the couplers of the other layout (no counterpart)
         None = ct_None,
         E3A = 28672,
         E5Max = 28673,
         E5Other = 28674,
-        // rem-498: the REM print objects' (498) names: no coupler, and the coupler of a coupler fitting (2cc)
+        // The REM print objects' (498) names: no coupler, and the coupler of a coupler fitting (2cc)
         coupler_None = ct_None,
         coupler_EarInsert_Coupler = ct_2cc,
-        // rem-489: the REM service interface's (489) names: the HA2 2cc coupler and the IEC 711 ear simulator
+        // The REM service interface's (489) names: the HA2 2cc coupler and the IEC 711 ear simulator
         IEC712HA2 = ct_2cc,
         IECEar = ct_711,
-        // rem-351: the PMM external reporting data's (351) names of the coupler types, in the order its RECD parser pairs them with the PMM RECD model's (the same order as the members above); _nr = none recorded
+        // The PMM external reporting data's (351) names of the coupler types, in the order its RECD parser pairs them with the PMM RECD model's (the same order as the members above); _nr = none recorded
         _nr = ct_NU,
         _2AC = ct_None,
         _2BA = ct_RealEar,
@@ -1357,10 +1357,10 @@ namespace BriteMex.Data.RemHit.RemHit200
         frCustomNAL = fr_DSL_V4_2,
         frX = fr_Custom,
         frMan = 0,
-        // rem-481: the two rules the REM conversion fixture (075 RemConversionTest) starts its ears with
+        // The two rules the REM conversion fixture (075 RemConversionTest) starts its ears with
         Courtois2_1Sweep_Plus45Deg = 32768,
         Courtois2_1Sweep_Min45Deg = 32769,
-        // rem-075: the start of the manufacturer-specific rules the REM Noah converters (075) clear (above every rule here)
+        // The start of the manufacturer-specific rules the REM Noah converters (075) clear (above every rule here)
         ManufacturerFirst = 28672,
     }
     [TypeConverter(typeof(RemHit200EnumTypeConverter))]
@@ -1417,7 +1417,7 @@ namespace BriteMex.Data.RemHit.RemHit200
         mm_NU = -32767,
         mmManFreqResp = mm_Sweep, // names AuricalHit_0_9 uses
         mmDcMic = mm_FFT,
-        // rem-075: the REM Noah converters' (075) measurement modes (no counterpart)
+        // The REM Noah converters' (075) measurement modes (no counterpart)
         NormalByPass = 28672,
         Speech = 28673,
     }
@@ -1454,7 +1454,7 @@ namespace BriteMex.Data.RemHit.RemHit200
         ATR = meas_AttackRec, Batt = meas_BattCurr, Coil = meas_IndCoil, EIN = meas_EquivNoise, FG = meas_FOG,
         FR = meas_FreqResp, IO_Mod = meas_InputOutput, SPL90 = meas_SPL90, THD = meas_HarmDist,
         FtBF = 100,
-        // rem-075: the REM Noah converters' (075) measurement kinds, by the records they write them for (the
+        // The REM Noah converters' (075) measurement kinds, by the records they write them for (the
         // REUR under _Recd, the RECD under _Reur); the speech-envelope one no counterpart
         Undefined = meas_NU,
         Real_Insertion_Gain_Recd = meas_UnAided,

@@ -27,7 +27,7 @@ namespace IxbeVel.Audiometry.TinnitusPresentation.Interface
         LoudnessMatching_OkFound,
         Hearing,
 
-        // report-367b: the names the tone audiogram graph (311) uses: the selected measurement's
+        // The names the tone audiogram graph (311) uses: the selected measurement's
         // pitch/loudness symbol and hearing threshold dot, and a historic one's symbol
         PitchLoudness = SelectedTinnitusSymbol,
         HistoricPitchLoudness = UnselectedTinnitusSymbol,

@@ -41,7 +41,7 @@ namespace IxbeVel.Hit.Interface
 		[EnumMember] Undefined, [EnumMember] NiMH, [EnumMember] LiIon, [EnumMember] Battery5, [EnumMember] Battery10,
 		[EnumMember] Battery13, [EnumMember] Battery312, [EnumMember] Battery675, [EnumMember] BatteryUndefined,
 		[EnumMember] Cable, [EnumMember] USBPower, [EnumMember] UsbCharger, [EnumMember] BoxJack,
-		// hit-reporting: names the HIT external reporting data provider (316) maps (codes from 45056 up)
+		// Names the HIT external reporting data provider (316) maps (codes from 45056 up)
 		[EnumMember] NiMHAAA = 45056, [EnumMember] NiMHAAExtended = 45057, [EnumMember] NiMHAA = 45058, [EnumMember] AAAlkaline = 45059, [EnumMember] AAAlkalineExtended = 45060, [EnumMember] AAAabc80H = 45061, [EnumMember] AAabc80H = 45062, [EnumMember] SonyExcellent = 45063, [EnumMember] Rechargable = 45064, [EnumMember] HearingInstrumentBattery = 45065, [EnumMember] NiMHAAAx = 45066, [EnumMember] NiMHAAx = 45067, [EnumMember] AAAlkalineaaabc80h = 45068
     }
 }

@@ -18,7 +18,7 @@ namespace IxbeVel.Hit.Interface
 		[EnumMember] ComTest, [EnumMember] Headphone, [EnumMember] Receiver,
 		// name the HIT presentation (319) uses
 		TelecoilSweep = TeleCoil,
-		// hit-reporting: names the HIT external reporting data provider (316) uses: the speaker;
+		// Names the HIT external reporting data provider (316) uses: the speaker;
 		// an external transducer has no member (a code from 45056 up)
 		Speaker = FrontSpeaker, [EnumMember] External = 45056
     }

@@ -9,7 +9,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
         InsertAndLink = 1,
         Link = 2,
 
-        // modules-audiometry: the names the report builder's image element (367) uses. Store keeps the
+        // The names the report builder's image element (367) uses. Store keeps the
         // bytes only, DynamicStore the bytes and the path, Reference the path only.
         Store = Insert,
         EmbedWithoutSavedFileReference = Insert,

@@ -36,7 +36,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.Interface
         /// </summary>
         PrintToXps = 5,
 
-        // modules-audiometry: the names the report builder (367) uses for the same modes
+        // The names the report builder (367) uses for the same modes
         Preview = PrintPreview,
         PreviewDialog = PrintPreviewDialog,
         DirectPrint = PrintToDefaultPrinter,

@@ -20,12 +20,12 @@ namespace BriteMex.Plugin.Aud.UI
         /// </summary>
         OccupiedByOffset,
 
-        // aud-ui: names the symbol offset (059) and the SISI view (430) use: one neighbour to the
+        // Names the symbol offset (059) and the SISI view (430) use: one neighbour to the
         // right, or neighbours on both sides of the spot (codes from 22528 up)
         Right = 22528,
         RightLeft = 22529,
 
-        // aud-432b: names of the tone/DLI/SISI views' symbol shapes (430), each given from the
+        // Names of the tone/DLI/SISI views' symbol shapes (430), each given from the
         // overlap counts of the spot: nothing else there (Free/None), symbols of other kinds
         // there (OccupiedByOther, the SISI view's Left), only more of its own kind (OccupiedBySame,
         // the SISI view's Right)

@@ -4,7 +4,7 @@ namespace IxbeVel.Oae.DpIoConfigurationModel.Interface
   {
     Dp1,
     Dp2,
-    // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+    // Names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
     AdpCdp = 45056, F1 = 45057, Ip1Ip2 = 45058, ModuleDefault = 45059,
   }
 

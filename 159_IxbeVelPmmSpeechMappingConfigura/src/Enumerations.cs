@@ -9,7 +9,7 @@ namespace IxbeVel.Pmm.SpeechMappingConfigurationModel.Interface
         Normal,
         Smooth,
         Step,
-        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        // Names the VSM reporting configuration provider (259) gives; no counterpart
         Ratio = 49212,
         RawData = 49213
     }
@@ -18,7 +18,7 @@ namespace IxbeVel.Pmm.SpeechMappingConfigurationModel.Interface
     {
         PeakHold,
         ShortTermAvg,
-        // modules-306: names the VSM reporting configuration provider (259) gives; no counterpart
+        // Names the VSM reporting configuration provider (259) gives; no counterpart
         Band = 49212,
         Octave = 49213
     }

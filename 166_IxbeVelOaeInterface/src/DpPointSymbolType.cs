@@ -8,9 +8,9 @@ namespace IxbeVel.Oae.Interface
 		MeasurementEar,
 		PointStatus,
 		CurveNumber,
-		// hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+		// Names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
 		Diamond = 45056, Square = 45057, Circle = 45058, Arrow = 45059, Default = 45060,
-		// hit-reporting: names the OAE DP presentation (343) uses (aliases where the meaning is shown, else codes from 45056 up)
+		// Names the OAE DP presentation (343) uses (aliases where the meaning is shown, else codes from 45056 up)
 		CurveNumbers = CurveNumber, EvaluationResult = PointStatus,
 	}
 }

@@ -7,9 +7,9 @@ namespace IxbeVel.Oae.Interface
 	{
 		Left,
 		Right,
-		// hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+		// Names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
 		LeftEar = Left, RightEar = Right,
-		// hit-reporting: names the OAE DP presentation (343) uses (aliases where the meaning is shown, else codes from 45056 up)
+		// Names the OAE DP presentation (343) uses (aliases where the meaning is shown, else codes from 45056 up)
 		L = Left, R = Right, Le = Left,
 	}
 }

@@ -13,10 +13,10 @@ namespace IxbeVel.Oae.Interface
 		Refer,
 		ProbeFitBad,
 		MeatalContamination,
-		// hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+		// Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
 		Undefined = Unknown, Fail = 45056, Incomplete = 45057, ManuallyAccepted = 45058,
 		PassNotRef = 45059, Stopped = 45060,
-		// hit-reporting: names the OAE DP presentation (343) uses (aliases where the meaning is shown, else codes from 45056 up)
+		// Names the OAE DP presentation (343) uses (aliases where the meaning is shown, else codes from 45056 up)
 		MetalContamination = MeatalContamination,
 	}
 }

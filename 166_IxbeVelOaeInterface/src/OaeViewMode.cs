@@ -10,7 +10,7 @@ namespace IxbeVel.Oae.Interface
 		// the TE graph's and table's default report modes (348): the left ear, the view models' fallback
 		Rtf = Left,
 		BodyPlotMode = Left,
-		// hit-reporting: names the OAE DP presentation (343) uses; its graph's and table's default modes
+		// Names the OAE DP presentation (343) uses; its graph's and table's default modes
 		// GeneralView and Print are the left ear, as Rtf and BodyPlotMode
 		LeftEar = Left, RightEar = Right, GeneralView = Left, Print = Left,
 	}

@@ -12,7 +12,7 @@ namespace IxbeVel.Oae.Interface
 		ProbeFitOk = 0,
 		ProbeOutsideEarCanal = 1,
 		ProbeOccluded = 2,
-		// hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+		// Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
 		Unknown = Undefined, Successful = ProbeFitOk, Failed = 45056, NotAttempted = 45057,
 	}
 }

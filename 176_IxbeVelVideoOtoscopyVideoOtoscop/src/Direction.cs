@@ -20,13 +20,13 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface
     [EnumMember]
     Backwards,
 
-    // modules-audiometry: the names the video otoscopy presentation (372) uses; LEFT and
+    // The names the video otoscopy presentation (372) uses; LEFT and
     // RIGHT are the horizontal wedge directions it draws
     UP = Up,
     DOWN = Down,
     LEFT = 4,
     RIGHT = 5,
-    // modules-306: the names the video-otoscopy reporting data provider (038) maps (compass directions on the picture: south is down, east and west the horizontal wedges); NoWedge has no counterpart
+    // The names the video-otoscopy reporting data provider (038) maps (compass directions on the picture: south is down, east and west the horizontal wedges); NoWedge has no counterpart
     South = Down,
     East = RIGHT,
     West = LEFT,

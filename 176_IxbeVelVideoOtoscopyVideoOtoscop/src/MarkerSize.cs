@@ -17,11 +17,11 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface
     [EnumMember]
     Small,
 
-    // modules-audiometry: the names the video otoscopy presentation (372) uses
+    // The names the video otoscopy presentation (372) uses
     BIG = Big,
     MIDDLE = Medium,
     SMALL = Small,
-    // modules-306: the names the video-otoscopy reporting data provider (038) maps
+    // The names the video-otoscopy reporting data provider (038) maps
     Large = Big
   }
 }

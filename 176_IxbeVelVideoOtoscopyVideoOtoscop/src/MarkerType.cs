@@ -17,11 +17,11 @@ namespace IxbeVel.VideoOtoscopy.VideoOtoscopyModel.Interface
     [EnumMember]
     Wedge,
 
-    // modules-audiometry: the names the video otoscopy presentation (372) uses
+    // The names the video otoscopy presentation (372) uses
     CIRCLE = Circle,
     WEDGE = Wedge,
     LineMarker = 3,
-    // modules-306: the names the video-otoscopy reporting data provider (038) maps (a full marker is the circle); Half and Quarter have no counterpart
+    // The names the video-otoscopy reporting data provider (038) maps (a full marker is the circle); Half and Quarter have no counterpart
     Full = Circle,
     Half = 49212,
     Quarter = 49213

@@ -87,7 +87,7 @@ namespace IxbeVel.MediaConfiguration
         Internal_Speech_modulated_noise = 32772,
         Music = 32773,
         CustomSpeech = 32774,
-        // rem-075: the REM Noah converters' (075) signal names: none; the others no counterpart
+        // The REM Noah converters' (075) signal names: none; the others no counterpart
         None = Undefined,
         Other = 28672,
         Carrot = 28673,
@@ -96,7 +96,7 @@ namespace IxbeVel.MediaConfiguration
         ISTSAverage = 28676,
         NationalIS = 28677,
         NationalISIPD = 28678,
-        // rem-489: the REM service interface's (489) names (no counterpart)
+        // The REM service interface's (489) names (no counterpart)
         AllForegandoMusic = 53248,
         Ambient = 53249,
         ExternalMediaGenerated = 53250,
@@ -108,7 +108,7 @@ namespace IxbeVel.MediaConfiguration
         Swedish = 53256,
         Tones800 = 53257,
         TonesALOPEE = 53258,
-        // rem-500: the REM process's (500) voice signals (their level takes the vocal effort correction; no counterpart)
+        // The REM process's (500) voice signals (their level takes the vocal effort correction; no counterpart)
         LiveVoice_Female = 57344,
         LiveVoice_Male = 57345,
         Simulated_Voice = 57346,
@@ -142,13 +142,13 @@ namespace IxbeVel.MediaConfiguration
         Recording1 = 0x0_000_400,
         Reer2 = 0x0_000_800,
         RemSlidingSpeech = 0x0_001_000,
-        // rem-486: names the IMC command handler (486) uses: REIR, the REAR sounds; insertion gain has
+        // Names the IMC command handler (486) uses: REIR, the REAR sounds; insertion gain has
         // no counterpart
         Undefined = Unknown,
         InsertionGain = 0x0_002_000,
         ReIR = Rear,
         Recd = 0x0_008_000,
-        // rem-500: the REM process's (500) name of the free-style (activatable) sound list
+        // The REM process's (500) name of the free-style (activatable) sound list
         WarbleTone = Activatable
     }
 
@@ -167,11 +167,11 @@ namespace IxbeVel.MediaConfiguration
         // names the REM configuration (477) uses
         Unknown = Undefined,
         Mposweep = MPO,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         Mpo = MPO,
         None = Undefined,
         Ppa = 0x0_010,
-        // rem-489: the REM service interface's (489) names (no counterpart: a new bit)
+        // The REM service interface's (489) names (no counterpart: a new bit)
         Noise = 0x0_020,
     }
 

@@ -16,7 +16,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface
         LevelTooLow,
         FaultyMicrophone,
         RoomCalibrationVuLevelsTooDifferent,
-        // vsm-523: the names the vsm speaker calibration (523) reports: success, limited
+        // The names the vsm speaker calibration (523) reports: success, limited
         // amplification, no probe signal, faulty microphone, no stable level in time (noisy), the
         // opposite probe out of range (asymmetric), and clipping (no counterpart)
         Success = Complete,
@@ -26,7 +26,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.ServiceInterface
         Noisy = LevelUnstable,
         Asymmetric = RoomCalibrationVuLevelsTooDifferent,
         Clipping = 24576,
-        // vsm-523: the names the vsm speaker calibration wizard (119) switches on: complete,
+        // The names the vsm speaker calibration wizard (119) switches on: complete,
         // complete with very limited (level not stable) or limited (level too low) amplification,
         // clipping, the signal too low, a faulty microphone, the two probes' levels too different
         Ok = Complete,

@@ -65,10 +65,10 @@ namespace IxbeVel.Immittance.DataStorage.Interface
     /// User set Threshold of Pressure peak manually
     /// </summary>
     TppManuallySet,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     Completed,
     Modified,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     ColumnBasicTestPressureInRelatedTableTempEvalCurveTest,
     ColumnEarLeftInParentTableTympTest,
     ColumnEarRigthInParentTableTympTest,
@@ -81,13 +81,13 @@ namespace IxbeVel.Immittance.DataStorage.Interface
     TestUpdated,
     TympNewTest,
     UpdateRowsInParentTableTympTest,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     Delete,
     Update,
     UpdateThreshold,
     UpdateNonThreshold,
     Insert,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     AllCurveDescarded = AllMeasurementsDeleted,
     OneCurveDescarded = MeasurementDeleted,
     DataAdded = MeasurementAdded,

@@ -3,7 +3,7 @@ using Jalvetro.Framework.DI.Interface.Register;
 namespace IxbeVel.Immittance.Presentation.Interface
 {
     /// <summary>
-    /// The start/stop panel of the monitoring screen (imm-331); made anew for each control panel.
+    /// The start/stop panel of the monitoring screen; made anew for each control panel.
     /// </summary>
     public interface IMonitorPlayPanelVm : IDependency
     {

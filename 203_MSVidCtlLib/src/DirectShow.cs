@@ -80,7 +80,7 @@ namespace MSVidCtlLib
 
         void EnumFilters([MarshalAs(UnmanagedType.Interface)] out IEnumFilters ppEnum);
 
-        // rem-476: the IFilterGraph look-up the REM speech-link output graph (490) calls
+        // The IFilterGraph look-up the REM speech-link output graph (490) calls
         void FindFilterByName([MarshalAs(UnmanagedType.LPWStr)] string pName, [MarshalAs(UnmanagedType.Interface)] out IBaseFilter ppFilter);
 
         void Disconnect([MarshalAs(UnmanagedType.Interface)] IPin ppin);

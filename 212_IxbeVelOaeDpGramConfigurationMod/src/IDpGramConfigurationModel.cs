@@ -25,9 +25,9 @@ namespace IxbeVel.Oae.DpGramConfigurationModel.Interface
     {
         Dp1,
         Dp2,
-        // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
         AdpCdp = 45056, F1 = 45057, Ip1Ip2 = 45058, ModuleDefault = 45059,
-        // hit-reporting: names the OAE DP presentation (343) uses (codes from 45060 up where no member)
+        // Names the OAE DP presentation (343) uses (codes from 45060 up where no member)
         DP1 = Dp1, DP2 = Dp2, Both = 45060,
     }
 
@@ -40,9 +40,9 @@ namespace IxbeVel.Oae.DpGramConfigurationModel.Interface
         F2,
         DP,
         GM,
-        // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
         TopLeft = 45056, BottomLeft = 45057, TopRight = 45058, BottomRight = 45059,
-        // hit-reporting: names the OAE DP presentation (343) uses: DP and geometric-mean positions; the others have no member (codes from 45060 up)
+        // Names the OAE DP presentation (343) uses: DP and geometric-mean positions; the others have no member (codes from 45060 up)
         Dp = DP, Gm = GM, GeoMean = GM, Geometric = GM, F2F1Diff = 45060, NonAligned = 45061,
         Bottom = 45062,
     }

@@ -51,7 +51,7 @@ namespace IxbeVel.Oae.TeSeModel.Interface
         [EnumMember] Unknown = 0,
         [EnumMember] Async = 1,
         [EnumMember] Sync = 2,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Analog = 45056, Digital = 45057,
     }
 }

@@ -108,7 +108,7 @@ namespace IxbeVel.Oae.TeSeModel.Interface
         // names the TE presentation (348) reads
         Undefined = NoAcceptanceCriteria,
         Passed = Accepted,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Pass = Accepted, Fail = NotAccepted, None = NoAcceptanceCriteria,
     }
 

@@ -89,7 +89,7 @@ namespace IxbeVel.Oae.TeSeModel.Interface
         [EnumMember] CouplerCorrected = 1,
         [EnumMember] CavityCorrected = 2,
         [EnumMember] InSituTeSe = 3,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         None = Unknown, Calculated = 45056, Calibration = 45057, DS = 45058, ECE = 45059,
         Etymotic = 45060, SL = 45061,
     }
@@ -111,7 +111,7 @@ namespace IxbeVel.Oae.TeSeModel.Interface
         // names the TE presentation (348) uses; Wideband has no statistics of its own
         Band1000 = f1kHz, Band1500 = f1_5kHz, Band2000 = f2kHz, Band3000 = f3kHz, Band4000 = f4kHz, All = Overall,
         Wideband = 7,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         None = Unknown, B1000 = f1kHz, B1500 = f1_5kHz, B2000 = f2kHz, B3000 = f3kHz,
         B4000 = f4kHz, Total = Overall,
     }
@@ -122,7 +122,7 @@ namespace IxbeVel.Oae.TeSeModel.Interface
         [EnumMember] Unknown = 0,
         [EnumMember] Click = 1,
         [EnumMember] PureTone = 2,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         ClickWave = Click, Tonal = PureTone, LinearSwept = 45056,
     }
 }

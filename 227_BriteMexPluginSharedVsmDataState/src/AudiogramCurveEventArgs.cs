@@ -32,7 +32,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         SetTimestamp = ModifyDate,
         // the name the vsm audiogram graph's context menu (513) uses
         DeleteCurve = ClearCurve,
-        // vsm-514: names the vsm simulators (525) use for deleting one or all curves
+        // Names the vsm simulators (525) use for deleting one or all curves
         DeleteSingleCurve = ClearCurve,
         DeleteAllCurves = ClearAllCurves
     }

@@ -7,15 +7,15 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         Connect,
         Disconnect,
         AbortConnecting,
-        // vsm-523: the name the vsm service (523) uses
+        // The name the vsm service (523) uses
         AbortConnect = AbortConnecting,
-        // vsm-523: the vsm process (526): closing the view disconnects; connecting the sound devices
+        // The vsm process (526): closing the view disconnects; connecting the sound devices
         // for the audiometer is the service's (523) connect
         Close = Disconnect,
         ConnectToAudiometer = Connect,
-        // rem-497: the REM speech-link panel (497) aborts connecting
+        // The REM speech-link panel (497) aborts connecting
         Abort = AbortConnecting,
-        // rem-489: the REM service interface's (489) names: abort connecting
+        // The REM service interface's (489) names: abort connecting
         AbortConnection = AbortConnecting,
         CancelConnecting = AbortConnecting,
     }

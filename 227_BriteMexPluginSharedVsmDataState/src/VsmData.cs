@@ -101,14 +101,14 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
         Occlusion,
         // the name the vsm data handler (180) uses for speech mapping, a long-time average spectrum
         LongTimeAverage = SpeechMapping,
-        // vsm-514: names the vsm print objects (538) use for the speech-mapping recordings
+        // Names the vsm print objects (538) use for the speech-mapping recordings
         Binaural = SpeechMapping,
         Unmasked = SpeechMapping,
-        // vsm-514: the name the vsm report data provider (373) uses for the speech-mapping recordings
+        // The name the vsm report data provider (373) uses for the speech-mapping recordings
         Pretest = SpeechMapping,
-        // vsm-523: the vsm service (523) saves the speech map's live FFT under this name
+        // The vsm service (523) saves the speech map's live FFT under this name
         LiveFft = SpeechMapping,
-        // vsm-523: the vsm process (526) reads the speech-mapping recordings under these names
+        // The vsm process (526) reads the speech-mapping recordings under these names
         Speechmapping = SpeechMapping,
         Single = SpeechMapping
     }

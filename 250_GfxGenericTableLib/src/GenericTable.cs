@@ -134,7 +134,7 @@ namespace GfxGenericTableLib {
 		[DispId(37)]
 		void set_CellOverstrike(Int32 col, Int32 row, bool pVal);
 
-		// Table-wide properties and the cell alternate colour, as the table wrapper (448) calls them (imm-old).
+		// Table-wide properties and the cell alternate colour, as the table wrapper (448) calls them.
 		[DispId(2)]
 		uint AltBkColor { get; set; }
 		[DispId(3)]

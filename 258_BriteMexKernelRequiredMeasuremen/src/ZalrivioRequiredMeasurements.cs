@@ -32,7 +32,7 @@ namespace BriteMex.Kernel.RequiredMeasurements.Interface
 		/// </summary>
 		public System.Xml.XmlNode RequirementInfo { get; set; }
 
-		// aud-logic: the plug-in's common settings, as the audiometry (423) and REM (489) evaluations read them
+		// The plug-in's common settings, as the audiometry (423) and REM (489) evaluations read them
 		public IxbeVel.RequiredMeasurements.Interface.CommonPluginConfiguration Configuration { get; set; }
 
 		public RequiredMeasurementsInfo()

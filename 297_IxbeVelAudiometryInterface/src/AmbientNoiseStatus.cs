@@ -25,11 +25,11 @@ namespace IxbeVel.Audiometry.Interface
         TooLoud = Error,
         Fail = Error,
 
-        // report-367b: the four states the tone audiogram graph (311) colours
+        // The four states the tone audiogram graph (311) colours
         NoData = Unknown,
         NotOk = Warning,
         NotOkOver = Error,
-        // modules-306: names the speech presentation (306) gives: each of its tables lists the unevaluated state and then the three evaluated ones in the order OK, Warning, Error
+        // Names the speech presentation (306) gives: each of its tables lists the unevaluated state and then the three evaluated ones in the order OK, Warning, Error
         Unspecified = Unknown,
         Correct = OK,
         MaybeCorrect = Warning,

@@ -22,12 +22,12 @@ namespace IxbeVel.Audiometry.Interface
         AidedLeft = Aided1,
         AidedRight = Aided2,
 
-        // modules-audiometry: the pediatric front page (301) pages responses aided or in the field
+        // The pediatric front page (301) pages responses aided or in the field
         AidedOrFieldTest = 3,
-        // modules-306: names the speech presentation (306) gives (aid number 1 and 2)
+        // Names the speech presentation (306) gives (aid number 1 and 2)
         Aid = Aided1,
         HearingAid2 = Aided2,
-        // modules-287: names the audiometry external reporting (287) uses (other version): aided; the sound-activated aid has no counterpart
+        // Names the audiometry external reporting (287) uses (other version): aided; the sound-activated aid has no counterpart
         Aided = Aided1, SoundActivatedAid = 49219
     }
 
@@ -60,7 +60,7 @@ namespace IxbeVel.Audiometry.Interface
         qstListRandom,
         qstUnknownND,
         qstForceNoRandomSeed,
-        // modules-287: names the audiometry external reporting (287) uses (other version): no counterpart
+        // Names the audiometry external reporting (287) uses (other version): no counterpart
         TargetMale_SnrOneToFive_Online = 49152, TargetMale_SnrFiveToZero_Online = 49153, TargetMale_SnrZeroToM5_Online = 49154, TargetMale_SnrOneToFive_Offline = 49155, TargetMale_SnrFiveToZero_Offline = 49156, TargetMale_SnrZeroToM5_Offline = 49157
     }
 
@@ -77,7 +77,7 @@ namespace IxbeVel.Audiometry.Interface
         Silence,
         [EnumMember]
         RandomNoise,
-        // modules-306: names the speech presentation (306) gives; no counterpart
+        // Names the speech presentation (306) gives; no counterpart
         None = 49212,
         AsymmetricTest = 49213,
         Ipsi = 49214,
@@ -85,7 +85,7 @@ namespace IxbeVel.Audiometry.Interface
         HL = 49216,
         ZeroAdapter = 49217,
         UnconnectedMaskingTransducer = 49218,
-        // modules-287: names the audiometry external reporting (287) uses (other version): the stimulus in both channels, in neither (masking in both)
+        // Names the audiometry external reporting (287) uses (other version): the stimulus in both channels, in neither (masking in both)
         BothEars = BothChannelStimulus, NoEars = BothChannelsMasking
     }
 
@@ -99,7 +99,7 @@ namespace IxbeVel.Audiometry.Interface
         [EnumMember]
         Spin,
         MetricA = Standard,
-        // modules-306: names the speech presentation (306) gives (speech in quiet / in noise)
+        // Names the speech presentation (306) gives (speech in quiet / in noise)
         Normal = Standard,
         Quiet = Spiq,
         Noise = Spin
@@ -135,7 +135,7 @@ namespace IxbeVel.Audiometry.Interface
         Unknown = Unspecified,
         // no aided ear
         Unaided = Unspecified,
-        // modules-306: names the speech presentation (306) gives; Bone (the speech graph's third curve) and BothSameTransducer have no counterpart
+        // Names the speech presentation (306) gives; Bone (the speech graph's third curve) and BothSameTransducer have no counterpart
         NeitherEar = Unspecified,
         BothEars = Binaural,
         BE = Binaural,

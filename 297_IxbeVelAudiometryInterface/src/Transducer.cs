@@ -74,24 +74,24 @@ namespace IxbeVel.Audiometry.Interface
             Headphone = Air,
             Freefield = SoundField,
 
-            // modules-pmm: the names the Pmm presentations (349) use
+            // The names the Pmm presentations (349) use
             SupraAural = Air,
             Insert = Air,
 
-            // modules-audiometry: the name the sentence test presentation (302) uses
+            // The name the sentence test presentation (302) uses
             Sound = SoundField,
 
-            // modules-audiometry: the pediatric front page (301) tells insert earphones apart
+            // The pediatric front page (301) tells insert earphones apart
             // and skips responses without a transducer
             InsertEarphone = 4,
             NotApplicable = 5,
 
-            // modules-audiometry: the names the loudness scaling presentation (298) uses
+            // The names the loudness scaling presentation (298) uses
             AcMono = Air,
             BcBilateral = Bone,
             Undefined = Unknown,
 
-            // report-367b: the names the tone presentation (311) uses; its settings migrators
+            // The names the tone presentation (311) uses; its settings migrators
             // rewrite the stored AirConductor/BoneConductor to Air/Bone
             AC = Air,
             BC = Bone,
@@ -102,11 +102,11 @@ namespace IxbeVel.Audiometry.Interface
             AirConductorTransducer = Air,
             BoneConductorTransducer = Bone,
             OpenFieldTransducer = SoundField,
-            // modules-306: names the speech presentation (306) gives (None: its rows "with no transducer")
+            // Names the speech presentation (306) gives (None: its rows "with no transducer")
             None = NotApplicable,
             FreeField = SoundField,
             InsertPhone = InsertEarphone,
-            // modules-306: the default transducer of the tone data field (311), an insert earphone, an air
+            // The default transducer of the tone data field (311), an insert earphone, an air
             // transducer as the tone parser types every air transducer
             ER3A = Air
         }

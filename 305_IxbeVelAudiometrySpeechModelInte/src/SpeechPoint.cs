@@ -28,7 +28,7 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		Problem,
 		[EnumMember]
 		NotSet,
-		// modules-306: names the speech presentation (306) gives: the pairs it shows as response text (NN/Literal, NoUnmaskedResponse/SoundDephNotReached, Masking/Beyond) are the two that have one (CNT, DNT); NR and AmbientNoiseEvaluation set the no-response indicator; FAR/CLOSE stand where NoResponse/NoResponse_Sat stand in the other table; NoResponse_Sat and Hl have no counterpart
+		// Names the speech presentation (306) gives: the pairs it shows as response text (NN/Literal, NoUnmaskedResponse/SoundDephNotReached, Masking/Beyond) are the two that have one (CNT, DNT); NR and AmbientNoiseEvaluation set the no-response indicator; FAR/CLOSE stand where NoResponse/NoResponse_Sat stand in the other table; NoResponse_Sat and Hl have no counterpart
 		Present = Normal,
 		NR = NoResponse,
 		AmbientNoiseEvaluation = NoResponse,
@@ -42,7 +42,7 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		NoResponse_Sat = 49212,
 		CLOSE = NoResponse_Sat,
 		Hl = 49213,
-		// modules-287: names the audiometry external reporting (287) uses (other version): too uncomfortable, not set; masked has no counterpart
+		// Names the audiometry external reporting (287) uses (other version): too uncomfortable, not set; masked has no counterpart
 		Discomfort = TooUncomfortable, Unspecified = NotSet, Masked = 49214
 	}
 

@@ -19,9 +19,9 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		UCL = UncomfortableLevel,
 		DL = WordRecognitionScore,
 
-		// report-367b: the speech tests the tone audiogram graph (311) draws; no counterpart
+		// The speech tests the tone audiogram graph (311) draws; no counterpart
 		ThresholdTest = 49152,
-		// modules-306: names the speech presentation (306) gives (Speech_In_Noise and Pb fill its WRS rows, SpeechDiscrimination is labelled SDT); LoudnessGrowth, Recorded, None have no counterpart
+		// Names the speech presentation (306) gives (Speech_In_Noise and Pb fill its WRS rows, SpeechDiscrimination is labelled SDT); LoudnessGrowth, Recorded, None have no counterpart
 		SpeechReceptionThreshold = SpeechRecognisionThreshold,
 		Srt = SpeechRecognisionThreshold,
 		WRS = WordRecognitionScore,
@@ -32,7 +32,7 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		LoudnessGrowth = 49212,
 		Recorded = 49213,
 		None = 49214,
-		// modules-287: names the audiometry external reporting (287) uses (other version): the MCL and the loudness-matched MCL; TUST has no counterpart
+		// Names the audiometry external reporting (287) uses (other version): the MCL and the loudness-matched MCL; TUST has no counterpart
 		Mcl = MostComfortableLevel, Lmcl = MostComfortableLevel, Tust = 49215
 	}
 
@@ -51,10 +51,10 @@ namespace IxbeVel.Audiometry.SpeechModel.Interface
 		[EnumMember] VariSpeechNoiseHL,
 		[EnumMember] Silence,
 		NotSet = Unknown,
-		// modules-306: names the speech presentation (306) gives; TestProcedure (its symbol-sample conditions) has no counterpart
+		// Names the speech presentation (306) gives; TestProcedure (its symbol-sample conditions) has no counterpart
 		CD = Cd,
 		TestProcedure = 49212,
-		// modules-287: names the audiometry external reporting (287) uses (other version): unspecified; MLA, loudspeaker and PC audio have no counterpart
+		// Names the audiometry external reporting (287) uses (other version): unspecified; MLA, loudspeaker and PC audio have no counterpart
 		Unspecified = Unknown, Mla = 49213, Loudspeaker = 49214, PcAudio = 49215
 	}
 

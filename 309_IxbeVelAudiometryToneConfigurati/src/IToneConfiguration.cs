@@ -56,7 +56,7 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface
     [EnumMember]
       Aided2,
 
-    // report-367b: the names the tone presentation (311) uses: Unaided for UnAided, and the
+    // The names the tone presentation (311) uses: Unaided for UnAided, and the
     // Bekesy graph's default AidedAndUnaided where the audiogram's default is All
     Unaided = UnAided,
     AidedAndUnaided = All,
@@ -74,7 +74,7 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface
     [EnumMember]
     SF,
 
-    // report-367b: the Bekesy graph's (311) default transducer, where the audiogram's default is All
+    // The Bekesy graph's (311) default transducer, where the audiogram's default is All
     Unspecified = All
   }
 
@@ -85,7 +85,7 @@ namespace IxbeVel.Audiometry.ToneConfigurationModel.Interface
   {
     MaskingEar, TestEar,
 
-    // report-367b: the names the tone presentation (311) uses for the same placements; the
+    // The names the tone presentation (311) uses for the same placements; the
     // migrated placement Audiogram and the Bekesy graph's Both have no counterpart
     MaskingSide = MaskingEar,
     MaskingEarGraph = MaskingEar,

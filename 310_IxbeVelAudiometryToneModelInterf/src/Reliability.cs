@@ -22,9 +22,9 @@ namespace IxbeVel.Audiometry.ToneModel.Interface
         Invalid = Poor,
         Unreliable = Undetermined,
 
-        // report-367b: the tone presentation's (311) reliability table treats NONE as no data
+        // The tone presentation's (311) reliability table treats NONE as no data
         NONE = Undetermined,
-        // modules-287: names the audiometry external reporting (287) uses (other version)
+        // Names the audiometry external reporting (287) uses (other version)
         Yes = Good, Doubtful = Fair, No = Poor, Unspecified = Undetermined
     }
 }

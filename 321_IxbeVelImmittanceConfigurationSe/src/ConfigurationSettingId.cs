@@ -29,13 +29,13 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
         SetProbeToneFrequenciesToUseList = AvailableProbeToneFrequenciesForToggle,
         SetSelectedDevice = SelectedDevice,
         SetUseOnlyOtoAir = UseOnlyOTOair,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         UseOnlyOtoAirEnabled = UseOnlyOTOair,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         UseOnlyOtoAir = UseOnlyOTOair,
         ProbeToneFrequencyToggleFrequenciesAvailable = AvailableProbeToneFrequenciesForToggle,
         ProbeToneFrequencyToggleAvailable = AvailableProbeToneFrequenciesForToggle,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         ProbeToneFrequenciesToToggle = AvailableProbeToneFrequenciesForToggle
     }
 

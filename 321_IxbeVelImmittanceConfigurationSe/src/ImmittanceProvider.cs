@@ -7,10 +7,10 @@ namespace IxbeVel.Immittance.ConfigurationSettings.Interface
     {
         OTOFlex,
         Zodiac,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         Manual,
         Automatic,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         OtoFlex = OTOFlex,
     }
 }

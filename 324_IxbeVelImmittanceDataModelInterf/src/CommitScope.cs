@@ -10,7 +10,7 @@ namespace IxbeVel.Immittance.DataModel.Interface
         EndTransaction,
         // Members of the version the callers use.
         CommitImmediately,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         Regular,
         Subtype,
         AllMeasurementTypes,

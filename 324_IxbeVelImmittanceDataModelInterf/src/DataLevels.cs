@@ -1,7 +1,7 @@
 namespace IxbeVel.Immittance.DataModel.Interface
 {
     /// <summary>
-    /// Values of ITest.DataLevel (imm-331): a test measured or stored with its full impedance data
+    /// Values of ITest.DataLevel: a test measured or stored with its full impedance data
     /// has level 0, the level every source in the tree writes (128's Noah conversions, the devices).
     /// </summary>
     public static class DataLevels

@@ -15,14 +15,14 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         // Members of the version the callers use.
         NoSetting,
         ProbeTone_Frequency,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         SequenceOptions = AutoSequence,
         PresentationOrder = StimulusPresentationOrder,
         // Members of the version the callers use (imm458).
         StimulusSequences = StimulusPresentationOrder,
         AllowPlacementOnShoulderBox = StartSequenceFromShoulderBox,
         ReflexHoldingTime = 36864,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         GeneralAutoSequenceOption = AutoSequence
     }
 }

@@ -44,7 +44,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         SettingDecayMethodSignalType,
         SettingDecayMethodStimTime,
         SettingDecayMethodStimulusOutput,
-        // Members of the version the callers use (imm2): 333 sets the decay's stimulus output to Off
+        // Members of the version the callers use: 333 sets the decay's stimulus output to Off
         // under this name when no contra phone is attached.
         DecayStimulusOutput = ManualStimulusOutput,
         // The query model's (328) names of the settings the validator takes under the names above.
@@ -53,7 +53,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         SequenceSignalTypes = ReflexDecayAutoStimulus,
         // The level 333's reflex sink writes for each decay curve: the decay's stimulus level.
         StimulusLevel = ManualStimulusLevel,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         SignalType = ManualSignalType,
         DecayStimulusOrder = DecayStimulusOrderInAutoSequence,
         StimulusLevelRoof = DecayLevelRoof,
@@ -68,7 +68,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         ManualStimulusIncrement = StimulusIncrementLevel,
         // Members of the version the callers use (imm458).
         RepTimeDecay = PauseTime,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         AutoStimulus = ReflexDecayAutoStimulus,
         SelectedStimulusTypes = 36864
     }

@@ -38,7 +38,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         UseScreeningOfIpsilateral = ScreeningUse1000Hz,
         UseScreeningOfPistol = ScreeningUseBBN,
         UseScreeningOfPosterior = ScreeningUse4000Hz,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         TympScreeningMsStartLevel500Hz = ScreeningStartLevel500Hz,
         TympScreeningMsStartLevel1000Hz = ScreeningStartLevel1000Hz,
         TympScreeningMsStartLevel2000Hz = ScreeningStartLevel2000Hz,

@@ -34,7 +34,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         None,
         NotSet,
         ReflexThresholdStimulus,
-        // Members of the version the callers use (imm2): 333 sets the threshold's stimulus output
+        // Members of the version the callers use: 333 sets the threshold's stimulus output
         // to Off under this name when no contra phone is attached.
         ThrStimulusOutput = ManualStimulusOutput,
         // The validator's and the settings info's (328) names of the settings above.
@@ -49,7 +49,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         InitializedFromProvider = InitializedCompleted,
         // The model's (328) name of the manual level it lowers to a new ceiling.
         ManualLevel = ManualStimulusLevel,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         ReflexAutoStimulus = ReflexThresholdAutoStimulus,
         StimulusLevel = ManualStimulusLevel,
         ContraThresholdInAutoSequenceInitialized = InitializedCompleted,
@@ -66,7 +66,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface
         IpsiLowerStartLevel = StimulusStartLevelNoise,
         IpsiMaxLevel = StimulusMaxLevel,
         ContraStartLevel = ManualStimulusLevel,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         AutoStimulus = ReflexThresholdAutoStimulus,
         StimulusStartLevelRt = StimulusStartLevel,
         StimulusStartLevelRtNoise = StimulusStartLevelNoise,

@@ -197,7 +197,7 @@ namespace IxbeVel.Immittance.OtoFlex
         CalibrationTest = 17,
         SequenceType = 18,
         DeleteMeas = 19,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         BarometricPressure,
         StepVersion,
         HardwareVersion,
@@ -346,7 +346,7 @@ namespace IxbeVel.Immittance.OtoFlex
         SetOId = 6,
         Event = 7,
         DebugData = 255,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         CommandAck = Ack,
         CommandBusy = Nack,
         UnknownData = Data,

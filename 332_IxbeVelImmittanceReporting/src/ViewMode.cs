@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.Reporting
 		Combined = 0,
 		Ipsi = 1,
 		Contra = 2,
-		// Members of the version the reports (332) use (imm-331).
+		// Members of the version the reports (332) use.
 		GraphAndTable = 36864
 	}
 }

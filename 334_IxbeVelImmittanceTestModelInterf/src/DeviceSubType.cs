@@ -16,7 +16,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
         // Members of the version the callers use (imm).
         AURICALHIT,
         Screener,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         Zodiac,
         // Aliases last, so that the members above keep values of their own.
         OtoFlex = OTOflex,
@@ -31,7 +31,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
         AMPLAID_MKIV = 36864,
         MADSEN_ZODIAC = 36865,
         MADSEN_ZODIAC_REFLEX = 36866,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         OtoflexStandalone = OTOflex,
         OtoflexDemo = OTOflexDemo,
         ZodiacPcBased = 36867,

@@ -10,10 +10,10 @@ namespace IxbeVel.Immittance.TestModel.Interface
         OTOflex = 2,
         // Members of the version the callers use (imm).
         OtoFlex = OTOflex,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         ExternalPort,
         ImmittanceProvider,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         Otofeat = 36864,
         DEVICE_TYPE_310 = 36865,
         // Members of the version 339 (the Zodiac device) uses.

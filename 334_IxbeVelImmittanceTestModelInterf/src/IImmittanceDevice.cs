@@ -26,11 +26,11 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Sealed,
         Blocked,
         Misconnection,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         Done,
         InsertProbe,
         ProbeOK,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         Leaked = Leak,
         Occlusion = Occluded,
         KlNoised = 36864,

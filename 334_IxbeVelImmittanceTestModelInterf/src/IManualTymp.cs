@@ -12,7 +12,7 @@ namespace IxbeVel.Immittance.TestModel.Interface
         Sequence,
         ETFP,
         ManualTymp,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         T,
         EtfpScreening,
     }

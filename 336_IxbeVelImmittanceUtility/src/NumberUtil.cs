@@ -10,12 +10,12 @@ namespace IxbeVel.Immittance.Utility
         SubtractRealParts,
         SubtractImaginaryParts,
         SubtractComponentsAndTakeMagnitude,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         ComplianceVolume = SubtractMagnitudes,
         DisplayComponents = SubtractComponentsAndTakeMagnitude,
         Magnitude = SubtractMagnitudes,
         Phase = 36867,
-        // Members of the version the reports (332) use (imm-331).
+        // Members of the version the reports (332) use.
         Subtract = SubtractMagnitudes,
         SubtractFromConst = 36869
     }

@@ -33,7 +33,7 @@ namespace BriteMex.BaseGraph
         NoSmoothing,
         Spline,
         SplineCosedCurve,
-        // rem-494: the REM graph's (494) names: smoothed (spline) or not; Narrow and Wide have no counterpart
+        // The REM graph's (494) names: smoothed (spline) or not; Narrow and Wide have no counterpart
         Yes = Spline,
         Always = Spline,
         No = NoSmoothing,

@@ -20,7 +20,7 @@ namespace BriteMex.BaseGraph
             this.text = text ?? string.Empty;
         }
 
-        // aud-ui: the forms the audiogram graphs (428) use: a grid line alone, and a label above
+        // The forms the audiogram graphs (428) use: a grid line alone, and a label above
         // the plot (alternatePosition) or below it
         public TickMark(float value)
             : this(value, null)

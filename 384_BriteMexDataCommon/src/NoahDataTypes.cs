@@ -204,7 +204,7 @@ namespace BriteMex.Data.Common
 		DEMO = mfc_GNJaltatec,
 		GalroLia = mfc_GNJaltatec,
 		ManufCodeNAL = mfc_GNJaltatec,
-		// rem-075: the code the REM Noah converters (075) put for the known bad code 2002 (no counterpart)
+		// The code the REM Noah converters (075) put for the known bad code 2002 (no counterpart)
 		SpeechTherapyAid = 28672,
 	};
 	#endregion

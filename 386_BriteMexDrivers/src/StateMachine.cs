@@ -24,7 +24,7 @@ namespace BriteMex.Drivers
         OperatorDesktopMicInputLevel,
         OperatorHeadsetMicInputLevel,
         PatientMicLevel,
-        // aud-ui: names the audiometer driver (413) uses
+        // Names the audiometer driver (413) uses
         LineInA = ExternalALevel,
         LineInB = ExternalBLevel,
         MicHs = OperatorHeadsetMicInputLevel,
@@ -36,7 +36,7 @@ namespace BriteMex.Drivers
         StreamingB = AudioStreamBLevel,
         TalkBack = PatientMicLevel,
         TalkForward = OperatorMicOutputLevel,
-        // aud-ui: names the Sparc/Dragonfly driver (420) uses
+        // Names the Sparc/Dragonfly driver (420) uses
         RefMicOut = 13,
     }
 

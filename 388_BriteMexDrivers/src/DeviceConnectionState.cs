@@ -10,7 +10,7 @@ namespace BriteMex.Drivers
         /// </summary>
         Disconnected = 0,
         Connected = 1,
-        // aud-ui: names the audio device (421) uses
+        // Names the audio device (421) uses
         NotConnected = Disconnected,
     }
 }

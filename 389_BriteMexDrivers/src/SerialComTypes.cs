@@ -295,7 +295,7 @@ namespace BriteMex.Drivers
 
         void LaunchFirmwareDialog();
 
-        // rem-500: the new-firmware notice and the upgrade object the REM process (500) takes from it
+        // The new-firmware notice and the upgrade object the REM process (500) takes from it
         event BriteMex.GuiTools.NewFWAvailableCommonEventHandler NewFirmwareAvailableSync;
 
         BriteMex.GuiTools.IFwUpgradeServiceInterface FirmwareUpgradeObject();

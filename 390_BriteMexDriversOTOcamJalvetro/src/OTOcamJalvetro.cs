@@ -55,7 +55,7 @@ namespace BriteMex.Drivers.OTOcamJalvetro
     UsbCamLikelyUsedByAnotherApplication,
     VentActivated,
     VentDeactivated,
-    // aud-plugin: names 410 uses (other version)
+    // Names 410 uses (other version)
     RunningStatusChanged = 28672, CameraStatusChanged = 28673, CameraPluggedIn = 28674, ConnectRequested = 28675
   }
 

@@ -20,7 +20,7 @@ namespace BriteMex.Drivers.GarmeLia
       Pattern3,
       Pattern4,
       Pattern5,
-      // aud-logic: the pattern names 423 VraDevices uses (other version)
+      // The pattern names 423 VraDevices uses (other version)
       A = Pattern1, B = Pattern2, C = Pattern3, D = Pattern4, E = Pattern5
     }
 
@@ -32,7 +32,7 @@ namespace BriteMex.Drivers.GarmeLia
       LightSound,
       ActionSound,
       LightActionSound,
-      // aud-logic: the effect names 423 VraDevices uses (other version): the visual and the animated toy, and sound (sent as the plain pattern)
+      // The effect names 423 VraDevices uses (other version): the visual and the animated toy, and sound (sent as the plain pattern)
       Visual_Jaime_1 = Light, Animal_1 = Action, Sound = 12288
     }
 

@@ -58,7 +58,7 @@ namespace BriteMex.LowLevelUtility
     {
         Up,
         Down,
-        // aud-433s2: names 433 uses (other version)
+        // Names 433 uses (other version)
         up = Up, down = Down
     }
 
@@ -67,7 +67,7 @@ namespace BriteMex.LowLevelUtility
         Pause,
         Stop,
         Play,
-        // aud-433q: the QuickSIN score control's sentence play states (433 QuickSINScoreControl.DisplayPause/DisplayPlay):
+        // The QuickSIN score control's sentence play states (433 QuickSINScoreControl.DisplayPause/DisplayPlay):
         // paused after the rewind to the sentence start (the view's Stop button) is Stop, paused mid-sentence is Pause
         PauseRewind = Stop, PausePlay = Pause, PlayPlay = Play,
     }

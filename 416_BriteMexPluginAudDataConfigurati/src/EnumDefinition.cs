@@ -130,7 +130,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         // name the symbol set uses
         HashInHashWhiteLeft = 0x1000000 << 4,
 
-        // aud-ui: names the tone and speech symbol providers (059) use. Their keys are ORed, so
+        // Names the tone and speech symbol providers (059) use. Their keys are ORed, so
         // each condition keeps its own bit: the names join the flags above, the rest take the free
         // bits; the speech-only conditions carry the Speech bit beside a bit only tone keys use.
         Empty = None,
@@ -167,15 +167,15 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         SpeechWeighted = Speech | ToneSISI,
         SpeechWeightedMid = Speech | ToneNotCalculated,
         SpeechMeasurementFollowsText = Speech | ToneManualResponse,
-        // aud-432b: names 430's masked legend uses (other version): no extra flag, and the unmasked (secondary) threshold of each ear
+        // Names 430's masked legend uses (other version): no extra flag, and the unmasked (secondary) threshold of each ear
         Nothing = None, UnmaskedLeft = Left | Secondary, UnmaskedRight = Right | Secondary,
 
-        // aud-433s2: names 433 uses (other version): right ear circle, left ear cross, binaural triangle, the masked speech
+        // Names 433 uses (other version): right ear circle, left ear cross, binaural triangle, the masked speech
         // symbol; "Undefined" is cleared from a symbol (no flag of its own); the auxiliary flag has no counterpart and gets
         // the one free bit (a flag, so no code from a range)
         Circle = Right, Cross = Left, Triangle = Binaural, Speechsymmasking = SpeechMasking, Undefined = None,
         AuxiliaryInterno = unchecked((int)0x80000000),
-        // aud-431: names 431's print legends use (other version): the ear, bone and sound-field flags; the speech legend's
+        // Names 431's print legends use (other version): the ear, bone and sound-field flags; the speech legend's
         // right/left/binaural columns and masker in the opposite ear; the mask/end flags it clears have no counterpart
         NULL = None, LEFTEAR = Left, RIGHTEAR = Right, BCLEFTEAR = BoneConduction | Left, BCRIGHTEAR = BoneConduction | Right, SF = FreeField,
         RightOnly = Right, LeftOnly = Left, Normal = Binaural, MaskerInOpposingEar = Masked, CircleMask = None, SquareMask = None, End_Right_Left = None
@@ -202,9 +202,9 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         Calibration = 2,
         // names the configuration uses
         On = Active, NotInService = Inactive,
-        // aud-ui: names the audio device (421) uses: portable speech switched off (not in service)
+        // Names the audio device (421) uses: portable speech switched off (not in service)
         Off = Inactive,
-        // aud-432b: names 432 uses (other version): calibration known, and not known and not to be stored; no counterpart
+        // Names 432 uses (other version): calibration known, and not known and not to be stored; no counterpart
         Known = 28672, Unknown_Will_Not_Be_Stored = 28673
     }
 
@@ -248,7 +248,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         /// </summary>
         SoundFieldAided2 = 6,
 
-        // aud-433s2: names 433's easy/Dragonfly panels and stimulus transducer calculator use (other version): the
+        // Names 433's easy/Dragonfly panels and stimulus transducer calculator use (other version): the
         // transducers, the unaided speaker (source 0) and the two aided ones; "InvalidAided" = aiding does not apply.
         // The left/right air choices of the calculator's cycle have no counterpart.
         Insert = InsertPhone, insert = InsertPhone, phone = Phone, PhoneInvalidAided = Phone, hfPhone = HF_Phone, HfPhoneInvalidAided = HF_Phone,

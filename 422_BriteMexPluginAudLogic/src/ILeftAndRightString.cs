@@ -7,7 +7,7 @@ namespace BriteMex.Plugin.Aud.Logic {
         string Right { get; set; }
     }
 
-    // aud-logic: the plain holder the SISI and DLI views fill
+    // The plain holder the SISI and DLI views fill
     public class TwoStrings : ILeftAndRightString {
         public string Left { get; set; }
         public string Right { get; set; }

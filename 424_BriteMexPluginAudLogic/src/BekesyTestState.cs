@@ -29,11 +29,11 @@ namespace BriteMex.Plugin.Aud.Logic
         /// Multi-frequency operation test running
         /// </summary>
         RunningMulti,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         Idle = 12288, Paused = 12289, TestRunning = 12290, TestRunningSingleFrequency = 12291,
-        // aud-ui: name 432 uses (other version): the test level got too loud, the user is asked to restart or abort
+        // Name 432 uses (other version): the test level got too loud, the user is asked to restart or abort
         TooLoud = 28672,
-        // aud-432b: names 433's Bekesy channel panel uses (other version): playing one frequency / many frequencies as
+        // Names 433's Bekesy channel panel uses (other version): playing one frequency / many frequencies as
         // 423 starts them; Running (a label of its own in the same switch) gets a code of its own
         PlayingOne = TestRunningSingleFrequency, PlayingMany = TestRunning, Running = 28673
     }

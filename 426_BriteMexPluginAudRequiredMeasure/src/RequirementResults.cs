@@ -3,7 +3,7 @@ using BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums;
 
 namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface
 {
-    // aud-logic: the results of evaluating a session against the required measurements (423 validators)
+    // The results of evaluating a session against the required measurements (423 validators)
 
     /// <summary>What every evaluated point tells beside its own status: manual entry and could-not/did-not test/no-response use.</summary>
     public abstract class PointResultBase

@@ -39,7 +39,7 @@ namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface {
             set { requirementsMet = value; }
         }
 
-        // aud-logic: the limits of the speech requirement that 423's speech validator checks
+        // The limits of the speech requirement that 423's speech validator checks
         /// <summary>Whether effective masking of the non-test ear is required.</summary>
         public bool EffectiveMaskingSelected { get; set; }
 

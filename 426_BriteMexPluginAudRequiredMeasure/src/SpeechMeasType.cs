@@ -8,7 +8,7 @@ namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface {
         Mcl,
         Ucl,
         Wrs,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         Srt_70 = 12288, Uc = 12289
     }
 }

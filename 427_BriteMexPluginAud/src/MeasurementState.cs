@@ -38,7 +38,7 @@ namespace BriteMex.Plugin.Aud
         Inactive = Stop, Paused = Pause, Running = Run,
         // the state 430's SISI player starts a measurement with (its stop sends Idle)
         Measure = Run,
-        // aud-433s, aud-433q: name 433's views use for the stopped state
+        // Name 433's views use for the stopped state
         Stopped = Stop,
         // name 433's views use for the stopped state; the lip-reading view's states: Closed (no test
         // underway, the state it starts in) and Setting (a test underway between two sentences, as a pause)

@@ -16,7 +16,7 @@ namespace BriteMex.Plugin.Aud.UILibrary {
             Positive,
             Negative,
             Uncertain,
-            // aud-431: names 431's pediatric legend uses
+            // Names 431's pediatric legend uses
             Response = Positive, NoResponse = Negative, Questionable = Uncertain
         }
 

@@ -44,9 +44,9 @@ namespace BriteMex.Plugin.Hit.Common
         // names the HIT logic (442) uses, in the order of the stored THitStandard
         NoSelection = Custom, NoH458 = Iso1994, H458Exception = Ansi1987, H458PC = Ansi1996, H458BTE = Ansi2009,
         Iec60118HA1 = Iec2005, Proprietary = Undefined, None = Undefined, Unknown = Undefined, Ansi = Ansi2009,
-        // hit-reporting: name the HIT report (252) uses
+        // Name the HIT report (252) uses
         NONE = Undefined,
-        // hit-reporting: names the external reporting data provider (316) uses; Free is the
+        // Names the external reporting data provider (316) uses; Free is the
         // custom (user-defined) standard, the others name no standard here (codes from 45056 up)
         Free = Custom, [System.ComponentModel.Browsable(false)] EN45032 = 45056, [System.ComponentModel.Browsable(false)] ASA3214 = 45057, [System.ComponentModel.Browsable(false)] IEC60118_0 = 45058, [System.ComponentModel.Browsable(false)] IEC60118_7 = 45059, [System.ComponentModel.Browsable(false)] ANSI = 45060,
     }
@@ -54,7 +54,7 @@ namespace BriteMex.Plugin.Hit.Common
     public enum StandardIoFrequency
     {
         Hz250 = 0, Hz500, Hz1000, Hz2000, Hz4000,
-        // hit-reporting: names the external reporting data provider (316) uses
+        // Names the external reporting data provider (316) uses
         F250Hz = Hz250, F500Hz = Hz500, F1000Hz = Hz1000, F2000Hz = Hz2000, F4000Hz = Hz4000,
         // names the HIT logic (442) uses
         _250_Hz = Hz250, _500_Hz = Hz500, _1000_Hz = Hz1000, _2000_Hz = Hz2000, _4000_Hz = Hz4000
@@ -161,7 +161,7 @@ namespace BriteMex.Plugin.Hit.Common
         TelecoilMasl = TelecoilForMaslAvg,
         FrontBackRatio = FrontFreqResp | BackFreqResp,
         Directional = FrontFreqResp,
-        // hit-reporting: names the free-style screen (440) uses. FreestyleIO is the I/O sweep; the
+        // Names the free-style screen (440) uses. FreestyleIO is the I/O sweep; the
         // five it draws on the frequency graph are, as a set, the other free-style tests, here
         // paired in the order they are declared above. SUPPRESSION and PROC_T (no gain view) name
         // no free-style test: codes from this task's range (45056 up) on bits no member uses, so
@@ -170,11 +170,11 @@ namespace BriteMex.Plugin.Hit.Common
         Hearing = FreeStyleStdSweep, Tympanometry = FreeStyleTeleSweep, Noise = FreeStyleFftAvg,
         Dpoae = FreeStyleSingleTone, HighFrequency = FreeStyleLive,
         [System.ComponentModel.Browsable(false)] SUPPRESSION = 1 << 21, [System.ComponentModel.Browsable(false)] PROC_T = 1 << 22,
-        // hit-reporting: names the free-style printouts (252) use, paired as the screen's above
+        // Names the free-style printouts (252) use, paired as the screen's above
         HFSL_TYPE_SPL_MAIN_AUX = FreeStyleInputOutput,
         HFSL_TYPE_GAIN_LIN = FreeStyleStdSweep, HFSL_TYPE_GAIN_MAX = FreeStyleTeleSweep, HFSL_TYPE_OSPL90 = FreeStyleFftAvg,
         HFSL_TYPE_MPO = FreeStyleSingleTone, HFSL_TYPE_OES_GAIN_MAX = FreeStyleLive,
-        // hit-reporting: names the external reporting data provider (316) uses: the free-style
+        // Names the external reporting data provider (316) uses: the free-style
         // sweep it reads StdSweep for and the telecoil sweep it reads TeleSweep for; the other
         // names have no HIT test (codes from 45056 up, each holding bit 23 that no test uses)
         FreeResponse = FreeStyleStdSweep, Tcm = FreeStyleTeleSweep,
@@ -201,7 +201,7 @@ namespace BriteMex.Plugin.Hit.Common
         Unspecified = CUnknown, None = CUnknown, NotANumber = CUnknown,
         Cc2 = C2cc, Coupler2ccHA1 = C2cc, Normal = C2cc, Closed = C2cc,
         EarSimulator = CEarSimulator, Iec = CEarSimulator,
-        // hit-reporting: names the external reporting data provider (316) uses: the hearing-aid
+        // Names the external reporting data provider (316) uses: the hearing-aid
         // (2cc) coupler, the occluded-ear simulator; no CIC coupler is measured (a code from 45056 up)
         Hac = C2cc, Occ = CEarSimulator, [System.ComponentModel.Browsable(false)] Cic = 45056
     }

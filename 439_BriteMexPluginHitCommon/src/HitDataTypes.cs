@@ -79,12 +79,12 @@ namespace BriteMex.Plugin.Hit.Common
         // names the standard test screen (441) uses for the curves of its frequency graph: the OSPL90 curve,
         // and the RTS and telecoil curves it draws in the second style
         SplSpr = FullOnSPLFreqResp, SplTHD1 = RtsFreqResp, SplTHD2 = TelecoilFreqResp,
-        // hit-reporting: names the HIT report (252) uses: the OSPL90 (acoustic output) curve, the
+        // Names the HIT report (252) uses: the OSPL90 (acoustic output) curve, the
         // front response, the RTS (reference test setting) curve; no front-mic reference curve is
         // measured (a code from 45056 up, on a bit no member uses)
         FullOnSplFreqResp = FullOnSPLFreqResp, AcousticOutput = FullOnSPLFreqResp, FrontMicAcousticOutput = FrontFreqResp,
         InputReference = RtsFreqResp, [System.ComponentModel.Browsable(false)] FrontMicInputReference = 1L << 40,
-        // hit-reporting: names the external reporting data provider (316) uses: the telecoil
+        // Names the external reporting data provider (316) uses: the telecoil
         // response; the others name no HIT curve (codes from 45056 up on bits no member uses)
         Telecoil = TelecoilFreqResp, [System.ComponentModel.Browsable(false)] GainFar = 1L << 41, [System.ComponentModel.Browsable(false)] Tmf = 1L << 42, [System.ComponentModel.Browsable(false)] VcTmf = 1L << 43, [System.ComponentModel.Browsable(false)] FarRear = 1L << 44, [System.ComponentModel.Browsable(false)] AcCurve = 1L << 45,
     }

@@ -1923,7 +1923,7 @@ namespace BriteMex.Plugin.Hit.Logic
             NoTesting = 3,
             // name the result table (241) uses
             Ok = Yes,
-            // hit-reporting: names the free-style screen (440) uses; a wrong device, testing
+            // Names the free-style screen (440) uses; a wrong device, testing
             // without a session and a device in use by another have no result here
             CorrectDevice = Yes, CAN_TEST = Yes,
             NoDeviceConnected = NoDisconnected, NO_DEVICE = NoDisconnected,

@@ -15,7 +15,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Plus350,
         Plus400,
         Plus450,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         p100 = Plus100,
         p150 = Plus150,
         p200 = Plus200,
@@ -39,7 +39,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Minus200,
         Minus150,
         Minus100,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         n450 = Minus450,
         n400 = Minus400,
         n350 = Minus350,
@@ -57,7 +57,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Speed200,
         Speed400,
         Speed600,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         fiftyDaPS = Speed50,
         HundredDaPS = Speed100,
         TwoHundredDaPS = Speed200,

@@ -14,7 +14,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Freq678,
         Freq800,
         Freq1000,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         Hz226 = Freq226,
         Hz678 = Freq678,
         Hz800 = Freq800,
@@ -86,7 +86,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Minus200,
         Minus150,
         Minus100,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         n600 = Minus600,
         n550 = Minus550,
         n500 = Minus500,
@@ -113,7 +113,7 @@ namespace BriteMex.Plugin.Immittance2.Configuration
         Plus300,
         Plus350,
         Plus400,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         p100 = Plus100,
         p150 = Plus150,
         p200 = Plus200,

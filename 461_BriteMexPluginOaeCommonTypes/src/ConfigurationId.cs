@@ -570,7 +570,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         incorporateSNRatioStdDevEvaluationDpIo,
         stopWhenPointAccepted,
         stopWhenPointAcceptedDpIo,
-        // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
         DpOaeOverlayL1L2 = DpOaeOverlaySelection_L1L2,
         DpOaeOverlayNoiseFloor = DpOaeOverlaySelection_NoiseFloor,
         DpOaeOverlayInternalNoise = DpOaeOverlaySelection_InternalNoiseLevel,

@@ -55,12 +55,12 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Closed = Disconnected,
         HWConnected = Idle,
         Calibrating = Stopping + 1,
-        // oae-ui: states with no counterpart above, used by the TE control panel (471)
+        // states with no counterpart above, used by the TE control panel (471)
         RunningAwaitFixture = 40961,
         IndicateAsyncError = 40962,
-        // oae-ui: used by the DP-I/O control panel (467)
+        // used by the DP-I/O control panel (467)
         Outdated = 40963,
-        // oae-ui: used by the DP-gram control panel and menu (468)
+        // used by the DP-gram control panel and menu (468)
         MeasureComplete = 40965,
         ErrorNoWarning = 40966,
         Update = 40967,
@@ -167,7 +167,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Graph symbols, the view options' default.
         /// </summary>
         GraphSymbol,
-        // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
         [System.ComponentModel.Browsable(false)] Diamond = 45056, [System.ComponentModel.Browsable(false)] Square = 45057, [System.ComponentModel.Browsable(false)] Circle = 45058, [System.ComponentModel.Browsable(false)] Arrow = 45059, [System.ComponentModel.Browsable(false)] Default = 45060,
     }
 
@@ -364,7 +364,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         OpenCircuit = StoppedByDeviceFailure,
         BadCalibration = ProbeFitNotValidStartMeasurement,
         BadCurveDetected = ProbeFitNotValidEndMeasurement,
-        // oae-ui: names with no counterpart above, used by the TE screen (471)
+        // Names with no counterpart above, used by the TE screen (471)
         Measuring = 40960,
         // Members of the version 339 (the Zodiac device) uses.
         Accepted = Completed,
@@ -393,7 +393,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         NoAdmittanceResponse,
         // Aliases last, so that the members above keep values of their own.
         Ok = ProbeFitOk,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Unknown = Undefined, Successful = ProbeFitOk, [System.ComponentModel.Browsable(false)] Failed = 45056, [System.ComponentModel.Browsable(false)] NotAttempted = 45057,
         // Members of the version 339 (the Zodiac device) uses.
         Fit = ProbeFitOk,
@@ -409,7 +409,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// The datapoint is marked for remeasurement
         /// </summary>
         Remeasure,
-        // oae-ui: show the point's data (the DP-I/O and DP-gram point menus, 467/468)
+        // show the point's data (the DP-I/O and DP-gram point menus, 467/468)
         Display = 40964,
     }
 
@@ -462,7 +462,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Tone = PureTone,
         Chirp,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         ClickWave = Click, Tonal = PureTone, LinearSwept = Chirp,
     }
 
@@ -499,7 +499,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// The USB-Lite device control's name for the cavity correction.
         /// </summary>
         FullCavity = CavityCorrected,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Undefined = Unknown, [System.ComponentModel.Browsable(false)] ClosedCorrection = 45056, [System.ComponentModel.Browsable(false)] OpenCorrection = 45057,
         [System.ComponentModel.Browsable(false)] BothCorrection = 45058, [System.ComponentModel.Browsable(false)] NoCorrection = 45059,
         // Members of the version 339 (the Zodiac device) uses.
@@ -534,7 +534,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Chirp stimulus, which the USB-Lite device corrects as a chirp.
         /// </summary>
         Chirp,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         None = Unknown, [System.ComponentModel.Browsable(false)] Calculated = 45056, [System.ComponentModel.Browsable(false)] Calibration = 45057, [System.ComponentModel.Browsable(false)] DS = 45058, [System.ComponentModel.Browsable(false)] ECE = 45059,
         [System.ComponentModel.Browsable(false)] Etymotic = 45060, [System.ComponentModel.Browsable(false)] SL = 45061,
     }
@@ -588,7 +588,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// </summary>
         Ascending = LowToHigh,
         Descending = HighToLow,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         UpSweep = LowToHigh, DownSweep = HighToLow, [System.ComponentModel.Browsable(false)] Alternating = 45056,
     }
 
@@ -646,7 +646,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Frequency_3F2_2F1 = Dp4,
         Frequency_4F1_3F2 = Dp5,
         Frequency_4F2_3F1 = Dp6,
-        // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
         [System.ComponentModel.Browsable(false)] CdpAdp = 45056, [System.ComponentModel.Browsable(false)] F1 = 45057, [System.ComponentModel.Browsable(false)] Ip1Ip2 = 45058, [System.ComponentModel.Browsable(false)] L1 = 45059, [System.ComponentModel.Browsable(false)] L2 = 45060, [System.ComponentModel.Browsable(false)] ModuleDefault = 45061,
         [System.ComponentModel.Browsable(false)] Ratio = 45062,
         // Members of the version 339 (the Zodiac device) uses: its response analyzer (465) gives
@@ -677,7 +677,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// The DP-gram view options' default plot position.
         /// </summary>
         Left,
-        // hit-reporting: names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting configuration (228) uses (aliases where the meaning is shown, else codes from 45056 up)
         [System.ComponentModel.Browsable(false)] TopLeft = 45056, [System.ComponentModel.Browsable(false)] BottomLeft = 45057, [System.ComponentModel.Browsable(false)] TopRight = 45058, [System.ComponentModel.Browsable(false)] BottomRight = 45059,
     }
 
@@ -747,7 +747,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         NotPassed = Rejected,
         PassedWithNoise = Noisy,
         Aborted,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Undefined = Unknown, Pass = Accepted, Refer = Rejected, [System.ComponentModel.Browsable(false)] Fail = 45056,
         // Members of the version 339 (the Zodiac device) uses.
         Failed = Fail,
@@ -779,7 +779,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Rejected,
         // Aliases last, so that the members above keep values of their own.
         Accepted = Ok,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Undefined = Unknown, Valid = Ok, Invalid = Rejected,
         // Members of the version 339 (the Zodiac device) uses.
         Done = Ok,
@@ -849,7 +849,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         NoResponse,
         // Aliases last, so that the members above keep values of their own.
         ProbefitError = ProbeFitBad,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Undefined = Unknown, [System.ComponentModel.Browsable(false)] Incomplete = 45056, [System.ComponentModel.Browsable(false)] ManuallyAccepted = 45057, [System.ComponentModel.Browsable(false)] PassNotRef = 45058,
         [System.ComponentModel.Browsable(false)] Stopped = 45059,
         // Members of the version 339 (the Zodiac device) uses.
@@ -1028,7 +1028,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         /// Emissions the ear generates itself (SOAE), as the USB-Lite device measures them.
         /// </summary>
         SelfGenerated,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         [System.ComponentModel.Browsable(false)] Analog = 45056, [System.ComponentModel.Browsable(false)] Digital = 45057,
     }
     #endregion

@@ -16,7 +16,7 @@ namespace BriteMex.Plugin.Oae.Common.Types
         Passed = Accepted,
         Failed = NotAccepted,
         NotEvaluated = NoAcceptanceCriteria,
-        // hit-reporting: names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
+        // Names the OAE external reporting data provider (344) uses (aliases where the meaning is shown, else codes from 45056 up)
         Pass = Accepted, Fail = NotAccepted, None = NoAcceptanceCriteria,
     }
 

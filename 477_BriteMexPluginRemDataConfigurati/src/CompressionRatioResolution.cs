@@ -16,7 +16,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// <summary>Each input level point is rounded to nearest octave</summary>
         OneOctave,
 
-        // report-367b: the resolutions the Pmm reporting configuration (350) parses; no counterpart
+        // The resolutions the Pmm reporting configuration (350) parses; no counterpart
         Integer = 49152,
         HalfDecimal = 49153,
         // the REM graph's (494) resolutions: the octave labels (21-to-7 reference curves,

@@ -16,7 +16,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// <summary>A soft curve model connecting all points on the curve</summary>
         Smooth,
 
-        // report-367b: the name the Pmm reporting configuration (350) gives the straight (step)
+        // The name the Pmm reporting configuration (350) gives the straight (step)
         // style, as the Pmm CurveStyle does
         Linear = Step,
         // the REM graph's (494) names of the step and smooth styles; Dotted and HybridCurveStyle have no counterpart

@@ -129,7 +129,7 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         [XmlIgnore]
         Count,
 
-        /// <summary>rem-runtime: colour of the normative area of the probe-tube calibration graph (495)</summary>
+        /// <summary>colour of the normative area of the probe-tube calibration graph (495)</summary>
         TubeCalibrationGraph = 32768,
 
         /// <summary>the probe-tube calibration dialog's (496) name for the same normative-area colour</summary>

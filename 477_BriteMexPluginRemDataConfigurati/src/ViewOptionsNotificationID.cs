@@ -64,11 +64,11 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
         /// <summary>Whether to show the 24 point REUG or Reug graph on parking sensor dialog.</summary>
         ShowReugGraphOnParkingSensorDialog = 23,
 
-        // rem-runtime: names the probe-tube legend (495) uses: the whole REM view settings
+        // Names the probe-tube legend (495) uses: the whole REM view settings
         // replaced (value: the RemView), and the dual graph view changed (value: the DualGraphView)
         RemView = 32768,
         DualGraph = DualGraphView,
-        // report-367b: the names the Pmm reporting configuration providers (350) switch on: each
+        // The names the Pmm reporting configuration providers (350) switch on: each
         // provider's overlay selection and the curve colours; the FreeStyle front-to-back view
         // switch has no counterpart
         CurveColors = CurveColor,

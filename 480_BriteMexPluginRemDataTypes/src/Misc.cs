@@ -316,10 +316,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		// names the REM configuration (477) uses
 		SideAngle45 = _45,
 		FreeField = 32768,
-		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+		// Names HlSplConversion (484) maps to the HL/SPL converter
 		US = 32769,
 		UK = 32770,
-		// rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+		// The PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
 		PhysicallyStraight = 53248,
 		In25mm = 53249,
 	}
@@ -359,14 +359,14 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		IEC318_2cc = 32768,
 		IEC711 = 32769,
 		SpeechMap_2cc = 32770,
-		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+		// Names HlSplConversion (484) maps to the HL/SPL converter
 		Auto = 32771,
 		NBS9 = 32772,
 		NBS9A = 32773,
-		// rem-489: the REM service interface's (489) names: the coupler; the ear no counterpart
+		// The REM service interface's (489) names: the coupler; the ear no counterpart
 		NalNl1Coupler = Coupler,
 		NalNl1Ear = 53248,
-		// rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (numbered types, no counterpart)
+		// The PMM external reporting data's (351) names of its fitting-rule settings (numbered types, no counterpart)
 		Type0 = 53249,
 		Type1 = 53250,
 		Type2 = 53251,
@@ -429,16 +429,16 @@ namespace BriteMex.Plugin.Rem.DataTypes
         InsertHa2 = 32770,
         LsCcIec = Loudspeaker,
         VEM3A = 32772,
-        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        // Names HlSplConversion (484) maps to the HL/SPL converter
         HA4 = 32773,
         ER3A = InsertEarphone,
         HA1 = InsertHa1,
         HA2 = InsertHa2,
-        // rem-489: the REM service interface's (489) names: the insert earphone; the others no counterpart
+        // The REM service interface's (489) names: the insert earphone; the others no counterpart
         INSR = InsertEarphone,
         HFCP = 53248,
         SUB = 53249,
-        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings: the ER-3A insert earphone; the others no counterpart
+        // The PMM external reporting data's (351) names of its fitting-rule settings: the ER-3A insert earphone; the others no counterpart
         ET3A = InsertEarphone,
         Adult = 53250,
         Pediatric = 53251,
@@ -538,13 +538,13 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the REM configuration (477) uses
         IEC318_2cc = 32768,
         IEC711 = 32769,
-        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        // Names HlSplConversion (484) maps to the HL/SPL converter
         NBS9 = 32770,
         NBS9A = 32771,
-        // rem-489: the REM service interface's (489) names: the coupler; the ear no counterpart
+        // The REM service interface's (489) names: the coupler; the ear no counterpart
         NalNl2Coupler = Coupler,
         NalNl2Ear = 53248,
-        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings: the ISO 60318 (2cc) coupler; the RECD no counterpart
+        // The PMM external reporting data's (351) names of its fitting-rule settings: the ISO 60318 (2cc) coupler; the RECD no counterpart
         Iso60318 = IEC318_2cc,
         Recd = 53249,
     }
@@ -596,13 +596,13 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the REM configuration (477) uses
         InsertEarLarge = 32768,
         SoundTube = 32769,
-        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        // Names HlSplConversion (484) maps to the HL/SPL converter
         SlimTip = 32770,
         Hearing_Aid = 32771,
-        // rem-489: the REM service interface's (489) names (no counterpart)
+        // The REM service interface's (489) names (no counterpart)
         NalNl2EarpieceType2620 = 53248,
         NalNl2EarpieceType4157 = 53249,
-        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+        // The PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
         Adult = 53250,
         Pediatric = 53251,
     }
@@ -889,10 +889,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         SideAngle45 = _45,
         FreeField = 32768,
         Invalid = 32769,
-        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        // Names HlSplConversion (484) maps to the HL/SPL converter
         US = 32770,
         UK = 32771,
-        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+        // The PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
         RECD = 53248,
         Iso60818 = 53249,
     }
@@ -977,7 +977,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
         LsCcIec = Loudspeaker,
         VEM3A = 32772,
         NAL_Insert_AmphenolSidePorts = 32773,
-        // rem-489: the REM service interface's (489) names: the insert earphone; the others no counterpart
+        // The REM service interface's (489) names: the insert earphone; the others no counterpart
         INS = InsertEarphone,
         HFC = 53248,
         SUB = 53249,
@@ -1166,11 +1166,11 @@ namespace BriteMex.Plugin.Rem.DataTypes
         ORIENTATION_VERTICAL = 200,
         // names the REM configuration (477) uses
         FreeField = 32768,
-        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        // Names HlSplConversion (484) maps to the HL/SPL converter
         UK = 32769,
         US = 32770,
         Zero = SF0,
-        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+        // The PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
         Angled35Deg = 53248,
         ShortTubeOrientation = 53249,
         Custom = 53250,
@@ -1219,17 +1219,17 @@ namespace BriteMex.Plugin.Rem.DataTypes
         IEC711RECD = 32769,
         IEC711RIS1 = 32770,
         IEC711SLM1 = 32771,
-        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        // Names HlSplConversion (484) maps to the HL/SPL converter
         DomeClosed = 32772,
         DomeOpen = 32773,
         ShellAdaptive = 32774,
         ShellFixed = 32775,
-        // rem-489: the REM service interface's (489) names (no counterpart)
+        // The REM service interface's (489) names (no counterpart)
         Ac20 = 53248,
         Ac40 = 53249,
         Ac7020 = 53250,
         Ac7040 = 53251,
-        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+        // The PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
         Adult = 53252,
         AdultRecd = 53253,
         Infant = 53254,
@@ -1299,7 +1299,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
         InsertHa2 = 32775,
         PhysicianPhone = 32776,
         Tdh49Headphone = Tdh,
-        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        // Names HlSplConversion (484) maps to the HL/SPL converter
         CCP1 = 32778,
         IER3A = 32779,
         EarmoldClosed = 32780,
@@ -1308,7 +1308,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
         ER5 = Ear5,
         HA1 = InsertHa1,
         HA2 = InsertHa2,
-        // rem-489: the REM service interface's (489) names: the insert earphone; the others no counterpart
+        // The REM service interface's (489) names: the insert earphone; the others no counterpart
         INSR = InsertTip,
         AMP = 53248,
         HFCP = 53249,
@@ -1373,10 +1373,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the REM configuration (477) uses
         IEC318_2cc = 32768,
         Oem12 = 32769,
-        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        // Names HlSplConversion (484) maps to the HL/SPL converter
         NBS9 = 32770,
         NBS9A = 32771,
-        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (numbered types, no counterpart)
+        // The PMM external reporting data's (351) names of its fitting-rule settings (numbered types, no counterpart)
         Type0 = 53248,
         Type1 = 53249,
     }
@@ -1402,10 +1402,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         // names the REM configuration (477) uses
         SoundChord = 32768,
         SoundTube = 32769,
-        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        // Names HlSplConversion (484) maps to the HL/SPL converter
         ER3A = 32770,
         ER13A = 32771,
-        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (numbered types, no counterpart)
+        // The PMM external reporting data's (351) names of its fitting-rule settings (numbered types, no counterpart)
         Type0 = 53248,
         Type1 = 53249,
     }
@@ -1557,10 +1557,10 @@ namespace BriteMex.Plugin.Rem.DataTypes
         Ear,
         MinPft90,
         [ComponentModel.Browsable(false)] Zero = SF0,
-        // rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+        // Names HlSplConversion (484) maps to the HL/SPL converter
         US = 32768,
         UK = 32769,
-        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+        // The PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
         Angled35Deg = 53248,
         ShortTubeOrientation = 53249,
         Custom = 53250,
@@ -1777,20 +1777,20 @@ namespace BriteMex.Plugin.Rem.DataTypes
         ResonancePhone = 32774,
         Tdh39HeadphoneFlat = xdTDH,
         Tdh41TDH50 = 32776,
-		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+		// Names HlSplConversion (484) maps to the HL/SPL converter
 		IER3A = 32777,
 		ER5 = 32778,
 		CCP = 32779,
 		Cosmea = 32780,
 		EarmoldClosed = 32781,
 		ER3A = xdER3,
-		// rem-489: the REM service interface's (489) names: the TDH 39 headphone; the others no counterpart
+		// The REM service interface's (489) names: the TDH 39 headphone; the others no counterpart
 		TDH39 = xdTDH,
 		AMP = 53248,
 		ERIS = 53249,
 		HFSUB = 53250,
 		LFSUB = 53251,
-		// rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+		// The PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
 		IP30 = 53252,
 		Adult = 53253,
 		ER3C = 53254,
@@ -2007,7 +2007,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		cIDRNorm = (int)RemHit200.TIDRType.cIDRNorm,
 		// names the fitting details of data versions 200_2 and 200_5 (478, 037) use
 		[ComponentModel.Browsable(false)] NormalIDR = cIDRNorm,
-		// rem-476: not chosen yet: the DSL4 parameters start at 0, 477's XML default (the serializer needs it a member)
+		// not chosen yet: the DSL4 parameters start at 0, 477's XML default (the serializer needs it a member)
 		[ComponentModel.Browsable(false)] Undefined = 0,
 	}
 	
@@ -2051,14 +2051,14 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		Orientation_2cc = 100,
 		// names the REM configuration (477) uses
 		FreeField = 32768,
-		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+		// Names HlSplConversion (484) maps to the HL/SPL converter
 		UK = 32769,
 		US = 32770,
-		// rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
+		// The PMM external reporting data's (351) names of its fitting-rule settings (no counterpart)
 		In0mm = 53248,
 		In25mm = 53249,
 		PhysicallyStraight = 53250,
-		// rem-476: not chosen yet: the DSL4 parameters start at 0, 477's XML default (the serializer needs it a member)
+		// not chosen yet: the DSL4 parameters start at 0, 477's XML default (the serializer needs it a member)
 		[ComponentModel.Browsable(false)] Undefined = 0,
 	}
     
@@ -2110,13 +2110,13 @@ namespace BriteMex.Plugin.Rem.DataTypes
 		// names the REM configuration (477) uses
 		First20_RECD = 32768,
 		SpeechMap_2cc = 32769,
-		// rem-476: names HlSplConversion (484) maps to the HL/SPL converter
+		// Names HlSplConversion (484) maps to the HL/SPL converter
 		NBS9 = 32770,
 		NBS9A = 32771,
-		// rem-489: the REM service interface's (489) names: the coupler adapter (the DSL v4 coupler); the ear adapter no counterpart
+		// The REM service interface's (489) names: the coupler adapter (the DSL v4 coupler); the ear adapter no counterpart
 		CouplerAdapter = Dsl4Coupler,
 		EarAdapter = 53248,
-		// rem-351: the PMM external reporting data's (351) names of its fitting-rule settings (numbered types, no counterpart)
+		// The PMM external reporting data's (351) names of its fitting-rule settings (numbered types, no counterpart)
 		Type0 = 53249,
 		Type1 = 53250,
 	}
@@ -2156,7 +2156,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
         _65dB = (int)RemHit200.THICompressionThreshold.hict65dB,
         // names the fitting details of data versions 200_2 and 200_5 (478, 037) use
         [ComponentModel.Browsable(false)] CompressionThreshold_40dB = _40dB,
-        // rem-476: not chosen yet: the DSL4 parameters start at 0, 477's XML default (the serializer needs it a member)
+        // not chosen yet: the DSL4 parameters start at 0, 477's XML default (the serializer needs it a member)
         [ComponentModel.Browsable(false)] Undefined = 0,
     }
 

@@ -9,7 +9,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
     {
         Assesment,
         Verification,
-        // rem-489: the purposes the REM service interface (489) asks RECD curves for (no counterpart above)
+        // The purposes the REM service interface (489) asks RECD curves for (no counterpart above)
         Unknown = 32768,
         Target = 32769,
         Rem = 32770,

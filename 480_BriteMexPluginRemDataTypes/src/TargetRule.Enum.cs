@@ -22,17 +22,17 @@ namespace BriteMex.Plugin.Rem.DataTypes
         BoysTown = 32771,
         GN = 32772,
         Vsl = 32773,
-        // rem-476: rule names HlSplConversion (484) lists beside DSL5/NAL1/NAL2 (no counterpart)
+        // rule names HlSplConversion (484) lists beside DSL5/NAL1/NAL2 (no counterpart)
         DSL80 = 32774,
         INTUITIVE = 32775,
-        // rem-494: rule names the REM graph (494) compares with (no counterpart)
+        // rule names the REM graph (494) compares with (no counterpart)
         ModifiedFAR = 32776,
         Msp05 = 32777,
         TargetAidedThreshold = 32778,
-        // rem-498: the REM print objects' (498) names: the custom rule; CPS has no counterpart
+        // The REM print objects' (498) names: the custom rule; CPS has no counterpart
         CUSTOM = Custom,
         CPS = 32779,
-        // rem-489: the REM service interface's (489) names: DSL (v5), DSL v4, NAL-NL1/NL2; the external,
+        // The REM service interface's (489) names: DSL (v5), DSL v4, NAL-NL1/NL2; the external,
         // proprietary and unknown rules have no counterpart (new values)
         Dsl = DSL5,
         DSL = DSL5,
@@ -42,7 +42,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
         External = 53248,
         Proprietary = 53249,
         Unknown = 53250,
-        // rem-351: the PMM external reporting data's (351) names of its fitting-rule settings: NAL(-NL1), DSL v4, Fig6; Direct no counterpart
+        // The PMM external reporting data's (351) names of its fitting-rule settings: NAL(-NL1), DSL v4, Fig6; Direct no counterpart
         Nal = NAL1,
         Dsl4 = DSL4,
         Direct = 53251,

@@ -13,9 +13,9 @@ namespace BriteMex.Plugin.Rem.Logic
 		Speaker,
 		Probe,
 		General,
-		// rem-481: the speech-link logger's (481) default mode
+		// The speech-link logger's (481) default mode
 		Both = 32768,
-		// rem-500: the signal debugger (500) sets the logger back to no mode after a result (no counterpart)
+		// The signal debugger (500) sets the logger back to no mode after a result (no counterpart)
 		Disabled = 57344
 	}
 

@@ -14,7 +14,7 @@ namespace BriteMex.Plugin.Rem.Logic
     public class CSVLogger : IDisposable
     {
         public enum ColumnType { dB, cB, dBCurve, cBCurve, dBCurve161, boolCurve161,
-            // rem-481: names the REM calibration logs (481) use: a double value, an int curve
+            // Names the REM calibration logs (481) use: a double value, an int curve
             Double = dB, val = dB, Int32Array = cBCurve };
 
         public static bool DebuggerActive = false;

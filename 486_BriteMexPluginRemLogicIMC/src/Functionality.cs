@@ -12,7 +12,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
         EqualizationCurve,          // Return false if equalization curve is not to be applied.
                                     // true if equalization curve is to be applied.
         FreeFitButtonClick,         // Return true if free fit button click should be forwarded to smartphone
-        // rem-489: the REM service interface's (489) names: the measurement (free fit) button
+        // The REM service interface's (489) names: the measurement (free fit) button
         MeasurementButton = FreeFitButtonClick,
     }
 }

@@ -35,12 +35,12 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
 		{
 			PlayerControl = 0,
 			Temporary = 1,
-			// rem-481: the context the REM calibrations (481) play their stimulus in
+			// The context the REM calibrations (481) play their stimulus in
 			CalibrationPlayer = 32768,
-			// rem-489: the REM service interface's (489) names: calibration, other (temporary) measurements
+			// The REM service interface's (489) names: calibration, other (temporary) measurements
 			Calibration = CalibrationPlayer,
 			OtherMeasurement = Temporary,
-			// rem-500: the probe-tube monitoring's (500) own context, so its playback events stay apart from
+			// The probe-tube monitoring's (500) own context, so its playback events stay apart from
 			// the player control's (which plays in Temporary as OtherMeasurement)
 			Probetube = 32769,
 		}

@@ -93,13 +93,13 @@ namespace BriteMex.Plugin.Rem
 
         Other,
 
-        // rem-476: names the REM sound control (490) warns with: the CD drive and track ones
+        // Names the REM sound control (490) warns with: the CD drive and track ones
         // are the warnings above; a missing disc and a buffering problem have none
         NoAudioCDSelected = NoCdDriveSelected,
         TrackNotExist = AudiotrackNotPresent,
         NoAudioCDInDrive = 32768,
         BufferingProblem = 32769,
-        // rem-runtime: the probe-tube calibration legend's (495) failure
+        // The probe-tube calibration legend's (495) failure
         LegendPanelProbeTubeCalibrationException = ProbeTubeCalibrationException,
         
         /// <summary>
@@ -133,7 +133,7 @@ namespace BriteMex.Plugin.Rem
         /// </summary>
         Na=65208,
 
-        // rem-481: names the REM device manager and calibrations (481) use
+        // Names the REM device manager and calibrations (481) use
         NoError = Success,
         OK = Success,
         NONE = Success,
@@ -147,12 +147,12 @@ namespace BriteMex.Plugin.Rem
         RemCalibrationHandler = 32771,
         CalibrationExceedsMaximumLevel = ChirpCalibrationLevelTooHigh,
         CalibrationExceedsMinimumLevel = ChirpCalibrationLevelTooLow,
-        // rem-481: the warning the probe-tube calibration dialog (496) shows when the graphs cannot
+        // The warning the probe-tube calibration dialog (496) shows when the graphs cannot
         // be set up (no room calibration)
         ErRemPmmPlotWindowsNotInitialized = 32774,
-        // rem-497: an unexpected exception the speech-link panel (497) shows
+        // An unexpected exception the speech-link panel (497) shows
         ExceptionCaught = 32775,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         Ok = Success,
         Internal = ExceptionCaught,
         Unknown = Other,
@@ -165,7 +165,7 @@ namespace BriteMex.Plugin.Rem
         OpenRemCalibration_Tubing = 40966,
         OpenRemCalibration_Uneven = 40967,
         RecdDifferentProbe = 40968,
-        // rem-487: names the IMC2 command handler (487) uses (the IMC2 error kinds, no counterpart)
+        // Names the IMC2 command handler (487) uses (the IMC2 error kinds, no counterpart)
         ErrorAccessDenied = 41000,
         ErrorClientRequiresSoftwareUpdate = 41001,
         ErrorDeviceConnectionNoPortIdentifierPossible = 41002,
@@ -221,7 +221,7 @@ namespace BriteMex.Plugin.Rem
         InvalidParameterStimulusByEar = 41052,
         InvalidParameterTonotopicConstant = 41053,
         InvalidParameterVocalEffort = 41054,
-        // rem-489: names the REM service interface (489) uses: aliases where this version has the
+        // Names the REM service interface (489) uses: aliases where this version has the
         // code of the same meaning; feedback, local play, ref-mic calibration start, licence,
         // operation and one-ear spectrum failures have none (new values)
         CalibrationExpired = ProbesNeedsCalibrationBothSides,
@@ -248,7 +248,7 @@ namespace BriteMex.Plugin.Rem
         NotLicensed = 42003,
         OperationError = 42004,
         SpectrumsMeasuredLeftEarButNotRightEar = 42005,
-        // rem-500: the REM process's (500) names: no room calibration, calibration overdue, the
+        // The REM process's (500) names: no room calibration, calibration overdue, the
         // plain message, the noise-reduction duration warning, invalid probes, an existing
         // recording; no REUR measured has no counterpart (new)
         CalibrationMissing = NoSpeakerCalibration,
@@ -260,7 +260,7 @@ namespace BriteMex.Plugin.Rem
         NoValidProbeFoundInTheSelectedEar = InvalidProbes,
         RemFreestyleRecordExistingFileAtStop = SoundFileAlreadyExists,
         NoReurDataMeasured = 42006,
-        // rem-493: the fitting-details dialog's (493) codes: a dialog warning, a compression
+        // The fitting-details dialog's (493) codes: a dialog warning, a compression
         // threshold outside the rule's range (new)
         Gui = 42007,
         UnexpectedCompressionThreshold = 42008,
@@ -281,14 +281,14 @@ namespace BriteMex.Plugin.Rem
         ProbeTubeCalibrationNotValid,
 
         Other = 263,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         EarpieceTypeMissmatch = RecdEarPieceMismatch,
         InterfaceException = UnhandledException,
         SoundPresenterMissMatch = RecdSoundPresenterMixed,
         CalibrationNeeded = 40960,
         OpenRemCalibrationNeeded = CannotSuppressChirp,
         ReurTestModalityNotSupported = ConfigurationNotValid,
-        // rem-487: names the IMC2 command handler (487) uses
+        // Names the IMC2 command handler (487) uses
         ErrInvalidParam = 40970
     }
 
@@ -316,7 +316,7 @@ namespace BriteMex.Plugin.Rem
         
 
         Other,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         Ok = Ready,
         FreeFitNotConnected = REMDeviceNotConnected,
         MeasurementHitBoxNotConnected = TestChamberNotConnected,
@@ -332,7 +332,7 @@ namespace BriteMex.Plugin.Rem
         MeasurementProbeRefMicVerificationNeeded = REMDeviceRefMicCalibrationOverdue,
         MeasurementSpeakerCalibrationVerificationWarning = 40969,
         MessageOnlyOTOairSupported = WirelessControllerNotAvailable,
-        // rem-487: names the IMC2 command handler (487) uses
+        // Names the IMC2 command handler (487) uses
         OK = Ready,
         AccessDenied = TestChamberAccessDenied,
         FirmwareUpgradable = REMDeviceFirmwareUpgradeAvailable,
@@ -347,7 +347,7 @@ namespace BriteMex.Plugin.Rem
         NoWindowCalibration = SpeakerNotCalibrated,
         NotConfigured = SoundcardNotSelected,
         PortConnectionNeeded = SoundcardNotPoweredOn,
-        // rem-489: names the REM service interface (489) uses: aliases where this version has the
+        // Names the REM service interface (489) uses: aliases where this version has the
         // status of the same meaning (a hit box not connected, no speaker device)
         Valid = Ready,
         FreeFitDeviceRequired = REMDeviceNotSelected,
@@ -368,14 +368,14 @@ namespace BriteMex.Plugin.Rem
         Minimized = 2,
         Graph = 4,     
         ControlPanel = 8,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         SHOW_MINIMIZED = Minimized,
         SHOW_NORMAL = 40960,
         DESKTOPONLYTOP = 40961,
-        // rem-487: names the IMC2 command handler (487) uses
+        // Names the IMC2 command handler (487) uses
         Hide = Hidden,
         ShowNoActivate = 40962,
-        // rem-500: the REM process's names of the on-top window shown as graph only (no control panel)
+        // The REM process's names of the on-top window shown as graph only (no control panel)
         PatOnly = Graph,
         PatPair = Graph
     }
@@ -386,7 +386,7 @@ namespace BriteMex.Plugin.Rem
         Left,
         Right,
         Binaural,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         Both = Binaural,
         None = NA
     }
@@ -396,10 +396,10 @@ namespace BriteMex.Plugin.Rem
         [SuppressMessage("Microsoft.Naming", "CA1726:UsePreferredTerms")]
         Upper,
         Lower,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         P05 = Lower,
         P95 = Upper,
-        // rem-487: names the IMC2 command handler (487) uses: its lower (1st) and upper (70th) percentile bands
+        // Names the IMC2 command handler (487) uses: its lower (1st) and upper (70th) percentile bands
         P1 = Lower,
         P70 = Upper
     }
@@ -409,7 +409,7 @@ namespace BriteMex.Plugin.Rem
         NA,
         Averaged,
         Unaveraged,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         MeasuredData = 40960,
         MeasuredInModuleCoordinates = 40961,
         Offset = 40962
@@ -417,17 +417,17 @@ namespace BriteMex.Plugin.Rem
     public enum ExternalEvent
     {
         Button1Clicked = 1,
-        // rem-489: the REM service interface's (489) names: the device button pressed
+        // The REM service interface's (489) names: the device button pressed
         HardPress = Button1Clicked,
     }
     public enum DataContent
     {
         IO,
         Single,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         MeasuredData = IO,
         RawData = 40961,
-        // rem-487: names the IMC2 command handler (487) uses
+        // Names the IMC2 command handler (487) uses
         IoCurve = IO
     }
 
@@ -440,7 +440,7 @@ namespace BriteMex.Plugin.Rem
         HA1 = 1,
         HA2 = 2,
         NotSpecified = 255,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         None = Unknown,
         NotValid = NotSpecified,
         NonOccluded = 40960,
@@ -453,7 +453,7 @@ namespace BriteMex.Plugin.Rem
         Tip = 1,
         Mold = 2,
         NotSpecified = 255,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         None = Unknown,
         NotValid = NotSpecified,
         PinnaCompensation = 40960,
@@ -539,7 +539,7 @@ namespace BriteMex.Plugin.Rem
 
         ic_GetUndisturbedFieldToHeadSurfaceDifference = 286,
         ic_SetActionDescription = 289,
-        // rem-486: names the IMC command handler (486) uses: its commands by the numbers of the same commands here, then those with no number here
+        // Names the IMC command handler (486) uses: its commands by the numbers of the same commands here, then those with no number here
         tocs_ShowModule = oc_ShowModule,
         tocs_ShowModuleEx = oc_ShowModuleEx,
         tocs_GetSoundSignalLevel = ic_SetSignalLevel,
@@ -622,7 +622,7 @@ namespace BriteMex.Plugin.Rem
         Visible = 0,
         VisibleWithAutoStart = 1,
         HiddenWithAutoStart = 2,
-        // rem-486: names the IMC command handler (486) uses (its hidden start is the one hidden option)
+        // Names the IMC command handler (486) uses (its hidden start is the one hidden option)
         Hidden = HiddenWithAutoStart
     }
 }

@@ -37,7 +37,7 @@ namespace BriteMex.Plugin.Rem
         ist_OEM14 = 30,
         ist_OEM15 = 31,
         ist_Reserved= 255,
-        // rem-486: names the IMC command handler (486) uses, then those with no code here
+        // Names the IMC command handler (486) uses, then those with no code here
         Tone = ist_Tone,
         WhiteNoise = ist_WhiteNoise,
         PinkNoise = ist_PinkNoise,
@@ -61,7 +61,7 @@ namespace BriteMex.Plugin.Rem
         // the RECD stimuli: the probe's own (internal) and the client's presenter (external)
         ProbeTubeMeasurement = ist_InternalRECD,
         ProbeTubePlusRecdCorrection = ist_ExternalRECD,
-        // rem-487: names the IMC2 command handler (487) uses: the RECD of the client's transducer, then signals with no code here
+        // Names the IMC2 command handler (487) uses: the RECD of the client's transducer, then signals with no code here
         Recd = ist_ExternalRECD,
         BliczkaZ = 40971,
         WhiteNoiseZ = 40972,
@@ -125,7 +125,7 @@ namespace BriteMex.Plugin.Rem
         itc_REOR_L         , // Insertion gain real ear - open real ear  
         itc_REOR_R         , // Insertion gain real ear - open real ear  
         itc_REOR_B,           // Insertion gain real ear - open real ear
-        // rem-486: names the IMC command handler (486) uses (l/r/b: left, right, binaural), then those with no code here
+        // Names the IMC command handler (486) uses (l/r/b: left, right, binaural), then those with no code here
         lreur = itc_REUR_L,
         rreur = itc_REUR_R,
         brreur = itc_REUR_B,
@@ -156,7 +156,7 @@ namespace BriteMex.Plugin.Rem
         brihg = 40962,
         lic = 40963,
         ric = 40964,
-        // rem-487: names the IMC2 command handler (487) uses (Reir compensated/uncompensated: the _C/_U codes)
+        // Names the IMC2 command handler (487) uses (Reir compensated/uncompensated: the _C/_U codes)
         None = NotDefined,
         ReurLeft = itc_REUR_L,
         ReurRight = itc_REUR_R,
@@ -240,12 +240,12 @@ namespace BriteMex.Plugin.Rem
         // the range of ear-simulator codes the REM manual target rule (491) maps onto the coupler types
         CouplerIec = icc_IEC711,
         MPF1_assuming_HD10 = icc_FreibKKK,
-        // rem-486: names the IMC command handler (486) uses (the RECD coupler is the 2cc one), then those with no code here
+        // Names the IMC command handler (486) uses (the RECD coupler is the 2cc one), then those with no code here
         RealEar = icc_RealEar,
         Coupler = icc_20cc,
         RefMic = 40960,
         TymStepCoupler = 40961,
-        // rem-487: names the IMC2 command handler (487) uses
+        // Names the IMC2 command handler (487) uses
         Ear4 = icc_RealEar,
         IEC318_711dss = icc_IEC711
     }

@@ -24,11 +24,11 @@ namespace BriteMex.Plugin.Rem
             Failed_TooLow,
             Failed_TooHigh,
             Failed_Unstable,
-            // rem-476: names the probe player (490) reports its level check by
+            // Names the probe player (490) reports its level check by
             Saturated = Failed_TooHigh,
             TooLow = Failed_TooLow,
             Unstable = Failed_Unstable,
-            // rem-481: names the REM device manager's RECD probe-stimulus analysis (481) uses: no
+            // Names the REM device manager's RECD probe-stimulus analysis (481) uses: no
             // result before the average is full, too much deviation, level too high, too low
             notSureYet = NotAvailable,
             success = Success,

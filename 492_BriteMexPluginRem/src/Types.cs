@@ -908,7 +908,7 @@ namespace BriteMex.Plugin.Rem
       Stop,
       // names the REM configuration (477) uses
       AskIfPreviouslyUsed,
-      // rem-489: the REM player control's (489) names: no action ignores the asymmetry, asking the
+      // The REM player control's (489) names: no action ignores the asymmetry, asking the
       // user is Ask; forcing and musical analysis have no counterpart (new values)
       [Browsable(false)] NoAction = IgnoreAsymmetry,
       [Browsable(false)] AskUser = Ask,
@@ -921,7 +921,7 @@ namespace BriteMex.Plugin.Rem
       BelowLowerLimit,
       BelowUpperLimit,
       AboveUpperLimit,
-      // rem-489: the REM player control's (489) names, in the same order: inside the limits, beyond
+      // The REM player control's (489) names, in the same order: inside the limits, beyond
       // the first (lower) and beyond the second (upper) limit
       InsideLimits = BelowLowerLimit,
       ExceedingFirstLimit = BelowUpperLimit,
@@ -944,7 +944,7 @@ namespace BriteMex.Plugin.Rem
       Connection,
       RoomCalibration,
       SoundcardNotAvailable,
-      // rem-481: names the IMC command handlers (486) and the service interface (489) use: no
+      // Names the IMC command handlers (486) and the service interface (489) use: no
       // action, connect (and connect again), calibrate the room; replace the device and verify the
       // configuration have no counterpart
       None = NA,
@@ -988,11 +988,11 @@ namespace BriteMex.Plugin.Rem
       RightLeft,
       // names the REM configuration (477) uses
       None,
-      // rem-runtime: the name the probe-tube legend (495) uses for the right ear first
+      // The name the probe-tube legend (495) uses for the right ear first
       [Browsable(false)] Parallel = RightLeft,
-      // rem-481: the probe-tube calibration dialog's (496) name for the swapped (right ear first) view
+      // The probe-tube calibration dialog's (496) name for the swapped (right ear first) view
       [Browsable(false)] Switched = RightLeft,
-      // rem-494: the VU meter panel's (494) names of the left and the right meter first
+      // The VU meter panel's (494) names of the left and the right meter first
       BestLeft = LeftRight,
       BestRight = RightLeft,
     }
@@ -1003,7 +1003,7 @@ namespace BriteMex.Plugin.Rem
       Pause,
       Resume,
       Reset,
-      // rem-494: no request (the REM graph, 494)
+      // no request (the REM graph, 494)
       None = 49152,
     }
 
@@ -1020,7 +1020,7 @@ namespace BriteMex.Plugin.Rem
       Stop,
       // names the REM configuration (477) uses
       PreferOff,
-      // rem-494: the REM graph's (494) names: ask once and stop, stop, only warn and go on; Automatic has no counterpart
+      // The REM graph's (494) names: ask once and stop, stop, only warn and go on; Automatic has no counterpart
       None = Off,
       StopMeasurementShowWarning = Ask,
       StopMeasurementOnly = Stop,
@@ -1041,32 +1041,32 @@ namespace BriteMex.Plugin.Rem
       Automatic = 2,
       None = 3,
       FITTING_MODE_SUMMARY = 4,
-      // rem-476: the hearing-aid fitting modes HlSplConversion (484) hands to the HL/SPL converter
+      // The hearing-aid fitting modes HlSplConversion (484) hands to the HL/SPL converter
       Linear = 32768,
       Nonlinear = 32769,
-      // rem-runtime: the REM legend lines' (495) fitting mode of a curve measured without one
+      // The REM legend lines' (495) fitting mode of a curve measured without one
       [Browsable(false)] NoFittingApplied = None,
-      // report-367b: the Pmm reporting configuration (350) maps these to the Pmm modes of the same
+      // The Pmm reporting configuration (350) maps these to the Pmm modes of the same
       // names; no counterpart here
       Spl = 49152,
       HearingLossHl = 49153,
       // the manual target rule (491) converts a received target to the chosen coupler in coupler mode
       MeasurementToTarget = Coupler,
-      // rem-497: the free-style panel (497) offers routing in a RIC fitting mode (no counterpart)
+      // The free-style panel (497) offers routing in a RIC fitting mode (no counterpart)
       [Browsable(false)] RIC = 32770,
-      // rem-486: names the IMC command handler (486) uses
+      // Names the IMC command handler (486) uses
       CouplerMeasurement = Coupler,
-      // rem-487: names the IMC2 command handler (487) uses
+      // Names the IMC2 command handler (487) uses
       SpeakerToRealEar = RealEar,
       SpeakerToCoupler = Coupler,
-      // rem-494: the REM graph's (494) names (no counterpart)
+      // The REM graph's (494) names (no counterpart)
       OpenRem = 49664,
       Aided = 49665,
       AidedThreshold = 49666,
       Insertions = 49667,
-      // rem-498: the REM print objects' (498) name of the coupler fitting
+      // The REM print objects' (498) name of the coupler fitting
       Couplerfitting = Coupler,
-      // rem-489: the REM service interface's (489) names: in-situ is the real ear, the hit box the
+      // The REM service interface's (489) names: in-situ is the real ear, the hit box the
       // coupler; the other modes of that version have no counterpart (new values)
       InSitu = RealEar,
       HitBox = Coupler,
@@ -1076,10 +1076,10 @@ namespace BriteMex.Plugin.Rem
       MonauralLeft = 53251,
       Phonak = 53252,
       WithTargets = 53253,
-      // rem-351: the PMM external reporting data's (351) names: the real-ear and the acoustic (coupler) fitting
+      // The PMM external reporting data's (351) names: the real-ear and the acoustic (coupler) fitting
       Real = RealEar,
       Acoustic = Coupler,
-      // rem-500: the REM process's (500) names: coupler and eardrum (real-ear) fitting, automatic;
+      // The REM process's (500) names: coupler and eardrum (real-ear) fitting, automatic;
       // the other modes its views toggle between have no counterpart (new values)
       CouplerFitting = Coupler,
       EardrumFitting = RealEar,
@@ -1092,7 +1092,7 @@ namespace BriteMex.Plugin.Rem
       FittingMode_0_2 = 57349,
       BinauralMeasurement = 57350,
       RealEarUnaided = 57351,
-      // rem-500: the RECD player's (500) mode of its DSL buttons (no counterpart)
+      // The RECD player's (500) mode of its DSL buttons (no counterpart)
       DSL = 57352,
     }
 
@@ -1100,11 +1100,11 @@ namespace BriteMex.Plugin.Rem
     {
       None,
       A_Weighting,
-      // report-367b: the names the Pmm reporting configuration (350) parses: Linear, the
+      // The names the Pmm reporting configuration (350) parses: Linear, the
       // unweighted level; Octave has no counterpart
       Linear = None,
       Octave = 49152,
-      // rem-494: the REM graph's (494) name
+      // The REM graph's (494) name
       A = A_Weighting,
     }
 
@@ -1123,7 +1123,7 @@ namespace BriteMex.Plugin.Rem
       Delta,
       OnTarget,
       Recd,
-      // rem-498: the REM print objects' (498) names: the RECD curve and the response (the measured curve)
+      // The REM print objects' (498) names: the RECD curve and the response (the measured curve)
       RECD = Recd,
       Response = Average,
     }
@@ -1135,7 +1135,7 @@ namespace BriteMex.Plugin.Rem
     {
       Higher,
       Lower,
-      // rem-500: the REM process's names of the primary graphs' two places, by modality: the
+      // The REM process's names of the primary graphs' two places, by modality: the
       // default place (REAR separated, free style left, noise reduction graph A) and the other
       // (REAR overlays, free style right, noise reduction binaural)
       Separated = Higher,
@@ -1176,7 +1176,7 @@ namespace BriteMex.Plugin.Rem
       UclLess15,
       // names the REM configuration (477) uses
       Accurate,
-      // rem-481: the REM device manager's (481) names: no normalising is Off; the others are the
+      // The REM device manager's (481) names: no normalising is Off; the others are the
       // offsets from Ucl its limit takes (+5, 0, -5, -10, -15 dB)
       NoNormalizing = Off,
       Foreign1 = UclLess5,
@@ -1184,7 +1184,7 @@ namespace BriteMex.Plugin.Rem
       Foreign3 = UclMore5,
       Tip2 = UclLess15,
       Tip3 = UclLess10,
-      // rem-489: the REM service interface's (489) names (no counterpart)
+      // The REM service interface's (489) names (no counterpart)
       MinusOne = 53248,
     }
 
@@ -1193,18 +1193,18 @@ namespace BriteMex.Plugin.Rem
       Unknown,
       FreeFit,
       HitBox,
-      // rem-481: the REM device manager's (481) names: no device is Unknown; FreeFitRECD selects
+      // The REM device manager's (481) names: no device is Unknown; FreeFitRECD selects
       // the HIT-Box device control (the RECD coupler measurement); the chirp calibration's own
       // device has no counterpart
       NoDevice = Unknown,
       FreeFitRECD = HitBox,
       Chirp = 32768,
-      // rem-497: the speech-link panel's (497) name of the REM (FreeFit) device
+      // The speech-link panel's (497) name of the REM (FreeFit) device
       Rem = FreeFit,
-      // rem-486: names the IMC command handler (486) uses (its coupler device is the HIT-Box)
+      // Names the IMC command handler (486) uses (its coupler device is the HIT-Box)
       RealEar = FreeFit,
       DskBinaural = HitBox,
-      // rem-500: the REM process's (500) name of the REM (FreeFit) device whose configuration it checks
+      // The REM process's (500) name of the REM (FreeFit) device whose configuration it checks
       Sprint = FreeFit
     }
 
@@ -1225,15 +1225,15 @@ namespace BriteMex.Plugin.Rem
       SpeakerCalibration,
       ProbeTubeCalibration,
       RoomCalibration,
-      // rem-486: names the IMC command handler (486) uses
+      // Names the IMC command handler (486) uses
       Idle = Inactive,
       Playing = Measurement,
       DeviceAdjustment = ProbeTubeCalibration,
-      // rem-489: the REM service interface's (489) names of measuring and not measuring
+      // The REM service interface's (489) names of measuring and not measuring
       Measuring = Measurement,
       NotMeasuring = Inactive,
       NotRunning = Inactive,
-      // rem-500: the REM process's (500) played-data and played-recording states (no counterpart)
+      // The REM process's (500) played-data and played-recording states (no counterpart)
       DataPlayed = 57344,
       RecordingPlayed = 57345
     }
@@ -1249,7 +1249,7 @@ namespace BriteMex.Plugin.Rem
       NoSpeech,
       Finished,
       Disconnected,
-      // rem-481: the occlusion-effect measurement's (481) states: voice in range is Running,
+      // The occlusion-effect measurement's (481) states: voice in range is Running,
       // too soft/loud voice, silence (ambient only) is NoSpeech, 2 s of voice ends it; a pause
       // after voice has no counterpart
       Measure = Running,
@@ -1291,7 +1291,7 @@ namespace BriteMex.Plugin.Rem
       EnteredRecd = CustomAverageRecd,
       PersonalSpeechBanana = 32771,
       UnheardArea = UnusableArea,
-      // rem-494: the names the REM graph (494) keys its overlays by; PureToneTable is the pure-tone audiogram it shows (the referenced audiogram)
+      // The names the REM graph (494) keys its overlays by; PureToneTable is the pure-tone audiogram it shows (the referenced audiogram)
       AudiogramReference = ReferencedAudiogram,
       MeasuredCouplerResponse = CouplerResponse,
       MeasuredREORREOG = MeasuredReorReog,
@@ -1303,7 +1303,7 @@ namespace BriteMex.Plugin.Rem
       TargetSymbol = TargetCurveSymbol,
       UsedREUG = UsedReug,
       PureToneTable = ReferencedAudiogram,
-      // rem-498: the REM print objects' (498) name
+      // The REM print objects' (498) name
       MeasuredUnaided = MeasuredReurReug,
     }
 
@@ -1328,7 +1328,7 @@ namespace BriteMex.Plugin.Rem
       NotInitialized,
       Normal,
       SLM,
-      // rem-489: the REM service interface's (489) names: the sound level meter is SLM; engineer,
+      // The REM service interface's (489) names: the sound level meter is SLM; engineer,
       // reverse REM SPL and audiometry modes have no counterpart (new values)
       SoundLevelMeter = SLM,
       Engineer = 53248,
@@ -1347,7 +1347,7 @@ namespace BriteMex.Plugin.Rem
       Idle,
       MeasurementInitated,
       MeasurementRunning,
-      // rem-489: the REM service interface's (489) names of a running and a stopped level meter
+      // The REM service interface's (489) names of a running and a stopped level meter
       StillRunning = MeasurementRunning,
       Stopped = Idle
     }
@@ -1365,15 +1365,15 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] Unspecified = Not_Applicable, // the REM storage's (479) default
       // names the REM configuration (477) uses: the ear (head surface) level
       Ear = HeadSurface,
-      // rem-486: names the IMC command handler (486) uses
+      // Names the IMC command handler (486) uses
       Off = Not_Applicable,
-      // rem-075: the REM Noah converters' (075) names
+      // The REM Noah converters' (075) names
       Unknown = Not_Applicable,
       EarLevel = HeadSurface,
       FreeField = UndisturbedField,
-      // rem-486: the IMC command handler's (486) correction for a speech-shaped noise stimulus (no counterpart)
+      // The IMC command handler's (486) correction for a speech-shaped noise stimulus (no counterpart)
       SpeechShapedNoise = 40961,
-      // rem-489: the REM service interface's (489) names (no counterpart)
+      // The REM service interface's (489) names (no counterpart)
       P2S = 53248,
     }
 
@@ -1404,31 +1404,31 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] Aided = Rear,
       [Browsable(false)] HIFeatNR = NoiseReduction,
       [Browsable(false)] RECD = Recd,
-      // rem-481: names the REM device manager (481) compares with: free style, and the OAE
+      // Names the REM device manager (481) compares with: free style, and the OAE
       // modalities of another version (no counterpart here)
       [Browsable(false)] Free = FreeStyle,
       [Browsable(false)] Dp = 32768,
       [Browsable(false)] DpToae = 32769,
       [Browsable(false)] ToaeWithCalibration = 32770,
-      // rem-486: names the IMC command handler (486) uses: REIR, the REAR screen's curves (aided and
+      // Names the IMC command handler (486) uses: REIR, the REAR screen's curves (aided and
       // insertion gain, SPL, MPO); audiometry, tympanometry and insertion have no counterpart
       None = NotRem,
       Audiometry = 40960,
       Tympanometry = 40961,
       Insertion = 40962,
       ReIR = Rear,
-      // rem-494: the aided-fitting and RECD modalities the REM legend and graph (494) name; Telecoil, Phone and REUG_AO have no counterpart
+      // The aided-fitting and RECD modalities the REM legend and graph (494) name; Telecoil, Phone and REUG_AO have no counterpart
       [Browsable(false)] REMAidFit = Rear,
       [Browsable(false)] REMRecHP = Recd,
       [Browsable(false)] Telecoil = 49152,
       [Browsable(false)] Phone = 49153,
       [Browsable(false)] REUG_AO = 49154,
-      // rem-498: the REM print objects' (498) names (no counterpart)
+      // The REM print objects' (498) names (no counterpart)
       [Browsable(false)] AirConduction = 49155,
       [Browsable(false)] verificationRecd = 49156,
       [Browsable(false)] verificationReag = 49157,
       [Browsable(false)] ScalingProcedure = 49158,
-      // rem-489: the REM service interface's (489) names: the REM (aided, with targets) modality, the
+      // The REM service interface's (489) names: the REM (aided, with targets) modality, the
       // REUR/REAR/REUG ones and air conduction; the other audiogram, calibration and other-version
       // modalities have no counterpart (new values)
       [Browsable(false)] Rem = Rear,
@@ -1460,14 +1460,14 @@ namespace BriteMex.Plugin.Rem
       [Browsable(false)] TrueCurveSpeech = 53269,
       [Browsable(false)] TrueCurveWarble = 53270,
       [Browsable(false)] TrueCurveWordRecognition = 53271,
-      // rem-493: the on-top window's modality list (493): its default free-field modality is the free style;
+      // The on-top window's modality list (493): its default free-field modality is the free style;
       // the designer's, target and lost-patient modalities have no counterpart (new values)
       [Browsable(false)] FreeField = FreeStyle,
       [Browsable(false)] Produce = 53760,
       [Browsable(false)] OffsetTarget = 53761,
       [Browsable(false)] DirectRecdTarget = 53762,
       [Browsable(false)] LostPatient = 53763,
-      // rem-500: the REM process's (500) names: its noise-reduction modality; the delta and
+      // The REM process's (500) names: its noise-reduction modality; the delta and
       // true-LE-profile modalities have no counterpart (new values)
       [Browsable(false)] RE_NoiseReduction = NoiseReduction,
       [Browsable(false)] Delta = 57344,
@@ -1503,12 +1503,12 @@ namespace BriteMex.Plugin.Rem
       // names the REM configuration (477) uses
       Lines = 32768,
       Curves = 32769,
-      // rem-486: names the IMC command handler (486) uses: the insertion (compensated REIR) gain, the
+      // Names the IMC command handler (486) uses: the insertion (compensated REIR) gain, the
       // (uncompensated) gain and the response (SPL) view
       Compensated = Reig,
       Unchanged = Response,
       Uncompensated = Gain,
-      // rem-494: the REM graph's (494) names: InSitu and functional are the response (SPL/HL) view, aidedProfile the gain view; the others have no counterpart
+      // The REM graph's (494) names: InSitu and functional are the response (SPL/HL) view, aidedProfile the gain view; the others have no counterpart
       InSitu = Response,
       DualGraphMode = 49152,
       Spl = 49153,
@@ -1536,16 +1536,16 @@ namespace BriteMex.Plugin.Rem
       ABA_Narrow = 49175,
       WB_CF_SPL = 49176,
       WB_CF_HTL = 49177,
-      // rem-498: the REM print objects' (498) name of the standard view
+      // The REM print objects' (498) name of the standard view
       UseStandardView = Default,
-      // rem-500: the REM process's (500) names of the response, gain, insertion-gain (REIG) and
+      // The REM process's (500) names of the response, gain, insertion-gain (REIG) and
       // predicted-aided-audiogram views
       ModeResponse = Response,
       ModeGain = Gain,
       InsertionGain = Reig,
       PAA = Paa,
       PredictedAidedAudiogram = Paa,
-      // rem-500: the REM process's view of the processed signal (no counterpart), and its names of the
+      // The REM process's view of the processed signal (no counterpart), and its names of the
       // PAA view (REAR's PAA menu; audiogram overlays, no measured REUR/REUG), the insertion-gain view
       // (REAR/free-style/noise-reduction REIG menus) and REOR's occluded gain
       Processed = 53248,
@@ -1588,7 +1588,7 @@ namespace BriteMex.Plugin.Rem
       // names the REM configuration (477) uses
       SPLRange0to120 = 32768,
 
-      // report-367b: the names the Pmm reporting configuration (350) parses, each to the dB
+      // The names the Pmm reporting configuration (350) parses, each to the dB
       // limits of the range of the same limits here (Real: the automatic range)
       Real = Automatic,
       NminusFiveToSixtyDb = dB_m30_60,
@@ -1604,7 +1604,7 @@ namespace BriteMex.Plugin.Rem
       FortyToHundredThirtyDb = dB_40_130,
       FiftyToHundredFortyDb = dB_50_140,
       SixtyToHundredFiftyDb = dB_60_150,
-      // rem-494: the view ranges of the REM graph (494 ViewRanges), by their limits in cB
+      // The view ranges of the REM graph (494 ViewRanges), by their limits in cB
       AutoRange = Automatic,
       Spl_0_to_1400 = dB_0_140,
       Spl_0_to_900 = dB_0_90,

@@ -21,7 +21,7 @@ namespace BriteMex.Plugin.Rem.UI.Components
 		Running,
 		Failed,
 		Success,
-		// rem-500: the REM process's (500) name of the running (tube measuring) state
+		// The REM process's (500) name of the running (tube measuring) state
 		MeasuringTube = Running
 	}
 

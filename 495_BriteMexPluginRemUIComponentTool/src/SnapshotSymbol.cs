@@ -7,7 +7,7 @@ namespace BriteMex.Plugin.Rem.UI.ComponentTools
     /// <summary>
     /// The small round mark beside a measure button of the REM control panels (497 ButtonGroup)
     /// that stands for a snapshot curve of that measurement, drawn in the curve's colour (Fill)
-    /// with an outline (Stroke). Written from that caller (rem-481).
+    /// with an outline (Stroke). Written from that caller.
     /// </summary>
     public class SnapshotSymbol : Shape
     {

@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.Configuration
         /// </summary>
         NumberOfElements,
 
-        // vsm-514: names the vsm print objects (538) use; after NumberOfElements, which counts the
+        // Names the vsm print objects (538) use; after NumberOfElements, which counts the
         // colours, and each the same colour as the element it names
         AudiogramWidget_Background = GraphBackground,
         AudiogramWidget_DemoText = DemoLabel,
@@ -50,7 +50,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.Configuration
         CurveLevel_SelectedCurve = SpeechBanana,
         CurveLevel_UnselectedCurve = SpeechBananaFill,
         CurveSelected = UnheardArea,
-        // vsm-523: names the vsm process (526) uses, each the element it names
+        // Names the vsm process (526) uses, each the element it names
         PeakCurve = LivePeakCurve,
         FallingPeakCurve = LiveFallingPeakCurve,
         AverageCurve = LiveAverageCurve,

@@ -11,10 +11,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 		Rate10ms,
 		Fps8,
 		FiveHertz,
-		// rem-481: rates the REM device manager (481) names
+		// rates the REM device manager (481) names
 		fr20Hz = 32768,
 		Hz16 = 32769,
-		// rem-489: the REM service interface's (489) names: the 8 fps rate; the others no counterpart
+		// The REM service interface's (489) names: the 8 fps rate; the others no counterpart
 		Rate8 = Fps8,
 		ContinousHigh = 53248,
 		MOST = 53249,
@@ -34,10 +34,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 		// the filter's levels: medium weighs the previous output by one half (522's unit test)
 		MediumAveraging = Level500,
 		HighAveraging = Medium800,
-		// rem-481: names the REM device manager (481) uses; lvl800ms is the 800 level
+		// Names the REM device manager (481) uses; lvl800ms is the 800 level
 		lvl800ms = Medium800,
 		FullAveraging = 32768,
-		// rem-489: the REM service interface's (489) names: 800 ms, 950 and infinite averaging; the two-average level no counterpart
+		// The REM service interface's (489) names: 800 ms, 950 and infinite averaging; the two-average level no counterpart
 		Ms800 = Medium800,
 		Level950 = Slow950,
 		Infinity = FullAveraging,
@@ -45,7 +45,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 	}
 
 	/// <summary>
-	/// The gain the device sets its probe inputs to for a measurement (rem-481, from the REM
+	/// The gain the device sets its probe inputs to for a measurement (from the REM
 	/// device manager's calls: Manual is its default, the chirp calibration asks for Automatic,
 	/// the occlusion-effect measurement for Soft, the reference-microphone calibration for Low).
 	/// </summary>
@@ -60,7 +60,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 	}
 
 	/// <summary>
-	/// Filtering of the VU levels the device reports with each FFT packet (rem-481: the REM
+	/// Filtering of the VU levels the device reports with each FFT packet (the REM
 	/// calibration asks for On, the occlusion-effect measurement for Smooth).
 	/// </summary>
 	public enum VuFilter

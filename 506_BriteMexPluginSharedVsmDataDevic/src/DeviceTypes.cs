@@ -5,7 +5,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 		SpeechLink100,
 		Eagle,
 		VSM1,
-		// rem-481: the REM device manager's device; it scans for "Eagle;FreeFit;"
+		// The REM device manager's device; it scans for "Eagle;FreeFit;"
 		FreeFit = Eagle
 	}
 
@@ -32,7 +32,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 		Left,
 		Right,
 		Both,
-		// rem-481: firmware ear states as the REM device manager (481) names them
+		// firmware ear states as the REM device manager (481) names them
 		Empty = None,
 		Undefined = None,
 		Unknown = None,

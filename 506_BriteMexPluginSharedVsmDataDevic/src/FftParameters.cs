@@ -13,23 +13,23 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         Calib,
         // short name the REM calibration (481) uses
         Ref = Reference,
-        // vsm-523: the device's microphone channels by number, as the vsm service (523) names them
+        // The device's microphone channels by number, as the vsm service (523) names them
         // (no counterpart)
         Zero = 24576,
         One = 24577,
         Two = 24578,
         Three = 24579,
-        // rem-481: names the REM device manager (481) uses for the same microphones
+        // Names the REM device manager (481) uses for the same microphones
         RefMic = Reference,
         ReferenceOnly = Reference,
         TwoMic = Both,
         Off = None,
         Empty = None,
-        // rem-481: microphones of another probe layout, no counterpart above
+        // microphones of another probe layout, no counterpart above
         FrontOnly = 32768,
         EnMic = 32769,
         MicroSweepMic = 32770,
-        // rem-489: the REM service interface's (489) names: the measurement (probe) microphone, microphone two
+        // The REM service interface's (489) names: the measurement (probe) microphone, microphone two
         Measurement = Probe,
         Microphone2 = Two,
     }
@@ -41,11 +41,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
     {
         Default,
         Probe,
-        // vsm-523: packets with the peak curve (vsm service 523; no counterpart)
+        // packets with the peak curve (vsm service 523; no counterpart)
         WithPeakCurve = 24576,
-        // rem-481: the packet style the REM occlusion-effect measurement asks for
+        // The packet style the REM occlusion-effect measurement asks for
         Microphone_1X_Interleaved = 32768,
-        // rem-489: the REM service interface's (489) names: the default style; the others no counterpart
+        // The REM service interface's (489) names: the default style; the others no counterpart
         Normal = Default,
         Single = 53248,
         Binaural = 53249,
@@ -105,7 +105,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 
         public MeasurementPacketStyle PacketStyle { get; set; }
 
-        /// <summary>Filtering of the VU levels sent with the spectra (rem-481).</summary>
+        /// <summary>Filtering of the VU levels sent with the spectra.</summary>
         public VuFilter VuFilter { get; set; }
 
         public FftWindow FftWindow { get; set; }

@@ -12,7 +12,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         Left,
         Right,
         Both,
-        // rem-481: the REM names. Left/Right/Both tell which probe is missing (510's
+        // The REM names. Left/Right/Both tell which probe is missing (510's
         // MissingProbeString); the tube calibration calls a missing probe "open" (Open: left,
         // Open2: right) and counts TooLow as the left probe being present, TooHigh the right.
         Ok = OK,
@@ -41,7 +41,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         Miniature_UACP,
         /// <summary>Custom calibrated.</summary>
         OEMDevice_Null,
-        // rem-489: the REM service interface's (489) names: unknown, calibrated (status OK, valid); overload no counterpart
+        // The REM service interface's (489) names: unknown, calibrated (status OK, valid); overload no counterpart
         StatusUnknown = Unknown,
         StatusOK = Miniature_UACP,
         Valid = StatusOK,
@@ -62,7 +62,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         TubeGainTooLowLeft,
         TubeGainOutsideLimitRight,
         TubeGainTooLowLeftAndRight,
-        // rem-481: the REM tube calibration's names (481)
+        // The REM tube calibration's names (481)
         Finish = Success,
         ProbingTubeGainOutsideLimitLeft = TubeGainTooLowLeft,
         ProbingTubeGainOutsideLimitRight = TubeGainOutsideLimitRight,
@@ -70,7 +70,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         IdeallyFinish = 32768,
         CalibrationTakesTooLong = 32769,
         Aborded = 32770,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         Completed = Success,
         Completed_PnormOutsideNA = 40960,
         Completed_ToleranceTooHigh = 40961,
@@ -92,10 +92,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
         /// <summary>The write access level the device asks for when the calibration is written back.</summary>
         public int Password { get; set; }
 
-        /// <summary>The kind of probe attached (rem-489: the REM service interface reads it).</summary>
+        /// <summary>The kind of probe attached (the REM service interface reads it).</summary>
         public ProbeType ProbeType { get; set; }
 
-        /// <summary>The serial number of the calibration (rem-489: the REM service interface's per-ear identifier).</summary>
+        /// <summary>The serial number of the calibration (the REM service interface's per-ear identifier).</summary>
         public string CalibrationSN { get; set; }
     }
 }

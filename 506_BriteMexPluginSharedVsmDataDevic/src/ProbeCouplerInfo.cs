@@ -4,7 +4,7 @@ using BriteMex.Data.RemHit.Rem200_4;
 namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 {
     /// <summary>
-    /// The RECD coupler responses a probe holds, one per ear and coupler adapter (rem-481: the
+    /// The RECD coupler responses a probe holds, one per ear and coupler adapter (the
     /// REM device manager's CouplerInfo[ear, adapter], read from and written to the probe).
     /// An entry is created empty on first access.
     /// </summary>

@@ -14,11 +14,11 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
         ISO_389_7WithKemarAndMonauralCorrection,
         // the name the vsm audiogram graph (513) uses; the reference table here is ISO 389-7
         ANSI389 = ISO_389_7,
-        // vsm-514: the vsm print objects' (538) conversion: the one with all corrections
+        // The vsm print objects' (538) conversion: the one with all corrections
         Maximum = ISO_389_7WithKemarAndMonauralCorrection,
-        // vsm-523: the vsm headphone calibration's (523) plain conversion, without Kemar corrections
+        // The vsm headphone calibration's (523) plain conversion, without Kemar corrections
         Nor = ISO_389_7,
-        // vsm-523: the simulators' and the speech map's (526) conversions, no counterpart (any type
+        // The simulators' and the speech map's (526) conversions, no counterpart (any type
         // not listed in GetReferenceTable converts with the ISO 389-7 table)
         Ascending = 24576,
         VsmDbSplSpl32bit = 24577

@@ -15,7 +15,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
 		/// </summary>
 		event EventHandler<EventArgs<string>> Warning;
 
-		// rem-476: the REM sound control (490) starts its graphs at a position for a duration;
+		// The REM sound control (490) starts its graphs at a position for a duration;
 		// every graph it holds has this Run
 		void Run(int startPosmSec, int durationmSec);
 	}

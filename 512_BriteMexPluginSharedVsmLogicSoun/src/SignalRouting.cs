@@ -24,7 +24,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
 		// name the REM configuration (477) uses: each ear gets its own channel
 		BINAURAL = Normal,
 
-		// rem-476: name the REM sound control (490) gives its fixed routing: the mono signal on
+		// Name the REM sound control (490) gives its fixed routing: the mono signal on
 		// both speakers (no counterpart)
 		BothSpeakersDoubleMono = 32768
 	};

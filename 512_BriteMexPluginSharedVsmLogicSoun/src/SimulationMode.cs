@@ -12,7 +12,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl
 		NoSimulation = Normal,
 		RealtimeImpairmentTransformation = HearingLoss,
 		HearingInstrumentTransformation = HearingInstrument,
-		// vsm-523: names the vsm player control (523) uses: none, the HLS's automatic and the
+		// Names the vsm player control (523) uses: none, the HLS's automatic and the
 		// HIS's manual simulation
 		None = Normal,
 		AutomaticSimulation = HearingLoss,

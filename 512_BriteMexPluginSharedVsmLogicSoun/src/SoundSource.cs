@@ -21,10 +21,10 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		Recd = 32768,
 		ReorRecd = 32769,
 		None = 32770,
-		// rem-476: names the REM sound control (490) uses
+		// Names the REM sound control (490) uses
 		Recording = Record,
 		SoundFile = File,
-		// vsm-514: names the vsm configuration (520) uses: music (a sound file), the microphone (the
+		// Names the vsm configuration (520) uses: music (a sound file), the microphone (the
 		// live input), the line input, the PC's own sound, noise, the test signal and the ccggss signal
 		Music = File,
 		Microphone = Live,
@@ -33,7 +33,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		Noise = 32773,
 		TestSignal = 32774,
 		Ccggss = 32775,
-		// vsm-514: names the vsm service (523) and process (526) use: the live input, the recording
+		// Names the vsm service (523) and process (526) use: the live input, the recording
 		// (played back only once one exists), the audio CD and the selected file
 		LiveSource = Live,
 		LiveSound = Live,
@@ -43,24 +43,24 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.SoundControl{
 		CdPlayer = AudioCD,
 		AudioCd = AudioCD,
 		SelectedFile = File,
-		// vsm-523: sources the vsm service (523) names with no counterpart: a tone, and the
+		// sources the vsm service (523) names with no counterpart: a tone, and the
 		// calibration speech (plays nothing)
 		Tone = 24576,
 		CalibrationSpeech = 24577,
-		// vsm-523: the static speech mapping's source (vsm process 526; no counterpart)
+		// The static speech mapping's source (vsm process 526; no counterpart)
 		Static = 24578,
-		// rem-481: the source the REM calibration (481) plays its stimulus file from
+		// The source the REM calibration (481) plays its stimulus file from
 		Stereo = 32776,
-		// rem-486: names the IMC command handler (486) uses
+		// Names the IMC command handler (486) uses
 		PlayerControlSound = 40960,
 		TubeCalibrationSound = 40961,
-		// rem-489: the REM service interface's (489) names: the external input (line in), the microphone (live), the internal media (file); key emulation no counterpart
+		// The REM service interface's (489) names: the external input (line in), the microphone (live), the internal media (file); key emulation no counterpart
 		ExternalInput = LineIn,
 		ExternalSource = LineIn,
 		FromMicrophone = Live,
 		InternalMedia = File,
 		KeyEmulation = 53248,
-		// rem-500: the REM process's (500) title of a sound-preset button (no counterpart)
+		// The REM process's (500) title of a sound-preset button (no counterpart)
 		SoundPreset = 57344,
 	}
 }

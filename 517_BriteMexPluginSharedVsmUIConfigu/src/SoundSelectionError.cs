@@ -6,7 +6,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ConfigurationSoundcards
 {
     /// <summary>
     /// The sound card page shown instead of the sound selection when the PC has no sound
-    /// devices to choose from (vsm-523, from the VSM configuration wizard's call): it says so and
+    /// devices to choose from (from the VSM configuration wizard's call): it says so and
     /// lets the wizard go on.
     /// </summary>
     public class SoundSelectionError : WizardBase

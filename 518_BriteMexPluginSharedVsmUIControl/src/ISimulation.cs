@@ -24,7 +24,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI.ControlPanelComponents
 
 		bool TalkoverEnabled { get; set; }
 
-		// vsm-523: what the vsm process (526 PlayerConfiguration*) sets: the ear buttons each
+		// What the vsm process (526 PlayerConfiguration*) sets: the ear buttons each
 		// enabled as the valid ears allow, all ear buttons at once, and binaural playing
 		bool Binaural { get; set; }
 

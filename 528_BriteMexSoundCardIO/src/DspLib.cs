@@ -66,10 +66,10 @@ namespace BriteMex.SoundCardIO
       None, Rectangular, Hamming, Blackman, BlackmanHarris, Nuttall4, Tukey, Hann, FlatTop, RectangularNormed,
       // names the Aud file player (419) passes for its equaliser FIR
       Welch0, Kaiser09,
-      // names the HIT driver (387, oae-hit) passes for its spectra
+      // names the HIT driver (387) passes for its spectra
       Hanning, Kaiser, BlackmanHarris74,
       Flattop_3 = FlatTop,
-      // rem-476: the window the REM equalizer (490) passes for its FIR, the Hamming window
+      // The window the REM equalizer (490) passes for its FIR, the Hamming window
       Hamming11 = Hamming,
       // the Hann windows the sound-card calibration (267) passes
       Hann10 = Hann, Hann5 = Hann
@@ -114,7 +114,7 @@ namespace BriteMex.SoundCardIO
     public enum IsoRSeries
     {
       IsoR10, IsoR20, IsoR40, IsoR80,
-      // name the HIT driver (387, oae-hit) reads
+      // name the HIT driver (387) reads
       R10 = IsoR10, R40 = IsoR40,
       // the third-octave series (20 Hz to 20 kHz, 10 bands a decade) the sound-card calibration (267) reads in dB
       Db = IsoR10

@@ -17,9 +17,9 @@ namespace BriteMex.SoundUtility
         Running,
         Playing = Running,
         Stoped = Stopped,
-        // aud-ui: names the audiometer driver (413) uses
+        // Names the audiometer driver (413) uses
         Idle = Init,
-        // vsm-514: names the vsm player control (523) and process (526) use (their recording state,
+        // Names the vsm player control (523) and process (526) use (their recording state,
         // PlayState.Record/Recording, is a state of its own: not given here)
         Play = Running,
         PlayingState = Running,
@@ -27,14 +27,14 @@ namespace BriteMex.SoundUtility
         StoppedState = Stopped,
         Pause = Paused,
         PausedState = Paused,
-        // vsm-523: the vsm player's (523/526) recording state (a state of its own), and start (running)
+        // The vsm player's (523/526) recording state (a state of its own), and start (running)
         Recording = 24576,
         Record = Recording,
         Start = Running,
-        // rem-486: the IMC command handler (486) starts and stops the chirp calibration through the player (no counterpart)
+        // The IMC command handler (486) starts and stops the chirp calibration through the player (no counterpart)
         StartCalibration = 40960,
         StopCalibration = 40961,
-        // rem-489: the REM service interface's (489) names: measurement (running), resumed (running); the others no counterpart
+        // The REM service interface's (489) names: measurement (running), resumed (running); the others no counterpart
         Measurement = Running,
         Resumed = Running,
         NoiseStimulusOnly = 53248,

@@ -40,10 +40,10 @@ namespace BriteMex.SoundUtility
         RearRight = SPEAKER_BACK_RIGHT,
         SideLeft = SPEAKER_SIDE_LEFT,
         SideRight = SPEAKER_SIDE_RIGHT,
-        // Names 387 AuricalHit uses (oae-hit).
+        // Names 387 AuricalHit uses.
         Left = SPEAKER_FRONT_LEFT,
         Right = SPEAKER_FRONT_RIGHT,
-        // rem-476: names the REM sound control (490) uses: the front pair, the side (surround)
+        // Names the REM sound control (490) uses: the front pair, the side (surround)
         // pair, and every channel (SPEAKER_ALL of the Windows speaker masks)
         Stereo = SPEAKER_FRONT_LEFT | SPEAKER_FRONT_RIGHT,
         Ls_Rs = SPEAKER_SIDE_LEFT | SPEAKER_SIDE_RIGHT,

@@ -14,7 +14,7 @@ namespace ValdaVan.Modules.Common.Hl2Spl.HlSplConverter.Interface
         Audiometric = EveryAudiometricFrequency,
         Octave,
         ALL,
-        // modules-pmm: the names the Pmm presentation overlays pass (349)
+        // The names the Pmm presentation overlays pass (349)
         No = NoIntermediatePoints,
         Exclude = NoIntermediatePoints,
         On = EveryAudiometricFrequency,

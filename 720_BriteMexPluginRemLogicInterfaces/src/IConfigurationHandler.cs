@@ -5,7 +5,7 @@ namespace BriteMex.Plugin.Rem.Logic.Interfaces
 {
     /// <summary>
     /// The configuration wizards the REM service interface (489) opens for the IMC command
-    /// handlers (486, 487). Written from those callers (rem-481).
+    /// handlers (486, 487). Written from those callers.
     /// </summary>
     public interface IConfigurationHandler
     {

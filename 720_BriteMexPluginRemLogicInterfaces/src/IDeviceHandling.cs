@@ -10,7 +10,7 @@ namespace BriteMex.Plugin.Rem.Logic.Interfaces
 {
     /// <summary>
     /// The device handling of the REM service interface (489 RemServiceInterface) as the IMC
-    /// command handlers (486, 487) use it. Written from those callers (rem-481).
+    /// command handlers (486, 487) use it. Written from those callers.
     /// </summary>
     public interface IDeviceHandling
     {

@@ -9,7 +9,7 @@ namespace BriteMex.Plugin.Rem.Logic.Interfaces
 {
     /// <summary>
     /// The player control as the IMC command handlers (486, 487) drive it; the service
-    /// interface's PlayerControl (489) implements it. Written from those callers (rem-481).
+    /// interface's PlayerControl (489) implements it. Written from those callers.
     /// </summary>
     public interface IPlayerControl
     {

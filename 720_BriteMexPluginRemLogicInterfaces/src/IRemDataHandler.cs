@@ -5,7 +5,7 @@ namespace BriteMex.Plugin.Rem.Logic.Interfaces
 {
     /// <summary>
     /// The REM data handler as the IMC command handlers (486, 487) use it; the service
-    /// interface's DataHandler (489) implements it. Written from those callers (rem-481).
+    /// interface's DataHandler (489) implements it. Written from those callers.
     /// </summary>
     public interface IRemDataHandler
     {

@@ -1,4 +1,4 @@
-// Stands in for the VSM/REM measuring device driver DeviceControl: the calls only the REM device manager (481) makes (rem-481): gain setting, the RECD coupler responses kept in the probe's memory, the RECD stimulus.
+// Stands in for the VSM/REM measuring device driver DeviceControl: the calls only the REM device manager (481) makes: gain setting, the RECD coupler responses kept in the probe's memory, the RECD stimulus.
 namespace BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling
 {
     public partial class DeviceControl

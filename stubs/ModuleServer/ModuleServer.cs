@@ -68,17 +68,17 @@ namespace ModuleServer
         Actions ReferencedActions { get; }
     }
 
-    /// <summary>The data type coclass interface (imm-old: 532's local action names it).</summary>
+    /// <summary>The data type coclass interface (532's local action names it).</summary>
     public interface DataType : IDataType
     {
     }
 
-    /// <summary>The module an action belongs to (imm-old: named by 532's local action).</summary>
+    /// <summary>The module an action belongs to (named by 532's local action).</summary>
     public interface Module
     {
     }
 
-    /// <summary>The products an action refers to (imm-old: named by 532's local action).</summary>
+    /// <summary>The products an action refers to (named by 532's local action).</summary>
     public interface Products
     {
     }

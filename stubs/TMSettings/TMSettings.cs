@@ -105,7 +105,7 @@ namespace TMSettings
         RFM_2KHZ = ERFM_2KHZ,
         RFM_4KHZ = ERFM_4KHZ,
 
-        // imm-old2: the probe-tone default the decay mask falls back to when no frequency is set (LocalSettingsFacade); a bit of its own
+        // The probe-tone default the decay mask falls back to when no frequency is set (LocalSettingsFacade); a bit of its own
         fmHz220 = 0x100,
         RFM_63HZ = 0x200,
         RFM_125HZ = 0x400,

@@ -8,9 +8,9 @@ namespace IxbeVel.Immittance.Interface.Reflex
     ContraStimulusOmni,
     Ipsi250Hz,
     Disabled,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     ContraOn,
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     PhoneOff,
   };
 }

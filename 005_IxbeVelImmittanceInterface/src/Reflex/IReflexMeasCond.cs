@@ -17,15 +17,15 @@ namespace IxbeVel.Immittance.Interface.Reflex
     // Members of the version the callers use (imm).
     In,
     HighFrequencyRange,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     SO2,
     Tone,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     Off,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     Prim1,
     Prim2,
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     AD226_AD229,
     Manual500Hz,
     // Aliases last, so that the members above keep values of their own.
@@ -33,12 +33,12 @@ namespace IxbeVel.Immittance.Interface.Reflex
     Contralateral = Contra,
     // Members of the version the callers use (imm458): the stimulus in the ear opposite the probe.
     TwoChannel = Contra,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     Probe = Ipsi,
     Crossed = Contra,
     None = Unknown,
     Reference = Contra,
-    // Members of the version the reports (332) use (imm-331).
+    // Members of the version the reports (332) use.
     ContraLateral = Contra,
     Auto = 36865,
     Combined = 36866,

@@ -26,11 +26,11 @@ namespace IxbeVel.Immittance.Interface.Tymp
     TypeAd = AD,
     TypeC = C,
     None = Unknown,
-    // Members of the version the callers use (imm2).
+    // Members of the version the callers use.
     Normal = A,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     NotDefined = Unknown,
-    // Members of the version the reports (332) use (imm-331).
+    // Members of the version the reports (332) use.
     Unclassified = Unknown,
     // Members of the version 339 (the Zodiac device) uses.
     Ac = 14,
@@ -45,10 +45,10 @@ namespace IxbeVel.Immittance.Interface.Tymp
     BandG,  // Bidirectional orthogonal axis Y = B + JG
     B,      // Susceptance B
     G,       // Conductance G
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     CurveWithErrors,
     Sso,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     AdmittanceOnly = Y,
     B_and_G = BandG,
     Y_X = Y,
@@ -69,7 +69,7 @@ namespace IxbeVel.Immittance.Interface.Tymp
     // Members of the version the callers use (imm).
     Slow,
     Fastest,
-    // Members of the version the callers use (imm455).
+    // Members of the version the callers use.
     Fast200 = Speed200,
     V032 = Fastest + 1,
     Speed50daPaPerSecond = Speed50,
@@ -80,7 +80,7 @@ namespace IxbeVel.Immittance.Interface.Tymp
     FourHundredDaPS = Speed400,
     SixHundredDaPS = Speed600,
     AutomaticSetting = Speed20daPaPerSecond + 1,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     Ps50 = Speed50,
     Ps100 = Speed100,
     Ps200 = Speed200,
@@ -88,7 +88,7 @@ namespace IxbeVel.Immittance.Interface.Tymp
     Ps600 = Speed600,
     SingleSweep = Single,
     WideBand = 36864,
-    // Members of the version the reports (332) use (imm-331).
+    // Members of the version the reports (332) use.
     Rapid = Single,
     // Members of the version 339 (the Zodiac device) uses.
     Normal = 36866,
@@ -99,7 +99,7 @@ namespace IxbeVel.Immittance.Interface.Tymp
     Y,
     G, 
     B,
-    // Members of the version the presentation (331) uses (imm-331).
+    // Members of the version the presentation (331) uses.
     Admittance = Y,
     Conductance = G,
     Susceptance = B,

@@ -16,7 +16,7 @@ namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common
         TimeDesc,
         // names the speech configuration model (304) uses
         SDT,
-        // modules-306: names the speech presentation (306) gives; TestedOrder and BeginStimulus have no counterpart
+        // Names the speech presentation (306) gives; TestedOrder and BeginStimulus have no counterpart
         Index = IndexAsc,
         HighestTimeFirst = TimeDesc,
         LowestTimeFirst = TimeAsc,

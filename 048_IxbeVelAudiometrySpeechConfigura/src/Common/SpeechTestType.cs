@@ -25,7 +25,7 @@ namespace IxbeVel.Audiometry.SpeechConfigurationModel.Interface.Common
         SRT = SpeechRecognisionThreshold,
         MCL = MostComfortableLevel,
         UCL = UncomfortableLevel,
-        // modules-306: names the speech presentation (306) gives; its default rows' SingularTest, ComparisonTest, StenBergTest have no counterpart
+        // Names the speech presentation (306) gives; its default rows' SingularTest, ComparisonTest, StenBergTest have no counterpart
         WRS = WordRecognitionScore,
         SingularTest = 49212,
         ComparisonTest = 49213,

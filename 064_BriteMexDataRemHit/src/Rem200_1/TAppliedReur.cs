@@ -46,7 +46,7 @@ namespace BriteMex.Data.RemHit.Rem200_1
         // names the REM configuration (477) uses: the initial value; the VSL rule's default, named by the rule (as 493 gives a custom rule's PredictedCustom)
         CannotChange = 32768,
         arVSL = PredictedCustom,
-        // rem-481: the open-ear gain kinds the REM device manager (481) handles
+        // The open-ear gain kinds the REM device manager (481) handles
         Invalid = 32770,
         LtassCommon = 32771,
         NotDetected = 32772,
@@ -58,12 +58,12 @@ namespace BriteMex.Data.RemHit.Rem200_1
         RsrSupportProgSource = 32778,
         RsrSupportFlatEg = 32779,
         RsrSupportAttenuationProgr = 32780,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         Measured = MeasuredReur,
-        // rem-075: the REM Noah converters' (075) names: none given, stored as optional (no counterpart)
+        // The REM Noah converters' (075) names: none given, stored as optional (no counterpart)
         None = Undefined,
         Optional = 28672,
-        // rem-489: the REM service interface's (489) names: undefined, entered (custom average), measured, KEMAR, predicted; the per-transducer, default and age-predicted kinds no counterpart
+        // The REM service interface's (489) names: undefined, entered (custom average), measured, KEMAR, predicted; the per-transducer, default and age-predicted kinds no counterpart
         NotDefined = Undefined,
         NotSelected = Undefined,
         CustomAverage = EnteredReur,

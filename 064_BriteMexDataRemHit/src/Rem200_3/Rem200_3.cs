@@ -53,10 +53,10 @@ namespace BriteMex.Data.RemHit.Rem200_3
         CannotChange = 32768,
         DSL4_0_MAX = PredictedDsl4,
         CUSTOM_MAX = PredictedCustom,
-        // rem-075: the REM Noah converters' (075) names: none given, and the recorded ear impedance they then apply (no counterpart)
+        // The REM Noah converters' (075) names: none given, and the recorded ear impedance they then apply (no counterpart)
         None = Undefined,
         RecordedEarImpedance = 28672,
-        // rem-489: the REM service interface's (489) names: undefined, custom average, measured (applied); the calculated, hearing-aid-style and field kinds no counterpart
+        // The REM service interface's (489) names: undefined, custom average, measured (applied); the calculated, hearing-aid-style and field kinds no counterpart
         NotDefined = Undefined,
         CustomAverage = CustomAverageRECD,
         Custom = CustomAverageRECD,

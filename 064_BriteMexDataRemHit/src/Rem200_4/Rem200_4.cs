@@ -48,25 +48,25 @@ namespace BriteMex.Data.RemHit.Rem200_4
         IEC318_2cc = 32768,
         IEC711RECD = 32769,
         OEM12 = 32770,
-        // rem-476: the two RECD coupler adapters the REM RECD logic (482) knows (no counterpart)
+        // The two RECD coupler adapters the REM RECD logic (482) knows (no counterpart)
         caHouseBuilt = 32771,
         caGRASFColoured = 32772,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         None = Unknown,
         NonOccluded = 40960,
         Occluded = 40961,
-        // rem-487: names the IMC2 command handler (487) uses
+        // Names the IMC2 command handler (487) uses
         NoAdapter = Off,
-        // rem-487: names the IMC2 command handler (487) uses (an adapter with microphone-location correction, no counterpart)
+        // Names the IMC2 command handler (487) uses (an adapter with microphone-location correction, no counterpart)
         MLECoupler = 40970,
-        // rem-498: the REM print objects' (498) name of the unset adapter
+        // The REM print objects' (498) name of the unset adapter
         _0a = Unknown,
-        // rem-489: the REM service interface's (489) names: no adapter, the 2cc coupler; the IEC 60126 adapter no counterpart
+        // The REM service interface's (489) names: no adapter, the 2cc coupler; the IEC 60126 adapter no counterpart
         CA_None = Unknown,
         nullCouplerAdapter = Unknown,
         Coupler2cm3 = IEC318_2cc,
         _IEC60126_4 = 28672,
-        // rem-351: the PMM external reporting data's (351) names, in the order its RECD parser pairs them with the PMM RECD model's (unknown, HA1, HA2)
+        // The PMM external reporting data's (351) names, in the order its RECD parser pairs them with the PMM RECD model's (unknown, HA1, HA2)
         _WP = Unknown,
         _IS = HA1,
         _DS = HA2,
@@ -119,21 +119,21 @@ namespace BriteMex.Data.RemHit.Rem200_4
         None = Unknown,
         InsertEarLarge = 32769,
         SoundTube = 32770,
-        // rem-476: the earpiece of the house-built coupler the REM RECD logic (482) names (no counterpart)
+        // The earpiece of the house-built coupler the REM RECD logic (482) names (no counterpart)
         epA10MS77 = 32771,
-        // rem-486: names the IMC command handler (486) uses
+        // Names the IMC command handler (486) uses
         PinnaCompensation = 40960,
         RegularEarpiece = 40961,
-        // rem-487: names the IMC2 command handler (487) uses
+        // Names the IMC2 command handler (487) uses
         EarMold = Mold,
         SoundHose = SoundTube,
-        // rem-498: the REM print objects' (498) name of the unset earpiece
+        // The REM print objects' (498) name of the unset earpiece
         _0a = Unknown,
-        // rem-489: the REM service interface's (489) names: none; the two earphone types no counterpart
+        // The REM service interface's (489) names: none; the two earphone types no counterpart
         Et_None = Unknown,
         Type2620 = 28672,
         Type4157 = 28673,
-        // rem-351: the PMM external reporting data's (351) names, in the order its RECD parser pairs them with the PMM RECD model's (unknown, tip, mold)
+        // The PMM external reporting data's (351) names, in the order its RECD parser pairs them with the PMM RECD model's (unknown, tip, mold)
         _any = Unknown,
         _Cerumshield = Tip,
         _one_13 = Mold,

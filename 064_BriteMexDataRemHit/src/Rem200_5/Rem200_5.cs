@@ -8,7 +8,7 @@ namespace BriteMex.Data.RemHit.Rem200_5
         Unknown = 0,
         Internal = 1,
         External = 2,
-        // rem-489: the REM service interface's (489) names: the internal presenter; the key emulation's (the fitting software presents the sound) the external one
+        // The REM service interface's (489) names: the internal presenter; the key emulation's (the fitting software presents the sound) the external one
         normal = Internal,
         fit25 = External,
     }
@@ -34,7 +34,7 @@ namespace BriteMex.Data.RemHit.Rem200_6
         Not_Applicable = 0,
         HeadSurface = 1,
         UndisturbedField = 2,
-        // rem-075: the REM Noah converters' (075) names
+        // The REM Noah converters' (075) names
         Undefined = Not_Applicable,
         EarLevel = HeadSurface,
         FreeField = UndisturbedField,

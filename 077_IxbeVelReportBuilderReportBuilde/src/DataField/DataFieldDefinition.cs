@@ -13,17 +13,17 @@ namespace IxbeVel.ReportBuilder.ReportBuilderModel.Interface.DataField
         Datetime,
         Numeric,
 
-        // modules-pmm: the names the Pmm presentations (349) use
+        // The names the Pmm presentations (349) use
         Date = Datetime,
 
-        // modules-audiometry: the name the video otoscopy presentation (372) uses
+        // The name the video otoscopy presentation (372) uses
         DateTime = Datetime,
 
-        // modules-audiometry: the names the report builder's format editor (367) uses; a data field
+        // The names the report builder's format editor (367) uses; a data field
         // with no formatting is plain text, and numeric fields are formatted as doubles
         Text = None,
         Double = Numeric,
-        // modules-306: the tone data field (311) gives its level as a number for a format string
+        // The tone data field (311) gives its level as a number for a format string
         FormatString = Numeric
     }
 

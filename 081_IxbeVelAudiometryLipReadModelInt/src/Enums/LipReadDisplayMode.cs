@@ -10,7 +10,7 @@ namespace IxbeVel.Audiometry.LipReadModel.Interface.Enums
         VideoWithoutTrailer,
         NoVideo,
 
-        // modules-audiometry: the names the sentence test presentation (302) uses
+        // The names the sentence test presentation (302) uses
         FullScreen = VideoWithStandardMessage,
         PictureInPicture = VideoWithCategory,
         SideBySide = VideoWithoutTrailer,

@@ -1,7 +1,7 @@
 namespace BriteMex.Plugin.Vsm.VsmTypes
 {
     /// <summary>
-    /// Identifiers of the object-changed notifications the VSM service sends (vsm-523).
+    /// Identifiers of the object-changed notifications the VSM service sends.
     /// </summary>
     public enum NotificationIdentifier
     {

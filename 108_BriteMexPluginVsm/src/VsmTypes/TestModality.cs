@@ -20,17 +20,17 @@ namespace BriteMex.Plugin.Vsm.VsmTypes
         Main = Audiogram,
         HLS = HearingLossSimulator,
         HIS = HearingInstrumentSimulator,
-        // vsm-514: names the vsm runtime state (520) uses for the modalities without measurement
+        // Names the vsm runtime state (520) uses for the modalities without measurement
         // settings, for which talk-over, live input and microphone sensitivity are off
         PiToEar = Occlusion,
         P_Engine = Audiogram,
-        // vsm-514: names the vsm simulator views (525) use
+        // Names the vsm simulator views (525) use
         HearingInstruments = HearingInstrumentSimulator,
         HearingLoss = HearingLossSimulator,
-        // vsm-514: spellings the vsm service (523) and process (526) use
+        // spellings the vsm service (523) and process (526) use
         His = HearingInstrumentSimulator,
         Hls = HearingLossSimulator,
-        // vsm-523: names the vsm service (523) uses: the hearing-level scan (HLS) and the
+        // Names the vsm service (523) uses: the hearing-level scan (HLS) and the
         // hearing-in-noise scan (HIS), speech (the speech mapping's measurement settings), no
         // modality, and the silent environment calibration (no counterpart)
         HearingLevelScan = HearingLossSimulator,
@@ -38,7 +38,7 @@ namespace BriteMex.Plugin.Vsm.VsmTypes
         Speech = SpeechMapping,
         None = NotCS,
         EnvironmentCalibration = 24576,
-        // vsm-523: names the vsm process (526) uses: the instrument simulator, and the modalities
+        // Names the vsm process (526) uses: the instrument simulator, and the modalities
         // whose measurement settings its sound-source choice goes to (the HIS's and the speech
         // mapping's)
         Instrument = HearingInstrumentSimulator,

@@ -20,7 +20,7 @@ namespace IxbeVel.Audiometry.MinorTestsModel.Interface.Enums
         Negative = Minus,
         Undefined = Empty,
 
-        // modules-audiometry: the names the minor tests presentation (299) uses for Rinne and Stenger
+        // The names the minor tests presentation (299) uses for Rinne and Stenger
         NotTested = Empty,
         Normal = Plus,
         NotNormal = Minus,

@@ -23,7 +23,7 @@ namespace IxbeVel.Audiometry.MinorTestsModel.Interface.Enums
         Symmetrical = Center,
         Undefined = Empty,
 
-        // modules-audiometry: the names the minor tests presentation (299) uses
+        // The names the minor tests presentation (299) uses
         CENTER = Center,
         LEFT = Left,
         RIGHT = Right,

@@ -106,11 +106,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ULInt = 16390,
 		LFF = 16391,
 		EHF = 16392,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         ERA_ABR = 16393, Prothetic = 16394, Unknown = 16395,
-        // aud-432b: names 430's method box uses (other version), by its items vra/abrEhl/assrEhl/autoHw/autoScreening
+        // Names 430's method box uses (other version), by its items vra/abrEhl/assrEhl/autoHw/autoScreening
         VisualReinforcementAudiometry = Vra, ABR = AbrEhl, ASSR = AssrEhl, HohnerHwTest = AutoHw, AutomaticScreening = AutoScreening,
-        // modules-287: names the audiometry external reporting (287) uses (other version): the conventional method; the others have no counterpart
+        // Names the audiometry external reporting (287) uses (other version): the conventional method; the others have no counterpart
         Normal = Standard, SisiL = 45056, SisiR = 45057, TwoAttempt = 45058, TwoAttemptRaising = 45059, TwoAttemptLowering = 45060,
         TwoAttemptHigherThreshold = 45061, Ucl = 45062, Lcl = 45063, FixedLevel = 45064
     }
@@ -173,7 +173,7 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ptaFreq_User1						= 30000,
 		ptaFreq_User2						= 30001,
 		ptaFreq_User3						= 30002,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         FREQ_1000 = 30003, FREQ_2000 = 30004, FREQ_500 = 30005
     }
 
@@ -450,9 +450,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SIGNAL_SUBJECTIVE = 16415,
         // names of the version 424 uses
         npt = 12295, rec_L_R = 12296, soundFile = 12297, streaming_Left = 12298, streaming_Mix = 12299, streaming_Right = 12300,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         ContinuouslyFrequencyScanning = 16416, InVivo = 16417, LD_Noise = 16418, Nb = 16419, Off = 16420, PTone = 16421, Wobble = 16422, cdMono = 16423, fileMono = 16424, fileMonoFilt = 16425, fileStereo = 16426, fileStereoFilt = 16427, lineMono = 16428, liveMono = 16429,
-		// aud-ui: names the audiometer driver (413) uses
+		// Names the audiometer driver (413) uses
 		PureTone = st_Tone,
 		NarrowbandNoise = st_NBN,
 		NarrowbandNoiseStimulus = st_NBN_Stimulus,
@@ -471,7 +471,7 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ttNoise_IP_On = 20486,
 		tt_FreshenEnv = 20487,
 		Fresh = tt_FreshenEnv,
-		// aud-ui: names the Itera/Xeta driver (418) uses
+		// Names the Itera/Xeta driver (418) uses
 		PT = st_Tone,
 		WB = st_Warble,
 		WN = st_WN,
@@ -479,27 +479,27 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		CD = st_CdStream_Stimulus,
 		NotSelected = st_NoSignal,
 		FT = 20488,
-		// aud-ui: names the audio device (421) uses
+		// Names the audio device (421) uses
 		DemoMultiToneSweep = 20489,
         // names the vsm state store (509) uses (area vsm): the masking noise
         Masking = st_NBN,
-        // aud-432b: names 432's panel signal texts and calibration use (other version): microphone input, the noises, the user signals, the NBN stimulus, ISTS, TEN, the wave file and speech-shaped noise as stored; the modulated and low-pass signals have no counterpart
+        // Names 432's panel signal texts and calibration use (other version): microphone input, the noises, the user signals, the NBN stimulus, ISTS, TEN, the wave file and speech-shaped noise as stored; the modulated and low-pass signals have no counterpart
         InputCalibration = st_MIC, Nbn = st_NBN, Pn = st_PN, Spn = st_SN, User1 = st_User1, User2 = st_User2, User3 = st_User3, Wn = st_WN, NbStim = st_NBN_Stimulus, IsTs = st_ISTS, Ten = st_TEN, WaveForm = st_FileStream_Stimulus, NoiseSpeechShape = st_SN, FreqModPea = 28672, AmRemote = 28673, AmFile = 28674, FreqModFile = 28675, LowPassNoise = 28676,
-        // aud-433s2: names 433's tinnitus view and graph extensions use (other version): no counterpart
+        // Names 433's tinnitus view and graph extensions use (other version): no counterpart
         stSpeech = 22683, LOCAL_LATERALIZATION = 22684,
-        // aud-432: the channel-1 signal types 432's input condition command gives (other version): tone, speech file, CD, line in
+        // The channel-1 signal types 432's input condition command gives (other version): tone, speech file, CD, line in
         tstNonLinguistic = st_Tone, tstLiveVoice = st_FileStream_Stimulus, tstLiveVoiceCD = st_CdStream_Stimulus, tstTalker = st_AUX,
-        // aud-432: the fresh noise 432's tone menu checks the 1 Hz resolution against (other version): the fresh noise 413 streams
+        // The fresh noise 432's tone menu checks the 1 Hz resolution against (other version): the fresh noise 413 streams
         FreshNoise = tt_FreshenEnv,
-        // aud-remote: names the remote audiometer (402) uses: the streamed (file) source and the line-in source
+        // Names the remote audiometer (402) uses: the streamed (file) source and the line-in source
         CB_STR = st_FileStream_Stimulus, CB_PLAY = st_AUX,
-        // aud-remote: names the remote audiometer (402) uses: the continuous tone, the sweep; the AR tag has no counterpart
+        // Names the remote audiometer (402) uses: the continuous tone, the sweep; the AR tag has no counterpart
         CW = st_Tone, Sweep = SweepStimulus, ARTag = 22760,
-        // modules-287: names the audiometry external reporting (287) uses (other version): the warble tones, the lowpass
+        // Names the audiometry external reporting (287) uses (other version): the warble tones, the lowpass
         // speech noise; the filtered noises, filtered speech and wideband noise bursts have no counterpart
         Warble2nd = st_Warble, Warble3rd = st_Warble, LowpassFilteredSpeechNoise = st_SN, FiltNoise90dbd = 45056,
         Filtnoise14ndbd = 45057, FiltSpeech = 45058, WidebandNoise1ms = 45059, WidebandNoiseparallel = 45060, WidebandNoiseserial = 45061, WidebandNoiseAlternating = 45062,
-        // modules-287: names the audiometry external reporting (287) uses (other version): speech from the CD stream, live voice (microphone),
+        // Names the audiometry external reporting (287) uses (other version): speech from the CD stream, live voice (microphone),
         // unspecified; the random/open speech sets and the loudspeaker signals have no counterpart
         DigitalAudioPlayback = st_CdStream_Stimulus, Live = st_MIC, Unspecified = st_Unknown, SphRnd = 45063, SphOpn = 45064, Loudspk = 45065, PcLoudspk = 45066
     }
@@ -531,7 +531,7 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		SpeechThresholdTypeBinaural = 12288,
 		SpeechThresholdTypeSingleLeft = 12289,
 		SpeechThresholdTypeBinauralSNR = 12290,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         ASHA = 12291, Mcl = 12292, SpeechAudiometery = 12293, SpeechThresUnknown = 12294
     }
 
@@ -637,19 +637,19 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		TSpeechUCL = UncomfortableLevel,
 		TSpeechDiscriminationInNoise = WordRecognitionScore,
 		TSpeechMeasurementTypeRESERVED2 = 16385,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         AdaptiveSitology = 16386, CustomSpeechAudiometry = 16387, HINT_25ipWWW = 16388, Live = 16389, None = 16390, OnlineSpeechList = 16391, Recording = 16392, S2_13Percent = 16393, S3_23Percent = 16394, S4_36Percent = 16395, SRT2 = 16396, Sisi = 16397, SpeechAudiometry = 16398, SpeechInNoise_SRT = 16399, SrtNoise = 16400, Standard = 16401, UC = 16402,
-        // aud-logic: name the logic's test support (095) uses (connected speech test)
+        // Name the logic's test support (095) uses (connected speech test)
         CST = 16403,
-		// aud-ui: names the audiometer driver (413) uses
+		// Names the audiometer driver (413) uses
 		FreeField = 20480,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         CI22 = 20481, CNC = 20482, LDL = 20483, Noisy = 20484, Quiet = 20485,
-        // aud-ui: names the speech symbol provider (059) uses (codes from 22528 up)
+        // Names the speech symbol provider (059) uses (codes from 22528 up)
         WeightedSpeechTest = 22528, WeightedMidTone = 22529, SpeechReception80 = 22530, OptionalText = 22531,
-        // aud-432b: name 433's score list uses (its list header also shows the score percentage)
+        // Name 433's score list uses (its list header also shows the score percentage)
         AutoMock = 28672,
-        // aud-433s2: names 433's speech panels, graphs and tables use (other version): the simple SDT/SRT/WRS/MCL/UCL tests, the score test (word recognition), the SNR loss; the material cycles and the other tests have no counterpart
+        // Names 433's speech panels, graphs and tables use (other version): the simple SDT/SRT/WRS/MCL/UCL tests, the score test (word recognition), the SNR loss; the material cycles and the other tests have no counterpart
         SDT = SpeechDetectionThreshold, Sdt = SpeechDetectionThreshold, sdt = SpeechDetectionThreshold, SpeechDetectionSimple = SpeechDetectionThreshold,
         srt = SpeechRecognisionThreshold, SpeechRecognitionSimple = SpeechRecognisionThreshold,
         mcl = MostComfortableLevel, MostComfortableListening = MostComfortableLevel, ucl = UncomfortableLevel, UncomfortableListening = UncomfortableLevel,
@@ -657,14 +657,14 @@ namespace BriteMex.Data.Audiogram.AudCommon
         SnrLoss = SNR, SISI = Sisi, MLD_experimental = MLD,
         SpeechRecognitionScoreTest = 22646, Barra = 22647, DLI_experimental = 22648, Dix4_60Full = 22649, Dix4_60Half = 22650, Oticon = 22651, Sis = 22652,
         SpeechPresentationLevelDependentScore = 22653, SpeechPresentationLevelIndependentScore = 22654, WordRecognitionPhones1 = 22655, WordRecognitionPhones2 = 22656, WrsIne = 22657, Wtn = 22658,
-        // aud-432: the PB (phonetically balanced) word list score 432's speech process sets its level for
+        // The PB (phonetically balanced) word list score 432's speech process sets its level for
         PBList = WordRecognitionScore,
-        // aud-remote: names the remote audiometer (402) uses; the speech bars have no counterpart
+        // Names the remote audiometer (402) uses; the speech bars have no counterpart
         WordRecognition = WordRecognitionScore, Unknown = Unspecified, SpeechBarA = 22760, SpeechBarB = 22761,
-        // aud-431: names 431's speech report uses (other version): discomfort is the uncomfortable level; lip-reading and
+        // Names 431's speech report uses (other version): discomfort is the uncomfortable level; lip-reading and
         // masker tests have no counterpart
         Discomfort = UncomfortableLevel, LipRead = 30976, Maskers = 30977,
-        // modules-287: names the audiometry external reporting (287) uses (other version): the word recognition score (form 203); the
+        // Names the audiometry external reporting (287) uses (other version): the word recognition score (form 203); the
         // loudness-matched MCL and TUST have no counterpart
         WrsForm203 = WordRecognitionScore, Lmcl = 45056, Tust = 45057
     }
@@ -708,13 +708,13 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		NoResponse = ps_NoResponse,
 		Unknown = ps_Unknown,
 		Sarting = 16388,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         AtClipping = 16389, AtHearingDevice = 16390, AtInputLimiting = 16391, AtMaskingDjusted = 16392, AtMeasured = 16393, AtOutputLimiting = 16394, Cant = 16395, ClearHughsonWestlakeTestData = 16396, ClearOperationalData = 16397, DataStored = 16398, DeletePlotData = 16399, DeleteStimulus = 16400, Dont = 16401, Heard = 16402, IgnorePresentation = 16403, IgnorePressed = 16404, IncLevelTooHigh = 16405, MaskedNotAllowed = 16406, Measured = 16407, None = 16408, Nr = 16409, PresentHighOk = 16412, PresentMediumPoor = 16413, PresentedNoResponse = 16414, PresentedResponse = 16415, Tested = 16416, UpperExceedingLimit = 16417,
-        // aud-431: the statuses PtaCalculation counts are those a stored tone point carries: a threshold (Normal) and no response
+        // The statuses PtaCalculation counts are those a stored tone point carries: a threshold (Normal) and no response
         PT_PT = ps_Unknown, PT_NO_RESPONSE = ps_NoResponse,
-		// aud-ui: names the audiometer driver (413) uses
+		// Names the audiometer driver (413) uses
 		Presenting = 20480,
-		// aud-ui: names the Itera/Xeta driver (418) uses
+		// Names the Itera/Xeta driver (418) uses
 		AlwaysResponse = ps_AlwaysResponse,
 		Unoptainable = ps_NotMeasureable,
 		// names the vsm state store (509) uses (area vsm; codes from 24576 up)
@@ -723,24 +723,24 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Overflow = ps_NotMeasureable,
 		NoChange = 24576,
 		ShortFilled = 24577,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         PresentButAbsent = 20481,
-        // aud-plugin: names 410 uses (other version): no point to store is the point with no status
+        // Names 410 uses (other version): no point to store is the point with no status
         EmptyPoint = ps_NoStatus,
-        // aud-ui: names the symbol providers (059) use (codes from 22528 up)
+        // Names the symbol providers (059) use (codes from 22528 up)
         OnLimit = 22528, ManualResponse = 22529, NotCalculated = 22530, bSISI = 22531, NotClearableSpeech = 22532, DoERA2Suspected = 22533,
-        // aud-ui: names the unusable-area overlay (428) uses
+        // Names the unusable-area overlay (428) uses
         NoResponsePoint = ps_NoResponse, UnmeasuredPoint = ps_DidNotTest, UnreachablePoint = ps_NotMeasureable, EquipmentMalfunctionPoint = ps_CouldNotTest, FlaggedPoint = 22534, UndefinedPoint = ps_Unknown,
-        // aud-432b: names 430's tone and MLD views use (other version): did not / could not test and the response at the limit as stored; the secondary-copy mark and the MLD active point have no counterpart
+        // Names 430's tone and MLD views use (other version): did not / could not test and the response at the limit as stored; the secondary-copy mark and the MLD active point have no counterpart
         DidNotTest = ps_DidNotTest, CouldNotTest = ps_CouldNotTest, ResponseAtLimit = OnLimit, SpecOrient2 = 28673, active_point = 28674,
-        // aud-433s2: names 433's speech and pediatric views use (other version): did/could not test, no response (also "not reached" and the inserted no-response point), the response at the limit, the normal point; the adaptive-run outcomes have no counterpart
+        // Names 433's speech and pediatric views use (other version): did/could not test, no response (also "not reached" and the inserted no-response point), the response at the limit, the normal point; the adaptive-run outcomes have no counterpart
         DNT = ps_DidNotTest, Dnt = ps_DidNotTest, CNT = ps_CouldNotTest, Cnt = ps_CouldNotTest, NR = ps_NoResponse, Nreached = ps_NoResponse, NoResponseDone = ps_NoResponse, Limit = OnLimit, ValidResponse = ps_Unknown,
         psOutsideRange = 22659, psInsufficientResponses = 22660, psNotComplete = 22661,
-        // aud-430: names 430's DLI and MLD store buttons give the stored point (a normal point)
+        // Names 430's DLI and MLD store buttons give the stored point (a normal point)
         Valid = ps_Unknown, TMPointStatusNormal = ps_Unknown,
-        // aud-431: names 431's speech report uses (other version): could not test (CNT), did not test (DNT), no response (NR)
+        // Names 431's speech report uses (other version): could not test (CNT), did not test (DNT), no response (NR)
         RETRYMEAS = ps_CouldNotTest, DIFFSIGN = ps_DidNotTest, NOTTESTABLE = ps_NoResponse,
-        // modules-287: names the audiometry external reporting (287) uses (other version): the normal point, the uncomfortable (too loud)
+        // Names the audiometry external reporting (287) uses (other version): the normal point, the uncomfortable (too loud)
         // point; the others have no counterpart
         Ok = ps_Unknown, Dep = ResponseTooLoud, TiMasked = 45056, Catch = 45057, Nots = 45058, Unspecified = 45059, Skipped = 45060, SkippedNe = 45061, SkippedDep = 45062
     };
@@ -974,9 +974,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		soLeftAid = 16394,
         // names of the version 424 uses; its earphone, bone and speaker outputs are the sides above
         sgnout_BC = so_BCBin, sgnout_BinauralEarphone = so_ACBin, sgnout_BinauralHP = 12295, sgnout_BinauralMSpkr = 12296, sgnout_BinauralSpeaker = so_FFBin, sgnout_LeftBC = so_BCL, sgnout_LeftEarphone = so_ACL, sgnout_LeftHP = 12300, sgnout_LeftMSpkr = 12301, sgnout_LeftSpeaker = so_FFL, sgnout_RightBC = so_BCR, sgnout_RightEarphone = so_ACR, sgnout_RightHP = 12305, sgnout_RightMSpkr = 12306, sgnout_RightSpeaker = so_FFR, sgnout_Unknown = so_Unknown, soBoneHighHead = 12309, soHeadphone = 12310, soHighHeadphone1 = 12311, soHighHeadphone2 = 12312, soHighHeadphone4 = 12313, soInsert = 12314,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         A02 = 16395, ATE = 16396, AirLeft = 16397, AirRight = 16398, Bone_Left_Mastoid = 16399, Bone_Right_Mastoid = 16400, FieldLeft = 16401, FieldRight = 16402, Hi100_Both = 16403, Insert = 16404, Left_IEC = 16405, Mask_Left = 16406, Mask_Right = 16407, OneToOne = 16408, Rit = 16409, Surface_Masking = 16410, TDH39 = 16411, TDH49P = 16412, TDH50 = 16413, TDH51 = 16414, TDH58 = 16415, Tdh = TDH, signalOutputTransducer2Speaker = 16417,
-		// aud-ui: names the audiometer driver (413) uses
+		// Names the audiometer driver (413) uses
 		NoSignal = so_NoSignalOutput,
 		AcCap = 20480,
 		AcExtHigh1 = 20481,
@@ -995,7 +995,7 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Ins3 = 20494,
 		LeftEar = so_ACL,
 		RightEar = so_ACR,
-		// aud-ui: names the Itera/Xeta driver (418) uses
+		// Names the Itera/Xeta driver (418) uses
 		ACLeft = so_ACL,
 		ACRight = so_ACR,
 		BCLeft = so_BCL,
@@ -1009,7 +1009,7 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		LeftEarSpeaker = so_FFL,
 		RightEarSpeaker = so_FFR,
 		NotSelected = so_NoSignalOutput,
-		// aud-ui: names the audio device (421) uses
+		// Names the audio device (421) uses
 		eBC = 20495,
 		eRef33 = 20496,
 		eRef34 = 20497,
@@ -1024,29 +1024,29 @@ namespace BriteMex.Data.Audiogram.AudCommon
         LeftInsert3A = 24576,
         RightInsert3A = 24577,
         LeftRightInsert3A = 24578,
-        // aud-432b: names 432 uses (other version), no counterpart: the symbol routing of a lone free-field stimulus, the multi-speaker insert, the ABR phone, the calibration outputs of channel 1 and 2
+        // Names 432 uses (other version), no counterpart: the symbol routing of a lone free-field stimulus, the multi-speaker insert, the ABR phone, the calibration outputs of channel 1 and 2
         Phone1 = 28672, InsertMultiSpkr = 28673, APC20 = 28674, Channel1 = 28675, Channel2 = 28676,
-        // aud-432b: names 430's tone views use (other version): the headphone, insert, external and free-field sides as stored; the masking-noise, ABR and speech outputs and the LRA1 external phones have no counterpart
+        // Names 430's tone views use (other version): the headphone, insert, external and free-field sides as stored; the masking-noise, ABR and speech outputs and the LRA1 external phones have no counterpart
         HeadPhoneLeft = so_ACL, HeadPhoneRight = so_ACR, TDHLeft = so_ACL, TDHRight = so_ACR, InsertLeftLRA1 = so_IPL, InsertRightLRA1 = so_IPR, ExtTDHLeft = ExtLeft, ExtTDHRight = ExtRight, FreeFieldLeft = so_FFL, FreeFieldRight = so_FFR, FreeFieldFront = so_FF, LeftMaskingNoise = 28677, RightMaskingNoise = 28678, ABRLeft = 28679, ABRRight = 28680, ABRLeftMaskingNoise = 28681, ABRRightMaskingNoise = 28682, SpeechMcLeft = 28683, SpeechMcRight = 28684, ExtTDHLeftLRA1 = 28685, ExtTDHRightLRA1 = 28686,
-        // aud-433s2: names 433's speech table handler uses (other version): the Ac family is the phones (left 3, right 4, both 5; the Otheraudio member its sideless form); the other transducer families and sideless outputs have no counterpart
+        // Names 433's speech table handler uses (other version): the Ac family is the phones (left 3, right 4, both 5; the Otheraudio member its sideless form); the other transducer families and sideless outputs have no counterpart
         Ac3 = so_ACL, Ac4 = so_ACR, Ac5 = so_ACBin, OtheraudioAc3 = so_AC,
         Ac3bc = 22662, Ac4bc = 22663, Bingabg6bc = 22664, OtheraudioAc5 = 22665, Abg1 = 22666, Abg2 = 22667, Abg3 = 22668, OtheraudioAcbonecontour7 = 22669,
         Aar1 = 22670, Aar2 = 22671, Aar3 = 22672, OtheraudioAR1 = 22673, Spl1 = 22674, Spl2 = 22675, Spl3 = 22676, OtheraudioSPL3343 = 22677,
         Spr1 = 22678, Dfpl = 22679, Dfpl_Row_Base = 22680, Aa = 22681, Ffl = 22682,
-        // aud-432: names 432's tone and speech processes use (other version): the threshold outputs of each side as its
+        // Names 432's tone and speech processes use (other version): the threshold outputs of each side as its
         // PTA reads them (OD with the left ear, OS with the right), the sideless receiver/bone/loudspeaker, no output;
         // the external and PIMO receivers and the two/three loudspeaker set-ups have no counterpart
         THR_OD = so_ACL, THR_LEFT_EAR = so_ACL, THR_OS = so_ACR, THR_RIGHT_EAR = so_ACR, BCR = so_BCR,
         Receiver = so_AC, Bone_21 = so_BC, Loudspeaker = so_FF, off = so_NoSignalOutput,
         External = 30720, PIMOReceiver = 30721, TwoLoudspeakers = 30722, ThreeLoudspeakers = 30723,
-        // aud-remote: name the remote audiometer (402) replaces in poor AuditBase data: no counterpart
+        // Name the remote audiometer (402) replaces in poor AuditBase data: no counterpart
         BuiltIn = 22760,
-        // aud-431: names 431's print objects use (other version): no output; headphone (phone) and bone sides; inserts;
+        // Names 431's print objects use (other version): no output; headphone (phone) and bone sides; inserts;
         // the speaker-channel, text-telephone and alternate-mastoid outputs have no counterpart
         SoNone = so_NoSignalOutput, SoOff = so_NoSignalOutput, meNull = so_NoSignalOutput, SoHpLeft = so_ACL, SoHpRight = so_ACR,
         soRight = so_ACR, soPhoneL = so_ACL, soPhoneR = so_ACR, SoBCAltL = so_BCL, SoBCAltR = so_BCR, SoBc = so_BC, Inserts = so_IP,
         soTextTelephone = 30976, SoBCAltMastoid = 30977, BoneInS3 = 30978, DigitalInputInS3 = 30979, MaskingInS2 = 30980, MaskingInS3 = 30981, Masking = 30982,
-        // modules-287: names the audiometry external reporting (287) uses (other version): phone, insert, bone and free-field sides,
+        // Names the audiometry external reporting (287) uses (other version): phone, insert, bone and free-field sides,
         // mono = both ears, midline = the front speaker; the unmasked and multi-channel outputs have no counterpart
         SignalOutNone = so_NoSignalOutput, SignalOutRightEarphone = so_ACR, SignalOutLeftEarphone = so_ACL, SignalOutMonoEarphone = so_ACBin,
         SignalOutRightInsertEarphone = so_IPR, SignalOutLeftInsertEarphone = so_IPL, SignalOutMonoInsertEarphone = so_IPBin,
@@ -1086,18 +1086,18 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Off = pt_NoPresentType,
         // names of the version 424 uses
         pres_Alternating = 12288, pres_Burst = 12289, pres_Continuous = 12290, pres_Manual = 12291, pres_PulseInverted = 12292, pres_Pulsed = 12293,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         ContinuousBeat = 12294, ManualPip = 12295, Pulsed = pt_Pulse, Steady = 12297,
-		// aud-ui: names the Itera/Xeta driver (418) uses
+		// Names the Itera/Xeta driver (418) uses
 		CONT = pt_Continuos,
 		PULS = pt_Pulse,
 		WARB = WarbleTone,
 		Mix = 20480,
-        // aud-432b: names 432's panel texts and calibration use (other version): the continuous and alternating presentations as stored; the others have no counterpart
+        // Names 432's panel texts and calibration use (other version): the continuous and alternating presentations as stored; the others have no counterpart
         Continous = pt_Continuos, Alternating = pres_Alternating, ContinousWidebandMasking = 28672, Pst70 = 28673, Speech = 28674, Weber = 28675, Interrupted = 28676, PedestalCheck = 28677, Sweep = 28678, Modulated = 28679, Both = 28680,
-        // aud-433s2: name 433's easy panel uses (other version)
+        // Name 433's easy panel uses (other version)
         pulsed = pt_Pulse,
-        // aud-remote: name the remote audiometer (402) uses
+        // Name the remote audiometer (402) uses
         Cont = pt_Continuos
     } ;
 
@@ -1235,9 +1235,9 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ER13 = 16390,
 		// names the audiometry data stores (288-296, 533-535) use
 		ttRecorded = 16391,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         E = 16392, Masking_signal = 16393, Stimulus_signal = 16394, ttAccel = 16395, ttBCLabBox = 16396, ttBoneFi = 16397, ttEar3A = 16398, ttFA23 = 16399, ttHDA300 = tt_HDA300, ttHH2 = 16401, ttHifiMan_HE_400SE_2020 = 16402, ttIP3 = 16403, ttIP30 = 16404, ttKoss75HJCBBA9 = 16405, ttMasker = 16406, ttPlasticTIP = 16407, ttPlasticTIPHeadPhone = 16408, ttRadioEar = 16409, ttSRL = 16410, ttTDH39 = tt_TDH39, ttTDH39P = 16412, ttTester = 16413, ttUnknown = tt_Unknown, ttUser03 = 16415, ttUser06 = 16416, ttVibration = 16417,
-		// aud-ui: names the audiometer driver (413) uses
+		// Names the audiometer driver (413) uses
 		UNKNOWN = tt_Unknown,
 		ttB71 = tt_B71,
 		ttB72 = tt_B72,
@@ -1270,32 +1270,32 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		ttInsert_485calbr = 20494,
 		ttTDH39_78_24_53 = 20495,
 		ttTDH39_pnula = 20496,
-		// aud-ui: names the Sparc/Dragonfly driver (420) uses
+		// Names the Sparc/Dragonfly driver (420) uses
 		B71_Mastoid = tt_B71,
 		EAR3_3A = tt_EARTONE3A,
 		ME70_RSPL = tt_ME70,
 		OTO_Insert = tt_OTOinsert,
 		PD_95 = PREMIUM95,
 		ME70_NBN = tt_NB71,
-		// aud-ui: names the Itera/Xeta driver (418) uses
+		// Names the Itera/Xeta driver (418) uses
 		NotSelected = tt_NoTransType,
 		EarTone = tt_EARTONE3A,
 		B71BC = tt_B71,
 		B72BC = tt_B72,
 		Custom = tt_User1,
-        // aud-logic: names the Alligator uploader (411) uses
+        // Names the Alligator uploader (411) uses
         EAR_TDH39 = tt_TDH39, EAR_TDH49 = tt_TDH49, EAR_DT48 = tt_DT48, EAR_HDA200 = tt_HDA200, INSERT_ER3A = tt_EARTONE3A, EAR_ETY_IEC711 = tt_InsertsER2, BONE_B71 = tt_B71,
         BONE_B81 = 12288, BONE_B70PLUS = 12289, AUD_E123_1034 = 12290, EAR_UNKNOWN = 12291,
-        // aud-432b: names 432 uses (other version): no transducer text, the headphones; the IP20 insert has no counterpart
+        // Names 432 uses (other version): no transducer text, the headphones; the IP20 insert has no counterpart
         TransOff = tt_NoTransType, HEAD_PHONES = Headphones, IP20 = 28672,
-        // aud-remote: names the remote audiometer (402) replaces in poor AuditBase data: no counterpart
+        // Names the remote audiometer (402) replaces in poor AuditBase data: no counterpart
         Sweep = 22760, Spirit = 22761,
-        // aud-431: transducer kinds 431's report names (other version): none, supra-aural, the high-frequency circumaural,
+        // transducer kinds 431's report names (other version): none, supra-aural, the high-frequency circumaural,
         // the bone vibrator and the user transducers; the others have no counterpart
         ttNone = tt_NoTransType, ttSupraAural = tt_TDH39, ttHighFrequencyCircumAural = tt_HDA200, ttBoneVibrator = tt_B71,
         ttUserDefined1 = tt_User1, ttUserDefined2 = tt_User2, ttUserDefined3 = tt_User3,
         ttHeadSet = 30976, ttCircumAural = 30977, ttSpeaker = 30978, ttExtendedHumanSpeechHeadPhone = 30979, ttExtendedHumanSpeechInSert = 30980,
-        // modules-287: names the audiometry external reporting (287) uses (other version): the TDH39 and DD45 phones; the others have no counterpart
+        // Names the audiometry external reporting (287) uses (other version): the TDH39 and DD45 phones; the others have no counterpart
         PhTDH39 = tt_TDH39, PhDD45 = ttDD45, Audiotester = 45056, DouApLG161D = 45057, Telephonix = 45058, PD40Left = 45059, PD40Right = 45060,
         UNKNOWN7LBArray = 45061, KH = 45062, TelephoneLeft = 45063, TelephoneRight = 45064, Telephone = 45065, UNUSED4 = 45066, PSE35LB = 45067,
         PSE35RB = 45068, PSE35SF = 45069, PH324AmpLeft = 45070, PH324AmpRight = 45071, PH324Amp = 45072, IER211LInsert = 45073, IER211RInsert = 45074, IER211Insert = 45075
@@ -1351,16 +1351,16 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		A = 16384,
 		// names the audiometry data stores (288-296, 533-535) use
 		SPL = dw_SPL,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         Z = 16385, dBHL = 16386, dBWeighting_OFF = 16387,
 		// names the vsm state store (509) uses (area vsm; codes from 24576 up): ISO 389 is the HTL reference, KR another one
 		HearingLevel = dw_HTL,
 		UnspecifiedUnavailable = dw_Unknown,
 		ISO389_85 = dw_HTL,
 		KR = 24576,
-		// aud-remote: names the remote audiometer (402) uses: A-weighted and flat (Z)
+		// Names the remote audiometer (402) uses: A-weighted and flat (Z)
 		dBA = A, dBFlat = Z,
-		// modules-287: names the audiometry external reporting (287) uses (other version): sensation level, hearing level
+		// Names the audiometry external reporting (287) uses (other version): sensation level, hearing level
 		DbSl = dw_CSL, HL = dw_HTL
 	}
 
@@ -1409,28 +1409,28 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		// names the audiometry data stores (288-296, 533-535) use
 		AID1 = hc_Aided1,
 		AID2 = hc_Aided2,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         AidedHA2 = 16388, AidedHA3 = 16389, BilateralHi100Masked = 16390, BimodalLeftHi100Masked = 16391, BimodalRightHi100Masked = 16392, Binaural_Aided = 16393, Binaural_Unaided = 16394, CONDITIONUNKNOWN = 16395, Monaural_Aided = 16396, Monaural_Unaided = 16397, NotAided = 16398, TestGroup = 16399,
 		// names the vsm state store (509) uses (area vsm)
 		HearingLevel = hc_NoCondition,
-		// aud-ui: names the symbol providers (059) use (codes from 22528 up)
+		// Names the symbol providers (059) use (codes from 22528 up)
 		USS = 22528, USSSpin = 22529,
-        // aud-432b: names 432 uses (other version): the unaided ear; the manual condition of stored ABR points has no counterpart
+        // Names 432 uses (other version): the unaided ear; the manual condition of stored ABR points has no counterpart
         UnaidedEar = hc_UnAided, Manual = 28672,
-		// aud-432b: names 430's tone view compares (other version): aided right/left/both and the assistive listening device condition have no counterpart
+		// Names 430's tone view compares (other version): aided right/left/both and the assistive listening device condition have no counterpart
 		Right = 28673, Left = 28674, Both = 28675, AssistiveListeningDevice = 28676,
-        // aud-433s2: names 433's panels use (other version): unaided and the two aided conditions
+        // Names 433's panels use (other version): unaided and the two aided conditions
         unaided = hc_UnAided, aided1 = hc_Aided1, aided2 = hc_Aided2, B_Aid_1 = hc_Aided1, C_Aid_2 = hc_Aided2, SpeakerAided = hc_Aided1, SpeakerAided2 = hc_Aided2,
-        // aud-430: names 430's DLI and SISI views look for: the normal (no condition) threshold; the SISI start condition has no counterpart
+        // Names 430's DLI and SISI views look for: the normal (no condition) threshold; the SISI start condition has no counterpart
         Normal = hc_NoCondition, Start = 30720,
-        // aud-432: the threshold conditions 432's PTA and SII count: no SI is the normal threshold; SI and error have no counterpart
+        // The threshold conditions 432's PTA and SII count: no SI is the normal threshold; SI and error have no counterpart
         ThrNoSi = hc_NoCondition, ThrSi = 30721, ThrError = 30722,
-        // aud-remote: names the remote audiometer (402) replaces in poor AuditBase data: no counterpart
+        // Names the remote audiometer (402) replaces in poor AuditBase data: no counterpart
         Rolling = 22760, ReverseRolling = 22761,
-        // aud-431: the threshold conditions 431's PTA/SII count (other version): without hearing instrument the normal
+        // The threshold conditions 431's PTA/SII count (other version): without hearing instrument the normal
         // threshold (as 432's); the phone microphone condition has no counterpart
         HiUnaided = hc_NoCondition, PhoneMic = 30976,
-        // modules-287: names the audiometry external reporting (287) uses (other version): no hearing instrument (the normal threshold),
+        // Names the audiometry external reporting (287) uses (other version): no hearing instrument (the normal threshold),
         // the first and second aid; the two named belt aids have no counterpart
         HINormal = hc_NoCondition, HIAssistedBelt = hc_Aided1, HIAssistedReceiver = hc_Aided2, HIAssistedBeltMicroCochlear = 45056, HIAssistedBeltOtikon = 45057
     }
@@ -1449,11 +1449,11 @@ namespace BriteMex.Data.Audiogram.AudCommon
 		Simultaneous = 3,
 		MaskingGreaterSignal = 4,
 		SignalGreaterMasking = 5,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         A12M = 12291, A1M = 12292, A2M = 12293,
-		// aud-ui: names the audiometer driver (413) uses
+		// Names the audiometer driver (413) uses
 		Ipsi = 20480,
-        // aud-432b: names 432 cycles through (other version): first signal, second signal, both at once, as 423's A1M/A2M/A12M; Hits (only fills a point to delete) has no counterpart
+        // Names 432 cycles through (other version): first signal, second signal, both at once, as 423's A1M/A2M/A12M; Hits (only fills a point to delete) has no counterpart
         PresentationOrder_FixedSPCondition_FirstSignal = A1M, PresentationOrder_FixedSPCondition_SecondSignal = A2M, Simultaneously_FixedSPCondition = A12M, Hits = 28672
     }
 	public enum LipReadDisplayMode

@@ -17,9 +17,9 @@ namespace BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal
         Right,
         Forehead,
         Mastoid,
-        // aud-logic: names the Alligator uploader (411) uses: the first transducer socket is the left one, bone 1 the forehead and bone 2 the mastoid socket
+        // Names the Alligator uploader (411) uses: the first transducer socket is the left one, bone 1 the forehead and bone 2 the mastoid socket
         Transducer1 = Left, Bone1 = Forehead, Bone2 = Mastoid,
-        // aud-logic: names the service window (412) uses: bone conductor on the mastoid (BC) or forehead (FH)
+        // Names the service window (412) uses: bone conductor on the mastoid (BC) or forehead (FH)
         BC = Mastoid, FH = Forehead
     }
 
@@ -39,7 +39,7 @@ namespace BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal
         HDA300,
         OTOinsert,
         OTOBC1,
-        // aud-logic: names the Alligator uploader (411) uses
+        // Names the Alligator uploader (411) uses
         Tdh39 = TDH39, Eartone_3a = EARTONE3A, Etymotic_ER2 = InsertsER2, RadioEar_B71 = B71,
         Tdh49 = 12288, DT48 = 12289, Etymotic_181 = 12290, Telephonics200 = 12291, RadioEar_B70_PLUS = 12292, RadioEar_B81 = 12293
     }
@@ -55,7 +55,7 @@ namespace BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal
         HDA200,
         HDA300,
         BC,
-        // aud-logic: names the Alligator uploader (411) uses
+        // Names the Alligator uploader (411) uses
         Bone = BC, BoneConduction = BC, SupraAural = TDH39, TC_TDH39 = TDH39, TC_EarTone5A = Insert,
         Inherit = 12288, Free_181 = 12289, Free_DDRM = 12290, TC_FurnessFP180 = 12291, TC_FurnessFP581 = 12292, TC_AudiometerEar = 12293, TC_Count = 12294
     }
@@ -93,7 +93,7 @@ namespace BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal
         /// Artificial mastoid for bone conduction transducers.
         /// </summary>
         ArtificialMastoid,
-        // aud-logic: names the Alligator uploader (411) uses (the device's coupler codes 0-3, else a male round adapter)
+        // Names the Alligator uploader (411) uses (the device's coupler codes 0-3, else a male round adapter)
         Tech13_1c = 12288, Tech21_2cc = 12289, Tech6_2cc = 12290, Tech3_2cc = 12291, Male_Round = 12292, Cal_Count = 12293
     }
 
@@ -105,7 +105,7 @@ namespace BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal
         Tone,
         NBN,
         FRESH,
-        // aud-logic: names the Alligator uploader (411) uses
+        // Names the Alligator uploader (411) uses
         Nbn = NBN, Fresh = FRESH
     }
 
@@ -117,7 +117,7 @@ namespace BriteMex.Plugin.Aud.Calibration.CalibratedTransducer.OtoCal
         WN,
         SWN,
         Speech,
-        // aud-logic: names the Alligator uploader (411) uses: broadband noise is the white noise, speech-shaped the speech-weighted noise
+        // Names the Alligator uploader (411) uses: broadband noise is the white noise, speech-shaped the speech-weighted noise
         BBN = WN, SSN = SWN,
         HF_SSN = 12288, Tone = 12289, Nbn = 12290, Fresh = 12291
     }

@@ -24,7 +24,7 @@ namespace BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1
 		fdbMCL = 11,
 		fdbHughson = 12,
 		Max = 13,
-		// aud-427t: methods 433's loudness scaling graph names (the ascending/descending achieved
+		// methods 433's loudness scaling graph names (the ascending/descending achieved
 		// sensation methods, the only ones with an unusable area); no member above stands for them
 		AscendingAchievedSen = 22950,
 		DescendingAchievedSen = 22951

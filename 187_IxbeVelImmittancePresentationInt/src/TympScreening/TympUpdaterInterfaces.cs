@@ -1,6 +1,6 @@
 namespace IxbeVel.Immittance.Presentation.Interface.TympScreening
 {
-    // The tymp graph and result table updater of each measurement screen (imm-331): each screen
+    // The tymp graph and result table updater of each measurement screen: each screen
     // resolves its own, with the members of the base interfaces.
 
     public interface ITympScreeningTympGraphUpdater : ITympGraphUpdaterBase { }

@@ -9,7 +9,7 @@ namespace NorsaVel.GraphLibrary.Shape
         Smooth,
         Step,
 
-        // modules-pmm: the names the Pmm presentations (349) use
+        // The names the Pmm presentations (349) use
         Line = Normal,
         Linear = Normal,
         Line_Step = Step,
@@ -25,25 +25,25 @@ namespace NorsaVel.GraphLibrary.Shape
         Connect = Normal,
         Straight = Normal,
         Flat = Normal,
-        // vsm-514: the stair curves of the vsm WPF graph (515); the step here is centred on each
+        // The stair curves of the vsm WPF graph (515); the step here is centred on each
         // point, so both directions draw the same
         Stairs = Step,
         StairsReverse = Step,
-        // modules-352: the free-style graph (352) joins its points with straight lines
+        // The free-style graph (352) joins its points with straight lines
         PointConnector = Normal,
-        // modules-352: the smooth curves of the REAR graph (364)
+        // The smooth curves of the REAR graph (364)
         Cubic = Smooth,
         MonotoneSpline = Smooth,
-        // modules-306: the noise-reduction graph (361) joins its points with straight lines
+        // The noise-reduction graph (361) joins its points with straight lines
         Polygonal = Normal,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         None = Normal,
         Ungrouped = Normal,
         Vertical = Normal,
         MovingTail = Normal,
         Absorbance = 36864,
         AbsorbanceShadow = 36865,
-        // Members of the version the reports (332) use (imm-331).
+        // Members of the version the reports (332) use.
         straight = Normal
     }
 

@@ -47,11 +47,11 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Enums
         LFF,
         EHF,
 
-        // report-367b: the tone audiogram graph (311) filters the Bekesy graph's audiograms by
+        // The tone audiogram graph (311) filters the Bekesy graph's audiograms by
         // this name
         Self = Bekesy,
 
-        // report-367b: the eleven names the tone presentation's method element (311) switches
+        // The eleven names the tone presentation's method element (311) switches
         // over, one per method. Each of its cases returns the text of its own value (the
         // resources are named after the members above), so every method reads as itself.
         Air = Undefined,
@@ -65,7 +65,7 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Enums
         Ampli20Selection = Bekesy,
         Ampli30Selection = AutoHw,
         AidedSoundFieldLoudSpeakerPlacementInteraural = AutoScreening,
-        // modules-287: names the audiometry external reporting (287) uses (other version): the conventional method, none; the others have
+        // Names the audiometry external reporting (287) uses (other version): the conventional method, none; the others have
         // no counterpart
         Normal = Standard, Unspecified = Undefined, SisiL = 49152, SisiR = 49153, TwoAttempt = 49154, TwoAttemptRaising = 49155, TwoAttemptLowering = 49156,
         TwoAttemptHigherThreshold = 49157, Ucl = 49158, Lcl = 49159, FixedLevel = 49160

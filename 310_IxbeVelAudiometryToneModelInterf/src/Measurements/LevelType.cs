@@ -14,14 +14,14 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         UCL,
         [EnumMember]
         MCL,
-        // modules-pmm: the name the Pmm presentations (349) use
+        // The name the Pmm presentations (349) use
         Ptf,
 
         // Aliases last, so that the members above keep values of their own.
         // The names of the audiometer data
         THR = Threshold,
 
-        // modules-pmm: the names the Pmm presentations (349) use
+        // The names the Pmm presentations (349) use
         HearingLevel = Threshold,
         Htl = Threshold,
         Hl = Threshold,
@@ -29,10 +29,10 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         Ucl = UCL,
         Ul = UCL,
 
-        // modules-audiometry: the name the Bekesy presentation (284) uses
+        // The name the Bekesy presentation (284) uses
         Hearing = Threshold,
 
-        // report-367b: the names the tone presentation (311) uses for the same levels (its level
+        // The names the tone presentation (311) uses for the same levels (its level
         // editor labels ThresholdAdjusted "Threshold", MostComfortable "MCL", UncomfortableLoudness
         // "UCL"; the tables and the legend select thresholds by the others)
         ClinicalThreshold = Threshold,
@@ -41,7 +41,7 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         ThresholdAdjusted = Threshold,
         MostComfortable = MCL,
         UncomfortableLoudness = UCL,
-        // modules-287: names the audiometry external reporting (287) uses (other version)
+        // Names the audiometry external reporting (287) uses (other version)
         LoudnessMatchedComfortLevel = MCL, UncomfortableLoudnessLevel = UCL
     }
 }

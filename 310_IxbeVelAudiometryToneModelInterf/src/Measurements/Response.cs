@@ -50,16 +50,16 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         UnmaskableNoResponse,
         Absent,
 
-        // modules-pmm: the names the Pmm presentations (349) use
+        // The names the Pmm presentations (349) use
         In = Normal,
         None = Unknown,
 
-        // modules-audiometry: the names the Bekesy presentation (284) uses
+        // The names the Bekesy presentation (284) uses
         Present = Normal,
         ResponsePressed = Normal,
         NoResponsePressed = NoResponse,
 
-        // report-367b: the names the tone presentation (311) uses (Ok: the heard response its
+        // The names the tone presentation (311) uses (Ok: the heard response its
         // audiogram gives speech threshold points). Its tables label NoStatus
         // "No Status" beside "Always Response" and "No Response", and the SII counts a
         // SatisfactoryResponse level; FalseResponse and OutsideScale have no counterpart.
@@ -69,7 +69,7 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
         Always = AlwaysResponse,
         FalseResponse = 49152,
         OutsideScale = 49153,
-        // modules-287: names the audiometry external reporting (287) uses (other version): uncomfortable, unknown; masked has no counterpart
+        // Names the audiometry external reporting (287) uses (other version): uncomfortable, unknown; masked has no counterpart
         Discomfort = Uncomfortable, Unspecified = Unknown, Masked = 49154
     }
 }

@@ -52,7 +52,7 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Measurements
 			AmbientNoise = ambientNoise;
 		}
 
-		// modules-pmm: the short forms the Pmm presentations (349) use; no masking, no secondary response
+		// The short forms the Pmm presentations (349) use; no masking, no secondary response
 		public TonePoint(Response response, double frequency, Intensity intensity, double maskingFrequency = double.NaN)
 			: this(response, frequency, intensity, maskingFrequency, null, Response.Unknown, null, null, null)
 		{

@@ -19,7 +19,7 @@ namespace IxbeVel.Audiometry.ToneModel.Interface.Pediatric
         Response = Positive,
         NoResponse = Negative,
         UnsureResponse = Uncertain,
-        // modules-287: names the audiometry external reporting (287) uses (other version)
+        // Names the audiometry external reporting (287) uses (other version)
         Accepted = Positive, Rejected = Negative, Postponed = Uncertain
     }
 }

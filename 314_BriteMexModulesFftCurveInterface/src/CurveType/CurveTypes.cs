@@ -38,14 +38,14 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             NoahCurveResolution_145 = R145,
             FFT = R161,
             DataResolution_PT2 = R161,
-            // rem-476: names the REM DSP library (484) uses
+            // Names the REM DSP library (484) uses
             Res21 = R21,
             Res161 = R161,
-            // rem-476: names the REM equalizer (490) uses: the 161-point curve its third-octave
+            // Names the REM equalizer (490) uses: the 161-point curve its third-octave
             // levels are spread on, and the one its volume arrays are sized by
             ThirdOctave = R161,
             r2_5 = R161,
-            // rem-481: names the REM device manager (481) uses for the 161-point (1.5 grid) and
+            // Names the REM device manager (481) uses for the 161-point (1.5 grid) and
             // the 21-point (125 Hz grid) curves
             fft161 = R161,
             OneDotFive = R161,
@@ -54,27 +54,27 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             fft21 = R21,
             Resolution_125Hz = R21,
             Graph21Hz = R21,
-            // rem-481: the curves the REM calibrations (481) take their statistics on: the 161-point
+            // The curves the REM calibrations (481) take their statistics on: the 161-point
             // spectra of the device
             RemCalibration = R161,
             // names the REM manual target rule (491) uses: its 161-point target and 21-point MLE curves
             CB_161_1_1 = R161,
             CB = R21,
-            // rem-075: the REM Noah converters' (075) names of the 21- and 161-point grids
+            // The REM Noah converters' (075) names of the 21- and 161-point grids
             Type21 = R21,
             Type161 = R161,
-            // rem-486: names the IMC command handler (486) uses for the 11-, 21- and 161-point curves
+            // Names the IMC command handler (486) uses for the 11-, 21- and 161-point curves
             r11Points = R11,
             r21Points = R21,
             r21Standard = R21,
             r21BarkReferenceData = R21,
             r161Points = R161,
-            // rem-075: the REM constants' (075) name of the 11-point audiometric grid
+            // The REM constants' (075) name of the 11-point audiometric grid
             R2 = R11,
-            // rem-487: names the IMC2 command handler (487) uses: its high (161-point) and low (21-point) resolution
+            // Names the IMC2 command handler (487) uses: its high (161-point) and low (21-point) resolution
             r4e1 = R161,
             r4e2 = R21,
-            // rem-494: the REM graph's (494) names of the 11-, 21- and 161-point curves; the others have no
+            // The REM graph's (494) names of the 11-, 21- and 161-point curves; the others have no
             // counterpart (no length: no curve can be made in them)
             R_161 = R161,
             R_21 = R21,
@@ -92,10 +92,10 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             Smooth20Curve = 49158,
             Smooth29Curve = 49159,
             THIRD_OCTAVE_BANDS = ThirdOctave,
-            // rem-498: the REM print objects' (498) names of the 161- and 11-point curves
+            // The REM print objects' (498) names of the 161- and 11-point curves
             R16 = R161,
             R1 = R11,
-            // rem-489: the REM service interface's (489) names of the 161- and 21-point curves (its high
+            // The REM service interface's (489) names of the 161- and 21-point curves (its high
             // and low FFT resolution), and of the measured (161) and stored (Noah, 145) entries
             cResolutionCurveR161 = R161,
             cResolutionCurveR21 = R21,
@@ -103,7 +103,7 @@ namespace BriteMex.Modules.FftCurve.Interface.CurveType
             FftResolutionLow = R21,
             Measured = R161,
             Stored = R145,
-            // rem-489: the REM service interface's (489) names: the 161-point (dB, sixth, twelfth-octave, 33rd-octave) and 21-point (third-octave, REUG) grids, the 9/11/21-point RECD grids
+            // The REM service interface's (489) names: the 161-point (dB, sixth, twelfth-octave, 33rd-octave) and 21-point (third-octave, REUG) grids, the 9/11/21-point RECD grids
             Resolution_DB = R161,
             Sixth = R161,
             TwelfthOctave = R161,

@@ -20,7 +20,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         // Members of the version the callers use.
         Ipsilateral,
         Hugh,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         WhiteNoise,
         // Aliases last, so that the members above keep values of their own.
         Tone = PureTone,
@@ -57,9 +57,9 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         Reverse_Singular,
         Reverse_Slope,
         Unreliable,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         Unmeasurable,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         Gone,
         Observed,
         Repeated,
@@ -68,7 +68,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         None = NoStatus,
         AbsenceOfReflex = ReflexAbsent,
         PresenceOfReflex = ReflexPresent,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         NotSet = NoStatus,
         NoThreshold = NoThresholdFound,
         Approved = 36864,
@@ -78,7 +78,7 @@ namespace IxbeVel.Immittance.DataModel.Interface.Reflex
         SetToNR = 36868,
         Suprathreshold = 36869,
         Threshold = Found,
-        // Members of the version the reports (332) use (imm-331).
+        // Members of the version the reports (332) use.
         ThresholdFound = Found,
         NoAcousticReflex = ReflexAbsent,
         NotApplicable = 36871,

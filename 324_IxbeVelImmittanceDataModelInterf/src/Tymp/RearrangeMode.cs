@@ -5,11 +5,11 @@ namespace IxbeVel.Immittance.DataModel.Interface.Tymp
         MoveUp,
         MoveDown,
         MoveToTop,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         Up = MoveUp,
         Down = MoveDown,
         Top = MoveToTop,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         ToTop = MoveToTop
     }
 }

@@ -13,7 +13,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.ManualTymp
         // Members of the version the callers use.
         MeasurementSequence,
         None,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         NULL = Unknown,
         // The presentation's (331) and the validator's name of the pressure the user sets.
         DesiredPressure = DesiredManualTympPressure,

@@ -20,9 +20,9 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         YEqualsZero,
         StopsAtTympPeakPressure,
         StopsAtFirstReflexPeak,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         ComplianceDropBelowThreshold,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         AimOrTipOut,
         AutoStop,
         // Members of the version 339 (the Zodiac device) uses.

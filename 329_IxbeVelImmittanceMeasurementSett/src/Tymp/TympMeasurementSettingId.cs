@@ -50,7 +50,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         SwitchOffTympTypeCalculation = TympTypeCalculationEnabledDiagnostic,
         TympTypeCalculationDiagnostic = TympTypeCalculationEnabledDiagnostic,
         TympTypeCalculationTymp = TympTypeCalculationEnabledScreener,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         SweepDir = SweepDirectionScreener,
         Plus = MaximumPressureScreener,
         Minus = MinimumPressureScreener,
@@ -80,7 +80,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Interface.Tymp
         RecordVentilationDf = TympTypeCalculationEnabledDiagnostic,
         IsReflex = UseScreening,
         IsNotReflex = UseTymp,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         UserSelectedReflex = UseScreening,
         UserSelectedTymp = UseTymp
     }

@@ -5,7 +5,7 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.Element;
 namespace IxbeVel.Immittance.Reporting.TympTable
 {
     /// <summary>
-    /// The report element its definition provider makes (imm-331): a new one for each element.
+    /// The report element its definition provider makes: a new one for each element.
     /// </summary>
     public interface ITympTableExReportVM : IDependency, IHandleDesignModeReportElement
     {

@@ -6,7 +6,7 @@ using IxbeVel.ReportBuilder.ReportBuilderModel.Interface.MultiPage;
 namespace IxbeVel.Immittance.Reporting.YRecorder
 {
     /// <summary>
-    /// The report element its definition provider makes (imm-331): a new one for each element.
+    /// The report element its definition provider makes: a new one for each element.
     /// </summary>
     public interface IYRecorderTableReportVM : IDependency, IMultipageReportElement, IReportElement
     {

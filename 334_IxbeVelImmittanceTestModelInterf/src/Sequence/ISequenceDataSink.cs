@@ -15,7 +15,7 @@ namespace IxbeVel.Immittance.TestModel.Interface.Sequence
         AcousticReflex,
         DecayIpsi,
         DecayContra,
-        // Members of the version the callers use (imm2).
+        // Members of the version the callers use.
         Start,
     }
 

@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.UIElements.Tymp
     {
         GraphClicked,
         GuiUpdated,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         MouseClick = GraphClicked
     }
 }

@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.UIElements.Tymp
     {
         RowClicked,
         CheckBoxClicked,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         SelectionChanged = RowClicked,
         IncludeToggled = CheckBoxClicked
     }

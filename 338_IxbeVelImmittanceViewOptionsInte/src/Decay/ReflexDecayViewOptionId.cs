@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Decay
         Unknown,
         DeflectionScale,
         AlwaysShowDecayFrequency,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         AlwaysShowFrequencies = AlwaysShowDecayFrequency,
         AlwaysShowDecayFrequencies = AlwaysShowDecayFrequency,
         DisplayScale = DeflectionScale,

@@ -14,7 +14,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.ETFP
         Manual300Dapa = 36865,
         Manual500Dapa = 36866,
         Manual800Dapa = 36867,
-        // Members of the version the presentation (331) uses (imm-331): its symmetric scales are
+        // Members of the version the presentation (331) uses: its symmetric scales are
         // the positive-and-negative and the extended ones.
         Symmetric475 = PositiveAndNegativeScale,
         Symmetric600 = ExtendedScale

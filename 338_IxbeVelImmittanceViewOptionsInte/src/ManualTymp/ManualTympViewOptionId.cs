@@ -10,7 +10,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.ManualTymp
         TympCurvePresentation,
         // Members of the version the callers use (imm458).
         ManualTympCurvePresentation = TympCurvePresentation,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         UseBinaural = UseBinauralView,
         PressureUnit = 36864
     }

@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Monitor
     {
         Unknown,
         DeflectionScale,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         NULL = Unknown,
         // Members of the version the callers use (imm458).
         ShowPlotRange = 36864,

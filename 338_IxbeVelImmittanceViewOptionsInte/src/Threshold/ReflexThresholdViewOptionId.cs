@@ -8,7 +8,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.Threshold
         Unknown = 0,
         DeflectionScale,
         AlwaysShowThresholdFrequency,            // Always display the boundaries for each threshold frequency
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         AlwaysShowFrequencies = AlwaysShowThresholdFrequency,
         AlwaysShowThresholdFrequenciesValue = AlwaysShowThresholdFrequency,
         // Members of the version the callers use (imm458).

@@ -29,7 +29,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.TympScreening
         /// Marks the end of initialization rather than a user-visible option.
         /// </summary>
         InitializedCompleted,
-        // Members of the version the callers use (imm455).
+        // Members of the version the callers use.
         AlwaysShowFrequencies = AlwaysShowScreeningFrequency,
         TympScreeningVoBaselineCompensation = BaselineCompensation,
         TympScreeningVoBaselineReference = BaselineReference,
@@ -47,10 +47,10 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.TympScreening
         AffectScreeningFrequencies = AlwaysShowScreeningFrequency,
         Was70MmH2O = Gradient,
         Was200DaPa = PressureScale,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         TympSelectionState = TympMeasurementSelectionState,
         TympSelection = TympMeasurementSelectionState,
-        // Members of the version the old immittance plug-in's tymp provider (445) uses (imm-old2).
+        // Members of the version the old immittance plug-in's tymp provider (445) uses.
         ShowNormalization = ShowNormArea,
         PerformYAxisAutoScale = AutoScale,
         XAxisScale = PressureScale,

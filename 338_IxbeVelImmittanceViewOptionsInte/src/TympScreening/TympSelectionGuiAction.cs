@@ -7,7 +7,7 @@ namespace IxbeVel.Immittance.ViewOptions.Interface.TympScreening
         /// </summary>
         DoNothing = 0,
         UpdateUsingModel = 1,
-        // Members of the version the presentation (331) uses (imm-331).
+        // Members of the version the presentation (331) uses.
         AutoSelectTymp = 36864,
         ClearSelection = 36865,
         SelectionChanged = 36866,

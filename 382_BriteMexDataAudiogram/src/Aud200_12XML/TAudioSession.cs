@@ -555,7 +555,7 @@ namespace BriteMex.Data.Audiogram.Aud200_12XML
         }
         private string machineName;
 
-        // aud-logic: the session's audit trail as the registered trail converter stores it (423 AudioMeasurement); absent when no trail is kept
+        // The session's audit trail as the registered trail converter stores it (423 AudioMeasurement); absent when no trail is kept
         public System.Xml.XmlElement TrailContainer { get; set; }
 
         /// <summary>

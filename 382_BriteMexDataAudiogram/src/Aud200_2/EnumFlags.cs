@@ -20,12 +20,12 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		Valid = Good,
 		Invalid = Poor,
 		Unknown = 4096,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         VeryGood = 12288,
-        // aud-432: names 432's reliability toggle cycles through (other version): not tested, reliable, not reliable;
+        // Names 432's reliability toggle cycles through (other version): not tested, reliable, not reliable;
         // over-reliable has no counterpart
         NotTested = Empty, True = Good, NotReliable = Poor, OverReliable = 30720,
-        // modules-287: names the audiometry external reporting (287) uses (other version)
+        // Names the audiometry external reporting (287) uses (other version)
         Yes = Good, Doubtful = Fair, No = Poor
     }
 	public enum RinneResult : Int16
@@ -41,9 +41,9 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		PositiveWithReverberation = Plus,
 		PositiveWithoutReverberation = 4096,
 		NegativeWithoutReverberation = Minus,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         RinneTypeA = 12288, RinneTypeB = 12289,
-        // aud-432b: names 430's Rinne box, 432's Rinne toggle and 431's print use (other version): the box shows '+', '-' or nothing for what the toggle cycles through (not tested, positive, negative)
+        // Names 430's Rinne box, 432's Rinne toggle and 431's print use (other version): the box shows '+', '-' or nothing for what the toggle cycles through (not tested, positive, negative)
         PLUS = Plus, MINUS = Minus, NOTREADY = Empty, Positiv = Plus, Negativ = Minus, NotTested = Empty, Positive = Plus, Negative = Minus, NoResponseSet = Empty
     }
 	public enum StengerResult : Int16
@@ -55,12 +55,12 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		Undefined = Empty,
 		PositiveResult = Plus,
 		NegativeResult = Minus,
-        // aud-logic: names 423 uses (other version): passed, as Passed below ('-')
+        // Names 423 uses (other version): passed, as Passed below ('-')
         Pass = Minus,
-        // aud-432b: names 430's Stenger box, 432's Stenger toggle and 431's print use (other version): no result, '+', '-';
+        // Names 430's Stenger box, 432's Stenger toggle and 431's print use (other version): no result, '+', '-';
         // passed is a negative Stenger ('-'), not passed a positive one ('+'), which the box, the print and 433 show
         NotAvailable = Empty, NotTested = Empty, Positive = Plus, Negative = Minus, NoResponseSet = Empty, Passed = Minus, NotPassed = Plus,
-        // aud-433s2: names 433's Stenger text converter uses (other version): no result, '+', '-'
+        // Names 433's Stenger text converter uses (other version): no result, '+', '-'
         NoResponse = Empty, PositiveResponse = Plus, NegativeResponse = Minus
     }
 	public enum ToneDecayResult : Int16
@@ -83,9 +83,9 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		PassUnmaskedUnilateralInferior = 4100,
 		PassUnmaskedUnilateralSuperior = 4101,
 		PassUnmasked = 4102,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         ToneDecaysLikely = 12288, ToneDecaysPossible = 12289, ToneDecaysSignificant = 12290, ToneDecaysTreatable = 12291, ToneDecaysUnLikely = 12292, ToneDecaysUnTreatable = 12293,
-        // aud-432b: the steps 432's ToneDecayCommand cycles through and 430's ToneDecayBox shows (other version): no result
+        // The steps 432's ToneDecayCommand cycles through and 430's ToneDecayBox shows (other version): no result
         // as stored (also 431's UnDef); not tested, no decay, steady and the decay amounts have no counterpart
         Undefined = Empty, UnDef = Empty, NotTested = 28672, No = 28673, Steady = 28674, One5dB = 28675, Five10dB = 28676, Greater10dB = 28677
     }
@@ -110,12 +110,12 @@ namespace BriteMex.Data.Audiogram.Aud200_2
 		Inconsistent = 4096,
 		InconsistentBad = 4097,
 		InconsistentGood = 4098,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         Bilateral = 12288, NotDone = 12289, Other = 12290, RightES = 12291,
-        // aud-432: names 432's Weber toggle cycles through (other version): not tested; lateralised far left/right
+        // Names 432's Weber toggle cycles through (other version): not tested; lateralised far left/right
         // (LeftDown/RightDown) have no counterpart
         NotTested = Empty, LeftDown = 30720, RightDown = 30721,
-        // aud-431: names 431's Weber report value uses (other version): no response set, lateralised to the left/right ear
+        // Names 431's Weber report value uses (other version): no response set, lateralised to the left/right ear
         NoResponseSet = Empty, LeftEars = Left, RightEars = Right
     }
 	#endregion [ Enumerations ]

@@ -17,7 +17,7 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		ElectrocochleographyClicks = 12288,
 		// names 414 Data.Configuration uses
 		AuditoryBrainstemResponse = ABR,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         Automatic = 12289, Prothetic = 12290,
 		// names the vsm state store (509) uses (area vsm): the zero value, no electric response type set
 		None = ABR
@@ -47,17 +47,17 @@ namespace BriteMex.Data.Audiogram.Aud200_5
 		Other = Standard,
 		None = Standard,
 		NoEntery = Standard,
-        // aud-logic: names 423 uses (other version)
+        // Names 423 uses (other version)
         Level = 12289, dBERA = 12290,
 		// names the vsm state store (509) uses (area vsm; codes from 24576 up)
 		Manual = 24576,
-		// aud-432b: names 430's tone view uses (other version): the tone (standard) audiogram and the ABR (electric response) entry; Ahsogram has no counterpart
+		// Names 430's tone view uses (other version): the tone (standard) audiogram and the ABR (electric response) entry; Ahsogram has no counterpart
 		Tone = Standard, Abr = ElectricResponse, Ahsogram = 28672,
-        // aud-433s2: names 433's manual entry panel uses (other version): the standard (tone/UCL/PTA) entry and the auditory (electric) response entry
+        // Names 433's manual entry panel uses (other version): the standard (tone/UCL/PTA) entry and the auditory (electric) response entry
         StandardUhlPta = Standard, AuditoryResponseTransducer = ElectricResponse,
-        // aud-430: the entry type 430's tone menu hides the masking assistant and range button for (other version), no counterpart
+        // The entry type 430's tone menu hides the masking assistant and range button for (other version), no counterpart
         Thresholds = 30720,
-        // aud-432: the earphone manual entry mode 432's tone panel names (other version), no counterpart
+        // The earphone manual entry mode 432's tone panel names (other version), no counterpart
         EarphoneManualEntryMode = 30721
 	}
 	#endregion [ Enumerations ]

@@ -18,18 +18,18 @@ namespace BriteMex.Data.Audiogram.Aud200_8
 		Continuous = 3,
 		Discrete = 4,
 		Logarithmic = 5,
-        // aud-logic: names 423 uses (other version)
-        // aud-430b: 423's fixed-interval test keeps several points per frequency and averages them, which its data
+        // Names 423 uses (other version)
+        // 423's fixed-interval test keeps several points per frequency and averages them, which its data
         // handler does for NewPointEveryFrequencyChange curves only, so both names are the fixed test; the smoothing
         // sweep (upward) is the stores' Logarithmic sweep, which 433's sweep view pairs with InvertedLogarithmic (down)
         NewPointEveryFrequencyChange = FrequencyInFixedIntervals, FrequencySmoothing = Logarithmic, FrequencyInOctaves = 12290, FrequencyInFixedIntervals = 12291,
-        // aud-432b: names 433's Bekesy views use (other version). The fixed-frequency view shows the curves of the
+        // Names 433's Bekesy views use (other version). The fixed-frequency view shows the curves of the
         // fixed-interval test; the sweep view pairs InvertedLogarithmic (sweep down, as 423's octave mode steps down) with
         // Logarithmic; Manual curves (no sweep) are left out of the sweep view's menu.
         Manual = 28672, OpenFix = FrequencyInFixedIntervals, InvertedLogarithmic = FrequencyInOctaves,
-        // aud-432b: names 432's Bekesy start uses (other version): the fixed mode tests each selected frequency in
+        // Names 432's Bekesy start uses (other version): the fixed mode tests each selected frequency in
         // turn (423's fixed-interval mode); the sweep runs from the lowest to the highest frequency (423's smoothing
-        // sweep, which steps up from the first frequency); aud-430b: the semi-automatic tracking (the user moves the
+        // sweep, which steps up from the first frequency); the semi-automatic tracking (the user moves the
         // frequency) is the stores' Continuous, which 533 reads as semi-continuous
         TransferToNextFreq = FrequencyInFixedIntervals, Sweeping = FrequencySmoothing, Tracking = Continuous
     }

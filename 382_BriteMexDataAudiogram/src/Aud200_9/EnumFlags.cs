@@ -17,7 +17,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9
 		NoBeyondLimitPlausible = 7,
 		// names the audiometry data stores (288-296, 533-535) use
 		BeyondLimitAndALittlePlausible = 8,
-		// aud-logic: the names 423 TinnitusNoahConverter uses (other version)
+		// The names 423 TinnitusNoahConverter uses (other version)
 		CompletelySuppressed = Complete, PartlySuppressed = Partial, Unmaskable = None, NoValue = Undefined, OnsetAndOffset = 12288
 	}
 	public enum TinnitusInhibChar
@@ -32,7 +32,7 @@ namespace BriteMex.Data.Audiogram.Aud200_9
 		HasInhibChar = 5,
 		HasInhibCharMasking = 6,
 		NoInhibChar = 7,
-		// aud-logic: the names 423 TinnitusNoahConverter uses (other version)
+		// The names 423 TinnitusNoahConverter uses (other version)
 		CompleteInhibition = Complete, PartInhibition = Partial, NotInhibited = Absent, NoValue = Undefined, NotInhibitedMasker = 12288
 	}
 	public enum PediatricResponseType

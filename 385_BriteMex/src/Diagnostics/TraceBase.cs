@@ -146,7 +146,7 @@ namespace BriteMex.Diagnostics
             Write(TraceLevel.Verbose, "Verbose", caller + message, Assembly.GetCallingAssembly());
         }
 
-        // aud-ui: the form the aud views (428, 432) call, with format arguments (null: none)
+        // The form the aud views (428, 432) call, with format arguments (null: none)
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void WriteVerboseWithCallingMethod(string format, params object[] args)
         {

@@ -36,6 +36,6 @@ namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums
 
 namespace BriteMex.Plugin.Aud.RequiredMeasurements.Interface.Enums
 {
-    // aud-logic: the status of a required most comfortable level (423 tone validation)
+    // The status of a required most comfortable level (423 tone validation)
     public enum MclMeasuredStatus { Ok, Measured, Inserted, Missing, NotSupported, OutOfReach }
 }

@@ -11,7 +11,7 @@ namespace BriteMex.Plugin.Aud.UILibrary.Graph
         ExcludePoint,
         IncludePoint,
 
-        // aud-433: the names the loudness-scaling screen (433 LoudnessScalingGraphController) uses.
+        // The names the loudness-scaling screen (433 LoudnessScalingGraphController) uses.
         DeleteAction = DeleteEar,
         DeleteFunction = DeleteFrequency,
         DeleteSelectedData = DeletePoint,

@@ -22,7 +22,7 @@ namespace HHImpDef {
         /// Bit 128 completes the eight low flag bits; its name marks it as not used.
         /// </summary>
         fa_NotUsed7 = 128,
-        // imm-old: the system-file flags the firmware upgrade dialog sends with the kernel and
+        // The system-file flags the firmware upgrade dialog sends with the kernel and
         // bootloader files (bits of their own above the eight low flags)
         fa_System = 256,
         fa_ModifyKernel = 512,

@@ -29,24 +29,24 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		HIFeatNR,
 		FreeStyle,
 		RECD,
-		// rem-481: records the REM device manager (481) names; EarAfit bounds the record's own
+		// records the REM device manager (481) names; EarAfit bounds the record's own
 		// entries (Record builds one per member below it); LeftEar, the ear's earlier open-ear record
 		// its insertion gain subtracts, is the unaided one
 		EarAfit = 32768,
 		LeftEar = Unaided,
 		SPL = 32770,
 		ongoingSTAS = 32771,
-		// rem-486: names the IMC command handler (486) uses
+		// Names the IMC command handler (486) uses
 		LiveData = Live,
 		Recd = RECD,
 		Reur = Unaided,
-		// rem-075: the REM Noah converters' (075) names: the aided, occluded, noise-reduction and free-style records and the recorded coupler, the RECD record (coupler entry 1, real-ear entry 0, as 489 saves it)
+		// The REM Noah converters' (075) names: the aided, occluded, noise-reduction and free-style records and the recorded coupler, the RECD record (coupler entry 1, real-ear entry 0, as 489 saves it)
 		Rear = Aided,
 		Reor = Occluded,
 		NoiseReduction = HIFeatNR,
 		FreelyStyled = FreeStyle,
 		RecordedCoupler = RECD,
-		// rem-494: the REM graph's (494) names: the live record (also the live curve's, the target symbols' and the peak overlay's records, which the graph's live update reads as the target overlay reads the live one; 489 hands the target rules the live entry where 491's fixture uses Fitting), the stored unaided and aided records, the aided fitting and the free-style screen's test; the others have no counterpart (entries on first use)
+		// The REM graph's (494) names: the live record (also the live curve's, the target symbols' and the peak overlay's records, which the graph's live update reads as the target overlay reads the live one; 489 hands the target rules the live entry where 491's fixture uses Fitting), the stored unaided and aided records, the aided fitting and the free-style screen's test; the others have no counterpart (entries on first use)
 		Unknown = Live,
 		RecordedUnaided = Unaided,
 		RecordedAided = Aided,
@@ -61,18 +61,18 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		SpeechMap = Live,
 		SpeechMapping = 49158,
 		TargetSymbol = Live,
-		// rem-489: the service interface's names: the current (live) entry it stamps before saving, and the REUR/REOR/REAR records
+		// The service interface's names: the current (live) entry it stamps before saving, and the REUR/REOR/REAR records
 		Current = Live,
 		REUR = Unaided,
 		REOR = Occluded,
 		RealEarAided = Aided,
-		// rem-498: the REM print objects' (498) names: the aided (REAG) and unaided records, the noise-reduction and coupler records
+		// The REM print objects' (498) names: the aided (REAG) and unaided records, the noise-reduction and coupler records
 		RealEarAidedGain = Aided,
 		RealEarUnaidedGain = Unaided,
 		Rem = Aided,
 		MeasureWithOutNoiseReduction = HIFeatNR,
 		Coupler = RecordedCoupler,
-		// rem-489: the REM service interface's (489) other-version records (no counterpart; entries on first use), but for the stored coupler response it reads back (ResponseIp20: the RECD record, whose entry 1 489 saves it in), the aided records whose fitting details a RECD type change updates (Reig), and the live entry its sound level meter and probe-tube assistant read while measuring (Spectrum, CalibrationRecord)
+		// The REM service interface's (489) other-version records (no counterpart; entries on first use), but for the stored coupler response it reads back (ResponseIp20: the RECD record, whose entry 1 489 saves it in), the aided records whose fitting details a RECD type change updates (Reig), and the live entry its sound level meter and probe-tube assistant read while measuring (Spectrum, CalibrationRecord)
 		FrequencyResponseMeasurement = 53248,
 		Headroom = 53249,
 		Reig = Aided,
@@ -81,13 +81,13 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		CalibrationRecord = Live,
 		FM200 = 53254,
 		Waveform = 53255,
-		// rem-351: the PMM external reporting data's (351) names: the aided (REAR), occluded (REOR), unaided (REUR), noise-reduction and RECD records
+		// The PMM external reporting data's (351) names: the aided (REAR), occluded (REOR), unaided (REUR), noise-reduction and RECD records
 		WxReflex = Aided,
 		WxTymp = Occluded,
 		WxAr = Unaided,
 		AphaTest = HIFeatNR,
 		RecdTest = RECD,
-		// rem-500: the REM process's (500) names: the RECD record (its colour), the standard (aided) measurement
+		// The REM process's (500) names: the RECD record (its colour), the standard (aided) measurement
 		RecordedRealEar = RECD,
 		Standard = Aided,
 	}
@@ -109,14 +109,14 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Right2Left,
 		Left2RightLeft,
 		Right2RightLeft,
-		// rem-481: the REM device manager's (481) names for the six probe routings
+		// The REM device manager's (481) names for the six probe routings
 		RemLeftToLeftEar = Left2Left,
 		RemRightToRightEar = Right2Right,
 		RemLeftToRightEar = Left2Right,
 		RemRightToLeftEar = Right2Left,
 		RemLeftToBothEars = Left2RightLeft,
 		RemRightToBothEars = Right2RightLeft,
-		// rem-481: routings of the REM device manager with no counterpart above
+		// routings of the REM device manager with no counterpart above
 		Free = 32768,
 		FastLeftToBoth = 32769,
 		FastRightToBoth = 32770,
@@ -141,11 +141,11 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		FFT,
 		Sweep,
 		MultiTone,
-		// rem-481: modes the REM device manager (481) names
+		// modes the REM device manager (481) names
 		MainMeasurementMode = 32768,
 		VSM = 32769,
 		manual = 32770,
-		// rem-489: the REM service interface's (489) names: the main mode; speech and calibration modes no counterpart
+		// The REM service interface's (489) names: the main mode; speech and calibration modes no counterpart
 		Normal = MainMeasurementMode,
 		Speech = 53248,
 		Calibration = 53249,
@@ -164,12 +164,12 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		/// The probetube mic curve - synonymous with "Output"
 		/// </summary>
 		Probe,
-		// rem-481: the REM device manager's (481) name of the reference microphone
+		// The REM device manager's (481) name of the reference microphone
 		Reference = Ref,
-		// rem-486: names the IMC command handler (486) uses: the input (reference) and output (probe) microphone
+		// Names the IMC command handler (486) uses: the input (reference) and output (probe) microphone
 		Mic1 = Ref,
 		Mic2 = Probe,
-		// rem-489: the service interface's names: the ear (probe-tube) mic and the reference mic
+		// The service interface's names: the ear (probe-tube) mic and the reference mic
 		ErMic = Probe,
 		ErmRef = Ref
 	};
@@ -183,23 +183,23 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		// names the REM configuration (477) uses
 		Fft = 32768,
 		Tob = 32769,
-		// rem-476: names the REM DSP library (484) and device manager (481) use: an averaged
+		// Names the REM DSP library (484) and device manager (481) use: an averaged
 		// spectrum, and the linear FFT spectrum
 		Average = 32770,
 		Lin = Fft,
-		// rem-481: spectrum types the REM device manager (481) names
+		// spectrum types the REM device manager (481) names
 		FFT = Fft,
 		BNT = 32771,
 		ReScope = 32772,
 		TEOAE = 32773,
-		// rem-486: names the IMC command handler (486) uses
+		// Names the IMC command handler (486) uses
 		Continues = 40960,
 		Transient = 40961,
-		// rem-075: the automatic speech-envelope spectrum of the REM Noah converters (075) (no counterpart)
+		// The automatic speech-envelope spectrum of the REM Noah converters (075) (no counterpart)
 		Automatic = 36864,
-		// rem-498: the REM print objects' (498) name (no counterpart)
+		// The REM print objects' (498) name (no counterpart)
 		Data = 49152,
-		// rem-489: the REM service interface's (489) names: the short-term spectrum, the third-octave
+		// The REM service interface's (489) names: the short-term spectrum, the third-octave
 		// bands, its save spectra (the frequency spectrum its LTASS run sets = LTASS, the time spectrum = STASS, UTTFOT = the peak, as
 		// its save flags pair them); the other spectra of that version have no counterpart (new values)
 		Stass = STASS,
@@ -213,12 +213,12 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Oth_SpectrumTime = STASS,
 		Otoplan_SpectrumFrequency = LTASS,
 		UTTFOT = Peak,
-		// rem-500: the REM process's (500) single (not looped) spectrum; REAR's names for the spectrum of
+		// The REM process's (500) single (not looped) spectrum; REAR's names for the spectrum of
 		// the unlooped and the looped signal (as free style's Single/Continues on the same setting)
 		Single = Transient,
 		BeforeAmplification = Transient,
 		AfterAmplification = Continues,
-		// rem-500: the noise-reduction test's label spectrum (500; no counterpart)
+		// The noise-reduction test's label spectrum (500; no counterpart)
 		LABEL = 57344,
 	};
 
@@ -243,7 +243,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Target_REIG,				// Target REIG [Menu - Targetfitting]
 		UnaidedStimTarget,			// Unaided stimulus target, the last of the target curves
 		MeasMlAP_CP,				// The measured (probe SPL) curve; in the RECD record the real-ear and coupler entries (504 CurveHelpers.GetRecdCurve subtracts them)
-		// rem-481: curves the REM device manager (481) stores (a table's curves on first use);
+		// curves the REM device manager (481) stores (a table's curves on first use);
 		// the falling peak it seeds from the stored MaxSound is FallingPeak, and the output LTASS
 		// it takes the measured level of (Ltass) is the one it writes (ltass)
 		CurrentGain = 32768,
@@ -263,12 +263,12 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		InsertionGain = Target_REIG,
 		AidedGain = Target_GAIN,
 		DesiredSL = Target_SPL,
-		// rem-486: names the IMC command handler (486) uses
+		// Names the IMC command handler (486) uses
 		Percentile05 = ProbePercentileLow,
 		Percentile95 = ProbePercentileHigh,
 		BeforeSmoothing = 40960,
 		MicSys = 40961,
-		// rem-075: the REM Noah converters' (075) curves: the targets, the aided response, the dynamics percentiles and peaks of probe and reference, the measured SPL (also the RECD entries' real-ear and coupler curves); the others no counterpart
+		// The REM Noah converters' (075) curves: the targets, the aided response, the dynamics percentiles and peaks of probe and reference, the measured SPL (also the RECD entries' real-ear and coupler curves); the others no counterpart
 		SPLTarget161 = Target_SPL,
 		AGTarget161 = Target_GAIN,
 		ITarget161 = Target_REIG,
@@ -284,7 +284,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Recd161 = MeasMlAP_CP,
 		NoiseReduction = 36868,
 		NRRef = 36869,
-		// rem-494: the REM graph's (494) names: the live range's low and high percentile, the aided response in SPL, the peak overlay's peak and falling peak (as 481 writes them); the others have no counterpart (curves on first use)
+		// The REM graph's (494) names: the live range's low and high percentile, the aided response in SPL, the peak overlay's peak and falling peak (as 481 writes them); the others have no counterpart (curves on first use)
 		RangeEar1 = ProbePercentileLow,
 		RangeEar2 = ProbePercentileHigh,
 		AidedSpl = AidedResponse,
@@ -316,14 +316,14 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		TestInputLevel = 49177,
 		WidebandInputLevelRECD = 49178,
 		WidebandRECD = 49179,
-		// rem-498: the REM print objects' (498) names of the insertion- and aided-gain targets; the others have no counterpart
+		// The REM print objects' (498) names of the insertion- and aided-gain targets; the others have no counterpart
 		TargetForInsertionGain = Target_REIG,
 		TargetForAcousticGain = Target_GAIN,
 		TargetForRealEarUnaided = 49180,
 		LupeEndOutput = 49181,
 		LinearWithEarCanalSimulator = 49182,
 		TargetForSpeechNoise = 49183,
-		// rem-489: the REM service interface's (489) names: the measured SPL and gain (as 481 stores them), the probe and reference percentiles, the peak, the targets, the measured REIG, the entered RECD (the RECD record's coupler-curve pair); the stored coupler response it reads back (Passout, the RECD coupler entry's curve); the curves of its other-version records have no counterpart (curves on first use)
+		// The REM service interface's (489) names: the measured SPL and gain (as 481 stores them), the probe and reference percentiles, the peak, the targets, the measured REIG, the entered RECD (the RECD record's coupler-curve pair); the stored coupler response it reads back (Passout, the RECD coupler entry's curve); the curves of its other-version records have no counterpart (curves on first use)
 		ProbeMic = Recd161,
 		Gain = Reig161,
 		ProbeMeasuredLow = ProbePercentileLow,
@@ -347,7 +347,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
 		Target = 53256,
 		TargetUpper = 53257,
 		TargetLower = 53258,
-		// rem-351: the PMM external reporting data's (351) names: the measured SPL and gain as 481 stores them (Recd161/Reig161), the probe and reference percentiles and peaks (low, high, peak of each dynamics curve), the targets, the insertion response
+		// The PMM external reporting data's (351) names: the measured SPL and gain as 481 stores them (Recd161/Reig161), the probe and reference percentiles and peaks (low, high, peak of each dynamics curve), the targets, the insertion response
 		Probe2RefMic = Recd161,
 		ProbeInputLevel = Reig161,
 		InputOverallGain = Recd161,

@@ -13,7 +13,7 @@ namespace BriteMex.Utility
     {
         /// <summary>
         /// Scales every page by factor (the display's DPI against the 96 DPI the pages are laid
-        /// out for; vsm-523: what the vsm process 526 calls before showing calibration wizards).
+        /// out for; what the vsm process 526 calls before showing calibration wizards).
         /// </summary>
         public void ScaleControls(SizeF factor)
         {

@@ -51,7 +51,7 @@ namespace BriteMex.Drivers.AuricalHit
 		Success, FailedRefMicBroken, FailedUnstable, FailedUnexpected,
 		// name the HIT logic (442) uses
 		TransducerEqualizationOk = Success,
-		// rem-481: outcomes the REM HIT-Box chirp calibration (481) reports
+		// outcomes the REM HIT-Box chirp calibration (481) reports
 		ExceedsMaximumLevel = 32768,
 		ExceedsMinimumLevel = 32769,
 		Timeout = 32770
@@ -77,10 +77,10 @@ namespace BriteMex.Drivers.AuricalHit
 		S = FrontSpeaker, BsP = BackSpeaker, P = TeleCoil,
 		// names the HIT logic (442) uses: the front speaker (HR38), the telecoil
 		HR38 = FrontSpeaker, Telecoil = TeleCoil, BtA = TeleCoil,
-		// hit-reporting: names the external reporting data provider (316) uses: the speaker; the
+		// Names the external reporting data provider (316) uses: the speaker; the
 		// box has no receiver output (a code from 45056 up)
 		Speaker = FrontSpeaker, [System.ComponentModel.Browsable(false)] Receiver = 45056,
-		// rem-481: the REM HIT-Box chirp calibration (481) equalizes the primary speaker through
+		// The REM HIT-Box chirp calibration (481) equalizes the primary speaker through
 		// the first transducer and the secondary through the second
 		Transducer1 = FrontSpeaker, Transducer2 = BackSpeaker
 	};
@@ -101,9 +101,9 @@ namespace BriteMex.Drivers.AuricalHit
 		ZincAir10 = ZA10, ZincAir13 = ZA13, ZincAir675 = ZA675,
 		ZincAir10Rechargeable = 101, ZincAir13Rechargeable = 102, ZincAir675Rechargeable = 103,
 		Cell312Rechargeable = 104, Cell675Rechargeable = 105,
-		// hit-reporting: name the free-style screen (440) passes when the device's battery is not read
+		// Name the free-style screen (440) passes when the device's battery is not read
 		Device = Undefined,
-		// hit-reporting: names the external reporting data provider (316) maps, cells the HIT box
+		// Names the external reporting data provider (316) maps, cells the HIT box
 		// does not report (codes from 45056 up)
 		[System.ComponentModel.Browsable(false)] NiMHAAA = 45056, [System.ComponentModel.Browsable(false)] NiMHAAExtended = 45057, [System.ComponentModel.Browsable(false)] NiMHAA = 45058, [System.ComponentModel.Browsable(false)] AAAlkaline = 45059, [System.ComponentModel.Browsable(false)] AAAlkalineExtended = 45060, [System.ComponentModel.Browsable(false)] AAAabc80H = 45061, [System.ComponentModel.Browsable(false)] AAabc80H = 45062, [System.ComponentModel.Browsable(false)] SonyExcellent = 45063, [System.ComponentModel.Browsable(false)] Rechargable = 45064, [System.ComponentModel.Browsable(false)] HearingInstrumentBattery = 45065, [System.ComponentModel.Browsable(false)] NiMHAAAx = 45066, [System.ComponentModel.Browsable(false)] NiMHAAx = 45067, [System.ComponentModel.Browsable(false)] AAAlkalineaaabc80h = 45068
 	};

@@ -63,7 +63,7 @@ namespace BriteMex.Plugin.Immittance.ActiveXViews
             THRESHOLD = 2,
             DECAY = 3,
             CONTROLPANEL = 4,
-            // imm-443: the names the old immittance test modalities (443) use; Tymp and Threshold
+            // The names the old immittance test modalities (443) use; Tymp and Threshold
             // create their control panel as Immittance
             Etfp = ETFP,
             Decay = DECAY,
