@@ -75,7 +75,7 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
         private bool _resetScoreOnIntensityChange = ResetScoreOnIntensityChangeDefault;
         private const bool ResetScoreOnIntensityChangeDefault = true;
 
-        private bool _setLevelToPta = SetlevelToPtaDefault; //#916: Speech SetLevelToPta should be off by default
+        private bool _setLevelToPta = SetlevelToPtaDefault; // Speech SetLevelToPta should be off by default
         private const bool SetlevelToPtaDefault = false;
 
         private WordCounterMode _wordCounterMode = WordCounterMode.SinglePress;

@@ -278,8 +278,7 @@ namespace BriteMex.Plugin.Aud.Logic
         /// <summary>
         /// Scanning all avalible ports.
         /// Scan por integrated in this class, instead of using DeviceScan in service interface.
-        /// Reason for this is to use the same drivers in interface and service
-        /// ref. issue 17148.
+        /// Reason for this is to use the same drivers in interface and service.
         ///  </summary>
         private object[] Scan()
         {
