@@ -313,13 +313,13 @@ namespace BriteMex.Data.RemHit.Rem200_1XML
 		private static TRHMeasCond FixupTNoahBool(TRHMeasCond measCond)
 		{
 			var fixupMeasCond = measCond.Clone();
-			if(measCond.UseRECoupler == (TNoahBool)0)
+			if(measCond.UseRECoupler == TNoahBool.False)
 			{
-				fixupMeasCond.UseRECoupler = (TNoahBool)1;
+				fixupMeasCond.UseRECoupler = TNoahBool.True;
 			}
 			else if(measCond.UseRECoupler == (TNoahBool)(-1))
 			{
-				fixupMeasCond.UseRECoupler = (TNoahBool)0;
+				fixupMeasCond.UseRECoupler = TNoahBool.False;
 			}
 			return fixupMeasCond;
 		}
