@@ -345,7 +345,7 @@ namespace BriteMex.Data.RemHit.AuricalHit_0_9 {
             && measCond.SignalLevel == 0
             && measCond.SignalOutput == (TSignalOutput)0
             && measCond.SignalType == (TSignalType)0
-            && measCond.UseRECoupler == (TNoahBool)0) {
+            && measCond.UseRECoupler == TNoahBool.False) {
                 measCond.BattImp = Int16.MinValue + 1;
                 // unchecked lets the negative constant be cast to each enum type.
                 measCond.BattPill = unchecked((TBattPill)(Int16.MinValue + 1));
@@ -363,7 +363,7 @@ namespace BriteMex.Data.RemHit.AuricalHit_0_9 {
             }
             // Remaps this one manufacturer code value. All other codes pass through unchanged.
             if (measCond.ManufCode == (Common.TManufCode)2003) {
-                measCond.ManufCode = (Common.TManufCode)20;
+                measCond.ManufCode = Common.TManufCode.mfc_MadsenElectronics;
             }
             if (measCond.SignalType == (TSignalType)0) {
                 measCond.SignalType = unchecked((TSignalType)(Int16.MinValue + 1));
