@@ -435,7 +435,7 @@ namespace BriteMex.Plugin.Hit.Reporting
             // add nothing.
             return EnumHelper.GetSimpleEnumsFrom<HitReportTypes>(hrt)
                 .Select(HitReportTypes2HitDataTypes_Simple)
-                .Aggregate((HitDataTypes)0, (current, hitDataType) => current | EnumHelper.GetValueFrom<HitDataTypes>(hitDataType));
+                .Aggregate(HitDataTypes.None, (current, hitDataType) => current | EnumHelper.GetValueFrom<HitDataTypes>(hitDataType));
         }
 
         static HitDataTypes HitReportTypes2HitDataTypes_Simple(HitReportTypes hrt)
