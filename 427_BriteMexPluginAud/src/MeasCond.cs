@@ -32,15 +32,15 @@ namespace BriteMex.Plugin.Aud
     [DebuggerDisplay("{DebugString}")]
     public sealed class MeasCond : IComparable<IMeasCond>, IMeasCond, IDeltaMeasCond, ICloneable
     {
-        private const TdBWeighting dBWeighting1Default = (TdBWeighting)1;
-        private const TdBWeighting dBWeighting2Default = (TdBWeighting)1;
+        private const TdBWeighting dBWeighting1Default = TdBWeighting.dw_NodBWeighting;
+        private const TdBWeighting dBWeighting2Default = TdBWeighting.dw_NodBWeighting;
         private const Int16 aMModSize1Default = (System.Int16)(-32767);
         private const Int16 aMModSize2Default = (System.Int16)(-32767);
-        private const TAUXParm aUXParm1Default = (TAUXParm)1;
-        private const TAUXParm aUXParm2Default = (TAUXParm)1;
+        private const TAUXParm aUXParm1Default = TAUXParm.ta_NoAUXParm;
+        private const TAUXParm aUXParm2Default = TAUXParm.ta_NoAUXParm;
         private const AUXParmDescrAbbreviation aUXParmDescrDefault = "";
-        private const THICondition condition1Default = (THICondition)1;
-        private const THICondition condition2Default = (THICondition)1;
+        private const THICondition condition1Default = THICondition.hc_NoCondition;
+        private const THICondition condition2Default = THICondition.hc_NoCondition;
         private const Int16 fMModSize1Default = (System.Int16)(-32767);
         private const Int16 fMModSize2Default = (System.Int16)(-32767);
         private const HIDescriptorAbbreviation hIDescrDefault = "";
@@ -48,24 +48,24 @@ namespace BriteMex.Plugin.Aud
         private const Int16 offTime2Default = (System.Int16)(-32767);
         private const Int16 onTime1Default = (System.Int16)(-32767);
         private const Int16 onTime2Default = (System.Int16)(-32767);
-        private const TPresentType presentType1Default = (TPresentType)1;
-        private const TPresentType presentType2Default = (TPresentType)1;
+        private const TPresentType presentType1Default = TPresentType.pt_NoPresentType;
+        private const TPresentType presentType2Default = TPresentType.pt_NoPresentType;
         private const Int16 pulseDutyCycle1Default = (System.Int16)(-32767);
         private const Int16 pulseDutyCycle2Default = (System.Int16)(-32767);
         private const Int16 pulseModFreq1Default = (System.Int16)(-32767);
         private const Int16 pulseModFreq2Default = (System.Int16)(-32767);
-        private const TSignalOutput signalOutput1Default = (TSignalOutput)1;
-        private const TSignalOutput signalOutput2Default = (TSignalOutput)1;
-        private const TSignalType signalType1Default = (TSignalType)1;
-        private const TSignalType signalType2Default = (TSignalType)1;
+        private const TSignalOutput signalOutput1Default = TSignalOutput.so_NoSignalOutput;
+        private const TSignalOutput signalOutput2Default = TSignalOutput.so_NoSignalOutput;
+        private const TSignalType signalType1Default = TSignalType.st_NoSignal;
+        private const TSignalType signalType2Default = TSignalType.st_NoSignal;
         private const Int16 siSiParm1Default = (System.Int16)(-32767);
         private const Int16 siSiParm2Default = (System.Int16)(-32767);
-        private const TSpeechThresholdType speechThresTypeDefault = (TSpeechThresholdType)0;
-        private const TTransCalStand transCalStand1Default = (TTransCalStand)1;
-        private const TTransCalStand transCalStand2Default = (TTransCalStand)1;
+        private const TSpeechThresholdType speechThresTypeDefault = TSpeechThresholdType.th_Unknown;
+        private const TTransCalStand transCalStand1Default = TTransCalStand.tc_NoTransCalStand;
+        private const TTransCalStand transCalStand2Default = TTransCalStand.tc_NoTransCalStand;
         private const TTransDescr transDescrDefault = "";
-        private const TTransType transType1Default = (TTransType)1;
-        private const TTransType transType2Default = (TTransType)1;
+        private const TTransType transType1Default = TTransType.tt_NoTransType;
+        private const TTransType transType2Default = TTransType.tt_NoTransType;
         private const Int16 warbleModFreq1Default = (System.Int16)(-32767);
         private const Int16 warbleModFreq2Default = (System.Int16)(-32767);
         private const Int16 warbleModSize1Default = (System.Int16)(-32767);
@@ -74,7 +74,7 @@ namespace BriteMex.Plugin.Aud
         private const String fileSelectionDefault = "";
         private const AudiometerTestMode testModeDefault = AudiometerTestMode.None;
         private const ToneMeasurementType ToneMeasurementTypeDefault = BriteMex.Plugin.Aud.ToneMeasurementType.Unspecified;
-        private const SpeechMeasurementType SpeechMeasurementTypeDefault = (SpeechMeasurementType)6;
+        private const SpeechMeasurementType SpeechMeasurementTypeDefault = BriteMex.Data.Audiogram.AudCommon.SpeechMeasurementType.Unspecified;
         private const Int16 SpeechMeasurementSNRinDBDefault = -32767;
         private const SnrMode SpeechMeasurementSnrModeDefault = SnrMode.Off;
         private const SpeechStimulusSource SpeechStimulusSourceSelectionDefault = SpeechStimulusSource.SourceA;
@@ -96,7 +96,7 @@ namespace BriteMex.Plugin.Aud
         private const InsertPhoneSelection insertPhoneSelectionDefault = BriteMex.Plugin.Aud.InsertPhoneSelection.Binaural;
         private const PatientResponderSelection patientResponserSelectionDefault = BriteMex.Plugin.Aud.PatientResponderSelection.Single;
         private const Boolean ch1IsAllwaysStimulusDefault = false;
-        private const LoudnessScalingMethod LsMethodDefault = (LoudnessScalingMethod)4;
+        private const LoudnessScalingMethod LsMethodDefault = LoudnessScalingMethod.Adaptive;
 
         private const Boolean useMultiSpeakerDefault = false;
         private const SpeakerSelection speakerSelection1Default = SpeakerSelection.FrontLeft;
