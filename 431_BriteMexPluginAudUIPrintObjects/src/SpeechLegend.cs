@@ -406,7 +406,7 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
         {
             // When the exact flag combination has no configured symbol, this fixed combination is
             // tried instead. If neither is present the cell, including its box, is left blank.
-            const Symbols fallbackSymbols = (Symbols)15734784;
+            const Symbols fallbackSymbols = Symbols.Unsupported;
 
             // This reads the global configuration instance, not this control's
             // PluginConfiguration, which chose the symbol provider.
