@@ -32,7 +32,7 @@ using System.Collections.Generic;
 
     private const TCouplerType notANumberTCouplerType = (TCouplerType)notANumberTUInt16;
 
-    private const TManufCode manufacturerCode = (TManufCode)96;
+    private const TManufCode manufacturerCode = TManufCode.mfc_GNJaltatec;
 
     internal static HitData FromNoah(ActionData actionData, HitSession hitSession)
     {
