@@ -989,12 +989,12 @@ namespace BriteMex.Plugin.Rem.Logic
 			// all-undefined result leaves the previous metadata in place.
 			if (!record.Measurement[storageCurveType].cB.IsEmpty)
 			{
-				record.FittingDetailsPublic.ManufCode = (TManufCode)96;
+				record.FittingDetailsPublic.ManufCode = TManufCode.mfc_GNJaltatec;
 				record.FittingDetailsPublic.DevTypeCode = 4;
 				record.FittingDetailsPublic.CouplerType = fittingDetails.CouplerType;
 
 				record.FittingDetailsPublic.RuleName = fittingDetails.TargetRule.Name;
-				record.FittingDetailsPublic.FittingRule = (TFittingRule)105;
+				record.FittingDetailsPublic.FittingRule = TFittingRule.fr_Custom;
 
 				// ITC is stored as ITE; any type not listed throws, which aborts the store for
 				// this record.
