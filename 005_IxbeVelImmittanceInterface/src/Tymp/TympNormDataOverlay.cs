@@ -77,8 +77,7 @@ namespace IxbeVel.Immittance.Interface.Tymp
         new Point(0,1.7),
         new Point(200, 0.6)
       };
-      var d = new TympNormDataOverlay(aTymp, aTympMedian, null);
-      return d;
+      return new TympNormDataOverlay(aTymp, aTympMedian, null);
     }
   }
 }
