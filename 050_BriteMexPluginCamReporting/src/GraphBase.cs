@@ -223,8 +223,7 @@ namespace BriteMex.Plugin.Cam.Reporting {
 			if (images.Count() <= imageIndex)
 				return string.Empty;
 
-			var imageComment = images.ElementAt(imageIndex).Comment;
-			return imageComment;
+			return images.ElementAt(imageIndex).Comment;
 		}
 
 		/// <summary>
