@@ -37,8 +37,7 @@ namespace BriteMex.Plugin.Rem.Data.StateStore
             }
 
             // Wraps the original action data together with the per-ear data.
-            var remAction = new Action(noahAction.ActionData, new PluginMeasurementData(lsDataSetpair));
-            return remAction;
+            return new Action(noahAction.ActionData, new PluginMeasurementData(lsDataSetpair));
         }
     }
 }
