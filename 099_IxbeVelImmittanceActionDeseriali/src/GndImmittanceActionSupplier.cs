@@ -68,8 +68,7 @@ namespace IxbeVel.Immittance.ActionDeserializer {
             // The query is deferred: nothing is read until the caller enumerates, and each
             // enumeration builds fresh groups with empty caches, so deserialization repeats per
             // pass.
-            var items = _actionSupplier.GetActionGroupsContaining(immittanceTypes, true).Select(x => new ImmittanceActionGroup(x, _immittanceActionDeserializer));
-            return items;
+            return _actionSupplier.GetActionGroupsContaining(immittanceTypes, true).Select(x => new ImmittanceActionGroup(x, _immittanceActionDeserializer));
         }
 
         /// <summary>
