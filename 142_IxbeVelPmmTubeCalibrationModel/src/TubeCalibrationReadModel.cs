@@ -25,8 +25,7 @@ namespace IxbeVel.Pmm.TubeCalibrationModel
             // list.
             if ( DataSet == null )
             {
-               IEnumerable<Measurement> empty = new List<Measurement>();
-               return empty;
+               return new List<Measurement>();
             }
 
             return DataSet.Measurements;
