@@ -24,8 +24,7 @@ namespace IxbeVel.Pmm.FreeStyleModel
             {
                 if (DataSet == null)
                 {
-                    IEnumerable<FreeStyleMeasurement> freeStyleMeasurements = new List<FreeStyleMeasurement>();
-                    return freeStyleMeasurements;
+                    return new List<FreeStyleMeasurement>();
                 }
                 return DataSet.Measurements;
             }
