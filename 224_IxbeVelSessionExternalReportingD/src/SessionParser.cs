@@ -69,8 +69,7 @@ namespace IxbeVel.Session.ExternalReportingDataProvider
             if( string.IsNullOrEmpty( dateString ) ) return null;
             // Local mode converts the parsed value to local time, so a value with an offset shifts
             // to the machine's time zone.
-            var birthDate = XmlConvert.ToDateTime( dateString, XmlDateTimeSerializationMode.Local );
-            return birthDate;
+            return XmlConvert.ToDateTime( dateString, XmlDateTimeSerializationMode.Local );
         }
 
 
