@@ -215,8 +215,7 @@ namespace BriteMex.Plugin.Immittance.ActiveXViews
         {
             // This checks the static field. Once an instance exists it stays true until
             // TheDispose() runs.
-            bool created = (m_pInstance != null) ? true : false;
-            return created;
+            return (m_pInstance != null) ? true : false;
         }
 
         #region Variable declarations
