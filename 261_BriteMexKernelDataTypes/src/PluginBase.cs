@@ -366,8 +366,7 @@ namespace BriteMex.Kernel.Data.Types
 	    private PluginMetaAttribute GetPluginMetaAttribute()
 	    {
 	        PluginMetaAttribute[] plugin = (PluginMetaAttribute[]) ClassType.GetCustomAttributes(typeof (PluginMetaAttribute), false);
-	        var result = plugin[0];
-	        return result;
+	        return plugin[0];
 	    }
 
         #region serializable
