@@ -34,8 +34,7 @@ namespace IxbeVel.Pmm.RecdModel
 				// enumerate without a null check.
 				if (this.DataSet == null)
 				{
-					var list = new List<RecdMeasurement>();
-					return list;
+					return new List<RecdMeasurement>();
 				}
 				return this.DataSet.Measurements;
 			}
