@@ -107,8 +107,7 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
                 var += Math.Pow(x[i] - mean, 2);
             }
 
-            var std = Math.Sqrt(var / (num - 1));
-            return std;
+            return Math.Sqrt(var / (num - 1));
         }
 
         public static double CalcMean(List<double> x)
@@ -118,8 +117,7 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
 
             foreach (var item in x) mean += item;
 
-            var result = mean / num;
-            return result;
+            return mean / num;
         }
 
         public static double GainTodBFromFS(double gain)

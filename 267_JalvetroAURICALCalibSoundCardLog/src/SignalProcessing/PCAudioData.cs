@@ -212,8 +212,7 @@ namespace Jalvetro.AURICALCalibSoundCard.Logic.SignalProcessing
                 pig.Run();
 
                 Common.MyThreadSleep(500);
-                SystemCheckError err = Helper_FindStartLevel(sfp, pig, dBgain, SPLgoal, waveFilePathDEBUG);
-                return err;
+                return Helper_FindStartLevel(sfp, pig, dBgain, SPLgoal, waveFilePathDEBUG);
             }
             catch (Exception e)
             {
