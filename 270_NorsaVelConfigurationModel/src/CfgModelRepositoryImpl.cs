@@ -50,8 +50,7 @@ namespace NorsaVel.ConfigurationModel
             {
                 CreateModel(id);
             }
-            var readModel = _models[id].DefaultReadModel;
-            return readModel;
+            return _models[id].DefaultReadModel;
         }
 
         /// <summary>

@@ -64,8 +64,7 @@ namespace NorsaVel.ConfigurationModel
 
         public TIReadModel GetReadModel(TModelId id)
         {
-            var readModel = GetOrCreateReadModel(id);
-            return readModel;
+            return GetOrCreateReadModel(id);
         }
 
         /// <summary>
