@@ -259,15 +259,13 @@ namespace NorsaVel.GraphLibrary.GraphALaCarte {
 
     public List<T> GetShapes<T>() where T : IGraphLayer {
 
-      var result = Shapes.OfType<T>().ToList();
-      return result;
+      return Shapes.OfType<T>().ToList();
     }
 
 
     public T GetFirstShape<T>() where T : IGraphLayer {
 
-      var result = Shapes.OfType<T>().FirstOrDefault();
-      return result;
+      return Shapes.OfType<T>().FirstOrDefault();
     }
 
 
