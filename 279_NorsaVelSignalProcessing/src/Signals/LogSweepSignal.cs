@@ -51,8 +51,7 @@ namespace NorsaVel.SignalProcessing.Signals
                 // second harmonic appears this many samples ahead of the main impulse. For
                 // example, 48000 samples spanning 20 Hz to 20480 Hz, which is 10 octaves, gives
                 // 4800.
-                int sweeponsample = Functions.RoundToInt(_length_samples * Math.Log(2.0) / Math.Log(_f2 / _f1), MidpointRounding.AwayFromZero);
-                return sweeponsample;
+                return Functions.RoundToInt(_length_samples * Math.Log(2.0) / Math.Log(_f2 / _f1), MidpointRounding.AwayFromZero);
             }
         }
 
