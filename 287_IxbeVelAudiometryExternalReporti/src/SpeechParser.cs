@@ -18,8 +18,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
             var speechTests = ParseSpeechAudiograms(measurementData.Speech);
             var audiometricDevice = ParseAudiometricDevice(measurementData.Speech?.DeviceInfo);
 
-            var speech = new Speech(speechTests, audiometricDevice);
-            return speech;
+            return new Speech(speechTests, audiometricDevice);
         }
 
         private static List<SpeechTest> ParseSpeechAudiograms(ISpeechMeasurementAll speechTests) {
@@ -206,8 +205,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
         private static SpeechSentence ParseInternalSentenceList(InternalSpeechSentenceList internalSpeechSentenceList) {
             // The sentence data is copied into a list before conversion. A null sentence list or
             // data list would throw here.
-            var speechSentence = new SpeechSentence(internalSpeechSentenceList.MaterialName, internalSpeechSentenceList.WordListName, ParseSentenceList(internalSpeechSentenceList.SentenceDataList.ToList()));
-            return speechSentence;
+            return new SpeechSentence(internalSpeechSentenceList.MaterialName, internalSpeechSentenceList.WordListName, ParseSentenceList(internalSpeechSentenceList.SentenceDataList.ToList()));
         }
 
         private static IEnumerable<SpeechSentenceData> ParseSentenceList(List<BriteMex.Data.Audiogram.Aud200_9.SpeechSentenceData> list) {
