@@ -170,8 +170,7 @@ namespace IxbeVel.Audiometry.ZenriNo
         {
             // A stored value of -32767 marks an absent level and becomes NaN. Every other short is
             // passed through as dB HL unchanged.
-            var intensity = new Intensity(value != -32767 ? value : double.NaN, Intensity.IntensityUnit.HearingLevel_dBHL);
-            return intensity;
+            return new Intensity(value != -32767 ? value : double.NaN, Intensity.IntensityUnit.HearingLevel_dBHL);
         }
 
         #endregion
