@@ -573,8 +573,7 @@ namespace IxbeVel.Audiometry.LoudnessScalingPresentation.ViewModel
             }            
             x2 /= N;
             xy /= N;
-            double slope = xy/x2;            
-            return slope;
+            return xy/x2;
         }
 
         /// <summary>
