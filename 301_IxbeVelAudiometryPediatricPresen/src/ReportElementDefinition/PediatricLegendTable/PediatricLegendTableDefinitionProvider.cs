@@ -73,8 +73,7 @@ namespace IxbeVel.Audiometry.PediatricPresentation.ReportElementDefinition.Pedia
 		/// </summary>
 		private ReportElementSettingsVO GetDefaultSettings()
 		{
-			var settingsVO = new ReportElementSettingsVO( ElementType, ElementVersion );
-			return settingsVO;
+			return new ReportElementSettingsVO( ElementType, ElementVersion );
 		}
 
 		//*** Private members
