@@ -43,14 +43,12 @@ namespace IxbeVel.Audiometry.TinnitusPresentation.ViewModel
 
             model = new XamlSymbolViewModel(tinnitusSymbolType, thickness, color);
 
-            ISymbol tinnitusSymbol = new TinnitusSymbol(frequency, level, model);
-            return tinnitusSymbol;
+            return new TinnitusSymbol(frequency, level, model);
         }
 
         public ISymbol GetDateSymbol(double frequency, double level, string text)
         {
-            ISymbol tinnitusSymbol = new DateSymbol(frequency, level, text);
-            return tinnitusSymbol;
+            return new DateSymbol(frequency, level, text);
         }
 
         /// <summary>
