@@ -64,8 +64,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Latency
             }
 
             var stimTimeCasted = newValueObject.SafeCast(defaultValue, _log);
-            var stimTime = stimTimeCasted.EnsureRange(min, max);
-            return stimTime;
+            return stimTimeCasted.EnsureRange(min, max);
         }
 
         private object ValidatePostTime(object newValueObject)
@@ -80,8 +79,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Latency
             }
 
             var postTimeCasted = newValueObject.SafeCast(defaultValue, _log);
-            var postTime = postTimeCasted.EnsureRange(min, max);
-            return postTime;
+            return postTimeCasted.EnsureRange(min, max);
         }
 
         private object ValidatePauseTime(object newValueObject)
@@ -96,8 +94,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Latency
             }
 
             var pauseTimeCasted = newValueObject.SafeCast(defaultValue, _log);
-            var pauseTime = pauseTimeCasted.EnsureRange(min, max);
-            return pauseTime;
+            return pauseTimeCasted.EnsureRange(min, max);
         }
 
         /// <summary>
@@ -118,8 +115,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Latency
             {
                 var indexes = newOrder.Keys.Cast<int>().ToArray();
                 var orderNewAsSignalType = newOrder.Values.Cast<ReflexSignalType>().ToArray();
-                var orderNewAsSignalTypeSorted = orderNewAsSignalType.SortWithIndexes(indexes);
-                return orderNewAsSignalTypeSorted;
+                return orderNewAsSignalType.SortWithIndexes(indexes);
             }
 
             if (newOrder.Count == 1)

@@ -349,8 +349,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Threshold
                 case ReflexThresholdMeasurementSettingId.IncludeContraHearingLossInSequencer:
                     return ValidateBool(item.Key, item.Value);
                 case ReflexThresholdMeasurementSettingId.ThresholdVerification:
-                    var retVal = ValidateThresholdVerification(item.Value);
-                    return retVal;
+                    return ValidateThresholdVerification(item.Value);
                 case ReflexThresholdMeasurementSettingId.ReflexThresholdAutoStimulus:
                     return ValidateReflexThresholdAutoStimulus(item.Value);
                 case ReflexThresholdMeasurementSettingId.ThresholdSearch:
