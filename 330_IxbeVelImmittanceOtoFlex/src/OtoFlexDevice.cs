@@ -52,8 +52,7 @@ namespace IxbeVel.Immittance.OtoFlex
         public bool Connect()
         {
             _logger.WriteInfo("OtoFlexDevice.Connect");
-            bool isOpen = EnsureDeviceOpen();
-            return isOpen;
+            return EnsureDeviceOpen();
         }
 
         public void Disconnect()
