@@ -476,8 +476,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
         private DoubleCollection GetYAxis(int probeToneFrequency, double viewOptionValue)
         {
             var spanFactor = probeToneFrequency == 226 ? viewOptionValue / 3 : viewOptionValue / 1.5;
-            var dc = new DoubleCollection(new List<double>{ -spanFactor, 0.0, spanFactor , spanFactor*2, spanFactor * 3 });
-            return dc;
+            return new DoubleCollection(new List<double>{ -spanFactor, 0.0, spanFactor , spanFactor*2, spanFactor * 3 });
         }
 
         public string DebugString { get; private set; }

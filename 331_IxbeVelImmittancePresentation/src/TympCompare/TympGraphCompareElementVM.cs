@@ -257,8 +257,7 @@ namespace IxbeVel.Immittance.Presentation.TympCompare
 
         public object Clone()
         {
-            RTympGraphCompareElementVM element = new RTympGraphCompareElementVM(this);
-            return element;
+            return new RTympGraphCompareElementVM(this);
         }
     }
 
@@ -274,8 +273,7 @@ namespace IxbeVel.Immittance.Presentation.TympCompare
 
         public object Clone()
         {
-            LTympGraphCompareElementVM element = new LTympGraphCompareElementVM(this);
-            return element;
+            return new LTympGraphCompareElementVM(this);
         }
     }
 }

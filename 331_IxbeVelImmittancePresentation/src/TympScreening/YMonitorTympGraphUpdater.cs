@@ -77,8 +77,7 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
                 var dummy = new TympNormDataOverlay(null, null, null);
                 // Four entries are returned even though ShowNormArea is false, so callers indexing
                 // up to three still get an element.
-                var res = new[] { dummy, dummy, dummy, dummy};
-                return res;
+                return new[] { dummy, dummy, dummy, dummy};
             }
         }
 
