@@ -228,8 +228,7 @@ namespace IxbeVel.Immittance.Reporting.TympCompare
         {
             var util = new TympGuiCalculator();
             var info = GetInfo(test);
-            var shape = util.GetShape(info, test.Ear);
-            return shape;
+            return util.GetShape(info, test.Ear);
         }
 
         private static TympTestInfo GetInfo(ITympTest test)
