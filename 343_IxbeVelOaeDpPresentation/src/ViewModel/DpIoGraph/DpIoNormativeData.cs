@@ -279,8 +279,7 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpIoGraph
         /// </summary>
         static IEnumerable<double> GetAllFrequencies(IEnumerable<DpIoNormArea> normAreas)
         {
-            IEnumerable<double> frequencies = normAreas.Take(1).SelectMany(area => area.Points).Select(point => point.InputLevel).Distinct();
-            return frequencies;
+            return normAreas.Take(1).SelectMany(area => area.Points).Select(point => point.InputLevel).Distinct();
         }
 
     }

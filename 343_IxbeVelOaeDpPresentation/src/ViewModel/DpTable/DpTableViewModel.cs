@@ -380,8 +380,7 @@ namespace IxbeVel.Oae.DpPresentation.ViewModel.DpTable
                 return Colors.Transparent;
             }
             var convertFromString = System.Windows.Media.ColorConverter.ConvertFromString(hexString);
-            var color = (System.Windows.Media.Color)convertFromString;
-            return color;
+            return (System.Windows.Media.Color)convertFromString;
         }
 
         private DpCurve SettingKeyToCurve(string boolSettingEditorItem)
