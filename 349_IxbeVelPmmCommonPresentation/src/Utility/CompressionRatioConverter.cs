@@ -55,8 +55,7 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
         {
             List<DynamicCurvePoint> oneOctaveProbeMic = ConvertToOctaveResolution(probeMicCurve);
             IEnumerable<DynamicCurvePoint> oneOctaveRefMic = ConvertToOctaveResolution(refMicCurve);
-            var result = Calculate(oneOctaveProbeMic, oneOctaveRefMic);
-            return result;
+            return Calculate(oneOctaveProbeMic, oneOctaveRefMic);
         }
 
         public static Dictionary<int, Tuple<double, int>> GetOneThirdOctave(IEnumerable<DynamicCurvePoint> probeMicCurve, IEnumerable<DynamicCurvePoint> refMicCurve)
@@ -64,8 +63,7 @@ namespace IxbeVel.Pmm.CommonPresentation.Utility
             var oneOctaveProbeMic = ConvertToThirdOctaveResolution(probeMicCurve);
             var oneOctaveRefMic = ConvertToThirdOctaveResolution(refMicCurve);
 
-            var result = Calculate(oneOctaveProbeMic, oneOctaveRefMic);
-            return result;
+            return Calculate(oneOctaveProbeMic, oneOctaveRefMic);
         }
 
         /// <summary>
