@@ -12,8 +12,7 @@ namespace IxbeVel.Pmm.DorreFen {
 		private List<SpeechMappingMeasurement> _speechMeasurementList;
 
 	    public SpeechMappingTest ParseSpeechMappingTest() {
-	        SpeechMappingTest speechMappingTest = new SpeechMappingTest(ReferencedAudiogramDataId, _speechMeasurementList);
-	        return speechMappingTest;
+	        return new SpeechMappingTest(ReferencedAudiogramDataId, _speechMeasurementList);
 	    }
 
 		public SpeechMappingParser(SpeechMappinOcclusion speechMappingXml, DateTime? referencedAudiogramDataId) {
