@@ -69,8 +69,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.TemplateIdentif
             var tags = new List<string>();
             tags.Add(Lang.TemplateIdentificationElementTag_Basic());
             // One definition, tagged "Basic", carrying fresh default settings.
-            var templateReportElements = new List<ReportElementDefinition> {new ReportElementDefinition(Lang.ShapeName(), ElementType, GetDefaultReportElementSettings(), tags)};
-            return templateReportElements;
+            return new List<ReportElementDefinition> {new ReportElementDefinition(Lang.ShapeName(), ElementType, GetDefaultReportElementSettings(), tags)};
         }
 
         private ReportElementSettingsVO GetDefaultReportElementSettings()
