@@ -712,8 +712,7 @@ namespace BriteMex.Data.Audiogram.Aud200_12XML
             Aud200_12.TQuickSinTestTypeEnum type = quickSin.UsingSeparatedLists
                                              ? Aud200_12.TQuickSinTestTypeEnum.qstSpeechTest
                                              : Aud200_12.TQuickSinTestTypeEnum.qstNormal;
-            var result = new Aud200_12.TQuickSinTestType(){TestType = type};
-            return result;
+            return new Aud200_12.TQuickSinTestType(){TestType = type};
         }
 
         /// <summary>
