@@ -10,8 +10,7 @@ namespace BriteMex.Diagnostics
         /// </summary>
         public static string SkipLastChar(string s)
         {
-            string truncated = s.Substring(0, s.Length - 1);
-            return truncated;
+            return s.Substring(0, s.Length - 1);
         }
 
 
@@ -23,8 +22,7 @@ namespace BriteMex.Diagnostics
             int delimiter = s.IndexOf(skipEverythingAfterThis);
             if(delimiter >= 0)
             {
-                string truncated = s.Substring(0, delimiter + 1);
-                return truncated;
+                return s.Substring(0, delimiter + 1);
             }
 
             // Delimiter not found. Return original string.
@@ -43,8 +41,7 @@ namespace BriteMex.Diagnostics
             int startIndex = delimiter + delimiterLength;
             if (delimiter >= 0)
             {
-                string truncated = s.Substring(startIndex, s.Length - startIndex);
-                return truncated;
+                return s.Substring(startIndex, s.Length - startIndex);
             }
 
             // Delimiter not found. Return original string.

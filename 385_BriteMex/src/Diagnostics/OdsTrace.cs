@@ -26,8 +26,7 @@ namespace BriteMex.Diagnostics
       {
          var proccess = Process.GetCurrentProcess();
 
-         string logFile = LogManager.ResolveLogName(proccess.ProcessName);
-         return logFile;
+         return LogManager.ResolveLogName(proccess.ProcessName);
       }
 
       private static readonly string jalvetroLogPath = Path.Combine("Jaltatec", "log");
