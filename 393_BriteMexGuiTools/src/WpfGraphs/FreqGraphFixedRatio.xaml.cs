@@ -555,8 +555,7 @@ namespace BriteMex.GuiTools.WpfGraphs
 
             // Used as the preferred size when the constraint is unbounded.
             Size desired = DefaultDesiredSize;
-            Size result = wpfGraph.GetDesiredSizeForFixedAspectRatio(AspectRatio, constraint, desired);
-            return result;
+            return wpfGraph.GetDesiredSizeForFixedAspectRatio(AspectRatio, constraint, desired);
         }
 
         private static readonly Size DefaultDesiredSize = new Size(560, 560);

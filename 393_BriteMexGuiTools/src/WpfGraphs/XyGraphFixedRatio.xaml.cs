@@ -302,8 +302,7 @@ namespace BriteMex.GuiTools.WpfGraphs
         /// </summary>
         protected override Size MeasureOverride(Size constraint)
         {
-            Size result = wpfGraph.GetDesiredSizeForFixedAspectRatio(AspectRatio, constraint, DefaultDesiredSize);
-            return result;
+            return wpfGraph.GetDesiredSizeForFixedAspectRatio(AspectRatio, constraint, DefaultDesiredSize);
         }
 
         private static readonly Size DefaultDesiredSize = new Size(300, 300);
