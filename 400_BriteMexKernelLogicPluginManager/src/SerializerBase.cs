@@ -701,8 +701,7 @@ namespace BriteMex.Kernel.Logic.PluginManager
         public static object ImportFile(string fileName, BriteMex.Kernel.Data.Types.PluginCollection plugins)
         {
             var serializer = CreateSerializer(null);
-            var newConfig = serializer.Deserialize(fileName);
-            return newConfig;
+            return serializer.Deserialize(fileName);
 
         }
 
