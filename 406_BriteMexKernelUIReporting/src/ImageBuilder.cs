@@ -254,8 +254,7 @@ namespace BriteMex.Kernel.UI.Reporting
 					((IGraphWpf)graph).SetAttributes(ar);
 				}
 			}
-			var image = CreateImage(graph, templateTag, nm);
-			return image;
+			return CreateImage(graph, templateTag, nm);
 		}
 
 		private static Image CreateImage(IGraphBase graph, XPathNavigator templateTag, XmlNamespaceManager nm)
