@@ -170,8 +170,7 @@ namespace BriteMex.LoudnessScaling.DataUtil
 
             // Bezier only strictly between x_15 and x_35; outside that range it is the clamped
             // piecewise line, so the curve joins the lines at 15% and 35%.
-            var ans = x <= v.x_15 || x >= v.x_35 ? FLinear(x, v) : Bez(x, v);
-            return ans;
+            return x <= v.x_15 || x >= v.x_35 ? FLinear(x, v) : Bez(x, v);
         }
 
         private static double Bez(double x, Parameters v)

@@ -168,8 +168,7 @@ namespace BriteMex.LoudnessScaling.DataUtil
         public static double GetXFromY(Tuple<double,double> line, double y)
         {
             // Infinite or NaN when the slope is zero.
-            var x = (y - line.Item2) / line.Item1;
-            return x;
+            return (y - line.Item2) / line.Item1;
         }
 
         /// <summary>
@@ -193,8 +192,7 @@ namespace BriteMex.LoudnessScaling.DataUtil
         /// <returns>the y value on the input line</returns>
         public static double GetValue(Tuple<double, double> line, double x)
         {
-            var y = line.Item1 * x + line.Item2;
-            return y;
+            return line.Item1 * x + line.Item2;
         }
 
     }

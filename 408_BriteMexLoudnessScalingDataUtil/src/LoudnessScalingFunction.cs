@@ -423,8 +423,7 @@ namespace BriteMex.LoudnessScaling.DataUtil
 
             try
             {
-                var data = GenericXmlSerializer.XmlFileToObject<LoudnessScalingNormData>(path, null);
-                return data;
+                return GenericXmlSerializer.XmlFileToObject<LoudnessScalingNormData>(path, null);
             }
             catch (Exception ex)
             {

@@ -97,8 +97,7 @@ namespace BriteMex.LoudnessScaling.DataUtil
             // Each enum value is weighted by a power of 5. Values of 5 or more overlap, which only
             // adds collisions. Conditions that are equal always get the same hash. For example,
             // Aided 1, type 2, output 3 and method 4 give 125 + 50 + 15 + 4 = 194.
-            int result = 5 * 5 * 5 * hashAided + 5 * 5 * hashSignalType + 5 * hashSignalOutput + hashMethod;
-            return result;
+            return 5 * 5 * 5 * hashAided + 5 * 5 * hashSignalType + 5 * hashSignalOutput + hashMethod;
         }
 
         #endregion
