@@ -199,8 +199,7 @@ namespace BriteMex.Plugin.Aud.Data
 
             tenFile += ".wav";
 
-            var tenPath = System.IO.Path.Combine(InstalledInfo.BaseDirectory, "AudSoundLib", tenFile);
-            return tenPath;
+            return System.IO.Path.Combine(InstalledInfo.BaseDirectory, "AudSoundLib", tenFile);
         }
         
 
