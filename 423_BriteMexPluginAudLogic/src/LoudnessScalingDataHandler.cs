@@ -362,8 +362,7 @@ namespace BriteMex.Plugin.Aud.Logic
             DataType[] dataTypesDistinct = dataTypes.ToArray();
             // If the kernel refuses to end editing, NewActions stops before anything is cleared or
             // reloaded.
-            Boolean ok = kernelAccess.EndEditing(dataTypesDistinct, false, "");
-            return ok;
+            return kernelAccess.EndEditing(dataTypesDistinct, false, "");
         }
 
         private static void UpdateMeasurement(ICloneable measurementDataDestination, ICloneable measurementDataSource)
