@@ -164,8 +164,7 @@ namespace BriteMex.Plugin.Aud.RequiredMeasurements
 
             // Distinct on int keeps the first occurrence of each value, so the order of the
             // AddRange calls sets the display order.
-            var distinct = sumTotalList.Distinct().ToList();
-            return distinct;
+            return sumTotalList.Distinct().ToList();
         }
     }
 }
