@@ -101,8 +101,7 @@ namespace BriteMex.Plugin.Aud
         
         public static explicit operator MLDAudiogram(TMLDAudiogram mldAudiogram)
         {
-            MLDAudiogram m = new MLDAudiogram(mldAudiogram);
-            return m;
+            return new MLDAudiogram(mldAudiogram);
         }
         /// <summary>
         /// Copies point i into slot i of the target curve, so the sorted order of the source

@@ -1747,8 +1747,7 @@ namespace BriteMex.Plugin.Aud
         private static int MinValueOfEnum(Type type)
         {
             // make sure the members of the enum have values that are sorted in ascending order.
-            int first = (int) Enum.GetValues(type).GetValue(0);
-            return first;
+            return (int) Enum.GetValues(type).GetValue(0);
         }
 
         private static int RangeOfEnum(Type type)

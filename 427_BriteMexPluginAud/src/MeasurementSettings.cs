@@ -954,8 +954,7 @@ namespace BriteMex.Plugin.Aud
                 }
 
                 // The tighter (lower) of the transducer/test cap and the general MaxFreq.
-                var effectiveMaxFreq = Math.Min(maxFreqRestrictedTestOnly, _maxFreq.Value);
-                return effectiveMaxFreq;
+                return Math.Min(maxFreqRestrictedTestOnly, _maxFreq.Value);
             }
         }
 
