@@ -74,8 +74,7 @@ namespace BriteMex.Plugin.Aud.UI
 
             string frequencyString = GetFrequencyString(info.Frequency);
 
-            string legend = earText + " " + measTypeText + " " + conditionText + toneMeasurementTypeText + ", " + frequencyString;
-            return legend;
+            return earText + " " + measTypeText + " " + conditionText + toneMeasurementTypeText + ", " + frequencyString;
         }
 
         /// <summary>

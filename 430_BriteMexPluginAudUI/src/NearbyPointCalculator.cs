@@ -201,8 +201,7 @@ namespace BriteMex.Plugin.Aud.UI
                 topLeftScreenCoord.Offset((int)symbolSize / 2, (int)(symbolSize / 2));
 
             var graphPointFFromScreenCoord = iGraphUpperLeft.ToGraph(topLeftScreenCoord);
-            var result = new PointF(graphPointFFromScreenCoord.X, graphPointFFromScreenCoord.Y);
-            return result;
+            return new PointF(graphPointFFromScreenCoord.X, graphPointFFromScreenCoord.Y);
         }
     }
 }

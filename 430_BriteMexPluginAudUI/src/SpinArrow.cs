@@ -233,8 +233,7 @@ namespace BriteMex.Plugin.Aud.UI
             int color2 = (int) (bcolor2*(opacity/255f) + bcolor5*(1f - (opacity/255f)));
             int color3 = (int) (bcolor3*(opacity/255f) + bcolor6*(1f - (opacity/255f)));
 
-            Color returnColor = ColorFromRGB(color1, color2, color3);
-            return returnColor;
+            return ColorFromRGB(color1, color2, color3);
         }
 
         /// <summary>
