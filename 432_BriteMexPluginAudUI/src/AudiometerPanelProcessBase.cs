@@ -840,8 +840,7 @@ namespace BriteMex.Plugin.Aud.UI
     {
       // Intensities are kept in tenths of a dB; integer division truncates toward zero, so 655
       // shows "65" and -55 shows "-5". The value -32767 means no sound and gives an empty string.
-      var message = intensity != -32767 ? (intensity / 10).ToString(CultureInfo.CurrentCulture) : string.Empty;
-      return message;
+      return intensity != -32767 ? (intensity / 10).ToString(CultureInfo.CurrentCulture) : string.Empty;
     }
   }
 }
