@@ -50,8 +50,7 @@ internal class EarStateToStringConverter : IMultiValueConverter {
 
         // Throws if the chosen path property was left null. A relative path is resolved against
         // the binding's own context.
-        var result = new BitmapImage(new Uri(relativePath, UriKind.RelativeOrAbsolute));
-        return result;
+        return new BitmapImage(new Uri(relativePath, UriKind.RelativeOrAbsolute));
     }
 
 

@@ -617,8 +617,7 @@ namespace BriteMex.Plugin.Aud.UI.Speech
             }
             
             var headerEntries = TheViewModel.GetSortHeader();
-            var orderedPreDefinedRows = RowEntriesSorter.SortResults(rowEntries.Rows, headerEntries);
-            return orderedPreDefinedRows;
+            return RowEntriesSorter.SortResults(rowEntries.Rows, headerEntries);
 
         }
 
@@ -772,8 +771,7 @@ namespace BriteMex.Plugin.Aud.UI.Speech
                 return null;
             }
 
-            var speechRow = gridCell.DataContext as SpeechRowEntry;
-            return speechRow;
+            return gridCell.DataContext as SpeechRowEntry;
         }
     }
 }
