@@ -137,8 +137,7 @@ namespace BriteMex.Plugin.Aud.UILibrary.VuMeter
             // Levels are capped at +3. Below -20 there is no floor, so the result goes negative.
             level = level > Maximum ? Maximum : level;
             // Example: 0 dB gives (1 - 0.1) / (1.413 - 0.1), which is about 0.685 of the width.
-            var x = (float)((Math.Pow(10, level / 20) - MinPercentage) / (MaxPercentage - MinPercentage));
-            return x;
+            return (float)((Math.Pow(10, level / 20) - MinPercentage) / (MaxPercentage - MinPercentage));
         }
     }
 }
