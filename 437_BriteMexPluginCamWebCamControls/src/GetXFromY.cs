@@ -49,16 +49,14 @@ namespace BriteMex.Plugin.Cam.WebCamControls
             // them.
             VideoOtoscopyDataImage[] voDataImages = DataHandler.Instance.QueryImages(
                                                                                 image => image.Side == EarStates.Left).ToArray();
-            PictureControlSmall[] pictureControls = voDataImages.Select(voDataImage => PictureFactory.CreatePictureControlFrom(voDataImage)).ToArray();
-            return pictureControls;
+            return voDataImages.Select(voDataImage => PictureFactory.CreatePictureControlFrom(voDataImage)).ToArray();
         }
 
         public static PictureControlSmall[] CreateRightPictureControlsFromDataHandler()
         {
             VideoOtoscopyDataImage[] voDataImages = DataHandler.Instance.QueryImages(
                                                                                 image => image.Side == EarStates.Right).ToArray();
-            PictureControlSmall[] pictureControls = voDataImages.Select(voDataImage => PictureFactory.CreatePictureControlFrom(voDataImage)).ToArray();
-            return pictureControls;
+            return voDataImages.Select(voDataImage => PictureFactory.CreatePictureControlFrom(voDataImage)).ToArray();
         }
         
         public static PictureState GetPictureStateFrom(this PictureControlSmall pictureControl)

@@ -93,8 +93,7 @@ namespace BriteMex.Plugin.Cam.WebCamControls
             bitmapImage.StreamSource = new MemoryStream(bytes);
             bitmapImage.EndInit();
 
-            var picture = new Image {Source = bitmapImage};
-            return picture;
+            return new Image {Source = bitmapImage};
         }
     }
    
