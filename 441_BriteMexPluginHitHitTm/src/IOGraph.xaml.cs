@@ -62,8 +62,7 @@ namespace BriteMex.Plugin.Hit.HitTm
         var maxOut = Converter.MaxOfRange(levelRange);
         // Input axis runs from 50 to 90 dB. The output axis follows the chosen level range, with
         // grid steps of 10 and 5.
-        XyGraphFixedRatio g = new XyGraphFixedRatio(StringResource.IoKneePoint, 50.0, 90.0, minOut, maxOut, 10.0, 5.0){XUnit = StringResource.dB, YUnit = StringResource.dBSpl};
-        return g;
+        return new XyGraphFixedRatio(StringResource.IoKneePoint, 50.0, 90.0, minOut, maxOut, 10.0, 5.0){XUnit = StringResource.dB, YUnit = StringResource.dBSpl};
       }
       
       // Update the frequency in graph caption string
