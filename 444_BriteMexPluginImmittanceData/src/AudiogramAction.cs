@@ -82,16 +82,14 @@ namespace BriteMex.Plugin.Immittance.Data
 			catch (Exception)
 			{
 				ActionData emptyActionData = new ActionData();
-				ImpedanceAction emptyAction = new ImpedanceAction(emptyActionData, new object());
-				return emptyAction;
+				return new ImpedanceAction(emptyActionData, new object());
 			}
 			unmanagedAction.ModuleID = moduleId;
 			unmanagedAction.DataType.Format = format;
 			unmanagedAction.DataType.FormatExt = formatExt;
 			ActionData managedActionData = new ActionData();
 			ConvertActionDataFromUnManaged2Managed(managedActionData, unmanagedAction);
-			ImpedanceAction impedanceAction = new ImpedanceAction(managedActionData, sessionData);
-			return impedanceAction;
+			return new ImpedanceAction(managedActionData, sessionData);
 		}
 
 		private static void ConvertActionDataFromUnManaged2Managed(ActionData managedActionData, LocalModuleServerAction unmanagedAction)

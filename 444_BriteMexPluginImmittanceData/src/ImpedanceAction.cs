@@ -82,8 +82,7 @@ namespace BriteMex.Plugin.Immittance.Data
 			catch (Exception)
 			{
 				ActionData emptyActionData = new ActionData();
-				ImpedanceAction emptyAction = new ImpedanceAction(emptyActionData, new object());
-				return emptyAction;
+				return new ImpedanceAction(emptyActionData, new object());
 			}
 			// The plug-in works on the XPort session (ToNoah and the print objects take it), as its logic
 			// converts a stored session (ImmittanceMeasurement.FromNoah).
@@ -97,8 +96,7 @@ namespace BriteMex.Plugin.Immittance.Data
 			unmanagedAction.DataType.FormatExt = formatExt;
 			ActionData managedActionData = new ActionData();
 			ConvertActionDataFromUnManaged2Managed(managedActionData, unmanagedAction);
-			ImpedanceAction impedanceAction = new ImpedanceAction(managedActionData, sessionData);
-			return impedanceAction;
+			return new ImpedanceAction(managedActionData, sessionData);
 		}
 
 		private static void ConvertActionDataFromUnManaged2Managed(ActionData managedActionData, LocalModuleServerAction unmanagedAction)
