@@ -81,8 +81,7 @@ namespace BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice.Calibration
         public ProbeCalibrationData CloneTyped()
         {
             var s = GenericXmlSerializer.ObjectToXmlString(this);
-            var o = GenericXmlSerializer.XmlStringToObject<ProbeCalibrationData>(s);
-            return o;
+            return GenericXmlSerializer.XmlStringToObject<ProbeCalibrationData>(s);
         }
 
         [XmlAttribute]
