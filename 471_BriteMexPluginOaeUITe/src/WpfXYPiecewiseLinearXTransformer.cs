@@ -152,8 +152,7 @@ namespace BriteMex.Plugin.Oae.UI.Te
         private static double InterPolateInverse(Point startPoint, Point endPoint, double pieceValue)
         {
             double iSlope = (endPoint.X - startPoint.X) / (endPoint.Y - startPoint.Y);
-            double linearValue = (pieceValue - startPoint.Y) * iSlope + startPoint.X;
-            return linearValue;
+            return (pieceValue - startPoint.Y) * iSlope + startPoint.X;
         }
         #endregion piecewise linear conversion
     }
