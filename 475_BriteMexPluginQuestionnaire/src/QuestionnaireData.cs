@@ -78,8 +78,7 @@ namespace BriteMex.Plugin.Questionnaire
                 return null; 
                 
             }
-            var cteData = GenericXmlSerializer.XmlStringToObject<CTEDataModel>(QuestionnaireInfo.Payload, null);
-            return cteData; 
+            return GenericXmlSerializer.XmlStringToObject<CTEDataModel>(QuestionnaireInfo.Payload, null);
         }
         #endregion IQuestionnaireData viewmodel
 
