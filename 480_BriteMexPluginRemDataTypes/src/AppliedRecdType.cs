@@ -99,8 +99,7 @@ namespace BriteMex.Plugin.Rem.DataTypes
                 // Predicted prefix before its own name.
                 if (name != EnumStrings.PredictedCustom)
                 {
-                    string str = string.Format("{0} {1}", EnumStrings.Predicted, Name);
-                    return str;
+                    return string.Format("{0} {1}", EnumStrings.Predicted, Name);
                 }
             }
             return GetDisplayName(appliedRecd);
