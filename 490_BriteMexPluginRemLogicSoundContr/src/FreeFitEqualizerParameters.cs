@@ -70,8 +70,7 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
             int[] filter = AddCurves(Lx, V, Lo, speakerCalibration + inputAttenuation + balance);
             
             // The level and frequency arrays both grow by 3, so they stay the same length of 83.
-            var ret = AddLevelEndpoints(filter);
-            return ret;
+            return AddLevelEndpoints(filter);
         }
 
         private static int[] AddLevelEndpoints(int[] src)

@@ -94,8 +94,7 @@ namespace BriteMex.Plugin.Rem.Logic.SoundControl
             // points as the room curve.
             int[] filter = AddCurves(Lx, V, offset, speakerCalibration + inputAttenuation + balance);
 
-            var ret = AddLevelEndpoints(filter);
-            return ret;
+            return AddLevelEndpoints(filter);
         }
     }
 }
