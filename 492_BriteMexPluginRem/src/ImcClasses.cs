@@ -420,8 +420,7 @@ namespace BriteMex.Plugin.Rem
         {
             // Throws when Encoding is not one of the three supported codes, because GetEncoder
             // returns null.
-            string result = GetEncoder(this.Encoding).GetString(this.Buffer, 0, this.ByteCount);
-            return result;
+            return GetEncoder(this.Encoding).GetString(this.Buffer, 0, this.ByteCount);
 
         }
 
