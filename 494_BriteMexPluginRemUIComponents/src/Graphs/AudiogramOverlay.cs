@@ -380,8 +380,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             // Image.FromFile throws if the file is missing or not a readable image. The symbol
             // image is loaded again on every show.
             Image thresholdImage = Image.FromFile(fileName);
-            LinePointSymbol symbol = new LinePointSymbol(thresholdImage);
-            return symbol;
+            return new LinePointSymbol(thresholdImage);
         }
 
         /// <summary>

@@ -483,8 +483,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
 				colorMap[2].OldColor = System.Drawing.Color.Yellow;
 				colorMap[2].NewColor = System.Drawing.Color.White;			// The symbols have a yellowish background that should match the GUI background.
 
-				Image newimage = MetaFileHelper.CreateColoredMetafile(mf, colorMap);
-				return newimage;
+				return MetaFileHelper.CreateColoredMetafile(mf, colorMap);
 			}
 
 			protected override void UpdateCustomItemStatus(Item item, ref Shape recShape)
