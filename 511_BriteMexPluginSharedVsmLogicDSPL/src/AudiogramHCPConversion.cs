@@ -117,8 +117,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Logic.DSPLibrary
             // divisor zero.
             double scale = (double)(uclHere - htlHere) / (double)(uclRef - htlRef);
             // Halves round away from zero, so 70.5 gives 71 and -70.5 gives -71.
-            int newLevel = (int)Math.Round((point.Level - htlRef) * scale + htlHere, MidpointRounding.AwayFromZero);
-            return newLevel;
+            return (int)Math.Round((point.Level - htlRef) * scale + htlHere, MidpointRounding.AwayFromZero);
         }
 
         #endregion Converting Banana points
