@@ -801,8 +801,7 @@ namespace BriteMex.Plugin.Shared.Vsm.UI
         {
             // This is 1 on a 1024-pixel-wide working area. Wider screens give smaller values: at
             // 2048 pixels it is 0.5^1.6, about 0.33.
-            float relativeScreenSize = (float)Math.Pow(1024f / Screen.FromControl(this).WorkingArea.Width, 1.6);
-            return relativeScreenSize;
+            return (float)Math.Pow(1024f / Screen.FromControl(this).WorkingArea.Width, 1.6);
         }
 
         void ResizeAxisPictures(IList<PolyLineShape> polyLineShapes, int width)
