@@ -89,8 +89,7 @@ namespace BriteMex.Plugin.Vsm.Logic.ServiceInterface
 
       // The format string takes the product name as {0}, the data type text as {1} and the custom
       // string as {2}; the ear argument is not used.
-      string description = string.Format(BriteMex.OdsResourceManager.Instance.GetString("strNOAHDescriptionFormatString"), productname, datatypedescription, customstring);
-      return description;
+      return string.Format(BriteMex.OdsResourceManager.Instance.GetString("strNOAHDescriptionFormatString"), productname, datatypedescription, customstring);
     }
     #endregion
 
