@@ -1630,8 +1630,7 @@ namespace BriteMex.SoundCardIO
         power += p;
         power2 += p * n;
       }
-      double index2 = power2 / power;
-      return index2;
+      return power2 / power;
     }
 
     /// <summary>
