@@ -1570,8 +1570,7 @@ namespace Jaltatec.Bootstrapper.Mainview
             // This takes the first letter in the root path, in lower case, so "C:\" and "c:\"
             // compare equal. A root with no letter at all, such as a UNC share, gives '\0', and
             // Equality treats that as no match.
-            var driveLetter = d.Root.ToString().ToLowerInvariant().ToCharArray().FirstOrDefault(char.IsLetter);
-            return driveLetter;
+            return d.Root.ToString().ToLowerInvariant().ToCharArray().FirstOrDefault(char.IsLetter);
         }
 
     }
