@@ -313,8 +313,7 @@ namespace PostPinnedTestMigration
 
         private static List<string> GetUserTestFileNames(List<string> folders)
         {
-            List<string> userTestFileNames = new List<string>();
-            return userTestFileNames;
+            return new List<string>();
         }
     }
 }
