@@ -201,7 +201,7 @@ namespace BriteMex.Plugin.Hit.Reporting
             entry.UniqueId     = setting.GetUniqueId();
             entry.Description  = setting.ParameterObject().ToShortString();  
             entry.DescriptionLong = setting.ParameterObject().ToLongString(); 
-            var color = ((System.Windows.Media.SolidColorBrush)(object)setting.CurveBrush()).Color;
+            var color = ((System.Windows.Media.SolidColorBrush)setting.CurveBrush()).Color;
 
 
             // WPF Color.ToString gives "#AARRGGBB". Dropping the first three characters removes
