@@ -86,7 +86,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
 
                     // Every action carries the measurement as a generic object, cast here to the
                     // audio measurement type.
-                    _theData.Add(new AudDataContainer((IAudioMeasurement)(object)action.MeasurementData, action.ActionData.ActionId.DateTime));
+                    _theData.Add(new AudDataContainer((IAudioMeasurement)action.MeasurementData, action.ActionData.ActionId.DateTime));
                 }
             }
         }

@@ -99,7 +99,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
             {
                 // The first action is assumed to hold loudness scaling data; a different
                 // measurement type would make this cast throw.
-                var lsData = (LoudnessScalingData)(object) data.ElementAt(0).MeasurementData;
+                var lsData = (LoudnessScalingData)data.ElementAt(0).MeasurementData;
                 _logger.WriteVerbose($"No of contour curves = {lsData.ContourCurves.Keys.Count()}, No of LoudnessScalingFunctions = {lsData.LoudnessScalingFunctions.Count()}");
             }
 
@@ -119,7 +119,7 @@ namespace IxbeVel.Audiometry.ExternalReportingDataProvider
                     if (old != null)
                         _theData.Remove(old);
 
-                    var value = new LoudnessScalingDataContainer((LoudnessScalingData)(object) suppliedData.MeasurementData, suppliedData.ActionData.ActionId.DateTime);
+                    var value = new LoudnessScalingDataContainer((LoudnessScalingData)suppliedData.MeasurementData, suppliedData.ActionData.ActionId.DateTime);
          
                     _theData.Add(value);
                 }
