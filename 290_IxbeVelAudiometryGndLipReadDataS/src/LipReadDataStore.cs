@@ -133,9 +133,9 @@ namespace IxbeVel.Audiometry.GndLipReadDataStore
                 var sentenceDataList = new List<SentenceData>();
                 foreach (BriteMex.Data.Audiogram.Aud200_7.SentenceData frame in result.RawSentenceList)
                 {
-                    // This cast through object throws InvalidCastException if a frame is not a
+                    // This cast throws InvalidCastException if a frame is not a
                     // PotentialSentenceData.
-                    var potentialSentenceData = (PotentialSentenceData)(object)frame;
+                    var potentialSentenceData = (PotentialSentenceData)frame;
                     var sentenceData = new SentenceData(frame.Sentence, frame.Snr, ConvertToIntArray(frame.ScoreAbleWords.ToArray()),
                                                         ConvertToIntArray(frame.ScoredWords.ToArray()), potentialSentenceData.IsDefined);
                     sentenceDataList.Add(sentenceData);
