@@ -319,7 +319,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Latency
             ReflexSignalType st;
             if (validatedSettings != null && validatedSettings.ContainsKey(ReflexLatencyMeasurementSettingId.ManualSignalType))
             {
-                st = (ReflexSignalType)(object)validatedSettings[ReflexLatencyMeasurementSettingId.ManualSignalType];
+                st = (ReflexSignalType)validatedSettings[ReflexLatencyMeasurementSettingId.ManualSignalType];
             }
             else
             {
