@@ -39,9 +39,9 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
             // The overall band is written with frequency -32767, the same sentinel that
             // FromNoahBandStatistics treats as an undefined correlation.
             ToNoahBandStatistics(noahTeCurveSetExt.OverAllStatistics, teCurveSet.Statistics[TeSeBand.Overall], -32767);
-            // The double cast through object lets the common setup type be converted to the
-            // TE-specific type. It throws if the setup is a different concrete type.
-            ToNoahTeMeasurementSetup((TeMeasurementSetup)(object)teCurveSet.MeasurementSetup, noahTeCurveSet, noahTeCurveSetExt);
+            // The common setup type is cast down to the TE-specific type. It throws if the setup
+            // is a different concrete type.
+            ToNoahTeMeasurementSetup((TeMeasurementSetup)teCurveSet.MeasurementSetup, noahTeCurveSet, noahTeCurveSetExt);
             TeSeCommonConverters.ToNoahTeSeCommonCurveExtSet(teCurveSet, noahTeCurveSetExt);
 
             noahTeCurveSet.AccMeas = (short)teCurveSet.AcceptedSweeps;
@@ -296,7 +296,7 @@ namespace BriteMex.Plugin.Oae.UI.KernelAdapter
                     if (creator == Creator.Capella)
                     {
                         CapellaMeasurementType capellaType;
-                        if (((TeMeasurementSetup)(object)curve.MeasurementSetup).NonLinearStimulus)
+                        if (((TeMeasurementSetup)curve.MeasurementSetup).NonLinearStimulus)
                         {
                             // A non-linear record whose nonzero data spans more than 12500 in
                             // time-resolution units counts as the full non-linear type. A shorter
