@@ -93,9 +93,9 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
                     var tempData = this.logic.GetAllCurves(this.curveId.DataType, ear ,DateTime.MaxValue);
                     // The content is cast to the container of TCurve, so a content of another type
                     // throws here.
-                    if (tempData != null && tempData.Content != null && ((CurveContainer<TCurve>)(object)tempData.Content).AllData != null)
+                    if (tempData != null && tempData.Content != null && ((CurveContainer<TCurve>)tempData.Content).AllData != null)
                     {
-                        Dictionary<int, TCurve> allCurves = ((CurveContainer<TCurve>)(object)tempData.Content).AllData;
+                        Dictionary<int, TCurve> allCurves = ((CurveContainer<TCurve>)tempData.Content).AllData;
 
                         // Only curve indices 0 to 5 are copied; missing or null entries are
                         // skipped, and entries with other keys are never written.
@@ -114,7 +114,7 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
                     var tempData = this.logic.GetCurve(curveIdTemp);
                     if (tempData != null && tempData.Content != null)
                     {
-                        curves.Add(new Tuple<ICurve, CurveId>((ICurve)(object)tempData.Content, curveIdTemp));
+                        curves.Add(new Tuple<ICurve, CurveId>((ICurve)tempData.Content, curveIdTemp));
                     }
                 }
             }

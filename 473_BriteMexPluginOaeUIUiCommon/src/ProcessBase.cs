@@ -272,15 +272,15 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
                 currentCurves[ear].Clear();
                 return;
             }
-            // The cast through object is needed because Content has no static relation to the
-            // generic curve container; a Content of another type throws InvalidCastException here.
-            if (((CurveContainer<TCurve>)(object)dataContainer.Content).AllData == null)
+            // Content is typed as object; a Content of another type throws InvalidCastException
+            // here.
+            if (((CurveContainer<TCurve>)dataContainer.Content).AllData == null)
             {
                 currentCurves[ear].Clear();
                 return;
             }
             // The container's dictionary itself becomes the cache, not a copy.
-            currentCurves[ear] = ((CurveContainer<TCurve>)(object)dataContainer.Content).AllData;
+            currentCurves[ear] = ((CurveContainer<TCurve>)dataContainer.Content).AllData;
         }
 
         private void Synchronizer_UnhandledException(object sender, SynchronizerExceptionEventArgs e)
@@ -1306,17 +1306,16 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
                 switch (propertyInfo.ConfigurationId)
                 {
                     case ConfigurationId.DualGraphView:
-                        // The cast through object is needed because NewValue is typed as object; a
-                        // value of another type throws.
-                        SetDualGraphView((DualGraphView)(object)propertyInfo.NewValue);
+                        // NewValue is typed as object; a value of another type throws.
+                        SetDualGraphView((DualGraphView)propertyInfo.NewValue);
 
                         break;
                     case ConfigurationId.ViewMode:
-                        SetViewMode((ViewMode)(object)propertyInfo.NewValue);
+                        SetViewMode((ViewMode)propertyInfo.NewValue);
 
                         break;
                     case ConfigurationId.EarViewMode:
-                        SetSelectedEar((Ear)(object)propertyInfo.NewValue);
+                        SetSelectedEar((Ear)propertyInfo.NewValue);
 
                         break;
                 }
