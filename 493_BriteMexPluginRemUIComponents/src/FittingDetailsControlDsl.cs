@@ -54,10 +54,9 @@ namespace BriteMex.Plugin.Rem.UI.Components
             DataTypes.TargetRuleType targetRule, bool ignoreAvailability)
             : base(fittingDetailsPrivate, targetRule, fittingDetailsPublic, recdCouplerAdapter, recdEarpiece, remMeasurementSettings, targetRulesCapabilities, ignoreAvailability)
         {
-            // The double cast through object skips the compile-time type check.
             // fittingDetailsPrivate must really be a FittingDetails_200_5 FittingDetailsDsl, or
             // building the control throws InvalidCastException.
-            localFittingDetails = (BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsDsl)(object)fittingDetailsPrivate;
+            localFittingDetails = (BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsDsl)fittingDetailsPrivate;
             _recdCouplerAdapter = recdCouplerAdapter;
             _recdEarpiece = recdEarpiece;
 
