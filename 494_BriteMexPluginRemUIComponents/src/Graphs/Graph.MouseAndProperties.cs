@@ -736,7 +736,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
                 // were produced. Otherwise the entry shows nothing.
                 if ((!compressionRatioCurve.cB.IsEmpty) && (tmpsymbols != null))
                 {
-                    ((TextShape)(object)shape).Update(tmpsymbols);
+                    ((TextShape)shape).Update(tmpsymbols);
                     AddRecordedShape(shape);
                     // Only checked shapes widen the recorded min/max range.
                     if (shape.Checked == true)

@@ -55,7 +55,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             /// </summary>
             internal override void Update(FftCurve source)
             {
-                ((PolyLineShape)(object) _shape).SmoothingMethod = DetermineSmoothing(source);
+                ((PolyLineShape)_shape).SmoothingMethod = DetermineSmoothing(source);
                 base.Update(source);
             }
 
