@@ -255,10 +255,10 @@ namespace BriteMex.Plugin.Rem.UI.Process
             if (recordEntry.FittingDetails is null || recordEntry.FittingDetailsPublic is null)
                 return;
 
-            // The details are cast through object into the FittingDetails_200_2 base type the form
+            // The details are cast to the FittingDetails_200_2 base type the form
             // expects. The cast throws InvalidCastException if the stored object is not of that
             // type. The one-element array is passed by ref so the form can work on it in place.
-            var fittingFormDetails = new BriteMex.Plugin.Rem.Data.FittingDetails_200_2.FittingDetailsBase[] { (BriteMex.Plugin.Rem.Data.FittingDetails_200_2.FittingDetailsBase)(object)recordEntry.FittingDetails };
+            var fittingFormDetails = new BriteMex.Plugin.Rem.Data.FittingDetails_200_2.FittingDetailsBase[] { (BriteMex.Plugin.Rem.Data.FittingDetails_200_2.FittingDetailsBase)recordEntry.FittingDetails };
 
             var fittingDetailsForm = new FittingDetailsForm(ref fittingFormDetails, 
                     fittingDetailsCommon, 
