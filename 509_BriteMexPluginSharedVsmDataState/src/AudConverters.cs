@@ -355,7 +355,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
             IAudiogramCommon audiogram = GenericFindAudiogram(noahCurves, ear, transducers, out index, out transducerCategory, out graphType);
             if (audiogram != null)
             {
-                FromNoah((TTonePoint24)(object)audiogram.Curve, curve);
+                FromNoah((TTonePoint24)audiogram.Curve, curve);
                 curve.TransducerType = audiogram.MeasCond.TransType1;
                 curve.TransducerCategory = transducerCategory;
                 curve.DBWeighting = graphType;
@@ -424,7 +424,7 @@ namespace BriteMex.Plugin.Shared.Vsm.Data.StateStore
             IAudiogramCommon audiogram = GenericFindAudiogram(noahCurves, toneAudiogramCurveExtension, ear, transducers, out index, out transducerCategory, out graphType);
             if (audiogram != null)
             {
-                FromNoah((TTonePoint24)(object)audiogram.Curve, curve);
+                FromNoah((TTonePoint24)audiogram.Curve, curve);
                 curve.TransducerType = audiogram.MeasCond.TransType1;
                 curve.TransducerCategory = transducerCategory;
                 curve.DBWeighting = graphType;
