@@ -138,7 +138,7 @@ public class VsmView : BriteMex.MeasureControl.MeasureFormControl
       {
         if (this.iGraphView != null)
         {
-          ((System.IDisposable)(object)iGraphView).Dispose();
+          ((System.IDisposable)iGraphView).Dispose();
           this.iGraphView = null;
         }
 
