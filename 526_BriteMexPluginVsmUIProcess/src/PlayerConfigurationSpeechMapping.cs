@@ -40,7 +40,7 @@ namespace BriteMex.Plugin.Vsm.UI.Process
         protected override void signal_SignalStopButtonPressedPlayerStopped(object sender, EventArgs e)
         {
             // This cast throws an InvalidCastException if e is not a Plugin.EventArgs<bool>.
-            if ((!((Plugin.EventArgs<bool>)(object)e).Value) && currentRecordMode != RecordMode.StaticSpeechMapping)
+            if ((!((Plugin.EventArgs<bool>)e).Value) && currentRecordMode != RecordMode.StaticSpeechMapping)
             {
                 OnSignalStopButtonPressedPlayerStopped(sender, e);
             }
