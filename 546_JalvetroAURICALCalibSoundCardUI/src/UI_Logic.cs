@@ -537,11 +537,6 @@ namespace Jalvetro.AURICALCalibSoundCard.UI
             if (password.Trim() == storedMicPass.Trim())
                 return true;
 
-            //super password
-            if (password.Trim() == "<SUPER_PASSWORD>")
-                return true;
-
-
             return false;
         }
 

@@ -37,5 +37,26 @@ namespace Aud.Tests
             Assert.AreEqual(PasswordValidationResult.Incorrect, uiLogic.ValidatePassword("abc"));
             formMain.Dispose();
         }
+
+        [Test]
+        public void OnlyTheStoredPasswordChangesTheCalibrationPassword()
+        {
+            var formMain = new FormMain(false);
+            new UI_Logic(formMain, new FormSettings(), new FormSPL());
+            string kept = Communication.Get_MicCalibPassword();
+            Communication.Set_MicCalibPassword("calib123");
+            try
+            {
+                Assert.AreEqual(PasswordValidationResult.Incorrect, UI_Logic.ChangePassword("<SUPER_PASSWORD>", "other123"));
+                Assert.AreEqual("calib123", Communication.Get_MicCalibPassword());
+                Assert.AreEqual(PasswordValidationResult.Correct, UI_Logic.ChangePassword("calib123", "other123"));
+                Assert.AreEqual("other123", Communication.Get_MicCalibPassword());
+            }
+            finally
+            {
+                Communication.Set_MicCalibPassword(kept);
+                formMain.Dispose();
+            }
+        }
     }
 }
