@@ -113,10 +113,8 @@ namespace IxbeVel.Audiometry.SpeechPresentation.SettingEditor
             {
                 // A new limit below the current row count is ignored without notice, so the limit
                 // never drops under the rows already configured. Before ConfiguredRows exists
-                // every value is ignored, which is why InitializeDefaultSetting builds
-                // ConfiguredRows only after assigning MaxRows: a stored limit read in the
-                // constructor is therefore dropped and MaximumRows stays at its default until a
-                // later assignment.
+                // every value is ignored, which is why InitializeDefaultSetting assigns MaxRows
+                // only after building ConfiguredRows from the same configuration.
                 if (ConfiguredRows != null && value >= ConfiguredRows.Count)
                 {
                     SetValue("MaximumRows", value);
@@ -366,7 +364,6 @@ namespace IxbeVel.Audiometry.SpeechPresentation.SettingEditor
             {
                 return;
             }
-            this.MaximumRows = configuration.MaxRows;
             this.SelectedRowSortingType = configuration.RowSorting;
 
             this.ConfiguredRows = new ObservableCollection<BindableSpeechTableRow>();
@@ -375,6 +372,7 @@ namespace IxbeVel.Audiometry.SpeechPresentation.SettingEditor
                 var newRow = GetSpeechTableBindableRow(speechTableRow);
                 this.ConfiguredRows.Add(newRow);
             }
+            this.MaximumRows = configuration.MaxRows;
         }
 
         /// <summary>
