@@ -125,6 +125,73 @@ namespace Rem.Tests
             Assert.IsInstanceOf<BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2>(opened[TestType.Rear][0].FittingDetails);
         }
 
+        /// <summary>
+        /// A session file with a REAR and its NAL-NL2 fitting, written and read by the kernel's
+        /// serializer, where change may alter the file's XML before it is read.
+        /// </summary>
+        static object FittingOfTheRearReadFromASessionFile(Action<XmlDocument> change)
+        {
+            var session = new BriteMex.Data.RemHit.Rem200_8.RemSession();
+            var rear = session.REAR[0];
+            rear.MeasCond.ManufCode = BriteMex.Data.Common.TManufCode.mfc_GNJaltatec;
+            rear.MeasCond.Measurement = BriteMex.Data.RemHit.RemHit200.TMeasurement.meas_AidedResp;
+            rear.MeasCond.SignalLevel = 650;
+            rear.MeasCond.UseRECoupler = BriteMex.Data.RemHit.RemHit200.TNoahBool.False;
+            rear.FreqCrv[0].Freq = 1000;
+            rear.FreqCrv[0].Output = 900;
+            session.RearExtension[0].Timestamp.DateAndTime = Measured;
+            // The file keeps the fitting with the REAR's target.
+            session.SplTargets[0][0].TargetFreq = 1000;
+            session.SplTargets[0][0].TargetGain = 700;
+            var nalNl2 = new BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2();
+            nalNl2.NalNl2BoneConduction = true;
+            session.FittingRuleSettings[0] = new BriteMex.Data.RemHit.Rem200_2.TBlob200 { Object = nalNl2 };
+            var saved = new NoahAction(new ActionData(new ActionId(DataType.REMLeft, Measured), Measured, 200, 8, 9651, 0, Measured, ""), session);
+
+            var document = new XmlDocument();
+            using (var file = new MemoryStream())
+            {
+                ActionListSerializer.Serialize(new[] { saved }, new Actors("AB", new Client("17", "Doe", "Jane", "1970-01-01", Gender.Female)), Measured, file);
+                file.Position = 0;
+                document.Load(file);
+            }
+            change(document);
+            NoahAction[] read;
+            using (var file = new MemoryStream())
+            {
+                document.Save(file);
+                file.Position = 0;
+                Actors actors;
+                DateTime created;
+                ActionListSerializer.Deserialize(file, document.OuterXml, out actors, out created, out read);
+            }
+            var opened = Storage.Record.FromPluginMeasurementData(RemConverters.FromNoah(read.Single()).MeasurementData);
+            Assert.AreEqual(new[] { 0 }, opened[TestType.Rear].Keys.ToArray());
+            return opened[TestType.Rear][0].FittingDetails;
+        }
+
+        [Test]
+        public void FittingOfARearIsReadBackFromASessionFile()
+        {
+            var fitting = FittingOfTheRearReadFromASessionFile(document => { });
+
+            Assert.IsInstanceOf<BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2>(fitting);
+            Assert.IsTrue(((BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2)fitting).NalNl2BoneConduction);
+        }
+
+        [Test]
+        public void FittingNamingATypeThatIsNoFittingDetailIsNotReadFromASessionFile()
+        {
+            var fitting = FittingOfTheRearReadFromASessionFile(document =>
+            {
+                var blob = document.SelectNodes("//*[@Type]").Cast<XmlElement>().Single(x => x.GetAttribute("Type").Contains("FittingDetailsNalNl2"));
+                blob.SetAttribute("Type", typeof(string).AssemblyQualifiedName);
+                blob.InnerXml = "<string xmlns=\"\">NAL-NL2</string>";
+            });
+
+            Assert.IsNull(fitting);
+        }
+
         [Test]
         public void Format200SessionKeepsEachRearAtItsOwnIdWhenOpened()
         {

@@ -17,6 +17,7 @@ namespace BriteMex.Data.RemHit.Rem200_2
 		private Type objectType;
 		private readonly byte[] content;
 		private object theObject = null; // The object to serialize
+		private static readonly string[] fittingDetailsAssemblies = { "BriteMex.Plugin.Rem.Data.FittingDetails_200_2", "BriteMex.Plugin.Rem.Data.FittingDetails_200_5" };
 
 		protected abstract int GetSize();
 
@@ -43,6 +44,11 @@ namespace BriteMex.Data.RemHit.Rem200_2
 				{
 					string s = Blob.RemoveAssemblyVersion(value);
 					objectType = Type.GetType(s);
+					// Only the fitting-detail types are read; any other type counts as not found.
+					if (objectType != null && Array.IndexOf(Blob.fittingDetailsAssemblies, objectType.Assembly.GetName().Name) < 0)
+					{
+						objectType = null;
+					}
 				}
 				else
 				{
