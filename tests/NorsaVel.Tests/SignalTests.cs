@@ -147,6 +147,20 @@ namespace NorsaVel.Tests
         }
 
         [Test]
+        public void ImpulseWindowTakesTheShapeOfALengthSetLater()
+        {
+            ITimeWindow window = new ImpulseTimeWindow(16, 4, 4);
+            var made = new ImpulseTimeWindow(32, 4, 4);
+
+            window.Length = 32;
+
+            for (int n = 0; n < 32; n++)
+            {
+                Assert.AreEqual(made.Amplitude(n), window.Amplitude(n), 1e-12, "sample {0}", n);
+            }
+        }
+
+        [Test]
         public void AnUnknownWindowTypeIsRefused()
         {
             Assert.IsNull(TimeWindows.Construct(TimeWindowType.None, 64));

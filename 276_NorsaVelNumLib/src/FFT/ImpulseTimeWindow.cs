@@ -9,7 +9,6 @@ namespace NorsaVel.NumLib.FFT
 
     public class ImpulseTimeWindow : TimeWindowBase, ITimeWindow, IBasicTimeWindow
     {
-        private int _l;
         private int _preLength;
         private int _postLength;
         /// <summary>
@@ -19,7 +18,6 @@ namespace NorsaVel.NumLib.FFT
         public ImpulseTimeWindow(int l, int preLength, int postLength)
             : base(l, false)
         {
-            this._l = l;
             this._postLength = postLength;
             this._preLength = preLength;
         }
@@ -32,13 +30,13 @@ namespace NorsaVel.NumLib.FFT
                 // n=0.
                 return 0.5 - 0.5 * Math.Cos(Math.PI * n / _preLength);
             }
-            else if (n < _l && n >= _l - _postLength)
+            else if (n < Length && n >= Length - _postLength)
             {
                 // Mirrors the rise: at n = l - postLength the value is 1, and at n = l it would be
                 // 0, which is never reached because n < l.
-                return 0.5 - 0.5 * Math.Cos(Math.PI * (_l - n) / _postLength);
+                return 0.5 - 0.5 * Math.Cos(Math.PI * (Length - n) / _postLength);
             }
-            else if (n > _preLength && n < _l - _postLength)
+            else if (n > _preLength && n < Length - _postLength)
             {
                 return 1;
             }
