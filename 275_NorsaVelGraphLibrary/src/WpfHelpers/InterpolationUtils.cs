@@ -12,7 +12,7 @@ namespace NorsaVel.GraphLibrary.WpfHelpers
 
         /// <summary>
         /// Curves need at least three points, otherwise Geometry.Empty is returned; a closed curve
-        /// appends the first point to the caller's list, so repeated calls keep growing it.
+        /// appends the first point to a copy of the caller's list.
         /// </summary>
         public static Geometry CreateStreamGeometryForSmoothLine(List<Point> points, bool isClosedCurve = false)
         {
@@ -31,7 +31,7 @@ namespace NorsaVel.GraphLibrary.WpfHelpers
 
                 if (isClosedCurve)
                 {
-                    points.Add(points.First());
+                    points = new List<Point>(points) { points.First() };
                 }
 
                 for (int i = 0; i < points.Count - 1; i++)
@@ -107,7 +107,7 @@ namespace NorsaVel.GraphLibrary.WpfHelpers
 
         /// <summary>
         /// Returns null rather than an empty list for fewer than three points, and it also appends
-        /// the closing point to the caller's list.
+        /// the closing point to a copy of the caller's list.
         /// </summary>
         internal static List<BeizerCurveSegment> InterpolatePointWithBeizerCurves(List<Point> points, bool isClosedCurve = false)
         {
@@ -119,7 +119,7 @@ namespace NorsaVel.GraphLibrary.WpfHelpers
             var beizerCurves = new List<BeizerCurveSegment>();
             if (isClosedCurve)
             {
-                points.Add(points.First());
+                points = new List<Point>(points) { points.First() };
             }
 
             for (int i = 0; i < points.Count - 1; i++)
