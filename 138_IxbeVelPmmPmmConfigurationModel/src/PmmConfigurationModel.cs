@@ -16,6 +16,7 @@ namespace IxbeVel.Pmm.PmmConfigurationModel
                                         IConfiguration<ViewSettingsCategory>,
                                         IConfigurationModel<ViewSettingsCategory>,
                                         ICommandModel<ConfigurationModelId, IDomainCommand<ConfigurationModelId>>,
+                                        ICommandModel<PmmConfigurationId, IDomainCommand<PmmConfigurationId>>,
                                         ICompositionDependency
     {
         /// <summary>

@@ -14,10 +14,10 @@ namespace IxbeVel.Pmm.PmmConfigurationModel
 
         public PmmConfigurationModelRepository(IConfigurationRepository<ViewSettingsCategory> configurationRepository)
         {
-            // The model is fetched once at construction and cast; if the configuration returned
+            // The model is fetched once at construction and cast; if the model returned
             // does not implement this command model interface, construction fails with an invalid
             // cast.
-            _pmmConfigurationModel = (ICommandModel<PmmConfigurationId, IDomainCommand<PmmConfigurationId>>) configurationRepository.GetConfiguration(PmmConfigurationId.UniqueId);
+            _pmmConfigurationModel = (ICommandModel<PmmConfigurationId, IDomainCommand<PmmConfigurationId>>) configurationRepository.GetConfigurationModel(PmmConfigurationId.UniqueId);
         }   
         /// <summary>
         /// The aggregate id is ignored: every request gets the one shared configuration model.
