@@ -334,8 +334,8 @@ namespace IxbeVel.Immittance.Presentation
     }
 
     /// <summary>
-    /// Builds the reflex result text: empty for a null test, the level while running, and a status
-    /// marker once stopped.
+    /// Builds the reflex result text: empty for a null test, the level while running or once a
+    /// threshold is found, and a status marker for the other stopped results.
     /// </summary>
     public static string GetStimulusLevelText(IReflexTest test)
     {
@@ -358,7 +358,7 @@ namespace IxbeVel.Immittance.Presentation
         switch (test.ThresholdStatus)
         {
           case ThresholdStatus.Found:
-            return "*";
+            return stimulusLevel;
           case ThresholdStatus.Suprathreshold:
           case ThresholdStatus.Atypical:
             return string.Format("{0}({1})", StringResource.NR, stimulusLevel);
