@@ -87,14 +87,14 @@ namespace IxbeVel.Immittance.Presentation.TympScreening
                     break;
                 case ProbeStatusKind.Occlusion:
                     ShowProbeStatus = true;
-                    ShowProbeStatusAsLeak = true;
-                    ShowProbeStatusAsOccluded = false;
+                    ShowProbeStatusAsLeak = false;
+                    ShowProbeStatusAsOccluded = true;
                     IsLeakedOrOccluded = true;
                     break;
                 case ProbeStatusKind.Leak:
                     ShowProbeStatus = true;
-                    ShowProbeStatusAsLeak = false;
-                    ShowProbeStatusAsOccluded = true;
+                    ShowProbeStatusAsLeak = true;
+                    ShowProbeStatusAsOccluded = false;
                     IsLeakedOrOccluded = true;
                     break;
                 default:
