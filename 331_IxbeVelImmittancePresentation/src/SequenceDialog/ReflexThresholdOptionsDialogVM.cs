@@ -366,9 +366,9 @@ namespace IxbeVel.Immittance.Presentation.SequenceDialog
 				if (UseBbnRt)
 					result.Add(ReflexSignalType.SpecialNoiseBroadband);
 				if (UseHpnRt)
-					result.Add(ReflexSignalType.SpecialFarnoiseNoiseHighcutsoft);
+					result.Add(ReflexSignalType.HiBand);
 				if (UseLpnRt)
-					result.Add(ReflexSignalType.SpecialFarnoiseNoiseLowcutsoft);
+					result.Add(ReflexSignalType.LoBand);
 				return result.ToArray();
 			}
 		}
