@@ -450,9 +450,9 @@ namespace IxbeVel.Immittance.Presentation.Reflex
                 UpdateLatencyResults(ev.ReflexType);
                 UpdateReflexGraph();
                 // After a completed curve a deflection-times command is sent for the shown test
-                // with a half-deflection time of 1.5; the first argument is not passed on, so the
+                // with its own half-deflection time; the first argument is not passed on, so the
                 // 1.0 has no effect on the command.
-                UpdateHalfLifeTimeInModel(1.0, 1.5);
+                UpdateHalfLifeTimeInModel(1.0, ReflexLatencyTestToShow.HalfDeflectionTime);
             }
 
             IsMeasuring = false;
