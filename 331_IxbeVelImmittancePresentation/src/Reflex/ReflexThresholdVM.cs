@@ -378,11 +378,9 @@ namespace IxbeVel.Immittance.Presentation.Reflex
         {
             ReflexLiveGraphVm.ClearShapes();
             var reflex = _reflexController.GetCurrentModel();
-            ResultTableUpdater.NullifySelectedSubTable();
-            UpdateReflexResults(ReflexType.Reflex, false);
-            UpdateThresholdGraphs(reflex);
             // When the newly active model has no tests, the table and its updater are rebuilt from
-            // scratch, which also re-subscribes the selected-threshold handler on the new updater.
+            // scratch before they are filled, which also re-subscribes the selected-threshold
+            // handler on the new updater.
             if (reflex.Tests == null || !reflex.Tests.Any())
             {
                 // The earlier updater keeps its subscription to
@@ -390,6 +388,9 @@ namespace IxbeVel.Immittance.Presentation.Reflex
                 // referenced afterwards.
                 InitResultTableUpdater();
             }
+            ResultTableUpdater.NullifySelectedSubTable();
+            UpdateReflexResults(ReflexType.Reflex, false);
+            UpdateThresholdGraphs(reflex);
         }
 
         private void UpdateThresholdGraphs(ReflexType reflexType)
