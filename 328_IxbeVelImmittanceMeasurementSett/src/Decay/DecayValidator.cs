@@ -329,7 +329,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
         internal bool? GetIncludeContraInSequenceForValidation()
         {
             object test = null;
-            if (!NonSingleSettings.TryGetValue(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodSequenceIncludeContra, out test))
+            if (!NonSingleSettings.TryGetValue(MSI.ReflexDecayMeasurementSettingId.IncludeContraDecayInAutoSequence, out test))
                 return null;
 
             // An entry that is not a bool makes this cast throw. An entry that is present but null
@@ -340,7 +340,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
         internal bool? GetIncludeIpsiInSequenceForValidation()
         {
             object test = null;
-            if (!NonSingleSettings.TryGetValue(MSI.ReflexDecayMeasurementSettingId.SettingDecayMethodSequenceIncludeIpsi, out test))
+            if (!NonSingleSettings.TryGetValue(MSI.ReflexDecayMeasurementSettingId.IncludeIpsiDecayInAutoSequence, out test))
                 return null;
 
             return (bool?)test;

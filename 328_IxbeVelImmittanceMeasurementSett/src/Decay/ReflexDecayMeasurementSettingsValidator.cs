@@ -426,14 +426,14 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
                     return ValidateManualStimulusLevel(item.Value, msInfo.OldStimulusIncrementLevel.Convert());
                 case ReflexDecayMeasurementSettingId.DecayPresentationOrder:
                     return ValidateDecayPresentationOrder(item.Value, msInfo.OldDecayPresentationOrder);
-                case ReflexDecayMeasurementSettingId.IncludeContraDecayInAutoSequence:
+                case ReflexDecayMeasurementSettingId.IncludeIpsiDecayInAutoSequence:
                     {
                         // The opposite side is judged by the value in this update when there is
                         // one, and otherwise by the stored setting.
                         var isContraEnabled = msInfo.GetIncludeContraInSequenceForValidation() ?? _reflexMeasurementSettings.IncludeContraDecayInAutoSequence;
                         return ValidateIncludeStimulusOutputInSequence(item.Value, isContraEnabled, true, msInfo);
                     }
-                case ReflexDecayMeasurementSettingId.IncludeIpsiDecayInAutoSequence:
+                case ReflexDecayMeasurementSettingId.IncludeContraDecayInAutoSequence:
                     {
                         var isIpsiEnabled = msInfo.GetIncludeIpsiInSequenceForValidation() ?? _reflexMeasurementSettings.IncludeIpsiDecayInAutoSequence;
                         return ValidateIncludeStimulusOutputInSequence(item.Value, isIpsiEnabled, false, msInfo);
@@ -444,9 +444,8 @@ namespace IxbeVel.Immittance.MeasurementSettings.Decay
         }
 
         /// <summary>
-        /// Stops both sides from ending up disabled. Note that the contra case passes true as
-        /// isIpsi, so the fallback cast default and the value returned when both are being disabled
-        /// follow that flag and not the setting's name.
+        /// Stops both sides from ending up disabled. The fallback cast default and the value
+        /// returned when both are being disabled follow isIpsi, so ipsi is the side kept.
         /// </summary>
         private object ValidateIncludeStimulusOutputInSequence(object value, bool oppositeStimulusEnabled, bool isIpsi, ReflexDecayMeasurementSettingsInfo msInfo)
         {
