@@ -141,9 +141,9 @@ namespace IxbeVel.Immittance.Reporting.TympTable
         private void ParseSettings()
         {
             string tympEarSetting = _settings.GetStringSetting("TympEar");
-            // A missing or unparsable ear setting falls back to both ears, which also enables the
-            // shared row budget in GetNumberOfCurvesToPrint.
-            _tympEar = Enum.TryParse(tympEarSetting, out Ear tympEar) ? tympEar : Ear.BinauralLateral;
+            // A missing or unparsable ear setting, or Ear.None (the editor's both ears), falls back
+            // to both ears, which also enables the shared row budget in GetNumberOfCurvesToPrint.
+            _tympEar = Enum.TryParse(tympEarSetting, out Ear tympEar) && tympEar != Ear.None ? tympEar : Ear.BinauralLateral;
 
             int? maxNoOfRows =
                 _settings.GetIntSetting("MaxNumberOfRows");
