@@ -104,11 +104,15 @@ namespace IxbeVel.Immittance.DemoDevices.ZodiacDemoControl
 
         public DelegateCommand StartMeasurementCommandScreener { get { return GetValue<DelegateCommand>("StartMeasurementCommandScreener"); } private set { SetValue("StartMeasurementCommandScreener", value); } }        
         /// <summary>
-        /// Unlike the diagnostic button, this starts whether or not the screener probe is active.
+        /// Like the diagnostic button, an inactive screener probe is activated first and no
+        /// measurement starts.
         /// </summary>
         private void StartMeasurementCommandScreenerExecute()
         {
-            StartMeasurement();
+            if (ScreenerProbeActive)
+                StartMeasurement();
+            else
+                ScreenerProbeActive = true;
         }
 
         private void StartMeasurement()
