@@ -102,8 +102,10 @@ namespace Rem.Tests
             }
         }
 
-        [Test]
-        public void SessionWithAFittingBlobBesideAMissingRearIsOpened()
+        /// <summary>
+        /// A REM session holding one measured REAR.
+        /// </summary>
+        static BriteMex.Data.RemHit.Rem200_8.RemSession SessionWithARear()
         {
             var session = new BriteMex.Data.RemHit.Rem200_8.RemSession();
             var rear = session.REAR[0];
@@ -114,6 +116,13 @@ namespace Rem.Tests
             rear.FreqCrv[0].Freq = 1000;
             rear.FreqCrv[0].Output = 900;
             session.RearExtension[0].Timestamp.DateAndTime = Measured;
+            return session;
+        }
+
+        [Test]
+        public void SessionWithAFittingBlobBesideAMissingRearIsOpened()
+        {
+            var session = SessionWithARear();
             // The fitting of the first REAR, and one left at index 1, whose REAR is not in the session.
             session.FittingRuleSettings[0] = new BriteMex.Data.RemHit.Rem200_2.TBlob200 { Object = new BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2() };
             session.FittingRuleSettings[1] = new BriteMex.Data.RemHit.Rem200_2.TBlob200 { Object = new BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2() };
@@ -131,15 +140,7 @@ namespace Rem.Tests
         /// </summary>
         static object FittingOfTheRearReadFromASessionFile(Action<XmlDocument> change)
         {
-            var session = new BriteMex.Data.RemHit.Rem200_8.RemSession();
-            var rear = session.REAR[0];
-            rear.MeasCond.ManufCode = BriteMex.Data.Common.TManufCode.mfc_GNJaltatec;
-            rear.MeasCond.Measurement = BriteMex.Data.RemHit.RemHit200.TMeasurement.meas_AidedResp;
-            rear.MeasCond.SignalLevel = 650;
-            rear.MeasCond.UseRECoupler = BriteMex.Data.RemHit.RemHit200.TNoahBool.False;
-            rear.FreqCrv[0].Freq = 1000;
-            rear.FreqCrv[0].Output = 900;
-            session.RearExtension[0].Timestamp.DateAndTime = Measured;
+            var session = SessionWithARear();
             // The file keeps the fitting with the REAR's target.
             session.SplTargets[0][0].TargetFreq = 1000;
             session.SplTargets[0][0].TargetGain = 700;
@@ -171,18 +172,14 @@ namespace Rem.Tests
         }
 
         [Test]
-        public void FittingOfARearIsReadBackFromASessionFile()
+        public void TheFittingOfARearIsReadFromASessionFileButNoTypeThatIsNoFittingDetail()
         {
             var fitting = FittingOfTheRearReadFromASessionFile(document => { });
 
             Assert.IsInstanceOf<BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2>(fitting);
             Assert.IsTrue(((BriteMex.Plugin.Rem.Data.FittingDetails_200_5.FittingDetailsNalNl2)fitting).NalNl2BoneConduction);
-        }
 
-        [Test]
-        public void FittingNamingATypeThatIsNoFittingDetailIsNotReadFromASessionFile()
-        {
-            var fitting = FittingOfTheRearReadFromASessionFile(document =>
+            fitting = FittingOfTheRearReadFromASessionFile(document =>
             {
                 var blob = document.SelectNodes("//*[@Type]").Cast<XmlElement>().Single(x => x.GetAttribute("Type").Contains("FittingDetailsNalNl2"));
                 blob.SetAttribute("Type", typeof(string).AssemblyQualifiedName);
