@@ -22,8 +22,8 @@ namespace BriteMex.Plugin.Aud.Data.Configuration
     /// </summary>
     private Level monitoringChannel1Tone = new Level(-33, 12 /* from -33 to 12 */, monitoringChannel1LevelToneDefault, StepSizeDefault, ConfigNotificationID.MonChan1ToneLevel);
     private Level monitoringChannel2Tone = new Level(-33, 12 /* from -33 to 12 */, monitoringChannel2LevelToneDefault, StepSizeDefault, ConfigNotificationID.MonChan2ToneLevel);
-		private Level monitoringChannel1Speech = new Level(-33, 12 /* from -33 to 12 */, monitoringChannel1LevelSpeechDefault, StepSizeDefault, ConfigNotificationID.MonChan1ToneLevel);
-    private Level monitoringChannel2Speech = new Level(-33, 12 /* from -33 to 12 */, monitoringChannel2LevelSpeechDefault, StepSizeDefault, ConfigNotificationID.MonChan2ToneLevel);
+		private Level monitoringChannel1Speech = new Level(-33, 12 /* from -33 to 12 */, monitoringChannel1LevelSpeechDefault, StepSizeDefault, ConfigNotificationID.MonChan1Level);
+    private Level monitoringChannel2Speech = new Level(-33, 12 /* from -33 to 12 */, monitoringChannel2LevelSpeechDefault, StepSizeDefault, ConfigNotificationID.MonChan2Level);
     /// <summary>
     /// Microphone sensitivities start enabled and accept whole steps from -20 to 24.
     /// </summary>
