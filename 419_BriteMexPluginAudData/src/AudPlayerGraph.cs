@@ -90,10 +90,10 @@ namespace BriteMex.Plugin.Aud.Data
                 // can be seen as early as possible.
                 StartPositionSurveillanceTimer();
 
-                // From Init the graph is not run here, so only surveillance is armed. Otherwise it
-                // is run with a duration of -1, and the stop is left to the timer's window instead
-                // of the graph.
-                if (State != PlayState.Init)
+                // A graph that is already running plays on, so only surveillance is armed for the
+                // new window. Otherwise it is run with a duration of -1, and the stop is left to the
+                // timer's window instead of the graph.
+                if (State != PlayState.Running)
                     base.Run(startPosmSec, -1);
             }
             else
