@@ -225,13 +225,13 @@ namespace BriteMex.Plugin.Aud.Data
                 return false;
             // use AurEnabled if already known
             if (!TokenHandler.sparcSharedMembers.silabsDevice.AudEnable.HasValue) {
-                // The device is queried only while AudEnable is still unknown. If it reports
-                // false, activation stops and false is returned.
+                // The device is queried only while AudEnable is still unknown.
                 var gmc = new GetModuleEnableStatusCommand();
                 Execute(gmc);
-                if (!TokenHandler.sparcSharedMembers.silabsDevice.AudEnable.Value)
-                    return false;
             }
+            // If it is false, activation stops and false is returned.
+            if (!TokenHandler.sparcSharedMembers.silabsDevice.AudEnable.Value)
+                return false;
 
             // set AuricalAudiometerModule active. Needed to connect to audiometer communication in audiometer module. 
             var command = new SetActiveModuleCommand();
