@@ -48,11 +48,11 @@ namespace BriteMex.Plugin.Aud.Logic
             IConfiguration configParam,
             TM activeTM)
         {
-            // Copies the device SRT method into the instance configuration only when it has
-            // changed. The configuration passed in and the active mode are not consulted.
-            if (MeasurementSettingsHelper.NewValueSrtMethod(measSettings)) {
-                _config.SpeechMeasurementSettings.Method =
-                    MeasurementSettingsHelper.GetValueSrtMethod(measSettings);
+            // Copies the device's minimum number of required responses into the configuration
+            // only when it has changed.
+            var respReq = ((MeasurementSettings)measSettings).SpeechPoint.RequiredResponses;
+            if (MeasurementSettingsHelper.NewValue(respReq)) {
+                configParam.SpeechMeasurementSettings.MinimumRequiredResponses = (short)respReq.Value;
             }
         }
 
