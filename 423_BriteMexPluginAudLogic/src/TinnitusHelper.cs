@@ -44,7 +44,7 @@ namespace BriteMex.Plugin.Aud.Logic {
 			TinnitusMeasCond meas = o as TinnitusMeasCond;
 			switch(type) {
 				case TinnitusEvalField.PitchMatching:
-                    if(meas.Signal == Signal.Narrow) return StringResource.WN;
+                    if(meas.Signal == Signal.WhiteNoise) return StringResource.WN;
 					else return meas.Frequency.ToString()+" Hz";
 				case TinnitusEvalField.LoudnessMatching:
 					// With a hearing threshold the level is shown relative to it: 45 dB matched
