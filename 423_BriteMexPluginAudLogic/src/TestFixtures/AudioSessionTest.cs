@@ -74,7 +74,7 @@ namespace BriteMex.Plugin.Aud.Logic.TestFixtures
             {
                 notif.Value = _syncForm;
             }
-            else if (((IRunningMode)(new GetGlobalValueNotification(GlobalValue.RunningMode, null).Value)).Standalone)
+            else if (notif.Key == GlobalValue.IsStandalone)
             {
                 notif.Value = true;
             }
