@@ -158,6 +158,7 @@ namespace BriteMex.Plugin.Aud.UI
         public void ClearAudiogram()
         {
             ClearGraph(_audiogramGraph.Shapes);
+            _overlappingContents.ClearRegisteredPoints();
         }
 
         protected static void ClearGraph(BaseGraph.ShapeCollection shapes)
@@ -217,12 +218,12 @@ namespace BriteMex.Plugin.Aud.UI
         }
 
         /// <summary>
-        /// This rebuilds one shape without calling UpdateShapesComplete, so no explicit repaint is
-        /// requested here.
+        /// The overlap counts of every curve are registered anew (the changed curve's old points
+        /// would still count), so every shape is rebuilt through the setter, which repaints.
         /// </summary>
         public void ToneAudiogramChanged(int index)
         {
-            UpdateShape(index, AudToShape(index));
+            ToneAudiograms = ToneAudiograms;
         }
 
 

@@ -186,6 +186,7 @@ namespace BriteMex.Plugin.Aud.UI
 		public void ClearAudiogram()
 		{
 			ClearGraph(this._audiogramGraph.Shapes);
+			_overlappingContents.ClearRegisteredPoints();
 		}
 
 		protected static void ClearGraph(ShapeCollection shapes)
@@ -242,7 +243,8 @@ namespace BriteMex.Plugin.Aud.UI
 
 		public void ToneAudiogramChanged(int index)
 		{
-			UpdateShape(index, AudToShape(index));
+			// every curve's overlap counts are registered anew, as the setter does
+			ToneAudiograms = ToneAudiograms;
 		}
 
 		public void GraphVisible(bool visible)
