@@ -518,10 +518,6 @@ namespace BriteMex.Drivers.AuricalHit
 			device.NewDistortionPoint += device_NewDistortionPoint;
 			device.NewSweepAvgValue += device_NewSweepAvgValue;
 
-			// NewBatteryDrainValue is subscribed twice (here and again below), so each drain value
-			// is queued twice.
-			device.NewBatteryDrainValue += device_NewSingleValue;
-
 			device.NewFftSpectrum += device_NewFftSpectrum;
 
 			device.NewBatteryDrainValue += device_NewSingleValue;

@@ -55,6 +55,34 @@ namespace OaeHit.Tests
         }
 
         /// <summary>
+        /// Job: a battery drain measurement on the demo HIT box; the one drain value it measures
+        /// reaches the handler's listeners once before the measurement ends Done.
+        /// </summary>
+        [Test]
+        public void BatteryDrainOnTheDemoBoxDeliversItsValueOnce()
+        {
+            using (var handler = new AuricalHitDeviceHandler("test"))
+            {
+                var values = new List<double>();
+                var done = new ManualResetEvent(false);
+                handler.NewData += data =>
+                {
+                    if (data.Type == DeviceDataType.Value)
+                        lock (values) values.Add(data.Value.Value);
+                    else if (data.Type == DeviceDataType.DeviceStatus && data.DeviceStatus != DeviceStatus.Started)
+                        done.Set();
+                };
+                handler.SelectedDevice = SupportedDevices.AuricalHitDemo;
+                handler.Connect();
+
+                handler.StartBatteryDrainMeasurement(60, HitBoxTransducer.FrontSpeaker, 1000);
+
+                Assert.IsTrue(done.WaitOne(30000), "the measurement did not end");
+                lock (values) Assert.AreEqual(new[] { 5.67 }, values);
+            }
+        }
+
+        /// <summary>
         /// With the real box selected and none attached, connecting leaves the handler disconnected
         /// and a sweep fails instead of hanging.
         /// </summary>
