@@ -88,7 +88,7 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions.TemplateIdentif
         {
             // A null _id means no document was open at construction, so this accepts a title from
             // any event.
-            if (_id == null || _id == _templateMetaData.Id)
+            if (_id == null || _id == ev.ReportModelId)
             {
                 Text = ev.ReportTitle;
                 // A null title does not switch print mode off; only SwitchToDesignMode does that.
