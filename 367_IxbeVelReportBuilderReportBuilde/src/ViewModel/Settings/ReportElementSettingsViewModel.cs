@@ -7,6 +7,7 @@ using System.Resources;
 using System.Windows;
 using IxbeVel.ReportBuilder.ReportBuilder.ElementDefinitions;
 using IxbeVel.ReportBuilder.ReportBuilder.DomainModel;
+using IxbeVel.ReportBuilder.ReportBuilder.DomainModel.Command;
 using IxbeVel.ReportBuilder.ReportBuilder.View.Helpers;
 using IxbeVel.ReportBuilder.ReportBuilder.Messages;
 using IxbeVel.ReportBuilder.ReportBuilderModel.Interface;
@@ -190,14 +191,16 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel.Settings
                 _storedAngle = element.Angle;
             }
 
+            // The angle is loaded first and without an apply, so the applies that the margins
+            // trigger below find no angle change and send no rotation.
+            SetValue("Angle", _storedAngle);
+
             // Setting these values equal to _storedMargin triggers an apply that finds no margin
             // change, so nothing is sent while loading.
             LeftMargin = _storedMargin.Left;
             TopMargin = _storedMargin.Top;
             RightMargin = _storedMargin.Right;
             BottomMargin = _storedMargin.Bottom;
-
-            Angle = _storedAngle;
 
             // Editors subscribe only after the margins are loaded.
             AddSettingsEditorsForElementSettingsType(_settings);
@@ -364,8 +367,8 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel.Settings
             // SettingsApplied is true only while changes are being applied. It is not reset if an
             // editor or the model throws.
             SettingsApplied = true;
-            // One transaction id covers both the settings update and the margin message. This lets
-            // undo revert them as a single step.
+            // One transaction id covers the settings update, the margin message and the rotation.
+            // This lets undo revert them as a single step.
             var transactionId = new TransactionId();
             var haveAppliedChanges = false;
 
@@ -399,7 +402,14 @@ namespace IxbeVel.ReportBuilder.ReportBuilder.ViewModel.Settings
                 _storedMargin = margin;
             }
 
-            // Undo gets a step only when settings or the margin actually changed.
+            if (_storedAngle != Angle)
+            {
+                _documentModel.ReportDocument.Process(new RotateElementCommand(transactionId, _documentModel.ReportDocument.Id, _elementId, Angle));
+                haveAppliedChanges = true;
+                _storedAngle = Angle;
+            }
+
+            // Undo gets a step only when settings, the margin or the angle actually changed.
             if (haveAppliedChanges)
             {
                 _undoRedoMediator.ActionComplete(transactionId);
