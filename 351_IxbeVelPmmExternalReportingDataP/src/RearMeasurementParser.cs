@@ -74,8 +74,8 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
 
             _probeMicDynamicCurve = _probeMicDynamicCurve ??
                                     new DynamicCurveParser(_recordEntry.Measurement[StorageCurveType.LowProbeMic],
-                                        _recordEntry.Measurement[StorageCurveType.PeakProbeMic],
-                                        _recordEntry.Measurement[StorageCurveType.HighProbeMic]);
+                                        _recordEntry.Measurement[StorageCurveType.HighProbeMic],
+                                        _recordEntry.Measurement[StorageCurveType.PeakProbeMic]);
 
             var probeMicDynamicCurves = new List<IxbeVel.Pmm.Interface.DynamicCurvePoint>();
 
@@ -203,7 +203,7 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
         }
 
         /// <summary>
-        /// Probe mic curve from low, peak and high series, cached once parsed.
+        /// Probe mic curve from low, high and peak series, cached once parsed.
         /// </summary>
         public IEnumerable<DynamicCurvePoint> ProbeMicDynamicCurve
         {
@@ -211,8 +211,8 @@ namespace IxbeVel.Pmm.ExternalReportingDataProvider
             {
                 return _probeMicDynamicCurve ??
                        (_probeMicDynamicCurve = new DynamicCurveParser(_recordEntry.Measurement[StorageCurveType.LowProbeMic],
-                           _recordEntry.Measurement[StorageCurveType.PeakProbeMic],
-                           _recordEntry.Measurement[StorageCurveType.HighProbeMic]));
+                           _recordEntry.Measurement[StorageCurveType.HighProbeMic],
+                           _recordEntry.Measurement[StorageCurveType.PeakProbeMic]));
             }
         }
 

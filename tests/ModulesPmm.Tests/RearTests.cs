@@ -1,6 +1,11 @@
 using System;
 using System.Linq;
 using BriteMex.Data.Common;
+using BriteMex.Modules.FftCurve.Interface;
+using BriteMex.Modules.FftCurve.Interface.CurveType;
+using BriteMex.Plugin.Rem.Data;
+using BriteMex.Plugin.Rem.Data.StateStore;
+using IxbeVel.Pmm.ExternalReportingDataProvider;
 using IxbeVel.Pmm.RearModel.Interface;
 using NUnit.Framework;
 using Tests.Shared;
@@ -42,6 +47,25 @@ namespace ModulesPmm.Tests
                 Assert.AreEqual(new[] { 87.3 }, measurement.Curve.Select(x => x.Output).ToArray());
                 Assert.AreEqual(new[] { 22.3 }, measurement.ReirCurve.Select(x => x.Output).ToArray());
             }
+        }
+
+        /// <summary>
+        /// Job: the kernel's report (351) reads a REAR entry of the REM plug-in's record; its probe
+        /// microphone's dynamics curve keeps the high percentile as High and the peak as Peak.
+        /// </summary>
+        [Test]
+        public void TheReportsRearProbeDynamicsKeepHighAndPeak()
+        {
+            var record = new Storage.Record(null);
+            var entry = new Storage.RecordEntry(1, CurveTypes.Resolution.R21, CurveTypes.Resolution.R21, Measured);
+            entry.Measurement[StorageCurveType.LowProbeMic] = new Curve(CurveTypes.Resolution.R21, 600);
+            entry.Measurement[StorageCurveType.HighProbeMic] = new Curve(CurveTypes.Resolution.R21, 700);
+            entry.Measurement[StorageCurveType.PeakProbeMic] = new Curve(CurveTypes.Resolution.R21, 900);
+            record[TestType.Rear].Add(1, entry);
+
+            var point = new RearDataParser(record, null, null).ParseRearTest().Measurements.Single().ProbeMicDynamicCurve.First();
+
+            Assert.AreEqual(new[] { 60.0, 70.0, 90.0 }, new[] { point.Low, point.High, point.Peak });
         }
     }
 }
