@@ -183,10 +183,9 @@ namespace BriteMex.Plugin.Rem.Data.Configuration
                         break;
 
                     case TargetRuleKind.Custom:
-                        // For Custom the IEC318_2cc choice maps to IEC711RECD; any value other
-                        // than the two tested returns IEC318_2cc.
+                        // For Custom any value other than the two tested returns IEC318_2cc.
                         if (customInputParams.CustomCouplerAdapter == CustomCouplerAdapter.IEC318_2cc)
-                            return TCouplerAdapter.IEC711RECD;
+                            return TCouplerAdapter.IEC318_2cc;
                         else if (customInputParams.CustomCouplerAdapter == CustomCouplerAdapter.Oem12)
                             return TCouplerAdapter.OEM12;
                         return TCouplerAdapter.IEC318_2cc;

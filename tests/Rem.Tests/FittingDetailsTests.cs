@@ -81,6 +81,17 @@ namespace Rem.Tests
         }
 
         [Test]
+        public void CustomRuleWithThe2ccCouplerReportsThe2ccCouplerAdapter()
+        {
+            var fittingDetails = new BriteMex.Plugin.Rem.Data.Configuration.FittingDetailsSettings();
+            fittingDetails.TargetRule = new TargetRuleType(TargetRule.Custom);
+
+            fittingDetails.CustomCouplerAdapter = CustomCouplerAdapter.IEC318_2cc;
+
+            Assert.AreEqual(TCouplerAdapter.IEC318_2cc, fittingDetails.CommonCouplerAdapter);
+        }
+
+        [Test]
         public void ARuleWithoutEarpieceChoiceLeavesTheMeasurementEarpieceAtItsDefault()
         {
             var settings = new BriteMex.Plugin.Rem.Data.Configuration.Configuration().RemMeasurementSettings;
