@@ -756,8 +756,8 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
 
         private void StartMeasurement(int curveId)
         {
-            // If the device is not connected, the click asks for a connection instead of starting
-            // a measurement.
+            // The same button starts a measurement when the device is connected and stops the
+            // running one in any other state (only its button stays enabled then).
             if (this.DeviceState == DeviceState.Connected)
             {
                 OdsTrace.Instance.WriteVerbose(string.Format("StartMeasurement begin curveid: {0} DeviceState: {1} ", curveId, this.DeviceState.ToString()));
@@ -766,7 +766,7 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
             }
             else
             {
-                this.commands.Execute(new CommandDescriptor(CommandId.Connect));
+                this.commands.Execute(new CommandDescriptor(CommandId.StopCommand));
             }
         }
 
