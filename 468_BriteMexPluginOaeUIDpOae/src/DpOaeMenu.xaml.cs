@@ -335,10 +335,10 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
 
 		private void UpdateStatusMeasureSequenceMenuItem()
 		{
-			// The sequence item is enabled only when the device is Ready and at least one button
-			// is marked active in the sequence. For example, with flags {false, true, false,
+			// The sequence item is enabled only when a Dp capable device is Ready and at least one
+			// button is marked active in the sequence. For example, with flags {false, true, false,
 			// false, false, false} it is enabled; with all false it is not.
-			if (this.deviceState == DeviceState.Idle)
+			if (this.capable && this.deviceState == DeviceState.Idle)
 			{
 				for (int i = 0; i < this.dpOaeMeasurementOptions.DpOaeButtonCollection.Count; i++)
 				{
