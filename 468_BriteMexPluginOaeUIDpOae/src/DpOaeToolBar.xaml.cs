@@ -107,11 +107,11 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         }
 
         /// <summary>
-        /// The first parameter is applied to the Right entry and the second to the Left entry,
-        /// while callers pass (true, false) for Left and (false, true) for Right. Keep the argument
+        /// The first parameter is applied to the Left entry and the second to the Right entry, as
+        /// callers pass (true, false) for Left and (false, true) for Right. Keep the argument
         /// order consistent with the callers when changing either side.
         /// </summary>
-        private void SetCheckedEarbutton(bool rightState, bool leftState)
+        private void SetCheckedEarbutton(bool leftState, bool rightState)
         {
             // The list is created with two entries and never emptied here, so this guard only
             // skips the lookups if that ever changes.
