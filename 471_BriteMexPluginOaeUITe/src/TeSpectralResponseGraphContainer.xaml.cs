@@ -51,18 +51,18 @@ namespace BriteMex.Plugin.Oae.UI.Te
             {
                 TrackingAnalyst.Instance.TrackFeature(string.Format("OaeTeSpectrumGraphType.{0}", value));
                 graphType = value;
-                // The Bar value makes the line graph visible and hides the bar graph, and any
-                // other value does the opposite. GetNextSelectedCurve, however, asks the bar graph
-                // when the value is Bar.
+                // The Bar value makes the bar graph visible and hides the line graph, and any
+                // other value does the opposite, as GetNextSelectedCurve asks the bar graph when
+                // the value is Bar.
                 if (graphType == GraphType.BarGraph)
-                {
-                    spectralResponseLineGraph.Visibility = Visibility.Visible;
-                    spectralResponseBarGraph.Visibility = Visibility.Hidden;
-                }
-                else
                 {
                     spectralResponseLineGraph.Visibility = Visibility.Hidden;
                     spectralResponseBarGraph.Visibility = Visibility.Visible;
+                }
+                else
+                {
+                    spectralResponseLineGraph.Visibility = Visibility.Visible;
+                    spectralResponseBarGraph.Visibility = Visibility.Hidden;
                 }
             }
             get { return graphType; }
