@@ -890,8 +890,8 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
         #region Cri controls
         private void StartMeasurement(int curveId)
         {
-            // Starting a measurement from any state other than Connected raises the CRI popup
-            // instead.
+            // The same button starts a measurement when the device is connected and stops the
+            // running one in any other state (only its button stays enabled then).
             if (DeviceState == DeviceState.Connected)
             {
                 OdsTrace.Instance.WriteVerbose(string.Format("StartMeasurement begin curveid: {0} DeviceState: {1} ", curveId, DeviceState.ToString()));
@@ -900,7 +900,7 @@ namespace BriteMex.Plugin.Oae.UI.DpOae
             }
             else
             {
-                commands.Execute(new CommandDescriptor(CommandId.CriPopitUp));
+                commands.Execute(new CommandDescriptor(CommandId.StopCommand));
             }
         }
 

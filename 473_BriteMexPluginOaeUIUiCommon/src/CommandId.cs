@@ -23,7 +23,6 @@ namespace BriteMex.Plugin.Oae.UI.UiCommon
         CopyLeftFetchFromTable,
         CopyRightFetchFromTable,
         CopyTableToExcelToClipboard,
-        CriPopitUp,
         DeleteAllCurves,
         DeleteCurve,
         GetActionsCommand,
