@@ -196,13 +196,13 @@ namespace BriteMex.Plugin.Oae.UI.DpIo
         }
 
         /// <summary>
-        /// The sequence can start only when the device is idle and at least one button is active in
-        /// the sequence.
+        /// The sequence can start only when a DP capable device is idle and at least one button is
+        /// active in the sequence.
         /// </summary>
         private void UpdateStatusMeasureSequenceMenuItem()
         {
             bool anyActive = false;
-            if (this.deviceState == DeviceState.Idle)
+            if (this.capable && this.deviceState == DeviceState.Idle)
             {
                 foreach (bool active in this.ButtonActiveInSequence)
                 {

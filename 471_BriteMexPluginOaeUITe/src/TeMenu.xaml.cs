@@ -343,8 +343,8 @@ namespace BriteMex.Plugin.Oae.UI.Te
 
         private void UpdateStatusMeasureSequenceMenuItem()
         {
-            // Enable measurement Sequence button only if in Ready- State and at least one button is activated in Sequence
-            if (this.deviceState == DeviceState.Idle)
+            // Enable measurement Sequence button only if a TE capable device is in Ready- State and at least one button is activated in Sequence
+            if (this.capable && this.deviceState == DeviceState.Idle)
             {
                 // This returns at the first active button. If no button is active, it falls
                 // through and disables the item.
