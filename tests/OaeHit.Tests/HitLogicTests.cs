@@ -73,6 +73,20 @@ namespace OaeHit.Tests
         }
 
         /// <summary>
+        /// Job: a free-style input/output setup from 75 to 90 dB is copied into the control panel's
+        /// setup (as SetControlPanelSetup does), whose input/output ran from 50 to 70 dB: the
+        /// control panel then runs from 75 to 90 dB, not from the old stop of 70.
+        /// </summary>
+        [Test]
+        public void FreeStyleInputOutputSetupCopiedIntoTheControlPanelKeepsItsStart()
+        {
+            var controlPanel = new FreeStyleInputOutputParameters { StopLevel = 70 };
+            controlPanel.Initialize(new FreeStyleInputOutputParameters { StartLevel = 75 });
+            Assert.AreEqual(75, controlPanel.StartLevel);
+            Assert.AreEqual(90, controlPanel.StopLevel);
+        }
+
+        /// <summary>
         /// Job: free-style telecoil and standard sweeps from 200 Hz are saved and loaded again: they
         /// still start at 200 Hz, not at the 125 Hz that a new sweep starts at.
         /// </summary>

@@ -40,8 +40,9 @@ namespace BriteMex.Plugin.Hit.Logic.Configuration
 			set
 			{
 				// The upper bound is the current StopLevel, which keeps start at or below stop;
-				// assigning a start above stop clamps it to stop.
-				SetAndNotify( ref startLevel, value, MIN_SOUNDLEVEL, StopLevel );
+				// assigning a start above stop clamps it to stop. While a whole object is copied in
+				// (Initialize), start is copied before stop, so the bound is the highest stop.
+				SetAndNotify( ref startLevel, value, MIN_SOUNDLEVEL, initializing ? MAX_SOUNDLEVEL_NO_HEARING_PROTECTORS : StopLevel );
 			}
 		}
 		private int startLevel = 50;
