@@ -9,6 +9,8 @@ using BriteMex.Plugin.Oae.Logic.Configuration;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Oae.Logic.DeviceControl;
 using BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice;
+using BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice.Calibration;
+using BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice.Processors;
 using BriteMex.Plugin.Oae.UI.KernelAdapter;
 using IxbeVel.MeasurementMetaData.Interface;
 using NorsaVel.NoahDataTypeCodes;
@@ -318,6 +320,24 @@ namespace OaeHit.Tests
             var dp = ResponseAnalyzer.DpSubPoints(fft, resolution, fft, resolution, binOffset, f1, f2).Single(p => p.Freq == 2 * f1 - f2);
 
             Assert.AreEqual(spectrum.Amplitudes.Max(), spectrum.Amplitudes[dp.Bin]);
+        }
+
+        /// <summary>
+        /// Job: a spectrum recording on the Zodiac OAE device (465 SpectrumProcessor, with the
+        /// uncalibrated probe data the device starts with); each processed frame's response
+        /// carries the time since the recording started, in seconds.
+        /// </summary>
+        [Test]
+        public void ZodiacSpectrumResponseGivesItsTimeInSeconds()
+        {
+            SpectrumResponse response = null;
+            var probecal = new ProbeCalibrator(new ProbeCalibrationData(true), 3.014, 3.014, 0.2142);
+            var processor = new SpectrumProcessor(24000, 64, probecal, r => response = r, 1, null, 2);
+            processor.Timer.Start();
+            Thread.Sleep(200);
+            processor.ProcessFrame(new double[64]);
+
+            Assert.That(response.Time_s, Is.InRange(0.2, 10.0));
         }
 
         /// <summary>

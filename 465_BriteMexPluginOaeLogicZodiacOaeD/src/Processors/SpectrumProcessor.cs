@@ -45,7 +45,7 @@ namespace BriteMex.Plugin.Oae.Logic.ZodiacOaeDevice.Processors
             }
             // The count is at least 1 because a spectrum was just added.
             avgMag.ApplyFunctionOn((i, v) => v / _avgMagnitudeList.Count);
-            HandleData?.Invoke(new SpectrumResponse(avgMag, _frequencyResolution, Samplerate, Timer.ElapsedMilliseconds));
+            HandleData?.Invoke(new SpectrumResponse(avgMag, _frequencyResolution, Samplerate, 1e-3 * Timer.ElapsedMilliseconds));
             Logging.Instance.WriteVerbose("SpectrumProcessor.ProcessFrame(", now.Length.ToString(), ") Done");
         }
 
