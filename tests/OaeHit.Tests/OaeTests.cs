@@ -341,6 +341,17 @@ namespace OaeHit.Tests
         }
 
         /// <summary>
+        /// Job: the OAE clipboard copies (466, 471) write the measurement's mode and sweep direction
+        /// through the 461 enum converters, which read their texts from the OAE enum resources.
+        /// </summary>
+        [Test]
+        public void TheClipboardsModeAndSweepTextsComeFromTheOaeEnumTexts()
+        {
+            Assert.AreEqual("Non-Linear", NorsaVel.BinarySerializer.EnumTypeConverter.ConvertToString(MeasurementMode.NonLinear));
+            Assert.AreEqual("Low to High", NorsaVel.BinarySerializer.EnumTypeConverter.ConvertToString(SweepDirection.LowToHigh));
+        }
+
+        /// <summary>
         /// Job: the OAE configuration as the options dialog builds it; a new configuration holds the
         /// six DP-gram buttons with the options' defaults (65/55 dB, 65 % per octave).
         /// </summary>
