@@ -111,6 +111,37 @@ namespace Imm.Tests
             }
         }
 
+        /// <summary>
+        /// A session group whose right ear the kernel refuses to open for editing is not open: opening
+        /// it again asks the kernel again, and is refused again.
+        /// </summary>
+        [Test]
+        public void AGroupTheKernelRefusedIsRefusedAgainWhenOpenedAgain()
+        {
+            using (var session = new ModuleSession("BriteMex.Plugin.Immittance2.dll", "IxbeVel.Immittance.DataModel.dll", "IxbeVel.Immittance.DataController.Tymp.dll",
+                "ValdaVan.Modules.Common.EventProcessingPresentation.dll", "ValdaVan.Modules.Common.GuiSyncContext.dll", "IxbeVel.Immittance.MeasurementSettings.dll",
+                "IxbeVel.Immittance.DeviceValues.dll", "IxbeVel.Immittance.TestModel.dll", "IxbeVel.Immittance.ConfigurationSettings.dll"))
+            using (var plugin = new Immittance2Plugin())
+            {
+                session.Container.AddInstance(new WinFormSyncObject());
+                var asked = 0;
+                plugin.SendNotification += (s, e) =>
+                {
+                    var begin = e.Notification as BeginEditingNotification;
+                    if (begin == null)
+                        return;
+                    asked++;
+                    begin.Response(begin.Actions[0].ActionData.ActionId.DataType != NorsaVel.NoahDataTypeCodes.DataType.DataTypeImmOtoflexRight);
+                };
+                var coordinator = session.Container.Resolve<BriteMex.Plugin.Immittance2.Interface.IDataStorageCoordinator>();
+                var group = DateTime.Now;
+
+                Assert.IsFalse(coordinator.OpenForEdit(group));
+                Assert.IsFalse(coordinator.OpenForEdit(group));
+                Assert.AreEqual(4, asked);
+            }
+        }
+
         [Test]
         public void TheDemoZodiacsSequenceStatesReachThePresentationAsRunningThenIdle()
         {

@@ -292,9 +292,9 @@ namespace BriteMex.Plugin.Immittance2.DataStorage
               bool leftBeginEditingStatus = Imm2KernelAccess.Instance.BeginEditing(data.GetDataFor(IxbeVel.Immittance.Interface.Ear.Left), actionDataL, false);
               bool rightBeginEditingStatus = Imm2KernelAccess.Instance.BeginEditing(data.GetDataFor(IxbeVel.Immittance.Interface.Ear.Right), actionDataR, false);
 
-              // An ear whose edit was refused is cached as null, while the other ear keeps its
-              // data.
-              SetEditingActionData(actionGroup, leftBeginEditingStatus ? actionDataL : null, rightBeginEditingStatus ? actionDataR : null);
+              // The group is cached as open only when both ears were granted, so a refused group
+              // is asked for again on the next open; an ear whose edit was refused is cached as null.
+              SetEditingActionData(leftBeginEditingStatus & rightBeginEditingStatus ? actionGroup : DateTime.MinValue, leftBeginEditingStatus ? actionDataL : null, rightBeginEditingStatus ? actionDataR : null);
 
               // Non-short-circuit & is used, but both BeginEditing calls have already run above.
               // Access is granted only when both ears succeed.
