@@ -77,19 +77,19 @@ namespace BriteMex.Plugin.Immittance.Data
 			formatExt = unmanagedAction.DataType.FormatExt;
 			try
 			{
-				sessionData = serializer.Deserialize(ms, typeof(TImpedanceSession));
+				sessionData = serializer.Deserialize(ms, typeof(BriteMex.Data.Audiogram.Aud200_2.TAudioSession));
 			}
 			catch (Exception)
 			{
 				ActionData emptyActionData = new ActionData();
-				return new ImpedanceAction(emptyActionData, new object());
+				return new AudiogramAction(emptyActionData, new object());
 			}
 			unmanagedAction.ModuleID = moduleId;
 			unmanagedAction.DataType.Format = format;
 			unmanagedAction.DataType.FormatExt = formatExt;
 			ActionData managedActionData = new ActionData();
 			ConvertActionDataFromUnManaged2Managed(managedActionData, unmanagedAction);
-			return new ImpedanceAction(managedActionData, sessionData);
+			return new AudiogramAction(managedActionData, sessionData);
 		}
 
 		private static void ConvertActionDataFromUnManaged2Managed(ActionData managedActionData, LocalModuleServerAction unmanagedAction)

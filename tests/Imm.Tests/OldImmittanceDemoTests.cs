@@ -96,6 +96,26 @@ namespace Imm.Tests
         }
 
         /// <summary>
+        /// The related audiogram as the plug-in's native site gets it (SetRelatedAudiogram converts it
+        /// to a local record) is read back from that record as the same audiogram.
+        /// </summary>
+        [Test]
+        public void TheRelatedAudiogramsRecordIsReadBackAsTheAudiogram()
+        {
+            var day = new DateTime(2026, 3, 2);
+            var audiogram = new BriteMex.Data.Audiogram.Aud200_2.TAudioSession { SimpleWeber = BriteMex.Data.Audiogram.Aud200_2.WeberResult.BothLeft };
+            var record = new BriteMex.Plugin.Immittance.Data.LocalModuleServerAction();
+            BriteMex.Plugin.Immittance.Data.AudiogramAction.ConvertActionFromManaged2UnManaged(
+                new BriteMex.Plugin.Immittance.Data.AudiogramAction(new ActionData(new ActionId(DataType.AudiogramAction200, day), day, 200, 2, 9651, 0, day, ""), audiogram), record);
+
+            var action = BriteMex.Plugin.Immittance.Data.AudiogramAction.ConvertActionFromUnManaged2Managed(record);
+
+            Assert.IsInstanceOf<BriteMex.Plugin.Immittance.Data.AudiogramAction>(action);
+            var read = (BriteMex.Data.Audiogram.Aud200_2.TAudioSession)((PluginMeasurementData)action.MeasurementData).Cloneable;
+            Assert.AreEqual(BriteMex.Data.Audiogram.Aud200_2.WeberResult.BothLeft, read.SimpleWeber);
+        }
+
+        /// <summary>
         /// A report with both ears' tymps measured on different days: once both ears' values have
         /// been printed, each ear's date key gives that ear's date and the combined key the earlier.
         /// </summary>
