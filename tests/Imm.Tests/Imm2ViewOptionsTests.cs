@@ -9,23 +9,28 @@ using BriteMex.Kernel.Logic.Service;
 using BriteMex.Plugin;
 using BriteMex.Plugin.Immittance2;
 using BriteMex.Plugin.Immittance2.Configuration.ETFP;
+using BriteMex.Plugin.Immittance2.Configuration.General;
 using BriteMex.Plugin.Immittance2.Configuration.ManualTymp;
 using BriteMex.Plugin.Immittance2.Configuration.Monitor;
 using BriteMex.Plugin.Immittance2.Configuration.ReflexDecay;
 using BriteMex.Plugin.Immittance2.Configuration.ReflexThreshold;
 using BriteMex.Plugin.Immittance2.Configuration.TympScreening;
+using BriteMex.Plugin.Immittance2.SettingsAdapters;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.Interface.Tymp;
 using IxbeVel.Immittance.Presentation.TympScreening;
 using IxbeVel.Immittance.UIElements;
 using IxbeVel.Immittance.ViewOptions.Interface.Decay;
 using IxbeVel.Immittance.ViewOptions.Interface.ETFP;
+using IxbeVel.Immittance.ViewOptions.Interface.General;
 using IxbeVel.Immittance.ViewOptions.Interface.ManualTymp;
 using IxbeVel.Immittance.ViewOptions.Interface.Monitor;
 using IxbeVel.Immittance.ViewOptions.Interface.Threshold;
 using IxbeVel.Immittance.ViewOptions.Interface.TympScreening;
 using NUnit.Framework;
 using Tests.Shared;
+using ValdaVan.Modules.Common.EventProcessing.Interface;
+using ValdaVan.Modules.Common.EventProcessing.Interface.DomainModeling;
 
 namespace Imm.Tests
 {
@@ -74,6 +79,23 @@ namespace Imm.Tests
 
                 Assert.AreEqual(false, options.ShowNormArea);
                 Assert.AreEqual(VerticalTympScale.ClosedCavity, options.VerticalTympScaleNotBaselined);
+            }
+        }
+
+        /// <summary>
+        /// The general view options over 458's adapter give the unit the repository's general view
+        /// options hold, not their own default.
+        /// </summary>
+        [Test]
+        public void TheGeneralViewOptionsUnitIsTheRepositorysUnit()
+        {
+            using (var session = Session())
+            using (Plugin(session, new Dictionary<string, object>()))
+            {
+                session.Container.Resolve<IMessenger>().Send(new SetGeneralViewOptionsCommand(new TransactionId(),
+                    new Dictionary<GeneralViewOptionId, object> { { GeneralViewOptionId.Unit, AdmittanceUnit.Ml } }));
+
+                Assert.AreEqual(AdmittanceUnit.Ml, new GeneralViewOptions(new GeneralViewOptionsAdapter()).Unit);
             }
         }
 

@@ -42,13 +42,13 @@ namespace BriteMex.Plugin.Immittance2.Configuration.General
         private AdmittanceUnit _unit = UnitDefault;
 
         /// <summary>
-        /// Reports the cached unit field, keyed by GeneralViewOptionId.Unit.
+        /// Reports the unit, keyed by GeneralViewOptionId.Unit.
         /// </summary>
         public Dictionary<object, object> GetAllViewOptions()
         {
             return new Dictionary<object, object>
             {
-                {GeneralViewOptionId.Unit, _unit}
+                {GeneralViewOptionId.Unit, Unit}
             };
         }
 
@@ -64,8 +64,10 @@ namespace BriteMex.Plugin.Immittance2.Configuration.General
         {
             get
             {
-                // Returns the cached field without a configuration lookup, unlike most getters in
-                // these classes.
+                // The stored unit replaces the cached field on every read, as in the other option
+                // classes.
+                var id = PropertyHelper.GetId<GeneralViewOptionId>(MethodInfo.GetCurrentMethod());
+                _unit = GetPropertyValue(_unit, id);
                 return _unit;
             }
             set
