@@ -50,13 +50,12 @@ namespace BriteMex.Plugin.Aud.UI.PrintObjects
 
             try
             {
-                // Bad names throw ArgumentException, which is not caught here, so the default is
-                // not returned for them.
+                // Bad names throw ArgumentException, for which the default is returned.
                 return (T)Enum.Parse(typeof(T), name, true);
             }
-            catch (KeyNotFoundException)
+            catch (ArgumentException)
             {
-                OdsTrace.Instance.WriteWarning("PrintObjects.Utility.GetEnum<T> throws an KeyNotFoundException");
+                OdsTrace.Instance.WriteWarning("PrintObjects.Utility.GetEnum<T> throws an ArgumentException");
                 return defaultValue;
             }
 

@@ -30,6 +30,11 @@ namespace Aud.Tests
         /// <summary>The value of a report key for one ear's curves, as the plug-in hands them for printing.</summary>
         static string ReportValue(string key, params ToneAudiogramData[] curves)
         {
+            return ReportValue(new[,] { { "Key", key } }, curves);
+        }
+
+        static string ReportValue(string[,] valueKeys, params ToneAudiogramData[] curves)
+        {
             var printObjects = PrintObjects();
             var deviceInfo = new DeviceInfo("DUT", "0", DateTime.MinValue);
             var tone = new ToneAudiogramSortedList();
@@ -39,7 +44,7 @@ namespace Aud.Tests
             var provider = (IKeyValueProvider)printObjects.CreateInstance("BriteMex.Plugin.Aud.UI.PrintObjects.KeyValueProvider");
             ((IViewOptionEx)provider).ViewOptions = new object[] { null, null, null };
             provider.Data = new IAction[] { new BriteMex.Plugin.Action((ActionData)actionData.Clone(), measurement) };
-            return provider.GetValue(new[,] { { "Key", key } });
+            return provider.GetValue(valueKeys);
         }
 
         static ToneAudiogramData Curve(TSignalOutput output, TPointStatus status)
@@ -63,6 +68,13 @@ namespace Aud.Tests
             var air = Curve(TSignalOutput.InsertRight, TPointStatus.Normal);
             ((MeasCond)((IToneAudiogram)air).MeasCond).TransType1 = TTransType.ttInsert;
             Assert.That(ReportValue("TO_MeasurementConditions", air), Does.StartWith("AC").And.EndsWith("Insert"));
+        }
+
+        [Test]
+        public void AnUnknownViewOfTheSpeechLegendPrintsTheDefaultView()
+        {
+            Assert.AreEqual(ReportValue("AS_SpeechLegendXML"),
+                ReportValue(new[,] { { "Key", "AS_SpeechLegendXML" }, { "View", "Sideways" } }));
         }
 
         [Test]
