@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using BriteMex.Plugin.Aud;
 using NUnit.Framework;
 
@@ -10,6 +11,7 @@ namespace Aud.Tests
     /// mode the WPF panel (433 AudiometerPanelWpfVm) answers the two level spinners and the
     /// frequency spinner and throws ArgumentOutOfRangeException for any other id, as the Bekesy and
     /// tinnitus screens did when they opened. Every name is one of the three.
+    /// The panel's frequency display shows the side whose patient response is on as the active one.
     /// </summary>
     [TestFixture]
     public class AudiometerPanelIdsTests
@@ -20,6 +22,18 @@ namespace Aud.Tests
             var answered = new[] { SpinUpDownId.Left, SpinUpDownId.Right, SpinUpDownId.Frequency };
 
             CollectionAssert.IsSubsetOf(Enum.GetValues(typeof(SpinUpDownId)).Cast<SpinUpDownId>().Distinct(), answered);
+        }
+
+        [Test]
+        public void ALeftOnlyResponseShowsTheLeftSideActive()
+        {
+            var frequency = new BriteMex.Plugin.Aud.UI.AudiometerPanel.FrequencyControlWpfVm();
+            var updaterType = frequency.GetType().Assembly.GetType("BriteMex.Plugin.Aud.UI.AudiometerPanel.PatientResponseGradientUpdater");
+            var updater = Activator.CreateInstance(updaterType, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { frequency }, null);
+            updaterType.GetMethod("Update", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(bool?), typeof(bool?) }, null)
+                .Invoke(updater, new object[] { true, false });
+
+            Assert.AreEqual(BriteMex.Plugin.Aud.UI.PatientResponseGradient.BothVisibleLeftActive, frequency.ThePrGradient);
         }
     }
 }

@@ -102,11 +102,11 @@ namespace BriteMex.Plugin.Aud.UI.AudiometerPanel
             }
             else if (_patientResponseLeft == true)
             {
-                _frequencyVm.ThePrGradient = PatientResponseGradient.BothVisibleRightActive;
+                _frequencyVm.ThePrGradient = PatientResponseGradient.BothVisibleLeftActive;
             }
             else
             {
-                _frequencyVm.ThePrGradient = PatientResponseGradient.BothVisibleLeftActive;
+                _frequencyVm.ThePrGradient = PatientResponseGradient.BothVisibleRightActive;
             }
         }
     }
