@@ -32,14 +32,14 @@ namespace BriteMex.Plugin.Aud.UI.AudiometerPanel
 
         internal void SetRoutingToTheLeft(bool isLeftGradientVisible, EarStates routingIfLeftGradientIsVisible)
         {
-            // A visible gradient on a side means no routing is recorded for that side, so the
+            // A hidden gradient on a side means no routing is recorded for that side, so the
             // calculator receives None for it.
-            _routingToTheLeft = isLeftGradientVisible ? EarStates.None : routingIfLeftGradientIsVisible;
+            _routingToTheLeft = isLeftGradientVisible ? routingIfLeftGradientIsVisible : EarStates.None;
         }
 
         internal void SetRoutingToTheRight(bool isRightGradientVisible, EarStates routingIfRightGradientIsVisible)
         {
-            _routingToTheRight = isRightGradientVisible ? EarStates.None : routingIfRightGradientIsVisible;
+            _routingToTheRight = isRightGradientVisible ? routingIfRightGradientIsVisible : EarStates.None;
         }
 
         internal void SetResponderSelection(PatientResponderSelection value)
