@@ -477,9 +477,8 @@ namespace BriteMex.Plugin.Aud.UI
                     // Seeds the remembered bone masking transducer on the first assignment. It is
                     // also updated when the masking transducer changes while the stimulus is bone.
                     // With an insert, phone or HF-phone stimulus the stimulus transducer itself is
-                    // remembered; with a bone stimulus the current masking transducer is. A
-                    // free-field stimulus matches no case, so the value can stay null, and the
-                    // IsBone setter would then send null as the masking transducer.
+                    // remembered; with a bone stimulus the current masking transducer is. Any
+                    // other stimulus, such as free field, seeds insert, as for sound field below.
                     switch (StimulusTransducer)
                     {
                         case TransducerSelection.insert:
@@ -489,6 +488,9 @@ namespace BriteMex.Plugin.Aud.UI
                             break;
                         case TransducerSelection.bone:
                             LastBoneMaskingTransducer = MaskingTransducer;
+                            break;
+                        default:
+                            LastBoneMaskingTransducer = TransducerSelection.insert;
                             break;
                     }
                 }
@@ -1040,7 +1042,7 @@ namespace BriteMex.Plugin.Aud.UI
                 }
 
                 // A bone stimulus also moves the masking channel to the remembered bone masking
-                // transducer. If none has been remembered yet, the argument is null.
+                // transducer. It is null only before the first settings assignment.
                 OnCommand(CPCommandID.ChangeTransducerStimulus,TransducerSelection.bone, StimulusChannel);
                 OnCommand(CPCommandID.ChangeTransducerStimulus,LastBoneMaskingTransducer, MaskingChannel);
                 OnCommand(CPCommandID.SetRecorderAidedCondition,AidedCondition.Unaided, StimulusChannel);

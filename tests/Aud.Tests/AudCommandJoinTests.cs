@@ -62,6 +62,26 @@ namespace Aud.Tests
             }
         }
 
+        /// <summary>433's easy tone panel: its bone button, pressed with the sound-field stimulus the panel first showed,
+        /// moves the masking channel to the bone masking transducer it remembers (insert phones until one was used).</summary>
+        [Test]
+        public void TheEasyTonePanelsBoneButtonAfterSoundFieldSetsTheMaskingTransducer()
+        {
+            using (var k = new AudJobKernel())
+            {
+                Start(k, AudiometerTestMode.Tone);
+                k.Command(TM.Tone, CPCommandID.Transducer, TransducerSelection.SoundField, VirtualChannel.Ch1);
+                var panel = new BriteMex.Plugin.Aud.UI.EasyControlPanelViewModel(k.Service.Configuration, TM.Tone);
+                panel.CommandRequest += (s, e) => k.Command(TM.Tone, e.Value);
+                panel.MeasurementSettings = Current(k);
+                panel.IsBone = true;
+
+                Assert.IsTrue(MeasCondHelper.IsBone(Current(k).MeasCond.SignalOutput1));
+                Assert.IsTrue(Current(k).MeasCond.SignalOutput2.IsInsert());
+                CollectionAssert.IsEmpty(k.Dialogs);
+            }
+        }
+
         /// <summary>The T1 demo audiometer (manual entry off) is reported as the demo, which counts as an Astera
         /// (433's tinnitus tab asks EnumUtil.IsAstera when it opens: it threw "Unknown audiometer").</summary>
         [Test]

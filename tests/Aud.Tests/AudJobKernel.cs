@@ -141,7 +141,8 @@ namespace Aud.Tests
             Command(tm, new CPCommandDescriptor(id, argument, channel));
         }
 
-        void Command(TM tm, CPCommandDescriptor command)
+        /// <summary>A command a screen's view model raised, run as its ControlPanelProcess runs it.</summary>
+        public void Command(TM tm, CPCommandDescriptor command)
         {
             var type = typeof(ProcessBase).Assembly.GetType("BriteMex.Plugin.Aud.UI.AudiometerControlCommands");
             var commands = Activator.CreateInstance(type, BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { Service.Audiometer, Service.Configuration, tm }, null);
