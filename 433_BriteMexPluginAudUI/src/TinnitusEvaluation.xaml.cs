@@ -26,7 +26,7 @@ namespace BriteMex.Plugin.Aud.UI
         internal WpfTinnitusView Owner;
 
         /// <summary>
-        /// Indexed [column, row]: three columns (0 left, 1 binaural, 2 right) by five rows, one
+        /// Indexed [column, row]: three columns (0 right, 1 binaural, 2 left) by five rows, one
         /// per evaluation field.
         /// </summary>
         private WpfCtrl.Button[,] gridButtons;
@@ -59,13 +59,13 @@ namespace BriteMex.Plugin.Aud.UI
         }
 
         /// <summary>
-        /// Maps a button's array position to its field: column 0 is left, 1 binaural, 2 right, and
+        /// Maps a button's array position to its field: column 0 is right, 1 binaural, 2 left, and
         /// row r is field index r. It must stay the inverse of earToArrayIndex and
         /// fieldToArrayIndex, or IdToButton will return the wrong cell.
         /// </summary>
         private GridFieldId GridFieldIdFromButton(int c, int r)
         {
-            var ear = c == 1 ? TinnitusEar.Both : c == 0 ? TinnitusEar.Left : TinnitusEar.Right;
+            var ear = c == 1 ? TinnitusEar.Both : c == 0 ? TinnitusEar.Right : TinnitusEar.Left;
             switch (r)
             {
             case 0:
@@ -94,10 +94,10 @@ namespace BriteMex.Plugin.Aud.UI
         {
             switch (ear)
             {
-            case TinnitusEar.Left: return 0;
-            case TinnitusEar.Right: return 2;
+            case TinnitusEar.Left: return 2;
+            case TinnitusEar.Right: return 0;
             case TinnitusEar.Both: return 1;
-            // Any unlisted ear falls back to the left column instead of throwing.
+            // Any unlisted ear falls back to the right column instead of throwing.
             default: return 0;
             }
         }
@@ -343,7 +343,7 @@ namespace BriteMex.Plugin.Aud.UI
         }
 
         /// <summary>
-        /// Column 0 (left ear) is red, column 1 (binaural) is black and column 2 (right ear) is
+        /// Column 0 (right ear) is red, column 1 (binaural) is black and column 2 (left ear) is
         /// blue.
         /// </summary>
         private static Wpf.Media.Brush GetBrush(int columnIndex)
