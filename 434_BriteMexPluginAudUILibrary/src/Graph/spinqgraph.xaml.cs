@@ -66,8 +66,8 @@ namespace BriteMex.Plugin.Aud.UILibrary.Graph
                 ymin = value[1];
                 xmax = value[2];
                 ymax = value[3];
-                // Each assignment rebuilds the graph, adding a new transformer, axis layer and
-                // point layer to wpfGraph.
+                // Each assignment rebuilds the graph, replacing the transformer, axis layer and
+                // point layer of wpfGraph.
                 SetupGraph();
             }
         }
@@ -102,6 +102,11 @@ namespace BriteMex.Plugin.Aud.UILibrary.Graph
             // ticks.
             var xValues = LinqUtil.GetListFrom(xmin, xmax, 1);
             var yValues = LinqUtil.GetListFrom(ymin, ymax, 10);
+
+            wpfGraph.Clear();
+            wpfGraph.RemoveAllLayers();
+            wpfGraph.RemoveAllLayerCanvases();
+            wpfGraph.Transformers.Clear();
 
             // primary transform, large area
             const double horizontalMargin = 0.2;
