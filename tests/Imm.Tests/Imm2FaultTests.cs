@@ -63,6 +63,14 @@ namespace Imm.Tests
             Assert.AreEqual(0.4, NumberUtil.Subtract(point, baseline, ComplexOperation.DisplayComponents), 1e-9);
         }
 
+        /// <summary>The Immittance2 plug-in's modules with the tymp data controller, as the kernel loads them.</summary>
+        static ModuleSession TympSession()
+        {
+            return new ModuleSession("BriteMex.Plugin.Immittance2.dll", "IxbeVel.Immittance.DataModel.dll", "IxbeVel.Immittance.DataController.Tymp.dll",
+                "ValdaVan.Modules.Common.EventProcessingPresentation.dll", "ValdaVan.Modules.Common.GuiSyncContext.dll", "IxbeVel.Immittance.MeasurementSettings.dll",
+                "IxbeVel.Immittance.DeviceValues.dll", "IxbeVel.Immittance.TestModel.dll", "IxbeVel.Immittance.ConfigurationSettings.dll");
+        }
+
         /// <summary>
         /// A tymp sweep stopped on the OTOflex demo (325) reaches the active tymp model through 333's
         /// tymp sink and the current-tymp adaptor (736) as an aborted curve, not a completed one.
@@ -70,9 +78,7 @@ namespace Imm.Tests
         [Test]
         public void AnAbortedTympSweepOnTheDemoOtoflexIsNotStoredAsACompleteCurve()
         {
-            using (var session = new ModuleSession("BriteMex.Plugin.Immittance2.dll", "IxbeVel.Immittance.DataModel.dll", "IxbeVel.Immittance.DataController.Tymp.dll",
-                "ValdaVan.Modules.Common.EventProcessingPresentation.dll", "ValdaVan.Modules.Common.GuiSyncContext.dll", "IxbeVel.Immittance.MeasurementSettings.dll",
-                "IxbeVel.Immittance.DeviceValues.dll", "IxbeVel.Immittance.TestModel.dll", "IxbeVel.Immittance.ConfigurationSettings.dll"))
+            using (var session = TympSession())
             using (var plugin = new Immittance2Plugin())
             {
                 session.Container.AddInstance(new WinFormSyncObject());
@@ -118,9 +124,7 @@ namespace Imm.Tests
         [Test]
         public void AGroupTheKernelRefusedIsRefusedAgainWhenOpenedAgain()
         {
-            using (var session = new ModuleSession("BriteMex.Plugin.Immittance2.dll", "IxbeVel.Immittance.DataModel.dll", "IxbeVel.Immittance.DataController.Tymp.dll",
-                "ValdaVan.Modules.Common.EventProcessingPresentation.dll", "ValdaVan.Modules.Common.GuiSyncContext.dll", "IxbeVel.Immittance.MeasurementSettings.dll",
-                "IxbeVel.Immittance.DeviceValues.dll", "IxbeVel.Immittance.TestModel.dll", "IxbeVel.Immittance.ConfigurationSettings.dll"))
+            using (var session = TympSession())
             using (var plugin = new Immittance2Plugin())
             {
                 session.Container.AddInstance(new WinFormSyncObject());
