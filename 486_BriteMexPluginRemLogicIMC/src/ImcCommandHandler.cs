@@ -3338,6 +3338,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
                 case TIGCurveTypeCode.binRecdRealEar:
                 case TIGCurveTypeCode.lrecdCoupler:
                 case TIGCurveTypeCode.rrecdCoupler:
+                case TIGCurveTypeCode.binRecdCoupler:
                     // RECD curve types can only be selected while the module is hidden.
                     return (moduleVisible == false && (availableTestTypesMask & (short)AvailableTestTypes.Recd) == (short)AvailableTestTypes.Recd);
 

@@ -96,6 +96,15 @@ namespace Rem.Tests
             Assert.AreEqual("BriteMex.Plugin.Rem.Rear", asked);
         }
 
+        // The IMC client selects the binaural RECD coupler curve while the module is hidden (as the one-ear coupler
+        // curves and the binaural real-ear one): it is taken (it fell back to the left REUR).
+        [Test]
+        public void ImcClientSelectsTheBinauralRecdCouplerCurve()
+        {
+            Imc((TIGCmdNo)TOCmdNo.SetTOCProtocol, (int)TOCProtocol.protocol_1);
+            Assert.AreEqual((int)TIGCurveTypeCode.binRecdCoupler, Imc(TIGCmdNo.tocs_SelectTIGCurveType, (int)TIGCurveTypeCode.binRecdCoupler));
+        }
+
         // Item 7: a device the REM plug-in finds (the stand-in FreeFit unit, named Eagle) is known to the VSM plug-in, and
         // a device the VSM plug-in removes is dropped by REM too (each sent to an id no plug-in had, or to a
         // plug-in that ignored it).
