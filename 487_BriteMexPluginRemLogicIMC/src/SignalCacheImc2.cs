@@ -3,6 +3,7 @@ using System.Linq;
 using BriteMex.Plugin.Rem;
 using IxbeVel.MediaConfiguration;
 using Himsa.IMC2.DataDefinitions;
+using CurveType = BriteMex.Modules.FftCurve.Interface.CurveType;
 
 namespace BriteMex.Plugin.Rem.Logic.IMC
 {
@@ -128,7 +129,7 @@ namespace BriteMex.Plugin.Rem.Logic.IMC
             for (int i = 0; i < sound.CurveLTASS21.Length; i++ )
             {
                 MeasurementPoint point = new MeasurementPoint();
-                point.Frequency = 125;
+                point.Frequency = CurveType.CurveTypes.r21Values[(CurveType.CurveTypes.R21) i];
                 point.Input = 0.0M;
                 // Each curve value is divided by ten, so 650 gives 65.
                 point.Output = (decimal)(sound.CurveLTASS21[i] / 10);

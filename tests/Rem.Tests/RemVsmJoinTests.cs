@@ -10,6 +10,7 @@ using BriteMex.Plugin;
 using BriteMex.Plugin.Rem;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using NUnit.Framework;
+using CurveTypes = BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes;
 using RemLogic = BriteMex.Plugin.Rem.UI.Process.LogicSingleton;
 using VsmLogic = BriteMex.Plugin.Vsm.UI.Process.LogicSingleton;
 
@@ -17,7 +18,7 @@ namespace Rem.Tests
 {
     /// <summary>
     /// The REM and VSM joins as the kernel (401 over plugins.config, standalone, as ImcTargetTests starts it) and the
-    /// IMC link (the kernel's Noah 4 IMC connector, protocol 1: 486) drive the plug-ins (joins.md, REM and VSM).
+    /// IMC link (the kernel's Noah 4 IMC connector, protocol 1: 486; IMC2: 487) drive the plug-ins (joins.md, REM and VSM).
     /// The REM screens themselves (WPF control panels) are not made under Mono.
     /// </summary>
     [TestFixture, RequiresSTA]
@@ -103,6 +104,20 @@ namespace Rem.Tests
         {
             Imc((TIGCmdNo)TOCmdNo.SetTOCProtocol, (int)TOCProtocol.protocol_1);
             Assert.AreEqual((int)TIGCurveTypeCode.binRecdCoupler, Imc(TIGCmdNo.tocs_SelectTIGCurveType, (int)TIGCurveTypeCode.binRecdCoupler));
+        }
+
+        // The IMC2 client's signal list gives each signal's spectrum band by band, at the bands' frequencies (each
+        // band was put at 125 Hz).
+        [Test]
+        public void Imc2SignalSpectrumIsSpreadOverItsBands()
+        {
+            Imc((TIGCmdNo)TOCmdNo.SetTOCProtocol, (int)TOCProtocol.IMC2);
+            object data = null;
+            int result = 0;
+            kernel.ActionHandler.Noah4ImcConnector.CommandEx((int)Himsa.IMC2.DataDefinitions.IMCCommandEnum.GetSignalMeasurementList, 0, ref data, ref result);
+
+            var spectrum = ((Himsa.IMC2.DataDefinitions.SignalProperties)data).Properties.First().FrequencySpectrum;
+            CollectionAssert.AreEqual(CurveTypes.GetFrequencies(CurveTypes.Resolution.R21), spectrum.Select(p => (int)p.Frequency));
         }
 
         // Item 7: a device the REM plug-in finds (the stand-in FreeFit unit, named Eagle) is known to the VSM plug-in, and
