@@ -110,7 +110,7 @@ namespace BriteMex.Plugin.Rem
 
         /// <summary>
         /// The members after this marker number up implicitly from 65201. SwapEarDataWarning is
-        /// 65201 and StopMeasurementBeforeClosingDialog is 65206.
+        /// 65201 and StopMeasurementBeforeClosingDialog is 65207.
         /// </summary>
         IgnorableWarningsSectionStart = 65200,
         SwapEarDataWarning,
@@ -123,15 +123,15 @@ namespace BriteMex.Plugin.Rem
 
         StopMeasurementBeforeClosingDialog,
         /// <summary>
-        /// The explicit 65207 equals the value implicit numbering would already give. If a member
-        /// is inserted above it, two names would share 65207.
+        /// The explicit 65208 equals the value implicit numbering would already give. If a member
+        /// is inserted above it, two names would share 65208.
         /// </summary>
-        ChangeTitleDialogCloseFailure = 65207,  // Already used by earlier error
+        ChangeTitleDialogCloseFailure = 65208,  // 65207 already used by earlier error
 
         /// <summary>
         /// This is the last code, set one above ChangeTitleDialogCloseFailure.
         /// </summary>
-        Na=65208,
+        Na=65209,
 
         // Names the REM device manager and calibrations (481) use
         NoError = Success,
