@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using IxbeVel.Immittance.Interface;
 using IxbeVel.Immittance.MeasurementSettings.Interface;
+using IxbeVel.Immittance.TestModel.Reflex;
 using NUnit.Framework;
 using Tests.Shared;
 using ValdaVan.Modules.Common.EventProcessing.Interface;
@@ -52,6 +53,25 @@ namespace Imm.Tests
                     { ReflexScreeningMeasurementSettingId.MaxNumberOfPresentations, null },
                 }));
                 Assert.AreEqual(3, settings.MaxNumberOfPresentations);
+            }
+        }
+
+        /// <summary>
+        /// The pre-stimulus time of a screening run, as 333 builds the device settings from the
+        /// screening settings, is the screening's pre-time default.
+        /// </summary>
+        [Test]
+        public void TheScreeningRunsPreTimeIsThePreTimeDefault()
+        {
+            using (var session = new ModuleSession("IxbeVel.Immittance.MeasurementSettings.dll", "IxbeVel.Immittance.DeviceValues.dll", "IxbeVel.Immittance.TestModel.dll", "IxbeVel.Immittance.ConfigurationSettings.dll"))
+            {
+                var repository = session.Container.Resolve<ISettingsRepository>();
+                var screening = (IReflexScreeningMeasurementSettings)repository.GetSettings(ReflexScreeningMeasurementSettingsModelId.UniqueId);
+
+                var settings = new ReflexDeviceSettings(screening, (IGeneralMeasurementSettings)repository.GetSettings(GeneralMeasurementSettingModelId.UniqueId), null, null,
+                    false, new[] { screening.ManualStimulusOutput }, 50, ReflexType.Screening, excludeTppWhenCaluculatingTargetPressure: true);
+
+                Assert.AreEqual(session.Container.Resolve<IReflexScreeningDefaultValues>().GetPreTimeDefault(), settings.PreTime);
             }
         }
     }

@@ -146,8 +146,7 @@ namespace IxbeVel.Immittance.MeasurementSettings.Screening
         {
             get
             {
-                // PreTime returns the pause-time default, not a separate pre-time value.
-                return ReflexScreeningDefaultValues.GetPauseTimeDefaultx();
+                return ReflexScreeningDefaultValues.GetPreTimeDefaultx();
             }
         }
         [ExcludeFromCodeCoverage]
