@@ -289,8 +289,8 @@ namespace IxbeVel.Immittance.Presentation.Reflex
         }
 
         /// <summary>
-        /// Maps the probe state to a label. NoSeal and Occluded leave ShowProbeStatus unchanged,
-        /// and Good leaves the old text in place.
+        /// Maps the probe state to a label. NoSeal, Leak and Occluded show it, and Good hides it
+        /// and leaves the old text in place.
         /// </summary>
         private void UpdateProbeStatus()
         {
@@ -304,6 +304,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
 
                 case IxbeVel.Immittance.TestModel.Interface.ProbeStatus.NoSeal:
                     ProbeStatus = "Leak";
+                    ShowProbeStatus = true;
                     break;
 
                 case IxbeVel.Immittance.TestModel.Interface.ProbeStatus.Good:
@@ -318,6 +319,7 @@ namespace IxbeVel.Immittance.Presentation.Reflex
 
                 case IxbeVel.Immittance.TestModel.Interface.ProbeStatus.Occluded:
                     ProbeStatus = "Occluded";
+                    ShowProbeStatus = true;
                     break;
 
                 case IxbeVel.Immittance.TestModel.Interface.ProbeStatus.IntermittentProbeFit:
