@@ -157,6 +157,26 @@ namespace Imm.Tests
         }
 
         /// <summary>
+        /// A manual tymp view option changed (331's menu sends it as the binaural view): the update
+        /// event the screens receive names the manual tymp view options, not the tymp screening's.
+        /// </summary>
+        [Test]
+        public void TheManualTympViewOptionsUpdateNamesTheManualTympViewOptions()
+        {
+            using (var session = Session())
+            using (Plugin(session, new Dictionary<string, object>()))
+            {
+                var messenger = session.Container.Resolve<IMessenger>();
+                var updates = new List<ManualTympViewOptionsUpdatedEvent>();
+                messenger.Register<ManualTympViewOptionsUpdatedEvent>(this, updates.Add);
+
+                messenger.Send(new SetManualTympViewOptionsCommand(new TransactionId(), new Dictionary<ManualTympViewOptionId, object> { { ManualTympViewOptionId.UseBinauralView, true } }));
+
+                Assert.AreEqual(ManualTympViewOptionsModelId.UniqueId, updates.Single().AggregateId);
+            }
+        }
+
+        /// <summary>
         /// The top of the first Y axis a screen's tymp graph updater (331) gives the graph its view
         /// model adds (AddTarget: the options' scales and compensation, auto scaling off), as 335
         /// GetDoubles takes it. Making the updater needs WPF (its graph list), which Mono lacks, so

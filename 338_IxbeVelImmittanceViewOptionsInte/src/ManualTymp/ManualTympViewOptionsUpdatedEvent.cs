@@ -8,13 +8,12 @@ using IxbeVel.Immittance.ViewOptions.Interface.TympScreening;
 namespace IxbeVel.Immittance.ViewOptions.Interface.ManualTymp
 {
     /// <summary>
-    /// Raised with the tymp screening model id, not the manual tymp id, so subscribers filtering by
-    /// model id see it as a screening event.
+    /// Raised by the manual tymp view options model, under the manual tymp model id.
     /// </summary>
     public sealed class ManualTympViewOptionsUpdatedEvent : EventBase<SettingsModelId>
     {
         public ManualTympViewOptionsUpdatedEvent(Dictionary<ManualTympViewOptionId, Object> newSettings, TympSelectionArgs? selectionArgs = null) 
-            : base(TympScreeningViewOptionsModelId.UniqueId)
+            : base(ManualTympViewOptionsModelId.UniqueId)
         {
             _newSettings = newSettings;
             TympSelectionArgs = selectionArgs;
