@@ -203,8 +203,10 @@ namespace NorsaVel.BinarySerializer
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception) when (fileToAdd.EndsWith("/"))
 			{
+				// An empty folder's entry (GetFileList) holds no data and a package has no part for it, so it is left out;
+				// a file that cannot be added goes to the caller rather than leaving the archive without it.
 			}
 		}
 

@@ -254,5 +254,25 @@ namespace NorsaVel.Tests
             Clone.CopyElements(target, source, typeof(TestSession), true);
             Assert.AreEqual("not stored", target.Note);
         }
+
+        /// <summary>
+        /// A listed file that cannot be read (here one that is not there) fails the packing, and the caller (the
+        /// settings export of 401 ConfigExport shows the error) learns of it instead of getting an archive without it.
+        /// </summary>
+        [Test]
+        public void AFileThatCannotBeAddedFailsThePackingInsteadOfBeingLeftOut()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "Kernel.log"), "started");
+                Assert.Throws<FileNotFoundException>(() => CompressPackage.CreateLogZipFile(folder, Path.Combine(folder, "Logs.zip"), new[] { "Kernel.log", "Aud.log" }));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }
