@@ -52,10 +52,9 @@ namespace IxbeVel.Audiometry.WeltaBex
 
             foreach (AudBekesyPoint point in curve)
             {
-                // A missing second intensity becomes NaN; other values are used unscaled.
-                double level2 = point.Intensity2 == UndefInt ? double.NaN : point.Intensity2;
+                // Both intensities are stored in tenths of a dB and are converted by ParseLevel.
+                double level2 = ParseLevel(point.Intensity2);
 
-                // The first intensity is stored in tenths of a dB and is converted by ParseLevel.
                 points.Add(new BekesyPoint(point.Freq, ParseLevel(point.Intensity1), level2));
             }
 

@@ -146,5 +146,27 @@ namespace ModulesAudiometry.Tests
                 Assert.AreEqual(3, quickSinTest.SentenceList.SentenceList.Single().ListId);
             }
         }
+
+        /// <summary>
+        /// The Bekesy point's second level (the other channel, stored in tenths of a dB as the first) reaches the read
+        /// model in dB.
+        /// </summary>
+        [Test]
+        public void TheBekesyMaskingLevelOfTheSessionIsReadInDecibels()
+        {
+            var xml = new Aud200_12XML.TAudioSession();
+            var curve = new Aud200_8.BekesyCurve { SignalType1 = TSignalType.Tone, SignalOutput1 = TSignalOutput.ACCondB, TransType1 = TTransType.TDH39 };
+            curve.Curve.Add(new Aud200_8.BekesyPoint { Freq = 1000, Intensity1 = 300, Intensity2 = 450 });
+            xml.Bekesy.Curves.Add(curve);
+
+            using (var session = new ModuleSession("IxbeVel.Audiometry.ActionDeserializer.dll",
+                "IxbeVel.Audiometry.WeltaBex.dll", "IxbeVel.Audiometry.WeltaBex.Interface.dll"))
+            {
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("Audiogram", Measured, (object)xml)));
+
+                var point = Measurement(session.Container.Resolve<IBekesyRepository>()).DataSet.Measurements.Single().Curve.Single();
+                Assert.AreEqual(new[] { 30.0, 45.0 }, new[] { point.Intensity, point.MaskingIntensity });
+            }
+        }
     }
 }
