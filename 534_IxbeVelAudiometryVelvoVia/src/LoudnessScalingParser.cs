@@ -145,7 +145,8 @@ namespace IxbeVel.Audiometry.VelvoVia
                 case BriteMex.Data.LoudnessScaling.LoudnessScaling_100.TLSSignalType.fdbSineTone:
                     return SignalType.Sine;
                 case BriteMex.Data.LoudnessScaling.LoudnessScaling_100.TLSSignalType.fdbPinkNoise:
-                    return SignalType.Warble;
+                    // The model names no pink noise; Unknown rather than another signal.
+                    return SignalType.Unknown;
                 case BriteMex.Data.LoudnessScaling.LoudnessScaling_100.TLSSignalType.fdbPulsatingTone:
                     return SignalType.Pulsatin;
                 case BriteMex.Data.LoudnessScaling.LoudnessScaling_100.TLSSignalType.fdbHarmonicContent:

@@ -5,6 +5,7 @@ using IxbeVel.Audiometry.AblbModel.Interface;
 using IxbeVel.Audiometry.BekesyModel.Interface;
 using IxbeVel.Audiometry.DliModel.Interface;
 using IxbeVel.Audiometry.Interface;
+using IxbeVel.Audiometry.LoudnessScalingModel.Interface;
 using IxbeVel.Audiometry.MldModel.Interface;
 using IxbeVel.Audiometry.QuickSinModel.Interface;
 using IxbeVel.Audiometry.SiSiModel.Interface;
@@ -17,6 +18,9 @@ using Aud200_4 = BriteMex.Data.Audiogram.Aud200_4;
 using Aud200_7 = BriteMex.Data.Audiogram.Aud200_7;
 using Aud200_8 = BriteMex.Data.Audiogram.Aud200_8;
 using Aud200_12XML = BriteMex.Data.Audiogram.Aud200_12XML;
+using LoudnessScaling_100 = BriteMex.Data.LoudnessScaling.LoudnessScaling_100;
+using LoudnessScaling_110_1XML = BriteMex.Data.LoudnessScaling.LoudnessScaling_110_1XML;
+using LoudnessScalingSignal = IxbeVel.Audiometry.LoudnessScalingModel.Interface.SignalType;
 
 namespace ModulesAudiometry.Tests
 {
@@ -166,6 +170,29 @@ namespace ModulesAudiometry.Tests
 
                 var point = Measurement(session.Container.Resolve<IBekesyRepository>()).DataSet.Measurements.Single().Curve.Single();
                 Assert.AreEqual(new[] { 30.0, 45.0 }, new[] { point.Intensity, point.MaskingIntensity });
+            }
+        }
+
+        /// <summary>
+        /// A loudness scaling measured with pink noise (store 534, left ear), a signal the model does not name, is not
+        /// reported as a warble tone but as unknown.
+        /// </summary>
+        [Test]
+        public void ALoudnessScalingWithPinkNoiseIsNotReportedAsAWarbleTone()
+        {
+            var xml = new LoudnessScaling_110_1XML.LoudnessScalingSession();
+            xml.LoudnessScaling[0].Signal = LoudnessScaling_100.TLSSignalType.fdbPinkNoise;
+            xml.LoudnessScaling[0].SignalOutput = LoudnessScaling_100.TLSSignalOutput.fdbHeadphone;
+            xml.LoudnessScaling[0].Data.Add(new LoudnessScaling_110_1XML.TLSMeasurementOneFreq { Frequency = 1000 });
+
+            using (var session = new ModuleSession("IxbeVel.Audiometry.ActionDeserializer.dll",
+                "IxbeVel.Audiometry.VelvoVia.dll", "IxbeVel.Audiometry.VelvoVia.Interface.dll", "IxbeVel.Audiometry.LoudnessScalingModel.dll"))
+            {
+                session.Load(ModuleSession.File(SessionTime, Tuple.Create("LoudnessScaling_L", Measured, (object)xml)));
+
+                var repository = session.Container.Resolve<ILoudnessScalingRepository<LoudnessScalingLId>>();
+                var measurement = repository.GetReadModel(repository.GetDescriptors()[Measured]).DataSet.Measurements.First();
+                Assert.AreEqual(LoudnessScalingSignal.Unknown, measurement.MeasurementConditions.SignalType);
             }
         }
     }
