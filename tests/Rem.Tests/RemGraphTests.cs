@@ -141,6 +141,45 @@ namespace Rem.Tests
         }
 
         [Test]
+        public void CustomAverageRecdOverlayIsDrawn()
+        {
+            var configuration = new Configuration();
+            var storage = new Storage();
+            storage.InitLiveStorage(CurveTypes.Resolution.R21, CurveTypes.Resolution.R161);
+            var record = storage[Ear.Left].Record;
+            var view = configuration.RecdViewSettings;
+
+            using (var graph = new Graph(Types.TestModality.Recd, TestType.Recd, Ear.Left, configuration.RemViewSettings, configuration.RemMeasurementSettings,
+                view, configuration.ReadOnly, new AudiogramCurveSet(), new BriteMex.Plugin.Shared.Vsm.Data.Configuration.SeverityBands(10000), new FittingDetailsSettings()))
+            {
+                graph.Size = new Size(600, 400);
+                var items = new ItemSet(configuration.RemViewSettings.CurveColors);
+                Func<Bitmap> draw = () =>
+                {
+                    graph.UpdateRange(-200, 1400);
+                    var bitmap = new Bitmap(600, 400);
+                    using (var g = Graphics.FromImage(bitmap))
+                        graph.Draw(new PaintEventArgs(g, new Rectangle(0, 0, bitmap.Width, bitmap.Height)));
+                    return bitmap;
+                };
+                using (Bitmap before = draw())
+                {
+                    // the RECD view's overlay menu ticks the custom average RECD (the settings' curve, r161)
+                    graph.SwitchOverlay(Ear.Left, Types.Overlays.CustomAverageRecd, true, items, record);
+                    using (Bitmap after = draw())
+                    {
+                        int overlayPixels = 0;
+                        for (int x = 0; x < 600; x++)
+                            for (int y = 0; y < 400; y++)
+                                if (before.GetPixel(x, y) != after.GetPixel(x, y))
+                                    overlayPixels++;
+                        Assert.Greater(overlayPixels, 100, "the custom average RECD");
+                    }
+                }
+            }
+        }
+
+        [Test]
         public void SeverityBandsFollowTheKernelOverlayBeforeTheGraphFirstReadsThem()
         {
             var configuration = new Configuration();
