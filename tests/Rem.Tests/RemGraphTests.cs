@@ -180,6 +180,43 @@ namespace Rem.Tests
         }
 
         [Test]
+        public void SpeechLettersOfTheLanguageFileAreDrawn()
+        {
+            var configuration = new Configuration();
+            // a language file's speech letter
+            configuration.ReadOnly.LanguageSpecific.SpeechLetters.Add(new BriteMex.Plugin.Shared.Vsm.Data.Configuration.SymbolPoint(1000, 400, "S"));
+            var storage = new Storage();
+            storage.InitLiveStorage(CurveTypes.Resolution.R21, CurveTypes.Resolution.R161);
+            var record = storage[Ear.Left].Record;
+            var view = configuration.ReurViewSettings;
+
+            using (var graph = new Graph(Types.TestModality.Reur, TestType.Reur, Ear.Left, configuration.RemViewSettings, configuration.RemMeasurementSettings,
+                view, configuration.ReadOnly, new AudiogramCurveSet(), new BriteMex.Plugin.Shared.Vsm.Data.Configuration.SeverityBands(10000), new FittingDetailsSettings()))
+            {
+                var items = new ItemSet(configuration.RemViewSettings.CurveColors);
+                graph.UpdateRange(-200, 1400);
+                Func<bool, Bitmap> draw = lettersShown =>
+                {
+                    // shown at the graph's first size, before any resize
+                    graph.SwitchOverlay(Ear.Left, Types.Overlays.SpeechLetters, lettersShown, items, record);
+                    var bitmap = new Bitmap(graph.Width, graph.Height);
+                    using (var g = Graphics.FromImage(bitmap))
+                        graph.Draw(new PaintEventArgs(g, new Rectangle(0, 0, bitmap.Width, bitmap.Height)));
+                    return bitmap;
+                };
+                using (Bitmap withLetters = draw(true), without = draw(false))
+                {
+                    int letterPixels = 0;
+                    for (int x = 0; x < withLetters.Width; x++)
+                        for (int y = 0; y < withLetters.Height; y++)
+                            if (withLetters.GetPixel(x, y) != without.GetPixel(x, y))
+                                letterPixels++;
+                    Assert.Greater(letterPixels, 10, "the speech letter");
+                }
+            }
+        }
+
+        [Test]
         public void SeverityBandsFollowTheKernelOverlayBeforeTheGraphFirstReadsThem()
         {
             var configuration = new Configuration();

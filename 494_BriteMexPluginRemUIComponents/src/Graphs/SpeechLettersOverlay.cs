@@ -30,13 +30,12 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             Data.Configuration.GuiColors guiColors, Data.Configuration.ICommonView viewSettings)
             : base(parent, shapeType, definitionHL.Count, guiColors, viewSettings)
         {
-            // Runs before font is assigned, so on first construction the letters are built with a
-            // null Font; Resize or a later update supplies one.
-            UpdateSpeechLetterData(parent, shapeType, definitionHL, color, fontFamily);
-
             this.fontFamily = fontFamily;
             this.font = new Font(fontFamily, SpeechLettersOverlay.SpeechLetterFontSize);
             this.color = color;
+
+            // Runs after font is assigned, so the letters are built with it from the start.
+            UpdateSpeechLetterData(parent, shapeType, definitionHL, color, fontFamily);
 
             OdsTrace.Instance.WriteVerbose("- Plugin.Rem.UI.Components.SpeechLettersOverlay constructed");
         }
