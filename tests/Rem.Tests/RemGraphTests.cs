@@ -217,6 +217,24 @@ namespace Rem.Tests
         }
 
         [Test]
+        public void SpeechLettersShowInTheRearResponseView()
+        {
+            var configuration = new Configuration();
+            // a language file's speech letter, as the service hands it to the view (489 GetSpeechLetters)
+            var letters = configuration.ReadOnly.LanguageSpecific.SpeechLetters;
+            letters.Add(new BriteMex.Plugin.Shared.Vsm.Data.Configuration.SymbolPoint(1000, 400, "S"));
+            var view = configuration.RearViewSettings;
+            view.ViewMode = Types.ViewMode.Response;
+
+            using (var graph = new Graph(Types.TestModality.Rear, TestType.Rear, Ear.Left, configuration.RemViewSettings, configuration.RemMeasurementSettings,
+                view, configuration.ReadOnly, new AudiogramCurveSet(), new BriteMex.Plugin.Shared.Vsm.Data.Configuration.SeverityBands(10000), new FittingDetailsSettings()))
+            {
+                // the REAR response view (its own dB scale) shows the speech letters (500 RemBase, 493 SetOverlaysSpeechLetters)
+                Assert.DoesNotThrow(() => graph.SwitchOverlay(Types.Overlays.SpeechLetters, true, letters));
+            }
+        }
+
+        [Test]
         public void SeverityBandsFollowTheKernelOverlayBeforeTheGraphFirstReadsThem()
         {
             var configuration = new Configuration();

@@ -192,7 +192,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             {
                 int i = length;
                 int y;
-                int[] rowY = y_[ViewSettings.ViewModeScale];
+                // As in Update, every scale other than HL places the letters at their SPL level.
+                int[] rowY = y_[ViewSettings.ViewModeScale == GraphType.HL ? GraphType.HL : GraphType.SPL];
                 do
                 {
                     i--;
