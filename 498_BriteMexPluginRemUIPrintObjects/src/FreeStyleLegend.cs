@@ -125,9 +125,9 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
 						Size sz = new Size(e.ClipRectangle.Width, e.ClipRectangle.Height);
 						// The caption is drawn into the full clip rectangle.
 						string itemTmp = "";
-						// Linear scale takes the HL caption; every other scale takes the SPL
+						// HL scale takes the HL caption; every other scale takes the SPL
 						// caption.
-						if (freeStyleViewOptions.ViewModeScale == GraphType.Linear)
+						if (freeStyleViewOptions.ViewModeScale == GraphType.HL)
 						{
 							itemTmp = StringResource.strYAxeHLText;
 						}

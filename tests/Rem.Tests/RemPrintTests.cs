@@ -67,6 +67,31 @@ namespace Rem.Tests
         }
 
         [Test]
+        public void FreeStyleLegendCaptionsTheHlScaleInDbHl()
+        {
+            // the free-style view switched to HL (500 FreeStyle: the HL menu item)
+            Assert.IsTrue(LegendDrawsCaption("FreeStyleLegend", new FreeStyleView { ViewModeScale = BriteMex.Plugin.Shared.Vsm.Types.GraphType.Hl }, "dB HL"));
+        }
+
+        /// <summary>The report's y-axis element (Key YaxeText) of a legend, drawn for the view, is the given caption.</summary>
+        static bool LegendDrawsCaption(string legendClass, object view, string caption)
+        {
+            var printObjects = Assembly.LoadFrom(Path.Combine(TestContext.CurrentContext.TestDirectory, "BriteMex.Plugin.Rem.UI.PrintObjects.dll"));
+            var legend = (BriteMex.Plugin.Rem.UI.PrintObjects.REMBaseGraph)printObjects.CreateInstance("BriteMex.Plugin.Rem.UI.PrintObjects." + legendClass);
+            legend.SetAttributes(new[,] { { "Key", "YaxeText" } });
+            ((IViewOptionEx)legend).ViewOptions = new object[] { view };
+            var area = new System.Drawing.Rectangle(0, 0, 25, 173);
+            using (System.Drawing.Bitmap drawn = new System.Drawing.Bitmap(area.Width, area.Height), expected = new System.Drawing.Bitmap(area.Width, area.Height))
+            {
+                using (var canvas = System.Drawing.Graphics.FromImage(drawn))
+                    legend.Draw(new System.Windows.Forms.PaintEventArgs(canvas, area));
+                using (var canvas = System.Drawing.Graphics.FromImage(expected))
+                    BriteMex.GuiTools.VerticalTextImage.DrawVerticalText(canvas, area.Size, caption);
+                return Enumerable.Range(0, area.Width).All(x => Enumerable.Range(0, area.Height).All(y => drawn.GetPixel(x, y) == expected.GetPixel(x, y)));
+            }
+        }
+
+        [Test]
         public void RecdGraphDrawsTheSelectedEarWhenAutoScaleNamesTheOtherEar()
         {
             var printObjects = Assembly.LoadFrom(Path.Combine(TestContext.CurrentContext.TestDirectory, "BriteMex.Plugin.Rem.UI.PrintObjects.dll"));
