@@ -66,7 +66,7 @@ namespace BriteMex.Plugin.Rem.UI.PrintObjects
                      Size size33 = new Size(e.ClipRectangle.Width, e.ClipRectangle.Height);
                      // The caption follows the scale mode of the noise-reduction options, which
                      // fall back to a fresh NoiseReductionView when none were set.
-                     if (NoiseReductionViewOptions.ViewModeScale == Shared.Vsm.Types.GraphType.Horizontal)
+                     if (NoiseReductionViewOptions.ViewModeScale == Shared.Vsm.Types.GraphType.FittingLin)
                         text = StringResource.strYAxeHLText;
                      else
                          text = StringResource.strYAxeSplText;

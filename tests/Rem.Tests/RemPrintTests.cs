@@ -73,6 +73,13 @@ namespace Rem.Tests
             Assert.IsTrue(LegendDrawsCaption("FreeStyleLegend", new FreeStyleView { ViewModeScale = BriteMex.Plugin.Shared.Vsm.Types.GraphType.Hl }, "dB HL"));
         }
 
+        [Test]
+        public void NoiseReductionLegendCaptionsTheHlScaleInDbHl()
+        {
+            // the noise-reduction view switched to HL (500 NoiseReduction: the HL menu item)
+            Assert.IsTrue(LegendDrawsCaption("NoiseReductionLegend", new NoiseReductionView { ViewModeScale = BriteMex.Plugin.Shared.Vsm.Types.GraphType.FittingLin }, "dB HL"));
+        }
+
         /// <summary>The report's y-axis element (Key YaxeText) of a legend, drawn for the view, is the given caption.</summary>
         static bool LegendDrawsCaption(string legendClass, object view, string caption)
         {
