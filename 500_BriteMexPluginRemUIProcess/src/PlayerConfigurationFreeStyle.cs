@@ -74,9 +74,9 @@ namespace BriteMex.Plugin.Rem.UI.Process
 
         private void PlayerControl_VuDataChanged(object sender, EventArgs<VuData> e)
         {
-            // The meter shows input only while nothing is being recorded; during recording it is
-            // forced to zero. The louder channel is shown, e.g. left 0.4 and right 0.7 gives 0.7.
-            if (PlayerControl.RecordingState != PlayState.Playing)
+            // The meter shows input only while recording; otherwise it is forced to zero. The
+            // louder channel is shown, e.g. left 0.4 and right 0.7 gives 0.7.
+            if (PlayerControl.RecordingState == PlayState.Playing)
             {
                 MeasurementExpando.VUMeterValue = (float)Math.Max(e.Value.VuLeft, e.Value.VuRight);
             }
