@@ -82,6 +82,23 @@ namespace Rem.Tests
             Assert.AreEqual(650, peak.Peak[80]);
         }
 
+        // Coupler conversion (484): a 161-point curve taken on the TCC coupler gets the IEC 60711
+        // ear simulator's offset of the third-octave band each point lies in, between the 21
+        // table frequencies too (1030 Hz takes the 1 kHz band's 4.11 dB).
+        [Test]
+        public void TccCurveConvertedToTheEarSimulatorGetsItsBandOffsetAtEveryPoint()
+        {
+            var curve = new int[161];
+            for (int i = 0; i < curve.Length; i++)
+                curve[i] = 600;
+
+            int[] converted = TccEarSimulatorConversion.ConvertBetweenCouplerTypes(curve,
+                BriteMex.Data.RemHit.RemHit200.TCouplerType.TCHATCCHP, BriteMex.Data.RemHit.RemHit200.TCouplerType.StandardIEC60711HP);
+
+            Assert.AreEqual(641, converted[(int)CurveTypes.R161.f1000_Hz]);
+            Assert.AreEqual(641, converted[(int)CurveTypes.R161.f1030_Hz]);
+        }
+
         // A REM warning that a listener suppresses (495, as the IMC command handler does) answers
         // as the user's least committing choice: Cancel for OK/Cancel.
         [Test]

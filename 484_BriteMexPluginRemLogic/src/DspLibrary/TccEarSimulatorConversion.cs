@@ -112,9 +112,8 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
 		}
 
 		/// <summary>
-		/// Only the 161 points whose frequency equals one of the 21 points get an offset; the rest
-		/// are set to -32767, which ConvertTccTo711 then adds to a curve value as a very large
-		/// negative number.
+		/// Each of the 161 points gets the offset of the third-octave band it lies in, that is, of
+		/// the first of the 21 points whose upper band edge is above the point's frequency.
 		/// </summary>
 		private static void MapR21ToR161()
 		{
@@ -122,7 +121,7 @@ namespace BriteMex.Plugin.Rem.Logic.DspLibrary
 			{
 				for (int j = 0; j < TccEarSimulatorConversion.ESCD21.Length; j++)
 				{
-					if (BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.R21toFrequency((BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.R21)j) == BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.R161toFrequency((BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.R161)i))
+					if (BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.R161toFrequency((BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.R161)i) < BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.R21toCrossFrequencies((BriteMex.Modules.FftCurve.Interface.CurveType.CurveTypes.R21)j).Last)
 					{
 						TccEarSimulatorConversion.ESCD161[i] = TccEarSimulatorConversion.ESCD21[j];
 						break;
