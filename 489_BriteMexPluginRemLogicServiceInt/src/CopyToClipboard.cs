@@ -510,13 +510,12 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                         }
                         else
                         {
-                            // Level curves use a third-octave equivalent value. For the 1 kHz and
-                            // 2 kHz columns it is taken around the 800 Hz and 1600 Hz bins, while
-                            // the 3 kHz and 4 kHz columns use their own bins.
+                            // Level curves use a third-octave equivalent value, taken around each
+                            // column's own bin.
                             SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.f1000_Hz),
-                                CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType],R161.f_800_Hz), GraphType.SPL, desiredScale, ear);
+                                CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType],R161.f1000_Hz), GraphType.SPL, desiredScale, ear);
                             SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.f2000_Hz),
-                            CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType], R161.f1600_Hz), GraphType.SPL, desiredScale, ear);
+                            CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType], R161.f2000_Hz), GraphType.SPL, desiredScale, ear);
                             SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.f3000_Hz),
                             CurveHelpers.GetThirdOctaveEquivalentValue(recordEntry.Measurement[curveType], R161.f3000_Hz), GraphType.SPL, desiredScale, ear);
                             SetFrequencyInBodyLine(bodyLine, CurveType.CurveTypes.Rx2Frequency(R161.f4000_Hz),

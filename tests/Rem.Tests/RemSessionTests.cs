@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using System.Xml;
 using BriteMex.Data.RemHit.Rem200_1;
 using BriteMex.Kernel.Logic.ActionSerializer;
@@ -13,6 +15,7 @@ using BriteMex.Plugin.Rem.Data.Configuration;
 using BriteMex.Plugin.Rem.Data.StateStore;
 using BriteMex.Plugin.Rem.DataTypes;
 using BriteMex.Plugin.Rem.Logic.DeviceManager;
+using BriteMex.Plugin.Rem.Logic.ServiceInterface;
 using BriteMex.Plugin.Shared.Vsm.Data.DeviceHandling;
 using IxbeVel.MeasurementMetaData.Interface;
 using NorsaVel.NoahDataTypeCodes;
@@ -100,6 +103,43 @@ namespace Rem.Tests
                 var rear = storage[ear].Record[TestType.Rear].Values.Single();
                 Assert.AreEqual(rear.Measurement[StorageCurveType.Reig161].cB.FftPoints, opened[TestType.Rear][rear.ID].Measurement[StorageCurveType.Reig161].cB.FftPoints, "{0} REIG", ear);
             }
+        }
+
+        // The REAR screen's copy to the clipboard: a measured SPL stored at 161 points shows in
+        // each frequency cell its own third-octave band's level; the louder 800 Hz band stays
+        // in the 800 Hz cell.
+        [Test, Apartment(ApartmentState.STA)]
+        public void CopiedRearShowsEachBandsLevelInItsOwnFrequencyCell()
+        {
+            // the kernel's notifications (the session's actions, ...) answered with nothing
+            var service = new RemServiceInterface(null, null, (sender, e) => { }, null, null, null, null);
+            service.RuntimeState.CurrentTestModality = BriteMex.Plugin.Rem.Types.TestModality.Rear;
+            var rear = new Storage.RecordEntry(0, CurveTypes.Resolution.R161, CurveTypes.Resolution.R161, Measured);
+            int[] spl = rear.Measurement[StorageCurveType.ProbeMic].cB.FftPoints;
+            for (int i = 0; i < spl.Length; i++)
+                spl[i] = 600;
+            for (int i = (int)CurveTypes.R161.f_800_Hz - 4; i < (int)CurveTypes.R161.f_800_Hz + 4; i++)
+                spl[i] = 700;
+            service.Storage[Ear.Left].Record[TestType.Rear][0] = rear;
+
+            // the KEMAR REUG chosen (the predicting rules' libraries are not here)
+            var fittingDetails = service.Configuration.RemMeasurementSettings.FittingDetails;
+            AppliedReurType before = fittingDetails.AppliedReur;
+            fittingDetails.AppliedReur = new AppliedReurType(TAppliedReur.Kemar21);
+            try
+            {
+                service.CopyCurvesToClipboard(EarStates.Left, new[] { 0 });
+            }
+            finally
+            {
+                fittingDetails.AppliedReur = before;
+            }
+
+            var lines = Clipboard.GetText().Split(new[] { "\r\n" }, StringSplitOptions.None);
+            var columns = lines.First(line => line.StartsWith("Title")).Split('\t').ToList();
+            var row = lines.First(line => line.StartsWith("ProbeMicSPL\t")).Split('\t');
+            Assert.AreEqual("79", row[columns.IndexOf("800 Hz")]);
+            Assert.AreEqual("69", row[columns.IndexOf("1000 Hz")]);
         }
 
         /// <summary>
