@@ -309,7 +309,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                             }
                         }
 
-                        if (ear == EarStates.RightEar || (ear == EarStates.BothEars && storage[Ear.Right].Record[StateStore.TestType.Recd].Count > 1))
+                        if ((ear == EarStates.RightEar || ear == EarStates.BothEars) && storage[Ear.Right].Record[StateStore.TestType.Recd].Count > 1)
                         {
                             trippleObject2.UpdateExistingMeasurementWithRecdType(Ear.Right,
                                 trippleObject3[EarStates.RightEar].CouplerAdapter,

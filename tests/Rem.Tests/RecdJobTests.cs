@@ -117,6 +117,31 @@ namespace Rem.Tests
             Assert.AreEqual(100 + 5 * (int)CurveTypes.R21.f1000_Hz, opened.AppliedRecdCurve.cB[f1000]);
         }
 
+        // An insertion gain's fitting is given the RECD's coupler and earpiece only once the ear holds
+        // both RECD curves (coupler and real ear); a coupler curve alone leaves it as it was, on either ear.
+        [Test]
+        public void ACouplerCurveAloneLeavesTheRightEarsFittingCouplerAsItWas()
+        {
+            var service = Start(null);
+            service.RecdSoundPresenterId[Ear.Right] = "1";
+            service.Configuration.RecdMeasurementSettings.RecdButtonConfig[0].Identifier = service.RecdSoundPresenterId;
+            var fitting = new BriteMex.Plugin.Rem.Data.FittingDetails_200_2.FittingDetailsNalNl2();
+            var reig = new Storage.RecordEntry(0, CurveTypes.Resolution.R161, CurveTypes.Resolution.R161, Measured);
+            reig.FittingDetails = fitting;
+            service.Storage[Ear.Right].Record[TestType.Reig][0] = reig;
+
+            var coupler = service.CouplerInfo[EarStates.Right];
+            coupler.CouplerAdapter = TCouplerAdapter.HA2;
+            coupler.Earpiece = TEarpiece.Standard;
+            for (int i = 0; i < coupler.CouplerCurve.Length; i++)
+                coupler.CouplerCurve[i] = 700 + 10 * i;
+            coupler.MeasurementTime = new DateTime(2026, 12, 14, 9, 0, 0);
+            service.SaveCouplerCurve(EarStates.Right);
+
+            Assert.AreEqual(1, service.Storage[Ear.Right].Record[TestType.Recd].Count);
+            Assert.AreEqual(NalNl2Coupler.HA1, fitting.NalNl2Coupler);
+        }
+
         // The harmless mistake the code checks for, a missing audiogram: the aided threshold the REM
         // graphs (494) draw with the target is the session's audiogram minus the insertion-gain
         // target (484 AidedThreshold); with no audiogram the check answers no curve, so none is drawn.
