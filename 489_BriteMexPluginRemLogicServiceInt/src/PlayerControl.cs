@@ -406,6 +406,8 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
 
         public void SetupPlayer(DeviceConfiguration deviceConfiguration)
         {
+            // The devices persisted so far, which the speaker change checks below compare with.
+            DeviceConfiguration persistedDevices = this._persistedConfiguration.Devices;
             _deviceConfiguration = deviceConfiguration;
             if (deviceConfiguration != null)
             {
@@ -476,11 +478,11 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             }
 
             //If we've changed the speaker, reset the calibration offset.
-            if (this._persistedConfiguration.Devices == null ||
-                this._persistedConfiguration.Devices.SpeakerDevice == null ||
+            if (persistedDevices == null ||
+                persistedDevices.SpeakerDevice == null ||
                 deviceConfiguration == null ||
                 deviceConfiguration.SpeakerDevice == null ||
-                this._persistedConfiguration.Devices.SpeakerDevice.DeviceName != deviceConfiguration.SpeakerDevice.DeviceName)
+                persistedDevices.SpeakerDevice.DeviceName != deviceConfiguration.SpeakerDevice.DeviceName)
             {
                 this._persistedConfiguration.SpeakerCalibration.IsCalibrated = false;
             }
@@ -537,11 +539,11 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
             }
 
             //If we've changed the speaker, reset the calibration offset.
-            if (this._persistedConfiguration.Devices == null ||
-                !this._persistedConfiguration.Devices.SecondarySpeakerEnabled ||
+            if (persistedDevices == null ||
+                !persistedDevices.SecondarySpeakerEnabled ||
                 deviceConfiguration == null ||
                 !deviceConfiguration.SecondarySpeakerEnabled ||
-                this._persistedConfiguration.Devices.SecondarySpeakerDevice.DeviceName != deviceConfiguration.SpeakerDevice.DeviceName)
+                persistedDevices.SecondarySpeakerDevice.DeviceName != deviceConfiguration.SpeakerDevice.DeviceName)
             {
                 this._persistedConfiguration.SecondarySpeakerCalibration.IsCalibrated = false;
             }
