@@ -543,7 +543,7 @@ namespace BriteMex.Plugin.Rem.Logic.ServiceInterface
                 !persistedDevices.SecondarySpeakerEnabled ||
                 deviceConfiguration == null ||
                 !deviceConfiguration.SecondarySpeakerEnabled ||
-                persistedDevices.SecondarySpeakerDevice.DeviceName != deviceConfiguration.SpeakerDevice.DeviceName)
+                persistedDevices.SecondarySpeakerDevice.DeviceName != deviceConfiguration.SecondarySpeakerDevice.DeviceName)
             {
                 this._persistedConfiguration.SecondarySpeakerCalibration.IsCalibrated = false;
             }
