@@ -102,9 +102,9 @@ namespace BriteMex.Plugin.Rem.Data
         _calibration = new Curve (CurveTypes.Resolution.DataResolution_PT2);
         _record = new Record (parent);
 
-        // The data type for the action is picked by ear: the left ear gets the unaided-left code
-        // and every other ear gets the aided-left code.
-        DataType dataType = ((Ear)Ear == Ear.Left ? CodedDataType.RealEarUnAidedResponseLeft : CodedDataType.RealEarAidedResponseLeft);
+        // The data type for the action is picked by ear: the left ear gets the left REM code
+        // and every other ear the right REM code.
+        DataType dataType = ((Ear)Ear == Ear.Left ? CodedDataType.RealEarUnAidedResponseLeft : CodedDataType.RemRight);
         _remAction = new StateStore.Action (new ActionData (new ActionId (dataType, DateTime.MinValue), DateTime.MinValue, 0, 0, 0, 0, DateTime.MinValue, null, null), _record);
       }
     }

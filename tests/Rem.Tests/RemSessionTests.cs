@@ -142,6 +142,25 @@ namespace Rem.Tests
             Assert.AreEqual("69", row[columns.IndexOf("1000 Hz")]);
         }
 
+        // A new REM action for the right ear: before it replaces the ear's not yet saved action,
+        // the kernel is asked whether that action is write protected, by the right ear's REM code.
+        [Test]
+        public void ANewRightEarActionAsksTheKernelAboutTheRightEarsAction()
+        {
+            var asked = new System.Collections.Generic.List<DataType>();
+            var service = new RemServiceInterface(null, null, (sender, e) =>
+            {
+                var info = e.Notification as GetActionInfoNotification;
+                if (info != null)
+                    asked.Add(info.ActionData.ActionId.DataType);
+            }, null, null, null, null);
+            Assert.IsNotNull(service.Storage);
+
+            service.CreateNewAction(DataType.REMRight, NewActionDataHandling.KeepAll, false);
+
+            CollectionAssert.AreEqual(new[] { DataType.REMRight }, asked);
+        }
+
         /// <summary>
         /// A REM session holding one measured REAR.
         /// </summary>
