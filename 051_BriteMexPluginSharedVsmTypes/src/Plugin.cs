@@ -253,8 +253,6 @@ namespace BriteMex.Plugin.Shared.Vsm.Types
         EL = 49216,
         SpectrumGraph = 49217,
         normal_projection = 49218,
-        // The REM print objects' (498) name (no counterpart)
-        Horizontal = 49219,
         // The REM process's (500) names of the noise reduction's SPL and HL scales
         SplLin = Spl,
         FittingLin = Hl,
