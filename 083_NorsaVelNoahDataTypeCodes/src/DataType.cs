@@ -272,8 +272,7 @@ namespace NorsaVel.NoahDataTypeCodes
         CR_VideoOtoscopy = VideoOtoscopy_R,
         OtherMeasurementLeft = OtherMeasurement_L,
         OtherMeasurementRight = OtherMeasurement_R,
-        RealEarUnAidedResponseLeft = REM_L, // names the REM storage (479) gives its placeholder action
-        RealEarAidedResponseLeft = REM_L,
+        RealEarUnAidedResponseLeft = REM_L, // the name the REM storage (479) gives its left ear's placeholder action
         #endregion
 
         #region Kernel data types with no code above: a group of their own below the instance bits
