@@ -55,11 +55,8 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration
 			{			
 				if (tubeCalibrationPrompt != value)
 				{
-					// Raised before the field is stored, so a handler that reads
-					// TubeCalibrationPrompt still sees the old value. SnapShotMode below stores
-					// first.
-					this.OnSettingsChanged();
 					this.tubeCalibrationPrompt = value;
+					this.OnSettingsChanged();
 				}
 			}
 			get

@@ -50,5 +50,22 @@ namespace Vsm.Tests
 
             Assert.AreEqual(1, optionsChanged);
         }
+
+        // The kernel, told of a speech-mapping options change, reads the new tube calibration prompt.
+        [Test]
+        public void TubeCalibrationPromptChangeReachesTheKernelWithTheNewValue()
+        {
+            var configuration = new BriteMex.Plugin.Vsm.Data.Configuration.Configuration();
+            bool? read = null;
+            configuration.SendNotification += delegate(object sender, NotificationEventArgs e)
+            {
+                if (e.Notification is OptionsChangedNotification)
+                    read = configuration.SpeechMappingMeasurementSettings.TubeCalibrationPrompt;
+            };
+
+            configuration.SpeechMappingMeasurementSettings.TubeCalibrationPrompt = false;
+
+            Assert.AreEqual(false, read);
+        }
     }
 }
