@@ -40,22 +40,21 @@ namespace BriteMex.Plugin.Vsm.Data.Configuration
             measurement.MicrophoneSensitivity = 1.0;
             Assert.AreEqual(1.0, microphoneEventValue);
 
-            // The asserts expect the volume to come back one above the value set, with -100 read
-            // as -99 and -250 read as -249, while 0 is unchanged.
+            // The volume keeps each level as it is set.
             measurement.CurrentVolume.LeftVolume = -100;
             measurement.CurrentVolume.RightVolume = 0;
-            Assert.AreEqual(-99, measurement.CurrentVolume.LeftVolume);
+            Assert.AreEqual(-100, measurement.CurrentVolume.LeftVolume);
             Assert.AreEqual(0, measurement.CurrentVolume.RightVolume);
-            Assert.AreEqual(-99, volumeEventValue.LeftVolume);
+            Assert.AreEqual(-100, volumeEventValue.LeftVolume);
             Assert.AreEqual(0, volumeEventValue.RightVolume);
 
             // Changing only the right channel has to leave the left channel and its last event
             // value as they were.
             measurement.CurrentVolume.RightVolume = -250;
-            Assert.AreEqual(-99, measurement.CurrentVolume.LeftVolume);
-            Assert.AreEqual(-249, measurement.CurrentVolume.RightVolume);
-            Assert.AreEqual(-99, volumeEventValue.LeftVolume);
-            Assert.AreEqual(-249, volumeEventValue.RightVolume);
+            Assert.AreEqual(-100, measurement.CurrentVolume.LeftVolume);
+            Assert.AreEqual(-250, measurement.CurrentVolume.RightVolume);
+            Assert.AreEqual(-100, volumeEventValue.LeftVolume);
+            Assert.AreEqual(-250, volumeEventValue.RightVolume);
         }
 
         [Test]
