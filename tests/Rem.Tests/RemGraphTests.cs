@@ -53,10 +53,7 @@ namespace Rem.Tests
                     graph.SwitchOverlay(Ear.Left, Types.Overlays.AudiogramReference, audiogramShown, items, record);
                     graph.UpdateRecordedCurves(Ear.Left, items, record, view.ViewMode);
                     graph.UpdateRange(-200, 1400);
-                    var bitmap = new Bitmap(600, 400);
-                    using (var g = Graphics.FromImage(bitmap))
-                        graph.Draw(new PaintEventArgs(g, new Rectangle(0, 0, bitmap.Width, bitmap.Height)));
-                    return bitmap;
+                    return Draw(graph);
                 };
                 using (Bitmap withAudiogram = draw(true), without = draw(false))
                 {
@@ -118,10 +115,7 @@ namespace Rem.Tests
                 Func<Bitmap> draw = () =>
                 {
                     graph.UpdateRange(-200, 1400);
-                    var bitmap = new Bitmap(600, 400);
-                    using (var g = Graphics.FromImage(bitmap))
-                        graph.Draw(new PaintEventArgs(g, new Rectangle(0, 0, bitmap.Width, bitmap.Height)));
-                    return bitmap;
+                    return Draw(graph);
                 };
                 using (Bitmap before = draw())
                 {
@@ -129,12 +123,7 @@ namespace Rem.Tests
                     graph.UpdateLiveCurves(items, record, view.ViewMode);
                     using (Bitmap after = draw())
                     {
-                        int livePixels = 0;
-                        for (int x = 0; x < 600; x++)
-                            for (int y = 0; y < 400; y++)
-                                if (before.GetPixel(x, y) != after.GetPixel(x, y))
-                                    livePixels++;
-                        Assert.Greater(livePixels, 100, "the live curve");
+                        Assert.Greater(ChangedPixels(before, after), 100, "the live curve");
                     }
                 }
             }
@@ -157,10 +146,7 @@ namespace Rem.Tests
                 Func<Bitmap> draw = () =>
                 {
                     graph.UpdateRange(-200, 1400);
-                    var bitmap = new Bitmap(600, 400);
-                    using (var g = Graphics.FromImage(bitmap))
-                        graph.Draw(new PaintEventArgs(g, new Rectangle(0, 0, bitmap.Width, bitmap.Height)));
-                    return bitmap;
+                    return Draw(graph);
                 };
                 using (Bitmap before = draw())
                 {
@@ -168,12 +154,7 @@ namespace Rem.Tests
                     graph.SwitchOverlay(Ear.Left, Types.Overlays.CustomAverageRecd, true, items, record);
                     using (Bitmap after = draw())
                     {
-                        int overlayPixels = 0;
-                        for (int x = 0; x < 600; x++)
-                            for (int y = 0; y < 400; y++)
-                                if (before.GetPixel(x, y) != after.GetPixel(x, y))
-                                    overlayPixels++;
-                        Assert.Greater(overlayPixels, 100, "the custom average RECD");
+                        Assert.Greater(ChangedPixels(before, after), 100, "the custom average RECD");
                     }
                 }
             }
@@ -199,19 +180,11 @@ namespace Rem.Tests
                 {
                     // shown at the graph's first size, before any resize
                     graph.SwitchOverlay(Ear.Left, Types.Overlays.SpeechLetters, lettersShown, items, record);
-                    var bitmap = new Bitmap(graph.Width, graph.Height);
-                    using (var g = Graphics.FromImage(bitmap))
-                        graph.Draw(new PaintEventArgs(g, new Rectangle(0, 0, bitmap.Width, bitmap.Height)));
-                    return bitmap;
+                    return Draw(graph);
                 };
                 using (Bitmap withLetters = draw(true), without = draw(false))
                 {
-                    int letterPixels = 0;
-                    for (int x = 0; x < withLetters.Width; x++)
-                        for (int y = 0; y < withLetters.Height; y++)
-                            if (withLetters.GetPixel(x, y) != without.GetPixel(x, y))
-                                letterPixels++;
-                    Assert.Greater(letterPixels, 10, "the speech letter");
+                    Assert.Greater(ChangedPixels(withLetters, without), 10, "the speech letter");
                 }
             }
         }
@@ -252,6 +225,25 @@ namespace Rem.Tests
             overlay.OnSeverityOverlayDataChanged();
 
             Assert.AreEqual(1, configuration.SeverityBands.Count);
+        }
+
+        // the graph painted at its size, as its paint handler draws it
+        private static Bitmap Draw(Graph graph)
+        {
+            var bitmap = new Bitmap(graph.Width, graph.Height);
+            using (var g = Graphics.FromImage(bitmap))
+                graph.Draw(new PaintEventArgs(g, new Rectangle(0, 0, bitmap.Width, bitmap.Height)));
+            return bitmap;
+        }
+
+        private static int ChangedPixels(Bitmap one, Bitmap other)
+        {
+            int changed = 0;
+            for (int x = 0; x < one.Width; x++)
+                for (int y = 0; y < one.Height; y++)
+                    if (one.GetPixel(x, y) != other.GetPixel(x, y))
+                        changed++;
+            return changed;
         }
     }
 }
