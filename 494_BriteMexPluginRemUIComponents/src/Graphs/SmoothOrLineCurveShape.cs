@@ -19,6 +19,7 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
     using System.Drawing.Drawing2D;
     using System.Windows.Forms;
     using System.Collections.ObjectModel;
+    using System.Linq;
 
     public partial class Graph
     {
@@ -36,12 +37,8 @@ namespace BriteMex.Plugin.Rem.UI.Components.Graphs
             /// </summary>
             private Smoothing originalSmoothing;
             // the audiometric frequencies (the R11 points, 125 Hz to 8 kHz) among the R161 points
-            private  static readonly ReadOnlyCollection<CurveTypes.R161> AudiometricFrequencies = new ReadOnlyCollection<CurveTypes.R161>(new[]
-            {
-                CurveTypes.R161.f_125_Hz, CurveTypes.R161.f_250_Hz, CurveTypes.R161.f_500_Hz, CurveTypes.R161.f_750_Hz,
-                CurveTypes.R161.f1000_Hz, CurveTypes.R161.f1500_Hz, CurveTypes.R161.f2000_Hz, CurveTypes.R161.f3000_Hz,
-                CurveTypes.R161.f4000_Hz, CurveTypes.R161.f6000_Hz, CurveTypes.R161.f8000_Hz
-            });
+            private  static readonly ReadOnlyCollection<CurveTypes.R161> AudiometricFrequencies =
+                new ReadOnlyCollection<CurveTypes.R161>(CurveTypes.r11Values.Values.Select(CurveTypes.FrequencytoR161).ToList());
 
             internal SmoothOrLineCurveShape(CurveShapeType shapeType, Graph.Layers layers, int id, uint layerid,
                 Pen pen, ICommonView viewSettings, int broadbandCorrection, bool live = false) : this(shapeType, layers, id, layerid,
